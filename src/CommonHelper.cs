@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+public static class CommonExtensions
+{
+    public static string ToDetailedString(this Exception exception)
+    {
+        // Numbers each entry in the chain, so an exception with two inner causes yields entries 1,
+        // 2 and 3.
+        int num = 0;
+        string str = global::StringResolver.GetString(-280816140);
+        // The outermost exception contributes its full ToString output, while the inner causes
+        // below contribute only their Message.
+        string text = string.Format(str, (object) ++num, (object) exception.ToString());
+        for (Exception innerException = exception.InnerException; innerException != null; innerException = innerException.InnerException)
+        {
+            text = text + global::StringResolver.GetString(-280816183) + string.Format(str, (object) ++num, (object) innerException.Message);
+        }
+        return text;
+    }
+
+    public static ObservableCollection<T> ToObservableCollection<T>(this IEnumerable<T> items)
+    {
+        return new ObservableCollection<T>(items);
+    }
+}
+
+/// <summary>
+/// One-way converter that turns a bound person identifier into that person's family name for
+/// display.
+/// </summary>
+public sealed class ProgramUIValueConverter : global::System.Windows.Data.IValueConverter
+{
+    private readonly global::CongregationDataViewModel context;
+
+    public ProgramUIValueConverter(global::CongregationDataViewModel context)
+    {
+        this.context = context;
+    }
+
+    public object Convert(object value, global::System.Type targetType, object parameter, global::System.Globalization.CultureInfo culture)
+    {
+        int personID;
+        // Any non-int value, including null, shows the None label instead of a name.
+        if (value is int)
+            personID = (int) value;
+        else
+            return (object) this.context.ProgramUI.None;
+        return (object) this.context.GetFamilyName(personID);
+    }
+
+    public object ConvertBack(object value, global::System.Type targetType, object parameter, global::System.Globalization.CultureInfo culture)
+    {
+        // Display only; two-way bindings through this converter throw.
+        throw new global::System.NotSupportedException();
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+public interface IExpiringItem
+{
+    long Timestamp { get; set; }
+
+    DateTime? ExpiryDate { get; }
+}

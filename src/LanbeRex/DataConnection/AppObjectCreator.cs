@@ -1,0 +1,15 @@
+using Newtonsoft.Json;
+using LanbeRex.Models;
+
+namespace LanbeRex.DataConnection
+{
+    public static partial class AppObjectCreator
+    {
+        public static int GetTerritoryObjectSize(BRILEVIODataObject _brilevioDataObject, Territory territory)
+        {
+            dynamic value = AppObjectCreator.CreateTerritoryObject(_brilevioDataObject, territory, true);
+            // Length counts UTF-16 characters of the JSON text, not encoded bytes.
+            return JsonConvert.SerializeObject(value, jsonSettings).Length;
+        }
+    }
+}

@@ -1,0 +1,582 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
+using LanbeRex.UI_Objects;
+using LanbeRex.UI_Objects.Enums;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+
+namespace LanbeRex.Helpers
+{
+    internal static partial class DiagnosticLogHelper
+    {
+        private sealed partial class DateRangeIterator : IEnumerable<JObject>, IEnumerable, IEnumerator<JObject>, IDisposable, IEnumerator
+        {
+            bool IEnumerator.MoveNext()
+            {
+                try
+                {
+                    bool resuming = false;
+                    switch (ayca)
+                    {
+                        case 0:
+                            ayca = -1;
+                            aycl = new DiagnosticLogSource();
+                            aycl.Pending = null;
+                            // The total of all byte spans is worked out up front, so progress can
+                            // be reported as a share of the whole.
+                            ayco = aycd.Sum(DelegateCache.SpanLength ?? (DelegateCache.SpanLength = DelegateCache.Instance.GetSpanLength));
+                            processedBytes = 0L;
+                            lastPercent = -1;
+                            aycr = aycd.GetEnumerator();
+                            ayca = -3;
+                            break;
+                        // Resuming after a direct return. The index moves past the entry that was
+                        // already handed out, because a for loop increment does not run again
+                        // after leaving through a return.
+                        case 1:
+                            ayca = -4;
+                            idIndex++;
+                            resuming = true;
+                            break;
+                        // Resuming after Pending was returned: the current entry either goes out
+                        // next, or, if it is itself a merge candidate, replaces Pending without
+                        // being returned.
+                        case 2:
+                            ayca = -4;
+                            aycl.Pending = null;
+                            if (!done)
+                            {
+                                current = entry;
+                                ayca = 3;
+                                return true;
+                            }
+                            aycl.Pending = entry;
+                            entry = null;
+                            idIndex++;
+                            resuming = true;
+                            break;
+                        case 3:
+                            ayca = -4;
+                            entry = null;
+                            idIndex++;
+                            resuming = true;
+                            break;
+                        case 4:
+                            ayca = -1;
+                            progress?.Report(100);
+                            return false;
+                        default:
+                            return false;
+                    }
+                    while (true)
+                    {
+                        if (!resuming)
+                        {
+                            if (!aycr.MoveNext())
+                            {
+                                break;
+                            }
+                            aycs = aycr.Current;
+                            cancelToken.ThrowIfCancellationRequested();
+                            ayct = DiagnosticLogHelper.ReadFrames(aycs.Item1, aycs.Item3, aych, aycs.Item2, null).GetEnumerator();
+                            ayca = -4;
+                        }
+                        while (resuming || ayct.MoveNext())
+                        {
+                            if (!resuming)
+                            {
+                                JObject frame = ayct.Current;
+                                // A frame holds many entries separated by newlines. Empty lines
+                                // are removed here so they never reach the JSON parser.
+                                aycu = frame[StringResolver.GetString(-280766072)].Value<string>().Split(new char[1]
+                                {
+                                    '\n'
+                                }, StringSplitOptions.RemoveEmptyEntries);
+                                idIndex = 0;
+                            }
+                            resuming = false;
+                            for (; idIndex < aycu.Length; idIndex++)
+                            {
+                                string text = aycu[idIndex];
+                                cancelToken.ThrowIfCancellationRequested();
+                                try
+                                {
+                                    entry = JObject.Parse(text);
+                                }
+                                catch (JsonException)
+                                {
+                                    // A line that is not valid JSON is not fatal. The file name is
+                                    // recorded in aych and reading continues with the next line.
+                                    aych.Add(Path.GetFileName(aycs.Item1) + StringResolver.GetString(-280757467));
+                                    continue;
+                                }
+                                if (SinceDate.HasValue)
+                                {
+                                    JToken timeToken = entry[StringResolver.GetString(-280758227)];
+                                    // Only entries whose time, in local time, falls on the same
+                                    // calendar day as SinceDate are kept. Entries with no time
+                                    // field are dropped while a day filter is set.
+                                    if (timeToken == null || timeToken.Value<DateTime>().ToLocalTime().Date != SinceDate.Value.Date)
+                                    {
+                                        continue;
+                                    }
+                                }
+                                string kind = entry[StringResolver.GetString(-280757445)]?.ToString();
+                                JObject details = entry[StringResolver.GetString(-280758217)] as JObject;
+                                if (kind == StringResolver.GetString(-280757489) || kind == StringResolver.GetString(-280757477) || (kind == StringResolver.GetString(-280757385) && details?[StringResolver.GetString(-280757437)] != null))
+                                {
+                                    // A repeat of this kind for the same string key and the same
+                                    // -280758174 value is skipped when it only points back at the
+                                    // entry already pending. This keeps a redundant companion
+                                    // event out of the result.
+                                    if (kind == StringResolver.GetString(-280757385) && aycl.Pending != null
+                                        && entry[StringResolver.GetString(-280757413)]?.Type == JTokenType.String
+                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280757413)], aycl.Pending[StringResolver.GetString(-280757413)])
+                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280758174)], aycl.Pending[StringResolver.GetString(-280758174)]))
+                                    {
+                                        // The target's id and value must both match the pending
+                                        // entry. When the -280908659 key is missing, the
+                                        // -280756735 key is compared instead.
+                                        if (details?[StringResolver.GetString(-280757869)] is JObject target
+                                            && target[StringResolver.GetString(-280756675)]?.ToString() == aycl.Pending[StringResolver.GetString(-280757589)]?.ToString()
+                                            && (target[StringResolver.GetString(-280908659)] ?? target[StringResolver.GetString(-280756735)])?.ToString() == aycl.Pending[StringResolver.GetString(-280758217)]?[StringResolver.GetString(-280967211)]?.ToString())
+                                        {
+                                            continue;
+                                        }
+                                    }
+                                    current = entry;
+                                    ayca = 1;
+                                    return true;
+                                }
+                                JObject values = details?[StringResolver.GetString(-280758267)] as JObject;
+                                if (kind == StringResolver.GetString(-280757573) && values != null)
+                                {
+                                    values.Remove(StringResolver.GetString(-280920001));
+                                    values.Remove(StringResolver.GetString(-280998100));
+                                    values.Remove(StringResolver.GetString(-280757624));
+                                    if (details != null)
+                                    {
+                                        bool? flag = details[StringResolver.GetString(-280757605)]?[StringResolver.GetString(-280922194)]?.Value<bool>();
+                                        // When the flag is set and the only change left is the
+                                        // -280922180 key, the entry carries nothing worth showing
+                                        // and is skipped.
+                                        if (flag.GetValueOrDefault() && values.Count == 1 && values[StringResolver.GetString(-280922180)] != null)
+                                        {
+                                            continue;
+                                        }
+                                    }
+                                    (entry[StringResolver.GetString(-280758217)]?[StringResolver.GetString(-280757605)] as JObject)?.Remove(StringResolver.GetString(-280920001));
+                                    if (!values.HasValues)
+                                    {
+                                        continue;
+                                    }
+                                }
+                                if (values != null)
+                                {
+                                    // ToList takes a snapshot, so properties can be removed from
+                                    // values while looping over it.
+                                    foreach (JProperty property in values.Properties().ToList())
+                                    {
+                                        string leaf = property.Name.Split('.').Last();
+                                        JToken previous = property.Value[StringResolver.GetString(-280758261)];
+                                        // Changes are dropped if their leaf name is on the ignore
+                                        // list, or if they sit under the -280892894 path and
+                                        // either have an ignored leaf or move from an empty-like
+                                        // previous value to null. Empty-like means null, an empty
+                                        // string, one of two fixed strings, or DateTime.MinValue.
+                                        if (new string[2]
+                                            {
+                                                StringResolver.GetString(-280920001),
+                                                StringResolver.GetString(-280998100)
+                                            }.Contains(leaf)
+                                            || (property.Name.Contains(StringResolver.GetString(-280892894))
+                                                && (leaf == StringResolver.GetString(-280908659)
+                                                    || (property.Value[StringResolver.GetString(-280758241)]?.Type == JTokenType.Null
+                                                        && previous != null
+                                                        && (previous.Type == JTokenType.Null
+                                                            || previous.ToString() == string.Empty
+                                                            || previous.ToString() == StringResolver.GetString(-280913978)
+                                                            || previous.ToString() == StringResolver.GetString(-280757522)
+                                                            || (previous.Type == JTokenType.Date && previous.Value<DateTime>() == DateTime.MinValue))))))
+                                        {
+                                            values.Remove(property.Name);
+                                        }
+                                    }
+                                }
+                                // A change entry with nothing left after cleanup is dropped
+                                // instead of being returned empty.
+                                if (kind == StringResolver.GetString(-280757573) && (values == null || !values.HasValues))
+                                {
+                                    continue;
+                                }
+                                // An entry becomes a merge candidate only if it is of the filtered
+                                // change kind, still has changed values after cleanup, and its
+                                // details carry one particular marker value. Only such entries are
+                                // held back in Pending instead of being returned at once.
+                                done = kind == StringResolver.GetString(-280757573) && values != null && values.HasValues
+                                    && entry[StringResolver.GetString(-280758217)]?[StringResolver.GetString(-280757792)]?.ToString() == StringResolver.GetString(-280757518);
+                                if (done && aycl.Pending != null
+                                    && entry[StringResolver.GetString(-280758227)]?.Type == JTokenType.Date
+                                    && aycl.Pending[StringResolver.GetString(-280758227)]?.Type == JTokenType.Date)
+                                {
+                                    DateTime entryTime = entry[StringResolver.GetString(-280758227)].Value<DateTime>();
+                                    DateTime pendingTime = aycl.Pending[StringResolver.GetString(-280758227)].Value<DateTime>();
+                                    // Merging needs the same local day, time that does not go
+                                    // backwards, a gap of at most WRITE_TO_FILE_DELAY_SECONDS, and
+                                    // equal identifying fields. Every property must also continue
+                                    // from the pending one's stored value. Example: with a 5
+                                    // second delay, edits at 10:00:01 and 10:00:04 merge, while
+                                    // one at 10:00:07 does not.
+                                    if (entryTime.ToLocalTime().Date == pendingTime.ToLocalTime().Date
+                                        && entryTime >= pendingTime
+                                        && (entryTime - pendingTime).TotalSeconds <= ProgramConstants.WRITE_TO_FILE_DELAY_SECONDS
+                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280758174)], aycl.Pending[StringResolver.GetString(-280758174)])
+                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280757413)], aycl.Pending[StringResolver.GetString(-280757413)])
+                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280757560)], aycl.Pending[StringResolver.GetString(-280757560)])
+                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280757589)], aycl.Pending[StringResolver.GetString(-280757589)])
+                                        && entry[StringResolver.GetString(-280758217)]?[StringResolver.GetString(-280967211)] != null
+                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280758217)][StringResolver.GetString(-280967211)], aycl.Pending[StringResolver.GetString(-280758217)]?[StringResolver.GetString(-280967211)])
+                                        && values.Properties().All(aycl.PropertyFilter ?? (aycl.PropertyFilter = aycl.MatchesPrevious)))
+                                    {
+                                        foreach (JProperty property in values.Properties())
+                                        {
+                                            // A property new to the pending entry is copied whole.
+                                            // For one already there, only the value at the
+                                            // -280758261 key is replaced, so the pending entry
+                                            // keeps its earliest prior value and takes the latest
+                                            // new one.
+                                            if (!(aycl.Pending[StringResolver.GetString(-280758217)][StringResolver.GetString(-280758267)][property.Name] is JObject existing))
+                                            {
+                                                aycl.Pending[StringResolver.GetString(-280758217)][StringResolver.GetString(-280758267)][property.Name] = property.Value.DeepClone();
+                                            }
+                                            else
+                                            {
+                                                existing[StringResolver.GetString(-280758261)] = property.Value[StringResolver.GetString(-280758261)].DeepClone();
+                                            }
+                                        }
+                                        // Moving the pending time forward lets a chain of edits
+                                        // keep merging, as long as each one falls within the delay
+                                        // of the one before it.
+                                        aycl.Pending[StringResolver.GetString(-280758227)] = entry[StringResolver.GetString(-280758227)].DeepClone();
+                                        continue;
+                                    }
+                                }
+                                // A held-back entry must be returned before anything that follows
+                                // it, so order stays the same. State 2 resumes here and then
+                                // decides whether the current entry is returned or held next.
+                                if (aycl.Pending != null)
+                                {
+                                    current = aycl.Pending;
+                                    ayca = 2;
+                                    return true;
+                                }
+                                if (done)
+                                {
+                                    aycl.Pending = entry;
+                                    entry = null;
+                                    continue;
+                                }
+                                current = entry;
+                                ayca = 3;
+                                return true;
+                            }
+                            aycu = null;
+                        }
+                        DisposeFrameEnumerator();
+                        ayct = null;
+                        processedBytes += aycs.Item3 - aycs.Item2;
+                        // Reading progress fills the upper half of the scale, 50 to 100, so an
+                        // earlier phase can report 0 to 50. Example: 300 of 1200 bytes processed
+                        // gives 50 + 300*50/1200 = 62. When ayco is zero, 100 is reported at once
+                        // so nothing divides by zero.
+                        int percent = ((ayco == 0L) ? 100 : (50 + (int)(processedBytes * 50L / ayco)));
+                        if (percent != lastPercent)
+                        {
+                            progress?.Report(percent);
+                            lastPercent = percent;
+                        }
+                        aycs = default(ValueTuple<string, long, long, HashSet<DateTime>>);
+                    }
+                    DisposeFileEnumerator();
+                    aycr = default(List<(string, long, long, HashSet<DateTime>)>.Enumerator);
+                    // The last held-back entry must still be returned once every file is done.
+                    // State 4 then reports completion.
+                    if (aycl.Pending != null)
+                    {
+                        current = aycl.Pending;
+                        ayca = 4;
+                        return true;
+                    }
+                    progress?.Report(100);
+                    return false;
+                }
+                catch
+                {
+                    ((IDisposable)this).Dispose();
+                    throw;
+                }
+            }
+
+            private void DisposeFileEnumerator()
+            {
+                ayca = -1;
+                aycr.Dispose();
+            }
+
+            private void DisposeFrameEnumerator()
+            {
+                ayca = -3;
+                ayct?.Dispose();
+            }
+
+            JObject IEnumerator<JObject>.Current
+            {
+                [DebuggerHidden]
+                get
+                {
+                    return current;
+                }
+            }
+
+            [DebuggerHidden]
+            void IEnumerator.Reset()
+            {
+                throw new NotSupportedException();
+            }
+
+            object IEnumerator.Current
+            {
+                [DebuggerHidden]
+                get
+                {
+                    return current;
+                }
+            }
+
+            [DebuggerHidden]
+            IEnumerator<JObject> IEnumerable<JObject>.GetEnumerator()
+            {
+                DateRangeIterator iterator;
+                // The same object is reused only by its creating thread and only before it has
+                // started. Any other caller gets a new instance, so enumerations never share
+                // state.
+                if (ayca == -2 && aycc == Environment.CurrentManagedThreadId)
+                {
+                    ayca = 0;
+                    iterator = this;
+                }
+                else
+                {
+                    iterator = new DateRangeIterator(0);
+                }
+                iterator.aych = ayci;
+                iterator.aycd = ayce;
+                iterator.SinceDate = ayck;
+                iterator.progress = Progress;
+                iterator.cancelToken = CancelToken;
+                return iterator;
+            }
+
+            [DebuggerHidden]
+            IEnumerator IEnumerable.GetEnumerator()
+            {
+                return ((IEnumerable<JObject>)this).GetEnumerator();
+            }
+        }
+
+        private sealed class DiagnosticLogSource
+        {
+            public JObject Pending;
+
+            public Func<JProperty, bool> PropertyFilter;
+
+            /// <summary>
+            /// This returns true when the pending entry has no such property, so unrelated new
+            /// fields never block a merge. It expects Pending to be non-null.
+            /// </summary>
+            internal bool MatchesPrevious(JProperty property)
+            {
+                if (Pending[StringResolver.GetString(-280758217)]?[StringResolver.GetString(-280758267)]?[property.Name] != null)
+                {
+                    return JToken.DeepEquals(Pending[StringResolver.GetString(-280758217)][StringResolver.GetString(-280758267)][property.Name][StringResolver.GetString(-280758261)], property.Value[StringResolver.GetString(-280758241)]);
+                }
+                return true;
+            }
+        }
+
+        private sealed class FieldNameFilter
+        {
+            public string PropertyName;
+
+            internal bool MatchesPropertyName(JsonProperty property)
+            {
+                return property.PropertyName == PropertyName;
+            }
+        }
+        private sealed class ItemFilter
+        {
+            public string Prefix;
+
+            internal bool MatchesPrefixFirst(string value)
+            {
+                return value.StartsWith(Prefix, StringComparison.Ordinal);
+            }
+
+            internal bool MatchesPrefixSecond(string value)
+            {
+                return value.StartsWith(Prefix, StringComparison.Ordinal);
+            }
+
+            internal bool MatchesPrefixThird(string value)
+            {
+                return value.StartsWith(Prefix, StringComparison.Ordinal);
+            }
+            internal bool MatchesPrefixFourth(string value)
+            {
+                return value.StartsWith(Prefix, StringComparison.Ordinal);
+            }
+        }
+
+        private sealed partial class OperationContext : IDisposable
+        {
+            internal readonly HashSet<string> AddedKeys = new HashSet<string>();
+
+            internal readonly HashSet<string> ExcludedKeys = new HashSet<string>();
+
+            internal readonly HashSet<string> RemovedKeys = new HashSet<string>();
+
+            internal readonly HashSet<string> RedactedKeys = new HashSet<string>();
+
+            internal readonly Dictionary<string, long?> KeyCounts = new Dictionary<string, long?>();
+
+            internal readonly Dictionary<Type, List<(object, DateTime?, bool)>> CapturedValues = new Dictionary<Type, List<(object, DateTime?, bool)>>();
+
+            internal readonly string BatchName;
+
+            internal readonly JToken Details;
+
+            private readonly List<long> eventIds;
+
+            private bool isWritten;
+
+            internal bool Disposed;
+
+            internal bool IsFailed;
+
+            internal readonly bool IsDetailed;
+
+            internal readonly bool IsSuppressed;
+
+            internal readonly int Depth;
+
+            internal readonly OperationContext Parent = Operation.Value;
+
+            internal readonly string Id = Guid.NewGuid().ToString(StringResolver.GetString(-280923920));
+
+            internal Dictionary<string, object> Extras;
+
+            public OperationContext(string batchName, object details, LogEventKind? eventKind, bool detailed, bool suppressed)
+            {
+                // Depth and the suppressed and detailed flags are inherited from the enclosing
+                // operation, so a suppressed parent suppresses every nested one.
+                Depth = (Parent?.Depth ?? 0) + 1;
+                BatchName = batchName;
+                IsSuppressed = suppressed || (Parent != null && Parent.IsSuppressed);
+                IsDetailed = detailed || (Parent != null && Parent.IsDetailed);
+                try
+                {
+                    // Details are not serialized for suppressed operations. A failure while
+                    // building them is reported instead of thrown, which leaves Details null.
+                    JToken jToken = ((!IsSuppressed && details != null) ? JToken.FromObject(details) : null);
+                    if (jToken?[StringResolver.GetString(-280762915)] is JArray jArray)
+                    {
+                        for (int j = 0; j < jArray.Count; j++)
+                        {
+                            // Defined numeric values in this array are replaced by their DataTypes
+                            // names so the log can be read. Undefined numbers are left as they
+                            // are.
+                            if (jArray[j].Type == JTokenType.Integer && Enum.IsDefined(typeof(DataTypes), (int)jArray[j]))
+                            {
+                                jArray[j] = Enum.GetName(typeof(DataTypes), (int)jArray[j]);
+                            }
+                        }
+                    }
+                    Details = ((jToken == null) ? null : DiagnosticLogHelper.SanitizeDetails(jToken, string.Empty, batchName, false, false));
+                }
+                catch (Exception ex)
+                {
+                    DiagnosticLogHelper.ReportFailure(ex);
+                }
+                // TryEnter does not block: if the queue lock is busy, the scheduled event ids are
+                // simply not attached to this operation.
+                if (eventKind.HasValue && Monitor.TryEnter(DiagnosticLogHelper.QueueLock))
+                {
+                    try
+                    {
+                        if (DiagnosticLogHelper.ScheduledEvents.TryGetValue(eventKind.Value, out List<long> value))
+                        {
+                            eventIds = value;
+                            // Removing the ids hands them to this operation only, so no other
+                            // operation can claim them as well.
+                            DiagnosticLogHelper.ScheduledEvents.Remove(eventKind.Value);
+                        }
+                    }
+                    finally
+                    {
+                        Monitor.Exit(DiagnosticLogHelper.QueueLock);
+                    }
+                }
+                // The new context becomes current for the flow. Parent was captured from the
+                // earlier value when the object was created.
+                Operation.Value = this;
+            }
+
+            internal void CompleteOperation()
+            {
+                // isWritten makes this run at most once, even when many child operations call it.
+                if (isWritten)
+                {
+                    return;
+                }
+                isWritten = true;
+                if (BatchName == null || IsSuppressed)
+                {
+                    return;
+                }
+                OperationContext previous = Operation.Value;
+                try
+                {
+                    // Parents are written first, so a child entry can refer to its parent's Id.
+                    // The current operation is switched for each write so it is attributed
+                    // correctly, then restored in finally.
+                    Operation.Value = Parent;
+                    Parent?.CompleteOperation();
+                    Operation.Value = this;
+                    DiagnosticLogHelper.Write(LogEventKind.OperationContext, this.BatchName, new ScheduleInput<string, JToken, List<long>, bool>(Parent?.Id, this.Details, eventIds, this.IsDetailed), false);
+                }
+                finally
+                {
+                    Operation.Value = previous;
+                }
+            }
+
+            public void Dispose()
+            {
+                try
+                {
+                    FlushBatch();
+                }
+                catch (Exception ex)
+                {
+                    DiagnosticLogHelper.ReportFailure(ex);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,293 @@
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading;
+
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace LanbeRex.Helpers
+{
+    internal static partial class DiagnosticLogHelper
+    {
+        private sealed partial class FrameReader : IEnumerable<JObject>, IEnumerator<JObject>
+        {
+            /// <summary>
+            /// Parameters copied into each enumerator. ByteCount is compared with the absolute
+            /// stream position, so it marks where reading stops rather than a length counted from
+            /// Offset.
+            /// </summary>
+            public string LogPath;
+            public long Offset;
+            public long ByteCount;
+            public List<string> Names;
+            public Action<long, long, JObject> RecordCallback;
+
+            /// <summary>
+            /// State -4 or 1 means both reader and stream are open, and -3 means only the stream
+            /// is. Resetting to -2 makes any later MoveNext return false.
+            /// </summary>
+            void IDisposable.Dispose()
+            {
+                int state = aykj;
+                if (state == -4 || state == -3 || state == 1)
+                {
+                    try
+                    {
+                        if (state == -4 || state == 1)
+                            CloseReader();
+                    }
+                    finally
+                    {
+                        CloseStream();
+                    }
+                }
+
+                aykw = null;
+                aykx = null;
+                aykj = -2;
+            }
+
+            bool IEnumerator.MoveNext()
+            {
+                try
+                {
+                    switch (aykj)
+                    {
+                        case 0:
+                            aykj = -1;
+                            // Sharing write and delete lets the log be read while another handle
+                            // still appends to it or removes it.
+                            aykw = new FileStream(aykm, FileMode.Open, FileAccess.Read, FileShare.Read | FileShare.Write | FileShare.Delete);
+                            // State is raised after each open so Dispose closes exactly what
+                            // exists if the next step throws.
+                            aykj = -3;
+                            aykx = new BinaryReader(aykw, Encoding.UTF8);
+                            aykj = -4;
+                            aykw.Position = ayko;
+                            break;
+                        case 1:
+                            aykj = -4;
+                            break;
+                        default:
+                            return false;
+                    }
+
+                    if (aykw.Position < aykq)
+                    {
+                        long start = aykw.Position;
+                        JObject record;
+                        try
+                        {
+                            // A frame is an 8-byte header (an Int32 version that must be 1 and an
+                            // Int32 payload length) followed by that many bytes of protected text.
+                            if (aykq - aykw.Position < 8L)
+                                throw new InvalidDataException(StringResolver.GetString(-280757538));
+
+                            int version = aykx.ReadInt32();
+                            int length = aykx.ReadInt32();
+                            // The payload must end by the bound. For a frame at 92 with the end at
+                            // 200, the header leaves position at 100, so lengths 1 to 100 pass.
+                            if (version != 1 || length <= 0 || length > MaximumFrameBytes || length > aykq - aykw.Position)
+                                throw new InvalidDataException(StringResolver.GetString(-280757700));
+
+                            string payload = EncryptionHelper.UnprotectForCurrentUser(
+                                Encoding.UTF8.GetString(aykx.ReadBytes(length)),
+                                StringResolver.GetString(-280757734));
+                            // A payload equal to this resolved value is rejected as damaged.
+                            if (payload == StringResolver.GetString(-280993009))
+                                throw new InvalidDataException(StringResolver.GetString(-280757695));
+
+                            record = JObject.Parse(GzipStringCodec.Decompress(payload));
+                            // A record with no string value under this key counts as damaged, even
+                            // if it parsed.
+                            JToken token = record[StringResolver.GetString(-280766072)];
+                            if (token == null || token.Type != JTokenType.String)
+                                throw new InvalidDataException(StringResolver.GetString(-280762969));
+                        }
+                        catch (Exception ex)
+                        {
+                            record = null;
+                            ayks.Add(string.Concat(Path.GetFileName(aykm), StringResolver.GetString(-280916254), ex.Message));
+                        }
+
+                        if (record == null)
+                        {
+                            CloseReader();
+                            CloseStream();
+                            return false;
+                        }
+
+                        // The callback receives the frame's start and end positions, so each good
+                        // record's byte span is known.
+                        ayku?.Invoke(start, aykw.Position, record);
+                        aykk = record;
+                        aykj = 1;
+                        return true;
+                    }
+
+                    CloseReader();
+                    aykx = null;
+                    CloseStream();
+                    aykw = null;
+                    return false;
+                }
+                catch
+                {
+                    ((IDisposable)this).Dispose();
+                    throw;
+                }
+            }
+
+            private void CloseStream()
+            {
+                aykj = -1;
+                if (aykw != null)
+                    ((IDisposable)aykw).Dispose();
+            }
+
+            private void CloseReader()
+            {
+                aykj = -3;
+                if (aykx != null)
+                    ((IDisposable)aykx).Dispose();
+            }
+
+            JObject IEnumerator<JObject>.Current
+            {
+                get { return aykk; }
+            }
+
+            /// <summary>
+            /// Frames cannot be rewound. Call GetEnumerator again for a fresh pass.
+            /// </summary>
+            void IEnumerator.Reset()
+            {
+                throw new NotSupportedException();
+            }
+
+            object IEnumerator.Current
+            {
+                get { return aykk; }
+            }
+
+            IEnumerator<JObject> IEnumerable<JObject>.GetEnumerator()
+            {
+                FrameReader reader;
+                // Only the first enumeration on the creating thread reuses this instance. Other
+                // calls get their own copy, so enumerations never share a stream.
+                if (aykj == -2 && aykl == Environment.CurrentManagedThreadId)
+                {
+                    aykj = 0;
+                    reader = this;
+                }
+                else
+                {
+                    reader = new FrameReader(0);
+                }
+
+                // Parameters are captured here, so later changes to the public fields do not
+                // affect this enumeration.
+                reader.aykm = LogPath;
+                reader.aykq = ByteCount;
+                reader.ayks = Names;
+                reader.ayko = Offset;
+                reader.ayku = RecordCallback;
+                return reader;
+            }
+
+            IEnumerator IEnumerable.GetEnumerator()
+            {
+                return ((IEnumerable<JObject>)this).GetEnumerator();
+            }
+        }
+
+        private sealed class FileScanContext
+        {
+            public CancellationToken Cancellation;
+            public long TotalBytes;
+            public int ReportedPercent;
+            public long ProcessedBytes;
+            public int ProcessedFiles;
+            public IProgress<int> Progress;
+        }
+
+        private sealed class SanitizeContext
+        {
+            public string MaskPattern;
+            public string MaskValue;
+            public bool RedactKeys;
+            public bool RedactValues;
+
+            internal JToken Sanitize(JToken token)
+            {
+                return SanitizeDetails(token, MaskPattern, MaskValue, RedactKeys, RedactValues);
+            }
+        }
+
+        private sealed class LogLine
+        {
+            public string Prefix;
+
+            internal bool HasPrefix(string value)
+            {
+                // The comparison is ordinal, so culture never changes the result. A null Prefix
+                // throws.
+                return Prefix.StartsWith(value, StringComparison.Ordinal);
+            }
+        }
+
+        /// <summary>
+        /// Values follow declaration order from zero. Inserting or reordering members renumbers
+        /// every member after that point.
+        /// </summary>
+        internal enum LogEventKind
+        {
+            SessionStarted,
+            SessionEnded,
+            OperationStarted,
+            OperationEnded,
+            OperationContext,
+            OperationCompleted,
+            LegacyMessage,
+            Error,
+            Mutation,
+            ReplacementAttempt,
+            ReplacementResult,
+            RecordVersionAssigned,
+            CollectionChanged,
+            Baseline,
+            SaveScheduled,
+            SyncScheduled,
+            Skipped,
+            ReadStarted,
+            ReadCompleted,
+            WriteStarted,
+            WriteCompleted,
+            Failed,
+            Comparison,
+            PublicationPrepared,
+            PublicationCommitted,
+            IncomingApplied,
+            DuplicateFiltered,
+            Expired,
+            Email,
+            RetentionDeleted,
+            EventsDropped,
+            StateSummary,
+            MaintenanceDecision,
+            DataInventory,
+            BatchSummary,
+            RemoteSharingHistory,
+            RemoteSharingHistoryUnavailable,
+            AppSendPrepared,
+            AppSendAcknowledged,
+            AppReceived,
+            AppImported,
+            AppTransferHistory
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows.Media;
+
+namespace LanbeRex.ViewModels.CongregationViewModels;
+
+/// <summary>
+/// Holds one chart slice: a label, a whole-number value and its drawing brush.
+/// </summary>
+public class ChartModel
+{
+    public string Name { get; set; }
+    public int Value { get; set; }
+    public Brush Color { get; set; }
+}

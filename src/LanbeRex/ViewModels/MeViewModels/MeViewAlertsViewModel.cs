@@ -1,0 +1,7 @@
+namespace LanbeRex.ViewModels.MeViewModels
+{
+    public class MeViewAlertsViewModel
+    {
+    }
+
+}

@@ -1,0 +1,307 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+using Firebase.Auth;
+
+using Flurl.Http;
+
+using Google.Cloud.Firestore;
+
+using MicroMvvm;
+
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
+
+namespace NWS_Desktop.DataConnection
+{
+	#region AppConnector Class
+	public partial class AppConnector : ObservableObject
+	{
+		#region Initialize
+		public async Task InitializeAsync(string enteredAccessCode)
+		{
+			try
+			{
+				// The message is cleared once at the start, and each failure branch appends to it
+				// with +=. A new attempt therefore never shows text from an earlier one.
+				ErrorMessage = string.Empty;
+				AppStatus = AppStatus.Connecting;
+				AppStatusTextMain = ProgramData.ProgramUI.AppConnecting;
+				var connectionStatus = AppStatus.Error;
+
+				// Resolve an app server for authentication.
+				var selectedServer = ProgramData.AppServers.FirstOrDefault(Server => Server.ID == ProgramData.Settings.AppServerID);
+
+				if (selectedServer != null)
+				{
+					// Check if the congregation is connected to Firebase with our parameters.
+					var (functionResponse, responseDiagnostic) = await GetAuthenticationToken(selectedServer, enteredAccessCode);
+
+					if (functionResponse.result == "success" || functionResponse.result == "new" || functionResponse.result == "inprogress")
+					{
+						// "new" and "inprogress" still count as a successful handshake but map to
+						// NoData, so the caller can tell a congregation with no data yet from a
+						// connected one. Either can still fall to Error below if no token or
+						// database comes back.
+						connectionStatus = functionResponse.result == "success" ? AppStatus.Connected : AppStatus.NoData;
+
+						if (!string.IsNullOrEmpty(functionResponse.token))
+						{
+							string error_message = string.Empty;
+							var databaseConnection = CreateFirestoreDbFromToken(functionResponse.token, selectedServer.API, selectedServer.ServerName);
+							db = databaseConnection.Item1;
+							error_message = databaseConnection.Item2;
+
+							// A token was returned but the Firestore client could not be built
+							// from it. The status drops to Error even though the server accepted
+							// the code.
+							if (db == null)
+							{
+								// Something wrong with import of Firebase Key.
+								connectionStatus = AppStatus.Error;
+								ErrorMessage += ProgramData.ProgramUI.FirestoreConnectionFailed + Environment.NewLine + error_message;
+							}
+						}
+						else
+						{
+							connectionStatus = AppStatus.Error;
+							ErrorMessage += ProgramData.ProgramUI.ServerConnectionFailed + Environment.NewLine +
+								ProgramData.ProgramUI.ResultColon + functionResponse.result + Environment.NewLine +
+								ProgramData.ProgramUI.ResponseMessageColon + responseDiagnostic + Environment.NewLine +
+								ProgramData.ProgramUI.ErrorMessageColon + functionResponse.errorMessage;
+						}
+					}
+					else if (functionResponse.result == "failed-precondition")
+					{
+						// A wrong access code is reported through the status alone, with no
+						// ErrorMessage text.
+						connectionStatus = AppStatus.CodeIncorrect;
+					}
+					else if (functionResponse.result == "resource-exhausted")
+					{
+						// Too many failed attempts.
+						connectionStatus = AppStatus.Error;
+						ErrorMessage += ProgramData.ProgramUI.TooManyFailedAttempts;
+					}
+					else if (!string.IsNullOrWhiteSpace(responseDiagnostic))
+					{
+						connectionStatus = AppStatus.Error;
+						ErrorMessage += ProgramData.ProgramUI.ServerResponseFailed + Environment.NewLine + responseDiagnostic;
+					}
+					else if (string.IsNullOrWhiteSpace(functionResponse.result) || functionResponse.result == "unavailable")
+					{
+						connectionStatus = AppStatus.Error;
+						ErrorMessage += ProgramData.ProgramUI.ServerConnectionFailed + Environment.NewLine + ProgramData.ProgramUI.ResultColon +
+							(!string.IsNullOrWhiteSpace(functionResponse.result) ? functionResponse.result : ProgramData.ProgramUI.NoResultReturned) + Environment.NewLine +
+							(!string.IsNullOrWhiteSpace(functionResponse.errorMessage) ? functionResponse.errorMessage : ProgramData.ProgramUI.NoErrorMessage);
+					}
+					else
+					{
+						// Some unhandled response.
+						connectionStatus = AppStatus.Error;
+						ErrorMessage += ProgramData.ProgramUI.ServerResponseFailed
+							+ Environment.NewLine + ProgramData.ProgramUI.ResultColon + functionResponse.result
+							+ Environment.NewLine + ProgramData.ProgramUI.ErrorMessageColon + functionResponse.errorMessage;
+					}
+				}
+				else
+				{
+					connectionStatus = AppStatus.AppServerNull;
+					ErrorMessage += ProgramData.ProgramUI.NoSelectedServerAvailable + ProgramData.Settings.AppServerID.ToString();
+				}
+
+				// The status is published only after all branches have run. While they run,
+				// watchers see only Connecting.
+				AppStatus = connectionStatus;
+
+				// Only failures are logged. Connected and NoData both count as a good outcome.
+				if (connectionStatus != AppStatus.Connected && connectionStatus != AppStatus.NoData)
+				{
+					DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, ProgramConstants.LogEvent.APP_CONNECTION, () => new
+					{
+						LifecycleState = connectionStatus.ToString()
+					});
+				}
+
+				// Send back to structure.
+				AppStatusTextSecondary = AppStatusTextMain = string.Empty;
+			}
+			catch (Exception ex)
+			{
+				DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, ProgramConstants.LogEvent.APP_CONNECTION, () => new { Failure = DiagnosticLogHelper.CaptureFailure(ex) });
+
+				AppStatus = AppStatus.Error;
+				// An unexpected exception adds to any message already built, but the status texts
+				// are left as they were.
+				ErrorMessage += ProgramData.ProgramUI.AppConnectionFailed + Environment.NewLine + ex.ToString();
+			}
+		}
+		#endregion
+		#region Restore Territories
+        /// <summary>
+        /// Clears the congregation's territory documents on the server and resets their sync timestamps.
+        /// </summary>
+        /// <returns>True when the territories were cleared; otherwise false.</returns>
+        private async Task<bool> ProcessRestoreTerritories()
+        {
+            using var diagnosticOperation = DiagnosticLogHelper.BeginOperation(ProgramConstants.MissingExpectedDataIssue.TERRITORIES_DATA_FAILED);
+
+            try
+            {
+                // Restoring is refused when territories are shown in the app, or when the user is
+                // neither a congregation administrator nor allowed to edit territory data. The
+                // throw sends control to the catch, so the method returns false.
+                if (ProgramData.CongregationApp.AppShowTerritories || (!ProgramData.UserAccess.IsCongregationAdministrator && !AccessRules.CanEditDataType(ProgramData, DataTypes.Territory)))
+                {
+                    throw new InvalidOperationException(ProgramConstants.MissingExpectedDataIssue.TERRITORIES_DATA_FAILED);
+                }
+
+                AppStatus = AppStatus.Connecting;
+                string id = HelperMethods.FormatEncryptedCode(ProgramData.Congregation.ID);
+                var congregationDocumentReference = db.Collection(ProgramConstants.FirestoreCollection.CONGREGATIONS).Document(id);
+                var territoryCollectionReference = congregationDocumentReference.Collection(ProgramConstants.FirestoreCollection.TERRITORIES);
+                var dateSetsDocumentReference = congregationDocumentReference.Collection(ProgramConstants.FirestoreCollection.DATE_SETS).Document(DataTypes.Territory.GetNameString());
+                var serverRestoreDocumentReference = congregationDocumentReference.Collection(ProgramConstants.FirestoreCollection.SERVER_RESTORE).Document(ProgramConstants.FirestoreCollection.SERVER_RESTORE_PENDING);
+                // One timestamp is taken before any deletes, so every sync timestamp written in
+                // this run carries the same value.
+                long timestampNow = HelperMethods.GetTimestampUtcNow;
+
+                #region Get Documents
+                var territorySnapshot = await territoryCollectionReference.GetSnapshotAsync().ConfigureAwait(false);
+                #endregion
+
+                #region Clear Server Documents
+                WriteBatch batch;
+
+                // ########## CLEAR EXISTING DATA ##########
+                for (int i = 0; i < territorySnapshot.Documents.Count; i += 450)
+                {
+                    batch = db.StartBatch();
+
+                    DiagnosticLogHelper.RecordAppPayload(DiagnosticLogHelper.LogEventKind.AppSendPrepared, DataTypes.Territory, territorySnapshot.Documents.Skip(i).Take(450).Select(documentSnapshot => documentSnapshot.Id), ProgramConstants.FirestoreCollection.TERRITORIES);
+
+                    foreach (var documentSnapshot in territorySnapshot.Documents.Skip(i).Take(450))
+                        batch.Delete(documentSnapshot.Reference);
+
+                    var sentData = await batch.CommitAsync().ConfigureAwait(false);
+
+                    DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Acknowledged, ProgramConstants.LogEvent.FIRESTORE_CLEAR, () => new { i, TotalTerritoryDocumentCount = territorySnapshot.Documents.Count });
+                }
+
+                // ########## SET SYNC TIMESTAMPS ##########
+                var serverLogs = new List<ServerLog>();
+
+                // Variable to store the key changes and batch the changes at once
+                batch = db.StartBatch();
+                var personsDateSetTimestamps = new Dictionary<string, long>() { { AccessRules.GetDataTypeKey(DataTypes.Territory), timestampNow } };
+
+                // MergeAll updates only the territory key in the date-sets document and keeps the
+                // timestamps of other data types.
+                batch.Set(dateSetsDocumentReference, personsDateSetTimestamps, SetOptions.MergeAll);
+                i_QueueSystemFlagValue(batch, dateSetsDocumentReference);
+
+                // :::congregations/<congregation>:::
+                batch.Set(congregationDocumentReference, new Dictionary<string, object>() { { ProgramConstants.FirestoreKey.EXPIRE, DateTime.Now.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_SHARED_CONGREGATION).ToUniversalTime() } }, SetOptions.MergeAll);
+
+                // :::congregations/<congregation>/server_restore/pending:::
+                batch.Delete(serverRestoreDocumentReference);
+
+                DiagnosticLogHelper.RecordAppPayload(DiagnosticLogHelper.LogEventKind.AppSendPrepared, DataTypes.TerritoryAssignment, users: FieldValue.Delete.ToString());
+
+                var sentSuccess = await batch.CommitAsync().ConfigureAwait(false);
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.AppSendAcknowledged, ProgramConstants.LogEvent.FIRESTORE_CLEAR, () => new { DataType = DataTypes.TerritoryAssignment.ToString() });
+                #endregion
+
+                await ServerLogSync.SaveAppLogs(ProgramData, db, serverLogs);
+
+                // The local last-updated markers for all three territory record types are
+                // refreshed, but only after both server commits have succeeded.
+                ProgramData.UpdateRecordsLastUpdated(DataTypes.Territory, false, true);
+                ProgramData.UpdateRecordsLastUpdated(DataTypes.TerritoryAddress, false, true);
+                ProgramData.UpdateRecordsLastUpdated(DataTypes.TerritoryAddressApartment, false, true);
+
+                AppStatus = AppStatus.Connected;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, ProgramConstants.LogEvent.TERRITORY_RECEIVED_MAIN_APP, () => new { Failure = DiagnosticLogHelper.CaptureFailure(ex) });
+
+                AppStatus = AppStatus.Error;
+                AppStatusTextSecondary = AppStatusTextMain = string.Empty;
+                ErrorMessage = ErrorMessage + ProgramData.ProgramUI.RestoreTerritoryFailed + Environment.NewLine + ex;
+            }
+
+            return false;
+        }
+		#endregion
+        #region Update Users' Registration Details
+        /// <summary>
+        /// Sends user ids to the delete-users cloud function in groups of 100. The first group that
+        /// does not report success stops the loop, and any groups already sent stay applied.
+        /// </summary>
+        private async Task<bool> ProcessUpdateUsersRegistrationDetails(int serverId, List<string> personsToUpdate)
+        {
+            try
+            {
+                AppStatus = AppStatus.Connecting;
+
+                var choosenServer = ProgramData.AppServers.FirstOrDefault(Server => Server.ID == serverId);
+
+                // A missing auth session or an unknown server id is treated as a failure before
+                // any request is made.
+                if (AuthLink == null || choosenServer == null) throw new InvalidOperationException(ProgramConstants.MissingExpectedDataIssue.USER_REMOVE_NOT_AUTHENTICATED_FIREBASE + ProgramConstants.MissingExpectedDataIssue.PERSON_SYNC_FAILED);
+
+                // The token is refreshed once, before the loop. Every group then reuses that one
+                // token.
+                if (((FirebaseAuth)AuthLink).IsExpired())
+                {
+                    AuthLink = await AuthLink.GetFreshAuthAsync();
+                }
+                
+                // Duplicates are removed so that no id is sent twice across groups. The caller's
+                // list is not changed, because the parameter is reassigned.
+                personsToUpdate = personsToUpdate.Distinct().ToList();
+
+                // An empty list sends nothing and still reports success.
+                for (int step = 0; step < personsToUpdate.Count; step += 100)
+                {
+                    // get result from cloud function
+                    AuthResponse functionResponse = null;
+
+                    // Calls the Cloud Function
+                    functionResponse = await (choosenServer.CloudFunctions + ProgramConstants.NW_PUBLISHER_CLOUD_FUNCTION_DELETE_USERS)
+                        .WithOAuthBearerToken(((FirebaseAuth)AuthLink).FirebaseToken)
+                        .PostJsonAsync(new
+                        {
+                            congregationId = ProgramData.Congregation.ID,
+                            uids = personsToUpdate.Skip(step).Take(100).ToList()
+                        }).ReceiveJson<AuthResponse>();
+
+                    // A null response counts as failure, just like a non-success result. The
+                    // null-conditional access keeps the message from throwing when the response is
+                    // null.
+                    if (functionResponse == null || functionResponse.result != ProgramConstants.FIREBASE_CLOUD_FUNCTION_RESULT_SUCCESS) throw new InvalidOperationException(ProgramConstants.MissingExpectedDataIssue.SERVER_UPDATE + functionResponse?.result + ProgramData.ProgramUI.MessageColon + functionResponse?.errorMessage);
+                }
+
+                AppStatus = AppStatus.Connected;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, ProgramConstants.LogEvent.APP_UPDATE_USERS_REGISTRATION, () => new { Failure = DiagnosticLogHelper.CaptureFailure(ex) });
+
+                AppStatus = AppStatus.Error;
+                AppStatusTextSecondary = AppStatusTextMain = string.Empty;
+                ErrorMessage = ErrorMessage + ProgramData.ProgramUI.UpdateUsersRegistrationFailed + Environment.NewLine + ex;
+                return false;
+            }
+        }
+        #endregion
+    }
+	#endregion
+}

@@ -1,0 +1,884 @@
+using Google.Cloud.Firestore;
+using MicroMvvm;
+using MimeKit;
+using NWS_Desktop.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using PublicSpeakerSharing;
+using Syncfusion.Windows.Controls;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Net.Http;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading.Tasks;
+using System.Windows;
+
+
+namespace NWS_Desktop.DataConnection
+{
+    public partial class SharingConnector1 : ObservableObject
+    {
+        /// <summary>
+        /// Marks data kinds for a full re-download by setting their local timestamp to -1. With
+        /// pullAllData every kind below is reset and sharedDataType is ignored; otherwise only the
+        /// matching kind is reset. Nothing is fetched here; this only changes timestamps. Kinds
+        /// that are not listed, such as Setting and RemoteSetting, are never reset.
+        /// </summary>
+        public void ProcessPullData(DataTypes sharedDataType, bool pullAllData = false)
+        {
+            if (sharedDataType == DataTypes.Congregation
+                || pullAllData)
+            {
+                // The four congregation-level timestamps are set directly on DataTimestamps; the
+                // other kinds go through AccessRules.SetDataTimestamp.
+                appContext.DataTimestamps.CongregationTimestamp = -1;
+            }
+            if (sharedDataType == DataTypes.CongregationApp
+                || pullAllData)
+            {
+                appContext.DataTimestamps.CongregationAppTimestamp = -1;
+            }
+            if (sharedDataType == DataTypes.CongregationSchedule
+                || pullAllData)
+            {
+                appContext.DataTimestamps.CongregationScheduleTimestamp = -1;
+            }
+            if (sharedDataType == DataTypes.CongregationTerritory
+                || pullAllData)
+            {
+                appContext.DataTimestamps.CongregationTerritoryTimestamp = -1;
+            }
+            if (sharedDataType == DataTypes.CongregationEvent
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.CongregationEvent, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.CongregationAnnouncement
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.CongregationAnnouncement, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.CongregationDocument
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.CongregationDocument, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.CongregationFieldServiceReport
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.CongregationFieldServiceReport, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.FieldServiceGroup
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.FieldServiceGroup, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.OtherGroup
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.OtherGroup, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.Family
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.Family, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.Circuit
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.Circuit, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.PublicSpeakerCongregation
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.PublicSpeakerCongregation, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.PublicSpeaker
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.PublicSpeaker, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.PublicSpeakerRequest
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.PublicSpeakerRequest, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.LiteratureRequest
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.LiteratureRequest, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.LiteratureItem
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.LiteratureItem, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.MeetingAttendanceRecord
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.MeetingAttendanceRecord, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.Person
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.Person, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.AwayPeriod
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.AwayPeriod, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.EmergencyContact
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.EmergencyContact, appContext, -1);
+            }
+            // Publisher reports are never reset while their sharing is disabled for the
+            // congregation, even when pullAllData is true.
+            if ((sharedDataType == DataTypes.PublisherReport
+                || pullAllData) && !this.appContext.Congregation.DisablePublisherReportsSharing)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.PublisherReport, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.CLMSchedule
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.CLMSchedule, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.CLMAssignment
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.CLMAssignment, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.LocalNeed
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.LocalNeed, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.WeekendMeetingSchedule
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.WeekendMeetingSchedule, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.AssignmentPublicTalk
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.AssignmentPublicTalk, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.AssignmentWeekend
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.AssignmentWeekend, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.AssignmentFieldService
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.AssignmentFieldService, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.Duty
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.Duty, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.FieldServiceLocation
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.FieldServiceLocation, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.FieldServiceMeeting
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.FieldServiceMeeting, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.FieldServiceTemplate
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.FieldServiceTemplate, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.PublicWitnessingLocation
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.PublicWitnessingLocation, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.PublicWitnessingTemplate
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.PublicWitnessingTemplate, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.PublicWitnessingReservation
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.PublicWitnessingReservation, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.MaintenanceTask
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.MaintenanceTask, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.MaintenanceTaskCategory
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.MaintenanceTaskCategory, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.COVisitActivity
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.COVisitActivity, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.Schedule
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.Schedule, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.Role
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.Role, appContext, -1);
+            }
+            // All four territory variants are reset together, so asking for any one of them forces
+            // a re-download of the whole set.
+            if (sharedDataType == DataTypes.Territory
+                || sharedDataType == DataTypes.Territory1
+                || sharedDataType == DataTypes.Territory2
+                || sharedDataType == DataTypes.Territory3
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.Territory, appContext, -1);
+                AccessRules.SetDataTimestamp(DataTypes.Territory1, appContext, -1);
+                AccessRules.SetDataTimestamp(DataTypes.Territory2, appContext, -1);
+                AccessRules.SetDataTimestamp(DataTypes.Territory3, appContext, -1);
+            }
+            // Same as territories: any address variant resets all four address timestamps.
+            if (sharedDataType == DataTypes.TerritoryAddress
+                || sharedDataType == DataTypes.TerritoryAddress1
+                || sharedDataType == DataTypes.TerritoryAddress2
+                || sharedDataType == DataTypes.TerritoryAddress3
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.TerritoryAddress, appContext, -1);
+                AccessRules.SetDataTimestamp(DataTypes.TerritoryAddress1, appContext, -1);
+                AccessRules.SetDataTimestamp(DataTypes.TerritoryAddress2, appContext, -1);
+                AccessRules.SetDataTimestamp(DataTypes.TerritoryAddress3, appContext, -1);
+            }
+            // Same grouping for apartments: any apartment variant resets all four.
+            if (sharedDataType == DataTypes.TerritoryAddressApartment
+                || sharedDataType == DataTypes.TerritoryAddressApartment1
+                || sharedDataType == DataTypes.TerritoryAddressApartment2
+                || sharedDataType == DataTypes.TerritoryAddressApartment3
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.TerritoryAddressApartment, appContext, -1);
+                AccessRules.SetDataTimestamp(DataTypes.TerritoryAddressApartment1, appContext, -1);
+                AccessRules.SetDataTimestamp(DataTypes.TerritoryAddressApartment2, appContext, -1);
+                AccessRules.SetDataTimestamp(DataTypes.TerritoryAddressApartment3, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.TerritoryAssignment
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.TerritoryAssignment, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.TerritoryCampaign
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.TerritoryCampaign, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.TerritoryCategory
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.TerritoryCategory, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.TerritoryArea
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.TerritoryArea, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.TerritoryLabel
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.TerritoryLabel, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.UserTask
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.UserTask, appContext, -1);
+            }
+            if (sharedDataType == DataTypes.EmailTemplate
+                || pullAllData)
+            {
+                AccessRules.SetDataTimestamp(DataTypes.EmailTemplate, appContext, -1);
+            }
+        }
+
+        public async Task<bool> RemoveCongregationAndSharedData(string congregationID)
+        {
+            // Each of these three calls creates its own FirestoreDb for the named project and
+            // deletes whole collections, not just this congregation's, in batches of 500. Only the
+            // later RemoveAllSharedData call is limited to congregationID.
+            await DeleteCollection(FirestoreDb.Create("example-sharing-project"), DataTypes.Congregation.ToString(), 500);
+            await DeleteCollection(FirestoreDb.Create("example-sharing-project"), CollectionNames.CongregationSettings.ToString(), 500);
+            await DeleteCollection(FirestoreDb.Create("example-sharing-project"), CollectionNames.NWSVersions.ToString(), 500);
+            await RemoveAllSharedData(congregationID);
+            // The dialog is shown and the method returns true no matter what the deletions did;
+            // any exception from them is passed to the caller instead.
+            MessageDialog messageDialog = new MessageDialog(appContext.ProgramUI.NotSaved, "");
+            messageDialog.Show();
+
+            return true;
+        }
+        /// <summary>
+        /// Deletes this congregation's documents from each listed data kind, one collection at a
+        /// time and in order, in batches of 500. If any step throws, the remaining collections are
+        /// left as they are.
+        /// </summary>
+        public async Task RemoveAllSharedData(string congregationID)
+        {
+            await DeleteCollection(db, DataTypes.Setting.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.RemoteSetting.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.CongregationEvent.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.CongregationAnnouncement.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.CongregationDocument.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.CongregationFieldServiceReport.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.FieldServiceGroup.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.OtherGroup.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.Family.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.Circuit.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.PublicSpeakerCongregation.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.PublicSpeaker.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.PublicSpeakerRequest.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.LiteratureRequest.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.LiteratureItem.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.MeetingAttendanceRecord.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.Person.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.AwayPeriod.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.EmergencyContact.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.PublisherReport.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.CLMSchedule.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.CLMAssignment.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.LocalNeed.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.WeekendMeetingSchedule.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.AssignmentPublicTalk.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.AssignmentWeekend.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.AssignmentFieldService.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.Duty.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.FieldServiceLocation.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.FieldServiceMeeting.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.FieldServiceTemplate.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.PublicWitnessingLocation.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.PublicWitnessingTemplate.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.PublicWitnessingReservation.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.MaintenanceTask.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.MaintenanceTaskCategory.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.COVisitActivity.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.Schedule.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.Role.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.Territory.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.Territory1.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.Territory2.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.Territory3.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.TerritoryAddress.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.TerritoryAddress1.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.TerritoryAddress2.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.TerritoryAddress3.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.TerritoryAddressApartment.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.TerritoryAddressApartment1.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.TerritoryAddressApartment2.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.TerritoryAddressApartment3.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.TerritoryAssignment.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.TerritoryCampaign.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.TerritoryCategory.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.TerritoryArea.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.TerritoryLabel.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.UserTask.ToString(), 500, congregationID);
+            await DeleteCollection(db, DataTypes.EmailTemplate.ToString(), 500, congregationID);
+        }
+        public async Task<bool> ResendVerificationCode(string congregationID)
+        {
+            // Looks up every settings document for this congregation; only the first existing one
+            // gets the new code (see the early return below).
+            Query sharedDataQuery = db.Collection(DataTypes.Setting.ToString()).WhereEqualTo(SharedConstants.CongregationID, congregationID);
+            QuerySnapshot sharedDataQuerySnapshot = await sharedDataQuery.GetSnapshotAsync();
+            // Four random bytes fill an unsigned 32-bit value, which is then folded into the
+            // six-digit range below.
+            byte[] randomBytes = new byte[4];
+            using (RandomNumberGenerator randomNumberGenerator = RandomNumberGenerator.Create())
+            {
+                randomNumberGenerator.GetBytes(randomBytes);
+            }
+            // Modulo 899999 gives 0..899998, so the code falls in 100000..999998 and always has
+            // six digits; for example raw bytes reading as 1,000,000 give 1000000 % 899999 =
+            // 100001, so the code is 200001.
+            int verificationCode = 100000 + (int)(BitConverter.ToUInt32(randomBytes, 0) % 899999);
+            foreach (DocumentSnapshot document in sharedDataQuerySnapshot.Documents)
+            {
+                if (document.Exists)
+                {
+                    DocumentReference settingDocumentReference = document.Reference;
+                    Dictionary<string, object> data = new Dictionary<string, object>
+                    {
+                        {SharedConstants.VerificationCode, verificationCode }
+                    };
+                    // MergeAll writes only the verification code field and keeps the rest of the
+                    // settings document as it is.
+                    await settingDocumentReference.SetAsync(data, SetOptions.MergeAll);
+                    EmailHelper emailHelper = new EmailHelper(this.appContext);
+                    StringBuilder stringBuilderHTML = new StringBuilder();
+                    stringBuilderHTML.Append("<p>Hello,</p>" + Environment.NewLine);
+                    stringBuilderHTML.Append("<p></p>" + Environment.NewLine);
+                    // The code goes into the email as plain digits; it must match the value just
+                    // written to the settings document.
+                    stringBuilderHTML.Append("<p>Your verification code is: " + verificationCode.ToString() + "</p>" + Environment.NewLine);
+                    stringBuilderHTML.Append($"<p>With max respect, The {ProgramConstants.PROGRAM_NAME} Program.</p>" + Environment.NewLine);
+                    // Sent to the address in local settings, not to an address read from the
+                    // settings document.
+                    MimeMessage mimeMessage = emailHelper.GenerateMimeMessage("", EmailHelper.GetFromNameAndAddress(this.appContext), new string[] { this.appContext.Settings.Email }, Array.Empty<string>(),
+                        $"Congregation Verification Code", stringBuilderHTML.ToString(), Array.Empty<string>(), MessagePriority.Normal);
+                    // Returns after the first existing settings document is updated and mailed, so
+                    // at most one code is stored and one email is sent per call; later matching
+                    // documents are left unchanged.
+                    return emailHelper.SendMessage(EmailHelper.GetFromNameAndAddress(this.appContext), mimeMessage);
+                }
+            }
+
+            // Reached when no settings document matches the congregation ID or none of the matches
+            // exist, so false means no code was stored or sent.
+            return false;
+        }
+        public async Task EmailAllElders(string message, string user, string region)
+        {
+            // Sends only when sharing is available and the user is the sharing administrator;
+            // otherwise the call does nothing and reports nothing.
+            if (this.appContext.Settings.IsSharingAvailable && this.appContext.Settings.IsUserSharingAdministrator)
+            {
+                try
+                {
+                    EmailHelper emailHelper = new EmailHelper(this.appContext);
+                    StringBuilder stringBuilderHTML = new StringBuilder();
+                    stringBuilderHTML.Append("<p>This email is for all NWS-O5E users within this congregation with Elder privileges.</p>" + Environment.NewLine);
+                    stringBuilderHTML.Append($"<p></p>" + Environment.NewLine);
+                    // The user name and message are HTML-encoded before newlines are turned into
+                    // <br>, so the inserted tags survive and user text cannot add markup.
+                    stringBuilderHTML.Append("<p>" + System.Net.WebUtility.HtmlEncode(user) + " has communicated to you:" + Environment.NewLine + System.Net.WebUtility.HtmlEncode(message).Replace(Environment.NewLine, "<br>") + "</p>" + Environment.NewLine);
+                    stringBuilderHTML.Append($"<p>With max respect, The {ProgramConstants.PROGRAM_NAME} Program.</p>" + Environment.NewLine);
+                    // Recipients are all approved shared person addresses; the sender name
+                    // includes the user.
+                    MimeMessage mimeMessage = emailHelper.GenerateMimeMessage("", EmailHelper.GetFromNameAndAddress(this.appContext, user), this.appContext.PersonUI.AllApprovedSharedPersonEmailAddresses.ToArray(), Array.Empty<string>(),
+                        $"NWS-O5E Administrators Message from {region} Region {user}", stringBuilderHTML.ToString(), Array.Empty<string>(), MessagePriority.High);
+                    emailHelper.SendMessage(EmailHelper.GetFromNameAndAddress(this.appContext, user), mimeMessage);
+                }
+                catch (Exception ex)
+                {
+                    // A failure is written to the administration log rather than shown. The
+                    // returned task is not awaited here.
+                    AddCongregationAdministrationLog(ex.ToString());
+                }
+            }
+        }
+        /// <summary>
+        /// Builds a SharedData record from a Firestore document. Fields missing from the document
+        /// keep their defaults, and the receive date is the local time of this call.
+        /// </summary>
+        private SharedData ToSharedData(DataTypes dataType, DocumentSnapshot document)
+        {
+            SharedData sharedData = new SharedData()
+            {
+                DataSendReceiveDate = DateTime.Now,
+                DataID = document.Id,
+                Type = dataType
+            };
+            if (document.ContainsField(SharedConstants.DataChangeDate))
+            {
+                // DataChangeDate is stored as a long holding a formatted date. If parsing fails,
+                // result is default(DateTime), and that value is still assigned.
+                DateTime.TryParseExact(document.GetValue<long>(SharedConstants.DataChangeDate).ToString(), AuditHelper.Decode(AuditConstants.VzkI), CultureInfo.InvariantCulture,
+                                        DateTimeStyles.None, out DateTime result).ToDateTime();
+                sharedData.DataChangeDate = result;
+            }
+            if (document.ContainsField(SharedConstants.SharedPersonID))
+            {
+                sharedData.SharedPersonID = document.GetValue<int>(SharedConstants.SharedPersonID);
+            }
+            if (document.ContainsField(SharedConstants.ProgramVersion))
+            {
+                sharedData.ProgramVersion = document.GetValue<string>(SharedConstants.ProgramVersion);
+            }
+            if (document.ContainsField(SharedConstants.Description))
+            {
+                sharedData.Description = document.GetValue<string>(SharedConstants.Description);
+            }
+
+            return sharedData;
+        }
+
+        /// <summary>
+        /// Fetches the server log for one data kind and returns it newest first. Throws if the
+        /// request fails, because SendRequestAsync then returns null.
+        /// </summary>
+        public async Task<List<ServerLog>> DownloadSharingLogs(DataTypes selectedSharedDataType)
+        {
+            var jObject = await SendRequestAsync(AppendSharedDataActions.q, selectedSharedDataType);
+            List<ServerLog> logItems = new List<ServerLog>();
+
+            foreach (var row in jObject[SharedConstants.Value] as JArray)
+            {
+                JToken logTimeToken = row[SharedConstants.LogTime];
+                ServerLog log = new ServerLog()
+                {
+                    logText = (string)row[SharedConstants.LogText],
+                    logTime = new DateTime((int)logTimeToken[SharedConstants.Item1], (short)logTimeToken[SharedConstants.Item2], (short)logTimeToken[SharedConstants.Item3], 
+                    (short)logTimeToken[SharedConstants.Item4], (short)logTimeToken[SharedConstants.Item5], (short)logTimeToken[SharedConstants.Item6], DateTimeKind.Utc)
+                };
+                logItems.Add(log);
+            }
+
+            return logItems.OrderByDescending(x => x.logTime).ToList();
+        }
+
+        /// <summary>
+        /// Posts the request as JSON and returns the parsed body. Returns null on a non-success
+        /// status, and callers index the result without checking it. A new HttpClient is built on
+        /// every call.
+        /// </summary>
+        private async Task<JObject> SendRequestAsync(string functionString, object request)
+        {
+            HttpClient httpClient = new HttpClient(new HttpClientHandler() { UseDefaultCredentials = true, })
+            {
+                BaseAddress = new Uri(DataTimestampHelper.Base4Helper.Decode(OnlineConstants.bjfv)),
+                Timeout = TimeSpan.FromSeconds(DataTimestampHelper.Base4Helper.DecodeToInt(OnlineConstants.heiy)),
+                DefaultRequestHeaders = { { OnlineConstants.heej, WindowsUserName }, { OnlineConstants.hein, "gzip, deflate, br" } }
+            };
+
+            string serializedRequest = Newtonsoft.Json.JsonConvert.SerializeObject(request);
+            StringContent httpContent = new StringContent(serializedRequest, Encoding.UTF8, DataTimestampHelper.Base4Helper.Decode(OnlineConstants.bjjx));
+            HttpResponseMessage response = await httpClient.PostAsync(GetEncodedForDev(functionString), httpContent);
+            if (response.IsSuccessStatusCode)
+            {
+                string jsonString = await response.Content.ReadAsStringAsync();
+                var jObject = JObject.Parse(jsonString);
+
+                return jObject;
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Moves the congregation to another cloud region. The region fields are updated in the
+        /// current database first, then the congregation and setting documents are written to
+        /// SharedDB, publisher reports are uploaded again, local lists are cleared and timestamps
+        /// are reset so all data is pulled again. Returns false and changes nothing when db is
+        /// null.
+        /// </summary>
+        public async Task<bool> ChangeCongregationSharingRegion(ServerEndpoint destination)
+        {
+            if (db != null)
+            {
+                // The new region is set on the in-memory congregation before anything is written,
+                // so the documents updated and recreated below carry the destination values.
+                this.appContext.Congregation.CloudRegionID = destination.ID;
+                this.appContext.Congregation.CloudRegionDescription = destination.Description;
+                CollectionReference sourceCollectionReference = db.Collection(CollectionNames.Congregation.ToString());
+                QuerySnapshot querySnapshot = await sourceCollectionReference.Document(this.appContext.Congregation.CongregationID).Collection(CollectionNames.Congregation.ToString()).GetSnapshotAsync();
+                foreach (DocumentSnapshot document in querySnapshot.Documents)
+                {
+                    // Both region fields are written to every document in the congregation's
+                    // subcollection in the source database.
+                    await this.appContext.Congregation.UpdateDocument(document.Reference, PropertyNames.CloudRegionDescription, this.appContext.Congregation.CloudRegionDescription);
+                    await this.appContext.Congregation.UpdateDocument(document.Reference, PropertyNames.CloudRegionID, this.appContext.Congregation.CloudRegionID);
+                }
+                // The old Congregation and Setting subcollections are deleted before new copies
+                // are written under the destination.
+                await DeleteCollection(db, $"{CollectionNames.CongregationSettings.ToString()}/{this.appContext.Settings.CongregationID}/{CollectionNames.Congregation.ToString()}", 500, this.appContext.Settings.CongregationID);
+                await DeleteCollection(db, $"{CollectionNames.CongregationSettings.ToString()}/{this.appContext.Settings.CongregationID}/{CollectionNames.Setting.ToString()}", 500, this.appContext.Settings.CongregationID);
+                CollectionReference destinationCollectionReference = this.appContext.Connector.SharedDB.Collection(CollectionNames.Congregation.ToString());
+                // New documents are written through SharedDB, not through db, so the copies go to
+                // the destination connection.
+                await destinationCollectionReference.Document(this.appContext.Congregation.CongregationID).Collection(CollectionNames.Congregation.ToString()).NewDocument(this.appContext.Congregation);
+                await destinationCollectionReference.Document(this.appContext.Congregation.CongregationID).Collection(CollectionNames.Setting.ToString()).NewDocument(await this.appContext.Congregation.CreateCongregationSetting());
+                // The reports are copied before their collection is deleted so they can be
+                // uploaded again afterward. The loop below then nulls the entries in the live
+                // list.
+                List<PublisherReport> publisherReports = new List<PublisherReport>(this.appContext.Congregation.PublisherReports);
+                await DeleteCollection(db, $"{CollectionNames.CongregationSettings.ToString()}/{this.appContext.Settings.CongregationID}/{CollectionNames.PublisherReport.ToString()}", 500, this.appContext.Settings.CongregationID);
+                foreach (PublisherReport publisherReport in publisherReports)
+                {
+                    await publisherReport.UploadToFirestore(this.appContext);
+                }
+                // Entries are set to null in place rather than removed, so each list keeps its
+                // count.
+                for (int i = 0; i < this.appContext.Congregation.Events.Count; i++)
+                {
+                    this.appContext.Congregation.Events[i] = null;
+
+                }
+                for (int i = 0; i < this.appContext.Congregation.Announcements.Count; i++)
+                {
+                    this.appContext.Congregation.Announcements[i] = null;
+                }
+                for (int i = 0; i < this.appContext.Congregation.Documents.Count; i++)
+                {
+                    this.appContext.Congregation.Documents[i] = null;
+                }
+                for (int i = 0; i < this.appContext.Congregation.PublisherReports.Count; i++)
+                {
+                    this.appContext.Congregation.PublisherReports[i] = null;
+                }
+                // These four congregation timestamps are on Congregation.DataTimestamps.
+                // ProcessPullData resets the ones on appContext.DataTimestamps, so both are
+                // cleared.
+                this.appContext.Congregation.DataTimestamps.CongregationTimestamp = -1;
+                this.appContext.Congregation.DataTimestamps.CongregationAppTimestamp = -1;
+                this.appContext.Congregation.DataTimestamps.CongregationScheduleTimestamp = -1;
+                this.appContext.Congregation.DataTimestamps.CongregationTerritoryTimestamp = -1;
+                // The first seven calls reset only their own kind. The calls with pullAllData true
+                // each reset every kind, so everything listed in ProcessPullData is reset after
+                // the first of them.
+                ProcessPullData(DataTypes.Congregation);
+                ProcessPullData(DataTypes.CongregationApp);
+                ProcessPullData(DataTypes.CongregationSchedule);
+                ProcessPullData(DataTypes.CongregationTerritory);
+                ProcessPullData(DataTypes.CongregationEvent);
+                ProcessPullData(DataTypes.CongregationAnnouncement);
+                ProcessPullData(DataTypes.CongregationDocument);
+                ProcessPullData(DataTypes.PublisherReport, true);
+                ProcessPullData(DataTypes.CLMSchedule, true);
+                ProcessPullData(DataTypes.CLMAssignment, true);
+                ProcessPullData(DataTypes.LocalNeed, true);
+                ProcessPullData(DataTypes.WeekendMeetingSchedule, true);
+                ProcessPullData(DataTypes.AssignmentPublicTalk, true);
+                ProcessPullData(DataTypes.AssignmentWeekend, true);
+                ProcessPullData(DataTypes.AssignmentFieldService, true);
+                ProcessPullData(DataTypes.Duty, true);
+                ProcessPullData(DataTypes.FieldServiceLocation, true);
+                ProcessPullData(DataTypes.FieldServiceMeeting, true);
+                ProcessPullData(DataTypes.FieldServiceTemplate, true);
+                ProcessPullData(DataTypes.PublicWitnessingLocation, true);
+                ProcessPullData(DataTypes.PublicWitnessingTemplate, true);
+                ProcessPullData(DataTypes.PublicWitnessingReservation, true);
+                // Raised last so that bound status properties read the state after the move.
+                UpdateSharingStatus();
+
+                return true;
+            }
+
+            return false;
+        }
+        public async Task<List<string>> DownloadSharingSecurityLogs()
+        {
+            // Any rows in the response are read as plain strings, so each row must be a JSON
+            // string value.
+            var jObject = await SendRequestAsync(AppendSharedDataActions.Z0WJ, Array.Empty<string>());
+            List<string> logItems = new List<string>();
+
+            foreach (var row in jObject[SharedConstants.Value] as JArray)
+            {
+                logItems.Add((string)row);
+            }
+
+            return logItems;
+        }
+        /// <summary>
+        /// Appends each returned row to CongregationAdministrationLogs. The value returned comes
+        /// from the view model, not from the response.
+        /// </summary>
+        public async Task<AuthResponse> AddCongregationAdministrationLog(string logText)
+        {
+            var jObject = await SendRequestAsync(AppendSharedDataActions.kgji, logText);
+
+            foreach (var row in jObject[SharedConstants.Value] as JArray)
+            {
+                this.CongregationAdministrationLogs.Add(row.ToString());
+            }
+
+            return this.appContext.AdministrationLogsVM.AdministrationLogsGroupingViewModel;
+        }
+        /// <summary>
+        /// Rows go to appContext.LogItems, but the returned list is CongregationAdministrationLogs,
+        /// which this method never fills.
+        /// </summary>
+        public async Task<List<string>> DownloadCongregationAdministrationLogs()
+        {
+            var jObject = await SendRequestAsync(AppendSharedDataActions.mtyx, Array.Empty<string>());
+
+            foreach (var row in jObject[SharedConstants.Value] as JArray)
+            {
+                this.appContext.LogItems.Add((string)row);
+            }
+
+            return this.CongregationAdministrationLogs;
+        }
+        public void UpdateSharingStatus()
+        {
+            RaiseSharingStatusChanged();
+        }
+        /// <summary>
+        /// Raises change notices for all four status properties together so that bindings that
+        /// depend on the status update together.
+        /// </summary>
+        private void RaiseSharingStatusChanged()
+        {
+            RaisePropertyChanged(SharedConstants.IsConnectionAvailableForSharing);
+            RaisePropertyChanged(SharedConstants.IsConnectionNotAvailableForSharing);
+            RaisePropertyChanged(SharedConstants.SharingStatusAsString);
+            RaisePropertyChanged(SharedConstants.AreConnectionErrorsPresent);
+        }
+        /// <summary>
+        /// Serializes the login details to JSON and encrypts them. Null key, token and first name
+        /// become empty strings, and the email is lowercased and trimmed, so the server gets a
+        /// stable form. A null Email would throw.
+        /// </summary>
+        private string EncryptAuthPayload(string sharedPersonAccessNodeToken, string loginNetBios)
+        {
+            string requestText = JsonConvert.SerializeObject(new
+            {
+                SharedPersonAccessNodeToken = sharedPersonAccessNodeToken,
+                SharedPersonAuthenticationKey = appContext.Settings.AuthenticationKey ?? string.Empty,
+                SharedPersonEmail = appContext.Settings.Email.ToLower().Trim(),
+                SharedPersonVerificationToken = appContext.Settings.VerificationToken ?? string.Empty,
+                LoginNetBIOS = loginNetBios.Replace(OnlineConstants.biel, string.Empty),
+                ProgramMajorVersion = ProgramConstants.MAJOR_VERSION,
+                ProgramMinorVersion = ProgramConstants.MINOR_VERSION.ToString(),
+                SharedPersonFirstName = appContext.Settings.FirstName ?? string.Empty,
+                SharedPersonGUID = appContext.Settings.GUID,
+                LoginMachine = Environment.MachineName,
+            });
+
+            return EncryptionHelper.EncryptV2Argon2idGcm(requestText, this.appContext.Config.bjjw, OnlineConstants.aosz);
+        }
+        /// <summary>
+        /// Compares by region ID only; the description is not checked.
+        /// </summary>
+        private bool MatchesSharingRegion(ServerEndpoint region)
+        {
+            return region.ID == this.appContext.Settings.SharingServerRegion;
+        }
+        private object CreateStatusMessage()
+        {
+            return new
+            {
+                Status = SharingStatus.ToString(),
+                Error = new { Message = StringResolver.GetString(-280759033) }
+            };
+        }
+        private void ShowUnsavedChangesDialog()
+        {
+            MessageDialog messageDialog = new MessageDialog(appContext.ProgramUI.NotSaved, string.Empty)
+            {
+                Owner = Application.Current.MainWindow
+            };
+            messageDialog.ShowDialog();
+        }
+        /// <summary>
+        /// Wraps the current token in a completed task without refreshing it.
+        /// </summary>
+        private Task<string> GetFirebaseTokenAsync()
+        {
+            return Task.FromResult(firebaseAuthLink.FirebaseToken);
+        }
+        /// <summary>
+        /// Each of these reset helpers sets the same error status and returns it.
+        /// </summary>
+        private SharingStatusTypes ResetSharingStatus()
+        {
+            SharingStatus = SharingStatusTypes.ERROR_15038;
+
+            return SharingStatus;
+        }
+        private SharingStatusTypes ResetSharingStatus2()
+        {
+            SharingStatus = SharingStatusTypes.ERROR_15038;
+
+            return SharingStatus;
+        }
+        private bool MatchesSharingRegion2(ServerEndpoint region)
+        {
+            return region.ID == this.appContext.Settings.SharingServerRegion;
+        }
+        /// <summary>
+        /// True only for this user's own shared person when remote deletion is not flagged and
+        /// access data is present.
+        /// </summary>
+        private bool IsActiveSharedPerson(SharedPerson person)
+        {
+            return person.ID == this.appContext.Settings.SharedPersonID && !person.RemotelyDeleteData && person.UserAccess != null;
+        }
+        private SharingStatusTypes ResetSharingStatus3()
+        {
+            this.SharingStatus = SharingStatusTypes.ERROR_15038;
+
+            return this.SharingStatus;
+        }
+        private SharingStatusTypes ResetSharingStatus4()
+        {
+            this.SharingStatus = SharingStatusTypes.ERROR_15038;
+
+            return this.SharingStatus;
+        }
+        private SharingStatusTypes ResetSharingStatus5()
+        {
+            this.SharingStatus = SharingStatusTypes.ERROR_15038;
+
+            return this.SharingStatus;
+        }
+        private SharingStatusTypes ResetSharingStatus6()
+        {
+            this.SharingStatus = SharingStatusTypes.ERROR_15038;
+
+            return this.SharingStatus;
+        }
+        private bool MatchesSharingRegion3(ServerEndpoint cloudRegion)
+        {
+            return cloudRegion.ID == this.appContext.Settings.SharingServerRegion;
+        }
+        private SharingStatusTypes ResetSharingStatus7()
+        {
+            this.SharingStatus = SharingStatusTypes.ERROR_15038;
+
+            return this.SharingStatus;
+        }
+        private SharingStatusTypes ResetSharingStatus8()
+        {
+            this.SharingStatus = SharingStatusTypes.ERROR_15038;
+
+            return this.SharingStatus;
+        }
+        private bool MatchesSharingRegion4(ServerEndpoint cloudRegion)
+        {
+            return cloudRegion.ID == this.appContext.Settings.SharingServerRegion;
+        }
+        private SharingStatusTypes ResetSharingStatus9()
+        {
+            this.SharingStatus = SharingStatusTypes.ERROR_15038;
+
+            return this.SharingStatus;
+        }
+        private SharingStatusTypes ResetSharingStatus10()
+        {
+            this.SharingStatus = SharingStatusTypes.ERROR_15038;
+
+            return this.SharingStatus;
+        }
+        private bool MatchesSharingRegion5(ServerEndpoint dbCloudRegion)
+        {
+            return dbCloudRegion.ID == this.appContext.Settings.SharingServerRegion;
+        }
+        private bool MatchesSharingRegion6(ServerEndpoint cloudRegion)
+        {
+            return cloudRegion.ID == this.appContext.Settings.SharingServerRegion;
+        }
+        private bool MatchesSharingRegion7(ServerEndpoint cloudRegion)
+        {
+            return cloudRegion.ID == this.appContext.Settings.SharingServerRegion;
+        }
+        private bool MatchesSharingRegion8(ServerEndpoint cloudRegion)
+        {
+            return cloudRegion.ID == this.appContext.Settings.SharingServerRegion;
+        }
+    }
+}

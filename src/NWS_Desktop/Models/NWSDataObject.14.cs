@@ -1,0 +1,863 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows;
+using MicroMvvm;
+using NWS_Desktop.DataConnection;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
+using static NWS_Desktop.DataConnection.CongregationSharingHelpers;
+using HelperMethods = NWS_Desktop.Helpers.HelperMethods;
+
+namespace NWS_Desktop.Models
+{
+    public partial class NWSDataObject : ObservableObject
+	{
+        #region AwayPeriods
+
+        /// <summary>
+        /// Returns the first away period covering the real meeting date of the given item, or null.
+        /// The arguments are checked in order (midweek assignment, then assignment, then duty) and
+        /// only the first one with a person set is used.
+        /// </summary>
+        public AwayPeriod GetAwayPeriodForAssignmentOrDuty(CLMAssignment cLMAssignment, Assignment assignment, Duty duty)
+        {
+			DateTime dateToCheck = new();
+			int personID = 0;
+
+			if (cLMAssignment != null && cLMAssignment.PersonID > 0)
+			{
+				// Midweek schedule items are keyed by their Monday, so the date is moved to the
+				// congregation's actual midweek meeting day before the range check.
+				dateToCheck = HelperMethods.MondayDateToCongregationMidweekMeetingDateTime(cLMAssignment.Date, this, null, cLMAssignment.LanguageGroupID);
+				personID = cLMAssignment.PersonID;
+
+			}
+			else if (assignment != null && assignment.UserID > 0)
+			{
+				// Field service assignments keep their own date, whatever weekday it falls on.
+				if (HelperMethods.IsAssignmentFieldService(assignment.Type))
+				{
+					dateToCheck = assignment.Date;
+				}
+				else if (assignment.Date.DayOfWeek == DayOfWeek.Monday)
+				{
+					dateToCheck = HelperMethods.MondayDateToCongregationMidweekMeetingDateTime(assignment.Date, this, null, assignment.LanguageGroupID);
+				}
+				else if (assignment.Date.DayOfWeek == DayOfWeek.Saturday)
+				{
+					PublicSpeakerCongregation congregation = null;
+
+					// For an away public talk, the outgoing congregation is looked up so the
+					// weekend date follows that congregation's meeting day. If the ID is missing
+					// or not in the list, the congregation stays null.
+					if (assignment.Type == AssignmentTypes.AwayPublicTalk && !string.IsNullOrWhiteSpace(assignment.OutgoingTalkCongregationID))
+					{
+						congregation = PublicSpeakerCongregationsList.FirstOrDefault(x => x.ID == assignment.OutgoingTalkCongregationID);
+					}
+
+					dateToCheck = HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(assignment.Date, this, null, congregation, assignment.LanguageGroupID);
+				}
+				else
+				{
+					dateToCheck = assignment.Date;
+				}
+
+				personID = assignment.UserID;
+
+			}
+			else if (duty != null && duty.AssignTo == DutyAssignTo.User && duty.UserID > 0)
+			{
+				if (CongregationSchedule.DutiesAssignBy == DutyAssignBy.Date)
+				{
+					var dateFrom = HelperMethods.GetNextWeekday(duty.Date, Congregation.MidweekMeetingDay);
+					var dateTo = HelperMethods.GetNextWeekday(duty.Date, Congregation.WeekendMeetingDay);
+					
+					// When duties are assigned by date, the person counts as away if any period
+					// covers either that week's midweek or weekend meeting day, not just the duty
+					// date itself. This returns early and skips the single-date check below.
+					return (AwayPeriodsList.FirstOrDefault(x => x.PersonID == Congregation.ID + "-" + duty.UserID.ToString() && ((x.FromDate.Date <= dateFrom.Date && x.ToDate.Date >= dateFrom.Date) || (x.FromDate.Date <= dateTo.Date && x.ToDate.Date >= dateTo.Date))));
+				}
+				else if (duty.Date.DayOfWeek == DayOfWeek.Monday)
+				{
+					// Duties carry no language group, so 0 is passed here.
+					dateToCheck = HelperMethods.MondayDateToCongregationMidweekMeetingDateTime(duty.Date, this, null, 0);
+				}
+				else if (duty.Date.DayOfWeek == DayOfWeek.Saturday)
+				{
+					dateToCheck = HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(duty.Date, this, null, null, 0);
+				}
+				else
+				{
+					dateToCheck = duty.Date;
+				}
+
+				personID = duty.UserID;
+
+			}
+
+			// Away periods are stored under a person ID of the form congregation ID, a hyphen,
+			// then the user ID, so a local user 42 in congregation "C1" matches "C1-42". If no
+			// argument qualified, personID stays 0 and the check uses DateTime's default date, so
+			// a match is only found if such a period exists.
+			return (AwayPeriodsList.FirstOrDefault(x =>
+			{
+				if (x.PersonID == Congregation.ID + "-" + personID.ToString())
+				{
+					// The comparison uses whole dates only, and both ends are inclusive. A period
+					// of the 3rd to the 5th covers a meeting on the 5th at any time of day.
+					return (x.FromDate.Date <= dateToCheck.Date && x.ToDate.Date >= dateToCheck.Date);
+				}
+
+				return false;
+			}));
+		}
+
+		public bool IsAwayForAssignmentOrDuty(CLMAssignment cLMAssignment, Assignment assignment, Duty duty)
+        {
+			return GetAwayPeriodForAssignmentOrDuty(cLMAssignment, assignment, duty) != null;
+		}
+
+        /// <summary>
+        /// Builds lines of the form "NotAvailable: from - to". Periods that overlap or touch are
+        /// merged into a single range. For example, 1–5, 4–10 and 20–22 give two lines, 1–10 and
+        /// 20–22.
+        /// </summary>
+        public string GetAllPublicSpeakerAvailabilityText(Person speaker)
+        {
+            IEnumerable<AwayPeriod> fullList;
+
+            // The congregation's own speakers use the shared away-period list, matched by the full
+            // person ID. Visiting speakers carry their own list.
+            if (speaker.CongregationID == Congregation.ID)
+            {
+                fullList = AwayPeriodsList.Where(x => x.PersonID == speaker.ID).OrderBy(x => x.FromDate);
+            }
+            else
+            {
+                fullList = speaker.AwayPeriods.OrderBy(x => x.FromDate);
+            }
+
+            if (!fullList.Any())
+            {
+                return ProgramUI.AllDatesAvailable + Environment.NewLine;
+            }
+
+            string text = "";
+            DateTime nextDate = new();
+
+            foreach (var item in fullList)
+            {
+                // A period starting after the current merged end opens a new range. The previous
+                // range is closed first, except before the first item, where nextDate is still the
+                // default date.
+                if (item.FromDate.Date > nextDate.Date)
+                {
+                    if (item != fullList.First())
+                    {
+                        text += nextDate.ToString(Settings.ShortDateFormat) + Environment.NewLine;
+                    }
+
+                    nextDate = item.ToDate;
+                    text += ProgramUI.NotAvailable + ": " + item.FromDate.ToString(Settings.ShortDateFormat) + " - ";
+                }
+                else if (nextDate.Date < item.ToDate.Date)
+                {
+                    nextDate = item.ToDate;
+                }
+
+                // The last item always closes the open range. Item identity is compared, so the
+                // same instance appearing twice in the list would end a range early.
+                if (item == fullList.Last())
+                    text += nextDate.ToString(Settings.ShortDateFormat) + Environment.NewLine;
+            }
+
+            return text;
+        }
+        #endregion AwayPeriods
+
+
+        #region EmergencyContacts
+
+        public ObservableCollection<EmergencyContact> EmergencyContacts
+        {
+            get { return _emergencyContacts; }
+            set
+            {
+                if (_emergencyContacts != value)
+                {
+                    _emergencyContacts = value;
+                    RaisePropertyChanged("EmergencyContacts");
+                }
+            }
+        }
+
+        public List<EmergencyContact> EmergencyContactsList
+        {
+            get
+            {
+                return EmergencyContacts.Where(x => !x.Deleted).ToList();
+            }
+        }
+
+        /// <summary>
+        /// Expired records are logged and left out of the collection. A save is then scheduled, so
+        /// they drop out of the file. Records are added on the UI thread because the collection is
+        /// bound to the UI.
+        /// </summary>
+        public (bool success, string log) LoadEmergencyContacts(bool restoreFromBackup)
+        {
+            try
+            {
+                List<EmergencyContact> emergencyContacts = new();
+
+                emergencyContacts = FileReader.LoadEmergencyContacts(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
+
+                foreach (var item in emergencyContacts)
+                {
+					
+					if (HasDataExpired(item.ExpiryDate))
+					{
+						LogWriter.WriteExpiredDataLog(this, item);
+						_savingEmergencyContacts = true;
+						StartResetSaveTimer();
+					}
+					else
+					{
+						item.PropertyChanged += _emergencyContactChangedEventHandler;
+						Application.Current.Dispatcher.Invoke(() =>
+						{
+							EmergencyContacts.Add(item);
+						});
+					}
+				}
+
+                RaisePropertyChanged("EmergencyContacts");
+                RaisePropertyChanged("EmergencyContactsList");
+
+                return (true, "");
+            }
+            catch (Exception exp)
+            {
+                return (false, "LoadEmergencyContacts Error: " + exp.ToString());
+            }
+        }
+
+        /// <summary>
+        /// The incoming object replaces any entry with the same ID in place, which keeps its
+        /// position in bound lists. Otherwise it is appended. Shared data keeps the timestamp it
+        /// arrived with, and it does not trigger re-sharing or app updates.
+        /// </summary>
+        public void AddUpdateEmergencyContact(EmergencyContact emergencyContact, bool fromSharing)
+        {
+            // The handler is attached before any property changes, so later edits stamp and save
+            // the record. The object replaced in the collection keeps its own subscription.
+            emergencyContact.PropertyChanged += _emergencyContactChangedEventHandler;
+
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                var old = EmergencyContacts.FirstOrDefault(x => x.ID == emergencyContact.ID);
+                int index = (old != null) ? EmergencyContacts.IndexOf(old) : -1;
+
+                if (index != -1)
+                {
+                    EmergencyContacts[index] = emergencyContact;
+                }
+                else
+                {
+                    EmergencyContacts.Add(emergencyContact);
+                }
+            });
+            
+            if (!fromSharing)
+            {
+                // The collection timestamp and the record timestamp get the same value, so the
+                // record is seen as the newest change.
+                DataTimestamps.EmergencyContactsTimestamp = HelperMethods.GetTimestampUtcNow;
+                emergencyContact.Timestamp = DataTimestamps.EmergencyContactsTimestamp;
+
+                if (Congregation.CongregationSharingEnabled)
+                {
+                    StartSendSharedDataTimer();
+                }
+
+                if (CongregationApp.AppEnabled)
+                {
+                    Person person = PersonsList.FirstOrDefault(x => x.PersonID == emergencyContact.PersonID);
+                    if (person is not null)
+                    {
+						if (CongregationApp.AppShowMyEmergencyContacts)
+						{
+							person.SendToApp = true;
+						}
+
+                        if (CongregationApp.AppShowPublisherInformationEmergencyContactInformation && person.RemovePersonalInformationFromApp == false)
+                        {
+                            PublishersSendToApp = true;
+                        }
+                    }
+				}
+			}
+
+            _savingEmergencyContacts = true;
+            StartResetSaveTimer();
+            LogWriter.WriteAddUpdateDeleteDataLog(this, emergencyContact, emergencyContact.Deleted, fromSharing);
+
+            RaisePropertyChanged("EmergencyContacts");
+            RaisePropertyChanged("EmergencyContactsList");
+        }
+
+        /// <summary>
+        /// Changes to the timestamp properties are ignored. Setting Timestamp below raises this
+        /// event again and would otherwise loop.
+        /// </summary>
+        private void EmergencyContactChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "Timestamp" || e.PropertyName == "TimestampDate")
+            {
+                return;
+            }
+
+            EmergencyContact emergencyContact = (EmergencyContact)sender;
+
+            DataTimestamps.EmergencyContactsTimestamp = HelperMethods.GetTimestampUtcNow;
+            emergencyContact.Timestamp = DataTimestamps.EmergencyContactsTimestamp;
+
+            if (Congregation.CongregationSharingEnabled)
+            {
+                StartSendSharedDataTimer();
+            }
+            
+			if (CongregationApp.AppEnabled )
+			{
+				Person person = PersonsList.FirstOrDefault(x => x.PersonID == emergencyContact.PersonID);
+
+				if (person is not null)
+				{
+					if (CongregationApp.AppShowMyContactInformation)
+					{
+						person.SendToApp = true;
+					}
+
+					if (CongregationApp.AppShowPublisherInformationEmergencyContactInformation && person.RemovePersonalInformationFromApp == false)
+					{
+						PublishersSendToApp = true;
+					}
+				}
+			}
+
+            _savingEmergencyContacts = true;
+            StartResetSaveTimer();
+            DiagnosticsReport.EmergencyContacts = true;
+        }
+
+        internal void SaveEmergencyContacts()
+        {
+            _savingEmergencyContacts = true;
+            StartResetSaveTimer();
+        }
+
+        /// <summary>
+        /// This is a soft delete. The record stays in the collection with its Deleted flag and
+        /// timestamp, so the deletion can be shared and saved. It disappears only from
+        /// EmergencyContactsList.
+        /// </summary>
+        public void DeleteEmergencyContact(int id)
+        {
+            EmergencyContact emergencyContact = EmergencyContacts.FirstOrDefault(x => x.ID == id);
+            if (emergencyContact != null)
+            {
+                long timestamp = HelperMethods.GetTimestampUtcNow;
+
+                DataTimestamps.EmergencyContactsTimestamp = timestamp;
+
+                if (Congregation.CongregationSharingEnabled)
+                {
+                    StartSendSharedDataTimer();
+                }
+
+                Person person = PersonsList.FirstOrDefault(x => x.PersonID == emergencyContact.PersonID);
+                if (person is not null)
+                {
+                    // Unlike add and update, this marks the person for the app without checking
+                    // whether the app is enabled or which contact setting is on.
+                    person.SendToApp = true;
+
+                    if (CongregationApp.AppShowPublisherInformationEmergencyContactInformation && person.RemovePersonalInformationFromApp == false)
+                    {
+                        PublishersSendToApp = true;
+                    }
+                }
+
+                LogWriter.WriteAddUpdateDeleteDataLog(this, emergencyContact, true);
+
+                emergencyContact.Delete(timestamp);
+
+                _savingEmergencyContacts = true;
+                StartResetSaveTimer();
+
+                RaisePropertyChanged("EmergencyContacts");
+                RaisePropertyChanged("EmergencyContactsList");
+            }
+        }
+
+        public void UpdateAllEmergencyContactsTimestamp()
+        {
+            DataTimestamps.EmergencyContactsTimestamp = HelperMethods.GetTimestampUtcNow;
+
+            foreach (var item in EmergencyContacts.ToList())
+            {
+                item.Timestamp = DataTimestamps.EmergencyContactsTimestamp;
+            }
+        }
+
+        /// <summary>
+        /// pullData sets the timestamp to -1 instead of 0, so the next exchange treats local data
+        /// as older than any shared copy.
+        /// </summary>
+        public void ClearAllEmergencyContacts(bool pullData = false)
+        {
+            EmergencyContacts.Clear();
+
+            if (pullData)
+            {
+                DataTimestamps.EmergencyContactsTimestamp = -1;
+            }
+            else
+            {
+                DataTimestamps.EmergencyContactsTimestamp = 0;
+            }
+
+            _savingEmergencyContacts = true;
+            StartResetSaveTimer();
+        }
+
+        /// <summary>
+        /// Picks a random 7-digit ID not yet used, including by soft-deleted records. After 10000
+        /// collisions it returns an unchecked random value.
+        /// </summary>
+        public int EmergencyContactsNextID()
+        {
+            int tries = 0;
+            while (tries < 10000)
+            {
+                int id = Random.Next(1000000, 9999999);
+                if (!EmergencyContacts.Any(x => x.ID == id))
+                {
+                    return id;
+                }
+                else
+                {
+                    tries += 1;
+                }
+            }
+            return Random.Next(1000000, 9999999);
+        }
+        #endregion EmergencyContacts
+
+
+        #region PublisherReports
+
+        public ObservableCollection<PublisherReport> PublisherReports
+        {
+            get { return _publisherReports; }
+            set
+            {
+                if (_publisherReports != value)
+                {
+                    _publisherReports = value;
+                    RaisePropertyChanged("PublisherReports");
+                }
+            }
+        }
+
+        public List<PublisherReport> PublisherReportsList
+        {
+            get
+            {
+                return PublisherReports.Where(x => !x.Deleted).ToList();
+            }
+        }
+
+        public (bool success, string log) LoadPublisherReports(bool restoreFromBackup)
+        {
+            try
+            {
+                List<PublisherReport> publisherReports = FileReader.LoadPublisherReports(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
+
+                foreach (var item in publisherReports)
+                {
+                    if (HasDataExpired(item.ExpiryDate))
+                    {
+                        LogWriter.WriteExpiredDataLog(this, item);
+                        _savingPublisherReports = true;
+                        StartResetSaveTimer();
+                    }
+                    else
+                    {
+                        // Selection is UI-only state. It is reset on load, and
+                        // PublisherReportChanged ignores it, so selecting a row does not stamp or
+                        // save the report.
+                        item.IsSelected = false;
+                        item.PropertyChanged += _publisherReportChangedEventHandler;
+
+                        Application.Current.Dispatcher.Invoke(() =>
+                        {
+                            PublisherReports.Add(item);
+                        });
+                    }
+                }
+
+                RaisePropertyChanged("PublisherReports");
+                RaisePropertyChanged("PublisherReportsList");
+                return (true, "");
+            }
+            catch (Exception exp)
+            {
+                return (false, "LoadPublisherReports Error: " + exp.ToString());
+            }
+        }
+
+        public void AddUpdatePublisherReport(PublisherReport publisherReport, bool fromSharing)
+        {
+            publisherReport.PropertyChanged += _publisherReportChangedEventHandler;
+
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                var old = PublisherReports.FirstOrDefault(x => x.ID == publisherReport.ID);
+                int index = (old != null) ? PublisherReports.IndexOf(old) : -1;
+
+                if (index != -1)
+                {
+                    PublisherReports[index] = publisherReport;
+                }
+                else
+                {
+                    PublisherReports.Add(publisherReport);
+                }
+            });
+            
+            if (!fromSharing)
+            {
+                DataTimestamps.PublisherReportsTimestamp = HelperMethods.GetTimestampUtcNow;
+                publisherReport.Timestamp = DataTimestamps.PublisherReportsTimestamp;
+
+                // Report changes are only shared when congregation sharing is on and report
+                // sharing has not been turned off separately.
+                if (Congregation.CongregationSharingEnabled && !Congregation.DisablePublisherReportsSharing)
+                {
+                    StartSendSharedDataTimer();
+                }
+
+                if (CongregationApp.AppEnabled && publisherReport.SharedInMinistry)
+                {
+                    Person person = PersonsList.FirstOrDefault(x => x.PersonID == publisherReport.PersonID);
+                    if (person is not null)
+                    {
+                        if (person.RemovePersonalInformationFromApp == false)
+                        {
+                            if (CongregationApp.AppAllowSubmitReport || CongregationApp.AppShowMyFieldServiceHistory)
+                            {
+                                // When the publisher has a delegate, the delegate's app data is
+                                // refreshed instead, since the delegate is the one who sees or
+                                // submits the report. A missing delegate refreshes no one.
+                                if (person.DelegateID > 0)
+                                {
+                                    Person personDelegate = PersonsListHere.FirstOrDefault(x => x.PersonID == person.DelegateID);
+                                    if (personDelegate is not null)
+                                    {
+                                        RefreshPersonForApp(personDelegate);
+                                    }
+                                }
+                                else
+                                {
+                                    RefreshPersonForApp(person);
+                                }
+                            }
+
+                            if (CongregationApp.AppShowPublisherInformationSubmitReports || CongregationApp.AppShowPublisherInformationViewReports)
+                            {
+                                PublishersSendToApp = true;
+                            }
+                        }
+                    }
+                }
+            }
+
+            _savingPublisherReports = true;
+            StartResetSaveTimer();
+            LogWriter.WriteAddUpdateDeleteDataLog(this, publisherReport, publisherReport.Deleted, fromSharing);
+
+            RaisePropertyChanged("PublisherReports");
+            RaisePropertyChanged("PublisherReportsList");
+        }
+
+        private void PublisherReportChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "IsSelected")
+            {
+                return;
+            }
+
+            PublisherReport publisherReport = (PublisherReport)sender;
+
+            DataTimestamps.PublisherReportsTimestamp = HelperMethods.GetTimestampUtcNow;
+            publisherReport.Timestamp = DataTimestamps.PublisherReportsTimestamp;
+
+            if (Congregation.CongregationSharingEnabled && !Congregation.DisablePublisherReportsSharing)
+            {
+                StartSendSharedDataTimer();
+            }
+
+            if (CongregationApp.AppEnabled)
+            {
+                Person person = PersonsList.FirstOrDefault(x => x.PersonID == publisherReport.PersonID);
+                if (person is not null)
+                {
+                    if (person.RemovePersonalInformationFromApp == false)
+                    {
+                        if (CongregationApp.AppAllowSubmitReport || CongregationApp.AppShowMyFieldServiceHistory)
+                        {
+                            if (person.DelegateID > 0)
+                            {
+                                Person personDelegate = PersonsListHere.FirstOrDefault(x => x.PersonID == person.DelegateID);
+                                if (personDelegate is not null)
+                                {
+                                    RefreshPersonForApp(personDelegate);
+                                }
+                            }
+                            else
+                            {
+                                RefreshPersonForApp(person);
+                            }
+                        }
+
+                        if (CongregationApp.AppShowPublisherInformationSubmitReports || CongregationApp.AppShowPublisherInformationViewReports)
+                        {
+                            PublishersSendToApp = true;
+                        }
+                    }
+                }
+            }
+
+            _savingPublisherReports = true;
+            StartResetSaveTimer();
+            DiagnosticsReport.PublisherReports = true;
+        }
+
+        public void DeletePublisherReport(string id)
+        {
+            // The search runs on a snapshot of the collection, so it works on a copy rather than
+            // the live bound collection.
+            PublisherReport publisherReport = PublisherReports.ToList().FirstOrDefault(x => x.ID == id);
+            if (publisherReport != null)
+            {
+                long timestamp = HelperMethods.GetTimestampUtcNow;
+
+                DataTimestamps.PublisherReportsTimestamp = timestamp;
+
+                if (Congregation.CongregationSharingEnabled && !Congregation.DisablePublisherReportsSharing)
+                {
+                    StartSendSharedDataTimer();
+                }
+
+                LogWriter.WriteAddUpdateDeleteDataLog(this, publisherReport, true);
+
+                publisherReport.Delete(timestamp);
+
+                _savingPublisherReports = true;
+                StartResetSaveTimer();
+
+                RaisePropertyChanged("PublisherReports");
+                RaisePropertyChanged("PublisherReportsList");
+            }
+        }
+
+        /// <summary>
+        /// Adds an empty monthly report for every month in the record-keeping range that this
+        /// person does not have yet, matched by date. Each new report goes through the normal add
+        /// path, so each one is stamped, saved and may be shared. Nothing happens without edit
+        /// access to the person's group.
+        /// </summary>
+        public void CreatePersonPublisherReports(Person person)
+        {
+            if (HasPublisherReportsEditAccess(this, person.FieldServiceGroupID))
+            {
+                List<PublisherReport> thisUserReports = PublisherReportsList.Where(x => x.PersonID == person.PersonID).ToList();
+
+                DateTime currentReport = ProgramConstants.PUBLISHER_RECORD_KEEP_START_DATE;
+                while (currentReport <= ProgramConstants.PUBLISHER_RECORD_KEEP_END_DATE)
+                {
+                    if (!thisUserReports.Any(x => x.Date.Date == currentReport.Date))
+                    {
+                        PublisherReport publisherReport = new()
+                        {
+                            Date = currentReport,
+                            ExpiryDate = HelperMethods.GetFieldServiceReportExpiryDate(currentReport),
+                            PersonID = person.PersonID,
+                            AP = (person.PioneerStatus == PioneerStatusTypes.AuxiliaryPioneer)
+                        };
+
+                        AddUpdatePublisherReport(publisherReport, false);
+                    }
+                    currentReport = currentReport.AddMonths(1);
+                }
+            }
+        }
+
+        public void UpdateAllPublisherReportsTimestamp()
+        {
+            DataTimestamps.PublisherReportsTimestamp = HelperMethods.GetTimestampUtcNow;
+
+            // Only non-deleted reports are restamped. Emergency contacts restamp all records,
+            // including deleted ones.
+            foreach (var item in PublisherReportsList.ToList())
+            {
+                item.Timestamp = DataTimestamps.PublisherReportsTimestamp;
+            }
+        }
+
+        public void ClearAllPublisherReports(bool pullData = false)
+        {
+            PublisherReports.Clear();
+
+            if (pullData)
+            {
+                DataTimestamps.PublisherReportsTimestamp = -1;
+            }
+            else
+            {
+                DataTimestamps.PublisherReportsTimestamp = 0;
+            }
+
+            _savingPublisherReports = true;
+            StartResetSaveTimer();
+        }
+        #endregion PublisherReports
+
+        #region CLMSchedules
+
+        public ObservableCollection<CLMSchedule> CLMSchedules
+        {
+            get { return _cLMSchedules; }
+            set
+            {
+                if (_cLMSchedules != value)
+                {
+                    _cLMSchedules = value;
+                    RaisePropertyChanged("CLMSchedules");
+                }
+            }
+        }
+
+        public List<CLMSchedule> CLMSchedulesList
+        {
+            get
+            {
+                return CLMSchedules.Where(x => !x.Deleted).ToList();
+            }
+        }
+
+        public (bool success, string log) LoadCLMSchedules(bool restoreFromBackup)
+        {
+            try
+            {
+                List<CLMSchedule> cLMSchedules = FileReader.LoadCLMSchedules(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
+
+                foreach (var item in cLMSchedules)
+                {
+                    if (HasDataExpired(item.ExpiryDate))
+                    {
+                        LogWriter.WriteExpiredDataLog(this, item);
+                        _savingCLMSchedules = true;
+                        StartResetSaveTimer();
+                    }
+                    else
+                    {
+                        item.PropertyChanged += _cLMScheduleChangedEventHandler;
+
+                        Application.Current.Dispatcher.Invoke(() =>
+                        {
+                            CLMSchedules.Add(item);
+                        });
+                    }
+                }
+
+                RaisePropertyChanged("CLMSchedules");
+                RaisePropertyChanged("CLMSchedulesList");
+
+                return (true, "");
+            }
+            catch (Exception exp)
+            {
+                return (false, "LoadCLMSchedules Error: " + exp.ToString());
+            }
+        }
+
+        /// <summary>
+        /// Replaces or appends the schedule by ID on the UI thread, the same way as the other
+        /// collections.
+        /// </summary>
+        public void AddUpdateCLMSchedule(CLMSchedule cLMSchedule, bool fromSharing)
+        {
+            cLMSchedule.PropertyChanged += _cLMScheduleChangedEventHandler;
+
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                var old = CLMSchedules.FirstOrDefault(x => x.ID == cLMSchedule.ID);
+                int index = (old != null) ? CLMSchedules.IndexOf(old) : -1;
+
+                if (index != -1)
+                {
+                    CLMSchedules[index] = cLMSchedule;
+                }
+                else
+                {
+                    CLMSchedules.Add(cLMSchedule);
+                }
+            });
+            
+            if (!fromSharing)
+            {
+                DataTimestamps.CLMSchedulesTimestamp = HelperMethods.GetTimestampUtcNow;
+                cLMSchedule.Timestamp = DataTimestamps.CLMSchedulesTimestamp;
+
+
+                if (Congregation.CongregationSharingEnabled)
+                {
+                    StartSendSharedDataTimer();
+                }
+
+                // Dates are queued for the app only outside bulk loading, and only for finished,
+                // non-draft schedules that hold meeting data. The date and language group pair is
+                // added at most once.
+                if (CongregationApp.AppEnabled && IsLoadingCLMSchedules == false && cLMSchedule.HasMeetingData && !cLMSchedule.Draft)
+                {
+                    // The -6 days window keeps the current week's schedule, which is keyed by its
+                    // Monday, eligible until the week is over. The upper limit caps how far ahead
+                    // schedules are sent.
+                    if (cLMSchedule.Date >= DateTime.Now.AddDays(-6))
+                    {
+                        if (cLMSchedule.Date <= DateTime.Now.AddMonths(ProgramConstants.MONTHS_TO_SEND_CLM_SCHEDULE) && !MidweekMeetingScheduleAssignmentsSendToAppDates.Contains((cLMSchedule.Date, cLMSchedule.LanguageGroupID)))
+                        {
+                            MidweekMeetingScheduleAssignmentsSendToAppDates.Add((cLMSchedule.Date, cLMSchedule.LanguageGroupID));
+                        }
+                    }
+                }
+            }
+            
+            _savingCLMSchedules = true;
+            StartResetSaveTimer();
+            LogWriter.WriteAddUpdateDeleteDataLog(this, cLMSchedule, cLMSchedule.Deleted, fromSharing);
+
+            RaisePropertyChanged("CLMSchedules");
+            RaisePropertyChanged("CLMSchedulesList");
+        }
+
+
+        #endregion CLMSchedules
+    }
+}

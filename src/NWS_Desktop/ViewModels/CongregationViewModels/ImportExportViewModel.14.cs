@@ -1,0 +1,479 @@
+using GongSolutions.Wpf.DragDrop.Utilities;
+using MicroMvvm;
+using Microsoft.Win32;
+using Microsoft.WindowsAPICodePack.Dialogs;
+using Newtonsoft.Json;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using PublicSpeakerSharing;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using Task = System.Threading.Tasks.Task;
+
+
+namespace NWS_Desktop.ViewModels.CongregationViewModels
+{
+    public partial class ImportExportViewModel : ObservableObject
+    {
+        async private void _ExportPersonsCommand(List<Person> personList)
+        {
+            // When reports are requested but the user has no access to publisher records, the
+            // whole export stops here, including the person list, and only the access dialog is
+            // shown.
+            if (PersonsIncludePublisherReports && MainViewModel.UserAccess.PersonPublisherRecordsAccess == PersonPublisherRecordsAccessLevel.None)
+            {
+                Application.Current.Dispatcher.Invoke((Action)(() =>
+                {
+                    var personsPublisherRecordsAccessMessageBox = new MessageDialog(MainViewModel.ProgramUI.PersonsPublisherRecordsAccess, MainViewModel.ProgramUI.RequestAccess)
+                    {
+                        Owner = Application.Current.MainWindow,
+                        DataContext = this,
+                    };
+                    personsPublisherRecordsAccessMessageBox.ShowDialog();
+                }));
+
+                return;
+            }
+
+            // Copy the full list so the family-head filter below builds a new list and never
+            // changes MainViewModel.PersonsList.
+            var personsExportList = MainViewModel.PersonsList.ToList();
+
+            // A null or empty argument means "export everyone". Only a non-empty list narrows the
+            // export.
+            if (personList != null && personList.Count > 0)
+            {
+                personsExportList = personList;
+            }
+
+            // This filter applies after the choice of source list, so it also narrows an
+            // explicitly passed list.
+            if (PersonsExportFamilyHeadsOnly)
+            {
+                personsExportList = personsExportList.Where(p => p.IsFamilyHead == true).ToList();
+            }
+
+            // "(0)" in the localized message is replaced with the final count. For example, 42
+            // family heads gives "... 42 ..." in the confirmation.
+            var importMessageBox = new MessageDialog5(MainViewModel.ProgramUI.ExportPersonsMessage.Replace("(0)", personsExportList.Count.ToString()), MainViewModel.ProgramUI.AreYouSure)
+            {
+                Owner = Application.Current.MainWindow,
+                DataContext = this,
+            };
+
+            if (importMessageBox.ShowDialog() == true)
+            {
+                var saveFileDialog = new SaveFileDialog()
+                {
+                    FileName = MainViewModel.Congregation.Name + " " + MainViewModel.ProgramUI.Persons + " " + personsExportList.Count.ToString() + " ",
+                    DefaultExt = Settings.ExcelXLSXDefaultExtension,
+                    Filter = Settings.ExcelXLSXFileFilter
+                };
+                var result = saveFileDialog.ShowDialog();
+
+                if (result == true)
+                {
+                    try
+                    {
+                        // This flag is cleared after both optional exports finish, not after the
+                        // first one. An exception thrown inside the try skips the reset below.
+                        ProcessingImportExport = true;
+
+                        ImportLog = await Task.Run(() => HelperMethods.ExportPersonsXLSX(MainViewModel, personsExportList, saveFileDialog, MainViewModel.ProgramUI.Persons));
+
+                        if (PersonsIncludePublisherReports)
+                        {
+                            // The reports file goes in the same folder as the person file, with a
+                            // fixed name made of the congregation name and the reports label. It
+                            // is not named in the save dialog, so each export targets the same
+                            // path in that folder.
+                            var personIds = personsExportList.Select(w => w.Id).ToList();
+                            var directoryName = Path.GetDirectoryName(saveFileDialog.FileName);
+                            var filePath = directoryName + Settings.BackSlash + MainViewModel.Congregation.Name + " " + MainViewModel.ProgramUI.PublisherReports + Settings.ExcelXLSXDefaultExtension;
+                            var reportsList = MainViewModel.PublisherReportsList.Where(w => personIds.Contains(w.PersonId)).ToList();
+
+                            // Take a copy of the person export log before the await so the reports
+                            // export adds its messages to it instead of replacing it.
+                            var currentUserImportLog = ImportLog;
+
+                            var result2 = await Task.Run(() => HelperMethods.ExportPersonReportsXLSX(MainViewModel, reportsList, filePath));
+                            
+                            // A non-empty combined log later counts as "completed with errors", so
+                            // messages from either file land in the same report.
+                            ImportLog = currentUserImportLog + result2;
+                        }
+
+                        if (PersonsIncludeEmergencyContacts)
+                        {
+                            var directoryName = Path.GetDirectoryName(saveFileDialog.FileName);
+                            var filePath = directoryName + Settings.BackSlash + MainViewModel.Congregation.Name + " " + MainViewModel.ProgramUI.EmergencyContacts + Settings.ExcelXLSXDefaultExtension;
+                            // Only contacts whose PersonId belongs to someone in the exported list
+                            // are kept. This honours both the explicit person list and the
+                            // family-head filter.
+                            var emergencyContactsList = MainViewModel.EmergencyContactsList.Where(w => personsExportList.Any(p => p.Id == w.PersonId)).ToList();
+
+                            // The same rule as for reports applies: keep the earlier log text and
+                            // append this export's messages to it.
+                            var currentUserImportLog = ImportLog;
+
+                            var result2 = await Task.Run(() => HelperMethods.ExportEmergencyContactsXLSX(MainViewModel, emergencyContactsList, filePath));
+
+                            ImportLog = currentUserImportLog + result2;
+                        }
+
+                        // Clear the busy state before any result dialog is shown, so the dialogs
+                        // appear with the screen no longer marked as processing.
+                        ProcessingImportExport = false;
+
+                        // Any text in the log is treated as an error report. Success is shown only
+                        // when every export returned an empty or whitespace-only log.
+                        if (!string.IsNullOrWhiteSpace(ImportLog))
+                        {
+                            Application.Current.Dispatcher.Invoke((Action)(() =>
+                            {
+                                var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(MainViewModel.ProgramUI.ExportCompletedWithErrors, MainViewModel.ProgramUI.ShowLog)
+                                {
+                                    Owner = Application.Current.MainWindow,
+                                    DataContext = this,
+                                };
+                                importCompletedWIthErrorsMessageBox.ShowDialog();
+                            }));
+                        }
+                        else
+                        {
+                            var importMessageBox2 = new MessageDialog4(MainViewModel.ProgramUI.SavedSuccessfully, MainViewModel.ProgramUI.OpenNow, string.Empty)
+                            {
+                                Owner = Application.Current.MainWindow,
+                                DataContext = this,
+                            };
+
+                            if (importMessageBox2.ShowDialog() == true)
+                            {
+                                var process = new Process();
+                                // This opens the containing folder rather than the file, because
+                                // up to three spreadsheets may have been written side by side.
+                                process.StartInfo.FileName = Path.GetDirectoryName(saveFileDialog.FileName);
+                                // An empty verb makes the shell use the default action for the
+                                // path.
+                                process.StartInfo.Verb = string.Empty;
+                                // Starting the process can fail, for example when nothing is
+                                // registered to open the path. That case shows a message instead
+                                // of reaching the outer error handler.
+                                try
+                                {
+                                    process.Start();
+                                }
+                                catch (Exception)
+                                {
+                                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                                    {
+                                        var cantOpenFileModalWindow = new MessageDialog3(MainViewModel.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+                                        {
+                                            Owner = Application.Current.MainWindow,
+                                            DataContext = this,
+                                        };
+                                        cantOpenFileModalWindow.ShowDialog();
+                                    }));
+                                }
+                            }
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        Application.Current.Dispatcher.Invoke((Action)(() =>
+                        {
+                            var exportModalWindow = new TwoLineMessageWindow(MainViewModel.ProgramUI.Error, ex.ToString())
+                            {
+                                Owner = Application.Current.MainWindow,
+                                DataContext = this,
+                            };
+                            exportModalWindow.ShowDialog();
+                        }));
+                    }
+                }
+            }
+        }
+
+        async private void _ImportScheduleCommand()
+        {
+            // The using declaration keeps the diagnostic operation open until the method ends.
+            // That is after the awaited import and after the log is saved.
+            using var diagnosticOperation = DiagnosticLogHelper.BeginOperation("Schedule Import");
+
+            var openFileDialog = new OpenFileDialog()
+            {
+                Filter = Settings.JsonFileFilter
+            };
+
+            if (openFileDialog.ShowDialog() == true)
+            {
+                ProcessingImportExport = true;
+
+                // Choosing a file in the dialog is required. Cancelling leaves ImportLog and the
+                // busy flag untouched.
+                ImportLog = await Task.Run(() => HelperMethods.ImportCongregations(MainViewModel, openFileDialog));
+
+                ProcessingImportExport = false;
+
+                // The log is saved and opened for every import that ran, whether or not it
+                // contains messages. Its name is built from the maintenance and categories labels.
+                HelperMethods.SaveOpenImportLog(MainViewModel, ImportLog, MainViewModel.ProgramUI.Maintenance + MainViewModel.ProgramUI.SPACECHAR + MainViewModel.ProgramUI.CategoriesAndTasks);
+            }
+        }
+
+        async private void _ExportCongregationsAddressCommand()
+        {
+            var saveFileDialog = new SaveFileDialog()
+            {
+                FileName = MainViewModel.Congregation.Name + " " + MainViewModel.CongregationLanguageUI.TerritoryAddresses,
+                DefaultExt = Settings.ExcelXLSXDefaultExtension,
+                Filter = Settings.ExcelXLSXFileFilter
+            };
+            var result = saveFileDialog.ShowDialog();
+
+            if (result == true)
+            {
+                // When the language choice is hidden, -1 is passed instead of the selected
+                // language ID.
+                var addressLanguageID = ShowExportAddressLanguage ? SelectedExportAddressLanguageID : -1;
+
+                ProcessingImportExport = true;
+
+                // A non-empty returned log decides between the error dialog and the success dialog
+                // below.
+                ImportLog = await Task.Run(() => HelperMethods.ExportAddressesXLSX(MainViewModel, saveFileDialog, MainViewModel.CongregationLanguageUI.TerritoryAddresses, addressLanguageID));
+
+                ProcessingImportExport = false;
+
+                if (!string.IsNullOrWhiteSpace(ImportLog))
+                {
+                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                    {
+                        var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(MainViewModel.ProgramUI.ExportCompletedWithErrors, MainViewModel.ProgramUI.ShowLog)
+                        {
+                            Owner = Application.Current.MainWindow,
+                            DataContext = this,
+                        };
+                        importCompletedWIthErrorsMessageBox.ShowDialog();
+                    }));
+                }
+                else
+                {
+                    var importMessageBox = new MessageDialog4(MainViewModel.ProgramUI.SavedSuccessfully, MainViewModel.ProgramUI.OpenNow, string.Empty)
+                    {
+                        Owner = Application.Current.MainWindow,
+                        DataContext = this,
+                    };
+
+                    if (importMessageBox.ShowDialog() == true)
+                    {
+                        var process = new Process();
+                        // Unlike the person export, a single file is written here, so the file
+                        // itself is opened.
+                        process.StartInfo.FileName = saveFileDialog.FileName;
+                        process.StartInfo.Verb = string.Empty;
+                        try
+                        {
+                            process.Start();
+                        }
+                        catch (Exception)
+                        {
+                            Application.Current.Dispatcher.Invoke((Action)(() =>
+                            {
+                                var cantOpenFileModalWindow = new MessageDialog3(MainViewModel.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+                                {
+                                    Owner = Application.Current.MainWindow,
+                                    DataContext = this,
+                                };
+                                cantOpenFileModalWindow.ShowDialog();
+                            }));
+                        }
+                    }
+                }
+            }
+        }
+
+        async private void _ExportTerritoriesCommand()
+        {
+            var saveFileDialog = new SaveFileDialog()
+            {
+                FileName = MainViewModel.Congregation.Name + " " + MainViewModel.CongregationLanguageUI.Territories,
+                DefaultExt = Settings.ExcelXLSXDefaultExtension,
+                Filter = Settings.ExcelXLSXFileFilter
+            };
+            var result = saveFileDialog.ShowDialog();
+
+            if (result == true)
+            {
+                ProcessingImportExport = true;
+
+                ImportLog = await Task.Run(() => HelperMethods.ExportTerritoriesXLSX(MainViewModel, saveFileDialog));
+
+                ProcessingImportExport = false;
+
+                if (!string.IsNullOrWhiteSpace(ImportLog))
+                {
+                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                    {
+                        var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(MainViewModel.ProgramUI.ExportCompletedWithErrors, MainViewModel.ProgramUI.ShowLog)
+                        {
+                            Owner = Application.Current.MainWindow,
+                            DataContext = this,
+                        };
+                        importCompletedWIthErrorsMessageBox.ShowDialog();
+                    }));
+                }
+                else
+                {
+                    var importMessageBox = new MessageDialog4(MainViewModel.ProgramUI.SavedSuccessfully, MainViewModel.ProgramUI.OpenNow, string.Empty)
+                    {
+                        Owner = Application.Current.MainWindow,
+                        DataContext = this,
+                    };
+
+                    if (importMessageBox.ShowDialog() == true)
+                    {
+                        var process = new Process();
+                        process.StartInfo.FileName = saveFileDialog.FileName;
+                        process.StartInfo.Verb = string.Empty;
+                        try
+                        {
+                            process.Start();
+                        }
+                        catch (Exception)
+                        {
+                            Application.Current.Dispatcher.Invoke((Action)(() =>
+                            {
+                                var cantOpenFileModalWindow = new MessageDialog3(MainViewModel.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+                                {
+                                    Owner = Application.Current.MainWindow,
+                                    DataContext = this,
+                                };
+                                cantOpenFileModalWindow.ShowDialog();
+                            }));
+                        }
+                    }
+                }
+            }
+        }
+
+        async private void _ExportNeighborCongregationsCommand()
+        {
+            var saveFileDialog = new SaveFileDialog()
+            {
+                FileName = DateTime.Now.ToString(MainViewModel.Settings.ShortDateFormat).Replace('/', '-') + Settings.SPACECHAR + MainViewModel.Congregation.Name + Settings.SPACECHAR + MainViewModel.ProgramUI.NeighborCongregations,
+                DefaultExt = Settings.ExcelXLSXDefaultExtension,
+                Filter = Settings.ExcelXLSXFileFilter
+            };
+
+            var result = saveFileDialog.ShowDialog();
+
+            if (result == true)
+            {
+                ProcessingImportExport = true;
+
+                ImportLog = await Task.Run(() => HelperMethods.ExportNeighborCongregationsXLSX(MainViewModel, saveFileDialog));
+
+                ProcessingImportExport = false;
+
+                if (!string.IsNullOrWhiteSpace(ImportLog))
+                {
+                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                    {
+                        var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(MainViewModel.ProgramUI.ExportCompletedWithErrors, MainViewModel.ProgramUI.ShowLog)
+                        {
+                            Owner = Application.Current.MainWindow,
+                            DataContext = this,
+                        };
+                        importCompletedWIthErrorsMessageBox.ShowDialog();
+                    }));
+                }
+                else
+                {
+                    var importMessageBox = new MessageDialog4(MainViewModel.ProgramUI.SavedSuccessfully, MainViewModel.ProgramUI.OpenNow, string.Empty)
+                    {
+                        Owner = Application.Current.MainWindow,
+                        DataContext = this,
+                    };
+
+                    if (importMessageBox.ShowDialog() == true)
+                    {
+                        var process = new Process();
+                        process.StartInfo.FileName = saveFileDialog.FileName;
+                        process.StartInfo.Verb = string.Empty;
+                        try
+                        {
+                            process.Start();
+                        }
+                        catch (Exception)
+                        {
+                            Application.Current.Dispatcher.Invoke((Action)(() =>
+                            {
+                                var cantOpenFileModalWindow = new MessageDialog3(MainViewModel.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+                                {
+                                    Owner = Application.Current.MainWindow,
+                                    DataContext = this,
+                                };
+                                cantOpenFileModalWindow.ShowDialog();
+                            }));
+                        }
+                    }
+                }
+            }
+        }
+
+        async private void _ExportStudentsCommand()
+        {
+            using var diagnosticOperation = DiagnosticLogHelper.BeginOperation("Students Export");
+
+            var openFileDialog = new OpenFileDialog()
+            {
+                Filter = Settings.ExcelXLSXFileFilter
+            };
+
+            if (openFileDialog.ShowDialog() == true)
+            {
+                ProcessingImportExport = true;
+
+                // The chosen spreadsheet is passed to HelperMethods.ExportStudents. Its log is
+                // saved under the maintenance and assignments labels.
+                ImportLog = await Task.Run(() => HelperMethods.ExportStudents(MainViewModel, openFileDialog));
+
+                ProcessingImportExport = false;
+
+                HelperMethods.SaveOpenImportLog(MainViewModel, ImportLog, MainViewModel.ProgramUI.Maintenance + MainViewModel.ProgramUI.SPACECHAR + MainViewModel.ProgramUI.Assignments);
+            }
+        }
+
+        async private void _ImportStudentsPhotosCommand()
+        {
+            using var diagnosticOperation = DiagnosticLogHelper.BeginOperation("Students Photos Import");
+
+            // The dialog picks a folder rather than a file. The whole folder is handed to the
+            // photo import.
+            var openFileDialog = new CommonOpenFileDialog()
+            {
+                IsFolderPicker = true
+            };
+
+            // Only an Ok result runs the import. Cancelling leaves the state unchanged.
+            if (openFileDialog.ShowDialog() == CommonFileDialogResult.Ok)
+            {
+                ProcessingImportExport = true;
+
+                ImportLog = await Task.Run(() => HelperMethods.ImportStudentsPhotos(MainViewModel, openFileDialog));
+
+                ProcessingImportExport = false;
+
+                // This log is saved under the reports label, unlike the other imports, which use
+                // maintenance labels.
+                HelperMethods.SaveOpenImportLog(MainViewModel, ImportLog, MainViewModel.ProgramUI.Reports);
+            }
+        }
+    }
+}

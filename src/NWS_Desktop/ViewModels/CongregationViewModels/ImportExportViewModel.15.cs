@@ -1,0 +1,222 @@
+using MicroMvvm;
+using Microsoft.Win32;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using PublicSpeakerSharing;
+using System;
+using System.Threading.Tasks;
+using System.Windows;
+
+namespace NWS_Desktop.ViewModels.CongregationViewModels
+{
+    public partial class ImportExportViewModel : ObservableObject
+    {
+
+        #region Add
+        /// <summary>
+        /// Async void so it can serve as a UI handler; an exception escaping after the await is not
+        /// caught here and goes to the dispatcher.
+        /// </summary>
+        private async void btnImportAssignmentsClick(Circuit circuit)
+        {
+            using (DiagnosticLogHelper.BeginOperation("ImportBackup"))
+            {
+                OpenFileDialog op = new OpenFileDialog();
+                op.Filter = "*.csv | *.csv";
+
+                if (op.ShowDialog() == true)
+                {
+                    ProcessingImportExport = true;
+
+                    // Import runs on a worker thread so the window stays responsive; the await
+                    // resumes on the UI thread, so the lines after it can set bound properties
+                    // directly.
+                    string result = await Task.Run(() => HelperMethods.ImportAssignmentsFromNWS(op.FileName, bhde));
+
+                    ImportLog = result;
+                    ProcessingImportExport = false;
+
+                    // The log is saved and opened only after the busy flag is cleared, so the busy
+                    // state ends before the log appears.
+                    HelperMethods.SaveOpenImportLog(bhde, ImportLog, "ImportLog"); //Save
+
+                }
+            }
+
+
+        }
+        #endregion
+
+        #region Add
+        private async void btnImportBackupClick()
+        {
+            using (DiagnosticLogHelper.BeginOperation("ImportBackup"))
+            {
+                OpenFileDialog op = new OpenFileDialog();
+                op.Filter = "*.nws | *.nws";
+
+                if (op.ShowDialog() == true)
+                {
+                    // Set before the work starts and cleared only on the normal path; if the
+                    // import throws, the flag stays set.
+                    ProcessingImportExport = true;
+
+                    string result = await Task.Run(() => HelperMethods.ImportFromNWS(op.FileName, bhde));
+
+                    ImportLog = result;
+                    ProcessingImportExport = false;
+
+                    HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Assignments); //Save
+
+                }
+            }
+
+
+        }
+        #endregion
+
+        #region Export Emergency Contacts
+        private async void btnExportEmergenciesClick()
+        {
+            SaveFileDialog sfd = new SaveFileDialog();
+            sfd.FileName = bhde.Congregation.Name + " " + bhde.CongregationLanguageUI.EmergencyContacts;
+            sfd.DefaultExt = ".csv";
+            sfd.Filter = "*.csv | *.csv";
+            bool? bhmv = sfd.ShowDialog();
+
+
+            if (bhmv == true)
+            {
+                ProcessingImportExport = true;
+
+                // The chosen path is not passed in; the export decides where to write, while the
+                // same path is used below to open the file.
+                string result = await Task.Run(() => ExportEmergencyContacts2());
+
+                ProcessingImportExport = false;
+
+                // A non-blank result is an error message, and a blank one means success; on error,
+                // the file is never offered for opening.
+                if (!String.IsNullOrWhiteSpace(result))
+                {
+                    Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        new TwoLineMessageWindow(bhde.ProgramUI.Error, result) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    });
+                    return;
+                }
+
+                MessageDialog4 open = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, "") { Owner = Application.Current.MainWindow, DataContext = this };
+
+                if (open.ShowDialog() == true)
+                {
+                    var proc = new System.Diagnostics.Process();
+
+                    proc.StartInfo.FileName = sfd.FileName;
+                    // An empty verb leaves the choice to the shell's default action for the file
+                    // type.
+                    proc.StartInfo.Verb = ""; //Let the PC decide which program to launch
+                    try
+                    {
+                        // Fails when no program is registered for the file type; the user is told
+                        // instead of getting an unhandled exception.
+                        proc.Start();
+                    }
+                    catch (Exception _err)
+                    {
+                        Application.Current.Dispatcher.Invoke(() =>
+                        {
+                            new dynamicOkOnly(bhde.ProgramUI.ComputerCannotOpenFile, "", "") { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+
+                        });
+                        return;
+                    }
+                }
+            }
+        }
+
+
+
+        #endregion
+
+
+        #region Import Non-Publisher Reports
+        private async void btnImportNonPublisherReports()
+        {
+            using (DiagnosticLogHelper.BeginOperation("ImportNonPublisherReportsCSV"))
+            {
+                OpenFileDialog op = new OpenFileDialog();
+                op.Filter = "*.csv | *.csv";
+
+                if (op.ShowDialog() == true)
+                {
+                    ProcessingImportExport = true;
+
+                    string result = await Task.Run(() => bhok(op.FileName));
+
+                    ImportLog = result;
+                    ProcessingImportExport = false;
+
+                    HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Publishers + " > " + bhde.ProgramUI.FromTerritoryHelper); //Save
+
+                }
+            }
+        }
+
+
+        #endregion
+
+        #region Import Campaigns
+        private async void btnImportCampaignsClick()
+        {
+            using (DiagnosticLogHelper.BeginOperation("ImportCampaignCSV"))
+            {
+                // Confirmation is asked only when a territory is selected; with none selected the
+                // import goes ahead with a null territory.
+                if (SelectedTerritory != null)
+                {
+                    if (new MessageDialog4(bhde.ProgramUI.ImportTerritoryAddressesMessage1 + Environment.NewLine + bhde.ProgramUI.Territory + bhde.ProgramUI.SPACECHAR + bhde.tlf(0, SelectedTerritory) + Environment.NewLine + Environment.NewLine + bhde.ProgramUI.ImportTerritoryAddressesMessage2, bhde.ProgramUI.AreYouSure, "") { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() != true) return;
+                }
+
+                try
+                {
+                    OpenFileDialog op = new OpenFileDialog();
+                    op.Filter = "*.csv | *.csv";
+
+                    if (op.ShowDialog() == true)
+                    {
+                        ProcessingImportExport = true;
+
+                        // The CSV is read on the UI thread, so a read or parse error is caught
+                        // below, and a large file can block the window.
+                        var territoryImports = HelperMethods.GetCSVRecords(op.FileName);
+
+                        string result = await Task.Run(() => TerritoryImporter2.ImportAddressesFromCsv(territoryImports, bhde, SelectedTerritory));
+
+                        ImportLog = result;
+                        ProcessingImportExport = false;
+
+                        RaisePropertyChanged("ImportLog");
+                        HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Locations + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.FromTerritoryHelper); //Save
+                    }
+                }
+                catch (Exception _err)
+                {
+                    // Clears the busy flag here because the normal path never reaches its own
+                    // reset after an exception.
+                    ProcessingImportExport = false;
+                    Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        new TwoLineMessageWindow(bhde.ProgramUI.Error, _err.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    });
+                }
+
+                // The selection is cleared on every path past the confirmation, so the next import
+                // starts with no territory selected.
+                SelectedTerritory = null;
+
+            }
+        }
+        #endregion
+    }
+}

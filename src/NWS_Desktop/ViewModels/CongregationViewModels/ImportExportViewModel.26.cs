@@ -1,0 +1,8 @@
+using MicroMvvm;
+
+namespace NWS_Desktop.ViewModels.CongregationViewModels
+{
+    public partial class ImportExportViewModel : ObservableObject
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using MicroMvvm;
+
+namespace NWS_Desktop.ViewModels.PrintingViewModels
+{
+    internal partial class EmailViewModel : ObservableObject
+    {
+    }
+}

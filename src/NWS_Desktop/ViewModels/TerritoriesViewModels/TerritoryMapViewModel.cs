@@ -1,0 +1,9 @@
+namespace NWS_Desktop.ViewModels.TerritoriesViewModels
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    class TerritoryMapViewModel
+    {
+    }
+}

@@ -1,0 +1,40 @@
+#region USINGS
+
+using System;
+using System.Globalization;
+using System.Windows.Data;
+using BRILEVIO_Desktop.Helpers;
+using BRILEVIO_Desktop.Models;
+using BRILEVIO_Desktop.ViewModels;
+
+#endregion
+
+namespace PublicSpeakerSharing;
+
+/// <summary>
+/// Multi-binding converter: values[0] is a CLM assignment, values[1] the congregation data.
+/// </summary>
+public sealed class AssignmentDisplayConverter : IMultiValueConverter
+{
+    public AssignmentDisplayConverter()
+    {
+    }
+    public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+    {
+        // Both values must have the expected types, otherwise the cell stays blank.
+        if (values[0] is CLMAssignment && values[1] is CongregationDataViewModel)
+        {
+            CLMAssignment assignment = (CLMAssignment)values[0];
+            CongregationDataViewModel congregationData = (CongregationDataViewModel)values[1];
+            // The false argument is passed straight to DescribeAssignment; its meaning lives
+            // there.
+            return HelperMethods.DescribeAssignment(congregationData, assignment, false);
+        }
+
+        return string.Empty;
+    }
+    public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
+    {
+        throw new NotSupportedException();
+    }
+}

@@ -1,0 +1,9 @@
+namespace PublicSpeakerSharing
+{
+    /// <summary>
+    /// This class declares no members.
+    /// </summary>
+    internal sealed class CalendarModule
+    {
+    }
+}

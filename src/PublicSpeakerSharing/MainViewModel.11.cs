@@ -1,0 +1,701 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using System.Windows;
+using System.ComponentModel;
+using GongSolutions.Wpf.DragDrop;
+using System.Windows.Controls;
+using System.Windows.Documents;
+
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
+
+namespace PublicSpeakerSharing
+{
+    internal sealed partial class MainViewModel : MicroMvvm.ObservableObject
+    {
+        /// <summary>
+        /// Maps the selected main heading to the screen it opens. Nothing happens until loading has
+        /// succeeded, and a heading with no branch here is ignored. Each call passes true except
+        /// ShowDataMaintenance, which takes no argument.
+        /// </summary>
+        private void NavigateToScreen(MainHeadingIndex a)
+        {
+            if (!LoadedSuccesfully) return; 
+
+            if (a == MainHeadingIndex.Assignments) 
+            {
+                ShowCongregationView(true); 
+            }
+            else if (a == MainHeadingIndex.AssignmentHistory) 
+            {
+                ShowCongregationInformation(true); 
+            }
+            else if (a == MainHeadingIndex.MyAssignments) 
+            {
+                ShowCongregationSharing(true); 
+            }
+            else if (a == MainHeadingIndex.Files) 
+            {
+                ShowInformationBoard(true); 
+            }
+            else if (a == MainHeadingIndex.Contacts) 
+            {
+                ShowCongregationEvents(true); 
+            }
+            else if (a == MainHeadingIndex.SchoolOutlines) 
+            {
+                ShowFieldServiceReport(true); 
+            }
+            else if (a == MainHeadingIndex.ContactsandLocationMaps) 
+            {
+                ShowGroupsAndFamilies(true); 
+            }
+            else if (a == MainHeadingIndex.Schedules) 
+            {
+                ShowCircuits(true); 
+            }
+            else if (a == MainHeadingIndex.PublicWitnessingSchedules) 
+            {
+                ShowPublicSpeakerSharing(true); 
+            }
+            else if (a == MainHeadingIndex.PublicWitnessingLocalSchedules) 
+            {
+                ShowPublicSpeakerSharing(true); 
+            }
+            else if (a == MainHeadingIndex.FieldMinistryGroupSchedules) 
+            {
+                ShowMeetingAttendance(true); 
+            }
+            else if (a == MainHeadingIndex.CLMSchedules) 
+            {
+                ShowLiterature(true); 
+            }
+            else if (a == MainHeadingIndex.CleaningSchedules) 
+            {
+                ShowCongregationResponsibilities(true); 
+            }
+            else if (a == MainHeadingIndex.GardenCareSchedules) 
+            {
+                ShowImportExport(true); 
+            }
+            else if (a == MainHeadingIndex.PublicTalksAwaitingInvitation) 
+            {
+                ShowDataMaintenance();
+            }
+            else if (a == MainHeadingIndex.PublicTalks) 
+            {
+                ShowBackupRestore(true); 
+            }
+            else if (a == MainHeadingIndex.Food) 
+            {
+                ShowPersons(true); 
+            }
+            else if (a == MainHeadingIndex.SpiritualFood) 
+            {
+                ExecuteScheduleSelection(true); 
+            }
+            else if (a == MainHeadingIndex.Letters) 
+            {
+                ExecuteClmSelection(true); 
+            }
+            else if (a == MainHeadingIndex.EmailOrExport) 
+            {
+                ExecuteLocalNeedsSelection(true); 
+            }
+            else if (a == MainHeadingIndex.Congregations) 
+            {
+                ExecutePublicTalkIncomingSelection(true); 
+            }
+            else if (a == MainHeadingIndex.Publishers)
+            {
+                ExecutePublicTalkOutgoingSelection(true); 
+            }
+            else if (a == MainHeadingIndex.Elders)
+            {
+                ExecutePublicTalkCombinedSelection(true); 
+            }
+            else if (a == MainHeadingIndex.MinistrySchool)
+            {
+                ExecuteFieldServiceSelection(true); 
+            }
+            else if (a == MainHeadingIndex.PublicTalksHistory)
+            {
+                ExecutePublicWitnessingSelection(true); 
+            }
+            else if (a == MainHeadingIndex.Preferences)
+            {
+                ExecuteDutiesSelection(true); 
+            }
+            else if (a == MainHeadingIndex.Languages)
+            {
+                ExecuteCleaningSelection(true); 
+            }
+            else if (a == MainHeadingIndex.OtherCongregation)
+            {
+                ExecuteGardenCareSelection(true); 
+            }
+            else if (a == MainHeadingIndex.CongregationData)
+            {
+                ExecuteMaintenanceSelection(true); 
+            }
+            else if (a == MainHeadingIndex.Admin)
+            {
+                ExecuteCircuitOverseerVisitSelection(true); 
+            }
+            else if (a == MainHeadingIndex.AdvancedOptions)
+            {
+                ExecuteMemorialSelection(true); 
+            }
+            else if (a == MainHeadingIndex.Logs)
+            {
+                ExecuteCustomSchedulesSelection(true); 
+            }
+            else if (a == MainHeadingIndex.ReportHistory)
+            {
+                ShowSaveAndPrint(true); 
+            }
+            else if (a == MainHeadingIndex.TVPresentationEditor)
+            {
+                ShowEmail(true); 
+            }
+            else if (a == MainHeadingIndex.QuickStep)
+            {
+                ExecuteAppSelection(true); 
+            }
+            else if (a == MainHeadingIndex.SearchforSomething)
+            {
+                ShowMe(true); 
+            }
+            else if (a == MainHeadingIndex.FindClosestCLMSchedule)
+            {
+                ShowTasks(true); 
+            }
+            else if (a == MainHeadingIndex.SharingSpeakerSchedule)
+            {
+                ShowRegistration(true); 
+            }
+            else if (a == MainHeadingIndex.SharingCongregation)
+            {
+                ShowMeViewAlerts(true); 
+            }
+            else if (a == MainHeadingIndex.SharingGroupPublisher)
+            {
+                ShowSettings(true); 
+            }
+            else if (a == MainHeadingIndex.SharingSwapRequest)
+            {
+                ShowUpdates(true); 
+            }
+            else if (a == MainHeadingIndex.PresentationMode)
+            {
+                ShowHelpLogs(true); 
+            }
+            else if (a == MainHeadingIndex.Maintenance)
+            {
+                ShowHelp(true); 
+            }
+            else if (a == MainHeadingIndex.CustomChecklist)
+            {
+                ShowHelpRequestPersonal(true); 
+            }
+            else if (a == MainHeadingIndex.CustomOrderByList)
+            {
+                ShowHelpOfferPersonal(true); 
+            }
+            else if (a == MainHeadingIndex.ListeningTouch)
+            {
+                ShowHelpVideos(true); 
+            }
+            else if (a == MainHeadingIndex.Territories)
+            {
+                ShowHelpTestimonials(true); 
+            }
+        }
+
+        #region Events
+        private void OnSharingStatusChanged(object a, PropertyChangedEventArgs d) 
+        {
+            // Like the other handlers, this ignores changes that arrive before loading has
+            // succeeded.
+            if (!LoadedSuccesfully) return; 
+
+            // The connector may not exist yet, so both null checks must come before the status is
+            // read.
+            if (NWSDataObject == null || NWSDataObject.SharingConnector1 == null) return; 
+            // The sharing screen is hidden only when this status property changes to a value that
+            // is none of Connected, Connecting, Syncing or NotActive. Any of those four leaves the
+            // screen as it is.
+            if ((d.PropertyName == ResourceStrings.GetString(-280768809)) &&
+                NWSDataObject.SharingConnector1.SharingStatus != SharingStatusTypes.Connected && 
+                NWSDataObject.SharingConnector1.SharingStatus != SharingStatusTypes.Connecting && 
+                NWSDataObject.SharingConnector1.SharingStatus != SharingStatusTypes.Syncing && 
+                NWSDataObject.SharingConnector1.SharingStatus != SharingStatusTypes.NotActive) 
+            {
+                ShowCongregationSharing(false); 
+            }
+        }
+
+        private void OnCreateNewEmailChanged(object a, PropertyChangedEventArgs d) 
+        {
+            if (!LoadedSuccesfully) return; 
+
+            if (d.PropertyName == ResourceStrings.GetString(-280659588)) 
+            {
+                // An email is sent only when the flag changes to true. Resetting it to false does
+                // nothing here.
+                if(SaveAndPrintViewModel.CreateNewEmail) 
+                {
+                    SendQuickEmail(); 
+                }
+            }
+        }
+        private void OnProgramUpdateAvailableChanged(object a, PropertyChangedEventArgs d) 
+        {
+            if (!LoadedSuccesfully) return; 
+
+            // Reacts only when the trigger is true. The screen is opened with false, unlike
+            // navigation, which passes true.
+            if (d.PropertyName == ResourceStrings.GetString(-280759221) && UpdateConnector.ProgramUpdateAvailableTrigger)
+            {
+                ShowUpdates(false); 
+            }
+        }
+        private void OnTerritoryPropertyChanged(object a, PropertyChangedEventArgs d) 
+        {
+            if (!LoadedSuccesfully) return; 
+
+            // Each property name leads to its own action. Names that match none of them are
+            // ignored.
+            if (d.PropertyName == ResourceStrings.GetString(-280654987)) 
+            {
+                ShowCongregationInformation(false); 
+            }
+            else if (d.PropertyName == ResourceStrings.GetString(-280644892)) 
+            {
+                TerritoriesViewModel.SetNewTerritoryFromAutomatedSelectors(); 
+            }
+            else if (d.PropertyName == ResourceStrings.GetString(-280642261))
+            {
+                TerritoriesViewModel.RefreshTerritoryGroupSelection();
+            }
+        }
+        private void OnPublicTalkSelectionChanged(object a, PropertyChangedEventArgs d) 
+        {
+            if (!LoadedSuccesfully) return;
+
+            if (d.PropertyName == ResourceStrings.GetString(-280659637) ||
+                d.PropertyName == ResourceStrings.GetString(-280659797))
+            {
+                // The defaults below (empty ID, zero numbers) are what gets passed on when the
+                // matching selection is null. A receiver cannot tell "nothing selected" apart from
+                // a real zero.
+                string selectedPublicSpeakerCongregationID = string.Empty;
+                int selectedPublicSpeakerID = 0;
+                int selectedPublicTalkNumber = 0;
+                int selectedPublicSpeakerRequestID = 0;
+
+                if (PublicTalksLocalViewModel.SelectedPublicSpeakerCongregation != null)
+                {
+                    selectedPublicSpeakerCongregationID = PublicTalksLocalViewModel.SelectedPublicSpeakerCongregation.ID;
+                }
+                if (PublicTalksLocalViewModel.SelectedPublicSpeaker != null) 
+                {
+                    selectedPublicSpeakerID = PublicTalksLocalViewModel.SelectedPublicSpeaker.ID; 
+                }
+                if (PublicTalksLocalViewModel.SelectedOutline != null)
+                {
+                    selectedPublicTalkNumber = PublicTalksLocalViewModel.SelectedOutline.Number;
+                }
+                if (PublicTalksLocalViewModel.SelectedPublicSpeakerRequest != null)
+                {
+                    selectedPublicSpeakerRequestID = PublicTalksLocalViewModel.SelectedPublicSpeakerRequest.ID;
+                }
+                // Both property names collect the same selections, but each one drives a different
+                // setter. The congregation setter also gets the request date, speaker and talk
+                // number. The publisher setter gets only the request ID.
+                if (d.PropertyName == ResourceStrings.GetString(-280659637)) 
+                {
+                    PublicSpeakerSharingViewModel.SetNewSpeakerCongregation(selectedPublicSpeakerCongregationID, PublicTalksLocalViewModel.SelectedPublicSpeakerRequestDate, selectedPublicSpeakerID, selectedPublicTalkNumber);
+                }
+                else if (d.PropertyName == ResourceStrings.GetString(-280659797))
+                {
+                    PublicSpeakerSharingViewModel.SetNewSpeakerPublisher(selectedPublicSpeakerRequestID, true);
+                }
+            }
+        }
+        #endregion
+
+        /// <summary>
+        /// Keeps the most recent screens, oldest first. Because the add comes before the trim, the
+        /// list is held at five entries: the sixth add drops the oldest. The trim fires only at
+        /// exactly six, so it relies on every add going through here.
+        /// </summary>
+        private void TrackRecentScreen(MainHeadingIndex a) 
+        {
+            List_of_PreviousTabsSelected.Add(a); 
+            // The counter is raised to at least 4 on every call and never lowered here.
+            if (TabMovementCounter < 4) TabMovementCounter = 4; 
+
+            if (List_of_PreviousTabsSelected.Count == 6)
+            {
+                List_of_PreviousTabsSelected.RemoveAt(0); 
+            }
+        }
+
+        private void RebuildQuickStepWeeks()
+        {
+            // The list is cleared even when no month is selected, which leaves it empty in that
+            // case.
+            QuickStepWeeks.Clear(); 
+
+            if (QuickStepSelectedMonth != null) 
+            {
+                // Months are matched by formatting both dates with the same format string, so only
+                // the parts of the date kept by that format count. Only schedules with language
+                // group -2 are taken, sorted by date.
+                foreach (CLMSchedule schedule in NWSDataObject.CLMSchedulesList
+                                                        .Where(a => a.Date.ToString(ResourceStrings.GetString(-280910309)) == QuickStepSelectedMonth.Date.ToString(ResourceStrings.GetString(-280910309)) && a.LanguageGroupID == -2)
+                                                        .OrderBy(a => a.Date)) 
+                {
+                    // Every week starts out selected, so the wizard sends the whole month unless
+                    // the user clears some weeks.
+                    QuickStepWeeks.Add(new ServiceWeek
+                    {
+                        Date = schedule.Date, 
+                        DisplayDate = schedule.Date.ToString(NWSDataObject.Settings.DateFormat), 
+                        IsSelected = true
+                    }); 
+                }
+            }
+
+            // Raised after the rebuild so that bindings see the finished list and not a partly
+            // filled one.
+            base.RaisePropertyChanged(ResourceStrings.GetString(-280670265));
+        }
+
+        private void DeleteOldBackups() 
+        {
+            fileWriter.DeleteOldAutomaticBackups(); 
+        }
+
+        private void ClearUpdateFiles()
+        {
+            fileWriter.ClearUpdatesFolder(false); 
+        }
+
+        private void ClearMinorUpdateFiles()
+        {
+            fileWriter.ClearMinorUpdatesFolder(); 
+        }
+
+        private void ClearAttachmentFiles()
+        {
+            fileWriter.ClearAttachmentsFolder(false); 
+        }
+
+        private void ClearTempFiles()
+        {
+            fileWriter.ClearTempFolder(true); 
+        }
+
+        private void RefreshScheduleData()
+        {
+            ExpiryRecordUpdater.WriteSharingChangeLog(NWSDataObject); 
+        }
+
+        private void CheckForProgramUpdates()
+        {
+            UpdateConnector.CheckForUpdates(); 
+        }
+
+        private void ShowErrorLog()
+        {
+            // The message is three resource texts, separated by blank lines, with the error log
+            // folder path added at the end.
+            new MessageDialog(ResourceStrings.GetString(-280659723) + Environment.NewLine + Environment.NewLine + ResourceStrings.GetString(-280659908) + Environment.NewLine + Environment.NewLine + ResourceStrings.GetString(-280659873) + ProgramConstants.ERROR_LOGS_FOLDER, string.Empty)
+            {
+                Owner = Application.Current.MainWindow, 
+                DataContext = this
+            }.ShowDialog(); 
+        }
+
+        private void ConfirmExit()
+        {
+            ConfirmWindow confirmWindow = new ConfirmWindow() 
+            {
+                Owner = Application.Current.MainWindow, 
+                DataContext = this
+            };
+
+            // ShowDialog returns a nullable bool, so only an explicit true closes the app. False
+            // or null keeps it open.
+            if (confirmWindow.ShowDialog() == true) 
+            {
+                // The null-conditional call skips the close when there is no main window.
+                Application.Current.MainWindow?.Close(); 
+            }
+        }
+
+        private bool IsInQuickStepRange(ReportMonth a) 
+        {
+            // Compares calendar dates only, so any time of day on either value has no effect.
+            return a.Date.Date >= QuickStepSelectedStartMonth.Date.Date;
+        }
+
+        private bool CanOpenCongregation() 
+        {
+            return !IsProcessingOpenCongregation;
+        }
+
+        private bool IsMidweekMeetingInRange(MidweekMeetingData a)
+        {
+            // A week counts only if it is in the midweek list and its date plus the expiry days is
+            // today or later. For example, with 30 expiry days, a week dated 30 days ago still
+            // counts and one dated 31 days ago does not.
+            return CLMViewModel.MidweekMeetingWeeks.Contains(a.Date.Date) && a.Date.Date.AddDays(NWS_Desktop.UI_Objects.ProgramConstants.DATA_EXPIRY_DAYS_CLM_SCHEDULE) >= DateTime.Today;
+        }
+
+        /// <summary>
+        /// Returns whatever the seeder returns, so the result depends on seeding and not on a
+        /// separate check.
+        /// </summary>
+        private bool IsDataValid() 
+        {
+           return DemoDataSeeder.SeedDemoData(NWSDataObject); 
+        }
+
+        private void LoadPublicTalks() 
+        {
+            // Starts at the Saturday found from the date three months back and passes 26 as the
+            // count.
+            PublicTalksLocalViewModel.SetNewFilteredPublicTalkSchedules(HelperMethods.GetNextWeekday(DateTime.Now.Date.AddMonths(-3), DayOfWeek.Saturday), 26, true, true, false, false, true); 
+        }
+
+        private void LoadCleaningSchedule() 
+        {
+            // Same starting rule as the public talks, but measured to a Monday.
+            CleaningScheduleViewModel.AutoAssignDuties(HelperMethods.GetNextWeekday(DateTime.Now.Date.AddMonths(-3), DayOfWeek.Monday), 26, AssignToTypes.FieldServiceGroup, true, false, true, false, false, false, false, false); 
+        }
+
+        private void LoadGardenCare() 
+        {
+            // Starts on the first day of the month three months back, with a count of 8. In May
+            // this is the first of February.
+            GardenCareViewModel.AutoAssignDuties(new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(-3), 8, AssignToTypes.FieldServiceGroup); 
+        }
+
+        private bool IsOtherGroupSelected(OtherGroup a) 
+        {
+            return a.ID == selectedOtherGroupId;
+        }
+     
+        private void SelectRecipientsEveryoneFirst()
+        {
+            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.Everyone);
+        }
+
+        private void SelectRecipientsEveryoneSecond()
+        {
+            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.Everyone);
+        }
+
+        private void SelectRecipientsInReport1()
+        {
+            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+        }
+
+        private void SelectRecipientsInReport2()
+        {
+            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+        }
+
+        private void SelectRecipientsInReport3()
+        {
+            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+        }
+
+        private void SelectRecipientsElders()
+        {
+            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.Elders);
+        }
+
+        private void SelectRecipientsInReport4()
+        {
+            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+        }
+
+        private void SelectRecipientsInReport5()
+        {
+            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+        }
+
+        private void SelectRecipientsInReport6()
+        {
+            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+        }
+
+        private void SelectRecipientsEveryoneThird()
+        {
+            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.Everyone);
+        }
+
+        private void SelectRecipientsInReport7()
+        {
+            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+        }
+
+        private void SelectRecipientsInReport8()
+        {
+            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+        }
+
+        private void SelectRecipientsInReport9()
+        {
+            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+        }
+
+        /// <summary>
+        /// Passes true as the second argument to the lookup. A territory counts as recorded when
+        /// the lookup returns any non-null result.
+        /// </summary>
+        private bool HasTerritoryRecord(Territory a) 
+        {
+            return NWSDataObject.FindTerritoryRecord(a.ID, true) != null;
+        }
+
+        private void ShowInfoMessage()
+        {
+            new MessageDialog(ResourceStrings.GetString(-280873362), string.Empty)
+            {
+                Owner = Application.Current.MainWindow, 
+                DataContext = this
+            }.ShowDialog(); 
+        }
+
+        private void SelectRecipientsInReport10()
+        {
+            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+        }
+
+        private void SelectRecipientsEveryoneFourth()
+        {
+            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.Everyone);
+        }
+
+        private void SelectRecipientsInReport11()
+        {
+            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+        }
+
+        private void SelectRecipientsInReport12()
+        {
+            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+        }
+
+        private void SelectRecipientsInReport13()
+        {
+            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+        }
+
+        private void ShowPasswordReset()
+        {
+            // The detail text is the recovery email text, a resource separator, and then the email
+            // from settings.
+            new DetailMessageDialog(NWSDataObject.ProgramUI.PasswordResetMessage, NWSDataObject.ProgramUI.PasswordRecoveryEmail + ResourceStrings.GetString(-280916254) + NWSDataObject.Settings.Email, string.Empty)
+            {
+                Owner = Application.Current.MainWindow, 
+                DataContext = this
+            }.ShowDialog();
+        }
+
+        private void ShowPasswordNotFound()
+        {
+            new MessageDialog(NWSDataObject.ProgramUI.ValidPasswordRecoveryEmailNotFound, string.Empty)
+            {
+                Owner = Application.Current.MainWindow, 
+                DataContext = this
+            }.ShowDialog(); 
+        }
+
+        private async void SendPublicWitnessingSchedule() 
+        {
+            ResetEmailState();
+            QuickStepOption = PrintoutTypes.Weeks;
+            QuickStepMonthsList.Clear();
+            // Builds the month choices from two months ahead back to one month before the current
+            // month, newest first. In March this gives May, April, March and February, four
+            // entries in all.
+            DateTime startDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1).AddMonths(2);
+            // Both ends are first-of-month dates, so stepping back one month at a time reaches the
+            // lower bound exactly and includes it.
+            while (startDate >= new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1).AddMonths(-1))
+            {
+                QuickStepMonthsList.Add(new ReportMonth
+                {
+                    Date = startDate, 
+                    Number = startDate.Month,
+                    Name = startDate.Date.ToString(ResourceStrings.GetString(-280908459), NWSDataObject.CongregationLanguageCultureInfo), 
+                });
+
+                startDate = startDate.AddMonths(-1); 
+            }
+
+            // Preselects the current month. Its first day is always in the list built above, so
+            // this is not null here.
+            QuickStepSelectedMonth = QuickStepMonthsList.Where(a => a.Date == new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1)).FirstOrDefault(); 
+
+            // The setup below runs only when the dialog returns true. If it is cancelled or
+            // closed, only the reset and the rebuilt month list remain.
+            if (new QuickStepDialog()
+            {
+                Owner = Application.Current.MainWindow, 
+                DataContext = this
+            }.ShowDialog() == true)
+            {
+                IsProcessingQuickStep = true;
+                // These fixed values set the email filter and the report category that go with the
+                // public witnessing schedule.
+                NWSDataObject.SelectedEmailToPersonsFilter = 24;
+                SaveAndPrintViewModel.SelectedReportCategoryIndex = 5;
+                SaveAndPrintViewModel.SelectedReportType = ReportTypes.PublicWitnessingSchedule;
+                SaveAndPrintViewModel.SelectedMonth = QuickStepSelectedMonth;
+                // Replaces any weeks left over from an earlier report with the weeks picked in the
+                // wizard.
+                SaveAndPrintViewModel.Weeks.Clear(); 
+                foreach (ServiceWeek QuickStepWeeksItem in QuickStepWeeks) 
+                {
+                    SaveAndPrintViewModel.Weeks.Add(QuickStepWeeksItem);
+                }
+                // Set before the template is prepared, so one combined email is built and not one
+                // per person.
+                SaveAndPrintViewModel.SendIndividually = false;
+                PrepareEmailTemplate(0, 2); 
+
+                // The method is async void, so its caller cannot await it or catch an exception
+                // thrown after this point.
+                await Task.Run(() =>
+                {
+                    SelectRecipientsEveryoneSecond(); 
+                });
+            }
+        }
+
+        /// <summary>
+        /// async void. Callers get control back at the delay, before the territory is selected.
+        /// </summary>
+        private async void ShowTerritoryInformation(int? territoryId)
+        {
+            SelectedTerritorySubView = TerritorySections.TerritoryInformation;
+            ExecuteTerritoriesListSelection(); 
+            // The half-second wait lets the list selection above take effect before the territory
+            // is set, so the choice is not overwritten.
+            await Task.Delay(500);
+            // If no territory has this ID, the selection becomes null.
+            TerritoriesViewModel.SelectedTerritory = NWSDataObject.TerritoriesList.FirstOrDefault(a => a.ID == territoryId); 
+        }
+    }
+}

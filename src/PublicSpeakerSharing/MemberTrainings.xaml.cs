@@ -1,0 +1,9 @@
+using System.Windows.Controls;
+
+namespace PublicSpeakerSharing {
+    public sealed partial class ReservedUserControl : UserControl {
+        public ReservedUserControl() {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System.Windows;
+using System.Windows.Input;
+
+namespace PublicSpeakerSharing
+{
+    public sealed partial class SingleButtonDialog : Window
+    {
+        /// <summary>
+        /// A window with a single button that returns true through ShowDialog.
+        /// </summary>
+        public SingleButtonDialog()
+        {
+            this.InitializeComponent();
+        }
+
+        private void OkButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.DialogResult = new System.Nullable<bool>(true);
+        }
+
+        protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonDown(e);
+            // Lets the window be dragged from any point on its surface.
+            this.DragMove();  // needed to move window along with mouse
+        }
+    }
+}
