@@ -20,25 +20,25 @@ namespace Spire.Doc.Collections
 
         public DocumentObject this[int index] { get { return Items[index]; } }
 
-        public int Add(DocumentObject entity)
+        internal int Add(DocumentObject entity)
         {
             Insert(Items.Count, entity);
             return Items.Count - 1;
         }
 
-        public void Insert(int index, DocumentObject entity)
+        internal void Insert(int index, DocumentObject entity)
         {
             entity.Owner?.ChildObjects.Items.Remove(entity);
             entity.Owner = owner;
             Items.Insert(index, entity);
         }
 
-        public int IndexOf(DocumentObject entity)
+        internal int IndexOf(DocumentObject entity)
         {
             return Items.IndexOf(entity);
         }
 
-        public void Remove(DocumentObject entity)
+        internal void Remove(DocumentObject entity)
         {
             if (Items.Remove(entity))
             {
@@ -51,7 +51,7 @@ namespace Spire.Doc.Collections
             Remove(Items[index]);
         }
 
-        public void Clear()
+        internal void Clear()
         {
             foreach (DocumentObject item in Items.ToList())
             {

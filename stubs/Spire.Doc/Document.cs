@@ -10,14 +10,13 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Spire.Doc.Collections;
 using Spire.Doc.Documents;
-using Spire.Doc.Fields;
 using Spire.Doc.Interface;
 
 namespace Spire.Doc
 {
-    public enum FileFormat { Doc, Docx, Docx2013, WordML, PDF, XPS, Html, HTML = Html, Rtf, Odt, ODT = Odt, Txt }
+    public enum FileFormat { Docx, Docx2013, WordML, PDF, XPS, Html, HTML = Html, Rtf, Odt, ODT = Odt }
 
-    public class Document : DocumentObject, IDocument, IDisposable
+    public class Document : DocumentObject, IDocument
     {
         /// <summary>The style definitions of the file the document was loaded from, written back on save.</summary>
         internal DocumentFormat.OpenXml.Wordprocessing.Styles FileStyles;
@@ -34,8 +33,6 @@ namespace Spire.Doc
         public SectionCollection Sections { get { return new SectionCollection(ChildObjects); } }
 
         public StyleCollection Styles { get; private set; } = new StyleCollection();
-
-        public Section LastSection { get { return Sections.Count > 0 ? Sections[Sections.Count - 1] : null; } }
 
         public bool EmbedFontsInFile { get; set; }
 
@@ -82,11 +79,6 @@ namespace Spire.Doc
         public void LoadFromFile(string fileName, FileFormat fileFormat)
         {
             using FileStream stream = File.OpenRead(fileName);
-            LoadFromStream(stream, fileFormat);
-        }
-
-        public void LoadFromStream(Stream stream, FileFormat fileFormat)
-        {
             ChildObjects.Clear();
             DocxFormat.Read(this, stream);
         }
@@ -102,22 +94,10 @@ namespace Spire.Doc
             FileStyles ??= other.FileStyles;
         }
 
-        public bool SaveToFile(string fileName)
-        {
-            string extension = Path.GetExtension(fileName).ToLowerInvariant();
-            return SaveToFile(fileName, extension == ".pdf" ? FileFormat.PDF : extension == ".xps" ? FileFormat.XPS : extension == ".html" || extension == ".htm" ? FileFormat.Html
-                : extension == ".rtf" ? FileFormat.Rtf : extension == ".odt" ? FileFormat.Odt : extension == ".txt" ? FileFormat.Txt : FileFormat.Docx);
-        }
-
+        /// <summary>Writes the file; Docx (also for WordML) in full, the other formats as PlainFormats describes.</summary>
         public bool SaveToFile(string fileName, FileFormat fileFormat)
         {
             using FileStream stream = File.Create(fileName);
-            SaveToStream(stream, fileFormat);
-            return true;
-        }
-
-        public void SaveToStream(Stream stream, FileFormat fileFormat)
-        {
             switch (fileFormat)
             {
                 case FileFormat.PDF:
@@ -135,13 +115,11 @@ namespace Spire.Doc
                 case FileFormat.Odt:
                     PlainFormats.WriteOdt(this, stream);
                     break;
-                case FileFormat.Txt:
-                    PlainFormats.WriteText(this, stream);
-                    break;
                 default:
                     DocxFormat.Write(this, stream);
                     break;
             }
+            return true;
         }
 
         /// <summary>Draws the document's text on one page-sized image for each page.</summary>
@@ -176,16 +154,6 @@ namespace Spire.Doc
             ChildObjects.Clear();
             Styles = new StyleCollection();
             FileStyles = null;
-        }
-
-        public void Dispose()
-        {
-            Close();
-        }
-
-        public new Document Clone()
-        {
-            return (Document)CloneObject();
         }
 
         internal override DocumentObject CloneObject()

@@ -12,9 +12,9 @@ namespace Spire.Doc
     {
         private DocumentObjectCollection childObjects;
 
-        public DocumentObject Owner { get; internal set; }
+        internal DocumentObject Owner { get; set; }
 
-        public Document Document
+        internal Document Document
         {
             get
             {

@@ -195,7 +195,7 @@ namespace Spire.Doc
             if (properties.Underline?.Val != null)
             {
                 string underline = properties.Underline.Val.ToString();
-                format.underlineStyle = underline == "none" ? UnderlineStyle.None : underline == "double" ? UnderlineStyle.Double : UnderlineStyle.Single;
+                format.underlineStyle = underline == "none" ? UnderlineStyle.None : UnderlineStyle.Single;
             }
             return format;
         }
@@ -384,7 +384,7 @@ namespace Spire.Doc
                 }
                 else if (item is Break lineBreak)
                 {
-                    result.Append(new W.Run(lineBreak.BreakType == BreakType.LineBreak ? new W.Break() : new W.Break { Type = lineBreak.BreakType == BreakType.PageBreak ? W.BreakValues.Page : W.BreakValues.Column }));
+                    result.Append(new W.Run(lineBreak.BreakType == BreakType.LineBreak ? new W.Break() : new W.Break { Type = W.BreakValues.Page }));
                 }
                 else if (item is DocPicture picture && picture.ImageBytes != null)
                 {
@@ -421,7 +421,7 @@ namespace Spire.Doc
             }
             if (format.underlineStyle != null)
             {
-                properties.Underline = new W.Underline { Val = format.underlineStyle == UnderlineStyle.None ? W.UnderlineValues.None : format.underlineStyle == UnderlineStyle.Double ? W.UnderlineValues.Double : W.UnderlineValues.Single };
+                properties.Underline = new W.Underline { Val = format.underlineStyle == UnderlineStyle.None ? W.UnderlineValues.None : W.UnderlineValues.Single };
             }
             return properties.HasChildren ? properties : null;
         }

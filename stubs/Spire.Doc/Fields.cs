@@ -48,9 +48,9 @@ namespace Spire.Doc.Fields
 
         internal string ContentType = "image/png";
 
-        public float Width { get; set; }
+        internal float Width { get; set; }
 
-        public float Height { get; set; }
+        internal float Height { get; set; }
 
         public ShapeHorizontalAlignment HorizontalAlignment { get; set; }
 
@@ -61,7 +61,7 @@ namespace Spire.Doc.Fields
 
         public bool IsUnderText { get; set; }
 
-        public void LoadImage(Image image)
+        internal void LoadImage(Image image)
         {
             using MemoryStream stream = new MemoryStream();
             image.Save(stream, ImageFormat.Png);

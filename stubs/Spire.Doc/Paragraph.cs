@@ -1,8 +1,6 @@
 // Stand-in for Spire.Doc: paragraphs, styles and the enumerations the callers name.
 using System.Drawing;
-using System.IO;
 using System.Linq;
-using System.Text;
 using Spire.Doc.Fields;
 using Spire.Doc.Formatting;
 using Spire.Doc.Interface;
@@ -17,9 +15,9 @@ namespace Spire.Doc.Documents
 
     public enum BorderStyle { None, Single }
 
-    public enum BreakType { PageBreak, ColumnBreak, LineBreak }
+    public enum BreakType { PageBreak, LineBreak }
 
-    public enum UnderlineStyle { None, Single, Double }
+    public enum UnderlineStyle { None, Single }
 
     public enum LayoutType { Fixed, AutoFit }
 
@@ -33,7 +31,7 @@ namespace Spire.Doc.Documents
 
         public ParagraphFormat Format { get; internal set; } = new ParagraphFormat();
 
-        public string StyleName { get; internal set; }
+        internal string StyleName { get; set; }
 
         /// <summary>The format of the paragraph mark, which text added to the paragraph takes.</summary>
         internal CharacterFormat ParagraphMark;

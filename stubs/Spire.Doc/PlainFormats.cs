@@ -1,5 +1,5 @@
 // Stand-in for Spire.Doc: a renderer's plain stand-in. The document is laid out as a plain flow of paragraphs and table rows
-// on A4 pages (text measured through PDFsharp) and drawn as PDF (PDFsharp), XPS, or page images; Html, Rtf, Odt and Txt hold the text.
+// on A4 pages (text measured through PDFsharp) and drawn as PDF (PDFsharp), XPS, page images or printed pages; Html, Rtf and Odt hold the text.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -349,12 +349,6 @@ namespace Spire.Doc
                     }
                 }
             }
-        }
-
-        public static void WriteText(Document document, Stream stream)
-        {
-            byte[] bytes = new UTF8Encoding(true).GetBytes(GetText(document));
-            stream.Write(bytes, 0, bytes.Length);
         }
 
         public static void WriteHtml(Document document, Stream stream)

@@ -12,8 +12,6 @@ namespace Spire.Doc
 
         public TableCollection Tables { get { return new TableCollection(ChildObjects); } }
 
-        public Paragraph LastParagraph { get { return Paragraphs.Count > 0 ? Paragraphs[Paragraphs.Count - 1] : null; } }
-
         public Paragraph AddParagraph()
         {
             Paragraph paragraph = new Paragraph(Document);
@@ -57,7 +55,7 @@ namespace Spire.Doc
 
         public HeaderFooter Header { get { return (HeaderFooter)section.ChildObjects[1]; } }
 
-        public HeaderFooter Footer { get { return (HeaderFooter)section.ChildObjects[2]; } }
+        internal HeaderFooter Footer { get { return (HeaderFooter)section.ChildObjects[2]; } }
     }
 
     public class Section : DocumentObject

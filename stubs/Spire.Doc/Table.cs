@@ -25,7 +25,7 @@ namespace Spire.Doc
         /// <summary>Indent of the table from the left margin, in points.</summary>
         public float IndentFromLeft { get { return TableFormat.indentFromLeft ?? 0; } set { TableFormat.indentFromLeft = value; } }
 
-        public TableRow LastRow { get { return Rows.Count > 0 ? Rows[Rows.Count - 1] : null; } }
+        internal TableRow LastRow { get { return Rows.Count > 0 ? Rows[Rows.Count - 1] : null; } }
 
         public TableRow AddRow()
         {
@@ -123,7 +123,7 @@ namespace Spire.Doc
         /// <summary>Row height in points; 0 leaves it to the content.</summary>
         public float Height { get; set; }
 
-        public TableCell AddCell()
+        internal TableCell AddCell()
         {
             TableCell cell = new TableCell(Document);
             cell.AddParagraph();
@@ -153,11 +153,11 @@ namespace Spire.Doc
         public CellFormat CellFormat { get; internal set; } = new CellFormat();
 
         /// <summary>Cell width in points; 0 leaves it as it was.</summary>
-        public float Width { get; internal set; }
+        internal float Width { get; set; }
 
         internal CellWidthType WidthType = CellWidthType.Point;
 
-        public void SetCellWidth(float width, CellWidthType widthType)
+        internal void SetCellWidth(float width, CellWidthType widthType)
         {
             Width = width;
             WidthType = widthType;
