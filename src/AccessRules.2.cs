@@ -154,10 +154,10 @@ internal static partial class AccessRules
                 sd.ResetAttendanceRecords(false);
                 break;
             case Enums.DataTypes.LiteratureRequest:
-                sd.ClearLiteratureRequests(false);
+                sd.DeleteAllLiteratureRequests(false);
                 break;
             case Enums.DataTypes.LiteratureItem:
-                sd.ClearLiteratureItems(false);
+                sd.DeleteAllLiteratureItems(false);
                 break;
             case Enums.DataTypes.Person:
                 sd.ResetPersons(false);
@@ -235,7 +235,7 @@ internal static partial class AccessRules
             case Enums.DataTypes.Territory1:
             case Enums.DataTypes.Territory2:
             case Enums.DataTypes.Territory3:
-                sd.ResetTerritories(false);
+                sd.RefreshTerritoriesList(false);
                 break;
             // The four address kinds share one reset in the same way as the territories, even
             // though each has its own sharing key.

@@ -36,7 +36,7 @@ internal static partial class AccessRules
 
         // Captured before anything is cleared, so the rollback can put back the values as they
         // were before this restore began.
-        var oldCounts = relatedDataTypes.ToDictionary(relatedDataType => relatedDataType, relatedDataType => GetRestoredCount(relatedDataType, loadedData));
+        var oldCounts = relatedDataTypes.ToDictionary(relatedDataType => relatedDataType, relatedDataType => GetDataTimestamp(relatedDataType, loadedData));
 
         string failureMessage;
         using (IDisposable replacement = DiagnosticLogHelper.BeginSharedReplacement(dataType, liveCollection))

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -226,7 +226,7 @@ internal static partial class AccessRules
                         // This runs even if every conversion failed, so UpdateTerritories can be
                         // called with an empty list. How that list affects the store is decided
                         // inside UpdateTerritories.
-                        _Application.UpdateTerritories(_Converted);
+                        _Application.AddTerritoryFromList(_Converted);
                         return TheResult;
                     }
 
@@ -412,11 +412,11 @@ internal static partial class AccessRules
                         break;
 
                     case DataTypes.LiteratureRequest:
-                        _Application.SaveLiteratureRequest(_Imported.ToObject<LiteratureRequest>(), true);
+                        _Application.AddOrUpdateLiteratureRequest(_Imported.ToObject<LiteratureRequest>(), true);
                         break;
 
                     case DataTypes.LiteratureItem:
-                        _Application.SaveLiteratureItem(_Imported.ToObject<LiteratureItem>(), true);
+                        _Application.AddOrUpdateLiteratureItem(_Imported.ToObject<LiteratureItem>(), true);
                         break;
 
                     case DataTypes.Person:

@@ -171,7 +171,7 @@ internal static partial class AccessRules {
             return true;
         }
 
-        if (dataType == DataTypesCanRestore.Congregation) {
+        if (dataType == DataTypesCanRestore.CongregationInformation) {
             return app.UserAccess.CongregationAdministration == ViewAccessTypes.Edit;
         }
 
@@ -366,7 +366,7 @@ internal static partial class AccessRules {
 
         // A report whose publisher is not in PersonsList is refused for group-limited users,
         // because their group cannot be matched.
-        var publisher = app.PersonsList.FirstOrDefault(x => x.PersonUid == pr.PublisherUID);
+        var publisher = app.PersonsList.FirstOrDefault(x => x.MatchesPersonIDOrID(pr.PersonID));
 
         // A publisher with FieldServiceGroupID 0 passes for any user with edit rights, since group
         // 0 is always accepted. For example, a user limited to group 4 may open reports for

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
@@ -657,5 +658,86 @@ internal static partial class AccessRules
 			// null.
 			return new DiscardResult<string, string, JToken, JToken>(Key, string.IsNullOrWhiteSpace(Key) ? StringResolver.GetString(-280950142) : StringResolver.GetString(-280950095), DiagnosticLogHelper.Capture(Template), TemplateHolder.Templates.TryGetValue(Key ?? string.Empty, out result) ? DiagnosticLogHelper.Capture(result) : null);
 		}
+	}
+
+	/// <summary>
+	/// The records of one shared data type keyed by their ID text, deleted ones included, so that a
+	/// sync can compare them with the server's. The numbered territory kinds hold the records of
+	/// their ID group; kinds that are a single record give an empty dictionary.
+	/// </summary>
+	public static Dictionary<string, IExpiringItem> GetItemsByKey(DataTypes dataType, CongregationDataViewModel app)
+	{
+		IdSelectors s = IdSelectors.Instance;
+		return dataType switch
+		{
+			DataTypes.CongregationAnnouncement => Keyed(app.CongregationAnnouncements, s.GetAnnouncementId),
+			DataTypes.CongregationDocument => Keyed(app.CongregationDocuments, s.GetDocumentId),
+			DataTypes.CongregationEvent => Keyed(app.CongregationEvents, s.GetEventId),
+			DataTypes.CongregationFieldServiceReport => Keyed(app.CongregationFieldServiceReports, s.GetFieldServiceReportId),
+			DataTypes.FieldServiceGroup => Keyed(app.FieldServiceGroups, s.GetFieldServiceGroupId),
+			DataTypes.OtherGroup => Keyed(app.OtherGroups, s.GetOtherGroupId),
+			DataTypes.Family => Keyed(app.Families, s.GetFamilyId),
+			DataTypes.Circuit => Keyed(app.Circuits, s.GetCircuitId),
+			DataTypes.PublicSpeakerCongregation => Keyed(app.PublicSpeakerCongregations, s.GetPublicSpeakerCongregationId),
+			DataTypes.PublicSpeaker => Keyed(app.PublicSpeakers, s.GetPersonId),
+			DataTypes.PublicSpeakerRequest => Keyed(app.PublicSpeakerRequests, s.GetPublicSpeakerRequestId),
+			DataTypes.MeetingAttendanceRecord => Keyed(app.MeetingAttendanceRecords, s.GetAttendanceRecordId),
+			DataTypes.LiteratureRequest => Keyed(app.LiteratureRequests, s.GetLiteratureRequestId),
+			DataTypes.LiteratureItem => Keyed(app.LiteratureItems.Where(s.IsNotInbuiltLiterature), s.GetLiteratureItemId),
+			DataTypes.Person => Keyed(app.Persons, s.GetPersonIdText),
+			DataTypes.AwayPeriod => Keyed(app.AwayPeriods, s.GetAwayPeriodId),
+			DataTypes.EmergencyContact => Keyed(app.EmergencyContacts, s.GetEmergencyContactId),
+			DataTypes.PublisherReport => Keyed(app.PublisherReports, report => report.ID.ToString()),
+			DataTypes.CLMSchedule => Keyed(app.CLMSchedules, s.GetCLMScheduleId),
+			DataTypes.CLMAssignment => Keyed(app.CLMAssignments, s.GetCLMAssignmentId),
+			DataTypes.LocalNeed => Keyed(app.LocalNeeds, s.GetLocalNeedId),
+			DataTypes.WeekendMeetingSchedule => Keyed(app.WeekendMeetingSchedules, s.GetWeekendMeetingScheduleId),
+			DataTypes.AssignmentPublicTalk => Keyed(app.Assignments.Where(s.IsAssignmentTypeOne), s.GetAssignmentIdOne),
+			DataTypes.AssignmentWeekend => Keyed(app.Assignments.Where(s.IsAssignmentTypeTwo), s.GetAssignmentIdTwo),
+			DataTypes.AssignmentFieldService => Keyed(app.Assignments.Where(s.IsAssignmentTypeThree), s.GetAssignmentIdThree),
+			DataTypes.Duty => Keyed(app.Duties, s.GetDutyId),
+			DataTypes.FieldServiceLocation => Keyed(app.FieldServiceLocations, s.GetFieldServiceLocationId),
+			DataTypes.FieldServiceMeeting => Keyed(app.FieldServiceMeetings, s.GetFieldServiceMeetingId),
+			DataTypes.FieldServiceTemplate => Keyed(app.FieldServiceTemplates, s.GetFieldServiceTemplateId),
+			DataTypes.PublicWitnessingLocation => Keyed(app.PublicWitnessingLocations, s.GetPublicWitnessingLocationId),
+			DataTypes.PublicWitnessingReservation => Keyed(app.PublicWitnessingReservations, s.GetPublicWitnessingReservationId),
+			DataTypes.PublicWitnessingTemplate => Keyed(app.PublicWitnessingTemplates, s.GetPublicWitnessingTemplateId),
+			DataTypes.MaintenanceTaskCategory => Keyed(app.MaintenanceTaskCategories, s.GetMaintenanceTaskCategoryId),
+			DataTypes.MaintenanceTask => Keyed(app.MaintenanceTasks, s.GetMaintenanceTaskId),
+			DataTypes.COVisitActivity => Keyed(app.COVisitActivities, s.GetCOVisitActivityId),
+			DataTypes.Schedule => Keyed(app.Schedules, s.GetScheduleId),
+			DataTypes.Role => Keyed(app.Roles, s.GetRoleId),
+			DataTypes.Territory => Keyed(app.Territories, s.GetTerritoryId),
+			DataTypes.TerritoryAddress => Keyed(app.TerritoryAddresses, s.GetTerritoryAddressId),
+			DataTypes.TerritoryAddressApartment => Keyed(app.TerritoryAddressApartments, s.GetTerritoryAddressApartmentId),
+			DataTypes.Territory1 => Keyed(app.Territories.Where(s.IsTerritoryIdOne), s.GetTerritoryIdText),
+			DataTypes.Territory2 => Keyed(app.Territories.Where(s.IsTerritoryIdTwo), s.GetTerritoryIdTextTwo),
+			DataTypes.Territory3 => Keyed(app.Territories.Where(s.IsTerritoryIdThree), s.GetTerritoryIdTextThree),
+			DataTypes.TerritoryAddress1 => Keyed(app.TerritoryAddresses.Where(s.IsTerritoryAddressIdOne), s.GetTerritoryAddressIdText),
+			DataTypes.TerritoryAddress2 => Keyed(app.TerritoryAddresses.Where(s.IsTerritoryAddressIdTwo), s.GetTerritoryAddressIdTextTwo),
+			DataTypes.TerritoryAddress3 => Keyed(app.TerritoryAddresses.Where(s.IsTerritoryAddressIdThree), s.GetTerritoryAddressIdTextThree),
+			DataTypes.TerritoryAddressApartment1 => Keyed(app.TerritoryAddressApartments.Where(s.IsApartmentIdOne), s.GetApartmentIdText),
+			DataTypes.TerritoryAddressApartment2 => Keyed(app.TerritoryAddressApartments.Where(s.IsApartmentIdTwo), s.GetApartmentIdTextTwo),
+			DataTypes.TerritoryAddressApartment3 => Keyed(app.TerritoryAddressApartments.Where(s.IsApartmentIdThree), s.GetApartmentIdTextThree),
+			DataTypes.TerritoryAssignment => Keyed(app.TerritoryAssignments, s.GetTerritoryAssignmentId),
+			DataTypes.TerritoryCampaign => Keyed(app.TerritoryCampaigns, s.GetTerritoryCampaignId),
+			DataTypes.TerritoryCategory => Keyed(app.TerritoryCategories, s.GetTerritoryCategoryId),
+			DataTypes.TerritoryArea => Keyed(app.TerritoryAreas, s.GetTerritoryAreaId),
+			DataTypes.TerritoryLabel => Keyed(app.TerritoryLabels, s.GetTerritoryLabelId),
+			DataTypes.UserTask => Keyed(app.TasksUser, s.GetUserTaskId),
+			DataTypes.EmailTemplate => Keyed(app.EmailTemplates.Where(s.IsCustomEmailTemplate), s.GetEmailTemplateId),
+			_ => new Dictionary<string, IExpiringItem>()
+		};
+	}
+
+	// A later record with an ID already seen takes its place.
+	private static Dictionary<string, IExpiringItem> Keyed<T>(IEnumerable<T> items, Func<T, string> key) where T : IExpiringItem
+	{
+		Dictionary<string, IExpiringItem> byKey = new Dictionary<string, IExpiringItem>();
+		foreach (T item in items)
+		{
+			byKey[key(item)] = item;
+		}
+		return byKey;
 	}
 }

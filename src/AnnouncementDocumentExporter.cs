@@ -61,10 +61,10 @@ internal sealed class AnnouncementDocumentExporter
 			case ExportFormat.Word:
 				document.SaveToFile(outputPath, Spire.Doc.FileFormat.Docx);
 				break;
-			case ExportFormat.Pdf:
+			case ExportFormat.PDF:
 				document.SaveToFile(outputPath, Spire.Doc.FileFormat.PDF);
 				break;
-			case ExportFormat.Xps:
+			case ExportFormat.XPS:
 				document.SaveToFile(outputPath, Spire.Doc.FileFormat.XPS);
 				break;
 			case ExportFormat.Image:

@@ -433,13 +433,13 @@ internal sealed class AssignmentDocumentExporter
                 document.Replace(regex, string.Empty);
 
                 // The same filled document is saved once, in the one format the caller chose.
-                if (exportFormat is ExportFormat.Docx)
+                if (exportFormat is ExportFormat.Word)
                     document.SaveToFile(outputPath, Spire.Doc.FileFormat.Docx);
                 else if (exportFormat is ExportFormat.PDF)
                     document.SaveToFile(outputPath, Spire.Doc.FileFormat.PDF);
                 else if (exportFormat is ExportFormat.RTF)
                     document.SaveToFile(outputPath, Spire.Doc.FileFormat.Rtf);
-                else if (exportFormat is ExportFormat.PNG)
+                else if (exportFormat is ExportFormat.Image)
                 {
                     // Only page index 0 is rendered, so a template longer than one page loses the
                     // later pages in the image output.

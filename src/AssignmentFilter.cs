@@ -1,4 +1,4 @@
-using BRILEVIO_Desktop.Models;
+using NWS_Desktop.Models;
 using Spire.Doc;
 
 internal sealed class AssignmentFilter

@@ -339,19 +339,19 @@ internal sealed class AttendanceReportWriter(CongregationDataViewModel mainWindo
             document.Replace(regexPlaceHolders, string.Empty);
 
             // Save the document
-            if (outputFileType == ExportFormat.docx)
+            if (outputFileType == ExportFormat.Word)
             {
                 document.SaveToFile(finalPath, FileFormat.Docx);
             }
-            else if (outputFileType == ExportFormat.pdf)
+            else if (outputFileType == ExportFormat.PDF)
             {
                 document.SaveToFile(finalPath, FileFormat.PDF);
             }
-            else if (outputFileType == ExportFormat.odt)
+            else if (outputFileType == ExportFormat.ODT)
             {
                 document.SaveToFile(finalPath, FileFormat.ODT);
             }
-            else if (outputFileType == ExportFormat.png)
+            else if (outputFileType == ExportFormat.Image)
             {
                 // The page is rendered as a metafile and then written out as a PNG.
                 var imageSave = (Image)document.SaveToImages(0, Spire.Doc.Documents.ImageType.Metafile);

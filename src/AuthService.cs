@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using System.Linq;
 using Microsoft.Identity.Client;
 using Microsoft.Identity.Client.Extensions.Msal;
-using BRILEVIO_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects;
 using System.Threading;
 using System;
 using System.IO;

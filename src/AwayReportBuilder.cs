@@ -244,7 +244,7 @@ sealed class AwayReportBuilder(CongregationDataViewModel viewModel)
                             // The RTF choice is written in HTML format.
                             doc.SaveToFile(FILE_PATH, FileFormat.Html);
                         }
-                        else if (AttachmentType == Enums.ExportFormat.PNG)
+                        else if (AttachmentType == Enums.ExportFormat.Image)
                         {
                             // Only the first page is rendered for the PNG format.
                             Image image = doc.SaveToImages(0, ImageType.Bitmap);
@@ -277,7 +277,7 @@ sealed class AwayReportBuilder(CongregationDataViewModel viewModel)
                 {
                     doc.SaveToFile(FILE_PATH, FileFormat.Html);
                 }
-                else if (AttachmentType == Enums.ExportFormat.PNG)
+                else if (AttachmentType == Enums.ExportFormat.Image)
                 {
                     Image image = doc.SaveToImages(0, ImageType.Bitmap);
                     image.Save(FILE_PATH, ImageFormat.Png);

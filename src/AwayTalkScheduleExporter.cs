@@ -1,6 +1,6 @@
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using System;
@@ -132,12 +132,12 @@ internal sealed class AwayTalkScheduleExporter
                 doc.SaveToFile(publicTalkDocPath, FileFormat.Docx);
             }
             //Output the document in pdf
-            else if (fileGeneratedAsType == ExportFormat.Pdf)
+            else if (fileGeneratedAsType == ExportFormat.PDF)
             {
                 doc.SaveToFile(publicTalkDocPath, FileFormat.PDF);
             }
             //Output the document in RTF
-            else if (fileGeneratedAsType == ExportFormat.Rtf)
+            else if (fileGeneratedAsType == ExportFormat.RTF)
             {
                 doc.SaveToFile(publicTalkDocPath, FileFormat.Rtf);
             }

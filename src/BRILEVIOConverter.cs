@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using BRILEVIO_Desktop.DataConnection;
+using NWS_Desktop.DataConnection;
 using System;
 using System.Globalization;
 
@@ -206,100 +206,6 @@ public sealed class NullableDateAndTimeJsonConverter : JsonConverter<DateTime?>
     }
 }
 
-public sealed class DateOnlyJsonConverter : JsonConverter<DateTime>
-{
-    private const string Format = "yyyy-MM-dd";
-
-    public override void WriteJson(
-        JsonWriter writer,
-        DateTime value,
-        JsonSerializer serializer)
-    {
-        // Always write calendar date only
-        string formatted = value.ToString(
-            Format,
-            CultureInfo.InvariantCulture
-        );
-
-        writer.WriteValue(formatted);
-    }
-
-    public override DateTime ReadJson(
-        JsonReader reader,
-        Type objectType,
-        DateTime existingValue,
-        bool hasExistingValue,
-        JsonSerializer serializer)
-    {
-        // NULL
-        if (reader.TokenType == JsonToken.Null)
-        {
-            LogFailure(reader, objectType, null);
-            return default;
-        }
-
-        // Newtonsoft auto-convert
-        if (reader.TokenType == JsonToken.Date)
-        {
-            DateTime raw = (DateTime)reader.Value;
-
-            // Strip time component
-            return raw.Date;
-        }
-
-        string text = reader.Value?.ToString();
-
-        if (string.IsNullOrWhiteSpace(text))
-        {
-            LogFailure(reader, objectType, text);
-            return default;
-        }
-
-        // Fast exact-date parsing for yyyy-MM-dd
-        if (text.Length >= 10 &&
-            text[4] == '-' &&
-            text[7] == '-')
-        {
-            if (DateTime.TryParseExact(
-                    text.Length == 10 ? text : text.Substring(0, 10),
-                    Format,
-                    CultureInfo.InvariantCulture,
-                    DateTimeStyles.None,
-                    out DateTime exactDate))
-            {
-                return exactDate.Date;
-            }
-        }
-
-        // Emergency fallback for DateTime text
-        if (DateTime.TryParse(
-                text,
-                CultureInfo.InvariantCulture,
-                DateTimeStyles.RoundtripKind,
-                out DateTime parsed))
-        {
-            return parsed.Date;
-        }
-
-        LogFailure(reader, objectType, text);
-
-        return default;
-    }
-
-    // SHARED LOGGING
-    private void LogFailure(
-        JsonReader reader,
-        Type objectType,
-        string rawValue)
-    {
-        LogWriter.WriteErrorLog(
-            $"DateOnlyJsonConverter FAILED. " +
-            $"Path: {reader.Path}, " +
-            $"TargetType: {objectType?.FullName}, " +
-            $"TokenType: {reader.TokenType}, " +
-            $"RawValue: '{rawValue}'");
-    }
-}
 
 
 

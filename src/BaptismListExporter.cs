@@ -139,11 +139,11 @@ internal sealed class BaptismListExporter
             {
                 document.SaveToFile(newFilename, Spire.Doc.FileFormat.Rtf);
             }
-            else if (targetFormat == NWS_Desktop.UI_Objects.Enums.ExportFormat.HTML)
+            else if (targetFormat == NWS_Desktop.UI_Objects.Enums.ExportFormat.Html)
             {
                 document.SaveToFile(newFilename, Spire.Doc.FileFormat.Html);
             }
-            else if (targetFormat == NWS_Desktop.UI_Objects.Enums.ExportFormat.PNG)
+            else if (targetFormat == NWS_Desktop.UI_Objects.Enums.ExportFormat.Image)
             {
                 // Only the first page is turned into an image; later pages are left out of the
                 // PNG.

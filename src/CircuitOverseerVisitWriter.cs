@@ -131,19 +131,19 @@ internal sealed class CircuitOverseerVisitWriter
             this.document.Replace(iconRegex, string.Empty);
             // An export format outside these four saves nothing, yet the method still returns
             // true.
-            if (exportFormat == ExportFormat.docx)
+            if (exportFormat == ExportFormat.Word)
             {
                 this.document.SaveToFile(outputPath, Spire.Doc.FileFormat.Docx);
             }
-            else if (exportFormat == ExportFormat.pdf)
+            else if (exportFormat == ExportFormat.PDF)
             {
                 this.document.SaveToFile(outputPath, Spire.Doc.FileFormat.PDF);
             }
-            else if (exportFormat == ExportFormat.rtf)
+            else if (exportFormat == ExportFormat.RTF)
             {
                 this.document.SaveToFile(outputPath, Spire.Doc.FileFormat.Rtf);
             }
-            else if (exportFormat == ExportFormat.png)
+            else if (exportFormat == ExportFormat.Image)
             {
                 // PNG export renders only the first page.
                 Image image = this.document.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);

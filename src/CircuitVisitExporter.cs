@@ -182,11 +182,11 @@ internal sealed class CircuitVisitExporter
 			// only "{a}" and "{b}".
 			System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex("{.*?}");
 			wordDocument.Replace(regex, string.Empty);
-			if (exportFormat == NWS_Desktop.UI_Objects.Enums.ExportFormat.Docx)
+			if (exportFormat == NWS_Desktop.UI_Objects.Enums.ExportFormat.Word)
 			{
 				wordDocument.SaveToFile(outputPath, Spire.Doc.FileFormat.Docx);
 			}
-			else if (exportFormat == NWS_Desktop.UI_Objects.Enums.ExportFormat.Pdf)
+			else if (exportFormat == NWS_Desktop.UI_Objects.Enums.ExportFormat.PDF)
 			{
 				wordDocument.SaveToFile(outputPath, Spire.Doc.FileFormat.PDF);
 			}
@@ -194,7 +194,7 @@ internal sealed class CircuitVisitExporter
 			{
 				wordDocument.SaveToFile(outputPath, Spire.Doc.FileFormat.Html);
 			}
-			else if (exportFormat == NWS_Desktop.UI_Objects.Enums.ExportFormat.Png)
+			else if (exportFormat == NWS_Desktop.UI_Objects.Enums.ExportFormat.Image)
 			{
 				// Only page 0 is rendered, so a PNG export holds just the first page of the
 				// document.

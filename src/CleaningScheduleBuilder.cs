@@ -260,7 +260,7 @@ internal sealed class CleaningScheduleBuilder
                 doc.Sections[0].Tables.RemoveAt(2);
             }
 
-            if (outputFileType == ExportFormat.Doc)
+            if (outputFileType == ExportFormat.Word)
             {
                 doc.SaveToFile(outputDocumentPath, Spire.Doc.FileFormat.Docx);
             }
@@ -272,7 +272,7 @@ internal sealed class CleaningScheduleBuilder
             {
                 doc.SaveToFile(outputDocumentPath, Spire.Doc.FileFormat.PDF);
             }
-            else if (outputFileType == ExportFormat.JPG)
+            else if (outputFileType == ExportFormat.Image)
             {
                 // Only the first page is rendered, and it is written in PNG format whatever the
                 // ExportFormat name suggests.

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows.Threading;
 
 public static class CommonExtensions
 {
@@ -23,6 +25,38 @@ public static class CommonExtensions
     public static ObservableCollection<T> ToObservableCollection<T>(this IEnumerable<T> items)
     {
         return new ObservableCollection<T>(items);
+    }
+
+    // Runs the action at once when called on the dispatcher's thread, else waits while the
+    // dispatcher runs it.
+    public static void InvokeOrExecute(this Dispatcher dispatcher, Action action)
+    {
+        if (dispatcher.CheckAccess())
+            action();
+        else
+            dispatcher.Invoke(action);
+    }
+
+    // Each incoming territory takes the place of the one with its ID, or is added when the ID is new.
+    public static void ApplyBulkUpdate(this ObservableCollection<NWS_Desktop.Models.Territory> territories, IEnumerable<NWS_Desktop.Models.Territory> incoming)
+    {
+        foreach (NWS_Desktop.Models.Territory territory in incoming)
+        {
+            NWS_Desktop.Models.Territory existing = territories.FirstOrDefault(t => t.ID == territory.ID);
+            if (existing != null)
+                territories[territories.IndexOf(existing)] = territory;
+            else
+                territories.Add(territory);
+        }
+    }
+}
+
+public static class CollectionHelpers
+{
+    // True when the collection is there and holds at least one item.
+    public static bool HasElements<T>(IEnumerable<T> items)
+    {
+        return items != null && items.Any();
     }
 }
 

@@ -384,7 +384,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 else
                 {
                     DiagnosticLogHelper.RememberRecord(publicSpeakerRequest);
-                    publicSpeakerRequest.PropertyChanged += sms;
+                    publicSpeakerRequest.PropertyChanged += PropertyChangeHandler14;
 
                     // Each add is marshalled separately onto the UI thread because the collection
                     // is bound. A large file means one blocking dispatcher call per item.
@@ -403,7 +403,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 {
                     Exception = DiagnosticLogHelper.CaptureFailure(ex)
                 },
-                includeDeviceContext: true);
+                checkpoint: true);
             var exMessage = ex.ToString();
             return (false, $"RetrievePublicSpeakerRequestDataAndPutInObservableCollection -> {exMessage}");
         }
@@ -411,9 +411,9 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
     public void SavePublicSpeakerRequest(PublicSpeakerRequest publicSpeakerReq, bool sendUpdateOnly)
     {
-        using IDisposable _opEdit = DiagnosticLogHelper.BeginOperation(OperationCategory.Crud, () => DiagnosticLogHelper.IdentityContext(nameof(PublicSpeakerRequest), Convert.ToString(publicSpeakerReq.ID) ?? ""));
+        using IDisposable _opEdit = DiagnosticLogHelper.BeginOperation(OperationCategory.Crud, () => new { Model = nameof(PublicSpeakerRequest), ID = Convert.ToString(publicSpeakerReq.ID) ?? "" });
         DiagnosticLogHelper.RememberRecord(publicSpeakerReq);
-        publicSpeakerReq.PropertyChanged += sms;
+        publicSpeakerReq.PropertyChanged += PropertyChangeHandler14;
 
         // The request is always added to the collection, even when sendUpdateOnly is true. Callers
         // must not pass a request that is already in the collection, or it will appear twice.
@@ -597,7 +597,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 {
                     Exception = DiagnosticLogHelper.CaptureFailure(ex)
                 },
-                includeDeviceContext: true);
+                checkpoint: true);
             var exMessage = ex.ToString();
             return (false, $"Read Role Assignment records list -> {exMessage}");
         }
@@ -605,7 +605,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
     public void SaveAttendanceRecord(MeetingAttendanceRecord item, bool sendUpdateOnly)
     {
-        using IDisposable _opEdit = DiagnosticLogHelper.BeginOperation(OperationCategory.Crud, () => DiagnosticLogHelper.IdentityContext(nameof(MeetingAttendanceRecord), Convert.ToString(item.ID) ?? ""));
+        using IDisposable _opEdit = DiagnosticLogHelper.BeginOperation(OperationCategory.Crud, () => new { Model = nameof(MeetingAttendanceRecord), ID = Convert.ToString(item.ID) ?? "" });
         DiagnosticLogHelper.RememberRecord(item);
         item.PropertyChanged += PropertyChangeHandler16;
         Application.Current.Dispatcher.Invoke(() =>
@@ -746,7 +746,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 {
                     Exception = DiagnosticLogHelper.CaptureFailure(ex)
                 },
-                includeDeviceContext: true);
+                checkpoint: true);
             var exMessage = ex.ToString();
             return (false, $"Read literature item list -> {exMessage}");
         }

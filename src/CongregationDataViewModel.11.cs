@@ -3,11 +3,10 @@ using CsvHelper.Configuration;
 using MicroMvvm;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
-using BRILEVIO_Desktop.UI_Objects.Enums;
-using BRILEVIO_Desktop.UI_Objects.Menus;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 using Spire.Doc;
 using System;
 using System.Collections.Generic;
@@ -33,7 +32,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         // the same instance twice attaches the handler twice.
         literatureItem.PropertyChanged += PropertyChangeHandler18;
 
-        App.Current.Dispatcher.Invoke(() =>
+        Application.Current.Dispatcher.Invoke(() =>
         {
             // Replaces by position when an item with the same ID exists so the
             // ObservableCollection raises a replace notification and keeps one entry per ID;
@@ -186,7 +185,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
                 DiagnosticLogHelper.RememberRecord(request);
                 request.PropertyChanged += PropertyChangeHandler17;
-                App.Current.Dispatcher.Invoke(() =>
+                Application.Current.Dispatcher.Invoke(() =>
                 {
                     // Unlike the persons loader, nothing here skips a request whose ID is already
                     // present, so loading twice duplicates entries.
@@ -203,7 +202,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         {
             // Any failure is logged and returned as (false, message) instead of thrown; requests
             // added before the failure stay in the collection.
-            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Failed to load LiteratureRequestsData", () => new { error = DiagnosticLogHelper.CaptureFailure(ex) }, isError: true);
+            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Failed to load LiteratureRequestsData", () => new { error = DiagnosticLogHelper.CaptureFailure(ex) }, checkpoint: true);
             return (false, "Failed. While loading Literature Requests Data. Error Message: " + ex);
         }
     }
@@ -218,7 +217,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         DiagnosticLogHelper.RememberRecord(literatureRequest);
         literatureRequest.PropertyChanged += PropertyChangeHandler17;
 
-        App.Current.Dispatcher.Invoke(() =>
+        Application.Current.Dispatcher.Invoke(() =>
         {
             // Always appends, even if a request with this ID already exists; no replace step is
             // done here as it is for literature items.
@@ -462,7 +461,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 person.IsSelected = false;
                 DiagnosticLogHelper.RememberRecord(person);
                 person.PropertyChanged += PropertyChangeHandler19;
-                App.Current.Dispatcher.Invoke(() =>
+                Application.Current.Dispatcher.Invoke(() =>
                 {
                     Persons.Add(person);
                 });
@@ -478,7 +477,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
             RaisePropertyChanged(nameof(Persons));
             RaisePropertyChanged(nameof(PersonsList));
-            RaisePropertyChanged(nameof(DisplayedPersons));
+            RaisePropertyChanged(nameof(PersonsListHere));
 
             SharingPersonsLoadedSuccessfully = sharingPersonsLoadedSuccessfully;
             InvokeRefreshOnDispatcher();
@@ -487,7 +486,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
         catch (Exception ex)
         {
-            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Failed to load PersonsData", () => new { error = DiagnosticLogHelper.CaptureFailure(ex) }, isError: true);
+            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Failed to load PersonsData", () => new { error = DiagnosticLogHelper.CaptureFailure(ex) }, checkpoint: true);
             return (false, "Failed. While loading Persons Data. Error Message: " + ex);
         }
     }

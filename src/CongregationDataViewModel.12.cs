@@ -15,7 +15,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
     public bool SavePerson(Person p, bool isAdding, bool sendNotification)
     {
-        using (DiagnosticLogHelper.BeginOperation("AddPersonOrEditPersonInformation", () => DiagnosticLogHelper.DescribePersistedObject(p) + " AddingNewPerson=" + isAdding))
+        using (DiagnosticLogHelper.BeginOperation("AddPersonOrEditPersonInformation", () => new { p.ID, AddingNewPerson = isAdding }))
         {
             DiagnosticLogHelper.RememberRecord(p);
             bool personUpdated = false;
@@ -193,6 +193,20 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     /// runs against Persons, which can still include deleted people, so old IDs are not reused
     /// while they stay in the list.
     /// </summary>
+    /// <summary>
+    /// Finds the loaded person that an incoming record with an unknown ID stands for, by first and
+    /// last name (case and surrounding spaces ignored). More than one such person is ambiguous:
+    /// null comes back and ambiguous is set.
+    /// </summary>
+    public static Person FindMatchingPerson(IEnumerable<Person> persons, Person person, out bool ambiguous)
+    {
+        List<Person> matches = persons.Where(a => a.ID != person.ID
+            && string.Equals(a.FirstName?.Trim(), person.FirstName?.Trim(), StringComparison.OrdinalIgnoreCase)
+            && string.Equals(a.LastName?.Trim(), person.LastName?.Trim(), StringComparison.OrdinalIgnoreCase)).ToList();
+        ambiguous = matches.Count > 1;
+        return matches.Count == 1 ? matches[0] : null;
+    }
+
     public int GenerateUniquePersonId()
     {
         for (int loop = 0; loop < 10000; loop++)

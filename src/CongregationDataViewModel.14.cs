@@ -169,9 +169,9 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 RaisePropertyChanged(nameof(SelectedGroupIndex));
                 RaisePropertyChanged(nameof(SelectedFieldServiceGroup));
                 RaisePropertyChanged(nameof(IsSingleGroupSelected));
-                RaisePropertyChanged(nameof(IsGroupOperationsEnabled));
-                RaisePropertyChanged(nameof(DidAttendMoreRB));
-                RaisePropertyChanged(nameof(IsReportOperationsEnabled));
+                RaisePropertyChanged("IsGroupOperationsEnabled");
+                RaisePropertyChanged("DidAttendMoreRB");
+                RaisePropertyChanged("IsReportOperationsEnabled");
                 // This raises a change for a property whose name is resolved at runtime.
                 RaisePropertyChanged(StringResolver.GetString(-280822319));
             }
@@ -202,9 +202,9 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 PendingCount = value;
 
                 RaisePropertyChanged(nameof(SelectedPersonFilter));
-                RaisePropertyChanged(nameof(IsGroupOperationsEnabled));
-                RaisePropertyChanged(nameof(DidAttendMoreRB));
-                RaisePropertyChanged(nameof(IsReportOperationsEnabled));
+                RaisePropertyChanged("IsGroupOperationsEnabled");
+                RaisePropertyChanged("DidAttendMoreRB");
+                RaisePropertyChanged("IsReportOperationsEnabled");
                 RaisePropertyChanged(StringResolver.GetString(-280822319));
             }
         }
@@ -220,11 +220,13 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 SuccessCount = value;
 
                 RaisePropertyChanged(nameof(SelectedAssignFilter));
-                RaisePropertyChanged(nameof(IsReportOperationsEnabled));
+                RaisePropertyChanged("IsReportOperationsEnabled");
                 RaisePropertyChanged(StringResolver.GetString(-280822319));
             }
         }
     }
+
+    private string _personSearchText = "";
 
     public string PersonSearchText
     {
@@ -238,10 +240,10 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 _personSearchText = value;
 
                 RaisePropertyChanged(nameof(PersonSearchText));
-                RaisePropertyChanged(nameof(SelectedPerson));
-                RaisePropertyChanged(nameof(IsGroupOperationsEnabled));
-                RaisePropertyChanged(nameof(IsReportOperationsEnabled));
-                RaisePropertyChanged(nameof(DidAttendMoreRB));
+                RaisePropertyChanged("SelectedPerson");
+                RaisePropertyChanged("IsGroupOperationsEnabled");
+                RaisePropertyChanged("IsReportOperationsEnabled");
+                RaisePropertyChanged("DidAttendMoreRB");
                 RaisePropertyChanged(StringResolver.GetString(-280822319));
             }
         }
@@ -257,8 +259,8 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 FailureCount = value;
 
                 RaisePropertyChanged(nameof(SelectedEmailToPersonsFilter));
-                RaisePropertyChanged(nameof(CanMailMeetingSchedule));
-                RaisePropertyChanged(nameof(CanMailFieldServiceReport));
+                RaisePropertyChanged("CanMailMeetingSchedule");
+                RaisePropertyChanged("CanMailFieldServiceReport");
             }
         }
     }
@@ -275,7 +277,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 // Only the field service report mail depends on the assignment filter. The meeting
                 // schedule mail does not, so it is not notified here.
                 RaisePropertyChanged(nameof(SelectedEmailToAssignFilter));
-                RaisePropertyChanged(nameof(CanMailFieldServiceReport));
+                RaisePropertyChanged("CanMailFieldServiceReport");
             }
         }
     }

@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using MicroMvvm;
 using Newtonsoft.Json.Linq;
-using NWS_Desktop.ExtensionClasses;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
@@ -552,7 +551,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         // keepTimestamp, such as loaded or generated ones, bypass this check.
         if (!keepTimestamp && !AccessRules.CanAccessPublisherReport(this, newData))
         {
-            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Skipped, "program.publisher-report.set-data", () => DiagnosticLogHelper.CaptureState(("setResult", "duplicate_skip")), false);
+            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Skipped, "program.publisher-report.set-data", () => new { setResult = "duplicate_skip" }, false);
             return;
         }
 

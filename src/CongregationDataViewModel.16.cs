@@ -12,7 +12,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
 {
     #region PIC_CLMSchedules
 
-    public (bool result, string error) LoadSchedules(bool fromApp)
+    public (bool result, string error) LoadCLMSchedules(bool fromApp)
     {
         try
         {
@@ -133,7 +133,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
             PublicSpeakerSharing.MidweekScheduleViewModel.UpdateApplyAssignments(this, clmSchedule);
             foreach (var otherAssignmentAssistant in PublicSpeakerSharing.MidweekScheduleViewModel.GetUnassignedAssignments(this, clmSchedule, partType))
             {
-                DeleteAssignment(otherAssignmentAssistant.ID);
+                DeleteCLMAssignment(otherAssignmentAssistant.ID);
             }
         }
 
@@ -261,7 +261,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
     /// </summary>
     public List<Models.CLMAssignment> CLMAssignmentsList => CLMAssignments.Where(a => !a.Deleted).ToList();
 
-    public (bool result, string error) LoadAssignments(bool fromApp)
+    public (bool result, string error) LoadCLMAssignments(bool fromApp)
     {
         try
         {
@@ -329,7 +329,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
                     {
                         // The leader is matched by date and part type only, with school not
                         // compared. The first hit in the non-deleted list wins.
-                        Models.CLMAssignment leaderClmAssignment = this.CLMAssignmentsList.FirstOrDefault(a => a.PersonID > 0 && a.Date == clmAssignment.Date && Helpers.HelperMethods.ClmPartIDIsLeader(clmAssignment.PartType) == Helpers.HelperMethods.ClmPartTypeInt2Type(a.PartType));
+                        Models.CLMAssignment leaderClmAssignment = this.CLMAssignmentsList.FirstOrDefault(a => a.PersonID > 0 && a.Date == clmAssignment.Date && Helpers.HelperMethods.GetPartTypeCounterpart(clmAssignment.PartType) == a.PartType);
                         if (leaderClmAssignment != null)
                         {
                             leaderClmAssignment.SendToApp = true;
@@ -337,7 +337,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
                     }
                     else if (Helpers.HelperMethods.IsDemonstrationPart(Helpers.HelperMethods.GetApplyPartType(clmAssignment.PartType, clmAssignment.Date, this.CLMSchedulesList.ToList())))
                     {
-                        Models.CLMAssignment assistantCLMAssignment = this.CLMAssignmentsList.FirstOrDefault(a => a.PersonID > 0 && a.Date == clmAssignment.Date && Helpers.HelperMethods.ClmPartIDIsAssistant(clmAssignment.PartType) == Helpers.HelperMethods.ClmPartTypeInt2Type(a.PartType));
+                        Models.CLMAssignment assistantCLMAssignment = this.CLMAssignmentsList.FirstOrDefault(a => a.PersonID > 0 && a.Date == clmAssignment.Date && Helpers.HelperMethods.GetPartTypeCounterpart(clmAssignment.PartType) == a.PartType);
                         if (assistantCLMAssignment != null)
                         {
                             assistantCLMAssignment.SendToApp = true;
@@ -408,7 +408,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
                 clmAssignment.SendToApp = true;
                 if (Helpers.HelperMethods.IsAssistantPart(clmAssignment.PartType))
                 {
-                    Models.CLMAssignment clmAssignmentReplacement = this.CLMAssignmentsList.FirstOrDefault(a => a.PersonID > 0 && a.Date == clmAssignment.Date && Helpers.HelperMethods.ClmPartIDIsLeader(clmAssignment.PartType) == Helpers.HelperMethods.ClmPartTypeInt2Type(a.PartType));
+                    Models.CLMAssignment clmAssignmentReplacement = this.CLMAssignmentsList.FirstOrDefault(a => a.PersonID > 0 && a.Date == clmAssignment.Date && Helpers.HelperMethods.GetPartTypeCounterpart(clmAssignment.PartType) == a.PartType);
                     if (clmAssignmentReplacement != null)
                     {
                         clmAssignmentReplacement.SendToApp = true;
@@ -416,7 +416,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
                 }
                 else if (Helpers.HelperMethods.IsDemonstrationPart(Helpers.HelperMethods.GetApplyPartType(clmAssignment.PartType, clmAssignment.Date, this.CLMSchedulesList.ToList())))
                 {
-                    Models.CLMAssignment clmAssignmentReplacement = this.CLMAssignmentsList.FirstOrDefault(a => a.PersonID > 0 && a.Date == clmAssignment.Date && Helpers.HelperMethods.ClmPartIDIsAssistant(clmAssignment.PartType) == Helpers.HelperMethods.ClmPartTypeInt2Type(a.PartType));
+                    Models.CLMAssignment clmAssignmentReplacement = this.CLMAssignmentsList.FirstOrDefault(a => a.PersonID > 0 && a.Date == clmAssignment.Date && Helpers.HelperMethods.GetPartTypeCounterpart(clmAssignment.PartType) == a.PartType);
                     if (clmAssignmentReplacement != null)
                     {
                         clmAssignmentReplacement.SendToApp = true;
@@ -432,7 +432,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
         DiagnosticsReport.CLMAssignments = true;
     }
 
-    public void DeleteAssignment(int iD)
+    public void DeleteCLMAssignment(int iD)
     {
         using var diagnosticOperation = Helpers.DiagnosticLogHelper.BeginOperation("DeleteCLMAssignment");
         Models.CLMAssignment clmAssignment = this.CLMAssignments?.FirstOrDefault(y => y.ID == iD);
@@ -498,7 +498,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
             // same day and same part, 5 is kept and 9 is removed.
             foreach (var clmAssignment2 in clmAssignments.Where(a => a.ID != clmAssignment1.ID && a.Date.Date == clmAssignment1.Date.Date && a.PartType == clmAssignment1.PartType && a.School == clmAssignment1.School && a.LanguageGroupID == clmAssignment1.LanguageGroupID))
             {
-                DeleteAssignment(clmAssignment2.ID);
+                DeleteCLMAssignment(clmAssignment2.ID);
                 removedIDs.Add(clmAssignment2.ID);
 
                 DiagnosticLogger.WriteErrorLog(@"Uhrzeit: " + clmAssignment1.Date.ToString(Settings.ShortDateFormat) + @" Special.ZuweisungsTeil: " + clmAssignment1.PartType.ToString() + @" SchulgruppenNr: " + clmAssignment1.School.ToString(), null, "Gelöschte Schulzuweisung", false);

@@ -119,6 +119,8 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
     }
 
+    public List<LocalNeed> LocalNeedsList => LocalNeeds.Where(a => a.Deleted == false).ToList();
+
     public (bool success, string message) LoadLocalNeeds(bool usingJsonFile)
     {
         try
@@ -150,7 +152,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
         catch (Exception ex)
         {
-            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Local needs data load failed", () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(ex)), includeStateSnapshot: true);
+            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Local needs data load failed", () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(ex)), checkpoint: true);
             return (false, "Error loading Local Needs data: " + ex);
         }
     }
@@ -410,7 +412,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
         catch (Exception ex)
         {
-            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Weekend schedule data load failed", () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(ex)), includeStateSnapshot: true);
+            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Weekend schedule data load failed", () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(ex)), checkpoint: true);
             return (false, "Error loading Weekend Schedule data: " + ex);
         }
     }
@@ -576,7 +578,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
         catch (Exception ex)
         {
-            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Assignments data load failed", () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(ex)), includeStateSnapshot: true);
+            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Assignments data load failed", () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(ex)), checkpoint: true);
             return (false, "Error loading Assignment data: " + ex);
         }
     }

@@ -9,11 +9,11 @@ using System.Threading;
 using System.Windows.Threading;
 using MicroMvvm;
 using Newtonsoft.Json;
-using BRILEVIO_Desktop.DataConnection;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.DataConnection;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 using PublicSpeakerSharing;
 
 public sealed partial class CongregationDataViewModel : ObservableObject
@@ -577,16 +577,17 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         // All three timers tick every second on the dispatcher (UI) thread. They are created here
         // but not started, so nothing ticks until a caller starts them.
         ConnectionTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
-        ConnectionTimer.Tick += OnEmailLogTickAsync;
+        ConnectionTimer.Tick += AutoSaveTimerTick;
         RefreshTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
         RefreshTimer.Tick += OnSyncTimerTickAsync;
         StatusTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
-        StatusTimer.Tick += OnSharingTickAsync;
+        StatusTimer.Tick += (sender, e) => OnSharingTimerTick(sender);
 
         // The writer and loader get this instance and are created last, after every handler and
         // timer exists.
         FileWriter = new FileWriter(this);
         DataService = new DataFileLoader(this);
+        FileReader = new FileReader(this);
         // Diagnostic logging is initialized last, after the writer and loader exist.
         DiagnosticLogHelper.Initialize(this);
     }

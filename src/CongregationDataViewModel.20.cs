@@ -1,9 +1,9 @@
 using MicroMvvm;
 using Newtonsoft.Json;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 using Spire.Doc;
 using System;
 using System.Collections.Generic;
@@ -280,7 +280,6 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             {
                 maintenanceTaskCategories = value;
                 RaisePropertyChanged(nameof(MaintenanceTaskCategoriesList));
-                RaisePropertyChanged(nameof(MaintenanceTaskCategoriesMockup));
             }
         }
     }
@@ -318,7 +317,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             }
 
             RaisePropertyChanged(nameof(MaintenanceTaskCategoriesList));
-            RaisePropertyChanged(nameof(MaintenanceTaskCategoriesMockup));
+            RaisePropertyChanged(nameof(MaintenanceTaskCategoriesList));
 
             return (success: true, detail: string.Empty);
         }
@@ -351,7 +350,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         DiagnosticLogger.RecordObjectChange(this, obj, obj.Deleted, updatedFromApp, false);
 
         RaisePropertyChanged(nameof(MaintenanceTaskCategoriesList));
-        RaisePropertyChanged(nameof(MaintenanceTaskCategoriesMockup));
+        RaisePropertyChanged(nameof(MaintenanceTaskCategoriesList));
     }
 
     private void OnCategoryPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -372,7 +371,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         // The task-category lists are rebuilt from the collection, so a renamed category reorders
         // and appears in its new position.
         RaisePropertyChanged(nameof(MaintenanceTaskCategoriesList));
-        RaisePropertyChanged(nameof(MaintenanceTaskCategoriesMockup));
+        RaisePropertyChanged(nameof(MaintenanceTaskCategoriesList));
     }
 
     /// <summary>
@@ -405,7 +404,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             ScheduleLogWrite();
 
             RaisePropertyChanged(nameof(MaintenanceTaskCategoriesList));
-            RaisePropertyChanged(nameof(MaintenanceTaskCategoriesMockup));
+            RaisePropertyChanged(nameof(MaintenanceTaskCategoriesList));
         }
     }
 

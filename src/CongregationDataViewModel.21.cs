@@ -17,7 +17,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
     {
         // The log label is produced lazily from the address ID, so it is read when the operation
         // needs it rather than when it begins.
-        using var _ = DiagnosticLogHelper.BeginOperation(@"Territory", replacement: new Func<object>(() => GetAddressLogAddress(oldTerritoryAddress.ID)));
+        using var _ = DiagnosticLogHelper.BeginOperation(@"Territory", details: new Func<object>(() => GetAddressLogAddress(oldTerritoryAddress.ID)));
 
         // The handler is detached while the snapshot is taken and reattached afterwards, so the
         // record is never subscribed twice and capturing it raises no field-change entry.
@@ -94,11 +94,39 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
         ScheduleLogWrite();
     }
 
+    // The address takes the place of the one with its ID, or is added when the ID is new.
+    private void RemoveFromOtherLists_UpsertTerritoryAddress(TerritoryAddress address)
+    {
+        TerritoryAddress existing = TerritoryAddresses.FirstOrDefault(x => x.ID == address.ID);
+        DiagnosticLogHelper.RecordReplacement(existing, address);
+        if (existing != null)
+            TerritoryAddresses[TerritoryAddresses.IndexOf(existing)] = address;
+        else
+            TerritoryAddresses.Add(address);
+    }
+
+    private void RemoveFromOtherLists_UpsertTerritoryAddress(IReadOnlyList<TerritoryAddress> addresses)
+    {
+        foreach (TerritoryAddress address in addresses)
+            RemoveFromOtherLists_UpsertTerritoryAddress(address);
+    }
+
+    // The assignment takes the place of the one with its ID, or is added when the ID is new.
+    private void RemoveFromOtherLists_UpsertTerritoryAssignment(TerritoryAssignment assignment)
+    {
+        TerritoryAssignment existing = TerritoryAssignments.FirstOrDefault(x => x.ID == assignment.ID);
+        DiagnosticLogHelper.RecordReplacement(existing, assignment);
+        if (existing != null)
+            TerritoryAssignments[TerritoryAssignments.IndexOf(existing)] = assignment;
+        else
+            TerritoryAssignments.Add(assignment);
+    }
+
     public void UpdateAddresses(IReadOnlyList<TerritoryAddress> upsertTerritoryAddressesList)
     {
         // The operation scope opens before the empty check, so an empty or null list still opens
         // and closes a log operation and otherwise does nothing.
-        using var _ = DiagnosticLogHelper.BeginOperation(@"Territory_List", replacement: new SharedValue<bool>(true));
+        using var _ = DiagnosticLogHelper.BeginOperation(@"Territory_List", details: new SharedValue<bool>(true));
         if (upsertTerritoryAddressesList == null || upsertTerritoryAddressesList.Count == 0) return;
 
         // ----------
@@ -350,7 +378,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
 
     public void UpdateApartment(TerritoryAddressApartment oldApartmentAddress, bool isImportingData, bool ignoreCheckListRow)
     {
-        using var _ = DiagnosticLogHelper.BeginOperation(@"Apartment",replacement: new Func<object>(() => GetAddressLogAddress(oldApartmentAddress.ID)));
+        using var _ = DiagnosticLogHelper.BeginOperation(@"Apartment", details: new Func<object>(() => GetAddressLogAddress(oldApartmentAddress.ID)));
 
         DiagnosticLogHelper.RememberRecord(oldApartmentAddress);
         // The handler is attached without first being detached, so passing an apartment that is
@@ -402,7 +430,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
 
     public void UpdateApartments(IReadOnlyList<TerritoryAddressApartment> upsertTerritoryAddressApartmentsList)
     {
-        using var _ = DiagnosticLogHelper.BeginOperation(@"Apartment_List", replacement: new SharedValue<bool>(true));
+        using var _ = DiagnosticLogHelper.BeginOperation(@"Apartment_List", details: new SharedValue<bool>(true));
         if (upsertTerritoryAddressApartmentsList == null || upsertTerritoryAddressApartmentsList.Count == 0) return;
 
         // Matching is by ID: existing items are updated in place so bindings keep the same
@@ -624,7 +652,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
 
     public void UpdateAssignment(TerritoryAssignment oldTerritoryAssignment, bool isImportingData, bool isAddingHistory)
     {
-        using var _ = DiagnosticLogHelper.BeginOperation(@"Assign",replacement: new Func<object>(() =>
+        using var _ = DiagnosticLogHelper.BeginOperation(@"Assign", details: new Func<object>(() =>
         {
             // A null label is returned when no live address matches the territory.
             var territoryAddress = TerritoryAddressesList.FirstOrDefault(i => oldTerritoryAssignment.TerritoryID == i.TerritoryID);
@@ -653,7 +681,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
                 {
                     Address = GetAddressLogAddress(territoryAddress.ID),
                     LastCompletedDate = lastAssignment.DateCompletedText,
-                    LastCompletedBy = lastAssignment.GetPublisherName(Publishers),
+                    LastCompletedBy = lastAssignment.GetPublisherName(PersonsList),
                     Action = lastAssignment.DateCompleted.HasValue ? @"Return" : @"Replace"
                 };
             }

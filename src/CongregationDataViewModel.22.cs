@@ -120,7 +120,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
         catch (Exception ex)
         {
-            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Failed to load territory campaigns.", () => { return new { Error = ex }; }, includeCallerInfo: true);
+            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Failed to load territory campaigns.", () => { return new { Error = ex }; }, checkpoint: true);
             return (false, "Failed to load territory campaigns: " + ex.ToString());
         }
     }
@@ -376,7 +376,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
         catch (Exception ex)
         {
-            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Failed to load territory categories.", () => { return new { Error = ex }; }, includeCallerInfo: true);
+            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Failed to load territory categories.", () => { return new { Error = ex }; }, checkpoint: true);
             return (false, "Failed to load territory categories: " + ex.ToString());
         }
     }
@@ -688,7 +688,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
         catch (Exception ex)
         {
-            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Failed to load territory areas.", () => { return new { Error = ex }; }, includeCallerInfo: true);
+            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Failed to load territory areas.", () => { return new { Error = ex }; }, checkpoint: true);
             return (false, "Failed to load territory areas: " + ex.ToString());
         }
     }

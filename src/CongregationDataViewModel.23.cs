@@ -468,12 +468,12 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
     public ObservableCollection<TaskAutomatic> TasksAutomatic
     {
-        get => str;
+        get => taskAutomatic;
         set
         {
-            if (str != value)
+            if (taskAutomatic != value)
             {
-                str = value;
+                taskAutomatic = value;
                 RaisePropertyChanged(nameof(TasksAutomatic));
             }
         }

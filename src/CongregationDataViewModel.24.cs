@@ -9,7 +9,6 @@ using NWS_Desktop.UI_Objects;
 using NWS_Desktop.Helpers;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using NWS_Desktop.Converters;
 using static NWS_Desktop.Helpers.HelperMethods;
 using MicroMvvm;
 using System.Globalization;
@@ -67,7 +66,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             RaisePropertyChanged(nameof(EmailTemplates));
             RaisePropertyChanged(nameof(EmailTemplatesList));
             RaisePropertyChanged(nameof(CustomEmailTemplates));
-            RaisePropertyChanged(nameof(SelectedTemplate));
+            RaisePropertyChanged("SelectedTemplate");
 
             return (true, string.Empty);
         }
@@ -82,7 +81,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 {
                     ex.Message
                 },
-                writeImmediately: true);
+                checkpoint: true);
             // Templates already added before the exception stay in the collection; a failed load
             // can leave a partial list.
             return (false, $"{StringResolver.GetString(-280849157)}{ex}");
@@ -141,7 +140,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         RaisePropertyChanged(nameof(EmailTemplates));
         RaisePropertyChanged(nameof(EmailTemplatesList));
         RaisePropertyChanged(nameof(CustomEmailTemplates));
-        RaisePropertyChanged(nameof(SelectedTemplate));
+        RaisePropertyChanged("SelectedTemplate");
     }
 
     /// <summary>
@@ -184,7 +183,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             }
             // The change is recorded before Delete, so the entry captures the template while it is
             // still undeleted.
-            DiagnosticLogger.RecordObjectChange(this, existing, deleted: true);
+            DiagnosticLogger.RecordObjectChange(this, existing, true);
             // Deletion is a soft delete: the template stays in EmailTemplates with Deleted set and
             // a timestamp, so the deletion can be saved and synced.
             existing.Delete(utcNow);
@@ -194,7 +193,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             RaisePropertyChanged(nameof(EmailTemplates));
             RaisePropertyChanged(nameof(EmailTemplatesList));
             RaisePropertyChanged(nameof(CustomEmailTemplates));
-            RaisePropertyChanged(nameof(SelectedTemplate));
+            RaisePropertyChanged("SelectedTemplate");
         }
     }
 
@@ -331,7 +330,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 {
                     ex.Message
                 },
-                writeImmediately: true);
+                checkpoint: true);
             return (false, $"{StringResolver.GetString(-280849322)}{ex}");
         }
     }
@@ -501,12 +500,12 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
     public LanguageInfo CongregationLanguage
     {
-        get => sub;
+        get => congregationLanguage;
         set
         {
-            if (!ReferenceEquals(sub, value))
+            if (!ReferenceEquals(congregationLanguage, value))
             {
-                sub = value;
+                congregationLanguage = value;
                 RaisePropertyChanged(StringResolver.GetString(-280848593));
             }
         }
@@ -821,7 +820,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 {
                     ex.Message
                 },
-                writeImmediately: true);
+                checkpoint: true);
 
             // The details record how far loading got before the failure.
             string details = string.Empty;
@@ -871,12 +870,12 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
     public string ExistingVersionOverviewEnglish
     {
-        get => sum;
+        get => existingVersionOverviewEnglish;
         set
         {
-            if (sum != value)
+            if (existingVersionOverviewEnglish != value)
             {
-                sum = value;
+                existingVersionOverviewEnglish = value;
                 RaisePropertyChanged(StringResolver.GetString(-280846647));
                 RaisePropertyChanged(StringResolver.GetString(-280846695));
             }

@@ -3,7 +3,6 @@ using Newtonsoft.Json.Linq;
 using NWS_Desktop.DataConnection;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
-using NWS_Desktop.Services;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
 using System;
@@ -158,10 +157,10 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             // English overview and notes load first, then the program-language ones. One exception
             // from any of the four calls skips the rest and leaves those fields at whatever they
             // held before.
-            ExistingVersionOverviewEnglish = DataService.GetVersionOverview(StringResolver.GetString(-280940379));
-            ExistingVersionOverviewLanguage = DataService.GetVersionOverview(Settings.ProgramLanguageCode);
-            ExistingVersionReleaseNotesEnglish = DataService.GetVersionReleaseNotes(StringResolver.GetString(-280940379));
-            ExistingVersionReleaseNotesLanguage = DataService.GetVersionReleaseNotes(Settings.ProgramLanguageCode);
+            ExistingVersionOverviewEnglish = DataService.ReadVersionOverview(StringResolver.GetString(-280940379));
+            ExistingVersionOverviewLanguage = DataService.ReadVersionOverview(Settings.ProgramLanguageCode);
+            ExistingVersionReleaseNotesEnglish = DataService.ReadReleaseNotes(StringResolver.GetString(-280940379));
+            ExistingVersionReleaseNotesLanguage = DataService.ReadReleaseNotes(Settings.ProgramLanguageCode);
 
             return (true, string.Empty);
         }
@@ -199,7 +198,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         {
             // Congregation is read straight after this call with no null check, so it must already
             // be loaded before LoadUserAccess runs.
-            UserAccess = DataService.SelectUserAccessRecord(ProgramConstants.MY_DATA_FOLDER, forceSnapshotState);
+            UserAccess = DataService.LoadUserAccess(ProgramConstants.MY_DATA_FOLDER, forceSnapshotState);
 
             // A congregation that doesn't share data, or one exported for the CO, never keeps
             // locked sections. The IsAllUnlocked test stops UnlockAll from running when everything
@@ -288,78 +287,6 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         private set => this.ViewState = value;
     }
 
-    public async Task<(bool Success, string ErrorDetails)> InitializeAsync()
-    {
-        // Setup the registration data for the processor
-        // This is all in a try-catch so when this returns an error, the UI section can display an error message to the user
-        (bool processSuccess, string errorDetails) = (true, string.Empty);
-        try
-        {
-            // Get the existing data needed to register a new user
-            BouncyCastleEncryption.GenerateSecretUserKey();
-            // GenerateSecretUserKey is called before any profile or account data is read. If the
-            // user has no profile, the NWSUserID below becomes Guid.Empty.
-            var user = Firebase.GetUserProfile(Firebase.CurrentUserId);
-            var accountInfo = Firebase.GetBasicAccountInformation(null);
-
-            // Get the congregation information to maintain the same record, if present
-            Congregation fbCong = Firebase.GetCongregationData(accountInfo.CurrentCongregationID);
-
-            // Create user to register, based on existing data
-            RegistrationProcessor = new LicenseState()
-            {
-                SetError = msg => SetError(msg), // Any error will be sent to this ViewModel's SetError Method
-                IsNewUser = true,
-                User = new User()
-                {
-                    Email = accountInfo.Email,
-                    AccountCreated = DateTime.Now,
-                },
-                Person = new Person()
-                {
-                    FullName = accountInfo.DisplayName,
-                },
-                NWSUserID = user?.UserID ?? new Guid(),
-
-                // If they are already in a congregation, make them the CA right when they register so they can get back in
-                UserAccess = accountInfo.CurrentCongregationID == null ?
-                    new UserAccess(true).SetAllFalse(true) :
-                    new UserAccess(true)
-                    {
-                        IsCongregationAdministrator = true,
-                        PersonInformationAccess = ViewAccessTypes.Edit,
-                        AttendanceAccess = ViewAccessTypes.Edit,
-                        EmergencyContactsAccess = ViewAccessTypes.Edit
-                    },
-
-                Congregation = accountInfo.CurrentCongregationID == null ? new Congregation() : fbCong ?? new Congregation() { AttendanceTrackingCategories = new string[] { "", "", "", "", "" } },
-            };
-
-
-            // Initializing will setup all the data fields correctly and also get the congregation record
-            // but without the permission to modify it.
-            RegistrationProcessor.SessionInformation = new SessionInformation() { SessionActive = false };
-            // The session is set inactive first, so initialisation reads the congregation without
-            // being allowed to change it.
-            await RegistrationProcessor.InitializeData();
-
-            // Validate the new information.
-            bool validInfo = RegistrationProcessor.ValidateData(fbCong == null);
-            // ValidateData is passed true only when no congregation was fetched, which is when a
-            // new congregation has to be described. If validation fails, only the message changes
-            // and no exception is thrown.
-            if (!validInfo) (processSuccess, errorDetails) = (false, "Congregation name, user email, and user name are all required fields.");
-
-        }
-        catch (Exception ex)
-        {
-            (processSuccess, errorDetails) = (false, "Error setting up registration information: " + ex?.ToString());
-        }
-
-        // Any exception above is turned into a failed tuple, so callers can show the message
-        // without their own try/catch.
-        return (processSuccess, errorDetails);
-    }
     #endregion
 
     #region Storing Rest of Program Data Information (Recent Meetings)
@@ -380,7 +307,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     {
         try
         {
-            DataTimestamps = DataService.GetDataTimestamps();
+            DataTimestamps = DataService.LoadDataTimestamps();
 
             // If nothing returned, make sure there's an empty data set to prevent crashes!
             if (DataTimestamps == null)
@@ -414,20 +341,6 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     {
         set => this.syncBatches = value;
         get => this.syncBatches;
-    }
-
-    // The connector that works with the cloud sharing portal
-    public SharingConnector1 SharingConnector1
-    {
-        set
-        {
-            if (this.SharingConnector != value)
-            {
-                this.SharingConnector = value;
-                RaisePropertyChanged(nameof(SharingConnector1));
-            }
-        }
-        get => this.SharingConnector;
     }
 
     public bool SharingConnectedInitialSyncCompleted
@@ -678,7 +591,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
     public void BeginSourceChange(SharingDataChangeSource source)
     {
-        DiagnosticLogHelper.SetActiveSource(source, isActive: true);
+        DiagnosticLogHelper.SetActiveSource(source, active: true);
         // A counter snapshot is taken when the source begins. Opening the same source again
         // overwrites its earlier snapshot.
         lastChangeTicksBySource[source] = TakeChangeSnapshot();
@@ -686,7 +599,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
     public void EndSourceChange(SharingDataChangeSource source)
     {
-        DiagnosticLogHelper.SetActiveSource(source, isActive: false);
+        DiagnosticLogHelper.SetActiveSource(source, active: false);
         // If there's no key, don't worry about it..
         if (!lastChangeTicksBySource.TryGetValue(source, out var startingChangeCounters)) return;
 

@@ -15,7 +15,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     public void BuildDataToSend()
     {
         // Rows are collected in a separate collection and assigned in one step at the end, so
-        // anything bound to DataToSendApp sees the finished list rather than rows being added one
+        // anything bound to AppDataToSendSummary sees the finished list rather than rows being added one
         // by one. The order of the checks below is the order of the rows.
         ObservableCollection<AppDataToSend> tempCollection = [];
 
@@ -196,16 +196,16 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         if (tempTerritoryCampaigns > 0)
             tempCollection.Add(new AppDataToSend { Type = DataTypes.TerritoryCampaign, Count = tempTerritoryCampaigns, IsSelected = true });
 
-        // DataToSendApp is set through the application dispatcher, so the assignment runs on the
+        // AppDataToSendSummary is set through the application dispatcher, so the assignment runs on the
         // UI thread even when this method is called from another thread. Invoke waits until the
         // delegate has run, so the property is already replaced when the next line executes.
         System.Windows.Application.Current.Dispatcher.Invoke(delegate
         {
-            DataToSendApp = tempCollection;
+            AppDataToSendSummary = tempCollection;
         });
 
         // The change is raised after Invoke returns, so listeners read the new collection. This
         // notification is raised from the calling thread, not through the dispatcher.
-        RaisePropertyChanged(nameof(DataToSendApp));
+        RaisePropertyChanged(nameof(AppDataToSendSummary));
     }
 }

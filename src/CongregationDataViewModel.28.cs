@@ -16,10 +16,8 @@ using System.Xml.Linq;
 using NWS_Desktop.Models;
 using CsvHelper;
 using NWS_Desktop.Helpers;
-using static NWS_Desktop.UI_Objects.AsyncHelpers;
 using ImageResizer;
 using NWS_Desktop.DataConnection;
-using NWS_Desktop.Models.Enums;
 using PublicSpeakerSharing;
 
 public sealed partial class CongregationDataViewModel : ObservableObject
@@ -442,7 +440,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
         catch (Exception ex)
         {
-            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, $"{FUNC_NAME_DataConnectionViewModel_CreatePublicSpeakerConnection()} at {CURRENT_TIME()}", () => $"{FUNC_NAME_DataConnectionViewModel_CreatePublicSpeakerConnection()} at {CURRENT_TIME()}: {ex}", true);
+            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, $"{nameof(TryStartPublicSpeakerSharing)} at {DateTime.Now}", () => $"{nameof(TryStartPublicSpeakerSharing)} at {DateTime.Now}: {ex}", true);
 
             return (false, $"Secret ID: 0618202422161940\r\nUnable to create public speaker connection.{ex}");
         }
@@ -492,7 +490,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         try
         {
             // If listing fails, AutomaticBackups keeps its previous value.
-            AutomaticBackups = BackupService.GetBackupFilesListHere();
+            AutomaticBackups = DataService.LoadAutomaticBackups();
         }
         catch (Exception ex)
         {
@@ -550,26 +548,6 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             return (false, $"Secret ID: 0512220106231033\r\nFailed to create diagnostics report connection.{ex}");
         }
     }
-    public async Task<bool> SendFeedbackAsync()
-    {
-        try
-        {
-            // Throws if DiagnosticsSender was never created.
-            var result = await DiagnosticsSender.CreateConnectionAndSendDiagnosticsReportAsync(DiagnosticsReport);
-
-            // Once sent, the report is replaced with a fresh one built from the current state, so
-            // the next send starts from new data.
-            DiagnosticsReport = NWS_Desktop.DataConnection.DiagnosticsConnector.CreateDiagnosticsReport(this);
-
-            return result.Result.Success;
-        }
-        catch (Exception)
-        {
-        }
-
-        return true;
-    }
-
     public string FeedbackSelectedCountryCode
     {
         get => StatusMessage;
@@ -666,7 +644,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
     private void ScheduleLogWrite()
     {
-        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.SaveScheduled, $"{FUNC_NAME_DataConnectionViewModel_DelayedSaveTimer_Tick()} at {CURRENT_TIME()}", () => new RetryDelay<int, bool>(ProgramConstants.WRITE_TO_FILE_DELAY_SECONDS, ConnectionTimer.IsEnabled), false);
+        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.SaveScheduled, $"{nameof(AutoSaveTimerTick)} at {DateTime.Now}", () => new RetryDelay<int, bool>(ProgramConstants.WRITE_TO_FILE_DELAY_SECONDS, ConnectionTimer.IsEnabled), false);
 
         // While a write is already pending, the timer is not restarted. RetryCount goes back to 0,
         // so a burst of messages still ends in a single delayed write.
@@ -683,6 +661,6 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     {
         // True if the main dirty flag or any tracked state flag is set. A new change flag must be
         // added here, or its unsaved changes go unreported.
-        return IsDirty || FlagState03 || FlagState04 || FlagState05 || FlagState06 || FlagState07 || FlagState08 || FlagState09 || FlagState10 || FlagState13 || FlagState14 || FlagState16 || FlagState11 || FlagState12 || FlagState17 || FlagState18 || FlagState19 || FlagState20 || FlagState22 || FlagState25 || FlagState26 || FlagState27 || meetingsDirty || FlagState29 || FlagState30 || reservationsDirty || FlagState32 || FlagState33 || FlagState34 || FlagState36 || FlagState37 || FlagState38 || addressesDirty || FlagState41 || FlagState42 || FlagState43 || FlagState40 || FlagState45 || areasDirty || FlagState46 || FlagState35 || FlagState47 || FlagState48 || FlagState53;
+        return IsDirty || FlagState03 || FlagState04 || FlagState05 || FlagState06 || FlagState07 || FlagState08 || FlagState09 || FlagState10 || FlagState13 || FlagState14 || FlagState16 || FlagState11 || FlagState12 || FlagState17 || FlagState18 || FlagState19 || FlagState20 || FlagState22 || FlagState25 || FlagState26 || FlagState27 || meetingsDirty || FlagState29 || FlagState30 || reservationsDirty || FlagState32 || FlagState33 || FlagState34 || FlagState36 || FlagState37 || territoriesDirty || addressesDirty || FlagState41 || FlagState42 || FlagState43 || FlagState40 || FlagState45 || areasDirty || FlagState46 || FlagState35 || FlagState47 || FlagState48 || FlagState53;
     }
 }

@@ -22,7 +22,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         // The chained assignment runs right to left, so every flag in the chain becomes true and
         // allSet is always true afterwards. The next two lines reuse it to mark the remaining
         // flags, so after this method every data set counts as changed.
-        bool allSet = FlagState29 = FlagState30 = reservationsDirty = FlagState32 = FlagState33 = FlagState34 = FlagState07 = FlagState08 = FlagState09 = FlagState10 = FlagState11 = FlagState12 = FlagState17 = FlagState18 = FlagState19 = FlagState20 = FlagState21 = FlagState22 = FlagState23 = FlagState24 = FlagState25 = FlagState26 = FlagState35 = FlagState36 = FlagState37 = FlagState38 = addressesDirty = FlagState41 = FlagState42 = FlagState43 = FlagState40 = areasDirty = FlagState45 = FlagState46 = FlagState47 = FlagState48 = FlagState49 = FlagState53 = FlagState52 = true;
+        bool allSet = FlagState29 = FlagState30 = reservationsDirty = FlagState32 = FlagState33 = FlagState34 = FlagState07 = FlagState08 = FlagState09 = FlagState10 = FlagState11 = FlagState12 = FlagState17 = FlagState18 = FlagState19 = FlagState20 = FlagState21 = FlagState22 = FlagState23 = FlagState24 = FlagState25 = FlagState26 = FlagState35 = FlagState36 = FlagState37 = territoriesDirty = addressesDirty = FlagState41 = FlagState42 = FlagState43 = FlagState40 = areasDirty = FlagState45 = FlagState46 = FlagState47 = FlagState48 = FlagState49 = FlagState53 = FlagState52 = true;
         meetingsDirty = allSet;
         IsExportEnabled = IsSearchVisible = FlagState01 = FlagState02 = FlagState03 = FlagState04 = FlagState05 = FlagState06 = FlagState13 = FlagState14 = FlagState15 = FlagState16 = FlagState27 = allSet;
         // This is one less than the write delay, so the countdown starts just short of the full
@@ -221,6 +221,26 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
     #region Sharing Sync
 
+    /// <summary>
+    /// Counts ticks of the sync delay and sends the shared data once the count reaches the delay.
+    /// </summary>
+    private async void OnSyncTimerTickAsync(object sender, EventArgs e)
+    {
+        AttemptCount++;
+        if (AttemptCount < ProgramConstants.SEND_SHARING_DATA_DELAY_SECONDS)
+        {
+            return;
+        }
+
+        AttemptCount = 0;
+        RefreshTimer.Stop();
+        if (HasSharedDataToSend && SharingConnector1?.SharingStatus == SharingStatusTypes.Connected)
+        {
+            HasSharedDataToSend = false;
+            await Task.Run(SyncSharedDataAsync);
+        }
+    }
+
     Task<(string options, SharingStatusTypes status)> SyncSharedDataAsync()
     {
         // Null is passed for both optional arguments, so the sync covers all shared data for this
@@ -289,23 +309,23 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     {
         FileWriter.WriteCongregationFieldServiceReports(CongregationFieldServiceReports.ToList());
     }
-    void SaveFieldServiceGroups()
+    internal void SaveFieldServiceGroups()
     {
         FileWriter.WriteFieldServiceGroups(FieldServiceGroups.ToList());
     }
-    void SaveOtherGroups()
+    internal void SaveOtherGroups()
     {
         FileWriter.WriteOtherGroups(OtherGroups.ToList());
     }
-    void SaveCircuits()
+    internal void SaveCircuits()
     {
         FileWriter.WriteCircuits(Circuits.ToList());
     }
-    void SavePublicSpeakerCongregations()
+    internal void SavePublicSpeakerCongregations()
     {
         FileWriter.WritePublicSpeakerCongregations(PublicSpeakerCongregations.ToList());
     }
-    void SavePublicSpeakers()
+    internal void SavePublicSpeakers()
     {
         FileWriter.WritePublicSpeakers(PublicSpeakers.ToList());
     }
@@ -314,7 +334,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         // This writes PublicSpeakerRequests1, kept separately from PublicSpeakerRequests below.
         FileWriter.WritePublicSpeakerRequests1(PublicSpeakerRequests1.ToList());
     }
-    void SavePublicSpeakerRequests()
+    internal void SavePublicSpeakerRequests()
     {
         FileWriter.WritePublicSpeakerRequests(PublicSpeakerRequests.ToList());
     }
@@ -331,7 +351,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         // Inbuilt literature items are never written. Only user-added items reach disk.
         FileWriter.WriteLiteratureItems(LiteratureItems.Where(i => !i.Inbuilt).ToList());
     }
-    void SavePersons()
+    internal void SavePersons()
     {
         FileWriter.WritePersons(Persons.ToList());
     }
@@ -339,11 +359,11 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     {
         FileWriter.WriteAwayPeriods(AwayPeriods.ToList());
     }
-    void SaveEmergencyContacts()
+    internal void SaveEmergencyContacts()
     {
         FileWriter.WriteEmergencyContacts(EmergencyContacts.ToList());
     }
-    void SaveFamilies()
+    internal void SaveFamilies()
     {
         FileWriter.WriteFamilies(Families.ToList());
     }
@@ -355,23 +375,23 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     {
         FileWriter.WriteCLMAssignments(CLMAssignments.ToList());
     }
-    void SaveLocalNeeds()
+    internal void SaveLocalNeeds()
     {
         FileWriter.WriteLocalNeeds(LocalNeeds.ToList());
     }
-    void SaveWeekendMeetingSchedules()
+    internal void SaveWeekendMeetingSchedules()
     {
         FileWriter.WriteWeekendMeetingSchedules(WeekendMeetingSchedules.ToList());
     }
-    void SaveAssignments()
+    internal void SaveAssignments()
     {
         FileWriter.WriteAssignments(Assignments.ToList());
     }
-    void SaveDuties()
+    internal void SaveDuties()
     {
         FileWriter.WriteDuties(Duties.ToList());
     }
-    void SaveFieldServiceLocations()
+    internal void SaveFieldServiceLocations()
     {
         FileWriter.WriteFieldServiceLocations(FieldServiceLocations.ToList());
     }

@@ -134,6 +134,19 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
     }
 
+    /// <summary>
+    /// The program's colours are those of the theme Settings.SelectedTheme names in
+    /// ProgramConstants.THEMES; a theme number the list does not hold falls back to the first.
+    /// </summary>
+    private (bool, string) LoadAppColors()
+    {
+        if (Settings.SelectedTheme >= ProgramConstants.THEMES.Count)
+        {
+            Settings.SelectedTheme = 0;
+        }
+        return (true, string.Empty);
+    }
+
     public void RunInBackground()
     {
         // Not awaited: any exception stays on the returned task and is not seen by the caller.

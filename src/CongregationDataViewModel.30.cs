@@ -4,9 +4,9 @@ using System.Globalization;
 using System.Linq;
 using MicroMvvm;
 using Newtonsoft.Json.Linq;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using PublicSpeakerSharing;
 
 public sealed partial class CongregationDataViewModel : ObservableObject
@@ -111,7 +111,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
             // The Life and Ministry Meeting activity recorded for the visit sets the meeting date;
             // without one, the first Tuesday found from the start date is used instead.
-            var activity = MeetingActivityLookup.FindMeetingActivity(Owner, congregationEvent, COVisitMeetingTypes.LifeAndMinistryMeeting);
+            var activity = PublicSpeakerSharing.COVisitScheduleViewModel.FindMeetingActivity(Owner, congregationEvent, COVisitMeetingTypes.LifeAndMinistryMeeting);
             DateTime meetingDate = activity == null
                 ? HelperMethods.GetNextWeekday(congregationEvent.StartDate.Value, DayOfWeek.Tuesday)
                 : activity.DateAndTime.Date;

@@ -346,7 +346,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         /// Reports success even when no sender is set, so callers cannot tell that nothing was
         /// sent.
         /// </summary>
-        private async Task<bool> SendFeedbackAsync() {
+        public async Task<bool> SendFeedbackAsync() {
             if (DiagnosticsSender != null) {
                 await DiagnosticsSender.SendDiagnostics();
             }
@@ -450,7 +450,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             // during the sync cannot start a second sync.
             RetryCount = 0;
             ConnectionTimer.Stop();
-            await SyncDataTypeAsync(null, false);
+            await SaveAsync(null, false);
         }
 
         private sealed class CampaignSaveState {

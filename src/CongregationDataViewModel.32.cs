@@ -416,6 +416,21 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
       return !a.Deleted;
     }
 
+    internal bool IsInactive(Person a)
+    {
+      return !a.Active;
+    }
+
+    internal bool IsRemoved(Person a)
+    {
+      return a.Removed;
+    }
+
+    internal bool IsRemovedNotMoved(Person a)
+    {
+      return a.Removed && !a.Moved;
+    }
+
     internal bool IsEventActive(CongregationEvent a)
     {
       return !a.Deleted;

@@ -9,11 +9,11 @@ using Microsoft.CSharp.RuntimeBinder;
 using MicroMvvm;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using BRILEVIO_Desktop;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 using PublicSpeakerSharing;
 using RandomNameGeneratorLibrary;
 using System;
@@ -39,6 +39,11 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 {
     private sealed partial class SpeakerActivityContext
     {
+        public CongregationDataViewModel Owner;
+        public Person Person;
+        public DateTime FromDate;
+        public Func<PublicSpeakerRequestApproval, bool> ApprovalTest;
+
         /// <summary>
         /// True only for a confirmed request that this congregation sent to the speaker's
         /// congregation and that has at least one matching approval. Both Confirmed and
@@ -434,7 +439,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
         internal object WrapFlag()
         {
-            return new BackupRecord<bool>(Flag);
+            return new SharedValue<bool>(Flag);
         }
 
         internal void ClearTemporaryFiles()
@@ -1332,7 +1337,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     }
 
     [StructLayout(LayoutKind.Auto)]
-    private partial struct AsyncDataStateMachine : IAsyncStateMachine
+    private partial struct AsyncDataStateMachine
     {
         public int State;
 

@@ -3,9 +3,9 @@ using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using MicroMvvm;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 
 public sealed partial class CongregationDataViewModel : ObservableObject
 {
@@ -881,4 +881,25 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     }
 
     #endregion
+
+    private sealed class PublisherReportBatch
+    {
+        public CongregationDataViewModel Owner;
+        public System.Collections.Generic.List<PublisherReport> Reports;
+
+        internal void WriteReports()
+        {
+            Owner.FileWriter.WritePublisherReports(Reports);
+        }
+    }
+
+    private sealed class ExportOperation
+    {
+        public Exception Failure;
+
+        internal object CreateFailureResult()
+        {
+            return new FailureResult2<Newtonsoft.Json.Linq.JObject>(DiagnosticLogHelper.CaptureFailure(Failure));
+        }
+    }
 }

@@ -1,5 +1,5 @@
 using Newtonsoft.Json.Linq;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,14 +7,11 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using BRILEVIO_Desktop.Classes;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
-using BRILEVIO_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.Helpers;
 using System.Windows.Controls;
-using BRILEVIO_Desktop.v4_UserControls.Sharing;
 using Microsoft.VisualBasic;
-using BRILEVIO_Desktop.UI_Objects.Exceptions;
 
 public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObject
 {
@@ -28,7 +25,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
 
             foreach (var dataType in pushTimestamps.Keys.ToList())
             {
-                var success = await SyncDataTypeAsync(dataType, true);
+                var success = await SaveAsync(dataType, true);
 
                 if (!success)
                     existing.Remove(dataType);
@@ -45,7 +42,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
 
             FlagState50 = true;
 
-            var finalSuccess = await SyncDataTypeAsync(null, true);
+            var finalSuccess = await SaveAsync(null, true);
 
             if (!finalSuccess)
             {
@@ -81,7 +78,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
                 {
                     // Task.Run sends off the UI thread, and the await resumes here on the captured
                     // context, so the retry flag and error display are set on that context.
-                    var (result, message) = await Task.Run(SendPublicSpeakerSharingDataAsync); // Need to keep the result on this context
+                    var (result, message) = await Task.Run(connectorToSend.SendPublicSpeakerSharingDataAsync); // Need to keep the result on this context
 
                     if (result == SharingRequestStates.Error)
                     {

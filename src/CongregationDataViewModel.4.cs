@@ -161,14 +161,14 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
 
         resultMessage += StringResolver.GetString(-280767183) + stopWatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + StringResolver.GetString(-280831646) + Environment.NewLine;
-        (success, err) = LoadLiteratureRequests(isStartUp);
+        (success, err) = LoadLiteratureRequestsModels(isStartUp);
         if (success == false)
         {
             return (success, resultMessage, StringResolver.GetString(-280831668) + Environment.NewLine + err);
         }
 
         resultMessage += StringResolver.GetString(-280767183) + stopWatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + StringResolver.GetString(-280831830) + Environment.NewLine;
-        (success, err) = LoadPersons(isStartUp);
+        (success, err) = LoadPersonsModels(isStartUp);
         if (success == false)
         {
             return (success, resultMessage, StringResolver.GetString(-280831855) + Environment.NewLine + err);
@@ -199,14 +199,14 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         // steps, each at its own position. Moving one changes what has already been loaded when
         // the later ones run.
         resultMessage += StringResolver.GetString(-280767183) + stopWatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + StringResolver.GetString(-280831046) + Environment.NewLine;
-        (success, err) = LoadSchedules(isStartUp);
+        (success, err) = LoadCLMSchedules(isStartUp);
         if (success == false)
         {
             return (success, resultMessage, StringResolver.GetString(-280831001) + Environment.NewLine + err);
         }
 
         resultMessage += StringResolver.GetString(-280767183) + stopWatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + StringResolver.GetString(-280831033) + Environment.NewLine;
-        (success, err) = LoadAssignments(isStartUp);
+        (success, err) = LoadCLMAssignments(isStartUp);
         if (success == false)
         {
             return (success, resultMessage, StringResolver.GetString(-280831196) + Environment.NewLine + err);
@@ -325,7 +325,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
 
         resultMessage += StringResolver.GetString(-280767183) + stopWatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + StringResolver.GetString(-280836380) + Environment.NewLine;
-        (success, err) = LoadTerritoryAddresses(isStartUp);
+        (success, err) = TryLoadTerritoryAddressesFromFile(isStartUp);
         if (success == false)
         {
             return (success, resultMessage, StringResolver.GetString(-280836357) + Environment.NewLine + err);
@@ -417,7 +417,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         // Clean-up is started with Task.Run and not awaited, so it can still be running after this
         // method returns. Any exception it throws does not reach the caller or affect the returned
         // success.
-        Task.Run(() => ClearTemporaryFiles());
+        Task.Run(() => FileWriter.ClearTempFolder(true));
         // Success returns an empty error string, so callers can treat a non-empty third value as
         // meaning some step failed.
         return (true, resultMessage, String.Empty);

@@ -6,22 +6,22 @@ using System.Linq;
 using System.Windows;
 using MicroMvvm;
 using Newtonsoft.Json.Linq;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
-using SharingStatusTypes = BRILEVIO_Desktop.UI_Objects.Enums.SharingStatusTypes;
-using ViewAccessTypes = BRILEVIO_Desktop.UI_Objects.Enums.ViewAccessTypes;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using SharingStatusTypes = NWS_Desktop.UI_Objects.Enums.SharingStatusTypes;
+using ViewAccessTypes = NWS_Desktop.UI_Objects.Enums.ViewAccessTypes;
 
 public sealed partial class CongregationDataViewModel : ObservableObject
 {
     public Person MyPerson
     {
-        get { return myPerson; }
+        get { return currentPerson; }
         set
         {
-            if (myPerson != value)
+            if (currentPerson != value)
             {
-                myPerson = value;
+                currentPerson = value;
                 RaisePropertyChanged(StringResolver.GetString(-280837347));
                 RaisePropertyChanged(StringResolver.GetString(-280837278));
             }
@@ -797,7 +797,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     /// </summary>
     public List<CongregationAnnouncement> CongregationAnnouncementsList
     {
-        get { return CongregationAnnouncements.Where(IsAnnouncementActive).OrderBy(announcement => announcement.Order).ToList(); }
+        get { return CongregationAnnouncements.Where(DelegateCache.Instance.IsAnnouncementActive).OrderBy(announcement => announcement.Order).ToList(); }
     }
 
     /// <summary>

@@ -118,7 +118,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         {
             DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed
                     , "NWS_Language.db"
-                    , message: () => ex.Message);
+                    , details: () => ex.Message);
 
             return (false, "Language File Missing:" + Environment.NewLine + ex?.ToString());
         }
@@ -211,7 +211,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         {
             DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed
                     , "NWS.db"
-                    , message: () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(ex)));
+                    , details: () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(ex)));
 
             return (false, "Load Data Failed: 1" + ex?.ToString());
         }
@@ -452,7 +452,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         {
             DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed
                     , "NWS.db"
-                    , message: () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(ex)));
+                    , details: () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(ex)));
 
             return (false, "Load Data Failed: 2" + ex?.ToString());
         }
@@ -660,7 +660,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             {
                 ItemCount = value;
                 RaisePropertyChanged(nameof(SelectedCircuitIndex));
-                RaisePropertyChanged(nameof(SelectedCircuit));
+                RaisePropertyChanged("SelectedCircuit");
                 RaisePropertyChanged(nameof(SelectedCircuitID));
             }
         }

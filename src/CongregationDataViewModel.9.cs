@@ -107,7 +107,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             return PublicSpeakerCongregationsList.Prepend(HelperMethods.CreatePublicSpeakerCongregation(this)).
                 OrderByDescending(a => IsSameCongregation(a)).
                 ThenByDescending(a => IsSameCircuit(a)).
-                ThenBy(a => IsSpeakerInCircuit(a)).
+                ThenBy(a => DelegateCache.Instance.IsSpeakerInCircuit(a)).
                 ThenBy(a => IsCircuitDisabled(a)).
                 ThenBy(a => GetCircuitName(a)).
                 ThenBy(a => a.Name).ToList();
@@ -152,7 +152,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     {
         try
         {
-            var loadedPublicSpeakerCongregations = BackupService.LoadPublicSpeakerCongregationsFromFiles(ProgramConstants.MY_DATA_FOLDER, reset);
+            var loadedPublicSpeakerCongregations = DataService.LoadSpeakerCongregations(ProgramConstants.MY_DATA_FOLDER, reset);
             foreach (var publicSpeakerCongregation in loadedPublicSpeakerCongregations)
             {
                 if (AccessRules.IsValidPastDate(publicSpeakerCongregation.ExpiryDate))
@@ -658,7 +658,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     {
         try
         {
-            var loadedPublicSpeakers = BackupService.LoadPublicSpeakersFromFiles(ProgramConstants.MY_DATA_FOLDER, reset);
+            var loadedPublicSpeakers = DataService.LoadPublicSpeakers(ProgramConstants.MY_DATA_FOLDER, reset);
             foreach (var publicSpeaker in loadedPublicSpeakers)
             {
                 if (AccessRules.IsValidPastDate(publicSpeaker.ExpiryDate))

@@ -68,7 +68,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 			}
 
 			// Save
-			sql = true;
+			territoriesDirty = true;
 			ScheduleLogWrite();
 
 			// Refresh the app with new territory
@@ -112,7 +112,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 			}
 
 			// Save once for the entire batch
-			sql = true;
+			territoriesDirty = true;
 			ScheduleLogWrite();
 
 			// Batch update app once
@@ -161,13 +161,49 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 		}
 
 		// Save to file
-		sql = true;
+		territoriesDirty = true;
 		ScheduleLogWrite();
+	}
+
+	private void OnTerritoryChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+	{
+		DiagnosticLogHelper.RecordFieldChange(sender, e.PropertyName);
+		var territory = (Territory)sender;
+		DataTimestamps.TerritoriesTimestamp = HelperMethods.GetTimestampUtcNow;
+		territory.Timestamp = DataTimestamps.TerritoriesTimestamp;
+
+		if (Congregation.CongregationSharingEnabled)
+		{
+			ScheduleSync();
+		}
+
+		if (CongregationApp.AppEnabled && CongregationApp.AppShowTerritories && isTerritorySentToUser(territory, territory.ID))
+		{
+			territory.SendToApp = true;
+		}
+
+		territoriesDirty = true;
+		ScheduleLogWrite();
+	}
+
+	// Every open assignment of the territory is checked back in today.
+	public void CloseTerritoryAssignmentEvents(int territoryId)
+	{
+		foreach (TerritoryAssignment assignment in TerritoryAssignments.Where(a => !a.Deleted && a.TerritoryID == territoryId && a.DateAssigned.HasValue && !a.DateCompleted.HasValue).ToList())
+		{
+			assignment.DateCompleted = DateTime.Today;
+		}
+	}
+
+	// A territory reaches the companion app's user while it is checked out to someone.
+	private bool isTerritorySentToUser(Territory territory, int territoryId)
+	{
+		return GetLatestTerritoryAssignment(territory, territoryId, true) is not null;
 	}
 
 	internal void SaveTerritoriesIfNeeded()
 	{
-		sql = true;
+		territoriesDirty = true;
 		ScheduleLogWrite();
 	}
 
@@ -240,7 +276,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 			DiagnosticLogHelper.RecordFieldChange(dbItem, nameof(Territory.Deleted));
 
 			// Save to file
-			sql = true;
+			territoriesDirty = true;
 			ScheduleLogWrite();
 
 			// Force Refresh
@@ -289,7 +325,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 				DataTimestamps.Territories3Timestamp = 0;
 			}
 
-			sql = true;
+			territoriesDirty = true;
 			ScheduleLogWrite();
 		}
 	}
@@ -298,7 +334,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 	/// Numbers are drawn from 100000000–999999999, about 900 million values, so 10,000 misses in a
 	/// row would need the list to be nearly full.
 	/// </summary>
-	public int GetNextAvailableNumber()
+	public int GenerateUniqueTerritoryId()
 	{
 		// Loop for 10,000 times, should find a least one open number in this range
 		for (int i = 0; i < 10000; i++)
@@ -307,7 +343,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 			int randomNumber = RandomSource.Next(100000000, 1000000000);
 
 			// Check to see if the number exists already
-			if (!Territories.Any((Territory dt) => dt.Number == randomNumber))
+			if (!Territories.Any((Territory dt) => dt.ID == randomNumber))
 			{
 				return randomNumber;
 			}

@@ -1,3 +1,4 @@
+global using NWSDataObject = CongregationDataViewModel;
 using MicroMvvm;
 using NWS_Desktop.DataConnection;
 using NWS_Desktop.Models;
@@ -116,7 +117,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     private bool FlagState35;
     private bool FlagState36;
     private bool FlagState37;
-    private bool FlagState38;
+    private bool territoriesDirty;
     private bool addressesDirty;
     private bool FlagState40;
     private bool FlagState41;
@@ -153,7 +154,6 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     private bool IsSyncing;
     private bool IsSelected;
     private LicenseState ViewState;
-    private SharingConnector1 SharingConnector;
     private bool IsSharingEnabled;
     private bool IsConnected;
     private AppConnector AppConnector2;

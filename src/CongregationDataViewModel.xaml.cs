@@ -5,11 +5,6 @@ using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
 
 public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObject {
-    public System.Collections.Generic.List<NWS_Desktop.Models.Person> PersonsList { get; }
-    public System.Collections.Generic.List<NWS_Desktop.Models.Person> PersonsListHere { get; }
-    public NWS_Desktop.Models.FieldServiceGroup SelectedFieldServiceGroup { get; }
-    public int SelectedEmailToPersonsFilter { get; set; }
-    public System.Collections.Generic.List<NWS_Desktop.Models.PublisherReport> PublisherReportsList { get; }
     /// <summary>
     /// Builds a new list on every read from the category index in SelectedEmailToPersonsFilter, so
     /// callers get a fresh snapshot and never the backing list itself.
@@ -20,7 +15,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
             case 0:
                 // Everyone in the group is returned, with the order decided by IsInactivePerson;
                 // OrderBy is stable, so people keep their relative order within each key.
-                return PersonsListHere.Where(IsInGroup).OrderBy(DelegateCache.Instance.IsInactivePerson).ToList();
+                return PersonsListHere.Where(IsInGroup).OrderBy(DelegateCache.Instance.IsInactive).ToList();
             case 1:
                 return PersonsListHere.Where(IsPublisherInGroup).ToList();
             case 2:
@@ -106,7 +101,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
             case 38:
                 // The moved and removed categories read PersonsList rather than PersonsListHere,
                 // and they ignore the selected group.
-                return PersonsList.Where(DelegateCache.Instance.IsRemovedNotMovedPerson).ToList();
+                return PersonsList.Where(DelegateCache.Instance.IsRemovedNotMoved).ToList();
             case 39:
                 return PersonsList.Where(a => a.Moved).ToList();
             // Any other index, including 26, which has no case, gives an empty list.

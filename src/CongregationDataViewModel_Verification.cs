@@ -583,7 +583,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
         catch (Exception ex)
         {
-            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, StringResolver.GetString(-280987581), delegate { return new { Type = StringResolver.GetString(-280828599), Files = StringResolver.GetString(-280828590), Exception = ex.ToString() }; }, force: true);
+            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, StringResolver.GetString(-280987581), delegate { return new { Type = StringResolver.GetString(-280828599), Files = StringResolver.GetString(-280828590), Exception = ex.ToString() }; }, checkpoint: true);
             // Failures are returned as (false, message) and not thrown; duties added before the
             // failure stay in the collection.
             return (false, StringResolver.GetString(-280828664) + ex);

@@ -15,7 +15,6 @@ using Google.Cloud.Firestore;
 using Google.Cloud.Firestore.V1;
 using Google.Protobuf.WellKnownTypes;
 
-using NWS_Desktop.Enums;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
@@ -39,12 +38,12 @@ public sealed partial class CongregationDataViewModel
         FileWriter.WritePublicWitnessingTemplates(PublicWitnessingTemplates.ToList());
     }
 
-    private void SaveMaintenanceTasks()
+    internal void SaveMaintenanceTasks()
     {
         FileWriter.WriteMaintenanceTasks(MaintenanceTasks.ToList());
     }
 
-    private void SaveMaintenanceTaskCategories()
+    internal void SaveMaintenanceTaskCategories()
     {
         FileWriter.WriteMaintenanceTaskCategories(MaintenanceTaskCategories.ToList());
     }
@@ -54,7 +53,7 @@ public sealed partial class CongregationDataViewModel
         FileWriter.WriteCOVisitActivities(COVisitActivities.ToList());
     }
 
-    private void SaveSchedules()
+    internal void SaveSchedules()
     {
         FileWriter.WriteSchedules(Schedules.ToList());
     }
@@ -62,7 +61,7 @@ public sealed partial class CongregationDataViewModel
     /// <summary>
     /// Writes the Roles list to the data file.
     /// </summary>
-    private void SaveRoles()
+    internal void SaveRoles()
     {
         FileWriter.WriteRoles(Roles.ToList());
     }
@@ -70,7 +69,7 @@ public sealed partial class CongregationDataViewModel
     /// <summary>
     /// Writes the Territories list to the data file.
     /// </summary>
-    private void SaveTerritories()
+    internal void SaveTerritories()
     {
         FileWriter.WriteTerritories(Territories.ToList());
     }
@@ -78,7 +77,7 @@ public sealed partial class CongregationDataViewModel
     /// <summary>
     /// Writes the TerritoryAddresses list to the data file.
     /// </summary>
-    private void SaveTerritoryAddresses()
+    internal void SaveTerritoryAddresses()
     {
         FileWriter.WriteTerritoryAddresses(TerritoryAddresses.ToList());
     }
@@ -86,7 +85,7 @@ public sealed partial class CongregationDataViewModel
     /// <summary>
     /// Writes the TerritoryAddressApartments list to the data file.
     /// </summary>
-    private void SaveTerritoryAddressApartments()
+    internal void SaveTerritoryAddressApartments()
     {
         FileWriter.WriteTerritoryAddressApartments(TerritoryAddressApartments.ToList());
     }
@@ -107,7 +106,7 @@ public sealed partial class CongregationDataViewModel
         FileWriter.WriteTerritoryCampaigns(TerritoryCampaigns.ToList());
     }
 
-    private void SaveTerritoryLabels()
+    internal void SaveTerritoryLabels()
     {
         FileWriter.WriteTerritoryLabels(TerritoryLabels.ToList());
     }
@@ -115,12 +114,12 @@ public sealed partial class CongregationDataViewModel
     /// <summary>
     /// Writes the TerritoryAreas list to the data file.
     /// </summary>
-    private void SaveTerritoryAreas()
+    internal void SaveTerritoryAreas()
     {
         FileWriter.WriteTerritoryAreas(TerritoryAreas.ToList());
     }
 
-    private void SaveTerritoryCategories()
+    internal void SaveTerritoryCategories()
     {
         FileWriter.WriteTerritoryCategories(TerritoryCategories.ToList());
     }

@@ -195,7 +195,7 @@ public static class CongregationImporter
 
         if (clmItem != null)
         {
-            vm.DeleteAssignment(clmItem.ID);
+            vm.DeleteCLMAssignment(clmItem.ID);
             return "Removed from Meeting Schedule" + Environment.NewLine;
         }
         else

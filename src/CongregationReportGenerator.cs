@@ -1,6 +1,6 @@
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using System;
@@ -177,7 +177,7 @@ internal sealed class CongregationReportGenerator
 			{
 				document.SaveToFile(outputPath, FileFormat.Html);
 			}
-			else if (format == ExportFormat.PNG)
+			else if (format == ExportFormat.Image)
 			{
 				// Only the first page is rendered for PNG output.
 				Image image = document.SaveToImages(0, ImageType.Bitmap);

@@ -55,7 +55,7 @@ internal sealed class CongregationSummaryReport
             HelperMethods.ReplaceDocumentText(doc, "{CongregationName}", us.Congregation.Name);
 
             HelperMethods.ReplaceDocumentText(doc, "{CongregationSummary}", us.CongregationLanguageUI.CongregationSummary);
-            HelperMethods.ReplaceDocumentText(doc, "{AsOf}", cfr.Date.Date.ToString(new AppSettings().DateFormat));
+            HelperMethods.ReplaceDocumentText(doc, "{AsOf}", cfr.Date.Date.ToString(new Settings().DateFormat));
 
             HelperMethods.ReplaceDocumentText(doc, "{Month}", LatestDate.ToString("MMMM"));
 
@@ -429,11 +429,11 @@ internal sealed class CongregationSummaryReport
 
             // Printout is written as an XPS file. A format not listed here saves nothing but still
             // returns true.
-            if (format == ExportFormat.DOCX)
+            if (format == ExportFormat.Word)
                 doc.SaveToFile(outputPath, FileFormat.Docx);
             else if (format == ExportFormat.PDF)
                 doc.SaveToFile(outputPath, FileFormat.PDF);
-            else if (format == ExportFormat.Printout)
+            else if (format == ExportFormat.XPS)
                 doc.SaveToFile(outputPath, FileFormat.XPS);
             else if (format == ExportFormat.Image)
             {

@@ -412,21 +412,21 @@ internal sealed class ContactSheetBuilder
                         var overseerPath = HelperMethods.CleanFileName(_overseerPerson.ID + " - " + _overseer.Name + " " + TabParent.CongregationLanguageUI.EmergencyContactList) + HelperMethods.GetAttachmentExtension(enm_AttachmentType);
                         var savePath = ProgramConstants.ATTACHMENTS_FOLDER + overseerPath;
 
-                        if (enm_AttachmentType == ExportFormat.Docx)
+                        if (enm_AttachmentType == ExportFormat.Word)
                         {
                             Program_Document.SaveToFile(savePath, FileFormat.Docx);
 
                         }
-                        else if (enm_AttachmentType == ExportFormat.Pdf)
+                        else if (enm_AttachmentType == ExportFormat.PDF)
                         {
                             Program_Document.SaveToFile(savePath, FileFormat.PDF);
                         }
-                        else if (enm_AttachmentType == ExportFormat.HTM)
+                        else if (enm_AttachmentType == ExportFormat.Html)
                         {
                             Program_Document.SaveToFile(savePath, FileFormat.HTML);
                         }
 
-                        else if (enm_AttachmentType == ExportFormat.PNG)
+                        else if (enm_AttachmentType == ExportFormat.Image)
                         {
                             // PNG output renders only the first page, index 0.
                             var image = Program_Document.SaveToImages(0, ImageType.Bitmap);
@@ -443,21 +443,21 @@ internal sealed class ContactSheetBuilder
             //right before exit save to file
             if (!_createAttachment)
             {
-                if (enm_AttachmentType == ExportFormat.Docx)
+                if (enm_AttachmentType == ExportFormat.Word)
                 {
                     Program_Document.SaveToFile(_attachmentName, FileFormat.Docx);
 
                 }
-                else if (enm_AttachmentType == ExportFormat.Pdf)
+                else if (enm_AttachmentType == ExportFormat.PDF)
                 {
                     Program_Document.SaveToFile(_attachmentName, FileFormat.PDF);
                 }
-                else if (enm_AttachmentType == ExportFormat.HTM)
+                else if (enm_AttachmentType == ExportFormat.Html)
                 {
                     Program_Document.SaveToFile(_attachmentName, FileFormat.HTML);
                 }
 
-                else if (enm_AttachmentType == ExportFormat.PNG)
+                else if (enm_AttachmentType == ExportFormat.Image)
                 {
                     var image = Program_Document.SaveToImages(0, ImageType.Bitmap);
                     image.Save(_attachmentName, System.Drawing.Imaging.ImageFormat.Png);

@@ -370,7 +370,7 @@ internal sealed class DataExportHelper
         {
             jObject.Remove(nameof(Models.Person.ID));
             jObject.Remove(nameof(Models.Person.PersonID));
-            jObject.Remove(nameof(Models.Person.OldID));
+            jObject.Remove(nameof(Models.Person.LegacyPersonID));
 
             JObject jOutput = new JObject();
             foreach (JProperty prop in jObject.Properties())
@@ -711,7 +711,7 @@ internal sealed class DataExportHelper
         UI_Objects.Enums.DataTypes.Duty => app.DutiesList,
         UI_Objects.Enums.DataTypes.MaintenanceTask => app.MaintenanceTasksList,
         UI_Objects.Enums.DataTypes.COVisitActivity => app.COVisitActivitiesList,
-        UI_Objects.Enums.DataTypes.Territory => app.TerritoriesList.Where(x => app.TerritoryTimeRestrictionTriggeredContains(x, 0)).ToList(),
+        UI_Objects.Enums.DataTypes.Territory => app.TerritoriesList,
         UI_Objects.Enums.DataTypes.TerritoryAssignment => app.TerritoryAssignmentsList,
         UI_Objects.Enums.DataTypes.TerritoryCategory => app.TerritoryCategoriesList,
         UI_Objects.Enums.DataTypes.TerritoryArea => app.TerritoryAreasList,

@@ -1,8 +1,7 @@
 using Newtonsoft.Json;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
-using BRILEVIO_Desktop.Utility;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,7 +67,7 @@ public sealed partial class DataFileLoader
                     DiagnosticLogHelper.LogEventKind.Failed,
                     "Congregation announcements",
                     () => $"File: {Path.GetFileName(fileName)}\n{DiagnosticLogHelper.CaptureFailure(ex)}",
-                    logToFile: true);
+                    checkpoint: true);
                 // The exception log runs on a thread-pool task that is never awaited. The method
                 // returns its list without waiting for that write, and nothing here observes an
                 // exception raised inside the task.
@@ -109,7 +108,7 @@ public sealed partial class DataFileLoader
                     DiagnosticLogHelper.LogEventKind.Failed,
                     "Congregation documents",
                     () => $"File: {Path.GetFileName(fileName)}\n{DiagnosticLogHelper.CaptureFailure(ex)}",
-                    logToFile: true);
+                    checkpoint: true);
                 _ = System.Threading.Tasks.Task.Run(() => ExceptionHelper.LogException(ex, "GetCongregationDocuments"));
             }
         }
@@ -146,7 +145,7 @@ public sealed partial class DataFileLoader
                     DiagnosticLogHelper.LogEventKind.Failed,
                     "Congregation events",
                     () => $"File: {Path.GetFileName(fileName)}\n{DiagnosticLogHelper.CaptureFailure(ex)}",
-                    logToFile: true);
+                    checkpoint: true);
                 _ = System.Threading.Tasks.Task.Run(() => ExceptionHelper.LogException(ex, "GetCongregationEvents"));
             }
         }
@@ -190,7 +189,7 @@ public sealed partial class DataFileLoader
                     DiagnosticLogHelper.LogEventKind.Failed,
                     "Field service reports",
                     () => new { FileName = Path.GetFileName(fileName), Source = useZipEntry ? "zip" : "file", Failure = DiagnosticLogHelper.CaptureFailure(ex) },
-                    logToFile: true);
+                    checkpoint: true);
                 // This loader writes its error through DiagnosticLogger on an unawaited task, not
                 // through ExceptionHelper. The caller is not delayed by the write.
                 _ = System.Threading.Tasks.Task.Run(() =>
@@ -236,7 +235,7 @@ public sealed partial class DataFileLoader
                     DiagnosticLogHelper.LogEventKind.Failed,
                     "Field service groups",
                     () => new { FileName = Path.GetFileName(fileName), Source = useZipEntry ? "zip" : "file", Failure = DiagnosticLogHelper.CaptureFailure(ex) },
-                    logToFile: true);
+                    checkpoint: true);
                 // The error write is fire-and-forget here too. The returned list does not depend
                 // on it.
                 _ = System.Threading.Tasks.Task.Run(() =>
@@ -278,7 +277,7 @@ public sealed partial class DataFileLoader
                     DiagnosticLogHelper.LogEventKind.Failed,
                     "Other groups",
                     () => $"File: {Path.GetFileName(fileName)}\n{DiagnosticLogHelper.CaptureFailure(ex)}",
-                    logToFile: true);
+                    checkpoint: true);
                 _ = System.Threading.Tasks.Task.Run(() => ExceptionHelper.LogException(ex, "GetOtherGroups"));
             }
         }
@@ -315,7 +314,7 @@ public sealed partial class DataFileLoader
                     DiagnosticLogHelper.LogEventKind.Failed,
                     "Families",
                     () => $"File: {Path.GetFileName(fileName)}\n{DiagnosticLogHelper.CaptureFailure(ex)}",
-                    logToFile: true);
+                    checkpoint: true);
                 _ = System.Threading.Tasks.Task.Run(() => ExceptionHelper.LogException(ex, "GetFamilies"));
             }
         }
@@ -351,7 +350,7 @@ public sealed partial class DataFileLoader
                     DiagnosticLogHelper.LogEventKind.Failed,
                     "Circuits",
                     () => $"File: {Path.GetFileName(fileName)}\n{DiagnosticLogHelper.CaptureFailure(ex)}",
-                    logToFile: true);
+                    checkpoint: true);
                 _ = System.Threading.Tasks.Task.Run(() => ExceptionHelper.LogException(ex, "GetCircuits"));
             }
         }
@@ -388,7 +387,7 @@ public sealed partial class DataFileLoader
                     DiagnosticLogHelper.LogEventKind.Failed,
                     "Public speaker congregations",
                     () => $"File: {Path.GetFileName(fileName)}\n{DiagnosticLogHelper.CaptureFailure(ex)}",
-                    logToFile: true);
+                    checkpoint: true);
                 _ = System.Threading.Tasks.Task.Run(() => ExceptionHelper.LogException(ex, "GetPublicSpeakerCongregations"));
             }
         }
@@ -433,7 +432,7 @@ public sealed partial class DataFileLoader
                     DiagnosticLogHelper.LogEventKind.Failed,
                     "Public speakers",
                     () => new { FileName = Path.GetFileName(fileName), Source = useZipEntry ? "zip" : "file", Failure = DiagnosticLogHelper.CaptureFailure(ex) },
-                    logToFile: true);
+                    checkpoint: true);
                 // The error is logged on an unawaited task. The caller gets its list back without
                 // waiting.
                 _ = System.Threading.Tasks.Task.Run(() =>
@@ -477,7 +476,7 @@ public sealed partial class DataFileLoader
                     DiagnosticLogHelper.LogEventKind.Failed,
                     "Public speaker requests",
                     () => $"File: {Path.GetFileName(fileName)}\n{DiagnosticLogHelper.CaptureFailure(ex)}",
-                    logToFile: true);
+                    checkpoint: true);
                 _ = System.Threading.Tasks.Task.Run(() => ExceptionHelper.LogException(ex, "GetPublicSpeakerRequests"));
             }
         }
@@ -515,7 +514,7 @@ public sealed partial class DataFileLoader
                     DiagnosticLogHelper.LogEventKind.Failed,
                     "Attendance records",
                     () => $"File: {Path.GetFileName(fileName)}\n{DiagnosticLogHelper.CaptureFailure(ex)}",
-                    logToFile: true);
+                    checkpoint: true);
                 _ = System.Threading.Tasks.Task.Run(() => ExceptionHelper.LogException(ex, "GetMeetingAttendanceRecords"));
             }
         }
@@ -555,7 +554,7 @@ public sealed partial class DataFileLoader
                     DiagnosticLogHelper.LogEventKind.Failed,
                     "Literature items",
                     () => $"File: {Path.GetFileName(fileName)}\n{DiagnosticLogHelper.CaptureFailure(ex)}",
-                    logToFile: true);
+                    checkpoint: true);
                 _ = System.Threading.Tasks.Task.Run(() => ExceptionHelper.LogException(ex, "GetLiteratureList"));
             }
         }
@@ -596,7 +595,7 @@ public sealed partial class DataFileLoader
                     DiagnosticLogHelper.LogEventKind.Failed,
                     "Literature requests",
                     () => $"File: {Path.GetFileName(fileName)}\n{DiagnosticLogHelper.CaptureFailure(ex)}",
-                    logToFile: true);
+                    checkpoint: true);
                 _ = System.Threading.Tasks.Task.Run(() => ExceptionHelper.LogException(ex, "GetLiteratureRequests"));
             }
         }
@@ -653,7 +652,7 @@ public sealed partial class DataFileLoader
                     DiagnosticLogHelper.LogEventKind.Failed,
                     "Registered persons",
                     () => $"File: {Path.GetFileName(fileName)}\n{DiagnosticLogHelper.CaptureFailure(ex)}",
-                    logToFile: true);
+                    checkpoint: true);
                 // The exception is logged without being awaited. The caller receives the empty
                 // list and the false flag straight away.
                 _ = System.Threading.Tasks.Task.Run(() => ExceptionHelper.LogException(ex, "GetRegisteredPersons"));

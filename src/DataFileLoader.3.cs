@@ -28,7 +28,7 @@ public sealed partial class DataFileLoader
         // The details are passed as a lambda so the anonymous object is only built if the helper
         // decides to use it. detailed: false marks this as a routine event rather than a verbose
         // one.
-        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Away periods load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, detailed: false);
+        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Away periods load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
         {
@@ -53,7 +53,7 @@ public sealed partial class DataFileLoader
             {
                 // The failure is written to the diagnostic log straight away, on the caller's
                 // thread, before the slower error log is queued.
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Away periods file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), includeException: true);
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Away periods file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), checkpoint: true);
                 // The error log is queued on the thread pool and not awaited, so the caller gets
                 // its empty list without waiting for the log write. Any exception thrown inside
                 // the queued write is not seen here. The file name in this message is fixed text
@@ -98,7 +98,7 @@ public sealed partial class DataFileLoader
         List<EmergencyContact> itemsToReturn = new List<EmergencyContact>();
 
         string theFilePathString = webRootPath + ProgramConstants.EMERGENCY_CONTACTS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
-        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Emergency contacts load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, detailed: false);
+        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Emergency contacts load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
         {
@@ -114,7 +114,7 @@ public sealed partial class DataFileLoader
             }
             catch (Exception ex)
             {
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Emergency contacts file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), includeException: true);
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Emergency contacts file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), checkpoint: true);
                 // This message builds its file name from the constants, but it leaves out the
                 // separator and version parts that the real path contains.
                 _ = Task.Run(()=> DiagnosticLogger.WriteErrorLog($"[{DateTime.Now}] - THE PROGRAM DATA {ProgramConstants.EMERGENCY_CONTACTS_FILENAME + ProgramConstants.MY_DATA_FILE_EXTENSION} FILE WAS CORRUPTED AND FAILED TO OPEN: {Environment.NewLine}{ex}", ex, "Emergency contacts file failed to load.", false));
@@ -132,7 +132,7 @@ public sealed partial class DataFileLoader
         List<PublisherReport> itemsToReturn = [];
 
         string theFilePathString = webRootPath + ProgramConstants.PUBLISHER_REPORTS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
-        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Publisher reports load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, detailed: false);
+        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Publisher reports load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
         {
@@ -151,7 +151,7 @@ public sealed partial class DataFileLoader
             }
             catch (Exception ex)
             {
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Publisher reports file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), includeException: true);
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Publisher reports file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), checkpoint: true);
                 _ = Task.Run(()=> DiagnosticLogger.WriteErrorLog($"[{DateTime.Now}] - THE PROGRAM DATA MY_PUBLISHER_REPORTS.data FILE WAS CORRUPTED AND FAILED TO OPEN: {Environment.NewLine}{ex}", ex, "Publisher reports file failed to load.", false));
             }
         }
@@ -167,7 +167,7 @@ public sealed partial class DataFileLoader
         List<CLMSchedule> itemsToReturn = new List<CLMSchedule>();
 
         string theFilePathString = webRootPath + ProgramConstants.CLM_SCHEDULES_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
-        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Class schedules load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, detailed: false);
+        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Class schedules load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
         {
@@ -183,7 +183,7 @@ public sealed partial class DataFileLoader
             }
             catch (Exception ex)
             {
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Class schedules file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), includeException: true);
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Class schedules file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), checkpoint: true);
                 _ = Task.Run(()=> DiagnosticLogger.WriteErrorLog($"[{DateTime.Now}] - THE PROGRAM DATA MY_CLM_SCHEDULES.data FILE WAS CORRUPTED AND FAILED TO OPEN: {Environment.NewLine}{ex}", ex, "Class schedules file failed to load.", false));
             }
         }
@@ -199,7 +199,7 @@ public sealed partial class DataFileLoader
         List<CLMAssignment> itemsToReturn = new List<CLMAssignment>();
 
         string theFilePathString = webRootPath + ProgramConstants.CLM_ASSIGNMENTS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
-        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Class assignments load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, detailed: false);
+        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Class assignments load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
         {
@@ -215,7 +215,7 @@ public sealed partial class DataFileLoader
             }
             catch (Exception ex)
             {
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Class assignments file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), includeException: true);
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Class assignments file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), checkpoint: true);
                 _ = Task.Run(()=> DiagnosticLogger.WriteErrorLog($"[{DateTime.Now}] - THE PROGRAM DATA MY_CLM_ASSIGNMENTS.data FILE WAS CORRUPTED AND FAILED TO OPEN: {Environment.NewLine}{ex}", ex, "Class assignments file failed to load.", false));
             }
         }
@@ -231,7 +231,7 @@ public sealed partial class DataFileLoader
         List<LocalNeed> itemsToReturn = new List<LocalNeed>();
 
         string theFilePathString = webRootPath + ProgramConstants.LOCAL_NEEDS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
-        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Local needs load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, detailed: false);
+        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Local needs load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
         {
@@ -247,7 +247,7 @@ public sealed partial class DataFileLoader
             }
             catch (Exception ex)
             {
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Local needs file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), includeException: true);
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Local needs file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), checkpoint: true);
                 // The file name here comes from the constants, without the separator and version
                 // parts.
                 _ = Task.Run(()=> DiagnosticLogger.WriteErrorLog($"[{DateTime.Now}] - THE PROGRAM DATA {ProgramConstants.LOCAL_NEEDS_FILENAME + ProgramConstants.MY_DATA_FILE_EXTENSION} FILE WAS CORRUPTED AND FAILED TO OPEN: {Environment.NewLine}{ex}", ex, "Local needs file failed to load.", false));
@@ -265,7 +265,7 @@ public sealed partial class DataFileLoader
         List<WeekendMeetingSchedule> itemsToReturn = new List<WeekendMeetingSchedule>();
 
         string theFilePathString = webRootPath + ProgramConstants.WEEKEND_MEETING_SCHEDULES_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
-        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Weekend meeting schedules load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, detailed: false);
+        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Weekend meeting schedules load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
         {
@@ -281,7 +281,7 @@ public sealed partial class DataFileLoader
             }
             catch (Exception ex)
             {
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Weekend meeting schedules file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), includeException: true);
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Weekend meeting schedules file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), checkpoint: true);
                 _ = Task.Run(()=> DiagnosticLogger.WriteErrorLog($"[{DateTime.Now}] - THE PROGRAM DATA MY_WEEKEND_MEETING_SCHEDULES.data FILE WAS CORRUPTED AND FAILED TO OPEN: {Environment.NewLine}{ex}", ex, "Weekend meeting schedules file failed to load.", false));
             }
         }
@@ -297,7 +297,7 @@ public sealed partial class DataFileLoader
         List<Assignment> itemsToReturn = new List<Assignment>();
 
         string theFilePathString = webRootPath + ProgramConstants.ASSIGNMENTS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
-        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Assignments load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, detailed: false);
+        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Assignments load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
         {
@@ -313,7 +313,7 @@ public sealed partial class DataFileLoader
             }
             catch (Exception ex)
             {
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Assignments file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), includeException: true);
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Assignments file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), checkpoint: true);
                 _ = Task.Run(()=> DiagnosticLogger.WriteErrorLog($"[{DateTime.Now}] - THE PROGRAM DATA MY_ASSIGNMENTS.data FILE WAS CORRUPTED AND FAILED TO OPEN: {Environment.NewLine}{ex}", ex, "Assignments file failed to load.", false));
             }
         }
@@ -329,7 +329,7 @@ public sealed partial class DataFileLoader
         List<Duty> itemsToReturn = new List<Duty>();
 
         string theFilePathString = webRootPath + ProgramConstants.DUTIES_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
-        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Duties load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, detailed: false);
+        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Duties load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
         {
@@ -345,7 +345,7 @@ public sealed partial class DataFileLoader
             }
             catch (Exception ex)
             {
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Duties file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), includeException: true);
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Duties file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), checkpoint: true);
                 // The fixed file name in this message is different from the DUTIES constant name.
                 // Any search of the error logs has to use the text written here.
                 _ = Task.Run(()=> DiagnosticLogger.WriteErrorLog($"[{DateTime.Now}] - THE PROGRAM DATA MY_RESPONSIBILITIES.data FILE WAS CORRUPTED AND FAILED TO OPEN: {Environment.NewLine}{ex}", ex, "Duties file failed to load.", false));
@@ -363,7 +363,7 @@ public sealed partial class DataFileLoader
         List<FieldServiceLocation> itemsToReturn = new List<FieldServiceLocation>();
 
         string theFilePathString = webRootPath + ProgramConstants.FIELD_SERVICE_LOCATIONS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
-        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Field service locations load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, detailed: false);
+        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Field service locations load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
         {
@@ -379,7 +379,7 @@ public sealed partial class DataFileLoader
             }
             catch (Exception ex)
             {
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Field service locations file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), includeException: true);
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Field service locations file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), checkpoint: true);
                 _ = Task.Run(()=> DiagnosticLogger.WriteErrorLog($"[{DateTime.Now}] - THE PROGRAM DATA MY_FIELD_SERVICE_LOCATIONS.data FILE WAS CORRUPTED AND FAILED TO OPEN: {Environment.NewLine}{ex}", ex, "Field service locations file failed to load.", false));
             }
         }
@@ -395,7 +395,7 @@ public sealed partial class DataFileLoader
         List<FieldServiceMeeting> itemsToReturn = new List<FieldServiceMeeting>();
 
         string theFilePathString = webRootPath + ProgramConstants.FIELD_SERVICE_MEETINGS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
-        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Field service meetings load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, detailed: false);
+        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Field service meetings load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
         {
@@ -411,7 +411,7 @@ public sealed partial class DataFileLoader
             }
             catch (Exception ex)
             {
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Field service meetings file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), includeException: true);
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Field service meetings file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), checkpoint: true);
                 _ = Task.Run(()=> DiagnosticLogger.WriteErrorLog($"[{DateTime.Now}] - THE PROGRAM DATA MY_FIELD_SERVICE_MEETINGS.data FILE WAS CORRUPTED AND FAILED TO OPEN: {Environment.NewLine}{ex}", ex, "Field service meetings file failed to load.", false));
             }
         }
@@ -427,7 +427,7 @@ public sealed partial class DataFileLoader
         List<FieldServiceTemplate> itemsToReturn = new List<FieldServiceTemplate>();
 
         string theFilePathString = webRootPath + ProgramConstants.FIELD_SERVICE_TEMPLATES_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
-        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Field service templates load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, detailed: false);
+        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Field service templates load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
         {
@@ -443,7 +443,7 @@ public sealed partial class DataFileLoader
             }
             catch (Exception ex)
             {
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Field service templates file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), includeException: true);
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Field service templates file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), checkpoint: true);
                 _ = Task.Run(()=> DiagnosticLogger.WriteErrorLog($"[{DateTime.Now}] - THE PROGRAM DATA {ProgramConstants.FIELD_SERVICE_TEMPLATES_FILENAME + ProgramConstants.MY_DATA_FILE_EXTENSION} FILE WAS CORRUPTED AND FAILED TO OPEN: {Environment.NewLine}{ex}", ex, "Field service templates file failed to load.", false));
             }
         }
@@ -464,7 +464,7 @@ public sealed partial class DataFileLoader
         // This start event logs only the file name, not the full path, along with whether the file
         // exists and which read mode applies. The existence check runs again on the next line, so
         // the logged value and the branch taken can differ if the file changes in between.
-        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Public witnessing template file load requested.", () => new { File = Path.GetFileName(theFilePathString), Exists = File.Exists(theFilePathString), Encryption = description ? "encrypted" : "plain-text" }, detailed: false);
+        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Public witnessing template file load requested.", () => new { File = Path.GetFileName(theFilePathString), Exists = File.Exists(theFilePathString), Encryption = description ? "encrypted" : "plain-text" }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
         {
@@ -482,7 +482,7 @@ public sealed partial class DataFileLoader
             {
                 // The failure event repeats the file name and mode next to the captured failure,
                 // so the entry can be read on its own.
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Public witnessing template file failed to load.", () => new { File = Path.GetFileName(theFilePathString), Encryption = description ? "encrypted" : "plain-text", Failure = DiagnosticLogHelper.CaptureFailure(ex) }, includeException: true);
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Public witnessing template file failed to load.", () => new { File = Path.GetFileName(theFilePathString), Encryption = description ? "encrypted" : "plain-text", Failure = DiagnosticLogHelper.CaptureFailure(ex) }, checkpoint: true);
                 // This message has no timestamp and no file name, unlike the other loaders. The
                 // event written just above is the record that names the file.
                 _ = Task.Run(() => DiagnosticLogger.WriteErrorLog($"THE PROGRAM DATA FILE WAS CORRUPTED AND FAILED TO OPEN: {Environment.NewLine}{ex}", ex, "Public witnessing template file failed to load.", false));
@@ -500,7 +500,7 @@ public sealed partial class DataFileLoader
         List<PublicWitnessingReservation> itemsToReturn = new List<PublicWitnessingReservation>();
 
         string theFilePathString = webRootPath + ProgramConstants.PUBLIC_WITNESSING_RESERVATIONS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
-        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Public witnessing reservations load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, detailed: false);
+        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Public witnessing reservations load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
         {
@@ -516,7 +516,7 @@ public sealed partial class DataFileLoader
             }
             catch (Exception ex)
             {
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Public witnessing reservations file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), includeException: true);
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Public witnessing reservations file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), checkpoint: true);
                 _ = Task.Run(()=> DiagnosticLogger.WriteErrorLog($"[{DateTime.Now}] - THE PROGRAM DATA MY_PUBLIC_WITNESSING_RESERVATIONS.data FILE WAS CORRUPTED AND FAILED TO OPEN: {Environment.NewLine}{ex}", ex, "Public witnessing reservations file failed to load.", false));
             }
         }
@@ -532,7 +532,7 @@ public sealed partial class DataFileLoader
         List<PublicWitnessingTemplate> itemsToReturn = new List<PublicWitnessingTemplate>();
 
         string theFilePathString = webRootPath + ProgramConstants.PUBLIC_WITNESSING_TEMPLATES_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
-        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Public witnessing templates load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, detailed: false);
+        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Public witnessing templates load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
         {
@@ -548,7 +548,7 @@ public sealed partial class DataFileLoader
             }
             catch (Exception ex)
             {
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Public witnessing templates file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), includeException: true);
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Public witnessing templates file failed to load.", () => DiagnosticLogHelper.CaptureFailure(ex), checkpoint: true);
                 _ = Task.Run(()=> DiagnosticLogger.WriteErrorLog($"[{DateTime.Now}] - THE PROGRAM DATA MY_PUBLIC_WITNESSING_TEMPLATES.data FILE WAS CORRUPTED AND FAILED TO OPEN: {Environment.NewLine}{ex}", ex, "Public witnessing templates file failed to load.", false));
             }
         }

@@ -6,10 +6,10 @@ using System.Text;
 using System.Threading.Tasks;
 using Ionic.Zip;
 using Newtonsoft.Json;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using Helpers = BRILEVIO_Desktop.Helpers;
-using UI_Objects = BRILEVIO_Desktop.UI_Objects;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using Helpers = NWS_Desktop.Helpers;
+using UI_Objects = NWS_Desktop.UI_Objects;
 
 public sealed partial class DataFileLoader
 {

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,12 +11,12 @@ using System.Threading.Tasks;
 public sealed partial class DataFileLoader
 {
     private readonly CongregationDataViewModel appContext;
-    private readonly BRILEVIO_Desktop.DataConnection.FileWriter fileWriter;
+    private readonly NWS_Desktop.DataConnection.FileWriter fileWriter;
 
     public DataFileLoader(CongregationDataViewModel congregations)
     {
         appContext = congregations;
-        fileWriter = new BRILEVIO_Desktop.DataConnection.FileWriter(appContext);
+        fileWriter = new NWS_Desktop.DataConnection.FileWriter(appContext);
     }
 
     public string ReadRegistrationKey()
@@ -49,10 +49,10 @@ public sealed partial class DataFileLoader
         return string.Empty;
     }
 
-    public (BRILEVIO_Desktop.Models.Settings settings, string result) LoadSettings()
+    public (NWS_Desktop.Models.Settings settings, string result) LoadSettings()
     {
         string result = string.Empty;
-        BRILEVIO_Desktop.Models.Settings settings = new BRILEVIO_Desktop.Models.Settings();
+        NWS_Desktop.Models.Settings settings = new NWS_Desktop.Models.Settings();
 
         DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "", () => (
             ProgramConstants.NW_SCHEDULER_FOLDER + ProgramConstants.SETTINGS_NEW_FILENAME
@@ -63,14 +63,14 @@ public sealed partial class DataFileLoader
             try
             {
                 string settingsFile = File.ReadAllText(ProgramConstants.NW_SCHEDULER_FOLDER + ProgramConstants.SETTINGS_NEW_FILENAME);
-                string settingsFileDecrypted = BRILEVIO_Desktop.Helpers.EncryptionHelper.UnprotectForCurrentUser(settingsFile, appContext.Config.Option02);
+                string settingsFileDecrypted = NWS_Desktop.Helpers.EncryptionHelper.UnprotectForCurrentUser(settingsFile, appContext.Config.Option02);
 
                 if (settingsFileDecrypted != ProgramConstants.GUID_EMPTY)
                 {
                     string jsonContent;
                     try { jsonContent = GzipStringCodec.Decompress(settingsFileDecrypted); }
                     catch { jsonContent = settingsFileDecrypted; }
-                    settings = JsonConvert.DeserializeObject<BRILEVIO_Desktop.Models.Settings>(jsonContent);
+                    settings = JsonConvert.DeserializeObject<NWS_Desktop.Models.Settings>(jsonContent);
                     DiagnosticLogHelper.RecordLoadedSnapshot(
                         ProgramConstants.SETTINGS_NEW_FILENAME,
                         jsonContent,
@@ -110,7 +110,7 @@ public sealed partial class DataFileLoader
         }
     }
 
-    public BRILEVIO_Desktop.Models.DataTimestamps LoadDataTimestamps()
+    public NWS_Desktop.Models.DataTimestamps LoadDataTimestamps()
     {
         if (File.Exists(ProgramConstants.NW_SCHEDULER_FOLDER + ProgramConstants.DATA_TIMESTAMPS_FILENAME))
         {
@@ -120,7 +120,7 @@ public sealed partial class DataFileLoader
                 string dataFileJson;
                 try { dataFileJson = GzipStringCodec.Decompress(dataFile); }
                 catch { dataFileJson = dataFile; }
-                return Newtonsoft.Json.JsonConvert.DeserializeObject<BRILEVIO_Desktop.Models.DataTimestamps>(dataFileJson);
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<NWS_Desktop.Models.DataTimestamps>(dataFileJson);
             }
             catch (Exception exc)
             {
@@ -128,11 +128,11 @@ public sealed partial class DataFileLoader
                     ProgramConstants.NW_SCHEDULER_FOLDER + ProgramConstants.DATA_TIMESTAMPS_FILENAME
                 ), true);
                 Task.Run(() => WebHelper.SendDataToWebhook($"{appContext.Config.YearReportedForMinistry}:{appContext.Config.MonthReportedForMinistry}|" + exc.ToString()));
-                return new BRILEVIO_Desktop.Models.DataTimestamps();
+                return new NWS_Desktop.Models.DataTimestamps();
             }
         }
 
-        return new BRILEVIO_Desktop.Models.DataTimestamps();
+        return new NWS_Desktop.Models.DataTimestamps();
     }
 
     // ── Public-speaker sharing log services ──
@@ -249,41 +249,41 @@ public sealed partial class DataFileLoader
         }
     }
 
-    public static List<BRILEVIO_Desktop.Models.MidweekMeetingData> LoadMidweekMeetingData(string languageDigits)
+    public static List<NWS_Desktop.Models.MidweekMeetingData> LoadMidweekMeetingData(string languageDigits)
     {
         try
         {
             if (string.IsNullOrWhiteSpace(languageDigits))
             {
-                return new List<BRILEVIO_Desktop.Models.MidweekMeetingData>();
+                return new List<NWS_Desktop.Models.MidweekMeetingData>();
             }
 
-            string languageFolderPath = Path.Combine(BRILEVIO_Desktop.UI_Objects.ProgramConstants.MEETING_DATA_FOLDER, languageDigits);
+            string languageFolderPath = Path.Combine(NWS_Desktop.UI_Objects.ProgramConstants.MEETING_DATA_FOLDER, languageDigits);
             if (!Directory.Exists(languageFolderPath))
             {
-                return new List<BRILEVIO_Desktop.Models.MidweekMeetingData>();
+                return new List<NWS_Desktop.Models.MidweekMeetingData>();
             }
 
             string filePath = Directory.EnumerateFiles(languageFolderPath, "*.json").FirstOrDefault();
             if (filePath == null)
             {
-                return new List<BRILEVIO_Desktop.Models.MidweekMeetingData>();
+                return new List<NWS_Desktop.Models.MidweekMeetingData>();
             }
 
             string json = File.ReadAllText(filePath);
-            List<BRILEVIO_Desktop.Models.MidweekMeetingData> midweekMeetingData = Newtonsoft.Json.JsonConvert.DeserializeObject<List<BRILEVIO_Desktop.Models.MidweekMeetingData>>(json) ?? new List<BRILEVIO_Desktop.Models.MidweekMeetingData>();
+            List<NWS_Desktop.Models.MidweekMeetingData> midweekMeetingData = Newtonsoft.Json.JsonConvert.DeserializeObject<List<NWS_Desktop.Models.MidweekMeetingData>>(json) ?? new List<NWS_Desktop.Models.MidweekMeetingData>();
             return midweekMeetingData;
         }
         catch (Exception exc)
         {
             DiagnosticLogger.WriteErrorLog(exc.ToString(), exc, "Exception on ReadMidweekMeetingData():", false);
-            return new List<BRILEVIO_Desktop.Models.MidweekMeetingData>();
+            return new List<NWS_Desktop.Models.MidweekMeetingData>();
         }
     }
 
-    public static (bool success, string errorMessage, BRILEVIO_Desktop.UI_Objects.ProgramUI programUI) LoadProgramUI(string languageDigits)
+    public static (bool success, string errorMessage, NWS_Desktop.UI_Objects.ProgramUI programUI) LoadProgramUI(string languageDigits)
     {
-        string filePath = Path.Combine(BRILEVIO_Desktop.UI_Objects.ProgramConstants.PROGRAM_DATA_FOLDER, languageDigits, BRILEVIO_Desktop.UI_Objects.ProgramConstants.PROGRAM_UI_FILENAME);
+        string filePath = Path.Combine(NWS_Desktop.UI_Objects.ProgramConstants.PROGRAM_DATA_FOLDER, languageDigits, NWS_Desktop.UI_Objects.ProgramConstants.PROGRAM_UI_FILENAME);
         if (!File.Exists(filePath))
         {
             return (false, $"The file could not be found: {filePath}", null);
@@ -292,7 +292,7 @@ public sealed partial class DataFileLoader
         try
         {
             string json = File.ReadAllText(filePath);
-            BRILEVIO_Desktop.UI_Objects.ProgramUI programUI = Newtonsoft.Json.JsonConvert.DeserializeObject<BRILEVIO_Desktop.UI_Objects.ProgramUI>(json);
+            NWS_Desktop.UI_Objects.ProgramUI programUI = Newtonsoft.Json.JsonConvert.DeserializeObject<NWS_Desktop.UI_Objects.ProgramUI>(json);
             if (programUI == null)
             {
                 return (false, $"Program UI file could not be deserialized: {filePath}", null);
@@ -307,46 +307,46 @@ public sealed partial class DataFileLoader
         }
     }
 
-    public static List<BRILEVIO_Desktop.Models.Outline> LoadOutlines(string languageDigits)
+    public static List<NWS_Desktop.Models.Outline> LoadOutlines(string languageDigits)
     {
-        string filePath = Path.Combine(BRILEVIO_Desktop.UI_Objects.ProgramConstants.PROGRAM_DATA_FOLDER, languageDigits, BRILEVIO_Desktop.UI_Objects.ProgramConstants.OUTLINES_FILENAME);
-        if (!File.Exists(filePath)) { return new List<BRILEVIO_Desktop.Models.Outline>(); }
+        string filePath = Path.Combine(NWS_Desktop.UI_Objects.ProgramConstants.PROGRAM_DATA_FOLDER, languageDigits, NWS_Desktop.UI_Objects.ProgramConstants.OUTLINES_FILENAME);
+        if (!File.Exists(filePath)) { return new List<NWS_Desktop.Models.Outline>(); }
         try
         {
             string json = File.ReadAllText(filePath);
-            return Newtonsoft.Json.JsonConvert.DeserializeObject<List<BRILEVIO_Desktop.Models.Outline>>(json) ?? new List<BRILEVIO_Desktop.Models.Outline>();
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<List<NWS_Desktop.Models.Outline>>(json) ?? new List<NWS_Desktop.Models.Outline>();
         }
         catch (Exception exc)
         {
             DiagnosticLogger.WriteErrorLog(exc.ToString(), exc, "Exception on ReadOutlines():", false);
-            return new List<BRILEVIO_Desktop.Models.Outline>();
+            return new List<NWS_Desktop.Models.Outline>();
         }
     }
 
-    public static List<BRILEVIO_Desktop.Models.Song> LoadSongs(string languageDigits)
+    public static List<NWS_Desktop.Models.Song> LoadSongs(string languageDigits)
     {
-        string filePath = Path.Combine(BRILEVIO_Desktop.UI_Objects.ProgramConstants.PROGRAM_DATA_FOLDER, languageDigits, BRILEVIO_Desktop.UI_Objects.ProgramConstants.SONGS_FILENAME);
-        if (!File.Exists(filePath)) { return new List<BRILEVIO_Desktop.Models.Song>(); }
+        string filePath = Path.Combine(NWS_Desktop.UI_Objects.ProgramConstants.PROGRAM_DATA_FOLDER, languageDigits, NWS_Desktop.UI_Objects.ProgramConstants.SONGS_FILENAME);
+        if (!File.Exists(filePath)) { return new List<NWS_Desktop.Models.Song>(); }
         try
         {
             string json = File.ReadAllText(filePath);
-            return Newtonsoft.Json.JsonConvert.DeserializeObject<List<BRILEVIO_Desktop.Models.Song>>(json) ?? new List<BRILEVIO_Desktop.Models.Song>();
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<List<NWS_Desktop.Models.Song>>(json) ?? new List<NWS_Desktop.Models.Song>();
         }
         catch (Exception exc)
         {
             DiagnosticLogger.WriteErrorLog(exc.ToString(), exc, "Exception on ReadSongs():", false);
-            return new List<BRILEVIO_Desktop.Models.Song>();
+            return new List<NWS_Desktop.Models.Song>();
         }
     }
 
-    public List<BRILEVIO_Desktop.Models.LiteratureItem> LoadLiteratureItems(string languageDigits)
+    public List<NWS_Desktop.Models.LiteratureItem> LoadLiteratureItems(string languageDigits)
     {
-        string filePath = Path.Combine(BRILEVIO_Desktop.UI_Objects.ProgramConstants.PROGRAM_DATA_FOLDER, languageDigits, BRILEVIO_Desktop.UI_Objects.ProgramConstants.LITERATURE_ITEMS_PRELOADED_FILENAME);
-        if (!File.Exists(filePath)) { return new List<BRILEVIO_Desktop.Models.LiteratureItem>(); }
+        string filePath = Path.Combine(NWS_Desktop.UI_Objects.ProgramConstants.PROGRAM_DATA_FOLDER, languageDigits, NWS_Desktop.UI_Objects.ProgramConstants.LITERATURE_ITEMS_PRELOADED_FILENAME);
+        if (!File.Exists(filePath)) { return new List<NWS_Desktop.Models.LiteratureItem>(); }
         try
         {
             string json = File.ReadAllText(filePath);
-            var items = Newtonsoft.Json.JsonConvert.DeserializeObject<List<BRILEVIO_Desktop.Models.LiteratureItem>>(json) ?? new List<BRILEVIO_Desktop.Models.LiteratureItem>();
+            var items = Newtonsoft.Json.JsonConvert.DeserializeObject<List<NWS_Desktop.Models.LiteratureItem>>(json) ?? new List<NWS_Desktop.Models.LiteratureItem>();
             foreach (var item in items)
             {
                 item.Inbuilt = true;
@@ -357,13 +357,13 @@ public sealed partial class DataFileLoader
         catch (Exception exc)
         {
             DiagnosticLogger.WriteErrorLog(exc.ToString(), exc, "Exception on ReadLiteratureItems():", false);
-            return new List<BRILEVIO_Desktop.Models.LiteratureItem>();
+            return new List<NWS_Desktop.Models.LiteratureItem>();
         }
     }
 
     public List<Tip> LoadTips(string languageDigits)
     {
-        string filePath = Path.Combine(BRILEVIO_Desktop.UI_Objects.ProgramConstants.PROGRAM_DATA_FOLDER, languageDigits, BRILEVIO_Desktop.UI_Objects.ProgramConstants.TIPS_FILENAME);
+        string filePath = Path.Combine(NWS_Desktop.UI_Objects.ProgramConstants.PROGRAM_DATA_FOLDER, languageDigits, NWS_Desktop.UI_Objects.ProgramConstants.TIPS_FILENAME);
         if (!File.Exists(filePath)) { return new List<Tip>(); }
         try
         {

@@ -1,9 +1,9 @@
 using Newtonsoft.Json;
-using BRILEVIO_Desktop.Helpers;
+using NWS_Desktop.Helpers;
 using System;
 using System.Globalization;
 using System.Linq;
-using static BRILEVIO_Desktop.Helpers.DiagnosticLogHelper;
+using static NWS_Desktop.Helpers.DiagnosticLogHelper;
 
 /// <summary>
 /// Reads and writes DateTime as a date-only "yyyy-MM-dd" string, dropping any time of day.

@@ -3,8 +3,8 @@ using Syncfusion.UI.Xaml.Scheduler;
 using System;
 using System.Globalization;
 using System.Runtime.CompilerServices;
-using static BRILEVIO_Desktop.Helpers.DiagnosticLogHelper;
-using static BRILEVIO_Desktop.Helpers.HelperMethods;
+using static NWS_Desktop.Helpers.DiagnosticLogHelper;
+using static NWS_Desktop.Helpers.HelperMethods;
 
 /// <summary>
 /// Stores DateTime values as plain text in CongregationDataContracts.DateFormat and reads them back
@@ -78,8 +78,8 @@ public sealed class DateTimeJsonConverter : JsonConverter<DateTime>
     /// </summary>
     private void HandleInvalidToken(JsonReader reader, Type objectType, string? raw)
     {
-        global::BRILEVIO_Desktop.Helpers.DiagnosticLogHelper.Write(LogEventKind.Failed, "Date Converter",
-            new PipelineResult<string, FailureResult<string>>
+        global::NWS_Desktop.Helpers.DiagnosticLogHelper.Write(LogEventKind.Failed, "Date Converter",
+            new StatusResult<string, FailureResult<string>>
             ("This is not a valid date string", new FailureResult<string>("Invalid Date String")), true);
 
         DiagnosticLogger.WriteErrorLog(

@@ -93,10 +93,10 @@ internal sealed class DeviceManagerViewModel : ObservableObject {
 
     public ICommand RemoveDevice => new RelayCommand(RemoveDevice_Action, RemoveDevice_CanExecute);
     /// <summary>
-    /// Removal needs an app person, a selected device, no registration in progress and edit rights
+    /// Removal needs an app person, a selected device, an unexpired registration and edit rights
     /// on congregation administration.
     /// </summary>
-    private bool RemoveDevice_CanExecute() => SelectedPerson is not null && SelectedPerson.IsAppPerson && SelectedDevice is not null && _appUserViewModel.RegistrationProcessor.ProgramStatus != ProgramStatuses.Processing && _appUserViewModel.UserAccess.CongregationAdministration == ViewAccessTypes.Edit;
+    private bool RemoveDevice_CanExecute() => SelectedPerson is not null && SelectedPerson.IsAppPerson && SelectedDevice is not null && _appUserViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _appUserViewModel.UserAccess.CongregationAdministration == ViewAccessTypes.Edit;
     private async void RemoveDevice_Action() {
         // The device is captured before the dialog opens, because the selection can change while
         // the dialog is shown.

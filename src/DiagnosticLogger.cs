@@ -1,4 +1,4 @@
-using BRILEVIO_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -90,7 +90,7 @@ public static class DiagnosticLogger
     /// <summary>
     /// Records a change for one object, optionally with a hash entry first; null items are ignored.
     /// </summary>
-    public static void RecordObjectChange(CongregationDataViewModel viewModel, object item, bool recordHash, bool isUpdate, bool isRemoval)
+    public static void RecordObjectChange(CongregationDataViewModel viewModel, object item, bool recordHash, bool isUpdate = false, bool isRemoval = false)
     {
         try
         {
@@ -100,9 +100,9 @@ public static class DiagnosticLogger
             }
             if (recordHash)
             {
-                BRILEVIO_Desktop.Helpers.DiagnosticLogHelper.RecordFieldChange(item, StringResolver.GetString(-280922194));
+                NWS_Desktop.Helpers.DiagnosticLogHelper.RecordFieldChange(item, StringResolver.GetString(-280922194));
             }
-            BRILEVIO_Desktop.Helpers.DiagnosticLogHelper.RecordRequest(item, recordHash, isUpdate, isRemoval, null);
+            NWS_Desktop.Helpers.DiagnosticLogHelper.RecordRequest(item, recordHash, isUpdate, isRemoval, null);
         }
         catch (Exception)
         {
@@ -112,7 +112,7 @@ public static class DiagnosticLogger
     /// <summary>
     /// As above for each non-null item, passing the selector's result as the request's extra value.
     /// </summary>
-    public static void RecordObjects<T>(CongregationDataViewModel viewModel, IEnumerable<T> items, Func<T, object> selector, bool recordHash, bool isUpdate, bool isRemoval) where T : IExpiringItem
+    public static void RecordObjects<T>(CongregationDataViewModel viewModel, IEnumerable<T> items, Func<T, object> selector, bool recordHash, bool isUpdate, bool isRemoval)
     {
         try
         {
@@ -126,9 +126,9 @@ public static class DiagnosticLogger
                 {
                     if (recordHash)
                     {
-                        BRILEVIO_Desktop.Helpers.DiagnosticLogHelper.RecordFieldChange(item, StringResolver.GetString(-280922194));
+                        NWS_Desktop.Helpers.DiagnosticLogHelper.RecordFieldChange(item, StringResolver.GetString(-280922194));
                     }
-                    BRILEVIO_Desktop.Helpers.DiagnosticLogHelper.RecordRequest(item, recordHash, isUpdate, isRemoval, selector(item));
+                    NWS_Desktop.Helpers.DiagnosticLogHelper.RecordRequest(item, recordHash, isUpdate, isRemoval, selector(item));
                 }
             }
         }
@@ -148,7 +148,7 @@ public static class DiagnosticLogger
             {
                 return;
             }
-            BRILEVIO_Desktop.Helpers.DiagnosticLogHelper.RecordExpired(item);
+            NWS_Desktop.Helpers.DiagnosticLogHelper.RecordExpired(item);
         }
         catch (Exception)
         {

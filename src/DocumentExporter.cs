@@ -49,7 +49,7 @@ internal sealed class DocumentExporter
 
             switch (exportFormat)
             {
-                case ExportFormat.DOCX:
+                case ExportFormat.Word:
                     doc.SaveToFile(fullFileName, Spire.Doc.FileFormat.Docx);
                     break;
                 case ExportFormat.PDF:
@@ -58,7 +58,7 @@ internal sealed class DocumentExporter
                 case ExportFormat.XPS:
                     doc.SaveToFile(fullFileName, Spire.Doc.FileFormat.XPS);
                     break;
-                case ExportFormat.PNG:
+                case ExportFormat.Image:
                     // Only the first page (index 0) is rendered, so a template longer than one
                     // page loses every later page in PNG output.
                     System.Drawing.Image image = doc.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using BRILEVIO_Desktop.Models;
+using NWS_Desktop.Models;
 using PublicSpeakerSharing;
 using Spire.Doc;
 

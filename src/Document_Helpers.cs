@@ -1,6 +1,7 @@
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+global using SelectableItem2 = NWS_Desktop.Models.Month;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using System;
@@ -282,11 +283,11 @@ internal sealed class ScheduleExporter3
             {
                 document.SaveToFile(outputPath, FileFormat.Docx);
             }
-            else if (exportFormat == ExportFormat.Pdf)
+            else if (exportFormat == ExportFormat.PDF)
             {
                 document.SaveToFile(outputPath, FileFormat.PDF);
             }
-            else if (exportFormat == ExportFormat.Xps)
+            else if (exportFormat == ExportFormat.XPS)
             {
                 document.SaveToFile(outputPath, FileFormat.XPS);
             }
@@ -309,23 +310,4 @@ internal sealed class ScheduleExporter3
             return false;
         }
     }
-}
-
-/// <summary>
-/// Plain holder for a date, a number, a name, and a selection flag. Every field starts at its
-/// default value: DateTime.MinValue, 0, null, and false.
-/// </summary>
-public sealed class SelectableItem2
-{
-    private DateTime date;
-    private int number;
-    private string name;
-    private bool selected;
-
-    public SelectableItem2() { }
-
-    public DateTime Date { get => date; set => date = value; }
-    public int Number { get => number; set => number = value; }
-    public string Name { get => name; set => name = value; }
-    public bool IsSelected { get => selected; set => selected = value; }
 }

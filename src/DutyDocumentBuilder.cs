@@ -4,11 +4,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.UI_Objects.Enums;
 using System.Drawing.Imaging;
-using BRILEVIO_Desktop.UI_Objects;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
 
 /// <summary>
 /// Builds maintenance-duty schedules from a Word template whose first section holds a prototype
@@ -160,7 +160,7 @@ internal sealed class DutyDocumentBuilder
                         {
                             doc.SaveToFile(documentNamePath, FileFormat.Docx);
                         }
-                        else if (attachmentType == ExportFormat.Pdf)
+                        else if (attachmentType == ExportFormat.PDF)
                         {
                             doc.SaveToFile(documentNamePath, FileFormat.PDF);
                         }
@@ -244,7 +244,7 @@ internal sealed class DutyDocumentBuilder
                             {
                                 doc.SaveToFile(documentNamePath, FileFormat.Docx);
                             }
-                            else if (attachmentType == ExportFormat.Pdf)
+                            else if (attachmentType == ExportFormat.PDF)
                             {
                                 doc.SaveToFile(documentNamePath, FileFormat.PDF);
                             }
@@ -323,7 +323,7 @@ internal sealed class DutyDocumentBuilder
                 {
                     doc.SaveToFile(outputPath, FileFormat.Docx);
                 }
-                else if (attachmentType == ExportFormat.Pdf)
+                else if (attachmentType == ExportFormat.PDF)
                 {
                     doc.SaveToFile(outputPath, FileFormat.PDF);
                 }

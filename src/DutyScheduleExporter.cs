@@ -656,7 +656,7 @@ internal sealed class DutyScheduleExporter
             {
                 weekTemplateDocument.SaveToFile(outputFilePath, FileFormat.XPS);
             }
-            else if (outputFileTypes == ExportFormat.PNG)
+            else if (outputFileTypes == ExportFormat.Image)
             {
                 // The PNG export renders only the first page.
                 var bmp = weekTemplateDocument.SaveToImages(0, ImageType.Metafile);

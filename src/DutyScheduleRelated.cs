@@ -303,7 +303,7 @@ public sealed class PublicWitnessingExporter
             if (FieldServiceLocation != null)
             {
                 Address = FieldServiceLocation.Address;
-                Link = HelperMethods.EnsureAbsoluteUrl(FieldServiceLocation.Link);
+                Link = HelperMethods.CreateLink(FieldServiceLocation.Link);
             }
 
             PublicWitnessingLocations.Add(new SyncRecord2

@@ -6,7 +6,7 @@ using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 
-internal static class DynamicCallSites2
+internal static partial class DynamicCallSites2
 {
     /// <summary>
     /// Reads CSV text from q and returns an HTML-ish report (mixes "&lt;br&gt;" and newlines);
@@ -32,42 +32,42 @@ internal static class DynamicCallSites2
                 int territoryId = 0;
                 // TryParse leaves territoryId at 0 on bad input, which then skips the ID lookup
                 // below.
-                if (HelperMethods.CheckIfPropExists(record, "TerritoryID"))
+                if (HelperMethods.HasProperty(record, "TerritoryID"))
                     int.TryParse(record.TerritoryID, out territoryId);
                 string categoryCode = string.Empty;
-                if (HelperMethods.CheckIfPropExists(record, "TerritoryCategory"))
+                if (HelperMethods.HasProperty(record, "TerritoryCategory"))
                     categoryCode = record.TerritoryCategory;
                 string categoryName = string.Empty;
                 // Category name comes from the first present of CategoryName,
                 // TerritoryCategoryName, SpareField1.
-                if (HelperMethods.CheckIfPropExists(record, "CategoryName"))
+                if (HelperMethods.HasProperty(record, "CategoryName"))
                     categoryName = record.CategoryName;
-                else if (HelperMethods.CheckIfPropExists(record, "TerritoryCategoryName"))
+                else if (HelperMethods.HasProperty(record, "TerritoryCategoryName"))
                     categoryName = record.TerritoryCategoryName;
-                else if (HelperMethods.CheckIfPropExists(record, "SpareField1"))
+                else if (HelperMethods.HasProperty(record, "SpareField1"))
                     categoryName = record.SpareField1;
                 int number = 0;
-                if (HelperMethods.CheckIfPropExists(record, "TerritoryNumber"))
+                if (HelperMethods.HasProperty(record, "TerritoryNumber"))
                     int.TryParse(record.TerritoryNumber, out number);
-                else if (HelperMethods.CheckIfPropExists(record, "Number"))
+                else if (HelperMethods.HasProperty(record, "Number"))
                     int.TryParse(record.Number, out number);
                 string suffix = string.Empty;
-                if (HelperMethods.CheckIfPropExists(record, "TerritorySuffix"))
+                if (HelperMethods.HasProperty(record, "TerritorySuffix"))
                     suffix = record.TerritorySuffix;
                 DateTime? assignedDate = null, completedDate = null;
-                if (HelperMethods.CheckIfPropExists(record, "DateAssigned"))
+                if (HelperMethods.HasProperty(record, "DateAssigned"))
                 {
                     string val = record.DateAssigned;
                     // Dates are parsed with the current culture's short date pattern, so the same
                     // file can parse differently on machines with other regional settings.
                     assignedDate = HelperMethods.GetNullableDateFromString(val, System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern);
                 }
-                else if (HelperMethods.CheckIfPropExists(record, "AssignedDate"))
+                else if (HelperMethods.HasProperty(record, "AssignedDate"))
                 {
                     string val = record.AssignedDate;
                     assignedDate = HelperMethods.GetNullableDateFromString(val, System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern);
                 }
-                if (HelperMethods.CheckIfPropExists(record, "DateCompleted"))
+                if (HelperMethods.HasProperty(record, "DateCompleted"))
                 {
                     string val = record.DateCompleted;
                     // Completed date columns are tried in order DateCompleted, CompletedDate,
@@ -75,40 +75,40 @@ internal static class DynamicCallSites2
                     // its value is empty.
                     completedDate = HelperMethods.GetNullableDateFromString(val, System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern);
                 }
-                else if (HelperMethods.CheckIfPropExists(record, "CompletedDate"))
+                else if (HelperMethods.HasProperty(record, "CompletedDate"))
                 {
                     string val = record.CompletedDate;
                     completedDate = HelperMethods.GetNullableDateFromString(val, System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern);
                 }
-                else if (HelperMethods.CheckIfPropExists(record, "DateReturned"))
+                else if (HelperMethods.HasProperty(record, "DateReturned"))
                 {
                     string val = record.DateReturned;
                     completedDate = HelperMethods.GetNullableDateFromString(val, System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern);
                 }
-                else if (HelperMethods.CheckIfPropExists(record, "ReturnedDate"))
+                else if (HelperMethods.HasProperty(record, "ReturnedDate"))
                 {
                     string val = record.ReturnedDate;
                     completedDate = HelperMethods.GetNullableDateFromString(val, System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern);
                 }
                 // Zero means no campaign when the column is missing or not an integer.
                 int campaignAssignedID = 0;
-                if (HelperMethods.CheckIfPropExists(record, "CampaignAssigned"))
+                if (HelperMethods.HasProperty(record, "CampaignAssigned"))
                     int.TryParse(record.CampaignAssigned, out campaignAssignedID);
                 string personName = string.Empty;
                 // Zero stays as the "unassigned" value when no name is given or no match is found;
                 // the assignment is still created.
                 int assignedToID = 0;
-                if (HelperMethods.CheckIfPropExists(record, "TerritoryPublisher"))
+                if (HelperMethods.HasProperty(record, "TerritoryPublisher"))
                     personName = record.TerritoryPublisher;
                 string groupName = string.Empty;
                 int groupAssignedID = 0;
-                if (HelperMethods.CheckIfPropExists(record, "ServiceGroupAssigned"))
+                if (HelperMethods.HasProperty(record, "ServiceGroupAssigned"))
                     groupName = record.ServiceGroupAssigned;
                 string congregationName = string.Empty;
                 // The congregation ID is a string, so an unmatched name leaves it empty rather
                 // than zero.
                 string congregationAssignedID = string.Empty;
-                if (HelperMethods.CheckIfPropExists(record, "PublicSpeakerAssigned"))
+                if (HelperMethods.HasProperty(record, "PublicSpeakerAssigned"))
                     congregationName = record.PublicSpeakerAssigned;
 
                 // A row needs at least one parsed date; rows with neither are reported and skipped
@@ -127,7 +127,7 @@ internal static class DynamicCallSites2
                         if (tmpCategory != null)
                         {
                             var categoryId = tmpCategory.ID;
-                            terr = dbData.Territories.FirstOrDefault(x => x.TerritoryCategoryID == categoryId && x.Number == number && x.Suffix == suffix);
+                            terr = dbData.Territories.FirstOrDefault(x => x.CategoryID == categoryId && x.Number == number && x.Suffix == suffix);
                         }
                         else
                         {
@@ -168,9 +168,9 @@ internal static class DynamicCallSites2
                             resultsText += "Rec Number: " + terr.Number.ToString() + Environment.NewLine;
                             if (!string.IsNullOrWhiteSpace(personName))
                             {
-                                // Person match is exact and case-sensitive against CompleteName();
+                                // Person match is exact and case-sensitive against FullName;
                                 // unlike the circuit overseer check, no trimming is applied.
-                                var tmpPerson = dbData.PersonsList.FirstOrDefault(x => x.CompleteName().Equals(personName));
+                                var tmpPerson = dbData.PersonsList.FirstOrDefault(x => x.FullName.Equals(personName));
                                 if (tmpPerson != null)
                                     assignedToID = tmpPerson.ID;
                                 else

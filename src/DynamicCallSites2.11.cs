@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows;
 
-internal static class DynamicCallSites2 {
+internal static partial class DynamicCallSites2 {
     /// <summary>
     /// Returns (error message, categories). The message stays empty on success; on failure the list
     /// keeps any categories built before the exception, so callers must check the message rather

@@ -1,5 +1,5 @@
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-internal static class DynamicCallSites2
+internal static partial class DynamicCallSites2
 {
 	public static ValueTuple<string, List<PersonRecord>> ParseRecords(string a, string d)
 	{
@@ -15,30 +15,30 @@ internal static class DynamicCallSites2
 			{
 				// Without a Date column the record keeps DateTime.MinValue.
 				DateTime dateTime = default(DateTime);
-				if (HelperMethods.HasMember(obj, "Date"))
+				if (HelperMethods.HasProperty(obj, "Date"))
 				{
 					string str = obj.Date;
 					dateTime = HelperMethods.GetDateFromString(str, d).Item1;
 				}
 				string text2 = string.Empty;
-				if (HelperMethods.HasMember(obj, "Name"))
+				if (HelperMethods.HasProperty(obj, "Name"))
 				{
 					text2 = obj.Name;
 				}
 				string text3 = string.Empty;
-				if (HelperMethods.HasMember(obj, "Site"))
+				if (HelperMethods.HasProperty(obj, "Site"))
 				{
 					text3 = obj.Site;
 				}
 				int num = 1;
-				if (HelperMethods.HasMember(obj, "School"))
+				if (HelperMethods.HasProperty(obj, "School"))
 				{
 					// TryParse writes 0 when parsing fails, so a School column that is present but
 					// unparsable yields 0 rather than the default 1.
 					int.TryParse(obj.School, out num);
 				}
 				int num2 = -2;
-				if (HelperMethods.HasMember(obj, "SkillLevel"))
+				if (HelperMethods.HasProperty(obj, "SkillLevel"))
 				{
 					int.TryParse(obj.SkillLevel, out num2);
 				}

@@ -32,20 +32,20 @@ internal static partial class DynamicCallSites2
                 var CongregationName = string.Empty;
                 // Every column is optional: a missing header leaves the field as an empty string
                 // instead of throwing on the dynamic member lookup.
-                if (HelperMethods.ColumnContainsHeader(record, "Congregation_Name"))
+                if (HelperMethods.HasProperty(record, "Congregation_Name"))
 
                     CongregationName = record.Congregation_Name;
                 var CircuitName = string.Empty;
-                if (HelperMethods.ColumnContainsHeader(record, "Circuit_Name"))
+                if (HelperMethods.HasProperty(record, "Circuit_Name"))
 
                     CircuitName = record.Circuit_Name;
                 var KingdomHallAddress = string.Empty;
-                if (HelperMethods.ColumnContainsHeader(record, "Address"))
+                if (HelperMethods.HasProperty(record, "Address"))
 
                     KingdomHallAddress = record.Address;
 
                 var WeekendMeetingDay = string.Empty;
-                if (HelperMethods.ColumnContainsHeader(record, "WeekendMeetingDay"))
+                if (HelperMethods.HasProperty(record, "WeekendMeetingDay"))
 
                     WeekendMeetingDay = record.WeekendMeetingDay;
 
@@ -54,51 +54,51 @@ internal static partial class DynamicCallSites2
                 // Dots become colons so "9.30.00" parses like "9:30:00", and the format requires
                 // seconds, so "9:30" alone fails and gets the default.
                 DateTime WeekendMeetingDateTime = new DateTime();
-                if (HelperMethods.ColumnContainsHeader(record, "WeekendMeetingTime"))
+                if (HelperMethods.HasProperty(record, "WeekendMeetingTime"))
                     DateTime.TryParseExact(record.WeekendMeetingTime.Replace('.', ':'), "H:mm:ss", CultureInfo.InvariantCulture,
                        DateTimeStyles.None, out WeekendMeetingDateTime);
 
                 var COBEFirstName = string.Empty;
-                if (HelperMethods.ColumnContainsHeader(record, "COBE_First_Name"))
+                if (HelperMethods.HasProperty(record, "COBE_First_Name"))
 
                     COBEFirstName = record.COBE_First_Name;
                 var COBELastName = string.Empty;
-                if (HelperMethods.ColumnContainsHeader(record, "COBE_Last_Name"))
+                if (HelperMethods.HasProperty(record, "COBE_Last_Name"))
 
                     COBELastName = record.COBE_Last_Name;
 
                 var COBEEmail = string.Empty;
-                if (HelperMethods.ColumnContainsHeader(record, "COBE_Email_Address"))
+                if (HelperMethods.HasProperty(record, "COBE_Email_Address"))
 
                     COBEEmail = record.COBE_Email_Address;
 
                 var COBEPhone = string.Empty;
-                if (HelperMethods.ColumnContainsHeader(record, "COBE_Phone"))
+                if (HelperMethods.HasProperty(record, "COBE_Phone"))
 
                     COBEPhone = record.COBE_Phone;
 
                 var PTCFirstName = string.Empty;
-                if (HelperMethods.ColumnContainsHeader(record, "PTC_First_Name"))
+                if (HelperMethods.HasProperty(record, "PTC_First_Name"))
 
                     PTCFirstName = record.PTC_First_Name;
 
                 var PTCLastName = string.Empty;
-                if (HelperMethods.ColumnContainsHeader(record, "PTC_Last_Name"))
+                if (HelperMethods.HasProperty(record, "PTC_Last_Name"))
 
                     PTCLastName = record.PTC_Last_Name;
 
                 var PTCEmail = string.Empty;
-                if (HelperMethods.ColumnContainsHeader(record, "PTC_Email_Address"))
+                if (HelperMethods.HasProperty(record, "PTC_Email_Address"))
 
                     PTCEmail = record.PTC_Email_Address;
 
                 var PTCPhone = string.Empty;
-                if (HelperMethods.ColumnContainsHeader(record, "PTC_Phone"))
+                if (HelperMethods.HasProperty(record, "PTC_Phone"))
 
                     PTCPhone = record.PTC_Phone;
 
                 var Notes = string.Empty;
-                if (HelperMethods.ColumnContainsHeader(record, "Notes"))
+                if (HelperMethods.HasProperty(record, "Notes"))
 
                     Notes = record.Notes;
 

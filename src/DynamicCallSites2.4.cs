@@ -30,7 +30,7 @@ internal static partial class DynamicCallSites2
                 // Reset on each row so a missing or unparseable date stays default instead of
                 // carrying over from the previous row.
                 meetingDate = default;
-                if(HelperMethods.IsTrue(row, "MeetingDateandTime"))
+                if(HelperMethods.HasProperty(row, "MeetingDateandTime"))
                 {
                     dateText = row.MeetingDateandTime;
                     meetingDate = HelperMethods.GetDateFromString(dateText, dateFormat ).Item1 ;
@@ -41,71 +41,71 @@ internal static partial class DynamicCallSites2
                 {
                     // Steps back five days, then takes the Saturday that GetNextWeekday gives, so
                     // dates in the same week land on that week's Saturday.
-                    meetingDate = meetingDate.AddDays(-5).GetNextWeekday(DayOfWeek.Saturday);
+                    meetingDate = HelperMethods.GetNextWeekday(meetingDate.AddDays(-5), DayOfWeek.Saturday);
                 }
 
                 congregation = string.Empty;
-                if(HelperMethods.IsTrue(row, "Congregation"))
+                if(HelperMethods.HasProperty(row, "Congregation"))
                 {
                     congregation = row.Congregation;
                 }
 
                 speaker = string.Empty;
-                if(HelperMethods.IsTrue(row, "Speaker"))
+                if(HelperMethods.HasProperty(row, "Speaker"))
                 {
                     speaker = row.Speaker;
                 }
 
                 talkNumber = 0;
-                if(HelperMethods.IsTrue(row, "TalkNumber"))
+                if(HelperMethods.HasProperty(row, "TalkNumber"))
                 {
                     // A failed parse sets talkNumber to 0, the same as a missing column.
                     int.TryParse(row.TalkNumber, out talkNumber);
                 }
-                else if(HelperMethods.IsTrue(row, "Talk_Number"))
+                else if(HelperMethods.HasProperty(row, "Talk_Number"))
                 {
                     int.TryParse(row.Talk_Number, out talkNumber);
                 }
 
                 talk = string.Empty;
-                if(HelperMethods.IsTrue(row, "Talk"))
+                if(HelperMethods.HasProperty(row, "Talk"))
                 {
                     talk = row.Talk;
                 }
 
                 serviceGroup = 0;
-                if(HelperMethods.IsTrue(row, "ServiceGroup"))
+                if(HelperMethods.HasProperty(row, "ServiceGroup"))
                 {
                     int.TryParse(row.ServiceGroup, out serviceGroup);
                 }
-                else if(HelperMethods.IsTrue(row, "Service_Group"))
+                else if(HelperMethods.HasProperty(row, "Service_Group"))
                 {
                     int.TryParse(row.Service_Group, out serviceGroup);
                 }
 
                 dispatchFirst = false;
-                if(HelperMethods.IsTrue(row, "DispatchFirst"))
+                if(HelperMethods.HasProperty(row, "DispatchFirst"))
                 {
                     dispatchText = row.DispatchFirst;
                     // Only the first letter counts, ignoring case. "True" and "t" give true, while
                     // "Yes" gives false. An empty value gives '\0' and so false.
                     dispatchFirst = dispatchText.ToUpper().FirstOrDefault() == 'T';
                 }
-                else if(HelperMethods.IsTrue(row, "Dispatch_First"))
+                else if(HelperMethods.HasProperty(row, "Dispatch_First"))
                 {
                     dispatchAltText = row.Dispatch_First;
                     dispatchFirst = dispatchAltText.ToUpper().FirstOrDefault() == 'T';
                 }
 
                 notes = string.Empty;
-                if(HelperMethods.IsTrue(row, "Notes"))
+                if(HelperMethods.HasProperty(row, "Notes"))
                 {
                     notes = row.Notes;
                 }
 
                 // -2 marks a missing ID.
                 algorithmId = -2;
-                if(HelperMethods.IsTrue(row, "WTAlgorithmID"))
+                if(HelperMethods.HasProperty(row, "WTAlgorithmID"))
                 {
                     int.TryParse(row.WTAlgorithmID, out algorithmId);
                 }
@@ -118,31 +118,31 @@ internal static partial class DynamicCallSites2
                 }
 
                 vmGuid = string.Empty;
-                if(HelperMethods.IsTrue(row, "VMGUID"))
+                if(HelperMethods.HasProperty(row, "VMGUID"))
                 {
                     vmGuid = row.VMGUID;
                 }
 
                 speakerGroup = string.Empty;
-                if(HelperMethods.IsTrue(row, "SpeakerGroup"))
+                if(HelperMethods.HasProperty(row, "SpeakerGroup"))
                 {
                     speakerGroup = row.SpeakerGroup;
                 }
 
                 customAssignment1 = string.Empty;
-                if(HelperMethods.IsTrue(row, "CustomWeekendAssignment1"))
+                if(HelperMethods.HasProperty(row, "CustomWeekendAssignment1"))
                 {
                     customAssignment1 = row.CustomWeekendAssignment1;
                 }
 
                 customAssignment2 = string.Empty;
-                if(HelperMethods.IsTrue(row, "CustomWeekendAssignment2"))
+                if(HelperMethods.HasProperty(row, "CustomWeekendAssignment2"))
                 {
                     customAssignment2 = row.CustomWeekendAssignment2;
                 }
 
                 vmGroupId = string.Empty;
-                if(HelperMethods.IsTrue(row, "VMGroupID"))
+                if(HelperMethods.HasProperty(row, "VMGroupID"))
                 {
                     vmGroupId = row.VMGroupID;
                 }

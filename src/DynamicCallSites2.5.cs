@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using static NWS_Desktop.Helpers.HelperMethods;
 
-internal static class DynamicCallSites2
+internal static partial class DynamicCallSites2
 {
     /// <summary>
     /// Never throws: failures are folded into ErrorMsg, and NeedsList holds every row added before
@@ -25,7 +25,7 @@ internal static class DynamicCallSites2
                 var dt = new DateTime();
 
                 // Read Date
-                if (Has(item, "Date"))
+                if (HasProperty(item, "Date"))
                 {
                     string value = item.Date;
                     dt = GetDateFromString(value, dateFormat).Item1;
@@ -33,21 +33,21 @@ internal static class DynamicCallSites2
 
                 // Read Person Name
                 string personName = string.Empty;
-                if (Has(item, "FullName"))
+                if (HasProperty(item, "FullName"))
                 {
                     personName = item.FullName;
                 }
 
                 // Read Need Type
                 string type = string.Empty;
-                if (Has(item, "Type"))
+                if (HasProperty(item, "Type"))
                 {
                     type = item.Type;
                 }
 
                 // Read Notes 
                 string notes = string.Empty;
-                if (Has(item, "Notes"))
+                if (HasProperty(item, "Notes"))
                 {
                     notes = item.Notes;
                 }

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 
-internal static class DynamicCallSites2
+internal static partial class DynamicCallSites2
 {
     public static (string, List<MinistryReport>) ImportRecords(string filePath)
     {
@@ -16,7 +16,7 @@ internal static class DynamicCallSites2
             foreach (dynamic d in records)
             {
                 datePublished = DateTime.MinValue;
-                if (NWS_Desktop.Helpers.HelperMethods.CheckColumnExists(d, StringResolver.GetString(-280968772)))
+                if (NWS_Desktop.Helpers.HelperMethods.HasProperty(d, StringResolver.GetString(-280968772)))
                     DateTime.TryParseExact(d.DatePublished, StringResolver.GetString(-280911684), CultureInfo.InvariantCulture, DateTimeStyles.None, out datePublished);
                 else
                 {
@@ -34,7 +34,7 @@ internal static class DynamicCallSites2
                 else
                 {
                     // personId stays 0 when the column is absent or unparsable.
-                    firstName = string.Empty; lastName = string.Empty; if (NWS_Desktop.Helpers.HelperMethods.CheckColumnExists(d, StringResolver.GetString(-280964250))) firstName = d.FirstName; if (NWS_Desktop.Helpers.HelperMethods.CheckColumnExists(d, StringResolver.GetString(-280964257))) lastName = d.LastName; personId = 0; if (NWS_Desktop.Helpers.HelperMethods.CheckColumnExists(d, StringResolver.GetString(-280967026))) int.TryParse(d.PersonID, out personId);
+                    firstName = string.Empty; lastName = string.Empty; if (NWS_Desktop.Helpers.HelperMethods.HasProperty(d, StringResolver.GetString(-280964250))) firstName = d.FirstName; if (NWS_Desktop.Helpers.HelperMethods.HasProperty(d, StringResolver.GetString(-280964257))) lastName = d.LastName; personId = 0; if (NWS_Desktop.Helpers.HelperMethods.HasProperty(d, StringResolver.GetString(-280967026))) int.TryParse(d.PersonID, out personId);
                     // && binds tighter than ||, so a row is kept when it has a positive PersonID,
                     // or when both first and last names are non-blank; one name alone is not
                     // enough.
@@ -46,14 +46,14 @@ internal static class DynamicCallSites2
                         // Only a value starting with 't' or 'T' counts as true; an empty cell
                         // gives '\0' and so false. A null cell throws, the general catch handles
                         // it, and the remaining rows are not read.
-                        if (NWS_Desktop.Helpers.HelperMethods.CheckColumnExists(d, StringResolver.GetString(-280966925))) report.SharedInMinistry = ((string)d.InMinistry).ToUpper().FirstOrDefault() == 'T';
+                        if (NWS_Desktop.Helpers.HelperMethods.HasProperty(d, StringResolver.GetString(-280966925))) report.SharedInMinistry = ((string)d.InMinistry).ToUpper().FirstOrDefault() == 'T';
                         // An unparseable hours cell becomes null rather than 0; float.TryParse
                         // uses the current culture.
-                        if (NWS_Desktop.Helpers.HelperMethods.CheckColumnExists(d, StringResolver.GetString(-280966947))) { if (float.TryParse(d.Hours, out hours)) hoursValue = hours; else hoursValue = null; report.Hours = hoursValue; }
-                        if (NWS_Desktop.Helpers.HelperMethods.CheckColumnExists(d, StringResolver.GetString(-280967126))) { if (int.TryParse(d.BibleStudies, out bibleStudies)) intValue = bibleStudies; else intValue = null; report.BibleStudies = intValue; }
-                        if (NWS_Desktop.Helpers.HelperMethods.CheckColumnExists(d, StringResolver.GetString(-280967160))) { if (int.TryParse(d.Credit, out credit)) intValue = credit; else intValue = null; report.Credit = intValue; }
-                        if (NWS_Desktop.Helpers.HelperMethods.CheckColumnExists(d, StringResolver.GetString(-280967072))) { text = d.AP; report.AP = text.ToUpper().FirstOrDefault() == 'T'; }
-                        if (NWS_Desktop.Helpers.HelperMethods.CheckColumnExists(d, StringResolver.GetString(-280967044))) { text = d.Remarks; report.Remarks = text; }
+                        if (NWS_Desktop.Helpers.HelperMethods.HasProperty(d, StringResolver.GetString(-280966947))) { if (float.TryParse(d.Hours, out hours)) hoursValue = hours; else hoursValue = null; report.Hours = hoursValue; }
+                        if (NWS_Desktop.Helpers.HelperMethods.HasProperty(d, StringResolver.GetString(-280967126))) { if (int.TryParse(d.BibleStudies, out bibleStudies)) intValue = bibleStudies; else intValue = null; report.BibleStudies = intValue; }
+                        if (NWS_Desktop.Helpers.HelperMethods.HasProperty(d, StringResolver.GetString(-280967160))) { if (int.TryParse(d.Credit, out credit)) intValue = credit; else intValue = null; report.Credit = intValue; }
+                        if (NWS_Desktop.Helpers.HelperMethods.HasProperty(d, StringResolver.GetString(-280967072))) { text = d.AP; report.AP = text.ToUpper().FirstOrDefault() == 'T'; }
+                        if (NWS_Desktop.Helpers.HelperMethods.HasProperty(d, StringResolver.GetString(-280967044))) { text = d.Remarks; report.Remarks = text; }
                         reports.Add(report);
                     }
                     else if (!string.IsNullOrWhiteSpace(firstName)) errors = errors + StringResolver.GetString(-280967102) + Environment.NewLine;

@@ -38,11 +38,11 @@ public static string ImportTerritories(string filePath, CongregationDataViewMode
 
                 int number = 0;
 
-                if (HelperMethods.zqe(record, Formats.byw))
+                if (HelperMethods.HasProperty(record, Formats.byw))
                 {
                     // A non-numeric or missing value leaves number at 0, and the row is logged as
                     // missing a proper number.
-                    int.TryParse(HelperMethods.zqu(record, Formats.byw), out number);
+                    int.TryParse(GetColumnText(record, Formats.byw), out number);
                 }
 
                 if (number > 0)
@@ -78,24 +78,24 @@ public static string ImportTerritories(string filePath, CongregationDataViewMode
                     int territoryId = 0;
 
                     //ID
-                    if (HelperMethods.zqe(record, Formats.bzu))
+                    if (HelperMethods.HasProperty(record, Formats.bzu))
                     {
-                        int.TryParse(HelperMethods.zqu(record, Formats.bzu), out territoryId);
+                        int.TryParse(GetColumnText(record, Formats.bzu), out territoryId);
                     }
 
                     //TerritoryCategory
                     string categoryName = string.Empty;
 
-                    if (HelperMethods.zqe(record, Formats.byx))
+                    if (HelperMethods.HasProperty(record, Formats.byx))
                     {
-                        categoryName = HelperMethods.zqu(record, Formats.byx);
+                        categoryName = GetColumnText(record, Formats.byx);
                     }
 
                     string categoryCode = string.Empty;
 
-                    if (HelperMethods.zqe(record, Formats.bzq))
+                    if (HelperMethods.HasProperty(record, Formats.bzq))
                     {
-                        categoryCode = HelperMethods.zqu(record, Formats.bzq);
+                        categoryCode = GetColumnText(record, Formats.bzq);
                     }
 
                     if (!string.IsNullOrEmpty(categoryName) || !string.IsNullOrEmpty(categoryCode))
@@ -132,7 +132,7 @@ public static string ImportTerritories(string filePath, CongregationDataViewMode
                     // A new ID is always generated first. It is replaced when the row supplies a
                     // positive ID, so a row without an ID can still match an existing territory by
                     // number.
-                    territory.ID = congregationData.tlc();
+                    territory.ID = congregationData.GenerateUniqueTerritoryId();
 
                     territory.Number = number;
 
@@ -146,9 +146,9 @@ public static string ImportTerritories(string filePath, CongregationDataViewMode
                     string territoryTypeString = string.Empty;
 
                     //Type
-                    if (HelperMethods.zqe(record, Formats.bzy))
+                    if (HelperMethods.HasProperty(record, Formats.bzy))
                     {
-                        territoryTypeString = HelperMethods.zqu(record, Formats.bzy);
+                        territoryTypeString = GetColumnText(record, Formats.bzy);
 
                         // Type matching ignores case. An unrecognised value leaves the Territory's
                         // default type unchanged.
@@ -173,9 +173,9 @@ public static string ImportTerritories(string filePath, CongregationDataViewMode
                     //AreaName
                     string areaName = string.Empty;
 
-                    if (HelperMethods.zqe(record, Formats.bzx))
+                    if (HelperMethods.HasProperty(record, Formats.bzx))
                     {
-                        areaName = HelperMethods.zqu(record, Formats.bzx);
+                        areaName = GetColumnText(record, Formats.bzx);
                     }
 
                     // Every valid row needs an area. When the area column is missing or blank, an
@@ -197,38 +197,38 @@ public static string ImportTerritories(string filePath, CongregationDataViewMode
                         result += "\tAround " + areaName + Environment.NewLine;
                     }
 
-                    if (HelperMethods.zqe(record, Formats.bzw))
+                    if (HelperMethods.HasProperty(record, Formats.bzw))
                     {
-                        territory.Suffix = HelperMethods.zqu(record, Formats.bzw);
+                        territory.Suffix = GetColumnText(record, Formats.bzw);
                     }
 
                     //Link1
-                    if (HelperMethods.zqe(record, Formats.bzz))
+                    if (HelperMethods.HasProperty(record, Formats.bzz))
                     {
-                        territory.Link1 = HelperMethods.zqu(record, Formats.bzz);
+                        territory.Link1 = GetColumnText(record, Formats.bzz);
                     }
                     //Link2
-                    if (HelperMethods.zqe(record, Formats.caa))
+                    if (HelperMethods.HasProperty(record, Formats.caa))
                     {
-                        territory.Link2 = HelperMethods.zqu(record, Formats.caa);
+                        territory.Link2 = GetColumnText(record, Formats.caa);
                     }
                     //CustomNotes1
-                    if (HelperMethods.zqe(record, Formats.cab))
+                    if (HelperMethods.HasProperty(record, Formats.cab))
                     {
-                        territory.CustomNotes1 = HelperMethods.zqu(record, Formats.cab);
+                        territory.CustomNotes1 = GetColumnText(record, Formats.cab);
                     }
                     //CustomNotes2
-                    if (HelperMethods.zqe(record, Formats.cac))
+                    if (HelperMethods.HasProperty(record, Formats.cac))
                     {
-                        territory.CustomNotes2 = HelperMethods.zqu(record, Formats.cac);
+                        territory.CustomNotes2 = GetColumnText(record, Formats.cac);
                     }
 
                     string importChanges = string.Empty;
 
                     //GeoJson
-                    if (HelperMethods.zqe(record, Formats.cat))
+                    if (HelperMethods.HasProperty(record, Formats.cat))
                     {
-                        string geoJsonString = HelperMethods.zqu(record, Formats.cat);
+                        string geoJsonString = GetColumnText(record, Formats.cat);
 
                         if (!string.IsNullOrWhiteSpace(geoJsonString))
                         {
@@ -243,7 +243,7 @@ public static string ImportTerritories(string filePath, CongregationDataViewMode
 
                     if (duplicateTerritory != null)
                     {
-                        result += "\tEdit Number " + congregationData.tlf(0, duplicateTerritory) + Environment.NewLine;
+                        result += "\tEdit Number " + congregationData.GetDbTerritoryNumberById(0, duplicateTerritory) + Environment.NewLine;
 
                         // Each field is overwritten with the row's value, even when that column
                         // was absent, which clears existing suffix, links and notes.
@@ -285,7 +285,7 @@ public static string ImportTerritories(string filePath, CongregationDataViewMode
                     {
                         result += "\tAdded " + territory.Number + Environment.NewLine;
 
-                        congregationData.tkv(territory, false);
+                        congregationData.AddTerritoryFromList(territory, false);
                     }
 
                     if (!string.IsNullOrWhiteSpace(importChanges))

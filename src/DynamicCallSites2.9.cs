@@ -1,7 +1,6 @@
 using Microsoft.CSharp.RuntimeBinder;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using MimeKit.Utils;
-using NWS_Desktop.Extensions;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
@@ -40,13 +39,13 @@ internal static partial class DynamicCallSites2
         {
             if (Last_Territory_Added.Type == TerritoryTypes.Phone)
             {
-                Import_Progress_Log += Call_List_User_Control.ProgramUI.Territory + " " + Call_List_User_Control.GetTerritoryName(Last_Territory_Added.ID, null) + Environment.NewLine + Environment.NewLine;
+                Import_Progress_Log += Call_List_User_Control.ProgramUI.Territory + " " + Call_List_User_Control.GetDbTerritoryNumberById(Last_Territory_Added.ID, null) + Environment.NewLine + Environment.NewLine;
             }
             else
             {
                 // A non-phone target territory stops the whole import here; rows are never checked
                 // against it.
-                Import_Progress_Log += Call_List_User_Control.ProgramUI.Territory + " " + Call_List_User_Control.GetTerritoryName(Last_Territory_Added.ID, null) + Environment.NewLine + Environment.NewLine + Call_List_User_Control.ProgramUI.Call_List_Import_Institution_Program_No_Phone_Territory_Selected_Message + Environment.NewLine;
+                Import_Progress_Log += Call_List_User_Control.ProgramUI.Territory + " " + Call_List_User_Control.GetDbTerritoryNumberById(Last_Territory_Added.ID, null) + Environment.NewLine + Environment.NewLine + Call_List_User_Control.ProgramUI.Call_List_Import_Institution_Program_No_Phone_Territory_Selected_Message + Environment.NewLine;
                 return Import_Progress_Log;
             }
         }
@@ -67,27 +66,27 @@ internal static partial class DynamicCallSites2
                 Call_List_User_Control.ImportProgressText = string.Format(Call_List_User_Control.ProgramUI.Call_List_Import_Institution_Processing_Percentage, ((double)FirstDynamicRowItem / (double)Rows.Count) * 100) + " ...";
                 FirstDynamicRowItem++;
                 string Row_Name = string.Empty;
-                if (HelperMethods.DoesPropertyExist(Row, "Name"))
+                if (HelperMethods.HasProperty(Row, "Name"))
                 {
                     Row_Name = Row.Name;
                 }
                 string Row_Phone = string.Empty;
-                if (HelperMethods.DoesPropertyExist(Row, "Phone"))
+                if (HelperMethods.HasProperty(Row, "Phone"))
                 {
                     Row_Phone = Row.Phone;
                 }
-                else if (HelperMethods.DoesPropertyExist(Row, "Phone Number"))
+                else if (HelperMethods.HasProperty(Row, "Phone Number"))
                 {
                     // A column name with a space cannot be read with member syntax, so it is
                     // fetched through a runtime binder call site.
                     Row_Phone = GetRowMember((object)Row, "Phone Number");
                 }
                 string Row_Suburb = string.Empty;
-                if (HelperMethods.DoesPropertyExist(Row, "Suburb"))
+                if (HelperMethods.HasProperty(Row, "Suburb"))
                 {
                     Row_Suburb = Row.Suburb;
                 }
-                else if (HelperMethods.DoesPropertyExist(Row, StringResolver.GetString(-280955941)))
+                else if (HelperMethods.HasProperty(Row, StringResolver.GetString(-280955941)))
                 {
                     Row_Suburb = GetRowMember((object)Row, StringResolver.GetString(-280955941));
                 }
@@ -117,28 +116,28 @@ internal static partial class DynamicCallSites2
                 {
                     Territory Found_Territory = Last_Territory_Added;
                     int Found_Territory_Number = 0;
-                    if (HelperMethods.DoesPropertyExist(Row, "Territory"))
+                    if (HelperMethods.HasProperty(Row, "Territory"))
                     {
                         // A non-numeric or missing territory value leaves the number at 0, which
                         // is treated as not given.
                         _ = int.TryParse(Row.Territory, out Found_Territory_Number);
                     }
                     string Territory_Category_Code = string.Empty;
-                    if (HelperMethods.DoesPropertyExist(Row, StringResolver.GetString(-280966606)))
+                    if (HelperMethods.HasProperty(Row, StringResolver.GetString(-280966606)))
                     {
                         Territory_Category_Code = GetRowMember((object)Row, StringResolver.GetString(-280966606));
                     }
                     string Territory_Category_Name = string.Empty;
-                    if (HelperMethods.DoesPropertyExist(Row, StringResolver.GetString(-280956622)))
+                    if (HelperMethods.HasProperty(Row, StringResolver.GetString(-280956622)))
                     {
                         Territory_Category_Name = GetRowMember((object)Row, StringResolver.GetString(-280956622));
                     }
-                    else if (HelperMethods.DoesPropertyExist(Row, StringResolver.GetString(-280966440)))
+                    else if (HelperMethods.HasProperty(Row, StringResolver.GetString(-280966440)))
                     {
                         Territory_Category_Name = GetRowMember((object)Row, StringResolver.GetString(-280966440));
                     }
                     int Category_Territory_Number = 0;
-                    if (HelperMethods.DoesPropertyExist(Row, StringResolver.GetString(-280956432)))
+                    if (HelperMethods.HasProperty(Row, StringResolver.GetString(-280956432)))
                     {
                         _ = int.TryParse(GetRowMember((object)Row, StringResolver.GetString(-280956432)), out Category_Territory_Number);
                     }
@@ -205,7 +204,7 @@ internal static partial class DynamicCallSites2
                             // A territory created here has no category set, even when the row
                             // named a category.
                             Found_Territory = new() { ID = Call_List_User_Control.GenerateUniqueTerritoryId(), Number = Category_Territory_Number, Type = TerritoryTypes.Phone };
-                            _ = Call_List_User_Control.UpdateTerritory(Found_Territory, false);
+                            Call_List_User_Control.AddTerritoryFromList(Found_Territory, false);
                         }
                         else
                         {
@@ -221,7 +220,7 @@ internal static partial class DynamicCallSites2
                             {
                                 Import_Progress_Log += Call_List_User_Control.ProgramUI.MissingTerritoryNumberUnableToFindUnknownTerritoryMessageCreatingUnknownTerritoryDot + Environment.NewLine;
                                 Found_Territory = new() { ID = Call_List_User_Control.GenerateUniqueTerritoryId(), Number = -1, Type = TerritoryTypes.Phone };
-                                _ = Call_List_User_Control.UpdateTerritory(Found_Territory, false);
+                                Call_List_User_Control.AddTerritoryFromList(Found_Territory, false);
                             }
                         }
                     }
@@ -240,7 +239,7 @@ internal static partial class DynamicCallSites2
                         Import_Progress_Log += Call_List_User_Control.ProgramUI.Added_Call_List_Record + " " + Row_Phone + Environment.NewLine;
                         // The record is logged before it is saved. If the save throws, the log
                         // still lists the record as added.
-                        _ = Call_List_User_Control.UpdateAddress(New_Call_List_Record, false, false);
+                        Call_List_User_Control.UpdateAddress(New_Call_List_Record, false, false);
                     }
                     else if (Found_Territory is not null && Found_Territory.Type != TerritoryTypes.Phone)
                     {

@@ -9,6 +9,14 @@ using NWS_Desktop.UI_Objects;
 
 static partial class DynamicCallSites2
 {
+	// The text in one column of a CSV row read as dynamic (a dictionary of its columns); null when
+	// the cell is empty.
+	private static string GetColumnText(object record, string column)
+	{
+		return ((IDictionary<string, object>)record)[column]?.ToString();
+	}
+
+
 	#region Emergency Contacts
 	/// <summary>
 	/// Reads one emergency contact per spreadsheet row and never throws: read failures are written
@@ -36,77 +44,77 @@ static partial class DynamicCallSites2
 				// leaves 0 when the text is blank or not a whole number, so a bad ID is
 				// indistinguishable from a missing one.
 				int id = 0;
-				if (HelperMethods.TryGetModelProperty(record, StringResolver.GetString(-280967211)))
+				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280967211)))
 				{
-					_ = int.TryParse(HelperMethods.GetModelPropertyValue(record, StringResolver.GetString(-280967211)), out id);						
+					_ = int.TryParse(GetColumnText(record, StringResolver.GetString(-280967211)), out id);						
 				}
 
 				int publisherID = 0;
-				if (HelperMethods.TryGetModelProperty(record, StringResolver.GetString(-280967391)))
+				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280967391)))
 				{
-					_ = int.TryParse(HelperMethods.GetModelPropertyValue(record, StringResolver.GetString(-280967391)), out publisherID);
+					_ = int.TryParse(GetColumnText(record, StringResolver.GetString(-280967391)), out publisherID);
 				}
 
 				int congregationPersonID = 0;
-				if (HelperMethods.TryGetModelProperty(record, StringResolver.GetString(-280967420)))
+				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280967420)))
 				{
-					_ = int.TryParse(HelperMethods.GetModelPropertyValue(record, StringResolver.GetString(-280967420)), out congregationPersonID);
+					_ = int.TryParse(GetColumnText(record, StringResolver.GetString(-280967420)), out congregationPersonID);
 				}
 
 				int order = 0;
-				if (HelperMethods.TryGetModelProperty(record, StringResolver.GetString(-280967326)))
+				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280967326)))
 				{
-					_ = int.TryParse(HelperMethods.GetModelPropertyValue(record, StringResolver.GetString(-280967326)), out order);
+					_ = int.TryParse(GetColumnText(record, StringResolver.GetString(-280967326)), out order);
 				}
 
 				// Text fields default to an empty string when the column is absent, so the contact
 				// never gets a null from a missing column.
 				string publisherFirstName = string.Empty;
-				if (HelperMethods.TryGetModelProperty(record, StringResolver.GetString(-280967301)))
+				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280967301)))
 				{
-					publisherFirstName = HelperMethods.GetModelPropertyValue(record, StringResolver.GetString(-280967301));
+					publisherFirstName = GetColumnText(record, StringResolver.GetString(-280967301));
 				}
 
 				string publisherLastName = string.Empty;
-				if (HelperMethods.TryGetModelProperty(record, StringResolver.GetString(-280967513)))
+				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280967513)))
 				{
-					publisherLastName = HelperMethods.GetModelPropertyValue(record, StringResolver.GetString(-280967513));
+					publisherLastName = GetColumnText(record, StringResolver.GetString(-280967513));
 				}
 
 				string name = string.Empty;
-				if (HelperMethods.TryGetModelProperty(record, StringResolver.GetString(-280940588)))
+				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280940588)))
 				{
-					name = HelperMethods.GetModelPropertyValue(record, StringResolver.GetString(-280940588));
+					name = GetColumnText(record, StringResolver.GetString(-280940588));
 				}
 
 				string email = string.Empty;
-				if (HelperMethods.TryGetModelProperty(record, StringResolver.GetString(-280964561)))
+				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280964561)))
 				{
-					email = HelperMethods.GetModelPropertyValue(record, StringResolver.GetString(-280964561));
+					email = GetColumnText(record, StringResolver.GetString(-280964561));
 				}
 
 				string mobile = string.Empty;
-				if (HelperMethods.TryGetModelProperty(record, StringResolver.GetString(-280967522)))
+				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280967522)))
 				{
-					mobile = HelperMethods.GetModelPropertyValue(record, StringResolver.GetString(-280967522));
+					mobile = GetColumnText(record, StringResolver.GetString(-280967522));
 				}
 
 				string phone = string.Empty;
-				if (HelperMethods.TryGetModelProperty(record, StringResolver.GetString(-280967434)))
+				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280967434)))
 				{
-					phone = HelperMethods.GetModelPropertyValue(record, StringResolver.GetString(-280967434));
+					phone = GetColumnText(record, StringResolver.GetString(-280967434));
 				}
 
 				string relationship = string.Empty;
-				if (HelperMethods.TryGetModelProperty(record, StringResolver.GetString(-280967473)))
+				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280967473)))
 				{
-					relationship = HelperMethods.GetModelPropertyValue(record, StringResolver.GetString(-280967473));
+					relationship = GetColumnText(record, StringResolver.GetString(-280967473));
 				}
 
 				string notes = string.Empty;
-				if (HelperMethods.TryGetModelProperty(record, StringResolver.GetString(-280940545)))
+				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280940545)))
 				{
-					notes = HelperMethods.GetModelPropertyValue(record, StringResolver.GetString(-280940545));
+					notes = GetColumnText(record, StringResolver.GetString(-280940545));
 				}
 
 				EmergencyContact emergencyContact = new EmergencyContact()

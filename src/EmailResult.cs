@@ -1,4 +1,4 @@
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.UI_Objects.Enums;
 
 /// <summary>
 /// The outcome of sending an email, with an error message on failure.

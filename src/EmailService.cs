@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Mail;
-using BRILEVIO_Desktop.UI_Objects.Enums;
-using BRILEVIO_Desktop.UI_Objects.Models;
-using BRILEVIO_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.UI_Objects;
 using System.Security.Cryptography;
 using System.IO;
 using System.Net.Mime;
@@ -116,14 +115,14 @@ public static class EmailService
                         // exception; checking the token here reports it as cancellation rather
                         // than as an Error result.
                         cancellationToken.ThrowIfCancellationRequested();
-                        return new EmailResult() { ResultType = EmailResultTypes.Error, strResultText = ex.ToString() };
+                        return new EmailResult() { ResultType = EmailResultTypes.Error, ErrorMessage = ex.ToString() };
                     }
                 }
             }
         }
         catch (FormatException)
         {
-            return new EmailResult() { ResultType = EmailResultTypes.Error, strResultText = "The FROM email address is incorrect. Please open the settings screen and fix it." };
+            return new EmailResult() { ResultType = EmailResultTypes.Error, ErrorMessage = "The FROM email address is incorrect. Please open the settings screen and fix it." };
         }
         catch (OperationCanceledException)
         {
@@ -131,7 +130,7 @@ public static class EmailService
         }
         catch (Exception ex)
         {
-            return new EmailResult() { ResultType = EmailResultTypes.Error, strResultText = ex.ToString() };
+            return new EmailResult() { ResultType = EmailResultTypes.Error, ErrorMessage = ex.ToString() };
         }
     }
 
@@ -169,7 +168,7 @@ public static class EmailService
             }
             catch (Exception ex)
             {
-                return new EmailResult() { ResultType = EmailResultTypes.Error, strResultText = "Error sending email:" + ex.ToString() };
+                return new EmailResult() { ResultType = EmailResultTypes.Error, ErrorMessage = "Error sending email:" + ex.ToString() };
             }
         }
     }
@@ -230,7 +229,7 @@ public static class EmailService
             }
             catch (Exception ex)
             {
-                return new EmailResult() { ResultType = EmailResultTypes.Error, strResultText = "Error sending email:" + ex.ToString() };
+                return new EmailResult() { ResultType = EmailResultTypes.Error, ErrorMessage = "Error sending email:" + ex.ToString() };
             }
         }
     }

@@ -265,7 +265,7 @@ private static string UpdatePublicSpeakerRequests(CongregationDataViewModel a)
         // Any request whose expiry date fails the validity check gets a fresh one from
         // SetExpiryDate, which is assumed to give it a value, since the log reads ExpiryDate.Value
         // right after.
-        if (!n.ExpiryDate.HasValidExpiryDate())
+        if (!HelperMethods.HasValidExpiryDate(n.ExpiryDate))
         {
             n.SetExpiryDate();
             text += StringResolver.GetString(-280927503) + n.Date.ToString(a.Settings.ShortDateFormat) + StringResolver.GetString(-280927683) +
@@ -291,7 +291,7 @@ private static string UpdatePublicSpeakerRequests(CongregationDataViewModel a)
         // Confirmed requests that no assignment points to are only reported, not changed.
         if (n.RequestStatus == PublicSpeakerRequestStatuses.Confirmed || n.RequestStatus == PublicSpeakerRequestStatuses.ConfirmedUpdated)
         {
-            if (!a.AssignmentsList.Any(x => x.PublicSpeakerRequest != null && x.PublicSpeakerRequest.ID == n.ID))
+            if (!a.AssignmentsList.Any(x => x.RequestID == n.ID))
             {
                 text += StringResolver.GetString(-280924773) + (a.GetCongregationNameForAssignment(n.RequestedCongregationID, null)) + StringResolver.GetString(-280924868) +
                     string.Join(StringResolver.GetString(-280914452), n.RequestedDates.Select(x => x.ToString(a.Settings.ShortDateFormat))) + StringResolver.GetString(-280927683) + n.ID + StringResolver.GetString(-280924906) +
@@ -309,7 +309,7 @@ private static string UpdateMeetingAttendanceRecords(CongregationDataViewModel a
     foreach (var n in a.MeetingAttendanceRecords)
     {
         // Attendance records use the same validity check and reset as speaker requests.
-        if (!n.ExpiryDate.HasValidExpiryDate())
+        if (!HelperMethods.HasValidExpiryDate(n.ExpiryDate))
         {
             n.SetExpiryDate();
             text += StringResolver.GetString(-280924837) + n.Date.ToString(a.Settings.ShortDateFormat) + StringResolver.GetString(-280926399) + n.ID +

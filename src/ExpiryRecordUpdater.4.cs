@@ -110,7 +110,7 @@ internal static partial class ExpiryRecordUpdater
 						// against it.
 						dayScope.Excluded = Enumerable.Aggregate(Enumerable.Select(dayScope.Group, new Func<ReportPersonPair<PublisherReport, Person>, PublisherReport>(DelegateCache.Instance.SelectReport)), new Func<PublisherReport, PublisherReport, PublisherReport>(dayScope.ChooseReport));
 						DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.MaintenanceDecision, StringResolver.GetString(-280947305), new Func<object>(dayScope.CreateResult), false);
-						IEnumerable<PublisherReport> enumerable2 = Enumerable.Select(dayScope.Group, new Func<ReportPersonPair<PublisherReport, Person>, PublisherReport>(DelegateCache.Instance.SelectReportOfPair));
+						IEnumerable<PublisherReport> enumerable2 = Enumerable.Select(dayScope.Group, new Func<ReportPersonPair<PublisherReport, Person>, PublisherReport>(DelegateCache.Instance.SelectReport));
 						// ToList materialises the reports to remove before any of them is taken
 						// off the collection.
 						using (List<PublisherReport>.Enumerator enumerator2 = Enumerable.ToList(Enumerable.Where(enumerable2, new Func<PublisherReport, bool>(dayScope.IsNotExcluded))).GetEnumerator())
@@ -216,7 +216,7 @@ internal static partial class ExpiryRecordUpdater
 				// Reports without a date or without a resolvable person are left out here, because
 				// this method does not remove undated reports itself.
 				List<ReportPersonPair<PublisherReport, Person>> list = Enumerable.ToList(Enumerable.Where(Enumerable.Select(Enumerable.ToList(scope.App.PublisherReports), new Func<PublisherReport, ReportPersonPair<PublisherReport, Person>>(scope.PairReportWithPersonAlt)), (ReportPersonPair<PublisherReport, Person> id) => id.Person != null && id.PublisherReport.Date != DateTime.MinValue));
-				using (List<IGrouping<long, ReportPersonPair<PublisherReport, Person>>>.Enumerator enumerator = Enumerable.ToList(Enumerable.Where(Enumerable.GroupBy(list, new Func<ReportPersonPair<PublisherReport, Person>, long>(DelegateCache.Instance.SelectReportIdFromPair)), new Func<IGrouping<long, ReportPersonPair<PublisherReport, Person>>, bool>(DelegateCache.Instance.HasDuplicates))).GetEnumerator())
+				using (List<IGrouping<long, ReportPersonPair<PublisherReport, Person>>>.Enumerator enumerator = Enumerable.ToList(Enumerable.Where(Enumerable.GroupBy(list, new Func<ReportPersonPair<PublisherReport, Person>, long>(DelegateCache.Instance.SelectReportId)), new Func<IGrouping<long, ReportPersonPair<PublisherReport, Person>>, bool>(DelegateCache.Instance.HasDuplicates))).GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
@@ -226,7 +226,7 @@ internal static partial class ExpiryRecordUpdater
 						group.Names = new StringBuilder();
 						group.Original = Enumerable.Aggregate(Enumerable.Select(group.Group, (ReportPersonPair<PublisherReport, Person> pub) => pub.PublisherReport), new Func<PublisherReport, PublisherReport, PublisherReport>(group.PickReport));
 						DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.MaintenanceDecision, StringResolver.GetString(-280947305), new Func<object>(group.CreateGroupKey), false);
-						IEnumerable<PublisherReport> enumerable2 = Enumerable.Select(group.Group, new Func<ReportPersonPair<PublisherReport, Person>, PublisherReport>(DelegateCache.Instance.SelectReportFromPair));
+						IEnumerable<PublisherReport> enumerable2 = Enumerable.Select(group.Group, new Func<ReportPersonPair<PublisherReport, Person>, PublisherReport>(DelegateCache.Instance.SelectReport));
 						using (List<PublisherReport>.Enumerator enumerator2 = Enumerable.ToList(Enumerable.Where(enumerable2, new Func<PublisherReport, bool>(group.IsNotOriginal))).GetEnumerator())
 						{
 							while (enumerator2.MoveNext())
@@ -314,5 +314,123 @@ internal static partial class ExpiryRecordUpdater
 			stringBuilder.AppendLine(StringResolver.GetString(-280947188));
 		}
 		return stringBuilder.ToString();
+	}
+
+	private sealed class PublisherReportContext
+	{
+		public CongregationDataViewModel App;
+
+		internal bool MatchesReport(PublisherReport report) => AccessRules.CanAccessPublisherReport(App, report);
+
+		internal bool HasValidReportPerson(ReportPersonPair<PublisherReport, Person> pair) => pair.Person != null && AccessRules.CanEditPublisherGroup(App.UserAccess, pair.Person.FieldServiceGroupID);
+
+		internal List<Person> GetPersonsHere() => App.PersonsListHere;
+	}
+
+	private sealed class PersonLookupScope
+	{
+		public PublisherReportContext Context;
+		public Dictionary<int, Person> PersonsById;
+
+		internal ReportPersonPair<PublisherReport, Person> PairReportWithPerson(PublisherReport report) => new ReportPersonPair<PublisherReport, Person>(report, PersonsById.GetValueOrDefault(report.PersonID));
+	}
+
+	private sealed class DateFixScope
+	{
+		public PersonLookupScope Context;
+		public PublisherReport Report;
+		public bool Removed;
+
+		internal void RemoveReport() => Removed = Context.Context.App.PublisherReports.Remove(Report);
+
+		internal object CreateResult() => new { Report.ID, Report.PersonID, Report.Date, Deleted = Removed };
+	}
+
+	private sealed class DuplicateDayScope
+	{
+		public PersonLookupScope Scope;
+		public IGrouping<long, ReportPersonPair<PublisherReport, Person>> Group;
+		public StringBuilder Summary;
+		public PublisherReport Excluded;
+
+		internal PublisherReport ChooseReport(PublisherReport kept, PublisherReport next) => PublisherReport.ShouldReplaceDuplicate(kept, next, Summary, null) ? next : kept;
+
+		internal object CreateResult() => new { DuplicateGroupProblem = Group.Key, Decision = Summary.ToString() };
+
+		internal bool IsNotExcluded(PublisherReport report) => report != Excluded;
+	}
+
+	private sealed class DuplicateReportScope
+	{
+		public DuplicateDayScope Context;
+		public PublisherReport Report;
+		public bool Removed;
+
+		internal void RemoveReport() => Removed = Context.Scope.Context.App.PublisherReports.Remove(Report);
+
+		internal object CreateResult() => new { Report.ID, Report.PersonID, Report.Date, Kept = DiagnosticLogHelper.Capture(Context.Excluded, 0), Deleted = Removed };
+	}
+
+	private sealed class PersonIndexScope
+	{
+		public CongregationDataViewModel App;
+		public Dictionary<int, Person> PersonsById;
+
+		internal ReportPersonPair<PublisherReport, Person> PairReportWithPersonAlt(PublisherReport report) => new ReportPersonPair<PublisherReport, Person>(report, PersonsById.GetValueOrDefault(report.PersonID));
+	}
+
+	private sealed class DuplicateDayLogScope
+	{
+		public PersonIndexScope Context;
+		public IGrouping<long, ReportPersonPair<PublisherReport, Person>> Group;
+		public StringBuilder Names;
+		public PublisherReport Original;
+
+		internal PublisherReport PickReport(PublisherReport kept, PublisherReport next) => PublisherReport.ShouldReplaceDuplicate(kept, next, Names, null) ? next : kept;
+
+		internal object CreateGroupKey() => new { DuplicateGroupProblem = Group.Key, Decision = Names.ToString() };
+
+		internal bool IsNotOriginal(PublisherReport report) => report != Original;
+	}
+
+	private sealed class DuplicateReportLogScope
+	{
+		public DuplicateDayLogScope Scope;
+		public PublisherReport Report;
+		public bool Removed;
+
+		internal void RemoveReport() => Removed = Scope.Context.App.PublisherReports.Remove(Report);
+
+		internal object BuildRecord() => new { Report.ID, Report.PersonID, Report.Date, Kept = DiagnosticLogHelper.Capture(Scope.Original, 0), Deleted = Removed };
+	}
+
+	/// <summary>
+	/// The filters and selectors of this class that need nothing but their argument.
+	/// </summary>
+	private sealed class DelegateCache
+	{
+		public static readonly DelegateCache Instance = new DelegateCache();
+
+		internal long SelectReportId(ReportPersonPair<PublisherReport, Person> pair) => PublisherReport.GetPublisherReportID(pair.PublisherReport.Date, pair.Person.ID);
+
+		internal PublisherReport SelectReport(ReportPersonPair<PublisherReport, Person> pair) => pair.PublisherReport;
+
+		internal bool HasDuplicates(IGrouping<long, ReportPersonPair<PublisherReport, Person>> group) => Enumerable.Count(group) > 1;
+
+		internal bool HasDifferentValues(KeyValuePair<string, (object, object)> item) => !Equals(item.Value.Item1, item.Value.Item2);
+
+		internal bool HasEqualValues(KeyValuePair<string, (object, object)> item) => Equals(item.Value.Item1, item.Value.Item2);
+
+		internal IEnumerable<PublicSpeakerRequestApproval> SelectApprovals(PublicSpeakerRequest request) => request.PublicSpeakerRequestApprovals;
+
+		internal bool IsApprovalConfirmed(PublicSpeakerRequestApproval approval) => approval.Status == PublicSpeakerRequestApprovalStatuses.Confirmed;
+
+		internal DateTime SelectApprovalDate(PublicSpeakerRequestApproval approval) => approval.Date.Date;
+
+		internal bool IsUnsetDate(Duty duty) => duty.Date == DateTime.MinValue;
+
+		internal bool IsExpiredMeeting(FieldServiceMeeting meeting) => !HelperMethods.HasValidExpiryDate(meeting.ExpiryDate);
+
+		internal bool IsExpiredReservation(PublicWitnessingReservation reservation) => !HelperMethods.HasValidExpiryDate(reservation.ExpiryDate);
 	}
 }

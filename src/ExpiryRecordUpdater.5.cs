@@ -53,7 +53,7 @@ internal static partial class ExpiryRecordUpdater
             foreach (CLMSchedule schedule in data.CLMSchedulesList.Where(s => s.Date.Date >= HelperMethods.GetMondayOfWeek(DateTime.Today)))
             {
                 CongregationEvent congregationEvent = data.FindEventForWeek(schedule.Date, schedule.LanguageGroupID);
-                bool isOverseerVisit = congregationEvent != null && congregationEvent.Type == CongregationEventTypes.CircuitOverseerVisit;
+                bool isOverseerVisit = congregationEvent != null && congregationEvent.Type == EventTypes.CircuitOverseer;
 
                 // Both fields must be blank, so a schedule with either one filled in by hand is
                 // never overwritten.
@@ -126,7 +126,7 @@ internal static partial class ExpiryRecordUpdater
                         + StringResolver.GetString(-280948617) + assignment.School.ToString()
                         + StringResolver.GetString(-280925156) + context.App.GetPersonLabel(assignment.PersonID, NameFormat.FullName, false)
                         + Environment.NewLine;
-                    context.App.DeleteAssignment(assignment.ID);
+                    context.App.DeleteCLMAssignment(assignment.ID);
                 }
             }
 
@@ -139,7 +139,7 @@ internal static partial class ExpiryRecordUpdater
                     + StringResolver.GetString(-280948617) + assignment.School.ToString()
                     + StringResolver.GetString(-280925156) + context.App.GetPersonLabel(assignment.PersonID, NameFormat.FullName, false)
                     + Environment.NewLine;
-                context.App.DeleteAssignment(assignment.ID);
+                context.App.DeleteCLMAssignment(assignment.ID);
             }
 
             return report;
@@ -340,7 +340,7 @@ internal static partial class ExpiryRecordUpdater
         }
 
         foreach (Assignment assignment in data.AssignmentsList
-            .Where(a => a.Date != DateTime.MinValue && a.Type == AssignmentTypes.PublicTalk
+            .Where(a => a.Date != DateTime.MinValue && a.Type == AssignmentTypes.LocalPublicTalk
                 && (a.Song.HasValue || !string.IsNullOrWhiteSpace(a.LocalNotes) || !string.IsNullOrWhiteSpace(a.PublicNotes)))
             .ToList())
         {
@@ -440,6 +440,81 @@ internal static partial class ExpiryRecordUpdater
             }
 
             return report;
+        }
+    }
+
+    /// <summary>
+    /// The next circuit overseer visit that has not started yet, or null.
+    /// </summary>
+    private static CongregationEvent FindUpcomingOverseerVisit(CongregationDataViewModel data)
+    {
+        return data.CongregationEventsList.FirstOrDefault(e => e.Type == EventTypes.CircuitOverseer && e.StartDate >= DateTime.Now);
+    }
+
+    private sealed class AssignmentReportContext
+    {
+        public CongregationDataViewModel App;
+
+        /// <summary>
+        /// In the midweek meeting of the coming overseer visit, in its language group, the
+        /// auxiliary classes and the congregation Bible study (conductor and reader) are not held.
+        /// </summary>
+        internal bool IsOverseerVisitDue(CLMAssignment assignment)
+        {
+            CongregationEvent visit = FindUpcomingOverseerVisit(App);
+            return visit != null && assignment.LanguageGroupID == visit.LanguageGroupID
+                && assignment.Date.Date == HelperMethods.GetNextWeekday(visit.StartDate.Value.AddDays(-2), DayOfWeek.Monday).Date
+                && (assignment.School > 1 || assignment.PartType == PartTypes.CBS || assignment.PartType == PartTypes.CBSReader);
+        }
+    }
+
+    private sealed class PublicSpeakerRequestFilterContext
+    {
+        public CongregationDataViewModel App;
+
+        internal bool IsConfirmedForCongregation(PublicSpeakerRequest request)
+        {
+            return request.RequesterCongregationID == App.Congregation.ID
+                && (request.RequestStatus == PublicSpeakerRequestStatuses.Confirmed || request.RequestStatus == PublicSpeakerRequestStatuses.ConfirmedUpdated);
+        }
+    }
+
+    private sealed class AssignmentContext
+    {
+        public CongregationDataViewModel App;
+
+        /// <summary>
+        /// At the weekend meeting of the coming overseer visit, in its language group, there is no
+        /// Watchtower reader.
+        /// </summary>
+        internal bool IsWatchtowerReaderDue(Assignment assignment)
+        {
+            CongregationEvent visit = FindUpcomingOverseerVisit(App);
+            return visit != null && assignment.Type == AssignmentTypes.WatchtowerReader && assignment.LanguageGroupID == visit.LanguageGroupID
+                && assignment.Date.Date == HelperMethods.GetNextWeekday(visit.StartDate.Value, DayOfWeek.Saturday).Date;
+        }
+    }
+
+    private sealed class AssignmentMatchContext
+    {
+        public Assignment Assignment;
+
+        internal bool IsSameMeeting(WeekendMeetingSchedule schedule)
+        {
+            return schedule.Date.Date == Assignment.Date.Date && schedule.LanguageGroupID == Assignment.LanguageGroupID;
+        }
+    }
+
+    private sealed class DutyReportContext
+    {
+        public CongregationDataViewModel Context;
+
+        /// <summary>
+        /// A custom schedule duty whose role is not (or no longer) among the roles.
+        /// </summary>
+        internal bool IsCustomRoleUnassigned(Duty duty)
+        {
+            return duty.IsCustomScheduleDuty && !Context.RolesList.Any(role => role.ID == duty.CustomScheduleRoleID);
         }
     }
 }

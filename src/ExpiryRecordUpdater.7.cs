@@ -57,7 +57,7 @@ internal static partial class ExpiryRecordUpdater
             ";t:",
             viewModel.GetAddressLogAddress(current.TerritoryAddressID),
             ";u:",
-            viewModel.GetTerritoryNumber(current.TerritoryID, null),
+            viewModel.GetDbTerritoryNumberById(current.TerritoryID, null),
             "(",
             current.ID.ToString(),
             ")",
@@ -71,7 +71,7 @@ internal static partial class ExpiryRecordUpdater
         // their territory.
         if (dictionary.TryGetValue(current.TerritoryAddressID, out territoryAddress) && territoryAddress != null && current.TerritoryID != territoryAddress.TerritoryID)
         {
-          text = text + "<dn^>T:" + viewModel.GetTerritoryNumber(current.TerritoryID, null) + "=" + viewModel.GetTerritoryNumber(territoryAddress.TerritoryID, null) + "(a:" + current.Number + ";t:" + viewModel.GetAddressLogAddress(current.TerritoryAddressID) + ";u:" + viewModel.GetTerritoryNumber(current.TerritoryID, null) + "(" + current.ID.ToString() + ")" + Environment.NewLine;
+          text = text + "<dn^>T:" + viewModel.GetDbTerritoryNumberById(current.TerritoryID, null) + "=" + viewModel.GetDbTerritoryNumberById(territoryAddress.TerritoryID, null) + "(a:" + current.Number + ";t:" + viewModel.GetAddressLogAddress(current.TerritoryAddressID) + ";u:" + viewModel.GetDbTerritoryNumberById(current.TerritoryID, null) + "(" + current.ID.ToString() + ")" + Environment.NewLine;
           current.TerritoryID = territoryAddress.TerritoryID;
         }
         DateTime? date = current.Date1;
@@ -82,7 +82,7 @@ internal static partial class ExpiryRecordUpdater
           // cleared, 2001-01-01 is kept. ExpiryDate below uses a later cutoff of 2010.
           if (dateTime.Year <= 2000)
           {
-            text = text + "<dn^>D1:" + date.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "(a:" + current.Number + ";t:" + viewModel.GetAddressLogAddress(current.TerritoryAddressID) + ";u:" + viewModel.GetTerritoryNumber(current.TerritoryID, null) + "(" + current.ID.ToString() + ")" + Environment.NewLine;
+            text = text + "<dn^>D1:" + date.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "(a:" + current.Number + ";t:" + viewModel.GetAddressLogAddress(current.TerritoryAddressID) + ";u:" + viewModel.GetDbTerritoryNumberById(current.TerritoryID, null) + "(" + current.ID.ToString() + ")" + Environment.NewLine;
             current.Date1 = default(DateTime?);
           }
         }
@@ -92,7 +92,7 @@ internal static partial class ExpiryRecordUpdater
           DateTime dateTime = date.Value.Date;
           if (dateTime.Year <= 2000)
           {
-            text = text + "<dn^>D2:" + date.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "(a:" + current.Number + ";t:" + viewModel.GetAddressLogAddress(current.TerritoryAddressID) + ";u:" + viewModel.GetTerritoryNumber(current.TerritoryID, null) + "(" + current.ID.ToString() + ")" + Environment.NewLine;
+            text = text + "<dn^>D2:" + date.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "(a:" + current.Number + ";t:" + viewModel.GetAddressLogAddress(current.TerritoryAddressID) + ";u:" + viewModel.GetDbTerritoryNumberById(current.TerritoryID, null) + "(" + current.ID.ToString() + ")" + Environment.NewLine;
             current.Date2 = default(DateTime?);
           }
         }
@@ -102,7 +102,7 @@ internal static partial class ExpiryRecordUpdater
           DateTime dateTime = date.Value.Date;
           if (dateTime.Year <= 2000)
           {
-            text = text + "<dn^>D3:" + date.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "(a:" + current.Number + ";t:" + viewModel.GetAddressLogAddress(current.TerritoryAddressID) + ";u:" + viewModel.GetTerritoryNumber(current.TerritoryID, null) + "(" + current.ID.ToString() + ")" + Environment.NewLine;
+            text = text + "<dn^>D3:" + date.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "(a:" + current.Number + ";t:" + viewModel.GetAddressLogAddress(current.TerritoryAddressID) + ";u:" + viewModel.GetDbTerritoryNumberById(current.TerritoryID, null) + "(" + current.ID.ToString() + ")" + Environment.NewLine;
             current.Date3 = default(DateTime?);
           }
         }
@@ -112,7 +112,7 @@ internal static partial class ExpiryRecordUpdater
           DateTime dateTime = date.Value.Date;
           if (dateTime.Year <= 2000)
           {
-            text = text + "<dn^>D4:" + date.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "(a:" + current.Number + ";t:" + viewModel.GetAddressLogAddress(current.TerritoryAddressID) + ";u:" + viewModel.GetTerritoryNumber(current.TerritoryID, null) + "(" + current.ID.ToString() + ")" + Environment.NewLine;
+            text = text + "<dn^>D4:" + date.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "(a:" + current.Number + ";t:" + viewModel.GetAddressLogAddress(current.TerritoryAddressID) + ";u:" + viewModel.GetDbTerritoryNumberById(current.TerritoryID, null) + "(" + current.ID.ToString() + ")" + Environment.NewLine;
             current.Date4 = default(DateTime?);
           }
         }
@@ -122,7 +122,7 @@ internal static partial class ExpiryRecordUpdater
           DateTime dateTime = date.Value.Date;
           if (dateTime.Year <= 2000)
           {
-            text = text + "<dn^>D5:" + date.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "(a:" + current.Number + ";t:" + viewModel.GetAddressLogAddress(current.TerritoryAddressID) + ";u:" + viewModel.GetTerritoryNumber(current.TerritoryID, null) + "(" + current.ID.ToString() + ")" + Environment.NewLine;
+            text = text + "<dn^>D5:" + date.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "(a:" + current.Number + ";t:" + viewModel.GetAddressLogAddress(current.TerritoryAddressID) + ";u:" + viewModel.GetDbTerritoryNumberById(current.TerritoryID, null) + "(" + current.ID.ToString() + ")" + Environment.NewLine;
             current.Date5 = default(DateTime?);
           }
         }
@@ -132,7 +132,7 @@ internal static partial class ExpiryRecordUpdater
           DateTime dateTime = date.Value.Date;
           if (dateTime.Year <= 2010)
           {
-            text = text + "<dn^>E:" + date.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "(a:" + current.Number + ";t:" + viewModel.GetAddressLogAddress(current.TerritoryAddressID) + ";u:" + viewModel.GetTerritoryNumber(current.TerritoryID, null) + "(" + current.ID.ToString() + ")" + Environment.NewLine;
+            text = text + "<dn^>E:" + date.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "(a:" + current.Number + ";t:" + viewModel.GetAddressLogAddress(current.TerritoryAddressID) + ";u:" + viewModel.GetDbTerritoryNumberById(current.TerritoryID, null) + "(" + current.ID.ToString() + ")" + Environment.NewLine;
             current.ExpiryDate = default(DateTime?);
             // Only clearing an expiry date marks the apartments dirty; the other repairs in this
             // loop do not call it.
@@ -187,7 +187,7 @@ internal static partial class ExpiryRecordUpdater
         {
           text,
           "<dn^>TA:",
-          viewModel.GetTerritoryNumber(current.TerritoryID, null),
+          viewModel.GetDbTerritoryNumberById(current.TerritoryID, null),
           StringResolver.GetString(-280949599),
           viewModel.GetAssigneeName(current),
           "(",
@@ -217,7 +217,7 @@ internal static partial class ExpiryRecordUpdater
             {
               text,
               "<dn^>TA:",
-              viewModel.GetTerritoryNumber(ta.TerritoryID, null),
+              viewModel.GetDbTerritoryNumberById(ta.TerritoryID, null),
               StringResolver.GetString(-280949599),
               viewModel.GetAssigneeName(ta),
               "(",
@@ -243,7 +243,7 @@ internal static partial class ExpiryRecordUpdater
                 "<dn^>TA:",
                 viewModel.GetFieldServiceGroupName(person.FieldServiceGroupID),
                 StringResolver.GetString(-280949549),
-                viewModel.GetTerritoryNumber(ta.TerritoryID, null),
+                viewModel.GetDbTerritoryNumberById(ta.TerritoryID, null),
                 StringResolver.GetString(-280949599),
                 viewModel.GetAssigneeName(ta),
                 "(",
@@ -259,7 +259,7 @@ internal static partial class ExpiryRecordUpdater
             {
               ta.AssignedFieldServiceGroupID
             };
-            text = text + "<dn^>TA:" + viewModel.GetFieldServiceGroupName(ta.AssignedFieldServiceGroupID) + "(fsg:" + viewModel.GetTerritoryNumber(ta.TerritoryID, null) + "(" + ta.ID.ToString() + ")" + Environment.NewLine;
+            text = text + "<dn^>TA:" + viewModel.GetFieldServiceGroupName(ta.AssignedFieldServiceGroupID) + "(fsg:" + viewModel.GetDbTerritoryNumberById(ta.TerritoryID, null) + "(" + ta.ID.ToString() + ")" + Environment.NewLine;
           }
         }
       }
@@ -387,7 +387,7 @@ internal static partial class ExpiryRecordUpdater
               "):",
               current.Text,
               ";u:",
-              viewModel.GetTerritoryNumber(current.TerritoryID, null),
+              viewModel.GetDbTerritoryNumberById(current.TerritoryID, null),
               ")(rec",
               current.ID.ToString(),
               ")",
@@ -405,7 +405,7 @@ internal static partial class ExpiryRecordUpdater
               {
                 text,
                 ";u:",
-                viewModel.GetTerritoryNumber(current.TerritoryID, null),
+                viewModel.GetDbTerritoryNumberById(current.TerritoryID, null),
                 ")(rec",
                 current.ID.ToString(),
                 ")",

@@ -3,6 +3,8 @@ using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -10,14 +12,36 @@ using ProgramConstants = NWS_Desktop.UI_Objects.ProgramConstants;
 
 internal static partial class ExpiryRecordUpdater
 {
+    /// <summary>
+    /// Tells whether any record of the data type was changed here after sinceTimestamp, looking at
+    /// currentItems or, when none are given, at the data type's records. The data type's own
+    /// timestamp is raised to the newest change, so that change goes out with the next push.
+    /// </summary>
+    internal static Task<bool> HasChangesAsync(CongregationDataViewModel app, DataTypes dataType, long sinceTimestamp, Dictionary<string, IExpiringItem> currentItems)
+    {
+        return Task.Run(() =>
+        {
+            long newest = (currentItems ?? AccessRules.GetItemsByKey(dataType, app)).Values.Select(item => item.Timestamp).DefaultIfEmpty(0).Max();
+            if (newest <= sinceTimestamp)
+            {
+                return false;
+            }
+            if (newest > AccessRules.GetDataTimestamp(dataType, app))
+            {
+                AccessRules.SetDataTimestamp(dataType, app, newest);
+            }
+            return true;
+        });
+    }
+
     internal static void WriteSharingChangeLog(CongregationDataViewModel app)
     {
         // Marks every change made during this pass as automatic maintenance. It is paired with
         // EndSourceChange in the finally block, so the source is reset even when a step throws.
         app.BeginSourceChange(SharingDataChangeSource.AutomaticDataMaintenance);
         var sessionId = Guid.NewGuid().ToString("N");
-        using var operation = DiagnosticLogHelper.BeginOperation(title: "auto_maintenance",
-                                                                 context: () => new
+        using var operation = DiagnosticLogHelper.BeginOperation(component: "auto_maintenance",
+                                                                 details: () => new
                                                                  {
                                                                      SessionID = sessionId
                                                                  });
@@ -31,7 +55,7 @@ internal static partial class ExpiryRecordUpdater
             // time. Otherwise the upload step is skipped and the rest of the pass still runs.
             if (app.SharingConnector1?.HasServerTime == true)
             {
-                var serverTime = app.SharingConnector1.ServerTimestamp(isLowPriority: false);
+                var serverTime = app.SharingConnector1.ServerTimestamp(false);
                 foreach (var dataType in Enum.GetValues(typeof(DataTypes)).Cast<DataTypes>())
                 {
                     // The async check is blocked on synchronously, one data type at a time. Every
@@ -326,7 +350,7 @@ internal static partial class ExpiryRecordUpdater
         }
         finally
         {
-            DiagnosticLogHelper.Write(wasLoaded ? DiagnosticLogHelper.LogEventKind.Completed : DiagnosticLogHelper.LogEventKind.Failed,
+            DiagnosticLogHelper.Write(wasLoaded ? DiagnosticLogHelper.LogEventKind.OperationCompleted : DiagnosticLogHelper.LogEventKind.Failed,
                                       "auto_maintenance",
                                       () => new
                                       {
@@ -385,7 +409,7 @@ internal static partial class ExpiryRecordUpdater
     /// </summary>
     static string FixPersonListDisplayIndex(CongregationDataViewModel app)
     {
-        using var operation = DiagnosticLogHelper.BeginOperation(title: "fix_person_list_display_index");
+        using var operation = DiagnosticLogHelper.BeginOperation(component: "fix_person_list_display_index");
         var result = string.Empty;
         // A negative index is out of range for the list options and is clamped to the first
         // option.
@@ -430,7 +454,7 @@ internal static partial class ExpiryRecordUpdater
     /// </summary>
     static string CorrectNextYear(CongregationDataViewModel app)
     {
-        using var operation = DiagnosticLogHelper.BeginOperation(title: "correct_next_year");
+        using var operation = DiagnosticLogHelper.BeginOperation(component: "correct_next_year");
         var result = string.Empty;
 
         // Zero means the next year was never set. It becomes the current year plus one, and no
@@ -482,7 +506,7 @@ internal static partial class ExpiryRecordUpdater
     static string MatchCongregationAppId(CongregationDataViewModel app)
     {
         // The manual try/finally disposes the operation just like a using declaration would.
-        var operation = DiagnosticLogHelper.BeginOperation(title: "match_congregation_app_id");
+        var operation = DiagnosticLogHelper.BeginOperation(component: "match_congregation_app_id");
         try
         {
             var result = string.Empty;
@@ -504,7 +528,7 @@ internal static partial class ExpiryRecordUpdater
 
     static string MatchCongregationScheduleId(CongregationDataViewModel app)
     {
-        var operation = DiagnosticLogHelper.BeginOperation(title: "match_congregation_schedule_app_id");
+        var operation = DiagnosticLogHelper.BeginOperation(component: "match_congregation_schedule_app_id");
         try
         {
             var result = string.Empty;
@@ -526,7 +550,7 @@ internal static partial class ExpiryRecordUpdater
 
     static string MatchCongregationTerritoryId(CongregationDataViewModel app)
     {
-        var operation = DiagnosticLogHelper.BeginOperation(title: "match_congregation_territory_app_id");
+        var operation = DiagnosticLogHelper.BeginOperation(component: "match_congregation_territory_app_id");
         try
         {
             var result = string.Empty;
@@ -548,7 +572,7 @@ internal static partial class ExpiryRecordUpdater
 
     static string CorrectCongregationEventExpiryDates(CongregationDataViewModel app)
     {
-        var operation = DiagnosticLogHelper.BeginOperation(title: "correct_living_witness_event_expiry_date");
+        var operation = DiagnosticLogHelper.BeginOperation(component: "correct_living_witness_event_expiry_date");
         try
         {
             var result = string.Empty;

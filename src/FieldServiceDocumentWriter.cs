@@ -456,16 +456,16 @@ internal sealed class FieldServiceDocumentWriter
             // the same for all formats.
             switch (type)
             {
-                case ExportFormat.docx:
+                case ExportFormat.Word:
                     doc.SaveToFile(newPath, FileFormat.Docx);
                     break;
-                case ExportFormat.pdf:
+                case ExportFormat.PDF:
                     doc.SaveToFile(newPath, FileFormat.PDF);
                     break;
-                case ExportFormat.html:
+                case ExportFormat.Html:
                     doc.SaveToFile(newPath, FileFormat.Html);
                     break;
-                case ExportFormat.image:
+                case ExportFormat.Image:
                     // Only the first page is rendered. For image export, any further pages or
                     // group tables past page one are not included in the picture.
                     Image bitmap = doc.SaveToImages(0, ImageType.Bitmap);

@@ -133,7 +133,7 @@ public sealed class FieldServiceMeetingSchedule : ObservableObject
 
         if (currentLocation != null)
         {
-            return HelperMethods.EnsureAbsoluteUrl(currentLocation.Link);
+            return HelperMethods.CreateLink(currentLocation.Link);
         }
 
         return string.Empty;

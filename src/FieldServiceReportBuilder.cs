@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Color = System.Drawing.Color;
-using Enums = NWS_Desktop.UI_Objects.Enums;
 
 /// <summary>
 /// Fills a Word template with one table row per member for a reporting month, grouped by service
@@ -314,13 +313,13 @@ internal sealed class FieldServiceReportBuilder
                         fileName = HelperMethods.CleanFileName(fileName);
                         outputPath = ProgramConstants.ATTACHMENTS_FOLDER + fileName + HelperMethods.GetAttachmentExtension(exportFormat);
 
-                        if (exportFormat == Enums.ExportFormat.DOCX)
+                        if (exportFormat == Enums.ExportFormat.Word)
                             doc.SaveToFile(outputPath, FileFormat.Docx);
                         else if (exportFormat == Enums.ExportFormat.PDF)
                             doc.SaveToFile(outputPath, FileFormat.PDF);
-                        else if (exportFormat == Enums.ExportFormat.HTML)
+                        else if (exportFormat == Enums.ExportFormat.Html)
                             doc.SaveToFile(outputPath, FileFormat.Html);
-                        else if (exportFormat == Enums.ExportFormat.IMAGE)
+                        else if (exportFormat == Enums.ExportFormat.Image)
                         {
                             // Image export renders only the first page to a metafile and writes it
                             // as PNG.
@@ -342,13 +341,13 @@ internal sealed class FieldServiceReportBuilder
             // only separate files overwrite it.
             if (!separateFiles)
             {
-                if (exportFormat == Enums.ExportFormat.DOCX)
+                if (exportFormat == Enums.ExportFormat.Word)
                     doc.SaveToFile(outputPath, FileFormat.Docx);
                 else if (exportFormat == Enums.ExportFormat.PDF)
                     doc.SaveToFile(outputPath, FileFormat.PDF);
-                else if (exportFormat == Enums.ExportFormat.HTML)
+                else if (exportFormat == Enums.ExportFormat.Html)
                     doc.SaveToFile(outputPath, FileFormat.Html);
-                else if (exportFormat == Enums.ExportFormat.IMAGE)
+                else if (exportFormat == Enums.ExportFormat.Image)
                 {
                     System.Drawing.Image image = doc.SaveToImages(0, Spire.Doc.Documents.ImageType.Metafile);
                     image.Save(outputPath, System.Drawing.Imaging.ImageFormat.Png);
@@ -403,7 +402,7 @@ internal sealed class FieldServiceReportBuilder
             return Color.Blue;
         else if (person.Privilege == Enums.Privilege.MS)
             return Color.DeepSkyBlue;
-        else if (person.Privilege == Enums.Privilege.Unbaptized)
+        else if (person.Privilege == Enums.Privilege.UBP)
             return Color.Black;
         else
             return Color.Gray;

@@ -1,7 +1,6 @@
-using BRILEVIO_Desktop.ClassHelpers;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using PublicSpeakerSharing;
 using Spire.Doc;
 using Spire.Doc.Documents;
@@ -583,16 +582,16 @@ internal sealed class FieldServiceReportBuilder2(CongregationDataViewModel viewM
             }
             switch (exportFormat)
             {
-                case ExportFormat.Docx:
+                case ExportFormat.Word:
                     document.SaveToFile(outputPath, FileFormat.Docx);
                     break;
-                case ExportFormat.Pdf:
+                case ExportFormat.PDF:
                     document.SaveToFile(outputPath, FileFormat.PDF);
                     break;
-                case ExportFormat.Rtf:
+                case ExportFormat.RTF:
                     document.SaveToFile(outputPath, FileFormat.Rtf);
                     break;
-                case ExportFormat.Png:
+                case ExportFormat.Image:
                     {
                         // Only the first page is rendered for the image export.
                         Image png = document.SaveToImages(0, ImageType.Bitmap);

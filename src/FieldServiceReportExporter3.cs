@@ -333,7 +333,7 @@ internal sealed class FieldServiceReportExporter3
 			{
 				document.SaveToFile(outputPath, FileFormat.Docx);
 			}
-			else if (format == ExportFormat.Pdf)
+			else if (format == ExportFormat.PDF)
 			{
 				document.SaveToFile(outputPath, FileFormat.PDF);
 			}

@@ -176,19 +176,19 @@ internal sealed class FieldServiceReportGenerator
 
                         localFilePath = ProgramConstants.ATTACHMENTS_FOLDER + filename;
 
-                        if (exportFormat == ExportFormat.WORDDOCUMENT)
+                        if (exportFormat == ExportFormat.Word)
                         {
                             document.SaveToFile(localFilePath, FileFormat.Docx);
                         }
-                        else if (exportFormat == ExportFormat.ODFFILE)
+                        else if (exportFormat == ExportFormat.ODT)
                         {
                             document.SaveToFile(localFilePath, FileFormat.Odt);
                         }
-                        else if (exportFormat == ExportFormat.XPSFILE)
+                        else if (exportFormat == ExportFormat.XPS)
                         {
                             document.SaveToFile(localFilePath, FileFormat.XPS);
                         }
-                        else if (exportFormat == ExportFormat.PNGOUTPUT)
+                        else if (exportFormat == ExportFormat.Image)
                         {
                             Image image;
                             // Only page 0 is rendered, so a PNG keeps just the first page of the
@@ -208,19 +208,19 @@ internal sealed class FieldServiceReportGenerator
             // the loop, at outputPath.
             if (!separateFiles) // meaning not multiple files
             {
-                if (exportFormat == ExportFormat.WORDDOCUMENT)
+                if (exportFormat == ExportFormat.Word)
                 {
                     document.SaveToFile(outputPath, FileFormat.Docx);
                 }
-                else if (exportFormat == ExportFormat.ODFFILE)
+                else if (exportFormat == ExportFormat.ODT)
                 {
                     document.SaveToFile(outputPath, FileFormat.Odt);
                 }
-                else if (exportFormat == ExportFormat.XPSFILE)
+                else if (exportFormat == ExportFormat.XPS)
                 {
                     document.SaveToFile(outputPath, FileFormat.XPS);
                 }
-                else if (exportFormat == ExportFormat.PNGOUTPUT)
+                else if (exportFormat == ExportFormat.Image)
                 {
                     Image image;
                     image = document.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);

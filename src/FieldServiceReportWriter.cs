@@ -61,7 +61,7 @@ public sealed class FieldServiceReportWriter
 
 
             // publishers
-            var publishers = Parent.PersonsListHere.Where(a => a.FieldServiceGroupID == fieldServiceGroup.ID && a.Privilege != Privilege.No && (a.PioneerStatus == PioneerStatusTypes.NotAPioneer || a.PioneerStatus == PioneerStatusTypes.AuxiliaryPioneer) && a.Active);
+            var publishers = Parent.PersonsListHere.Where(a => a.FieldServiceGroupID == fieldServiceGroup.ID && a.Privilege != Privilege.No && (a.PioneerStatus == PioneerStatusTypes.No || a.PioneerStatus == PioneerStatusTypes.AuxiliaryPioneer) && a.Active);
             // monthly
             var tables = (docInUse.Sections[0].Tables[1] as Table);
             tables.Rows[1].Cells[1].Paragraphs[0].Text = publishers.Count().ToString();
@@ -170,7 +170,7 @@ public sealed class FieldServiceReportWriter
             {
                 docInUse.SaveToFile(filePath, FileFormat.Rtf);
             }
-            else if (fileExportType == ExportFormat.JPG)
+            else if (fileExportType == ExportFormat.Image)
             {
                 // Only page 0 is rendered, so a template longer than one page loses its later
                 // pages in this format.

@@ -236,4 +236,34 @@ internal static partial class DynamicCallSites2
         }
         return new ValueTuple<string, List<NWS_Desktop.Models.Duty>>(messages, duties);
     }
+
+    private sealed class ImportContext
+    {
+        public CongregationDataViewModel Service;
+    }
+
+    /// <summary>
+    /// The names one CSV row gives, and the matches of each against the program's lists.
+    /// </summary>
+    private sealed class DutyRow
+    {
+        public ImportContext Context;
+        public string CongregationName;
+        public string PersonName;
+        public string TaskName;
+        public string TaskCategoryName;
+
+        internal bool MatchesTask(NWS_Desktop.Models.MaintenanceTask task)
+        {
+            return task.Name == TaskName && Context.Service.MaintenanceTaskCategoriesList.Any(category => category.ID == task.CategoryID && category.Name == TaskCategoryName);
+        }
+
+        internal bool MatchesCongregation(NWS_Desktop.Models.PublicSpeakerCongregation congregation) => congregation.Name == CongregationName;
+
+        internal bool MatchesPerson(NWS_Desktop.Models.Person person) => person.FullName == PersonName;
+
+        internal bool MatchesGroup(NWS_Desktop.Models.FieldServiceGroup group) => group.Name == PersonName;
+
+        internal bool MatchesOtherGroup(NWS_Desktop.Models.OtherGroup group) => group.Name == PersonName;
+    }
 }

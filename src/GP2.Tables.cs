@@ -16,7 +16,7 @@ public sealed partial class CongregationDataViewModel: ObservableObject
 public bool IsTaskCompletedOn(int task, DateTime date)
 	{
 	// Returns false when no task with this number exists.
-	Models.MaintenanceTask? t = MaintenanceTasksList.FirstOrDefault(m=>m.Task == task);
+	Models.MaintenanceTask? t = MaintenanceTasksList.FirstOrDefault(m=>m.ID == task);
 	if(t == null)
 	return false;
 	// Dates are matched exactly, time of day included, so the caller has to pass a date in the
@@ -377,9 +377,9 @@ public ObservableCollection<Models.Role> Roles { get => roles; set
 }
 }
 /// <summary>
-/// Roles are shown in ascending Priority order. Deleted roles are left out.
+/// Roles are shown in ascending Order. Deleted roles are left out.
 /// </summary>
-public List<Models.Role> RolesList { get => Roles.Where(a=>a.Deleted == false).OrderBy(a=>a.Priority).ToList();
+public List<Models.Role> RolesList { get => Roles.Where(a=>a.Deleted == false).OrderBy(a=>a.Order).ToList();
 }
 public (bool Success, string ErrorMessage) LoadRoles(bool mergeWithExisting)
 	{
@@ -544,9 +544,9 @@ public ObservableCollection<Models.Territory> Territories { get => territories; 
 }
 /// <summary>
 /// Uncategorised territories come last, because false sorts before true. The rest are ordered by
-/// category name, then Prefix, then Suffix.
+/// category name, then Number, then Suffix.
 /// </summary>
-public List<Models.Territory> TerritoriesList { get => Territories.Where(a=>a.Deleted == false).OrderBy(a=>a.CategoryID == 0).ThenBy(a=>GetCategoryDisplayName(a.CategoryID, 0)).ThenBy(a=>a.Prefix).ThenBy(a=>a.Suffix).ToList();
+public List<Models.Territory> TerritoriesList { get => Territories.Where(a=>a.Deleted == false).OrderBy(a=>a.CategoryID == 0).ThenBy(a=>GetCategoryDisplayName(a.CategoryID, 0)).ThenBy(a=>a.Number).ThenBy(a=>a.Suffix).ToList();
 }
 public List<Models.Territory> TerritoriesListAssigned 
 { 
@@ -570,7 +570,7 @@ public (bool Success, string ErrorMessage) LoadTerritories(bool mergeWithExistin
 	if(AccessRules.IsValidPastDate(item.ExpiryDate))
 	{
 	DiagnosticLogger.RecordExpiredObject(this, item);
-	FlagState38 = true;
+	territoriesDirty = true;
 	ScheduleLogWrite();
 	}
 else

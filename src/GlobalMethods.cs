@@ -177,13 +177,13 @@ internal sealed class ServiceReportExporter(CongregationDataViewModel global)
                 counter++;
             }
 
-            if (exportFormat == ExportFormat.WORD)
+            if (exportFormat == ExportFormat.Word)
                 document.SaveToFile(filePath, FileFormat.Docx);
             else if (exportFormat == ExportFormat.PDF)
                 document.SaveToFile(filePath, FileFormat.PDF);
             else if (exportFormat == ExportFormat.XPS)
                 document.SaveToFile(filePath, FileFormat.XPS);
-            else if (exportFormat == ExportFormat.PNG)
+            else if (exportFormat == ExportFormat.Png)
             {
                 // Only the first page is rendered for PNG, so rows that run onto later pages are
                 // not included in the image.

@@ -3,7 +3,7 @@ using Google.Apis.Gmail.v1;
 using Google.Apis.Gmail.v1.Data;
 using Google.Apis.Services;
 using MimeKit;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -115,7 +115,7 @@ internal sealed class GmailSender
         catch (Exception ex)
         {
             // return
-            return new EmailResult { ResultType = EmailResultTypes.Error, Result = ex.ToString() };
+            return new EmailResult { ResultType = EmailResultTypes.Error, ErrorMessage = ex.ToString() };
         }
     }
 

@@ -1,4 +1,4 @@
-using BRILEVIO_Desktop.Models;
+using NWS_Desktop.Models;
 using PublicSpeakerSharing;
 using Spire.Doc;
 using System;

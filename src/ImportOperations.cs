@@ -2,10 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using BRILEVIO_Desktop.Derived;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 
 internal static class ImportOperations
 {
@@ -301,7 +300,7 @@ internal static class ImportOperations
 			// The task name carries the person and the current publishing year; the task goes to
 			// the service overseer and the territory servant with both assistants, due in seven
 			// days.
-			var taskName = viewModel.ProgramUI.TerritoryRequest + " - " + person.DisplayName + " " + CongregationSetup.CurrentPublishingYear;
+			var taskName = viewModel.ProgramUI.TerritoryRequest + " - " + person.DisplayName + " " + HelperMethods.DateToServiceYear(DateTime.Now);
 			var taskDescription = viewModel.ProgramUI.TerritoryRequest + Environment.NewLine + request.Date.ToString() + Environment.NewLine + person.DisplayName + Environment.NewLine + request.Notes;
 			var task = new UserTask
 			{
@@ -371,7 +370,7 @@ internal static class ImportOperations
 		{
 			ID = viewModel.GenerateUniqueTaskId(),
 			PersonIDs = personIds,
-			Name = viewModel.ProgramUI.AuxiliaryPioneerApplication + " - " + person.DisplayName + " " + CongregationSetup.CurrentPublishingYear,
+			Name = viewModel.ProgramUI.AuxiliaryPioneerApplication + " - " + person.DisplayName + " " + HelperMethods.DateToServiceYear(DateTime.Now),
 			Description = taskDescription,
 			AssignedByPersonID = -4,
 			UserCreated = true,
@@ -439,7 +438,7 @@ internal static class ImportOperations
 				var meetingDate = HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(request.DateReqested, viewModel, null, null, request.LanguageGroupID, true);
 				// The group name line is only added for a positive language group ID.
 				var languageGroupName = request.LanguageGroupID > 0 ? viewModel.GetOtherGroupName(request.LanguageGroupID) : string.Empty;
-				var taskName = viewModel.ProgramUI.HospitalityRequest + " - " + meetingDate.ToString(viewModel.Settings.ShortDateFormat) + " " + CongregationSetup.CurrentPublishingYear;
+				var taskName = viewModel.ProgramUI.HospitalityRequest + " - " + meetingDate.ToString(viewModel.Settings.ShortDateFormat) + " " + HelperMethods.DateToServiceYear(DateTime.Now);
 
 				var taskDescription = viewModel.ProgramUI.HospitalityRequest + " " + meetingDate.ToString(viewModel.Settings.ShortDateFormat) + Environment.NewLine +
 					viewModel.ProgramUI.Name + " " + person.DisplayName + Environment.NewLine +

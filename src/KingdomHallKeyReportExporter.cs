@@ -84,12 +84,12 @@ internal sealed class KingdomHallKeyReportExporter(CongregationDataViewModel mai
                     document.SaveToFile(saveFilePath, Spire.Doc.FileFormat.PDF);
                     break;
 
-                case ExportFormat.OpenXmlPresentation:
+                case ExportFormat.Html:
                     // This export option produces HTML output.
                     document.SaveToFile(saveFilePath, Spire.Doc.FileFormat.Html);
                     break;
 
-                case ExportFormat.PNG:
+                case ExportFormat.Image:
                     // Only the first page is rendered, so longer lists are cut off in the image.
                     System.Drawing.Image image = document.SaveToImages(0, DocImageType.Bitmap);
                     image.Save(saveFilePath, ImageFormat.Png);

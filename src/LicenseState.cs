@@ -4,9 +4,9 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Media;
 using MicroMvvm;
-using BRILEVIO_Desktop.DataConnection;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.UI_Objects;
+using NWS_Desktop.DataConnection;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.UI_Objects;
 
 /// <summary>
 /// Licence state for the current congregation: the registry trial date, the decrypted stored key

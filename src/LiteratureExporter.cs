@@ -223,7 +223,7 @@ internal sealed class LiteratureExporter
             {
                 document.SaveToFile(filename, FileFormat.PDF);
             }
-            else if (outputType == ExportFormat.OPEN_DOCUMENT)
+            else if (outputType == ExportFormat.Html)
             {
                 // The OPEN_DOCUMENT choice is written as HTML.
                 document.SaveToFile(filename, FileFormat.Html);

@@ -19,7 +19,7 @@ internal sealed class LocalizedStrings
     {
         if (manager == null)
         {
-            manager = new ResourceManager("BRILEVIO_Desktop.Properties.Items", typeof(LocalizedStrings).Assembly);
+            manager = new ResourceManager("NWS_Desktop.Properties.Items", typeof(LocalizedStrings).Assembly);
         }
         return manager;
     }

@@ -224,15 +224,15 @@ internal sealed class MaintenanceCalendarExporter
 			{
 				doc.SaveToFile(saveFile, FileFormat.Docx);
 			}
-			else if (savetype == ExportFormat.Pdf)
+			else if (savetype == ExportFormat.PDF)
 			{
 				doc.SaveToFile(saveFile, FileFormat.PDF);
 			}
-			else if (savetype == ExportFormat.Xps)
+			else if (savetype == ExportFormat.XPS)
 			{
 				doc.SaveToFile(saveFile, FileFormat.XPS);
 			}
-			else if (savetype == ExportFormat.Png)
+			else if (savetype == ExportFormat.Image)
 			{
 				// Only the first page is rendered to the PNG.
 				System.Drawing.Image image = doc.SaveToImages(0, ImageType.Bitmap);

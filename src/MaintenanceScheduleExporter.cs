@@ -51,7 +51,7 @@ internal sealed class MaintenanceScheduleExporter {
                             // Only duties dated exactly on the first day of month i count, so a
                             // duty on 15 March is never shown under March.
                             foreach (var duty in viewModel.DutiesList.Where(d => d.Date.Date == new DateTime(year, i, 1).Date && d.MaintenanceTaskID == task.ID)) {
-                                if (duty.AssignTo == AssignToTypes.Publisher)
+                                if (duty.AssignTo == AssignToTypes.Person)
                                     taskAssignTo = taskAssignTo + viewModel.GetPersonLabel(duty.UserID, nameFormat, false) + Environment.NewLine;
                                 else if (duty.AssignTo == AssignToTypes.FieldServiceGroup)
                                     taskAssignTo = taskAssignTo + viewModel.GetFieldServiceGroupName(duty.UserID) + Environment.NewLine;
@@ -103,7 +103,7 @@ internal sealed class MaintenanceScheduleExporter {
             helper.ReplaceDocumentText(doc, "Month12", viewModel.CongregationLanguageCultureInfo.DateTimeFormat.GetMonthName(12));
             if (format == ExportFormat.Word)
                 doc.SaveToFile(exportedFilePath, Spire.Doc.FileFormat.Docx);
-            else if (format == ExportFormat.RichText)
+            else if (format == ExportFormat.RTF)
                 doc.SaveToFile(exportedFilePath, Spire.Doc.FileFormat.Rtf);
             else if (format == ExportFormat.PDF)
                 doc.SaveToFile(exportedFilePath, Spire.Doc.FileFormat.PDF);

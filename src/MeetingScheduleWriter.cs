@@ -204,17 +204,17 @@ internal sealed class MeetingScheduleWriter
             {
                 if (meeting.TerritoryID1 > 0)
                 {
-                    terrStr = terrStr + driver.GetTerritoryNumber(meeting.TerritoryID1, null) + ", ";
+                    terrStr = terrStr + driver.GetDbTerritoryDisplayNumberById(meeting.TerritoryID1, null) + ", ";
                 }
 
                 if (meeting.TerritoryID2 > 0)
                 {
-                    terrStr = terrStr + driver.GetTerritoryNumber(meeting.TerritoryID2, null) + ", ";
+                    terrStr = terrStr + driver.GetDbTerritoryDisplayNumberById(meeting.TerritoryID2, null) + ", ";
                 }
 
                 if (meeting.TerritoryID3 > 0)
                 {
-                    terrStr += driver.GetTerritoryNumber(meeting.TerritoryID3, null);
+                    terrStr += driver.GetDbTerritoryDisplayNumberById(meeting.TerritoryID3, null);
                 }
 
                 terrStr = terrStr.TrimEnd(new char[] { ' ' }).TrimEnd(new char[] { ',' });

@@ -1,6 +1,6 @@
-using BRILEVIO_Desktop.DataConnection;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
+using NWS_Desktop.DataConnection;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -127,7 +127,7 @@ internal sealed class MissingInformationReport
             {
                 document.SaveToFile(outputPath, FileFormat.Docx);
             }
-            else if (exportFormat == NWS_Desktop.UI_Objects.Enums.ExportFormat.RichText)
+            else if (exportFormat == NWS_Desktop.UI_Objects.Enums.ExportFormat.RTF)
             {
                 document.SaveToFile(outputPath, FileFormat.Rtf);
             }
@@ -135,7 +135,7 @@ internal sealed class MissingInformationReport
             {
                 document.SaveToFile(outputPath, FileFormat.Html);
             }
-            else if (exportFormat == NWS_Desktop.UI_Objects.Enums.ExportFormat.Png)
+            else if (exportFormat == NWS_Desktop.UI_Objects.Enums.ExportFormat.Image)
             {
                 // Only the first page becomes the image, so a longer report loses the rest of its
                 // pages in this format.

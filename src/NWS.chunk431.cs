@@ -451,7 +451,7 @@ internal static partial class ExpiryRecordUpdater
 		// The earliest Memorialization event by start date is used; StartDate.Value assumes every
 		// such event has a start date.
 		NWS_Desktop.Models.CongregationEvent congregationEvent = (from ev in (from dt in memorialContext.Context.CongregationEventsList
-		where dt.EventType == NWS_Desktop.UI_Objects.Enums.EventType.Memorialization
+		where dt.Type == NWS_Desktop.UI_Objects.Enums.EventTypes.Memorial
 		select dt)
 		orderby ev.StartDate.Value
 		select ev).FirstOrDefault<NWS_Desktop.Models.CongregationEvent>();
@@ -509,5 +509,40 @@ internal static partial class ExpiryRecordUpdater
 			result = text;
 		}
 		return result;
+	}
+
+	private sealed class PublicWitnessingFilterContext
+	{
+		public NWS_Desktop.Models.PublicWitnessingReservation Reservation;
+
+		internal bool MatchesPerson(NWS_Desktop.Models.Person person) => person.MatchesPersonIDOrID(Reservation.PersonID);
+
+		internal bool MatchesShift(WitnessingSlot shift) => shift.ID == Reservation.ShiftID;
+	}
+
+	private sealed class MaintenanceCategoryFilter
+	{
+		public NWS_Desktop.Models.MaintenanceTask SelectedTask;
+
+		internal bool MatchesCategory(NWS_Desktop.Models.MaintenanceTaskCategory category) => category.ID == SelectedTask.CategoryID;
+	}
+
+	private sealed class MemorialContext
+	{
+		public CongregationDataViewModel Context;
+		public NWS_Desktop.Models.Schedule Schedule;
+
+		internal bool IsInSchedule(NWS_Desktop.Models.Role role) => role.ScheduleID == Schedule.ID;
+
+		internal bool IsInScheduleNotMemorial(NWS_Desktop.Models.Role role) => role.ScheduleID == Schedule.ID && !role.Memorial;
+
+		internal string FormatDate(DateTime date) => date.ToString(Context.Settings.ShortDateFormat);
+	}
+
+	private sealed class DateFilterContext
+	{
+		public DateTime Date;
+
+		internal bool IsOnDate(DateTime date) => date.Date == Date;
 	}
 }

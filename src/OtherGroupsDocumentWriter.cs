@@ -273,7 +273,7 @@ internal sealed class OtherGroupsDocumentWriter
 
             #region Save and clean up the Word document
             // Saving the Word document based on inputted extension
-            if (exportFormat == ExportFormat.WORD_DOCX)
+            if (exportFormat == ExportFormat.Word)
             {
                 document.SaveToFile(outputPath, FileFormat.Docx);
             }
@@ -281,10 +281,10 @@ internal sealed class OtherGroupsDocumentWriter
             {
                 document.SaveToFile(outputPath, FileFormat.PDF);
             }
-            else if (exportFormat == ExportFormat.HTML)
+            else if (exportFormat == ExportFormat.Html)
             {
                 document.SaveToFile(outputPath, FileFormat.Html);
-            } else if (exportFormat == ExportFormat.PNG)
+            } else if (exportFormat == ExportFormat.Image)
             {
                 //Convert the first page of the document as a Png image 
                 var image = document.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);

@@ -1,5 +1,5 @@
 using System;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.UI_Objects.Enums;
 
 /// <summary>
 /// Plain holder with no checks: any title, length, order, person or note is stored as given,

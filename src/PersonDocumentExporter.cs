@@ -287,7 +287,7 @@ internal sealed class PersonDocumentExporter
                     {
                         dy = _mainWindow.CongregationLanguageUI.MinisterialServant;
                     }
-                    else if (person.Privilege == Privilege.Publisher)
+                    else if (person.Privilege == Privilege.PUB)
                     {
                         dy = _mainWindow.CongregationLanguageUI.Publisher;
                     }
@@ -311,11 +311,11 @@ internal sealed class PersonDocumentExporter
                     else { de += _mainWindow.CongregationLanguageUI.No; }
                     // Appointment and school dates are shown only for pioneers. For others, these
                     // dates are ignored even when they are set.
-                    if ((person.PioneerStatus != PioneerStatusTypes.NotPioneer) && (person.DateOfRP != null))
+                    if ((person.PioneerStatus != PioneerStatusTypes.No) && (person.DateOfRP != null))
                     {
                         de += Environment.NewLine + _mainWindow.CongregationLanguageUI.Date + ": " + person.DateOfRP.Value.ToString(_mainWindow.Settings.ShortDateFormat);
                     }
-                    if ((person.PioneerStatus != PioneerStatusTypes.NotPioneer) && (person.DateOfPioneerSchool != null))
+                    if ((person.PioneerStatus != PioneerStatusTypes.No) && (person.DateOfPioneerSchool != null))
                     {
                         de += Environment.NewLine + _mainWindow.CongregationLanguageUI.LastPioneerSchool + ": " + person.DateOfPioneerSchool.Value.ToString(_mainWindow.Settings.ShortDateFormat);
                     }
@@ -540,12 +540,12 @@ internal sealed class PersonDocumentExporter
             }
 
             //Save
-            if (exportAs == ExportFormat.Docx)
+            if (exportAs == ExportFormat.Word)
             {
                 // The whole document is saved once, after all persons have been filled in.
                 document.SaveToFile(exportFile, FileFormat.Docx);
             }
-            else if (exportAs == ExportFormat.Pdf)
+            else if (exportAs == ExportFormat.PDF)
             {
                 document.SaveToFile(exportFile, FileFormat.PDF);
             }
@@ -553,7 +553,7 @@ internal sealed class PersonDocumentExporter
             {
                 document.SaveToFile(exportFile, FileFormat.Html);
             }
-            else if (exportAs == ExportFormat.Png)
+            else if (exportAs == ExportFormat.Image)
             {
                 // Only the first page is rendered, so a PNG export holds just the first page of
                 // the first person.

@@ -143,7 +143,7 @@ internal sealed class PersonDocumentExporter2
 
                 // Duties given to a field service group are listed for every member of that group,
                 // as well as duties given to the person directly.
-                IEnumerable<Duty> nwsDuties = _watchToWatchtower.DutiesList.Where(a => (a.AssignTo == AssignToTypes.Publisher && person.MatchesPersonIDOrID(a.UserID)) || (a.AssignTo == AssignToTypes.FieldServiceGroup && a.UserID == person.FieldServiceGroupID));
+                IEnumerable<Duty> nwsDuties = _watchToWatchtower.DutiesList.Where(a => (a.AssignTo == AssignToTypes.Person && person.MatchesPersonIDOrID(a.UserID)) || (a.AssignTo == AssignToTypes.FieldServiceGroup && a.UserID == person.FieldServiceGroupID));
 
                 foreach (Duty duty in nwsDuties)
                 {
@@ -222,19 +222,19 @@ internal sealed class PersonDocumentExporter2
                     // label, for example "12_Anna Berg_<label>.pdf".
                     destinationFolder = ProgramConstants.ATTACHMENTS_FOLDER + person.ID.ToString() + "_" + person.DisplayName + "_" + _watchToWatchtower.CongregationLanguageUI.PublicTalks + HelperMethods.GetAttachmentExtension(exportFormat);
 
-                    if (exportFormat == ExportFormat.docx)
+                    if (exportFormat == ExportFormat.Word)
                     {
                         document.SaveToFile(destinationFolder, FileFormat.Docx);
                     }
-                    else if (exportFormat == ExportFormat.pdf)
+                    else if (exportFormat == ExportFormat.PDF)
                     {
                         document.SaveToFile(destinationFolder, FileFormat.PDF);
                     }
-                    else if (exportFormat == ExportFormat.html)
+                    else if (exportFormat == ExportFormat.Html)
                     {
                         document.SaveToFile(destinationFolder, FileFormat.Html);
                     }
-                    else if (exportFormat == ExportFormat.jpg)
+                    else if (exportFormat == ExportFormat.Image)
                     {
                         // Only the first page is rendered, and it is written with the PNG encoder
                         // even though the format is named jpg.
@@ -252,19 +252,19 @@ internal sealed class PersonDocumentExporter2
             // ever loaded.
             if (!createSchedules)
             {
-                if (exportFormat == ExportFormat.docx)
+                if (exportFormat == ExportFormat.Word)
                 {
                     document.SaveToFile(destinationFolder, FileFormat.Docx);
                 }
-                else if (exportFormat == ExportFormat.pdf)
+                else if (exportFormat == ExportFormat.PDF)
                 {
                     document.SaveToFile(destinationFolder, FileFormat.PDF);
                 }
-                else if (exportFormat == ExportFormat.html)
+                else if (exportFormat == ExportFormat.Html)
                 {
                     document.SaveToFile(destinationFolder, FileFormat.Html);
                 }
-                else if (exportFormat == ExportFormat.jpg)
+                else if (exportFormat == ExportFormat.Image)
                 {
                     System.Drawing.Image image = document.SaveToImages(0, ImageType.Bitmap);
                     image.Save(destinationFolder, System.Drawing.Imaging.ImageFormat.Png);

@@ -1,6 +1,6 @@
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -29,9 +29,9 @@ internal sealed partial class PersonImporter
                 E = string.Empty;
                 N = string.Empty;
                 //  First name and last name, without this, there is no person.
-                if (HelperMethods.CSVFiles_FieldExists(s, "C_FNForName"))
+                if (HelperMethods.HasProperty(s, "C_FNForName"))
                     E = s.C_FNForName;
-                if (HelperMethods.CSVFiles_FieldExists(s, "C_LNForName"))
+                if (HelperMethods.HasProperty(s, "C_LNForName"))
                     N = s.C_LNForName;
 
                 // A row needs only a first or a last name. Rows with neither are skipped without
@@ -46,7 +46,7 @@ internal sealed partial class PersonImporter
                         LastName = N
                     };
 
-                    string gender = HelperMethods.CSVFiles_FieldExists(s, "CG") ? s.CG : string.Empty;
+                    string gender = HelperMethods.HasProperty(s, "CG") ? s.CG : string.Empty;
 
                     // Anything other than "m", including a blank or missing column, makes the
                     // person Female.
@@ -55,7 +55,7 @@ internal sealed partial class PersonImporter
                     else
                         i.Gender = Gender.Female;
 
-                    if (HelperMethods.CSVFiles_FieldExists(s, "CFN"))
+                    if (HelperMethods.HasProperty(s, "CFN"))
                     {
                         string fieldServiceGroup = s.CFN;
 
@@ -89,7 +89,7 @@ internal sealed partial class PersonImporter
                         }
                     }
 
-                    if (HelperMethods.CSVFiles_FieldExists(s, "CP"))
+                    if (HelperMethods.HasProperty(s, "CP"))
                     {
                         string privilege = s.CP;
 
@@ -107,7 +107,7 @@ internal sealed partial class PersonImporter
                             i.Privilege = Privilege.No;
                     }
 
-                    if (HelperMethods.CSVFiles_FieldExists(s, "CA"))
+                    if (HelperMethods.HasProperty(s, "CA"))
                     {
                         string publishers = s.CA;
 
@@ -121,25 +121,25 @@ internal sealed partial class PersonImporter
                             i.PioneerStatus = PioneerStatusTypes.SpecialPioneer;
                     }
 
-                    if (HelperMethods.CSVFiles_FieldExists(s, "CPA"))
+                    if (HelperMethods.HasProperty(s, "CPA"))
                         i.Address = s.CPA;
 
-                    if (HelperMethods.CSVFiles_FieldExists(s, "CCity"))
+                    if (HelperMethods.HasProperty(s, "CCity"))
                         i.Address += ", " + s.CCity;
 
-                    if (HelperMethods.CSVFiles_FieldExists(s, "CPostalCode"))
+                    if (HelperMethods.HasProperty(s, "CPostalCode"))
                         i.Address += ", " + s.CPostalCode;
 
-                    if (HelperMethods.CSVFiles_FieldExists(s, "CHP"))
+                    if (HelperMethods.HasProperty(s, "CHP"))
                         i.PhoneHome = s.CHP;
 
-                    if (HelperMethods.CSVFiles_FieldExists(s, "CCP"))
+                    if (HelperMethods.HasProperty(s, "CCP"))
                         i.PhoneMobile = s.CCP;
 
-                    if (HelperMethods.CSVFiles_FieldExists(s, "CE"))
+                    if (HelperMethods.HasProperty(s, "CE"))
                         i.Email = s.CE;
 
-                    if (HelperMethods.CSVFiles_FieldExists(s, "CBD"))
+                    if (HelperMethods.HasProperty(s, "CBD"))
                     {
                         // A value that fails to parse leaves the date at DateTime.MinValue, so the
                         // person's date is left unset rather than failing the row.
@@ -148,14 +148,14 @@ internal sealed partial class PersonImporter
                             i.DOB = a;
                     }
 
-                    if (HelperMethods.CSVFiles_FieldExists(s, "C_DB"))
+                    if (HelperMethods.HasProperty(s, "C_DB"))
                     {
                         DateTime.TryParse(s.C_DB, CultureInfo.InvariantCulture, DateTimeStyles.None, out b);
                         if (b != DateTime.MinValue)
                             i.DateOfBaptism = b;
                     }
 
-                    if (HelperMethods.CSVFiles_FieldExists(s, "CIA"))
+                    if (HelperMethods.HasProperty(s, "CIA"))
                     {
                         string anointed = s.CIA;
                         // Any non-blank value, such as "yes" or "x", marks the person as anointed.

@@ -28,12 +28,12 @@ internal sealed partial class PersonImporter
                 string firstName = string.Empty;
                 string lastName = string.Empty;
 
-                if (HelperMethods.HasColumn(record, "First"))
+                if (HelperMethods.HasProperty(record, "First"))
                 {
                     firstName = record.First;
                 }
 
-                if (HelperMethods.HasColumn(record, "Last"))
+                if (HelperMethods.HasProperty(record, "Last"))
                 {
                     lastName = record.Last;
                 }
@@ -45,12 +45,12 @@ internal sealed partial class PersonImporter
                     // Date takes precedence over Month when both columns exist.
                     DateTime d = new DateTime();
                     string valString = string.Empty;
-                    if (HelperMethods.HasColumn(record, "Date"))
+                    if (HelperMethods.HasProperty(record, "Date"))
                     {
                         valString = record.Date;
                         d = HelperMethods.GetDateFromString(valString, dateFormat).Item1;
                     }
-                    else if (HelperMethods.HasColumn(record, "Month"))
+                    else if (HelperMethods.HasProperty(record, "Month"))
                     {
                         valString = record.Month;
                         d = HelperMethods.GetDateFromString(valString, dateFormat).Item1;
@@ -66,7 +66,7 @@ internal sealed partial class PersonImporter
                             Date = d
                         };
 
-                        if (HelperMethods.HasColumn(record, "ShareInMinistry"))
+                        if (HelperMethods.HasProperty(record, "ShareInMinistry"))
                         {
                             // Only the first character counts after upper-casing, so "yes", "Y"
                             // and "y" all set the flag; an empty cell leaves it false.
@@ -76,7 +76,7 @@ internal sealed partial class PersonImporter
                             }
                         }
 
-                        if (HelperMethods.HasColumn(record, "Hours"))
+                        if (HelperMethods.HasProperty(record, "Hours"))
                         {
                             float f;
                             // A failed parse leaves f at 0, so blank or non-numeric hours are
@@ -88,7 +88,7 @@ internal sealed partial class PersonImporter
                             }
                         }
 
-                        if (HelperMethods.HasColumn(record, "BibleStudies"))
+                        if (HelperMethods.HasProperty(record, "BibleStudies"))
                         {
                             int i;
                             // Unparseable or non-positive counts leave the property at its default
@@ -100,7 +100,7 @@ internal sealed partial class PersonImporter
                             }
                         }
 
-                        if (HelperMethods.HasColumn(record, "Credit"))
+                        if (HelperMethods.HasProperty(record, "Credit"))
                         {
                             int i;
                             int.TryParse(record.Credit, out i);
@@ -110,12 +110,12 @@ internal sealed partial class PersonImporter
                             }
                         }
 
-                        if (HelperMethods.HasColumn(record, "Remarks"))
+                        if (HelperMethods.HasProperty(record, "Remarks"))
                         {
                             rptRecord.Remarks = record.Remarks;
                         }
 
-                        if (HelperMethods.HasColumn(record, "AP"))
+                        if (HelperMethods.HasProperty(record, "AP"))
                         {
                             // The comparison is exact, so "true", "y" or "Yes" do not set the AP
                             // flag.

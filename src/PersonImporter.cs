@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-using Enums = NWS_Desktop.UI_Objects.Enums;
 
 
 internal sealed partial class PersonImporter

@@ -1,8 +1,6 @@
-using NWS_Desktop.Boxes;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.Settings;
 using Spire.Doc;
 using Spire.Doc.Collections;
 using Spire.Doc.Documents;
@@ -78,19 +76,19 @@ internal sealed class PersonListExporter(CongregationDataViewModel f)
             HelperMethods.ReplaceDocumentText(doc, ("\n{PUBLISHERS}"), allDocumentText);
 
             // Save the final document
-            if (ftType == ExportFormat.Docx)
+            if (ftType == ExportFormat.Word)
             {
                 doc.SaveToFile(outputFile, Spire.Doc.FileFormat.Docx);
             }
-            else if (ftType == ExportFormat.Rtf)
+            else if (ftType == ExportFormat.RTF)
             {
                 doc.SaveToFile(outputFile, Spire.Doc.FileFormat.Rtf);
             }
-            else if (ftType == ExportFormat.Pdf)
+            else if (ftType == ExportFormat.PDF)
             {
                 doc.SaveToFile(outputFile, Spire.Doc.FileFormat.PDF);
             }
-            else if (ftType == ExportFormat.Png)
+            else if (ftType == ExportFormat.Image)
             {
                 Image image = doc.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);
                 image.Save(outputFile, System.Drawing.Imaging.ImageFormat.Png);
@@ -112,7 +110,7 @@ internal sealed class PersonListExporter(CongregationDataViewModel f)
     {
         string returnStr = string.Empty;
         // Only these four privilege values print a label. Any other privilege adds nothing.
-        if (person.Privilege == Privilege.E || person.Privilege == Privilege.MS || person.Privilege == Privilege.Publisher || person.Privilege == Privilege.UBP)
+        if (person.Privilege == Privilege.E || person.Privilege == Privilege.MS || person.Privilege == Privilege.PUB || person.Privilege == Privilege.UBP)
         {
             returnStr += StringResolver.GetString(-280914441) + UiLabelResolver.GetPrivilegeLabel(mw.CongregationLanguageUI!, person.Privilege, true, string.Empty) + StringResolver.GetString(-280914433);
         }

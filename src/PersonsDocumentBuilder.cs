@@ -274,7 +274,7 @@ internal sealed class PersonsDocumentBuilder
                         {
                             document.SaveToFile(outputPath, FileFormat.Docx);
                         }
-                        else if (exportFormat == ExportFormat.Pdf)
+                        else if (exportFormat == ExportFormat.PDF)
                         {
                             document.SaveToFile(outputPath, FileFormat.PDF);
                         }
@@ -282,7 +282,7 @@ internal sealed class PersonsDocumentBuilder
                         {
                             document.SaveToFile(outputPath, FileFormat.Html);
                         }
-                        else if (exportFormat == ExportFormat.Jpeg)
+                        else if (exportFormat == ExportFormat.Image)
                         {
                             // Only the first page is rendered, as a metafile image, and it is
                             // saved with PNG encoding.
@@ -306,7 +306,7 @@ internal sealed class PersonsDocumentBuilder
                 {
                     document.SaveToFile(outputPath, FileFormat.Docx);
                 }
-                else if (exportFormat == ExportFormat.Pdf)
+                else if (exportFormat == ExportFormat.PDF)
                 {
                     document.SaveToFile(outputPath, FileFormat.PDF);
                 }
@@ -314,7 +314,7 @@ internal sealed class PersonsDocumentBuilder
                 {
                     document.SaveToFile(outputPath, FileFormat.Html);
                 }
-                else if (exportFormat == ExportFormat.Jpeg)
+                else if (exportFormat == ExportFormat.Image)
                 {
                     Image image = document.SaveToImages(0, Spire.Doc.Documents.ImageType.Metafile);
                     image.Save(outputPath, System.Drawing.Imaging.ImageFormat.Png);
@@ -352,7 +352,7 @@ internal sealed class PersonsDocumentBuilder
         string text = UiLabelResolver.GetPioneerStatusLabel(viewModel.CongregationLanguageUI, person.PioneerStatus, false, viewModel.CongregationLanguageUI.No) ?? String.Empty;
         string dates = String.Empty;
 
-        if (person.PioneerStatus != PioneerStatusTypes.None)
+        if (person.PioneerStatus != PioneerStatusTypes.No)
         {
             if (person.DateOfRP != null)
             {

@@ -191,7 +191,7 @@ internal sealed class PublicSpeakerDocumentExporter
 				}
 			}
 			// A format not matched below saves nothing, yet the method still returns true.
-			if (fileFormat == ExportFormat.Doc)
+			if (fileFormat == ExportFormat.Word)
 			{
 				document.SaveToFile(toDestination, Spire.Doc.FileFormat.Docx);
 			}
@@ -199,7 +199,7 @@ internal sealed class PublicSpeakerDocumentExporter
 			{
 				document.SaveToFile(toDestination, Spire.Doc.FileFormat.PDF);
 			}
-			else if (fileFormat == ExportFormat.OpenDoc)
+			else if (fileFormat == ExportFormat.ODT)
 			{
 				document.SaveToFile(toDestination, (Spire.Doc.FileFormat)25);
 			}

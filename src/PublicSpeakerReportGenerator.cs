@@ -61,7 +61,7 @@ internal sealed class PublicSpeakerReportGenerator
 
             // Only public talks given here by this congregation's speakers from today on are
             // listed, earliest first.
-            List<Assignment> assignments = [.. _thisMainWindow.AssignmentsList.Where(a => a.Type == AssignmentTypes.PublicTalk && a.PublicSpeakerCongregationID == speakerCongregation.ID && a.Date.Date >= DateTime.Now.Date).OrderBy(a => a.Date)];
+            List<Assignment> assignments = [.. _thisMainWindow.AssignmentsList.Where(a => a.Type == AssignmentTypes.LocalPublicTalk && a.PublicSpeakerCongregationID == speakerCongregation.ID && a.Date.Date >= DateTime.Now.Date).OrderBy(a => a.Date)];
 
             string assignmentsText = string.Empty;
 
@@ -70,7 +70,7 @@ internal sealed class PublicSpeakerReportGenerator
                 // A talk dated in a later year uses next year's meeting time, matching the
                 // two-year mailing block.
                 assignmentsText += (_thisMainWindow.GetWeekendMeetingText(_thisMainWindow.Congregation.ID, (item.Date.Year > DateTime.Now.Year)) + Environment.NewLine);
-                assignmentsText += (item.Date.SaturdayDateToCongregationWeekendMeetingDateTime(_thisMainWindow, null, null, 0, true).ToString(_thisMainWindow.Settings.DateFormat) + ": " +
+                assignmentsText += (HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(item.Date, _thisMainWindow, null, null, 0, true).ToString(_thisMainWindow.Settings.DateFormat) + ": " +
                         _thisMainWindow.GetSpeakerDisplayName(item.UserID, item.PublicSpeakerCongregationID, nameFormat, null));
 
                 //talks
@@ -106,7 +106,7 @@ internal sealed class PublicSpeakerReportGenerator
             foreach (Assignment item in assignmentsIncoming)
             {
                 assignmentsText += (_thisMainWindow.GetWeekendMeetingText(speakerCongregation.ID, (item.Date.Year > DateTime.Now.Year)) + Environment.NewLine);
-                assignmentsText += (item.Date.SaturdayDateToCongregationWeekendMeetingDateTime(_thisMainWindow, null, speakerCongregation, 0, true).ToString(_thisMainWindow.Settings.DateFormat) + ": " +
+                assignmentsText += (HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(item.Date, _thisMainWindow, null, speakerCongregation, 0, true).ToString(_thisMainWindow.Settings.DateFormat) + ": " +
                        _thisMainWindow.GetPersonLabel(item.UserID, nameFormat, false));
 
                 //talks
@@ -136,19 +136,19 @@ internal sealed class PublicSpeakerReportGenerator
                 _thisMainWindow.pendingNames.Add(speakerCongregation.ID);
             }
 
-            if (exportFormat == ExportFormat.WORDDOCUMENT)
+            if (exportFormat == ExportFormat.Word)
             {
                 document.SaveToFile(outputPath, FileFormat.Docx);
             }
-            else if (exportFormat == ExportFormat.ODFFILE)
+            else if (exportFormat == ExportFormat.ODT)
             {
                 document.SaveToFile(outputPath, FileFormat.Odt);
             }
-            else if (exportFormat == ExportFormat.XPSFILE)
+            else if (exportFormat == ExportFormat.XPS)
             {
                 document.SaveToFile(outputPath, FileFormat.XPS);
             }
-            else if (exportFormat == ExportFormat.PNGOUTPUT)
+            else if (exportFormat == ExportFormat.Image)
             {
                 Image image;
                 image = document.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);

@@ -128,7 +128,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 		await SaveRequestAsync(request, false);
 	}
 
-	private async void DeleteCircuit()
+	private async void LeaveCircuit()
 	{
 		var deleteContext = new CircuitDeleteContext();
 
@@ -230,7 +230,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 		}
 	}
 
-	private async void Reconnect()
+	private async void ReconnectAsync()
 	{
 		if (!CanManageSharing())
 			return;
@@ -240,7 +240,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 		await ConnectAsync();
 	}
 
-	private async void RenameCircuit()
+	private async void RenameCircuit2()
 	{
 		if (!CanManageSharing())
 			return;

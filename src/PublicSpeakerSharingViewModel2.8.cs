@@ -11,7 +11,7 @@ using PublicSpeakerSharing;
 public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 {
 
-	public async void DeleteSelectedRequest()
+	public async void DeleteSelectedRequestAsync()
 	{
 		var req = SelectedPublicSpeakerRequest;
 		// The selection is captured before the dialog and checked again after it, along with the

@@ -28,7 +28,6 @@ using Newtonsoft.Json.Linq;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
-using NWS_Desktop.UI_Objects.Dialogs;
 using NWS_Desktop.UI_Objects.Enums;
 using ThinkGeo.UI.Wpf;
 using Color = System.Windows.Media.Color;
@@ -38,7 +37,7 @@ using Timer = System.Timers.Timer;
 
 public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 {
-    private async void DisableSharing()
+    private async void DisableSharingAsync()
     {
         // Users without sharing management rights leave here silently, before any dialog is shown.
         if (!CanManageSharing())

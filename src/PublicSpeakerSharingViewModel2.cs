@@ -7,9 +7,9 @@ using System.Threading;
 using System.Windows;
 using Google.Cloud.Firestore;
 using MicroMvvm;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using Newtonsoft.Json.Linq;
 using System.Windows.Input;
 using System.Windows.Threading;
@@ -477,7 +477,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
     /// <summary>
     /// Unregistered programs may not change sharing administration even with full edit rights.
     /// </summary>
-    public bool CanEditSharingAdministration => HasPublicSpeakerSharingEditAccess && appContext.RegistrationProcessor.ProgramStatus != RegistrationStatuses.NotRegistered;
+    public bool CanEditSharingAdministration => HasPublicSpeakerSharingEditAccess && appContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired;
 
     public IEnumerable<Circuit> AdministrationCircuits => appContext.CircuitsList.Where(a => a.CircuitStatus == CircuitApprovalStatuses.Approved);
 

@@ -287,7 +287,7 @@ internal sealed class PublicTalkDocumentExporter
                     {
                         doc.SaveToFile(exportPath, FileFormat.Docx);
                     }
-                    else if (fileExtd == ExportFormat.Pdf)
+                    else if (fileExtd == ExportFormat.PDF)
                     {
                         doc.SaveToFile(exportPath, FileFormat.PDF);
                     }
@@ -295,7 +295,7 @@ internal sealed class PublicTalkDocumentExporter
                     {
                         doc.SaveToFile(exportPath, FileFormat.Html);
                     }
-                    else if (fileExtd == ExportFormat.Png)
+                    else if (fileExtd == ExportFormat.Image)
                     {
                         // Only the first page is rendered to an image, so longer sheets are cut
                         // off in the PNG output.
@@ -315,7 +315,7 @@ internal sealed class PublicTalkDocumentExporter
                 {
                     doc.SaveToFile(exportPath, FileFormat.Docx);
                 }
-                else if (fileExtd == ExportFormat.Pdf)
+                else if (fileExtd == ExportFormat.PDF)
                 {
                     doc.SaveToFile(exportPath, FileFormat.PDF);
                 }
@@ -323,7 +323,7 @@ internal sealed class PublicTalkDocumentExporter
                 {
                     doc.SaveToFile(exportPath, FileFormat.Html);
                 }
-                else if (fileExtd == ExportFormat.Png)
+                else if (fileExtd == ExportFormat.Image)
                 {
                     var image = doc.SaveToImages(0, ImageType.Bitmap);
 

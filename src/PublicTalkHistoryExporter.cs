@@ -75,7 +75,7 @@ internal sealed class PublicTalkHistoryExporter
                 // Only talks given by this person for this congregation are listed, and outgoing
                 // and away talks are merged. They are sorted newest first.
                 var assignments = mw.AssignmentsList
-                    .Where(n => person.MatchesPersonIDOrID(n.UserID) && (n.Type == AssignmentTypes.OutgoingPublicTalk || n.Type == AssignmentTypes.AwayPublicTalk) && n.PublicSpeakerCongregationID == mw.Congregation.ID)
+                    .Where(n => person.MatchesPersonIDOrID(n.UserID) && (n.Type == AssignmentTypes.AwayPublicTalk || n.Type == AssignmentTypes.AwayPublicTalk) && n.PublicSpeakerCongregationID == mw.Congregation.ID)
                     .OrderByDescending(n => n.Date);
 
                 foreach (var assignment in assignments)
@@ -97,7 +97,7 @@ internal sealed class PublicTalkHistoryExporter
 
                     // Outgoing talks show the home congregation's name, with the date shifted to
                     // the meeting day of the matched group.
-                    if (assignment.Type == AssignmentTypes.OutgoingPublicTalk)
+                    if (assignment.Type == AssignmentTypes.AwayPublicTalk)
                     {
                         var group = mw.OtherGroupsList.FirstOrDefault(n => n.ID == assignment.LanguageGroupID);
                         var dateTime = HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(assignment.Date, mw, group);
@@ -112,7 +112,7 @@ internal sealed class PublicTalkHistoryExporter
 
                         if (congregation != null)
                         {
-                            var dateTime = HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(assignment.Date, mw, talkCongregation: congregation);
+                            var dateTime = HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(assignment.Date, mw, publicSpeakerCongregation: congregation);
                             date = dateTime.ToString(mw.Settings.DateFormat);
                             outgoingCongregation = congregation.Name;
                         }
@@ -159,10 +159,10 @@ internal sealed class PublicTalkHistoryExporter
                         case ExportFormat.PDF:
                             document.SaveToFile(saveDirectory, FileFormat.PDF);
                             break;
-                        case ExportFormat.HTML:
+                        case ExportFormat.Html:
                             document.SaveToFile(saveDirectory, FileFormat.Html);
                             break;
-                        case ExportFormat.JPEG:
+                        case ExportFormat.Image:
                             var images = document.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);
                             images.Save(saveDirectory, ImageFormat.Png);
                             break;
@@ -183,10 +183,10 @@ internal sealed class PublicTalkHistoryExporter
                     case ExportFormat.PDF:
                         document.SaveToFile(saveDirectory, FileFormat.PDF);
                         break;
-                    case ExportFormat.HTML:
+                    case ExportFormat.Html:
                         document.SaveToFile(saveDirectory, FileFormat.Html);
                         break;
-                    case ExportFormat.JPEG:
+                    case ExportFormat.Image:
                         var images = document.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);
                         images.Save(saveDirectory, ImageFormat.Png);
                         break;

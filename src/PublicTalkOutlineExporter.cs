@@ -143,16 +143,16 @@ internal sealed class PublicTalkOutlineExporter
             // A format not listed here saves nothing but still returns true.
             switch (documentType)
             {
-                case ExportFormat.docx:
+                case ExportFormat.Word:
                     document.SaveToFile(outputPath, FileFormat.Docx);
                     break;
-                case ExportFormat.pdf:
+                case ExportFormat.PDF:
                     document.SaveToFile(outputPath, FileFormat.PDF);
                     break;
-                case ExportFormat.rtf:
+                case ExportFormat.RTF:
                     document.SaveToFile(outputPath, FileFormat.Rtf);
                     break;
-                case ExportFormat.png:
+                case ExportFormat.Image:
                     // Only page 0 is rendered, so a grid that spills onto a second page loses
                     // those rows in the PNG.
                     Image printDocument2 = document.SaveToImages(0, ImageType.Bitmap);

@@ -1,4 +1,3 @@
-using NWS_Desktop.Boxes;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
@@ -182,19 +181,19 @@ internal sealed class PublicTalkOutlineExporter2
             }
 
             mw.WaitingProgressPercent = 90;
-            if (bType == ExportFormat.Docx)
+            if (bType == ExportFormat.Word)
             {
                 doc.SaveToFile(outputFile, Spire.Doc.FileFormat.Docx);
             }
-            else if (bType == ExportFormat.Rtf)
+            else if (bType == ExportFormat.RTF)
             {
                 doc.SaveToFile(outputFile, Spire.Doc.FileFormat.Rtf);
             }
-            else if (bType == ExportFormat.Pdf)
+            else if (bType == ExportFormat.PDF)
             {
                 doc.SaveToFile(outputFile, Spire.Doc.FileFormat.PDF);
             }
-            else if (bType == ExportFormat.Png)
+            else if (bType == ExportFormat.Image)
             {
                 // PNG output renders only the first page.
                 using (Image image = doc.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap))

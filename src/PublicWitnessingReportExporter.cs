@@ -1,6 +1,6 @@
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using PublicSpeakerSharing;
 using Spire.Doc;
 using Spire.Doc.Documents;
@@ -148,13 +148,13 @@ internal sealed class PublicWitnessingReportExporter
             _doc.Replace(Reg, string.Empty);
 
             // An ExportFormat with no branch here writes nothing but still returns true.
-            if (FileType == ExportFormat.Docx)
+            if (FileType == ExportFormat.Word)
                 _doc.SaveToFile(FileName, FileFormat.Docx);
-            else if (FileType == ExportFormat.Pdf)
+            else if (FileType == ExportFormat.PDF)
                 _doc.SaveToFile(FileName, FileFormat.PDF);
             else if (FileType == ExportFormat.Html)
                 _doc.SaveToFile(FileName, FileFormat.Html);
-            else if (FileType == ExportFormat.Png)
+            else if (FileType == ExportFormat.Image)
             {
                 // Only the first page becomes the PNG, so a report longer than one page is cut
                 // off.

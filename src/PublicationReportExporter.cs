@@ -126,11 +126,11 @@ internal sealed class PublicationReportExporter
                 sectionIndex++;
             }
 
-            if (exportFormat == ExportFormat.Docx)
+            if (exportFormat == ExportFormat.Word)
             {
                 document.SaveToFile(outputPath, FileFormat.Docx);
             }
-            else if (exportFormat == ExportFormat.Pdf)
+            else if (exportFormat == ExportFormat.PDF)
             {
                 document.SaveToFile(outputPath, FileFormat.PDF);
             }
@@ -138,7 +138,7 @@ internal sealed class PublicationReportExporter
             {
                 document.SaveToFile(outputPath, FileFormat.Html);
             }
-            else if (exportFormat == ExportFormat.Png)
+            else if (exportFormat == ExportFormat.Image)
             {
                 // PNG output renders only the first page, so sections for later groups that land
                 // on other pages are left out.

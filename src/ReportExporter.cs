@@ -89,7 +89,7 @@ internal sealed class ReportExporter
             {
                 document.SaveToFile(outputPath, FileFormat.Docx);
             }
-            else if (format == ExportFormat.Pdf)
+            else if (format == ExportFormat.PDF)
             {
                 document.SaveToFile(outputPath, FileFormat.PDF);
             }

@@ -5,9 +5,9 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using Spire.Doc.Fields;
@@ -273,13 +273,13 @@ internal sealed class ReportExporter2
 			case ExportFormat.Word:
 				document.SaveToFile(outputPath, FileFormat.Docx);
 				break;
-			case ExportFormat.Pdf:
+			case ExportFormat.PDF:
 				document.SaveToFile(outputPath, FileFormat.PDF);
 				break;
-			case ExportFormat.Xps:
+			case ExportFormat.XPS:
 				document.SaveToFile(outputPath, FileFormat.XPS);
 				break;
-			case ExportFormat.Png:
+			case ExportFormat.Image:
 			{
 				// PNG output holds only the first page, rendered as a metafile and then
 				// re-encoded.

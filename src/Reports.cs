@@ -14,7 +14,7 @@ internal sealed class PublicWitnessingScheduleDocument
 	{
 		MainWindowHandle = mainWindowHandle;
 	}
-	public (bool Success, List<int> RemovePublicWitnessingReservationIDList) GenerateScheduleDocument(SelectableItem2 publicWitnessing, bool notifyPublishers, BRILEVIO_Desktop.UI_Objects.Enums.NameFormat nameFormat, string templatePath, string outputPath, BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat fileType)
+	public (bool Success, List<int> RemovePublicWitnessingReservationIDList) GenerateScheduleDocument(SelectableItem2 publicWitnessing, bool notifyPublishers, NWS_Desktop.UI_Objects.Enums.NameFormat nameFormat, string templatePath, string outputPath, NWS_Desktop.UI_Objects.Enums.ExportFormat fileType)
 	{
 		RemovePublicWitnessingReservationIDList = new List<int>();
 		try
@@ -29,19 +29,19 @@ internal sealed class PublicWitnessingScheduleDocument
 			};
 			paragraphStyle.CharacterFormat.FontSize = 9f;
 			Doc.Styles.Add(paragraphStyle);
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "PublicWitnessingScheduleUI", MainWindowHandle.CongregationLanguageUI.PublicWitnessingSchedule);
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "CongregationName", MainWindowHandle.Congregation.Name);
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "PublicWitnessingScheduleUI", MainWindowHandle.CongregationLanguageUI.PublicWitnessingSchedule);
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "CongregationName", MainWindowHandle.Congregation.Name);
 			System.DateTime firstDate = publicWitnessing.Date;
 			string monthYear = firstDate.ToString("MMMM yyyy", MainWindowHandle.CongregationLanguageCultureInfo);
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "CurrentMonth", monthYear);
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "Monday", MainWindowHandle.CongregationLanguageCultureInfo.DateTimeFormat.GetDayName(DayOfWeek.Monday));
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "Tuesday", MainWindowHandle.CongregationLanguageCultureInfo.DateTimeFormat.GetDayName(DayOfWeek.Tuesday));
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "Wednesday", MainWindowHandle.CongregationLanguageCultureInfo.DateTimeFormat.GetDayName(DayOfWeek.Wednesday));
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "Thursday", MainWindowHandle.CongregationLanguageCultureInfo.DateTimeFormat.GetDayName(DayOfWeek.Thursday));
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "Friday", MainWindowHandle.CongregationLanguageCultureInfo.DateTimeFormat.GetDayName(DayOfWeek.Friday));
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "Saturday", MainWindowHandle.CongregationLanguageCultureInfo.DateTimeFormat.GetDayName(DayOfWeek.Saturday));
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "Sunday", MainWindowHandle.CongregationLanguageCultureInfo.DateTimeFormat.GetDayName(DayOfWeek.Sunday));
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "Printed", MainWindowHandle.CongregationLanguageUI.Printed + ": " + System.DateTime.Now.ToString(MainWindowHandle.Settings.DateFormat));
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "CurrentMonth", monthYear);
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "Monday", MainWindowHandle.CongregationLanguageCultureInfo.DateTimeFormat.GetDayName(DayOfWeek.Monday));
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "Tuesday", MainWindowHandle.CongregationLanguageCultureInfo.DateTimeFormat.GetDayName(DayOfWeek.Tuesday));
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "Wednesday", MainWindowHandle.CongregationLanguageCultureInfo.DateTimeFormat.GetDayName(DayOfWeek.Wednesday));
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "Thursday", MainWindowHandle.CongregationLanguageCultureInfo.DateTimeFormat.GetDayName(DayOfWeek.Thursday));
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "Friday", MainWindowHandle.CongregationLanguageCultureInfo.DateTimeFormat.GetDayName(DayOfWeek.Friday));
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "Saturday", MainWindowHandle.CongregationLanguageCultureInfo.DateTimeFormat.GetDayName(DayOfWeek.Saturday));
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "Sunday", MainWindowHandle.CongregationLanguageCultureInfo.DateTimeFormat.GetDayName(DayOfWeek.Sunday));
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(Doc, "Printed", MainWindowHandle.CongregationLanguageUI.Printed + ": " + System.DateTime.Now.ToString(MainWindowHandle.Settings.DateFormat));
 			Spire.Doc.Table table = Doc.Sections[0].Tables[1] as Spire.Doc.Table;
 			PublicWitnessingExporter publicWitnessingCopy = new PublicWitnessingExporter();
 			publicWitnessingCopy.BuildPublicWitnessingData(MainWindowHandle, false);
@@ -114,7 +114,7 @@ internal sealed class PublicWitnessingScheduleDocument
 					foreach (WitnessingSlot shift in enumerable3)
 					{
 						// A PersonID of 0 counts as an empty booking and is never listed.
-						System.Collections.Generic.List<BRILEVIO_Desktop.Models.PublicWitnessingReservation> _reservationsFiltered = MainWindowHandle.PublicWitnessingReservationsList.Where((BRILEVIO_Desktop.Models.PublicWitnessingReservation _reservation) => _reservation.Date.Date == date.Date && _reservation.ShiftID == shift.ID && _reservation.PersonID != 0).ToList();
+						System.Collections.Generic.List<NWS_Desktop.Models.PublicWitnessingReservation> _reservationsFiltered = MainWindowHandle.PublicWitnessingReservationsList.Where((NWS_Desktop.Models.PublicWitnessingReservation _reservation) => _reservation.Date.Date == date.Date && _reservation.ShiftID == shift.ID && _reservation.PersonID != 0).ToList();
 						// With notifyPublishers set, shifts with no bookings are left out and
 						// capacity is not shown. Otherwise every shift is listed with its
 						// MaxPersons in brackets, even when empty.
@@ -130,7 +130,7 @@ internal sealed class PublicWitnessingScheduleDocument
 						{
 							text = text + shift.StartTimeStringLocalDisplay + " - " + shift.EndTimeStringLocalDisplay + " (" + shift.MaxPersons + "): " + System.Environment.NewLine;
 						}
-						foreach (BRILEVIO_Desktop.Models.PublicWitnessingReservation _reservation2 in _reservationsFiltered)
+						foreach (NWS_Desktop.Models.PublicWitnessingReservation _reservation2 in _reservationsFiltered)
 						{
 							text = text + MainWindowHandle.GetPersonLabel(_reservation2.PersonID, nameFormat, false) + ", ";
 						}
@@ -169,18 +169,18 @@ internal sealed class PublicWitnessingScheduleDocument
 			Doc.Replace(removeHyperLinks, string.Empty);
 			switch (fileType)
 			{
-			case BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat.DOCX:
+			case NWS_Desktop.UI_Objects.Enums.ExportFormat.Word:
 				Doc.SaveToFile(outputPath, Spire.Doc.FileFormat.Docx);
 				break;
-			case BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat.PDF:
+			case NWS_Desktop.UI_Objects.Enums.ExportFormat.PDF:
 				Doc.SaveToFile(outputPath, Spire.Doc.FileFormat.PDF);
 				break;
-			case BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat.ODT:
+			case NWS_Desktop.UI_Objects.Enums.ExportFormat.ODT:
 				// Spire.Doc's FileFormat and ImageType enums are cast from raw numbers here; the
 				// PNG branch exports only the first page.
 				Doc.SaveToFile(outputPath, (Spire.Doc.FileFormat)25);
 				break;
-			case BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat.PNG:
+			case NWS_Desktop.UI_Objects.Enums.ExportFormat.Image:
 			{
 				System.Drawing.Image image = Doc.SaveToImages(0, (Spire.Doc.Documents.ImageType)7);
 				image.Save(outputPath, System.Drawing.Imaging.ImageFormat.Png);
@@ -191,7 +191,7 @@ internal sealed class PublicWitnessingScheduleDocument
 		}
 		catch (System.Exception ex)
 		{
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReportException(ex, MainWindowHandle.ProgramUI);
+			NWS_Desktop.Helpers.HelperMethods.ReportException(ex, MainWindowHandle.ProgramUI);
 			// On failure, the returned list holds whatever was added before the exception. In the
 			// code shown, nothing ever adds to it.
 			return (Success: false, RemovePublicWitnessingReservationIDList: RemovePublicWitnessingReservationIDList);
@@ -202,7 +202,7 @@ internal sealed class PublicWitnessingScheduleDocument
 	/// shifts from noon onward; shifts with no end time are left out. Location filtering and shift
 	/// text match GenerateScheduleDocument.
 	/// </summary>
-	private void FillDayCell(Spire.Doc.Table table, System.DateTime date, PublicWitnessingExporter publicWitnessingCopy, bool notifyPublishers, BRILEVIO_Desktop.UI_Objects.Enums.NameFormat nameFormat)
+	private void FillDayCell(Spire.Doc.Table table, System.DateTime date, PublicWitnessingExporter publicWitnessingCopy, bool notifyPublishers, NWS_Desktop.UI_Objects.Enums.NameFormat nameFormat)
 	{
 		int columnsNumber;
 		int dayOfWeekNumber = (int)date.DayOfWeek;
@@ -262,7 +262,7 @@ internal sealed class PublicWitnessingScheduleDocument
 				string text = string.Empty;
 				foreach (WitnessingSlot shift in _shiftsFiltered)
 				{
-					System.Collections.Generic.List<BRILEVIO_Desktop.Models.PublicWitnessingReservation> _reservationsFiltered = MainWindowHandle.PublicWitnessingReservationsList.Where((BRILEVIO_Desktop.Models.PublicWitnessingReservation _reservation) => _reservation.Date.Date == date.Date && _reservation.ShiftID == shift.ID && _reservation.PersonID != 0).ToList();
+					System.Collections.Generic.List<NWS_Desktop.Models.PublicWitnessingReservation> _reservationsFiltered = MainWindowHandle.PublicWitnessingReservationsList.Where((NWS_Desktop.Models.PublicWitnessingReservation _reservation) => _reservation.Date.Date == date.Date && _reservation.ShiftID == shift.ID && _reservation.PersonID != 0).ToList();
 					if (_reservationsFiltered.Count <= 0 && notifyPublishers)
 					{
 						continue;
@@ -275,7 +275,7 @@ internal sealed class PublicWitnessingScheduleDocument
 					{
 						text = text + shift.StartTimeStringLocalDisplay + " - " + shift.EndTimeStringLocalDisplay + " (" + shift.MaxPersons + "): " + System.Environment.NewLine;
 					}
-					foreach (BRILEVIO_Desktop.Models.PublicWitnessingReservation _reservation2 in _reservationsFiltered)
+					foreach (NWS_Desktop.Models.PublicWitnessingReservation _reservation2 in _reservationsFiltered)
 					{
 						text = text + MainWindowHandle.GetPersonLabel(_reservation2.PersonID, nameFormat, false) + ", ";
 					}
@@ -355,26 +355,26 @@ internal sealed class TerritoryCampaignReport
 	{
 		MainWindowHandle = mainWindowHandle;
 	}
-	public bool ExportCampaignReport(string templatePath, string outputPath, BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat fileType)
+	public bool ExportCampaignReport(string templatePath, string outputPath, NWS_Desktop.UI_Objects.Enums.ExportFormat fileType)
 	{
 		try
 		{
 			Spire.Doc.Document document = new Spire.Doc.Document();
 			document.LoadFromFile(templatePath);
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "CongregationName", MainWindowHandle.Congregation.Name);
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "CampaignsUI", MainWindowHandle.CongregationLanguageUI.Campaigns);
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "Name", MainWindowHandle.CongregationLanguageUI.Name);
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "StartDate", MainWindowHandle.CongregationLanguageUI.StartDate);
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "EndDate", MainWindowHandle.CongregationLanguageUI.EndDate);
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "TerritoriesAssigned", MainWindowHandle.CongregationLanguageUI.TerritoriesAssigned);
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "TerritoriesCompleted", MainWindowHandle.CongregationLanguageUI.TerritoriesCompleted);
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "Printed", MainWindowHandle.CongregationLanguageUI.Printed + ": " + System.DateTime.Now.ToString(MainWindowHandle.Settings.DateFormat));
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "CongregationName", MainWindowHandle.Congregation.Name);
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "CampaignsUI", MainWindowHandle.CongregationLanguageUI.Campaigns);
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "Name", MainWindowHandle.CongregationLanguageUI.Name);
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "StartDate", MainWindowHandle.CongregationLanguageUI.StartDate);
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "EndDate", MainWindowHandle.CongregationLanguageUI.EndDate);
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "TerritoriesAssigned", MainWindowHandle.CongregationLanguageUI.TerritoriesAssigned);
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "TerritoriesCompleted", MainWindowHandle.CongregationLanguageUI.TerritoriesCompleted);
+			NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "Printed", MainWindowHandle.CongregationLanguageUI.Printed + ": " + System.DateTime.Now.ToString(MainWindowHandle.Settings.DateFormat));
 			Spire.Doc.Table table = document.Sections[0].Tables[1] as Spire.Doc.Table;
 			int i = 1;
-			foreach (BRILEVIO_Desktop.Models.TerritoryCampaign _campaign in MainWindowHandle.TerritoryCampaignsList)
+			foreach (NWS_Desktop.Models.TerritoryCampaign _campaign in MainWindowHandle.TerritoryCampaignsList)
 			{
-				int num = MainWindowHandle.TerritoryAssignmentsList.Count((BRILEVIO_Desktop.Models.TerritoryAssignment _assignment) => _assignment.CampaignID == _campaign.ID);
-				int num2 = MainWindowHandle.TerritoryAssignmentsList.Count((BRILEVIO_Desktop.Models.TerritoryAssignment _assignment) => _assignment.CampaignID == _campaign.ID && _assignment.DateCompleted.HasValue);
+				int num = MainWindowHandle.TerritoryAssignmentsList.Count((NWS_Desktop.Models.TerritoryAssignment _assignment) => _assignment.CampaignID == _campaign.ID);
+				int num2 = MainWindowHandle.TerritoryAssignmentsList.Count((NWS_Desktop.Models.TerritoryAssignment _assignment) => _assignment.CampaignID == _campaign.ID && _assignment.DateCompleted.HasValue);
 				// The percentage is taken over the total number of territories, not over the
 				// assigned ones. For example, 12 assignments out of 40 territories gives "12
 				// (30%)". If there are no territories, the division gives NaN or infinity, which
@@ -405,16 +405,16 @@ internal sealed class TerritoryCampaignReport
 			}
 			switch (fileType)
 			{
-			case BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat.DOCX:
+			case NWS_Desktop.UI_Objects.Enums.ExportFormat.Word:
 				document.SaveToFile(outputPath, Spire.Doc.FileFormat.Docx);
 				break;
-			case BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat.PDF:
+			case NWS_Desktop.UI_Objects.Enums.ExportFormat.PDF:
 				document.SaveToFile(outputPath, Spire.Doc.FileFormat.PDF);
 				break;
-			case BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat.ODT:
+			case NWS_Desktop.UI_Objects.Enums.ExportFormat.ODT:
 				document.SaveToFile(outputPath, (Spire.Doc.FileFormat)25);
 				break;
-			case BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat.PNG:
+			case NWS_Desktop.UI_Objects.Enums.ExportFormat.Image:
 			{
 				System.Drawing.Image image = document.SaveToImages(0, (Spire.Doc.Documents.ImageType)7);
 				image.Save(outputPath, System.Drawing.Imaging.ImageFormat.Png);
@@ -427,7 +427,7 @@ internal sealed class TerritoryCampaignReport
 		}
 		catch (System.Exception ex)
 		{
-			BRILEVIO_Desktop.Helpers.HelperMethods.ReportException(ex, MainWindowHandle.ProgramUI);
+			NWS_Desktop.Helpers.HelperMethods.ReportException(ex, MainWindowHandle.ProgramUI);
 			return false;
 		}
 	}

@@ -1,10 +1,10 @@
 using Google.Cloud.Firestore;
 using MicroMvvm;
 using Newtonsoft.Json.Linq;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 using PublicSpeakerSharing;
 using Spire.Doc;
 using Spire.Doc.Documents;

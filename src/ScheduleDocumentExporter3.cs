@@ -1,7 +1,7 @@
 using MicroMvvm;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using System;
@@ -132,7 +132,7 @@ sealed class ScheduleDocumentExporter3
 
                     if (dutyOfMonth1 != null)
                     {
-                        if (dutyOfMonth1.AssignTo == AssignToTypes.Congregant)
+                        if (dutyOfMonth1.AssignTo == AssignToTypes.Person)
                         {
                             // UserID holds a person, a group or nothing depending on AssignTo, so
                             // the branch decides how it is read.
@@ -158,7 +158,7 @@ sealed class ScheduleDocumentExporter3
 
                     if (dutyOfMonth2 != null)
                     {
-                        if (dutyOfMonth2.AssignTo == AssignToTypes.Congregant)
+                        if (dutyOfMonth2.AssignTo == AssignToTypes.Person)
                         {
                             assignedTo2 = _appCore.GetPersonLabel(dutyOfMonth2.UserID, nameFormat, false);
                         }
@@ -183,7 +183,7 @@ sealed class ScheduleDocumentExporter3
 
                     if (dutyOfMonth3 != null)
                     {
-                        if (dutyOfMonth3.AssignTo == AssignToTypes.Congregant)
+                        if (dutyOfMonth3.AssignTo == AssignToTypes.Person)
                         {
                             assignedTo3 = _appCore.GetPersonLabel(dutyOfMonth3.UserID, nameFormat, false);
                         }
@@ -207,7 +207,7 @@ sealed class ScheduleDocumentExporter3
 
                     if (dutyOfMonth4 != null)
                     {
-                        if (dutyOfMonth4.AssignTo == AssignToTypes.Congregant)
+                        if (dutyOfMonth4.AssignTo == AssignToTypes.Person)
                         {
                             assignedTo4 = _appCore.GetPersonLabel(dutyOfMonth4.UserID, nameFormat, false);
                         }

@@ -7,9 +7,9 @@ using System.Linq;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using Spire.Doc.Fields;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
-using BRILEVIO_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
 using PublicSpeakerSharing;
 
 /// <summary>
@@ -74,7 +74,7 @@ internal sealed class ScheduleDocumentExporter4
             DateTime endDate1 = DateTime.Today.AddMonths(4).Date;
 
             // Dates are sorted so that the rows and paragraphs follow in calendar order.
-            var dates = ScheduleDateHelper.GetScheduledDates(schedule, startDate1, endDate1, null).OrderBy(d => d.Date).ToList();
+            var dates = PublicSpeakerSharing.ScheduleViewModel.GetScheduledDates(schedule, startDate1, endDate1, null).OrderBy(d => d.Date).ToList();
 
             //Roles
 
@@ -122,7 +122,7 @@ internal sealed class ScheduleDocumentExporter4
 
                                 var roleMemberName = string.Empty;
 
-                                if (duty.AssignTo == AssignToTypes.User)
+                                if (duty.AssignTo == AssignToTypes.Person)
                                 {
                                     roleMemberName = App.GetPersonLabel(duty.UserID, exportMode, false);
                                 }
@@ -237,10 +237,10 @@ internal sealed class ScheduleDocumentExporter4
 
             switch (fileType)
             {
-                case ExportFormat.DOCX: doc.SaveToFile(filePath, FileFormat.Docx); break;
+                case ExportFormat.Word: doc.SaveToFile(filePath, FileFormat.Docx); break;
                 case ExportFormat.RTF: doc.SaveToFile(filePath, FileFormat.Rtf); break;
                 case ExportFormat.PDF: doc.SaveToFile(filePath, FileFormat.PDF); break;
-                case ExportFormat.PNG:
+                case ExportFormat.Image:
                     // Only the first page is rendered when saving as PNG.
                     Image img = doc.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);
                     img.Save(filePath, ImageFormat.Png);

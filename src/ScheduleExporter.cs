@@ -250,7 +250,7 @@ internal sealed class ScheduleExporter
                 case 0:
                     document.SaveToFile(outputPath, FileFormat.Docx);
                     break;
-                case ExportFormat.Pdf:
+                case ExportFormat.PDF:
                     document.SaveToFile(outputPath, FileFormat.PDF);
                     break;
                 case ExportFormat.Html:

@@ -1,6 +1,6 @@
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using Spire.Doc.Fields;
@@ -124,16 +124,16 @@ internal sealed class ScheduleExporter2
             }
             switch (exportFormat)
             {
-                case ExportFormat.SaveAsWord:
+                case ExportFormat.Word:
                     document.SaveToFile(outputPath, FileFormat.Docx);
                     break;
-                case ExportFormat.SaveAsRTF:
+                case ExportFormat.RTF:
                     document.SaveToFile(outputPath, FileFormat.Rtf);
                     break;
-                case ExportFormat.SaveAsPDF:
+                case ExportFormat.PDF:
                     document.SaveToFile(outputPath, FileFormat.PDF);
                     break;
-                case ExportFormat.SaveAsPNG:
+                case ExportFormat.Image:
                     // Only the first page is rendered, so a multi-page sheet loses later pages as
                     // an image.
                     var image = document.SaveToImages(0, ImageType.Metafile);

@@ -41,20 +41,20 @@ internal sealed class ScheduleExporter4
             string dateOnDoc = HelperMethods.GetMonthRangeString(startDate, endDate, this.window.CongregationLanguageCultureInfo);
             var doc = new Document();
             doc.LoadFromFile(sourcePath);
-            _ = HelperMethods.ReplaceDocumentText(doc, "<<CLM ASSIGNMENTS>>", this.window.CongregationLanguageUI.NonSchoolUsageHistory);
-            _ = HelperMethods.ReplaceDocumentText(doc, "<<CONGREGATION>>", this.window.Congregation.Name);
-            _ = HelperMethods.ReplaceDocumentText(doc, "<<DATE>>", dateOnDoc);
-            _ = HelperMethods.ReplaceDocumentText(doc, "<<ELDERS>>", this.window.CongregationLanguageUI.Elders);
-            _ = HelperMethods.ReplaceDocumentText(doc, "<<MINISTERIAL SERVANTS>>", this.window.CongregationLanguageUI.MinisterialServants);
-            _ = HelperMethods.ReplaceDocumentText(doc, "<<BROTHERS>>", this.window.CongregationLanguageUI.Brothers);
-            _ = HelperMethods.ReplaceDocumentText(doc, "<<NAME>>", this.window.CongregationLanguageUI.Name);
-            _ = HelperMethods.ReplaceDocumentText(doc, "<<ASSIGNMENTS>>", this.window.CongregationLanguageUI.Assignments);
+            HelperMethods.ReplaceDocumentText(doc, "<<CLM ASSIGNMENTS>>", this.window.CongregationLanguageUI.NonSchoolUsageHistory);
+            HelperMethods.ReplaceDocumentText(doc, "<<CONGREGATION>>", this.window.Congregation.Name);
+            HelperMethods.ReplaceDocumentText(doc, "<<DATE>>", dateOnDoc);
+            HelperMethods.ReplaceDocumentText(doc, "<<ELDERS>>", this.window.CongregationLanguageUI.Elders);
+            HelperMethods.ReplaceDocumentText(doc, "<<MINISTERIAL SERVANTS>>", this.window.CongregationLanguageUI.MinisterialServants);
+            HelperMethods.ReplaceDocumentText(doc, "<<BROTHERS>>", this.window.CongregationLanguageUI.Brothers);
+            HelperMethods.ReplaceDocumentText(doc, "<<NAME>>", this.window.CongregationLanguageUI.Name);
+            HelperMethods.ReplaceDocumentText(doc, "<<ASSIGNMENTS>>", this.window.CongregationLanguageUI.Assignments);
             // "<<DATE>>" was already replaced earlier with the month range. Which placeholders get
             // the range and which get the column heading therefore depends on these two calls
             // staying in this order.
-            _ = HelperMethods.ReplaceDocumentText(doc, "<<DATE>>", this.window.CongregationLanguageUI.Date);
-            _ = HelperMethods.ReplaceDocumentText(doc, "<<COUNT>>", this.window.CongregationLanguageUI.Count);
-            _ = HelperMethods.ReplaceDocumentText(doc, "<<PRINTED>>", this.window.CongregationLanguageUI.Printed + " " + DateTime.Now.ToString(this.window.Settings.DateFormat));
+            HelperMethods.ReplaceDocumentText(doc, "<<DATE>>", this.window.CongregationLanguageUI.Date);
+            HelperMethods.ReplaceDocumentText(doc, "<<COUNT>>", this.window.CongregationLanguageUI.Count);
+            HelperMethods.ReplaceDocumentText(doc, "<<PRINTED>>", this.window.CongregationLanguageUI.Printed + " " + DateTime.Now.ToString(this.window.Settings.DateFormat));
 
             Table table;
             int i;
@@ -240,7 +240,7 @@ internal sealed class ScheduleExporter4
             // Table 3 lists male publishers. Female publishers and any other privilege appear in
             // no table.
             List<Person> personsOthers = (from a in this.window.PersonsListHere
-                                          where a.Privilege == Privilege.Publisher && a.Gender == Gender.Male
+                                          where a.Privilege == Privilege.PUB && a.Gender == Gender.Male
                                           select a).ToList();
 
             for (int j = 0; j < personsOthers.Count; j++)
@@ -316,7 +316,7 @@ internal sealed class ScheduleExporter4
 
             // For a format matching none of these branches, nothing is written, yet the method
             // still returns true.
-            if (exportFormat == ExportFormat.DOCX)
+            if (exportFormat == ExportFormat.Word)
                 _ = doc.SaveToFile(destPath, FileFormat.Docx);
             else if (exportFormat == ExportFormat.PDF)
                 _ = doc.SaveToFile(destPath, FileFormat.PDF);

@@ -1,11 +1,11 @@
 using Google.Cloud.Firestore;
 using Grpc.Core;
 using Newtonsoft.Json;
-using BRILEVIO_Desktop;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -356,8 +356,8 @@ internal sealed class ServerLogSync
             // Errors whose text contains a restricted term are reported as the client being
             // offline; all others are reported as a communication error.
             var status = AccessRules.ContainsRestrictedTerm(ex.ToString())
-                ? SharingStatusTypes.ClientOffline
-                : SharingStatusTypes.CommunicationError;
+                ? SharingStatusTypes.InternetError
+                : SharingStatusTypes.ConnectionError;
 
             var log = $"Firestore communication error (App Activity Logs): {ex}";
 
@@ -368,8 +368,8 @@ internal sealed class ServerLogSync
         catch (Exception ex)
         {
             var status = AccessRules.ContainsRestrictedTerm(ex.ToString())
-                ? SharingStatusTypes.ClientOffline
-                : SharingStatusTypes.CommunicationError;
+                ? SharingStatusTypes.InternetError
+                : SharingStatusTypes.ConnectionError;
 
             var log = $"An error occurred while collecting congregation communication history " +
                       $"using database key: {ex}";
@@ -524,8 +524,8 @@ internal sealed class ServerLogSync
             // The same offline-versus-error rule as the app log loader, so callers handle both
             // loaders' statuses alike.
             var status = AccessRules.ContainsRestrictedTerm(ex.ToString())
-                ? SharingStatusTypes.ClientOffline
-                : SharingStatusTypes.CommunicationError;
+                ? SharingStatusTypes.InternetError
+                : SharingStatusTypes.ConnectionError;
 
             var log = $"Firestore communication error (Congregation communication history): {ex}";
 
@@ -534,8 +534,8 @@ internal sealed class ServerLogSync
         catch (Exception ex)
         {
             var status = AccessRules.ContainsRestrictedTerm(ex.ToString())
-                ? SharingStatusTypes.ClientOffline
-                : SharingStatusTypes.CommunicationError;
+                ? SharingStatusTypes.InternetError
+                : SharingStatusTypes.ConnectionError;
 
             var log = $"An error occurred while collecting congregation communication history " +
                       $"using database key: {ex}";

@@ -393,7 +393,7 @@ internal sealed class ServiceSchedulePrinter
 		/// </summary>
 		internal Boolean IsLanguageGroupMeeting(NWS_Desktop.Models.Assignment assignment)
 		{
-			if (assignment.Type == NWS_Desktop.UI_Objects.Enums.AssignmentTypes.PublicTalk)
+			if (assignment.Type == NWS_Desktop.UI_Objects.Enums.AssignmentTypes.LocalPublicTalk)
 			{
 				if (assignment.Date.Date == this.ScheduleDay.Date)
 				{

@@ -115,14 +115,14 @@ internal sealed class TerritoryAssignmentExporter(CongregationDataViewModel main
                 // Add rows
                 int currentRowToUpdate = 1;
                 // Order assignments by the date the territory was last worked
-                foreach (TerritoryAssignment tag in assignedTerritoriesAssigned.OrderBy(top => mainWindow.GetDateTerritoryLastWorked(top.TerritoryID, true)))
+                foreach (TerritoryAssignment tag in assignedTerritoriesAssigned.OrderBy(top => mainWindow.GetLatestTerritoryCompleteDateWithHistorical(top.TerritoryID)))
                 {
                     Territory currentTerritory = mainWindow.TerritoriesList.FirstOrDefault(bjte => bjte.ID == tag.TerritoryID);
                     // Assignments that point to a missing territory are skipped and use no row.
                     if (currentTerritory != null)
                     {
-                        string territoryToPrint = mainWindow.GetTerritoryNumberNameFromID(tag.TerritoryID, null);
-                        DateTime? dateLastWorked = mainWindow.GetDateTerritoryLastWorked(tag.TerritoryID, true);
+                        string territoryToPrint = mainWindow.GetDbTerritoryDisplayNumberById(tag.TerritoryID, null);
+                        DateTime? dateLastWorked = mainWindow.GetLatestTerritoryCompleteDateWithHistorical(tag.TerritoryID);
 
                         string timeIn;
                         timeIn = string.Empty;
@@ -223,11 +223,11 @@ internal sealed class TerritoryAssignmentExporter(CongregationDataViewModel main
                                 document.SaveToFile(saveFilePathCurrentRoundTwo, Spire.Doc.FileFormat.PDF);
                                 break;
 
-                            case ExportFormat.OpenXmlPresentation:
+                            case ExportFormat.Html:
                                 document.SaveToFile(saveFilePathCurrentRoundTwo, Spire.Doc.FileFormat.Html);
                                 break;
 
-                            case ExportFormat.PNG:
+                            case ExportFormat.Image:
                                 System.Drawing.Image image = document.SaveToImages(0, DocImageType.Bitmap);
                                 image.Save(saveFilePathCurrentRoundTwo, ImageFormat.Png);
                                 break;
@@ -257,11 +257,11 @@ internal sealed class TerritoryAssignmentExporter(CongregationDataViewModel main
                         document.SaveToFile(saveFilePath, Spire.Doc.FileFormat.PDF);
                         break;
 
-                    case ExportFormat.OpenXmlPresentation:
+                    case ExportFormat.Html:
                         document.SaveToFile(saveFilePath, Spire.Doc.FileFormat.Html);
                         break;
 
-                    case ExportFormat.PNG:
+                    case ExportFormat.Image:
                         System.Drawing.Image image = document.SaveToImages(0, DocImageType.Bitmap);
                         image.Save(saveFilePath, ImageFormat.Png);
                         break;

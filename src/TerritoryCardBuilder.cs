@@ -1,6 +1,6 @@
 using Newtonsoft.Json.Linq;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using Spire.Doc.Fields;
@@ -9,11 +9,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
-using static BRILEVIO_Desktop.Helpers.DiagnosticLogHelper;
-using static BRILEVIO_Desktop.Helpers.HelperMethods;
-using static BRILEVIO_Desktop.UI_Objects.Enums;
-using static BRILEVIO_Desktop.UI_Objects.ProgramConstants;
-using BRILEVIO_Desktop.Helpers;
+using static NWS_Desktop.Helpers.DiagnosticLogHelper;
+using static NWS_Desktop.Helpers.HelperMethods;
+using NWS_Desktop.UI_Objects.Enums;
+using static NWS_Desktop.UI_Objects.ProgramConstants;
+using NWS_Desktop.Helpers;
 
 /// <summary>
 /// Fills a Word template with one territory's address rows per sheet and saves the result in the
@@ -94,7 +94,7 @@ internal sealed class TerritoryCardBuilder
                     }
                 }
 
-                string territoryNumber = _viewModel.GetTerritoryNumber(territory.ID);
+                string territoryNumber = _viewModel.GetDbTerritoryDisplayNumberById(territory.ID);
 
                 // Replacement runs over the whole document. In combined mode the earlier sections
                 // have already had these placeholders replaced, so the new section's copies are
@@ -161,11 +161,11 @@ internal sealed class TerritoryCardBuilder
 
                 // Buildings print no row of their own. Each apartment that passes the filter gets
                 // one, labelled with the apartment number.
-                foreach (TerritoryAddress addresses in OrderAddressesForTerritory(_viewModel.TerritoryAddressesList.Where(x => x.TerritoryID == territory.ID), _viewModel.CongregationTerritory).ToList())
+                foreach (TerritoryAddress addresses in HelperMethods.OrderAddressesForTerritory(_viewModel.TerritoryAddressesList.Where(x => x.TerritoryID == territory.ID), _viewModel.CongregationTerritory).ToList())
                 {
                     if (addresses.AddressType == 1)
                     {
-                        foreach (TerritoryAddressApartment aptAddresss in OrderApartments(_viewModel.TerritoryAddressApartments.Where(x => x.TerritoryAddressID == addresses.ID)))
+                        foreach (TerritoryAddressApartment aptAddresss in HelperMethods.OrderApartments(_viewModel.TerritoryAddressApartments.Where(x => x.TerritoryAddressID == addresses.ID)))
                         {
                             if (pTerritoryAddressStatus == 0 || aptAddresss.Status == (pTerritoryAddressStatus - 1))
                             {
@@ -395,11 +395,11 @@ internal sealed class TerritoryCardBuilder
                             {
                                 wordDocument.SaveToFile(pFullFileName, FileFormat.Docx);
                             }
-                            else if (pAttachmentType == ExportFormat.Pdf)
+                            else if (pAttachmentType == ExportFormat.PDF)
                             {
                                 wordDocument.SaveToFile(pFullFileName, FileFormat.PDF);
                             }
-                            else if (pAttachmentType == ExportFormat.Xps)
+                            else if (pAttachmentType == ExportFormat.XPS)
                             {
                                 wordDocument.SaveToFile(pFullFileName, FileFormat.XPS);
                             }
@@ -431,11 +431,11 @@ internal sealed class TerritoryCardBuilder
                 {
                     wordDocument.SaveToFile(pFullFileName, FileFormat.Docx);
                 }
-                else if (pAttachmentType == ExportFormat.Pdf)
+                else if (pAttachmentType == ExportFormat.PDF)
                 {
                     wordDocument.SaveToFile(pFullFileName, FileFormat.PDF);
                 }
-                else if (pAttachmentType == ExportFormat.Xps)
+                else if (pAttachmentType == ExportFormat.XPS)
                 {
                     wordDocument.SaveToFile(pFullFileName, FileFormat.XPS);
                 }

@@ -4,9 +4,9 @@ using System.Drawing.Imaging;
 using System.Linq;
 using Spire.Doc;
 using Spire.Doc.Documents;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
-using BRILEVIO_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
 
 /// <summary>
 /// Exports publishers' notes for every territory into a template. The second table in the first
@@ -54,7 +54,7 @@ internal sealed class TerritoryCardExporter
             //Fill Data
             foreach (var territory in App.TerritoriesList.OrderBy(ter => GetTerritoryNumberOrDescription(ter)))
             {
-                var territoryNumberOrDescription = App.GetTerritoryNumberOrDescription(0, territory);
+                var territoryNumberOrDescription = App.GetDbTerritoryDisplayNumberById(0, territory);
                 var houseNumber = string.Empty;
                 var publisherNotes = string.Empty;
 
@@ -91,10 +91,10 @@ internal sealed class TerritoryCardExporter
             //Save File
             switch (fileType)
             {
-                case ExportFormat.DOCX: doc.SaveToFile(filePath, FileFormat.Docx); break;
+                case ExportFormat.Word: doc.SaveToFile(filePath, FileFormat.Docx); break;
                 case ExportFormat.RTF: doc.SaveToFile(filePath, FileFormat.Rtf); break;
                 case ExportFormat.PDF: doc.SaveToFile(filePath, FileFormat.PDF); break;
-                case ExportFormat.PNG:
+                case ExportFormat.Image:
                     // As with the schedule export, PNG output contains only the first page.
                     Image img = doc.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);
                     img.Save(filePath, ImageFormat.Png);
@@ -143,7 +143,7 @@ internal sealed class TerritoryCardExporter
     #region Helper - Get ... For Sorting
     string GetTerritoryNumberOrDescription(Territory territory)
     {
-        return App.GetTerritoryNumberOrDescription(0, territory);
+        return App.GetDbTerritoryDisplayNumberById(0, territory);
     }
     #endregion
 }

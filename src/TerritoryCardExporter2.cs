@@ -4,10 +4,10 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Linq;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
-using static BRILEVIO_Desktop.UI_Objects.ProgramConstants;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
+using static NWS_Desktop.UI_Objects.ProgramConstants;
 using Spire.Doc.Documents;
 using System.Drawing.Imaging;
 using System.Drawing;
@@ -81,7 +81,7 @@ internal sealed class TerritoryCardExporter2(CongregationDataViewModel m)
                 }
 
                 //replace the territory number or name
-                var docTerritoryID = _main.tlf(territory.ID);
+                var docTerritoryID = _main.GetDbTerritoryDisplayNumberById(territory.ID);
                 HelperMethods.ReplaceDocumentText(doc, "<<T_HO>>", docTerritoryID);
                 // AreaID 0 means no area, and then <<T_AREA>> is left unreplaced.
                 if (territory.AreaID != 0)
@@ -172,7 +172,7 @@ internal sealed class TerritoryCardExporter2(CongregationDataViewModel m)
                             {
                                 doc.SaveToFile(outFilePath, FileFormat.PDF);
                             }
-                            else if (docAttachmentExportType == ExportFormat.CSV)
+                            else if (docAttachmentExportType == ExportFormat.Html)
                             {
                                 // The CSV choice is written out as HTML.
                                 doc.SaveToFile(outFilePath, FileFormat.Html);
@@ -204,7 +204,7 @@ internal sealed class TerritoryCardExporter2(CongregationDataViewModel m)
                 {
                     doc.SaveToFile(outFilePath, FileFormat.PDF);
                 }
-                else if (docAttachmentExportType == ExportFormat.CSV)
+                else if (docAttachmentExportType == ExportFormat.Html)
                 {
                     doc.SaveToFile(outFilePath, FileFormat.Html);
                 }

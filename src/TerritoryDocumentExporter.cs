@@ -1,7 +1,7 @@
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 using PublicSpeakerSharing;
 using QRCoder;
 using Spire.Doc;
@@ -131,7 +131,7 @@ internal sealed class TerritoryDocumentExporter
                     {
                         // An apartment building writes one line per matching apartment, then its
                         // own address line below them.
-                        if (addressRow.AddressType == (int)TerritoryAddressType.Apartment)
+                        if (addressRow.AddressType == (int)TerritoryAddressTypes.Apartment)
                         {
                             foreach (var apartmentRow in HelperMethods.OrderApartments(MAIN.TerritoryAddressApartments.Where(a => a.TerritoryAddressID == addressRow.ID && (@using == 0 || (@using - 1) == a.Status))))
                             {

@@ -1,4 +1,4 @@
-using BRILEVIO_Desktop.Models;
+using NWS_Desktop.Models;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using Spire.Doc.Fields;
@@ -23,7 +23,7 @@ internal sealed class TerritoryDocumentExporter2
         bool useFirstNotes,
         string templatePath,
         string outputPath,
-        BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat format)
+        NWS_Desktop.UI_Objects.Enums.ExportFormat format)
     {
         bool result;
         try
@@ -40,21 +40,21 @@ internal sealed class TerritoryDocumentExporter2
             document.LoadFromFile(templatePath);
             // Placeholders in the template are swapped for the congregation's own texts before any
             // territory is appended, so the header is in place whatever the list holds.
-            BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280864461), viewModel.CongregationLanguageUI.TerritoryNotes);
-            BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280864497), viewModel.Congregation.Name);
+            NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280864461), viewModel.CongregationLanguageUI.TerritoryNotes);
+            NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280864497), viewModel.Congregation.Name);
             // The same flag picks which set of notes is used for the heading here and for every
             // territory below, keeping them matched.
             if (useFirstNotes)
             {
-                BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280871346), viewModel.CongregationTerritory.CustomTerritoryNotes1);
+                NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280871346), viewModel.CongregationTerritory.CustomTerritoryNotes1);
             }
             else
             {
-                BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280871346), viewModel.CongregationTerritory.CustomTerritoryNotes2);
+                NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280871346), viewModel.CongregationTerritory.CustomTerritoryNotes2);
             }
             // The printed stamp is the localized label, a separator and today's date in the user's
             // short date format.
-            BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280864661), viewModel.CongregationLanguageUI.Printed + StringResolver.GetString(-280913476) + DateTime.Now.ToString(viewModel.Settings.ShortDateFormat));
+            NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280864661), viewModel.CongregationLanguageUI.Printed + StringResolver.GetString(-280913476) + DateTime.Now.ToString(viewModel.Settings.ShortDateFormat));
 
             var isFirst = true;
 
@@ -76,7 +76,7 @@ internal sealed class TerritoryDocumentExporter2
 
                 // The title comes from the view model and is set bold; the notes that follow in
                 // the same paragraph are reset to regular weight, both at 11 pt.
-                var title = viewModel.tlf(0, territory);
+                var title = viewModel.GetDbTerritoryDisplayNumberById(0, territory);
 
                 paragraph.Format.HorizontalAlignment = HorizontalAlignment.Left;
                 TextRange textRange = paragraph.AppendText(title);
@@ -99,22 +99,22 @@ internal sealed class TerritoryDocumentExporter2
             }
             // Any format not listed here saves nothing, yet the method still closes the document
             // and returns true.
-            if (format == BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat.Docx)
+            if (format == NWS_Desktop.UI_Objects.Enums.ExportFormat.Word)
             {
                 //DOC
                 document.SaveToFile(outputPath, FileFormat.Docx);
             }
-            else if (format == BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat.Rtf)
+            else if (format == NWS_Desktop.UI_Objects.Enums.ExportFormat.RTF)
             {
                 //RTF
                 document.SaveToFile(outputPath, FileFormat.Rtf);
             }
-            else if (format == BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat.Pdf)
+            else if (format == NWS_Desktop.UI_Objects.Enums.ExportFormat.PDF)
             {
                 //PDF
                 document.SaveToFile(outputPath, FileFormat.PDF);
             }
-            else if (format == BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat.Png)
+            else if (format == NWS_Desktop.UI_Objects.Enums.ExportFormat.Image)
             {
                 //PNG
                 var image = document.SaveToImages(0, ImageType.Bitmap);
@@ -132,7 +132,7 @@ internal sealed class TerritoryDocumentExporter2
         {
             // Any failure during loading, filling or saving is reported to the UI and turned into
             // a false result instead of being thrown.
-            BRILEVIO_Desktop.Helpers.HelperMethods.ReportException(ex, viewModel.ProgramUI);
+            NWS_Desktop.Helpers.HelperMethods.ReportException(ex, viewModel.ProgramUI);
             result = false;
         }
         return result;

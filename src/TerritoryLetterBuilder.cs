@@ -236,11 +236,11 @@ internal sealed class TerritoryLetterBuilder
 
     private static void SaveDocument(Document document, string path, ExportFormat format)
     {
-        if (format == ExportFormat.Docx)
+        if (format == ExportFormat.Word)
         {
             document.SaveToFile(path, FileFormat.Docx);
         }
-        else if (format == ExportFormat.Pdf)
+        else if (format == ExportFormat.PDF)
         {
             document.SaveToFile(path, FileFormat.PDF);
         }
@@ -248,7 +248,7 @@ internal sealed class TerritoryLetterBuilder
         {
             document.SaveToFile(path, FileFormat.Html);
         }
-        else if (format == ExportFormat.Png)
+        else if (format == ExportFormat.Image)
         {
             // PNG output renders only the first page.
             System.Drawing.Image image = document.SaveToImages(0, ImageType.Bitmap);

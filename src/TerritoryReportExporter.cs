@@ -218,7 +218,7 @@ internal sealed class TerritoryReportExporter(CongregationDataViewModel nwsManag
             {
                 document.SaveToFile(outputDocumentPath, Spire.Doc.FileFormat.XPS);
             }
-            else if (exportFormat == ExportFormat.PNG)
+            else if (exportFormat == ExportFormat.Image)
             {
                 // Only the first page is rendered as an image, so a multi-page report loses the
                 // later pages in PNG output.

@@ -38,18 +38,18 @@ internal sealed class TerritoryReportWriter
 			// Territories with no completion date come first, because null sorts before any date.
 			// Within the same date, they are ordered by area name.
 			var territories = congregationData.TerritoriesList
-				.OrderBy(territory => congregationData.GetLastCompletedDate(territory.ID))
+				.OrderBy(territory => congregationData.GetLatestTerritoryCompleteDateWithHistorical(territory.ID))
 				.ThenBy(territory => congregationData.GetTerritoryAreaName(territory.AreaID));
 
 			foreach (Territory territory in territories)
 			{
 				// Territories that have a checkout date are left out. The row counter goes up only
 				// for territories that are written, so the rows stay contiguous.
-				if (!congregationData.GetCheckoutDate(territory.ID, true).HasValue)
+				if (!congregationData.GetCurrentTerritoryCheckoutDate(territory.ID, true).HasValue)
 				{
 					string areaName = congregationData.TerritoryAreasList.FirstOrDefault(area => area.ID == territory.AreaID)?.Name ?? string.Empty;
-					string number = congregationData.GetTerritoryNumber(0, territory);
-					DateTime? lastCompleted = congregationData.GetLastCompletedDate(territory.ID);
+					string number = congregationData.GetDbTerritoryDisplayNumberById(0, territory);
+					DateTime? lastCompleted = congregationData.GetLatestTerritoryCompleteDateWithHistorical(territory.ID);
 
 					// The template's first data row already holds an empty paragraph in each cell,
 					// so its text is overwritten. Each later row comes from AddRow and gets a new
@@ -77,7 +77,7 @@ internal sealed class TerritoryReportWriter
 			{
 				document.SaveToFile(outputPath, FileFormat.Docx);
 			}
-			else if (format == ExportFormat.Pdf)
+			else if (format == ExportFormat.PDF)
 			{
 				document.SaveToFile(outputPath, FileFormat.PDF);
 			}

@@ -1,7 +1,7 @@
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -730,7 +730,7 @@ public static class SharingLogBuilder
                 }
                 if (fingerprints != null)
                 {
-                    fingerprints[l_ID] = BRILEVIO_Desktop.Helpers.DiagnosticLogHelper.SharedRecordFingerprint(serverData);
+                    fingerprints[l_ID] = NWS_Desktop.Helpers.DiagnosticLogHelper.SharedRecordFingerprint(serverData);
                 }
             }
         }

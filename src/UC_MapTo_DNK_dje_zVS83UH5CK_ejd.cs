@@ -17,7 +17,7 @@ internal sealed class EventDocumentExporter
         this.viewModel = viewModel;
     }
 
-    public bool TryExportEvents(SelectableItem2 startMonth, SelectableItem2 endMonth, string templatePath, string outputPath, BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat format)
+    public bool TryExportEvents(SelectableItem2 startMonth, SelectableItem2 endMonth, string templatePath, string outputPath, NWS_Desktop.UI_Objects.Enums.ExportFormat format)
     {
         try
         {
@@ -25,22 +25,22 @@ internal sealed class EventDocumentExporter
             document.LoadFromFile(templatePath);
             // The range string is built with the congregation's culture, not the thread culture,
             // so month names follow the congregation's language.
-            string monthRange = BRILEVIO_Desktop.Helpers.HelperMethods.GetMonthRangeString(startMonth, endMonth, this.viewModel.CongregationLanguageCultureInfo);
+            string monthRange = NWS_Desktop.Helpers.HelperMethods.GetMonthRangeString(startMonth, endMonth, this.viewModel.CongregationLanguageCultureInfo);
             // Placeholder tokens in the template are replaced before any event paragraph is added,
             // so event text that happens to contain a token is never rewritten.
-            BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280864497), this.viewModel.Congregation.Name);
-            BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280864461), this.viewModel.CongregationLanguageUI.CongregationEvents);
-            BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280869338), monthRange);
+            NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280864497), this.viewModel.Congregation.Name);
+            NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280864461), this.viewModel.CongregationLanguageUI.CongregationEvents);
+            NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280869338), monthRange);
             // The printed stamp uses the current local clock and the user's DateFormat setting, so
             // two exports of the same range differ in this line.
-            BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280864661), this.viewModel.CongregationLanguageUI.Printed + StringResolver.GetString(-280913476) + System.DateTime.Now.ToString(this.viewModel.Settings.DateFormat));
+            NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280864661), this.viewModel.CongregationLanguageUI.Printed + StringResolver.GetString(-280913476) + System.DateTime.Now.ToString(this.viewModel.Settings.DateFormat));
 
             // Only events with a start date are kept, and both ends compare by calendar day, so
             // the range is inclusive of startMonth.Date and endMonth.Date. Events whose start time
             // falls later on the end day still count, since the time part is dropped. Sorting by
             // the nullable StartDate is safe here because the filter has already removed null
             // values.
-            System.Linq.IOrderedEnumerable<BRILEVIO_Desktop.Models.CongregationEvent> events = this.viewModel.CongregationEventsList
+            System.Linq.IOrderedEnumerable<NWS_Desktop.Models.CongregationEvent> events = this.viewModel.CongregationEventsList
                 .Where(congregationEvent => congregationEvent.StartDate.HasValue
                     && congregationEvent.StartDate.Value.Date >= startMonth.Date
                     && congregationEvent.StartDate.Value.Date <= endMonth.Date)
@@ -59,13 +59,13 @@ internal sealed class EventDocumentExporter
             }
             else
             {
-                foreach (BRILEVIO_Desktop.Models.CongregationEvent congregationEvent in events)
+                foreach (NWS_Desktop.Models.CongregationEvent congregationEvent in events)
                 {
                     Spire.Doc.Documents.Paragraph paragraph = document.Sections[0].AddParagraph();
                     // ElementAtOrDefault returns null for an index outside EventTypes, and string
                     // concatenation treats null as empty, so an unknown type yields a title with
                     // only the separator and the name rather than an exception.
-                    int typeIndex = BRILEVIO_Desktop.Helpers.HelperMethods.EventTypeToIndex(congregationEvent.Type);
+                    int typeIndex = NWS_Desktop.Helpers.HelperMethods.EventTypeToIndex(congregationEvent.Type);
                     string title = this.viewModel.CongregationLanguageUI.EventTypes.ElementAtOrDefault(typeIndex) + StringResolver.GetString(-280998240) + congregationEvent.Name;
                     Spire.Doc.Fields.TextRange textRange = paragraph.AppendText(title + StringResolver.GetString(-280864037));
                     textRange.CharacterFormat.Bold = true;
@@ -77,7 +77,7 @@ internal sealed class EventDocumentExporter
                     // each is set.
                     if (congregationEvent.EndDate.HasValue)
                     {
-                        dateText = BRILEVIO_Desktop.Helpers.HelperMethods.GetDateRangeString(congregationEvent.StartDate.Value, congregationEvent.EndDate.Value, this.viewModel.Settings.DateRangeFormat, this.viewModel.CongregationLanguageCultureInfo, false, true);
+                        dateText = NWS_Desktop.Helpers.HelperMethods.GetDateRangeString(congregationEvent.StartDate.Value, congregationEvent.EndDate.Value, this.viewModel.Settings.DateRangeFormat, this.viewModel.CongregationLanguageCultureInfo, false, true);
                     }
                     else
                     {
@@ -108,19 +108,19 @@ internal sealed class EventDocumentExporter
             }
 
             // A format with no branch here saves nothing, yet the method still returns true.
-            if (format == BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat.Docx)
+            if (format == NWS_Desktop.UI_Objects.Enums.ExportFormat.Docx)
             {
                 document.SaveToFile(outputPath, Spire.Doc.FileFormat.Docx);
             }
-            else if (format == BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat.Pdf)
+            else if (format == NWS_Desktop.UI_Objects.Enums.ExportFormat.Pdf)
             {
                 document.SaveToFile(outputPath, (Spire.Doc.FileFormat)19);
             }
-            else if (format == BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat.Html)
+            else if (format == NWS_Desktop.UI_Objects.Enums.ExportFormat.Html)
             {
                 document.SaveToFile(outputPath, (Spire.Doc.FileFormat)25);
             }
-            else if (format == BRILEVIO_Desktop.UI_Objects.Enums.ExportFormat.Image)
+            else if (format == NWS_Desktop.UI_Objects.Enums.ExportFormat.Image)
             {
                 // Only page 0 is rendered, so a list that runs past one page is cut off in the
                 // image output.
@@ -135,7 +135,7 @@ internal sealed class EventDocumentExporter
         }
         catch (System.Exception exception)
         {
-            BRILEVIO_Desktop.Helpers.HelperMethods.ReportException(exception, this.viewModel.ProgramUI);
+            NWS_Desktop.Helpers.HelperMethods.ReportException(exception, this.viewModel.ProgramUI);
             return false;
         }
     }

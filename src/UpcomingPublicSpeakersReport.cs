@@ -1,6 +1,6 @@
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using Spire.Doc.Documents;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -23,7 +23,7 @@ internal sealed class UpcomingPublicSpeakersReport
     /// step throws; the list holds the UserID of each listed speaker in date order, and the same ID
     /// appears once per assignment.
     /// </summary>
-    public (bool Success, List<int> PublicSpeakersList) PrintSchedule(
+    public (bool Success, List<int> PublicSpeakersList) Export(
         SelectableItem2 DateStart, SelectableItem2 DateEnd, bool PublicOnly, NameFormat NameDisplayFormat, string TemplatePath, string OutputPath, ExportFormat OutputType)
     {
         try
@@ -58,7 +58,7 @@ internal sealed class UpcomingPublicSpeakersReport
             // 31 March are kept.
             var query = DatabasePool.AssignmentsList
                 .Where(a =>
-                    a.Type == DateScheduleType.PublicSpeaker &&
+                    a.Type == AssignmentTypes.LocalPublicTalk &&
                     a.Date.Date >= DateStart.Date.AddDays(-1).Date && a.Date.Date < DateEnd.Date.AddMonths(1).Date);
 
             // Drops speakers from this congregation, leaving only those whose congregation ID

@@ -11,7 +11,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows;
-using static NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.UI_Objects.Enums;
 using HorizontalAlignment = Spire.Doc.Documents.HorizontalAlignment;
 
 sealed class VisitScheduleExporter
@@ -154,7 +154,7 @@ sealed class VisitScheduleExporter
                             locationParagraph.Text = windowManager.GetLocationDisplayText(visitItem.LocationID, includeAddressesInDocument);
                         }
 
-                        if (visitItem.Type == COVisitActivityTypes.COTalk)
+                        if (visitItem.Type == COVisitActivityTypes.FieldService)
                         {
                             string publishersString = string.Empty;
                             foreach (var COPartnerID in visitItem.COPartnersIDs)
@@ -225,7 +225,7 @@ sealed class VisitScheduleExporter
                             var meetingParagraph = table.Rows[rowIndex].Cells[columnIndex].AddParagraph();
                             meetingParagraph.Format.HorizontalAlignment = HorizontalAlignment.Left;
 
-                            if (visitItem.MeetingType == COVisitMeetingTypes.Midweek)
+                            if (visitItem.MeetingType == COVisitMeetingTypes.LifeAndMinistryMeeting)
                             {
                                 // A midweek meeting held on a Sunday is looked up through the
                                 // following day, so it is matched to the next week's schedule
@@ -279,13 +279,13 @@ sealed class VisitScheduleExporter
                 wordDoc.Replace(regex, string.Empty);
 
                 // save file
-                if (fileFormat == ExportFormat.wordx)
+                if (fileFormat == ExportFormat.Word)
                     wordDoc.SaveToFile(newFilePath, FileFormat.Docx);
-                else if (fileFormat == ExportFormat.pdf)
+                else if (fileFormat == ExportFormat.PDF)
                     wordDoc.SaveToFile(newFilePath, FileFormat.PDF);
-                else if (fileFormat == ExportFormat.xps)
+                else if (fileFormat == ExportFormat.XPS)
                     wordDoc.SaveToFile(newFilePath, FileFormat.XPS);
-                else if (fileFormat == ExportFormat.png)
+                else if (fileFormat == ExportFormat.Image)
                 {
                     // Only the first page is rendered, so a schedule longer than one page is cut
                     // off in the PNG output.
@@ -456,7 +456,7 @@ sealed class VisitScheduleExporter
                             par2RangeWithSpecialText2.CharacterFormat.FontSize = 11;
                         }
 
-                        if (visitItem.Type == COVisitActivityTypes.COTalk)
+                        if (visitItem.Type == COVisitActivityTypes.FieldService)
                         {
                             string publishersString = string.Empty;
                             foreach (var COPartnerID in visitItem.COPartnersIDs)
@@ -507,7 +507,7 @@ sealed class VisitScheduleExporter
                         }
                         else if (visitItem.Type == COVisitActivityTypes.Meeting)
                         {
-                            if (visitItem.MeetingType == COVisitMeetingTypes.Midweek)
+                            if (visitItem.MeetingType == COVisitMeetingTypes.LifeAndMinistryMeeting)
                             {
                                 DateTime weekDate = visitItem.DateAndTime.DayOfWeek != DayOfWeek.Sunday ? visitItem.DateAndTime : visitItem.DateAndTime.AddDays(1);
                                 DateTime mondayDate = HelperMethods.GetMondayOfWeek(weekDate);
@@ -544,13 +544,13 @@ sealed class VisitScheduleExporter
                 wordDoc.Replace(regex, string.Empty);
 
                 // save file
-                if (fileFormat == ExportFormat.wordx)
+                if (fileFormat == ExportFormat.Word)
                     wordDoc.SaveToFile(newFilePath, FileFormat.Docx);
-                else if (fileFormat == ExportFormat.pdf)
+                else if (fileFormat == ExportFormat.PDF)
                     wordDoc.SaveToFile(newFilePath, FileFormat.PDF);
-                else if (fileFormat == ExportFormat.xps)
+                else if (fileFormat == ExportFormat.XPS)
                     wordDoc.SaveToFile(newFilePath, FileFormat.XPS);
-                else if (fileFormat == ExportFormat.png)
+                else if (fileFormat == ExportFormat.Image)
                 {
                     Image image = wordDoc.SaveToImages(0, ImageType.Bitmap);
                     image.Save(newFilePath, System.Drawing.Imaging.ImageFormat.Png);

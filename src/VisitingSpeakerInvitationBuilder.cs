@@ -2,11 +2,11 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Collections.Generic;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
 using Spire.Doc;
 using Spire.Doc.Documents;
-using UI_Objects = BRILEVIO_Desktop.UI_Objects;
+using UI_Objects = NWS_Desktop.UI_Objects;
 
 internal sealed class VisitingSpeakerInvitationBuilder {
 	private readonly CongregationDataViewModel viewModel;
@@ -64,7 +64,7 @@ internal sealed class VisitingSpeakerInvitationBuilder {
 			if (includeOtherCongregations) {
 				// Adds congregations that only appear as free-text names on talks, with ID "0" as
 				// a marker. Each name is added once.
-				foreach (var assignment in viewModel.AssignmentsList.Where(x => x.Type == UI_Objects.Enums.AssignmentTypes.WeekendMeeting && string.IsNullOrWhiteSpace(x.PublicSpeakerCongregationID) && !string.IsNullOrWhiteSpace(x.OtherCongregationName) && x.Date.Date >= startDate.Date.Date && x.Date.Date < endDate.Date.AddMonths(1).Date).OrderBy(x => x.Date)) {
+				foreach (var assignment in viewModel.AssignmentsList.Where(x => x.Type == UI_Objects.Enums.AssignmentTypes.LocalPublicTalk && string.IsNullOrWhiteSpace(x.PublicSpeakerCongregationID) && !string.IsNullOrWhiteSpace(x.OtherCongregationName) && x.Date.Date >= startDate.Date.Date && x.Date.Date < endDate.Date.AddMonths(1).Date).OrderBy(x => x.Date)) {
 					if (!congregations.Any(x => x.Name == assignment.OtherCongregationName)) {
 						congregations.Add(new PublicSpeakerCongregation() {
 							ID = "0",
@@ -90,9 +90,9 @@ internal sealed class VisitingSpeakerInvitationBuilder {
 					// Starts one day before the chosen start and ends before the first day of the
 					// month after the end month. For example, a start of 1 March and an end in
 					// April select dates from 28 February up to 30 April.
-					assignments = viewModel.AssignmentsList.Where(x => x.Type == UI_Objects.Enums.AssignmentTypes.WeekendMeeting && x.OtherCongregationName == congregation.Name && x.Date.Date >= startDate.Date.Date.AddDays(-1) && x.Date.Date < endDate.Date.AddMonths(1).Date).OrderBy(x => x.Date).ToList();
+					assignments = viewModel.AssignmentsList.Where(x => x.Type == UI_Objects.Enums.AssignmentTypes.LocalPublicTalk && x.OtherCongregationName == congregation.Name && x.Date.Date >= startDate.Date.Date.AddDays(-1) && x.Date.Date < endDate.Date.AddMonths(1).Date).OrderBy(x => x.Date).ToList();
 				} else {
-					assignments = viewModel.AssignmentsList.Where(x => x.Type == UI_Objects.Enums.AssignmentTypes.WeekendMeeting && x.PublicSpeakerCongregationID == congregation.ID && x.Date.Date >= startDate.Date.Date.AddDays(-1) && x.Date.Date < endDate.Date.AddMonths(1).Date).OrderBy(x => x.Date).ToList();
+					assignments = viewModel.AssignmentsList.Where(x => x.Type == UI_Objects.Enums.AssignmentTypes.LocalPublicTalk && x.PublicSpeakerCongregationID == congregation.ID && x.Date.Date >= startDate.Date.Date.AddDays(-1) && x.Date.Date < endDate.Date.AddMonths(1).Date).OrderBy(x => x.Date).ToList();
 				}
 
 				if (assignments.Count() != 0) {
@@ -117,18 +117,18 @@ internal sealed class VisitingSpeakerInvitationBuilder {
 						{ document.InsertTextFromFile(backgroundFilePath, FileFormat.Docx); section++; }
 					}
 
-					var monthsStr = BRILEVIO_Desktop.Helpers.HelperMethods.GetMonthRangeString(startDate, endDate, viewModel.CongregationLanguageCultureInfo);
+					var monthsStr = NWS_Desktop.Helpers.HelperMethods.GetMonthRangeString(startDate, endDate, viewModel.CongregationLanguageCultureInfo);
 
 					// Replaces text across the whole document, so earlier sections are searched
 					// again. Their placeholders were already filled, so only the new section still
 					// holds matching text.
-					BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "Congregation", viewModel.Congregation.Name);
-					BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "Visiting Speaker Invitation", viewModel.CongregationLanguageUI.VisitingSpeakerInvitations);
+					NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "Congregation", viewModel.Congregation.Name);
+					NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "Visiting Speaker Invitation", viewModel.CongregationLanguageUI.VisitingSpeakerInvitations);
 
-					BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "Speaker", congregation.Name);
+					NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "Speaker", congregation.Name);
 
-					BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "Months", monthsStr);
-					BRILEVIO_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "Printed", viewModel.CongregationLanguageUI.Printed + " " + DateTime.Now.ToString(viewModel.Settings.DateFormat));
+					NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "Months", monthsStr);
+					NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "Printed", viewModel.CongregationLanguageUI.Printed + " " + DateTime.Now.ToString(viewModel.Settings.DateFormat));
 
 					foreach (var assign in assignments) {
 						var paragraph = document.Sections[section].AddParagraph();
@@ -231,15 +231,15 @@ internal sealed class VisitingSpeakerInvitationBuilder {
 						// In ongoing mode the caller's output path is replaced with a file in the
 						// attachments folder. Its name starts with the congregation ID, and
 						// free-text congregations all carry ID "0".
-						outputFilePath = $"{UI_Objects.ProgramConstants.ATTACHMENTS_FOLDER}{congregation.ID}_{monthsStr} {viewModel.Congregation.Name} {viewModel.CongregationLanguageUI.VisitingSpeakerInvitations}{BRILEVIO_Desktop.Helpers.HelperMethods.GetAttachmentExtension(exportFormat)}";
+						outputFilePath = $"{UI_Objects.ProgramConstants.ATTACHMENTS_FOLDER}{congregation.ID}_{monthsStr} {viewModel.Congregation.Name} {viewModel.CongregationLanguageUI.VisitingSpeakerInvitations}{NWS_Desktop.Helpers.HelperMethods.GetAttachmentExtension(exportFormat)}";
 
-						if (exportFormat == UI_Objects.Enums.ExportFormat.DOCX) {
+						if (exportFormat == UI_Objects.Enums.ExportFormat.Word) {
 							document.SaveToFile(outputFilePath, FileFormat.Docx);
 						} else if (exportFormat == UI_Objects.Enums.ExportFormat.PDF) {
 							document.SaveToFile(outputFilePath, FileFormat.PDF);
 						} else if (exportFormat == UI_Objects.Enums.ExportFormat.XPS) {
 							document.SaveToFile(outputFilePath, FileFormat.XPS);
-						} else if (exportFormat == UI_Objects.Enums.ExportFormat.PNG) {
+						} else if (exportFormat == UI_Objects.Enums.ExportFormat.Image) {
 							// For PNG, only the first page is rendered.
 							System.Drawing.Image image = document.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);
 							image.Save(outputFilePath, System.Drawing.Imaging.ImageFormat.Png);
@@ -254,13 +254,13 @@ internal sealed class VisitingSpeakerInvitationBuilder {
 			// nothing is saved and the dialog below is shown instead.
 			if (!ongoing && !documentNeedsSetup) {
 				if (!string.IsNullOrWhiteSpace(outputFilePath)) {
-					if (exportFormat == UI_Objects.Enums.ExportFormat.DOCX) {
+					if (exportFormat == UI_Objects.Enums.ExportFormat.Word) {
 						document.SaveToFile(outputFilePath, FileFormat.Docx);
 					} else if (exportFormat == UI_Objects.Enums.ExportFormat.PDF) {
 						document.SaveToFile(outputFilePath, FileFormat.PDF);
 					} else if (exportFormat == UI_Objects.Enums.ExportFormat.XPS) {
 						document.SaveToFile(outputFilePath, FileFormat.XPS);
-					} else if (exportFormat == UI_Objects.Enums.ExportFormat.PNG) {
+					} else if (exportFormat == UI_Objects.Enums.ExportFormat.Image) {
 						System.Drawing.Image image = document.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);
 						image.Save(outputFilePath, System.Drawing.Imaging.ImageFormat.Png);
 					}

@@ -128,7 +128,7 @@ internal sealed class WeekendAssignmentExporter
             {
                 document.SaveToFile(outputPath, FileFormat.Html);
             }
-            else if (exportFormat == ExportFormat.JPEG)
+            else if (exportFormat == ExportFormat.Image)
             {
                 // Only the first page is rendered, so content past page one is dropped from the
                 // image export.

@@ -1,3 +1,5 @@
+// The public witnessing printers name the shift PublicWitnessingShift.
+global using PublicWitnessingShift = WitnessingSlot;
 using System;
 
 /// <summary>

@@ -5,11 +5,10 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using System.Runtime.CompilerServices;
-using BRILEVIO_Desktop.UI_Objects.Enums;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.Helpers;
+using NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Models;
+using NWS_Desktop.Helpers;
 
-using BRILEVIO_Desktop.Models.Firebase.FirestoreReduced;
 using Newtonsoft.Json;
 using System.IO.Compression;
 
@@ -198,7 +197,7 @@ internal sealed class ScheduleDocumentExporter5
             {
                 document.SaveToFile(str, Spire.Doc.FileFormat.PDF);
             }
-            else if (ft == ExportFormat.Xps)//XPS
+            else if (ft == ExportFormat.XPS)//XPS
             {
                 document.SaveToFile(str, Spire.Doc.FileFormat.XPS);
             }

@@ -11,7 +11,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using static NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.UI_Objects.Enums;
 
 public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 {

@@ -1,6 +1,6 @@
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Globalization;
 using System.Linq;
@@ -38,9 +38,9 @@ namespace PublicSpeakerSharing
                 date4 = address.Date4;
                 date5 = address.Date5;
             }
-            else if (value[0] is BRILEVIO_Desktop.Models.TerritoryAddressApartment)
+            else if (value[0] is NWS_Desktop.Models.TerritoryAddressApartment)
             {
-                BRILEVIO_Desktop.Models.TerritoryAddressApartment apartment = (BRILEVIO_Desktop.Models.TerritoryAddressApartment)value[0];
+                NWS_Desktop.Models.TerritoryAddressApartment apartment = (NWS_Desktop.Models.TerritoryAddressApartment)value[0];
                 status = (AddressVisitStatuses)apartment.Status;
                 date1 = apartment.Date1;
                 date2 = apartment.Date2;

@@ -5,7 +5,6 @@ using MicroMvvm;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.Tools;
 using System.IO;
 using System.Windows;
 using System.Diagnostics;
@@ -123,11 +122,11 @@ internal sealed class AppLogViewModel : ObservableObject
 
     public bool HasAppLogsThisGroup => GetLogsForSelectedCategory().Count > 0;
 
-    public ICommand DownloadAppLogs => new RelayCommand(() => DownloadAppLogsAsync(), () => congregationData.RegistrationProcessor.ProgramStatus != ProgramStatus.Restricted);
+    public ICommand DownloadAppLogs => new RelayCommand(() => DownloadAppLogsAsync(), () => congregationData.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired);
 
     public ICommand OpenFullLogs => new RelayCommand(() => OpenFullLogsFile(), CanOpenFullLogs);
 
-    private bool CanOpenFullLogs() => congregationData.RegistrationProcessor.ProgramStatus != ProgramStatus.Restricted && HasDownloadedAppLogsThisGroup && HasAppLogsThisGroup;
+    private bool CanOpenFullLogs() => congregationData.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && HasDownloadedAppLogsThisGroup && HasAppLogsThisGroup;
 
     private void OpenFullLogsFile()
     {

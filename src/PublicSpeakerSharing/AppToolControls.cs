@@ -7,7 +7,7 @@ using NWS_Desktop.UI_Objects.Enums;
 namespace PublicSpeakerSharing {
     internal sealed partial class AppToolControls {
         #region Private Instance Fields
-        private readonly ProgramContext appContext;
+        private readonly CongregationDataViewModel appContext;
         #endregion
         #region Private Instance Methods
         private List<Person> GetDutyPersonsForWeek(DateTime dateTime) {

@@ -30,19 +30,6 @@ namespace PublicSpeakerSharing
             throw new NotSupportedException();
         }
     }
-    public sealed partial class DraggableWindow : System.Windows.Window
-    {
-        public DraggableWindow()
-        {
-            this.InitializeComponent();
-        }
-        protected override void OnMouseLeftButtonDown(System.Windows.Input.MouseButtonEventArgs c)
-        {
-            base.OnMouseLeftButtonDown(c);
-            // DragMove only works while the left button is held, which this handler guarantees.
-            DragMove();
-        }
-    }
     public sealed class PositiveIntConverter : IValueConverter
     {
         public object Convert(object value, Type t, object p, System.Globalization.CultureInfo c)

@@ -9,14 +9,14 @@ namespace PublicSpeakerSharing
     public sealed class AssignmentBrushConverter : IMultiValueConverter
     {
         /// <summary>
-        /// values[0] must be the ProgramContext and values[1] the assignment. Any other binding
+        /// values[0] must be the CongregationDataViewModel and values[1] the assignment. Any other binding
         /// order falls through to the default brush.
         /// </summary>
         public object Convert(object[] values, System.Type targetType, object parameter, CultureInfo culture)
         {
-            if (values[0] is ProgramContext && values[1] is CLMAssignment)
+            if (values[0] is CongregationDataViewModel && values[1] is CLMAssignment)
             {
-                ProgramContext program = (ProgramContext)values[0];
+                CongregationDataViewModel program = (CongregationDataViewModel)values[0];
                 CLMAssignment assignment = (CLMAssignment)values[1];
 
                 // A PersonID of 0 means no one is assigned, which gets the highlight colour.

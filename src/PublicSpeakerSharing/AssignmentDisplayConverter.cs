@@ -3,9 +3,9 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.ViewModels;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.ViewModels;
 
 #endregion
 

@@ -41,10 +41,10 @@ namespace PublicSpeakerSharing
                 return false;
             }
 
-            // When the week has a DA congregation event, the CBS and its reader are dropped. Every
+            // When the week has a circuit overseer visit, the CBS and its reader are dropped. Every
             // part is also limited to location 1, including apply and Bible reading parts that
             // would otherwise be allowed elsewhere.
-            if (hasCongregationEvent != null && hasCongregationEvent.Type == CongregationEventType.DA)
+            if (hasCongregationEvent != null && hasCongregationEvent.Type == EventTypes.CircuitOverseer)
             {
                 if (type is PartTypes.CBS or PartTypes.CBSReader)
                 {

@@ -8,6 +8,30 @@ namespace PublicSpeakerSharing
 {
     internal sealed partial class AssignmentViewModel : ObservableObject
     {
+        private string afox = string.Empty;
+        private string afoy = string.Empty;
+        private DateTime afpe;
+        private string afpl = string.Empty;
+        private Person afpr;
+        private Person afps;
+        private string afra = string.Empty;
+        private string afrc = string.Empty;
+        private string afrd = string.Empty;
+        private FieldServiceGroup afre;
+        private FieldServiceGroup afrg;
+        private FieldServiceGroup afri;
+        private string afrk = string.Empty;
+        private string afrl = string.Empty;
+        private string afrm = string.Empty;
+        private string afrn = string.Empty;
+        private string afro = string.Empty;
+        private string afrr = string.Empty;
+        private int afrs;
+        private int afrt;
+        private string afry = string.Empty;
+        private string afse = string.Empty;
+        private int afsh;
+
         /// <summary>
         /// Slots 4 to 6 count as filled when their date differs from default(DateTime), which is
         /// 0001-01-01 00:00. A real date of that value would read as an empty slot.

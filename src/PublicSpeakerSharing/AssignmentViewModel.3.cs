@@ -2,6 +2,40 @@ using MicroMvvm;
 using System;
 namespace PublicSpeakerSharing {
     internal sealed partial class AssignmentViewModel : ObservableObject {
+        private string afsp = string.Empty;
+        private string afss = string.Empty;
+        private string afst = string.Empty;
+        private int afsy;
+        private string afta = string.Empty;
+        private string aftd = string.Empty;
+        private string afte = string.Empty;
+        private string afth = string.Empty;
+        private int afti;
+        private MissingReportPerson aftl;
+        private MissingReportPerson afto;
+        private string aftr = string.Empty;
+        private string afts = string.Empty;
+        private string aftt = string.Empty;
+        private NWS_Desktop.Models.Person afty;
+        private NWS_Desktop.Models.Person afua;
+        private NWS_Desktop.Models.Person afub;
+        private NWS_Desktop.Models.Person afuc;
+        private NWS_Desktop.Models.Person afud;
+        private string afue = string.Empty;
+        private string afuf = string.Empty;
+        private string afug = string.Empty;
+        private string afui = string.Empty;
+        private string afuk = string.Empty;
+        private NWS_Desktop.Models.Person aful;
+        private NWS_Desktop.Models.Person afum;
+        private NWS_Desktop.Models.Person afun;
+        private NWS_Desktop.Models.Person afup;
+        private string afur = string.Empty;
+        private string afus = string.Empty;
+        private string afut = string.Empty;
+        private string afuy = string.Empty;
+        private DateTime afve;
+
         #region Territory Has Publisher Notes
         /// <summary>
         /// Each note flag is true only when its ID is positive, so an ID of zero or a negative ID

@@ -8,6 +8,17 @@ namespace PublicSpeakerSharing
     /// </summary>
     internal sealed partial class AssignmentViewModel : ObservableObject
     {
+        private DateTime afwe;
+        private DateTime afws;
+        private DateTime afxe;
+        private DateTime afxp;
+        private DateTime afxs;
+        private DateTime afxt;
+        private DateTime afye;
+        private string afyn = string.Empty;
+        private DateTime afyp;
+        private DateTime afys;
+
         #region Weekend Assignments Not Scheduled
         /// <summary>
         /// Slots 1 to 6 are independent. An empty earlier slot does not hide later ones, because

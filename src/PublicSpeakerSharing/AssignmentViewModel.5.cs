@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
 using MicroMvvm;
-using BRILEVIO_Desktop;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 
 namespace PublicSpeakerSharing
 {
@@ -472,8 +472,8 @@ namespace PublicSpeakerSharing
             }
 
             // Group responsibility comes from the member record itself, not from a congregation
-            // role ID. Any value other than NotAssigned or Overseer is shown as an assistant.
-            if (context.MyPerson.GroupResponsibility != GroupResponsibilities.NotAssigned)
+            // role ID. Any value other than None or Overseer is shown as an assistant.
+            if (context.MyPerson.GroupResponsibility != GroupResponsibilities.None)
             {
                 if (context.MyPerson.GroupResponsibility == GroupResponsibilities.Overseer)
                 {

@@ -5,7 +5,6 @@ using System.Text;
 using MicroMvvm;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
-using NWS_Desktop.Windows;
 using NWS_Desktop.UI_Objects.Enums;
 
 namespace PublicSpeakerSharing

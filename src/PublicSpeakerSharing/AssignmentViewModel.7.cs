@@ -4,110 +4,6 @@ using System.Linq;
 
 namespace PublicSpeakerSharing {
     internal sealed partial class AssignmentViewModel : ObservableObject {
-        private readonly CongregationDataViewModel context;
-        public string SecretaryMissingContactInfoDisplay { get; set; }
-
-        public NWS_Desktop.Models.Person SecretaryMissingContactInfoPerson1 { get; set; }
-
-        public NWS_Desktop.Models.Person SecretaryMissingContactInfoPerson2 { get; set; }
-
-        public NWS_Desktop.Models.Person SecretaryMissingContactInfoPerson3 { get; set; }
-
-        public NWS_Desktop.Models.Person SecretaryMissingContactInfoPerson4 { get; set; }
-
-        public NWS_Desktop.Models.Person SecretaryMissingContactInfoPerson5 { get; set; }
-
-        public NWS_Desktop.Models.Person SecretaryMissingContactInfoPerson6 { get; set; }
-
-        public string SecretaryMissingContactInfoPerson1Display { get; set; }
-
-        public string SecretaryMissingContactInfoPerson2Display { get; set; }
-
-        public string SecretaryMissingContactInfoPerson3Display { get; set; }
-
-        public string SecretaryMissingContactInfoPerson4Display { get; set; }
-
-        public string SecretaryMissingContactInfoPerson5Display { get; set; }
-
-        public string SecretaryMissingContactInfoPerson6Display { get; set; }
-
-        public string SecretaryMissingEmergencyContactsDisplay { get; set; }
-
-        public NWS_Desktop.Models.Person SecretaryMissingEmergencyContactsPerson1 { get; set; }
-
-        public NWS_Desktop.Models.Person SecretaryMissingEmergencyContactsPerson2 { get; set; }
-
-        public NWS_Desktop.Models.Person SecretaryMissingEmergencyContactsPerson3 { get; set; }
-
-        public NWS_Desktop.Models.Person SecretaryMissingEmergencyContactsPerson4 { get; set; }
-
-        public NWS_Desktop.Models.Person SecretaryMissingEmergencyContactsPerson5 { get; set; }
-
-        public NWS_Desktop.Models.Person SecretaryMissingEmergencyContactsPerson6 { get; set; }
-
-        public string SecretaryMissingEmergencyContactsPerson1Display { get; set; }
-
-        public string SecretaryMissingEmergencyContactsPerson2Display { get; set; }
-
-        public string SecretaryMissingEmergencyContactsPerson3Display { get; set; }
-
-        public string SecretaryMissingEmergencyContactsPerson4Display { get; set; }
-
-        public string SecretaryMissingEmergencyContactsPerson5Display { get; set; }
-
-        public string SecretaryMissingEmergencyContactsPerson6Display { get; set; }
-
-        public string FieldServiceGroupMissingContactInfoDisplay { get; set; }
-
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingContactInfoPerson1 { get; set; }
-
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingContactInfoPerson2 { get; set; }
-
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingContactInfoPerson3 { get; set; }
-
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingContactInfoPerson4 { get; set; }
-
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingContactInfoPerson5 { get; set; }
-
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingContactInfoPerson6 { get; set; }
-
-        public string FieldServiceGroupMissingContactInfoPerson1Display { get; set; }
-
-        public string FieldServiceGroupMissingContactInfoPerson2Display { get; set; }
-
-        public string FieldServiceGroupMissingContactInfoPerson3Display { get; set; }
-
-        public string FieldServiceGroupMissingContactInfoPerson4Display { get; set; }
-
-        public string FieldServiceGroupMissingContactInfoPerson5Display { get; set; }
-
-        public string FieldServiceGroupMissingContactInfoPerson6Display { get; set; }
-
-        public string FieldServiceGroupMissingEmergencyContactsDisplay { get; set; }
-
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingEmergencyContactsPerson1 { get; set; }
-
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingEmergencyContactsPerson2 { get; set; }
-
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingEmergencyContactsPerson3 { get; set; }
-
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingEmergencyContactsPerson4 { get; set; }
-
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingEmergencyContactsPerson5 { get; set; }
-
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingEmergencyContactsPerson6 { get; set; }
-
-        public string FieldServiceGroupMissingEmergencyContactsPerson1Display { get; set; }
-
-        public string FieldServiceGroupMissingEmergencyContactsPerson2Display { get; set; }
-
-        public string FieldServiceGroupMissingEmergencyContactsPerson3Display { get; set; }
-
-        public string FieldServiceGroupMissingEmergencyContactsPerson4Display { get; set; }
-
-        public string FieldServiceGroupMissingEmergencyContactsPerson5Display { get; set; }
-
-        public string FieldServiceGroupMissingEmergencyContactsPerson6Display { get; set; }
 
         /// <summary>
         /// Rebuilds the whole-congregation lists of active, non-incarcerated members who are
@@ -237,7 +133,7 @@ namespace PublicSpeakerSharing {
 
         /// <summary>
         /// Builds the same two capped lists as the congregation-wide check, but only for active
-        /// members accepted by IsSameGroup. No separate incarceration filter is applied in this
+        /// members of the same field service group. No separate incarceration filter is applied in this
         /// scan.
         /// </summary>
         private void ResolveFieldServiceGroupMissingContacts() {
@@ -256,7 +152,7 @@ namespace PublicSpeakerSharing {
             var FieldServiceGroupMissingEmergencyContactCount = 0;
             // The order of PersonsListActive decides who gets the six visible slots when more than
             // six are flagged.
-            foreach (var p in context.PersonsListActive.Where(IsSameGroup)) {
+            foreach (var p in context.PersonsListActive.Where(a => a.FieldServiceGroupID == context.MyPerson.FieldServiceGroupID)) {
                 var s1 = NWS_Desktop.Helpers.HelperMethods.GetMissingPersonInformation(context, p);
                 // A blank result from the helper means nothing is missing, so that person takes no
                 // slot.

@@ -8,12 +8,12 @@ namespace PublicSpeakerSharing
     sealed partial class AssignmentViewModel : ObservableObject
     {
         // Constructor
-        private readonly ProgramContext context;
+        private readonly CongregationDataViewModel context;
         /// <summary>
         /// Holds the shared program context; every computed property here reads it live, so values
         /// reflect whatever the context holds at the moment of binding, not at construction.
         /// </summary>
-        public AssignmentViewModel(ProgramContext programContext)
+        public AssignmentViewModel(CongregationDataViewModel programContext)
         {
             context = programContext;
         }

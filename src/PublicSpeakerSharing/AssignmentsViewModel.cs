@@ -22,7 +22,7 @@ namespace PublicSpeakerSharing
         /// gives "&lt;Secretary&gt;,&lt;TerritoryServant&gt; &lt;AssistantWithBrackets&gt;,".
         /// Nothing matched and no group role gives an empty string.
         /// </summary>
-        public static string DescribeResponsibilities(ProgramContext context, Person person, bool includeGroup, ProgramUI ui)
+        public static string DescribeResponsibilities(CongregationDataViewModel context, Person person, bool includeGroup, ProgramUI ui)
         {
             Person persona = person;
             string cobeResponsibility = string.Empty;
@@ -126,7 +126,7 @@ namespace PublicSpeakerSharing
             return cobeResponsibility;
         }
 
-        private readonly ProgramContext context;
+        private readonly CongregationDataViewModel context;
 
         /// <summary>
         /// The section flags work as an accordion. Setting one to true collapses every other
@@ -360,7 +360,7 @@ namespace PublicSpeakerSharing
         /// Names are raised once at construction so bindings read the current holders. The getters
         /// compute them, so nothing is stored.
         /// </summary>
-        public AssignmentsViewModel(ProgramContext programContext)
+        public AssignmentsViewModel(CongregationDataViewModel programContext)
         {
             context = programContext;
             RaisePersonNamesChanged();
@@ -821,7 +821,7 @@ namespace PublicSpeakerSharing
         /// </summary>
         private bool CanSelectPerson(string key)
         {
-            return context.Congregation != null && context.RegistrationProcessor.ProgramStatus != ProgramChecklist.None && context.UserAccess.CongregationAdministration == ViewAccessTypes.Edit;
+            return context.Congregation != null && context.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && context.UserAccess.CongregationAdministration == ViewAccessTypes.Edit;
         }
 
         /// <summary>

@@ -12,9 +12,7 @@ using Syncfusion.Windows.Controls.Input;
 using System.Diagnostics;
 using System.Windows.Media;
 using NWS_Desktop.Helpers;
-using NWS_Desktop.Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWSDesktop_CSharp;
 using NWS_Desktop.Models;
 
 namespace PublicSpeakerSharing
@@ -936,7 +934,7 @@ namespace PublicSpeakerSharing
 				SelectedAssignment != null &&
 				SelectedAssignment.RequestID == 0 &&
 				SelectedAssignment.Type == AssignmentTypes.AwayPublicTalk &&
-				mainViewModel.RegistrationProcessor.ProgramStatus != AppStatus.Normal && 
+				mainViewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && 
 				mainViewModel.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit; });
 
 		/// <summary>

@@ -1,7 +1,7 @@
 using MicroMvvm;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -2908,7 +2908,7 @@ namespace PublicSpeakerSharing
                 {
                     // Location management needs a registered program and Edit access to the field
                     // service schedule.
-                    return congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Unregistered && congregationData.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
+                    return congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && congregationData.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
                 });
             }
         }
@@ -2929,7 +2929,7 @@ namespace PublicSpeakerSharing
                     congregationData.SaveFieldServiceLocation(SelectedLocation, false);
                 }, delegate ()
                 {
-                    return congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Unregistered && congregationData.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
+                    return congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && congregationData.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
                 });
             }
         }
@@ -2951,7 +2951,7 @@ namespace PublicSpeakerSharing
                 {
                     // Deletion needs the same registration and Edit access as the other location
                     // commands, plus an editable location.
-                    return IsEditableLocationSelected && congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Unregistered && congregationData.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
+                    return IsEditableLocationSelected && congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && congregationData.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
                 });
             }
         }

@@ -5,9 +5,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.Tools;
-using BRILEVIO_Desktop.ViewModels;
+using NWS_Desktop.Models;
+using NWS_Desktop.ViewModels;
 
 #endregion
 
@@ -34,9 +33,7 @@ public sealed class CircuitNameConverter : IMultiValueConverter
             PublicSpeakerSharingViewModel2 sharingViewModel = values[1] as PublicSpeakerSharingViewModel2;
             if (sharingViewModel != null)
             {
-                // Requires Application.Current to be a BrilevioApplication; the cast throws
-                // otherwise.
-                var brilevioWard = ((BrilevioApplication)Application.Current).BRILEVIODataObject.Circuits.FirstOrDefault(new Func<Circuit, bool>(filter.MatchesPrimaryCircuit));
+                var brilevioWard = MainWindow.CongregationDataForCurrentSession.Circuits.FirstOrDefault(new Func<Circuit, bool>(filter.MatchesPrimaryCircuit));
                 // An unknown id yields an empty string, and the fallback branch is not tried.
                 return brilevioWard?.Name ?? string.Empty;
             }

@@ -1,4 +1,4 @@
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Windows;
 using System.Windows.Controls;

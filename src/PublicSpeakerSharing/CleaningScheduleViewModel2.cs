@@ -1,6 +1,5 @@
 using MicroMvvm;
 using NWS_Desktop.Helpers;
-using NWS_Desktop.Logic;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
@@ -411,6 +410,21 @@ namespace PublicSpeakerSharing
 
                 return dateTime.ToString(_vm.Settings.ShortDateFormat) + " " + (_vm.ProgramLanguageCultureInfo.DateTimeFormat.GetAbbreviatedDayName(dateTime.DayOfWeek)) + ".";
             }
+        }
+
+        /// <summary>
+        /// Rebuilds the cleaning schedule rows: one per week, keyed by its Saturday, from four weeks
+        /// before the current week to 26 weeks after it.
+        /// </summary>
+        public void SetCleaningSchedule()
+        {
+            DateTime saturday = DateTime.Today.AddDays(((int)DayOfWeek.Saturday - (int)DateTime.Today.DayOfWeek + 7) % 7 - 7).AddDays(-28);
+            var rows = new ObservableCollection<EventInfo>();
+            for (int week = 0; week < 30; week++, saturday = saturday.AddDays(7))
+            {
+                rows.Add(new EventInfo { Date = saturday, DisplayDate = GetDateTimeDescription(saturday, true) });
+            }
+            CleaningSchedule = rows;
         }
 
         private void SetSelectUserList()
@@ -998,7 +1012,7 @@ namespace PublicSpeakerSharing
             // Clearing is blocked in demo status and for users without edit access, on top of
             // needing a selected date.
             return SelectedDisplayCleaningSchedule is not null
-                && _vm.RegistrationProcessor.ProgramStatus != ProgramStatusEnum.Demo
+                && _vm.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
                 && _vm.UserAccess.ScheduleCleaningAccess == ViewAccessTypes.Edit;
         }
 

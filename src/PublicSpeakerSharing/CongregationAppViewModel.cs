@@ -289,7 +289,7 @@ namespace PublicSpeakerSharing
 			get
 			{
 				// Shared installations are never app administrators, whatever their access rights.
-				return this.congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Shared && this.congregationData.UserAccess.CongregationAdministration == ViewAccessTypes.Edit;
+				return this.congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && this.congregationData.UserAccess.CongregationAdministration == ViewAccessTypes.Edit;
 			}
 		}
 
@@ -740,7 +740,7 @@ namespace PublicSpeakerSharing
 
 		private bool CanEnableApp()
 		{
-			return HelperMethods.IsValidCongregationId(this.congregationData.Congregation.ID) && this.congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Shared && this.congregationData.UserAccess.CongregationAdministration == ViewAccessTypes.Edit;
+			return HelperMethods.IsValidCongregationId(this.congregationData.Congregation.ID) && this.congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && this.congregationData.UserAccess.CongregationAdministration == ViewAccessTypes.Edit;
 		}
 
 		private async void EnableAppAsync()
@@ -921,7 +921,7 @@ namespace PublicSpeakerSharing
 			{
 				return new RelayCommand(new Action(this.StartChangeAppServer), delegate()
 				{
-					return this.congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Shared && this.congregationData.UserAccess.CongregationAdministration == ViewAccessTypes.Edit;
+					return this.congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && this.congregationData.UserAccess.CongregationAdministration == ViewAccessTypes.Edit;
 				});
 			}
 		}
@@ -1052,7 +1052,7 @@ namespace PublicSpeakerSharing
 
 		private bool CanRefreshSelectedAppData()
 		{
-			return this.congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Shared && this.SelectedDataTypeIndex >= 0 && DataExportHelper.GetDataTypesByGroup(this.SelectedDataTypeIndex).Any((DataTypes a) => AccessRules.CanEditDataType(this.congregationData, a));
+			return this.congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && this.SelectedDataTypeIndex >= 0 && DataExportHelper.GetDataTypesByGroup(this.SelectedDataTypeIndex).Any((DataTypes a) => AccessRules.CanEditDataType(this.congregationData, a));
 		}
 
 		public ICommand RefreshAllAppData
@@ -1065,7 +1065,7 @@ namespace PublicSpeakerSharing
 
 		private bool CanRefreshAllAppData()
 		{
-			return this.congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Shared && this.congregationData.UserAccess.IsCongregationAdministrator;
+			return this.congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && this.congregationData.UserAccess.IsCongregationAdministrator;
 		}
 
 		private void RefreshAllAppDataWithConfirmation()
@@ -1094,7 +1094,7 @@ namespace PublicSpeakerSharing
 			{
 				return new RelayCommand(new Action(this.StartChangePin), delegate()
 				{
-					return this.congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Shared && this.congregationData.UserAccess.CongregationAdministration == ViewAccessTypes.Edit;
+					return this.congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && this.congregationData.UserAccess.CongregationAdministration == ViewAccessTypes.Edit;
 				});
 			}
 		}

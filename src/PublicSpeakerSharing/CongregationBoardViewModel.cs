@@ -7,11 +7,11 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using BRILEVIO_Desktop;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
-using BRILEVIO_Desktop.UI_Objects.Enums;
-using BRILEVIO_Desktop.Helpers;
+using NWS_Desktop;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
 using MicroMvvm;
 
 namespace PublicSpeakerSharing
@@ -958,7 +958,7 @@ namespace PublicSpeakerSharing
         private bool CanCreateNewObject()
         {
             return
-                congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Setup &&
+                congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired &&
                 congregationData.Congregation.ID != string.Empty &&
                 congregationData.UserAccess.InformationBoardAccess == ViewAccessTypes.Edit;
         }
@@ -1023,7 +1023,7 @@ namespace PublicSpeakerSharing
         {
             return
                 IsObjectSelected &&
-                congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Setup &&
+                congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired &&
                 congregationData.UserAccess.InformationBoardAccess == ViewAccessTypes.Edit;
         }
 
@@ -1058,7 +1058,7 @@ namespace PublicSpeakerSharing
             return
                 !AttachmentBusy &&
                 IsObjectSelected &&
-                congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Setup &&
+                congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired &&
                 congregationData.UserAccess.InformationBoardAccess == ViewAccessTypes.Edit &&
                 !HasSelectedAttachment
                 ;
@@ -1282,7 +1282,7 @@ namespace PublicSpeakerSharing
         {
             return
                 !AttachmentBusy &&
-                congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Setup &&
+                congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired &&
                 congregationData.UserAccess.InformationBoardAccess == ViewAccessTypes.Edit &&
                 HasSelectedAttachment
                 ;
@@ -1407,7 +1407,7 @@ namespace PublicSpeakerSharing
         private bool CanMoveObject()
         {
             return IsObjectSelected &&
-                congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Setup &&
+                congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired &&
                 congregationData.UserAccess.InformationBoardAccess == ViewAccessTypes.Edit;
         }
 
@@ -1487,7 +1487,7 @@ namespace PublicSpeakerSharing
                 {
                     return
                         IsObjectSelected &&
-                        congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Setup &&
+                        congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired &&
                         congregationData.UserAccess.InformationBoardAccess == ViewAccessTypes.Edit;
                 });
             }

@@ -479,7 +479,7 @@ namespace PublicSpeakerSharing
         /// <summary>
         /// Creating events needs a congregation ID, a non-demo program and edit access.
         /// </summary>
-        public ICommand NewCongregationEvent => new RelayCommand(CreateCongregationEvent, () => MainWindowVM.Congregation.ID != string.Empty && MainWindowVM.RegistrationProcessor.ProgramStatus != ProgramType.Demo && MainWindowVM.UserAccess.CongregationEventsAccess == ViewAccessTypes.Edit);
+        public ICommand NewCongregationEvent => new RelayCommand(CreateCongregationEvent, () => MainWindowVM.Congregation.ID != string.Empty && MainWindowVM.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && MainWindowVM.UserAccess.CongregationEventsAccess == ViewAccessTypes.Edit);
 
         public void CreateCongregationEvent()
         {
@@ -521,7 +521,7 @@ namespace PublicSpeakerSharing
                     ExpiryRecordUpdater.EnsureMemorialSchedule(MainWindowVM);
                 }
             }
-        }, () => SelectedCongregationEvent != null && MainWindowVM.RegistrationProcessor.ProgramStatus != ProgramType.Demo && MainWindowVM.UserAccess.CongregationEventsAccess == ViewAccessTypes.Edit);
+        }, () => SelectedCongregationEvent != null && MainWindowVM.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && MainWindowVM.UserAccess.CongregationEventsAccess == ViewAccessTypes.Edit);
     }
 }
 #pragma warning restore 1591

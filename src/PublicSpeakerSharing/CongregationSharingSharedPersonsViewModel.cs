@@ -310,7 +310,7 @@ namespace PublicSpeakerSharing
         {
             // Adding needs a program status other than No and Edit rights on congregation
             // administration.
-            return _mainUI.RegistrationProcessor.ProgramStatus != ProgramStatus.No &&
+            return _mainUI.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
                    _mainUI.UserAccess != null && _mainUI.UserAccess.CongregationAdministration == ViewAccessTypes.Edit;
         }
 
@@ -373,7 +373,7 @@ namespace PublicSpeakerSharing
 
         public ICommand BackupSharedPersons
         {
-            get { return new RelayCommand(OnBackupSharedPersons, () => { return _mainUI.RegistrationProcessor.ProgramStatus != ProgramStatus.No && _mainUI.UserAccess != null && _mainUI.UserAccess.CongregationAdministration == ViewAccessTypes.Edit; }); }
+            get { return new RelayCommand(OnBackupSharedPersons, () => { return _mainUI.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _mainUI.UserAccess != null && _mainUI.UserAccess.CongregationAdministration == ViewAccessTypes.Edit; }); }
         }
 
         private void OnBackupSharedPersons()
@@ -445,7 +445,7 @@ namespace PublicSpeakerSharing
 
         private bool AllowRestoreSharedPersons()
         {
-            return _mainUI.RegistrationProcessor.ProgramStatus != ProgramStatus.No && _mainUI.UserAccess != null && _mainUI.UserAccess.CongregationAdministration == ViewAccessTypes.Edit;
+            return _mainUI.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _mainUI.UserAccess != null && _mainUI.UserAccess.CongregationAdministration == ViewAccessTypes.Edit;
         }
 
         private void OnRestoreSharedPersons()
@@ -461,7 +461,7 @@ namespace PublicSpeakerSharing
 
         public ICommand RestoreSharedPersonsFromAutomaticBackup
         {
-            get { return new RelayCommand(OnRestoreSharedPersonsFromAutomaticBackup, () => { return _mainUI.RegistrationProcessor.ProgramStatus != ProgramStatus.No && _mainUI.UserAccess != null && _mainUI.UserAccess.CongregationAdministration == ViewAccessTypes.Edit; }); }
+            get { return new RelayCommand(OnRestoreSharedPersonsFromAutomaticBackup, () => { return _mainUI.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _mainUI.UserAccess != null && _mainUI.UserAccess.CongregationAdministration == ViewAccessTypes.Edit; }); }
         }
 
         private void OnRestoreSharedPersonsFromAutomaticBackup()
@@ -577,7 +577,7 @@ namespace PublicSpeakerSharing
 
         public ICommand RestoreSharedPersonsFromFile
         {
-            get { return new RelayCommand(OnRestoreSharedPersonsFromFile, () => { return _mainUI.RegistrationProcessor.ProgramStatus != ProgramStatus.No && _mainUI.UserAccess != null && _mainUI.UserAccess.CongregationAdministration == ViewAccessTypes.Edit; }); }
+            get { return new RelayCommand(OnRestoreSharedPersonsFromFile, () => { return _mainUI.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _mainUI.UserAccess != null && _mainUI.UserAccess.CongregationAdministration == ViewAccessTypes.Edit; }); }
         }
 
         private void OnRestoreSharedPersonsFromFile()
@@ -701,7 +701,7 @@ namespace PublicSpeakerSharing
             // Saving is blocked for persons pending remote deletion and when there are no changes.
             return UserAccessChanged && SelectedSharedPerson != null && !SelectedSharedPerson.RemotelyDeleteData &&
                    _mainUI.UserAccess.CongregationAdministration == ViewAccessTypes.Edit &&
-                   _mainUI.RegistrationProcessor.ProgramStatus != ProgramStatus.No;
+                   _mainUI.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired;
         }
 
         private async void OnSaveUserAccess()
@@ -778,7 +778,7 @@ namespace PublicSpeakerSharing
 
         private bool AllowOnResetUserAccess()
         {
-            return UserAccessChanged && _mainUI.RegistrationProcessor.ProgramStatus != ProgramStatus.No &&
+            return UserAccessChanged && _mainUI.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
                    SelectedSharedPerson != null && !SelectedSharedPerson.RemotelyDeleteData &&
                    _mainUI.UserAccess.CongregationAdministration == ViewAccessTypes.Edit;
         }
@@ -805,7 +805,7 @@ namespace PublicSpeakerSharing
 
         private bool AllowRemoveSharedPerson()
         {
-            return _mainUI.RegistrationProcessor.ProgramStatus != ProgramStatus.No && _mainUI.UserAccess != null && _mainUI.UserAccess.CongregationAdministration == ViewAccessTypes.Edit &&
+            return _mainUI.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _mainUI.UserAccess != null && _mainUI.UserAccess.CongregationAdministration == ViewAccessTypes.Edit &&
                    SelectedSharedPerson != null && SelectedSharedPerson.ID != _mainUI.Settings.SharedPersonID; // We can't remove ourselves
         }
 

@@ -279,6 +279,26 @@ namespace PublicSpeakerSharing
                 : NWSSettings.PersonsListHere.FirstOrDefault(x => x.MatchesPersonIDOrID(person.PersonID));
         }
 
+        /// <summary>
+        /// Rebuilds the rows of the duties schedule, from four weeks before the current week to 26
+        /// weeks after it. Weekly grouping gives one row per week, starting on its Monday; otherwise
+        /// each week has a midweek (Monday) and a weekend (Saturday) row.
+        /// </summary>
+        public void SetDutiesSchedule()
+        {
+            DateTime monday = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7)).AddDays(-28);
+            bool weekly = (int)SelectedDutyAssignByPeriod == (int)ScheduleGroupings.Weekly;
+            var rows = new ObservableCollection<DailyReportModel>();
+            for (int week = 0; week < 30; week++, monday = monday.AddDays(7))
+            {
+                foreach (DateTime date in weekly ? new[] { monday } : new[] { monday, monday.AddDays(5) })
+                {
+                    rows.Add(new DailyReportModel { Date = date, DisplayDate = GetDisplayRange(date, false, null) });
+                }
+            }
+            DutiesSchedule = rows;
+        }
+
         public void SelectDutiesForToday()
         {
             // After a save this returns to the date just edited. Otherwise it picks the entry

@@ -13,12 +13,9 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NWS_Desktop.DataConnection;
 using NWS_Desktop.Helpers;
-using NWS_Desktop.Helpers.Converters;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
-using NWS_Desktop.UI_Objects.Data_Grids.EditList;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.Objects;
 using static NWS_Desktop.Helpers.HelperMethods;
 
 namespace PublicSpeakerSharing
@@ -89,7 +86,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        public ICommand DetectDataProblems => new RelayCommand(DetectDataProblemsMethod, () => MainWindow.RegistrationProcessor.ProgramStatus != ProgramStatuses.None);
+        public ICommand DetectDataProblems => new RelayCommand(DetectDataProblemsMethod, () => MainWindow.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired);
 
         private async void DetectDataProblemsMethod()
         {
@@ -104,7 +101,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        public ICommand FixProblemData => new RelayCommand(FixProblemDataMethod, () => MainWindow.RegistrationProcessor.ProgramStatus != ProgramStatuses.None && !string.IsNullOrWhiteSpace(DataProblemsLog));
+        public ICommand FixProblemData => new RelayCommand(FixProblemDataMethod, () => MainWindow.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && !string.IsNullOrWhiteSpace(DataProblemsLog));
 
         private async void FixProblemDataMethod()
         {
@@ -1655,7 +1652,7 @@ namespace PublicSpeakerSharing
                     text += $"'Person Name': None{Environment.NewLine}'Person ID': {item.PersonID}{Environment.NewLine}'Date': {item.Date.ToString(MainWindow.Settings.ShortDateFormat)}{Environment.NewLine}'Part': {item.PartType}{Environment.NewLine}";
                     if (fix)
                     {
-                        MainWindow.DeleteAssignment(item.ID);
+                        MainWindow.DeleteCLMAssignment(item.ID);
                     }
                 }
             }

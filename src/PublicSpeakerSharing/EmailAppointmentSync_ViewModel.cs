@@ -1,6 +1,6 @@
 using MicroMvvm; using NWS_Desktop.Helpers; using NWS_Desktop.Models; using NWS_Desktop.UI_Objects; using NWS_Desktop.UI_Objects.Enums; using System; using System.Collections.Generic; using System.Linq; using System.Text.RegularExpressions; using System.Threading.Tasks;
 namespace PublicSpeakerSharing { 
-internal sealed partial class EmailAppointmentSync_ViewModel : ObservableObject  {
+internal sealed partial class EmailViewModel : ObservableObject  {
     private string ReplaceEmailPlaceholders(bool plainText, string text, Email email, List<ExportItem> attachments, bool convertEmphasis)
     {
       RaisePropertyChanged(StringResolver.GetString(-280700357));

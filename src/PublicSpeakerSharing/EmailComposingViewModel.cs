@@ -9,7 +9,7 @@ using System.Threading;
 
 namespace PublicSpeakerSharing
 {
-    internal sealed partial class EmailComposingViewModel : MicroMvvm.ObservableObject
+    internal sealed partial class EmailViewModel : MicroMvvm.ObservableObject
     {
         private static readonly TimeSpan shortDelay = TimeSpan.FromSeconds(20);
 
@@ -30,11 +30,11 @@ namespace PublicSpeakerSharing
         #endregion
 
         #region Composing
-        private readonly ProgramContext appContext;
+        private readonly CongregationDataViewModel appContext;
         private CancellationTokenSource sendCancellation;
         private EmailTemplate selectedTemplate;
 
-        public EmailComposingViewModel(ProgramContext context)
+        public EmailViewModel(CongregationDataViewModel context)
         {
             appContext = context;
         }
@@ -159,15 +159,15 @@ namespace PublicSpeakerSharing
         #endregion
 
         #region Attachments  
-        private ObservableCollection<EmailAttachment> emailAttachments = new ObservableCollection<EmailAttachment>();
-        public ObservableCollection<EmailAttachment> EmailAttachments { get { return emailAttachments; } set { if (emailAttachments != value) { emailAttachments = value; RaisePropertyChanged(nameof(EmailAttachments)); } } }
-        private EmailAttachment selectedEmailAttachment;
-        public EmailAttachment SelectedEmailAttachment { get { return selectedEmailAttachment; } set { if (selectedEmailAttachment != value) { selectedEmailAttachment = value; RaisePropertyChanged(nameof(SelectedEmailAttachment)); } } }
+        private ObservableCollection<ExportItem> emailAttachments = new ObservableCollection<ExportItem>();
+        public ObservableCollection<ExportItem> EmailAttachments { get { return emailAttachments; } set { if (emailAttachments != value) { emailAttachments = value; RaisePropertyChanged(nameof(EmailAttachments)); } } }
+        private ExportItem selectedEmailAttachment;
+        public ExportItem SelectedEmailAttachment { get { return selectedEmailAttachment; } set { if (selectedEmailAttachment != value) { selectedEmailAttachment = value; RaisePropertyChanged(nameof(SelectedEmailAttachment)); } } }
         /// <summary>
         /// The list is built with ", " after each name and then trimmed of trailing commas and
         /// spaces. A name that itself ends in a comma or space loses it as well.
         /// </summary>
-        public string AttachmentsText { get { string Attachments = string.Empty; foreach (EmailAttachment Attachment in EmailAttachments) { Attachments += Attachment.Name + (Attachment.MultiplePersons ? $" <{appContext.ProgramUI.SentIndividually}>" : string.Empty) + ", "; } return Attachments.Trim(new char[] { ',', ' ' }); } }
+        public string AttachmentsText { get { string Attachments = string.Empty; foreach (ExportItem Attachment in EmailAttachments) { Attachments += Attachment.Name + (Attachment.MultiplePersons ? $" <{appContext.ProgramUI.SentIndividually}>" : string.Empty) + ", "; } return Attachments.Trim(new char[] { ',', ' ' }); } }
         #endregion
 
         #region Subject and Email

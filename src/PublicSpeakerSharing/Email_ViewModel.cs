@@ -11,7 +11,7 @@ using System.Windows;
 
 namespace PublicSpeakerSharing
 {
-    internal sealed partial class Email_ViewModel : MicroMvvm.ObservableObject
+    internal sealed partial class EmailViewModel : MicroMvvm.ObservableObject
     {
         #region Methods
 
@@ -104,7 +104,7 @@ namespace PublicSpeakerSharing
         /// async void, so every exception must be caught here; an uncaught one would not reach any
         /// caller.
         /// </summary>
-        public async void AuthenticateGoogle()
+        public async void AuthenticateGoogleAsync()
         {
             ErrorReporter errorReporter = new ErrorReporter { ViewModel = this };
             try
@@ -148,7 +148,7 @@ namespace PublicSpeakerSharing
                     // server path.
                     if (appContext.Settings.SendFromGmail && gmailCredential != null)
                     {
-                        errorDialog.SendResult = await GmailSender.SendEmailAsync(gmailCredential, appContext.Settings.SenderEmail, appContext.Settings.SenderName, new List<string> { appContext.Settings.SenderEmail }, new List<string>(), new List<string>(), ResourceStrings.GetString(-281010619), ResourceStrings.GetString(-281011807), new List<EmailAttachment>(), cancellationSource.Token);
+                        errorDialog.SendResult = await GmailSender.SendEmailAsync(gmailCredential, appContext.Settings.SenderEmail, appContext.Settings.SenderName, new List<string> { appContext.Settings.SenderEmail }, new List<string>(), new List<string>(), ResourceStrings.GetString(-281010619), ResourceStrings.GetString(-281011807), new List<ExportItem>(), cancellationSource.Token);
                         // The Gmail path records its outcome as a signed-in flag; the mail server
                         // path records a status value instead.
                         if (errorDialog.SendResult.ResultType == EmailResultTypes.Sent)
@@ -166,7 +166,7 @@ namespace PublicSpeakerSharing
                     }
                     else
                     {
-                        errorDialog.SendResult = await EmailService.SendEmailAsync(appContext.Settings.SenderName, appContext.Settings.SenderEmail, appContext.Settings.SMTPServer, appContext.Settings.SMTPPort, appContext.Settings.SMTPUsername, appContext.Settings.SMTPPassword, new List<string> { appContext.Settings.SenderEmail }, new List<string>(), new List<string>(), ResourceStrings.GetString(-281010619), ResourceStrings.GetString(-281011807), new List<EmailAttachment>(), cancellationSource.Token);
+                        errorDialog.SendResult = await EmailService.SendEmailAsync(appContext.Settings.SenderName, appContext.Settings.SenderEmail, appContext.Settings.SMTPServer, appContext.Settings.SMTPPort, appContext.Settings.SMTPUsername, appContext.Settings.SMTPPassword, new List<string> { appContext.Settings.SenderEmail }, new List<string>(), new List<string>(), ResourceStrings.GetString(-281010619), ResourceStrings.GetString(-281011807), new List<ExportItem>(), cancellationSource.Token);
                         if (errorDialog.SendResult.ResultType == EmailResultTypes.Sent)
                         {
                             appContext.Settings.SendFromOtherTestingStatusText = EmailResultTypes.Sent;
@@ -222,7 +222,7 @@ namespace PublicSpeakerSharing
 
             public DateTime EndDate;
 
-            public Email_ViewModel ViewModel;
+            public EmailViewModel ViewModel;
 
             public Assignment PublicTalkAssignment;
 
@@ -247,7 +247,7 @@ namespace PublicSpeakerSharing
         {
             public Person Person;
 
-            public Email_ViewModel ViewModel;
+            public EmailViewModel ViewModel;
         }
 
         private sealed class PersonCapture

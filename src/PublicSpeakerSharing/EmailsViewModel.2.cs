@@ -16,7 +16,7 @@ using System.Windows;
 
 namespace PublicSpeakerSharing
 {
-	internal sealed partial class EmailsViewModel : ObservableObject
+	internal sealed partial class EmailViewModel : ObservableObject
 	{
 		private partial struct AuthenticateMicrosoftStateMachine : IAsyncStateMachine
 		{
@@ -29,7 +29,7 @@ namespace PublicSpeakerSharing
 			void IAsyncStateMachine.MoveNext()
 			{
 				int num = State;
-				EmailsViewModel viewModel = Owner;
+				EmailViewModel viewModel = Owner;
 				try
 				{
 					try
@@ -87,7 +87,7 @@ namespace PublicSpeakerSharing
 							// the interactive sign-in does not count against the send limit. On a
 							// resume at state 2 this line is skipped, and the source created
 							// before the suspension is reused.
-							timeoutSource = new CancellationTokenSource(EmailsViewModel.shortDelay);
+							timeoutSource = new CancellationTokenSource(EmailViewModel.shortDelay);
 						}
 						try
 						{
@@ -164,7 +164,7 @@ namespace PublicSpeakerSharing
 					{
 						// Copied into locals so the dispatcher delegate captures the view model
 						// and exception rather than the state machine struct.
-						EmailsViewModel dialogViewModel = viewModel;
+						EmailViewModel dialogViewModel = viewModel;
 						Exception error = ex;
 						CongregationDataViewModel appContext = viewModel.appContext;
 						DateTime dateTime = DateTime.Now;
@@ -243,7 +243,7 @@ namespace PublicSpeakerSharing
 
 		private sealed class ErrorDialogClosure
 		{
-			public EmailsViewModel ViewModel;
+			public EmailViewModel ViewModel;
 
 			public EmailResult SendResult;
 
@@ -364,7 +364,7 @@ namespace PublicSpeakerSharing
 
 		private sealed class AddAttachmentClosure
 		{
-			public EmailsViewModel ViewModel;
+			public EmailViewModel ViewModel;
 
 			public ExportItem Attachment;
 
@@ -960,14 +960,14 @@ namespace PublicSpeakerSharing
 
 			public AsyncVoidMethodBuilder Builder;
 
-			public EmailsViewModel Owner;
+			public EmailViewModel Owner;
 
 			private TaskAwaiter signInAwaiter;
 
 			void IAsyncStateMachine.MoveNext()
 			{
 				int num = State;
-				EmailsViewModel viewModel = Owner;
+				EmailViewModel viewModel = Owner;
 				try
 				{
 					TaskAwaiter awaiter;
@@ -1022,7 +1022,7 @@ namespace PublicSpeakerSharing
 
 			public AsyncTaskMethodBuilder Builder;
 
-			public EmailsViewModel Owner;
+			public EmailViewModel Owner;
 
 			public CancellationToken cancellationToken;
 
@@ -1057,7 +1057,7 @@ namespace PublicSpeakerSharing
 		{
 			public Email Email;
 
-			public EmailsViewModel ViewModel;
+			public EmailViewModel ViewModel;
 
 			public EmailRecipientFilter()
 			{

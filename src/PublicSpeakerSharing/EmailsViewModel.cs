@@ -12,7 +12,7 @@ using System.Windows.Input;
 
 namespace PublicSpeakerSharing
 {
-    internal sealed partial class EmailsViewModel : ObservableObject
+    internal sealed partial class EmailViewModel : ObservableObject
     {
 		private List<Person> GetWeekendSpeakers(DateTime date)
 		{

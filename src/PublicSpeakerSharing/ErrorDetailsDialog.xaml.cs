@@ -1,5 +1,5 @@
-using BRILEVIO_Desktop;
-using BRILEVIO_Desktop.UI_Objects;
+using NWS_Desktop;
+using NWS_Desktop.UI_Objects;
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
@@ -9,7 +9,7 @@ using System.Windows.Input;
 
 namespace PublicSpeakerSharing
 {
-    public sealed partial class ErrorDetailsDialog : Window
+    public partial class ErrorDetailsDialog : Window
     {
         public ErrorDetailsDialog(string message)
         {

@@ -10,15 +10,15 @@ namespace PublicSpeakerSharing
     public sealed class EventGroupNameConverter : IMultiValueConverter
     {
         /// <summary>
-        /// Expects the event first and the ProgramContext second. Otherwise it returns an empty
+        /// Expects the event first and the CongregationDataViewModel second. Otherwise it returns an empty
         /// string.
         /// </summary>
         public object Convert(object[] values, System.Type targetType, object parameter, CultureInfo culture)
         {
-            if (values[0] is CongregationEvent && values[1] is ProgramContext)
+            if (values[0] is CongregationEvent && values[1] is CongregationDataViewModel)
             {
                 CongregationEvent congregationEvent = (CongregationEvent)values[0];
-                ProgramContext program = (ProgramContext)values[1];
+                CongregationDataViewModel program = (CongregationDataViewModel)values[1];
 
                 // The first non-zero group ID wins, checked in the order language, field service,
                 // other. The language ID is resolved through GetOtherGroupName.

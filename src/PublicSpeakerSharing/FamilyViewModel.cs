@@ -82,7 +82,7 @@ namespace PublicSpeakerSharing
                 // required, and a completed program locks all changes.
                 return SelectedFamily != null 
                     && SelectedFamily.ID > 0 
-                    && _mainViewModel.RegistrationProcessor.ProgramStatus != Constants.ProgramStatuses.Completed
+                    && _mainViewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
                     && _mainViewModel.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
             }
         }
@@ -169,7 +169,7 @@ namespace PublicSpeakerSharing
         /// <returns></returns>
         private bool CanCreateNewFamily()
         {
-            return _mainViewModel.RegistrationProcessor.ProgramStatus != Constants.ProgramStatuses.Completed
+            return _mainViewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
                 && _mainViewModel.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
         }
 
@@ -207,7 +207,7 @@ namespace PublicSpeakerSharing
         {
             // Repeats the status and access checks. CanEditSelectedFamily also requires a selected
             // family with a positive ID.
-            return _mainViewModel.RegistrationProcessor.ProgramStatus != Constants.ProgramStatuses.Completed
+            return _mainViewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
                 && _mainViewModel.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit
                 && CanEditSelectedFamily;
         }
@@ -248,7 +248,7 @@ namespace PublicSpeakerSharing
                     {
                         // Disabled when the person is already in this family, so an add always
                         // changes FamilyID.
-                        return _mainViewModel.RegistrationProcessor.ProgramStatus != Constants.ProgramStatuses.Completed
+                        return _mainViewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
                             && _mainViewModel.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit
                             && SelectedFamily != null && SelectedPerson != null && SelectedFamily.ID != SelectedPerson.FamilyID;
                     });
@@ -278,7 +278,7 @@ namespace PublicSpeakerSharing
                     {
                         // Needs at least one person in the search-filtered list, because the loop
                         // below acts on exactly that list.
-                        return _mainViewModel.RegistrationProcessor.ProgramStatus != Constants.ProgramStatuses.Completed
+                        return _mainViewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
                             && _mainViewModel.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit
                             && SelectedFamily != null && _mainViewModel.PersonsAssignFilteredBySearch.Count > 0;
                     });
@@ -321,7 +321,7 @@ namespace PublicSpeakerSharing
                 return new RelayCommand(RemovePersonFromCurrentFamily,
                     delegate
                     {
-                        return _mainViewModel.RegistrationProcessor.ProgramStatus != Constants.ProgramStatuses.Completed
+                        return _mainViewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
                             && _mainViewModel.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit
                             && SelectedPersonInFamily != null && SelectedFamily != null;
                     });
@@ -364,7 +364,7 @@ namespace PublicSpeakerSharing
                     {
                         // Disabled when the family has no members, so the confirmation is never
                         // shown for an empty family.
-                        return _mainViewModel.RegistrationProcessor.ProgramStatus != Constants.ProgramStatuses.Completed
+                        return _mainViewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
                             && _mainViewModel.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit
                             && PersonsInFamily.Count > 0 && SelectedFamily != null;
                     });

@@ -1,8 +1,6 @@
 using MicroMvvm;
-using NWS_Desktop.Client_Services;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.Views.Popups;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -88,7 +86,7 @@ namespace PublicSpeakerSharing
         /// program and edit access to person information. Persons left without a group are given ID
         /// 0 when a group is deleted, so the ID check keeps a group with ID 0 out of editing.
         /// </summary>
-        public bool CanEditSelectedFieldServiceGroup => SelectedFieldServiceGroup != null && SelectedFieldServiceGroup.ID > 0 && myMainViewModel.RegistrationProcessor.ProgramStatus != DapperUDB.Interfaces.ProgramStatus.NotRegistered && myMainViewModel.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
+        public bool CanEditSelectedFieldServiceGroup => SelectedFieldServiceGroup != null && SelectedFieldServiceGroup.ID > 0 && myMainViewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && myMainViewModel.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
         public int SelectedFieldServiceGroup1Index
         {
             get => mySelectedFieldServiceGroup1Index;
@@ -401,11 +399,11 @@ namespace PublicSpeakerSharing
             {
                 if (SelectedGroup1Person.GroupResponsibility == GroupResponsibilities.Overseer && FieldServiceGroup1ViewModel.Persons.Any(a => a.ID != SelectedGroup1Person.ID && a.GroupResponsibility == GroupResponsibilities.Overseer))
                 {
-                    new WarningPopup(myMainViewModel.ProgramUI.WarningGroupAlreadyHasOverseer) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new NWS_Desktop.Views.OtherViews.CustomWarningInformationView(myMainViewModel.ProgramUI.WarningGroupAlreadyHasOverseer) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 }
                 else if (SelectedGroup1Person.GroupResponsibility == GroupResponsibilities.Assistant && FieldServiceGroup1ViewModel.Persons.Any(a => a.ID != SelectedGroup1Person.ID && a.GroupResponsibility == GroupResponsibilities.Assistant))
                 {
-                    new WarningPopup(myMainViewModel.ProgramUI.WarningGroupAlreadyHasAssistant) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new NWS_Desktop.Views.OtherViews.CustomWarningInformationView(myMainViewModel.ProgramUI.WarningGroupAlreadyHasAssistant) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 }
             }
         });
@@ -415,11 +413,11 @@ namespace PublicSpeakerSharing
             {
                 if (SelectedGroup2Person.GroupResponsibility == GroupResponsibilities.Overseer && FieldServiceGroup2ViewModel.Persons.Any(a => a.ID != SelectedGroup2Person.ID && a.GroupResponsibility == GroupResponsibilities.Overseer))
                 {
-                    new WarningPopup(myMainViewModel.ProgramUI.WarningGroupAlreadyHasOverseer) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new NWS_Desktop.Views.OtherViews.CustomWarningInformationView(myMainViewModel.ProgramUI.WarningGroupAlreadyHasOverseer) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 }
                 else if (SelectedGroup2Person.GroupResponsibility == GroupResponsibilities.Assistant && FieldServiceGroup2ViewModel.Persons.Any(a => a.ID != SelectedGroup2Person.ID && a.GroupResponsibility == GroupResponsibilities.Assistant))
                 {
-                    new WarningPopup(myMainViewModel.ProgramUI.WarningGroupAlreadyHasAssistant) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new NWS_Desktop.Views.OtherViews.CustomWarningInformationView(myMainViewModel.ProgramUI.WarningGroupAlreadyHasAssistant) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 }
             }
         });
@@ -429,11 +427,11 @@ namespace PublicSpeakerSharing
             {
                 if (SelectedGroup3Person.GroupResponsibility == GroupResponsibilities.Overseer && FieldServiceGroup3ViewModel.Persons.Any(a => a.ID != SelectedGroup3Person.ID && a.GroupResponsibility == GroupResponsibilities.Overseer))
                 {
-                    new WarningPopup(myMainViewModel.ProgramUI.WarningGroupAlreadyHasOverseer) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new NWS_Desktop.Views.OtherViews.CustomWarningInformationView(myMainViewModel.ProgramUI.WarningGroupAlreadyHasOverseer) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 }
                 else if (SelectedGroup3Person.GroupResponsibility == GroupResponsibilities.Assistant && FieldServiceGroup3ViewModel.Persons.Any(a => a.ID != SelectedGroup3Person.ID && a.GroupResponsibility == GroupResponsibilities.Assistant))
                 {
-                    new WarningPopup(myMainViewModel.ProgramUI.WarningGroupAlreadyHasAssistant) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new NWS_Desktop.Views.OtherViews.CustomWarningInformationView(myMainViewModel.ProgramUI.WarningGroupAlreadyHasAssistant) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 }
             }
         });
@@ -443,11 +441,11 @@ namespace PublicSpeakerSharing
             {
                 if (SelectedGroup4Person.GroupResponsibility == GroupResponsibilities.Overseer && FieldServiceGroup4ViewModel.Persons.Any(a => a.ID != SelectedGroup4Person.ID && a.GroupResponsibility == GroupResponsibilities.Overseer))
                 {
-                    new WarningPopup(myMainViewModel.ProgramUI.WarningGroupAlreadyHasOverseer) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new NWS_Desktop.Views.OtherViews.CustomWarningInformationView(myMainViewModel.ProgramUI.WarningGroupAlreadyHasOverseer) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 }
                 else if (SelectedGroup4Person.GroupResponsibility == GroupResponsibilities.Assistant && FieldServiceGroup4ViewModel.Persons.Any(a => a.ID != SelectedGroup4Person.ID && a.GroupResponsibility == GroupResponsibilities.Assistant))
                 {
-                    new WarningPopup(myMainViewModel.ProgramUI.WarningGroupAlreadyHasAssistant) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new NWS_Desktop.Views.OtherViews.CustomWarningInformationView(myMainViewModel.ProgramUI.WarningGroupAlreadyHasAssistant) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 }
             }
         });
@@ -457,11 +455,11 @@ namespace PublicSpeakerSharing
             {
                 if (SelectedGroup5Person.GroupResponsibility == GroupResponsibilities.Overseer && FieldServiceGroup5ViewModel.Persons.Any(a => a.ID != SelectedGroup5Person.ID && a.GroupResponsibility == GroupResponsibilities.Overseer))
                 {
-                    new WarningPopup(myMainViewModel.ProgramUI.WarningGroupAlreadyHasOverseer) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new NWS_Desktop.Views.OtherViews.CustomWarningInformationView(myMainViewModel.ProgramUI.WarningGroupAlreadyHasOverseer) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 }
                 else if (SelectedGroup5Person.GroupResponsibility == GroupResponsibilities.Assistant && FieldServiceGroup5ViewModel.Persons.Any(a => a.ID != SelectedGroup5Person.ID && a.GroupResponsibility == GroupResponsibilities.Assistant))
                 {
-                    new WarningPopup(myMainViewModel.ProgramUI.WarningGroupAlreadyHasAssistant) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new NWS_Desktop.Views.OtherViews.CustomWarningInformationView(myMainViewModel.ProgramUI.WarningGroupAlreadyHasAssistant) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 }
             }
         });
@@ -471,11 +469,11 @@ namespace PublicSpeakerSharing
             {
                 if (SelectedGroup6Person.GroupResponsibility == GroupResponsibilities.Overseer && FieldServiceGroup6ViewModel.Persons.Any(a => a.ID != SelectedGroup6Person.ID && a.GroupResponsibility == GroupResponsibilities.Overseer))
                 {
-                    new WarningPopup(myMainViewModel.ProgramUI.WarningGroupAlreadyHasOverseer) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new NWS_Desktop.Views.OtherViews.CustomWarningInformationView(myMainViewModel.ProgramUI.WarningGroupAlreadyHasOverseer) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 }
                 else if (SelectedGroup6Person.GroupResponsibility == GroupResponsibilities.Assistant && FieldServiceGroup6ViewModel.Persons.Any(a => a.ID != SelectedGroup6Person.ID && a.GroupResponsibility == GroupResponsibilities.Assistant))
                 {
-                    new WarningPopup(myMainViewModel.ProgramUI.WarningGroupAlreadyHasAssistant) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new NWS_Desktop.Views.OtherViews.CustomWarningInformationView(myMainViewModel.ProgramUI.WarningGroupAlreadyHasAssistant) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 }
             }
         });
@@ -522,7 +520,7 @@ namespace PublicSpeakerSharing
             RefreshSlots();
         }, () =>
         {
-            return myMainViewModel.RegistrationProcessor.ProgramStatus != DapperUDB.Interfaces.ProgramStatus.NotRegistered && myMainViewModel.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
+            return myMainViewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && myMainViewModel.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
         });
         public ICommand DeleteFieldServiceGroup => new RelayCommand(() =>
         {
@@ -547,7 +545,7 @@ namespace PublicSpeakerSharing
         {
             // CanEditSelectedFieldServiceGroup also requires a selected group with an ID above 0.
             // The body relies on this because it reads SelectedFieldServiceGroup.ID.
-            return myMainViewModel.RegistrationProcessor.ProgramStatus != DapperUDB.Interfaces.ProgramStatus.NotRegistered && myMainViewModel.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit && CanEditSelectedFieldServiceGroup;
+            return myMainViewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && myMainViewModel.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit && CanEditSelectedFieldServiceGroup;
         });
 
         #endregion // Commands
@@ -579,7 +577,7 @@ namespace PublicSpeakerSharing
         {
             // Drag feedback is shown to anyone, but a drop changes data only for a registered
             // program with edit access.
-            if (myMainViewModel.RegistrationProcessor.ProgramStatus != DapperUDB.Interfaces.ProgramStatus.NotRegistered && myMainViewModel.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit)
+            if (myMainViewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && myMainViewModel.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit)
             {
                 List<Person> movingPersons = new();
                 // The drop target must be a DataGrid. Its Name is matched to one of the six slots.

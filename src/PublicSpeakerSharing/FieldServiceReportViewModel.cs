@@ -1525,7 +1525,7 @@ namespace PublicSpeakerSharing
             RaisePropertyChanged(nameof(SelectedCongregationFieldServiceReport));
             RaisePropertyChanged(nameof(SubmittedMessageColour));
             Update();
-        }, () => { return SelectedCongregationFieldServiceReport == null && Main.RegistrationProcessor.ProgramStatus != RegistrationStatus.Unregistered && Main.UserAccess.CongregationFieldServiceReportAccess == ViewAccessTypes.Edit; });
+        }, () => { return SelectedCongregationFieldServiceReport == null && Main.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && Main.UserAccess.CongregationFieldServiceReportAccess == ViewAccessTypes.Edit; });
         /// <summary>
         /// Publishers and people who report to the branch have no hours column, so the hours list
         /// and total are cleared to keep the previous dialog's values out of the shared fields.
@@ -1775,6 +1775,6 @@ namespace PublicSpeakerSharing
                     UpdateTotalCountsData();
                 }
             }
-        }, () => HasSelectedCongregationFieldServiceReport && Main.RegistrationProcessor.ProgramStatus != RegistrationStatus.Unregistered && Main.UserAccess.CongregationFieldServiceReportAccess == ViewAccessTypes.Edit);
+        }, () => HasSelectedCongregationFieldServiceReport && Main.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && Main.UserAccess.CongregationFieldServiceReportAccess == ViewAccessTypes.Edit);
     }
 }

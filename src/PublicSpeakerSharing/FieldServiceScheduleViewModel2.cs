@@ -9,14 +9,10 @@ using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Input;
 using MicroMvvm;
-using NWS_Desktop.Enums;
-using NWS_Desktop.Functions;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
-using NWS_Desktop.UI_Objects.Converters;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.Views.Dialogs;
 
 namespace PublicSpeakerSharing
 {
@@ -380,6 +376,17 @@ namespace PublicSpeakerSharing
         #endregion
 
         #region Field Service Meeting
+        /// <summary>
+        /// Reloads the meetings shown for the selected date and part of the day (AM before noon,
+        /// PM from noon), in time order.
+        /// </summary>
+        private void LoadFieldServiceMeetings()
+        {
+            this.FieldServiceMeetings = new ObservableCollection<NWS_Desktop.Models.FieldServiceMeeting>(this.congregationData.FieldServiceMeetingsList
+                .Where(m => m.DateAndTime.Date == this.SelectedDate.Date && (m.DateAndTime.Hour < 12) == (this.SelectedTimeCategory == NWS_Desktop.UI_Objects.Enums.DayPart.AM))
+                .OrderBy(m => m.DateAndTime));
+        }
+
         public ObservableCollection<NWS_Desktop.Models.FieldServiceMeeting> FieldServiceMeetings
         {
             get
@@ -1219,7 +1226,7 @@ namespace PublicSpeakerSharing
                 }
                 else
                 {
-                    var dialog = new LoadFSTemplate()
+                    var dialog = new NWS_Desktop.Views.ScheduleViews.ScheduleLoadTemplateView()
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this
@@ -1907,7 +1914,7 @@ namespace PublicSpeakerSharing
 
         private bool CanOpenLocations()
         {
-            return this.congregationData.RegistrationProcessor.ProgramStatus != VolunteersKeepRegistrationStatus.PASSIVE && AccessRules.CanEditDataType(this.congregationData, DataTypes.FieldServiceMeeting);
+            return this.congregationData.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && AccessRules.CanEditDataType(this.congregationData, DataTypes.FieldServiceMeeting);
         }
 
         private void OpenLocationsExecute()
@@ -1930,7 +1937,7 @@ namespace PublicSpeakerSharing
 
         private bool CanAddLocation()
         {
-            return this.congregationData.RegistrationProcessor.ProgramStatus != VolunteersKeepRegistrationStatus.PASSIVE && AccessRules.CanEditDataType(this.congregationData, DataTypes.FieldServiceMeeting);
+            return this.congregationData.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && AccessRules.CanEditDataType(this.congregationData, DataTypes.FieldServiceMeeting);
         }
 
         private void NewLocationExecute()
@@ -1954,7 +1961,7 @@ namespace PublicSpeakerSharing
 
         private bool CanDeleteLocation()
         {
-            return this.IsEditableLocationSelected && this.congregationData.RegistrationProcessor.ProgramStatus != VolunteersKeepRegistrationStatus.PASSIVE && AccessRules.CanEditDataType(this.congregationData, DataTypes.FieldServiceMeeting);
+            return this.IsEditableLocationSelected && this.congregationData.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && AccessRules.CanEditDataType(this.congregationData, DataTypes.FieldServiceMeeting);
         }
 
         private void DeleteLocationExecute()
@@ -2013,7 +2020,7 @@ namespace PublicSpeakerSharing
 
         private bool CanSelectConductor()
         {
-            return this.SelectedFieldServiceMeeting != null && this.congregationData.RegistrationProcessor.ProgramStatus != VolunteersKeepRegistrationStatus.PASSIVE && AccessRules.CanEditDataType(this.congregationData, DataTypes.FieldServiceMeeting);
+            return this.SelectedFieldServiceMeeting != null && this.congregationData.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && AccessRules.CanEditDataType(this.congregationData, DataTypes.FieldServiceMeeting);
         }
 
         public ICommand SelectCustom
@@ -2026,7 +2033,7 @@ namespace PublicSpeakerSharing
 
         private bool CanSelectCustom()
         {
-            return this.SelectedFieldServiceMeeting != null && this.congregationData.RegistrationProcessor.ProgramStatus != VolunteersKeepRegistrationStatus.PASSIVE && AccessRules.CanEditDataType(this.congregationData, DataTypes.FieldServiceMeeting);
+            return this.SelectedFieldServiceMeeting != null && this.congregationData.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && AccessRules.CanEditDataType(this.congregationData, DataTypes.FieldServiceMeeting);
         }
 
         private void SelectCustomExecute()

@@ -1,6 +1,3 @@
-using System.Windows;
-using System.Windows.Input;
-
 namespace PublicSpeakerSharing
 {
     /// <summary>
@@ -50,27 +47,6 @@ namespace PublicSpeakerSharing
         public object[] ConvertBack(object value, System.Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
         {
             throw new System.NotSupportedException();
-        }
-    }
-    public sealed partial class InfoDialog : System.Windows.Window
-    {
-        public InfoDialog()
-        {
-            InitializeComponent();
-        }
-
-        private void OkBTN_Click(object sender, RoutedEventArgs e)
-        {
-            DialogResult = true;
-        }
-
-        /// <summary>
-        /// Dragging the window from anywhere on its surface.
-        /// </summary>
-        protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
-        {
-            base.OnMouseLeftButtonDown(e);
-            this.DragMove();
         }
     }
 }

@@ -282,7 +282,7 @@ namespace PublicSpeakerSharing
 				congregationData.Settings.MyHelpPerson = MyHelpPerson = null;
 			}
 
-			else if ( congregationData.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.NotProgramAdministrator || congregationData.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.FreeTrial || congregationData.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.COVersion )
+			else if ( congregationData.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.Expired || congregationData.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.FreeTrial || congregationData.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.COVersion )
 			{
 				Application.Current.Dispatcher.Invoke ( ShowRequirementMessage3 );
 

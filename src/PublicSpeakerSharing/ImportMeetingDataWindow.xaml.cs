@@ -54,7 +54,7 @@ namespace PublicSpeakerSharing
                 var remove = appContext.CLMAssignmentsList.Where(a => (a.Date.Date == SelectedCLMSchedule.Date.Date) && a.School == SelectedCLMSchedule.SchoolsThisWeek && (a.LanguageGroupID == (SelectedLanguageGroup?.ID ?? -2))).ToList();
                 foreach (var r in remove)
                 {
-                    appContext.DeleteAssignment(r.ID);
+                    appContext.DeleteCLMAssignment(r.ID);
                 }
                 // The count is lowered only after the assignments are deleted, so the query above
                 // still targets the school being removed.

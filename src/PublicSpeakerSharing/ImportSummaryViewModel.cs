@@ -196,7 +196,7 @@ namespace PublicSpeakerSharing
 		/// Import is blocked on first launch. Auxiliary pioneer requests are gated by
 		/// CanAppReceiveAuxiliaryPioneerRequests, and every other type by CanReceiveAppData.
 		/// </summary>
-		public ICommand ImportData => new RelayCommand(ImportDataAsync, () => SelectedNWPAppInterchangeDataSummaryItem != null && MainWindow_ViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.FirstLaunch && (SelectedNWPAppInterchangeDataSummaryItem.DataType != DataChangeTypes.RequestAuxiliaryPioneer ? MainWindow_ViewModel.UserAccess.CanReceiveAppData : MainWindow_ViewModel.CanAppReceiveAuxiliaryPioneerRequests));
+		public ICommand ImportData => new RelayCommand(ImportDataAsync, () => SelectedNWPAppInterchangeDataSummaryItem != null && MainWindow_ViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && (SelectedNWPAppInterchangeDataSummaryItem.DataType != DataChangeTypes.RequestAuxiliaryPioneer ? MainWindow_ViewModel.UserAccess.CanReceiveAppData : MainWindow_ViewModel.CanAppReceiveAuxiliaryPioneerRequests));
 
 		private async void ImportDataAsync()
 		{
@@ -601,7 +601,7 @@ namespace PublicSpeakerSharing
 			// Publisher reports also need CanAppReceiveAppDataPublisherReports. Auxiliary pioneer
 			// requests use their own permission instead of CanReceiveAppData, the same rule
 			// ImportData uses.
-			return (SelectedNWPAppInterchangeDataSummaryItem != null && MainWindow_ViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.FirstLaunch && (SelectedNWPAppInterchangeDataSummaryItem.DataType != DataChangeTypes.PublisherReport || MainWindow_ViewModel.UserAccess.CanAppReceiveAppDataPublisherReports) && (SelectedNWPAppInterchangeDataSummaryItem.DataType != DataChangeTypes.RequestAuxiliaryPioneer ? MainWindow_ViewModel.UserAccess.CanReceiveAppData : MainWindow_ViewModel.CanAppReceiveAuxiliaryPioneerRequests));
+			return (SelectedNWPAppInterchangeDataSummaryItem != null && MainWindow_ViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && (SelectedNWPAppInterchangeDataSummaryItem.DataType != DataChangeTypes.PublisherReport || MainWindow_ViewModel.UserAccess.CanAppReceiveAppDataPublisherReports) && (SelectedNWPAppInterchangeDataSummaryItem.DataType != DataChangeTypes.RequestAuxiliaryPioneer ? MainWindow_ViewModel.UserAccess.CanReceiveAppData : MainWindow_ViewModel.CanAppReceiveAuxiliaryPioneerRequests));
 		}
 
 		private async void DeleteDataAsync()

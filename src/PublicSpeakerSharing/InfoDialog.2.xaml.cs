@@ -1,5 +1,4 @@
 using System.Windows;
-using System.Windows.Input;
 
 namespace PublicSpeakerSharing
 {
@@ -15,21 +14,8 @@ namespace PublicSpeakerSharing
 
         private void Close_Click(object sender, RoutedEventArgs e)
         {
-            // All five buttons share this handler, so every one of them closes the dialog with a
-            // true result.
+            // The OK button closes the dialog with a true result.
             DialogResult = true;
         }
-
-        #region Overrides
-
-        protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
-        {
-            base.OnMouseLeftButtonDown(e);
-
-            // Dragging anywhere on the window moves it.
-            DragMove();
-        }
-
-        #endregion Overrides
     }
 }

@@ -11,11 +11,11 @@ namespace PublicSpeakerSharing
 {
     /// <summary>
     /// This view model backs the literature view. It reads and writes the lists held by
-    /// ProgramContext. The command properties build a new RelayCommand on every get.
+    /// CongregationDataViewModel. The command properties build a new RelayCommand on every get.
     /// </summary>
     public sealed class LiteratureViewModel2 : ObservableObject
     {
-        private readonly ProgramContext viewModel;
+        private readonly CongregationDataViewModel viewModel;
         private bool freeTextSelected;
         private int selectedLiteratureRequestsFilterIndex;
         private int selectedLiteratureItemsFilterIndex;
@@ -27,7 +27,7 @@ namespace PublicSpeakerSharing
         private List<LiteratureItem> literatureItemsInCategory = new List<LiteratureItem>();
         private List<LiteratureRequest> literatureRequestsFiltered = new List<LiteratureRequest>();
 
-        public LiteratureViewModel2(ProgramContext programContext)
+        public LiteratureViewModel2(CongregationDataViewModel programContext)
         {
             viewModel = programContext;
         }
@@ -421,7 +421,7 @@ namespace PublicSpeakerSharing
                         viewModel.UpsertLiteratureRequest(SelectedLiteratureRequest, false);
                         RefreshLiteratureRequests();
                     }
-                }, () => viewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.TimedOut && viewModel.UserAccess.LiteratureAccess == NWS_Desktop.UI_Objects.Enums.ViewAccessTypes.Edit);
+                }, () => viewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && viewModel.UserAccess.LiteratureAccess == NWS_Desktop.UI_Objects.Enums.ViewAccessTypes.Edit);
             }
         }
 
@@ -439,7 +439,7 @@ namespace PublicSpeakerSharing
                         // pointing at the deleted request.
                         RefreshLiteratureRequests();
                     }
-                }, () => SelectedLiteratureRequest != null && SelectedLiteratureRequest.ID > 4 && viewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.TimedOut && viewModel.UserAccess.LiteratureAccess == NWS_Desktop.UI_Objects.Enums.ViewAccessTypes.Edit);
+                }, () => SelectedLiteratureRequest != null && SelectedLiteratureRequest.ID > 4 && viewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && viewModel.UserAccess.LiteratureAccess == NWS_Desktop.UI_Objects.Enums.ViewAccessTypes.Edit);
             }
         }
 
@@ -455,7 +455,7 @@ namespace PublicSpeakerSharing
                     SelectedLiteratureItem = literatureItem;
                     viewModel.UpsertLiteratureItem(literatureItem, false);
                     RaisePropertyChanged(nameof(LiteratureItemsFiltered));
-                }, () => viewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.TimedOut && viewModel.UserAccess.LiteratureAccess == NWS_Desktop.UI_Objects.Enums.ViewAccessTypes.Edit);
+                }, () => viewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && viewModel.UserAccess.LiteratureAccess == NWS_Desktop.UI_Objects.Enums.ViewAccessTypes.Edit);
             }
         }
 
@@ -471,7 +471,7 @@ namespace PublicSpeakerSharing
                         SelectedLiteratureItem = null;
                         RaisePropertyChanged(nameof(LiteratureItemsFiltered));
                     }
-                }, () => SelectedLiteratureItem != null && !SelectedLiteratureItem.Inbuilt && viewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.TimedOut && viewModel.UserAccess.LiteratureAccess == NWS_Desktop.UI_Objects.Enums.ViewAccessTypes.Edit);
+                }, () => SelectedLiteratureItem != null && !SelectedLiteratureItem.Inbuilt && viewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && viewModel.UserAccess.LiteratureAccess == NWS_Desktop.UI_Objects.Enums.ViewAccessTypes.Edit);
             }
         }
     }

@@ -1,6 +1,6 @@
 using System.Linq;
-using BRILEVIO_Desktop.UI_Objects;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 
 namespace PublicSpeakerSharing {
     internal sealed partial class MainViewModel : MicroMvvm.ObservableObject {
@@ -87,21 +87,21 @@ namespace PublicSpeakerSharing {
         private void SendBetaReportNow() {
             // This is recorded before the email address is checked, so a report counts as sent for
             // this major version even when the address is invalid and no email goes out.
-            BRILEVIODataObject.Settings.LastBetaReportSent = ProgramConstants.MAJOR_VERSION;
+            NWSDataObject.Settings.LastBetaReportSent = ProgramConstants.MAJOR_VERSION;
             
             // Nothing is sent and no message is shown when the stored address fails validation.
             // The user gets no indication that the report was not sent.
-            if (BRILEVIO_Desktop.Helpers.HelperMethods.IsValidEmailAddress(BRILEVIODataObject.Settings.Email))
+            if (NWS_Desktop.Helpers.HelperMethods.IsValidEmailAddress(NWSDataObject.Settings.Email))
             {
                 // ToList passes a snapshot of the attachments, so later edits to the collection do
                 // not affect the list handed to the sender. This call blocks until it returns, and
                 // any exception it throws reaches the command caller.
-                EmailService.SendEmailWithAttachments(BRILEVIODataObject.Config.SmtpServer, BRILEVIODataObject.Config.SmtpUserName, BRILEVIODataObject.Config.SmtpPassword, BRILEVIODataObject.Config.SmtpPort, BRILEVIODataObject.Settings.FirstName, BRILEVIODataObject.Settings.Email, BetaProblemsFoundText, BetaCommentsText, EmailAttachments.ToList());
+                EmailService.SendEmailWithAttachments(NWSDataObject.Config.SmtpServer, NWSDataObject.Config.SmtpUserName, NWSDataObject.Config.SmtpPassword, NWSDataObject.Config.SmtpPort, NWSDataObject.Settings.FirstName, NWSDataObject.Settings.Email, BetaProblemsFoundText, BetaCommentsText, EmailAttachments.ToList());
                 
                 // The success dialog is marshalled to the UI thread, because a window can only be
                 // created and shown on the dispatcher thread.
                 System.Windows.Application.Current.Dispatcher.Invoke(() => {
-                    var messageDialog = new MessageDialog2(BRILEVIODataObject.ProgramUI.SentSuccessfully) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this };
+                    var messageDialog = new MessageDialog2(NWSDataObject.ProgramUI.SentSuccessfully) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this };
                     
                     messageDialog.ShowDialog();
                 });
@@ -114,8 +114,8 @@ namespace PublicSpeakerSharing {
         public System.Windows.Input.ICommand FeedbackRemindLater => new MicroMvvm.RelayCommand(() => {
             // Clearing the flag lets the feedback dialog appear again later. Clearing the text
             // removes any partial feedback the user typed.
-            BRILEVIODataObject.Settings.FeedbackProvided = false; // Enable User Feedback Dialog to appear again.
-            BRILEVIODataObject.FeedbackPositiveText = string.Empty;
+            NWSDataObject.Settings.FeedbackProvided = false; // Enable User Feedback Dialog to appear again.
+            NWSDataObject.FeedbackPositiveText = string.Empty;
         });
 
         #endregion
@@ -131,14 +131,14 @@ namespace PublicSpeakerSharing {
             // Determine what view to show first upon success of data loading.
             //
 
-            if (string.IsNullOrWhiteSpace(BRILEVIODataObject.Settings.FirstName) || string.IsNullOrWhiteSpace(BRILEVIODataObject.Settings.Email))
+            if (string.IsNullOrWhiteSpace(NWSDataObject.Settings.FirstName) || string.IsNullOrWhiteSpace(NWSDataObject.Settings.Email))
             {
                 // First name or email is not set.
 
                 SelectedViewModel = WelcomeViewModel;
                 // The stored version is brought up to date here so that after the welcome flow the
                 // "what's new" popup is not shown for this version.
-                BRILEVIODataObject.Settings.CurrentProgramVersion = BRILEVIODataObject.Settings.ProgramVersion;
+                NWSDataObject.Settings.CurrentProgramVersion = NWSDataObject.Settings.ProgramVersion;
 
                 // Each branch returns, so only the first matching condition decides the first
                 // screen. The checks go in this order: the user profile, then the congregation
@@ -149,7 +149,7 @@ namespace PublicSpeakerSharing {
             // The null-conditional operators pass null to the validator when there is no data
             // object or no congregation. That case is treated like any other invalid ID and leads
             // to the getting started screen.
-            if (!BRILEVIO_Desktop.Helpers.HelperMethods.IsValidCongregationId(BRILEVIODataObject?.Congregation?.ID))
+            if (!NWS_Desktop.Helpers.HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID))
             {
                 // Data file is not found, show the getting started screen.
 
@@ -164,11 +164,11 @@ namespace PublicSpeakerSharing {
             // The comparison is "== true", so a PasswordValid that is null or false skips the
             // popup. In that case the stored version is not updated, and the popup can still
             // appear on a later start once the password is valid.
-            if (BRILEVIODataObject.Settings.CurrentProgramVersion != BRILEVIODataObject.Settings.ProgramVersion && BRILEVIODataObject.PasswordValid == true)
+            if (NWSDataObject.Settings.CurrentProgramVersion != NWSDataObject.Settings.ProgramVersion && NWSDataObject.PasswordValid == true)
             {
                 // Data file version is behind the program version, show the things new popup.
 
-                BRILEVIODataObject.Settings.CurrentProgramVersion = BRILEVIODataObject.Settings.ProgramVersion;
+                NWSDataObject.Settings.CurrentProgramVersion = NWSDataObject.Settings.ProgramVersion;
 
                 // The version is updated before the popup is shown, so closing or failing the
                 // popup never brings it back on the next start. In this case the saved
@@ -181,11 +181,11 @@ namespace PublicSpeakerSharing {
 
             // A value of 2 opens the congregation view and 1 opens the schedule. Any other value,
             // including 0 or one out of range, falls back to the personal view.
-            if (BRILEVIODataObject.Settings.InitialView == 2)
+            if (NWSDataObject.Settings.InitialView == 2)
             {
                 ShowCongregationView(false);
             }
-            else if (BRILEVIODataObject.Settings.InitialView == 1)
+            else if (NWSDataObject.Settings.InitialView == 1)
             {
                 ExecuteScheduleSelection(false);
             }
@@ -213,7 +213,7 @@ namespace PublicSpeakerSharing {
             //
 
             // Welcome view.
-            WelcomeViewModel = new PolicyAgreementViewModel(BRILEVIODataObject);
+            WelcomeViewModel = new PolicyAgreementViewModel(NWSDataObject);
 
             // Each view model is built in the order the sections appear. Some later constructors
             // take earlier instances, so reordering can pass null into them.
@@ -225,62 +225,62 @@ namespace PublicSpeakerSharing {
             LoadingErrorOperation = StringResolver.GetString(-280670399);
             
             // Congregation view.
-            CongregationViewModel = new ProgramAwareViewModel(BRILEVIODataObject);
+            CongregationViewModel = new ProgramAwareViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280670555);
             
             // Congregation overview.
-            CongregationOverviewViewModel = new ComparisonStatisticsViewModel(BRILEVIODataObject);
+            CongregationOverviewViewModel = new ComparisonStatisticsViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280670591);
             
             // Congregation calendar.
-            CongregationCalendarViewModel = new CalendarViewModel(BRILEVIODataObject);
+            CongregationCalendarViewModel = new CalendarViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280670483);
             
             // Congregation information.
-            CongregationInformationViewModel = new CongregationSettingsViewModel(BRILEVIODataObject);
+            CongregationInformationViewModel = new CongregationSettingsViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280670518);
             
             // Congregation sharing.
-            CongregationSharingViewModel = new CongregationSharingHostViewModel(BRILEVIODataObject);
+            CongregationSharingViewModel = new CongregationSharingViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280670665);
             
             // Congregation sharing overview.
-            CongregationSharingOverviewViewModel = new SharingPermissionsViewModel(BRILEVIODataObject);
+            CongregationSharingOverviewViewModel = new SharingPermissionsViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280670696);
             
             // Congregation sharing shared persons.
-            CongregationSharingSharedPersonsViewModel = new CongregationSharingSharedPersonsViewModel(BRILEVIODataObject);
+            CongregationSharingSharedPersonsViewModel = new CongregationSharingSharedPersonsViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280670648);
             
             // Congregation sharing sharing logs.
-            CongregationSharingSharingLogsViewModel = new SharingLogsViewModel(BRILEVIODataObject);
+            CongregationSharingSharingLogsViewModel = new SharingLogsViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280671810);
             
             // Congregation sharing sharing problems.
-            CongregationSharingSharingProblemsViewModel = new SharedDataViewModel(BRILEVIODataObject);
+            CongregationSharingSharingProblemsViewModel = new SharedDataViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280671768);
             
             // Information board.
-            InformationBoardViewModel = new CongregationBoardViewModel(BRILEVIODataObject);
+            InformationBoardViewModel = new CongregationBoardViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280671800);
             
             // Congregation events.
-            CongregationEventsViewModel = new CongregationEventViewModel(BRILEVIODataObject);
+            CongregationEventsViewModel = new CongregationEventViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280672040);
             
             // Congregation field service reports and Congregation reports
-            CongregationFieldServiceReportViewModel = new FieldServiceReportViewModel(BRILEVIODataObject);
+            CongregationFieldServiceReportViewModel = new FieldServiceReportViewModel(NWSDataObject);
 
             // Set only after the field service report view model exists. The publishers view model
             // and the import/export view model both receive that instance, so it must be built
@@ -298,7 +298,7 @@ namespace PublicSpeakerSharing {
             LoadingErrorOperation = StringResolver.GetString(-280671299);
 
             // Report publishers
-            CongregationFieldServiceReportPublishersViewModel = new FieldServiceReportViewModel2(BRILEVIODataObject, CongregationFieldServiceReportViewModel);
+            CongregationFieldServiceReportPublishersViewModel = new FieldServiceReportViewModel2(NWSDataObject, CongregationFieldServiceReportViewModel);
 
             LoadingErrorOperation = StringResolver.GetString(-280671958);
             
@@ -308,42 +308,42 @@ namespace PublicSpeakerSharing {
             LoadingErrorOperation = StringResolver.GetString(-280671979);
             
             // Field service groups.
-            GroupsAndFamiliesFieldServiceGroupsViewModel = new FieldServiceGroupsViewModel(BRILEVIODataObject);
+            GroupsAndFamiliesFieldServiceGroupsViewModel = new FieldServiceGroupsTabItemViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280671930);
             
             // Other groups
-            GroupsAndFamiliesOtherGroupsViewModel = new OtherGroupViewModel(BRILEVIODataObject);
+            GroupsAndFamiliesOtherGroupsViewModel = new OtherGroupViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280672086);
 
             // Families
-            GroupsAndFamiliesFamiliesViewModel = new FamiliesViewModel(BRILEVIODataObject);
+            GroupsAndFamiliesFamiliesViewModel = new FamilyViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280671243);
 
             // Circuits ,congregations, and speakers.
-            CircuitsCongregationsAndSpeakersViewModel = new PublicSpeakerViewModel(BRILEVIODataObject);
+            CircuitsCongregationsAndSpeakersViewModel = new PublicSpeakerViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280672099);
 
             // Public talk sharing.
-            PublicSpeakerSharingViewModel = new PublicSpeakerSharingPageViewModel(BRILEVIODataObject);
+            PublicSpeakerSharingViewModel = new PublicSpeakerSharingViewModel2(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280672007);
 
             // Meeting attendance.
-            MeetingAttendanceViewModel = new MeetingAttendanceViewModel(BRILEVIODataObject);
+            MeetingAttendanceViewModel = new MeetingAttendanceViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280671663);
 
             // Literature.
-            LiteratureViewModel = new LiteratureViewModel2(BRILEVIODataObject);
+            LiteratureViewModel = new LiteratureViewModel2(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280660565);
 
             // Literature requests.
-            LiteratureRequestsViewModel = new ReservedMarker();
+            LiteratureRequestsViewModel = new NWS_Desktop.ViewModels.CongregationViewModels.LiteratureRequestsViewModel();
 
             LoadingErrorOperation = StringResolver.GetString(-280660587);
 
@@ -353,25 +353,25 @@ namespace PublicSpeakerSharing {
             LoadingErrorOperation = StringResolver.GetString(-280660502);
 
             // Congregation responsibilities.
-            CongregationResponsibilitiesViewModel = new AssignmentsViewModel(BRILEVIODataObject);
+            CongregationResponsibilitiesViewModel = new AssignmentsViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280660514);
 
             // Import and export.
-            ImportExportViewModel = new BRILEVIO_Desktop.ViewModels.CongregationViewModels.ImportExportViewModel(BRILEVIODataObject, CongregationFieldServiceReportViewModel);
+            ImportExportViewModel = new NWS_Desktop.ViewModels.CongregationViewModels.ImportExportViewModel(NWSDataObject, CongregationFieldServiceReportViewModel);
             
             // Handle the DataTypeConversion event from the ImportExportViewModel.
-            ImportExportViewModel.PropertyChanged += OnImportExportPropertyChanged;
+            ImportExportViewModel.PropertyChanged += alya;
 
             LoadingErrorOperation = StringResolver.GetString(-280660686);
             
             // Data maintenance.
-            DataMaintenanceViewModel = new DataMaintenanceViewModel(BRILEVIODataObject);
+            DataMaintenanceViewModel = new DataMaintenanceViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280660717);
 
             // Backup and restore.
-            BackupRestoreViewModel = new BackupRestoreViewModel(BRILEVIODataObject);
+            BackupRestoreViewModel = new BackupRestoreViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280660618);
 
@@ -381,7 +381,7 @@ namespace PublicSpeakerSharing {
             //
 
             // Persons.
-            PersonsViewModel = new PersonEditorViewModel(BRILEVIODataObject);
+            PersonsViewModel = new PersonEditorViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280660657);
             
@@ -396,7 +396,7 @@ namespace PublicSpeakerSharing {
             LoadingErrorOperation = StringResolver.GetString(-280660855);
             
             // Persons spiritual.
-            PersonsSpiritualViewModel = new SpiritualInfoViewModel();
+            PersonsSpiritualViewModel = new SpiritualInformationViewModel();
 
             LoadingErrorOperation = StringResolver.GetString(-280660759);
             
@@ -411,18 +411,18 @@ namespace PublicSpeakerSharing {
             LoadingErrorOperation = StringResolver.GetString(-280660950);
             
             // Schedule.
-            ScheduleViewModel = new MeetingScheduleViewModel(BRILEVIODataObject);
+            ScheduleViewModel = new MeetingScheduleViewModel(NWSDataObject);
 
-            // The schedule load state is set before the handler is attached, so the first
+            // The global language group is reset before the handler is attached, so the first
             // PropertyChanged from the schedule sees -2.
-            scheduleLoadState = -2;
+            GlobalLanguageGroupID = -2;
             // Add event listener to Schedule view model observable property changes.
             ScheduleViewModel.PropertyChanged += OnViewModelPropertyChanged;
 
             LoadingErrorOperation = StringResolver.GetString(-280660990);
 
             // Circuit overseer's talk weekends.
-            CLMViewModel = new MidweekScheduleViewModel(BRILEVIODataObject);
+            CLMViewModel = new MidweekScheduleViewModel(NWSDataObject);
             
             // Add event listener to CLM view model observable property DelayPrint.
             CLMViewModel.PropertyChanged += OnViewModelPropertyChanged;
@@ -430,61 +430,61 @@ namespace PublicSpeakerSharing {
             LoadingErrorOperation = StringResolver.GetString(-280660961);
             
             // Local needs.
-            LocalNeedsViewModel = new LocalNeedsViewModel2(BRILEVIODataObject);
+            LocalNeedsViewModel = new LocalNeedsViewModel2(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280660879);
             
             // Public talks local.
-            PublicTalksLocalViewModel = new PublicTalkScheduleViewModel(BRILEVIODataObject);
+            PublicTalksLocalViewModel = new PublicTalkScheduleViewModel(NWSDataObject);
             
             // Add event listener to Public talks observable property (HasChanges).
             PublicTalksLocalViewModel.PropertyChanged += OnViewModelPropertyChanged;
             
             // Add event listener to Public talks local observable collection changes.
-            PublicTalksLocalViewModel.PropertyChanged += OnPublicTalksLocalPropertyChanged;
+            PublicTalksLocalViewModel.PropertyChanged += alyb;
 
             LoadingErrorOperation = StringResolver.GetString(-280660911);
             
             // Public talks away.
-            PublicTalksAwayViewModel = new PublicTalksAwayScheduleViewModel(BRILEVIODataObject);
+            PublicTalksAwayViewModel = new AwayPublicSpeakersViewModel(NWSDataObject);
 
             // Add event listener to Public talks observable collection changes.
-            PublicTalksAwayViewModel.PropertyChanged += OnPublicTalksAwayPropertyChanged;
+            PublicTalksAwayViewModel.PropertyChanged += alyc;
 
             LoadingErrorOperation = StringResolver.GetString(-280660042);
             
             // Public talks combined.
-            PublicTalksCombinedViewModel = new PublicTalksCombinedScheduleViewModel();
+            PublicTalksCombinedViewModel = new CombinedTalksViewModel();
 
             LoadingErrorOperation = StringResolver.GetString(-280660077);
             
             // Duties schedule.
-            DutiesScheduleViewModel = new DutyScheduleViewModel(BRILEVIODataObject);
+            DutiesScheduleViewModel = new DashboardShiftManagerViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280659983);
             
             // Cleaning schedule.
-            CleaningScheduleViewModel = new CleaningScheduleViewModel2(BRILEVIODataObject);
+            CleaningScheduleViewModel = new CleaningScheduleViewModel2(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280660015);
             
             // Maintenance schedule.
-            MaintenanceViewModel = new MaintenanceScheduleViewModel(BRILEVIODataObject);
+            MaintenanceViewModel = new MaintenanceScheduleViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280660182);
             
             // Garden care schedule.
-            GardenCareViewModel = new GardenCareScheduleViewModel(BRILEVIODataObject);
+            GardenCareViewModel = new GardenCareScheduleViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280660212);
             
             // Field service schedule.
-            FieldServiceScheduleViewModel = new FieldServiceScheduleViewModel2(BRILEVIODataObject);
+            FieldServiceScheduleViewModel = new FieldServiceScheduleViewModel2(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280660120);
             
             // Public witnessing.
-            PublicWitnessingViewModel = new PublicWitnessingScheduleViewModel(BRILEVIODataObject);
+            PublicWitnessingViewModel = new PublicWitnessingScheduleViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280660152);
             
@@ -499,7 +499,7 @@ namespace PublicSpeakerSharing {
             LoadingErrorOperation = StringResolver.GetString(-280660321);
             
             // CO's visit schedule.
-            COVisitScheduleViewModel = new CircuitOverseerVisitViewModel(BRILEVIODataObject);
+            COVisitScheduleViewModel = new COVisitScheduleViewModel(NWSDataObject);
             
             // Add event listener to CO Schedule view model observable property DelayPrint.
             COVisitScheduleViewModel.PropertyChanged += OnViewModelPropertyChanged;
@@ -507,12 +507,12 @@ namespace PublicSpeakerSharing {
             LoadingErrorOperation = StringResolver.GetString(-280660228);
             
             // Memorial Invitation schedule.
-            MemorialScheduleViewModel = new MemorialInvitationScheduleViewModel(BRILEVIODataObject);
+            MemorialScheduleViewModel = new MemorialArrangementsViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280660260);
             
             // Custom schedules.
-            CustomSchedulesViewModel = new CustomScheduleViewModel(BRILEVIODataObject);
+            CustomSchedulesViewModel = new ScheduleViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280671451);
             
@@ -521,32 +521,32 @@ namespace PublicSpeakerSharing {
             //
 
             // Territories.
-            TerritoriesViewModel = new TerritoryAssignmentViewModel(BRILEVIODataObject, this);
+            TerritoriesViewModel = new TerritoryAssignmentViewModel(NWSDataObject, this);
 
             LoadingErrorOperation = StringResolver.GetString(-280671426);
             
             // Territory list.
-            TerritoriesListViewModel = new OtherGroupDialogViewModel(BRILEVIODataObject);
+            TerritoriesListViewModel = new OtherGroupDialogViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280671457);
             
             // Territory list and map.
-            TerritoriesListAndMapViewModel = new ProgramDataViewModel(BRILEVIODataObject);
+            TerritoriesListAndMapViewModel = new ProgramDataViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280671366);
             
             // Territory master map.
-            TerritoriesMasterMapViewModel = new TerritoryMasterMapViewModel(BRILEVIODataObject);
+            TerritoriesMasterMapViewModel = new TerritoryMasterMapViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280671578);
             
             // Territory campaigns.
-            TerritoriesCampaignsViewModel = new TerritoryCampaignViewModel(BRILEVIODataObject);
+            TerritoriesCampaignsViewModel = new TerritoryCampaignViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280671614);
             
             // Territory settings.
-            TerritoriesSettingsViewModel = new TerritorySettingsViewModel(BRILEVIODataObject);
+            TerritoriesSettingsViewModel = new TerritorySettingsViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280671505);
             
@@ -556,7 +556,7 @@ namespace PublicSpeakerSharing {
             LoadingErrorOperation = StringResolver.GetString(-280671541);
             
             // Territory information.
-            TerritoryInformationViewModel = new PlaceholderHelper();
+            TerritoryInformationViewModel = new NWS_Desktop.ViewModels.TerritoriesViewModels.TerritoryInformationViewModel();
 
             LoadingErrorOperation = StringResolver.GetString(-280671689);
             
@@ -571,7 +571,7 @@ namespace PublicSpeakerSharing {
             LoadingErrorOperation = StringResolver.GetString(-280671619);
             
             // Territory map.
-            TerritoryMapViewModel = new TerritoryMapPageViewModel();
+            TerritoryMapViewModel = new NWS_Desktop.ViewModels.TerritoriesViewModels.TerritoryMapViewModel();
 
             LoadingErrorOperation = StringResolver.GetString(-280660419);
 
@@ -580,20 +580,20 @@ namespace PublicSpeakerSharing {
             //
 
             // Printing types.
-            PrintingViewModel = new ServiceChartsViewModel(BRILEVIODataObject);
+            PrintingViewModel = new ServiceChartsViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280660459);
             
             // Save and print.
-            SaveAndPrintViewModel = new ReportViewModel(BRILEVIODataObject);
+            SaveAndPrintViewModel = new ReportViewModel(NWSDataObject);
 
             // Add event listener to save and print observable property (IsSaveAndPrintEligible).
-            SaveAndPrintViewModel.PropertyChanged += OnSaveAndPrintPropertyChanged;
+            SaveAndPrintViewModel.PropertyChanged += alxy;
 
             LoadingErrorOperation = StringResolver.GetString(-280660375);
             
             // Email provider.
-            EmailViewModel = new EmailProviderViewModel(BRILEVIODataObject);
+            EmailViewModel = new EmailViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280660412);
 
@@ -603,47 +603,47 @@ namespace PublicSpeakerSharing {
             //
 
             // Application.
-            AppViewModel = new CongregationAppViewModel(BRILEVIODataObject);
+            AppViewModel = new CongregationAppViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280660399);
             
             // Data for syncing.
-            AppSendDataViewModel = new AppDataSendViewModel(BRILEVIODataObject);
+            AppSendDataViewModel = new AppDataSendViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280661590);
             
             // Data for syncing.
-            AppReceiveDataViewModel = new ImportSummaryViewModel(BRILEVIODataObject);
+            AppReceiveDataViewModel = new ImportSummaryViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280661534);
 
             // Application devices.
-            AppDevicesViewModel = new DeviceManagerViewModel(BRILEVIODataObject);
+            AppDevicesViewModel = new DeviceManagerViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280661624);
 
             // Application persons.
-            AppPersonsViewModel = new PersonAuthenticationViewModel(BRILEVIODataObject, AppDevicesViewModel, AppViewModel);
+            AppPersonsViewModel = new PersonAuthenticationViewModel(NWSDataObject, AppDevicesViewModel, AppViewModel);
 
             LoadingErrorOperation = StringResolver.GetString(-280661564);
             
             // Application settings.
-            AppSettingsViewModel = new AppSettingsPageViewModel(BRILEVIODataObject);
+            AppSettingsViewModel = new AppFeaturesViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280661543);
             
             // Application logs.
-            AppLogsViewModel = new AppLogViewModel(BRILEVIODataObject);
+            AppLogsViewModel = new AppLogViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280661864);
 
             // Me view.
-            MeViewModel = new AssignmentViewModel(BRILEVIODataObject);
+            MeViewModel = new AssignmentViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280661998);
             
             // Me view alerts.
-            MeViewAlertsViewModel = new Placeholder();
+            MeViewAlertsViewModel = new NWS_Desktop.ViewModels.MeViewModels.MeViewAlertsViewModel();
 
             LoadingErrorOperation = StringResolver.GetString(-280661782);
             
@@ -653,47 +653,47 @@ namespace PublicSpeakerSharing {
             LoadingErrorOperation = StringResolver.GetString(-280661823);
             
             // User values tasks.
-            TasksUserViewModel = new TaskViewModel(BRILEVIODataObject);
+            TasksUserViewModel = new TaskViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280661800);
             
             // Automatic tasks.
-            TasksAutomaticViewModel = new AutomaticTaskViewModel(BRILEVIODataObject);
+            TasksAutomaticViewModel = new AutomaticTaskViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280661954);
             
             // Registration view.
-            RegistrationViewModel = new LicensePurchaseViewModel(BRILEVIODataObject);
+            RegistrationViewModel = new LicensePurchaseViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280661898);
 
             // Settings view.
-            SettingsViewModel = new ProgramSettingsViewModel(BRILEVIODataObject);
+            SettingsViewModel = new ProgramSettingsViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280661938);
             
             // Updates view.
-            UpdatesViewModel = new UpdateViewModel(BRILEVIODataObject);
+            UpdatesViewModel = new UpdateViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280661706);
             
             // Help logs view.
-            HelpLogsViewModel = new HelpLogViewModel(BRILEVIODataObject);
+            HelpLogsViewModel = new HelpLogViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280661746);
             
             // Help view.
-            HelpViewModel = new ExpandableMenuViewModel(BRILEVIODataObject);
+            HelpViewModel = new ExpandableMenuViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280661734);
 
             // Help request personal view.
-            HelpRequestPersonalViewModel = new HelpRequestViewModel(BRILEVIODataObject);
+            HelpRequestPersonalViewModel = new HelpRequestViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280661689);
 
             // Help offer personal view.
-            HelpOfferPersonalViewModel = new HelpOfferViewModel(BRILEVIODataObject);
+            HelpOfferPersonalViewModel = new HelpOfferViewModel(NWSDataObject);
 
             LoadingErrorOperation = StringResolver.GetString(-280661850);
 

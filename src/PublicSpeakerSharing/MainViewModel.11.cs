@@ -26,39 +26,39 @@ namespace PublicSpeakerSharing
         {
             if (!LoadedSuccesfully) return; 
 
-            if (a == MainHeadingIndex.Assignments) 
+            if (a == MainHeadingIndex.CongregationView) 
             {
                 ShowCongregationView(true); 
             }
-            else if (a == MainHeadingIndex.AssignmentHistory) 
+            else if (a == MainHeadingIndex.CongregationInformation) 
             {
                 ShowCongregationInformation(true); 
             }
-            else if (a == MainHeadingIndex.MyAssignments) 
+            else if (a == MainHeadingIndex.CongregationSharing) 
             {
                 ShowCongregationSharing(true); 
             }
-            else if (a == MainHeadingIndex.Files) 
+            else if (a == MainHeadingIndex.InformationBoardModule) 
             {
                 ShowInformationBoard(true); 
             }
-            else if (a == MainHeadingIndex.Contacts) 
+            else if (a == MainHeadingIndex.CongregationEventsModule) 
             {
                 ShowCongregationEvents(true); 
             }
-            else if (a == MainHeadingIndex.SchoolOutlines) 
+            else if (a == MainHeadingIndex.CongregationFieldServiceReportModule) 
             {
                 ShowFieldServiceReport(true); 
             }
-            else if (a == MainHeadingIndex.ContactsandLocationMaps) 
+            else if (a == MainHeadingIndex.GroupsAndFamiliesModule) 
             {
                 ShowGroupsAndFamilies(true); 
             }
-            else if (a == MainHeadingIndex.Schedules) 
+            else if (a == MainHeadingIndex.CircuitsCongregationsAndSpeakersModule) 
             {
                 ShowCircuits(true); 
             }
-            else if (a == MainHeadingIndex.PublicWitnessingSchedules) 
+            else if (a == MainHeadingIndex.PublicSpeakerSharingModule) 
             {
                 ShowPublicSpeakerSharing(true); 
             }
@@ -66,151 +66,151 @@ namespace PublicSpeakerSharing
             {
                 ShowPublicSpeakerSharing(true); 
             }
-            else if (a == MainHeadingIndex.FieldMinistryGroupSchedules) 
+            else if (a == MainHeadingIndex.MeetingAttendanceModule) 
             {
                 ShowMeetingAttendance(true); 
             }
-            else if (a == MainHeadingIndex.CLMSchedules) 
+            else if (a == MainHeadingIndex.LiteratureModule) 
             {
                 ShowLiterature(true); 
             }
-            else if (a == MainHeadingIndex.CleaningSchedules) 
+            else if (a == MainHeadingIndex.CongregationResponsibilitiesModule) 
             {
                 ShowCongregationResponsibilities(true); 
             }
-            else if (a == MainHeadingIndex.GardenCareSchedules) 
+            else if (a == MainHeadingIndex.ImportExportView) 
             {
                 ShowImportExport(true); 
             }
-            else if (a == MainHeadingIndex.PublicTalksAwaitingInvitation) 
+            else if (a == MainHeadingIndex.DataMaintenanceView) 
             {
                 ShowDataMaintenance();
             }
-            else if (a == MainHeadingIndex.PublicTalks) 
+            else if (a == MainHeadingIndex.BackupRestoreView) 
             {
                 ShowBackupRestore(true); 
             }
-            else if (a == MainHeadingIndex.Food) 
+            else if (a == MainHeadingIndex.PersonsModule) 
             {
                 ShowPersons(true); 
             }
-            else if (a == MainHeadingIndex.SpiritualFood) 
+            else if (a == MainHeadingIndex.Schedule) 
             {
                 ExecuteScheduleSelection(true); 
             }
-            else if (a == MainHeadingIndex.Letters) 
+            else if (a == MainHeadingIndex.CLMSchedule) 
             {
                 ExecuteClmSelection(true); 
             }
-            else if (a == MainHeadingIndex.EmailOrExport) 
+            else if (a == MainHeadingIndex.LocalNeedsSchedule) 
             {
                 ExecuteLocalNeedsSelection(true); 
             }
-            else if (a == MainHeadingIndex.Congregations) 
+            else if (a == MainHeadingIndex.IncomingTalksSchedule) 
             {
                 ExecutePublicTalkIncomingSelection(true); 
             }
-            else if (a == MainHeadingIndex.Publishers)
+            else if (a == MainHeadingIndex.OutgoingTalksSchedule)
             {
                 ExecutePublicTalkOutgoingSelection(true); 
             }
-            else if (a == MainHeadingIndex.Elders)
+            else if (a == MainHeadingIndex.PublicTalks)
             {
                 ExecutePublicTalkCombinedSelection(true); 
             }
-            else if (a == MainHeadingIndex.MinistrySchool)
+            else if (a == MainHeadingIndex.FieldServiceSchedule)
             {
                 ExecuteFieldServiceSelection(true); 
             }
-            else if (a == MainHeadingIndex.PublicTalksHistory)
+            else if (a == MainHeadingIndex.PublicWitnessing)
             {
                 ExecutePublicWitnessingSelection(true); 
             }
-            else if (a == MainHeadingIndex.Preferences)
+            else if (a == MainHeadingIndex.DutiesSchedule)
             {
                 ExecuteDutiesSelection(true); 
             }
-            else if (a == MainHeadingIndex.Languages)
+            else if (a == MainHeadingIndex.CleaningSchedule)
             {
                 ExecuteCleaningSelection(true); 
             }
-            else if (a == MainHeadingIndex.OtherCongregation)
+            else if (a == MainHeadingIndex.GardenCareSchedule)
             {
                 ExecuteGardenCareSelection(true); 
             }
-            else if (a == MainHeadingIndex.CongregationData)
+            else if (a == MainHeadingIndex.MaintenanceSchedule)
             {
                 ExecuteMaintenanceSelection(true); 
             }
-            else if (a == MainHeadingIndex.Admin)
+            else if (a == MainHeadingIndex.COVisitScheduleView)
             {
                 ExecuteCircuitOverseerVisitSelection(true); 
             }
-            else if (a == MainHeadingIndex.AdvancedOptions)
+            else if (a == MainHeadingIndex.MemorialScheduleView)
             {
                 ExecuteMemorialSelection(true); 
             }
-            else if (a == MainHeadingIndex.Logs)
+            else if (a == MainHeadingIndex.CustomSchedulesView)
             {
                 ExecuteCustomSchedulesSelection(true); 
             }
-            else if (a == MainHeadingIndex.ReportHistory)
+            else if (a == MainHeadingIndex.SaveAndPrint)
             {
                 ShowSaveAndPrint(true); 
             }
-            else if (a == MainHeadingIndex.TVPresentationEditor)
+            else if (a == MainHeadingIndex.EmailView)
             {
                 ShowEmail(true); 
             }
-            else if (a == MainHeadingIndex.QuickStep)
+            else if (a == MainHeadingIndex.NWPAppView)
             {
                 ExecuteAppSelection(true); 
             }
-            else if (a == MainHeadingIndex.SearchforSomething)
+            else if (a == MainHeadingIndex.MeView)
             {
                 ShowMe(true); 
             }
-            else if (a == MainHeadingIndex.FindClosestCLMSchedule)
+            else if (a == MainHeadingIndex.TasksView)
             {
                 ShowTasks(true); 
             }
-            else if (a == MainHeadingIndex.SharingSpeakerSchedule)
+            else if (a == MainHeadingIndex.RegistrationView)
             {
                 ShowRegistration(true); 
             }
-            else if (a == MainHeadingIndex.SharingCongregation)
+            else if (a == MainHeadingIndex.MeViewAlertsView)
             {
                 ShowMeViewAlerts(true); 
             }
-            else if (a == MainHeadingIndex.SharingGroupPublisher)
+            else if (a == MainHeadingIndex.SettingsView)
             {
                 ShowSettings(true); 
             }
-            else if (a == MainHeadingIndex.SharingSwapRequest)
+            else if (a == MainHeadingIndex.UpdateView)
             {
                 ShowUpdates(true); 
             }
-            else if (a == MainHeadingIndex.PresentationMode)
+            else if (a == MainHeadingIndex.HelpLogsView)
             {
                 ShowHelpLogs(true); 
             }
-            else if (a == MainHeadingIndex.Maintenance)
+            else if (a == MainHeadingIndex.HelpView)
             {
                 ShowHelp(true); 
             }
-            else if (a == MainHeadingIndex.CustomChecklist)
+            else if (a == MainHeadingIndex.RequestHelpPersonalView)
             {
                 ShowHelpRequestPersonal(true); 
             }
-            else if (a == MainHeadingIndex.CustomOrderByList)
+            else if (a == MainHeadingIndex.OfferHelpPersonalView)
             {
                 ShowHelpOfferPersonal(true); 
             }
-            else if (a == MainHeadingIndex.ListeningTouch)
+            else if (a == MainHeadingIndex.HelpVideosView)
             {
                 ShowHelpVideos(true); 
             }
-            else if (a == MainHeadingIndex.Territories)
+            else if (a == MainHeadingIndex.HelpTestimonialsView)
             {
                 ShowHelpTestimonials(true); 
             }
@@ -227,13 +227,13 @@ namespace PublicSpeakerSharing
             // read.
             if (NWSDataObject == null || NWSDataObject.SharingConnector1 == null) return; 
             // The sharing screen is hidden only when this status property changes to a value that
-            // is none of Connected, Connecting, Syncing or NotActive. Any of those four leaves the
+            // is none of Connected, Connecting, Syncing or NotConnected. Any of those four leaves the
             // screen as it is.
             if ((d.PropertyName == ResourceStrings.GetString(-280768809)) &&
                 NWSDataObject.SharingConnector1.SharingStatus != SharingStatusTypes.Connected && 
                 NWSDataObject.SharingConnector1.SharingStatus != SharingStatusTypes.Connecting && 
                 NWSDataObject.SharingConnector1.SharingStatus != SharingStatusTypes.Syncing && 
-                NWSDataObject.SharingConnector1.SharingStatus != SharingStatusTypes.NotActive) 
+                NWSDataObject.SharingConnector1.SharingStatus != SharingStatusTypes.NotConnected) 
             {
                 ShowCongregationSharing(false); 
             }
@@ -249,7 +249,8 @@ namespace PublicSpeakerSharing
                 // nothing here.
                 if(SaveAndPrintViewModel.CreateNewEmail) 
                 {
-                    SendQuickEmail(); 
+                    EmailViewModel.AddAttachmentOnUiThread(SaveAndPrintViewModel.Attachment);
+                    ShowEmail(false);
                 }
             }
         }
@@ -276,11 +277,11 @@ namespace PublicSpeakerSharing
             }
             else if (d.PropertyName == ResourceStrings.GetString(-280644892)) 
             {
-                TerritoriesViewModel.SetNewTerritoryFromAutomatedSelectors(); 
+                TerritoriesViewModel.RefreshTerritories(); 
             }
             else if (d.PropertyName == ResourceStrings.GetString(-280642261))
             {
-                TerritoriesViewModel.RefreshTerritoryGroupSelection();
+                TerritoriesViewModel.RefreshAddressesOnMap();
             }
         }
         private void OnPublicTalkSelectionChanged(object a, PropertyChangedEventArgs d) 
@@ -319,7 +320,7 @@ namespace PublicSpeakerSharing
                 // number. The publisher setter gets only the request ID.
                 if (d.PropertyName == ResourceStrings.GetString(-280659637)) 
                 {
-                    PublicSpeakerSharingViewModel.SetNewSpeakerCongregation(selectedPublicSpeakerCongregationID, PublicTalksLocalViewModel.SelectedPublicSpeakerRequestDate, selectedPublicSpeakerID, selectedPublicTalkNumber);
+                    PublicSpeakerSharingViewModel.CreateOutgoingRequest(selectedPublicSpeakerCongregationID, PublicTalksLocalViewModel.SelectedPublicSpeakerRequestDate, selectedPublicSpeakerID, selectedPublicTalkNumber, true);
                 }
                 else if (d.PropertyName == ResourceStrings.GetString(-280659797))
                 {
@@ -336,13 +337,13 @@ namespace PublicSpeakerSharing
         /// </summary>
         private void TrackRecentScreen(MainHeadingIndex a) 
         {
-            List_of_PreviousTabsSelected.Add(a); 
+            MainHeadingIndexes.Add(a); 
             // The counter is raised to at least 4 on every call and never lowered here.
-            if (TabMovementCounter < 4) TabMovementCounter = 4; 
+            if (mainHeadingLimit < 4) mainHeadingLimit = 4; 
 
-            if (List_of_PreviousTabsSelected.Count == 6)
+            if (MainHeadingIndexes.Count == 6)
             {
-                List_of_PreviousTabsSelected.RemoveAt(0); 
+                MainHeadingIndexes.RemoveAt(0); 
             }
         }
 
@@ -409,7 +410,7 @@ namespace PublicSpeakerSharing
 
         private void CheckForProgramUpdates()
         {
-            UpdateConnector.CheckForUpdates(); 
+            UpdateConnector.ExecuteCheckForUpdates(); 
         }
 
         private void ShowErrorLog()
@@ -490,72 +491,72 @@ namespace PublicSpeakerSharing
 
         private bool IsOtherGroupSelected(OtherGroup a) 
         {
-            return a.ID == selectedOtherGroupId;
+            return a.ID == GlobalLanguageGroupID;
         }
      
         private void SelectRecipientsEveryoneFirst()
         {
-            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.Everyone);
+            SaveAndPrintViewModel.EmailReport(RecipientGroups.Everyone);
         }
 
         private void SelectRecipientsEveryoneSecond()
         {
-            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.Everyone);
+            SaveAndPrintViewModel.EmailReport(RecipientGroups.Everyone);
         }
 
         private void SelectRecipientsInReport1()
         {
-            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+            SaveAndPrintViewModel.EmailReport(RecipientGroups.EveryoneInReport);
         }
 
         private void SelectRecipientsInReport2()
         {
-            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+            SaveAndPrintViewModel.EmailReport(RecipientGroups.EveryoneInReport);
         }
 
         private void SelectRecipientsInReport3()
         {
-            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+            SaveAndPrintViewModel.EmailReport(RecipientGroups.EveryoneInReport);
         }
 
         private void SelectRecipientsElders()
         {
-            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.Elders);
+            SaveAndPrintViewModel.EmailReport(RecipientGroups.Elders);
         }
 
         private void SelectRecipientsInReport4()
         {
-            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+            SaveAndPrintViewModel.EmailReport(RecipientGroups.EveryoneInReport);
         }
 
         private void SelectRecipientsInReport5()
         {
-            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+            SaveAndPrintViewModel.EmailReport(RecipientGroups.EveryoneInReport);
         }
 
         private void SelectRecipientsInReport6()
         {
-            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+            SaveAndPrintViewModel.EmailReport(RecipientGroups.EveryoneInReport);
         }
 
         private void SelectRecipientsEveryoneThird()
         {
-            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.Everyone);
+            SaveAndPrintViewModel.EmailReport(RecipientGroups.Everyone);
         }
 
         private void SelectRecipientsInReport7()
         {
-            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+            SaveAndPrintViewModel.EmailReport(RecipientGroups.EveryoneInReport);
         }
 
         private void SelectRecipientsInReport8()
         {
-            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+            SaveAndPrintViewModel.EmailReport(RecipientGroups.EveryoneInReport);
         }
 
         private void SelectRecipientsInReport9()
         {
-            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+            SaveAndPrintViewModel.EmailReport(RecipientGroups.EveryoneInReport);
         }
 
         /// <summary>
@@ -564,7 +565,7 @@ namespace PublicSpeakerSharing
         /// </summary>
         private bool HasTerritoryRecord(Territory a) 
         {
-            return NWSDataObject.FindTerritoryRecord(a.ID, true) != null;
+            return NWSDataObject.GetCurrentTerritoryCheckoutDate(a.ID, true) != null;
         }
 
         private void ShowInfoMessage()
@@ -578,27 +579,27 @@ namespace PublicSpeakerSharing
 
         private void SelectRecipientsInReport10()
         {
-            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+            SaveAndPrintViewModel.EmailReport(RecipientGroups.EveryoneInReport);
         }
 
         private void SelectRecipientsEveryoneFourth()
         {
-            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.Everyone);
+            SaveAndPrintViewModel.EmailReport(RecipientGroups.Everyone);
         }
 
         private void SelectRecipientsInReport11()
         {
-            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+            SaveAndPrintViewModel.EmailReport(RecipientGroups.EveryoneInReport);
         }
 
         private void SelectRecipientsInReport12()
         {
-            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+            SaveAndPrintViewModel.EmailReport(RecipientGroups.EveryoneInReport);
         }
 
         private void SelectRecipientsInReport13()
         {
-            SaveAndPrintViewModel.SelectRecipients(RecipientGroups.EveryoneInReport);
+            SaveAndPrintViewModel.EmailReport(RecipientGroups.EveryoneInReport);
         }
 
         private void ShowPasswordReset()

@@ -1,6 +1,4 @@
 using MicroMvvm;
-using NWS_Desktop.Converters;
-using NWS_Desktop.CustomMapItems;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
@@ -163,7 +161,7 @@ namespace PublicSpeakerSharing
 						// The category index is set before the report type, month and graphs,
 						// since the report type is chosen from within that category.
 						mainViewModel.SaveAndPrintViewModel.SelectedReportCategoryIndex = 1;
-						mainViewModel.SaveAndPrintViewModel.SelectedReportType = NWS_Desktop.UI_Objects.Enums.dje_zNC32RBRV27XPAE2_ejd.CongregationFieldServiceSummary;
+						mainViewModel.SaveAndPrintViewModel.SelectedReportType = NWS_Desktop.UI_Objects.Enums.ReportTypes.CongregationFieldServiceSummary;
 						mainViewModel.SaveAndPrintViewModel.SelectedMonth = mainViewModel.QuickStepSelectedMonth;
 						mainViewModel.SaveAndPrintViewModel.IncludeGraphs = true;
 						// The email template is prepared before the recipient filter and recipient
@@ -295,7 +293,7 @@ namespace PublicSpeakerSharing
 						// Category 6 holds both this schedule and the duties schedule; only the
 						// report type differs.
 						mainViewModel.SaveAndPrintViewModel.SelectedReportCategoryIndex = 6;
-						mainViewModel.SaveAndPrintViewModel.SelectedReportType = NWS_Desktop.UI_Objects.Enums.dje_zNC32RBRV27XPAE2_ejd.CleaningSchedule;
+						mainViewModel.SaveAndPrintViewModel.SelectedReportType = NWS_Desktop.UI_Objects.Enums.ReportTypes.CleaningSchedule;
 						mainViewModel.SaveAndPrintViewModel.SelectedStartMonth = mainViewModel.QuickStepSelectedStartMonth;
 						mainViewModel.SaveAndPrintViewModel.SelectedEndMonth = mainViewModel.QuickStepSelectedEndMonth;
 						mainViewModel.PrepareEmailTemplate(0, 2);
@@ -493,7 +491,7 @@ namespace PublicSpeakerSharing
 						// the connector disconnected.
 						if (mainViewModel.NWSDataObject.AppConnector.AppStatus == NWS_Desktop.UI_Objects.Enums.AppStatus.Connected)
 						{
-							awaiter = mainViewModel.AppViewModel.ajvj().GetAwaiter();
+							awaiter = mainViewModel.AppViewModel.RefreshAppDataAsync().GetAwaiter();
 							if (!awaiter.IsCompleted)
 							{
 								num = (State = 1);
@@ -621,13 +619,13 @@ namespace PublicSpeakerSharing
 						}
 						mainViewModel.IsProcessingQuickStep = true;
 						mainViewModel.SaveAndPrintViewModel.SelectedReportCategoryIndex = 6;
-						mainViewModel.SaveAndPrintViewModel.SelectedReportType = NWS_Desktop.UI_Objects.Enums.dje_zNC32RBRV27XPAE2_ejd.DutiesSchedule;
+						mainViewModel.SaveAndPrintViewModel.SelectedReportType = NWS_Desktop.UI_Objects.Enums.ReportTypes.DutiesSchedule;
 						mainViewModel.SaveAndPrintViewModel.SelectedStartMonth = mainViewModel.QuickStepSelectedStartMonth;
 						mainViewModel.SaveAndPrintViewModel.SelectedEndMonth = mainViewModel.QuickStepSelectedEndMonth;
 						mainViewModel.PrepareEmailTemplate(0, 2);
 						awaiter = Task.Run(delegate
 						{
-							mainViewModel.SaveAndPrintViewModel.akwi(NWS_Desktop.UI_Objects.Enums.RecipientGroups.EveryoneInReport);
+							mainViewModel.SaveAndPrintViewModel.EmailReport(NWS_Desktop.UI_Objects.Enums.RecipientGroups.EveryoneInReport);
 						}).GetAwaiter();
 						if (!awaiter.IsCompleted)
 						{
@@ -810,14 +808,14 @@ namespace PublicSpeakerSharing
 						{
 							mainViewModel.IsProcessingQuickStep = true;
 							mainViewModel.SaveAndPrintViewModel.SelectedReportCategoryIndex = 7;
-							mainViewModel.SaveAndPrintViewModel.SelectedReportType = NWS_Desktop.UI_Objects.Enums.dje_zNC32RBRV27XPAE2_ejd.TerritoriesAssigned;
+							mainViewModel.SaveAndPrintViewModel.SelectedReportType = NWS_Desktop.UI_Objects.Enums.ReportTypes.TerritoriesAssigned;
 							// Territory assignments are sent one email per recipient rather than
 							// as one shared message.
 							mainViewModel.SaveAndPrintViewModel.SendIndividually = true;
 							mainViewModel.PrepareEmailTemplate(5, 1);
 							awaiter = Task.Run(delegate
 							{
-								mainViewModel.SaveAndPrintViewModel.akwi(NWS_Desktop.UI_Objects.Enums.RecipientGroups.EveryoneInReport);
+								mainViewModel.SaveAndPrintViewModel.EmailReport(NWS_Desktop.UI_Objects.Enums.RecipientGroups.EveryoneInReport);
 							}).GetAwaiter();
 							if (!awaiter.IsCompleted)
 							{
@@ -858,6 +856,11 @@ namespace PublicSpeakerSharing
 				}
 				State = -2;
 				Builder.SetResult();
+			}
+
+			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+			{
+				Builder.SetStateMachine(stateMachine);
 			}
 		}
 	}

@@ -86,7 +86,7 @@ namespace PublicSpeakerSharing
 
                 PrepareEmailTemplate(2, 3);
 
-                await Task.Run(() => SaveAndPrintViewModel.SavePDFFile(RecipientGroups.EveryoneInReport));
+                await Task.Run(() => SaveAndPrintViewModel.EmailReport(RecipientGroups.EveryoneInReport));
             }
         }
 
@@ -187,9 +187,9 @@ namespace PublicSpeakerSharing
             // Set before the timers stop so re-entrant close events return early instead of
             // starting a second save.
             isClosing = true;
-            syncTimer?.Stop();
-            autoBackupTimer?.Stop();
-            sessionTimer?.Stop();
+            watcherTimer4?.Stop();
+            watcherTimer5?.Stop();
+            closeWarningTimer?.Stop();
 
             var progressWindow = new SecondaryWindow();
             progressWindow.Owner = Application.Current.MainWindow;
@@ -216,9 +216,9 @@ namespace PublicSpeakerSharing
                     Application.Current.MainWindow.IsEnabled = false;
                     progressWindow.Show();
 
-                    bool sessionValid = await ValidateSessionAsync();
+                    bool sessionValid = await BackupAllDataAsync();
 
-                    // An installer is only started after a valid session; otherwise the user is
+                    // An installer is only started after a successful save; otherwise the user is
                     // told nothing was saved and closing is rolled back in the finally block.
                     if (!sessionValid && !string.IsNullOrWhiteSpace(updateInstallerPath))
                     {
@@ -272,9 +272,9 @@ namespace PublicSpeakerSharing
                     isClosing = false;
                     Application.Current.MainWindow.IsEnabled = true;
                     closeWarningExpired = false;
-                    closeWarningCounter = 0;
-                    syncTimer?.Start();
-                    autoBackupTimer?.Start();
+                    alyi = 0;
+                    watcherTimer4?.Start();
+                    watcherTimer5?.Start();
                 }
             }
         }

@@ -24,7 +24,7 @@ namespace PublicSpeakerSharing
                 {
                     NWSDataObject.SharingConnector1.SharingStatus = Enums.SharingStatusTypes.Connecting;
     
-                    await CongregationSharingViewModel.ConnectSharingAsync();
+                    await CongregationSharingViewModel.ConnectToSharingAsync(NWSDataObject.Congregation.ID, false, Enums.ConnectionPurpose.Optional);
     
                     // Removing the shared copy is optional; sharing is switched off locally either
                     // way.
@@ -33,7 +33,7 @@ namespace PublicSpeakerSharing
                         await NWSDataObject.SharingConnector1.RemoveCongregationAndSharedData(NWSDataObject.Congregation.ID);
                     }
     
-                    CongregationSharingViewModel.SetSharingActive(false);
+                    CongregationSharingViewModel.ResetSharingState(false);
                     NWSDataObject.SharingConnector1.SharingStatus = Enums.SharingStatusTypes.NotConnected;
                 }
     
@@ -49,8 +49,8 @@ namespace PublicSpeakerSharing
                     }
                 }
     
-                // Validation runs before the credentials and keys below are cleared.
-                await NWSDataObject.ValidateAsync(true);
+                // Local data is cleared before the credentials and keys below are cleared.
+                await NWSDataObject.ClearCurrentDataAsync(true);
     
                 NWSDataObject.Settings.SharedPersonID = 0;
                 NWSDataObject.Settings.JWSchedulerAccountPassword = string.Empty;
@@ -189,7 +189,7 @@ namespace PublicSpeakerSharing
 
                 await System.Threading.Tasks.Task.Run(() =>
                 {
-                    SaveAndPrintViewModel.SendReportsByEmail(Enums.RecipientGroups.Everyone);
+                    SaveAndPrintViewModel.EmailReport(Enums.RecipientGroups.Everyone);
                 });
             }
         }

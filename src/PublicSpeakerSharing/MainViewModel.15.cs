@@ -2,14 +2,10 @@ using Firebase.Auth;
 using FontAwesome5;
 using MicroMvvm;
 using Newtonsoft.Json;
-using NWS_Desktop.DataObject;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.Properties;
-using NWS_Desktop.UI;
-using NWS_Desktop.UI.Modals;
 using NWS_Desktop.UI_Objects;
-using NWS_Desktop.UI_Objects.Classes;
 using NWS_Desktop.UI_Objects.Enums;
 using NWS_Desktop.Views;
 using Syncfusion.Windows.Tools.Controls;
@@ -51,11 +47,11 @@ namespace PublicSpeakerSharing
 
             ClosingViewMessage = NWSDataObject.ProgramUI.ClosingViewMessageSavingAllData;
 
-            var dataTask = NWSDataObject.SyncDataTypeAsync(null, false);
+            var dataTask = NWSDataObject.SaveAsync(null, false);
 
-            if (!string.IsNullOrWhiteSpace(BackupAllDataCongregationName))
+            if (!string.IsNullOrWhiteSpace(updateInstallerPath))
             {
-                // When a backup congregation name is set, the save gets at most five seconds; on
+                // When an update installer is queued, the save gets at most five seconds; on
                 // timeout the method returns false while the save task keeps running unobserved.
                 if (await Task.WhenAny(dataTask, Task.Delay(TimeSpan.FromSeconds(5))) != dataTask)
                 {
@@ -76,11 +72,10 @@ namespace PublicSpeakerSharing
             {
                 ClosingViewMessage = NWSDataObject.ProgramUI.ClosingViewMessageCreatingAutomaticBackup;
 
-                // A non-empty backup congregation name also widens the backup to data outside the
-                // usual backup limit.
-                var includeDataOutsideBackupLimit = !string.IsNullOrWhiteSpace(BackupAllDataCongregationName);
+                // A queued update installer also marks the backup as taken before the update.
+                var preUpdateBackup = !string.IsNullOrWhiteSpace(updateInstallerPath);
                 // The backup runs off the UI thread so the closing view keeps updating.
-                await Task.Run(() => { LocalBackupFileHelper.BackupCongregationData(NWSDataObject, null, true, false, includeDataOutsideBackupLimit); });
+                await Task.Run(() => { fileWriter.WriteAutomaticBackup(preUpdateBackup); });
             }
 
             return true;
@@ -122,7 +117,7 @@ namespace PublicSpeakerSharing
 
                 // Keeps only weeks the CLM view shows and whose data has not expired, e.g. a week
                 // is kept while its date plus DATA_EXPIRY_DAYS_CLM_SCHEDULE is today or later.
-                var midwekMeetingData = DataFileLoader.LoadMidweekMeetingData(ProgramConstants.ProgramLanguageCodesEnglish).Where(a => CLMViewModel.MidweekMeetingWeeks.Contains(a.Date.Date) && a.Date.Date.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_CLM_SCHEDULE) >= DateTime.Today);
+                var midwekMeetingData = DataFileLoader.LoadMidweekMeetingData("E").Where(a => CLMViewModel.MidweekMeetingWeeks.Contains(a.Date.Date) && a.Date.Date.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_CLM_SCHEDULE) >= DateTime.Today);
 
                 List<MidweekMeetingData> midweekMeetingDataList = midwekMeetingData.OrderBy(a => a.Date).ToList();
 
@@ -131,7 +126,7 @@ namespace PublicSpeakerSharing
                 if (midweekMeetingDataList.Count == 0)
                 {
                     //display message that midweek meetings are not availabe
-                    Window midweekMeetingDataNotAvailable = new CLMLanguageGroup2LocaleMissingModal(NWSDataObject.ProgramUI.MidweekMeetingDataNotAvailable) { Owner = Application.Current.MainWindow, DataContext = this };
+                    Window midweekMeetingDataNotAvailable = new NWS_Desktop.Views.OtherViews.CustomMessageInformationSmallView(NWSDataObject.ProgramUI.MidweekMeetingDataNotAvailable) { Owner = Application.Current.MainWindow, DataContext = this };
                     midweekMeetingDataNotAvailable.ShowDialog();
                     return;
                 }
@@ -151,7 +146,7 @@ namespace PublicSpeakerSharing
 
                 using var diag2 = DiagnosticLogHelper.BeginOperation(MethodBase.GetCurrentMethod().Name, null, null, false, true);
 
-                await NWSDataObject.ValidateAsync(false);
+                await NWSDataObject.ClearCurrentDataAsync(false);
 
                 //just in case the user just left and did not go through the counter login
                 var userAccess = new UserAccess();
@@ -160,11 +155,11 @@ namespace PublicSpeakerSharing
                 userAccess.UnlockAll();
                 NWSDataObject.SetUserAccess(userAccess);
 
-                var congregaiton = new NWS_Desktop.Models.Congregation() { ID = tempCongregationID, Sample = true, LanguageCode = ProgramConstants.ProgramLanguageCodesEnglish };
+                var congregaiton = new NWS_Desktop.Models.Congregation() { ID = tempCongregationID, Sample = true, LanguageCode = "E" };
 
                 // All data is marked new under the sample congregation before the language and
                 // demo data load, so they are stored against the new ID.
-                await Task.Run(() => NWSDataObject.MarkAllDataAsNew(congregaiton));
+                await Task.Run(() => NWSDataObject.SetCongregation(congregaiton, false));
 
                 (bool success, string error) = NWSDataObject.LoadCongregationLanguage();
                 if (!success)
@@ -197,18 +192,12 @@ namespace PublicSpeakerSharing
                         clmWeek.CBSDescription = "NWS-CLAM-ED-SEP";
                     }
 
-                    await Task.Run(() => NWSDataObject.SaveCLMScheduleData(clmWeek, true, false));
+                    await Task.Run(() => NWSDataObject.AddUpdateCLMSchedule(clmWeek, false));
                 }
-                LocalNeedsViewModel.SetDateSequence();
+                LocalNeedsViewModel.RefreshDisplayLocalNeeds();
 
                 NWSDataObject.WaitingProgressPercent += 5;
                 await Task.Run(() => LoadPublicTalks());
-
-                NWSDataObject.WaitingProgressPercent += 5;
-                List<int> dawMonths = [28, 30, 32, 34, 35, 38, 40];
-                // The index counts months since January 2020, e.g. March 2025 gives 5 * 12 + 2 =
-                // 62.
-                await Task.Run(() => CycleBiblereadingWeek = CycleBibleReading.GetCycleBibleReading((DateTime.Today.Year - 2020) * 12 + DateTime.Today.Month - 1)[DateTime.Today.Month - 1]);
 
                 NWSDataObject.WaitingProgressPercent += 5;
                 // Duties are assigned for 26 weeks starting at the first Monday on or after the
@@ -233,7 +222,7 @@ namespace PublicSpeakerSharing
                     };
                     NWSDataObject.SaveFieldServiceReport(item, false);
                     CongregationFieldServiceReportViewModel.SelectedMonth = startMonth;
-                    await Task.Run(() => CongregationFieldServiceReportViewModel.SaveData());
+                    await Task.Run(() => CongregationFieldServiceReportViewModel.Update());
 
                     startMonth = startMonth.AddMonths(1);
                 }
@@ -246,7 +235,7 @@ namespace PublicSpeakerSharing
 
                 NWSDataObject.InitializeDefaults();
 
-                if (!await NWSDataObject.SyncDataTypeAsync(null, false))
+                if (!await NWSDataObject.SaveAsync(null, false))
                 {
                     Window wdwRE = new MessageWindow2(NWSDataObject.ProgramUI.Error, "") { Owner = Application.Current.MainWindow, DataContext = this };
                     wdwRE.ShowDialog();

@@ -121,14 +121,14 @@ namespace PublicSpeakerSharing
                 // The filter is reset before the send call so the elder recipients are chosen from
                 // an unfiltered list.
                 NWSDataObject.SelectedEmailToPersonsFilter = 0;
-                await Task.Run(() => { SaveAndPrintViewModel.SendEmailToPersonsHereWithPRCodeAssociation(RecipientGroups.Elders); });
+                await Task.Run(() => { SaveAndPrintViewModel.EmailReport(RecipientGroups.Elders); });
             }
         }
 
         /// <summary>
         /// Starts a new, empty congregation with a generated ID and full user access.
         /// </summary>
-        private async void CreateCongregation()
+        private async void CreateNewCongregation()
         {
             IsProcessingOpenCongregation = true;
 
@@ -149,23 +149,21 @@ namespace PublicSpeakerSharing
             }
 
             NWSDataObject.DataTimestamps.ResetAll();
-            _ = await NWSDataObject.ValidateAsync(false);
+            _ = await NWSDataObject.ClearCurrentDataAsync(false);
 
-            // Loaded data is cleared before the settings load so the new congregation starts
-            // empty; the load results are not used afterwards.
-            await Task.Run(NWSDataObject.ClearLoadedData);
-            (bool loadSuccess, string congregationLanguageCode, string congregationLanguageVariant) = await Task.Run(NWSDataObject.LoadCongregationSettings);
+            // Data maintenance runs before the data loads again so the new congregation starts
+            // from the cleared state; the load results are not used afterwards.
+            await Task.Run(() => NWS_Desktop.DataConnection.AutomaticDataMaintenance.PerformAutomaticDataMaintenance(NWSDataObject));
+            (bool loadSuccess, string congregationLanguageCode, string congregationLanguageVariant) = await Task.Run(() => NWSDataObject.LoadMyData(new System.Diagnostics.Stopwatch(), false));
 
             // The settings object is replaced after the load, so the generated ID and invariant
             // language are what gets saved.
-            NWSDataObject.Congregation = new Congregation
+            NWSDataObject.SetCongregation(new Congregation
             {
                 ID = generatedCongregationID,
                 Sample = false,
                 LanguageCode = CultureInfo.InvariantCulture.TwoLetterISOLanguageName
-            };
-
-            _ = await Task.Run(NWSDataObject.SaveCongregationSettings);
+            }, false);
 
             UserAccess userAccess = new();
             // A new congregation gets every access unlocked, since it has no users yet.

@@ -5,6 +5,7 @@ using NWS_Desktop.DataConnection;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Views.OtherViews;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -23,8 +24,8 @@ namespace PublicSpeakerSharing
     {
         private string restartOperation = string.Empty;
         private string restartMessage = string.Empty;
-        private string startup_log = string.Empty;
-        private ProgramContext nwsDataObject = new ProgramContext();
+        private string LoadingLog = string.Empty;
+        private CongregationDataViewModel nwsDataObject = new CongregationDataViewModel();
         private string mainHeading = string.Empty;
         private bool loadedSuccesfully = true;
         private string loadingErrorMessage = string.Empty;
@@ -33,11 +34,11 @@ namespace PublicSpeakerSharing
         private int mainHeadingLimit = 4;
         private string firstNameText = string.Empty;
         private string emailText = string.Empty;
-        private ObservableCollection<EmailAttachment> attachments = new ObservableCollection<EmailAttachment>();
+        private ObservableCollection<ExportItem> attachments = new ObservableCollection<ExportItem>();
         private ObservableCollection<ReportMonth> monthsList = new ObservableCollection<ReportMonth>();
         private ObservableCollection<ServiceWeek> quickStepWeeks = new ObservableCollection<ServiceWeek>();
-        private PlaceholderViewModel placeholderViewModel = new PlaceholderViewModel();
-        private int lastSelectedIndex = -2;
+        private PlaceholderViewModel errorLoadingViewModel = new PlaceholderViewModel();
+        private int GlobalLanguageGroupID = -2;
 
         #region Constructor
         public MainViewModel()
@@ -49,21 +50,21 @@ namespace PublicSpeakerSharing
 
             // The startup log begins with a timestamp formatted with the invariant culture, so its
             // layout does not change with the user's regional settings.
-            startup_log = DateTime.Now.ToString(ResourceStrings.GetString(-280912521), System.Globalization.CultureInfo.InvariantCulture) + System.Environment.NewLine;
-            startup_log += "Setting up view model" + System.Environment.NewLine + System.Environment.NewLine;
+            LoadingLog = DateTime.Now.ToString(ResourceStrings.GetString(-280912521), System.Globalization.CultureInfo.InvariantCulture) + System.Environment.NewLine;
+            LoadingLog += "Setting up view model" + System.Environment.NewLine + System.Environment.NewLine;
 
             // These handlers are hooked up before any step that can fail. Closing and Loaded are
             // still handled even when loading stops early and the error view is shown.
-            Application.Current.MainWindow.Closing += OnWindowClosing;
+            Application.Current.MainWindow.Closing += (sender, e) => MainWindowClosing(e);
             Application.Current.MainWindow.Loaded += OnLoaded;
 
-            startup_log += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + " Setting EM" + Environment.NewLine;
+            LoadingLog += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + " Setting EM" + Environment.NewLine;
 
             // The file writer is built from the current program context. If NWSDataObject is later
             // replaced through its setter, this writer still holds the earlier instance.
             fileWriter = new FileWriter(NWSDataObject);
 
-            startup_log += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + " EM set" + Environment.NewLine;
+            LoadingLog += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + " EM set" + Environment.NewLine;
 
             #region Events used for connecting to other viewmodels.
             fileWriterChangedHandler = OnSharingStatusChanged;
@@ -92,7 +93,7 @@ namespace PublicSpeakerSharing
             };
             #endregion
 
-            startup_log += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + ResourceStrings.GetString(-280674100) + Environment.NewLine;
+            LoadingLog += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + ResourceStrings.GetString(-280674100) + Environment.NewLine;
 
             #region Create all folders that the program requires.
             // Only IO and access errors are caught here. Any other exception escapes the
@@ -127,7 +128,7 @@ namespace PublicSpeakerSharing
 
 
 
-            startup_log += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + " Finished creating folders" + Environment.NewLine;
+            LoadingLog += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + " Finished creating folders" + Environment.NewLine;
 
 
             string file_setup_log = String.Empty;
@@ -138,11 +139,11 @@ namespace PublicSpeakerSharing
                 file_setup_log = String.Empty;
                 // The returned tuple holds the success flag, the log text to append, and the error
                 // message. The error message replaces any earlier LoadingErrorMessage.
-                loading = NWSDataObject.SetupProgramFiles(MainWindow.stopwatch);
+                loading = NWSDataObject.LoadProgramData(MainWindow.stopwatch);
                 LoadedSuccesfully = loading.Item1;
                 file_setup_log = loading.Item2;
                 LoadingErrorMessage = loading.Item3;
-                startup_log += file_setup_log;
+                LoadingLog += file_setup_log;
 
                 if (LoadedSuccesfully)
                 {
@@ -167,7 +168,7 @@ namespace PublicSpeakerSharing
                 // The exception text is appended to the message before ShowLoadError is called.
                 // ShowLoadError then skips adding the same exception text a second time.
                 LoadingErrorMessage += Environment.NewLine + "Error importing program files.  Please make sure you have logged in and have "
-                    + "permission to access the data." + Environment.NewLine + "SetupException:" + startup_log + Environment.NewLine + "Exception: " + e.ToString();
+                    + "permission to access the data." + Environment.NewLine + "SetupException:" + LoadingLog + Environment.NewLine + "Exception: " + e.ToString();
 
                 ShowLoadError("Failed Opening Program Files", e);
                 return;
@@ -185,11 +186,11 @@ namespace PublicSpeakerSharing
                     error_logs_setup_log = string.Empty;
                     // Logs are set up only after the program files open correctly. If the program
                     // files fail, no clean-up step can delete anything.
-                    loading = NWSDataObject.SetupLogsData(MainWindow.stopwatch, false);
+                    loading = NWSDataObject.LoadMyData(MainWindow.stopwatch, false);
                     LoadedSuccesfully = loading.Item1;
                     error_logs_setup_log = loading.Item2;
                     LoadingErrorMessage = loading.Item3;
-                    startup_log += error_logs_setup_log;
+                    LoadingLog += error_logs_setup_log;
 
                     if (!LoadedSuccesfully)
                     {
@@ -211,8 +212,8 @@ namespace PublicSpeakerSharing
                     // The clean-up runs in the background and is not awaited. The continuation
                     // reads t.Exception so that a fault is treated as observed, and an unobserved
                     // task exception does not surface later.
-                    _ = NWSDataObject.CleanUpFilesAsync().ContinueWith(t => { if (t.IsFaulted) { _ = t.Exception; } }, TaskScheduler.Default);
-                    startup_log += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + " Started clean up" + Environment.NewLine;
+                    _ = NWSDataObject.InitializeAsync().ContinueWith(t => { if (t.IsFaulted) { _ = t.Exception; } }, TaskScheduler.Default);
+                    LoadingLog += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + " Started clean up" + Environment.NewLine;
                 }
                 catch (Exception e)
                 {
@@ -223,8 +224,8 @@ namespace PublicSpeakerSharing
                 {
                     // Unlike the file clean-up above, this runs synchronously on the constructor's
                     // thread. Its failure is logged but does not stop startup.
-                    NWSDataObject.CleanUpLogFiles();
-                    startup_log += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + " Finish clean up" + Environment.NewLine;
+                    NWSDataObject.LoadConnections();
+                    LoadingLog += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + " Finish clean up" + Environment.NewLine;
                 }
                 catch (Exception e)
                 {
@@ -237,7 +238,7 @@ namespace PublicSpeakerSharing
                     // This is fire-and-forget. The catch below only handles exceptions thrown
                     // while the task is being scheduled, not failures inside DeleteOldBackups.
                     _ = Task.Run(DeleteOldBackups);
-                    startup_log += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + ResourceStrings.GetString(-280673436) + Environment.NewLine;
+                    LoadingLog += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + ResourceStrings.GetString(-280673436) + Environment.NewLine;
                 }
                 catch (Exception e)
                 {
@@ -249,7 +250,7 @@ namespace PublicSpeakerSharing
                     // View models are created before the update connector because the next block
                     // passes the connector to UpdatesViewModel, if one exists.
                     CreateViewModels();
-                    startup_log += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + ResourceStrings.GetString(-280673661) + Environment.NewLine;
+                    LoadingLog += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + ResourceStrings.GetString(-280673661) + Environment.NewLine;
                 }
                 catch (Exception e)
                 {
@@ -267,7 +268,7 @@ namespace PublicSpeakerSharing
                     UpdateConnector = new UpdateChecker(NWSDataObject);
                     if (UpdatesViewModel != null) UpdatesViewModel.UpdateConnector = UpdateConnector;
                     UpdateConnector.PropertyChanged += progressChangedHandler;
-                    startup_log += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + " Update Connector" + Environment.NewLine;
+                    LoadingLog += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + " Update Connector" + Environment.NewLine;
                 }
                 catch (Exception e)
                 {
@@ -279,7 +280,7 @@ namespace PublicSpeakerSharing
                 // set the page to display to the default first page
                 SelectedViewModel = MeViewModel;
 
-                startup_log += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + " Done setting up MainWindow" + Environment.NewLine;
+                LoadingLog += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + " Done setting up MainWindow" + Environment.NewLine;
             }
             else // not signed in succesfully.
             {
@@ -293,9 +294,9 @@ namespace PublicSpeakerSharing
                 DiagnosticLogger.WriteErrorLog(LoadingErrorMessage, null, "Exception", false);
             }
 
-            startup_log += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + ResourceStrings.GetString(-280670837) + Environment.NewLine;
+            LoadingLog += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + ResourceStrings.GetString(-280670837) + Environment.NewLine;
 
-            startup_log += Environment.NewLine + "Done" + Environment.NewLine + Environment.NewLine;
+            LoadingLog += Environment.NewLine + "Done" + Environment.NewLine + Environment.NewLine;
         }
         #endregion
 
@@ -378,7 +379,7 @@ namespace PublicSpeakerSharing
                 {
                     // The close countdown starts before the dialog is shown, because ShowDialog
                     // blocks until the user answers or the window is closed.
-                    alyf.Start();
+                    closeWarningTimer.Start();
                     CloseWarningSeconds = ProgramConstants.CLOSE_WARNING_SECONDS;
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
@@ -393,7 +394,7 @@ namespace PublicSpeakerSharing
                         // from zero.
                         if (!programInactivityWarningView.ShowDialog().GetValueOrDefault())
                         {
-                            alyf.Stop();
+                            closeWarningTimer.Stop();
                             alyg = 0;
                             alyi = 0;
                             return;
@@ -440,10 +441,10 @@ namespace PublicSpeakerSharing
                             // results and exceptions are discarded.
                             _ = Task.Run(async () =>
                             {
-                                if (NWSDataObject.UserAccess.CanReceiveAppData) if (NWSDataObject.AppConnector.DataPackage.DownloadAdders != null)
-                                        _ = NWSDataObject.AppConnector.DataPackage.DownloadAdders.DownloadMissingData(false);
-                                if (NWSDataObject.CanAppReceiveAuxiliaryPioneerRequests) if (NWSDataObject.AppConnector.DataPackage.DownloadAdders != null)
-                                        _ = NWSDataObject.AppConnector.DataPackage.DownloadAdders.DownloadAuxiliaryRequestsAsync();
+                                if (NWSDataObject.UserAccess.CanReceiveAppData)
+                                        _ = NWSDataObject.AppConnector.ReceiveNWPAppData(false);
+                                if (NWSDataObject.CanAppReceiveAuxiliaryPioneerRequests)
+                                        _ = NWSDataObject.AppConnector.AutomaticallyImportAppData();
                             });
                         }
                     }
@@ -460,7 +461,7 @@ namespace PublicSpeakerSharing
             // that it never touches a window that is gone.
             if (alyk || Application.Current.Dispatcher.HasShutdownStarted || Application.Current.Dispatcher.HasShutdownFinished || Application.Current.MainWindow == null)
             {
-                alyf?.Stop();
+                closeWarningTimer?.Stop();
                 return;
             }
 
@@ -486,7 +487,7 @@ namespace PublicSpeakerSharing
                 }
                 catch (System.InvalidOperationException)
                 {
-                    alyf?.Stop();
+                    closeWarningTimer?.Stop();
                 }
             }
         }
@@ -506,7 +507,7 @@ namespace PublicSpeakerSharing
             Application.Current.MainWindow.Close();
         }
 
-        public ProgramContext NWSDataObject
+        public CongregationDataViewModel NWSDataObject
         {
             get { return nwsDataObject; }
             set { nwsDataObject = value; }
@@ -523,9 +524,9 @@ namespace PublicSpeakerSharing
         {
             get
             {
-                // The icon is white on every main view except Me, where it uses the main brush
+                // The icon is white on every main view except MeView, where it uses the main brush
                 // from settings.
-                if (SelectedMainView != MainViews.Me) return Brushes.White;
+                if (SelectedMainView != MainViews.MeView) return Brushes.White;
                 return NWSDataObject.Settings.BRUSH_MAIN;
             }
         }
@@ -787,7 +788,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        public ObservableCollection<EmailAttachment> EmailAttachments
+        public ObservableCollection<ExportItem> EmailAttachments
         {
             get { return attachments; }
             set
@@ -800,7 +801,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        public EmailAttachment SelectedEmailAttachment
+        public ExportItem SelectedEmailAttachment
         {
             get { return exportOptions; }
             set
@@ -818,7 +819,7 @@ namespace PublicSpeakerSharing
             get
             {
                 string text = string.Empty;
-                foreach (EmailAttachment attachment in EmailAttachments)
+                foreach (ExportItem attachment in EmailAttachments)
                 {
                     text = text + attachment.Name + ResourceStrings.GetString(-280914452);
                 }

@@ -133,7 +133,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        public CongregationSharingHostViewModel CongregationSharingViewModel
+        public CongregationSharingViewModel CongregationSharingViewModel
         {
             get => congregationSharingViewModel;
             set
@@ -245,7 +245,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        public FieldServiceGroupsViewModel GroupsAndFamiliesFieldServiceGroupsViewModel
+        public FieldServiceGroupsTabItemViewModel GroupsAndFamiliesFieldServiceGroupsViewModel
         {
             get => groupsAndFamiliesFieldServiceGroupsViewModel;
             set
@@ -271,7 +271,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        public FamiliesViewModel GroupsAndFamiliesFamiliesViewModel
+        public FamilyViewModel GroupsAndFamiliesFamiliesViewModel
         {
             get => groupsAndFamiliesFamiliesViewModel;
             set
@@ -287,7 +287,7 @@ namespace PublicSpeakerSharing
         /// <summary>
         /// The property is named PublicSpeakerSharingViewModel1 but holds a
         /// PublicSpeakerSharingViewModel2. A separate property, PublicSpeakerSharingViewModel,
-        /// holds a SpeakerSharingViewModel. Bindings must use the exact property name, so keep the
+        /// holds another PublicSpeakerSharingViewModel2. Bindings must use the exact property name, so keep the
         /// two apart.
         /// </summary>
         public PublicSpeakerSharingViewModel2 PublicSpeakerSharingViewModel1
@@ -299,7 +299,7 @@ namespace PublicSpeakerSharing
             // screen first binds to it.
             private set => publicSpeakerSharingViewModel1 = value;
         }
-        public SpeakerSharingViewModel PublicSpeakerSharingViewModel
+        public PublicSpeakerSharingViewModel2 PublicSpeakerSharingViewModel
         {
             get => publicSpeakerSharingViewModel;
             set
@@ -441,7 +441,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        public MasterMapViewModel TerritoriesMasterMapViewModel
+        public TerritoryMasterMapViewModel TerritoriesMasterMapViewModel
         {
             get => territoriesMasterMapViewModel;
             set
@@ -502,7 +502,7 @@ namespace PublicSpeakerSharing
         /// PublicWitnessingCartsViewModel use the distinct types PlaceholderHelper2 and
         /// PlaceholderHelper3, so the three cannot be swapped.
         /// </summary>
-        public PlaceholderHelper TerritoryInformationViewModel
+        public NWS_Desktop.ViewModels.TerritoriesViewModels.TerritoryInformationViewModel TerritoryInformationViewModel
         {
             get => territoryInformationViewModel;
             set
@@ -541,7 +541,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        public TerritoryMapPageViewModel TerritoryMapViewModel
+        public NWS_Desktop.ViewModels.TerritoriesViewModels.TerritoryMapViewModel TerritoryMapViewModel
         {
             get => territoryMapViewModel;
             set
@@ -570,7 +570,7 @@ namespace PublicSpeakerSharing
         /// <summary>
         /// The property type is ReservedMarker under the name LiteratureRequestsViewModel.
         /// </summary>
-        public ReservedMarker LiteratureRequestsViewModel
+        public NWS_Desktop.ViewModels.CongregationViewModels.LiteratureRequestsViewModel LiteratureRequestsViewModel
         {
             get => literatureRequestsViewModel;
             set
@@ -795,7 +795,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        public AwayTalksViewModel PublicTalksAwayViewModel
+        public AwayPublicSpeakersViewModel PublicTalksAwayViewModel
         {
             get => publicTalksAwayViewModel;
             set
@@ -821,7 +821,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        public DutiesViewModel DutiesScheduleViewModel
+        public DashboardShiftManagerViewModel DutiesScheduleViewModel
         {
             get => dutiesScheduleViewModel;
             set
@@ -938,7 +938,7 @@ namespace PublicSpeakerSharing
         /// The backing field is coVisitScheduleViewModel, in lower case, while the property is
         /// COVisitScheduleViewModel.
         /// </summary>
-        public CircuitVisitScheduleViewModel COVisitScheduleViewModel
+        public COVisitScheduleViewModel COVisitScheduleViewModel
         {
             get => coVisitScheduleViewModel;
             set
@@ -951,7 +951,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        public MemorialViewModel MemorialScheduleViewModel
+        public MemorialArrangementsViewModel MemorialScheduleViewModel
         {
             get => memorialScheduleViewModel;
             set
@@ -964,7 +964,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        public CustomScheduleListViewModel CustomSchedulesViewModel
+        public ScheduleViewModel CustomSchedulesViewModel
         {
             get => customSchedulesViewModel;
             set
@@ -1007,7 +1007,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        public EmailSendingViewModel EmailViewModel
+        public EmailViewModel EmailViewModel
         {
             get => emailViewModel;
             set
@@ -1097,7 +1097,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        public AppSettingsPageViewModel AppSettingsViewModel
+        public AppFeaturesViewModel AppSettingsViewModel
         {
             get => appSettingsViewModel;
             set

@@ -68,7 +68,7 @@ namespace PublicSpeakerSharing
         /// <summary>
         /// Gets or sets selected me alerts page view model.
         /// </summary>
-        public Placeholder MeViewAlertsViewModel { get { return meViewAlertsViewModel; } set { if (meViewAlertsViewModel != value) { meViewAlertsViewModel = value; RaisePropertyChanged(nameof(MeViewAlertsViewModel)); } } }
+        public NWS_Desktop.ViewModels.MeViewModels.MeViewAlertsViewModel MeViewAlertsViewModel { get { return meViewAlertsViewModel; } set { if (meViewAlertsViewModel != value) { meViewAlertsViewModel = value; RaisePropertyChanged(nameof(MeViewAlertsViewModel)); } } }
 
         /// <summary>
         /// Gets or sets selected settings page view model.
@@ -175,9 +175,9 @@ namespace PublicSpeakerSharing
                 {
                     selectedMainView = value;
                     RaisePropertyChanged(nameof(SelectedMainView));
-                    // CurrentViewModel is also notified here because its value follows from the
+                    // SharingIconColor is also notified here because its value follows from the
                     // main view.
-                    RaisePropertyChanged(nameof(CurrentViewModel));
+                    RaisePropertyChanged(nameof(SharingIconColor));
                 }
             }
         }
@@ -548,27 +548,27 @@ namespace PublicSpeakerSharing
         /// </summary>
         public ICommand NavigateForward => new RelayCommand(() =>
         {
-            recentScreenPosition++;
+            mainHeadingLimit++;
             // Forward moves one step toward the newest entry. The history is read as a five-slot
-            // window over the end of recentScreens, and position 4 is the newest screen. The index
+            // window over the end of MainHeadingIndexes, and position 4 is the newest screen. The index
             // is Count - (5 - position), so with 7 entries and position 4 it is 6, the last one.
             // ElementAtOrDefault gives null when the index falls outside the list, so
             // NavigateToScreen can receive null.
-            NavigateToScreen(recentScreens.ElementAtOrDefault(recentScreens.Count - (5 - recentScreenPosition)));
-        }, () => LoadedSuccesfully && recentScreenPosition < 4);
+            NavigateToScreen(MainHeadingIndexes.ElementAtOrDefault(MainHeadingIndexes.Count - (5 - mainHeadingLimit)));
+        }, () => LoadedSuccesfully && mainHeadingLimit < 4);
 
         /// <summary>
         /// Gets navigate to previous view model.
         /// </summary>
         public ICommand NavigateBackwards => new RelayCommand(() =>
         {
-            recentScreenPosition--;
+            mainHeadingLimit--;
             // Backwards uses the same window arithmetic as forward. With 3 entries and position 3,
             // the index is 3 - (5 - 3) = 1. The CanExecute check stops the index from going below
             // zero: position must stay above 5 - Count, so with 3 entries position 2 is the lowest
             // allowed, and that gives index 0.
-            NavigateToScreen(recentScreens.ElementAtOrDefault(recentScreens.Count - (5 - recentScreenPosition)));
-        }, () => LoadedSuccesfully && recentScreenPosition > 0 && recentScreenPosition > 5 - recentScreens.Count && recentScreens.Count >= 2);
+            NavigateToScreen(MainHeadingIndexes.ElementAtOrDefault(MainHeadingIndexes.Count - (5 - mainHeadingLimit)));
+        }, () => LoadedSuccesfully && mainHeadingLimit > 0 && mainHeadingLimit > 5 - MainHeadingIndexes.Count && MainHeadingIndexes.Count >= 2);
 
         /// <summary>
         /// Gets expands or closes "me" in navigation.
@@ -749,30 +749,17 @@ namespace PublicSpeakerSharing
         /// <summary>
         /// Gets create a new congregation.
         /// </summary>
-        public ICommand CreateCongregation => new RelayCommand(async () =>
-        {
-            // If preparation fails or is cancelled, the heading and the view are left unchanged.
-            if (!await PrepareNewCongregationAsync().ConfigureAwait(true))
-            {
-                return;
-            }
-
-            MainHeading = NWSDataObject.ProgramUI.InstructionsForCreatingNewCongregation;
-            // The main view is set before SelectedViewModel, so listeners to SelectedViewModel
-            // already see the congregation main view.
-            SelectedMainView = MainViews.CongregationView;
-            SelectedViewModel = InstructionsCreateNewCongregationViewModel;
-        });
+        public ICommand CreateCongregation => new RelayCommand(CreateNewCongregation);
 
         /// <summary>
         /// Gets open a sample congregation.
         /// </summary>
-        public ICommand SampleCongregation => new RelayCommand(RunSampleCongregation, CanOpenCongregation);
+        public ICommand SampleCongregation => new RelayCommand(OpenSampleCongregation, CanOpenCongregation);
 
         /// <summary>
         /// Gets open a congregation from the sharing.
         /// </summary>
-        public ICommand OpenCongregationFromSharing => new RelayCommand(RunBackgroundLoad, () => LoadedSuccesfully && NWSDataObject?.SharingConnector1 != null && NWSDataObject.SharingRegions.Count > 0);
+        public ICommand OpenCongregationFromSharing => new RelayCommand(() => _ = RunOpenCongregationFromSharing(), () => LoadedSuccesfully && NWSDataObject?.SharingConnector1 != null && NWSDataObject.SharingRegions.Count > 0);
 
         /// <summary>
         /// Opens a congregation from the sharing.
@@ -793,7 +780,7 @@ namespace PublicSpeakerSharing
         /// <summary>
         /// Gets delete the congregation.
         /// </summary>
-        public ICommand DeleteCongregation => new RelayCommand(RunDeleteCongregation, () => !string.IsNullOrWhiteSpace(NWSDataObject?.Congregation?.ID));
+        public ICommand DeleteCongregation => new RelayCommand(DeleteAllDataClick, () => !string.IsNullOrWhiteSpace(NWSDataObject?.Congregation?.ID));
 
         /// <summary>
         /// Gets selects a congregation view.
@@ -808,12 +795,12 @@ namespace PublicSpeakerSharing
             // selected, so it shows current data.
             if (NWSDataObject.Settings.SelectedCongregationView == CongregationViews.Overview)
             {
-                CongregationOverviewViewModel.RefreshOverview();
+                CongregationOverviewViewModel.RefreshAll();
                 SelectedCongregationViewModel = CongregationOverviewViewModel;
             }
             else
             {
-                CongregationCalendarViewModel.RefreshCalendar();
+                CongregationCalendarViewModel.RebuildCalendarEvents();
                 SelectedCongregationViewModel = CongregationCalendarViewModel;
             }
 
@@ -834,7 +821,7 @@ namespace PublicSpeakerSharing
         /// </summary>
         public ICommand SelectCongregationOverviewView => new RelayCommand(() =>
         {
-            CongregationOverviewViewModel.RefreshOverview();
+            CongregationOverviewViewModel.RefreshAll();
             SelectedCongregationViewModel = CongregationOverviewViewModel;
             // The choice is saved in settings so that SelectCongregationView reopens the same
             // sub-view next time.
@@ -846,7 +833,7 @@ namespace PublicSpeakerSharing
         /// </summary>
         public ICommand SelectCongregationCalendarView => new RelayCommand(() =>
         {
-            CongregationCalendarViewModel.RefreshCalendar();
+            CongregationCalendarViewModel.RebuildCalendarEvents();
             SelectedCongregationViewModel = CongregationCalendarViewModel;
             NWSDataObject.Settings.SelectedCongregationView = CongregationViews.Calendar;
         }, () => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID));
@@ -891,7 +878,7 @@ namespace PublicSpeakerSharing
 
             // The sharing data is refreshed before the page is selected. The sub-view chosen last
             // time is then restored, and the overview is the fallback for any other value.
-            CongregationSharingViewModel.RefreshSharing();
+            CongregationSharingViewModel.RefreshSharingViewState();
             SelectedViewModel = CongregationSharingViewModel;
 
             if (SelectedCongregationSharingView == SharingViews.SharedPersonsView)
@@ -928,7 +915,7 @@ namespace PublicSpeakerSharing
         {
             // The sub-view model is set first. The view enum is set last, after the refresh.
             SelectedCongregationSharingViewModel = CongregationSharingOverviewViewModel;
-            CongregationSharingOverviewViewModel.RefreshSharingOverview();
+            CongregationSharingOverviewViewModel.RefreshPersonLists();
             SelectedCongregationSharingView = SharingViews.OverviewView;
         }
 
@@ -958,7 +945,7 @@ namespace PublicSpeakerSharing
         {
             // Logs are refreshed before their view is selected, so it opens with current entries.
             // Shared persons has no refresh step here.
-            CongregationSharingSharingLogsViewModel.RefreshSharingLogs();
+            CongregationSharingSharingLogsViewModel.RefreshLogText();
             SelectedCongregationSharingViewModel = CongregationSharingSharingLogsViewModel;
             SelectedCongregationSharingView = SharingViews.SharingLogsView;
         }

@@ -1,22 +1,10 @@
 using MicroMvvm;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using NWS_Desktop.Connectors;
-using NWS_Desktop.Connectors.Connectors;
-using NWS_Desktop.Connectors.Prospective;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.Sharing;
-using NWS_Desktop.ViewModels.Reusable;
 using NWS_Desktop.Views;
-using NWS_Desktop.Views.Circuits;
-using NWS_Desktop.Views.Congregations;
-using NWS_Desktop.Views.Elders;
-using NWS_Desktop.Views.Reusable;
-using NWS_Desktop.Views.Sharing;
-using NWS_Desktop.Views.Speakers;
-using NWS_Desktop.Views.Staging;
 using Syncfusion.Licensing;
 using System;
 using System.Collections.Generic;
@@ -39,7 +27,7 @@ namespace PublicSpeakerSharing
         /// only true skips TrackRecentScreen, while null or false record it. This pattern repeats
         /// in the commands below.
         /// </summary>
-        public ICommand SelectInformationBoardView { get { return new RelayCommand<bool?>((a) => { MainHeading = NWSDataObject.ProgramUI.InformationBoard; SelectedMainView = MainViews.CongregationView; if (a != true) TrackRecentScreen(MainHeadingIndex.InformationBoardModule); SelectedViewModel = InformationBoardViewModel; if (!NWSDataObject.Settings.SeenInformationBoardMessage) { new PopUp(NWSDataObject.ProgramUI.InformationBoardMessage1, NWSDataObject.ProgramUI.InformationBoardMessage2, NWSDataObject.ProgramUI.InformationBoardMessage3) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog(); NWSDataObject.Settings.SeenInformationBoardMessage = true; } }, (a) => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
+        public ICommand SelectInformationBoardView { get { return new RelayCommand<bool?>((a) => { MainHeading = NWSDataObject.ProgramUI.InformationBoard; SelectedMainView = MainViews.CongregationView; if (a != true) TrackRecentScreen(MainHeadingIndex.InformationBoardModule); SelectedViewModel = InformationBoardViewModel; if (!NWSDataObject.Settings.SeenInformationBoardMessage) { new NWS_Desktop.Views.OtherViews.CustomMessageInformationMedium(NWSDataObject.ProgramUI.InformationBoardMessage1, NWSDataObject.ProgramUI.InformationBoardMessage2, NWSDataObject.ProgramUI.InformationBoardMessage3) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog(); NWSDataObject.Settings.SeenInformationBoardMessage = true; } }, (a) => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
 
         public ICommand SelectCongregationEventsView { get { return new RelayCommand<bool?>((a) => { MainHeading = NWSDataObject.ProgramUI.CongregationEvents; SelectedMainView = MainViews.CongregationView; if (a != true) TrackRecentScreen(MainHeadingIndex.CongregationEventsModule); SelectedViewModel = CongregationEventsViewModel; }, (a) => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
 
@@ -48,15 +36,15 @@ namespace PublicSpeakerSharing
         /// gives 1 February. When the month is already that value the data is loaded directly,
         /// because setting the same value may not trigger a reload.
         /// </summary>
-        public ICommand SelectCongregationFieldServiceReportView { get { return new RelayCommand<bool?>((a) => { MainHeading = NWSDataObject.ProgramUI.CongregationFieldServiceReportS1; if (SelectedCongregationFieldServiceReportView == ShareAudiences.Congregation) SelectedCongregationFieldServiceReportViewModel = CongregationFieldServiceReportCongregationViewModel; else if (SelectedCongregationFieldServiceReportView == ShareAudiences.JWorg) SelectedCongregationFieldServiceReportViewModel = CongregationFieldServiceReportJWorgViewModel; else SelectedCongregationFieldServiceReportViewModel = CongregationFieldServiceReportPublishersViewModel; if (a != true) TrackRecentScreen(MainHeadingIndex.CongregationFieldServiceReportModule); DateTime lastMonth = DateTime.Today.AddMonths(-1); DateTime lastMonthDT = new DateTime(lastMonth.Year, lastMonth.Month, 1); if (CongregationFieldServiceReportViewModel.SelectedMonth == lastMonthDT) CongregationFieldServiceReportViewModel.LoadData(); else CongregationFieldServiceReportViewModel.SelectedMonth = lastMonthDT; SelectedViewModel = CongregationFieldServiceReportViewModel; SelectedMainView = MainViews.CongregationView; }, (a) => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
+        public ICommand SelectCongregationFieldServiceReportView { get { return new RelayCommand<bool?>((a) => { MainHeading = NWSDataObject.ProgramUI.CongregationFieldServiceReportS1; if (SelectedCongregationFieldServiceReportView == ShareAudiences.Congregation) SelectedCongregationFieldServiceReportViewModel = CongregationFieldServiceReportCongregationViewModel; else if (SelectedCongregationFieldServiceReportView == ShareAudiences.JWorg) SelectedCongregationFieldServiceReportViewModel = CongregationFieldServiceReportJWorgViewModel; else SelectedCongregationFieldServiceReportViewModel = CongregationFieldServiceReportPublishersViewModel; if (a != true) TrackRecentScreen(MainHeadingIndex.CongregationFieldServiceReportModule); DateTime lastMonth = DateTime.Today.AddMonths(-1); DateTime lastMonthDT = new DateTime(lastMonth.Year, lastMonth.Month, 1); if (CongregationFieldServiceReportViewModel.SelectedMonth == lastMonthDT) CongregationFieldServiceReportViewModel.Update(); else CongregationFieldServiceReportViewModel.SelectedMonth = lastMonthDT; SelectedViewModel = CongregationFieldServiceReportViewModel; SelectedMainView = MainViews.CongregationView; }, (a) => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
 
         /// <summary>
         /// The congregation and JW.org tabs reload the report data before switching, while the
         /// publishers tab below does not.
         /// </summary>
-        public ICommand SelectCongregationFieldServiceReportCongregationView { get { return new RelayCommand(() => { CongregationFieldServiceReportViewModel.LoadData(); SelectedCongregationFieldServiceReportViewModel = CongregationFieldServiceReportCongregationViewModel; SelectedCongregationFieldServiceReportView = ShareAudiences.Congregation; }, () => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
+        public ICommand SelectCongregationFieldServiceReportCongregationView { get { return new RelayCommand(() => { CongregationFieldServiceReportViewModel.Update(); SelectedCongregationFieldServiceReportViewModel = CongregationFieldServiceReportCongregationViewModel; SelectedCongregationFieldServiceReportView = ShareAudiences.Congregation; }, () => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
 
-        public ICommand SelectCongregationFieldServiceReportJWorgView { get { return new RelayCommand(() => { CongregationFieldServiceReportViewModel.LoadData(); SelectedCongregationFieldServiceReportViewModel = CongregationFieldServiceReportJWorgViewModel; SelectedCongregationFieldServiceReportView = ShareAudiences.JWorg; }, () => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
+        public ICommand SelectCongregationFieldServiceReportJWorgView { get { return new RelayCommand(() => { CongregationFieldServiceReportViewModel.Update(); SelectedCongregationFieldServiceReportViewModel = CongregationFieldServiceReportJWorgViewModel; SelectedCongregationFieldServiceReportView = ShareAudiences.JWorg; }, () => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
 
         public ICommand SelectCongregationFieldServiceReportPublishersView { get { return new RelayCommand(() => { SelectedCongregationFieldServiceReportViewModel = CongregationFieldServiceReportPublishersViewModel; SelectedCongregationFieldServiceReportView = ShareAudiences.Publishers; }, () => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
 
@@ -64,7 +52,7 @@ namespace PublicSpeakerSharing
         /// Field service groups are reloaded on every visit; other groups and families are shown
         /// without a reload. Any value other than the first two kinds falls back to Families.
         /// </summary>
-        public ICommand SelectGroupsAndFamiliesView { get { return new RelayCommand<bool?>((a) => { MainHeading = NWSDataObject.ProgramUI.GroupsAndFamilies; if (a != true) TrackRecentScreen(MainHeadingIndex.GroupsAndFamiliesModule); SelectedViewModel = GroupsAndFamiliesViewModel; SelectedMainView = MainViews.CongregationView; if (SelectedGroupsAndFamiliesView == GroupKinds.FieldServiceGroups) { GroupsAndFamiliesFieldServiceGroupsViewModel.LoadData(); SelectedGroupsAndFamiliesViewModel = GroupsAndFamiliesFieldServiceGroupsViewModel; } else if (SelectedGroupsAndFamiliesView == GroupKinds.OtherGroups) SelectedGroupsAndFamiliesViewModel = GroupsAndFamiliesOtherGroupsViewModel; else SelectedGroupsAndFamiliesViewModel = GroupsAndFamiliesFamiliesViewModel; }, (a) => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
+        public ICommand SelectGroupsAndFamiliesView { get { return new RelayCommand<bool?>((a) => { MainHeading = NWSDataObject.ProgramUI.GroupsAndFamilies; if (a != true) TrackRecentScreen(MainHeadingIndex.GroupsAndFamiliesModule); SelectedViewModel = GroupsAndFamiliesViewModel; SelectedMainView = MainViews.CongregationView; if (SelectedGroupsAndFamiliesView == GroupKinds.FieldServiceGroups) { GroupsAndFamiliesFieldServiceGroupsViewModel.RefreshSlots(); SelectedGroupsAndFamiliesViewModel = GroupsAndFamiliesFieldServiceGroupsViewModel; } else if (SelectedGroupsAndFamiliesView == GroupKinds.OtherGroups) SelectedGroupsAndFamiliesViewModel = GroupsAndFamiliesOtherGroupsViewModel; else SelectedGroupsAndFamiliesViewModel = GroupsAndFamiliesFamiliesViewModel; }, (a) => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
 
         public ICommand SelectFieldServiceGroupsView { get { return new RelayCommand(() => { SelectedGroupsAndFamiliesViewModel = GroupsAndFamiliesFieldServiceGroupsViewModel; SelectedGroupsAndFamiliesView = GroupKinds.FieldServiceGroups; }, () => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
 
@@ -87,7 +75,7 @@ namespace PublicSpeakerSharing
         /// Literature data loads before the sub-tab is chosen; anything other than requests falls
         /// back to the items list.
         /// </summary>
-        public ICommand SelectLiteratureView { get { return new RelayCommand<bool?>((a) => { LiteratureViewModel.LoadData(); MainHeading = NWSDataObject.ProgramUI.Literature; if (a != true) TrackRecentScreen(MainHeadingIndex.LiteratureModule); if (SelectedLiteratureView == LiteratureListKinds.LiteratureRequests) SelectedLiteratureViewModel = LiteratureRequestsViewModel; else SelectedLiteratureViewModel = LiteratureItemsViewModel; SelectedViewModel = LiteratureViewModel; SelectedMainView = MainViews.CongregationView; }, (a) => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
+        public ICommand SelectLiteratureView { get { return new RelayCommand<bool?>((a) => { LiteratureViewModel.RefreshLiteratureRequests(); MainHeading = NWSDataObject.ProgramUI.Literature; if (a != true) TrackRecentScreen(MainHeadingIndex.LiteratureModule); if (SelectedLiteratureView == LiteratureListKinds.LiteratureRequests) SelectedLiteratureViewModel = LiteratureRequestsViewModel; else SelectedLiteratureViewModel = LiteratureItemsViewModel; SelectedViewModel = LiteratureViewModel; SelectedMainView = MainViews.CongregationView; }, (a) => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
 
         public ICommand SelectLiteratureRequestsView { get { return new RelayCommand(() => { SelectedLiteratureViewModel = LiteratureRequestsViewModel; SelectedLiteratureView = LiteratureListKinds.LiteratureRequests; }, () => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
 
@@ -109,7 +97,7 @@ namespace PublicSpeakerSharing
         /// <summary>
         /// An unmatched section leaves SelectedPersonsViewModel as it was.
         /// </summary>
-        public ICommand SelectPersonsView { get { return new RelayCommand<bool?>((a) => { MainHeading = NWSDataObject.ProgramUI.Persons; if (a != true) TrackRecentScreen(MainHeadingIndex.PersonsModule); if (SelectedPersonsView == PersonPrintSections.Information) SelectedPersonsViewModel = PersonsInformationViewModel; else if (SelectedPersonsView == PersonPrintSections.Emergency) SelectedPersonsViewModel = PersonsEmergencyViewModel; else if (SelectedPersonsView == PersonPrintSections.Spiritual) SelectedPersonsViewModel = PersonsSpiritualViewModel; else if (SelectedPersonsView == PersonPrintSections.Assign) SelectedPersonsViewModel = PersonsAssignViewModel; else if (SelectedPersonsView == PersonPrintSections.PublisherRecord) SelectedPersonsViewModel = PersonsPublisherRecordViewModel; foreach (Person ps in NWSDataObject.PersonsList.ToList()) if (PersonsViewModel.SelectedPerson != null && PersonsViewModel.SelectedPerson.ID != ps.ID) ps.IsSelected = false; PersonsViewModel.LoadData(); SelectedViewModel = PersonsViewModel; SelectedMainView = MainViews.PersonsView; }, (a) => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
+        public ICommand SelectPersonsView { get { return new RelayCommand<bool?>((a) => { MainHeading = NWSDataObject.ProgramUI.Persons; if (a != true) TrackRecentScreen(MainHeadingIndex.PersonsModule); if (SelectedPersonsView == PersonPrintSections.Information) SelectedPersonsViewModel = PersonsInformationViewModel; else if (SelectedPersonsView == PersonPrintSections.Emergency) SelectedPersonsViewModel = PersonsEmergencyViewModel; else if (SelectedPersonsView == PersonPrintSections.Spiritual) SelectedPersonsViewModel = PersonsSpiritualViewModel; else if (SelectedPersonsView == PersonPrintSections.Assign) SelectedPersonsViewModel = PersonsAssignViewModel; else if (SelectedPersonsView == PersonPrintSections.PublisherRecord) SelectedPersonsViewModel = PersonsPublisherRecordViewModel; foreach (Person ps in NWSDataObject.PersonsList.ToList()) if (PersonsViewModel.SelectedPerson != null && PersonsViewModel.SelectedPerson.ID != ps.ID) ps.IsSelected = false; PersonsViewModel.RaisePersonPropertiesChanged(); SelectedViewModel = PersonsViewModel; SelectedMainView = MainViews.PersonsView; }, (a) => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
 
         public ICommand SelectPersonsInformationView { get { return new RelayCommand(() => { SelectedPersonsViewModel = PersonsInformationViewModel; SelectedPersonsView = PersonPrintSections.Information; }, () => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
 
@@ -120,6 +108,31 @@ namespace PublicSpeakerSharing
         public ICommand SelectPersonsAssignView { get { return new RelayCommand(() => { SelectedPersonsViewModel = PersonsAssignViewModel; SelectedPersonsView = PersonPrintSections.Assign; }, () => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
 
         public ICommand SelectPersonsPublisherRecordView { get { return new RelayCommand(() => { SelectedPersonsViewModel = PersonsPublisherRecordViewModel; SelectedPersonsView = PersonPrintSections.PublisherRecord; }, () => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID)); } }
+
+        // The screens above are opened from code (history, quick steps, other screens) through
+        // their commands; the argument is the command's "from history" flag.
+        private void ShowCongregationView(bool? a) => SelectCongregationView.Execute(a);
+        private void ShowCongregationInformation(bool? a) => SelectCongregationInformationView.Execute(a);
+        private void ShowCongregationSharing(bool? a) => SelectCongregationSharingView.Execute(a);
+        private void ShowSharingProblems() => SelectCongregationSharingSharingProblemsView.Execute(null);
+        private void ShowInformationBoard(bool? a) => SelectInformationBoardView.Execute(a);
+        private void ShowCongregationEvents(bool? a) => SelectCongregationEventsView.Execute(a);
+        private void ShowFieldServiceReport(bool? a) => SelectCongregationFieldServiceReportView.Execute(a);
+        private void ShowGroupsAndFamilies(bool? a) => SelectGroupsAndFamiliesView.Execute(a);
+        private void ShowCircuits(bool? a) => SelectCircuitsCongregationsAndSpeakersView.Execute(a);
+        private void ShowPublicSpeakerSharing(bool? a) => SelectPublicSpeakerSharingView.Execute(a);
+        private void ShowMeetingAttendance(bool? a) => SelectCongregationMeetingAttendanceView.Execute(a);
+        private void ShowLiterature(bool? a) => SelectLiteratureView.Execute(a);
+        private void ShowCongregationResponsibilities(bool? a) => SelectCongregationResponsibilitiesView.Execute(a);
+        private void ShowImportExport(bool? a) => SelectImportExportView.Execute(a);
+        private void ShowDataMaintenance() => SelectDataMaintenanceView.Execute(null);
+        private void ShowBackupRestore(bool? a) => SelectBackupRestoreView.Execute(a);
+        private void ShowPersons(bool? a) => SelectPersonsView.Execute(a);
+        private void ShowPersonsInformation() => SelectPersonsInformationView.Execute(null);
+        private void ShowPersonsEmergency() => SelectPersonsEmergencyView.Execute(null);
+        private void ShowPersonsSpiritual() => SelectPersonsSpiritualView.Execute(null);
+        private void ShowPersonsAssign() => SelectPersonsAssignView.Execute(null);
+        private void ShowEmailView() => ShowEmail(false);
 
         /// <summary>
         /// Event when the SelectedLanguageGroup of a view model changes

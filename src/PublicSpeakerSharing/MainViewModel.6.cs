@@ -5,7 +5,6 @@ using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.Shapes;
 using Syncfusion.Windows.Shared;
 using System.Threading.Tasks;
 using System.Windows;
@@ -32,7 +31,7 @@ internal sealed partial class MainViewModel : ObservableObject
             TrackRecentScreen(MainHeadingIndex.Schedule);
         }
         UpdateLanguageGroupIndex(ScheduleViewModel);
-        ScheduleViewModel.aqhs();
+        ScheduleViewModel.RefreshSchedules();
         SelectedViewModel = ScheduleViewModel;
         SelectedMainView = MainViews.ScheduleView;
     }
@@ -80,7 +79,7 @@ internal sealed partial class MainViewModel : ObservableObject
         {
             TrackRecentScreen(MainHeadingIndex.LocalNeedsSchedule);
         }
-        LocalNeedsViewModel.asjz();
+        LocalNeedsViewModel.RefreshDisplayLocalNeeds();
         SelectedViewModel = LocalNeedsViewModel;
         SelectedMainView = MainViews.ScheduleView;
     }
@@ -104,7 +103,7 @@ internal sealed partial class MainViewModel : ObservableObject
             TrackRecentScreen(MainHeadingIndex.IncomingTalksSchedule);
         }
         UpdateLanguageGroupIndex(PublicTalksLocalViewModel);
-        PublicTalksLocalViewModel.agtu(true);
+        PublicTalksLocalViewModel.CommitChange(true);
         SelectedViewModel = PublicTalksLocalViewModel;
         SelectedMainView = MainViews.ScheduleView;
     }
@@ -127,7 +126,7 @@ internal sealed partial class MainViewModel : ObservableObject
         {
             TrackRecentScreen(MainHeadingIndex.OutgoingTalksSchedule);
         }
-        PublicTalksAwayViewModel.ahji();
+        PublicTalksAwayViewModel.RefreshAwaySchedule();
         SelectedViewModel = PublicTalksAwayViewModel;
         SelectedMainView = MainViews.ScheduleView;
     }
@@ -153,8 +152,8 @@ internal sealed partial class MainViewModel : ObservableObject
         // The combined screen refreshes both local and away talk data. The language group index is
         // updated for the local view model only.
         UpdateLanguageGroupIndex(PublicTalksLocalViewModel);
-        PublicTalksLocalViewModel.agtu(true);
-        PublicTalksAwayViewModel.ahji();
+        PublicTalksLocalViewModel.CommitChange(true);
+        PublicTalksAwayViewModel.RefreshAwaySchedule();
         SelectedViewModel = PublicTalksCombinedViewModel;
         SelectedMainView = MainViews.ScheduleView;
     }
@@ -249,8 +248,8 @@ internal sealed partial class MainViewModel : ObservableObject
         {
             TrackRecentScreen(MainHeadingIndex.DutiesSchedule);
         }
-        DutiesScheduleViewModel.agis();
-        DutiesScheduleViewModel.agix();
+        DutiesScheduleViewModel.SetDutiesSchedule();
+        DutiesScheduleViewModel.SelectDutiesForToday();
         SelectedViewModel = DutiesScheduleViewModel;
         SelectedMainView = MainViews.ScheduleView;
     }
@@ -264,7 +263,7 @@ internal sealed partial class MainViewModel : ObservableObject
         {
             TrackRecentScreen(MainHeadingIndex.CleaningSchedule);
         }
-        CleaningScheduleViewModel.aljs();
+        CleaningScheduleViewModel.SetCleaningSchedule();
         SelectedViewModel = CleaningScheduleViewModel;
         SelectedMainView = MainViews.ScheduleView;
     }
@@ -315,7 +314,7 @@ internal sealed partial class MainViewModel : ObservableObject
         {
             TrackRecentScreen(MainHeadingIndex.GardenCareSchedule);
         }
-        GardenCareViewModel.anhe();
+        GardenCareViewModel.RebuildSchedule();
         SelectedViewModel = GardenCareViewModel;
         SelectedMainView = MainViews.ScheduleView;
     }
@@ -330,7 +329,7 @@ internal sealed partial class MainViewModel : ObservableObject
             TrackRecentScreen(MainHeadingIndex.COVisitScheduleView);
         }
         UpdateLanguageGroupIndex(COVisitScheduleViewModel);
-        COVisitScheduleViewModel.aejj();
+        COVisitScheduleViewModel.ResetSelection();
         SelectedViewModel = COVisitScheduleViewModel;
         SelectedMainView = MainViews.ScheduleView;
     }
@@ -396,7 +395,7 @@ internal sealed partial class MainViewModel : ObservableObject
             {
                 Task.Run(delegate
                 {
-                    TerritoriesViewModel.aqnf();
+                    TerritoriesViewModel.DoLoadDashboardData();
                 });
             }
         }
@@ -426,7 +425,7 @@ internal sealed partial class MainViewModel : ObservableObject
             ExecuteTerritoryAddressesSelection();
             // Only the list screen makes this extra call after the addresses section. The
             // list-and-map screen does not make it.
-            TerritoriesViewModel.aqnv();
+            TerritoriesViewModel.RaiseAddressProperties();
         }
         else if (SelectedTerritorySubView == TerritorySections.TerritoryAssignmentRecords)
         {
@@ -439,7 +438,7 @@ internal sealed partial class MainViewModel : ObservableObject
         // The refresh runs on a worker thread, so the list screen is shown before it completes.
         Task.Run(delegate
         {
-            TerritoriesViewModel.aqoa();
+            TerritoriesViewModel.RefreshTerritoriesView();
         });
     }
 
@@ -450,7 +449,7 @@ internal sealed partial class MainViewModel : ObservableObject
         MainHeading = NWSDataObject.ProgramUI.TerritoriesListAndMap;
         // Switching to the list-and-map screen passes 3 here; the master map screen passes the
         // same 3 to its own view model.
-        TerritoriesViewModel.aqpj(3);
+        TerritoriesViewModel.ShowMapLoadingFor(3);
         // The half-width available to each territory column is the saved window width, less 44, 10
         // and 46, split in two. For example, 1280 gives (1280 - 100) / 2 = 590.
         int num = (NWSDataObject.Settings.LastWindowWidth - 44 - 10 - 46) / 2;
@@ -490,12 +489,12 @@ internal sealed partial class MainViewModel : ObservableObject
         }
         // Unlike the list screen, this refresh runs on the calling thread and finishes before the
         // command returns.
-        TerritoriesViewModel.aqoa();
+        TerritoriesViewModel.RefreshTerritoriesView();
     }
 
     public ICommand SelectTerritoriesMasterMapView => new RelayCommand(delegate
     {
-        TerritoriesMasterMapViewModel.alvc(3);
+        TerritoriesMasterMapViewModel.ShowMapLoading(3);
         MainHeading = NWSDataObject.ProgramUI.MasterTerritoryMap;
         TrackRecentScreen(MainHeadingIndex.TerritoriesMasterMap);
         SelectedViewModel = TerritoriesMasterMapViewModel;
@@ -542,7 +541,7 @@ internal sealed partial class MainViewModel : ObservableObject
     {
         SelectedTerritorySubViewModel = TerritoryAddressesViewModel;
         SelectedTerritorySubView = TerritorySections.TerritoryAddresses;
-        TerritoriesViewModel.aqoc();
+        TerritoriesViewModel.UpdateAddressButtonsStyle();
     }
 
     public ICommand SelectTerritoryAssignmentsView => new RelayCommand(ExecuteTerritoryAssignmentsSelection);
@@ -559,7 +558,7 @@ internal sealed partial class MainViewModel : ObservableObject
     {
         SelectedTerritorySubViewModel = TerritoryMapViewModel;
         SelectedTerritorySubView = TerritorySections.TerritoryMap;
-        TerritoriesViewModel.aqno();
+        TerritoriesViewModel.LoadSelectedTerritoryMap();
     }
 
     /// <summary>
@@ -604,7 +603,7 @@ internal sealed partial class MainViewModel : ObservableObject
         {
             TrackRecentScreen(MainHeadingIndex.NWPAppView);
         }
-        AppViewModel.ajvf();
+        AppViewModel.UpdateAppView();
         // The PIN message shows at most once. It needs the app enabled, a connected status and
         // congregation administration access other than 0. It is marked seen only after the modal
         // dialog closes.
@@ -642,7 +641,7 @@ internal sealed partial class MainViewModel : ObservableObject
     public ICommand SelectReceiveAppDataView => new RelayCommand(delegate
     {
         MainHeading = NWSDataObject.ProgramUI.ReceiveNWPAppData;
-        AppReceiveDataViewModel.ahfu();
+        AppReceiveDataViewModel.RefreshSummary();
         SelectedViewModel = AppReceiveDataViewModel;
         SelectedMainView = MainViews.AppView;
     }, CanSelectReceiveAppData);

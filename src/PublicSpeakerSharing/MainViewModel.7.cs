@@ -75,9 +75,9 @@ namespace PublicSpeakerSharing
         }
         private void ShowMe(bool? a)
         {
-            // MeViewModel.agav runs before the heading and view change, so it runs even when the
+            // MeViewModel.RefreshDisplay runs before the heading and view change, so it runs even when the
             // heading ends up without a person name.
-            MeViewModel.agav();
+            MeViewModel.RefreshDisplay();
 
             if (a != true)
             {
@@ -194,7 +194,7 @@ namespace PublicSpeakerSharing
                 TrackRecentScreen(MainHeadingIndex.RegistrationView);
             }
             // RegistrationViewModel.apmq runs before the view model is selected.
-            RegistrationViewModel.apmq();
+            RegistrationViewModel.InitializeFinancialMeansEligibility();
             SelectedViewModel = RegistrationViewModel;
             SelectedMainView = MainViews.MeView;
         }
@@ -277,7 +277,7 @@ namespace PublicSpeakerSharing
         private void ShowPrinting()
         {
             MainHeading = NWSDataObject.ProgramUI.Printing;
-            PrintingViewModel.ajdo();
+            PrintingViewModel.RebuildCharts();
             SelectedViewModel = PrintingViewModel;
             SelectedMainView = MainViews.PrintingView;
         }
@@ -361,7 +361,7 @@ namespace PublicSpeakerSharing
             SelectedMainView = MainViews.HelpView;
             // HelpLogsViewModel.asmg runs after the view is selected, unlike the other screens,
             // which prepare their view model first.
-            HelpLogsViewModel.asmg();
+            HelpLogsViewModel.LoadLogsAsync();
         }
         public ICommand SelectHelpRequestPersonalView => new RelayCommand<bool?>(ShowHelpRequestPersonal, CanShowHelpRequestPersonal);
         private bool CanShowHelpRequestPersonal(bool? a)
@@ -422,7 +422,7 @@ namespace PublicSpeakerSharing
             {
                 TrackRecentScreen(MainHeadingIndex.HelpTestimonialsView);
             }
-            HelpTestimonialsViewModel.ajtx();
+            HelpTestimonialsViewModel.ClearLoadingAfterDelay();
             SelectedViewModel = HelpTestimonialsViewModel;
             SelectedMainView = MainViews.HelpView;
         }
@@ -516,20 +516,20 @@ namespace PublicSpeakerSharing
                 Assignment LocalPublicTalk = NWSDataObject.AssignmentsList.FirstOrDefault(i => i.Date.Date == dateStartTalks.Value.Date && i.Type == AssignmentTypes.LocalPublicTalk);
                 if (LocalPublicTalk != null)
                 {
-                    // The congregation is matched by name against the hosting congregation's name.
-                    // If nothing matches, the selection becomes null and the speaker is left
+                    // The congregation is matched by ID against the speaker's congregation. If
+                    // nothing matches, the selection becomes null and the speaker is left
                     // unchanged.
-                    NWSDataObject.SelectedPublicSpeakerCongregation = NWSDataObject.PublicSpeakerCongregationsWithSelf.FirstOrDefault(s => s.CongregationName == LocalPublicTalk.TalkHostedByCongregation);
+                    NWSDataObject.SelectedPublicSpeakerCongregation = NWSDataObject.PublicSpeakerCongregationsWithSelf.FirstOrDefault(s => s.ID == LocalPublicTalk.PublicSpeakerCongregationID);
                     // When the host congregation is this congregation, the speaker is looked up
                     // among local persons. Otherwise the public speakers list is used. Both
-                    // look-ups match on PersonID, and a miss selects null.
+                    // look-ups match on UserID, and a miss selects null.
                     if (NWSDataObject.SelectedPublicSpeakerCongregation != null && NWSDataObject.SelectedPublicSpeakerCongregation.ID == NWSDataObject.Congregation.ID)
                     {
-                        CircuitsCongregationsAndSpeakersViewModel.SelectedPublicSpeaker = NWSDataObject.PersonsListHere.FirstOrDefault(s => s.ID == LocalPublicTalk.PersonID);
+                        CircuitsCongregationsAndSpeakersViewModel.SelectedPublicSpeaker = NWSDataObject.PersonsListHere.FirstOrDefault(s => s.ID == LocalPublicTalk.UserID);
                     }
                     else
                     {
-                        CircuitsCongregationsAndSpeakersViewModel.SelectedPublicSpeaker = NWSDataObject.PublicSpeakersList.FirstOrDefault(s => s.ID == LocalPublicTalk.PersonID);
+                        CircuitsCongregationsAndSpeakersViewModel.SelectedPublicSpeaker = NWSDataObject.PublicSpeakersList.FirstOrDefault(s => s.ID == LocalPublicTalk.UserID);
                     }
                 }
             }
@@ -612,8 +612,17 @@ namespace PublicSpeakerSharing
             ShowPersons(false);
         }
         /// <summary>
-        /// SelectPerson takes a MissingReportPerson.
+        /// Opens the publisher record of the person in the MissingReportPerson.
         /// </summary>
-        public ICommand NavigatePublisherRecordsView => new RelayCommand<MissingReportPerson>(SelectPerson);
+        public ICommand NavigatePublisherRecordsView => new RelayCommand<MissingReportPerson>((MissingReportPerson a) =>
+        {
+            SelectPersonsPublisherRecordView.Execute(null);
+            ShowPersons(false);
+
+            if (a != null && a.ReportMissingPerson != 0)
+            {
+                PersonsViewModel.SelectedPerson = NWSDataObject.PersonsList.FirstOrDefault(e => e.MatchesPersonIDOrID(a.ReportMissingPerson));
+            }
+        });
     }
 }

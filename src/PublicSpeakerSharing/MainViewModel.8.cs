@@ -11,11 +11,10 @@ using MicroMvvm;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
-using NWS_Desktop.Windows;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using Spire.Doc.Fields;
-using static NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.UI_Objects.Enums;
 
 namespace PublicSpeakerSharing
 {
@@ -151,7 +150,7 @@ namespace PublicSpeakerSharing
             // The name is put in front of the subject that the template just set, so it has to
             // come after PrepareEmailTemplate.
             EmailViewModel.SubjectText = p.DisplayName + " - " + EmailViewModel.SubjectText;
-            EmailViewModel.AddAttachmentOnUiThread(new EmailAttachment { Name = Path.GetFileName(verCardPath), FilePath = verCardPath });
+            EmailViewModel.AddAttachmentOnUiThread(new ExportItem { Name = Path.GetFileName(verCardPath), FilePath = verCardPath });
         }
 
         #endregion
@@ -318,7 +317,7 @@ namespace PublicSpeakerSharing
                 return new RelayCommand(async () =>
                 {
                     ResetEmailState();
-                    var attachmentList = new List<EmailAttachment>();
+                    var attachmentList = new List<ExportItem>();
                     // CreateDirectory returns the existing folder if it is already there, so the
                     // call cannot fail just because the folder exists.
                     Directory.CreateDirectory(NWSDataObject.Settings.OutFolderPath);
@@ -344,7 +343,7 @@ namespace PublicSpeakerSharing
                     {
                         foreach (var filePath in filePaths)
                         {
-                            attachmentList.Add(new EmailAttachment { Name = System.IO.Path.GetFileName(filePath), FilePath = filePath });
+                            attachmentList.Add(new ExportItem { Name = System.IO.Path.GetFileName(filePath), FilePath = filePath });
                         }
                     }
                     EmailViewModel.ClearEmailLists();
@@ -407,7 +406,7 @@ namespace PublicSpeakerSharing
                 {
                     ResetEmailState();
                     ResetEmailState();
-                    var attachmentList = new List<EmailAttachment>();
+                    var attachmentList = new List<ExportItem>();
                     DateTime mondayDate = HelperMethods.GetMondayDate();
                     var outFiles = Directory.GetFiles(NWSDataObject.Settings.OutFolderPath, "*.pdf");
 
@@ -419,7 +418,7 @@ namespace PublicSpeakerSharing
                         // substring checks, in any order and at any position.
                         if (filePath.Contains(mondayDate.Month.ToString("00")) && filePath.Contains(mondayDate.Day.ToString("00")) && filePath.Contains(NWSDataObject.ProgramUI.SchoolWSName))
                         {
-                            attachmentList.Add(new EmailAttachment { Name = System.IO.Path.GetFileName(filePath), FilePath = filePath });
+                            attachmentList.Add(new ExportItem { Name = System.IO.Path.GetFileName(filePath), FilePath = filePath });
                         }
                     }
 
@@ -438,7 +437,7 @@ namespace PublicSpeakerSharing
                         {
                             if (filePath.Contains(mondayDate.Month.ToString("00")) && filePath.Contains(mondayDate.Day.ToString("00")) && filePath.Contains(NWSDataObject.ProgramUI.SchoolWSName))
                             {
-                                attachmentList.Add(new EmailAttachment { Name = System.IO.Path.GetFileName(filePath), FilePath = filePath });
+                                attachmentList.Add(new ExportItem { Name = System.IO.Path.GetFileName(filePath), FilePath = filePath });
                             }
                         }
                     }

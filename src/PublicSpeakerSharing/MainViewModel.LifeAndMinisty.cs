@@ -8,7 +8,6 @@ using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.Popups;
 
 namespace PublicSpeakerSharing
 {
@@ -139,7 +138,7 @@ public sealed partial class MidweekScheduleViewModel:ObservableObject
 					}
 					else
 					{
-						SelectedCLMPersonItem = SelectCLMPersonsList.FirstOrDefault (a => a.ID == xperson.ID);
+						SelectedCLMPersonItem = SelectCLMPersonsList.FirstOrDefault (a => a.PersonID == xperson.ID);
 					}
 				}
 
@@ -643,7 +642,7 @@ public sealed partial class MidweekScheduleViewModel:ObservableObject
 		/// meeting's schedule.
 		/// </summary>
 		bool CanImportMeetingData () =>
-			appContext.RegistrationProcessor.ProgramStatus != ProgramStatuses.Trial &&
+			appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.FreeTrial &&
 			appContext.UserAccess.ScheduleLifeAndMinistryMeetingAccess == ViewAccessTypes.Edit;
 
 		void ImportMeetingData ()

@@ -1,5 +1,4 @@
 using MicroMvvm;
-using NWS_Desktop.Databases;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
@@ -17,9 +16,9 @@ namespace PublicSpeakerSharing
     public sealed partial class MaintenanceScheduleViewModel :
         ObservableObject
     {
-        private readonly ProgramContext context;
+        private readonly CongregationDataViewModel context;
 
-        public MaintenanceScheduleViewModel(ProgramContext a)
+        public MaintenanceScheduleViewModel(CongregationDataViewModel a)
         {
             context = a;
         }
@@ -790,8 +789,8 @@ namespace PublicSpeakerSharing
 
         private bool CanCreateCategory()
         {
-            // Status None disables editing no matter what the user's access rights are.
-            return context.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.None
+            // An expired status disables editing no matter what the user's access rights are.
+            return context.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired
             && context.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit;
         }
 
@@ -824,7 +823,7 @@ namespace PublicSpeakerSharing
         {
             return SelectedEditMaintenanceTaskCategory != null
                 && SelectedEditMaintenanceTaskCategory.ID > 0
-                && context.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.None
+                && context.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired
                 && context.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit;
         }
 
@@ -851,7 +850,7 @@ namespace PublicSpeakerSharing
             {
                 return new RelayCommand(
                     CreateTask,
-                    () => { return SelectedMaintenanceTaskCategory != null && context.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.None
+                    () => { return SelectedMaintenanceTaskCategory != null && context.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired
                         && context.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit; }
                 );
             }
@@ -897,7 +896,7 @@ namespace PublicSpeakerSharing
         private bool CanDeleteTask()
         {
             return SelectedMaintenanceTask != null
-                && context.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.None
+                && context.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired
                 && context.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit;
         }
 
@@ -927,7 +926,7 @@ namespace PublicSpeakerSharing
 
         private bool CanSelectUser1()
         {
-            return SelectedMaintenanceTask != null && SelectedMaintenanceTaskScheduleDisplay != null && context.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.None
+            return SelectedMaintenanceTask != null && SelectedMaintenanceTaskScheduleDisplay != null && context.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired
                         && context.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit;
         }
 
@@ -946,7 +945,7 @@ namespace PublicSpeakerSharing
 
         private bool CanSelectUser2()
         {
-            return SelectedMaintenanceTask != null && SelectedMaintenanceTaskScheduleDisplay != null && context.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.None
+            return SelectedMaintenanceTask != null && SelectedMaintenanceTaskScheduleDisplay != null && context.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired
                         && context.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit;
         }
 
@@ -965,7 +964,7 @@ namespace PublicSpeakerSharing
 
         private bool CanSelectUser3()
         {
-            return SelectedMaintenanceTask != null && SelectedMaintenanceTaskScheduleDisplay != null && context.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.None
+            return SelectedMaintenanceTask != null && SelectedMaintenanceTaskScheduleDisplay != null && context.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired
                         && context.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit;
         }
 
@@ -990,7 +989,7 @@ namespace PublicSpeakerSharing
 
         private bool CanSelectUser4()
         {
-            return SelectedMaintenanceTask != null && SelectedMaintenanceTaskScheduleDisplay != null && context.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.None
+            return SelectedMaintenanceTask != null && SelectedMaintenanceTaskScheduleDisplay != null && context.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired
                         && context.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit;
         }
 

@@ -196,7 +196,7 @@ namespace PublicSpeakerSharing {
         /// </summary>
         private bool CanCreateMeetingAttendanceRecord() {
             return ((null == this.SelectedMeetingAttendanceRecord) 
-                        && ((default(NWS_Desktop.UI_Objects.Enums.ProgramStatus) != this.congregationData.RegistrationProcessor.ProgramStatus) 
+                        && ((default(NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes) != this.congregationData.RegistrationProcessor.ProgramStatus) 
                         && (NWS_Desktop.UI_Objects.Enums.ViewAccessTypes.Edit == this.congregationData.UserAccess.CongregationMeetingAttendanceAccess)));
         }
         

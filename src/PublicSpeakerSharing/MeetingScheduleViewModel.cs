@@ -1,8 +1,8 @@
 using MicroMvvm;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -302,7 +302,7 @@ namespace PublicSpeakerSharing
         /// </summary>
         private bool CanEdit()
         {
-            if (congregationData.RegistrationProcessor.ProgramStatus == ProgramStatuses.Inactive) return false;
+            if (congregationData.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.Expired) return false;
             return congregationData.UserAccess.CongregationEventsAccess == ViewAccessTypes.Edit;
         }
 

@@ -4,7 +4,7 @@ using System.Windows.Input;
 
 namespace PublicSpeakerSharing
 {
-    public sealed partial class MessageDialog7 : Window
+    public partial class MessageDialog7 : Window
     {
         #region Public methods
 

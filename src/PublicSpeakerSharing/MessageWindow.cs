@@ -8,7 +8,7 @@ namespace PublicSpeakerSharing
     /// Borderless dialog that closes with a true result from any of its buttons and can be dragged
     /// by clicking anywhere on its surface.
     /// </summary>
-    public sealed class MessageWindow : global::System.Windows.Window, global::System.Windows.Markup.IComponentConnector
+    public sealed partial class MessageWindow : global::System.Windows.Window, global::System.Windows.Markup.IComponentConnector
     {
 
         private bool _contentLoaded;

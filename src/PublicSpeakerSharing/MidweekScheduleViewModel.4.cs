@@ -179,7 +179,7 @@ namespace PublicSpeakerSharing
             // kept.
             foreach (var clmAssignment in GetUnassignedAssignments(appContext, schedule, PartTypes.Unknown))
             {
-                appContext.DeleteAssignment(clmAssignment.ID);
+                appContext.DeleteCLMAssignment(clmAssignment.ID);
             }
         }
 
@@ -227,7 +227,7 @@ namespace PublicSpeakerSharing
             // CLMAssignmentsList while the loop runs.
             foreach (var item in items)
             {
-                appContext.DeleteAssignment(item.ID);
+                appContext.DeleteCLMAssignment(item.ID);
             }
             // Deleting one by one raises no change per item, so the bindings are refreshed once
             // after the loop.

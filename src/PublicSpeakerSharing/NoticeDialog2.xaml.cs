@@ -1,4 +1,4 @@
-using BRILEVIO_Desktop;
+using NWS_Desktop;
 using System.Windows;
 using System.Windows.Controls;
 

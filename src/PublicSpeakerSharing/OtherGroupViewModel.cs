@@ -63,7 +63,7 @@ namespace PublicSpeakerSharing
             {
                 // Editing needs a group, a registered program and Edit access. The commands below
                 // repeat the same registration and access test.
-                return SelectedOtherGroup != null && appCore.RegistrationProcessor.ProgramStatus != Registration.RegisteredStatuses.NotRegistered && appCore.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
+                return SelectedOtherGroup != null && appCore.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && appCore.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
             }
         }
 
@@ -191,7 +191,7 @@ namespace PublicSpeakerSharing
                                 appCore.DeleteSchedule(s.ID);
 
                             foreach (var s in appCore.CLMAssignmentsList.Where(a => a.LanguageGroupID == SelectedOtherGroup.ID).ToList())
-                                appCore.DeleteAssignment(s.ID);
+                                appCore.DeleteCLMAssignment(s.ID);
                         }
                     }
 
@@ -259,7 +259,7 @@ namespace PublicSpeakerSharing
                 appCore.DeleteSchedule(s.ID);
 
             foreach (var s in appCore.CLMAssignmentsList.Where(a => a.LanguageGroupID == SelectedOtherGroup.ID).ToList())
-                appCore.DeleteAssignment(s.ID);
+                appCore.DeleteCLMAssignment(s.ID);
 
             foreach (var s in appCore.AssignmentsList.Where(a => a.LanguageGroupID == SelectedOtherGroup.ID).ToList())
                 appCore.DeleteAssignmentById(s.ID);
@@ -277,7 +277,7 @@ namespace PublicSpeakerSharing
             appCore.SaveOtherGroup(SelectedOtherGroup, false);
         }, () =>
         {
-            return appCore.RegistrationProcessor.ProgramStatus != Registration.RegisteredStatuses.NotRegistered && appCore.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
+            return appCore.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && appCore.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
         });
 
         public ICommand DeleteOtherGroup => new RelayCommand(() =>
@@ -302,7 +302,7 @@ namespace PublicSpeakerSharing
             }
         }, () =>
         {
-            return appCore.RegistrationProcessor.ProgramStatus != Registration.RegisteredStatuses.NotRegistered && appCore.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit && SelectedOtherGroup != null;
+            return appCore.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && appCore.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit && SelectedOtherGroup != null;
         });
 
         /// <summary>
@@ -364,7 +364,7 @@ namespace PublicSpeakerSharing
             languageGroupInformation.ShowDialog();
         }, () =>
         {
-            return appCore.RegistrationProcessor.ProgramStatus != Registration.RegisteredStatuses.NotRegistered && SelectedOtherGroup != null && SelectedOtherGroup.IsLanguageGroup;
+            return appCore.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && SelectedOtherGroup != null && SelectedOtherGroup.IsLanguageGroup;
         });
 
         public ICommand AddPersonToGroup => new RelayCommand(() =>
@@ -374,7 +374,7 @@ namespace PublicSpeakerSharing
         }, () =>
         {
             // A person already in the group cannot be added again.
-            return SelectedOtherGroup != null && SelectedPerson != null && !SelectedOtherGroup.PersonsInGroup.Any(a => a == SelectedPerson.ID) && appCore.RegistrationProcessor.ProgramStatus != Registration.RegisteredStatuses.NotRegistered && appCore.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
+            return SelectedOtherGroup != null && SelectedPerson != null && !SelectedOtherGroup.PersonsInGroup.Any(a => a == SelectedPerson.ID) && appCore.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && appCore.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
         });
 
         public ICommand AddAllPersonsToGroup => new RelayCommand(() =>
@@ -397,7 +397,7 @@ namespace PublicSpeakerSharing
             }
         }, () =>
         {
-            return SelectedOtherGroup != null && appCore.PersonsAssignFilteredBySearch.Count > 0 && appCore.RegistrationProcessor.ProgramStatus != Registration.RegisteredStatuses.NotRegistered && appCore.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
+            return SelectedOtherGroup != null && appCore.PersonsAssignFilteredBySearch.Count > 0 && appCore.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && appCore.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
         });
 
         public ICommand RemovePersonFromGroup => new RelayCommand(() =>
@@ -422,7 +422,7 @@ namespace PublicSpeakerSharing
             }
         }, () =>
         {
-            return SelectedPersonInGroup != null && SelectedOtherGroup != null && appCore.RegistrationProcessor.ProgramStatus != Registration.RegisteredStatuses.NotRegistered && appCore.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
+            return SelectedPersonInGroup != null && SelectedOtherGroup != null && appCore.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && appCore.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
         });
 
         public ICommand RemoveAllPersonsFromGroup => new RelayCommand(() =>
@@ -448,7 +448,7 @@ namespace PublicSpeakerSharing
             }
         }, () =>
         {
-            return PersonsInOtherGroup.Count > 0 && SelectedOtherGroup != null && appCore.RegistrationProcessor.ProgramStatus != Registration.RegisteredStatuses.NotRegistered && appCore.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
+            return PersonsInOtherGroup.Count > 0 && SelectedOtherGroup != null && appCore.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && appCore.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
         });
     }
 }

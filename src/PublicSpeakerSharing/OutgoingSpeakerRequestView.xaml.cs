@@ -540,7 +540,7 @@ namespace PublicSpeakerSharing
         {
             // When hosted in its own window the window closes; otherwise only the outgoing
             // selection is cleared.
-            var window = Window.GetWindow(this) as OutgoingSpeakerRequestWindow;
+            var window = Window.GetWindow(this) as OutgoingPublicSpeakerRequestWindow;
             if (window != null)
             {
                 window.Close();

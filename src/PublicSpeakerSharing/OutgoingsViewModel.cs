@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace PublicSpeakerSharing
 {
-    internal sealed partial class OutgoingsViewModel : ObservableObject
+    internal sealed partial class EmailViewModel : ObservableObject
     {
         /// <summary>
         /// Builds the plain-text e-mail summary for one person over the seven days starting at

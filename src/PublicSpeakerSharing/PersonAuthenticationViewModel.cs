@@ -327,7 +327,7 @@ namespace PublicSpeakerSharing
         private bool CanRunCleanCache()
         {
             return !isClearingCache && WarningsList.Count > 0 && AppDataModel.AppConnector.AppStatus == AppStatus.Connected &&
-                AppDataModel.RegistrationProcessor.ProgramStatus != RegistrationStatus.Free &&
+                AppDataModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
                 AppDataModel.UserAccess.CongregationAdministration == ViewAccessTypes.Edit;
         }
         public ICommand RefreshAllAuthentication => new RelayCommand(delegate
@@ -343,7 +343,7 @@ namespace PublicSpeakerSharing
                 // reports them in a dialog, so nothing is left unobserved.
                 _ = CreateUpdateAppCodes(ids);
             }
-        }, () => AppDataModel.RegistrationProcessor.ProgramStatus != RegistrationStatus.Free &&
+        }, () => AppDataModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
             AppDataModel.UserAccess.CongregationAdministration == ViewAccessTypes.Edit);
         private async Task CreateUpdateAppCodes(List<int> ids)
         {
@@ -415,7 +415,7 @@ namespace PublicSpeakerSharing
                 { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
             }
         }, () => SelectedPerson != null && SelectedPerson.IsAppPerson && (SelectedPerson.ID > 0 || SelectedPerson.ID == -2) 
-            && AppDataModel.RegistrationProcessor.ProgramStatus != RegistrationStatus.Free &&
+            && AppDataModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
             AppDataModel.UserAccess.CongregationAdministration == ViewAccessTypes.Edit);
 
         public ICommand ResetPersonPIN => new RelayCommand(delegate
@@ -426,7 +426,7 @@ namespace PublicSpeakerSharing
             if (result == true)
                 _ = ResetPersonPIN2(new List<int> { SelectedPerson.ID });
         }, () => SelectedPerson != null && SelectedPerson.IsAppPerson &&
-            AppDataModel.RegistrationProcessor.ProgramStatus != RegistrationStatus.Free &&
+            AppDataModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
             AppDataModel.UserAccess.CongregationAdministration == ViewAccessTypes.Edit);
 
         private async Task ResetPersonPIN2(List<int> ids)
@@ -520,7 +520,7 @@ namespace PublicSpeakerSharing
             RaisePropertyChanged(nameof(HasDelegate));
             RaisePropertyChanged(nameof(AssignDelegateButtonText));
             RaisePropertyChanged(nameof(SelectedPersonDelegateName));
-        }, () => SelectedPerson != null && SelectedPerson.ID > 0 && AppDataModel.RegistrationProcessor.ProgramStatus != RegistrationStatus.Free &&
+        }, () => SelectedPerson != null && SelectedPerson.ID > 0 && AppDataModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
             AppDataModel.UserAccess.CongregationAdministration == ViewAccessTypes.Edit);
     }
 }

@@ -935,7 +935,7 @@ namespace PublicSpeakerSharing
                     {
                         if ((new MessageDialog5(Model.ProgramUI.WarningPermanentlyDeleteData, Model.ProgramUI.AreYouAbsolutelySure) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog()).GetValueOrDefault())
                         {
-                            Model.DeleteAssignment(SelectedCLMHistory.ID);
+                            Model.DeleteCLMAssignment(SelectedCLMHistory.ID);
                             LoadCLMHistory();
                             SelectedCLMHistory = null;
                         }
@@ -1883,7 +1883,7 @@ namespace PublicSpeakerSharing
 
                 foreach (var item in Model.CLMAssignmentsList.Where(a => person.MatchesPersonIDOrID(a.PersonID) && a.Date.Date >= DateTime.Now.Date).ToList())
                 {
-                    Model.DeleteAssignment(item.ID);
+                    Model.DeleteCLMAssignment(item.ID);
                 }
                 foreach (var item in Model.AssignmentsList.Where(a => person.MatchesPersonIDOrID(a.UserID) && a.Date.Date >= DateTime.Now.Date).ToList())
                 {

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Data;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
 
 namespace PublicSpeakerSharing
 {

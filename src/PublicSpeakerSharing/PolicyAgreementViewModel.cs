@@ -69,7 +69,7 @@ namespace PublicSpeakerSharing
 				// one.
 				congregationData.ProgramLanguageCultureInfo = new CultureInfo ( language.CultureInfoCode );
 
-				congregationData.tpi();
+				congregationData.LoadProgramUI();
 				congregationData.LoadVersionInformation();
 			}
 		}

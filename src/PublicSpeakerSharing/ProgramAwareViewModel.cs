@@ -1,5 +1,5 @@
 using MicroMvvm;
-using BRILEVIO_Desktop.Models;
+using NWS_Desktop.Models;
 
 namespace PublicSpeakerSharing
 {

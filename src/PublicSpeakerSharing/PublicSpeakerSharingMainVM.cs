@@ -1,15 +1,15 @@
 using MicroMvvm;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 
-namespace PublicSpeakerSharing
-{
-    public sealed partial class PublicSpeakerSharingMainVM : ObservableObject
+using PublicSpeakerSharing;
+
+    public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
     {
         private async void RequestCancelShareToCircuit()
         {
@@ -161,5 +161,3 @@ namespace PublicSpeakerSharing
         }
 
     }
-
-}

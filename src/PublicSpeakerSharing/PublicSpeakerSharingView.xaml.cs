@@ -103,6 +103,17 @@ namespace PublicSpeakerSharing
             UpdateDetails();
         }
 
+        private void DataGrid_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            var grid = (DataGrid)sender;
+            // A click on the selected row deselects it, as in the request grids of the sharing page.
+            if (ItemsControl.ContainerFromElement(grid, e.OriginalSource as DependencyObject) is DataGridRow row && row.IsSelected)
+            {
+                grid.UnselectAll();
+                e.Handled = true;
+            }
+        }
+
         private void CongregationsGrid_ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
             var scrollViewer = (e.OriginalSource as ScrollViewer);

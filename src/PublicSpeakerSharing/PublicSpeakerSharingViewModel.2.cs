@@ -9,14 +9,10 @@ using System.Windows.Input;
 using Google.Cloud.Firestore;
 using MicroMvvm;
 using MicroMvvm.Mvvm4net;
-using NWS_Desktop.Connectors;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
-using NWS_Desktop.Modules;
-using NWS_Desktop.Modules.Sync;
 using NWS_Desktop.UI_Objects.Enums;
 using NWS_Desktop.ViewModels;
-using NWS_Desktop.ViewModels.SharingViewModels;
 using NWS_Desktop.Views.SharingViews;
 using Syncfusion.Tools.Controls;
 
@@ -24,6 +20,8 @@ namespace PublicSpeakerSharing
 {
     public sealed partial class PublicSpeakerSharingViewModel : ObservableObject
     {
+        private string publicSpeakerSharingLogsFull;
+
         public string PublicSpeakerSharingLogsFull
         {
             get => publicSpeakerSharingLogsFull;
@@ -191,7 +189,7 @@ namespace PublicSpeakerSharing
                 // editor open.
                 if (changesWereMade && !SendSuccess && deleteStoredOption)
                 {
-                    new NotificationWindow(appContext.ProgramUI.PublicSpeakerSharingChangesMadeNotSent)
+                    new NWS_Desktop.Views.OtherViews.CustomWarningInformationView(appContext.ProgramUI.PublicSpeakerSharingChangesMadeNotSent)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this,
@@ -625,7 +623,7 @@ namespace PublicSpeakerSharing
 
         private bool CanEnableSharing()
         {
-            return appContext.RegistrationProcessor.ProgramStatus != ProgramStatuses.UpdateDownloadingRestartRequired && appContext.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+            return appContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && appContext.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
         }
 
         /// <summary>
@@ -711,7 +709,7 @@ namespace PublicSpeakerSharing
                     else
                     {
                         MessageDialog.ShowInformationNoAction(appContext.ProgramUI.PublicSpeakerCircuitDeleted, appContext.ProgramUI.OpenPublicTalkSchedule, "Open Public Talk Schedule");
-                        await HelperMethods.OpenPanel(HelperMethods.GetPanelView(typeof(WeekendMeetingView2)), appContext.UserAccess.PersonalInfoAccess, 1, string.Empty);
+                        await HelperMethods.OpenPanel(HelperMethods.GetPanelView(typeof(ScheduleAssignmentsPublicTalksView)), appContext.UserAccess.PersonalInfoAccess, 1, string.Empty);
                     }
                 }
             }
@@ -1040,7 +1038,7 @@ namespace PublicSpeakerSharing
 
                 if (appContext.Host is null)
                 {
-                    await HelperMethods.OpenPanel(HelperMethods.GetPanelView(typeof(WeekendMeetingView2)), appContext.UserAccess.PersonalInfoAccess, 1, string.Empty);
+                    await HelperMethods.OpenPanel(HelperMethods.GetPanelView(typeof(ScheduleAssignmentsPublicTalksView)), appContext.UserAccess.PersonalInfoAccess, 1, string.Empty);
                 }
                 else
                 {

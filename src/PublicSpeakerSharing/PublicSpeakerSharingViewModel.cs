@@ -72,7 +72,7 @@ public sealed partial class PublicSpeakerSharingViewModel : MicroMvvm.Observable
     /// this screen. Without a connector nothing is wired and errors come only from direct
     /// assignments.
     /// </summary>
-    public PublicSpeakerSharingViewModel(ProgramContext context)
+    public PublicSpeakerSharingViewModel(CongregationDataViewModel context)
     {
         appContext = context;
         ConnectingMessage = appContext.ProgramUI.PublicSpeakerSharingWaitingForCongregationSharing;
@@ -84,7 +84,7 @@ public sealed partial class PublicSpeakerSharingViewModel : MicroMvvm.Observable
             appContext.PublicSpeakerSharingConnector.FailureReported = SetError;
         }
     }
-    private readonly ProgramContext appContext;
+    private readonly CongregationDataViewModel appContext;
     private SharingRequestStates sharingStatus;
     public SharingRequestStates SharingStatus
     {

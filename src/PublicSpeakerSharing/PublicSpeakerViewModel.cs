@@ -11,17 +11,17 @@ namespace PublicSpeakerSharing
 {
     /// <summary>
     /// View model for circuits, visiting congregations and their speakers. Most state lives in the
-    /// shared ProgramContext, so edits here write straight through to it.
+    /// shared CongregationDataViewModel, so edits here write straight through to it.
     /// </summary>
     internal sealed class PublicSpeakerViewModel : ObservableObject
     {
-        private readonly ProgramContext _ProgramContext;
+        private readonly CongregationDataViewModel _ProgramContext;
         private NWS_Desktop.Models.Circuit _SelectedCircuit;
         private NWS_Desktop.Models.Person _SelectedPublicSpeaker;
         private bool _NextYearSelected;
         private string _SelectedPublicSpeakerAvailabilityText;
 
-        public PublicSpeakerViewModel(ProgramContext programContext)
+        public PublicSpeakerViewModel(CongregationDataViewModel programContext)
         {
             _ProgramContext = programContext;
         }
@@ -438,7 +438,7 @@ namespace PublicSpeakerSharing
                 {
                     // Enabled only when the registration status is not NoError and the user has
                     // edit access to public-talk scheduling.
-                    return _ProgramContext.RegistrationProcessor.ProgramStatus != Status.NoError && _ProgramContext.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+                    return _ProgramContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _ProgramContext.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
                 });
             }
         }
@@ -480,7 +480,7 @@ namespace PublicSpeakerSharing
                 },
                 () =>
                 {
-                    return _ProgramContext.RegistrationProcessor.ProgramStatus != Status.NoError && _ProgramContext.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit && SelectedCircuit != null;
+                    return _ProgramContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _ProgramContext.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit && SelectedCircuit != null;
                 });
             }
         }
@@ -512,7 +512,7 @@ namespace PublicSpeakerSharing
                 },
                 () =>
                 {
-                    return _ProgramContext.RegistrationProcessor.ProgramStatus != Status.NoError && _ProgramContext.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+                    return _ProgramContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _ProgramContext.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
                 });
             }
         }
@@ -576,7 +576,7 @@ namespace PublicSpeakerSharing
                 () =>
                 {
                     // The local congregation can never be deleted here.
-                    return _ProgramContext.SelectedPublicSpeakerCongregation != null && _ProgramContext.SelectedPublicSpeakerCongregation.ID != _ProgramContext.Congregation.ID && _ProgramContext.RegistrationProcessor.ProgramStatus != Status.NoError && _ProgramContext.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+                    return _ProgramContext.SelectedPublicSpeakerCongregation != null && _ProgramContext.SelectedPublicSpeakerCongregation.ID != _ProgramContext.Congregation.ID && _ProgramContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _ProgramContext.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
                 });
             }
         }
@@ -615,7 +615,7 @@ namespace PublicSpeakerSharing
                 },
                 () =>
                 {
-                    return _ProgramContext.SelectedPublicSpeakerCongregation != null && _ProgramContext.RegistrationProcessor.ProgramStatus != Status.NoError && _ProgramContext.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+                    return _ProgramContext.SelectedPublicSpeakerCongregation != null && _ProgramContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _ProgramContext.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
                 });
             }
         }
@@ -680,7 +680,7 @@ namespace PublicSpeakerSharing
                 {
                     // Requires both a speaker and a congregation. The execute body dereferences
                     // both.
-                    return SelectedPublicSpeaker != null && _ProgramContext.SelectedPublicSpeakerCongregation != null && _ProgramContext.RegistrationProcessor.ProgramStatus != Status.NoError && _ProgramContext.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+                    return SelectedPublicSpeaker != null && _ProgramContext.SelectedPublicSpeakerCongregation != null && _ProgramContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _ProgramContext.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
                 });
             }
         }
@@ -691,7 +691,7 @@ namespace PublicSpeakerSharing
             {
                 return new RelayCommand(() =>
                 {
-                    // Re-raises the bound properties after external changes to ProgramContext,
+                    // Re-raises the bound properties after external changes to CongregationDataViewModel,
                     // which this class is not notified about.
                     RaisePropertyChanged(ResourceStrings.GetString(-280625341));
                     RaisePropertyChanged(ResourceStrings.GetString(-280625499));

@@ -1444,7 +1444,7 @@ namespace PublicSpeakerSharing
 
         private bool AutoAssignCanExecute()
         {
-            return SelectedDisplayWeekendSchedule != null && mainViewModel.RegistrationProcessor.ProgramStatus != RegistrationProgramStatuses.Trial && mainViewModel.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+            return SelectedDisplayWeekendSchedule != null && mainViewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.FreeTrial && mainViewModel.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
         }
 
         /// <summary>
@@ -1465,7 +1465,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        public ICommand Swap => new RelayCommand(Swap_Execute, () => SelectedDisplayWeekendSchedule != null && mainViewModel.RegistrationProcessor.ProgramStatus != RegistrationProgramStatuses.Trial && mainViewModel.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit);
+        public ICommand Swap => new RelayCommand(Swap_Execute, () => SelectedDisplayWeekendSchedule != null && mainViewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.FreeTrial && mainViewModel.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit);
 
         /// <summary>
         /// Offers every Saturday from the first displayed week up to, but not including, the last
@@ -1550,7 +1550,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        public ICommand EditPastHistory => new RelayCommand(EditPastHistory_Execute, () => mainViewModel.RegistrationProcessor.ProgramStatus != RegistrationProgramStatuses.Trial && mainViewModel.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit);
+        public ICommand EditPastHistory => new RelayCommand(EditPastHistory_Execute, () => mainViewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.FreeTrial && mainViewModel.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit);
 
         private void EditPastHistory_Execute()
         {

@@ -11,7 +11,6 @@ using System.Windows.Input;
 using MicroMvvm;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
-using NWS_Desktop.UI_Objects.Controls;
 using NWS_Desktop.UI_Objects.Enums;
 namespace PublicSpeakerSharing
 {
@@ -1192,7 +1191,7 @@ namespace PublicSpeakerSharing
             {
                 // Sync needs the app to be enabled, show public witnessing and allow reservations.
                 // The program must also not be in demo mode, and the user must have edit access.
-                return new RelayCommand(SyncReservationsFromApp, () => dataViewModel.CongregationApp.AppEnabled && dataViewModel.CongregationApp.AppShowPublicWitnessing && dataViewModel.CongregationApp.AppAllowReservations && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit);
+                return new RelayCommand(SyncReservationsFromApp, () => dataViewModel.CongregationApp.AppEnabled && dataViewModel.CongregationApp.AppShowPublicWitnessing && dataViewModel.CongregationApp.AppAllowReservations && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit);
             }
         }
 
@@ -1259,7 +1258,7 @@ namespace PublicSpeakerSharing
                     },
                     () =>
                     {
-                        return SelectedTemplate != null && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
+                        return SelectedTemplate != null && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
                     });
             }
         }
@@ -1319,7 +1318,7 @@ namespace PublicSpeakerSharing
                     },
                     () =>
                     {
-                        return SelectedSchedulePublicWitnessingLocation != null && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
+                        return SelectedSchedulePublicWitnessingLocation != null && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
                     });
             }
         }
@@ -1378,7 +1377,7 @@ namespace PublicSpeakerSharing
                     },
                     () =>
                     {
-                        return dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
+                        return dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
                     });
             }
         }
@@ -1416,7 +1415,7 @@ namespace PublicSpeakerSharing
                     },
                     () =>
                     {
-                        return SelectedPublicWitnessingLocation != null && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
+                        return SelectedPublicWitnessingLocation != null && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
                     });
             }
         }
@@ -1452,7 +1451,7 @@ namespace PublicSpeakerSharing
                     },
                     () =>
                     {
-                        return SelectedPublicWitnessingLocation != null && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
+                        return SelectedPublicWitnessingLocation != null && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
                     });
             }
         }
@@ -1489,7 +1488,7 @@ namespace PublicSpeakerSharing
                         },
                         () =>
                         {
-                            return SelectedPublicWitnessingLocation != null && SelectedPublicWitnessingShift != null && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
+                            return SelectedPublicWitnessingLocation != null && SelectedPublicWitnessingShift != null && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
                         });
             }
         }
@@ -1523,7 +1522,7 @@ namespace PublicSpeakerSharing
                          },
                          () =>
                          {
-                             return SelectedPublicWitnessingLocation != null && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
+                             return SelectedPublicWitnessingLocation != null && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
                          });
             }
         }
@@ -2106,7 +2105,7 @@ namespace PublicSpeakerSharing
 
         private bool CanSaveAsTemplate()
         {
-            return dataViewModel.PublicWitnessingReservationsList.Any(IsInSelectedWeek) && NewTemplateName != string.Empty && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
+            return dataViewModel.PublicWitnessingReservationsList.Any(IsInSelectedWeek) && NewTemplateName != string.Empty && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
         }
 
         private void SaveWeekAsTemplate()
@@ -2142,7 +2141,7 @@ namespace PublicSpeakerSharing
 
         private bool CanDeleteTemplate()
         {
-            return SelectedTemplate != null && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
+            return SelectedTemplate != null && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
         }
 
         private void DeleteSelectedTemplate()
@@ -2159,7 +2158,7 @@ namespace PublicSpeakerSharing
 
         private bool CanSelectPublisher()
         {
-            return SelectedSchedulePublicWitnessingLocation != null && SelectedSchedulePublicWitnessingShift != null && SelectedPublicWitnessingPosition != null && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
+            return SelectedSchedulePublicWitnessingLocation != null && SelectedSchedulePublicWitnessingShift != null && SelectedPublicWitnessingPosition != null && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
         }
 
         private void OpenSelectPublisher()
@@ -2205,7 +2204,7 @@ namespace PublicSpeakerSharing
 
         private bool CanDuplicateShift()
         {
-            return SelectedPublicWitnessingShift != null && SelectedPublicWitnessingLocation != null && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
+            return SelectedPublicWitnessingShift != null && SelectedPublicWitnessingLocation != null && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
         }
 
         private void DuplicateShift()
@@ -2336,7 +2335,7 @@ namespace PublicSpeakerSharing
 
         private bool CanOpenLocations()
         {
-            return dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
+            return dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
         }
 
         private void ShowLocations()
@@ -2349,7 +2348,7 @@ namespace PublicSpeakerSharing
         {
             // The ID check in IsEditableLocationSelected means that entries with an ID of 0 or
             // less cannot be deleted.
-            return dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
+            return dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
         }
 
         private void CreateLocation()
@@ -2360,7 +2359,7 @@ namespace PublicSpeakerSharing
 
         private bool CanDeleteLocation()
         {
-            return IsEditableLocationSelected && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
+            return IsEditableLocationSelected && dataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && dataViewModel.UserAccess.ScheduleFieldServiceAccess == ViewAccessTypes.Edit;
         }
 
         private void DeleteSelectedLocation()

@@ -8,8 +8,34 @@ using System.Linq;
 
 namespace PublicSpeakerSharing
 {
-    public sealed partial class Public_Speaker_Sharing_Setup : ObservableObject
+    public sealed partial class PublicSpeakerSharingViewModel : ObservableObject
     {
+        private PublicSpeakerCongregation acrb;
+        private string acrc = string.Empty;
+        private string acrd = string.Empty;
+        private string acre = string.Empty;
+        private bool acrf;
+        private string acrg = string.Empty;
+        private PublicSpeakerRequestStatuses? acrh;
+        private string acri = string.Empty;
+        private List<Speaker> acrk;
+        private List<DateTime> acrl;
+        private Speaker acrm;
+        private Person acrn;
+        private Person acro;
+        private Outline acrp;
+        private ObservableCollection<PublicSpeakerRequestApproval> acrr;
+        private PublicSpeakerRequestApproval acrs;
+        private int acrt;
+        private bool acru;
+        private PublicSpeakerCongregation acrv;
+        private PublicSpeakerRequest acrw;
+        private ObservableCollection<DisplayWeekendSchedule> acrx;
+        private int acry;
+        private ObservableCollection<Person> acsa;
+        private string acsc = string.Empty;
+        private string acsd = string.Empty;
+
         // PUBLIC
 
         public PublicSpeakerCongregation SelectedPublicSpeakerCongregation

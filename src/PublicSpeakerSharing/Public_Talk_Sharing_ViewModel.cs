@@ -10,7 +10,7 @@ using System.Windows.Input;
 
 namespace PublicSpeakerSharing
 {
-    public sealed partial class Public_Talk_Sharing_ViewModel : ObservableObject
+    public sealed partial class PublicSpeakerSharingViewModel : ObservableObject
     {
         public void ToggleOutlineForRequestedSpeaker(int number)
         {
@@ -113,7 +113,7 @@ namespace PublicSpeakerSharing
                         var dialog = new MessageDialog2(appContext.ProgramUI.PublicSpeakerSharingAddRequestedSpeakersAndDates)
                         {
                             Owner = Application.Current.MainWindow,
-                            DataContext = (Public_Talk_Sharing_ViewModel)this
+                            DataContext = (PublicSpeakerSharingViewModel)this
                         };
 
                         dialog.ShowDialog();
@@ -126,7 +126,7 @@ namespace PublicSpeakerSharing
                             appContext.ProgramUI.PublicSpeakerSharingOnlyOneRequestedSpeakerAndDateMessage2, appContext.ProgramUI.AreYouSure)
                         {
                             Owner = Application.Current.MainWindow,
-                            DataContext = (Public_Talk_Sharing_ViewModel)this
+                            DataContext = (PublicSpeakerSharingViewModel)this
                         };
 
                         if (dialogOneAndOneSelectedWarning.ShowDialog() != true)
@@ -184,7 +184,7 @@ namespace PublicSpeakerSharing
                     var confirmOutgoingRequestDialog = new MessageDialog4(confirmInfo, appContext.ProgramUI.AreYouSure, string.Empty)
                     {
                         Owner = Application.Current.MainWindow,
-                        DataContext = (Public_Talk_Sharing_ViewModel)this
+                        DataContext = (PublicSpeakerSharingViewModel)this
                     };
 
                     if (confirmOutgoingRequestDialog.ShowDialog() == true)
@@ -203,7 +203,7 @@ namespace PublicSpeakerSharing
                         var dialogPreventContinue = new MessageDialog2(appContext.ProgramUI.PublicSpeakerSharingConfirmOrCancelRequests)
                         {
                             Owner = Application.Current.MainWindow,
-                            DataContext = (Public_Talk_Sharing_ViewModel)this
+                            DataContext = (PublicSpeakerSharingViewModel)this
                         };
 
                         dialogPreventContinue.ShowDialog();
@@ -213,7 +213,7 @@ namespace PublicSpeakerSharing
                     var confirmOutgoingRequestDialog = new MessageDialog4($"{appContext.ProgramUI.Summary}{Environment.NewLine}{appContext.ProgramUI.Confirmed}: {PublicSpeakerRequestApprovals.Count(p => p.Status == PublicSpeakerRequestApprovalStatuses.Confirmed)}{Environment.NewLine}{appContext.ProgramUI.Cancelled}: {PublicSpeakerRequestApprovals.Count(a => a.Status == PublicSpeakerRequestApprovalStatuses.Cancelled)}", appContext.ProgramUI.AreYouSure, string.Empty)
                     {
                         Owner = Application.Current.MainWindow,
-                        DataContext = (Public_Talk_Sharing_ViewModel)this
+                        DataContext = (PublicSpeakerSharingViewModel)this
                     };
 
                     if (confirmOutgoingRequestDialog.ShowDialog() == true)
@@ -408,7 +408,7 @@ namespace PublicSpeakerSharing
             Public_Talk_Share_Request_Log_Window window = new Public_Talk_Share_Request_Log_Window()
             {
                 Owner = Application.Current.MainWindow,
-                DataContext = (Public_Talk_Sharing_ViewModel)this
+                DataContext = (PublicSpeakerSharingViewModel)this
             };
 
             window.ShowDialog();
@@ -427,7 +427,7 @@ namespace PublicSpeakerSharing
             var confirmDialog = new NoticeDialog()
             {
                 Owner = Application.Current.MainWindow,
-                DataContext = (Public_Talk_Sharing_ViewModel)this
+                DataContext = (PublicSpeakerSharingViewModel)this
             };
 
             // Assignments tied to the request are removed before the request itself.
@@ -533,7 +533,7 @@ namespace PublicSpeakerSharing
             Confirm_OK_Cancel_Window window = new Confirm_OK_Cancel_Window(appContext.ProgramUI.PublicSpeakerSharingDeleteCircuitInstead, string.Empty, string.Empty)
             {
                 Owner = Application.Current.MainWindow,
-                DataContext = (Public_Talk_Sharing_ViewModel)this
+                DataContext = (PublicSpeakerSharingViewModel)this
             };
 
             window.ShowDialog();

@@ -18,6 +18,7 @@ namespace PublicSpeakerSharing
 {
     internal sealed partial class ReportViewModel : ObservableObject
     {
+        private bool reportCanceled;
         #region Print
 
         private async void PrintReport()
@@ -82,7 +83,7 @@ namespace PublicSpeakerSharing
 
         #region Email
 
-        private async void EmailReport(RecipientGroups? recipientGroup)
+        internal async void EmailReport(RecipientGroups? recipientGroup)
         {
             if (ValidateReportRequest()) return;
 
@@ -138,7 +139,7 @@ namespace PublicSpeakerSharing
                 // recipientGroup has no null check here, so callers must pass a value whenever a
                 // report is created.
                 EmailSpecialFilter = recipientGroup.Value;
-                Attachment = new EmailAttachment
+                Attachment = new ExportItem
                 {
                     Name = GetReportFileName(),
                     FilePath = attachmentPath,

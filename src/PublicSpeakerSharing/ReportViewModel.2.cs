@@ -8,6 +8,41 @@ namespace PublicSpeakerSharing
 {
 	internal sealed partial class ReportViewModel : ObservableObject
 	{
+		private int aksg;
+		private ReportTypes aksh;
+		private bool aksi;
+		private bool aksk;
+		private bool aksl;
+		private bool aksm;
+		private bool aksn;
+		private bool akso;
+		private bool aksp;
+		private bool akss;
+		private bool akst;
+		private bool aksu;
+		private bool aksw;
+		private bool aksy;
+		private bool akta;
+		private bool akte;
+		private bool akth;
+		private bool akti;
+		private bool akto;
+		private bool aktr;
+		private bool akts;
+		private bool aktt;
+		private bool akty;
+		private bool akua;
+		private bool akub;
+		private bool akuc;
+		private bool akud;
+		private bool akue;
+		private bool akuf;
+		private bool akug;
+		private string akul = string.Empty;
+		private int akum;
+		private bool akun;
+		private int akup;
+
 		public bool IsPersonListSelected => SelectedReportType == ReportTypes.PersonList;
 
 		/// <summary>

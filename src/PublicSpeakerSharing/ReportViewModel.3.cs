@@ -6,8 +6,6 @@ using System.Windows.Controls;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.Drawings;
-using NWS_Desktop.UI_Objects.Reports;
 
 using System.Collections.Generic;
 using MicroMvvm;
@@ -18,6 +16,13 @@ namespace PublicSpeakerSharing
 {
 	internal sealed partial class ReportViewModel : ObservableObject
 	{
+		private ServiceYear akur;
+		private ObservableCollection<ReportMonth> akus;
+		private ObservableCollection<ServiceWeek> akut;
+		private List<Person> akuy;
+
+		private int akve;
+
 		public bool ReportNeedsTerritories
 		{
 			get
@@ -354,7 +359,7 @@ namespace PublicSpeakerSharing
 			set { scheduleCount = value; }
 		}
 
-		public EmailAttachment Attachment
+		public ExportItem Attachment
 		{
 			get { return this.attachment; }
 			set

@@ -1,10 +1,7 @@
 using MicroMvvm;
 using NWS_Desktop.Models;
-using NWS_Desktop.UI_Controls;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.Utilities;
-using NWS_Desktop.Utilities.Report_Generators;
 using System;
 using System.Linq;
 using System.Linq.Expressions;

@@ -36,12 +36,12 @@ namespace PublicSpeakerSharing
                 || (ReportNeedsMultipleMonths && (SelectedStartMonth == null || SelectedEndMonth == null))
                 || (ReportNeedsWeeks && !Weeks.Any(a => a.GenerateOnPrintReport == true))
                 || (ReportNeedsTerritories && SelectedTerritoryObjects.Count == 0)
-                || (SelectedReportType == dje_zNC32RBRV27XPAE2_ejd.MemorialSchedule && (MemorialSchedule == null || MemorialEvent == null))
-                || (SelectedReportType == dje_zNC32RBRV27XPAE2_ejd.CustomSchedules && SelectedCustomSchedule == null)
-                || (SelectedReportType == dje_zNC32RBRV27XPAE2_ejd.S21PublisherCards && SelectedPersonObjects.Count == 0)
-                || (SelectedReportType == dje_zNC32RBRV27XPAE2_ejd.S10CongregationAnalysisReport && SelectedYear == null)
-                || (SelectedReportType == dje_zNC32RBRV27XPAE2_ejd.PublicSpeakersExchangeSummary && (SelectedPublicSpeakerCongregationID == "-1" || SelectedPublicSpeakerCongregationID == string.Empty))
-                || (SelectedReportType == dje_zNC32RBRV27XPAE2_ejd.FieldServiceSchedule
+                || (SelectedReportType == ReportTypes.MemorialSchedule && (MemorialSchedule == null || MemorialEvent == null))
+                || (SelectedReportType == ReportTypes.CustomSchedules && SelectedCustomSchedule == null)
+                || (SelectedReportType == ReportTypes.S21PublisherCards && SelectedPersonObjects.Count == 0)
+                || (SelectedReportType == ReportTypes.S10CongregationAnalysisReport && SelectedYear == null)
+                || (SelectedReportType == ReportTypes.PublicSpeakersExchangeSummary && (SelectedPublicSpeakerCongregationID == "-1" || SelectedPublicSpeakerCongregationID == string.Empty))
+                || (SelectedReportType == ReportTypes.FieldServiceSchedule
                     && SelectedTemplate != null && SelectedTemplate.FilePath.Contains("2_columns_2023_2_weeks")
                     && Weeks.Count(a => a.GenerateOnPrintReport) != 4)
                 || (CanSelectPersons && SelectedPersonObjects.Count == 0))
@@ -165,7 +165,7 @@ namespace PublicSpeakerSharing
         /// </summary>
         public ICommand Preview => new RelayCommand(
             PreviewAsync,
-            () => (IsReportValid() && (SelectedReportType != dje_zNC32RBRV27XPAE2_ejd.S21PublisherCards && SelectedReportType != dje_zNC32RBRV27XPAE2_ejd.S21PublisherCardsForCO)));
+            () => (IsReportValid() && (SelectedReportType != ReportTypes.S21PublisherCards && SelectedReportType != ReportTypes.S21PublisherCardsForCO)));
 
         public ICommand Save => new RelayCommand(
             SaveAndOpenAsync,
@@ -177,11 +177,11 @@ namespace PublicSpeakerSharing
         /// </summary>
         public ICommand Email => new RelayCommand<RecipientGroups?>(
             EmailAsync,
-            (a) => IsReportValid() && (SelectedReportType != dje_zNC32RBRV27XPAE2_ejd.S21PublisherCards && SelectedReportType != dje_zNC32RBRV27XPAE2_ejd.S21PublisherCardsForCO));
+            (a) => IsReportValid() && (SelectedReportType != ReportTypes.S21PublisherCards && SelectedReportType != ReportTypes.S21PublisherCardsForCO));
 
         public ICommand Print => new RelayCommand(
             PrintAsync,
-            () => IsReportValid() && (SelectedReportType != dje_zNC32RBRV27XPAE2_ejd.S21PublisherCards && SelectedReportType != dje_zNC32RBRV27XPAE2_ejd.S21PublisherCardsForCO));
+            () => IsReportValid() && (SelectedReportType != ReportTypes.S21PublisherCards && SelectedReportType != ReportTypes.S21PublisherCardsForCO));
 
         #endregion Commands
     }

@@ -313,7 +313,7 @@ internal sealed partial class ReportViewModel : ObservableObject
 		return (initial + person.LastName).Trim();
 	}
 
-	internal static (string FolderPath, string AttachmentPath, Dictionary<Person, string> PersonFiles) CreateExportPath(ProgramContext congregationData, List<Person> personsToExport, List<ServiceYear> periodsToExport, NameFormat nameFormat, string parentFolderPath, bool includeAttachment, bool useGroups, ExportFormat exportFormat)
+	internal static (string FolderPath, string AttachmentPath, Dictionary<Person, string> PersonFiles) CreateExportPath(CongregationDataViewModel congregationData, List<Person> personsToExport, List<ServiceYear> periodsToExport, NameFormat nameFormat, string parentFolderPath, bool includeAttachment, bool useGroups, ExportFormat exportFormat)
 	{
 		// The time is read once, so both passes and every name use the same date.
 		DateTime now = DateTime.Now;

@@ -20,7 +20,7 @@ namespace PublicSpeakerSharing
 
 		private readonly ReportChartRenderer chartRenderer;
 
-		private readonly ProgramContext appContext;
+		private readonly CongregationDataViewModel appContext;
 
 		private bool optionFlag1;
 
@@ -130,7 +130,7 @@ namespace PublicSpeakerSharing
 
 		private int scheduleCount;
 
-		private EmailAttachment attachment;
+		private ExportItem attachment;
 
 		private NWS_Desktop.UI_Objects.Enums.RecipientGroups emailSpecialFilter;
 
@@ -210,7 +210,7 @@ namespace PublicSpeakerSharing
 
 		private int defaultColumnCount = 2;
 
-		public ReportViewModel(ProgramContext context)
+		public ReportViewModel(CongregationDataViewModel context)
 		{
 			this.appContext = context;
 			// The category chosen last time is restored before the writers are built, so any

@@ -4,6 +4,7 @@ namespace PublicSpeakerSharing
 {
 	internal sealed partial class ReportViewModel : MicroMvvm.ObservableObject
 	{
+		private bool cardsExportFailed;
 		/// <summary>
 		/// Runs one report export and returns whether it succeeded. When the template is missing or
 		/// unreadable, nothing is written, an error is shown on the UI thread, and the method
@@ -71,7 +72,7 @@ namespace PublicSpeakerSharing
 				}
 				switch (SelectedReportType)
 				{
-					case NWS_Desktop.UI_Objects.Enums.ReportType.WeeklyOverview:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.WeeklyOverview:
 					{
 						// Tuple-returning exporters give the success flag in Item1 and the ids of
 						// the records they covered in Item2. Item2 replaces the list created
@@ -81,17 +82,17 @@ namespace PublicSpeakerSharing
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.FieldServiceGroups:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.FieldServiceGroups:
 					{
 						generator.Succeeded = new FieldServiceReportBuilder2(appContext).PrintFieldServiceReport(GroupByFamily, IncludeTotals, IncludeFieldServiceMeetings, IncludeAddresses, IncludePrivilegeTags, ShowUnassigned, ShowFamilyHeadsOnly, IncludeInactive, IncludeChildren, IncludeCLMStudents, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.OtherGroups:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.OtherGroups:
 					{
 						generator.Succeeded = new OtherGroupsDocumentWriter(appContext).ExportOtherGroupsDocument((NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.CongregationAnnouncements:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.CongregationAnnouncements:
 					{
 						generator.Succeeded = new AnnouncementDocumentExporter(appContext).ExportAnnouncements(SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						// The diagnostics flag is set even when the export fails, so it records
@@ -99,23 +100,23 @@ namespace PublicSpeakerSharing
 						appContext.DiagnosticsReport.CongregationAnnouncements = true;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.CongregationEvents:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.CongregationEvents:
 					{
 						generator.Succeeded = new EventDocumentExporter(appContext).TryExportEvents(SelectedStartMonth, SelectedEndMonth, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						appContext.DiagnosticsReport.CongregationEvents = true;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.CongregationSummary:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.CongregationSummary:
 					{
 						generator.Succeeded = new CongregationSummaryReport(appContext).ExportReport(SelectedMonth, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.CongregationResponsibilities:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.CongregationResponsibilities:
 					{
 						generator.Succeeded = new AssignmentDocumentExporter(appContext).ExportAssignmentsDocument((NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.S88MeetingAttendanceRecord:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.S88MeetingAttendanceRecord:
 					{
 						// Reports with graphs go through the UI thread, because the generator
 						// method must run on the Dispatcher and sets Succeeded itself. Invoke is
@@ -133,29 +134,29 @@ namespace PublicSpeakerSharing
 						}
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.LiteratureRequests:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.LiteratureRequests:
 					{
 						generator.Succeeded = new LiteratureExporter(appContext).ExportLiteratureRequests((NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.LiteratureRequestsRecurring:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.LiteratureRequestsRecurring:
 					{
 						generator.Succeeded = new LiteratureReportBuilder(appContext).GenerateLiteratureDocument((NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.AllAssignmentsAndDutiesByPerson:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.AllAssignmentsAndDutiesByPerson:
 					{
 						result = new PersonDocumentExporter2(appContext).ExportPersonDocuments(SelectedPersonsToPrint, SelectedStartMonth, SelectedEndMonth, SendIndividually, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.S10CongregationAnalysisReport:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.S10CongregationAnalysisReport:
 					{
 						generator.Succeeded = new CongregationReportGenerator(appContext).GenerateReport(SelectedYear, IncludeCustomMeetingAttendance, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.S21PublisherCards:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.S21PublisherCards:
 					{
 						// Cards are ordered by Name so multi-person output comes out in a stable
 						// alphabetical order, whatever order the people were selected in.
@@ -167,13 +168,13 @@ namespace PublicSpeakerSharing
 						cardsExportFailed = !generator.Succeeded;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.S21PublisherCardsForCO:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.S21PublisherCardsForCO:
 					{
 						generator.Succeeded = new FieldServiceReportExporter(appContext).GenerateCongregationDocuments((NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, CombineInto1File, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						cardsExportFailed = !generator.Succeeded;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.CongregationFieldServiceSummary:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.CongregationFieldServiceSummary:
 					{
 						if (IncludeGraphs)
 						{
@@ -185,7 +186,7 @@ namespace PublicSpeakerSharing
 						}
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.GroupFieldServiceSummary:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.GroupFieldServiceSummary:
 					{
 						// A group with ID 0 is the fallback when the selected index is out of
 						// range of FieldServiceGroupsList; ElementAtOrDefault returns null in that
@@ -199,7 +200,7 @@ namespace PublicSpeakerSharing
 						generator.Succeeded = new FieldServiceReportWriter(appContext).ExportReport(SelectedMonth, group, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PublishersFieldServiceSummary:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PublishersFieldServiceSummary:
 					{
 						// BuildFilterDescription(true) gives the text describing the current
 						// person filter that appears in the document. The ResponsibilitiesByPerson
@@ -209,53 +210,53 @@ namespace PublicSpeakerSharing
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.JWOrgSummary:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.JWOrgSummary:
 					{
 						generator.Succeeded = new ReportExporter(appContext).ExportReport(SelectedMonth, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.GroupFieldServiceReportsCollection:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.GroupFieldServiceReportsCollection:
 					{
 						result = new FieldServiceReportGenerator(appContext).GenerateGroupReports(SelectedMonth, SendIndividually, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.MissingReports:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.MissingReports:
 					{
 						result = new MissingReportsExporter(appContext).GenerateReports(OnePagePerGroup, IncludeInactive, SendIndividually, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.Pioneers:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.Pioneers:
 					{
 						generator.Succeeded = new PioneerReportBuilder(appContext).GenerateReport(SelectedMonth, ShowDetails, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.RegularPioneerHours:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.RegularPioneerHours:
 					{
 						generator.Succeeded = new ServiceReportExporter(appContext).ExportReport(SelectedYear, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.Baptized1Year:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.Baptized1Year:
 					{
 						generator.Succeeded = new BaptismListExporter(appContext).ExportBaptismList((NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PersonList:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PersonList:
 					{
 						generator.Succeeded = new PersonListExporter(appContext).ExportPersonDocument(SelectedPersonsToPrint.ToList(), BuildFilterDescription(true), IncludePrivilegeTags, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PersonContactInformation:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PersonContactInformation:
 					{
 						result = new FamilyFilters(appContext).ExportContactInformation(SelectedPersonsToPrint.ToList(), BuildFilterDescription(true), SeparateByGroup, GroupByFamily, SendIndividually, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PersonDetailedInformation:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PersonDetailedInformation:
 					{
 						// Sections the user has no access to are forced off before the export, so
 						// the document cannot include spiritual or assignment data without the
@@ -272,132 +273,132 @@ namespace PublicSpeakerSharing
 						generator.Succeeded = new PersonDocumentExporter(appContext).ExportPersons(SelectedPersonsToPrint.ToList(), IncludeSpiritual, IncludeAssign, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PersonInformationCheck:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PersonInformationCheck:
 					{
 						result = new ContactDetailsFormatter(appContext).ExportInformationCheck(SelectedPersonsToPrint.ToList(), SendIndividually, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PersonsMissingInformation:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PersonsMissingInformation:
 					{
 						generator.Succeeded = new MissingInformationReport(appContext).TryExportReport((NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.EmergencyContactList:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.EmergencyContactList:
 					{
 						result = new ContactSheetBuilder(appContext).BuildContactSheet(SelectedPersonsToPrint.ToList(), IncludeCoordinates, BuildFilterDescription(true), (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SeparateByGroup, GroupByFamily, SendIndividually, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.EmergencyContactListCondensed:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.EmergencyContactListCondensed:
 					{
 						generator.Succeeded = new EmergencyContactFormatter(appContext).ExportCondensedList(SelectedPersonsToPrint.ToList(), IncludeCoordinates, BuildFilterDescription(true), (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SeparateByGroup, GroupByFamily, IncludeAddresses, ShowEmergencyNotes, ShowFirstEmergencyContactOnly, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PersonsSpiritualSummary:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PersonsSpiritualSummary:
 					{
 						result = new PersonsDocumentBuilder(appContext).BuildPersonsDocument(SelectedPersonsToPrint.ToList(), BuildFilterDescription(true), SeparateByGroup, GroupByFamily, SendIndividually, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PersonAwayPeriods:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PersonAwayPeriods:
 					{
 						result = new AwayReportBuilder(appContext).GenerateAwayReport(SelectedPersonsToPrint.ToList(), ShowAwayPeriodConflicts, BuildFilterDescription(true), SeparateByGroup, GroupByFamily, SendIndividually, UseShortDateFormat, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.LastVisited:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.LastVisited:
 					{
 						result = new GroupDocumentExporter(appContext).GenerateGroupDocuments(SelectedPersonsToPrint.ToList(), BuildFilterDescription(true), SeparateByGroup, SendIndividually, UseShortDateFormat, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.NWPAppPersons:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.NWPAppPersons:
 					{
 						result = new GroupDocumentExporter2(appContext).ExportGroupDocument(SelectedPersonsToPrint.ToList(), BuildFilterDescription(true), SeparateByGroup, SendIndividually, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PersonsWithPrintedPublications:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PersonsWithPrintedPublications:
 					{
 						generator.Succeeded = new PublicationReportExporter(appContext).ExportReport(GroupByFieldServiceGroup, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PersonsWithKingdomHallKey:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PersonsWithKingdomHallKey:
 					{
 						generator.Succeeded = new KingdomHallKeyReportExporter(appContext).ExportKingdomHallKeys((NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.CongregationResponsibilitiesByPerson:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.CongregationResponsibilitiesByPerson:
 					{
 						generator.Succeeded = new ScheduleDocumentExporter(appContext).ExportScheduleDocument(SelectedPersonsToPrint.ToList(), BuildFilterDescription(false), IncludeGroupResponsibilities, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.UserAccess:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.UserAccess:
 					{
 						generator.Succeeded = new ScheduleExporter(appContext).ExportDocument((NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.ApprovedAssignmentsAndDutiesByPerson:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.ApprovedAssignmentsAndDutiesByPerson:
 					{
 						generator.Succeeded = new FieldServiceDocumentWriter(appContext).ExportAssignmentsDocument(SelectedPersonsToPrint.ToList(), BuildFilterDescription(true), SeparateByGroup, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.LifeAndMinistrySchedule:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.LifeAndMinistrySchedule:
 					{
 						result = new DocumentTableValidator(appContext).ExportLifeAndMinistrySchedule(SelectedLanguageGroup, Weeks.Where((ServiceWeek week) => week.IsSelected).ToList(), (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.ChairmanOutline:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.ChairmanOutline:
 					{
 						result = new PrintCheckDialogHelper(appContext).ExportChairmanOutline(SelectedLanguageGroup, Weeks.Where((ServiceWeek week) => week.IsSelected).ToList(), SendIndividually, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.AssignmentSlips:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.AssignmentSlips:
 					{
 						result = new ReportBuilder(appContext).ExportAssignmentSlips(SelectedLanguageGroup, Weeks.Where((ServiceWeek week) => week.IsSelected).ToList(), (NWS_Desktop.UI_Objects.Enums.AssignmentSlipOption)SelectedSlipOption, ShowContactDetails, SendIndividually, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.SchoolWorksheets:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.SchoolWorksheets:
 					{
 						result = new GroupSchoolResolver(appContext).ExportSchoolWorksheets(SelectedLanguageGroup, Weeks.Where((ServiceWeek week) => week.IsSelected).ToList(), SendIndividually, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.ApprovedCLMAssignmentsByPerson:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.ApprovedCLMAssignmentsByPerson:
 					{
 						generator.Succeeded = new ServiceReportExporter2(appContext).ExportAssignmentsDocument(SelectedPersonsToPrint.ToList(), BuildFilterDescription(true), SeparateByGroup, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.SchoolUsageHistory:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.SchoolUsageHistory:
 					{
 						generator.Succeeded = new ScheduleDocumentExporter2(appContext).ExportSchedule(SelectedStartMonth, SelectedEndMonth, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.NonSchoolUsageHistory:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.NonSchoolUsageHistory:
 					{
 						generator.Succeeded = new ScheduleExporter4(appContext).ExportScheduleDocument(SelectedStartMonth, SelectedEndMonth, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.LocalNeeds:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.LocalNeeds:
 					{
 						generator.Succeeded = new ScheduleDocumentExporter5(appContext).ExportScheduleDocument((NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PublicTalkSchedule:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PublicTalkSchedule:
 					{
 						// The template's file path decides the layout. A path containing the
 						// resource string gets the list export, and any other path gets the table
@@ -412,21 +413,21 @@ namespace PublicSpeakerSharing
 						}
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PublicTalkAssignments:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PublicTalkAssignments:
 					{
 						result = new PublicTalkDocumentExporter(appContext).BuildPublicTalkDocument(SelectedStartMonth, SelectedEndMonth, SendIndividually, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.AwayPublicTalksList:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.AwayPublicTalksList:
 					{
 						result = new AwayTalkScheduleExporter(appContext).SaveAwayTalkSchedule(ShowContactDetails, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PublicSpeakersList:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PublicSpeakersList:
 					{
 						// The list is narrowed to the selected congregations first. The
 						// resource-string comparison below then widens it to every congregation,
@@ -439,38 +440,38 @@ namespace PublicSpeakerSharing
 						generator.Succeeded = new PublicSpeakerDocumentExporter(appContext).ExportSpeakerSchedule(speakerCongregations, IncludeLocalSpeakers, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PublicSpeakersAvailability:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PublicSpeakersAvailability:
 					{
 						generator.Succeeded = new PublicTalkOutlineExporter(appContext).ExportPublicSpeakersOutline(SelectedMonth.Date, IncludeLocalSpeakers, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.UpcomingPublicSpeakers:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.UpcomingPublicSpeakers:
 					{
 						result = new UpcomingPublicSpeakersReport(appContext).Export(SelectedStartMonth, SelectedEndMonth, VisitingSpeakersOnly, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.VisitingSpeakerInvitations:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.VisitingSpeakerInvitations:
 					{
 						result = new VisitingSpeakerInvitationBuilder(appContext).CreateInvitations(SelectedStartMonth, SelectedEndMonth, IncludeOnlineMeetingDetails, IncludeOtherSpeakers, SendIndividually, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PublicTalkHistory:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PublicTalkHistory:
 					{
 						generator.Succeeded = new AssignmentFilter(appContext).ExportPublicTalkHistory(SelectedLanguageGroup, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PublicTalkHistoryByPerson:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PublicTalkHistoryByPerson:
 					{
 						result = new PublicTalkHistoryExporter(appContext).ExportHistory(SelectedPersonsToPrint.ToList(), SendIndividually, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PublicSpeakersExchangeSummary:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PublicSpeakersExchangeSummary:
 					{
 						// Only the first congregation that matches is used. If none match, null is
 						// passed to the report generator.
@@ -480,7 +481,7 @@ namespace PublicSpeakerSharing
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PublicSpeakersExchangeHistory:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PublicSpeakersExchangeHistory:
 					{
 						// This mirrors the speakers list, but draws from
 						// PublicSpeakerCongregationsList rather than the list that includes the
@@ -495,19 +496,19 @@ namespace PublicSpeakerSharing
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PublicTalkOutlineAvailability:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PublicTalkOutlineAvailability:
 					{
 						// This is the only exporter that gets the cancellation token. Every other
 						// report runs to the end once it has started.
 						generator.Succeeded = new PublicTalkOutlineExporter2(appContext).ExportOutline(SelectedCircuitID, SelectedTemplate.FilePath, generator.OutputPath, generator.Format, cancellationToken);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.WeekendAssignmentsPersonList:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.WeekendAssignmentsPersonList:
 					{
 						generator.Succeeded = new WeekendAssignmentExporter(appContext).SaveAssignmentDocument((NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.FieldServiceSchedule:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.FieldServiceSchedule:
 					{
 						// Substrings in the template path choose between the weekly, monthly and
 						// week-list layouts. Anything that matches neither falls through to the
@@ -535,7 +536,7 @@ namespace PublicSpeakerSharing
 						}
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PublicWitnessingSchedule:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PublicWitnessingSchedule:
 					{
 						// Public witnessing uses the same path-based choice of layout as the field
 						// service schedule, but with its own monthly marker string.
@@ -559,36 +560,36 @@ namespace PublicSpeakerSharing
 						}
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PublicWitnessingLocationsUtilization:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PublicWitnessingLocationsUtilization:
 					{
 						generator.Succeeded = new ReportExporter2(appContext).ExportReport(SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PublicWitnessingPublishersReservations:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PublicWitnessingPublishersReservations:
 					{
 						generator.Succeeded = new PublicWitnessingReportExporter(appContext).ExportPublicWitnessingReport(SelectedPersonsToPrint.ToList(), BuildFilterDescription(true), (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.TerritoryAssignmentRecords:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.TerritoryAssignmentRecords:
 					{
 						// Years are sorted by Number so the assignment records come out in
 						// chronological order, whatever order they were selected in.
 						generator.Succeeded = new TerritoryAssignmentView(appContext).ExportAssignmentRecords(YearsList.Where((ServiceYear year) => year.IsSelected).OrderBy((ServiceYear year) => year.Number).ToList(), SelectedTerritoryTypeIndex, SelectedTerritoryCategory, SelectedTerritoryAreaIndex, UseActualLastCompletedDate, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.TerritoriesAssigned:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.TerritoriesAssigned:
 					{
 						result = new TerritoryAssignmentExporter(appContext).ExportTerritoryCards(SendIndividually, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.AvailableTerritories:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.AvailableTerritories:
 					{
 						generator.Succeeded = new TerritoryReportWriter(appContext).SaveTerritoryReport(SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.TerritoryCoverage:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.TerritoryCoverage:
 					{
 						if (IncludeGraphs)
 						{
@@ -600,133 +601,133 @@ namespace PublicSpeakerSharing
 						}
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.TerritoryCards:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.TerritoryCards:
 					{
 						result = new TerritoryDocumentExporter(appContext).ExportTerritories(SelectedTerritorysToPrint, IncludeTerritoryCardsNotes1, IncludeTerritoryCardsNotes2, IncludeAddresses, TerritoryAddressStatusTypeIndex, ShowAddressStatus, ShowAddressNotes, ShowCitySuburb, ShowPostalCode, ShowStateProvince, ShowName, ShowPhone, IncludeTerritoryCardsQRCode, SendIndividually, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.TerritoryAddresses:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.TerritoryAddresses:
 					{
 						result = new TerritoryCardBuilder(appContext).CreateTerritoryCards(SelectedTerritorysToPrint, TerritoryAddressStatusTypeIndex, IncludeTerritoryCardsNotes1, IncludeTerritoryCardsNotes2, ShowAddressStatus, ShowAddressNotes, ShowCitySuburb, ShowPostalCode, ShowStateProvince, ShowName, ShowPhone, IncludeNotHomeAndHomeColumns, SendIndividually, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.LetterWritingMaps:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.LetterWritingMaps:
 					{
 						result = new TerritoryLetterBuilder(appContext).GenerateTerritoryLetters(SelectedTerritorysToPrint, IncludeTerritoryCardsNotes1, IncludeTerritoryCardsNotes2, ShowAddressStatus, ShowAddressNotes, ShowCitySuburb, ShowPostalCode, ShowStateProvince, ShowName, ShowPhone, SendIndividually, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.PhoneWitnessingMaps:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.PhoneWitnessingMaps:
 					{
 						result = new TerritoryCardExporter2(appContext).ExportTerritoryCards(SelectedTerritorysToPrint, IncludeTerritoryCardsNotes1, IncludeTerritoryCardsNotes2, SendIndividually, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.TerritoryNotes:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.TerritoryNotes:
 					{
 						// A notes type of 0 is turned into a bool before it is passed on, and any
 						// other value counts as false.
 						generator.Succeeded = new TerritoryDocumentExporter2(appContext).ExportTerritories(SelectedTerritorysToPrint, SelectedTerritoryNotesType == 0, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.AddressNotesFromPublishers:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.AddressNotesFromPublishers:
 					{
 						generator.Succeeded = new TerritoryCardExporter(appContext).ExportAddressNotes(SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.Campaigns:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.Campaigns:
 					{
 						generator.Succeeded = new TerritoryCampaignReport(appContext).ExportCampaignReport(SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.FieldServiceAssignmentsPersonList:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.FieldServiceAssignmentsPersonList:
 					{
 						generator.Succeeded = new DocumentExporter(appContext).ExportFieldServiceDocument((NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.DutiesSchedule:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.DutiesSchedule:
 					{
 						result = new DutyScheduleExporter(appContext).GenerateSchedule(SelectedStartMonth, SelectedEndMonth, ShowDayNames, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.CleaningSchedule:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.CleaningSchedule:
 					{
 						result = new CleaningScheduleBuilder(appContext).GenerateScheduleDocument(SelectedStartMonth, SelectedEndMonth, IncludeCleaningDescription, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.GardenCareSchedule:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.GardenCareSchedule:
 					{
 						result = new GardenDutyReports(appContext).ExportGardenCareSchedule(SelectedStartMonth, SelectedEndMonth, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.MemorialSchedule:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.MemorialSchedule:
 					{
 						result = new ScheduleExporter2(appContext).ExportSchedule(MemorialSchedule, MemorialEvent, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.CustomSchedules:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.CustomSchedules:
 					{
 						result = new ScheduleDocumentExporter4(appContext).ExportScheduleDocument(SelectedCustomSchedule, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.DutiesPersonList:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.DutiesPersonList:
 					{
 						generator.Succeeded = new ScheduleExporter3(appContext).ExportSchedule((NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.DutiesUsageHistory:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.DutiesUsageHistory:
 					{
 						generator.Succeeded = new DutyDocumentExporter(appContext).ExportDutySchedule(SelectedStartMonth, SelectedEndMonth, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.MaintenanceCalendar:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.MaintenanceCalendar:
 					{
 						// The maintenance reports pass SelectedYear.Number, so SelectedYear must
 						// not be null here.
 						generator.Succeeded = new MaintenanceCalendarExporter(appContext).GenerateCalendar(SelectedYear.Number, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.MaintenanceScheduleYearly:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.MaintenanceScheduleYearly:
 					{
 						generator.Succeeded = new MaintenanceScheduleExporter(appContext).ExportSchedule(SelectedYear.Number, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.MaintenanceScheduleMonthly:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.MaintenanceScheduleMonthly:
 					{
 						generator.Succeeded = new ScheduleDocumentExporter3(appContext).ExportScheduleDocument(SelectedMonth.Date, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.MaintenanceDutiesByPerson:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.MaintenanceDutiesByPerson:
 					{
 						result = new DutyDocumentBuilder(appContext).BuildDutyDocuments(SelectedStartMonth, SelectedEndMonth, SendIndividually, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.CircuitOverseerReport:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.CircuitOverseerReport:
 					{
 						// The circuit overseer report always goes through the UI thread and relies
 						// on the generator callback to set Succeeded.
 						System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(generator.GenerateCircuitOverseerReport));
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.CircuitOverseerVisitSchedule:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.CircuitOverseerVisitSchedule:
 					{
 						if (SelectedTemplate.FilePath.Contains(ResourceStrings.GetString(-280855439)))
 						{
@@ -738,12 +739,12 @@ namespace PublicSpeakerSharing
 						}
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.CODetailsHostShepherdingMeals:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.CODetailsHostShepherdingMeals:
 					{
 						generator.Succeeded = new CircuitVisitExporter(appContext).ExportVisitDocument(NextCOVisit, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;
 					}
-					case NWS_Desktop.UI_Objects.Enums.ReportType.COListScheduledFieldMinistry:
+					case NWS_Desktop.UI_Objects.Enums.ReportTypes.COListScheduledFieldMinistry:
 					{
 						generator.Succeeded = new CircuitOverseerVisitWriter(appContext).GenerateVisitDocument(NextCOVisit, (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						break;

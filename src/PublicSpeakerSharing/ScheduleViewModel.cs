@@ -1,7 +1,7 @@
 using MicroMvvm;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -737,7 +737,7 @@ namespace PublicSpeakerSharing {
         /// Every command checks both a non-free program status and edit access to custom schedules.
         /// </summary>
         private bool CanEdit() {
-            return ((this.congregationData.RegistrationProcessor.ProgramStatus != ProgramStatus.Free) 
+            return ((this.congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired) 
                         && (this.congregationData.UserAccess.ScheduleCustomSchedulesAccess == ViewAccessTypes.Edit));
         }
         

@@ -10,7 +10,7 @@ using NWS_Desktop.UI_Objects.Enums;
 
 namespace PublicSpeakerSharing
 {
-    internal sealed partial class SendEmailPageViewModel : ObservableObject
+    internal sealed partial class EmailViewModel : ObservableObject
     {
         #region Email Methods
         /// <summary>

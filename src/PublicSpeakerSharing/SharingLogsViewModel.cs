@@ -141,7 +141,7 @@ namespace PublicSpeakerSharing
                 () =>
                     !IsLoading &&
                     congregationData.RegistrationProcessor.ProgramStatus !=
-                    NWS_Desktop.UI_Objects.Enums.LoginStatus.Inactive &&
+                    NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
                     (IsSecurityLogSelected()
                         ? CanEditCongregationAdministration()
                         : AccessRules.CanUserEdit(congregationData, SelectedSharedDataType))
@@ -157,7 +157,7 @@ namespace PublicSpeakerSharing
                 OpenFullLogsFile,
                 () =>
                     congregationData.RegistrationProcessor.ProgramStatus !=
-                    NWS_Desktop.UI_Objects.Enums.LoginStatus.Inactive &&
+                    NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
                     HasDownloadedSharingLogsThisType &&
                     HasSharingLogsThisType
             );

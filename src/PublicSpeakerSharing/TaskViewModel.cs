@@ -154,7 +154,7 @@ namespace PublicSpeakerSharing
         private bool CanNewTask()
         {
             // Trial installs and users without edit rights on tasks cannot create tasks.
-            return main.RegistrationProcessor.ProgramStatus != RegistrationType.Trial && main.UserAccess.TasksAccess == ViewAccessTypes.Edit;
+            return main.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.FreeTrial && main.UserAccess.TasksAccess == ViewAccessTypes.Edit;
         }
 
         /// <summary>
@@ -189,7 +189,7 @@ namespace PublicSpeakerSharing
         private bool CanDeleteTask()
         {
             // Same rules as creating, plus a task must be selected.
-            return SelectedTask is not null && main.RegistrationProcessor.ProgramStatus != RegistrationType.Trial && main.UserAccess.TasksAccess == ViewAccessTypes.Edit;
+            return SelectedTask is not null && main.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.FreeTrial && main.UserAccess.TasksAccess == ViewAccessTypes.Edit;
         }
 
         /// <summary>

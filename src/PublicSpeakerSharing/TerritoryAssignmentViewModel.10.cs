@@ -127,14 +127,6 @@ namespace PublicSpeakerSharing {
             }
         }
 
-        public async void RefreshTerritories()
-        {
-            await ConfirmTerritorySaveAsync(SelectedTerritory);
-        }
 
-        public async void RefreshOnlineMap()
-        {
-            await ConfirmTerritorySaveAsync(SelectedTerritory);
-        }
     }
 }

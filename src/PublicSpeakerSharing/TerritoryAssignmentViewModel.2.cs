@@ -12,6 +12,8 @@ namespace PublicSpeakerSharing
 {
     internal sealed partial class TerritoryAssignmentViewModel : ObservableObject
     {
+        private TerritoryCategory aqle;
+
         #region Territory Address Selected
 
         /// <summary>

@@ -595,7 +595,7 @@ namespace PublicSpeakerSharing
         {
             return !string.IsNullOrWhiteSpace(appContext.Congregation.CountryCode) &&
                 !string.IsNullOrWhiteSpace(appContext.Congregation.KingdomHallAddress) &&
-                appContext.RegistrationProcessor.ProgramStatus != RegistrationProcessor.ProgramStatuses.NotRegistered && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+                appContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
         }
 
         public ICommand OpenTerritoryCategories
@@ -632,7 +632,7 @@ namespace PublicSpeakerSharing
 
         private bool CanAddTerritoryCategory()
         {
-            return appContext.RegistrationProcessor.ProgramStatus != RegistrationProcessor.ProgramStatuses.NotRegistered && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return appContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
         }
 
         private void AddNewTerritoryCategory()
@@ -670,7 +670,7 @@ namespace PublicSpeakerSharing
                         appContext.DeleteTerritoryCategory(SelectedEditTerritoryCategory.ID);
                     }
 
-                }, () => SelectedEditTerritoryCategory != null && SelectedEditTerritoryCategory.ID > 0 && appContext.RegistrationProcessor.ProgramStatus != RegistrationProcessor.ProgramStatuses.NotRegistered && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit);
+                }, () => SelectedEditTerritoryCategory != null && SelectedEditTerritoryCategory.ID > 0 && appContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit);
             }
         }
 
@@ -712,7 +712,7 @@ namespace PublicSpeakerSharing
 
         private bool CanClearTerritoryArea()
         {
-            return SelectedTerritory != null && appContext.RegistrationProcessor.ProgramStatus != RegistrationProcessor.ProgramStatuses.NotRegistered && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return SelectedTerritory != null && appContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
         }
 
         public ICommand NewTerritoryArea
@@ -729,7 +729,7 @@ namespace PublicSpeakerSharing
 
         private bool CanAddTerritoryArea()
         {
-            return appContext.RegistrationProcessor.ProgramStatus != RegistrationProcessor.ProgramStatuses.NotRegistered && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return appContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
         }
 
         public ICommand DeleteTerritoryArea
@@ -742,7 +742,7 @@ namespace PublicSpeakerSharing
 
         private bool CanDeleteTerritoryArea()
         {
-            return SelectedEditTerritoryArea != null && SelectedEditTerritoryArea.ID > 0 && appContext.RegistrationProcessor.ProgramStatus != RegistrationProcessor.ProgramStatuses.NotRegistered && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return SelectedEditTerritoryArea != null && SelectedEditTerritoryArea.ID > 0 && appContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
         }
 
         private void DeleteSelectedTerritoryArea()
@@ -774,7 +774,7 @@ namespace PublicSpeakerSharing
 
         private bool CanAddTerritory()
         {
-            return SelectedTerritoryCategory != null && appContext.RegistrationProcessor.ProgramStatus != RegistrationProcessor.ProgramStatuses.NotRegistered && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return SelectedTerritoryCategory != null && appContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
         }
         #endregion
     }

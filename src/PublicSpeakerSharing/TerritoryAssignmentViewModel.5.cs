@@ -1,8 +1,8 @@
 using CsvHelper;
-using BRILEVIO_Desktop.Helpers;
-using BRILEVIO_Desktop.Models;
-using BRILEVIO_Desktop.UI_Objects;
-using BRILEVIO_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -63,7 +63,7 @@ return CanAddApartment();
     }
 
     private bool CanAddApartment() {
-      return SelectedTerritory != null && SelectedTerritoryAddress != null && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+      return SelectedTerritory != null && SelectedTerritoryAddress != null && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
     }
 
     public void AddApartment() {
@@ -132,7 +132,7 @@ DataContext = this
           }
           ,
 () => {
-return SelectedTerritory != null && SelectedTerritoryAddress != null && SelectedTerritoryAddressApartmentRange > 0 && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+return SelectedTerritory != null && SelectedTerritoryAddress != null && SelectedTerritoryAddressApartmentRange > 0 && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
 });
       }
     }
@@ -151,7 +151,7 @@ return CanDeleteApartment();
     }
 
     private bool CanDeleteApartment() {
-      return SelectedTerritoryAddress != null && SelectedTerritoryAddressApartment != null && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+      return SelectedTerritoryAddress != null && SelectedTerritoryAddressApartment != null && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
     }
 
     private void DeleteApartment() {
@@ -177,7 +177,7 @@ AddApartmentToPending();
 }
 ,
 () => {
-return SelectedTerritory != null && SelectedTerritoryAddress != null && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+return SelectedTerritory != null && SelectedTerritoryAddress != null && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
 });
       }
     }
@@ -209,7 +209,7 @@ AddApartmentRangeToPending();
 
 ,
 () => {
-return SelectedTerritory != null && SelectedTerritoryAddress != null && SelectedTerritoryAddressApartmentRange > 0 && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+return SelectedTerritory != null && SelectedTerritoryAddress != null && SelectedTerritoryAddressApartmentRange > 0 && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
 });
       }
     }
@@ -273,7 +273,7 @@ TerritoryAddressApartmentsToAdd.Remove(item);
 }
 ,
 () => {
-return SelectedTerritoryAddress != null && SelectedTerritoryAddressApartment != null && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+return SelectedTerritoryAddress != null && SelectedTerritoryAddressApartment != null && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
 });
       }
     }
@@ -336,7 +336,7 @@ SelectedTerritoryAddressApartment.NotesFromPublisher = string.Empty;
     }
 
     private bool CanExportAddressTypes() {
-      return SelectedTerritory != null && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+      return SelectedTerritory != null && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
     }
 
     /// <summary>
@@ -344,7 +344,7 @@ SelectedTerritoryAddressApartment.NotesFromPublisher = string.Empty;
     /// Returns an empty string on success, ProgramUI.None when no row matches, or an error text
     /// otherwise. Every address in TerritoryAddressesList is filtered by status only, not by d.ID.
     /// </summary>
-    private string ExportAddressesToCsv(string a, BRILEVIO_Desktop.Models.Territory d, List<AddressVisitStatuses> e) {
+    private string ExportAddressesToCsv(string a, NWS_Desktop.Models.Territory d, List<AddressVisitStatuses> e) {
       // ElementAtOrDefault gives null for an out-of-range index. In that case, with
       // ShowAddressLanguage set, the language.ID access throws.
       var language = appContext.TerritoryAddressLanguages.ElementAtOrDefault(SelectedLanguageIndex);
@@ -465,7 +465,7 @@ return CanConvertTerritory();
     }
 
     private bool CanConvertTerritory() {
-      if (SelectedTerritory != null && (SelectedTerritory.Type == TerritoryTypes.Residential || SelectedTerritory.Type == TerritoryTypes.Business) && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Demo && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit) {
+      if (SelectedTerritory != null && (SelectedTerritory.Type == TerritoryTypes.Residential || SelectedTerritory.Type == TerritoryTypes.Business) && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit) {
         return true;
       }
       return false;

@@ -2,14 +2,11 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using NWS_Desktop.Models;
-using NWS_Desktop.Pages.Territories;
 using MicroMvvm;
 using NWS_Desktop.UI_Objects.Enums;
 using NWS_Desktop.UI_Objects;
 using System.Collections.Generic;
 using System.Linq;
-using NWS_Desktop.Objects_and_Processes.Reports;
-using NWS_Desktop.Objects_and_Processes;
 using System.Linq.Expressions;
 
 namespace PublicSpeakerSharing
@@ -199,7 +196,7 @@ namespace PublicSpeakerSharing
         {
             // Resetting is allowed only with edit rights, outside meeting view, and with a
             // territory selected.
-            return SelectedTerritory != null && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.MeetingView && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return SelectedTerritory != null && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
         }
 
         private void ExecuteResetAddresses()
@@ -292,7 +289,7 @@ namespace PublicSpeakerSharing
                 {
                     // Manual assignment is disabled while the territory is open for
                     // self-assignment, so the two modes never apply at once.
-                    return SelectedTerritory != null && DefaultTerritoryAssignment != null && DefaultTerritoryAssignment.AllowSelfAssign == false && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.MeetingView;
+                    return SelectedTerritory != null && DefaultTerritoryAssignment != null && DefaultTerritoryAssignment.AllowSelfAssign == false && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired;
                 });
             }
         }
@@ -438,7 +435,7 @@ namespace PublicSpeakerSharing
                 }, () =>
                 {
                     // Self-assign can only be toggled while the territory is not checked out.
-                    return SelectedTerritory != null && DefaultTerritoryAssignment != null && IsSelectedTerritoryAssigned == false && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.MeetingView;
+                    return SelectedTerritory != null && DefaultTerritoryAssignment != null && IsSelectedTerritoryAssigned == false && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired;
                 });
             }
         }
@@ -514,7 +511,7 @@ namespace PublicSpeakerSharing
                             {
                                 if (appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit)
                                 {
-                                    return appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.MeetingView;
+                                    return appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired;
                                 }
                             }
                         }
@@ -619,7 +616,7 @@ namespace PublicSpeakerSharing
                     {
                         if (CheckInDate.HasValue && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit)
                         {
-                            return appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.MeetingView;
+                            return appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired;
                         }
                     }
                     return false;

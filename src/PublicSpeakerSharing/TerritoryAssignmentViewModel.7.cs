@@ -6,10 +6,7 @@ using NWS_Desktop.ViewModels;
 using System.IO;
 using System.Windows;
 using MicroMvvm;
-using NWS_Desktop.Dialogs;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.Tools;
-using NWS_Desktop.UI_Objects.Caching;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Microsoft.Win32;
 using System.Collections.Generic;
@@ -19,7 +16,6 @@ using System.Windows.Input;
 using System.Threading.Tasks;
 using ThinkGeo.UI.Wpf;
 using System.Text;
-using NWS_Desktop.UI_Objects.Google;
 
 namespace PublicSpeakerSharing
 {
@@ -211,7 +207,7 @@ namespace PublicSpeakerSharing
             this.MapUploadingDownloading = false;
 
             //Update the data table
-            this.UpdateTerritoriesTable();
+            this.RefreshTerritoriesView();
         }
 
         /// <summary>
@@ -345,7 +341,7 @@ namespace PublicSpeakerSharing
                 }
 
                 //Update the data table
-                this.UpdateTerritoriesTable();
+                this.RefreshTerritoriesView();
 
                 //End Uploading/Downloading Process
                 this.MapUploadingDownloading = false;
@@ -414,7 +410,7 @@ namespace PublicSpeakerSharing
                 this.SelectedTerritory.LastModified = appContext.Preferences.CurrentDateAndTime;
 
                 //Update the data table
-                this.UpdateTerritoriesTable();
+                this.RefreshTerritoriesView();
 
                 //End Uploading/Downloading Process
                 this.MapUploadingDownloading = false;
@@ -548,7 +544,7 @@ namespace PublicSpeakerSharing
                 }
 
                 //Update the data table
-                this.UpdateTerritoriesTable();
+                this.RefreshTerritoriesView();
 
                 //End Uploading/Downloading Process
                 this.MapUploadingDownloading = false;

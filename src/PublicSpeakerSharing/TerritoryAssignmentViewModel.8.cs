@@ -3,7 +3,6 @@ using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.Windows;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -260,7 +259,7 @@ namespace PublicSpeakerSharing
         /// before the first delay ends, the earlier call still clears IsMapLoading when its own
         /// delay finishes.
         /// </summary>
-        private async void ShowMapLoadingFor(int seconds)
+        internal async void ShowMapLoadingFor(int seconds)
         {
             IsMapLoading = true;
             // The seconds are converted to milliseconds for Task.Delay. For example, 3 becomes

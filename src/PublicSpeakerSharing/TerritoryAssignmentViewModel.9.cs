@@ -3,7 +3,6 @@ using Microsoft.Win32;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.Windows;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -132,7 +131,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        private async void DoLoadDashboardData()
+        internal async void DoLoadDashboardData()
         {
             // Skips the load while another operation holds the shared loading flag, so two loads
             // never overlap and the export's flag is not cleared early.

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using Newtonsoft.Json;
 using ThinkGeo.Core;
-using NWS_Desktop.Functions.DataObjects.DataManagers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
@@ -18,7 +17,7 @@ namespace PublicSpeakerSharing {
         private MapMode mapMode;
         private bool hasLoadedMap;
         private readonly MainViewModel dataProvider;
-        private readonly ProgramContext appContext;
+        private readonly CongregationDataViewModel appContext;
         private System.Threading.CancellationTokenSource cancelTokenSource;
         private bool loadingInProgress;
         private bool mapLoadingInProgress;
@@ -111,7 +110,7 @@ namespace PublicSpeakerSharing {
         private static readonly JsonSerializerSettings jsonSerializerSettings = new JsonSerializerSettings() { DefaultValueHandling = DefaultValueHandling.Ignore };
         #endregion Variables
 
-        public TerritoryAssignmentViewModel(ProgramContext context, MainViewModel mainViewModel) {
+        public TerritoryAssignmentViewModel(CongregationDataViewModel context, MainViewModel mainViewModel) {
             appContext = context;
             dataProvider = mainViewModel;
         }
@@ -478,7 +477,7 @@ namespace PublicSpeakerSharing {
         /// Editing needs a real category (ID above 0, which excludes the "All" entry with ID -1), a
         /// program that is not deactivated, and edit access to territories. All three must hold.
         /// </summary>
-        public bool CanEditSelectedEditTerritoryCategory => SelectedEditTerritoryCategory is not null && SelectedEditTerritoryCategory.ID > 0 && appContext.RegistrationProcessor.ProgramStatus != RegistrationStatus.Deactivated && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+        public bool CanEditSelectedEditTerritoryCategory => SelectedEditTerritoryCategory is not null && SelectedEditTerritoryCategory.ID > 0 && appContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
 
         //MAPS
 
@@ -639,7 +638,7 @@ namespace PublicSpeakerSharing {
         /// Same rules as category editing: a real area with ID above 0, a program that is not
         /// deactivated, and edit access.
         /// </summary>
-        public bool CanEditSelectedEditTerritoryArea => SelectedEditTerritoryArea is not null && SelectedEditTerritoryArea.ID > 0 && appContext.RegistrationProcessor.ProgramStatus != RegistrationStatus.Deactivated && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+        public bool CanEditSelectedEditTerritoryArea => SelectedEditTerritoryArea is not null && SelectedEditTerritoryArea.ID > 0 && appContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
 
         public Style AddressButtonsStyle {
             get => addressButtonsStyle;

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.Ultility;
 using MicroMvvm;
 
 namespace PublicSpeakerSharing;
@@ -147,9 +146,9 @@ public class TerritoryCampaignViewModel(CongregationDataViewModel dataViewModel)
 
 	private bool CanAddTerritoryCampaign()
 	{
-		// Adding needs edit access to territories and is not allowed while the program is still
-		// loading.
-		return DataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatus.Loading && DataViewModel.UserAccess is not null && DataViewModel.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+		// Adding needs edit access to territories and is not allowed while the registration has
+		// expired.
+		return DataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && DataViewModel.UserAccess is not null && DataViewModel.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
 	}
 
 	public ICommand DeleteTerritoryCampaign => new RelayCommand(() =>
@@ -166,7 +165,7 @@ public class TerritoryCampaignViewModel(CongregationDataViewModel dataViewModel)
 
 	private bool CanDeleteTerritoryCampaign()
 	{
-		return SelectedTerritoryCampaign is not null && DataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatus.Loading && DataViewModel.UserAccess is not null && DataViewModel.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+		return SelectedTerritoryCampaign is not null && DataViewModel.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && DataViewModel.UserAccess is not null && DataViewModel.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
 	}
 
 	#endregion

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Data;
-using BRILEVIO_Desktop.Models;
+using NWS_Desktop.Models;
 
 namespace PublicSpeakerSharing
 {

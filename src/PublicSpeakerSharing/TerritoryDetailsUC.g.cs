@@ -32,31 +32,31 @@ namespace PublicSpeakerSharing {
             {
                 if (header.Column.DisplayIndex == 0)
                 {
-                    ((MainViewModel)this.DataContext).TerritoriesViewModel.SetMapMode(NWS_Desktop.UI_Objects.Enums.MapMode.Number);
+                    ((MainViewModel)this.DataContext).TerritoriesViewModel.SetTerritoryListFilter(NWS_Desktop.UI_Objects.Enums.MapMode.Number);
                 }
                 else
                 {
                     if (header.Column.DisplayIndex == 1)
                     {
-                        ((MainViewModel)this.DataContext).TerritoriesViewModel.SetMapMode(NWS_Desktop.UI_Objects.Enums.MapMode.Name);
+                        ((MainViewModel)this.DataContext).TerritoriesViewModel.SetTerritoryListFilter(NWS_Desktop.UI_Objects.Enums.MapMode.Name);
                     }
                     else
                     {
                         if (header.Column.DisplayIndex == 2)
                         {
-                            ((MainViewModel)this.DataContext).TerritoriesViewModel.SetMapMode(NWS_Desktop.UI_Objects.Enums.MapMode.Type);
+                            ((MainViewModel)this.DataContext).TerritoriesViewModel.SetTerritoryListFilter(NWS_Desktop.UI_Objects.Enums.MapMode.Type);
                         }
                         else
                         {
                             if (header.Column.DisplayIndex == 3)
                             {
-                                ((MainViewModel)this.DataContext).TerritoriesViewModel.SetMapMode(NWS_Desktop.UI_Objects.Enums.MapMode.Publisher);
+                                ((MainViewModel)this.DataContext).TerritoriesViewModel.SetTerritoryListFilter(NWS_Desktop.UI_Objects.Enums.MapMode.Publisher);
                             }
                             else
                             {
                                 if (header.Column.DisplayIndex == 4)
                                 {
-                                    ((MainViewModel)this.DataContext).TerritoriesViewModel.SetMapMode(NWS_Desktop.UI_Objects.Enums.MapMode.LastWorked);
+                                    ((MainViewModel)this.DataContext).TerritoriesViewModel.SetTerritoryListFilter(NWS_Desktop.UI_Objects.Enums.MapMode.LastWorked);
                                 }
                             }
                         }
@@ -126,13 +126,13 @@ namespace PublicSpeakerSharing {
                     {
                         if (header.Column.DisplayIndex == 0)
                         {
-                            ((MainViewModel)this.DataContext).TerritoriesViewModel.SetMapMode(NWS_Desktop.UI_Objects.Enums.MapMode.Number);
+                            ((MainViewModel)this.DataContext).TerritoriesViewModel.SetTerritoryListFilter(NWS_Desktop.UI_Objects.Enums.MapMode.Number);
                         }
                         else
                         {
                             if (header.Column.DisplayIndex == 1)
                             {
-                                ((MainViewModel)this.DataContext).TerritoriesViewModel.SetMapMode(NWS_Desktop.UI_Objects.Enums.MapMode.LastWorked);
+                                ((MainViewModel)this.DataContext).TerritoriesViewModel.SetTerritoryListFilter(NWS_Desktop.UI_Objects.Enums.MapMode.LastWorked);
                             }
                         }
                     }

@@ -520,7 +520,7 @@ internal sealed class TerritoryMasterMapViewModel : ObservableObject
 	{
 		get
 		{
-			if (congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Ineligible)
+			if (congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired)
 			{
 				return congregationData.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
 			}
@@ -850,7 +850,7 @@ internal sealed class TerritoryMasterMapViewModel : ObservableObject
 			// on the boundary now being empty.
 			RaiseMapFunctionStateChanged();
 		}
-	}, () => !IsPerformingMapFunctions && !string.IsNullOrWhiteSpace(congregationData.CongregationTerritory.CongregationBorderPolygon) && congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Ineligible && congregationData.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit);
+	}, () => !IsPerformingMapFunctions && !string.IsNullOrWhiteSpace(congregationData.CongregationTerritory.CongregationBorderPolygon) && congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && congregationData.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit);
 
 	public ICommand AddEditLabels => new RelayCommand(delegate
 	{
@@ -886,7 +886,7 @@ internal sealed class TerritoryMasterMapViewModel : ObservableObject
 	{
 		if (!string.IsNullOrWhiteSpace(congregationData.Congregation.KingdomHallAddress))
 		{
-			if (congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Ineligible)
+			if (congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired)
 			{
 				return congregationData.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
 			}
@@ -900,7 +900,7 @@ internal sealed class TerritoryMasterMapViewModel : ObservableObject
 	private bool CanSaveMasterMap()
 	{
 		// View and Edit territory access both allow saving; any other access level does not.
-		if (!IsPerformingMapFunctions && SelectedTerritoryMasterMapPaperSize != null && congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Ineligible)
+		if (!IsPerformingMapFunctions && SelectedTerritoryMasterMapPaperSize != null && congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired)
 		{
 			if (congregationData.UserAccess.TerritoriesAccess != ViewAccessTypes.View)
 			{

@@ -13,7 +13,7 @@ namespace PublicSpeakerSharing
 {
 	internal sealed class UpdateViewModel : ObservableObject
 	{
-		private readonly ProgramContext context;
+		private readonly CongregationDataViewModel context;
 
 		private readonly Stopwatch downloadStopwatch = new Stopwatch();
 
@@ -35,7 +35,7 @@ namespace PublicSpeakerSharing
 
 		private bool downloadFailed;
 
-		public UpdateViewModel(ProgramContext programContext)
+		public UpdateViewModel(CongregationDataViewModel programContext)
 		{
 			context = programContext;
 		}

@@ -25,9 +25,9 @@ namespace PublicSpeakerSharing
                 accessType = (global::NWS_Desktop.UI_Objects.Enums.ViewAccessTypes)values[0];
                 global::CongregationDataViewModel viewModel;
                 viewModel = (global::CongregationDataViewModel)values[1];
-                if (accessType == NWS_Desktop.UI_Objects.Enums.ViewAccessTypes.NONE)
+                if (accessType == NWS_Desktop.UI_Objects.Enums.ViewAccessTypes.None)
                 {
-                    // NONE is the only level that gets grey; every other level, defined or not,
+                    // None is the only level that gets grey; every other level, defined or not,
                     // gets the main brush.
                     return global::System.Windows.Media.Brushes.LightGray;
                 }

@@ -10,9 +10,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 
-namespace PublicSpeakerSharing
-{
-    public sealed partial class ViewModel_PublicSpeakerSharing : ObservableObject
+using PublicSpeakerSharing;
+
+    public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
     {
         #region Private methods
 
@@ -78,7 +78,7 @@ namespace PublicSpeakerSharing
             return (sharingStatus, ErrorMessage);
         }
 
-        private async void ApproveCongregation()
+        private async void ApproveCongregation2()
         {
             if (new MessageDialog4(appContext.ProgramUI.PublicSpeakerSharingApproveMessage1 + Environment.NewLine + appContext.ProgramUI.PublicSpeakerSharingApproveMessage2, appContext.ProgramUI.PublicSpeakerSharingContactByPhoneMessage, string.Empty)
             {
@@ -158,4 +158,3 @@ namespace PublicSpeakerSharing
 
         #endregion
     }
-}

@@ -1,4 +1,4 @@
-using BRILEVIO_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;

@@ -915,7 +915,7 @@ namespace PublicSpeakerSharing
               log += stopwatch.Elapsed.ToString(NWS_Desktop.UI_Objects.ProgramConstants.STARTUP_LOG_TIME_FORMAT) + StringResolver.GetString(-280638560) + System.Environment.NewLine;
               ResetSharingState(true);
               log += stopwatch.Elapsed.ToString(NWS_Desktop.UI_Objects.ProgramConstants.STARTUP_LOG_TIME_FORMAT) + StringResolver.GetString(-280638579) + System.Environment.NewLine;
-              await _model.ValidateAsync(true);
+              await _model.ClearCurrentDataAsync(true);
               log += stopwatch.Elapsed.ToString(NWS_Desktop.UI_Objects.ProgramConstants.STARTUP_LOG_TIME_FORMAT) + StringResolver.GetString(-280638483) + System.Environment.NewLine;
               _model.FileWriter.DeleteAllAutomaticBackups();
             }

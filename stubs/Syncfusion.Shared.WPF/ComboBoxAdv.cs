@@ -1,5 +1,5 @@
 // Stand-in for Syncfusion.Shared.WPF (not the vendor's library): the combo box the views use, a WPF
-// ComboBox with the multi-select properties the XAML sets and binds.
+// ComboBox with the multi-select properties the XAML sets and binds, and the check list.
 using System;
 using System.Collections;
 using System.Windows;
@@ -25,6 +25,25 @@ namespace Syncfusion.Windows.Tools.Controls
         {
             get => (IEnumerable)GetValue(SelectedItemsProperty);
             set => SetValue(SelectedItemsProperty, value);
+        }
+    }
+
+    /// <summary>
+    /// A list whose items are checked by selecting them; each check or uncheck raises ItemChecked.
+    /// </summary>
+    public class CheckListBox : ListBox
+    {
+        public event EventHandler<ItemCheckedEventArgs> ItemChecked;
+
+        public CheckListBox()
+        {
+            SelectionMode = SelectionMode.Multiple;
+        }
+
+        protected override void OnSelectionChanged(SelectionChangedEventArgs e)
+        {
+            base.OnSelectionChanged(e);
+            ItemChecked?.Invoke(this, new ItemCheckedEventArgs());
         }
     }
 

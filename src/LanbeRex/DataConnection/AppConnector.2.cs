@@ -1,28 +1,28 @@
 using Flurl.Http;
 using Google.Cloud.Firestore;
 using MicroMvvm;
-using LanbeRex.Helpers;
-using LanbeRex.Models;
-using LanbeRex.UI_Objects;
-using LanbeRex.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
-namespace LanbeRex.DataConnection
+namespace NWS_Desktop.DataConnection
 {
     #region App
 
     public partial class AppConnector : ObservableObject
     {
-        public async Task<List<PersonVerificationState>> GetAppVerificationStatus()
+        public async Task<List<PersonVerificationState>> GetAppPersonsStatus()
         {
             try
             {
                 AppStatus = AppStatus.Connecting;
                 
-                var appServer = congregationData.AppServers.FirstOrDefault(a => (AppServerTypes)Convert.ToInt32(a.MainType) == AppServerTypes.PrimaryServer);
+                var appServer = congregationData.AppServers.FirstOrDefault(a => a.ID == congregationData.Settings.AppServerID);
                 if (appServer == null || authLink == null) 
                     throw new InvalidOperationException("Could not get authentication.");
                 
@@ -47,8 +47,8 @@ namespace LanbeRex.DataConnection
                 //The result should be "success" and the record count should match the request count. If not throw an error.
                 if (appStatus.result != "success" 
                     || appStatus.appPersons == null 
-                    || appStatus.appPersons.Select(a => Conversions.ToInt(a.personID)).Distinct().Count() != appStatus.appPersons.Count
-                    || appPeopleIDs.Except(appStatus.appPersons.Select(a => Conversions.ToInt(a.personID))).Any()
+                    || appStatus.appPersons.Select(a => a.PersonID).Distinct().Count() != appStatus.appPersons.Count
+                    || appPeopleIDs.Except(appStatus.appPersons.Select(a => a.PersonID)).Any()
                     || appStatus.appPersons.Any(a => a.accountStatus == "undefined")) 
                 {
                     throw new InvalidOperationException("The app connector returned an error or an invalid list." + appStatus.result + " - " + appStatus.errorMessage);
@@ -67,15 +67,15 @@ namespace LanbeRex.DataConnection
             }
         }
 
-        public async Task PublishAllServerLogsRequested(List<ServerLog> list)
+        public async Task SendAppDataServerLogsAsync(List<ServerLog> list)
         {
             await ServerLogSync.SaveAppLogs(congregationData, db, list);
         }
 
         // Returns true if the upload is successful.
-        public async Task<bool> SendAppTerritoryAssignmentData(Dictionary<string, Dictionary<string, object>> territoryAssignment, string territoryRecord)
+        public async Task<bool> SendTerritoryAssignmentsAppData(Dictionary<string, Dictionary<string, object>> territoryAssignment, string territoryRecord)
         {
-            using var diagnosticOperation = DiagnosticLogHelper.BeginOperation("SendAppTerritoryAssignmentData");
+            using var diagnosticOperation = DiagnosticLogHelper.BeginOperation("SendTerritoryAssignmentsAppData");
 
             // A null payload is a caller error and throws; an empty one is valid and clears the
             // shared data.
@@ -96,9 +96,9 @@ namespace LanbeRex.DataConnection
                 // The document ID is derived from the congregation ID by the same formatting the
                 // app side uses to locate its records.
                 var congregationDocumentID = HelperMethods.FormatEncryptedCode(congregationData.Congregation.ID);
-                var congregationLanguageRoot = db.Collection(ProgramConstants.DATABASE_CONGREGATIONS).Document(congregationDocumentID);
-                var dataRoot = congregationLanguageRoot.Collection(ProgramConstants.DATABASE_CONGREGATION_DATA);
-                var dataRootMetadata = congregationLanguageRoot.Collection(ProgramConstants.DATABASE_METADATA).Document(ProgramConstants.DATABASE_DATA_TYPES_COLLECTION);
+                var congregationLanguageRoot = db.Collection(FirestoreDatabaseVariables.CollectionRoot).Document(congregationDocumentID);
+                var dataRoot = congregationLanguageRoot.Collection(FirestoreDatabaseVariables.Collection_SharedData);
+                var dataRootMetadata = congregationLanguageRoot.Collection(FirestoreDatabaseVariables.Collection_SharedData).Document(FirestoreDatabaseVariables.Document_DataTimestamps);
                 var group = AccessRules.GetDataTypeKey(DataTypes.TerritoryAssignment);
                 var territoryAssignmentID = AccessRules.GetSharingConstant(DataTypes.TerritoryAssignment);
                 var territoryAssignmentData = dataRoot.Document(territoryAssignmentID);
@@ -120,12 +120,12 @@ namespace LanbeRex.DataConnection
                 // MergeAll updates only this data type's timestamp key and leaves the other types'
                 // timestamps in the metadata document untouched.
                 batch.Set(dataRootMetadata, metadataList, SetOptions.MergeAll);
-                AddMetadataChange(batch, dataRootMetadata);
+                SetFieldsForLastModifiedStampInBatch(batch, dataRootMetadata);
 
                 //Data expiry notice
                 batch.Set(congregationLanguageRoot, new Dictionary<string, object>
                 {
-                    { ProgramConstants.DATABASE_EXPIRY_CHECK, DateTime.Now.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_SHARED_CONGREGATION).ToUniversalTime() },
+                    { FirestoreDatabaseVariables.Field_ExpiryDate, DateTime.Now.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_SHARED_CONGREGATION).ToUniversalTime() },
                 }, SetOptions.MergeAll);
 
                 // The data, metadata timestamp and expiry notice are committed together, so the
@@ -142,7 +142,7 @@ namespace LanbeRex.DataConnection
                 
                 // Runs only after a successful commit and log save, so a failed upload leaves the
                 // local data type as it was.
-                congregationData.RefreshDataType(DataTypes.TerritoryAssignment, false, true);
+                congregationData.ResetSendToAppFlags(DataTypes.TerritoryAssignment, false, true);
                 AppStatus = AppStatus.Connected;
                 return true;
             }

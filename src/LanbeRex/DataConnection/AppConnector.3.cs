@@ -2,17 +2,17 @@ using Firebase.Auth;
 using Flurl.Http;
 using Google.Cloud.Firestore;
 using MicroMvvm;
-using LanbeRex.Helpers;
-using LanbeRex.Models;
-using LanbeRex.UI_Objects;
-using LanbeRex.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static LanbeRex.UI_Objects.ProgramConstants;
+using static NWS_Desktop.UI_Objects.ProgramConstants;
 
-namespace LanbeRex.DataConnection
+namespace NWS_Desktop.DataConnection
 {
     /// <summary>
     /// Objects and methods used in App Connections.
@@ -25,21 +25,21 @@ namespace LanbeRex.DataConnection
         /// instead of throwing on any failure; an empty or null input returns true without touching
         /// the server or the status.
         /// </summary>
-        public async Task<bool> SendAppDataObjectsAsync(Dictionary<string, Dictionary<string, object>> appDataObjects)
+        public async Task<bool> SendPublicWitnessingReservations(Dictionary<string, Dictionary<string, object>> appDataObjects)
         {
-            using var diagnosticOperation = DiagnosticLogHelper.BeginOperation();
+            using var diagnosticOperation = DiagnosticLogHelper.BeginOperation(nameof(SendPublicWitnessingReservations));
             try
             {
                 if (appDataObjects is null || appDataObjects.Count == 0) return true;
-                if (!atus.UserAccess.IsCongregationAdministrator && !AccessRules.CanEditDataType(atus, DataTypes.PublicWitnessingReservation))
+                if (!congregationData.UserAccess.IsCongregationAdministrator && !AccessRules.CanEditDataType(congregationData, DataTypes.PublicWitnessingReservation))
                     throw new UnauthorizedAccessException();
 
                 AppStatus = AppStatus.Connecting;
                 List<ServerLog> serverLogs = new List<ServerLog>();
 
                 // SEND DATA
-                var congregation = db.Collection(DB_COLLECTION_NAME_CONGREGATIONS).Document(HelperMethods.FormatEncryptedCode(atus.Congregation.ID));
-                var congregationsCollections = congregation.Collection(DB_COLLECTION_NAME_CONGREGATION);
+                var congregation = db.Collection(FirestoreDatabaseVariables.CollectionRoot).Document(HelperMethods.FormatEncryptedCode(congregationData.Congregation.ID));
+                var congregationsCollections = congregation.Collection(FirestoreDatabaseVariables.Collection_PublicWitnessingReservations);
                 WriteBatch writer = db.StartBatch();
 
                 foreach (var item in appDataObjects)
@@ -49,21 +49,21 @@ namespace LanbeRex.DataConnection
                     // One blank uid or empty payload aborts the whole batch before anything is
                     // committed, since the commit only runs after the loop.
                     if (string.IsNullOrWhiteSpace(uid) || data is null || data.Count == 0)
-                        throw new InvalidOperationException(nameof(SendAppDataObjectsAsync));
+                        throw new InvalidOperationException(nameof(SendPublicWitnessingReservations));
 
                     var document = congregationsCollections.Document(uid);
                     writer.Set(document, data);
                     DiagnosticLogHelper.RecordAppPayload(DiagnosticLogHelper.LogEventKind.AppSendPrepared, DataTypes.PublicWitnessingReservation, data, uid);
 
-                    var message = atus.CongregationLanguageUI.PublicWitnessingReservationsUpdated + ": " + uid + Environment.NewLine;
-                    serverLogs.Add(SharingLogBuilder.CreateAppLog(atus, DataTypes.PublicWitnessingReservation, message, true, false, null));
+                    var message = congregationData.CongregationLanguageUI.PublicWitnessingReservationsUpdated + ": " + uid + Environment.NewLine;
+                    serverLogs.Add(SharingLogBuilder.CreateAppLog(congregationData, DataTypes.PublicWitnessingReservation, message, true, false, null));
                 }
 
                 // The expiry is stored in UTC, counted DATA_EXPIRY_DAYS_SHARED_CONGREGATION days
                 // from the local time of this upload.
                 Dictionary<string, object> updateExpiry = new()
                 {
-                    { DB_CONGREGATION_LAST_DATA_EXPIRY_DATE, DateTime.Now.AddDays(DATA_EXPIRY_DAYS_SHARED_CONGREGATION).ToUniversalTime() }
+                    { FirestoreDatabaseVariables.Field_ExpiryDate, DateTime.Now.AddDays(DATA_EXPIRY_DAYS_SHARED_CONGREGATION).ToUniversalTime() }
                 };
                 // MergeAll keeps the congregation document's other fields and only sets the
                 // expiry; a plain Set would replace the whole document with this one field.
@@ -75,17 +75,17 @@ namespace LanbeRex.DataConnection
                 DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.AppSendAcknowledged, $"Send App data acknowledged by server", () => new { dataType = DataTypes.PublicWitnessingReservation.ToString() });
 
                 // DATA HISTORY
-                await ServerLogSync.SaveAppLogs(atus, db, serverLogs);
+                await ServerLogSync.SaveAppLogs(congregationData, db, serverLogs);
 
                 // Local data is flagged as changed on the network only after the commit and the
                 // change logs both succeed.
-                atus.ModifyData(DataTypes.PublicWitnessingReservation, isBackup: false, networkDataModified: true);
+                congregationData.ResetSendToAppFlags(DataTypes.PublicWitnessingReservation, false, true);
                 AppStatus = AppStatus.Connected;
                 return true;
             }
             catch (Exception ex)
             {
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Bulk SendAppDataObjectsAsync failed", () => new { failure = DiagnosticLogHelper.CaptureFailure(ex) });
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Bulk SendPublicWitnessingReservations failed", () => new { failure = DiagnosticLogHelper.CaptureFailure(ex) });
                 AppStatus = AppStatus.Error;
                 AppStatusTextMain = AppStatusTextSecondary = string.Empty;
                 ErrorMessage += ProgramUI.ErrorMessageAppPublicWitnessingReservationUpdate + Environment.NewLine + ex?.ToString();
@@ -97,12 +97,12 @@ namespace LanbeRex.DataConnection
         /// <summary>
         /// Clears received App data only from new provided UIDs (mandatory param) upon uploading
         /// </summary>
-        public async Task DeleteReceivedAppDataFromUidAsync(IEnumerable<string> uids, DataChangeTypes appDataFlag)
+        public async Task DeleteNWPAppInterchangeDataFields(DataChangeTypes appDataFlag, IEnumerable<string> uids)
         {
             try
             {
                 AppStatus = AppStatus.Connecting;
-                AppStatusTextMain = atus.ProgramUI.ClearingReceivedAppData;
+                AppStatusTextMain = congregationData.ProgramUI.ClearingReceivedAppData;
                 AppStatusTextSecondary = string.Empty;
 
                 if (db is null)
@@ -123,7 +123,7 @@ namespace LanbeRex.DataConnection
                     return;
                 }
 
-                var doc = db.Collection(DB_COLLECTION_NAME_CONGREGATIONS).Document(HelperMethods.FormatEncryptedCode(atus.Congregation.ID)).Collection(DB_COLLECTION_NAME_CONGREGATION_APP_THAT_USE_APP_DATA).Document(DB_DOCUMENT_NAME_CONGREGATION_APP_THAT_USE_APP_DATA_NEW_UIDS_FOR_CONGREGATION);
+                var doc = db.Collection(FirestoreDatabaseVariables.CollectionRoot).Document(HelperMethods.FormatEncryptedCode(congregationData.Congregation.ID)).Collection(FirestoreDatabaseVariables.Collection_ReceivedAppData).Document(FirestoreDatabaseVariables.Document_ReceivedAppData);
 
                 // Instructions to delete the list of uids from the document on Firestore
                 var snapshot = await doc.GetSnapshotAsync();
@@ -157,7 +157,7 @@ namespace LanbeRex.DataConnection
             }
             catch (Exception ex)
             {
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "DeleteReceivedAppDataFromUidAsync failed", () => new { failure = DiagnosticLogHelper.CaptureFailure(ex) });
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "DeleteNWPAppInterchangeDataFields failed", () => new { failure = DiagnosticLogHelper.CaptureFailure(ex) });
                 AppStatus = AppStatus.Error;
                 AppStatusTextSecondary = AppStatusTextMain = string.Empty;
                 ErrorMessage += ProgramUI.ErrorMessageAppImportingData + ex?.ToString() + Environment.NewLine;
@@ -171,20 +171,20 @@ namespace LanbeRex.DataConnection
         /// Asks the app server's cloud function to delete the congregation, then deletes the app
         /// users built from the local person list.
         /// </summary>
-        public async Task RemoveCongregationFromAppAsync(int appServerID, bool removeCurrentRegion)
+        public async Task DeleteApp(int appServerID, bool removeCurrentRegion)
         {
             try
             {
                 AppStatus = AppStatus.Connecting;
-                AppStatusTextMain = removeCurrentRegion ? atus.ProgramUI.RemovingCurrentAppRegion : atus.ProgramUI.DisableApp;
+                AppStatusTextMain = removeCurrentRegion ? congregationData.ProgramUI.RemovingCurrentAppRegion : congregationData.ProgramUI.DisableApp;
                 AppStatusTextSecondary = string.Empty;
 
                 // Nothing is sent unless the congregation ID matches the expected pattern and a
                 // token is present; the status then still ends as not connected.
-                if (CONGREGATION_ID_REGEX.IsMatch(atus.Congregation.ID) && atut is not null)
+                if (CONGREGATION_ID_REGEX.IsMatch(congregationData.Congregation.ID) && authLink is not null)
                 {
-                    var congregationCode = HelperMethods.FormatEncryptedCode(atus.Congregation.ID);
-                    var appServer = atus.AppServers.FirstOrDefault(a => a.ID == appServerID);
+                    var congregationCode = HelperMethods.FormatEncryptedCode(congregationData.Congregation.ID);
+                    var appServer = congregationData.AppServers.FirstOrDefault(a => a.ID == appServerID);
                     if (appServer is null)
                     {
                         AppStatus = AppStatus.Error;
@@ -196,33 +196,33 @@ namespace LanbeRex.DataConnection
                         var emails = string.Empty;
                         // Only editable, not removed shared persons are sent, ordered by reversed
                         // full name and joined by commas with no trailing comma.
-                        foreach (var sharedPerson in atus.SharedPersons.Where(a => a.IsEditable && !a.IsRemoved).OrderBy(a => a.FullNameReverse))
+                        foreach (var sharedPerson in congregationData.SharedPersons.Where(a => a.IsEditable && !a.IsRemoved).OrderBy(a => a.FullNameReverse))
                             emails += sharedPerson.Email + ",";
                         emails = emails.TrimEnd(',');
 
                         var url = appServer.CloudFunctions + NW_PUBLISHER_CLOUD_FUNCTION_DELETE_CONGREGATION;
                         await url.WithHeader("Content-Type", "application/json")
-                                 .WithOAuthBearerToken(atut.FirebaseToken)
+                                 .WithOAuthBearerToken(authLink.FirebaseToken)
                                  .PostJsonAsync(new
                                  {
                                      congregation = congregationCode,
                                      emails = removeCurrentRegion ? "*" : emails,
-                                     requestedBy = atus.GetUserFullName() + " - " + atus.Settings.Email
+                                     requestedBy = congregationData.GetUserFullName() + " - " + congregationData.Settings.Email
                                  })
                                  .ReceiveString();
 
                         var userIDs = new List<string>();
                         // Each person has three user IDs: congregation ID and person ID, plus the
                         // same with "_2" and "_3" appended.
-                        foreach (var person in atus.PersonsListAppWithCO)
+                        foreach (var person in congregationData.PersonsListAppWithCO)
                         {
-                            userIDs.Add(atus.Congregation.ID + "_" + person.ID.ToString());
-                            userIDs.Add(atus.Congregation.ID + "_" + person.ID.ToString() + "_2");
-                            userIDs.Add(atus.Congregation.ID + "_" + person.ID.ToString() + "_3");
+                            userIDs.Add(congregationData.Congregation.ID + "_" + person.ID.ToString());
+                            userIDs.Add(congregationData.Congregation.ID + "_" + person.ID.ToString() + "_2");
+                            userIDs.Add(congregationData.Congregation.ID + "_" + person.ID.ToString() + "_3");
                         }
 
                         if (userIDs.Count > 0)
-                            atus.AppConnector.DeleteUsersAsync(atus.Settings.AppServerID, userIDs);
+                            congregationData.AppConnector.DeleteUsersAsync(congregationData.Settings.AppServerID, userIDs);
                     }
                 }
 
@@ -231,7 +231,7 @@ namespace LanbeRex.DataConnection
             }
             catch (Exception ex)
             {
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "RemoveCongregationFromAppAsync failed", () => new { failure = DiagnosticLogHelper.CaptureFailure(ex) });
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "DeleteApp failed", () => new { failure = DiagnosticLogHelper.CaptureFailure(ex) });
                 AppStatus = AppStatus.Error;
                 AppStatusTextSecondary = AppStatusTextMain = string.Empty;
                 ErrorMessage += "Failed to remove the congregation from the app server." + Environment.NewLine + ex.ToString();

@@ -5,12 +5,10 @@ using Google.Cloud.Firestore;
 using MicroMvvm;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LanbeRex.Common;
-using LanbeRex.Helpers;
-using LanbeRex.UI_Objects;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.UI_Objects;
 using System;
 using System.Threading.Tasks;
-using static LanbeRex.Common.CommonEnumerations;
 
 
 /*****************************************************************************
@@ -20,7 +18,7 @@ using static LanbeRex.Common.CommonEnumerations;
 
 
 
-namespace LanbeRex.DataConnection
+namespace NWS_Desktop.DataConnection
 {
     public partial class AppConnector : ObservableObject
     {
@@ -29,13 +27,13 @@ namespace LanbeRex.DataConnection
         /// exception a new, empty AuthResponse and a message with the exception text, so callers
         /// must check the string rather than expect a throw.
         /// </summary>
-        public async Task<(AuthResponse, string)> EstablishCloudConnectionAsync(string accessKey, ServerEnvironment cloudConfig)
+        public async Task<(AuthResponse, string)> GetAuthenticationToken(ServerEnvironment cloudConfig, string accessKey)
         {
             try
             {
                 // Each part is hashed separately and the two hex strings concatenated before the
                 // outer hash, so the service must rebuild the token in this same order.
-                var hashAccessKey = EncryptionHelper.Sha384Hex(EncryptionHelper.Sha384Hex(_lastOpenFile.Congregation.ID) + EncryptionHelper.Sha384Hex(accessKey));
+                var hashAccessKey = EncryptionHelper.Sha384Hex(EncryptionHelper.Sha384Hex(congregationData.Congregation.ID) + EncryptionHelper.Sha384Hex(accessKey));
                 var authToken = CreateAuthenticationToken(hashAccessKey);
                 var sendPacket = new RequestTokenHolder<string>(authToken);
 

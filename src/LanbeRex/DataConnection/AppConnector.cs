@@ -1,7 +1,7 @@
 using Google.Cloud.Firestore;
-using LanbeRex.Helpers;
-using LanbeRex.Models;
-using LanbeRex.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -9,7 +9,7 @@ using System.Dynamic;
 using System.Linq;
 using System.Threading.Tasks;
 
-namespace LanbeRex.DataConnection
+namespace NWS_Desktop.DataConnection
 {
     public partial class AppConnector : MicroMvvm.ObservableObject
     {
@@ -24,12 +24,12 @@ namespace LanbeRex.DataConnection
         /// AppData, uploads logs and clears local send flags. Returns true only when every step
         /// completes; on failure it sets AppStatus to Error and appends to ErrorMessage.
         /// </summary>
-        public async Task<bool> SendDataToFireBase(List<int> ids, List<int> changedPersonIds, List<PersonVerificationState> verificationStates, List<string> appLogs)
+        public async Task<bool> UpdatePersonAuthentication(List<int> changedPersonIds, List<int> ids, List<ServerLog> appLogs = null, List<PersonVerificationState> verificationStates = null)
         {
             // Members with no PIN and no first name are treated as removed, so their legacy IDs
             // are added to the explicit ids and their entries are deleted as well.
             List<int> updatedPersonIds = ids
-                .Concat(atus.Persons
+                .Concat(congregationData.Persons
                     .Where(a => a.AppPIN == 0
                         && string.IsNullOrWhiteSpace(a.FirstName))
                     .Select(a => a.LegacyPersonID))
@@ -41,14 +41,14 @@ namespace LanbeRex.DataConnection
                 if (this.db is not null)
                 {
                     AppStatus = AppStatus.Connecting;
-                    AppStatusTextMain = atus.ProgramUI.SendingAppData;
-                    AppStatusTextSecondary = atus.ProgramUI.PersonAuthentication;
+                    AppStatusTextMain = congregationData.ProgramUI.SendingAppData;
+                    AppStatusTextSecondary = congregationData.ProgramUI.PersonAuthentication;
 
                     // Each batch is committed once it holds about 400 writes, which stays under
                     // the Firestore limit of 500 writes per batch.
                     var AppData = this.db.StartBatch();
-                    var strCong = HelperMethods.FormatEncryptedCode(atus.Congregation.ID);
-                    CollectionReference refTerritoriesApp = this.db.Collection("Congregations").Document(strCong).Collection("Persons");
+                    var strCong = HelperMethods.FormatEncryptedCode(congregationData.Congregation.ID);
+                    CollectionReference refTerritoriesApp = this.db.Collection(FirestoreDatabaseVariables.CollectionRoot).Document(strCong).Collection("Persons");
                     DocumentReference refDoc = refTerritoriesApp.Document("Person");
                     DocumentSnapshot snapshot = await refDoc.GetSnapshotAsync();
 
@@ -65,7 +65,7 @@ namespace LanbeRex.DataConnection
                     // Keys are built before any writes run, so the user deletion further down
                     // covers every removed member even if a batch fails partway.
                     List<string> userKeys = updatedPersonIds
-                        .SelectMany(BuildCongregationKeys)
+                        .SelectMany(personId => new[] { congregationData.Congregation.ID + "_" + personId, congregationData.Congregation.ID + "_" + personId + "_2", congregationData.Congregation.ID + "_" + personId + "_3" })
                         .Distinct()
                         .ToList();
 
@@ -75,8 +75,8 @@ namespace LanbeRex.DataConnection
                         // unless they belong to a member in updatedPersonIds, which the next loop
                         // already deletes.
                         var documentIdsToDelete = verificationStates
-                            .SelectMany(GetAuthenticationDocumentIds)
-                            .Except(updatedPersonIds.Select(FormatId))
+                            .SelectMany(a => a.AuthenticationDocumentIDs)
+                            .Except(updatedPersonIds.Select(a => a.ToString()))
                             .Distinct();
 
                         foreach (string documentId in documentIdsToDelete)
@@ -120,7 +120,7 @@ namespace LanbeRex.DataConnection
                     {
                         DocumentReference refPerson = refTerritoriesApp.Document(Convert.ToString(personId));
 
-                        Person? person = atus.PersonsListApp
+                        Person? person = congregationData.PersonsListApp
                             .FirstOrDefault(a => a.MatchesPersonIDOrID(personId));
 
                         // Members without a positive PIN or a first name are skipped, so nothing
@@ -165,7 +165,7 @@ namespace LanbeRex.DataConnection
 
                     if (userKeys.Count > 0)
                     {
-                        var deleted = await this.DeleteUsersAsync(atus.Settings.AppServerID, userKeys);
+                        var deleted = await this.DeleteUsersAsync(congregationData.Settings.AppServerID, userKeys);
                         // If the user deletion fails, the method returns false without setting an
                         // error status. The PersonID markers stay in place, and local flags and
                         // lists are not saved.
@@ -197,7 +197,7 @@ namespace LanbeRex.DataConnection
 
 
                     // READ AND CLEANUP FIREBASE DATA
-                    var allLocalPersonIds = atus.Persons
+                    var allLocalPersonIds = congregationData.Persons
                         .Where(p => p.ID > 0 || p.LegacyPersonID > 0)
                         .ToList();
 
@@ -209,7 +209,7 @@ namespace LanbeRex.DataConnection
                         .Distinct()
                         .ToList();
 
-                    CollectionReference refAppData = db.Collection("Congregations").Document(strCong).Collection("AppData");
+                    CollectionReference refAppData = db.Collection(FirestoreDatabaseVariables.CollectionRoot).Document(strCong).Collection("AppData");
                     WriteBatch appDataBatch = db.StartBatch();
                     int commitCounter = 0;
                     // processedDocs makes sure the same document is never deleted twice, even when
@@ -220,7 +220,7 @@ namespace LanbeRex.DataConnection
                     if (verificationStates != null)
                     {
                         // Cleanup
-                        foreach (var documentId in verificationStates.SelectMany(GetDeviceDocumentIds).Distinct())
+                        foreach (var documentId in verificationStates.SelectMany(a => a.DeviceDocumentIDs).Distinct())
                         {
                             appDataBatch.Delete(refAppData.Document(documentId));
                             processedDocs.Add(documentId);
@@ -261,19 +261,19 @@ namespace LanbeRex.DataConnection
                         await appDataBatch.CommitAsync();
 
                     // Update the publisher list
-                    System.Windows.Application.Current.Dispatcher.Invoke(atus.PublishersList.Save);
+                    System.Windows.Application.Current.Dispatcher.Invoke(congregationData.PublishersList.Save);
 
 
-                    await ServerLogSync.SaveAppLogs(atus, db, appLogs);
+                    await ServerLogSync.SaveAppLogs(congregationData, db, appLogs);
 
                     // Flags are cleared only after all remote writes have succeeded, so a failed
                     // run resends the same members next time.
-                    foreach (var p in atus.Persons.Where(a => a.SendToAppAuthentication == true))
+                    foreach (var p in congregationData.Persons.Where(a => a.SendToAppAuthentication == true))
                     {
                         p.SendToAppAuthentication = false;
                     }
 
-                    await System.Threading.Tasks.Task.Run(atus.PersonsListApp.Save);
+                    await congregationData.SaveAsync(DataTypes.Person, true);
 
                     AppStatus = AppStatus.Connected;
                     AppStatusTextSecondary = AppStatusTextMain = string.Empty;
@@ -290,11 +290,11 @@ namespace LanbeRex.DataConnection
             }
             catch (Exception ex)
             {
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "SendDataToFireBase", () => new
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "UpdatePersonAuthentication", () => new
                 {
                     ex.Message,
                     ex.StackTrace
-                }, useBackground: true);
+                }, checkpoint: true);
 
                 AppStatus = AppStatus.Error;
                 AppStatusTextSecondary = AppStatusTextMain = string.Empty;

@@ -1,8 +1,8 @@
-using LanbeRex.Models;
+using NWS_Desktop.Models;
 using System;
 using System.Dynamic;
 
-namespace LanbeRex.DataConnection
+namespace NWS_Desktop.DataConnection
 {
     public static partial class AppObjectCreator
     {
@@ -10,7 +10,7 @@ namespace LanbeRex.DataConnection
         /// Builds a sparse object: each key is added only when it has a value, so a missing key
         /// means no value. fH is present only when true.
         /// </summary>
-        private static ExpandoObject CreateContactInformationObject(BRILEVIODataObject _brilevioDataObject, Person person)
+        private static ExpandoObject CreateContactInformationObject(NWSDataObject _brilevioDataObject, Person person)
         {
             dynamic obj = new ExpandoObject();
 

@@ -1,7 +1,7 @@
 using Google.Cloud.Firestore;
-using LanbeRex.Helpers;
-using LanbeRex.Models;
-using LanbeRex.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Dynamic;
@@ -10,7 +10,7 @@ using System.Security.Policy;
 using Ionic.Zip;
 using System.Net.Http;
 
-namespace LanbeRex.DataConnection
+namespace NWS_Desktop.DataConnection
 {
     public static partial class AppObjectCreator
     {
@@ -19,7 +19,7 @@ namespace LanbeRex.DataConnection
             // Compress before encrypting: ciphertext looks random and would not shrink, so
             // reversing the order would lose the size saving. Reading the data back must decrypt
             // first, then decompress.
-            string compressedString = StringCompressor.CompressGZip(serializedString);
+            string compressedString = GzipStringCodec.Compress(serializedString);
             string encryptedString = EncryptionHelper.EncryptV2Argon2idGcm(compressedString, passwordString, "nWPAppData");
             return encryptedString;
         }

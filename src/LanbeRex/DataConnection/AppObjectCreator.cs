@@ -1,11 +1,11 @@
 using Newtonsoft.Json;
-using LanbeRex.Models;
+using NWS_Desktop.Models;
 
-namespace LanbeRex.DataConnection
+namespace NWS_Desktop.DataConnection
 {
     public static partial class AppObjectCreator
     {
-        public static int GetTerritoryObjectSize(BRILEVIODataObject _brilevioDataObject, Territory territory)
+        public static int GetTerritoryObjectSize(NWSDataObject _brilevioDataObject, Territory territory)
         {
             dynamic value = AppObjectCreator.CreateTerritoryObject(_brilevioDataObject, territory, true);
             // Length counts UTF-16 characters of the JSON text, not encoded bytes.

@@ -1,9 +1,9 @@
-using LanbeRex.Models;
+using NWS_Desktop.Models;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
 using System.Windows.Media.TextFormatting;
 
-namespace LanbeRex.DataConnection
+namespace NWS_Desktop.DataConnection
 {
     /// <summary>
     /// Plain settings holder with public auto-properties and no initial values, so any entry absent
@@ -119,7 +119,7 @@ namespace LanbeRex.DataConnection
         public List<string> MAPBOX_GEOLOCATING_API_KEYS { get; set; }
 
         //Alternative BRILEVIO Servers
-        public List<AppServer> APP_SERVERS { get; set; }
+        public List<ServerEnvironment> APP_SERVERS { get; set; }
         public string NWP_AUTH_TOKEN_KEY { get; set; }
         /// <summary>
         /// Like the other key lists and APP_SERVERS, this can be null or empty. This class sets no

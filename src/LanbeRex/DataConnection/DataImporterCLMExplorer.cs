@@ -1,14 +1,13 @@
-using LanbeRex.Helpers;
-using LanbeRex.Models;
-using LanbeRex.UI_Objects;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
 using PublicSpeakerSharing;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Enums = LanbeRex.UI_Objects.Enums;
 
-namespace LanbeRex.DataConnection
+namespace NWS_Desktop.DataConnection
 {
     public static class DataImporterCLMExplorer
     {
@@ -152,13 +151,13 @@ namespace LanbeRex.DataConnection
                     lastName = string.Empty;
                     importID = 0;
 
-                    if (HelperMethods.CSVRecordContainsKey(captRow, "ID"))
+                    if (HelperMethods.HasProperty(captRow, "ID"))
                         int.TryParse(captRow.ID, out importID);
 
-                    if (HelperMethods.CSVRecordContainsKey(captRow, "FirstName"))
+                    if (HelperMethods.HasProperty(captRow, "FirstName"))
                         firstName = captRow.FirstName;
 
-                    if (HelperMethods.CSVRecordContainsKey(captRow, "LastName"))
+                    if (HelperMethods.HasProperty(captRow, "LastName"))
                         lastName = captRow.LastName;
 
                     // A row is kept when it has a first name or a last name. Rows where both are
@@ -179,27 +178,27 @@ namespace LanbeRex.DataConnection
                         // Gender, active state and privilege fall back to Female, inactive and
                         // publisher when their column is missing or lacks the marker text. The
                         // tests are case-sensitive substring checks.
-                        if (HelperMethods.CSVRecordContainsKey(captRow, "M_F") && captRow.M_F.Contains("M"))
+                        if (HelperMethods.HasProperty(captRow, "M_F") && captRow.M_F.Contains("M"))
                             person.Gender = Enums.Gender.Male;
                         else
                             person.Gender = Enums.Gender.Female;
 
-                        if (HelperMethods.CSVRecordContainsKey(captRow, "Student") && captRow.Student.Contains("X"))
+                        if (HelperMethods.HasProperty(captRow, "Student") && captRow.Student.Contains("X"))
                             person.Active = true;
                         else
                             person.Active = false;
 
                         // The Elder check comes first, so a value that contains both markers
                         // counts as Elder.
-                        if (HelperMethods.CSVRecordContainsKey(captRow, "Privilege") && captRow.Privilege.Contains("Elder"))
+                        if (HelperMethods.HasProperty(captRow, "Privilege") && captRow.Privilege.Contains("Elder"))
                             person.Privilege = Enums.Privilege.E;
                         else
-                        if (HelperMethods.CSVRecordContainsKey(captRow, "Privilege") && captRow.Privilege.Contains("Ministerial Servant"))
+                        if (HelperMethods.HasProperty(captRow, "Privilege") && captRow.Privilege.Contains("Ministerial Servant"))
                             person.Privilege = Enums.Privilege.MS;
                         else
                             person.Privilege = Enums.Privilege.PUB;
 
-                        if (HelperMethods.CSVRecordContainsKey(captRow, "Assignments"))
+                        if (HelperMethods.HasProperty(captRow, "Assignments"))
                         {
                             if (captRow.Assignments.Contains("AsChairman"))
                                 person.UseForChairman = true;
@@ -241,10 +240,10 @@ namespace LanbeRex.DataConnection
                                 person.UseForPrayers = true;
                         }
 
-                        if (HelperMethods.CSVRecordContainsKey(captRow, "Email"))
+                        if (HelperMethods.HasProperty(captRow, "Email"))
                             person.Email = captRow.Email;
 
-                        if (HelperMethods.CSVRecordContainsKey(captRow, "PhoneMobile"))
+                        if (HelperMethods.HasProperty(captRow, "PhoneMobile"))
                             person.PhoneMobile = captRow.PhoneMobile;
 
                         result.Add(person);
@@ -290,10 +289,10 @@ namespace LanbeRex.DataConnection
                     string fullName = string.Empty;
                     DateTime meetingDate = default(DateTime);
 
-                    if (HelperMethods.CSVRecordContainsKey(captRow, "ID"))
+                    if (HelperMethods.HasProperty(captRow, "ID"))
                         int.TryParse(captRow.ID, out importID);
 
-                    if (HelperMethods.CSVRecordContainsKey(captRow, "recipient"))
+                    if (HelperMethods.HasProperty(captRow, "recipient"))
                         fullName = captRow.recipient;
 
                     // A row matches a person whose import number equals the row's ID, or whose
@@ -309,7 +308,7 @@ namespace LanbeRex.DataConnection
                         continue;
                     }
 
-                    if (HelperMethods.CSVRecordContainsKey(captRow, "date"))
+                    if (HelperMethods.HasProperty(captRow, "date"))
                     {
                         string dateString = captRow.date;
                         // A date that cannot be read comes back as the default value, which is
@@ -337,7 +336,7 @@ namespace LanbeRex.DataConnection
                         continue;
                     }
 
-                    if (HelperMethods.CSVRecordContainsKey(captRow, "assignment"))
+                    if (HelperMethods.HasProperty(captRow, "assignment"))
                     {
                         dynamic assignment = captRow.assignment;
                         Enums.PartTypes assignmentPart = AssignmentToPartType(assignment, schedule);

@@ -1,14 +1,14 @@
 using Microsoft.WindowsAPICodePack.Dialogs;
-using LanbeRex.Helpers;
-using LanbeRex.Models;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-namespace LanbeRex.DataConnection
+namespace NWS_Desktop.DataConnection
 {
-    internal static class DataImporterCSV
+    internal static partial class DataImporterCSV
     {
 
         public static (string messages, List<DutyCSV> duties) ImportDutiesFromCSV(string fileName, string selectedDateFormat = null)

@@ -1,17 +1,17 @@
-using LanbeRex.Helpers;
-using LanbeRex.Models;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-namespace LanbeRex.DataConnection {
+namespace NWS_Desktop.DataConnection {
     internal static partial class DataImporterCSV {
         /// <summary>
         /// Returns an empty error string on success. On failure, the list still holds the
         /// categories built before the failing row.
         /// </summary>
-        public static (string, List<MaintenanceTaskCategory>) ImportMaintenanceCategoriesFromCSV(string fileName, BRILEVIODataObject _brilevioDataObject) {
+        public static (string, List<MaintenanceTaskCategory>) ImportMaintenanceCategoriesFromCSV(string fileName, NWSDataObject _brilevioDataObject) {
             string errorString = "";
             List<MaintenanceTaskCategory> retList = new List<MaintenanceTaskCategory>();
 

@@ -1,22 +1,22 @@
 using CsvHelper.Configuration;
 using CsvHelper.Configuration.Attributes;
-using LanbeRex.Helpers;
-using LanbeRex.Models;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
 
-namespace LanbeRex.DataConnection
+namespace NWS_Desktop.DataConnection
 {
-    static class DataImporterCSV
+    static partial class DataImporterCSV
     {
         /// <summary>
         /// Returns error text and the tasks. Only new categories are stored in the data object
         /// here; the tasks are not.
         /// </summary>
-        public static (string, List<MaintenanceTask>) ImportMaintenanceTasksFromCSV(string fileName, BRILEVIODataObject _brilevioDataObject)
+        public static (string, List<MaintenanceTask>) ImportMaintenanceTasksFromCSV(string fileName, NWSDataObject _brilevioDataObject)
         {
             string sErrorsFound = "";
             List<MaintenanceTask> _maintenanceTasksList = new List<MaintenanceTask>();

@@ -1,15 +1,15 @@
 using CsvHelper;
-using LanbeRex.Helpers;
-using LanbeRex.Models;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using static LanbeRex.Helpers.HelperMethods;
+using static NWS_Desktop.Helpers.HelperMethods;
 
-namespace LanbeRex.DataConnection
+namespace NWS_Desktop.DataConnection
 {
-    static class DataImporterCSV
+    static partial class DataImporterCSV
     {
         /// <summary>
         /// Returns an empty message string when every row imports. If a row throws, rows read
@@ -22,12 +22,12 @@ namespace LanbeRex.DataConnection
 
             try
             {
-                IEnumerable records = LanbeRex.Helpers.HelperMethods.GetCSVRecords(fileName, false, false);
+                IEnumerable records = NWS_Desktop.Helpers.HelperMethods.GetCSVRecords(fileName, false, false);
 
                 foreach (dynamic record in records)
                 {
                     DateTime date = new DateTime();
-                    if (LanbeRex.Helpers.HelperMethods.HasProperty(typeof(HelperMethods), record, "date"))
+                    if (NWS_Desktop.Helpers.HelperMethods.HasProperty(record, "date"))
                     {
                         date = HelperMethods.GetDateFromString(record.date, selectedDateFormat).Item1;
                     }
@@ -40,41 +40,41 @@ namespace LanbeRex.DataConnection
                         date = date.AddDays(-5).GetNextWeekday(DayOfWeek.Saturday);
                     }
                     string congregation = "";
-                    if (HelperMethods.HasProperty(typeof(HelperMethods), record, "congregation"))
+                    if (HelperMethods.HasProperty(record, "congregation"))
                     {
                         congregation = record.congregation;
                     }
                     string publicSpeaker = "";
-                    if (HelperMethods.HasProperty(typeof(HelperMethods), record, "publicspeaker"))
+                    if (HelperMethods.HasProperty(record, "publicspeaker"))
                     {
                         publicSpeaker = record.publicspeaker;
                     }
                     int outlinenumber = 0;
                     // When an outlinenumber column exists, outline is never read, even if
                     // outlinenumber is blank. A failed parse leaves 0.
-                    if (HelperMethods.HasProperty(typeof(HelperMethods), record, "outlinenumber"))
+                    if (HelperMethods.HasProperty(record, "outlinenumber"))
                     {
                         Int32.TryParse(record.outlinenumber, out outlinenumber);
                     }
                     else
                     {
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), record, "outline"))
+                        if (HelperMethods.HasProperty(record, "outline"))
                         {
                             Int32.TryParse(record.outline, out outlinenumber);
                         }
                     }
                     string outlinename = "";
-                    if (HelperMethods.HasProperty(typeof(HelperMethods), record, "outlinename"))
+                    if (HelperMethods.HasProperty(record, "outlinename"))
                     {
                         outlinename = record.outlinename;
                     }
                     int song = 0;
-                    if (HelperMethods.HasProperty(typeof(HelperMethods), record, "song"))
+                    if (HelperMethods.HasProperty(record, "song"))
                     {
                         Int32.TryParse(record.song, out song);
                     }
                     bool confirmed = false;
-                    if (HelperMethods.HasProperty(typeof(HelperMethods), record, "confirmed"))
+                    if (HelperMethods.HasProperty(record, "confirmed"))
                     {
                         // Only the first character is tested after upper-casing, so "true", "T"
                         // and "tick" count as confirmed, while "yes", "1" and an empty cell do
@@ -84,23 +84,23 @@ namespace LanbeRex.DataConnection
                     else
                     {
                         // Only consulted when there is no confirmed column at all.
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), record, "speakerconfirmed"))
+                        if (HelperMethods.HasProperty(record, "speakerconfirmed"))
                         {
                             confirmed = ((string)record.speakerconfirmed).ToUpper().FirstOrDefault() == 'T';
                         }
                     }
                     bool availableforhospitality = false;
-                    if (HelperMethods.HasProperty(typeof(HelperMethods), record, "availableforhospitality"))
+                    if (HelperMethods.HasProperty(record, "availableforhospitality"))
                     {
                         availableforhospitality = ((string)record.availableforhospitality).ToUpper().FirstOrDefault() == 'T';
                     }
                     string notes = "";
-                    if (HelperMethods.HasProperty(typeof(HelperMethods), record, "notes"))
+                    if (HelperMethods.HasProperty(record, "notes"))
                     {
                         notes = record.notes;
                     }
                     int language = -2;
-                    if (HelperMethods.HasProperty(typeof(HelperMethods), record, "languagegroupid"))
+                    if (HelperMethods.HasProperty(record, "languagegroupid"))
                     {
                         Int32.TryParse(record.languagegroupid, out language);
                     }
@@ -112,27 +112,27 @@ namespace LanbeRex.DataConnection
                         language = -2;
                     }
                     string chairman = "";
-                    if (HelperMethods.HasProperty(typeof(HelperMethods), record, "chairman"))
+                    if (HelperMethods.HasProperty(record, "chairman"))
                     {
                         chairman = record.chairman;
                     }
                     string watchtowerReader = "";
-                    if (HelperMethods.HasProperty(typeof(HelperMethods), record, "watchtowerreader"))
+                    if (HelperMethods.HasProperty(record, "watchtowerreader"))
                     {
                         watchtowerReader = record.watchtowerreader;
                     }
                     string customWeekendAssignment1 = "";
-                    if (HelperMethods.HasProperty(typeof(HelperMethods), record, "customweekendassignment1"))
+                    if (HelperMethods.HasProperty(record, "customweekendassignment1"))
                     {
                         customWeekendAssignment1 = record.customweekendassignment1;
                     }
                     string customWeekendAssignment2 = "";
-                    if (HelperMethods.HasProperty(typeof(HelperMethods), record, "customweekendassignment2"))
+                    if (HelperMethods.HasProperty(record, "customweekendassignment2"))
                     {
                         customWeekendAssignment2 = record.customweekendassignment2;
                     }
                     string hospitality = "";
-                    if (HelperMethods.HasProperty(typeof(HelperMethods), record, "hospitality"))
+                    if (HelperMethods.HasProperty(record, "hospitality"))
                     {
                         hospitality = record.hospitality;
                     }

@@ -1,9 +1,9 @@
 using Ionic.Zip;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LanbeRex.Helpers;
-using LanbeRex.Models;
-using LanbeRex.UI_Objects;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -11,12 +11,11 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using static LanbeRex.DataConnection.FileManager;
-using static LanbeRex.Models.Assignment;
-using static LanbeRex.UI_Objects.ProgramConstants;
+using static NWS_Desktop.Models.Assignment;
+using static NWS_Desktop.UI_Objects.ProgramConstants;
 using static DiagnosticLogger;
 
-namespace LanbeRex.DataConnection
+namespace NWS_Desktop.DataConnection
 {
     public partial class FileWriter
     {
@@ -847,41 +846,6 @@ namespace LanbeRex.DataConnection
                     LogError(ex, "{E4E29501-42C1-48FB-9613-6506E0F02DAC}");
                 }
             });
-        }
-
-        /// <summary>
-        /// Empties the cached map images folder, creating it first if it is missing, so later
-        /// writes always find the folder in place.
-        /// </summary>
-        public async Task ClearMapsFolderAsync()
-        {
-            try
-            {
-                // Creating the folder up front lets the enumeration below run without a
-                // missing-directory exception on first use.
-                if (!Directory.Exists(MAPS_FOLDER))
-                {
-                    Directory.CreateDirectory(MAPS_FOLDER);
-                }
-
-                // Only files directly inside MAPS_FOLDER are deleted. Subfolders and their
-                // contents are left alone.
-                foreach (var file in new DirectoryInfo(MAPS_FOLDER).GetFiles())
-                {
-                    // If one file cannot be deleted, for example because it is locked, the loop
-                    // stops there. Files already deleted stay deleted and the rest remain.
-                    file.Delete();
-                }
-
-                // The method always waits a fixed two seconds after deleting before it completes.
-                await Task.Delay(2000);
-            }
-            catch (Exception ex)
-            {
-                // The error log write is started and not awaited, so this method returns without
-                // waiting for logging. Exceptions are swallowed here as well.
-                _ = Task.Run(() => DiagnosticLogger.WriteErrorLog(ex.ToString(), ex, StringResolver.GetString(-280990739), false));
-            }
         }
     }
 }

@@ -1,4 +1,4 @@
-namespace LanbeRex.DataConnection
+namespace NWS_Desktop.DataConnection
 {
     /// <summary>
     /// Represents response of cloud server contacted for registration. 

@@ -7,11 +7,11 @@ using Flurl.Http;
 using Google.Cloud.Firestore;
 using Grpc.Core;
 using MicroMvvm;
-using LanbeRex.Helpers;
-using LanbeRex.UI_Objects;
-using LanbeRex.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 
-namespace LanbeRex.DataConnection
+namespace NWS_Desktop.DataConnection
 {
     /// <summary>
     /// Handles all Firebase connections, related tasks, authentications, rules, firestore listeners, etc.
@@ -24,17 +24,17 @@ namespace LanbeRex.DataConnection
         /// Signs in to Firebase with the custom token and creates the Firestore connection of the project.
         /// </summary>
         /// <returns>An error message (empty on success) and the <see cref="FirestoreDb"/> of the connection, which is null on failure.</returns>
-        async Task<(string Message, FirestoreDb Database)> LinkFirebase(string apiKey, string customToken, string projectId)
+        async Task<(string Message, FirestoreDb Database)> InitializeFirestoreAsync(string customToken, string apiKey, string projectId)
         {
             try
             {
                 FirebaseAuthLink m_AuthLink = await new FirebaseAuthProvider(new FirebaseConfig(apiKey)).SignInWithCustomTokenAsync(customToken).ConfigureAwait(false);
-                // Stored before the connection is built because InterceptAuthAsync and
+                // Stored before the connection is built because CheckForAuthenticationRefreshMeta and
                 // WriteServerLogDB read firebaseAuthLink; a failed sign-in throws before this line
                 // and leaves the previous value in place.
                 firebaseAuthLink = m_AuthLink;
                 // SSL + OAuth bearer token on every Firestore gRPC call.
-                var m_Credentials = CallCredentials.FromInterceptor(InterceptAuthAsync);
+                var m_Credentials = CallCredentials.FromInterceptor((context, metadata) => CheckForAuthenticationRefreshMeta(metadata));
                 // Combining call credentials with SslCredentials makes the bearer token go out
                 // only over TLS; gRPC refuses to attach call credentials to an insecure channel.
                 var m_ChannelCredentials = ChannelCredentials.Create(new SslCredentials(), m_Credentials);
@@ -119,7 +119,7 @@ namespace LanbeRex.DataConnection
         #endregion
         #region Firebase Helper Methods
 
-        async Task<(string Message, AuthResponse Backup)> Invoke1(ServerEndpoint publisherRequired, string json)
+        async Task<(string Message, AuthResponse Backup)> GetAuthenticationToken(ServerEndpoint publisherRequired, string json)
         {
             AuthResponse Input;
 

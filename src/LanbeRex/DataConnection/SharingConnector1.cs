@@ -14,10 +14,10 @@ using Google.Cloud.Firestore;
 using MicroMvvm;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LanbeRex.Helpers;
-using LanbeRex.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.UI_Objects.Enums;
 
-namespace LanbeRex.DataConnection
+namespace NWS_Desktop.DataConnection
 {
     public partial class SharingConnector1 : ObservableObject
     {

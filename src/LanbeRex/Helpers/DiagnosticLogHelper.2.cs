@@ -9,13 +9,10 @@ using System.Text;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using LanbeRex.Models.AccountInfo;
-using LanbeRex.Models.Enums;
-using LanbeRex.Models.UserFiles;
-using LanbeRex.UI_Objects;
+using NWS_Desktop.UI_Objects;
 using ThinkGeo.Core;
 
-namespace LanbeRex.Helpers
+namespace NWS_Desktop.Helpers
 {
     internal static partial class DiagnosticLogHelper
     {
@@ -278,7 +275,7 @@ namespace LanbeRex.Helpers
                             days.Add(new DateTime(2000 + int.Parse(stamp.Substring(0, 2)), int.Parse(stamp.Substring(2, 2)), int.Parse(stamp.Substring(4, 2))));
                         }
                         // Only frames that carry at least one timestamped entry are indexed, so
-                        // frames without one are never read again by ReadGroupedDiagnosticEvents
+                        // frames without one are never read again by ReadVisibleDiagnosticEvents
                         // or counted as dates.
                         if (days != null) stored.Add((offset, frameLength, days));
                     }))
@@ -314,11 +311,11 @@ namespace LanbeRex.Helpers
         // Lazily loads the diagnostic logs from all files into one composite stream; parse only the visible frames
         private static IEnumerable<JObject> ReadDiagnosticEvents(List<string> gaps, List<(string, long, long, HashSet<DateTime>)> frames, DateTime? day, IProgress<int> progress, CancellationToken cancellationToken)
         {
-            return ReadGroupedDiagnosticEvents(gaps, frames, day, progress, cancellationToken);
+            return ReadVisibleDiagnosticEvents(gaps, frames, day, progress, cancellationToken);
         }
 
         // Yields the events of the visible frames, skipping frames of other days. Still parses only the visible frames.
-        private static IEnumerable<JObject> ReadGroupedDiagnosticEvents(List<string> gaps, List<(string, long, long, HashSet<DateTime>)> frames, DateTime? day, IProgress<int> progress, CancellationToken cancellationToken)
+        private static IEnumerable<JObject> ReadVisibleDiagnosticEvents(List<string> gaps, List<(string, long, long, HashSet<DateTime>)> frames, DateTime? day, IProgress<int> progress, CancellationToken cancellationToken)
         {
             cancellationToken.ThrowIfCancellationRequested();
             string previousFile = null;

@@ -7,7 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-namespace LanbeRex.Helpers
+namespace NWS_Desktop.Helpers
 {
     internal static partial class DiagnosticLogHelper
     {

@@ -22,7 +22,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Threading;
 
-namespace LanbeRex.Helpers
+namespace NWS_Desktop.Helpers
 {
     internal static partial class DiagnosticLogHelper
     {

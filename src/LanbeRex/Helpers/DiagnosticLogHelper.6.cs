@@ -9,7 +9,7 @@ using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-namespace LanbeRex.Helpers
+namespace NWS_Desktop.Helpers
 {
     internal static partial class DiagnosticLogHelper
     {
@@ -240,54 +240,6 @@ namespace LanbeRex.Helpers
             }
         }
 
-        /// <summary>
-        /// Values follow declaration order from zero. Inserting or reordering members renumbers
-        /// every member after that point.
-        /// </summary>
-        internal enum LogEventKind
-        {
-            SessionStarted,
-            SessionEnded,
-            OperationStarted,
-            OperationEnded,
-            OperationContext,
-            OperationCompleted,
-            LegacyMessage,
-            Error,
-            Mutation,
-            ReplacementAttempt,
-            ReplacementResult,
-            RecordVersionAssigned,
-            CollectionChanged,
-            Baseline,
-            SaveScheduled,
-            SyncScheduled,
-            Skipped,
-            ReadStarted,
-            ReadCompleted,
-            WriteStarted,
-            WriteCompleted,
-            Failed,
-            Comparison,
-            PublicationPrepared,
-            PublicationCommitted,
-            IncomingApplied,
-            DuplicateFiltered,
-            Expired,
-            Email,
-            RetentionDeleted,
-            EventsDropped,
-            StateSummary,
-            MaintenanceDecision,
-            DataInventory,
-            BatchSummary,
-            RemoteSharingHistory,
-            RemoteSharingHistoryUnavailable,
-            AppSendPrepared,
-            AppSendAcknowledged,
-            AppReceived,
-            AppImported,
-            AppTransferHistory
-        }
     }
 }
+

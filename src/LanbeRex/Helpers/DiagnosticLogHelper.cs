@@ -6,9 +6,9 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
-using LanbeRex.UI_Objects.Enums;
+using NWS_Desktop.UI_Objects.Enums;
 
-namespace LanbeRex.Helpers
+namespace NWS_Desktop.Helpers
 {
     internal static partial class DiagnosticLogHelper
     {

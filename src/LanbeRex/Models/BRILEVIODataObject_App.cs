@@ -1,6 +1,6 @@
-using LanbeRex.DataConnection;
-using LanbeRex.UI_Objects;
-using LanbeRex.Views.OtherViews;
+using NWS_Desktop.DataConnection;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.Views.OtherViews;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -8,11 +8,12 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using NWS_Desktop.Models;
+using UI_Objects = NWS_Desktop.UI_Objects;
+using DataConnection = NWS_Desktop.DataConnection;
 
-namespace LanbeRex.Models
-{
     #region App
-    public partial class BRILEVIODataObject
+    public sealed partial class CongregationDataViewModel
     {
         /// <summary>
         /// Builds the server list and the app connector. A failure in the connector is returned as
@@ -447,24 +448,7 @@ namespace LanbeRex.Models
             RaisePropertyChanged("AppDataToReceiveSummary");
             RaisePropertyChanged(nameof(HasAppDataToReceive));
         }
-
-
         #region Notifications
-        public string AppNotificationsLog
-        {
-            get
-            {
-                return _appNotificationsLog;
-            }
-            set
-            {
-                if (_appNotificationsLog != value)
-                {
-                    _appNotificationsLog = value;
-                    RaisePropertyChanged(nameof(AppNotificationsLog));
-                }
-            }
-        }
 
         /// <summary>
         /// Returns the first name of the person whose PersonID matches Settings.SharedPersonID.
@@ -485,4 +469,3 @@ namespace LanbeRex.Models
         #endregion Notifications
     }
     #endregion App
-}

@@ -1,84 +1,17 @@
-using LanbeRex.DataConnection;
-using LanbeRex.UI_Objects;
-using LanbeRex.Views.OtherViews;
+using NWS_Desktop.DataConnection;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.Views.OtherViews;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using NWS_Desktop.Models;
+using DataConnection = NWS_Desktop.DataConnection;
 
-namespace LanbeRex.Models
-{
     #region PublicSpeakerSharing
-    public partial class BRILEVIODataObject
+    public sealed partial class CongregationDataViewModel
     {
-        public PublicSpeakerSharingConnector PublicSpeakerSharingConnector
-        {
-            get
-            {
-                return _publicSpeakerSharingConnector;
-            }
-            set
-            {
-                if (_publicSpeakerSharingConnector != value)
-                {
-                    _publicSpeakerSharingConnector = value;
-                    RaisePropertyChanged(nameof(PublicSpeakerSharingConnector));
-                }
-            }
-        }
-
-        /// <summary>
-        /// The combined warning shows only to users with Edit access to public talk scheduling,
-        /// even when one of the separate flags is set.
-        /// </summary>
-        public bool ShowAnyPublicSpeakerSharingWarning
-        {
-            get
-            {
-                return UserAccess.SchedulePublicTalksAccess == UI_Objects.Enums.ViewAccessTypes.Edit && 
-                    (
-                    ShowPublicSpeakerSharingRequestsWarning || 
-                    ShowPublicSpeakerSharingCongregationsWarning
-                    );
-            }
-        }
-
-        public bool ShowPublicSpeakerSharingRequestsWarning
-        {
-            get
-            {
-                return _showPublicSpeakerSharingRequestsWarning;
-            }
-            set
-            {
-                if (_showPublicSpeakerSharingRequestsWarning != value)
-                {
-                    _showPublicSpeakerSharingRequestsWarning = value;
-                    RaisePropertyChanged(nameof(ShowPublicSpeakerSharingRequestsWarning));
-                    // The combined warning is derived from this flag, so it is raised along with
-                    // it.
-                    RaisePropertyChanged(nameof(ShowAnyPublicSpeakerSharingWarning));
-                }
-            }
-        }
-
-        public bool ShowPublicSpeakerSharingCongregationsWarning
-        {
-            get
-            {
-                return _showPublicSpeakerSharingCongregationsWarning;
-            }
-            set
-            {
-                if (_showPublicSpeakerSharingCongregationsWarning != value)
-                {
-                    _showPublicSpeakerSharingCongregationsWarning = value;
-                    RaisePropertyChanged(nameof(ShowPublicSpeakerSharingCongregationsWarning));
-                    RaisePropertyChanged(nameof(ShowAnyPublicSpeakerSharingWarning));
-                }
-            }
-        }
 
         /// <summary>
         /// Sets only the requests warning. The congregations warning is set elsewhere.
@@ -111,11 +44,11 @@ namespace LanbeRex.Models
         /// </summary>
         private async void SendPublicSpeakerSharingDataTimerTick(object sender, EventArgs e)
         {
-            _sendPublicSpeakerSharingDataSeconds++;
-            if (_sendPublicSpeakerSharingDataSeconds >= ProgramConstants.SEND_SHARING_DATA_DELAY_SECONDS)
+            PageIndex++;
+            if (PageIndex >= ProgramConstants.SEND_SHARING_DATA_DELAY_SECONDS)
             {
-                _sendPublicSpeakerSharingDataSeconds = 0;
-                _sendPublicSpeakerSharingDataTimer.Stop();
+                PageIndex = 0;
+                StatusTimer.Stop();
 
                 if (HasPublicSpeakerSharingDataToSend)
                 {
@@ -138,13 +71,13 @@ namespace LanbeRex.Models
         {
             HasPublicSpeakerSharingDataToSend = true;
 
-            if (_sendPublicSpeakerSharingDataTimer.IsEnabled)
+            if (StatusTimer.IsEnabled)
             {
-                _sendPublicSpeakerSharingDataSeconds = 0;
+                PageIndex = 0;
             }
             else
             {
-                _sendPublicSpeakerSharingDataTimer.Start();
+                StatusTimer.Start();
             }
         }
 
@@ -154,50 +87,7 @@ namespace LanbeRex.Models
         /// </summary>
         public void StopSendPublicSpeakerSharingDataTimer()
         {
-            _sendPublicSpeakerSharingDataTimer.Stop();
-        }
-
-
-
-
-
-        public List<AutomaticBackup> AutomaticBackups
-        {
-            get
-            {
-                return _automaticBackups;
-            }
-            set
-            {
-                if (_automaticBackups != value)
-                {
-                    _automaticBackups = value;
-                    RaisePropertyChanged(nameof(AutomaticBackups));
-                }
-            }
-        }
-
-        /// <summary>
-        /// If loading fails, an error dialog is shown on the UI thread and the current
-        /// AutomaticBackups value is left unchanged.
-        /// </summary>
-        public void LoadAutomaticBackups()
-        {
-            try
-            {
-                AutomaticBackups = FileReader.LoadAutomaticBackups();
-            }
-            catch (Exception ex)
-            {
-                Application.Current.Dispatcher.Invoke(() =>
-                {
-                    new CustomErrorCrashView("LoadAutomaticBackups() - " + ex.ToString())
-                    {
-                        Owner = Application.Current.MainWindow,
-                        DataContext = this
-                    }.ShowDialog();
-                });
-            }
+            StatusTimer.Stop();
         }
     }
     #endregion PublicSpeakerSharing
@@ -206,39 +96,8 @@ namespace LanbeRex.Models
 
 
     #region Diagnostics
-    public partial class BRILEVIODataObject
+    public sealed partial class CongregationDataViewModel
     {
-        public DiagnosticsReport DiagnosticsReport
-        {
-            get
-            {
-                return _diagnosticsReport;
-            }
-            set
-            {
-                if (_diagnosticsReport != value)
-                {
-                    _diagnosticsReport = value;
-                    RaisePropertyChanged(nameof(DiagnosticsReport));
-                }
-            }
-        }
-
-        public DiagnosticsConnector DiagnosticsSender
-        {
-            get
-            {
-                return _diagnosticsReportSender;
-            }
-            set
-            {
-                if (_diagnosticsReportSender != value)
-                {
-                    _diagnosticsReportSender = value;
-                    RaisePropertyChanged(nameof(DiagnosticsSender));
-                }
-            }
-        }
 
 
         /// <summary>
@@ -278,59 +137,7 @@ namespace LanbeRex.Models
 
 
     #region Feedback
-    public partial class BRILEVIODataObject
+    public sealed partial class CongregationDataViewModel
     {
-        public string FeedbackSelectedCountryCode
-        {
-            get
-            {
-                return _feedbackSelectedCountryCode;
-            }
-            set
-            {
-                if (_feedbackSelectedCountryCode != value)
-                {
-                    _feedbackSelectedCountryCode = value;
-                    RaisePropertyChanged(nameof(FeedbackSelectedCountryCode));
-                }
-            }
-        }
-
-        public string FeedbackPositiveText
-        {
-            get
-            {
-                return _feedbackPositiveText;
-            }
-            set
-            {
-                if (_feedbackPositiveText != value)
-                {
-                    _feedbackPositiveText = value;
-                    RaisePropertyChanged(nameof(FeedbackPositiveText));
-                    // CanSendFeedback depends on this value, so it is raised too.
-                    RaisePropertyChanged(nameof(CanSendFeedback));
-                }
-            }
-        }
-
-        public bool FeedbackAgreeWebsite
-        {
-            get
-            {
-                return _feedbackAgreeWebsite;
-            }
-            set
-            {
-                if (_feedbackAgreeWebsite != value)
-                {
-                    _feedbackAgreeWebsite = value;
-                    RaisePropertyChanged(nameof(FeedbackAgreeWebsite));
-                    // CanSendFeedback depends on this value, so it is raised too.
-                    RaisePropertyChanged(nameof(CanSendFeedback));
-                }
-            }
-        }
     }
     #endregion Feedback
-}

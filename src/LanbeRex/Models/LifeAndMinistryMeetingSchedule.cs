@@ -1,10 +1,10 @@
 using MicroMvvm;
-using LanbeRex.UI_Objects.Enums;
+using NWS_Desktop.UI_Objects.Enums;
 using Newtonsoft.Json;
 using System.ComponentModel;
 using System.Windows;
 
-namespace LanbeRex.Models
+namespace NWS_Desktop.Models
 {
     /// <summary>
     /// One week's midweek meeting programme, bound to the screen through change notifications and

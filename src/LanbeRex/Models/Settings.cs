@@ -1,14 +1,14 @@
 using MicroMvvm;
 using Newtonsoft.Json;
-using LanbeRex.UI_Objects;
-using LanbeRex.UI_Objects.Enums;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 
-namespace LanbeRex.Models
+namespace NWS_Desktop.Models
 {
     /// <summary>
     /// Persisted user preferences. Stored values go through setters that notify only on a real

@@ -16,7 +16,7 @@ namespace NWS_Desktop.DataConnection
     {
         /// <summary>Updates server with locally changed data</summary>
         /// <param name="ItemIds">List of ids of the objects changed locally</param>
-        public async Task<bool> UpdateServerOnTerritoryChanges(List<int> ItemIds)
+        public async Task<bool> SendTerritoryAppData(List<int> ItemIds)
         {
             // Opened before the try so the finally block disposes it on every path, including
             // early returns and thrown errors.
@@ -33,8 +33,8 @@ namespace NWS_Desktop.DataConnection
                 }
                 // Refused unless the user is a congregation administrator or may edit territories;
                 // the exception is caught and reported below.
-                if (!_userAccount.UserAccess.IsCongregationAdministrator &&
-                  !AccessRules.CanEditDataType(_userAccount, DataTypes.Territory))
+                if (!congregationData.UserAccess.IsCongregationAdministrator &&
+                  !AccessRules.CanEditDataType(congregationData, DataTypes.Territory))
                 {
                     throw new UnauthorizedAccessException(DataTypes.Territory.ToString());
                 }
@@ -45,15 +45,15 @@ namespace NWS_Desktop.DataConnection
                 var refreshTimestamps = new Dictionary<string, long>();
 
                 //Set reference for congregation records
-                var cogRef = db.Collection("Congregations").Document(HelperMethods.FormatEncryptedCode(_userAccount.Congregation.ID));
-                var dataCollection = cogRef.Collection("Territories");
-                var addressesRef = cogRef.Collection("TerritoryAddresses");
-                var refreshDoc = db.Collection("Congregations").Document(HelperMethods.FormatEncryptedCode(_userAccount.Congregation.ID)).Collection("TerritoryAppData").Document("AppData");
+                var cogRef = db.Collection(FirestoreDatabaseVariables.CollectionRoot).Document(HelperMethods.FormatEncryptedCode(congregationData.Congregation.ID));
+                var dataCollection = cogRef.Collection(FirestoreDatabaseVariables.Collection_Territories);
+                var addressesRef = cogRef.Collection(FirestoreDatabaseVariables.Collection_TerritoryAddresses);
+                var refreshDoc = db.Collection(FirestoreDatabaseVariables.CollectionRoot).Document(HelperMethods.FormatEncryptedCode(congregationData.Congregation.ID)).Collection(FirestoreDatabaseVariables.Collection_SharedData).Document(FirestoreDatabaseVariables.Document_DataTimestamps);
                 // One cutoff value is taken before the loop so every record, payload and refresh
                 // entry in this call carries the same timestamp.
                 var cutoffTicks = HelperMethods.GetTimestampUtcNow;
 
-                var authoritativeIds = new HashSet<int>(_userAccount.AuthoritativeTerritoryAppRefreshIDs);
+                var authoritativeIds = new HashSet<int>(congregationData.AuthoritativeTerritoryAppRefreshIDs);
 
                 // All writes are queued in one batch so the records, refresh time and expiry dates
                 // are committed together or not at all.
@@ -65,12 +65,12 @@ namespace NWS_Desktop.DataConnection
                     DocumentReference dbObjRef = dataCollection.Document(TerritoryId.ToString());
                     DocumentReference dbAssignmentRef = addressesRef.Document(TerritoryId.ToString());
 
-                    var obj = _userAccount.Territories.FirstOrDefault(a => a.ID == TerritoryId);
+                    var obj = congregationData.Territories.FirstOrDefault(a => a.ID == TerritoryId);
                     if (obj != null)
                     {
                         // Builds a single log text with one line per territory; it is saved as one
                         // server log after the loop.
-                        keyPrefix = $"{keyPrefix}Server update attempted:" + SharingLogBuilder.DescribeLogObject(_userAccount, obj) + Environment.NewLine;
+                        keyPrefix = $"{keyPrefix}Server update attempted:" + SharingLogBuilder.DescribeLogObject(congregationData, obj) + Environment.NewLine;
                     }
                     else
                     {
@@ -80,7 +80,7 @@ namespace NWS_Desktop.DataConnection
                     // A territory missing locally, marked deleted or no longer shared has its
                     // record and its address record removed from the server instead of being
                     // written.
-                    if (obj == null || obj.Deleted || !_userAccount.ObjectShouldBeShared(obj, 0))
+                    if (obj == null || obj.Deleted || !congregationData.ObjectShouldBeShared(obj, 0))
                     {
                         batch.Delete(dbObjRef);
                         batch.Delete(dbAssignmentRef);
@@ -89,8 +89,8 @@ namespace NWS_Desktop.DataConnection
                     }
 
                     var territoryPayload = DataExportHelper.SerializeObjectOrEmpty(obj, _jsonSettings, null);
-                    var addressPayloads = DataExportHelper.SerializeNonNullItems(_userAccount.TerritoryAddressesList.Where(a => a.TerritoryID == TerritoryId).ToList(), _jsonSettings, null);
-                    var apartmentPayloads = DataExportHelper.SerializeNonNullItems(_userAccount.TerritoryAddressApartmentsList.Where(a => a.TerritoryID == TerritoryId).ToList(), _jsonSettings, null);
+                    var addressPayloads = DataExportHelper.SerializeNonNullItems(congregationData.TerritoryAddressesList.Where(a => a.TerritoryID == TerritoryId).ToList(), _jsonSettings, null);
+                    var apartmentPayloads = DataExportHelper.SerializeNonNullItems(congregationData.TerritoryAddressApartmentsList.Where(a => a.TerritoryID == TerritoryId).ToList(), _jsonSettings, null);
 
                     // Authoritative territories have the territory, every address and every
                     // apartment payload stamped with the same cutoff as the record and refresh
@@ -108,7 +108,7 @@ namespace NWS_Desktop.DataConnection
                         }
                     }
 
-                    var payload = new ValueTriple<object, List<object>, List<object>>(territoryPayload, addressPayloads, apartmentPayloads);
+                    var payload = new { Territory = territoryPayload, TerritoryAddresses = addressPayloads, TerritoryAddressApartments = apartmentPayloads };
                     // Serialization and encryption run on a worker thread, so the await below may
                     // resume off the UI thread.
                     var encryptedPayload = await Task.Run(() => SerializeAndEncrypt(payload)).ConfigureAwait(false);
@@ -121,32 +121,32 @@ namespace NWS_Desktop.DataConnection
                     });
                 }
 
-                serverLogs.Add(SharingLogBuilder.CreateAppLog(_userAccount, DataTypes.Territory, keyPrefix, true, false, null));
+                serverLogs.Add(SharingLogBuilder.CreateAppLog(congregationData, DataTypes.Territory, keyPrefix, true, false, null));
                 var dataTypeKey = AccessRules.GetDataTypeKey(DataTypes.Territory);
                 refreshTimestamps[dataTypeKey] = cutoffTicks;
                 // MergeAll updates only this data type's refresh time and keeps the other fields
                 // in the refresh document.
                 batch.Set(refreshDoc, refreshTimestamps, SetOptions.MergeAll);
-                ApplyDayAssignmentTransaction(batch, refreshDoc);
+                SetFieldsForLastModifiedStampInBatch(batch, refreshDoc);
                 // Pushes the congregation expiry forward on each send so shared data does not
                 // lapse while it is still being updated.
                 batch.Set(cogRef, new Dictionary<string, object>
                 {
-                    { "ExpiryDate", DateTime.Now.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_SHARED_CONGREGATION).ToUniversalTime() }
+                    { FirestoreDatabaseVariables.Field_ExpiryDate, DateTime.Now.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_SHARED_CONGREGATION).ToUniversalTime() }
                 }, SetOptions.MergeAll);
                 await batch.CommitAsync();
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.AppSendAcknowledged, "AppPayloadSend", () => DiagnosticLogHelper.BuildPayloadDiagnostics(DataTypes.Territory, ItemIds.ToCollectionString()));
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.AppSendAcknowledged, "AppPayloadSend", () => new { DataType = DataTypes.Territory.ToString(), Ids = string.Join(",", ItemIds) });
 
                 // Runs only after the batch commits; if it fails the batch stays committed, but
                 // the call still reports failure.
-                await UpdateStandAloneTerritoryAddressesWithLocalChanges(addressesRef, ItemIds, authoritativeIds).ConfigureAwait(false);
-                await ServerLogSync.SaveAppLogs(_userAccount, db, serverLogs);
+                await DeleteTerritoryAddressesApp(ItemIds, addressesRef, authoritativeIds).ConfigureAwait(false);
+                await ServerLogSync.SaveAppLogs(congregationData, db, serverLogs);
 
                 // Local update times for all three data types are set only after every server step
                 // succeeds.
-                _userAccount.UpdateGlobalUpdateTimeStamp(DataTypes.Territory, false, true);
-                _userAccount.UpdateGlobalUpdateTimeStamp(DataTypes.TerritoryAddress, false, true);
-                _userAccount.UpdateGlobalUpdateTimeStamp(DataTypes.TerritoryAddressApartment, false, true);
+                congregationData.ResetSendToAppFlags(DataTypes.Territory, false, true);
+                congregationData.ResetSendToAppFlags(DataTypes.TerritoryAddress, false, true);
+                congregationData.ResetSendToAppFlags(DataTypes.TerritoryAddressApartment, false, true);
                 AppStatus = AppStatus.Connected;
                 return true;
             }

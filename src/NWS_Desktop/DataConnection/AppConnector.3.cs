@@ -6,15 +6,10 @@ using Grpc.Core;
 using MicroMvvm;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using NWS_Desktop.AppClasses;
-using NWS_Desktop.Behaviors;
-using NWS_Desktop.Collections;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.Windows;
-using NWS_Desktop.Windows.UserControls;
 using Syncfusion.Windows.Tools.Controls;
 using System;
 using System.Collections.Generic;
@@ -36,40 +31,40 @@ namespace NWS_Desktop.DataConnection
         public async Task RefreshFirebaseTokenAsync(Metadata headers)
         {
             // A refreshed auth object replaces the field, so later calls use the new token too.
-            if (auth.IsExpired()) auth = await auth.GetFreshAuthAsync();
+            if (authLink.IsExpired()) authLink = await authLink.GetFreshAuthAsync();
 
             // With an empty token the existing headers are left unchanged instead of sending an
             // empty bearer value.
-            if (!String.IsNullOrEmpty(auth.FirebaseToken))
+            if (!String.IsNullOrEmpty(authLink.FirebaseToken))
             {
                 // Clearing first keeps a single Authorization entry when the same Metadata object
                 // is reused across calls.
                 headers.Clear();
-                headers.Add("Authorization", "Bearer " + auth.FirebaseToken);
+                headers.Add("Authorization", "Bearer " + authLink.FirebaseToken);
             }
         }
 
-        public async Task ReceiveAppDataListener()
+        public async Task ReceiveNWPAppData(bool checkOnly = false)
         {
-            using (DiagnosticLogHelper.BeginOperation(DiagnosticLogOperation.FirestoreListenerStart))
+            using (DiagnosticLogHelper.BeginOperation(nameof(ReceiveNWPAppData)))
             {
                 try
                 {
                     AppStatus = AppStatus.Connecting;
-                    AppStatusTextMain = appState.ProgramUI.ReceivingNWPAppData;
-                    AppStatusTextSecondary = appState.ProgramUI.CongregationData;
+                    AppStatusTextMain = congregationData.ProgramUI.ReceivingNWPAppData;
+                    AppStatusTextSecondary = congregationData.ProgramUI.CongregationData;
 
                     List<ServerLog> serverData = new List<ServerLog>();
 
                     if (db != null)
                     {
                         // The document id is the formatted congregation code, the same form
-                        // SendAppData uses, so both methods address the same document.
-                        string congregationId = HelperMethods.FormatEncryptedCode(appState.Congregation.ID);
-                        var docRef = db.Collection(ProgramConstants.COLLECTION_CONGREGATIONS_DATA_NWP_APP_PATH)
+                        // CreateUpdateCongregation uses, so both methods address the same document.
+                        string congregationId = HelperMethods.FormatEncryptedCode(congregationData.Congregation.ID);
+                        var docRef = db.Collection(FirestoreDatabaseVariables.CollectionRoot)
                             .Document(congregationId)
-                            .Collection(ProgramConstants.SUBCOLLECTION_APP_PATH)
-                            .Document(ProgramConstants.APP_DOCUMENT);
+                            .Collection(FirestoreDatabaseVariables.Collection_ReceivedAppData)
+                            .Document(FirestoreDatabaseVariables.Document_ReceivedAppData);
 
                         var snapshot = await docRef.GetSnapshotAsync();
 
@@ -99,7 +94,7 @@ namespace NWS_Desktop.DataConnection
 
                                 if (String.IsNullOrWhiteSpace(data)) continue;
 
-                                var serverLog = AppPayloadImporter.ImportAppPayload(appState, dataGroup, dataId, data);
+                                var serverLog = AppPayloadImporter.ImportAppPayload(congregationData, dataGroup, dataId, data);
                                 if (serverLog != null)
                                 {
                                     // Person and emergency contact payloads are imported but not
@@ -119,7 +114,7 @@ namespace NWS_Desktop.DataConnection
 
                                         DiagnosticLogHelper.RecordAppPayload(
                                             DiagnosticLogHelper.LogEventKind.AppReceived,
-                                            serverLog.DataType, data, key.Key, isDelete: false, responseType: modelType);
+                                            serverLog.DataType, data, key.Key, removed: false, payloadType: modelType);
                                     }
                                     serverData.Add(serverLog);
                                 }
@@ -129,7 +124,7 @@ namespace NWS_Desktop.DataConnection
                             // document with nothing usable causes no write.
                             if (serverData.Count > 0)
                             {
-                                await ServerLogSync.SaveAppLogs(appState, db, serverData);
+                                await ServerLogSync.SaveAppLogs(congregationData, db, serverData);
                             }
                         }
                         // Connected is set even when the document does not exist; a missing
@@ -149,22 +144,22 @@ namespace NWS_Desktop.DataConnection
                 }
                 catch (RpcException lte)
                 {
-                    DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, DiagnosticLogOperation.FirestoreListenerStart, () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(lte)), true);
+                    DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, nameof(ReceiveNWPAppData), () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(lte)), true);
 
                     // Each failure is appended to ErrorMessage rather than replacing it, so the
                     // messages build up across calls.
                     string message = string.Concat("(SocketException) error occurred sending data to Firebase NWP App data server." + " (Type: ", lte.GetType().ToString(), Environment.NewLine
                         , lte.ToString(), Environment.NewLine);
-                    DiagnosticLogger.WriteErrorLog(message, null, DiagnosticLogOperation.FirestoreListenerStart, false);
+                    DiagnosticLogger.WriteErrorLog(message, null, nameof(ReceiveNWPAppData), false);
                     AppStatus = AppStatus.Error;
                     AppStatusTextSecondary = AppStatusTextMain = string.Empty;
                     ErrorMessage += message;
                 }
                 catch (Exception ex)
                 {
-                    DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, DiagnosticLogOperation.FirestoreListenerStart, () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(ex)), true);
+                    DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, nameof(ReceiveNWPAppData), () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(ex)), true);
 
-                    string javaScriptDate = appState.ProgramUI.ReceiveNWPAppData + " Version " + ProgramConstants.MAJOR_VERSION + "." + ProgramConstants.MINOR_VERSION.ToString() + ": " + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture) + Environment.NewLine 
+                    string javaScriptDate = congregationData.ProgramUI.ReceiveNWPAppData + " Version " + ProgramConstants.MAJOR_VERSION + "." + ProgramConstants.MINOR_VERSION.ToString() + ": " + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture) + Environment.NewLine 
                         + "Exception Type: " + ex.GetType().ToString() + Environment.NewLine
                         + ex.ToString() + Environment.NewLine;
                     AppStatus = AppStatus.Error;
@@ -174,7 +169,7 @@ namespace NWS_Desktop.DataConnection
             }
         }
 
-        public async Task SendAppData()
+        public async Task CreateUpdateCongregation()
         {
             try
             {
@@ -182,28 +177,28 @@ namespace NWS_Desktop.DataConnection
                 // NoData state would be lost and the data group would always be written.
                 bool isNoData = AppStatus == AppStatus.NoData;
 
-                string congregationIdSHA1 = HelperMethods.FormatEncryptedCode(appState.Congregation.ID);
+                string congregationIdSHA1 = HelperMethods.FormatEncryptedCode(congregationData.Congregation.ID);
 
                 AppStatus = AppStatus.Connecting;
-                AppStatusTextMain = appState.ProgramUI.SendingAppData;
+                AppStatusTextMain = congregationData.ProgramUI.SendingAppData;
 
                 var batch = db.StartBatch();
-                var congregationDocRef = db.Collection(ProgramConstants.COLLECTION_CONGREGATIONS_DATA_NWP_APP_PATH).Document(congregationIdSHA1);
+                var congregationDocRef = db.Collection(FirestoreDatabaseVariables.CollectionRoot).Document(congregationIdSHA1);
 
                 dynamic metaData = new ExpandoObject();
                 metaData.Meta_Code = EncryptionHelper.Sha384Hex(
-                    EncryptionHelper.Sha384Hex(appState.Congregation.ID) +
-                    EncryptionHelper.Sha384Hex(appState.Settings.CongregationPIN));
+                    EncryptionHelper.Sha384Hex(congregationData.Congregation.ID) +
+                    EncryptionHelper.Sha384Hex(congregationData.Settings.CongregationPIN));
 
                 var metaEnc = EncryptionHelper.Sha512Hex(
-                    EncryptionHelper.Sha512Hex(appState.Congregation.ID) +
-                    EncryptionHelper.Sha512Hex(appState.Settings.CongregationPIN));
+                    EncryptionHelper.Sha512Hex(congregationData.Congregation.ID) +
+                    EncryptionHelper.Sha512Hex(congregationData.Settings.CongregationPIN));
                 // Keeps only the first 8 and last 8 hex characters of the SHA-512 digest, so this
                 // field is always 16 characters; a 128-character digest gives characters 0-7 plus
                 // 120-127.
                 metaData.Meta_SHA1 = metaEnc.Substring(0, 8) + metaEnc.Substring(metaEnc.Length - 8, 8);
 
-                metaData.Meta_COPIN = EncryptionHelper.Sha256Hex(appState.CongregationApp.AppCOPIN.ToString());
+                metaData.Meta_COPIN = EncryptionHelper.Sha256Hex(congregationData.CongregationApp.AppCOPIN.ToString());
 
                 metaData.Meta_CanExpire = false;
                 // The expiry is computed from local time and then converted to UTC before it is
@@ -221,8 +216,8 @@ namespace NWS_Desktop.DataConnection
                 // document is not touched.
                 if (!isNoData)
                 {
-                    var realtimeDocRef = congregationDocRef.Collection(ProgramConstants.SUBCOLLECTION_APP_PATH).Document(ProgramConstants.APP_DOCUMENT);
-                    DispatchWriteToDataGroup(batch, realtimeDocRef);
+                    var realtimeDocRef = congregationDocRef.Collection(FirestoreDatabaseVariables.Collection_ReceivedAppData).Document(FirestoreDatabaseVariables.Document_ReceivedAppData);
+                    SetFieldsForLastModifiedStampInBatch(batch, realtimeDocRef);
                 }
 
                 // Metadata and data group writes go in one batch, so they are committed together
@@ -234,7 +229,7 @@ namespace NWS_Desktop.DataConnection
             catch (Exception ex)
             {
                 var captured = ex;
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, DiagnosticLogOperation.SendAppData, () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(captured)), true);
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, nameof(CreateUpdateCongregation), () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(captured)), true);
                 AppStatus = AppStatus.Error;
                 ErrorMessage += "Exception sending values to Firebase NWP App data server. (Type: " + ex.ToString();
             }

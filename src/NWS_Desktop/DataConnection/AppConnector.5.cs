@@ -31,7 +31,7 @@ namespace NWS_Desktop.DataConnection
         /// <remarks>If the specified <paramref name="territoryID"/> is empty, no action is taken.</remarks>
         /// <param name="territoryID">The unique identifier of the territory assignment to unshare. </param>
         /// <param name="remotelyAssignedTerritoryID">The document number used for the assignment documents, when greater than zero.</param>
-        public async Task UnShareAssignedTerritory(string territoryID, int remotelyAssignedTerritoryID)
+        public async Task RemoveReturnedTerritoryAssignmentAppData(string territoryID, int remotelyAssignedTerritoryID)
         {
             // Null or whitespace-only IDs collapse to empty so the check below treats them alike.
             var territoryIDstr = territoryID?.Trim() ?? string.Empty;
@@ -50,22 +50,22 @@ namespace NWS_Desktop.DataConnection
 
             // FieldValue.Delete removes only this territory's field from the summary document,
             // leaving other territories' entries in place.
-            batch.Update(db.Collection(AppFirestoreCollections.SHARED_CONGREGATIONS).Document(FormatEncryptedCode(atus.Congregation.ID)).Collection(AppFirestoreCollections.CONGREGATION_ASSIGNMENTS_SUMMARY).Document(AccessRules.GetSharingConstant(DataTypes.TerritoryAssignment)), new Dictionary<string, object>
+            batch.Update(db.Collection(FirestoreDatabaseVariables.CollectionRoot).Document(FormatEncryptedCode(congregationData.Congregation.ID)).Collection(FirestoreDatabaseVariables.Collection_SharedData).Document(AccessRules.GetSharingConstant(DataTypes.TerritoryAssignment)), new Dictionary<string, object>
             {
                 { territoryIDstr, FieldValue.Delete }
             });
 
-            batch.Delete(db.Collection(AppFirestoreCollections.SHARED_CONGREGATIONS).Document(FormatEncryptedCode(atus.Congregation.ID)).Collection(AppFirestoreCollections.CONGREGATION_ASSIGNMENTS).Document(dataValue));
-            batch.Delete(db.Collection(AppFirestoreCollections.SHARED_CONGREGATIONS).Document(FormatEncryptedCode(atus.Congregation.ID)).Collection(AppFirestoreCollections.CONGREGATION_ASSIGNMENTS_CACHE).Document(dataValue));
+            batch.Delete(db.Collection(FirestoreDatabaseVariables.CollectionRoot).Document(FormatEncryptedCode(congregationData.Congregation.ID)).Collection(FirestoreDatabaseVariables.Collection_TerritoryAssignments).Document(dataValue));
+            batch.Delete(db.Collection(FirestoreDatabaseVariables.CollectionRoot).Document(FormatEncryptedCode(congregationData.Congregation.ID)).Collection(FirestoreDatabaseVariables.Collection_TerritoryAssignmentsCache).Document(dataValue));
             
             await batch.CommitAsync();
         }
 
-        public async Task<List<ServerLog>> GetCachedLogsAsync(AppLogDataGroups selectedGroup)
+        public async Task<List<ServerLog>> DownloadAppLogs(AppLogDataGroups selectedGroup)
         {
             AppStatus = AppStatus.Connecting;
 
-            var (connectionStatus, errorMessage, logs) = await ServerLogSync.LoadAppLogs(atus, db, selectedGroup);
+            var (connectionStatus, errorMessage, logs) = await ServerLogSync.LoadAppLogs(congregationData, db, selectedGroup);
 
             switch (connectionStatus)
             {
@@ -88,7 +88,7 @@ namespace NWS_Desktop.DataConnection
             return logs;
         }
 
-        public async Task<bool> SendPersonDataSeparately(Dictionary<PersonInfoCategory, List<Person>> personData, List<ServerLog> serverLogs)
+        public async Task<bool> SendPersonAppData(Dictionary<PersonInfoCategory, List<Person>> personData, List<ServerLog> serverLogs)
         {
             using var operation = DiagnosticLogHelper.BeginOperation("Data.SendPersonDataSeparately");
 
@@ -108,12 +108,12 @@ namespace NWS_Desktop.DataConnection
 
                 var cachedAt = new Dictionary<string, long>();
 
-                var congregationDocRef = db.Collection(AppFirestoreCollections.SHARED_CONGREGATIONS)
-                                           .Document(FormatEncryptedCode(atus.Congregation.ID));
+                var congregationDocRef = db.Collection(FirestoreDatabaseVariables.CollectionRoot)
+                                           .Document(FormatEncryptedCode(congregationData.Congregation.ID));
 
-                var syncCollection = congregationDocRef.Collection(AppFirestoreCollections.CONGREGATION_INFORMATION);
+                var syncCollection = congregationDocRef.Collection(FirestoreDatabaseVariables.Collection_SharedData);
 
-                var cacheDocRef = syncCollection.Document(AppFirestoreCollections.PERSON_INFORMATION_DIVIDED_DATA);
+                var cacheDocRef = syncCollection.Document(FirestoreDatabaseVariables.Document_DataTimestamps);
 
                 var batch = db.StartBatch();
 
@@ -128,7 +128,7 @@ namespace NWS_Desktop.DataConnection
                     
                     // Checked per category but independent of it, so any non-empty input without
                     // rights fails before any write is committed.
-                    if (!atus.UserAccess.IsCongregationAdministrator && !AccessRules.CanEditDataType(atus, DataTypes.Person))
+                    if (!congregationData.UserAccess.IsCongregationAdministrator && !AccessRules.CanEditDataType(congregationData, DataTypes.Person))
                         throw new UnauthorizedAccessException($"{DataTypes.Person}");
 
                     var docRef = AccessRules.GetPersonSectionName(tab.Key);
@@ -169,7 +169,7 @@ namespace NWS_Desktop.DataConnection
                             {
                                 if (originalPerson.FamilyID > 0)
                                 {
-                                    var familyHead = atus.GetFamilyHead(originalPerson);
+                                    var familyHead = congregationData.GetFamilyHead(originalPerson);
 
                                     // The address is copied only when the head is non-privileged,
                                     // not a CLM student and not already in this list; otherwise
@@ -179,7 +179,7 @@ namespace NWS_Desktop.DataConnection
                                         // Add the linked family address to the minimal person data so that the
                                         // privileged family member shows the correct address in shared data...
                                         var addressPropName = DataExportHelper.GetJsonPropertyName(typeof(Person).GetProperty(nameof(Person.Address)));
-                                        ((IDictionary<string, object>)minimalPersonList[i])[addressPropName] = atus.GetFullAddress(originalPerson);
+                                        ((IDictionary<string, object>)minimalPersonList[i])[addressPropName] = congregationData.GetFullAddress(originalPerson);
                                     }
                                 }
                             }
@@ -189,7 +189,7 @@ namespace NWS_Desktop.DataConnection
                     var jsonString = JsonConvert.SerializeObject(minimalPersonList, Formatting.Indented);
 
                     // Compress and encrypt person info on a background thread...
-                    var compressedEncryptedValue = await Task.Run(() => jsonString.CompressEncryptAppData(atus.AppCongregationDataKey)).ConfigureAwait(false);
+                    var compressedEncryptedValue = await Task.Run(() => EncryptionHelper.CompressEncryptAppData(jsonString, congregationData.AppCongregationDataKey)).ConfigureAwait(false);
 
                     // Set replaces the whole section document, so any fields from an earlier
                     // upload are dropped.
@@ -212,7 +212,7 @@ namespace NWS_Desktop.DataConnection
                     // timestamps of other sections already stored.
                     batch.Set(cacheDocRef, (object)cachedAt, SetOptions.MergeAll);
 
-                    RecordOperation(batch, cacheDocRef);
+                    SetFieldsForLastModifiedStampInBatch(batch, cacheDocRef);
 
                     // The congregation document's expiry is pushed forward on every successful
                     // send, measured in DATA_EXPIRY_DAYS_SHARED_CONGREGATION days from now.
@@ -220,22 +220,22 @@ namespace NWS_Desktop.DataConnection
 
                     batch.Set(congregationDocRef, new Dictionary<string, object>
                     {
-                        { AppFirestoreCollections.EXPIRY_TIMESTAMP_FIELD, expiryTimestampUtc }
+                        { FirestoreDatabaseVariables.Field_ExpiryDate, expiryTimestampUtc }
                     }, SetOptions.MergeAll);
 
                     // Section writes, timestamps and expiry commit atomically; a failure here
                     // leaves the stored data unchanged and lands in the catch block.
                     await batch.CommitAsync();
 
-                    DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.AppSendAcknowledged, "Person batch commit completed", () => new ValueBox<string>(DataTypes.Person.ToString()));
+                    DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.AppSendAcknowledged, "Person batch commit completed", () => new SharedValue<string>(DataTypes.Person.ToString()));
 
                     // Logs are saved only after the batch commits, so a failed send never records
                     // them.
-                    await ServerLogSync.SaveAppLogs(atus, db, serverLogs);
+                    await ServerLogSync.SaveAppLogs(congregationData, db, serverLogs);
                 }
 
                 // Local sharing state is updated even when no batch was committed.
-                atus.StorePersonSharingData(DataTypes.Person, false, false);
+                congregationData.ResetSendToAppFlags(DataTypes.Person, false, false);
                 AppStatus = AppStatus.Connected;
 
                 return true;

@@ -22,7 +22,7 @@ namespace NWS_Desktop.DataConnection
 	public partial class AppConnector : ObservableObject
 	{
 		#region Initialize
-		public async Task InitializeAsync(string enteredAccessCode)
+		public async Task Connect(string enteredAccessCode)
 		{
 			try
 			{
@@ -30,11 +30,11 @@ namespace NWS_Desktop.DataConnection
 				// with +=. A new attempt therefore never shows text from an earlier one.
 				ErrorMessage = string.Empty;
 				AppStatus = AppStatus.Connecting;
-				AppStatusTextMain = ProgramData.ProgramUI.AppConnecting;
+				AppStatusTextMain = congregationData.ProgramUI.AppConnecting;
 				var connectionStatus = AppStatus.Error;
 
 				// Resolve an app server for authentication.
-				var selectedServer = ProgramData.AppServers.FirstOrDefault(Server => Server.ID == ProgramData.Settings.AppServerID);
+				var selectedServer = congregationData.AppServers.FirstOrDefault(Server => Server.ID == congregationData.Settings.AppServerID);
 
 				if (selectedServer != null)
 				{
@@ -63,16 +63,16 @@ namespace NWS_Desktop.DataConnection
 							{
 								// Something wrong with import of Firebase Key.
 								connectionStatus = AppStatus.Error;
-								ErrorMessage += ProgramData.ProgramUI.FirestoreConnectionFailed + Environment.NewLine + error_message;
+								ErrorMessage += congregationData.ProgramUI.FirestoreConnectionFailed + Environment.NewLine + error_message;
 							}
 						}
 						else
 						{
 							connectionStatus = AppStatus.Error;
-							ErrorMessage += ProgramData.ProgramUI.ServerConnectionFailed + Environment.NewLine +
-								ProgramData.ProgramUI.ResultColon + functionResponse.result + Environment.NewLine +
-								ProgramData.ProgramUI.ResponseMessageColon + responseDiagnostic + Environment.NewLine +
-								ProgramData.ProgramUI.ErrorMessageColon + functionResponse.errorMessage;
+							ErrorMessage += congregationData.ProgramUI.ServerConnectionFailed + Environment.NewLine +
+								congregationData.ProgramUI.ResultColon + functionResponse.result + Environment.NewLine +
+								congregationData.ProgramUI.ResponseMessageColon + responseDiagnostic + Environment.NewLine +
+								congregationData.ProgramUI.ErrorMessageColon + functionResponse.errorMessage;
 						}
 					}
 					else if (functionResponse.result == "failed-precondition")
@@ -85,33 +85,33 @@ namespace NWS_Desktop.DataConnection
 					{
 						// Too many failed attempts.
 						connectionStatus = AppStatus.Error;
-						ErrorMessage += ProgramData.ProgramUI.TooManyFailedAttempts;
+						ErrorMessage += congregationData.ProgramUI.TooManyFailedAttempts;
 					}
 					else if (!string.IsNullOrWhiteSpace(responseDiagnostic))
 					{
 						connectionStatus = AppStatus.Error;
-						ErrorMessage += ProgramData.ProgramUI.ServerResponseFailed + Environment.NewLine + responseDiagnostic;
+						ErrorMessage += congregationData.ProgramUI.ServerResponseFailed + Environment.NewLine + responseDiagnostic;
 					}
 					else if (string.IsNullOrWhiteSpace(functionResponse.result) || functionResponse.result == "unavailable")
 					{
 						connectionStatus = AppStatus.Error;
-						ErrorMessage += ProgramData.ProgramUI.ServerConnectionFailed + Environment.NewLine + ProgramData.ProgramUI.ResultColon +
-							(!string.IsNullOrWhiteSpace(functionResponse.result) ? functionResponse.result : ProgramData.ProgramUI.NoResultReturned) + Environment.NewLine +
-							(!string.IsNullOrWhiteSpace(functionResponse.errorMessage) ? functionResponse.errorMessage : ProgramData.ProgramUI.NoErrorMessage);
+						ErrorMessage += congregationData.ProgramUI.ServerConnectionFailed + Environment.NewLine + congregationData.ProgramUI.ResultColon +
+							(!string.IsNullOrWhiteSpace(functionResponse.result) ? functionResponse.result : congregationData.ProgramUI.NoResultReturned) + Environment.NewLine +
+							(!string.IsNullOrWhiteSpace(functionResponse.errorMessage) ? functionResponse.errorMessage : congregationData.ProgramUI.NoErrorMessage);
 					}
 					else
 					{
 						// Some unhandled response.
 						connectionStatus = AppStatus.Error;
-						ErrorMessage += ProgramData.ProgramUI.ServerResponseFailed
-							+ Environment.NewLine + ProgramData.ProgramUI.ResultColon + functionResponse.result
-							+ Environment.NewLine + ProgramData.ProgramUI.ErrorMessageColon + functionResponse.errorMessage;
+						ErrorMessage += congregationData.ProgramUI.ServerResponseFailed
+							+ Environment.NewLine + congregationData.ProgramUI.ResultColon + functionResponse.result
+							+ Environment.NewLine + congregationData.ProgramUI.ErrorMessageColon + functionResponse.errorMessage;
 					}
 				}
 				else
 				{
 					connectionStatus = AppStatus.AppServerNull;
-					ErrorMessage += ProgramData.ProgramUI.NoSelectedServerAvailable + ProgramData.Settings.AppServerID.ToString();
+					ErrorMessage += congregationData.ProgramUI.NoSelectedServerAvailable + congregationData.Settings.AppServerID.ToString();
 				}
 
 				// The status is published only after all branches have run. While they run,
@@ -137,7 +137,7 @@ namespace NWS_Desktop.DataConnection
 				AppStatus = AppStatus.Error;
 				// An unexpected exception adds to any message already built, but the status texts
 				// are left as they were.
-				ErrorMessage += ProgramData.ProgramUI.AppConnectionFailed + Environment.NewLine + ex.ToString();
+				ErrorMessage += congregationData.ProgramUI.AppConnectionFailed + Environment.NewLine + ex.ToString();
 			}
 		}
 		#endregion
@@ -146,7 +146,7 @@ namespace NWS_Desktop.DataConnection
         /// Clears the congregation's territory documents on the server and resets their sync timestamps.
         /// </summary>
         /// <returns>True when the territories were cleared; otherwise false.</returns>
-        private async Task<bool> ProcessRestoreTerritories()
+        public async Task<bool> RemoveTerritoryAppData()
         {
             using var diagnosticOperation = DiagnosticLogHelper.BeginOperation(ProgramConstants.MissingExpectedDataIssue.TERRITORIES_DATA_FAILED);
 
@@ -155,17 +155,17 @@ namespace NWS_Desktop.DataConnection
                 // Restoring is refused when territories are shown in the app, or when the user is
                 // neither a congregation administrator nor allowed to edit territory data. The
                 // throw sends control to the catch, so the method returns false.
-                if (ProgramData.CongregationApp.AppShowTerritories || (!ProgramData.UserAccess.IsCongregationAdministrator && !AccessRules.CanEditDataType(ProgramData, DataTypes.Territory)))
+                if (congregationData.CongregationApp.AppShowTerritories || (!congregationData.UserAccess.IsCongregationAdministrator && !AccessRules.CanEditDataType(congregationData, DataTypes.Territory)))
                 {
                     throw new InvalidOperationException(ProgramConstants.MissingExpectedDataIssue.TERRITORIES_DATA_FAILED);
                 }
 
                 AppStatus = AppStatus.Connecting;
-                string id = HelperMethods.FormatEncryptedCode(ProgramData.Congregation.ID);
-                var congregationDocumentReference = db.Collection(ProgramConstants.FirestoreCollection.CONGREGATIONS).Document(id);
-                var territoryCollectionReference = congregationDocumentReference.Collection(ProgramConstants.FirestoreCollection.TERRITORIES);
-                var dateSetsDocumentReference = congregationDocumentReference.Collection(ProgramConstants.FirestoreCollection.DATE_SETS).Document(DataTypes.Territory.GetNameString());
-                var serverRestoreDocumentReference = congregationDocumentReference.Collection(ProgramConstants.FirestoreCollection.SERVER_RESTORE).Document(ProgramConstants.FirestoreCollection.SERVER_RESTORE_PENDING);
+                string id = HelperMethods.FormatEncryptedCode(congregationData.Congregation.ID);
+                var congregationDocumentReference = db.Collection(FirestoreDatabaseVariables.CollectionRoot).Document(id);
+                var territoryCollectionReference = congregationDocumentReference.Collection(FirestoreDatabaseVariables.Collection_Territories);
+                var dateSetsDocumentReference = congregationDocumentReference.Collection(FirestoreDatabaseVariables.Collection_SharedData).Document(FirestoreDatabaseVariables.Document_DataTimestamps);
+                var serverRestoreDocumentReference = congregationDocumentReference.Collection(FirestoreDatabaseVariables.Collection_ServerRestore).Document(FirestoreDatabaseVariables.Document_ServerRestorePending);
                 // One timestamp is taken before any deletes, so every sync timestamp written in
                 // this run carries the same value.
                 long timestampNow = HelperMethods.GetTimestampUtcNow;
@@ -182,14 +182,14 @@ namespace NWS_Desktop.DataConnection
                 {
                     batch = db.StartBatch();
 
-                    DiagnosticLogHelper.RecordAppPayload(DiagnosticLogHelper.LogEventKind.AppSendPrepared, DataTypes.Territory, territorySnapshot.Documents.Skip(i).Take(450).Select(documentSnapshot => documentSnapshot.Id), ProgramConstants.FirestoreCollection.TERRITORIES);
+                    DiagnosticLogHelper.RecordAppPayload(DiagnosticLogHelper.LogEventKind.AppSendPrepared, DataTypes.Territory, territorySnapshot.Documents.Skip(i).Take(450).Select(documentSnapshot => documentSnapshot.Id), FirestoreDatabaseVariables.Collection_Territories);
 
                     foreach (var documentSnapshot in territorySnapshot.Documents.Skip(i).Take(450))
                         batch.Delete(documentSnapshot.Reference);
 
                     var sentData = await batch.CommitAsync().ConfigureAwait(false);
 
-                    DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Acknowledged, ProgramConstants.LogEvent.FIRESTORE_CLEAR, () => new { i, TotalTerritoryDocumentCount = territorySnapshot.Documents.Count });
+                    DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.AppSendAcknowledged, ProgramConstants.LogEvent.FIRESTORE_CLEAR, () => new { i, TotalTerritoryDocumentCount = territorySnapshot.Documents.Count });
                 }
 
                 // ########## SET SYNC TIMESTAMPS ##########
@@ -202,27 +202,27 @@ namespace NWS_Desktop.DataConnection
                 // MergeAll updates only the territory key in the date-sets document and keeps the
                 // timestamps of other data types.
                 batch.Set(dateSetsDocumentReference, personsDateSetTimestamps, SetOptions.MergeAll);
-                i_QueueSystemFlagValue(batch, dateSetsDocumentReference);
+                SetFieldsForLastModifiedStampInBatch(batch, dateSetsDocumentReference);
 
                 // :::congregations/<congregation>:::
-                batch.Set(congregationDocumentReference, new Dictionary<string, object>() { { ProgramConstants.FirestoreKey.EXPIRE, DateTime.Now.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_SHARED_CONGREGATION).ToUniversalTime() } }, SetOptions.MergeAll);
+                batch.Set(congregationDocumentReference, new Dictionary<string, object>() { { FirestoreDatabaseVariables.Field_ExpiryDate, DateTime.Now.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_SHARED_CONGREGATION).ToUniversalTime() } }, SetOptions.MergeAll);
 
                 // :::congregations/<congregation>/server_restore/pending:::
                 batch.Delete(serverRestoreDocumentReference);
 
-                DiagnosticLogHelper.RecordAppPayload(DiagnosticLogHelper.LogEventKind.AppSendPrepared, DataTypes.TerritoryAssignment, users: FieldValue.Delete.ToString());
+                DiagnosticLogHelper.RecordAppPayload(DiagnosticLogHelper.LogEventKind.AppSendPrepared, DataTypes.TerritoryAssignment, FieldValue.Delete.ToString(), FirestoreDatabaseVariables.Collection_ServerRestore, true);
 
                 var sentSuccess = await batch.CommitAsync().ConfigureAwait(false);
                 DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.AppSendAcknowledged, ProgramConstants.LogEvent.FIRESTORE_CLEAR, () => new { DataType = DataTypes.TerritoryAssignment.ToString() });
                 #endregion
 
-                await ServerLogSync.SaveAppLogs(ProgramData, db, serverLogs);
+                await ServerLogSync.SaveAppLogs(congregationData, db, serverLogs);
 
                 // The local last-updated markers for all three territory record types are
                 // refreshed, but only after both server commits have succeeded.
-                ProgramData.UpdateRecordsLastUpdated(DataTypes.Territory, false, true);
-                ProgramData.UpdateRecordsLastUpdated(DataTypes.TerritoryAddress, false, true);
-                ProgramData.UpdateRecordsLastUpdated(DataTypes.TerritoryAddressApartment, false, true);
+                congregationData.ResetSendToAppFlags(DataTypes.Territory, false, true);
+                congregationData.ResetSendToAppFlags(DataTypes.TerritoryAddress, false, true);
+                congregationData.ResetSendToAppFlags(DataTypes.TerritoryAddressApartment, false, true);
 
                 AppStatus = AppStatus.Connected;
                 return true;
@@ -233,7 +233,7 @@ namespace NWS_Desktop.DataConnection
 
                 AppStatus = AppStatus.Error;
                 AppStatusTextSecondary = AppStatusTextMain = string.Empty;
-                ErrorMessage = ErrorMessage + ProgramData.ProgramUI.RestoreTerritoryFailed + Environment.NewLine + ex;
+                ErrorMessage = ErrorMessage + congregationData.ProgramUI.RestoreTerritoryFailed + Environment.NewLine + ex;
             }
 
             return false;
@@ -244,23 +244,23 @@ namespace NWS_Desktop.DataConnection
         /// Sends user ids to the delete-users cloud function in groups of 100. The first group that
         /// does not report success stops the loop, and any groups already sent stay applied.
         /// </summary>
-        private async Task<bool> ProcessUpdateUsersRegistrationDetails(int serverId, List<string> personsToUpdate)
+        public async Task<bool> DeleteUsersAsync(int serverId, List<string> personsToUpdate)
         {
             try
             {
                 AppStatus = AppStatus.Connecting;
 
-                var choosenServer = ProgramData.AppServers.FirstOrDefault(Server => Server.ID == serverId);
+                var choosenServer = congregationData.AppServers.FirstOrDefault(Server => Server.ID == serverId);
 
                 // A missing auth session or an unknown server id is treated as a failure before
                 // any request is made.
-                if (AuthLink == null || choosenServer == null) throw new InvalidOperationException(ProgramConstants.MissingExpectedDataIssue.USER_REMOVE_NOT_AUTHENTICATED_FIREBASE + ProgramConstants.MissingExpectedDataIssue.PERSON_SYNC_FAILED);
+                if (authLink == null || choosenServer == null) throw new InvalidOperationException(ProgramConstants.MissingExpectedDataIssue.USER_REMOVE_NOT_AUTHENTICATED_FIREBASE + ProgramConstants.MissingExpectedDataIssue.PERSON_SYNC_FAILED);
 
                 // The token is refreshed once, before the loop. Every group then reuses that one
                 // token.
-                if (((FirebaseAuth)AuthLink).IsExpired())
+                if (((FirebaseAuth)authLink).IsExpired())
                 {
-                    AuthLink = await AuthLink.GetFreshAuthAsync();
+                    authLink = await authLink.GetFreshAuthAsync();
                 }
                 
                 // Duplicates are removed so that no id is sent twice across groups. The caller's
@@ -275,17 +275,17 @@ namespace NWS_Desktop.DataConnection
 
                     // Calls the Cloud Function
                     functionResponse = await (choosenServer.CloudFunctions + ProgramConstants.NW_PUBLISHER_CLOUD_FUNCTION_DELETE_USERS)
-                        .WithOAuthBearerToken(((FirebaseAuth)AuthLink).FirebaseToken)
+                        .WithOAuthBearerToken(((FirebaseAuth)authLink).FirebaseToken)
                         .PostJsonAsync(new
                         {
-                            congregationId = ProgramData.Congregation.ID,
+                            congregationId = congregationData.Congregation.ID,
                             uids = personsToUpdate.Skip(step).Take(100).ToList()
                         }).ReceiveJson<AuthResponse>();
 
                     // A null response counts as failure, just like a non-success result. The
                     // null-conditional access keeps the message from throwing when the response is
                     // null.
-                    if (functionResponse == null || functionResponse.result != ProgramConstants.FIREBASE_CLOUD_FUNCTION_RESULT_SUCCESS) throw new InvalidOperationException(ProgramConstants.MissingExpectedDataIssue.SERVER_UPDATE + functionResponse?.result + ProgramData.ProgramUI.MessageColon + functionResponse?.errorMessage);
+                    if (functionResponse == null || functionResponse.result != ProgramConstants.FIREBASE_CLOUD_FUNCTION_RESULT_SUCCESS) throw new InvalidOperationException(ProgramConstants.MissingExpectedDataIssue.SERVER_UPDATE + functionResponse?.result + congregationData.ProgramUI.MessageColon + functionResponse?.errorMessage);
                 }
 
                 AppStatus = AppStatus.Connected;
@@ -297,7 +297,7 @@ namespace NWS_Desktop.DataConnection
 
                 AppStatus = AppStatus.Error;
                 AppStatusTextSecondary = AppStatusTextMain = string.Empty;
-                ErrorMessage = ErrorMessage + ProgramData.ProgramUI.UpdateUsersRegistrationFailed + Environment.NewLine + ex;
+                ErrorMessage = ErrorMessage + congregationData.ProgramUI.UpdateUsersRegistrationFailed + Environment.NewLine + ex;
                 return false;
             }
         }

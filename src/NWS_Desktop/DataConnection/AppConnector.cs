@@ -4,6 +4,8 @@ using Google.Api.Gax;
 using Google.Cloud.Firestore;
 using Google.Cloud.Firestore.V1;
 using Google.Protobuf.WellKnownTypes;
+using Firebase.Auth;
+using Grpc.Core;
 using MicroMvvm;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -11,8 +13,6 @@ using NWS_Desktop;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
-using NWS_Desktop.UI_Objects.Governors;
-using NWS_Desktop.UI_Objects.MessageBoxes;
 using System;
 using System.Buffers;
 using System.Collections;
@@ -20,31 +20,98 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Threading;
-using static NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.UI_Objects.Enums;
 
 namespace NWS_Desktop.DataConnection
 {
     public partial class AppConnector : ObservableObject
     {
+        private readonly CongregationDataViewModel congregationData;
+        private FirestoreDb db;
+        private AppStatus appStatus;
+        private string appStatusTextMain = string.Empty;
+        private string appStatusTextSecondary = string.Empty;
+        private string errorMessage = string.Empty;
+
+        private FirebaseAuthLink authLink;
+        private static readonly JsonSerializerSettings _jsonSettings = new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore };
+
+        public AppConnector(CongregationDataViewModel congregationData)
+        {
+            this.congregationData = congregationData;
+        }
+
+        /// <summary>Signs in with the custom token and opens the app database; every call carries the (refreshed) token.</summary>
+        private (FirestoreDb, string) CreateFirestoreDbFromToken(string token, string apiKey, string projectId)
+        {
+            try
+            {
+                authLink = new FirebaseAuthProvider(new FirebaseConfig(apiKey)).SignInWithCustomTokenAsync(token).Result;
+                var credentials = ChannelCredentials.Create(new SslCredentials(), CallCredentials.FromInterceptor((context, metadata) => RefreshFirebaseTokenAsync(metadata)));
+                return (FirestoreDb.Create(projectId, new FirestoreClientBuilder { ChannelCredentials = credentials }.Build()), string.Empty);
+            }
+            catch (Exception ex)
+            {
+                return (null, ex.ToString());
+            }
+        }
+
+        private string CreateAuthenticationToken(string hashAccessKey)
+        {
+            return EncryptionHelper.EncryptArgon2idAES256(hashAccessKey + ProgramConstants.TOKEN_DELIMITER + ProgramConstants.MAJOR_VERSION + ProgramConstants.TOKEN_DELIMITER + ProgramConstants.MINOR_VERSION, congregationData.Config.NWP_AUTH_TOKEN_KEY);
+        }
+
+        private string SerializeAndEncrypt(object payload)
+        {
+            return EncryptionHelper.CompressEncryptAppData(JsonConvert.SerializeObject(payload), congregationData.AppCongregationDataKey);
+        }
+
+        /// <summary>Stamps the document with the time of this change, in the same batch as the change.</summary>
+        private static void SetFieldsForLastModifiedStampInBatch(WriteBatch batch, DocumentReference document)
+        {
+            batch.Set(document, new Dictionary<string, object> { { FirestoreDatabaseVariables.Field_LastModified, HelperMethods.GetTimestampUtcNow } }, SetOptions.MergeAll);
+        }
+
+        public AppStatus AppStatus
+        {
+            get { return appStatus; }
+            set { if (appStatus != value) { appStatus = value; RaisePropertyChanged(nameof(AppStatus)); } }
+        }
+        public string AppStatusTextMain
+        {
+            get { return appStatusTextMain; }
+            set { if (appStatusTextMain != value) { appStatusTextMain = value; RaisePropertyChanged(nameof(AppStatusTextMain)); } }
+        }
+        public string AppStatusTextSecondary
+        {
+            get { return appStatusTextSecondary; }
+            set { if (appStatusTextSecondary != value) { appStatusTextSecondary = value; RaisePropertyChanged(nameof(AppStatusTextSecondary)); } }
+        }
+        public string ErrorMessage
+        {
+            get { return errorMessage; }
+            set { if (errorMessage != value) { errorMessage = value; RaisePropertyChanged(nameof(ErrorMessage)); } }
+        }
+
         /// <summary>
         /// Uploads each queued record type into one Firestore write batch, so either every change
         /// lands or none does. Throws inside the try on a null value or a type the user may not
         /// edit; both are caught, logged and reported as false, and nothing is committed.
         /// </summary>
-        public async Task<bool> SendDataToServerAsync(Dictionary<DataTypes, object> DataByType, List<ServerLog> serverLogs)
+        public async Task<bool> SendStandardAppData(Dictionary<DataTypes, object> DataByType, List<ServerLog> serverLogs)
         {
-            var logScope = DiagnosticLogHelper.BeginOperation(DeveloperStrings.AppSendLog);
+            var logScope = DiagnosticLogHelper.BeginOperation("AppSendLog");
             try
             {
                 AppStatus = AppStatus.Connecting;
                 var timestamps = new Dictionary<string, long>();
 
                 // Save shared data to server
-                DocumentReference doc_congToEdit = db.Collection(DevStrings.FST_CONGREGATIONS).Document(HelperMethods.FormatEncryptedCode(atus.Congregation.ID));
+                DocumentReference doc_congToEdit = db.Collection(FirestoreDatabaseVariables.CollectionRoot).Document(HelperMethods.FormatEncryptedCode(congregationData.Congregation.ID));
 
-                CollectionReference docCollection_SharedData = doc_congToEdit.Collection(DevStrings.SHARED_DATA);
+                CollectionReference docCollection_SharedData = doc_congToEdit.Collection(FirestoreDatabaseVariables.Collection_SharedData);
 
-                DocumentReference timestampDoc = docCollection_SharedData.Document(DevStrings.SHARED_DATA_LASTMODIFIED_TIMESTAMPS);
+                DocumentReference timestampDoc = docCollection_SharedData.Document(FirestoreDatabaseVariables.Document_DataTimestamps);
                 var batch = db.StartBatch();
 
                 foreach (var item in DataByType)
@@ -54,10 +121,10 @@ namespace NWS_Desktop.DataConnection
                     // A publisher-report edit right on its own is enough to send publisher
                     // reports, even when the general rule for that type would refuse.
                     bool publisherReportCanSendWithoutGovernor = item.Key == DataTypes.PublisherReport
-                        && atus.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.Edit;
+                        && congregationData.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.Edit;
 
-                    if (!atus.UserAccess.IsCongregationAdministrator
-                        && !AccessRules.CanEditDataType(atus, item.Key)
+                    if (!congregationData.UserAccess.IsCongregationAdministrator
+                        && !AccessRules.CanEditDataType(congregationData, item.Key)
                         && !publisherReportCanSendWithoutGovernor)
                     {
                         throw new UnauthorizedAccessException(item.Key.ToString());
@@ -71,10 +138,10 @@ namespace NWS_Desktop.DataConnection
                     // value is replaced by the result built from the document already stored, so
                     // other groups' records are not overwritten by this user's partial view.
                     if (item.Key == DataTypes.PublisherReport
-                        && !atus.UserAccess.IsCongregationAdministrator
-                        && atus.UserAccess.PublisherRecordsGroupID != -1)
+                        && !congregationData.UserAccess.IsCongregationAdministrator
+                        && congregationData.UserAccess.PublisherRecordsGroupID != -1)
                     {
-                        var readOnlyJArray = await DBFirestore_GetReadOnlyJArray_FromDocReferenceAsync(itemDoc, objItem).ConfigureAwait(false);
+                        var readOnlyJArray = await JSonTerritoryConvertAppToFormatAsync(itemDoc, objItem).ConfigureAwait(false);
                         objItem = readOnlyJArray;
                     }
 
@@ -88,7 +155,7 @@ namespace NWS_Desktop.DataConnection
                         DiagnosticLogHelper.RecordAppPayload(
                             DiagnosticLogHelper.LogEventKind.AppSendPrepared,
                             item.Key,
-                            DevStrings.LIST,
+                            "(deleted)",
                             fireStoreDocName,
                             true);
                     }
@@ -105,9 +172,9 @@ namespace NWS_Desktop.DataConnection
                                 jsonString,
                                 fireStoreDocName,
                                 false);
-                            return EncryptionHelper.CompressEncryptAppData(jsonString, atus.AppCongregationDataKey);
+                            return EncryptionHelper.CompressEncryptAppData(jsonString, congregationData.AppCongregationDataKey);
                         }).ConfigureAwait(false);
-                        batch.Set(itemDoc, new Dictionary<string, object> { [DevStrings.SHARED_DATA] = compressedJsonString });
+                        batch.Set(itemDoc, new Dictionary<string, object> { [FirestoreDatabaseVariables.Field_Data] = compressedJsonString });
                     }
 
                     // update fireStore with lastModified property for each upload
@@ -126,7 +193,7 @@ namespace NWS_Desktop.DataConnection
                     // This field holds an expiry moment, now plus
                     // DATA_EXPIRY_DAYS_SHARED_CONGREGATION, not the time of the edit. With a
                     // setting of 30, a send on 1 March stores 31 March in UTC.
-                    batch.Set(doc_congToEdit, new Dictionary<string, object> { { DevStrings.LAST_MODIFIED_TIMESTAMP, DateTime.Now.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_SHARED_CONGREGATION).ToUniversalTime() } }, SetOptions.MergeAll);
+                    batch.Set(doc_congToEdit, new Dictionary<string, object> { { FirestoreDatabaseVariables.Field_ExpiryDate, DateTime.Now.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_SHARED_CONGREGATION).ToUniversalTime() } }, SetOptions.MergeAll);
 
                     // The commit must come before the queue is cleared below; if it throws, the
                     // queue is left intact and the items are retried on the next send.
@@ -134,21 +201,21 @@ namespace NWS_Desktop.DataConnection
 
                     DiagnosticLogHelper.Write(
                         DiagnosticLogHelper.LogEventKind.AppSendAcknowledged,
-                        DeveloperStrings.AppSendLog,
+                        "AppSendLog",
                         () => DataByType.Keys.Select(dataType => dataType.ToString()).ToArray(),
                         true);
 
                     // Server logs are saved only after the data commit succeeds. If this call
                     // throws, the data is already stored but the method returns false and the
                     // queue is kept.
-                    await ServerLogSync.SaveAppLogs(atus, db, serverLogs);
+                    await ServerLogSync.SaveAppLogs(congregationData, db, serverLogs);
                 }
 
                 foreach (var item in DataByType)
                 {
                     // Each queue entry is removed only after a successful commit, so a failed send
                     // never drops pending changes.
-                    atus.Connection_SendDataType_RemoveFromQueue(item.Key, false, true);
+                    congregationData.ResetSendToAppFlags(item.Key, false, true);
                 }
 
                 AppStatus = AppStatus.Connected;
@@ -158,7 +225,7 @@ namespace NWS_Desktop.DataConnection
             {
                 DiagnosticLogHelper.Write(
                     DiagnosticLogHelper.LogEventKind.Failed,
-                    DeveloperStrings.AppSendLog,
+                    "AppSendLog",
                     () => DiagnosticLogHelper.CaptureFailure(ex),
                     true);
                 AppStatus = AppStatus.Error;
@@ -177,17 +244,17 @@ namespace NWS_Desktop.DataConnection
         }
 
         // Deliver FCM to specific device tokens 
-        private async Task<IDictionary<string, object>> SendCloudFunction_PushNotificationToDevices(int serverId, PushNotificationItem progMessage, string deviceTokens)
+        public async Task<IDictionary<string, object>> SendNotifications(int serverId, PushNotificationItem progMessage, string deviceTokens)
         {
             try
             {
                 AppStatus = AppStatus.Connecting;
-                AppStatusTextMain = atus.ProgramUI.SendingAppNotifications;
+                AppStatusTextMain = congregationData.ProgramUI.SendingAppNotifications;
                 AppStatusTextSecondary = string.Empty;
 
                 // The server is found by matching serverId against the APIKey field. If there is
                 // no match, the server list on this client does not know that id.
-                var appServer = atus.AppServers.FirstOrDefault(y => y.APIKey == serverId.ToString());
+                var appServer = congregationData.AppServers.FirstOrDefault(y => y.ID == serverId);
                 if (appServer == null)
                 {
                     AppStatus = AppStatus.Error;
@@ -200,7 +267,7 @@ namespace NWS_Desktop.DataConnection
                 // encryption, so none of them may contain that delimiter or the receiver will
                 // split them wrongly.
                 var sendString = progMessage.Title + ProgramConstants.TOKEN_DELIMITER + progMessage.Description + ProgramConstants.TOKEN_DELIMITER + deviceTokens;
-                sendString = EncryptionHelper.EncryptV2Argon2idGcm(sendString, atus.Config.bjku, ProgramConstants.NOTIFICATION_ENCRYPT_CONTEXT);
+                sendString = EncryptionHelper.EncryptV2Argon2idGcm(sendString, congregationData.Config.bjku, ProgramConstants.NOTIFICATION_ENCRYPT_CONTEXT);
 
                 // The base address comes from the chosen server entry, so each server can point to
                 // its own function host.
@@ -208,14 +275,14 @@ namespace NWS_Desktop.DataConnection
 
                 var result = await nw_publisherCloudFunctionUrl
                     .WithHeader(ProgramConstants.ORIGIN, ProgramConstants.ORIGIN_URL)
-                    .WithOAuthBearerToken(atut.FirebaseToken)
-                    .PostJsonAsync(new SingleValueWrapper<CongregationPayload<string, string>>(new CongregationPayload<string, string>(atus.Congregation.ID.ToString(), sendString)))
+                    .WithOAuthBearerToken(authLink.FirebaseToken)
+                    .PostJsonAsync(new { data = new { congregationId = congregationData.Congregation.ID.ToString(), data = sendString } })
                     .ReceiveJson<AuthResponse>();
 
 
                 // Only an explicit success result returns the per-device outcome. Any other reply,
                 // or no reply at all, gives null, the same as an exception.
-                if (result != null && result.result == JSON_RESULT_SUCCESS)
+                if (result != null && result.result == "success")
                 {
                     AppStatus = AppStatus.Connected;
                     AppStatusTextMain = AppStatusTextSecondary = string.Empty;
@@ -238,12 +305,12 @@ namespace NWS_Desktop.DataConnection
             }
         }
 
-        public async Task ClearPublisherLogsFromServerAsync(DataChangeTypes DataScope)
+        public async Task DeleteNWPAppInterchangeData(DataChangeTypes DataScope)
         {
             try
             {
                 AppStatus = AppStatus.Connecting;
-                AppStatusTextMain = atus.ProgramUI.ClearingReceivedAppData;
+                AppStatusTextMain = congregationData.ProgramUI.ClearingReceivedAppData;
                 AppStatusTextSecondary = string.Empty;
 
                 // If there is no connection, the method stops with an error before any reads are
@@ -255,10 +322,10 @@ namespace NWS_Desktop.DataConnection
                     ErrorMessage += $"Database connection failed.{Environment.NewLine}";
                     return;
                 }
-                DocumentReference docRef = db.Collection(DevStrings.FST_CONGREGATIONS)
-                    .Document(HelperMethods.FormatEncryptedCode(atus.Congregation.ID))
-                    .Collection(DevStrings.RECEIVED_APP_DATA)
-                    .Document(DevStrings.SHARED_DATA);
+                DocumentReference docRef = db.Collection(FirestoreDatabaseVariables.CollectionRoot)
+                    .Document(HelperMethods.FormatEncryptedCode(congregationData.Congregation.ID))
+                    .Collection(FirestoreDatabaseVariables.Collection_ReceivedAppData)
+                    .Document(FirestoreDatabaseVariables.Document_ReceivedAppData);
 
                 DocumentSnapshot oldDocSnapshot = await docRef.GetSnapshotAsync();
                 // A missing document means nothing has been received yet, so this counts as
@@ -271,11 +338,11 @@ namespace NWS_Desktop.DataConnection
                 }
 
                 var reportLabel = DataExportHelper.GetReportLabel(DataScope, false);
-                var keyPrefix = reportLabel + DevStrings.KEY_SEPARATOR;
+                var keyPrefix = reportLabel + "_";
                 // Hospitality requests may be stored under two labels, so entries under either
                 // prefix are cleared.
                 var alternateKeyPrefix = DataScope == DataChangeTypes.RequestHospitality
-                    ? DataExportHelper.GetReportLabel(DataScope, true) + DevStrings.KEY_SEPARATOR
+                    ? DataExportHelper.GetReportLabel(DataScope, true) + "_"
                     : null;
 
                 var docDict = oldDocSnapshot.ToDictionary();
@@ -306,7 +373,7 @@ namespace NWS_Desktop.DataConnection
             {
                 DiagnosticLogHelper.Write(
                     DiagnosticLogHelper.LogEventKind.Failed,
-                    DeveloperStrings.AppClearReceivedLog,
+                    "AppClearReceivedLog",
                     () => DiagnosticLogHelper.CaptureFailure(ex),
                     true);
                 AppStatus = AppStatus.Error;

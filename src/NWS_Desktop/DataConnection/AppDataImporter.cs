@@ -4,7 +4,7 @@ using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Linq;
 using System.Windows;
-using static NWS_Desktop.Models.NWSDataObject;
+using static CongregationDataViewModel;
 
 namespace NWS_Desktop.DataConnection
 {

@@ -462,17 +462,17 @@ namespace NWS_Desktop.DataConnection
         /// Callers get the shared static sets and must not modify them. Any other type returns a
         /// new empty set, which CreateFilteredJsonObject treats as "all properties", not "none".
         /// </summary>
-        public static HashSet<string> GetAllowedPersonPropertyNames(AppPersonDataToSendTypes appPersonDataToSendType)
+        public static HashSet<string> GetAllowedPersonPropertyNames(PersonInfoCategory appPersonDataToSendType)
         {
-            if (appPersonDataToSendType == AppPersonDataToSendTypes.BasicInformation)
+            if (appPersonDataToSendType == PersonInfoCategory.BasicInformation)
                 return PersonBasicInformationPropertyNames;
-            else if (appPersonDataToSendType == AppPersonDataToSendTypes.ContactInformation)
+            else if (appPersonDataToSendType == PersonInfoCategory.ContactInformation)
                 return PersonContactInformationPropertyNames;
             else
                 return new HashSet<string>();
         }
 
-        public static string GetAppServerPersonTimestampFieldName(AppPersonDataToSendTypes appPersonDataToSendType)
+        public static string GetAppServerPersonTimestampFieldName(PersonInfoCategory appPersonDataToSendType)
         {
             // The enum name is inserted as written. For example, BasicInformation gives
             // "PersonBasicInformationTimestamp", so renaming an enum member changes the field
@@ -484,37 +484,37 @@ namespace NWS_Desktop.DataConnection
         /// These short codes are what gets exchanged with the app, so an existing code must not
         /// change. A type without a case gets an empty string.
         /// </summary>
-        public static string GetNWPAppInterchangeDataTypeCode(NWPAppInterchangeDataTypes type)
+        public static string GetNWPAppInterchangeDataTypeCode(DataChangeTypes type)
         {
             switch (type)
             {
-                case NWPAppInterchangeDataTypes.PublisherReport:
+                case DataChangeTypes.PublisherReport:
                     return "pR";
-                case NWPAppInterchangeDataTypes.PersonInformation:
+                case DataChangeTypes.PersonInformation:
                     return "pI";
-                case NWPAppInterchangeDataTypes.EmergencyContact:
+                case DataChangeTypes.EmergencyContact:
                     return "eC";
-                case NWPAppInterchangeDataTypes.AwayPeriod:
+                case DataChangeTypes.AwayPeriod:
                     return "aP";
-                case NWPAppInterchangeDataTypes.RequestTerritory:
+                case DataChangeTypes.RequestTerritory:
                     return "rT";
-                case NWPAppInterchangeDataTypes.RequestLiterature:
+                case DataChangeTypes.RequestLiterature:
                     return "rL";
-                case NWPAppInterchangeDataTypes.RequestHospitality:
+                case DataChangeTypes.RequestHospitality:
                     return "rH";
-                case NWPAppInterchangeDataTypes.MidweekMeetingAttendance:
+                case DataChangeTypes.MidweekMeetingAttendance:
                     return "maMI";
-                case NWPAppInterchangeDataTypes.WeekendMeetingAttendance:
+                case DataChangeTypes.WeekendMeetingAttendance:
                     return "maWE";
-                case NWPAppInterchangeDataTypes.PublicWitnessingReservation:
+                case DataChangeTypes.PublicWitnessingReservation:
                     return "pWR";
-                case NWPAppInterchangeDataTypes.TerritoryAssignment:
+                case DataChangeTypes.TerritoryAssignment:
                     return "tAs";
-                case NWPAppInterchangeDataTypes.TerritoryWorkingNotes:
+                case DataChangeTypes.TerritoryWorkingNotes:
                     return "tWN";
-                case NWPAppInterchangeDataTypes.TerritoryNewAddress:
+                case DataChangeTypes.TerritoryNewAddress:
                     return "tNA";
-                case NWPAppInterchangeDataTypes.TerritoryAddressStatus:
+                case DataChangeTypes.TerritoryAddressStatus:
                     return "tAdS";
                 default:
                     return "";

@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using NWS_Desktop.Auth;
 using NWS_Desktop.DataConnection;
 using NWS_Desktop.Models;
 using System;

@@ -1,7 +1,6 @@
 using ImageResizer;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using NWS_Desktop.Exceptions;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;

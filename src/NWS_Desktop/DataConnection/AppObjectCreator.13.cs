@@ -7,10 +7,7 @@ using System.Globalization;
 using System.Linq;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.UI_Objects.Enums;
-using static NWS_Desktop.AppDataENC;
-using static NWS_Desktop.LogWriter;
-using static NWS_Desktop.Settings.SettingsManager;
-using static NWS_Desktop.Settings.OtherEnumsManager;
+using static NWS_Desktop.DataConnection.LogWriter;
 
 namespace NWS_Desktop.DataConnection
 {

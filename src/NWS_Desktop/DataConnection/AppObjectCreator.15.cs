@@ -1,6 +1,5 @@
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.ObjectModels;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,7 +8,7 @@ using System.Linq;
 
 namespace NWS_Desktop.DataConnection
 {
-    public static class AppObjectCreator
+    public static partial class AppObjectCreator
     {
         /// <summary>
         /// Builds one flat record for the territory with the given ID, holding an entry for each

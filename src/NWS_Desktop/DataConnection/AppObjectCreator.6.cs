@@ -4,7 +4,6 @@ using Ionic.Zip;
 using Newtonsoft.Json;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
-using NWS_Desktop.ServiceReport;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
 using System;

@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.Lists;
 using System;
 using System.Collections.Generic;
 using System.Dynamic;

@@ -1,6 +1,5 @@
 using Microsoft.CSharp.RuntimeBinder;
 using NWS_Desktop.Models;
-using NWS_Desktop.Secondary_Windows;
 using NWS_Desktop.UI_Objects;
 using Newtonsoft.Json;
 using System;

@@ -803,7 +803,7 @@ internal static class AutomaticDataMaintenance
         foreach(CongregationEvent _event in _nwsDataObject.CongregationEvents.Where(x => x.ExpiryDate == DateTime.MinValue))
         {
             _event.SetExpiryDate();
-            _log += " - Missing Expiry Date. Event ID: " + _event.ID + ", Setting Expiry Date: " + _event.ExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
+            _log += " - Missing Expiry Date. Event ID: " + _event.ID + ", Setting Expiry Date: " + _event.ExpiryDate?.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
         }
 
         return _log;
@@ -819,7 +819,7 @@ internal static class AutomaticDataMaintenance
         {
             _FSReport.ExpiryDate = HelperMethods.GetFieldServiceReportExpiryDate(_FSReport.Date);
             _log += " - Missing Expiry Date. Date: " + _FSReport.Date.ToString(_nwsDataObject.Settings.ShortDateFormat) + 
-                    ", new Expiry Date: " + _FSReport.ExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
+                    ", new Expiry Date: " + _FSReport.ExpiryDate?.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
         }
 
         return _log;
@@ -1049,7 +1049,7 @@ internal static class AutomaticDataMaintenance
                     _request.ExpiryDate = DateTime.Now.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_PUBLIC_SPEAKER_REQUEST);
                 }
 
-                _log += " - Missing Expiry Date. Setting Expiry Date: " + _request.ExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
+                _log += " - Missing Expiry Date. Setting Expiry Date: " + _request.ExpiryDate?.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
                 _nwsDataObject.SavePublicSpeakerRequests();
             }
 
@@ -1092,7 +1092,7 @@ internal static class AutomaticDataMaintenance
             {
                 _meetingAttendanceRecord.SetExpiryDate();
 
-                _log += " - Missing Expiry Date. Setting Expiry Date: " + _meetingAttendanceRecord.ExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
+                _log += " - Missing Expiry Date. Setting Expiry Date: " + _meetingAttendanceRecord.ExpiryDate?.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
             }
         }
 
@@ -1154,7 +1154,7 @@ internal static class AutomaticDataMaintenance
         string _log = "";
         // The check uses PersonsListHere, not PersonsList. An away period for a person missing
         // from that list is deleted.
-        string[] _arrayPersonsID = _nwsDataObject.PersonsListHere.Select(x => x.ID).ToArray();
+        int[] _arrayPersonsID = _nwsDataObject.PersonsListHere.Select(x => x.ID).ToArray();
 
         // ToList is needed because away periods are deleted inside the loop. An expiry is still
         // set before a possible delete.
@@ -1163,7 +1163,7 @@ internal static class AutomaticDataMaintenance
             if(_awayPeriod.ExpiryDate == DateTime.MinValue)
             {
                 _awayPeriod.SetExpiryDate();
-                _log += " - Missing Expiry Date. Setting Expiry Date: " + _awayPeriod.ExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
+                _log += " - Missing Expiry Date. Setting Expiry Date: " + _awayPeriod.ExpiryDate?.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
             }
 
             if(!_arrayPersonsID.Contains(_awayPeriod.PersonID))
@@ -1249,7 +1249,7 @@ internal static class AutomaticDataMaintenance
             else if(_publisherReport.ExpiryDate == DateTime.MinValue)
             {
                 _publisherReport.ExpiryDate = HelperMethods.GetFieldServiceReportExpiryDate(_publisherReport.Date);
-                _log += " - Missing Expiry Date, Person ID: " + _publisherReport.PersonID + " " + _publisherReport.Date.ToString(_nwsDataObject.Settings.ShortDateFormat) + ". Setting Expiry Date: " + _publisherReport.ExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
+                _log += " - Missing Expiry Date, Person ID: " + _publisherReport.PersonID + " " + _publisherReport.Date.ToString(_nwsDataObject.Settings.ShortDateFormat) + ". Setting Expiry Date: " + _publisherReport.ExpiryDate?.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
             }
         }
 
@@ -1290,7 +1290,7 @@ internal static class AutomaticDataMaintenance
                     _CLMSchedule.SetExpiryDate();
                 }
 
-                _log += " - Missing Expiry Date. Setting Expiry Date: " + _CLMSchedule.ExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
+                _log += " - Missing Expiry Date. Setting Expiry Date: " + _CLMSchedule.ExpiryDate?.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
             }
         }
 
@@ -1342,7 +1342,7 @@ internal static class AutomaticDataMaintenance
                     _CLMAssignment.SetExpiryDate();
                 }
 
-                _log += " - Missing Expiry Date. Setting Expiry Date: " + _CLMAssignment.ExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
+                _log += " - Missing Expiry Date. Setting Expiry Date: " + _CLMAssignment.ExpiryDate?.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
             }
         }
 
@@ -1416,7 +1416,7 @@ internal static class AutomaticDataMaintenance
             {
                 // Uses the date just corrected, so the expiry counts from the Saturday.
                 _schedule.ExpiryDate = _schedule.Date.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_WEEKEND_SCHEDULE);
-                _log += " - Missing Expiry Date. Setting Expiry Date: " + _schedule.ExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
+                _log += " - Missing Expiry Date. Setting Expiry Date: " + _schedule.ExpiryDate?.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
                 _nwsDataObject.SaveWeekendMeetingSchedules();
             }
         }
@@ -1455,7 +1455,7 @@ internal static class AutomaticDataMaintenance
                     _assignment.SetExpiryDate();
                 }
 
-                _log += " - Missing Expiry Date. Setting Expiry Date: " + _assignment.ExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
+                _log += " - Missing Expiry Date. Setting Expiry Date: " + _assignment.ExpiryDate?.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
                 _nwsDataObject.SaveAssignments();
             }
         }
@@ -1501,7 +1501,7 @@ internal static class AutomaticDataMaintenance
                 _duty.SetExpiryDate();
             }
 
-            _log += " - Missing Expiry Date. Setting Expiry Date: " + _duty.ExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
+            _log += " - Missing Expiry Date. Setting Expiry Date: " + _duty.ExpiryDate?.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
             _nwsDataObject.SaveDuties();
         }
 
@@ -1540,7 +1540,7 @@ internal static class AutomaticDataMaintenance
                 _meeting.SetExpiryDate();
             }
 
-            _log += " - Missing Expiry Date. Setting Expiry Date: " + _meeting.ExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
+            _log += " - Missing Expiry Date. Setting Expiry Date: " + _meeting.ExpiryDate?.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
         }
 
         // Convert FieldServiceGroups to FieldServiceGroupIDs.
@@ -1570,7 +1570,7 @@ internal static class AutomaticDataMaintenance
                 _reservation.ExpiryDate = _reservation.Date.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_PUBLIC_WITNESSING_RESERVATION);
             }
 
-            _log += " - Missing Expiry Date. Setting Expiry Date: " + _reservation.ExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
+            _log += " - Missing Expiry Date. Setting Expiry Date: " + _reservation.ExpiryDate?.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
         }
 
         return _log;
@@ -1633,7 +1633,7 @@ internal static class AutomaticDataMaintenance
                 _activity.ExpiryDate = _activity.Date.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_CO_VISIT_ACTIVITY);
             }
 
-            _log += " - Missing Expiry Date. Setting Expiry Date: " + _activity.ExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
+            _log += " - Missing Expiry Date. Setting Expiry Date: " + _activity.ExpiryDate?.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
         }
 
         return _log;
@@ -1871,7 +1871,7 @@ internal static class AutomaticDataMaintenance
                 _territoryAssignment.ExpiryDate = DateTime.Now;
             }
 
-            _log += " - Missing Expiry Date. Setting Expiry Date: " + _territoryAssignment.ExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
+            _log += " - Missing Expiry Date. Setting Expiry Date: " + _territoryAssignment.ExpiryDate?.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
         }
 
         return _log;
@@ -1968,7 +1968,7 @@ internal static class AutomaticDataMaintenance
                 _task.ExpiryDate = _task.DueDate.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_TASK_USER);
             }
 
-            _log += " - Missing Expiry Date. Setting Expiry Date: " + _task.ExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
+            _log += " - Missing Expiry Date. Setting Expiry Date: " + _task.ExpiryDate?.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
         }
 
         return _log;

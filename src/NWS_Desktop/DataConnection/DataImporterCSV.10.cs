@@ -12,9 +12,9 @@ using System.Windows;
 
 namespace NWS_Desktop.DataConnection
 {
-    static class DataImporterCSV
+    static partial class DataImporterCSV
     {
-        public static string ImportTerritoryAssignmentsFromCSV(string fileName, Models.NWSDataObject nwsDataObject)
+        public static string ImportTerritoryAssignmentsFromCSV(string fileName, NWSDataObject nwsDataObject)
         {
             // The log starts with the date and program version, so a saved log can be tied to the
             // build that produced it.

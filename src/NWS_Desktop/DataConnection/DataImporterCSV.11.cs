@@ -9,7 +9,7 @@ using DutyTypes = NWS_Desktop.UI_Objects.Enums.DutyTypes;
 
 namespace NWS_Desktop.DataConnection
 {
-    internal static class DataImporterCSV
+    internal static partial class DataImporterCSV
     {
         /// <summary>
         /// Returns the report text, which stays empty when every row imports, and the new duties.

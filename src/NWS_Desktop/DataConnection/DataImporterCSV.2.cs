@@ -8,7 +8,7 @@ using NWS_Desktop.Models;
 namespace NWS_Desktop.DataConnection
 {
     // ==================== CLASS: DataImporterCSV =============================
-    internal static class DataImporterCSV
+    internal static partial class DataImporterCSV
     {
         /// <summary> Import the CLM rota from CSV file. </summary>
         /// <param name="fileName"> Selected CSV file to import from. </param>

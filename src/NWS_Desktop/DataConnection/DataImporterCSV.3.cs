@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Controls;
-using NWS_Desktop.DataConnection.Methods;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
-using NWS_Desktop.UI_Objects.Classes;
 using NWS_Desktop.UI_Objects.Enums;
 using Syncfusion.UI.Xaml.TreeGrid;
 
@@ -17,7 +15,7 @@ namespace NWS_Desktop.DataConnection
     //Date of Creation: May 23, 2023
     //Purpose: Facilitate the importing of CSV files, and adding the data to the NWSDataObject
 
-    static class DataImporterCSV
+    static partial class DataImporterCSV
     {
         /// <summary>
         /// Speakers are returned, not stored. Rows with no congregation to use are logged and

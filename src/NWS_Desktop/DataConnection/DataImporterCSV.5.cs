@@ -9,7 +9,7 @@ using NWS_Desktop.UI_Objects;
 
 namespace NWS_Desktop.DataConnection
 {
-    internal static class DataImporterCSV
+    internal static partial class DataImporterCSV
     {
         /// <summary>
         /// Errors are collected per row and never thrown; rows that fail are left out while the

@@ -34,7 +34,7 @@ namespace NWS_Desktop.DataConnection
 
                     //Number
                     int territoryNumber = 0;
-                    if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "number"))
+                    if (HelperMethods.HasProperty(territory, "number"))
                     {
                         // TryParse leaves 0 when parsing fails, which the check below treats as
                         // missing.
@@ -67,19 +67,19 @@ namespace NWS_Desktop.DataConnection
                         int territoryCategoryID = 0;
                         int territoryID = 0;
 
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "territoryid"))
+                        if (HelperMethods.HasProperty(territory, "territoryid"))
                         {
                             Int32.TryParse(territory.territoryid, out territoryID);
                         }
 
                         string territoryCategory = "";
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "category"))
+                        if (HelperMethods.HasProperty(territory, "category"))
                         {
                             territoryCategory = territory.category;
                         }
 
                         string territoryCategoryCode = "";
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "categorycode"))
+                        if (HelperMethods.HasProperty(territory, "categorycode"))
                         {
                             territoryCategoryCode = territory.categorycode;
                         }
@@ -129,7 +129,7 @@ namespace NWS_Desktop.DataConnection
 
                         //Type
                         string sType = "";
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "type"))
+                        if (HelperMethods.HasProperty(territory, "type"))
                         {
                             sType = territory.type;
                             // Type matching ignores case. An unrecognised value leaves Type at its
@@ -146,7 +146,7 @@ namespace NWS_Desktop.DataConnection
 
                         //Area
                         string area = "";
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "area"))
+                        if (HelperMethods.HasProperty(territory, "area"))
                         {
                             area = territory.area;
                         }
@@ -172,42 +172,42 @@ namespace NWS_Desktop.DataConnection
                         }
 
                         //Suffix
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "suffix"))
+                        if (HelperMethods.HasProperty(territory, "suffix"))
                         {
                             newTerritory.Suffix = territory.suffix;
                         }
 
                         //Link1
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "link"))
+                        if (HelperMethods.HasProperty(territory, "link"))
                         {
                             newTerritory.Link1 = territory.link;
                         }
 
                         // Comes after the "link" check so that link1 wins when a file has both
                         // columns.
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "link1"))
+                        if (HelperMethods.HasProperty(territory, "link1"))
                         {
                             newTerritory.Link1 = territory.link1;
                         }
 
                         //Link2
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "link2"))
+                        if (HelperMethods.HasProperty(territory, "link2"))
                         {
                             newTerritory.Link2 = territory.link2;
                         }
 
                         //Notes1
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "notes"))
+                        if (HelperMethods.HasProperty(territory, "notes"))
                         {
                             newTerritory.CustomNotes1 = territory.notes;
                         }
 
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "notes1"))
+                        if (HelperMethods.HasProperty(territory, "notes1"))
                         {
                             newTerritory.CustomNotes1 = territory.notes1;
                         }
 
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "notes2"))
+                        if (HelperMethods.HasProperty(territory, "notes2"))
                         {
                             newTerritory.CustomNotes2 = territory.notes2;
                         }
@@ -216,34 +216,34 @@ namespace NWS_Desktop.DataConnection
                         // CustomNotes1, customnotes1 beats notes1, which beats notes. For
                         // CustomNotes2, donotcalls beats dncs, then dnc, then customnotes2, then
                         // notes2.
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "customnotes1"))
+                        if (HelperMethods.HasProperty(territory, "customnotes1"))
                         {
                             newTerritory.CustomNotes1 = territory.customnotes1;
                         }
 
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "customnotes2"))
+                        if (HelperMethods.HasProperty(territory, "customnotes2"))
                         {
                             newTerritory.CustomNotes2 = territory.customnotes2;
                         }
 
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "dnc"))
+                        if (HelperMethods.HasProperty(territory, "dnc"))
                         {
                             newTerritory.CustomNotes2 = territory.dnc;
                         }
 
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "dncs"))
+                        if (HelperMethods.HasProperty(territory, "dncs"))
                         {
                             newTerritory.CustomNotes2 = territory.dncs;
                         }
 
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "donotcalls"))
+                        if (HelperMethods.HasProperty(territory, "donotcalls"))
                         {
                             newTerritory.CustomNotes2 = territory.donotcalls;
                         }
 
                         //Boundary
                         string sCoordinates = "";
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), territory, "boundary"))
+                        if (HelperMethods.HasProperty(territory, "boundary"))
                         {
                             string sBoundary = territory.boundary;
                             if (!string.IsNullOrWhiteSpace(sBoundary))

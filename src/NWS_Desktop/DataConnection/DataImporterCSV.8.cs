@@ -1,7 +1,5 @@
 using CsvHelper;
 using CsvHelper.Configuration;
-using NWS_Desktop.Accounts;
-using NWS_Desktop.Tools;
 using Google.Cloud.Firestore;
 using System;
 using System.Collections.Concurrent;

@@ -5,7 +5,6 @@ using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.Windows;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -62,7 +61,7 @@ namespace NWS_Desktop.DataConnection
 
                     // NAME
                     string name = "";
-                    if ((HelperMethods.HasProperty(typeof(HelperMethods), item, "name")))
+                    if ((HelperMethods.HasProperty(item, "name")))
                     {
                         name = item.name;
                     }
@@ -70,11 +69,11 @@ namespace NWS_Desktop.DataConnection
                     // PHONE
                     string phoneNumber = "";
                     // When both columns exist, "phone" wins over "phonenumber".
-                    if (HelperMethods.HasProperty(typeof(HelperMethods), item, "phone"))
+                    if (HelperMethods.HasProperty(item, "phone"))
                     {
                         phoneNumber = item.phone;
                     }
-                    else if (HelperMethods.HasProperty(typeof(HelperMethods), item, "phonenumber"))
+                    else if (HelperMethods.HasProperty(item, "phonenumber"))
                     {
                         phoneNumber = item.phonenumber;
                     }
@@ -82,11 +81,11 @@ namespace NWS_Desktop.DataConnection
                     // SUBURB OR CITY
                     string suburb = "";
                     // When both columns exist, "city" wins over "suburb".
-                    if ((HelperMethods.HasProperty(typeof(HelperMethods), item, "city")))
+                    if ((HelperMethods.HasProperty(item, "city")))
                     {
                         suburb = item.city;
                     }
-                    else if ((HelperMethods.HasProperty(typeof(HelperMethods), item, "suburb")))
+                    else if ((HelperMethods.HasProperty(item, "suburb")))
                     {
                         suburb = item.suburb;
                     }
@@ -120,25 +119,25 @@ namespace NWS_Desktop.DataConnection
                         int territoryID = 0;
                         // TryParse leaves 0 when the text is not a number, and 0 skips the ID
                         // lookup below.
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), item, "territoryid"))
+                        if (HelperMethods.HasProperty(item, "territoryid"))
                             int.TryParse(item.territoryid, out territoryID);
 
                         // TERRITORY CATEGORY CODE
                         string territoryCategoryCode = "";
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), item, "categorycode"))
+                        if (HelperMethods.HasProperty(item, "categorycode"))
                             territoryCategoryCode = item.categorycode;
 
                         // TERRITORY CATEGORY
                         string territoryCategoryName = "";
                         // "territorycategory" wins over "category" when both are present.
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), item, "territorycategory"))
+                        if (HelperMethods.HasProperty(item, "territorycategory"))
                             territoryCategoryName = item.territorycategory;
-                        else if (HelperMethods.HasProperty(typeof(HelperMethods), item, "category"))
+                        else if (HelperMethods.HasProperty(item, "category"))
                             territoryCategoryName = item.category;
 
                         // TERRITORY NUMBER
                         int territoryNumber = 0;
-                        if (HelperMethods.HasProperty(typeof(HelperMethods), item, "territorynumber"))
+                        if (HelperMethods.HasProperty(item, "territorynumber"))
                             int.TryParse(item.territorynumber, out territoryNumber);
 
 

@@ -5,17 +5,12 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using NWS_Desktop.Models;
-using NWS_Desktop.CustomControls;
 using NWS_Desktop.Helpers;
-using NWS_Desktop.CustomWindows;
-using NWS_Desktop.Commands;
-using NWSDesktop.Commands;
-using NWS_Desktop.Windows;
 using NWS_Desktop.UI_Objects;
 
 namespace NWS_Desktop.DataConnection
 {
-    internal static class DataImporterCSV
+    internal static partial class DataImporterCSV
     {
         /// <summary>
         /// Never throws. The notes always begin with a dated header line. On failure the contacts

@@ -1,5 +1,4 @@
 using NWS_Desktop.Models;
-using Enums = NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using NWS_Desktop.Models;
-using static NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.UI_Objects.Enums;
 
 namespace NWS_Desktop.DataConnection
 {
@@ -653,7 +653,7 @@ namespace NWS_Desktop.DataConnection
                 {
                     dateTime = new DateTime();
                     str1 = string.Empty;
-                    if (Helpers.HelperMethods.IsPropertyExist(record, "date"))
+                    if (Helpers.HelperMethods.HasProperty(record, "date"))
                     {
                         str1 = record.date;
                         // The format with a time is tried first and the date-only format second.
@@ -681,63 +681,63 @@ namespace NWS_Desktop.DataConnection
                     }
 
                     string str2 = string.Empty;
-                    if (Helpers.HelperMethods.IsPropertyExist(record, "congregation"))
+                    if (Helpers.HelperMethods.HasProperty(record, "congregation"))
                     {
                         str2 = record.congregation;
                     }
 
                     string str3 = string.Empty;
-                    if (Helpers.HelperMethods.IsPropertyExist(record, "first_name"))
+                    if (Helpers.HelperMethods.HasProperty(record, "first_name"))
                     {
                         str3 = record.first_name;
                     }
 
                     string str5 = string.Empty;
-                    if (Helpers.HelperMethods.IsPropertyExist(record, "last_name"))
+                    if (Helpers.HelperMethods.HasProperty(record, "last_name"))
                     {
                         str5 = record.last_name;
                     }
 
                     int num1 = 0;
-                    if (Helpers.HelperMethods.IsPropertyExist(record, "topic_number"))
+                    if (Helpers.HelperMethods.HasProperty(record, "topic_number"))
                     {
                         // A missing or non-numeric value leaves 0.
                         int.TryParse(record.topic_number, out num1);
                     }
 
                     string str7 = string.Empty;
-                    if (Helpers.HelperMethods.IsPropertyExist(record, "topic_title"))
+                    if (Helpers.HelperMethods.HasProperty(record, "topic_title"))
                     {
                         str7 = record.topic_title;
                     }
 
                     string str9 = string.Empty;
-                    if (Helpers.HelperMethods.IsPropertyExist(record, "theme"))
+                    if (Helpers.HelperMethods.HasProperty(record, "theme"))
                     {
                         str9 = record.theme;
                     }
 
                     string str11 = string.Empty;
-                    if (Helpers.HelperMethods.IsPropertyExist(record, "theme_date"))
+                    if (Helpers.HelperMethods.HasProperty(record, "theme_date"))
                     {
                         str11 = record.theme_date;
                     }
 
                     int num4 = 0;
-                    if (Helpers.HelperMethods.IsPropertyExist(record, "song"))
+                    if (Helpers.HelperMethods.HasProperty(record, "song"))
                     {
                         // A missing or non-numeric value leaves 0.
                         int.TryParse(record.song, out num4);
                     }
 
                     string str12 = string.Empty;
-                    if (Helpers.HelperMethods.IsPropertyExist(record, "reader"))
+                    if (Helpers.HelperMethods.HasProperty(record, "reader"))
                     {
                         str12 = record.reader;
                     }
 
                     string str16 = string.Empty;
-                    if (Helpers.HelperMethods.IsPropertyExist(record, "language"))
+                    if (Helpers.HelperMethods.HasProperty(record, "language"))
                     {
                         str16 = record.language;
                     }

@@ -24,7 +24,7 @@ namespace NWS_Desktop.DataConnection
                     var recTerritoryNo = 0;
                     var recTerritoryCategoryName = string.Empty;
 
-                    if (HelperMethods.CSVRecord_ContainsHeader(record, "TerritoryNumber"))
+                    if (HelperMethods.HasProperty(record, "TerritoryNumber"))
                     {
                         string terrNoString = record.TerritoryNumber;
                         var match = Regex.Match(terrNoString, @"\d+").Value; // this will get us the first string of contiguous numbers, including leading zeroes
@@ -41,7 +41,7 @@ namespace NWS_Desktop.DataConnection
 
                     var recTerritorySuffix = string.Empty;
 
-                    if (HelperMethods.CSVRecord_ContainsHeader(record, "Suffix"))
+                    if (HelperMethods.HasProperty(record, "Suffix"))
                     {
                         recTerritorySuffix = record.Suffix;
                     }
@@ -130,7 +130,7 @@ namespace NWS_Desktop.DataConnection
 
                     var assignedPublisherDisplayName = string.Empty;
 
-                    if (HelperMethods.CSVRecord_ContainsHeader(record, "AssignedTo"))
+                    if (HelperMethods.HasProperty(record, "AssignedTo"))
                     {
                         assignedPublisherDisplayName = record.AssignedTo;
                     }
@@ -138,7 +138,7 @@ namespace NWS_Desktop.DataConnection
 
                     DateTime dateAssigned = default;
 
-                    if (HelperMethods.CSVRecord_ContainsHeader(record, "LastAssigned"))
+                    if (HelperMethods.HasProperty(record, "LastAssigned"))
                     {
                         string lastAssignedString = record.LastAssigned;
 
@@ -147,7 +147,7 @@ namespace NWS_Desktop.DataConnection
 
                     DateTime dateCompleted = default;
 
-                    if (HelperMethods.CSVRecord_ContainsHeader(record, "LastReturned"))
+                    if (HelperMethods.HasProperty(record, "LastReturned"))
                     {
                         string lastReturnedString = record.LastReturned;
 

@@ -97,7 +97,7 @@ namespace NWS_Desktop.DataConnection
             return new DataTimestamps();
         }
 
-        public List<PublicSpeakerSharingLog> LoadPublicSpeakerSharingCongregationAndSpeakersLogs()
+        public List<LogEntry2> LoadPublicSpeakerSharingCongregationAndSpeakersLogs()
         {
             string filename = ProgramConstants.PUBLIC_SPEAKER_SHARING_LOGS_FOLDER
                 + "\\" + ProgramConstants.PUBLIC_SPEAKER_SHARING_CONGREGATIONS_AND_SPEAKERS_LOGS_FILENAME;
@@ -106,18 +106,18 @@ namespace NWS_Desktop.DataConnection
             {
                 try
                 {
-                    return JsonConvert.DeserializeObject<List<PublicSpeakerSharingLog>>(EncryptionHelper.Unprotect(File.ReadAllText(filename), _nwsDataObject.Config.LOCAL_DATA_ENTROPY))!;
+                    return JsonConvert.DeserializeObject<List<LogEntry2>>(EncryptionHelper.Unprotect(File.ReadAllText(filename), _nwsDataObject.Config.LOCAL_DATA_ENTROPY))!;
                 }
                 catch (Exception ex)
                 {
                     LogWriter.WriteErrorLog(ex.ToString());
-                    return new List<PublicSpeakerSharingLog>();
+                    return new List<LogEntry2>();
                 }
             }
-            return new List<PublicSpeakerSharingLog>();
+            return new List<LogEntry2>();
         }
 
-        public List<PublicSpeakerSharingLog> LoadPublicSpeakerSharingRequestsLogs()
+        public List<LogEntry2> LoadPublicSpeakerSharingRequestsLogs()
         {
             string filename = ProgramConstants.PUBLIC_SPEAKER_SHARING_LOGS_FOLDER
                 + "\\" + ProgramConstants.PUBLIC_SPEAKER_SHARING_REQUESTS_LOGS_FILENAME;
@@ -126,15 +126,15 @@ namespace NWS_Desktop.DataConnection
             {
                 try
                 {
-                    return JsonConvert.DeserializeObject<List<PublicSpeakerSharingLog>>(EncryptionHelper.Unprotect(File.ReadAllText(filename), _nwsDataObject.Config.LOCAL_DATA_ENTROPY))!;
+                    return JsonConvert.DeserializeObject<List<LogEntry2>>(EncryptionHelper.Unprotect(File.ReadAllText(filename), _nwsDataObject.Config.LOCAL_DATA_ENTROPY))!;
                 }
                 catch (Exception ex)
                 {
                     LogWriter.WriteErrorLog(ex.ToString());
-                    return new List<PublicSpeakerSharingLog>();
+                    return new List<LogEntry2>();
                 }
             }
-            return new List<PublicSpeakerSharingLog>();
+            return new List<LogEntry2>();
         }
 
         public List<string> LoadEmailLogFilenames()
@@ -2341,9 +2341,9 @@ namespace NWS_Desktop.DataConnection
             return "";
         }
 
-        public List<AutomaticBackup> LoadAutomaticBackups()
+        public List<ReportFile> LoadAutomaticBackups()
         {
-            List<AutomaticBackup> result = new();
+            List<ReportFile> result = new();
             try
             {
                 if (Directory.Exists(ProgramConstants.AUTOMATIC_BACKUP_FOLDER))
@@ -2351,7 +2351,7 @@ namespace NWS_Desktop.DataConnection
                     DirectoryInfo directoryInfo = new(ProgramConstants.AUTOMATIC_BACKUP_FOLDER);
                     foreach (var file in directoryInfo.GetFiles())
                     {
-                        result.Add(new AutomaticBackup
+                        result.Add(new ReportFile
                         {
                             FilePath = file.FullName,
                             FileName = Path.GetFileNameWithoutExtension(file.Name),

@@ -26,7 +26,7 @@ namespace NWS_Desktop.DataConnection
             // and these match the record that line 21 keeps. If the selection there changes from
             // First to something else, this line has to change with it, or the log will name the
             // wrong survivor.
-            foreach (var r in removedDuplicates) DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, "Removing duplicated records from {0}: {1} - {2} - {3}", () => new RetentionRecord<string, int, JToken, JToken>(ProgramConstants.CONGREGATION_ANNOUNCEMENTS_FILENAME, r.Key, DiagnosticLogHelper.Capture(r.First()), DiagnosticLogHelper.Capture(r.Skip(1))), false);
+            foreach (var r in removedDuplicates) DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, "Removing duplicated records from {0}: {1} - {2} - {3}", () => new { File = ProgramConstants.CONGREGATION_ANNOUNCEMENTS_FILENAME, ID = r.Key, Saved = DiagnosticLogHelper.Capture(r.First()), Filtered = DiagnosticLogHelper.Capture(r.Skip(1)) }, false);
             // Keeps the first record for each ID in its original list order and drops later ones.
             // GroupBy keeps the order in which each key is first seen, so the saved order follows
             // the input. For example, IDs [3, 5, 3, 7] are saved as [3, 5, 7], and the 3 that is
@@ -37,51 +37,48 @@ namespace NWS_Desktop.DataConnection
         public void WriteCongregationDocuments(List<CongregationDocument> congregationDocuments)
         {
             var removedDuplicates = congregationDocuments.GroupBy(a => a.ID).Where(a => a.Count() > 1);
-            foreach (var r in removedDuplicates) DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, "Removing duplicated records from {0}: {1} - {2} - {3}", () => new RetentionRecord<string, int, JToken, JToken>(ProgramConstants.CONGREGATION_DOCUMENTS_FILENAME, r.Key, DiagnosticLogHelper.Capture(r.First()), DiagnosticLogHelper.Capture(r.Skip(1))), false);
+            foreach (var r in removedDuplicates) DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, "Removing duplicated records from {0}: {1} - {2} - {3}", () => new { File = ProgramConstants.CONGREGATION_DOCUMENTS_FILENAME, ID = r.Key, Saved = DiagnosticLogHelper.Capture(r.First()), Filtered = DiagnosticLogHelper.Capture(r.Skip(1)) }, false);
             WriteVersionedData(ProgramConstants.CONGREGATION_DOCUMENTS_FILENAME, congregationDocuments.GroupBy(a => a.ID).Select(a => a.First()).ToList());
         }
 
         public void WriteCongregationFieldServiceReports(List<CongregationFieldServiceReport> congregationFieldServiceReports)
         {
             var removedDuplicates = congregationFieldServiceReports.GroupBy(a => a.ID).Where(a => a.Count() > 1);
-            foreach (var r in removedDuplicates) DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, "Removing duplicated records from {0}: {1} - {2} - {3}", () => new RetentionRecord<string, int, JToken, JToken>(ProgramConstants.CONGREGATION_FIELD_SERVICE_REPORTS_FILENAME, r.Key, DiagnosticLogHelper.Capture(r.First()), DiagnosticLogHelper.Capture(r.Skip(1))), false);
+            foreach (var r in removedDuplicates) DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, "Removing duplicated records from {0}: {1} - {2} - {3}", () => new { File = ProgramConstants.CONGREGATION_FIELD_SERVICE_REPORTS_FILENAME, ID = r.Key, Saved = DiagnosticLogHelper.Capture(r.First()), Filtered = DiagnosticLogHelper.Capture(r.Skip(1)) }, false);
             WriteVersionedData(ProgramConstants.CONGREGATION_FIELD_SERVICE_REPORTS_FILENAME, congregationFieldServiceReports.GroupBy(a => a.ID).Select(a => a.First()).ToList());
         }
 
         public void WriteFieldServiceGroups(List<FieldServiceGroup> fieldServiceGroups)
         {
             var removedDuplicates = fieldServiceGroups.GroupBy(a => a.ID).Where(a => a.Count() > 1);
-            foreach (var r in removedDuplicates) DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, "Removing duplicated records from {0}: {1} - {2} - {3}", () => new RetentionRecord<string, int, JToken, JToken>(ProgramConstants.FIELD_SERVICE_GROUPS_FILENAME, r.Key, DiagnosticLogHelper.Capture(r.First()), DiagnosticLogHelper.Capture(r.Skip(1))), false);
+            foreach (var r in removedDuplicates) DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, "Removing duplicated records from {0}: {1} - {2} - {3}", () => new { File = ProgramConstants.FIELD_SERVICE_GROUPS_FILENAME, ID = r.Key, Saved = DiagnosticLogHelper.Capture(r.First()), Filtered = DiagnosticLogHelper.Capture(r.Skip(1)) }, false);
             WriteVersionedData(ProgramConstants.FIELD_SERVICE_GROUPS_FILENAME, fieldServiceGroups.GroupBy(a => a.ID).Select(a => a.First()).ToList());
         }
 
         public void WriteOtherGroups(List<OtherGroup> otherGroups)
         {
             var removedDuplicates = otherGroups.GroupBy(a => a.ID).Where(a => a.Count() > 1);
-            foreach (var r in removedDuplicates) DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, "Removing duplicated records from {0}: {1} - {2} - {3}", () => new RetentionRecord<string, int, JToken, JToken>(ProgramConstants.OTHER_GROUPS_FILENAME, r.Key, DiagnosticLogHelper.Capture(r.First()), DiagnosticLogHelper.Capture(r.Skip(1))), false);
+            foreach (var r in removedDuplicates) DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, "Removing duplicated records from {0}: {1} - {2} - {3}", () => new { File = ProgramConstants.OTHER_GROUPS_FILENAME, ID = r.Key, Saved = DiagnosticLogHelper.Capture(r.First()), Filtered = DiagnosticLogHelper.Capture(r.Skip(1)) }, false);
             WriteVersionedData(ProgramConstants.OTHER_GROUPS_FILENAME, otherGroups.GroupBy(a => a.ID).Select(a => a.First()).ToList());
         }
         public void WriteMeetingAttendanceRecords(List<MeetingAttendanceRecord> meetingAttendanceRecords)
         {
             var removedDuplicates = meetingAttendanceRecords.GroupBy(a => a.ID).Where(a => a.Count() > 1);
-            // The key type argument is string here because these records use string IDs. It must
-            // match the type of ID on the model, or the RetentionRecord construction will not
-            // compile.
-            foreach (var r in removedDuplicates) DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, "Removing duplicated records from {0}: {1} - {2} - {3}", () => new RetentionRecord<string, string, JToken, JToken>(ProgramConstants.MEETING_ATTENDANCE_RECORDS_FILENAME, r.Key, DiagnosticLogHelper.Capture(r.First()), DiagnosticLogHelper.Capture(r.Skip(1))), false);
+            foreach (var r in removedDuplicates) DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, "Removing duplicated records from {0}: {1} - {2} - {3}", () => new { File = ProgramConstants.MEETING_ATTENDANCE_RECORDS_FILENAME, ID = r.Key, Saved = DiagnosticLogHelper.Capture(r.First()), Filtered = DiagnosticLogHelper.Capture(r.Skip(1)) }, false);
             WriteVersionedData(ProgramConstants.MEETING_ATTENDANCE_RECORDS_FILENAME, meetingAttendanceRecords.GroupBy(a => a.ID).Select(a => a.First()).ToList());
         }
 
         public void WriteCircuits(List<Circuit> circuits)
         {
             var removedDuplicates = circuits.GroupBy(a => a.ID).Where(a => a.Count() > 1);
-            foreach (var r in removedDuplicates) DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, "Removing duplicated records from {0}: {1} - {2} - {3}", () => new RetentionRecord<string, string, JToken, JToken>(ProgramConstants.CIRCUITS_FILENAME, r.Key, DiagnosticLogHelper.Capture(r.First()), DiagnosticLogHelper.Capture(r.Skip(1))), false);
+            foreach (var r in removedDuplicates) DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, "Removing duplicated records from {0}: {1} - {2} - {3}", () => new { File = ProgramConstants.CIRCUITS_FILENAME, ID = r.Key, Saved = DiagnosticLogHelper.Capture(r.First()), Filtered = DiagnosticLogHelper.Capture(r.Skip(1)) }, false);
             WriteVersionedData(ProgramConstants.CIRCUITS_FILENAME, circuits.GroupBy(a => a.ID).Select(a => a.First()).ToList());
         }
 
         public void WritePublicSpeakerCongregations(List<PublicSpeakerCongregation> publicSpeakerCongregations)
         {
             var removedDuplicates = publicSpeakerCongregations.GroupBy(a => a.ID).Where(a => a.Count() > 1);
-            foreach (var r in removedDuplicates) DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, "Removing duplicated records from {0}: {1} - {2} - {3}", () => new RetentionRecord<string, string, JToken, JToken>(ProgramConstants.PUBLIC_SPEAKER_CONGREGATIONS_FILENAME, r.Key, DiagnosticLogHelper.Capture(r.First()), DiagnosticLogHelper.Capture(r.Skip(1))), false);
+            foreach (var r in removedDuplicates) DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, "Removing duplicated records from {0}: {1} - {2} - {3}", () => new { File = ProgramConstants.PUBLIC_SPEAKER_CONGREGATIONS_FILENAME, ID = r.Key, Saved = DiagnosticLogHelper.Capture(r.First()), Filtered = DiagnosticLogHelper.Capture(r.Skip(1)) }, false);
             WriteVersionedData(ProgramConstants.PUBLIC_SPEAKER_CONGREGATIONS_FILENAME, publicSpeakerCongregations.GroupBy(a => a.ID).Select(a => a.First()).ToList());
         }
 
@@ -90,7 +87,7 @@ namespace NWS_Desktop.DataConnection
             var removedDuplicates = publicSpeakers.GroupBy(a => a.ID).Where(a => a.Count() > 1);
             // Person is keyed by an int ID, so duplicates are detected only by ID. Two different
             // speakers with the same ID are merged, and only the first one is kept.
-            foreach (var r in removedDuplicates) DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, "Removing duplicated records from {0}: {1} - {2} - {3}", () => new RetentionRecord<string, int, JToken, JToken>(ProgramConstants.PUBLIC_SPEAKERS_FILENAME, r.Key, DiagnosticLogHelper.Capture(r.First()), DiagnosticLogHelper.Capture(r.Skip(1))), false);
+            foreach (var r in removedDuplicates) DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, "Removing duplicated records from {0}: {1} - {2} - {3}", () => new { File = ProgramConstants.PUBLIC_SPEAKERS_FILENAME, ID = r.Key, Saved = DiagnosticLogHelper.Capture(r.First()), Filtered = DiagnosticLogHelper.Capture(r.Skip(1)) }, false);
             WriteVersionedData(ProgramConstants.PUBLIC_SPEAKERS_FILENAME, publicSpeakers.GroupBy(a => a.ID).Select(a => a.First()).ToList());
         }
 

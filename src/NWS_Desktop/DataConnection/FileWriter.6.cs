@@ -10,9 +10,6 @@ using Newtonsoft.Json;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.Models;
-using NWS_Desktop.UI_Controls.Dialogs.Template_Dialogs;
-using NWS_Desktop.UI_Controls.Dialogs.Congregation_Dialog;
-using NWS_Desktop.Windows;
 using System.Globalization;
 using static NWS_Desktop.Helpers.DiagnosticLogHelper;
 using System.Collections.Concurrent;
@@ -319,7 +316,7 @@ namespace NWS_Desktop.DataConnection
 
             // Old-backup cleanup runs in the background and only when the method does not rethrow,
             // so it also runs after a swallowed failure.
-            Task.Run(RemoveOldAutomaticBackups);
+            Task.Run(DeleteOldAutomaticBackups);
         }
         #endregion Write Data
     }

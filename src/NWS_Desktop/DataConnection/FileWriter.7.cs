@@ -186,5 +186,143 @@ namespace NWS_Desktop.DataConnection
                 return "ERROR: " + ex;
             }
         }
+
+        /// <summary>
+        /// Context given to the encryption of exported files; FileReader decrypts them with the same
+        /// "localData" context.
+        /// </summary>
+        private const string fileEncryptionContext = "localData";
+
+        /// <summary>
+        /// How many automatic backups DeleteOldAutomaticBackups leaves in place, newest first.
+        /// </summary>
+        private const int AutomaticBackupsToKeep = 10;
+
+        /// <summary>
+        /// Automatic tasks that are saved: the same ones WriteTasksAutomatic keeps, those that have
+        /// run at least once.
+        /// </summary>
+        private static bool IsUserCreatedAutomaticTask(TaskAutomatic task)
+        {
+            return !task.LastAutoUpdate.Equals(DateTime.MinValue) && !task.LastAutoUpdate.Equals(new DateTime(1900, 1, 1));
+        }
+
+        /// <summary>
+        /// Empties the temp folder that backups and exports are built in. With
+        /// clearMultipleBackups the folders inside it go as well.
+        /// </summary>
+        public void ClearTempFolder(bool clearMultipleBackups)
+        {
+            ClearFolder(ProgramConstants.TEMP_FOLDER, clearMultipleBackups);
+        }
+
+        /// <summary>
+        /// Empties the updates folder that imports and downloads are unpacked in. With
+        /// clearSubFolders the folders inside it (such as the minor updates) go as well.
+        /// </summary>
+        public void ClearUpdatesFolder(bool clearSubFolders)
+        {
+            ClearFolder(ProgramConstants.UPDATES_FOLDER, clearSubFolders);
+        }
+
+        public void ClearMinorUpdatesFolder()
+        {
+            ClearFolder(ProgramConstants.MINOR_UPDATES_FOLDER, true);
+        }
+
+        /// <summary>Empties the folder that e-mail attachments and printed reports are written to.</summary>
+        public void ClearAttachmentsFolder(bool clearSubFolders)
+        {
+            ClearFolder(ProgramConstants.ATTACHMENTS_FOLDER, clearSubFolders);
+        }
+
+        public void DeleteAllAutomaticBackups()
+        {
+            ClearFolder(ProgramConstants.AUTOMATIC_BACKUP_FOLDER, false);
+        }
+
+        /// <summary>The maps still to be deleted from the cloud store, read back by FileReader.LoadMapsToDelete.</summary>
+        public void WriteMapsToDelete(List<string> mapsToDelete)
+        {
+            WriteVersionedData(ProgramConstants.MAPS_TO_DELETE_FILENAME, mapsToDelete);
+        }
+
+        private static void ClearFolder(string folder, bool clearSubFolders)
+        {
+            try
+            {
+                Directory.CreateDirectory(folder);
+                foreach (string file in Directory.GetFiles(folder))
+                {
+                    File.Delete(file);
+                }
+                if (clearSubFolders)
+                {
+                    foreach (string subFolder in Directory.GetDirectories(folder))
+                    {
+                        Directory.Delete(subFolder, true);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                DiagnosticLogger.WriteErrorLog(ex.ToString(), ex, nameof(ClearFolder), false);
+            }
+        }
+
+        /// <summary>
+        /// Deletes the automatic backups beyond the newest AutomaticBackupsToKeep.
+        /// </summary>
+        public void DeleteOldAutomaticBackups()
+        {
+            try
+            {
+                if (!Directory.Exists(ProgramConstants.AUTOMATIC_BACKUP_FOLDER)) return;
+                foreach (FileInfo oldBackup in new DirectoryInfo(ProgramConstants.AUTOMATIC_BACKUP_FOLDER).GetFiles()
+                    .OrderByDescending(x => x.LastWriteTimeUtc).Skip(AutomaticBackupsToKeep))
+                {
+                    oldBackup.Delete();
+                }
+            }
+            catch (Exception ex)
+            {
+                DiagnosticLogger.WriteErrorLog(ex.ToString(), ex, nameof(DeleteOldAutomaticBackups), false);
+            }
+        }
+
+        /// <summary>
+        /// Empties the cached map images folder, creating it first if it is missing, so later
+        /// writes always find the folder in place.
+        /// </summary>
+        public async Task ClearMapsFolderAsync()
+        {
+            try
+            {
+                // Creating the folder up front lets the enumeration below run without a
+                // missing-directory exception on first use.
+                if (!Directory.Exists(ProgramConstants.MAPS_FOLDER))
+                {
+                    Directory.CreateDirectory(ProgramConstants.MAPS_FOLDER);
+                }
+
+                // Only files directly inside ProgramConstants.MAPS_FOLDER are deleted. Subfolders and their
+                // contents are left alone.
+                foreach (var file in new DirectoryInfo(ProgramConstants.MAPS_FOLDER).GetFiles())
+                {
+                    // If one file cannot be deleted, for example because it is locked, the loop
+                    // stops there. Files already deleted stay deleted and the rest remain.
+                    file.Delete();
+                }
+
+                // The method always waits a fixed two seconds after deleting before it completes.
+                await Task.Delay(2000);
+            }
+            catch (Exception ex)
+            {
+                // The error log write is started and not awaited, so this method returns without
+                // waiting for logging. Exceptions are swallowed here as well.
+                _ = Task.Run(() => DiagnosticLogger.WriteErrorLog(ex.ToString(), ex, StringResolver.GetString(-280990739), false));
+            }
+        }
     }
 }

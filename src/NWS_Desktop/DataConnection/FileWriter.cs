@@ -118,7 +118,7 @@ namespace NWS_Desktop.DataConnection
                     {
                         targetFile = ProgramConstants.SETTINGS_NEW_FILENAME
                     },
-                    force: true);
+                    checkpoint: true);
             }
             catch (Exception ex)
             {
@@ -130,7 +130,7 @@ namespace NWS_Desktop.DataConnection
                         targetFile = ProgramConstants.SETTINGS_NEW_FILENAME,
                         failure = DiagnosticLogHelper.CaptureFailure(ex)
                     },
-                    force: true);
+                    checkpoint: true);
                 DiagnosticLogger.WriteErrorLog(ex.ToString(), ex, StringResolver.GetString(-280990923), false);
             }
         }
@@ -193,7 +193,7 @@ namespace NWS_Desktop.DataConnection
                     {
                         targetFile = ProgramConstants.DATA_TIMESTAMPS_FILENAME
                     },
-                    force: true);
+                    checkpoint: true);
             }
             catch (Exception ex)
             {
@@ -205,7 +205,7 @@ namespace NWS_Desktop.DataConnection
                         targetFile = ProgramConstants.DATA_TIMESTAMPS_FILENAME,
                         failure = DiagnosticLogHelper.CaptureFailure(ex)
                     },
-                    force: true);
+                    checkpoint: true);
                 DiagnosticLogger.WriteErrorLog(ex.ToString(), ex, StringResolver.GetString(-280990975), false);
                 // Unlike config and settings, a timestamps failure is rethrown after logging, so
                 // callers see that the save did not happen.
@@ -294,7 +294,7 @@ namespace NWS_Desktop.DataConnection
                         targetFile = fileName,
                         failure = DiagnosticLogHelper.CaptureFailure(ex)
                     },
-                    force: true);
+                    checkpoint: true);
                 DiagnosticLogger.WriteErrorLog(ex.ToString(), ex, StringResolver.GetString(-280991089), false);
                 // Exceptions propagate only when the caller asks for it; otherwise the failure is
                 // just logged.
@@ -315,7 +315,7 @@ namespace NWS_Desktop.DataConnection
                 DiagnosticLogHelper.LogEventKind.WriteStarted,
                 StringResolver.GetString(-280991006),
                 () => new { targetFile = fileName },
-                force: false);
+                checkpoint: false);
             try
             {
                 // fileName is changed here, so the failure log inside catch shows the suffixed
@@ -387,7 +387,7 @@ namespace NWS_Desktop.DataConnection
                     DiagnosticLogHelper.LogEventKind.WriteCompleted,
                     StringResolver.GetString(-280991006),
                     () => new { targetFile = fileName },
-                    force: true);
+                    checkpoint: true);
             }
             catch (Exception ex)
             {
@@ -395,7 +395,7 @@ namespace NWS_Desktop.DataConnection
                     DiagnosticLogHelper.LogEventKind.Failed,
                     StringResolver.GetString(-280991006),
                     () => new { targetFile = fileName, stage, failure = DiagnosticLogHelper.CaptureFailure(ex) },
-                    force: true);
+                    checkpoint: true);
                 DiagnosticLogger.WriteErrorLog(ex.ToString(), ex, StringResolver.GetString(-280991006), false);
                 throw;
             }

@@ -220,7 +220,7 @@ namespace NWS_Desktop.DataConnection
                     var json = await DataObject.Config.GetRegistrationKeyFromServerURL
                         .WithHeader("Cache-Control", "no-cache")
                         .WithOAuthBearerToken(_firebaseAuthLink.FirebaseToken)
-                        .PostJsonAsync(new RefreshLicenseKeyRequest<string>(encryptedRequest));
+                        .PostJsonAsync(new RequestTokenHolder<string>(encryptedRequest));
 
                     SetRegistrationKeyLookDetails(RegistrationKeyLookupDetails + Environment.NewLine + "json result=" + json.StatusCode);
 
@@ -354,7 +354,7 @@ namespace NWS_Desktop.DataConnection
                 AuthResponse response = await DataObject.Config.GetFreeTrialKeyFromServerURL
                     .WithHeader("Cache-Control", "no-cache")
                     .WithOAuthBearerToken(_firebaseAuthLink.FirebaseToken)
-                    .PostJsonAsync(new KeyRequest<string>(encryptedRequest))
+                    .PostJsonAsync(new RequestTokenHolder<string>(encryptedRequest))
                     .ReceiveJson<AuthResponse>();
 
                 // Success needs the literal result "success" and no error text; a null response

@@ -86,7 +86,7 @@ namespace NWS_Desktop.DataConnection
         /// The data member lookups are resolved at run time; a missing ID or Timestamp throws
         /// before the try.
         /// </summary>
-        public static void WriteAddUpdateDeleteDataLog(NWSDataObject nwsDataObject, dynamic data, bool deleted, bool fromSharing, bool fromApp)
+        public static void WriteAddUpdateDeleteDataLog(NWSDataObject nwsDataObject, dynamic data, bool deleted, bool fromSharing = false, bool fromApp = false)
         {
             string dataLogFilenamePath = ProgramConstants.DATA_ADD_UPDATE_DELETE_LOGS_FOLDER + DateTime.Now.ToString("yyyy-MM-dd") + ".txt";
             string log = DateTime.Now.ToString("yyyy-MM-dd") + " " + DateTime.Now.ToString("HH:mm:ss") + " ";

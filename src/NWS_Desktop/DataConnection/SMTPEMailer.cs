@@ -20,7 +20,7 @@ namespace NWS_Desktop.DataConnection
         /// Sends one HTML message and reports Sent or Error. Empty recipient or attachment lists
         /// are accepted, but a null list lands in the general catch.
         /// </summary>
-        public static SMTPEmailResult SendEmail(string fromName, string fromEmail, string SMTPServer, int SMTPPort, string SMTPUsername, string SMTPPassword, List<string> toEmails, List<string> ccEmails, List<string> bccEmails, string subjectText, string messageText, List<EmailAttachment> attachments)
+        public static SMTPEmailResult SendEmail(string fromName, string fromEmail, string SMTPServer, int SMTPPort, string SMTPUsername, string SMTPPassword, List<string> toEmails, List<string> ccEmails, List<string> bccEmails, string subjectText, string messageText, List<ExportItem> attachments)
         {
             try
             {
@@ -52,7 +52,7 @@ namespace NWS_Desktop.DataConnection
                 string body = "<p>" + messageText + "</p>";
                 mail.Body = body;
 
-                foreach (EmailAttachment attachment in attachments)
+                foreach (ExportItem attachment in attachments)
                 {
                     // An attachment whose file is missing is skipped, and the message is still
                     // sent without it.
@@ -144,7 +144,7 @@ namespace NWS_Desktop.DataConnection
             }
         }
 
-        public static SMTPEmailResult SendBetaReportEmail(string SMTPServer, string SMTPUsername, string SMTPPassword, int SMTPPort, string fromName, string fromEmail, string betaProblemsFoundText, string betaCommentsText, List<EmailAttachment> attachments)
+        public static SMTPEmailResult SendBetaReportEmail(string SMTPServer, string SMTPUsername, string SMTPPassword, int SMTPPort, string fromName, string fromEmail, string betaProblemsFoundText, string betaCommentsText, List<ExportItem> attachments)
         {
             string supportAddress = "support@helpdesk.example";
             string subject = "Beta Testing Report - " + ProgramConstants.MAJOR_VERSION + " " + ProgramConstants.MINOR_VERSION.ToString();
@@ -165,7 +165,7 @@ namespace NWS_Desktop.DataConnection
             mail.ReplyToList.Add(fromEmail);
             mail.To.Add(supportAddress);
 
-            foreach (EmailAttachment attachment in attachments)
+            foreach (ExportItem attachment in attachments)
             {
                 if (File.Exists(attachment.FilePath))
                 {

@@ -1,10 +1,8 @@
 using Flurl.Http;
 using Google.Cloud.Firestore;
 using MicroMvvm;
-using NWS_Desktop.Data;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
-using NWS_Desktop.Records;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
 using Syncfusion.Windows.Shared;
@@ -12,8 +10,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
-using static NWS_Desktop.Records.FirebaseAccessRights;
-using static NWS_Desktop.UI_Objects.UserData;
 
 namespace NWS_Desktop.DataConnection
 {
@@ -78,7 +74,7 @@ namespace NWS_Desktop.DataConnection
                         (var encryptionSuccessful, var encryptedData) = CompressEncryptSharedData(jDocument);
 
                         if (encryptionSuccessful)
-                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_DUTIES).SetAsync(new SharedData<string>(encryptedData));
+                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_DUTIES).SetAsync(new SharedDataDocument<string>(encryptedData));
                         else
                             sharingLog = _nwsDataObject.ProgramUI.DataCouldNotBeEncrypted + ": " + encryptedData;
                     }
@@ -152,7 +148,7 @@ namespace NWS_Desktop.DataConnection
                         (var encryptionSuccessful, var encryptedData) = CompressEncryptSharedData(jDocument);
 
                         if (encryptionSuccessful)
-                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_FIELD_SERVICE_LOCATIONS).SetAsync(new SharedData<string>(encryptedData));
+                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_FIELD_SERVICE_LOCATIONS).SetAsync(new SharedDataDocument<string>(encryptedData));
                         else
                             sharingLog = _nwsDataObject.ProgramUI.DataCouldNotBeEncrypted + ": " + encryptedData;
                     }
@@ -220,7 +216,7 @@ namespace NWS_Desktop.DataConnection
                         (var encryptionSuccessful, var encryptedData) = CompressEncryptSharedData(jDocument);
 
                         if (encryptionSuccessful)
-                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_FIELD_SERVICE_MEETINGS).SetAsync(new SharedData<string>(encryptedData));
+                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_FIELD_SERVICE_MEETINGS).SetAsync(new SharedDataDocument<string>(encryptedData));
                         else
                             sharingLog = _nwsDataObject.ProgramUI.DataCouldNotBeEncrypted + ": " + encryptedData;
                     }

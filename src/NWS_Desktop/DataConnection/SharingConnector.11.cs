@@ -2,8 +2,6 @@ using Google.Cloud.Firestore;
 using MicroMvvm;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using NWS_Desktop.CommonClasses;
-using NWS_Desktop.Enums;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
@@ -78,7 +76,7 @@ namespace NWS_Desktop.DataConnection
                         {
                             // SetAsync replaces the whole document, so the uploaded list must hold
                             // every template, not only the changed ones.
-                            var writeResult = await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_FIELD_SERVICE_TEMPLATES).SetAsync(new FirebaseDataWrapper<string>(encryptedCompressedEncodedData));
+                            var writeResult = await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_FIELD_SERVICE_TEMPLATES).SetAsync(new SharedDataDocument<string>(encryptedCompressedEncodedData));
                         }
                         else
                         {
@@ -157,7 +155,7 @@ namespace NWS_Desktop.DataConnection
                         {
                             // The document is overwritten as a whole with the deduplicated local
                             // list.
-                            var writeResult = await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_PUBLIC_WITNESSING_LOCATIONS).SetAsync(new FirebaseDataWrapper<string>(encryptedCompressedEncodedData));
+                            var writeResult = await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_PUBLIC_WITNESSING_LOCATIONS).SetAsync(new SharedDataDocument<string>(encryptedCompressedEncodedData));
                         }
                         else
                         {
@@ -233,7 +231,7 @@ namespace NWS_Desktop.DataConnection
                         (bool success, var encryptedCompressedEncodedData) = CompressEncryptSharedData(JsonConvert.SerializeObject(_nwsDataObject.PublicWitnessingReservations.GroupBy(x => x.ID).Select(x => x.First()).ToList(), jsonSettings));
                         if (success)
                         {
-                            var writeResult = await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_PUBLIC_WITNESSING_RESERVATIONS).SetAsync(new FirebaseDataWrapper<string>(encryptedCompressedEncodedData));
+                            var writeResult = await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_PUBLIC_WITNESSING_RESERVATIONS).SetAsync(new SharedDataDocument<string>(encryptedCompressedEncodedData));
                         }
                         else
                         {

@@ -5,8 +5,6 @@ using MicroMvvm;
 using Newtonsoft.Json;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
-using NWS_Desktop.UI_Objects.CustomControls;
-using NWS_Desktop.UI_Objects.CustomControls.DataView;
 using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;

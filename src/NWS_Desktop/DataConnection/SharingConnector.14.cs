@@ -84,7 +84,7 @@ namespace NWS_Desktop.DataConnection
                 // Uploading needs both changed local entries and edit access. Without edit access,
                 // local changes are never pushed, and the local timestamp takes the server's value
                 // instead.
-                if (needUpdate.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, UI_Objects.Enums.SharedDataTypes.Territory1))
+                if (needUpdate.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, UI_Objects.Enums.DataTypes.Territory1))
                 {
                     // The new stamp goes into both the local timestamps and timestampsUpdated, so
                     // both carry the same value.
@@ -175,7 +175,7 @@ namespace NWS_Desktop.DataConnection
 
                 // Upload only when entries changed and the user holds edit access; otherwise take
                 // the server's timestamp.
-                if (needUpdate.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, UI_Objects.Enums.SharedDataTypes.TerritoryAddress1))
+                if (needUpdate.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, UI_Objects.Enums.DataTypes.TerritoryAddress1))
                 {
                     _nwsDataObject.DataTimestamps.TerritoryAddresses1Timestamp = HelperMethods.GetTimestampUtcNow;
 
@@ -254,7 +254,7 @@ namespace NWS_Desktop.DataConnection
                     _nwsDataObject.AddUpdateTerritoryAddress(territoryAddress, true, false);
                 }
 
-                if (needUpdate.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, UI_Objects.Enums.SharedDataTypes.TerritoryAddress1))
+                if (needUpdate.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, UI_Objects.Enums.DataTypes.TerritoryAddress1))
                 {
                     _nwsDataObject.DataTimestamps.TerritoryAddresses2Timestamp = HelperMethods.GetTimestampUtcNow;
 

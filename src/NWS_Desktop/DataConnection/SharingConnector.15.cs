@@ -15,10 +15,6 @@ namespace NWS_Desktop.DataConnection
 {
     public partial class SharingConnector : ObservableObject
     {
-        private CollectionReference _sharedDataCollectionReference = null;
-        private readonly NWSDataObject _nwsDataObject = null;
-        private readonly JsonSerializerSettings jsonSettings;
-
         private async Task<string> SyncTerritoryAddresses3(long serverDataTimestamp, dynamic timestampsUpdated)
         {
             string sharingLog = string.Empty;

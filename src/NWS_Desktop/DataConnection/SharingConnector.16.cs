@@ -1,5 +1,4 @@
 using Google.Cloud.Firestore;
-using NWS_Desktop.DataConnection.GoogleCloud.DataObjects;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
@@ -80,7 +79,7 @@ namespace NWS_Desktop.DataConnection
                             // SetAsync replaces the whole document with the full local list,
                             // deduplicated by ID with the first entry kept. It does not send only
                             // the changed records.
-                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_TERRITORY_LABELS).SetAsync(new HashedDataObject<string>(encryptedResult.EncryptedData));
+                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_TERRITORY_LABELS).SetAsync(new SharedDataDocument<string>(encryptedResult.EncryptedData));
                         }
                         else
                         {
@@ -169,7 +168,7 @@ namespace NWS_Desktop.DataConnection
 
                         if (encryptedResult.Succeeded)
                         {
-                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_TASKS_USER).SetAsync(new HashedDataObject<string>(encryptedResult.EncryptedData));
+                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_TASKS_USER).SetAsync(new SharedDataDocument<string>(encryptedResult.EncryptedData));
                         }
                         else
                         {
@@ -243,7 +242,7 @@ namespace NWS_Desktop.DataConnection
 
                         if (encryptedResult.Succeeded)
                         {
-                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_EMAIL_TEMPLATE).SetAsync(new HashedDataObject<string>(encryptedResult.EncryptedData));
+                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_EMAIL_TEMPLATE).SetAsync(new SharedDataDocument<string>(encryptedResult.EncryptedData));
                         }
                         else
                         {

@@ -11,7 +11,6 @@ using Google.Cloud.Firestore.V1;
 using MicroMvvm;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
-using NWS_Desktop.Secrets_Vault;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
 using System;

@@ -223,7 +223,7 @@ namespace NWS_Desktop.DataConnection
                 return (false, "Empty SC Code");
             }
 
-            string compressedString = StringCompressor.CompressGZip(serializedString);
+            string compressedString = GzipStringCodec.Compress(serializedString);
             // The key must be built from the same congregation ID, SC code and transfer key as in
             // DecryptDecompressSharedData, or shared data cannot be read back.
             string sharedDataKey = EncryptionHelper.GetStringSha256Hash(_congregationID + _nwsDataObject.Config.SC_CODE + _nwsDataObject.Settings.TransferKey);
@@ -251,7 +251,7 @@ namespace NWS_Desktop.DataConnection
                     {
                         // Decompression happens only after a successful decrypt, the reverse of
                         // the compress-then-encrypt order used when writing.
-                        string decompressedString = StringCompressor.DecompressGZip(decryptResult.Value);
+                        string decompressedString = GzipStringCodec.Decompress(decryptResult.Value);
                         return (true, decompressedString);
                     }
 

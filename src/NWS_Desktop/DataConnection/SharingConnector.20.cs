@@ -5,7 +5,6 @@ namespace NWS_Desktop.DataConnection
     using System.Windows;
     using Flurl.Http;
     using Newtonsoft.Json;
-    using NWS_Desktop.Model_Classes.Settings;
     using NWS_Desktop.Models;
     using NWSClasses.Misc;
     using System.Net.Http;
@@ -16,10 +15,7 @@ namespace NWS_Desktop.DataConnection
     using NWS_Desktop.UI_Objects;
     using System.Windows.Controls;
     using MicroMvvm;
-    using NWS_Desktop.Objects;
     using System.ComponentModel.Design.Serialization;
-    using NWS_Desktop.UserControls.Publisher;
-    using NWS_Desktop.UI_Objects.Calendar;
     #endregion Using Directives
     public partial class SharingConnector : ObservableObject
     {

@@ -44,7 +44,7 @@ namespace NWS_Desktop.DataConnection {
 					}
 
 					//upload data to server that had newer data in local data file
-					if (uploadToServerDictionary.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(this._nwsDataObject, NWS_Desktop.UI_Objects.Enums.SharedDataTypes.FieldServiceGroup)) {
+					if (uploadToServerDictionary.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(this._nwsDataObject, NWS_Desktop.UI_Objects.Enums.DataTypes.FieldServiceGroup)) {
 						// The new stamp is taken before encrypting and is copied into
 						// timestampsUpdated so the caller can record it. The upload holds the
 						// whole local list, not only the records found newer. Duplicate IDs are
@@ -120,7 +120,7 @@ namespace NWS_Desktop.DataConnection {
 					}
 
 					//upload data to server that had newer data in local data file
-					if (uploadToServerDictionary.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(this._nwsDataObject, NWS_Desktop.UI_Objects.Enums.SharedDataTypes.OtherGroup)) {
+					if (uploadToServerDictionary.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(this._nwsDataObject, NWS_Desktop.UI_Objects.Enums.DataTypes.OtherGroup)) {
 						// As with service groups, the stamp is taken before the upload and passed
 						// back through timestampsUpdated.
 						this._nwsDataObject.DataTimestamps.OtherGroupsTimestamp = NWS_Desktop.Helpers.HelperMethods.GetTimestampUtcNow;
@@ -188,7 +188,7 @@ namespace NWS_Desktop.DataConnection {
 					}
 
 					//upload data to server that had newer data in local data file
-					if (uploadToServerDictionary.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(this._nwsDataObject, NWS_Desktop.UI_Objects.Enums.SharedDataTypes.Family)) {
+					if (uploadToServerDictionary.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(this._nwsDataObject, NWS_Desktop.UI_Objects.Enums.DataTypes.Family)) {
 						// As with service groups, the stamp is taken before the upload and passed
 						// back through timestampsUpdated.
 						this._nwsDataObject.DataTimestamps.FamiliesTimestamp = NWS_Desktop.Helpers.HelperMethods.GetTimestampUtcNow;

@@ -48,7 +48,7 @@ namespace NWS_Desktop.DataConnection
                     // Only removals, and only for a user with edit access, cause the local list to
                     // be uploaded. In every other case the local timestamp takes the server's
                     // value.
-                    if (dataToRemove.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, Enums.SharedDataTypes.PublicSpeakerRequest))
+                    if (dataToRemove.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, Enums.DataTypes.PublicSpeakerRequest))
                     {
                         // The timestamp is set before the upload and is reported back through
                         // timestampsUpdated, even if encryption or the upload then fails.
@@ -114,7 +114,7 @@ namespace NWS_Desktop.DataConnection
 
                     // Only removals with edit access trigger an upload; otherwise the server
                     // timestamp is adopted.
-                    if (dataToRemove.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, Enums.SharedDataTypes.MeetingAttendanceRecord))
+                    if (dataToRemove.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, Enums.DataTypes.MeetingAttendanceRecord))
                     {
                         _nwsDataObject.DataTimestamps.MeetingAttendanceRecordsTimestamp = HelperMethods.GetTimestampUtcNow;
                         timestampsUpdated.MeetingAttendanceRecordsTimestamp = _nwsDataObject.DataTimestamps.MeetingAttendanceRecordsTimestamp;
@@ -173,7 +173,7 @@ namespace NWS_Desktop.DataConnection
 
                     // Only removals with edit access trigger an upload; otherwise the server
                     // timestamp is adopted.
-                    if (dataToRemove.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, Enums.SharedDataTypes.LiteratureItem))
+                    if (dataToRemove.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, Enums.DataTypes.LiteratureItem))
                     {
                         _nwsDataObject.DataTimestamps.LiteratureItemsTimestamp = HelperMethods.GetTimestampUtcNow;
                         timestampsUpdated.LiteratureItemsTimestamp = _nwsDataObject.DataTimestamps.LiteratureItemsTimestamp;

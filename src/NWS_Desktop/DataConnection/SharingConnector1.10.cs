@@ -40,7 +40,7 @@ namespace NWS_Desktop.DataConnection
         /// name, in the bucket of the selected region, and returns the download link. Every failure
         /// comes back as a message with an empty link instead of an exception.
         /// </summary>
-        private async Task<(string ErrorMessage, string DownloadUrl)> ExecuteCloudStorageUploadAsync(string StorageFileName, string Path, DataTypes DataType)
+        public async Task<(string ErrorMessage, string DownloadUrl)> UploadFile(DataTypes DataType, string Path, string StorageFileName)
         {
             try
             {
@@ -299,7 +299,7 @@ namespace NWS_Desktop.DataConnection
             var lastTimestamp = updateNeeded ? serverLastTimestamp : Math.Max(serverLastTimestamp, appLastTimestamp);
             resultLog += "1) Attempting to Download: " + Environment.NewLine;
 
-            var (serverSyncLog, fetchedServerLogs) = await FetchServerLogsAsync(dataType, serverLastTimestamp, lastTimestamp, DataFileDateTimeTicks, pushIdsByType, timestampsByType, updateNeeded).ConfigureAwait(false);
+            var (serverSyncLog, fetchedServerLogs) = await SyncDataType(dataType, serverLastTimestamp, lastTimestamp, updateNeeded, pushIdsByType, DataFileDateTimeTicks, timestampsByType).ConfigureAwait(false);
             serverLogs.AddRange(fetchedServerLogs);
             resultLog += serverSyncLog + Environment.NewLine;
 
@@ -318,7 +318,7 @@ namespace NWS_Desktop.DataConnection
         /// Turns the mobile setting on or off, or only reads it, depending on enableNwsMobile. The
         /// pending flag records the requested value while the call runs.
         /// </summary>
-        public async Task ReceiveFirestoreDataAsync(bool enableNwsMobile, bool showErrors)
+        public async Task RunSyncAsync(bool enableNwsMobile, bool showErrors)
         {
             // Set before the online check, so it stays set when the method returns early or fails.
             appContext.DataTimestamps.PendingEnableNWSMobile = enableNwsMobile;

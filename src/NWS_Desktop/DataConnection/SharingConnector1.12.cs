@@ -1,7 +1,6 @@
 using MicroMvvm;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using NWS_Desktop.Common;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
@@ -21,7 +20,7 @@ namespace NWS_Desktop.DataConnection
         /// push IDs and sets the status. Returns true only when every step and every type
         /// succeeded; false means at least one type failed or the run stopped early.
         /// </summary>
-        private async Task<bool> PushSharedData(List<DataTypes> dataTypes, bool includeAll = false, bool skipLocking = false)
+        public async Task<bool> PushSharedData(List<DataTypes> dataTypes, bool includeAll = false, bool skipLocking = false)
         {
             using var pushOperation = DiagnosticLogHelper.BeginOperation(nameof(PushSharedData), () => new
             {

@@ -23,7 +23,7 @@ namespace NWS_Desktop.DataConnection
 {
     public partial class SharingConnector1 : ObservableObject
     {
-        public async Task<(string, SharingStatusTypes)> SyncSharedData(DocumentSnapshot serverSnapshot, Stopwatch stopwatch, string congregationId)
+        public async Task<(string, SharingStatusTypes)> SyncAllSharedData(string congregationId, Stopwatch stopwatch = null, DocumentSnapshot serverSnapshot = null)
         {
             using var _diag = DiagnosticLogHelper.BeginOperation(StringResolver.GetString(-280772421), () => congregationId, DiagnosticLogHelper.LogEventKind.SyncScheduled, false, false); // Since sync operations can be called frequently, log it as scheduled rather than user initiated.
             string log = string.Empty;
@@ -133,7 +133,7 @@ namespace NWS_Desktop.DataConnection
 
                             try
                             {
-                                string l2 = await SyncDataTypeAsync(dataType, serverSnapshot, serverLogs, temporaryIdList, dataTypesWaitingForAssignmentUpdate, localTimestamps, dataTypesWaitingForAssignmentDeletionUpdate).ConfigureAwait(false);
+                                string l2 = await HandleMultiDocumentCombinedDataAsync(dataType, serverSnapshot, temporaryIdList, dataTypesWaitingForAssignmentUpdate, localTimestamps, serverLogs, dataTypesWaitingForAssignmentDeletionUpdate).ConfigureAwait(false);
                                 if (stopwatch != null)
                                     log += l2 + Environment.NewLine;
                             }

@@ -46,7 +46,7 @@ namespace NWS_Desktop.DataConnection
                 try
                 {
                     // Get encrypted data package from database
-                    (string encryptedData, int shardCount) = await FetchSharedDataAsync(dataType).ConfigureAwait(false);
+                    (string encryptedData, int shardCount) = await FetchAndCombineJsonAsync(dataType).ConfigureAwait(false);
 
                     if (string.IsNullOrWhiteSpace(encryptedData))
                     {

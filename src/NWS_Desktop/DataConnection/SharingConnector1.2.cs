@@ -1,7 +1,6 @@
 using Google.Cloud.Firestore;
 using MicroMvvm;
 using MimeKit;
-using NWS_Desktop.Enums;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
@@ -339,70 +338,70 @@ namespace NWS_Desktop.DataConnection
         /// </summary>
         public async Task RemoveAllSharedData(string congregationID)
         {
-            await DeleteCollection(db, DataTypes.Setting.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.RemoteSetting.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.CongregationEvent.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.CongregationAnnouncement.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.CongregationDocument.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.CongregationFieldServiceReport.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.FieldServiceGroup.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.OtherGroup.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.Family.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.Circuit.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.PublicSpeakerCongregation.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.PublicSpeaker.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.PublicSpeakerRequest.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.LiteratureRequest.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.LiteratureItem.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.MeetingAttendanceRecord.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.Person.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.AwayPeriod.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.EmergencyContact.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.PublisherReport.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.CLMSchedule.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.CLMAssignment.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.LocalNeed.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.WeekendMeetingSchedule.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.AssignmentPublicTalk.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.AssignmentWeekend.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.AssignmentFieldService.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.Duty.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.FieldServiceLocation.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.FieldServiceMeeting.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.FieldServiceTemplate.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.PublicWitnessingLocation.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.PublicWitnessingTemplate.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.PublicWitnessingReservation.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.MaintenanceTask.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.MaintenanceTaskCategory.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.COVisitActivity.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.Schedule.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.Role.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.Territory.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.Territory1.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.Territory2.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.Territory3.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.TerritoryAddress.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.TerritoryAddress1.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.TerritoryAddress2.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.TerritoryAddress3.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.TerritoryAddressApartment.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.TerritoryAddressApartment1.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.TerritoryAddressApartment2.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.TerritoryAddressApartment3.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.TerritoryAssignment.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.TerritoryCampaign.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.TerritoryCategory.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.TerritoryArea.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.TerritoryLabel.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.UserTask.ToString(), 500, congregationID);
-            await DeleteCollection(db, DataTypes.EmailTemplate.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, CollectionNames.Setting.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, CollectionNames.RemoteSetting.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.CongregationEvent.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.CongregationAnnouncement.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.CongregationDocument.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.CongregationFieldServiceReport.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.FieldServiceGroup.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.OtherGroup.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.Family.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.Circuit.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.PublicSpeakerCongregation.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.PublicSpeaker.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.PublicSpeakerRequest.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.LiteratureRequest.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.LiteratureItem.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.MeetingAttendanceRecord.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.Person.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.AwayPeriod.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.EmergencyContact.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.PublisherReport.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.CLMSchedule.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.CLMAssignment.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.LocalNeed.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.WeekendMeetingSchedule.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.AssignmentPublicTalk.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.AssignmentWeekend.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.AssignmentFieldService.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.Duty.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.FieldServiceLocation.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.FieldServiceMeeting.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.FieldServiceTemplate.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.PublicWitnessingLocation.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.PublicWitnessingTemplate.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.PublicWitnessingReservation.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.MaintenanceTask.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.MaintenanceTaskCategory.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.COVisitActivity.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.Schedule.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.Role.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.Territory.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.Territory1.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.Territory2.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.Territory3.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.TerritoryAddress.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.TerritoryAddress1.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.TerritoryAddress2.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.TerritoryAddress3.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.TerritoryAddressApartment.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.TerritoryAddressApartment1.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.TerritoryAddressApartment2.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.TerritoryAddressApartment3.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.TerritoryAssignment.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.TerritoryCampaign.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.TerritoryCategory.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.TerritoryArea.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.TerritoryLabel.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.UserTask.ToString(), 500, congregationID);
+            await DeleteCollection(firestoreDb, DataTypes.EmailTemplate.ToString(), 500, congregationID);
         }
         public async Task<bool> ResendVerificationCode(string congregationID)
         {
             // Looks up every settings document for this congregation; only the first existing one
             // gets the new code (see the early return below).
-            Query sharedDataQuery = db.Collection(DataTypes.Setting.ToString()).WhereEqualTo(SharedConstants.CongregationID, congregationID);
+            Query sharedDataQuery = firestoreDb.Collection(CollectionNames.Setting.ToString()).WhereEqualTo(SharedConstants.CongregationID, congregationID);
             QuerySnapshot sharedDataQuerySnapshot = await sharedDataQuery.GetSnapshotAsync();
             // Four random bytes fill an unsigned 32-bit value, which is then folded into the
             // six-digit range below.
@@ -469,7 +468,7 @@ namespace NWS_Desktop.DataConnection
                     // Recipients are all approved shared person addresses; the sender name
                     // includes the user.
                     MimeMessage mimeMessage = emailHelper.GenerateMimeMessage("", EmailHelper.GetFromNameAndAddress(this.appContext, user), this.appContext.PersonUI.AllApprovedSharedPersonEmailAddresses.ToArray(), Array.Empty<string>(),
-                        $"NWS-O5E Administrators Message from {region} Region {user}", stringBuilderHTML.ToString(), Array.Empty<string>(), MessagePriority.High);
+                        $"NWS-O5E Administrators Message from {region} Region {user}", stringBuilderHTML.ToString(), Array.Empty<string>(), MessagePriority.Urgent);
                     emailHelper.SendMessage(EmailHelper.GetFromNameAndAddress(this.appContext, user), mimeMessage);
                 }
                 catch (Exception ex)
@@ -496,8 +495,8 @@ namespace NWS_Desktop.DataConnection
             {
                 // DataChangeDate is stored as a long holding a formatted date. If parsing fails,
                 // result is default(DateTime), and that value is still assigned.
-                DateTime.TryParseExact(document.GetValue<long>(SharedConstants.DataChangeDate).ToString(), AuditHelper.Decode(AuditConstants.VzkI), CultureInfo.InvariantCulture,
-                                        DateTimeStyles.None, out DateTime result).ToDateTime();
+                DateTime.TryParseExact(document.GetValue<long>(SharedConstants.DataChangeDate).ToString(), DataTimestampHelper.Base4Helper.Decode(OnlineConstants.VzkI), CultureInfo.InvariantCulture,
+                                        DateTimeStyles.None, out DateTime result);
                 sharedData.DataChangeDate = result;
             }
             if (document.ContainsField(SharedConstants.SharedPersonID))
@@ -517,30 +516,6 @@ namespace NWS_Desktop.DataConnection
         }
 
         /// <summary>
-        /// Fetches the server log for one data kind and returns it newest first. Throws if the
-        /// request fails, because SendRequestAsync then returns null.
-        /// </summary>
-        public async Task<List<ServerLog>> DownloadSharingLogs(DataTypes selectedSharedDataType)
-        {
-            var jObject = await SendRequestAsync(AppendSharedDataActions.q, selectedSharedDataType);
-            List<ServerLog> logItems = new List<ServerLog>();
-
-            foreach (var row in jObject[SharedConstants.Value] as JArray)
-            {
-                JToken logTimeToken = row[SharedConstants.LogTime];
-                ServerLog log = new ServerLog()
-                {
-                    logText = (string)row[SharedConstants.LogText],
-                    logTime = new DateTime((int)logTimeToken[SharedConstants.Item1], (short)logTimeToken[SharedConstants.Item2], (short)logTimeToken[SharedConstants.Item3], 
-                    (short)logTimeToken[SharedConstants.Item4], (short)logTimeToken[SharedConstants.Item5], (short)logTimeToken[SharedConstants.Item6], DateTimeKind.Utc)
-                };
-                logItems.Add(log);
-            }
-
-            return logItems.OrderByDescending(x => x.logTime).ToList();
-        }
-
-        /// <summary>
         /// Posts the request as JSON and returns the parsed body. Returns null on a non-success
         /// status, and callers index the result without checking it. A new HttpClient is built on
         /// every call.
@@ -551,12 +526,12 @@ namespace NWS_Desktop.DataConnection
             {
                 BaseAddress = new Uri(DataTimestampHelper.Base4Helper.Decode(OnlineConstants.bjfv)),
                 Timeout = TimeSpan.FromSeconds(DataTimestampHelper.Base4Helper.DecodeToInt(OnlineConstants.heiy)),
-                DefaultRequestHeaders = { { OnlineConstants.heej, WindowsUserName }, { OnlineConstants.hein, "gzip, deflate, br" } }
+                DefaultRequestHeaders = { { OnlineConstants.heej, Environment.UserName }, { OnlineConstants.hein, "gzip, deflate, br" } }
             };
 
             string serializedRequest = Newtonsoft.Json.JsonConvert.SerializeObject(request);
             StringContent httpContent = new StringContent(serializedRequest, Encoding.UTF8, DataTimestampHelper.Base4Helper.Decode(OnlineConstants.bjjx));
-            HttpResponseMessage response = await httpClient.PostAsync(GetEncodedForDev(functionString), httpContent);
+            HttpResponseMessage response = await httpClient.PostAsync(functionString, httpContent);
             if (response.IsSuccessStatusCode)
             {
                 string jsonString = await response.Content.ReadAsStringAsync();
@@ -572,18 +547,18 @@ namespace NWS_Desktop.DataConnection
         /// Moves the congregation to another cloud region. The region fields are updated in the
         /// current database first, then the congregation and setting documents are written to
         /// SharedDB, publisher reports are uploaded again, local lists are cleared and timestamps
-        /// are reset so all data is pulled again. Returns false and changes nothing when db is
+        /// are reset so all data is pulled again. Returns false and changes nothing when firestoreDb is
         /// null.
         /// </summary>
         public async Task<bool> ChangeCongregationSharingRegion(ServerEndpoint destination)
         {
-            if (db != null)
+            if (firestoreDb != null)
             {
                 // The new region is set on the in-memory congregation before anything is written,
                 // so the documents updated and recreated below carry the destination values.
                 this.appContext.Congregation.CloudRegionID = destination.ID;
                 this.appContext.Congregation.CloudRegionDescription = destination.Description;
-                CollectionReference sourceCollectionReference = db.Collection(CollectionNames.Congregation.ToString());
+                CollectionReference sourceCollectionReference = firestoreDb.Collection(CollectionNames.Congregation.ToString());
                 QuerySnapshot querySnapshot = await sourceCollectionReference.Document(this.appContext.Congregation.CongregationID).Collection(CollectionNames.Congregation.ToString()).GetSnapshotAsync();
                 foreach (DocumentSnapshot document in querySnapshot.Documents)
                 {
@@ -594,10 +569,10 @@ namespace NWS_Desktop.DataConnection
                 }
                 // The old Congregation and Setting subcollections are deleted before new copies
                 // are written under the destination.
-                await DeleteCollection(db, $"{CollectionNames.CongregationSettings.ToString()}/{this.appContext.Settings.CongregationID}/{CollectionNames.Congregation.ToString()}", 500, this.appContext.Settings.CongregationID);
-                await DeleteCollection(db, $"{CollectionNames.CongregationSettings.ToString()}/{this.appContext.Settings.CongregationID}/{CollectionNames.Setting.ToString()}", 500, this.appContext.Settings.CongregationID);
+                await DeleteCollection(firestoreDb, $"{CollectionNames.CongregationSettings.ToString()}/{this.appContext.Settings.CongregationID}/{CollectionNames.Congregation.ToString()}", 500, this.appContext.Settings.CongregationID);
+                await DeleteCollection(firestoreDb, $"{CollectionNames.CongregationSettings.ToString()}/{this.appContext.Settings.CongregationID}/{CollectionNames.Setting.ToString()}", 500, this.appContext.Settings.CongregationID);
                 CollectionReference destinationCollectionReference = this.appContext.Connector.SharedDB.Collection(CollectionNames.Congregation.ToString());
-                // New documents are written through SharedDB, not through db, so the copies go to
+                // New documents are written through SharedDB, not through firestoreDb, so the copies go to
                 // the destination connection.
                 await destinationCollectionReference.Document(this.appContext.Congregation.CongregationID).Collection(CollectionNames.Congregation.ToString()).NewDocument(this.appContext.Congregation);
                 await destinationCollectionReference.Document(this.appContext.Congregation.CongregationID).Collection(CollectionNames.Setting.ToString()).NewDocument(await this.appContext.Congregation.CreateCongregationSetting());
@@ -605,7 +580,7 @@ namespace NWS_Desktop.DataConnection
                 // uploaded again afterward. The loop below then nulls the entries in the live
                 // list.
                 List<PublisherReport> publisherReports = new List<PublisherReport>(this.appContext.Congregation.PublisherReports);
-                await DeleteCollection(db, $"{CollectionNames.CongregationSettings.ToString()}/{this.appContext.Settings.CongregationID}/{CollectionNames.PublisherReport.ToString()}", 500, this.appContext.Settings.CongregationID);
+                await DeleteCollection(firestoreDb, $"{CollectionNames.CongregationSettings.ToString()}/{this.appContext.Settings.CongregationID}/{CollectionNames.PublisherReport.ToString()}", 500, this.appContext.Settings.CongregationID);
                 foreach (PublisherReport publisherReport in publisherReports)
                 {
                     await publisherReport.UploadToFirestore(this.appContext);
@@ -786,13 +761,13 @@ namespace NWS_Desktop.DataConnection
         /// </summary>
         private SharingStatusTypes ResetSharingStatus()
         {
-            SharingStatus = SharingStatusTypes.ERROR_15038;
+            SharingStatus = SharingStatusTypes.Failed;
 
             return SharingStatus;
         }
         private SharingStatusTypes ResetSharingStatus2()
         {
-            SharingStatus = SharingStatusTypes.ERROR_15038;
+            SharingStatus = SharingStatusTypes.Failed;
 
             return SharingStatus;
         }
@@ -810,25 +785,25 @@ namespace NWS_Desktop.DataConnection
         }
         private SharingStatusTypes ResetSharingStatus3()
         {
-            this.SharingStatus = SharingStatusTypes.ERROR_15038;
+            this.SharingStatus = SharingStatusTypes.Failed;
 
             return this.SharingStatus;
         }
         private SharingStatusTypes ResetSharingStatus4()
         {
-            this.SharingStatus = SharingStatusTypes.ERROR_15038;
+            this.SharingStatus = SharingStatusTypes.Failed;
 
             return this.SharingStatus;
         }
         private SharingStatusTypes ResetSharingStatus5()
         {
-            this.SharingStatus = SharingStatusTypes.ERROR_15038;
+            this.SharingStatus = SharingStatusTypes.Failed;
 
             return this.SharingStatus;
         }
         private SharingStatusTypes ResetSharingStatus6()
         {
-            this.SharingStatus = SharingStatusTypes.ERROR_15038;
+            this.SharingStatus = SharingStatusTypes.Failed;
 
             return this.SharingStatus;
         }
@@ -838,13 +813,13 @@ namespace NWS_Desktop.DataConnection
         }
         private SharingStatusTypes ResetSharingStatus7()
         {
-            this.SharingStatus = SharingStatusTypes.ERROR_15038;
+            this.SharingStatus = SharingStatusTypes.Failed;
 
             return this.SharingStatus;
         }
         private SharingStatusTypes ResetSharingStatus8()
         {
-            this.SharingStatus = SharingStatusTypes.ERROR_15038;
+            this.SharingStatus = SharingStatusTypes.Failed;
 
             return this.SharingStatus;
         }
@@ -854,13 +829,13 @@ namespace NWS_Desktop.DataConnection
         }
         private SharingStatusTypes ResetSharingStatus9()
         {
-            this.SharingStatus = SharingStatusTypes.ERROR_15038;
+            this.SharingStatus = SharingStatusTypes.Failed;
 
             return this.SharingStatus;
         }
         private SharingStatusTypes ResetSharingStatus10()
         {
-            this.SharingStatus = SharingStatusTypes.ERROR_15038;
+            this.SharingStatus = SharingStatusTypes.Failed;
 
             return this.SharingStatus;
         }

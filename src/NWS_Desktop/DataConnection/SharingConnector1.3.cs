@@ -8,7 +8,7 @@ using System.Windows;
 using NWS_Desktop.Models;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.UI_Objects;
-using static NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.UI_Objects.Enums;
 using Firebase.Auth;
 using Grpc.Core;
 using Flurl.Http;
@@ -32,7 +32,7 @@ namespace NWS_Desktop.DataConnection
         /// </summary>
         /// <param name="Stopwatch">Timer used to write the startup log entries, or null to skip them</param>
         /// <returns>The startup log written while downloading the data</returns>
-        public async Task<string> DownloadSharedPersons(System.Diagnostics.Stopwatch Stopwatch)
+        public async Task<string> ReceiveSharedPersonObjectsAsync(System.Diagnostics.Stopwatch Stopwatch)
         {
             string errors = string.Empty;
             #region Syncronize Database Action

@@ -3,6 +3,7 @@ using MicroMvvm;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NWS_Desktop.Helpers;
+using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -20,7 +21,10 @@ namespace NWS_Desktop.DataConnection
         /// clears the tracking state. It runs under the lock so starting and stopping listeners
         /// cannot interleave.
         /// </summary>
-        private async Task StopAllListenersAsync()
+        private bool _realtimeListenersReady;
+        private bool _realtimeListenersStarting;
+
+        public async Task StopFirestoreChangeListenersAsync()
         {
             await syncLock.WaitAsync().ConfigureAwait(false);
             Task whenAllTask = null;
@@ -64,7 +68,7 @@ namespace NWS_Desktop.DataConnection
             }
             catch (System.Exception ex)
             {
-                DiagnosticLogger.WriteErrorLog("Error stopping listeners: " + (whenAllTask?.Exception ?? ex)?.ToString(), null, "StopAllListenersAsync", false);
+                DiagnosticLogger.WriteErrorLog("Error stopping listeners: " + (whenAllTask?.Exception ?? ex)?.ToString(), null, nameof(StopFirestoreChangeListenersAsync), false);
                 if (whenAllTask?.Exception != null)
                     throw whenAllTask.Exception;
                 throw;
@@ -174,5 +178,37 @@ namespace NWS_Desktop.DataConnection
             public int Index;
             public ListenerTarget Target;
         }
+
+        private const string IDColName = "ID";
+
+        private sealed class ServerSyncContext
+        {
+            public ServerState ServerState;
+            public Dictionary<string, object> PendingItems;
+            public JToken Payload;
+        }
+
+        private sealed class ServerState
+        {
+            public SharingConnector1 owner;
+            public DataTypes dataType;
+            public string filterText;
+            public object items;
+        }
+
+        private sealed class ListenerKeyMatcher
+        {
+            public string personId;
+
+            internal bool MatchesPersonId(JObject item) => item[IDColName]?.ToString() == personId;
+        }
+
+        private sealed class ListenerTarget
+        {
+        }
+
+        private sealed record TimestampedRecord<T0, T1, T2>(T0 DataType, T1 LocalTimestamp, T2 ServerTimestamp);
+
+        private sealed record ValueQuintet<T0, T1, T2, T3, T4>(T0 DataType, T1 DataFingerprint, T2 SecondaryFingerprint, T3 ItemCount, T4 UserAccess);
     }
 }

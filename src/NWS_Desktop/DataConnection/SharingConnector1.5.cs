@@ -20,12 +20,10 @@ using MimeKit;
 using Google.Apis.Gmail.v1;
 using Google.Cloud.Firestore;
 using Newtonsoft.Json.Linq;
-using NWS_Desktop.Communication;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.Windows;
 using DiagnosticHelper = NWS_Desktop.Helpers.DiagnosticLogHelper;
 
 namespace NWS_Desktop.DataConnection;
@@ -82,7 +80,7 @@ public partial class SharingConnector1 : ObservableObject
         }
     }
 
-    public async Task<bool> DeleteSharedPerson(SharedPerson person, bool includeAll)
+    public async Task<bool> RemoveSharedPerson(SharedPerson person, bool includeAll)
     {
         try
         {
@@ -131,7 +129,7 @@ public partial class SharingConnector1 : ObservableObject
         return result.Item3;
     }
 
-    public static async Task<(bool, string)> DownloadSharedFile(string url, string destinationFolder, string fileName, DataTypes dataType)
+    public async Task<(bool, string)> DownloadFile(DataTypes dataType, string url, string destinationFolder, string fileName)
     {
         string tempFilePath = null;
         SemaphoreSlim heldLock = null;

@@ -60,7 +60,7 @@ namespace NWS_Desktop.DataConnection
 		/// Returns true when the blob is gone, including when there was nothing to delete. Returns
 		/// false on missing auth, an unknown region, an unsupported type or a storage error.
 		/// </summary>
-		internal async Task<bool> DeleteRemoteBlobAsync(string fileName, DataTypes dataType)
+		public async Task<bool> DeleteFile(DataTypes dataType, string fileName)
 		{
 			if (string.IsNullOrWhiteSpace(fileName))
 			{
@@ -70,7 +70,7 @@ namespace NWS_Desktop.DataConnection
 
 			if (this.firebaseAuthLink == null || string.IsNullOrWhiteSpace(((FirebaseAuth)this.firebaseAuthLink).FirebaseToken))
 			{
-				DiagnosticLogger.WriteErrorLog("DeleteRemoteBlobAsync: auth token is not available.", null, nameof(DeleteRemoteBlobAsync), false);
+				DiagnosticLogger.WriteErrorLog("DeleteFile: auth token is not available.", null, nameof(DeleteFile), false);
 				return false;
 			}
 
@@ -78,7 +78,7 @@ namespace NWS_Desktop.DataConnection
 
 			if (sharingRegion == null)
 			{
-				DiagnosticLogger.WriteErrorLog("DeleteRemoteBlobAsync: could not determine sharing region.", null, nameof(DeleteRemoteBlobAsync), false);
+				DiagnosticLogger.WriteErrorLog("DeleteFile: could not determine sharing region.", null, nameof(DeleteFile), false);
 				return false;
 			}
 
@@ -97,7 +97,7 @@ namespace NWS_Desktop.DataConnection
 			}
 			else
 			{
-				DiagnosticLogger.WriteErrorLog("DeleteRemoteBlobAsync: unsupported data type: " + dataType.ToString(), null, nameof(DeleteRemoteBlobAsync), false);
+				DiagnosticLogger.WriteErrorLog("DeleteFile: unsupported data type: " + dataType.ToString(), null, nameof(DeleteFile), false);
 				return false;
 			}
 
@@ -122,7 +122,7 @@ namespace NWS_Desktop.DataConnection
 			catch (Exception ex)
 			{
 				// Every failure is recorded here, including the not-found cases accepted below.
-				DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, nameof(DeleteRemoteBlobAsync), () => new
+				DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, nameof(DeleteFile), () => new
 				{
 					ex = DiagnosticLogHelper.CaptureFailure(ex)
 				}, true);
@@ -134,7 +134,7 @@ namespace NWS_Desktop.DataConnection
 					return true;
 				}
 
-				DiagnosticLogger.WriteErrorLog("Error in DeleteRemoteBlobAsync:\n\n" + ex?.ToString(), ex, nameof(DeleteRemoteBlobAsync), false);
+				DiagnosticLogger.WriteErrorLog("Error in DeleteFile:\n\n" + ex?.ToString(), ex, nameof(DeleteFile), false);
 				return false;
 			}
 		}

@@ -14,9 +14,6 @@ using System.Collections.Generic;
 using System.Dynamic;
 using System.Threading.Tasks;
 using System.Windows;
-using NWS_Desktop.UI_Objects.Other;
-using NWS_Desktop.UI_Objects.Shell_Elements;
-using NWS_Desktop.UI_Objects.Windows;
 
 namespace NWS_Desktop.DataConnection
 {
@@ -70,14 +67,14 @@ namespace NWS_Desktop.DataConnection
         }
 
 
-        private async Task<bool> ProcessSendSharedPersons(List<SharedPerson> sendSharedPersons, SharedDataSet? Kind = null)
+        public async Task<bool> ProcessSendSharedPersons(List<SharedPerson> sendSharedPersons, SharedDataSet? Kind = null)
         {
             const string analyticEvent = "SendChangesToCloud_ProcessSendSharedPersons";
 
             // The grid sync status is only updated for batch syncs; Kind-based requests leave it
             // untouched.
             if (!Kind.HasValue)
-                Application.Current?.Dispatcher.Invoke(() => AppGrid.UpdateSyncStatus(UIGridSharingStatus.Syncing));
+                Application.Current?.Dispatcher.Invoke(() => SharingStatus = SharingStatusTypes.Syncing);
 
             // Several persons are split into one-person calls; one person, or none, falls through
             // to the single-batch path.
@@ -150,7 +147,7 @@ namespace NWS_Desktop.DataConnection
                     if (!encryptedData.IsSuccess())
                     {
                         DiagnosticLogger.WriteErrorLog("SndPersErr" + encryptedData.GetError(), null, analyticEvent, false);
-                        Application.Current?.Dispatcher.Invoke(() => AppGrid.UpdateSyncStatus(UIGridSharingStatus.SyncError));
+                        Application.Current?.Dispatcher.Invoke(() => SharingStatus = SharingStatusTypes.Failed);
                         // A failed encryption stops the sync before the batch is committed, so
                         // nothing from this call is written.
                         return false;
@@ -189,7 +186,7 @@ namespace NWS_Desktop.DataConnection
                 await writeBatch.CommitAsync().ConfigureAwait(false);
 
                 if (!Kind.HasValue)
-                    Application.Current?.Dispatcher.Invoke(() => AppGrid.UpdateSyncStatus(UIGridSharingStatus.Connected));
+                    Application.Current?.Dispatcher.Invoke(() => SharingStatus = SharingStatusTypes.Connected);
 
                 SharingStatus = SharingStatusTypes.Connected;
 
@@ -200,14 +197,14 @@ namespace NWS_Desktop.DataConnection
                 // The error status is shown only when the handler does not take care of the error
                 // and the sync is still marked as running.
                 if (!HandleSyncException(analyticEvent, fb, false) && SharingStatus == SharingStatusTypes.Syncing)
-                    Application.Current?.Dispatcher.Invoke(() => AppGrid.UpdateSyncStatus(UIGridSharingStatus.SyncError));
+                    Application.Current?.Dispatcher.Invoke(() => SharingStatus = SharingStatusTypes.Failed);
 
                 return false;
             }
             catch (Exception ex)
             {
                 if (!HandleSyncException(analyticEvent, ex, false) && SharingStatus == SharingStatusTypes.Syncing)
-                    Application.Current?.Dispatcher.Invoke(() => AppGrid.UpdateSyncStatus(UIGridSharingStatus.SyncError));
+                    Application.Current?.Dispatcher.Invoke(() => SharingStatus = SharingStatusTypes.Failed);
 
                 return false;
             }

@@ -54,7 +54,7 @@ namespace NWS_Desktop.DataConnection
                     cloudEvent.Remove(AccessRules.GetNormalizedCountKey(dataType));
                     cloudEvent.Remove(typeName + StringResolver.GetString(-281006423));
                     dataTimestamps?.Remove(dataType);
-                    pendingServerLogs.RemoveAll(log => log.Type == dataType);
+                    pendingServerLogs.RemoveAll(log => log.DataType == dataType);
                 }
             }
             // Skipping may have emptied both collections, leaving nothing to commit.
@@ -102,7 +102,7 @@ namespace NWS_Desktop.DataConnection
                     published &= await UpdateDirtySectionsAsync(
                         dirtySections.Where(pair => range.Contains(pair.Key)).ToDictionary(pair => pair.Key, pair => pair.Value),
                         rangeFields,
-                        pendingServerLogs.Where(log => range.Contains(log.Type)).ToList(),
+                        pendingServerLogs.Where(log => range.Contains(log.DataType)).ToList(),
                         dataTimestamps).ConfigureAwait(false);
 
                     // Sections dropped by the nested pass are dropped here as well.
@@ -229,7 +229,7 @@ namespace NWS_Desktop.DataConnection
                         published &= await UpdateDirtySectionsAsync(
                             dirtySections.Where(pair => pair.Key == dataType).ToDictionary(pair => pair.Key, pair => pair.Value),
                             typeFields,
-                            pendingServerLogs.Where(log => log.Type == dataType).ToList(),
+                            pendingServerLogs.Where(log => log.DataType == dataType).ToList(),
                             dataTimestamps).ConfigureAwait(false);
                         // The type's main key is still in its field copy after the retry, so the
                         // nested call did not skip or drop it, and its parent entries stay.
@@ -247,7 +247,7 @@ namespace NWS_Desktop.DataConnection
                         cloudEvent.Remove(key);
                     }
                     dataTimestamps?.Remove(dataType);
-                    pendingServerLogs.RemoveAll(log => log.Type == dataType);
+                    pendingServerLogs.RemoveAll(log => log.DataType == dataType);
                 }
                 return published;
             }

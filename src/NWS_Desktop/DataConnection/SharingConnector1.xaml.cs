@@ -24,7 +24,7 @@ namespace NWS_Desktop.DataConnection
 		/// error text. The second slot is true only when the server reports a first connection on a
 		/// successful token. Outcome is reported through SharingStatus and ErrorMessage.
 		/// </summary>
-		private async Task<(string errorMessage, bool firstConnect)> ConnectToServer(Stopwatch Timer, string ProjectId, string DatabaseName)
+		public async Task<(string errorMessage, bool firstConnect)> Connect(string ProjectId, string DatabaseName, Stopwatch Timer)
 		{
 			string log = string.Empty;
 			bool firstConnect = false;
@@ -269,7 +269,7 @@ namespace NWS_Desktop.DataConnection
 								{
 									// A failure here is only logged. It must not undo an otherwise
 									// successful connection.
-									await this.DisconnectAsync();
+									await this.StopFirestoreChangeListenersAsync();
 								}
 								catch (Exception cex)
 								{

@@ -757,6 +757,8 @@ public static class EncryptionHelper
 		return encryptedString;
 	}
 
+	internal static string Unprotect(string string1, string string2) => UnprotectForCurrentUser(string1, string2);
+
 	internal static string UnprotectForCurrentUser(string string1, string string2)
 	{
 		try
@@ -773,6 +775,10 @@ public static class EncryptionHelper
 			return "RESULT_WAS_EMPTY";
 		}
 	}
+
+	internal static string GetMD5Hash(string input) => Md5Hex(input);
+
+	internal static string GetStringSha256Hash(string input) => Sha256Hex(input);
 
 	/// <summary>
 	/// Returns an Hash value of the given string using the MD5 algorithm.
@@ -1168,6 +1174,10 @@ public static class EncryptionHelper
 		{
 			return _error;
 		}
+
+		// The data readers and writers read the result under these names.
+		public bool Ok => _isSuccess;
+		public string Error => _error;
 
 		public static CryptoResult Success(string value)
 		{

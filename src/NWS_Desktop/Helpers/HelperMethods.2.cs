@@ -686,11 +686,11 @@ namespace NWS_Desktop.Helpers
         /// </summary>
         /// <param name="hData">Helper data container.</param>
         /// <param name="weekendDate">The weekend date.</param>
-        /// <param name="meetingDay">The weekend meeting day.</param>
+        /// <param name="languageGroupID">The language group whose weekend meeting is meant.</param>
         /// <param name="publicSpeaker">
         /// The resolved public speaker for that weekend, including remote away-speaker data when found.
         /// </param>
-        internal static CongregationEvent? FindWeekendCongregationEvent(CongregationDataViewModel hData, DateTime weekendDate, int meetingDay, PublicSpeakerCongregation? publicSpeaker)
+        internal static CongregationEvent? FindWeekendCongregationEvent(CongregationDataViewModel hData, DateTime weekendDate, int languageGroupID, PublicSpeakerCongregation? publicSpeaker)
         {
             // The speaker's congregation events are used when a speaker is given. Otherwise the
             // local events are used.
@@ -698,12 +698,12 @@ namespace NWS_Desktop.Helpers
                 ?? hData.CongregationEventsList;
 
             DateTime weekendMeetingDateTime = SaturdayDateToCongregationWeekendMeetingDateTime(
-                weekendDate: weekendDate,
-                nWSDataObject: hData,
-                sData: null,
-                publicSpeaker: publicSpeaker,
-                weekendMeetingDay: meetingDay,
-                forNextYear: false);
+                date: weekendDate,
+                _nwsDataObject: hData,
+                languageGroup: null,
+                publicSpeakerCongregation: publicSpeaker,
+                languageGroupID: languageGroupID,
+                adjustForEvents: false);
 
             // An event exactly on the resolved meeting date is preferred. Only the date parts are
             // compared.

@@ -345,7 +345,7 @@ namespace NWS_Desktop.Helpers
         /// The checks run in order. Any duty type not matched by the four tests, including unknown
         /// values, is treated as field service.
         /// </summary>
-        internal static DutyCategory GetDutyCategory(DutyTypes dutyType)
+        internal static DutyCategory GetDutyTypeCategory(DutyTypes dutyType)
         {
             if (IsPlatformDuty(dutyType))
             {
@@ -428,7 +428,7 @@ namespace NWS_Desktop.Helpers
         /// Each cleaning and garden care slot pairs U1 with U2 in both directions, so applying this
         /// twice to a paired type returns the original type.
         /// </summary>
-        internal static DutyTypes GetDutyPartner(DutyTypes dutyType)
+        internal static DutyTypes GetMatchingCleaningGardenDuty(DutyTypes dutyType)
         {
             if (dutyType == DutyTypes.CleaningType1U1)
             {

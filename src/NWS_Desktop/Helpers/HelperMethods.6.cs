@@ -428,11 +428,20 @@ namespace NWS_Desktop.Helpers
 
         public static string GetAttachmentExtension(ExportFormat fileFormat)
         {
-            if (fileFormat == ExportFormat.Bible) return ".YtPubs.bsb";
-            if (fileFormat == ExportFormat.eDocument) return ".edoc";
-            if (fileFormat == ExportFormat.pdfDocument) return ".pdf";
-            return ".7z";
+            return fileFormat switch
+            {
+                ExportFormat.PDF => ".pdf",
+                ExportFormat.JPEG => ".jpg",
+                ExportFormat.Html => ".html",
+                ExportFormat.Image => ".png",
+                ExportFormat.XPS => ".xps",
+                ExportFormat.RTF => ".rtf",
+                ExportFormat.ODT => ".odt",
+                _ => ".docx"
+            };
         }
+
+        public static string GetAttachmentExtension(ReportFileFormats fileFormat) => GetAttachmentExtension(Enum.Parse<ExportFormat>(fileFormat.ToString()));
         #endregion
 
         #region String Functions
@@ -537,7 +546,7 @@ namespace NWS_Desktop.Helpers
             return Path.GetInvalidFileNameChars().Aggregate(fileNameString, (current, c) => current.Replace(c.ToString(), string.Empty));
         }
 
-        public static void ReplaceDocumentText(Document templateDocument, string tag, string replacementText)
+        public static void ReplaceDocumentText(this Document templateDocument, string tag, string replacementText)
         {
             if (templateDocument is null)
             {

@@ -14,7 +14,7 @@ namespace NWS_Desktop.Helpers
         /// tried top to bottom and the first type match wins, so a type must be tested before any
         /// type it derives from.
         /// </summary>
-        internal static string Describe(CongregationDataViewModel viewModel, object item)
+        internal static string GetDataLogTypeName(CongregationDataViewModel viewModel, object item)
         {
             // Every branch appends to this empty string exactly once, so the result is always a
             // single label.

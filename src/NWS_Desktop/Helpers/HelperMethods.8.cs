@@ -34,7 +34,7 @@ namespace NWS_Desktop.Helpers
 {
     public static partial class HelperMethods
     {
-        internal static string EnsureAbsoluteUrl(string url)
+        internal static string CreateLink(string url)
         {
             if(!string.IsNullOrWhiteSpace(url) && !Uri.IsWellFormedUriString(url, UriKind.Absolute))
             {

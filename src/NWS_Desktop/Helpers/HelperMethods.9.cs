@@ -26,7 +26,7 @@ using NWS_Desktop.Usercontrols.Options;
 
 namespace NWS_Desktop.Helpers
 {
-    public static class HelperMethods
+    public static partial class HelperMethods
     {
         public static async Task<(string result, string error, TerritoryAddress outputAddress)> ReverseGeocodeAddress(double latitude, double longitude)
         {

@@ -338,7 +338,7 @@ namespace NWS_Desktop.Helpers
             return GetNextWeekday(date.AddDays(-1), DayOfWeek.Saturday);
         }
 
-        public static DateTime GetNextWeekday(DateTime start, DayOfWeek day)
+        public static DateTime GetNextWeekday(this DateTime start, DayOfWeek day)
         {
             // The (... + 7) % 7 ensures we end up with a value in the range [0, 6]
             int daysToAdd = ((int)day - (int)start.DayOfWeek + 7) % 7;

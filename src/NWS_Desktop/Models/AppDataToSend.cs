@@ -9,13 +9,13 @@ namespace NWS_Desktop.Models
     /// </summary>
     public class AppDataToSend : ObservableObject
     {
-        DataTypes type;
+        AppDataToSendTypes type;
         int count;
         bool isSelected;
 
         public AppDataToSend() { }
 
-        public DataTypes Type
+        public AppDataToSendTypes Type
         {
             get { return type; }
             set {

@@ -530,6 +530,12 @@ namespace NWS_Desktop.Models
             get { return !string.IsNullOrWhiteSpace(Duty9Name); }
         }
 
+        // The duties and cleaning code reads these two settings under shorter names.
+        [JsonIgnore]
+        public int DutiesAssignBy => DutiesAssignByPeriod;
+        [JsonIgnore]
+        public int CleaningAssignBy => CleaningAssignByPeriod;
+
         /// <summary>
         /// Same rule as DutiesAssignByPeriod: the value is unchecked, and 0 is the initial setting.
         /// </summary>

@@ -84,7 +84,7 @@ namespace NWS_Desktop.Models
                 if (expiryDate != value)
                 {
                     expiryDate = value;
-                    RaisePropertyChanged(JsonConstants.EXPIRY_DATE);
+                    RaisePropertyChanged(nameof(ExpiryDate));
                 }
             }
         }
@@ -152,7 +152,7 @@ namespace NWS_Desktop.Models
                 if (date != value)
                 {
                     date = value;
-                    RaisePropertyChanged(JsonConstants.DATE);
+                    RaisePropertyChanged(nameof(Date));
                     SetExpiryDate();
                 }
             }
@@ -167,7 +167,7 @@ namespace NWS_Desktop.Models
                 if (userID != value)
                 {
                     userID = value;
-                    RaisePropertyChanged(JsonConstants.PERSON_ID);
+                    RaisePropertyChanged(nameof(UserID));
                 }
             }
         }
@@ -182,7 +182,7 @@ namespace NWS_Desktop.Models
                 if (neighborCongregationID != value)
                 {
                     neighborCongregationID = value;
-                    RaisePropertyChanged(JsonConstants.NCID);
+                    RaisePropertyChanged(nameof(NeighborCongregationID));
                 }
             }
         }
@@ -200,7 +200,7 @@ namespace NWS_Desktop.Models
                 if (type != value)
                 {
                     type = value;
-                    RaisePropertyChanged(JsonConstants.DUTY_TYPE);
+                    RaisePropertyChanged(nameof(Type));
                     // IsCustomScheduleDuty is derived from Type, so bindings to it need their own
                     // notification.
                     RaisePropertyChanged(nameof(IsCustomScheduleDuty));
@@ -218,7 +218,7 @@ namespace NWS_Desktop.Models
                 if (assignTo != value)
                 {
                     assignTo = value;
-                    RaisePropertyChanged(JsonConstants.ASSIGN_TO);
+                    RaisePropertyChanged(nameof(AssignTo));
                 }
             }
         }
@@ -232,7 +232,7 @@ namespace NWS_Desktop.Models
                 if (maintenanceTaskID != value)
                 {
                     maintenanceTaskID = value;
-                    RaisePropertyChanged(JsonConstants.MAINTENANCE_TASK_ID);
+                    RaisePropertyChanged(nameof(MaintenanceTaskID));
                 }
             }
         }
@@ -247,7 +247,7 @@ namespace NWS_Desktop.Models
                 if (userName != value)
                 {
                     userName = value;
-                    RaisePropertyChanged(JsonConstants.DUTY_USER_DISPLAY_NAME);
+                    RaisePropertyChanged(nameof(UserName));
                 }
             }
         }
@@ -261,7 +261,7 @@ namespace NWS_Desktop.Models
                 if (customScheduleRoleID != value)
                 {
                     customScheduleRoleID = value;
-                    RaisePropertyChanged(JsonConstants.CUSTOM_SCHEDULE_ROLE_ID);
+                    RaisePropertyChanged(nameof(CustomScheduleRoleID));
                 }
             }
         }
@@ -275,7 +275,7 @@ namespace NWS_Desktop.Models
                 if (customSchedulePosition != value)
                 {
                     customSchedulePosition = value;
-                    RaisePropertyChanged(JsonConstants.CUSTOM_SCHEDULE_POSITION);
+                    RaisePropertyChanged(nameof(CustomSchedulePosition));
                 }
             }
         }

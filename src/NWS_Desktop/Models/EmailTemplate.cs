@@ -57,7 +57,7 @@ namespace NWS_Desktop.Models
                 if (expiryDate != value)
                 {
                     expiryDate = value;
-                    RaisePropertyChanged(JsonConstants.EXPIRY_DATE);
+                    RaisePropertyChanged(nameof(ExpiryDate));
                 }
             }
         }
@@ -93,7 +93,7 @@ namespace NWS_Desktop.Models
                 if (categoryID != value)
                 {
                     categoryID = value;
-                    RaisePropertyChanged(JsonConstants.EMAIL_TEMPLATE_CATEGORY_ID);
+                    RaisePropertyChanged(nameof(CategoryID));
                 }
             }
         }
@@ -112,7 +112,7 @@ namespace NWS_Desktop.Models
                 if (name != value)
                 {
                     name = value;
-                    RaisePropertyChanged(JsonConstants.NAME);
+                    RaisePropertyChanged(nameof(Name));
                 }
             }
         }
@@ -127,7 +127,7 @@ namespace NWS_Desktop.Models
                 if (subject != value)
                 {
                     subject = value;
-                    RaisePropertyChanged(JsonConstants.EMAIL_TEMPLATE_SUBJECT);
+                    RaisePropertyChanged(nameof(Subject));
                 }
             }
         }
@@ -142,7 +142,7 @@ namespace NWS_Desktop.Models
                 if (message != value)
                 {
                     message = value;
-                    RaisePropertyChanged(JsonConstants.EMAIL_TEMPLATE_MESSAGE);
+                    RaisePropertyChanged(nameof(Message));
                 }
             }
         }
@@ -160,7 +160,7 @@ namespace NWS_Desktop.Models
                 if (custom != value)
                 {
                     custom = value;
-                    RaisePropertyChanged(JsonConstants.EMAIL_TEMPLATE_CUSTOM);
+                    RaisePropertyChanged(nameof(Custom));
                 }
             }
         }
@@ -174,7 +174,7 @@ namespace NWS_Desktop.Models
                 if (linkID != value)
                 {
                     linkID = value;
-                    RaisePropertyChanged(JsonConstants.EMAIL_TEMPLATE_LINK_ID);
+                    RaisePropertyChanged(nameof(LinkID));
                 }
             }
         }

@@ -81,7 +81,7 @@ namespace NWS_Desktop.Models
                 if (timestamp != value)
                 {
                     timestamp = value;
-                    RaisePropertyChanged(JsonConstants.TIMESTAMP);
+                    RaisePropertyChanged(nameof(Timestamp));
                     // TimestampDate is computed from Timestamp, so it must be notified together
                     // with it.
                     RaisePropertyChanged(nameof(TimestampDate));
@@ -123,7 +123,7 @@ namespace NWS_Desktop.Models
                 if (expiryDate != value)
                 {
                     expiryDate = value;
-                    RaisePropertyChanged(JsonConstants.EXPIRY_DATE);
+                    RaisePropertyChanged(nameof(ExpiryDate));
                 }
             }
         }
@@ -157,7 +157,7 @@ namespace NWS_Desktop.Models
                 if (personID != value)
                 {
                     personID = value;
-                    RaisePropertyChanged(JsonConstants.EMERGENCY_CONTACT_PERSON_ID);
+                    RaisePropertyChanged(nameof(PersonID));
                 }
             }
         }
@@ -175,7 +175,7 @@ namespace NWS_Desktop.Models
                 if (congregationPerson != value)
                 {
                     congregationPerson = value;
-                    RaisePropertyChanged(JsonConstants.EMERGENCY_CONTACT_CONGREGATION_PERSON);
+                    RaisePropertyChanged(nameof(CongregationPerson));
                 }
             }
         }
@@ -189,7 +189,7 @@ namespace NWS_Desktop.Models
                 if (congregationPersonID != value)
                 {
                     congregationPersonID = value;
-                    RaisePropertyChanged(JsonConstants.EMERGENCY_CONTACT_CONGREGATION_PERSON_ID);
+                    RaisePropertyChanged(nameof(CongregationPersonID));
                 }
             }
         }
@@ -204,7 +204,7 @@ namespace NWS_Desktop.Models
                 if (order != value)
                 {
                     order = value;
-                    RaisePropertyChanged(JsonConstants.EMERGENCY_CONTACT_ORDER);
+                    RaisePropertyChanged(nameof(Order));
                 }
             }
         }
@@ -219,7 +219,7 @@ namespace NWS_Desktop.Models
                 if (name != value)
                 {
                     name = value;
-                    RaisePropertyChanged(JsonConstants.NAME);
+                    RaisePropertyChanged(nameof(Name));
                 }
             }
         }
@@ -234,7 +234,7 @@ namespace NWS_Desktop.Models
                 if (email != value)
                 {
                     email = value;
-                    RaisePropertyChanged(JsonConstants.EMAIL);
+                    RaisePropertyChanged(nameof(Email));
                 }
             }
         }
@@ -249,7 +249,7 @@ namespace NWS_Desktop.Models
                 if (mobile != value)
                 {
                     mobile = value;
-                    RaisePropertyChanged(JsonConstants.EMERGENCY_CONTACT_MOBILE);
+                    RaisePropertyChanged(nameof(Mobile));
                 }
             }
         }
@@ -264,7 +264,7 @@ namespace NWS_Desktop.Models
                 if (phone != value)
                 {
                     phone = value;
-                    RaisePropertyChanged(JsonConstants.EMERGENCY_CONTACT_PHONE);
+                    RaisePropertyChanged(nameof(Phone));
                 }
             }
         }
@@ -279,7 +279,7 @@ namespace NWS_Desktop.Models
                 if (relationship != value)
                 {
                     relationship = value;
-                    RaisePropertyChanged(JsonConstants.EMERGENCY_CONTACT_RELATIONSHIP);
+                    RaisePropertyChanged(nameof(Relationship));
                 }
             }
         }
@@ -294,7 +294,7 @@ namespace NWS_Desktop.Models
                 if (notes != value)
                 {
                     notes = value;
-                    RaisePropertyChanged(JsonConstants.NOTES);
+                    RaisePropertyChanged(nameof(Notes));
                 }
             }
         }
@@ -308,7 +308,7 @@ namespace NWS_Desktop.Models
                 if (publisherInformedEmergencyContact != value)
                 {
                     publisherInformedEmergencyContact = value;
-                    RaisePropertyChanged(JsonConstants.EMERGENCY_CONTACT_PUBLISHER_INFORMED);
+                    RaisePropertyChanged(nameof(PublisherInformedEmergencyContact));
                 }
             }
         }

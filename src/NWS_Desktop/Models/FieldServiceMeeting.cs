@@ -188,6 +188,10 @@ namespace NWS_Desktop.Models
         }
         private int _conductorPersonID;
 
+        // The schedule screens and the app data read and set the conductor under this name.
+        [JsonIgnore]
+        public int ConductorID { get => ConductorPersonID; set => ConductorPersonID = value; }
+
         [JsonProperty(PropertyName = "l")]
         public int CustomAssignmentPersonID
         {

@@ -11,10 +11,9 @@ using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
 using static NWS_Desktop.DataConnection.CongregationSharingHelpers;
 using HelperMethods = NWS_Desktop.Helpers.HelperMethods;
+using NWS_Desktop.Models;
 
-namespace NWS_Desktop.Models
-{
-    public partial class NWSDataObject : ObservableObject
+    public sealed partial class CongregationDataViewModel : ObservableObject
 	{
         #region AwayPeriods
 
@@ -178,73 +177,7 @@ namespace NWS_Desktop.Models
             return text;
         }
         #endregion AwayPeriods
-
-
         #region EmergencyContacts
-
-        public ObservableCollection<EmergencyContact> EmergencyContacts
-        {
-            get { return _emergencyContacts; }
-            set
-            {
-                if (_emergencyContacts != value)
-                {
-                    _emergencyContacts = value;
-                    RaisePropertyChanged("EmergencyContacts");
-                }
-            }
-        }
-
-        public List<EmergencyContact> EmergencyContactsList
-        {
-            get
-            {
-                return EmergencyContacts.Where(x => !x.Deleted).ToList();
-            }
-        }
-
-        /// <summary>
-        /// Expired records are logged and left out of the collection. A save is then scheduled, so
-        /// they drop out of the file. Records are added on the UI thread because the collection is
-        /// bound to the UI.
-        /// </summary>
-        public (bool success, string log) LoadEmergencyContacts(bool restoreFromBackup)
-        {
-            try
-            {
-                List<EmergencyContact> emergencyContacts = new();
-
-                emergencyContacts = FileReader.LoadEmergencyContacts(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
-
-                foreach (var item in emergencyContacts)
-                {
-					
-					if (HasDataExpired(item.ExpiryDate))
-					{
-						LogWriter.WriteExpiredDataLog(this, item);
-						_savingEmergencyContacts = true;
-						StartResetSaveTimer();
-					}
-					else
-					{
-						item.PropertyChanged += _emergencyContactChangedEventHandler;
-						Application.Current.Dispatcher.Invoke(() =>
-						{
-							EmergencyContacts.Add(item);
-						});
-					}
-				}
-
-                RaisePropertyChanged("EmergencyContacts");
-                RaisePropertyChanged("EmergencyContactsList");
-
-                return (true, "");
-            }
-            catch (Exception exp)
-            {
-                return (false, "LoadEmergencyContacts Error: " + exp.ToString());
-            }
-        }
 
         /// <summary>
         /// The incoming object replaces any entry with the same ID in place, which keeps its
@@ -255,7 +188,7 @@ namespace NWS_Desktop.Models
         {
             // The handler is attached before any property changes, so later edits stamp and save
             // the record. The object replaced in the collection keeps its own subscription.
-            emergencyContact.PropertyChanged += _emergencyContactChangedEventHandler;
+            emergencyContact.PropertyChanged += PropertyChangeHandler21;
 
             Application.Current.Dispatcher.Invoke(() =>
             {
@@ -302,7 +235,7 @@ namespace NWS_Desktop.Models
 				}
 			}
 
-            _savingEmergencyContacts = true;
+            FlagState19 = true;
             StartResetSaveTimer();
             LogWriter.WriteAddUpdateDeleteDataLog(this, emergencyContact, emergencyContact.Deleted, fromSharing);
 
@@ -349,59 +282,9 @@ namespace NWS_Desktop.Models
 				}
 			}
 
-            _savingEmergencyContacts = true;
+            FlagState19 = true;
             StartResetSaveTimer();
             DiagnosticsReport.EmergencyContacts = true;
-        }
-
-        internal void SaveEmergencyContacts()
-        {
-            _savingEmergencyContacts = true;
-            StartResetSaveTimer();
-        }
-
-        /// <summary>
-        /// This is a soft delete. The record stays in the collection with its Deleted flag and
-        /// timestamp, so the deletion can be shared and saved. It disappears only from
-        /// EmergencyContactsList.
-        /// </summary>
-        public void DeleteEmergencyContact(int id)
-        {
-            EmergencyContact emergencyContact = EmergencyContacts.FirstOrDefault(x => x.ID == id);
-            if (emergencyContact != null)
-            {
-                long timestamp = HelperMethods.GetTimestampUtcNow;
-
-                DataTimestamps.EmergencyContactsTimestamp = timestamp;
-
-                if (Congregation.CongregationSharingEnabled)
-                {
-                    StartSendSharedDataTimer();
-                }
-
-                Person person = PersonsList.FirstOrDefault(x => x.PersonID == emergencyContact.PersonID);
-                if (person is not null)
-                {
-                    // Unlike add and update, this marks the person for the app without checking
-                    // whether the app is enabled or which contact setting is on.
-                    person.SendToApp = true;
-
-                    if (CongregationApp.AppShowPublisherInformationEmergencyContactInformation && person.RemovePersonalInformationFromApp == false)
-                    {
-                        PublishersSendToApp = true;
-                    }
-                }
-
-                LogWriter.WriteAddUpdateDeleteDataLog(this, emergencyContact, true);
-
-                emergencyContact.Delete(timestamp);
-
-                _savingEmergencyContacts = true;
-                StartResetSaveTimer();
-
-                RaisePropertyChanged("EmergencyContacts");
-                RaisePropertyChanged("EmergencyContactsList");
-            }
         }
 
         public void UpdateAllEmergencyContactsTimestamp()
@@ -431,7 +314,7 @@ namespace NWS_Desktop.Models
                 DataTimestamps.EmergencyContactsTimestamp = 0;
             }
 
-            _savingEmergencyContacts = true;
+            FlagState19 = true;
             StartResetSaveTimer();
         }
 
@@ -457,73 +340,11 @@ namespace NWS_Desktop.Models
             return Random.Next(1000000, 9999999);
         }
         #endregion EmergencyContacts
-
-
         #region PublisherReports
-
-        public ObservableCollection<PublisherReport> PublisherReports
-        {
-            get { return _publisherReports; }
-            set
-            {
-                if (_publisherReports != value)
-                {
-                    _publisherReports = value;
-                    RaisePropertyChanged("PublisherReports");
-                }
-            }
-        }
-
-        public List<PublisherReport> PublisherReportsList
-        {
-            get
-            {
-                return PublisherReports.Where(x => !x.Deleted).ToList();
-            }
-        }
-
-        public (bool success, string log) LoadPublisherReports(bool restoreFromBackup)
-        {
-            try
-            {
-                List<PublisherReport> publisherReports = FileReader.LoadPublisherReports(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
-
-                foreach (var item in publisherReports)
-                {
-                    if (HasDataExpired(item.ExpiryDate))
-                    {
-                        LogWriter.WriteExpiredDataLog(this, item);
-                        _savingPublisherReports = true;
-                        StartResetSaveTimer();
-                    }
-                    else
-                    {
-                        // Selection is UI-only state. It is reset on load, and
-                        // PublisherReportChanged ignores it, so selecting a row does not stamp or
-                        // save the report.
-                        item.IsSelected = false;
-                        item.PropertyChanged += _publisherReportChangedEventHandler;
-
-                        Application.Current.Dispatcher.Invoke(() =>
-                        {
-                            PublisherReports.Add(item);
-                        });
-                    }
-                }
-
-                RaisePropertyChanged("PublisherReports");
-                RaisePropertyChanged("PublisherReportsList");
-                return (true, "");
-            }
-            catch (Exception exp)
-            {
-                return (false, "LoadPublisherReports Error: " + exp.ToString());
-            }
-        }
 
         public void AddUpdatePublisherReport(PublisherReport publisherReport, bool fromSharing)
         {
-            publisherReport.PropertyChanged += _publisherReportChangedEventHandler;
+            publisherReport.PropertyChanged += PropertyChangeHandler22;
 
             Application.Current.Dispatcher.Invoke(() =>
             {
@@ -587,7 +408,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingPublisherReports = true;
+            FlagState20 = true;
             StartResetSaveTimer();
             LogWriter.WriteAddUpdateDeleteDataLog(this, publisherReport, publisherReport.Deleted, fromSharing);
 
@@ -643,7 +464,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingPublisherReports = true;
+            FlagState20 = true;
             StartResetSaveTimer();
             DiagnosticsReport.PublisherReports = true;
         }
@@ -668,7 +489,7 @@ namespace NWS_Desktop.Models
 
                 publisherReport.Delete(timestamp);
 
-                _savingPublisherReports = true;
+                FlagState20 = true;
                 StartResetSaveTimer();
 
                 RaisePropertyChanged("PublisherReports");
@@ -733,69 +554,11 @@ namespace NWS_Desktop.Models
                 DataTimestamps.PublisherReportsTimestamp = 0;
             }
 
-            _savingPublisherReports = true;
+            FlagState20 = true;
             StartResetSaveTimer();
         }
         #endregion PublisherReports
-
         #region CLMSchedules
-
-        public ObservableCollection<CLMSchedule> CLMSchedules
-        {
-            get { return _cLMSchedules; }
-            set
-            {
-                if (_cLMSchedules != value)
-                {
-                    _cLMSchedules = value;
-                    RaisePropertyChanged("CLMSchedules");
-                }
-            }
-        }
-
-        public List<CLMSchedule> CLMSchedulesList
-        {
-            get
-            {
-                return CLMSchedules.Where(x => !x.Deleted).ToList();
-            }
-        }
-
-        public (bool success, string log) LoadCLMSchedules(bool restoreFromBackup)
-        {
-            try
-            {
-                List<CLMSchedule> cLMSchedules = FileReader.LoadCLMSchedules(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
-
-                foreach (var item in cLMSchedules)
-                {
-                    if (HasDataExpired(item.ExpiryDate))
-                    {
-                        LogWriter.WriteExpiredDataLog(this, item);
-                        _savingCLMSchedules = true;
-                        StartResetSaveTimer();
-                    }
-                    else
-                    {
-                        item.PropertyChanged += _cLMScheduleChangedEventHandler;
-
-                        Application.Current.Dispatcher.Invoke(() =>
-                        {
-                            CLMSchedules.Add(item);
-                        });
-                    }
-                }
-
-                RaisePropertyChanged("CLMSchedules");
-                RaisePropertyChanged("CLMSchedulesList");
-
-                return (true, "");
-            }
-            catch (Exception exp)
-            {
-                return (false, "LoadCLMSchedules Error: " + exp.ToString());
-            }
-        }
 
         /// <summary>
         /// Replaces or appends the schedule by ID on the UI thread, the same way as the other
@@ -803,7 +566,7 @@ namespace NWS_Desktop.Models
         /// </summary>
         public void AddUpdateCLMSchedule(CLMSchedule cLMSchedule, bool fromSharing)
         {
-            cLMSchedule.PropertyChanged += _cLMScheduleChangedEventHandler;
+            cLMSchedule.PropertyChanged += PropertyChangeHandler23;
 
             Application.Current.Dispatcher.Invoke(() =>
             {
@@ -849,7 +612,7 @@ namespace NWS_Desktop.Models
                 }
             }
             
-            _savingCLMSchedules = true;
+            FlagState21 = true;
             StartResetSaveTimer();
             LogWriter.WriteAddUpdateDeleteDataLog(this, cLMSchedule, cLMSchedule.Deleted, fromSharing);
 
@@ -860,4 +623,3 @@ namespace NWS_Desktop.Models
 
         #endregion CLMSchedules
     }
-}

@@ -18,9 +18,7 @@ using System.Windows.Controls;
 using PartTypes = NWS_Desktop.UI_Objects.Enums.PartTypes;
 using NameFormats = NWS_Desktop.UI_Objects.Enums.NameFormats;
 
-namespace NWS_Desktop.Models
-{
-	public partial class NWSDataObject : ObservableObject
+	public sealed partial class CongregationDataViewModel : ObservableObject
 	{
 		/// <summary>
 		/// Every schedule edit stamps the collection and that schedule with the same UTC timestamp
@@ -75,7 +73,7 @@ namespace NWS_Desktop.Models
 				}
 			}
 
-			_savingCLMSchedules = true;
+			FlagState21 = true;
 			StartResetSaveTimer();
 		}
 
@@ -96,7 +94,7 @@ namespace NWS_Desktop.Models
 
 				cLMSchedule.Delete(timestamp);
 
-				_savingCLMSchedules = true;
+				FlagState21 = true;
 
 				StartResetSaveTimer();
 
@@ -122,73 +120,15 @@ namespace NWS_Desktop.Models
 			if (pullData) DataTimestamps.CLMSchedulesTimestamp = -1;
 			else DataTimestamps.CLMSchedulesTimestamp = 0;
 
-			_savingCLMSchedules = true;
+			FlagState21 = true;
 
 			StartResetSaveTimer();
 		}
-
 		#region CLM Assignments
-
-		public ObservableCollection<CLMAssignment> CLMAssignments
-		{
-			get { return _cLMAssignments; }
-			set
-			{
-				// Raises a change only when a different collection instance is assigned.
-				// CLMAssignmentsList is not raised here.
-				if (_cLMAssignments != value)
-				{
-					_cLMAssignments = value;
-					RaisePropertyChanged(nameof(CLMAssignments));
-				}
-			}
-		}
-
-		/// <summary>
-		/// Builds a new list of non-deleted assignments on every read, so each lookup through it
-		/// rescans the whole collection.
-		/// </summary>
-		public List<CLMAssignment> CLMAssignmentsList { get { return CLMAssignments.Where(x => !x.Deleted).ToList(); } }
-
-		public (bool success, string errorText) LoadCLMAssignments(bool restoreFromBackup)
-		{
-			try
-			{
-				foreach (var cLMAssignment in FileReader.LoadCLMAssignments(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup))
-                {
-					// Expired items are left out of the collection. The save flag makes the next
-					// save write the file without them.
-					if (CongregationSharingHelpers.HasDataExpired(cLMAssignment.ExpiryDate))
-                    {
-						LogWriter.WriteExpiredDataLog(this, cLMAssignment);
-
-						_savingCLMAssignments = true;
-						StartResetSaveTimer();
-					}
-					else
-                    {
-						cLMAssignment.PropertyChanged += _cLMAssignmentChangedEventHandler;
-						
-						// Adds go through the UI dispatcher because CLMAssignments is an
-						// ObservableCollection that the UI may be bound to.
-						Application.Current.Dispatcher.Invoke(delegate 
-						{
-							CLMAssignments.Add(cLMAssignment);
-						}); 
-					}
-				}
-
-				RaisePropertyChanged(nameof(CLMAssignments));
-				RaisePropertyChanged(nameof(CLMAssignmentsList));
-				
-				return (true, "");
-			}
-			catch (Exception ex) { return (false, "LoadCLMAssignments Error: " + ex); }
-		}
 
 		public void AddUpdateCLMAssignment(CLMAssignment cLMAssignment, bool fromSharing)
 		{
-			cLMAssignment.PropertyChanged += _cLMAssignmentChangedEventHandler;
+			cLMAssignment.PropertyChanged += PropertyChangeHandler24;
 			Application.Current.Dispatcher.Invoke(delegate 
 			{
 				// An existing item is replaced at the same index, so the collection keeps its
@@ -241,7 +181,7 @@ namespace NWS_Desktop.Models
 				}
 			}
 
-			_savingCLMAssignments = true;
+			FlagState22 = true;
 			StartResetSaveTimer();
 
 			LogWriter.WriteAddUpdateDeleteDataLog(this, cLMAssignment, cLMAssignment.Deleted, fromSharing);
@@ -286,51 +226,10 @@ namespace NWS_Desktop.Models
 				}
 			}
 
-			_savingCLMAssignments = true;
+			FlagState22 = true;
 			StartResetSaveTimer();
 
 			DiagnosticsReport.CLMAssignments = true;
-		}
-
-		public void DeleteCLMAssignment(int id)
-		{
-			var cLMAssignment = CLMAssignments.FirstOrDefault(x => x.ID == id);
-
-			if (cLMAssignment != null)
-			{
-				var timestamp = HelperMethods.GetTimestampUtcNow;
-
-				DataTimestamps.CLMAssignmentsTimestamp = timestamp;
-
-				if (Congregation.CongregationSharingEnabled) StartSendSharedDataTimer();
-
-				// Deletion is queued for the app whether or not a person was assigned, unlike adds
-				// and edits, which require a PersonID.
-				if (CongregationApp.AppEnabled)
-				{
-					if (cLMAssignment.Date >= DateTime.Now.AddDays(-6) && !cLMAssignment.Draft)
-					{
-						cLMAssignment.SendToApp = true;
-
-						if (cLMAssignment.Date <= DateTime.Now.AddMonths(ProgramConstants.MONTHS_TO_SEND_CLM_SCHEDULE))
-						{
-							if (!MidweekMeetingScheduleAssignmentsSendToAppDates.Contains((cLMAssignment.Date, cLMAssignment.LanguageGroupID))) MidweekMeetingScheduleAssignmentsSendToAppDates.Add((cLMAssignment.Date, cLMAssignment.LanguageGroupID));
-						}
-					}
-				}
-
-				// Logged before Delete so the entry records the assignment as it was.
-				LogWriter.WriteAddUpdateDeleteDataLog(this, cLMAssignment, true);
-
-				cLMAssignment.Delete(timestamp);
-
-				_savingCLMAssignments = true;
-
-				StartResetSaveTimer();
-
-				RaisePropertyChanged(nameof(CLMAssignments));
-				RaisePropertyChanged(nameof(CLMAssignmentsList));
-			}
 		}
 
 		public void CleanCLMAssignments()
@@ -375,7 +274,7 @@ namespace NWS_Desktop.Models
 			if (pullData) DataTimestamps.CLMAssignmentsTimestamp = -1;
 			else DataTimestamps.CLMAssignmentsTimestamp = 0;
 
-			_savingCLMAssignments = true;
+			FlagState22 = true;
 
 			StartResetSaveTimer();
 		}
@@ -535,4 +434,3 @@ namespace NWS_Desktop.Models
 			return personName;
 		}
 	}
-}

@@ -11,14 +11,13 @@ using NWS_Desktop.DataConnection;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Models;
 
-namespace NWS_Desktop.Models
-{
 
     /// <summary>
     /// Base Data Object
     /// </summary>
-    public partial class NWSDataObject : ObservableObject
+    public sealed partial class CongregationDataViewModel : ObservableObject
     {
         #region Methods
 
@@ -42,83 +41,15 @@ namespace NWS_Desktop.Models
             return 0;
 
         }
-
         #endregion
-
         #region Local Needs
-
-        public ObservableCollection<LocalNeed> LocalNeeds
-        {
-            get => _localNeeds;
-            set
-            {
-                if (_localNeeds != value)
-                {
-                    _localNeeds = value;
-                    RaisePropertyChanged(nameof(LocalNeeds));
-                }
-            }
-        }
-
-        /// <summary>
-        /// Builds a new filtered collection on every read, so edits to the result do not reach
-        /// LocalNeeds.
-        /// </summary>
-        public ObservableCollection<LocalNeed> LocalNeedsList
-        {
-            get
-            {
-                return LocalNeeds.Where(x => x.Deleted == false).ToObservableCollection();
-            }
-        }
-
-        public (bool Success, string ErrorMessage) LoadLocalNeeds(bool restoreFromBackup)
-        {
-            try
-            {
-                foreach (var localNeed in FileReader.LoadLocalNeeds(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup))
-                {
-                    // check if data is expired
-                    if (CongregationSharingHelpers.HasDataExpired(localNeed.ExpiryDate))
-                    {
-                        // write to log file
-                        LogWriter.WriteExpiredDataLog(this, localNeed);
-                        // An expired entry is skipped rather than loaded, and a save is scheduled
-                        // so the file is rewritten without it.
-                        _savingLocalNeeds = true;
-                        StartResetSaveTimer();
-                        continue;
-                    }
-                    // The change handler is attached before the item joins the collection, so
-                    // later edits restamp it and schedule a save.
-                    localNeed.PropertyChanged += _localNeedChangedEventHandler;
-                    // The collection is bound to the UI, so it is only changed on the dispatcher
-                    // thread; Invoke blocks until the add is done.
-                    Application.Current.Dispatcher.Invoke(() =>
-                    {
-                        LocalNeeds.Add(localNeed);
-                    });
-                }
-
-                // Both properties are raised because LocalNeedsList is computed from LocalNeeds
-                // and has no backing field.
-                RaisePropertyChanged(nameof(LocalNeeds));
-                RaisePropertyChanged(nameof(LocalNeedsList));
-
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                return (false, "LoadLocalNeeds Error: " + ex);
-            }
-        }
 
         public void AddUpdateLocalNeed(LocalNeed localNeed, bool fromSharing)
         {
             // The handler is attached to the incoming object even when it replaces an existing
             // one. The replaced object keeps its own handler, so edits made to it still restamp
             // and save.
-            localNeed.PropertyChanged += _localNeedChangedEventHandler;
+            localNeed.PropertyChanged += PropertyChangeHandler25;
 
             Application.Current.Dispatcher.Invoke(() =>
             {
@@ -155,7 +86,7 @@ namespace NWS_Desktop.Models
 
             // A save is scheduled for shared and local changes alike, so received data is
             // persisted too.
-            _savingLocalNeeds = true;
+            FlagState23 = true;
             StartResetSaveTimer();
 
             // write to log file
@@ -205,45 +136,8 @@ namespace NWS_Desktop.Models
             RaisePropertyChanged(nameof(LocalNeeds));
             RaisePropertyChanged(nameof(LocalNeedsList));
 
-            _savingLocalNeeds = true;
+            FlagState23 = true;
             StartResetSaveTimer();
-        }
-
-        internal void SaveLocalNeeds()
-        {
-            _savingLocalNeeds = true;
-            StartResetSaveTimer();
-        }
-
-        public void DeleteLocalNeed(int id)
-        {
-            var localNeed = LocalNeeds.FirstOrDefault(x => x.ID == id);
-
-            if (localNeed is not null)
-            {
-                // One timestamp is used for both the collection and the deleted item, so they
-                // match exactly.
-                var tempTimestamp = HelperMethods.GetTimestampUtcNow;
-
-                DataTimestamps.LocalNeedsTimestamp = tempTimestamp;
-
-                if (Congregation.CongregationSharingEnabled)
-                {
-                    StartSendSharedDataTimer();
-                }
-
-                // write to log file
-                LogWriter.WriteAddUpdateDeleteDataLog(this, localNeed, true, false);
-
-                // Deletion is soft: the item stays in LocalNeeds, marked as deleted, so the
-                // deletion can be shared. LocalNeedsList filters it out.
-                localNeed.Delete(tempTimestamp);
-                _savingLocalNeeds = true;
-                StartResetSaveTimer();
-
-                RaisePropertyChanged(nameof(LocalNeeds));
-                RaisePropertyChanged(nameof(LocalNeedsList));
-            }
         }
 
         public void UpdateAllLocalNeedsTimestamp()
@@ -272,7 +166,7 @@ namespace NWS_Desktop.Models
                 DataTimestamps.LocalNeedsTimestamp = 0;
             }
 
-            _savingLocalNeeds = true;
+            FlagState23 = true;
             StartResetSaveTimer();
         }
 
@@ -401,21 +295,7 @@ namespace NWS_Desktop.Models
             return 0;
         }
         #endregion
-
         #region Weekend Meeting Schedule
-
-        public ObservableCollection<WeekendMeetingSchedule> WeekendMeetingSchedules
-        {
-            get => _weekendMeetingSchedules;
-            set
-            {
-                if (_weekendMeetingSchedules != value)
-                {
-                    _weekendMeetingSchedules = value;
-                    RaisePropertyChanged(nameof(WeekendMeetingSchedules));
-                }
-            }
-        }
 
         public (bool Success, string ErrorMessage) LoadWeekendMeetingSchedules(bool restoreFromBackup)
         {
@@ -430,12 +310,12 @@ namespace NWS_Desktop.Models
                         LogWriter.WriteExpiredDataLog(this, weekendMeetingSchedule);
                         // An expired schedule is not loaded, and a save is scheduled so it is
                         // dropped from disk.
-                        _savingWeekendMeetingSchedules = true;
+                        FlagState24 = true;
                         StartResetSaveTimer();
                         continue;
                     }
 
-                    weekendMeetingSchedule.PropertyChanged += _weekendMeetingScheduleChangedEventHandler;
+                    weekendMeetingSchedule.PropertyChanged += PropertyChangeHandler26;
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         WeekendMeetingSchedules.Add(weekendMeetingSchedule);
@@ -456,7 +336,7 @@ namespace NWS_Desktop.Models
         {
             // As with local needs, the handler goes on the incoming object before it replaces any
             // item with the same ID.
-            weekendMeetingSchedule.PropertyChanged += _weekendMeetingScheduleChangedEventHandler;
+            weekendMeetingSchedule.PropertyChanged += PropertyChangeHandler26;
 
             Application.Current.Dispatcher.Invoke(() =>
             {
@@ -484,7 +364,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingWeekendMeetingSchedules = true;
+            FlagState24 = true;
             StartResetSaveTimer();
 
             // write to log file
@@ -534,13 +414,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingWeekendMeetingSchedules = true;
-            StartResetSaveTimer();
-        }
-
-        internal void SaveWeekendMeetingSchedules()
-        {
-            _savingWeekendMeetingSchedules = true;
+            FlagState24 = true;
             StartResetSaveTimer();
         }
 
@@ -567,7 +441,7 @@ namespace NWS_Desktop.Models
                 DataTimestamps.WeekendMeetingSchedulesTimestamp = 0;
             }
 
-            _savingWeekendMeetingSchedules = true;
+            FlagState24 = true;
             StartResetSaveTimer();
         }
 
@@ -606,29 +480,7 @@ namespace NWS_Desktop.Models
             }
         }
         #endregion
-
         #region Assignments
-
-        public ObservableCollection<Assignment> Assignments
-        {
-            get => _assignments;
-            set
-            {
-                if (_assignments != value)
-                {
-                    _assignments = value;
-                    RaisePropertyChanged(nameof(Assignments));
-                }
-            }
-        }
-
-        public List<Assignment> AssignmentsList
-        {
-            get
-            {
-                return Assignments.Where(x => x.Deleted == false).ToList();
-            }
-        }
 
         public (bool Success, string ErrorMessage) LoadAssignments(bool restoreFromBackup)
         {
@@ -642,12 +494,12 @@ namespace NWS_Desktop.Models
                     {
                         // write to log file
                         LogWriter.WriteExpiredDataLog(this, assignment);
-                        _savingAssignments = true;
+                        FlagState25 = true;
                         StartResetSaveTimer();
                         continue;
                     }
 
-                    assignment.PropertyChanged += _assignmentChangedEventHandler;
+                    assignment.PropertyChanged += assignmentChangedHandler;
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         Assignments.Add(assignment);
@@ -667,7 +519,7 @@ namespace NWS_Desktop.Models
 
         public void AddUpdateAssignment(Assignment assignment, bool fromSharing)
         {
-            assignment.PropertyChanged += _assignmentChangedEventHandler;
+            assignment.PropertyChanged += assignmentChangedHandler;
 
             Application.Current.Dispatcher.Invoke(() =>
             {
@@ -790,7 +642,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingAssignments = true;
+            FlagState25 = true;
             StartResetSaveTimer();
 
             // write to log file
@@ -803,4 +655,3 @@ namespace NWS_Desktop.Models
 
         #endregion
     }
-}

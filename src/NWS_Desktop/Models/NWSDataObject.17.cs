@@ -12,9 +12,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 
-namespace NWS_Desktop.Models
-{
-    public partial class NWSDataObject : ObservableObject
+    public sealed partial class CongregationDataViewModel : ObservableObject
     {
 
         #region Assignment Methods
@@ -122,7 +120,7 @@ namespace NWS_Desktop.Models
 
             // The flag must be set before the timer restart so that the pending save includes
             // assignments.
-            _savingAssignments = true;
+            FlagState25 = true;
             StartResetSaveTimer(); // update timer for saving
 
             // last publictalk
@@ -201,7 +199,7 @@ namespace NWS_Desktop.Models
                 // rather than being removed, so the deletion can still be shared and saved.
                 assignment.Delete(newTimestamp);
 
-                _savingAssignments = true;
+                FlagState25 = true;
                 StartResetSaveTimer(); // update timer for saving
 
                 // Both names are raised because AssignmentsList is derived from Assignments and
@@ -209,17 +207,6 @@ namespace NWS_Desktop.Models
                 RaisePropertyChanged("Assignments");
                 RaisePropertyChanged("AssignmentsList");
             }
-        }
-        /// <summary>
-        /// SaveAssignments (forces save of current data)
-        /// </summary>
-        /// <remarks>Used currently for call from main view model when assignments are imported</remarks>
-        internal void SaveAssignments()
-        {
-            // Sets the flag without touching timestamps, so an import does not mark the data as
-            // changed for sharing or the app.
-            _savingAssignments = true;
-            StartResetSaveTimer(); // update timer for saving
         }
         /// <summary>
         /// UpdateAllAssignmentsPTTimestamp - update timestamp for all PT assignments in the list to NOW and set timestamp variable
@@ -270,7 +257,7 @@ namespace NWS_Desktop.Models
                 Assignments.Remove(assignment);
             }
 
-            _savingAssignments = true;
+            FlagState25 = true;
             StartResetSaveTimer(); // update timer for saving
 
             if (pullData)
@@ -294,7 +281,7 @@ namespace NWS_Desktop.Models
                 Assignments.Remove(assignment);
             }
 
-            _savingAssignments = true;
+            FlagState25 = true;
             StartResetSaveTimer(); // update timer for saving
 
             if (pullData)
@@ -316,7 +303,7 @@ namespace NWS_Desktop.Models
                 Assignments.Remove(assignment);
             }
 
-            _savingAssignments = true;
+            FlagState25 = true;
             StartResetSaveTimer(); // update timer for saving
 
             if (pullData)
@@ -516,68 +503,6 @@ namespace NWS_Desktop.Models
         }
         #endregion
         #region Duty Properties and Methods
-
-        /// <summary>
-        /// Duty List (never showing deleted duties)
-        /// </summary>
-        public ObservableCollection<Duty> Duties
-        {
-            get { return _duties; }
-            set
-            {
-                if (_duties != value)
-                {
-                    _duties = value;
-                    RaisePropertyChanged("Duties");
-                }
-            }
-        }
-        /// <summary>
-        /// A new filtered copy is built on each access, so changing the list does not change
-        /// Duties.
-        /// </summary>
-        public List<Duty> DutiesList => Duties.Where(x => !x.Deleted).ToList();
-
-        /// <summary>
-        /// Populate Duty List and RaisePropertyChanged
-        /// </summary>
-        public (bool, string) LoadDuties(bool restoreFromBackup)
-        {
-
-            try
-            {
-                // Expired duties are dropped on load and a save is scheduled so the stored file no
-                // longer contains them.
-                foreach (var duty in FileReader.LoadDuties(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup))
-                {
-                    if (CongregationSharingHelpers.HasDataExpired(duty.ExpiryDate))
-                    {
-                        LogWriter.WriteExpiredDataLog(this, duty);
-                        _savingDuties = true;
-                        StartResetSaveTimer(); // update timer for saving
-                    }
-                    else
-                    {
-                        // subscribe to changed events
-                        duty.PropertyChanged += _dutiesChangedEventHandler;
-
-                        // add to list
-                        Application.Current.Dispatcher.Invoke(() => { this.Duties.Add(duty); });
-                    }
-                }
-
-                RaisePropertyChanged("Duties");
-                RaisePropertyChanged("DutiesList");
-
-                return (true, "");
-            }
-            catch (Exception e)
-            {
-                // Exceptions are returned as a message instead of thrown; duties added before the
-                // failure stay in the collection.
-                return (false, "LoadDuties Error: " + e.ToString());
-            }
-        }
         /// <summary>
         /// AddUpdateDuty: update, prop changed, and save
         /// </summary>
@@ -585,7 +510,7 @@ namespace NWS_Desktop.Models
         {
 
             // subscribe to changed events
-            duty.PropertyChanged += _dutiesChangedEventHandler;
+            duty.PropertyChanged += PropertyChangeHandler28;
 
             // add to list
             Application.Current.Dispatcher.Invoke(() =>
@@ -704,7 +629,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingDuties = true;
+            FlagState26 = true;
             StartResetSaveTimer(); // update timer for saving
 
             // The log also runs for shared duties, and it passes the duty's Deleted flag so a
@@ -779,7 +704,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingDuties = true;
+            FlagState26 = true;
             StartResetSaveTimer(); // update timer for saving
 
             // last updated duties type
@@ -798,4 +723,3 @@ namespace NWS_Desktop.Models
         }
         #endregion
     }
-}

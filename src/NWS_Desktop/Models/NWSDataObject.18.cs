@@ -10,14 +10,13 @@ using MicroMvvm;
 using System.Collections.ObjectModel;
 using System.Windows;
 using NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Models;
 
-namespace NWS_Desktop.Models
-{
     /// <summary>
     /// The main data object for the app. Contains all the app's data, like the duties and notifications objects that hold data about the duties and notification objects.
     /// The data object also contains the logic for getting and updating data, to keep processing consistent throughout the app.
     /// </summary>
-    public partial class NWSDataObject : ObservableObject
+    public sealed partial class CongregationDataViewModel : ObservableObject
     {
         public void DeleteDuty(int id)
         {
@@ -96,18 +95,12 @@ namespace NWS_Desktop.Models
                 // collection carry matching times for sharing.
                 duty.Delete(timestampDeleted);
 
-                _savingDuties = true;
+                FlagState26 = true;
                 StartResetSaveTimer();
 
                 RaisePropertyChanged(nameof(Duties));
                 RaisePropertyChanged(nameof(DutiesList));
             }
-        }
-
-        internal void SaveDuties()
-        {
-            _savingDuties = true;
-            StartResetSaveTimer();
         }
 
         public void UpdateAllDutiesTimestamp()
@@ -128,7 +121,7 @@ namespace NWS_Desktop.Models
             // logged and no deletion timestamp is kept.
             Duties.Clear();
 
-            _savingDuties = true;
+            FlagState26 = true;
             StartResetSaveTimer();
 
             if (pullData)
@@ -162,191 +155,6 @@ namespace NWS_Desktop.Models
             // After 100000 failed tries this falls back to a number from 1 to 99999, without
             // checking it against Duties.
             return Random.Next(1, 100000);
-        }
-
-        public List<string> DutyNames
-        {
-            get
-            {
-                return new List<string>()
-                {
-                    CongregationSchedule.Duty1Name,
-                    CongregationSchedule.Duty2Name,
-                    CongregationSchedule.Duty3Name,
-                    CongregationSchedule.Duty4Name,
-                    CongregationSchedule.Duty5Name,
-                    CongregationSchedule.Duty6Name,
-                    CongregationSchedule.Duty7Name,
-                    CongregationSchedule.Duty8Name,
-                    CongregationSchedule.Duty9Name,
-                };
-            }
-        }
-
-        /// <summary>
-        /// Maps each duty type to its configured display name. Paired position types (P1/P2, and P1
-        /// to P4 for Duty4) share one name. Cleaning and garden care U1/U2 variants share the name
-        /// of their type.
-        /// </summary>
-        public string GetDutyName(DutyTypes dutyType)
-        {
-            if (dutyType == DutyTypes.Duty1P1 || dutyType == DutyTypes.Duty1P2)
-            {
-                return CongregationSchedule.Duty1Name;
-            }
-            if (dutyType == DutyTypes.Duty2P1 || dutyType == DutyTypes.Duty2P2)
-            {
-                return CongregationSchedule.Duty2Name;
-            }
-            if (dutyType == DutyTypes.Duty3P1 || dutyType == DutyTypes.Duty3P2)
-            {
-                return CongregationSchedule.Duty3Name;
-            }
-            if (dutyType == DutyTypes.Duty4P1 || dutyType == DutyTypes.Duty4P2 || dutyType == DutyTypes.Duty4P3 || dutyType == DutyTypes.Duty4P4)
-            {
-                return CongregationSchedule.Duty4Name;
-            }
-            if (dutyType == DutyTypes.Duty5P1 || dutyType == DutyTypes.Duty5P2)
-            {
-                return CongregationSchedule.Duty5Name;
-            }
-            if (dutyType == DutyTypes.Duty6P1 || dutyType == DutyTypes.Duty6P2)
-            {
-                return CongregationSchedule.Duty6Name;
-            }
-            if (dutyType == DutyTypes.Duty7P1 || dutyType == DutyTypes.Duty7P2)
-            {
-                return CongregationSchedule.Duty7Name;
-            }
-            if (dutyType == DutyTypes.Duty8P1 || dutyType == DutyTypes.Duty8P2)
-            {
-                return CongregationSchedule.Duty8Name;
-            }
-            if (dutyType == DutyTypes.Duty9P1 || dutyType == DutyTypes.Duty9P2)
-            {
-                return CongregationSchedule.Duty9Name;
-            }
-            if (dutyType == DutyTypes.CleaningType1U1 || dutyType == DutyTypes.CleaningType1U2)
-            {
-                return CongregationSchedule.CleaningType1;
-            }
-            if (dutyType == DutyTypes.CleaningType2U1 || dutyType == DutyTypes.CleaningType2U2)
-            {
-                return CongregationSchedule.CleaningType2;
-            }
-            if (dutyType == DutyTypes.CleaningType3U1 || dutyType == DutyTypes.CleaningType3U2)
-            {
-                return CongregationSchedule.CleaningType3;
-            }
-            if (dutyType == DutyTypes.CleaningType4U1 || dutyType == DutyTypes.CleaningType4U2)
-            {
-                return CongregationSchedule.CleaningType4;
-            }
-            if (dutyType == DutyTypes.GardenCareType1U1 || dutyType == DutyTypes.GardenCareType1U2)
-            {
-                return CongregationSchedule.GardenCareType1;
-            }
-            if (dutyType == DutyTypes.GardenCareType2U1 || dutyType == DutyTypes.GardenCareType2U2)
-            {
-                return CongregationSchedule.GardenCareType2;
-            }
-            // Maintenance duties all share the generic MaintenanceTask label here;
-            // GetDutyNameCongregationLanguage returns the specific task name instead.
-            if (HelperMethods.IsMaintenanceDuty(dutyType))
-            {
-                return CongregationLanguageUI.MaintenanceTask;
-            }
-
-            // Should never get to here
-            return "";
-        }
-
-        /// <summary>
-        /// Writes the name to the same setting that GetDutyName reads, so renaming one position
-        /// type renames its paired types too. A type matching no branch changes nothing.
-        /// </summary>
-        public void SetDutyName(DutyTypes dutyType, string name)
-        {
-            if (dutyType == DutyTypes.Duty1P1 || dutyType == DutyTypes.Duty1P2)
-            {
-                CongregationSchedule.Duty1Name = name;
-                return;
-            }
-            if (dutyType == DutyTypes.Duty2P1 || dutyType == DutyTypes.Duty2P2)
-            {
-                CongregationSchedule.Duty2Name = name;
-                return;
-            }
-            if (dutyType == DutyTypes.Duty3P1 || dutyType == DutyTypes.Duty3P2)
-            {
-                CongregationSchedule.Duty3Name = name;
-                return;
-            }
-            if (dutyType == DutyTypes.Duty4P1 || dutyType == DutyTypes.Duty4P2 || dutyType == DutyTypes.Duty4P3 || dutyType == DutyTypes.Duty4P4)
-            {
-                CongregationSchedule.Duty4Name = name;
-                return;
-            }
-            if (dutyType == DutyTypes.Duty5P1 || dutyType == DutyTypes.Duty5P2)
-            {
-                CongregationSchedule.Duty5Name = name;
-                return;
-            }
-            if (dutyType == DutyTypes.Duty6P1 || dutyType == DutyTypes.Duty6P2)
-            {
-                CongregationSchedule.Duty6Name = name;
-                return;
-            }
-            if (dutyType == DutyTypes.Duty7P1 || dutyType == DutyTypes.Duty7P2)
-            {
-                CongregationSchedule.Duty7Name = name;
-                return;
-            }
-            if (dutyType == DutyTypes.Duty8P1 || dutyType == DutyTypes.Duty8P2)
-            {
-                CongregationSchedule.Duty8Name = name;
-                return;
-            }
-            if (dutyType == DutyTypes.Duty9P1 || dutyType == DutyTypes.Duty9P2)
-            {
-                CongregationSchedule.Duty9Name = name;
-                return;
-            }
-            if (dutyType == DutyTypes.CleaningType1U1 || dutyType == DutyTypes.CleaningType1U2)
-            {
-                CongregationSchedule.CleaningType1 = name;
-                return;
-            }
-            if (dutyType == DutyTypes.CleaningType2U1 || dutyType == DutyTypes.CleaningType2U2)
-            {
-                CongregationSchedule.CleaningType2 = name;
-                return;
-            }
-            if (dutyType == DutyTypes.CleaningType3U1 || dutyType == DutyTypes.CleaningType3U2)
-            {
-                CongregationSchedule.CleaningType3 = name;
-                return;
-            }
-            if (dutyType == DutyTypes.CleaningType4U1 || dutyType == DutyTypes.CleaningType4U2)
-            {
-                CongregationSchedule.CleaningType4 = name;
-                return;
-            }
-            if (dutyType == DutyTypes.GardenCareType1U1 || dutyType == DutyTypes.GardenCareType1U2)
-            {
-                CongregationSchedule.GardenCareType1 = name;
-                return;
-            }
-            if (dutyType == DutyTypes.GardenCareType2U1 || dutyType == DutyTypes.GardenCareType2U2)
-            {
-                CongregationSchedule.GardenCareType2 = name;
-                return;
-            }
-            if (HelperMethods.IsMaintenanceDuty(dutyType))
-            {
-                CongregationLanguageUI.MaintenanceTask = name;
-                return;
-            }
         }
 
         public string GetDutyNameCongregationLanguage(Duty duty)
@@ -531,68 +339,6 @@ namespace NWS_Desktop.Models
                 }
             }
         }
-
-        public ObservableCollection<FieldServiceLocation> FieldServiceLocations
-        {
-            get { return _fieldServiceLocations; }
-            set
-            {
-                if (_fieldServiceLocations != value)
-                {
-                    _fieldServiceLocations = value;
-                    RaisePropertyChanged(nameof(FieldServiceLocations));
-                }
-            }
-        }
-
-        public List<FieldServiceLocation> FieldServiceLocationsList
-        {
-            get
-            {
-                // The Kingdom Hall entry (ID -1) is built fresh on each read and always placed
-                // first. The stored locations that follow are non-deleted and sorted by name.
-                return FieldServiceLocations.Where(x => !x.Deleted).OrderByDescending(x => x.ID == -1).ThenBy(x => x.Name)
-                    .Prepend(new FieldServiceLocation() { ID = -1, Name = ProgramUI.KingdomHall, Address = Congregation.KingdomHallAddress }).ToList();
-            }
-        }
-
-        public (bool, string) LoadFieldServiceLocations(bool restoreFromBackup)
-        {
-            try
-            {
-                var fieldServiceLocations = FileReader.LoadFieldServiceLocations(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
-                foreach (var fieldServiceLocation in fieldServiceLocations)
-                {
-                    // Expired locations are not loaded. Saving is started so the stored file is
-                    // rewritten without them.
-                    if (CongregationSharingHelpers.HasDataExpired(fieldServiceLocation.ExpiryDate))
-                    {
-                        LogWriter.WriteExpiredDataLog(this, fieldServiceLocation);
-                        _savingFieldServiceLocations = true;
-                        StartResetSaveTimer();
-                    }
-                    else
-                    {
-                        // Each location is hooked to the change handler before it enters the
-                        // collection, so later edits update timestamps and flags.
-                        fieldServiceLocation.PropertyChanged += _fieldServiceLocationChangedEventHandler;
-
-                        // Additions go through the UI dispatcher because FieldServiceLocations is
-                        // an ObservableCollection that is likely bound to the WPF UI.
-                        Application.Current.Dispatcher.Invoke(() =>
-                        {
-                            FieldServiceLocations.Add(fieldServiceLocation);
-                        });
-                    }
-                }
-
-                RaisePropertyChanged(nameof(FieldServiceLocations));
-                RaisePropertyChanged(nameof(FieldServiceLocationsList));
-
-                return (true, "");
-            }
-            catch (Exception ex) { return (false, "LoadFieldServiceLocations Error: " + ex); }
-        }
         
         /// <summary>
         /// Replaces an entry with the same ID, or adds it if none exists. Only local edits, where
@@ -603,7 +349,7 @@ namespace NWS_Desktop.Models
         {
             // The handler is attached before the item is stored. Replacing an entry does not
             // detach the handler from the object it replaces.
-            fieldServiceLocation.PropertyChanged += _fieldServiceLocationChangedEventHandler;
+            fieldServiceLocation.PropertyChanged += PropertyChangeHandler29;
             Application.Current.Dispatcher.Invoke(delegate
             {
                 // Use application dispatcher to update collection object from sharing, as it would otherwise not work because it is on a different thread
@@ -631,7 +377,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingFieldServiceLocations = true;
+            FlagState27 = true;
             StartResetSaveTimer();
 
             LogWriter.WriteAddUpdateDeleteDataLog(this, fieldServiceLocation, fieldServiceLocation.Deleted, fromSharing);
@@ -683,41 +429,8 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingFieldServiceLocations = true;
+            FlagState27 = true;
             StartResetSaveTimer();
-        }
-
-        internal void SaveFieldServiceLocations()
-        {
-            _savingFieldServiceLocations = true;
-            StartResetSaveTimer();
-        }
-
-        public void DeleteFieldServiceLocation(int id)
-        {
-            var fieldServiceLocation = FieldServiceLocations.FirstOrDefault(x => x.ID == id);
-            if (fieldServiceLocation != null)
-            {
-                var timestampDeleted = HelperMethods.GetTimestampUtcNow;
-                DataTimestamps.FieldServiceLocationsTimestamp = timestampDeleted;
-                if (Congregation.CongregationSharingEnabled)
-                {
-                    StartSendSharedDataTimer();
-                }
-
-                // The log is written before Delete so that it records the location as it was.
-                LogWriter.WriteAddUpdateDeleteDataLog(this, fieldServiceLocation, true);
-
-                // Delete receives the timestamp just stored on the collection, so the entry and
-                // the collection stay aligned for sharing.
-                fieldServiceLocation.Delete(timestampDeleted);
-
-                _savingFieldServiceLocations = true;
-                StartResetSaveTimer();
-
-                RaisePropertyChanged(nameof(FieldServiceLocations));
-                RaisePropertyChanged(nameof(FieldServiceLocationsList));
-            }
         }
 
         public void UpdateAllFieldServiceLocationsTimestamp()
@@ -749,8 +462,7 @@ namespace NWS_Desktop.Models
                 DataTimestamps.FieldServiceLocationsTimestamp = 0;
             }
 
-            _savingFieldServiceLocations = true;
+            FlagState27 = true;
             StartResetSaveTimer();
         }
     }
-}

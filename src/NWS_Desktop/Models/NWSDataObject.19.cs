@@ -9,10 +9,9 @@ using MicroMvvm;
 using System.Windows;
 using NWS_Desktop.DataConnection;
 using System.Collections.ObjectModel;
+using NWS_Desktop.Models;
 
-namespace NWS_Desktop.Models
-{
-    public partial class NWSDataObject : ObservableObject
+    public sealed partial class CongregationDataViewModel : ObservableObject
     {
         public int FieldServiceLocationsNextID()
         {
@@ -54,75 +53,13 @@ namespace NWS_Desktop.Models
 
             return "";
         }
-
         #region Field Service Meetings
-
-        public ObservableCollection<FieldServiceMeeting> FieldServiceMeetings
-        {
-            get { return _fieldServiceMeetings; }
-            set
-            {
-                if (_fieldServiceMeetings != value)
-                {
-                    _fieldServiceMeetings = value;
-
-                    RaisePropertyChanged("FieldServiceMeetings");
-                }
-            }
-        }
-
-        /// <summary>
-        /// A new filtered list is built on every read, so callers get a snapshot that never
-        /// includes deleted items.
-        /// </summary>
-        public List<FieldServiceMeeting> FieldServiceMeetingsList => FieldServiceMeetings.Where(x => !x.Deleted).ToList();
-
-        public (bool IsSuccess, string ErrorMessage) LoadFieldServiceMeetings(bool restoreFromBackup)
-        {
-            try
-            {
-                // Expired entries are dropped at load time. They are logged and never added to the
-                // collection.
-                foreach (FieldServiceMeeting fieldServiceMeeting in FileReader.LoadFieldServiceMeetings(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup))
-                {
-                    if (CongregationSharingHelpers.HasDataExpired(fieldServiceMeeting.ExpiryDate))
-                    {
-                        LogWriter.WriteExpiredDataLog(this, fieldServiceMeeting);
-
-                        // Setting the save flag makes the next save rewrite the file without the
-                        // expired entries.
-                        _savingFieldServiceMeetings = true;
-                        StartResetSaveTimer();
-                    }
-                    else
-                    {
-                        fieldServiceMeeting.PropertyChanged += _fieldServiceMeetingChangedEventHandler;
-                        // Loaded items are added on the UI thread. The handler is attached first,
-                        // so later edits are tracked.
-                        App.Current.Dispatcher.Invoke(() => { FieldServiceMeetings.Add(fieldServiceMeeting); });
-                    }
-                }
-
-                // Both names are raised because the filtered list is derived from the collection
-                // and has no notification of its own.
-                RaisePropertyChanged("FieldServiceMeetings");
-                RaisePropertyChanged("FieldServiceMeetingsList");
-
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                // The full exception text is returned. Items added before the failure stay in the
-                // collection.
-                return (false, "LoadFieldServiceMeetings Error: " + ex);
-            }
-        }
 
         public void AddUpdateFieldServiceMeeting(FieldServiceMeeting fieldServiceMeeting, bool fromSharing)
         {
             // The handler is attached before the item goes into the collection, so later property
             // edits on it are stamped and saved.
-            fieldServiceMeeting.PropertyChanged += _fieldServiceMeetingChangedEventHandler;
+            fieldServiceMeeting.PropertyChanged += PropertyChangeHandler30;
 
             // ObservableCollection is bound to WPF views, so it is changed on the UI thread
             // through the dispatcher. Invoke blocks until the change is done, so the code after it
@@ -246,7 +183,7 @@ namespace NWS_Desktop.Models
             
             // The save flag and timer are set even for shared items, so incoming data is also
             // written to disk.
-            _savingFieldServiceMeetings = true;
+            meetingsDirty = true;
             StartResetSaveTimer();
             LogWriter.WriteAddUpdateDeleteDataLog(this, fieldServiceMeeting, fieldServiceMeeting.Deleted, fromSharing, false);
             
@@ -336,83 +273,11 @@ namespace NWS_Desktop.Models
                 }, false);
             }
 
-            _savingFieldServiceMeetings = true;
+            meetingsDirty = true;
             StartResetSaveTimer();
             
             // This marks field service meetings as touched for the diagnostics report.
             DiagnosticsReport.FieldServiceMeeting = true;
-        }
-
-        public void DeleteFieldServiceMeeting(int id)
-        {
-            FieldServiceMeeting fieldServiceMeeting = FieldServiceMeetings.FirstOrDefault(x => x.ID == id);
-
-            if (fieldServiceMeeting != null)
-            {
-                // A single timestamp is taken once, so the collection stamp and the item's
-                // deletion stamp match exactly.
-                long deletedUTC = HelperMethods.GetTimestampUtcNow;
-                DataTimestamps.FieldServiceMeetingsTimestamp = deletedUTC;
-
-                if (Congregation.CongregationSharingEnabled)
-                {
-                    StartSendSharedDataTimer();
-                }
-
-                // Assignments are removed before the meeting is marked deleted, while its date and
-                // ID are still read from the live entry.
-                foreach (Assignment assignmentToDelete in AssignmentsList.Where(x =>
-                {
-                    if (HelperMethods.IsAssignmentFieldService(x.Type))
-                    {
-                        if (x.Date.Date == fieldServiceMeeting.DateAndTime.Date)
-                        {
-                            return x.FieldServiceMeetingID == fieldServiceMeeting.ID;
-                        }
-                    }
-
-                    return false;
-                }).ToList())
-                {
-                    DeleteAssignment(assignmentToDelete.ID);
-                }
-
-                if (CongregationApp.AppEnabled && CongregationApp.AppShowFieldServiceSchedule)
-                {
-                    if (fieldServiceMeeting.DateAndTime >= DateTime.Now.AddDays(-6))
-                    {
-                        if (fieldServiceMeeting.DateAndTime <= DateTime.Now.AddMonths(ProgramConstants.MONTHS_TO_SEND_FIELD_SERVICE_SCHEDULE))
-                        {
-                            DateTime mondayDate = HelperMethods.GetMondayOfWeek(fieldServiceMeeting.DateAndTime);
-
-                            FieldServiceSchedule schedule = FieldServiceSchedules.FirstOrDefault(x => x.Date.Date == mondayDate.Date);
-
-                            if (schedule == null)
-                            {
-                                schedule = new FieldServiceSchedule { Date = mondayDate };
-                                FieldServiceSchedules.Add(schedule);
-                            }
-
-                            schedule.SendToApp = true;
-                            schedule.SendToAppDate = DateTime.Now;
-                        }
-                    }
-                }
-
-                // The log is written before Delete, so it records the item as it was when it was
-                // removed.
-                LogWriter.WriteAddUpdateDeleteDataLog(this, fieldServiceMeeting, true, false, false);
-
-                // This is a soft delete. The entry stays in FieldServiceMeetings with Deleted set,
-                // so the deletion can be shared. It drops out of FieldServiceMeetingsList.
-                fieldServiceMeeting.Delete(deletedUTC);
-                
-                _savingFieldServiceMeetings = true;
-                StartResetSaveTimer();
-
-                RaisePropertyChanged("FieldServiceMeetings");
-                RaisePropertyChanged("FieldServiceMeetingsList");
-            }
         }
 
         /// <summary>
@@ -443,7 +308,7 @@ namespace NWS_Desktop.Models
             {
                 DataTimestamps.FieldServiceMeetingsTimestamp = 0;
             }
-            _savingFieldServiceMeetings = true;
+            meetingsDirty = true;
             StartResetSaveTimer();
         }
 
@@ -472,62 +337,12 @@ namespace NWS_Desktop.Models
 
             return Random.Next(1000000, 9999999);
         }
-
         #endregion
-
         #region Field Service Templates
-
-        public ObservableCollection<FieldServiceTemplate> FieldServiceTemplates {
-            get{ return _fieldServiceTemplates; }
-            set
-            {
-                if (_fieldServiceTemplates != value)
-                {
-                    _fieldServiceTemplates = value;
-
-                    RaisePropertyChanged("FieldServiceTemplates");
-                }
-            }
-        }
-
-        public List<FieldServiceTemplate> FieldServiceTemplatesList => FieldServiceTemplates.Where(x => !x.Deleted).ToList();
-
-        public (bool IsSuccess, string ErrorMessage) LoadFieldServiceTemplates(bool restoreFromBackup)
-        {
-            try
-            {
-                // Templates follow the same load rule as meetings. Expired entries are logged,
-                // left out, and removed from disk by the next save.
-                foreach (FieldServiceTemplate fieldServiceTemplate in FileReader.LoadFieldServiceTemplates(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup))
-                {
-                    if (CongregationSharingHelpers.HasDataExpired(fieldServiceTemplate.ExpiryDate))
-                    {
-                        LogWriter.WriteExpiredDataLog(this, fieldServiceTemplate);
-
-                        _savingFieldServiceTemplates = true;
-                        StartResetSaveTimer();
-                    }
-                    else
-                    {
-                        fieldServiceTemplate.PropertyChanged += _fieldServiceTemplateChangedEventHandler;
-                        App.Current.Dispatcher.Invoke(() => { FieldServiceTemplates.Add(fieldServiceTemplate); });
-                    }
-                }
-
-                RaisePropertyChanged("FieldServiceTemplates");
-                RaisePropertyChanged("FieldServiceTemplatesList");
-
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                return (false, "LoadFieldServiceTemplates Error: " + ex);
-            }
-        }
 
         public void AddUpdateFieldServiceTemplate(FieldServiceTemplate fieldServiceTemplate, bool fromSharing)
         {
-            fieldServiceTemplate.PropertyChanged += _fieldServiceTemplateChangedEventHandler;
+            fieldServiceTemplate.PropertyChanged += PropertyChangeHandler31;
 
             Application.Current.Dispatcher.Invoke(delegate
             {
@@ -556,7 +371,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingFieldServiceTemplates = true;
+            FlagState29 = true;
             StartResetSaveTimer();
             LogWriter.WriteAddUpdateDeleteDataLog(this, fieldServiceTemplate, fieldServiceTemplate.Deleted, fromSharing, false);
 
@@ -576,36 +391,8 @@ namespace NWS_Desktop.Models
                 StartSendSharedDataTimer();
             }
 
-            _savingFieldServiceTemplates = true;
+            FlagState29 = true;
             StartResetSaveTimer();
-        }
-
-        public void DeleteFieldServiceTemplate(int id)
-        {
-            FieldServiceTemplate fieldServiceTemplate = FieldServiceTemplates.FirstOrDefault(x => x.ID == id);
-
-            if (fieldServiceTemplate != null)
-            {
-                long deletedUTC = HelperMethods.GetTimestampUtcNow;
-                DataTimestamps.FieldServiceTemplatesTimestamp = deletedUTC;
-
-                if (Congregation.CongregationSharingEnabled)
-                {
-                    StartSendSharedDataTimer();
-                }
-
-                LogWriter.WriteAddUpdateDeleteDataLog(this, fieldServiceTemplate, true, false, false);
-
-                // This is a soft delete. The template stays in the collection for sharing and
-                // drops out of FieldServiceTemplatesList.
-                fieldServiceTemplate.Delete(deletedUTC);
-                
-                _savingFieldServiceTemplates = true;
-                StartResetSaveTimer();
-
-                RaisePropertyChanged("FieldServiceTemplates");
-                RaisePropertyChanged("FieldServiceTemplatesList");
-            }
         }
 
         public void UpdateAllFieldServiceTemplatesTimestamp()
@@ -630,7 +417,7 @@ namespace NWS_Desktop.Models
             {
                 DataTimestamps.FieldServiceTemplatesTimestamp = 0;
             }
-            _savingFieldServiceTemplates = true;
+            FlagState29 = true;
             StartResetSaveTimer();
         }
 
@@ -650,76 +437,12 @@ namespace NWS_Desktop.Models
 
             return Random.Next(1000000, 9999999);
         }
-
-        public string GetFieldServiceTemplateName(string id)
-        {
-            // The string form of each ID is compared with the argument, so the argument must be
-            // plain digits with no padding or spaces.
-            FieldServiceTemplate fieldServiceTemplate = FieldServiceTemplatesList.FirstOrDefault(x => x.ID.ToString() == id);
-
-            if (fieldServiceTemplate != null)
-            {
-                return fieldServiceTemplate.Name;
-            }
-
-            // Unknown and deleted templates both return this placeholder text rather than null.
-            return "NO NAME";
-        }
-
         #endregion
-
         #region Public Witnessing Locations
-
-        public ObservableCollection<PublicWitnessingLocation> PublicWitnessingLocations {
-            get { return _publicWitnessingLocations; }
-            set
-            {
-                if (_publicWitnessingLocations != value)
-                {
-                    _publicWitnessingLocations = value;
-
-                    RaisePropertyChanged("PublicWitnessingLocations");
-                }
-            }
-        }
-
-        public List<PublicWitnessingLocation> PublicWitnessingLocationsList => PublicWitnessingLocations.Where(x => !x.Deleted).ToList();
-
-        public (bool IsSuccess, string ErrorMessage) LoadPublicWitnessingLocations(bool restoreFromBackup)
-        {
-            try
-            {
-                foreach (PublicWitnessingLocation publicWitnessingLocation in FileReader.LoadPublicWitnessingLocations(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup))
-                {
-                    if (CongregationSharingHelpers.HasDataExpired(publicWitnessingLocation.ExpiryDate))
-                    {
-                        LogWriter.WriteExpiredDataLog(this, publicWitnessingLocation);
-
-                        _savingPublicWitnessingLocations = true;
-                        StartResetSaveTimer();
-                    }
-                    else
-                    {
-                        publicWitnessingLocation.PropertyChanged += _publicWitnessingLocationChangedEventHandler;
-                        App.Current.Dispatcher.Invoke(() => { PublicWitnessingLocations.Add(publicWitnessingLocation); });
-                    }
-                }
-
-                // Only the collection name is raised here, because no list-change notification for
-                // locations is raised in this part.
-                RaisePropertyChanged("PublicWitnessingLocations");
-
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                return (false, "LoadPublicWitnessingLocations Error: " + ex);
-            }
-        }
 
         public void AddUpdatePublicWitnessingLocation(PublicWitnessingLocation publicWitnessingLocation, bool fromSharing)
         {
-            publicWitnessingLocation.PropertyChanged += _publicWitnessingLocationChangedEventHandler;
+            publicWitnessingLocation.PropertyChanged += PropertyChangeHandler32;
 
             Application.Current.Dispatcher.Invoke(delegate
             {
@@ -746,7 +469,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingPublicWitnessingLocations = true;
+            FlagState30 = true;
             StartResetSaveTimer();
             LogWriter.WriteAddUpdateDeleteDataLog(this, publicWitnessingLocation, publicWitnessingLocation.Deleted, fromSharing, false);
 
@@ -772,41 +495,8 @@ namespace NWS_Desktop.Models
                 PublicWitnessingScheduleSendToApp = true;
             }
 
-            _savingPublicWitnessingLocations = true;
+            FlagState30 = true;
             StartResetSaveTimer();
-        }
-
-        public void DeletePublicWitnessingLocation(int id)
-        {
-            PublicWitnessingLocation publicWitnessingLocation = PublicWitnessingLocations.FirstOrDefault(x => x.ID == id);
-
-            if (publicWitnessingLocation != null)
-            {
-                long deletedUTC = HelperMethods.GetTimestampUtcNow;
-                DataTimestamps.PublicWitnessingLocationsTimestamp = deletedUTC;
-
-                if (Congregation.CongregationSharingEnabled)
-                {
-                    StartSendSharedDataTimer();
-                }
-                
-                // A deleted location is flagged for the app the same way an edit is.
-                if (CongregationApp.AppEnabled && CongregationApp.AppShowPublicWitnessing)
-                {
-                    PublicWitnessingScheduleSendToApp = true;
-                }
-
-                LogWriter.WriteAddUpdateDeleteDataLog(this, publicWitnessingLocation, true, false, false);
-
-                // This is a soft delete. The location keeps its ID in the collection with Deleted
-                // set.
-                publicWitnessingLocation.Delete(deletedUTC);
-                
-                _savingPublicWitnessingLocations = true;
-                StartResetSaveTimer();
-
-                RaisePropertyChanged("PublicWitnessingLocations");
-            }
         }
 
         public void UpdateAllPublicWitnessingLocationsTimestamp()
@@ -831,7 +521,7 @@ namespace NWS_Desktop.Models
             {
                 DataTimestamps.PublicWitnessingLocationsTimestamp = 0;
             }
-            _savingPublicWitnessingLocations = true;
+            FlagState30 = true;
             StartResetSaveTimer();
         }
 
@@ -845,4 +535,3 @@ namespace NWS_Desktop.Models
         }
         #endregion
     }
-}

@@ -8,10 +8,10 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
+using NWS_Desktop.Models;
+using DataConnection = NWS_Desktop.DataConnection;
 
-namespace NWS_Desktop.Models
-{
-    public partial class NWSDataObject : ObservableObject
+    public sealed partial class CongregationDataViewModel : ObservableObject
     {
         /// <summary>
         /// Draws seven-digit IDs from 1000000 to 9999998 that are not yet in
@@ -33,68 +33,14 @@ namespace NWS_Desktop.Models
 
             return Random.Next(1000000, 9999999); // Fallback
         }
-
         #region Public Witnessing Reservations
-
-        // Public Witnessing Reservations
-        public ObservableCollection<PublicWitnessingReservation> PublicWitnessingReservations
-        {
-            get => _publicWitnessingReservations;
-            set
-            {
-                if (_publicWitnessingReservations != value)
-                {
-                    _publicWitnessingReservations = value;
-                    RaisePropertyChanged(nameof(PublicWitnessingReservations));
-                }
-            }
-        }
-
-        /// <summary>
-        /// Built on each read, so callers get a snapshot that excludes soft-deleted items. It must
-        /// be raised by name whenever the collection changes.
-        /// </summary>
-        public List<PublicWitnessingReservation> PublicWitnessingReservationsList => PublicWitnessingReservations.Where(x => !x.Deleted).ToList();
-
-        /// <summary>
-        /// Entries whose expiry has passed are skipped and logged. The save flag is then set so the
-        /// file is rewritten without them. Any exception is returned as a failure message instead
-        /// of being thrown.
-        /// </summary>
-        public (bool, string) LoadPublicWitnessingReservations(bool restoreFromBackup)
-        {
-            try
-            {
-                foreach (PublicWitnessingReservation publicWitnessingReservation in FileReader.LoadPublicWitnessingReservations(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup))
-                {
-                    if (DataConnection.CongregationSharingHelpers.HasDataExpired(publicWitnessingReservation.ExpiryDate))
-                    {
-                        DataConnection.LogWriter.WriteExpiredDataLog(this, publicWitnessingReservation);
-                        _savingPublicWitnessingReservations = true;
-                        StartResetSaveTimer();
-                        continue;
-                    }
-                    publicWitnessingReservation.PropertyChanged += _publicWitnessingReservationChangedEventHandler;
-                    // Adds go through the UI dispatcher because WPF bindings require collection
-                    // changes to happen on the UI thread.
-                    Application.Current.Dispatcher.Invoke(() => PublicWitnessingReservations.Add(publicWitnessingReservation));
-                }
-                RaisePropertyChanged(nameof(PublicWitnessingReservations));
-                RaisePropertyChanged(nameof(PublicWitnessingReservationsList));
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                return (false, $"LoadPublicWitnessingReservations Error: {ex}");
-            }
-        }
 
         public void AddUpdatePublicWitnessingReservation(PublicWitnessingReservation publicWitnessingReservation, bool fromSharing, bool fromApp)
         {
             // The handler is attached before the item enters the collection, so later edits to it
             // update the timestamp and schedule a save. A replaced item's handler is left
             // attached.
-            publicWitnessingReservation.PropertyChanged += _publicWitnessingReservationChangedEventHandler;
+            publicWitnessingReservation.PropertyChanged += PropertyChangeHandler33;
 
             // Update the UI
             Application.Current.Dispatcher.Invoke(() =>
@@ -137,7 +83,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingPublicWitnessingReservations = true;
+            reservationsDirty = true;
             // Marks this collection dirty, then (re)starts the shared save timer, so rapid edits
             // collapse into one write once the timer fires.
             StartResetSaveTimer();
@@ -172,7 +118,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingPublicWitnessingReservations = true;
+            reservationsDirty = true;
             StartResetSaveTimer();
         }
 
@@ -208,7 +154,7 @@ namespace NWS_Desktop.Models
                 // Both the item and the collection timestamp use the same value, so they stay
                 // equal.
                 foundItem.Delete(timestampUtcNow);
-                _savingPublicWitnessingReservations = true;
+                reservationsDirty = true;
                 StartResetSaveTimer();
                 RaisePropertyChanged(nameof(PublicWitnessingReservations));
                 RaisePropertyChanged(nameof(PublicWitnessingReservationsList));
@@ -241,7 +187,7 @@ namespace NWS_Desktop.Models
             {
                 DataTimestamps.PublicWitnessingReservationsTimestamp = 0;
             }
-            _savingPublicWitnessingReservations = true;
+            reservationsDirty = true;
             StartResetSaveTimer();
         }
 
@@ -268,24 +214,7 @@ namespace NWS_Desktop.Models
             return Random.Next(1000000, 9999999); // Fallback
         }
         #endregion
-
         #region Public Witnessing Templates
-
-        // Public Witnessing Templates
-        public ObservableCollection<PublicWitnessingTemplate> PublicWitnessingTemplates
-        {
-            get => _publicWitnessingTemplates;
-            set
-            {
-                if (_publicWitnessingTemplates != value)
-                {
-                    _publicWitnessingTemplates = value;
-                    RaisePropertyChanged(nameof(PublicWitnessingTemplates));
-                }
-            }
-        }
-
-        public List<PublicWitnessingTemplate> PublicWitnessingTemplatesList => PublicWitnessingTemplates.Where(x => !x.Deleted).ToList();
 
         public (bool, string) LoadPublicWitnessingTemplates(bool restoreFromBackup)
         {
@@ -297,11 +226,11 @@ namespace NWS_Desktop.Models
                     if (DataConnection.CongregationSharingHelpers.HasDataExpired(publicWitnessingTemplate.ExpiryDate))
                     {
                         DataConnection.LogWriter.WriteExpiredDataLog(this, publicWitnessingTemplate);
-                        _savingPublicWitnessingTemplates = true;
+                        FlagState32 = true;
                         StartResetSaveTimer();
                         continue;
                     }
-                    publicWitnessingTemplate.PropertyChanged += _publicWitnessingTemplateChangedEventHandler;
+                    publicWitnessingTemplate.PropertyChanged += PropertyChangeHandler34;
                     Application.Current.Dispatcher.Invoke(() => PublicWitnessingTemplates.Add(publicWitnessingTemplate));
                 }
                 RaisePropertyChanged(nameof(PublicWitnessingTemplates));
@@ -319,7 +248,7 @@ namespace NWS_Desktop.Models
         /// </summary>
         public void AddUpdatePublicWitnessingTemplate(PublicWitnessingTemplate publicWitnessingTemplate, bool fromSharing)
         {
-            publicWitnessingTemplate.PropertyChanged += _publicWitnessingTemplateChangedEventHandler;
+            publicWitnessingTemplate.PropertyChanged += PropertyChangeHandler34;
 
             // Update the UI
             Application.Current.Dispatcher.Invoke(() =>
@@ -347,7 +276,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingPublicWitnessingTemplates = true;
+            FlagState32 = true;
             StartResetSaveTimer();
             DataConnection.LogWriter.WriteAddUpdateDeleteDataLog(this, publicWitnessingTemplate, publicWitnessingTemplate.Deleted, fromSharing, false);
             RaisePropertyChanged(nameof(PublicWitnessingTemplates));
@@ -364,7 +293,7 @@ namespace NWS_Desktop.Models
                 StartSendSharedDataTimer();
             }
 
-            _savingPublicWitnessingTemplates = true;
+            FlagState32 = true;
             StartResetSaveTimer();
         }
 
@@ -384,7 +313,7 @@ namespace NWS_Desktop.Models
 
                 DataConnection.LogWriter.WriteAddUpdateDeleteDataLog(this, foundItem, true, false, false);
                 foundItem.Delete(timestampUtcNow);
-                _savingPublicWitnessingTemplates = true;
+                FlagState32 = true;
                 StartResetSaveTimer();
                 RaisePropertyChanged(nameof(PublicWitnessingTemplates));
             }
@@ -402,7 +331,7 @@ namespace NWS_Desktop.Models
                 StartSendSharedDataTimer();
                 DataTimestamps.PublicWitnessingTemplatesTimestamp = HelperMethods.GetTimestampUtcNow;
                 PublicWitnessingTemplates.Clear();
-                _savingPublicWitnessingTemplates = true;
+                FlagState32 = true;
                 StartResetSaveTimer();
                 RaisePropertyChanged(nameof(PublicWitnessingTemplates));
             }
@@ -428,7 +357,7 @@ namespace NWS_Desktop.Models
             {
                 DataTimestamps.PublicWitnessingTemplatesTimestamp = 0;
             }
-            _savingPublicWitnessingTemplates = true;
+            FlagState32 = true;
             StartResetSaveTimer();
         }
 
@@ -453,28 +382,7 @@ namespace NWS_Desktop.Models
             return Random.Next(1000000, 9999999); // Fallback
         }
         #endregion
-
         #region Maintenance Task Categories
-
-        public ObservableCollection<MaintenanceTaskCategory> MaintenanceTaskCategories
-        {
-            get => _maintenanceTaskCategories;
-            set
-            {
-                if (_maintenanceTaskCategories != value)
-                {
-                    _maintenanceTaskCategories = value;
-                    RaisePropertyChanged(nameof(MaintenanceTaskCategories));
-                    RaisePropertyChanged(nameof(MaintenanceTaskCategoriesList));
-                }
-            }
-        }
-
-        /// <summary>
-        /// Prepends a placeholder with ID 0 for "no category" ahead of the name-sorted live
-        /// categories. ID 0 never collides with generated IDs, which start at 1000000.
-        /// </summary>
-        public List<MaintenanceTaskCategory> MaintenanceTaskCategoriesList => MaintenanceTaskCategories.Where(x => !x.Deleted).OrderBy(x => x.Name).Prepend(new MaintenanceTaskCategory { ID = 0, Name = ProgramUI.NoCategory }).ToList();
 
         public (bool, string) LoadMaintenanceTaskCategories(bool restoreFromBackup)
         {
@@ -485,11 +393,11 @@ namespace NWS_Desktop.Models
                     if (CongregationSharingHelpers.HasDataExpired(maintenanceTaskCategory.ExpiryDate))
                     {
                         LogWriter.WriteExpiredDataLog(this, maintenanceTaskCategory);
-                        _savingMaintenanceTaskCategories = true;
+                        FlagState34 = true;
                         StartResetSaveTimer();
                         continue;
                     }
-                    maintenanceTaskCategory.PropertyChanged += _maintenanceTaskCategoryChangedEventHandler;
+                    maintenanceTaskCategory.PropertyChanged += PropertyChangeHandler36;
                     Application.Current.Dispatcher.Invoke(() => MaintenanceTaskCategories.Add(maintenanceTaskCategory));
                 }
                 RaisePropertyChanged(nameof(MaintenanceTaskCategories));
@@ -504,7 +412,7 @@ namespace NWS_Desktop.Models
 
         public void AddUpdateMaintenanceTaskCategory(MaintenanceTaskCategory maintenanceTaskCategory, bool fromSharing)
         {
-            maintenanceTaskCategory.PropertyChanged += _maintenanceTaskCategoryChangedEventHandler;
+            maintenanceTaskCategory.PropertyChanged += PropertyChangeHandler36;
 
             // Update the UI
             Application.Current.Dispatcher.Invoke(() =>
@@ -531,7 +439,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingMaintenanceTaskCategories = true;
+            FlagState34 = true;
             StartResetSaveTimer();
             LogWriter.WriteAddUpdateDeleteDataLog(this, maintenanceTaskCategory, maintenanceTaskCategory.Deleted, fromSharing, false);
             RaisePropertyChanged(nameof(MaintenanceTaskCategories));
@@ -553,19 +461,10 @@ namespace NWS_Desktop.Models
                 StartSendSharedDataTimer();
             }
 
-            _savingMaintenanceTaskCategories = true;
+            FlagState34 = true;
             StartResetSaveTimer();
             RaisePropertyChanged(nameof(MaintenanceTaskCategories));
             RaisePropertyChanged(nameof(MaintenanceTaskCategoriesList));
-        }
-
-        /// <summary>
-        /// Schedules a save without touching timestamps or sharing.
-        /// </summary>
-        internal void SaveMaintenanceTaskCategories()
-        {
-            _savingMaintenanceTaskCategories = true;
-            StartResetSaveTimer();
         }
 
         public void DeleteMaintenanceTaskCategory(int id)
@@ -583,7 +482,7 @@ namespace NWS_Desktop.Models
 
                 LogWriter.WriteAddUpdateDeleteDataLog(this, foundItem, true, false, false);
                 foundItem.Delete(timestampUtcNow);
-                _savingMaintenanceTaskCategories = true;
+                FlagState34 = true;
                 StartResetSaveTimer();
                 RaisePropertyChanged(nameof(MaintenanceTaskCategories));
                 RaisePropertyChanged(nameof(MaintenanceTaskCategoriesList));
@@ -611,7 +510,7 @@ namespace NWS_Desktop.Models
             {
                 DataTimestamps.MaintenanceTaskCategoriesTimestamp = 0;
             }
-            _savingMaintenanceTaskCategories = true;
+            FlagState34 = true;
             StartResetSaveTimer();
         }
 
@@ -661,25 +560,6 @@ namespace NWS_Desktop.Models
             return maintenanceTaskCategory == null ? "" : maintenanceTaskCategory.Name;
         }
 
-        public ObservableCollection<MaintenanceTask> MaintenanceTasks
-        {
-            get => _maintenanceTasks;
-            set
-            {
-                if (_maintenanceTasks != value)
-                {
-                    _maintenanceTasks = value;
-                    RaisePropertyChanged(nameof(MaintenanceTasks));
-                    RaisePropertyChanged(nameof(MaintenanceTasksList));
-                }
-            }
-        }
-
-        /// <summary>
-        /// Excludes soft-deleted tasks and sorts by name.
-        /// </summary>
-        public List<MaintenanceTask> MaintenanceTasksList => MaintenanceTasks.Where(x => !x.Deleted).OrderBy(x => x.Name).ToList();
-
         public (bool, string) LoadMaintenanceTasks(bool restoreFromBackup)
         {
             try
@@ -689,11 +569,11 @@ namespace NWS_Desktop.Models
                     if (CongregationSharingHelpers.HasDataExpired(maintenanceTask.ExpiryDate))
                     {
                         LogWriter.WriteExpiredDataLog(this, maintenanceTask);
-                        _savingMaintenanceTasks = true;
+                        FlagState33 = true;
                         StartResetSaveTimer();
                         continue;
                     }
-                    maintenanceTask.PropertyChanged += _maintenanceTaskChangedEventHandler;
+                    maintenanceTask.PropertyChanged += PropertyChangeHandler35;
                     Application.Current.Dispatcher.Invoke(() => MaintenanceTasks.Add(maintenanceTask));
                 }
                 RaisePropertyChanged(nameof(MaintenanceTasks));
@@ -711,7 +591,7 @@ namespace NWS_Desktop.Models
         /// </summary>
         public void AddUpdateMaintenanceTask(MaintenanceTask maintenanceTask, bool fromSharing)
         {
-            maintenanceTask.PropertyChanged += _maintenanceTaskChangedEventHandler;
+            maintenanceTask.PropertyChanged += PropertyChangeHandler35;
 
             // Update the UI
             Application.Current.Dispatcher.Invoke(() =>
@@ -738,7 +618,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingMaintenanceTasks = true;
+            FlagState33 = true;
             StartResetSaveTimer();
             LogWriter.WriteAddUpdateDeleteDataLog(this, maintenanceTask, maintenanceTask.Deleted, fromSharing, false);
             RaisePropertyChanged(nameof(MaintenanceTasks));
@@ -746,4 +626,3 @@ namespace NWS_Desktop.Models
         }
         #endregion
     }
-}

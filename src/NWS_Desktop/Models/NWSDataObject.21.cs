@@ -13,10 +13,9 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using ThinkGeo.UI.Wpf;
+using NWS_Desktop.Models;
 
-namespace NWS_Desktop.Models
-{
-    public partial class NWSDataObject : ObservableObject
+    public sealed partial class CongregationDataViewModel : ObservableObject
     {
         private void MaintenanceTaskChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -54,15 +53,10 @@ namespace NWS_Desktop.Models
 
             // The flag marks which collection the save timer writes. It is set before the timer
             // restarts.
-            _savingMaintenanceTasks = true;
+            FlagState33 = true;
             StartResetSaveTimer();
             RaisePropertyChanged("MaintenanceTasks");
             RaisePropertyChanged("MaintenanceTasksList");
-        }
-        internal void SaveMaintenanceTasks()
-        {
-            _savingMaintenanceTasks = true;
-            StartResetSaveTimer();
         }
         public void DeleteMaintenanceTask(int id)
         {
@@ -94,7 +88,7 @@ namespace NWS_Desktop.Models
                 // The task is marked deleted with the same timestamp written to the collection
                 // above, not removed, so the two stamps match.
                 maintenanceTask.Delete(nowTimestamp);
-                _savingMaintenanceTasks = true;
+                FlagState33 = true;
                 StartResetSaveTimer();
                 RaisePropertyChanged("MaintenanceTasks");
                 RaisePropertyChanged("MaintenanceTasksList");
@@ -122,7 +116,7 @@ namespace NWS_Desktop.Models
             {
                 DataTimestamps.MaintenanceTasksTimestamp = 0;
             }
-            _savingMaintenanceTasks = true;
+            FlagState33 = true;
             StartResetSaveTimer();
         }
         public void ClearAllMaintenance(bool pullData = false)
@@ -173,64 +167,11 @@ namespace NWS_Desktop.Models
             // of the same month match, and a query for the same day in another year does not.
             return maintenanceTask.DatesCompleted.Any(x => x.ToString("yyyyMM", CultureInfo.InvariantCulture) == date.ToString("yyyyMM", CultureInfo.InvariantCulture));
         }
-
-        public ObservableCollection<COVisitActivity> COVisitActivities
-        {
-            get { return _cOVisitActivities; }
-            set
-            {
-                if (_cOVisitActivities != value)
-                {
-                    _cOVisitActivities = value;
-                    RaisePropertyChanged("COVisitActivities");
-                }
-            }
-        }
-
-        /// <summary>
-        /// Deleted entries stay in COVisitActivities and are filtered out here. Each read builds a
-        /// new list.
-        /// </summary>
-        public List<COVisitActivity> COVisitActivitiesList { get { return COVisitActivities.Where(x => x.Deleted == false).ToList(); } }
-        public (bool, string) LoadCOVisitActivities(bool restoreFromBackup)
-        {
-            try
-            {
-                foreach (COVisitActivity cOVisitActivity in FileReader.LoadCOVisitActivities(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup))
-                {
-                    // Expired entries are logged and left out of the collection. A save is flagged
-                    // so the stored data can reflect the drop.
-                    if (CongregationSharingHelpers.HasDataExpired(cOVisitActivity.ExpiryDate))
-                    {
-                        LogWriter.WriteExpiredDataLog(this, cOVisitActivity);
-                        _savingCOVisitActivities = true;
-                        StartResetSaveTimer();
-                    }
-                    else
-                    {
-                        cOVisitActivity.PropertyChanged += _cOVisitActivityChangedEventHandler;
-                        // The collection is changed through the UI dispatcher because WPF-bound
-                        // ObservableCollections must be changed on the UI thread, and loading may
-                        // run elsewhere.
-                        Application.Current.Dispatcher.Invoke(delegate { COVisitActivities.Add(cOVisitActivity); });
-                    }
-                }
-                RaisePropertyChanged("COVisitActivities");
-                RaisePropertyChanged("COVisitActivitiesList");
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                // Errors are returned, not thrown. Entries added before the failure stay in the
-                // collection.
-                return (false, "LoadCOVisitActivities Error: " + ex);
-            }
-        }
         public void AddUpdateCOVisitActivity(COVisitActivity cOVisitActivity, bool fromSharing)
         {
             // The change handler is attached before the item enters the collection, so edits made
             // from then on are tracked.
-            cOVisitActivity.PropertyChanged += _cOVisitActivityChangedEventHandler;
+            cOVisitActivity.PropertyChanged += PropertyChangeHandler37;
             Application.Current.Dispatcher.Invoke(delegate
             {
                 COVisitActivity exists = COVisitActivities.FirstOrDefault(x => x.ID == cOVisitActivity.ID);
@@ -272,7 +213,7 @@ namespace NWS_Desktop.Models
                     }
                 }
             }
-            _savingCOVisitActivities = true;
+            FlagState35 = true;
             StartResetSaveTimer();
             LogWriter.WriteAddUpdateDeleteDataLog(this, cOVisitActivity, cOVisitActivity.Deleted, fromSharing);
             RaisePropertyChanged("COVisitActivities");
@@ -301,7 +242,7 @@ namespace NWS_Desktop.Models
                     congregationEvent.Timestamp = DataTimestamps.CongregationEventsTimestamp;
                 }
             }
-            _savingCOVisitActivities = true;
+            FlagState35 = true;
             StartResetSaveTimer();
             RaisePropertyChanged("COVisitActivities");
             RaisePropertyChanged("COVisitActivitiesList");
@@ -333,7 +274,7 @@ namespace NWS_Desktop.Models
                 // The activity is soft-deleted with the shared timestamp and stays in the
                 // collection.
                 cOVisitActivity.Delete(nowTimestamp);
-                _savingCOVisitActivities = true;
+                FlagState35 = true;
                 StartResetSaveTimer();
                 RaisePropertyChanged("COVisitActivities");
                 RaisePropertyChanged("COVisitActivitiesList");
@@ -362,7 +303,7 @@ namespace NWS_Desktop.Models
             {
                 DataTimestamps.COVisitActivitiesTimestamp = 0;
             }
-            _savingCOVisitActivities = true;
+            FlagState35 = true;
             StartResetSaveTimer();
         }
         public int COVisitActivitiesNextID()
@@ -384,30 +325,6 @@ namespace NWS_Desktop.Models
             // After 10000 misses this value is returned without a duplicate check.
             return Random.Next(10000000, 99999999); // Just in case, return something after x loops.
         }
-
-        public ObservableCollection<Schedule> Schedules
-        {
-            get { return _schedules; }
-            set
-            {
-                if (_schedules != value)
-                {
-                    _schedules = value;
-                    RaisePropertyChanged("Schedules");
-                    RaisePropertyChanged("SchedulesList");
-                }
-            }
-        }
-
-        /// <summary>
-        /// Non-deleted schedules sorted by name. Views that bind here get a fresh list on each
-        /// change notification.
-        /// </summary>
-        public List<Schedule> SchedulesList { get { return Schedules.Where(x => x.Deleted == false).OrderBy(x => x.Name).ToList(); } }
-        /// <summary>
-        /// Only user-type custom schedules, keeping the name order of SchedulesList.
-        /// </summary>
-        public List<Schedule> SchedulesListUser { get { return SchedulesList.Where(x => x.Type == CustomScheduleTypes.User).ToList(); } }
         public (bool, string) LoadSchedules(bool restoreFromBackup)
         {
             try
@@ -418,12 +335,12 @@ namespace NWS_Desktop.Models
                     if (CongregationSharingHelpers.HasDataExpired(schedule.ExpiryDate))
                     {
                         LogWriter.WriteExpiredDataLog(this, schedule);
-                        _savingSchedules = true;
+                        FlagState36 = true;
                         StartResetSaveTimer();
                     }
                     else
                     {
-                        schedule.PropertyChanged += _scheduleChangedEventHandler;
+                        schedule.PropertyChanged += PropertyChangeHandler38;
                         Application.Current.Dispatcher.Invoke(delegate { Schedules.Add(schedule); });
                     }
                 }
@@ -436,7 +353,7 @@ namespace NWS_Desktop.Models
         }
         public void AddUpdateSchedule(Schedule schedule, bool fromSharing)
         {
-            schedule.PropertyChanged += _scheduleChangedEventHandler;
+            schedule.PropertyChanged += PropertyChangeHandler38;
             Application.Current.Dispatcher.Invoke(delegate
             {
                 // An update replaces the entry with the same ID at the same index. Otherwise the
@@ -462,7 +379,7 @@ namespace NWS_Desktop.Models
                     StartSendSharedDataTimer();
                 }
             }
-            _savingSchedules = true;
+            FlagState36 = true;
             StartResetSaveTimer();
             LogWriter.WriteAddUpdateDeleteDataLog(this, schedule, schedule.Deleted, fromSharing);
             RaisePropertyChanged("Schedules");
@@ -479,38 +396,11 @@ namespace NWS_Desktop.Models
             {
                 StartSendSharedDataTimer();
             }
-            _savingSchedules = true;
+            FlagState36 = true;
             StartResetSaveTimer();
             RaisePropertyChanged("Schedules");
             RaisePropertyChanged("SchedulesList");
             RaisePropertyChanged("SchedulesListUser");
-        }
-        internal void SaveSchedules()
-        {
-            _savingSchedules = true;
-            StartResetSaveTimer();
-        }
-        public void DeleteSchedule(int id)
-        {
-            Schedule schedule = Schedules.FirstOrDefault(x => x.ID == id);
-            if (schedule != null)
-            {
-                long nowTimestamp = HelperMethods.GetTimestampUtcNow;
-                DataTimestamps.SchedulesTimestamp = nowTimestamp;
-                if (Congregation.CongregationSharingEnabled)
-                {
-                    StartSendSharedDataTimer();
-                }
-                LogWriter.WriteAddUpdateDeleteDataLog(this, schedule, true);
-                // Soft delete. The schedule remains in Schedules and drops out of the filtered
-                // lists.
-                schedule.Delete(nowTimestamp);
-                _savingSchedules = true;
-                StartResetSaveTimer();
-                RaisePropertyChanged("Schedules");
-                RaisePropertyChanged("SchedulesList");
-                RaisePropertyChanged("SchedulesListUser");
-            }
         }
         public void UpdateAllSchedulesTimestamp()
         {
@@ -533,7 +423,7 @@ namespace NWS_Desktop.Models
             {
                 DataTimestamps.SchedulesTimestamp = 0;
             }
-            _savingSchedules = true;
+            FlagState36 = true;
             StartResetSaveTimer();
         }
         public int ScheduleNextID()
@@ -555,65 +445,9 @@ namespace NWS_Desktop.Models
             // Unchecked fallback after 10000 attempts.
             return Random.Next(10000000, 99999999); // Just in case, return something after x loops.
         }
-        public string GetScheduleName(int scheduleID)
-        {
-            // Looks only at non-deleted schedules, so a deleted or unknown ID returns an empty
-            // string.
-            Schedule schedule = SchedulesList.FirstOrDefault(x => x.ID == scheduleID);
-            if (schedule == null)
-            {
-                return "";
-            }
-            return schedule.Name;
-        }
-
-        public ObservableCollection<Role> Roles
-        {
-            get { return _roles; }
-            set
-            {
-                if (_roles != value)
-                {
-                    _roles = value;
-                    RaisePropertyChanged("Roles");
-                    RaisePropertyChanged("RolesList");
-                }
-            }
-        }
-
-        /// <summary>
-        /// Non-deleted roles sorted by their Order value, not by name.
-        /// </summary>
-        public List<Role> RolesList { get { return Roles.Where(x => x.Deleted == false).OrderBy(x => x.Order).ToList(); } }
-        public (bool, string) LoadRoles(bool restoreFromBackup)
-        {
-            try
-            {
-                foreach (Role role in FileReader.LoadRoles(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup))
-                {
-                    // Expired roles are logged and skipped, and a save is flagged.
-                    if (CongregationSharingHelpers.HasDataExpired(role.ExpiryDate))
-                    {
-                        LogWriter.WriteExpiredDataLog(this, role);
-                        _savingRoles = true;
-                        StartResetSaveTimer();
-                    }
-                    else
-                    {
-                        role.PropertyChanged += _roleChangedEventHandler;
-                        Application.Current.Dispatcher.Invoke(delegate { Roles.Add(role); });
-                    }
-                }
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                return (false, "LoadRoles Error: " + ex);
-            }
-        }
         public void AddUpdateRole(Role role, bool fromSharing)
         {
-            role.PropertyChanged += _roleChangedEventHandler;
+            role.PropertyChanged += PropertyChangeHandler39;
             Application.Current.Dispatcher.Invoke(delegate
             {
                 // Matching is by ID. An existing role is replaced at its index, and a new one is
@@ -639,7 +473,7 @@ namespace NWS_Desktop.Models
                     StartSendSharedDataTimer();
                 }
             }
-            _savingRoles = true;
+            FlagState37 = true;
             StartResetSaveTimer();
             LogWriter.WriteAddUpdateDeleteDataLog(this, role, role.Deleted, fromSharing);
             RaisePropertyChanged("Roles");
@@ -654,38 +488,12 @@ namespace NWS_Desktop.Models
             {
                 StartSendSharedDataTimer();
             }
-            _savingRoles = true;
+            FlagState37 = true;
             StartResetSaveTimer();
             RaisePropertyChanged("Roles");
             RaisePropertyChanged("RolesList");
             // A role change is recorded under the public speakers diagnostics flag.
             DiagnosticsReport.PublicSpeakers = true;
-        }
-        internal void SaveRoles()
-        {
-            _savingRoles = true;
-            StartResetSaveTimer();
-        }
-
-        public void DeleteRole(int id)
-        {
-            Role role = Roles.FirstOrDefault(x => x.ID == id);
-            if (role != null)
-            {
-                long nowTimestamp = HelperMethods.GetTimestampUtcNow;
-                DataTimestamps.RolesTimestamp = nowTimestamp;
-                if (Congregation.CongregationSharingEnabled)
-                {
-                    StartSendSharedDataTimer();
-                }
-                LogWriter.WriteAddUpdateDeleteDataLog(this, role, true);
-                // Soft delete with the same timestamp as the collection.
-                role.Delete(nowTimestamp);
-                _savingRoles = true;
-                StartResetSaveTimer();
-                RaisePropertyChanged("Roles");
-                RaisePropertyChanged("RolesList");
-            }
         }
         public void UpdateAllRolesTimestamp()
         {
@@ -708,7 +516,7 @@ namespace NWS_Desktop.Models
             {
                 DataTimestamps.RolesTimestamp = 0;
             }
-            _savingRoles = true;
+            FlagState37 = true;
             StartResetSaveTimer();
         }
         public int RoleNextID()
@@ -729,28 +537,4 @@ namespace NWS_Desktop.Models
             // Unchecked fallback after 10000 attempts.
             return Random.Next(10000000, 99999999); // Just in case, return something after x loops.
         }
-        public string GetRoleName(int roleID)
-        {
-            // Deleted or unknown roles give an empty string.
-            Role role = RolesList.FirstOrDefault(x => x.ID == roleID);
-            if (role == null)
-            {
-                return "";
-            }
-            return role.Name;
-        }
-
-        public ObservableCollection<Territory> Territories
-        {
-            get { return _territories; }
-            set
-            {
-                if (_territories != value)
-                {
-                    _territories = value;
-                    RaisePropertyChanged("Territories");
-                }
-            }
-        }
     }
-}

@@ -9,89 +9,17 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
+using NWS_Desktop.Models;
 
 
-namespace NWS_Desktop.Models
-{
-    public partial class NWSDataObject : ObservableObject
+    public sealed partial class CongregationDataViewModel : ObservableObject
     {
-        //territories
-        public List<Territory> TerritoriesList
-        {
-            get
-            {
-                // Deleted records are hidden; territories without a category sort last, then by
-                // category name, number and suffix.
-                return Territories
-                    .Where(x => x.Deleted == false)
-                    .OrderBy(x => x.CategoryID == 0)
-                    .ThenBy(x => GetTerritoryCategoryDisplayName(x.CategoryID, 0))
-                    .ThenBy(x => x.Number)
-                    .ThenBy(x => x.Suffix)
-                    .ToList();
-            }
-        }
-
-        public List<Territory> TerritoriesListAssigned
-        {
-            get
-            {
-                // A territory counts as assigned while it has an open assignment,
-                // neighbouring-congregation assignments included.
-                return TerritoriesList.Where(x => GetTerritoryDateAssigned(x.ID, true) != null).ToList();
-            }
-        }
-
-        public (bool, string) LoadTerritories(bool restoreFromBackup)
-        {
-            try
-            {
-                List<Territory> tempTerritories = FileReader.LoadTerritories(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
-                foreach (Territory territory in tempTerritories)
-                {
-                    if (CongregationSharingHelpers.HasDataExpired(territory.ExpiryDate))
-                    {
-                        //record deletions
-                        LogWriter.WriteExpiredDataLog(this, territory);
-
-                        // An expired record is skipped rather than loaded, so the file still holds
-                        // it; flagging a save makes the next write drop it from disk.
-                        _savingTerritories = true;
-                        StartResetSaveTimer();
-                        continue;
-                    }
-
-                    // The handler is attached before the record enters the collection so that
-                    // later edits are timestamped and saved.
-                    territory.PropertyChanged += _territoryChangedEventHandler;
-
-                    // The collection is bound to WPF views, so it is only changed on the UI
-                    // thread; Invoke blocks until the add is done.
-                    Application.Current.Dispatcher.Invoke(new Action(() =>
-                    {
-                        Territories.Add(territory);
-                    }));
-                }
-
-                RaisePropertyChanged("Territories");
-                RaisePropertyChanged("TerritoriesList");
-                RaisePropertyChanged("TerritoriesListAssigned");
-
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                // Load failures are returned to the caller as text instead of thrown; records
-                // added before the failure stay in the collection.
-                return (false, "LoadTerritories Error: " + ex.ToString());
-            }
-        }
 
         public void AddUpdateTerritory(Territory territory, bool fromSharing)
         {
             // The handler is attached to the incoming instance; a replaced instance at the same ID
             // keeps its own subscription.
-            territory.PropertyChanged += _territoryChangedEventHandler;
+            territory.PropertyChanged += PropertyChangeHandler40;
 
             Application.Current.Dispatcher.Invoke(delegate ()
             {
@@ -155,7 +83,7 @@ namespace NWS_Desktop.Models
 
             // Both local and shared changes are persisted; the timer batches several changes into
             // one save.
-            _savingTerritories = true;
+            territoriesDirty = true;
             StartResetSaveTimer();
 
             //record deletions
@@ -225,13 +153,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingTerritories = true;
-            StartResetSaveTimer();
-        }
-
-        internal void SaveTerritories()
-        {
-            _savingTerritories = true;
+            territoriesDirty = true;
             StartResetSaveTimer();
         }
 
@@ -318,7 +240,7 @@ namespace NWS_Desktop.Models
                 // shared; TerritoriesList hides it.
                 territory.Delete(recordTime);
 
-                _savingTerritories = true;
+                territoriesDirty = true;
                 StartResetSaveTimer();
 
                 RaisePropertyChanged("Territories");
@@ -361,7 +283,7 @@ namespace NWS_Desktop.Models
                 = DataTimestamps.Territories3Timestamp = 0;
             }
 
-            _savingTerritories = true;
+            territoriesDirty = true;
             StartResetSaveTimer();
         }
 
@@ -561,14 +483,6 @@ namespace NWS_Desktop.Models
             return territory.MapDownloadURL;
         }
 
-        public List<string> TerritoryNotesTypes
-        {
-            get
-            {
-                return new List<string>() { CongregationTerritory.CustomTerritoryNotes1, CongregationTerritory.CustomTerritoryNotes2 };
-            }
-        }
-
         public string GetLocationIQNextAPIKey()
         {
             // A key is chosen at random for each call, which spreads requests over the configured
@@ -579,66 +493,6 @@ namespace NWS_Desktop.Models
         public string GetMapboxGeocodingNextAPIKey()
         {
             return Config.MAPBOX_GEOLOCATING_API_KEYS.ElementAt(Random.Next(Config.MAPBOX_GEOLOCATING_API_KEYS.Count));
-        }
-
-        //territory addresses
-        public ObservableCollection<TerritoryAddress> TerritoryAddresses
-        {
-            get { return _territoryAddresses; }
-            set
-            {
-                if (_territoryAddresses != value)
-                {
-                    _territoryAddresses = value;
-                    RaisePropertyChanged("TerritoryAddresses");
-                }
-            }
-        }
-
-        public List<TerritoryAddress> TerritoryAddressesList
-        {
-            get
-            {
-                // The collection is copied before filtering so the list can be built while other
-                // code adds to it.
-                return TerritoryAddresses.ToList().Where(x => x.Deleted == false)
-                    .OrderBy(x => x.Street).ThenBy(x => x.Number).ToList();
-            }
-        }
-
-        public List<string> TerritoryAddressStatusTypesWithAll
-        {
-            get
-            {
-                return new List<string>() { ProgramUI.All, ProgramUI.Available, ProgramUI.AtHome, ProgramUI.NotHome, ProgramUI.DoNotCall, ProgramUI.NewFromPublisher, CongregationTerritory.AppTerritoryMapCustom1ButtonText, CongregationTerritory.AppTerritoryMapCustom2ButtonText, CongregationTerritory.AppTerritoryMapCustom3ButtonText };
-            }
-        }
-
-        public List<string> TerritoryAddressStatusTypes
-        {
-            get
-            {
-                return new List<string>() { ProgramUI.Available, ProgramUI.AtHome,
-                        ProgramUI.NotHome, ProgramUI.DoNotCall, ProgramUI.NewFromPublisher, CongregationTerritory.AppTerritoryMapCustom1ButtonText, CongregationTerritory.AppTerritoryMapCustom2ButtonText, CongregationTerritory.AppTerritoryMapCustom3ButtonText
-                    };
-            }
-        }
-
-        public List<string> TerritoryAddressStatusTypesCongregationLanguage
-        {
-            get
-            {
-                return new List<string>() { CongregationLanguageUI.Available, CongregationLanguageUI.AtHome,
-                        CongregationLanguageUI.NotHome, CongregationLanguageUI.DoNotCall, CongregationLanguageUI.NewFromPublisher, CongregationTerritory.AppTerritoryMapCustom1ButtonText, CongregationTerritory.AppTerritoryMapCustom2ButtonText, CongregationTerritory.AppTerritoryMapCustom3ButtonText };
-            }
-        }
-
-        public List<string> TerritoryPhoneNumberStatusTypes
-        {
-            get
-            {
-                return new List<string>() { ProgramUI.Available, ProgramUI.Answered, ProgramUI.NoAnswer, ProgramUI.DoNotCall, ProgramUI.NewFromPublisher, CongregationTerritory.AppTerritoryMapCustom1ButtonText, CongregationTerritory.AppTerritoryMapCustom2ButtonText, CongregationTerritory.AppTerritoryMapCustom3ButtonText };
-            }
         }
 
         public (bool, string) LoadTerritoryAddresses(bool restoreFromBackup)
@@ -655,12 +509,12 @@ namespace NWS_Desktop.Models
                         //record deletions
                         LogWriter.WriteExpiredDataLog(this, territoryAddress);
 
-                        _savingTerritoryAddresses = true;
+                        addressesDirty = true;
                         StartResetSaveTimer();
                         continue;
                     }
 
-                    territoryAddress.PropertyChanged += _territoryAddressChangedEventHandler;
+                    territoryAddress.PropertyChanged += PropertyChangeHandler41;
 
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
@@ -678,7 +532,7 @@ namespace NWS_Desktop.Models
 
         public void AddUpdateTerritoryAddress(TerritoryAddress territoryAddress, bool fromSharing, bool fromApp)
         {
-            territoryAddress.PropertyChanged += _territoryAddressChangedEventHandler;
+            territoryAddress.PropertyChanged += PropertyChangeHandler41;
 
             Application.Current.Dispatcher.Invoke(delegate ()
             {
@@ -729,7 +583,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingTerritoryAddresses = true;
+            addressesDirty = true;
             StartResetSaveTimer();
 
             //record deletions
@@ -741,4 +595,3 @@ namespace NWS_Desktop.Models
             RaisePropertyChanged("TerritoryAddressesList");
         }
     }
-}

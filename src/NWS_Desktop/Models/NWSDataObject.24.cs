@@ -14,158 +14,13 @@ using NWS_Desktop.ViewModels;
 using static NWS_Desktop.UI_Objects.ProgramConstants;
 using MicroMvvm;
 using Google.Cloud.Firestore;
+using NWS_Desktop.Models;
 
-namespace NWS_Desktop.Models
-{
-    public partial class NWSDataObject : ObservableObject
+    public sealed partial class CongregationDataViewModel : ObservableObject
     {
-
         #region Check for Program Updates
-
-        public bool MinorUpdateAvailable
-        {
-            get { return _buildUpdateAvailable; }
-            set
-            {
-                if (_buildUpdateAvailable != value)
-                {
-                    _buildUpdateAvailable = value;
-                    // This property stores its value in _buildUpdateAvailable, so the field name
-                    // and the property name are different.
-                    RaisePropertyChanged("MinorUpdateAvailable");
-                    RaisePropertyChanged("AnyUpdateAvailable");
-                }
-            }
-        }
-
-        public bool BetaUpdateAvailable
-        {
-            get { return _betaUpdateAvailable; }
-            set
-            {
-                if (_betaUpdateAvailable != value)
-                {
-                    _betaUpdateAvailable = value;
-                    RaisePropertyChanged("BetaUpdateAvailable");
-                    RaisePropertyChanged("AnyUpdateAvailable");
-                }
-            }
-        }
-
-        public bool AnyUpdateAvailable
-        {
-            // This is derived, so each of the three setters must also raise "AnyUpdateAvailable".
-            get { return ProgramUpdateAvailable || MinorUpdateAvailable || BetaUpdateAvailable; }
-        }
-
-        public string OnlineNWSDesktopMajorVersion
-        {
-            get { return _onlineNWSDesktopMajorVersion; }
-            set
-            {
-                if (_onlineNWSDesktopMajorVersion != value)
-                {
-                    _onlineNWSDesktopMajorVersion = value;
-                    RaisePropertyChanged("OnlineNWSDesktopMajorVersion");
-                }
-            }
-        }
-
-        public string OnlineNWSDesktopMinorVersion
-        {
-            get { return _onlineNWSDesktopMinorVersion; }
-            set
-            {
-                if (_onlineNWSDesktopMinorVersion != value)
-                {
-                    _onlineNWSDesktopMinorVersion = value;
-                    RaisePropertyChanged("OnlineNWSDesktopMinorVersion");
-                }
-            }
-        }
-
-        public string OnlineNWSMobileMajorVersion
-        {
-            get;
-            set;
-        }
-
-        public string OnlineNWSMobileMinorVersion
-        {
-            get;
-            set;
-        }
-
-        public (bool, string) LoadVersionInformation()
-        {
-            try
-            {
-                // English is always loaded beside the program language, so English can be shown
-                // when the language text is missing.
-                ExistingVersionOverviewEnglish = FileReader.LoadVersionOverview("E");
-                ExistingVersionOverviewLanguage = FileReader.LoadVersionOverview(Settings.ProgramLanguageCode);
-
-                ExistingVersionReleaseNotesEnglish = FileReader.LoadVersionReleaseNotes("E");
-                ExistingVersionReleaseNotesLanguage = FileReader.LoadVersionReleaseNotes(Settings.ProgramLanguageCode);
-
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                // The full exception text is returned so the caller can report it, and this method
-                // does not throw.
-                return (false, "LoadVersionInformation Error: " + ex);
-            }
-        }
-
-        public bool IsBetaVersion
-        {
-            get { return NWS_Desktop.UI_Objects.ProgramConstants.IS_BETA; }
-        }
-
         #endregion
-
         #region User Access
-
-        public UserAccess UserAccess
-        {
-            get { return _userAccess; }
-            set
-            {
-                if (_userAccess != value)
-                {
-                    _userAccess = value;
-                    RaisePropertyChanged("UserAccess");
-                }
-            }
-        }
-
-        public (bool, string) LoadUserAccess(bool restoreFromBackup)
-        {
-            try
-            {
-                UserAccess = FileReader.LoadUserAccess(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
-
-                // Unlock all if congregation not sharing
-                if (!Congregation.CongregationSharingEnabled && !UserAccess.IsAllUnlocked)
-                {
-                    UserAccess.UnlockAll();
-                }
-                else if (Congregation.ExportedForCO && !UserAccess.IsAllUnlocked)
-                {
-                    UserAccess.UnlockAll();
-                }
-
-                // The handler is attached only after the unlocking above, so UnlockAll does not
-                // mark the access data for saving.
-                UserAccess.PropertyChanged += _userAccessChangedEventHandler;
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                return (false, "LoadUserAccess Error: " + ex);
-            }
-        }
 
         public void UpdateUserAccess(UserAccess userAccess)
         {
@@ -178,11 +33,11 @@ namespace NWS_Desktop.Models
             this.UserAccess = userAccess;
             // The handler is attached to the new object. The previous object, if any, keeps its
             // own handler.
-            this.UserAccess.PropertyChanged += _userAccessChangedEventHandler;
+            this.UserAccess.PropertyChanged += PropertyChangeHandler53;
 
             // The flag marks this item for the shared save timer, so only the changed data is
             // written when the timer ends.
-            _savingUserAccess = true;
+            FlagState52 = true;
             StartResetSaveTimer();
             RaisePropertyChanged("CanRemoveCongregationFromSharing");
             RaisePropertyChanged("CanDisableApp");
@@ -190,18 +45,14 @@ namespace NWS_Desktop.Models
 
         private void UserAccessChanged(object sender, PropertyChangedEventArgs e)
         {
-            _savingUserAccess = true;
+            FlagState52 = true;
             StartResetSaveTimer();
             RaisePropertyChanged("UserAccess");
             RaisePropertyChanged("CanRemoveCongregationFromSharing");
             RaisePropertyChanged("CanDisableApp");
         }
-
         #endregion
-
         #region Registration
-
-        public RegistrationProcessor RegistrationProcessor { get; private set; }
 
         public (bool, string) CreateRegistrationProcessor()
         {
@@ -222,47 +73,12 @@ namespace NWS_Desktop.Models
                 return (false, "CreateRegistrationProcessor Error: " + ex);
             }
         }
-
         #endregion
-
         #region Data Timestamps
-
-        public DataTimestamps DataTimestamps
-        {
-            get { return _dataTimestamps; }
-            set
-            {
-                if (_dataTimestamps != value)
-                {
-                    _dataTimestamps = value;
-                    RaisePropertyChanged("DataTimestamps");
-                }
-            }
-        }
-
-        public (bool, string) LoadDataTimestamps()
-        {
-            try
-            {
-                this.DataTimestamps = FileReader.LoadDataTimestamps();
-                // A missing timestamps file gives a fresh object, so the PropertyChanged
-                // subscription below always has a target.
-                if (this.DataTimestamps == null)
-                {
-                    this.DataTimestamps = new DataTimestamps();
-                }
-                this.DataTimestamps.PropertyChanged += _dataTimestampsChangedEventHandler;
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                return (false, "LoadDataTimestamps Error: " + ex);
-            }
-        }
 
         private void DataTimestampsChanged(object sender, PropertyChangedEventArgs e)
         {
-            _savingDataTimestamps = true;
+            FlagState50 = true;
             StartResetSaveTimer();
         }
 
@@ -298,12 +114,12 @@ namespace NWS_Desktop.Models
 
         public bool InitialSharingConnectCompleted
         {
-            get { return _initialSharingConnectCompleted; }
+            get { return IsSharingEnabled; }
             set
             {
-                if (_initialSharingConnectCompleted != value)
+                if (IsSharingEnabled != value)
                 {
-                    _initialSharingConnectCompleted = value;
+                    IsSharingEnabled = value;
                     RaisePropertyChanged("InitialSharingConnectCompleted");
                 }
             }
@@ -341,66 +157,6 @@ namespace NWS_Desktop.Models
             }
         }
 
-        // Shared persons
-        public ObservableCollection<SharedPerson> SharedPersons
-        {
-            get
-            {
-                return _sharedPersons;
-            }
-            set
-            {
-                if (_sharedPersons != value)
-                {
-                    _sharedPersons = value;
-                    RaisePropertyChanged("SharedPersons");
-                    RaisePropertyChanged("SharedPersonsList");
-                }
-            }
-        }
-
-        public List<SharedPerson> SharedPersonsList
-        {
-            // OrderBy is stable, so people not marked for remote deletion (false) come first and
-            // keep their relative order. People waiting for remote deletion follow.
-            get { return SharedPersons.OrderBy(x => x.RemotelyDeleteData).ToList(); }
-        }
-
-        public void AddSharedPerson(SharedPerson sharedPerson, bool fromSharing)
-        {
-            // Every update or delete will be sent as the entire shared person object.
-            // The data handler will sort out the changes using the modifiedDate and Fields to change.
-            // If fromSharing, then only add it to the shared persons in memory, but do not send it back to the sharing data.
-            Application.Current.Dispatcher.Invoke(new System.Action(() => {
-                // When no person has this ID, FirstOrDefault gives null and IndexOf(null) gives
-                // -1, so the new person is added. A duplicate ID replaces the first match only.
-                var i = SharedPersons.IndexOf(SharedPersons.FirstOrDefault(x => x.ID == sharedPerson.ID));
-                if (i != -1)
-                {
-                    SharedPersons[i] = sharedPerson;
-                }
-                else
-                {
-                    SharedPersons.Add(sharedPerson);
-                }
-            }));
-
-            // Data that came from sharing is not queued again, so it is not echoed back to the
-            // server.
-            if (!fromSharing)
-            {
-                // Queue the data for sending and reset the timer
-                SharedPersonsWaitingToSend.Add(sharedPerson);
-                StartSendSharedDataTimer();
-                // This is set after the timer start, which overrides the reset to 0 in
-                // StartSendSharedDataTimer. The next tick then reaches the delay threshold and
-                // sends straight away instead of waiting the full delay.
-                _sendSharedDataSeconds = ProgramConstants.SEND_SHARING_DATA_DELAY_SECONDS;
-            }
-            RaisePropertyChanged("SharedPersons");
-            RaisePropertyChanged("SharedPersonsList");
-        }
-
         public void UpdateSharedPerson(SharedPerson sharedPerson)
         {
             // Every update or delete will be sent as the entire shared person object.
@@ -410,46 +166,9 @@ namespace NWS_Desktop.Models
             StartSendSharedDataTimer();
             // As in AddSharedPerson, setting the counter to the full delay means the next timer
             // tick sends the queue straight away.
-            _sendSharedDataSeconds = ProgramConstants.SEND_SHARING_DATA_DELAY_SECONDS;
+            AttemptCount = ProgramConstants.SEND_SHARING_DATA_DELAY_SECONDS;
             RaisePropertyChanged("SharedPersons");
             RaisePropertyChanged("SharedPersonsList");
-        }
-
-        public void RemoveSharedPerson(int id, bool remotelyDeleteData)
-        {
-            // When deleting remotely, do not remove directly, just mark for remove and queue for sending
-            var sharedPerson = SharedPersons.FirstOrDefault(x => x.ID == id);
-            if (sharedPerson != null)
-            {
-                if (remotelyDeleteData)
-                {
-                    sharedPerson.RemotelyDeleteData = true;
-
-                    // Queue the data for sending and reset the timer
-                    SharedPersonsWaitingToSend.Add(sharedPerson);
-                    StartSendSharedDataTimer();
-                    // The remote deletion is sent on the next tick, like an add or update.
-                    _sendSharedDataSeconds = ProgramConstants.SEND_SHARING_DATA_DELAY_SECONDS;
-                }
-                else
-                {
-                    // A local-only removal is passed straight to the active connector and is not
-                    // queued. The person is taken out of memory afterwards, so the connector still
-                    // receives the object.
-                    if (Settings.IsNewSharingServer)
-                    {
-                        SharingConnector1.RemoveSharedPerson(sharedPerson);
-                    }
-                    else
-                    {
-                        SharingConnector.RemoveSharedPerson(sharedPerson);
-                    }
-                    SharedPersons.Remove(sharedPerson);
-                }
-
-                RaisePropertyChanged("SharedPersons");
-                RaisePropertyChanged("SharedPersonsList");
-            }
         }
 
         public List<Territory> MapsToUpload
@@ -527,14 +246,14 @@ namespace NWS_Desktop.Models
         {
             // This is an async void timer handler, so any exception from the awaited sync or
             // delete calls is not returned to a caller and is raised on the dispatcher.
-            _sendSharedDataSeconds += 1;
+            AttemptCount += 1;
             // The counter counts up once per tick and fires at SEND_SHARING_DATA_DELAY_SECONDS.
             // Setting it to that value makes the next tick send at once, and setting it to 0
             // restarts the full wait.
-            if (_sendSharedDataSeconds >= ProgramConstants.SEND_SHARING_DATA_DELAY_SECONDS)
+            if (AttemptCount >= ProgramConstants.SEND_SHARING_DATA_DELAY_SECONDS)
             {
-                _sendSharedDataSeconds = 0;
-                _sendCongregationSharingDataTimer.Stop();
+                AttemptCount = 0;
+                RefreshTimer.Stop();
 
                 // Settings.IsNewSharingServer picks which connector syncs and deletes maps, so
                 // SharingConnector and SharingConnector1 must both exist before this timer first
@@ -578,7 +297,7 @@ namespace NWS_Desktop.Models
 
         /// <summary>
         /// A call while the timer runs restarts the countdown at 0, so repeated edits keep putting
-        /// off the send until they stop. Callers that then set _sendSharedDataSeconds change that
+        /// off the send until they stop. Callers that then set AttemptCount change that
         /// behaviour.
         /// </summary>
         private void StartSendSharedDataTimer()
@@ -586,13 +305,13 @@ namespace NWS_Desktop.Models
             HasSharedDataToSend = true;
             // This takes the first path while a countdown is running, which keeps that timer
             // running instead of starting it twice.
-            if (_sendCongregationSharingDataTimer.IsEnabled)
+            if (RefreshTimer.IsEnabled)
             {
-                _sendSharedDataSeconds = 0;
+                AttemptCount = 0;
             }
             else
             {
-                _sendCongregationSharingDataTimer.Start();
+                RefreshTimer.Start();
             }
         }
 
@@ -602,45 +321,10 @@ namespace NWS_Desktop.Models
         /// </summary>
         public void StopSendDataTimer()
         {
-            _sendCongregationSharingDataTimer.Stop();
+            RefreshTimer.Stop();
         }
-
         #endregion
-
         #region App Data
-
-        // App Connector
-        public AppConnector AppConnector
-        {
-            get { return _appConnector; }
-            set
-            {
-                if (_appConnector != value)
-                {
-                    _appConnector = value;
-                    RaisePropertyChanged("AppConnector");
-                }
-            }
-        }
-
-        public ObservableCollection<AppDataToSend> AppDataToSendSummary
-        {
-            get { return _appDataToSendSummary; }
-            set
-            {
-                if (_appDataToSendSummary != value)
-                {
-                    _appDataToSendSummary = value;
-                    RaisePropertyChanged("AppDataToSendSummary");
-                    RaisePropertyChanged("HasAppDataToSend");
-                }
-            }
-        }
-
-        public bool HasAppDataToSend
-        {
-            get { return AppDataToSendSummary.Count > 0; }
-        }
 
         public ObservableCollection<AppDataToReceive> AppDataToReceiveList
         {
@@ -693,32 +377,6 @@ namespace NWS_Desktop.Models
             get { return AppDataToReceiveList.Where(x => x.Type == SelectedAppDataToReceiveType).ToList(); }
         }
 
-        public List<MeetingAttendanceRecord> ReceivedMidweekMeetingAttendance
-        {
-            get { return _receivedMidweekMeetingAttendance; }
-            set
-            {
-                if (_receivedMidweekMeetingAttendance != value)
-                {
-                    _receivedMidweekMeetingAttendance = value;
-                    RaisePropertyChanged("ReceivedMidweekMeetingAttendance");
-                }
-            }
-        }
-
-        public List<MeetingAttendanceRecord> ReceivedWeekendMeetingAttendance
-        {
-            get { return _receivedWeekendMeetingAttendance; }
-            set
-            {
-                if (_receivedWeekendMeetingAttendance != value)
-                {
-                    _receivedWeekendMeetingAttendance = value;
-                    RaisePropertyChanged("ReceivedWeekendMeetingAttendance");
-                }
-            }
-        }
-
         public List<Territory> ReceivedTerritories
         {
             get { return _receivedTerritories; }
@@ -728,110 +386,6 @@ namespace NWS_Desktop.Models
                 {
                     _receivedTerritories = value;
                     RaisePropertyChanged("ReceivedTerritories");
-                }
-            }
-        }
-
-        public List<PublisherReport> ReceivedPublisherReports
-        {
-            get { return _receivedPublisherReports; }
-            set
-            {
-                if (_receivedPublisherReports != value)
-                {
-                    _receivedPublisherReports = value;
-                    RaisePropertyChanged("ReceivedPublisherReports");
-                }
-            }
-        }
-
-        public List<ContactInformation> ReceivedPersonInformation
-        {
-            get { return _receivedPersonInformation; }
-            set
-            {
-                if (_receivedPersonInformation != value)
-                {
-                    _receivedPersonInformation = value;
-                    RaisePropertyChanged("ReceivedPersonInformation");
-                }
-            }
-        }
-
-        public List<EmergencyContact> ReceivedEmergencyContacts
-        {
-            get { return _receivedEmergencyContacts; }
-            set
-            {
-                if (_receivedEmergencyContacts != value)
-                {
-                    _receivedEmergencyContacts = value;
-                    RaisePropertyChanged("ReceivedEmergencyContacts");
-                }
-            }
-        }
-
-        public List<AwayPeriod> ReceivedAwayPeriods
-        {
-            get { return _receivedAwayPeriods; }
-            set
-            {
-                if (_receivedAwayPeriods != value)
-                {
-                    _receivedAwayPeriods = value;
-                    RaisePropertyChanged("ReceivedAwayPeriods");
-                }
-            }
-        }
-
-        public List<TerritoryRequest> ReceivedTerritoryRequests
-        {
-            get { return _receivedTerritoryRequests; }
-            set
-            {
-                if (_receivedTerritoryRequests != value)
-                {
-                    _receivedTerritoryRequests = value;
-                    RaisePropertyChanged("ReceivedTerritoryRequests");
-                }
-            }
-        }
-
-        public List<LiteratureRequest> ReceivedLiteratureRequests
-        {
-            get { return _receivedLiteratureRequests; }
-            set
-            {
-                if (_receivedLiteratureRequests != value)
-                {
-                    _receivedLiteratureRequests = value;
-                    RaisePropertyChanged("ReceivedLiteratureRequests");
-                }
-            }
-        }
-
-        public List<HospitalityRequest> ReceivedHospitalityRequests
-        {
-            get { return _receivedHospitalityRequests; }
-            set
-            {
-                if (_receivedHospitalityRequests != value)
-                {
-                    _receivedHospitalityRequests = value;
-                    RaisePropertyChanged("ReceivedHospitalityRequests");
-                }
-            }
-        }
-
-        public List<TerritoryAddress> ReceivedNewAddresses
-        {
-            get { return _receivedNewAddresses; }
-            set
-            {
-                if (_receivedNewAddresses != value)
-                {
-                    _receivedNewAddresses = value;
-                    RaisePropertyChanged("ReceivedNewAddresses");
                 }
             }
         }
@@ -875,17 +429,6 @@ namespace NWS_Desktop.Models
             }
         }
 
-        public string AppCongregationDataKey
-        {
-            get
-            {
-                // The key is SHA-256 of (SHA-256 of the congregation ID + SHA-256 of the PIN).
-                // Changing the PIN or the ID gives a different key, so the mobile app must use the
-                // same composition.
-                return EncryptionHelper.GetStringSha256Hash(EncryptionHelper.GetStringSha256Hash(Congregation.ID) + EncryptionHelper.GetStringSha256Hash(Settings.CongregationPIN));
-            }
-        }
-
         public string AppPersonDataKey(string personID)
         {
             // This extends the congregation key pattern with the hashed person ID, so each person
@@ -895,4 +438,3 @@ namespace NWS_Desktop.Models
 
         #endregion
     }
-}

@@ -13,47 +13,18 @@ using System.Windows.Documents;
 using System.Windows.Forms;
 using Application = System.Windows.Application;
 using Timer = System.Timers.Timer;
+using NWS_Desktop.Models;
 
-namespace NWS_Desktop.Models
-{
-    public partial class NWSDataObject : ObservableObject
+    public sealed partial class CongregationDataViewModel : ObservableObject
     {
         /// <summary>
         /// One shared instance, because creating several Random objects in quick succession can
         /// give them the same seed.
         /// </summary>
         public static readonly Random Random = new Random();
-
-
         #region Feedback
-        /// <summary>
-        /// The positive text must be at least 11 characters long and the website agreement must be
-        /// ticked.
-        /// </summary>
-        public bool CanSendFeedback
-        {
-            get
-            {
-                return FeedbackPositiveText.Length > 10 && FeedbackAgreeWebsite;
-            }
-        }
         #endregion
         #region Email Log
-
-        public string EmailLog
-        {
-            get { return _emailLog; }
-            set
-            {
-                // PropertyChanged is raised only when the value actually changes, so setting the
-                // same log text again does not refresh bindings.
-                if (_emailLog != value)
-                {
-                    _emailLog = value;
-                    RaisePropertyChanged("EmailLog");
-                }
-            }
-        }
 
         /// <summary>
         /// The newest entry goes first. An empty log still gains a trailing new line after the
@@ -67,7 +38,7 @@ namespace NWS_Desktop.Models
                 + EmailLog;
 
             // Save the log
-            _savingEmailLog = true;
+            FlagState51 = true;
             // The email log is not checked by IsSaving, so its pending write does not count as
             // saving there.
             StartResetSaveTimer();
@@ -85,15 +56,15 @@ namespace NWS_Desktop.Models
         /// </summary>
         private async void SaveDataTimerTick(object sender, EventArgs e)
         {
-            _saveDataCounter++;
-            if (_saveDataCounter >= ProgramConstants.WRITE_TO_FILE_DELAY_SECONDS)
+            RetryCount++;
+            if (RetryCount >= ProgramConstants.WRITE_TO_FILE_DELAY_SECONDS)
             {
                 // Stop/Reset timer
-                _saveDataCounter = 0;
+                RetryCount = 0;
                 // The timer is stopped before the awaited save, so this timer cannot start a
                 // second SaveNow while the first is still writing. The next change starts it
                 // again.
-                _saveDataTimer.Stop();
+                ConnectionTimer.Stop();
 
                 await this.SaveNow();
             }
@@ -106,13 +77,13 @@ namespace NWS_Desktop.Models
         /// </summary>
         private void StartResetSaveTimer()
         {
-            if (_saveDataTimer.IsEnabled)
+            if (ConnectionTimer.IsEnabled)
             {
-                _saveDataCounter = 0;
+                RetryCount = 0;
             }
             else
             {
-                _saveDataTimer.Start();
+                ConnectionTimer.Start();
             }
         }
 
@@ -123,49 +94,49 @@ namespace NWS_Desktop.Models
         /// </summary>
         public bool IsSaving()
         {
-            if ((_savingCongregationEvents ||
-                _savingCongregationAnnouncements ||
-                _savingCongregationDocuments ||
-                _savingCongregationFieldServiceReports ||
-                _savingFieldServiceGroups ||
-                _savingOtherGroups ||
-                _savingFamilies ||
-                _savingMeetingAttendanceRecords ||
-                _savingCircuits ||
-                _savingPublicSpeakerCongregations ||
-                _savingPublicSpeakerRequests ||
-                _savingLiteratureRequests ||
-                _savingLiteratureItems ||
-                _savingPersons ||
-                _savingAwayPeriods ||
-                _savingEmergencyContacts ||
-                _savingPublisherReports ||
-                _savingCLMAssignments ||
-                _savingAssignments ||
-                _savingDuties ||
-                _savingFieldServiceLocations ||
-                _savingFieldServiceMeetings ||
-                _savingFieldServiceTemplates ||
-                _savingPublicWitnessingLocations ||
-                _savingPublicWitnessingReservations ||
-                _savingPublicWitnessingTemplates ||
-                _savingMaintenanceTasks ||
-                _savingMaintenanceTaskCategories ||
-                _savingSchedules ||
-                _savingRoles ||
-                _savingTerritories ||
-                _savingTerritoryAddresses ||
-                _savingTerritoryAddressApartments ||
-                _savingTerritoryAssignments ||
-                _savingTerritoryCampaigns ||
-                _savingTerritoryLabels ||
-                _savingTerritoryCategories ||
-                _savingTerritoryAreas ||
-                _savingDevices ||
-                _savingCOVisitActivities ||
-                _savingEmailTemplates ||
-                _savingTasksUser ||
-                _savingAppDataToSend))
+            if ((FlagState03 ||
+                FlagState04 ||
+                FlagState05 ||
+                FlagState06 ||
+                FlagState07 ||
+                FlagState08 ||
+                FlagState09 ||
+                FlagState10 ||
+                FlagState13 ||
+                FlagState14 ||
+                FlagState16 ||
+                FlagState11 ||
+                FlagState12 ||
+                FlagState17 ||
+                FlagState18 ||
+                FlagState19 ||
+                FlagState20 ||
+                FlagState22 ||
+                FlagState25 ||
+                FlagState26 ||
+                FlagState27 ||
+                meetingsDirty ||
+                FlagState29 ||
+                FlagState30 ||
+                reservationsDirty ||
+                FlagState32 ||
+                FlagState33 ||
+                FlagState34 ||
+                FlagState36 ||
+                FlagState37 ||
+                territoriesDirty ||
+                addressesDirty ||
+                FlagState41 ||
+                FlagState42 ||
+                FlagState43 ||
+                FlagState40 ||
+                FlagState45 ||
+                areasDirty ||
+                FlagState46 ||
+                FlagState35 ||
+                FlagState47 ||
+                FlagState48 ||
+                FlagState53))
                 return true;
             else
                 return false;
@@ -184,99 +155,99 @@ namespace NWS_Desktop.Models
             this.CreateAppDataToSendSummary();
 
             // Congregation data
-            if (_savingCongregation) { _savingCongregation = false; await Task.Run(() => FileWriter.WriteCongregation(Congregation)); }
-            if (_savingCongregationApp) { _savingCongregationApp = false; await Task.Run(() => FileWriter.WriteCongregationApp(CongregationApp)); }
-            if (_savingCongregationSchedule) { _savingCongregationSchedule = false; await Task.Run(() => FileWriter.WriteCongregationSchedule(CongregationSchedule)); }
-            if (_savingCongregationTerritory) { _savingCongregationTerritory = false; await Task.Run(() => FileWriter.WriteCongregationTerritory(CongregationTerritory)); }
-            if (_savingCongregationEvents) { _savingCongregationEvents = false; await Task.Run(() => FileWriter.WriteCongregationEvents(CongregationEvents.ToList())); }
-            if (_savingCongregationAnnouncements) { _savingCongregationAnnouncements = false; await Task.Run(() => FileWriter.WriteCongregationAnnouncements(CongregationAnnouncements.ToList())); }
-            if (_savingCongregationDocuments) { _savingCongregationDocuments = false; await Task.Run(() => FileWriter.WriteCongregationDocuments(CongregationDocuments.ToList())); }
-            if (_savingCongregationFieldServiceReports) { _savingCongregationFieldServiceReports = false; await Task.Run(() => FileWriter.WriteCongregationFieldServiceReports(CongregationFieldServiceReports.ToList())); }
+            if (IsExportEnabled) { IsExportEnabled = false; await Task.Run(() => FileWriter.WriteCongregation(Congregation)); }
+            if (IsSearchVisible) { IsSearchVisible = false; await Task.Run(() => FileWriter.WriteCongregationApp(CongregationApp)); }
+            if (FlagState01) { FlagState01 = false; await Task.Run(() => FileWriter.WriteCongregationSchedule(CongregationSchedule)); }
+            if (FlagState02) { FlagState02 = false; await Task.Run(() => FileWriter.WriteCongregationTerritory(CongregationTerritory)); }
+            if (FlagState03) { FlagState03 = false; await Task.Run(() => FileWriter.WriteCongregationEvents(CongregationEvents.ToList())); }
+            if (FlagState04) { FlagState04 = false; await Task.Run(() => FileWriter.WriteCongregationAnnouncements(CongregationAnnouncements.ToList())); }
+            if (FlagState05) { FlagState05 = false; await Task.Run(() => FileWriter.WriteCongregationDocuments(CongregationDocuments.ToList())); }
+            if (FlagState06) { FlagState06 = false; await Task.Run(() => FileWriter.WriteCongregationFieldServiceReports(CongregationFieldServiceReports.ToList())); }
 
             // Circuit, Speaker and Speaker Congregation
-            if (_savingFieldServiceGroups) { _savingFieldServiceGroups = false; await Task.Run(() => FileWriter.WriteFieldServiceGroups(FieldServiceGroups.ToList())); }
-            if (_savingOtherGroups) { _savingOtherGroups = false; await Task.Run(() => FileWriter.WriteOtherGroups(OtherGroups.ToList())); }
-            if (_savingCircuits) { _savingCircuits = false; await Task.Run(() => FileWriter.WriteCircuits(Circuits.ToList())); }
-            if (_savingPublicSpeakerCongregations) { _savingPublicSpeakerCongregations = false; await Task.Run(() => FileWriter.WritePublicSpeakerCongregations(PublicSpeakerCongregations.ToList())); }
-            if (_savingPublicSpeakers) { _savingPublicSpeakers = false; await Task.Run(() => FileWriter.WritePublicSpeakers(PublicSpeakers.ToList())); }
-            if (_savingPublicSpeakerRequests) { _savingPublicSpeakerRequests = false; await Task.Run(() => FileWriter.WritePublicSpeakerRequests(PublicSpeakerRequests.ToList())); }
+            if (FlagState07) { FlagState07 = false; await Task.Run(() => FileWriter.WriteFieldServiceGroups(FieldServiceGroups.ToList())); }
+            if (FlagState08) { FlagState08 = false; await Task.Run(() => FileWriter.WriteOtherGroups(OtherGroups.ToList())); }
+            if (FlagState13) { FlagState13 = false; await Task.Run(() => FileWriter.WriteCircuits(Circuits.ToList())); }
+            if (FlagState14) { FlagState14 = false; await Task.Run(() => FileWriter.WritePublicSpeakerCongregations(PublicSpeakerCongregations.ToList())); }
+            if (FlagState15) { FlagState15 = false; await Task.Run(() => FileWriter.WritePublicSpeakers(PublicSpeakers.ToList())); }
+            if (FlagState16) { FlagState16 = false; await Task.Run(() => FileWriter.WritePublicSpeakerRequests(PublicSpeakerRequests.ToList())); }
 
             // Person Data
-            if (_savingMeetingAttendanceRecords) { _savingMeetingAttendanceRecords = false; await Task.Run(() => FileWriter.WriteMeetingAttendanceRecords(MeetingAttendanceRecords.ToList())); }
-            if (_savingLiteratureRequests) { _savingLiteratureRequests = false; await Task.Run(() => FileWriter.WriteLiteratureRequests(LiteratureRequests.ToList())); }
+            if (FlagState10) { FlagState10 = false; await Task.Run(() => FileWriter.WriteMeetingAttendanceRecords(MeetingAttendanceRecords.ToList())); }
+            if (FlagState11) { FlagState11 = false; await Task.Run(() => FileWriter.WriteLiteratureRequests(LiteratureRequests.ToList())); }
             // Only items with Inbuilt == false are written.
-            if (_savingLiteratureItems) { _savingLiteratureItems = false; await Task.Run(() => FileWriter.WriteLiteratureItems(LiteratureItems.Where(x => x.Inbuilt == false).ToList())); }
-            if (_savingPersons) { _savingPersons = false; await Task.Run(() => FileWriter.WritePersons(Persons.ToList())); }
-            if (_savingAwayPeriods) { _savingAwayPeriods = false; await Task.Run(() => FileWriter.WriteAwayPeriods(AwayPeriods.ToList())); }
-            if (_savingEmergencyContacts) { _savingEmergencyContacts = false; await Task.Run(() => FileWriter.WriteEmergencyContacts(EmergencyContacts.ToList())); }
-            if (_savingFamilies) { _savingFamilies = false; await Task.Run(() => FileWriter.WriteFamilies(Families.ToList())); }
+            if (FlagState12) { FlagState12 = false; await Task.Run(() => FileWriter.WriteLiteratureItems(LiteratureItems.Where(x => x.Inbuilt == false).ToList())); }
+            if (FlagState17) { FlagState17 = false; await Task.Run(() => FileWriter.WritePersons(Persons.ToList())); }
+            if (FlagState18) { FlagState18 = false; await Task.Run(() => FileWriter.WriteAwayPeriods(AwayPeriods.ToList())); }
+            if (FlagState19) { FlagState19 = false; await Task.Run(() => FileWriter.WriteEmergencyContacts(EmergencyContacts.ToList())); }
+            if (FlagState09) { FlagState09 = false; await Task.Run(() => FileWriter.WriteFamilies(Families.ToList())); }
 
             // Workbook/Reports Data
-            if (_savingPublisherReports)
+            if (FlagState20)
             {
-                _savingPublisherReports = false;
+                FlagState20 = false;
                 // The list is copied on the calling thread before the hand-off, so the background
                 // write works on a fixed copy of PublisherReports.
                 var publisherReportsToWrite = PublisherReports.ToList();
                 await Task.Run(() => FileWriter.WritePublisherReports(publisherReportsToWrite));
             }
-            if (_savingCLMSchedules) { _savingCLMSchedules = false; await Task.Run(() => FileWriter.WriteCLMSchedules(CLMSchedules.ToList())); }
-            if (_savingCLMAssignments) { _savingCLMAssignments = false; await Task.Run(() => FileWriter.WriteCLMAssignments(CLMAssignments.ToList())); }
-            if (_savingLocalNeeds) { _savingLocalNeeds = false; await Task.Run(() => FileWriter.WriteLocalNeeds(LocalNeeds.ToList())); }
-            if (_savingWeekendMeetingSchedules) { _savingWeekendMeetingSchedules = false; await Task.Run(() => FileWriter.WriteWeekendMeetingSchedules(WeekendMeetingSchedules.ToList())); }
-            if (_savingAssignments) { _savingAssignments = false; await Task.Run(() => FileWriter.WriteAssignments(Assignments.ToList())); }
-            if (_savingDuties) { _savingDuties = false; await Task.Run(() => FileWriter.WriteDuties(Duties.ToList())); }
+            if (FlagState21) { FlagState21 = false; await Task.Run(() => FileWriter.WriteCLMSchedules(CLMSchedules.ToList())); }
+            if (FlagState22) { FlagState22 = false; await Task.Run(() => FileWriter.WriteCLMAssignments(CLMAssignments.ToList())); }
+            if (FlagState23) { FlagState23 = false; await Task.Run(() => FileWriter.WriteLocalNeeds(LocalNeeds.ToList())); }
+            if (FlagState24) { FlagState24 = false; await Task.Run(() => FileWriter.WriteWeekendMeetingSchedules(WeekendMeetingSchedules.ToList())); }
+            if (FlagState25) { FlagState25 = false; await Task.Run(() => FileWriter.WriteAssignments(Assignments.ToList())); }
+            if (FlagState26) { FlagState26 = false; await Task.Run(() => FileWriter.WriteDuties(Duties.ToList())); }
 
             // Field Service Location data
-            if (_savingFieldServiceLocations) { _savingFieldServiceLocations = false; await Task.Run(() => FileWriter.WriteFieldServiceLocations(FieldServiceLocations.ToList())); }
-            if (_savingFieldServiceMeetings) { _savingFieldServiceMeetings = false; await Task.Run(() => FileWriter.WriteFieldServiceMeetings(FieldServiceMeetings.ToList())); }
-            if (_savingFieldServiceTemplates) { _savingFieldServiceTemplates = false; await Task.Run(() => FileWriter.WriteFieldServiceTemplates(FieldServiceTemplates.ToList())); }
-            if (_savingPublicWitnessingLocations) { _savingPublicWitnessingLocations = false; await Task.Run(() => FileWriter.WritePublicWitnessingLocations(PublicWitnessingLocations.ToList())); }
-            if (_savingPublicWitnessingReservations) { _savingPublicWitnessingReservations = false; await Task.Run(() => FileWriter.WritePublicWitnessingReservations(PublicWitnessingReservations.ToList())); }
-            if (_savingPublicWitnessingTemplates) { _savingPublicWitnessingTemplates = false; await Task.Run(() => FileWriter.WritePublicWitnessingTemplates(PublicWitnessingTemplates.ToList())); }
+            if (FlagState27) { FlagState27 = false; await Task.Run(() => FileWriter.WriteFieldServiceLocations(FieldServiceLocations.ToList())); }
+            if (meetingsDirty) { meetingsDirty = false; await Task.Run(() => FileWriter.WriteFieldServiceMeetings(FieldServiceMeetings.ToList())); }
+            if (FlagState29) { FlagState29 = false; await Task.Run(() => FileWriter.WriteFieldServiceTemplates(FieldServiceTemplates.ToList())); }
+            if (FlagState30) { FlagState30 = false; await Task.Run(() => FileWriter.WritePublicWitnessingLocations(PublicWitnessingLocations.ToList())); }
+            if (reservationsDirty) { reservationsDirty = false; await Task.Run(() => FileWriter.WritePublicWitnessingReservations(PublicWitnessingReservations.ToList())); }
+            if (FlagState32) { FlagState32 = false; await Task.Run(() => FileWriter.WritePublicWitnessingTemplates(PublicWitnessingTemplates.ToList())); }
 
             // Maintenance Tasks
-            if (_savingMaintenanceTasks) { _savingMaintenanceTasks = false; await Task.Run(() => FileWriter.WriteMaintenanceTasks(MaintenanceTasks.ToList())); }
-            if (_savingMaintenanceTaskCategories) { _savingMaintenanceTaskCategories = false; await Task.Run(() => FileWriter.WriteMaintenanceTaskCategories(MaintenanceTaskCategories.ToList())); }
+            if (FlagState33) { FlagState33 = false; await Task.Run(() => FileWriter.WriteMaintenanceTasks(MaintenanceTasks.ToList())); }
+            if (FlagState34) { FlagState34 = false; await Task.Run(() => FileWriter.WriteMaintenanceTaskCategories(MaintenanceTaskCategories.ToList())); }
 
             // CO Visit Activity
-            if (_savingCOVisitActivities) { _savingCOVisitActivities = false; await Task.Run(() => FileWriter.WriteCOVisitActivities(COVisitActivities.ToList())); }
+            if (FlagState35) { FlagState35 = false; await Task.Run(() => FileWriter.WriteCOVisitActivities(COVisitActivities.ToList())); }
 
             // Role and Schedule Data
-            if (_savingSchedules) { _savingSchedules = false; await Task.Run(() => FileWriter.WriteSchedules(Schedules.ToList())); }
-            if (_savingRoles) { _savingRoles = false; await Task.Run(() => FileWriter.WriteRoles(Roles.ToList())); }
+            if (FlagState36) { FlagState36 = false; await Task.Run(() => FileWriter.WriteSchedules(Schedules.ToList())); }
+            if (FlagState37) { FlagState37 = false; await Task.Run(() => FileWriter.WriteRoles(Roles.ToList())); }
 
             // Territory Data
-            if (_savingTerritories) { _savingTerritories = false; await Task.Run(() => FileWriter.WriteTerritories(Territories.ToList())); }
-            if (_savingTerritoryAddresses) { _savingTerritoryAddresses = false; await Task.Run(() => FileWriter.WriteTerritoryAddresses(TerritoryAddresses.ToList())); }
-            if (_savingTerritoryAddressApartments) { _savingTerritoryAddressApartments = false; await Task.Run(() => FileWriter.WriteTerritoryAddressApartments(TerritoryAddressApartments.ToList())); }
-            if (_savingTerritoryAssignments) { _savingTerritoryAssignments = false; await Task.Run(() => FileWriter.WriteTerritoryAssignments(TerritoryAssignments.ToList())); }
-            if (_savingTerritoryCampaigns) { _savingTerritoryCampaigns = false; await Task.Run(() => FileWriter.WriteTerritoryCampaigns(TerritoryCampaigns.ToList())); }
-            if (_savingTerritoryLabels) { _savingTerritoryLabels = false; await Task.Run(() => FileWriter.WriteTerritoryLabels(TerritoryLabels.ToList())); }
-            if (_savingTerritoryAreas) { _savingTerritoryAreas = false; await Task.Run(() => FileWriter.WriteTerritoryAreas(TerritoryAreas.ToList())); }
-            if (_savingTerritoryCategories) { _savingTerritoryCategories = false; await Task.Run(() => FileWriter.WriteTerritoryCategories(TerritoryCategories.ToList())); }
+            if (territoriesDirty) { territoriesDirty = false; await Task.Run(() => FileWriter.WriteTerritories(Territories.ToList())); }
+            if (addressesDirty) { addressesDirty = false; await Task.Run(() => FileWriter.WriteTerritoryAddresses(TerritoryAddresses.ToList())); }
+            if (FlagState41) { FlagState41 = false; await Task.Run(() => FileWriter.WriteTerritoryAddressApartments(TerritoryAddressApartments.ToList())); }
+            if (FlagState42) { FlagState42 = false; await Task.Run(() => FileWriter.WriteTerritoryAssignments(TerritoryAssignments.ToList())); }
+            if (FlagState43) { FlagState43 = false; await Task.Run(() => FileWriter.WriteTerritoryCampaigns(TerritoryCampaigns.ToList())); }
+            if (FlagState40) { FlagState40 = false; await Task.Run(() => FileWriter.WriteTerritoryLabels(TerritoryLabels.ToList())); }
+            if (areasDirty) { areasDirty = false; await Task.Run(() => FileWriter.WriteTerritoryAreas(TerritoryAreas.ToList())); }
+            if (FlagState45) { FlagState45 = false; await Task.Run(() => FileWriter.WriteTerritoryCategories(TerritoryCategories.ToList())); }
 
             // Device Data
-            if (_savingDevices) { _savingDevices = false; await Task.Run(() => FileWriter.WriteDevices(Devices.ToList())); }
+            if (FlagState46) { FlagState46 = false; await Task.Run(() => FileWriter.WriteDevices(Devices.ToList())); }
 
             // Email Templates
-            if (_savingEmailTemplates) { _savingEmailTemplates = false; await Task.Run(() => FileWriter.WriteCustomEmailTemplates(CustomEmailTemplates.ToList())); }
+            if (FlagState47) { FlagState47 = false; await Task.Run(() => FileWriter.WriteCustomEmailTemplates(CustomEmailTemplates.ToList())); }
 
             // Tasks
-            if (_savingTasksUser) { _savingTasksUser = false; await Task.Run(() => FileWriter.WriteTasksUser(TasksUser.ToList())); }
-            if (_savingTasksAutomatic) { _savingTasksAutomatic = false; await Task.Run(() => FileWriter.WriteTasksAutomatic(TasksAutomatic.ToList())); }
+            if (FlagState48) { FlagState48 = false; await Task.Run(() => FileWriter.WriteTasksUser(TasksUser.ToList())); }
+            if (FlagState49) { FlagState49 = false; await Task.Run(() => FileWriter.WriteTasksAutomatic(TasksAutomatic.ToList())); }
 
             // Data Timestamps
-            if (_savingDataTimestamps) { _savingDataTimestamps = false; await Task.Run(() => FileWriter.WriteDataTimestamps(DataTimestamps)); }
+            if (FlagState50) { FlagState50 = false; await Task.Run(() => FileWriter.WriteDataTimestamps(DataTimestamps)); }
 
             // App log
-            if (_savingEmailLog) { _savingEmailLog = false; await Task.Run(() => FileWriter.WriteEmailLog(DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture), EmailLog)); }
+            if (FlagState51) { FlagState51 = false; await Task.Run(() => FileWriter.WriteEmailLog(DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture), EmailLog)); }
 
             // App settings File
-            if (_savingSettings) { _savingSettings = false; await Task.Run(() => FileWriter.WriteSettings(Settings)); }
+            if (IsSaveEnabled) { IsSaveEnabled = false; await Task.Run(() => FileWriter.WriteSettings(Settings)); }
 
             // User Access File
-            if (_savingUserAccess) { _savingUserAccess = false; await Task.Run(() => FileWriter.WriteUserAccess(UserAccess)); }
+            if (FlagState52) { FlagState52 = false; await Task.Run(() => FileWriter.WriteUserAccess(UserAccess)); }
 
             // User's Maps to delete list
             if (_savingMapsToDelete) { _savingMapsToDelete = false; await Task.Run(() => FileWriter.WriteMapsToDelete(MapsToDelete.ToList())); }
@@ -407,17 +378,16 @@ namespace NWS_Desktop.Models
         public void SaveAllDataNow()
         {
             // Set switches to write all files
-            _savingCongregation = _savingCongregationApp = _savingCongregationSchedule = _savingCongregationTerritory = _savingCongregationEvents = _savingCongregationAnnouncements = _savingCongregationDocuments = _savingCongregationFieldServiceReports = _savingCircuits = _savingPublicSpeakerCongregations = _savingPublicSpeakers = _savingPublicSpeakerRequests =
-                _savingFieldServiceGroups = _savingOtherGroups = _savingFamilies = _savingMeetingAttendanceRecords = _savingLiteratureRequests = _savingLiteratureItems = _savingPersons = _savingAwayPeriods = _savingEmergencyContacts =
-                _savingPublisherReports = _savingCLMSchedules = _savingCLMAssignments = _savingLocalNeeds = _savingWeekendMeetingSchedules = _savingAssignments = _savingDuties =
-                _savingFieldServiceLocations = _savingFieldServiceMeetings = _savingFieldServiceTemplates = _savingPublicWitnessingLocations = _savingPublicWitnessingReservations = _savingPublicWitnessingTemplates = 
-                _savingMaintenanceTasks = _savingMaintenanceTaskCategories = _savingCOVisitActivities = _savingSchedules = _savingRoles = _savingTerritories = _savingTerritoryAddresses = _savingTerritoryAddressApartments =
-                _savingTerritoryAssignments = _savingTerritoryCampaigns = _savingTerritoryLabels = _savingTerritoryAreas = _savingTerritoryCategories = _savingDevices = _savingEmailTemplates = _savingTasksUser =
-                _savingTasksAutomatic = _savingAppDataToSend = _savingUserAccess = true;
+            IsExportEnabled = IsSearchVisible = FlagState01 = FlagState02 = FlagState03 = FlagState04 = FlagState05 = FlagState06 = FlagState13 = FlagState14 = FlagState15 = FlagState16 =
+                FlagState07 = FlagState08 = FlagState09 = FlagState10 = FlagState11 = FlagState12 = FlagState17 = FlagState18 = FlagState19 =
+                FlagState20 = FlagState21 = FlagState22 = FlagState23 = FlagState24 = FlagState25 = FlagState26 =
+                FlagState27 = meetingsDirty = FlagState29 = FlagState30 = reservationsDirty = FlagState32 = 
+                FlagState33 = FlagState34 = FlagState35 = FlagState36 = FlagState37 = territoriesDirty = addressesDirty = FlagState41 =
+                FlagState42 = FlagState43 = FlagState40 = areasDirty = FlagState45 = FlagState46 = FlagState47 = FlagState48 =
+                FlagState49 = FlagState53 = FlagState52 = true;
 
             // Asynchronously write the file to PC
-            _saveDataCounter = ProgramConstants.WRITE_TO_FILE_DELAY_SECONDS - 1;
+            RetryCount = ProgramConstants.WRITE_TO_FILE_DELAY_SECONDS - 1;
         }
         #endregion
     }
-}

@@ -12,66 +12,10 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
+using NWS_Desktop.Models;
 
-namespace NWS_Desktop.Models
-{
-    public partial class NWSDataObject : ObservableObject
+    public sealed partial class CongregationDataViewModel : ObservableObject
     {
-        // LOAD SETTINGS //
-        public (bool success, string error) LoadSettings()
-        {
-            // Loads persisted settings. Returns (false, error) when nothing could be read, and in
-            // that case still marks the password as valid so the caller is not blocked at a prompt
-            // for settings that do not exist.
-            Settings = FileReader.LoadSettings();
-
-            if (Settings == null)
-            {
-                PasswordValid = true;
-                return (false, "LoadSettings failed!");
-            }
-
-            // The handler is attached before the defaults below are applied. Each default that is
-            // written therefore raises SettingsChanged and schedules a save, so repaired values
-            // get persisted.
-            Settings.PropertyChanged += _settingsChangedEventHandler;
-
-            // A window restored as minimized would open out of sight, so it is reopened in the
-            // normal state instead.
-            if (Settings.LastWindowState == WindowState.Minimized)
-            {
-                Settings.LastWindowState = WindowState.Normal;
-            }
-
-            if (!Settings.PasswordProtectProgram)
-            {
-                PasswordValid = true;
-            }
-
-            // Gives each installation a persistent identifier the first time one is missing.
-            // Because the handler is already attached, the new value is saved.
-            if (string.IsNullOrWhiteSpace(Settings.GUID))
-            {
-                Settings.GUID = Guid.NewGuid().ToString();
-            }
-
-            // default(DateTime) means no reminder has ever been recorded. Starting the clock now
-            // keeps a backup reminder from firing on the very first run.
-            if (Settings.LastBackupReminder == default(DateTime))
-            {
-                Settings.LastBackupReminder = DateTime.UtcNow;
-            }
-
-            // Any format shorter than 10 characters is replaced. For example, "yyyy/MM/dd" is 10
-            // characters and yields ten-character dates such as 2024/03/15. A null format would
-            // throw here rather than be replaced.
-            if (Settings.ShortDateFormat.Length < 10)
-            {
-                Settings.ShortDateFormat = "yyyy/MM/dd";
-            }
-
-            return (true, "");
-        }
 
         // SETTINGS PROPERTY CHANGED EVENT //
         private void SettingsChanged(object sender, PropertyChangedEventArgs e)
@@ -86,68 +30,9 @@ namespace NWS_Desktop.Models
 
             // Setting a pending-save flag and restarting the timer lets a burst of edits collapse
             // into a single save.
-            _savingSettings = true;
+            IsSaveEnabled = true;
 
             StartResetSaveTimer();
-        }
-
-
-
-        // CONGREGATION //
-
-        // CONGREGATION PROPERTY //
-        public Congregation Congregation
-        {
-            get
-            {
-                return _congregation;
-            }
-            set
-            {
-                if (_congregation != value)
-                {
-                    _congregation = value;
-                    RaisePropertyChanged(nameof(Congregation));
-                }
-            }
-        }
-
-
-
-        // LOAD CONGREGATION //
-        public (bool success, string error) LoadCongregation(bool restoreFromBackup)
-        {
-            try
-            {
-                // FileReader's result is used without a null check. If it returned null, the
-                // subscription on the next line would throw and the catch below would report it.
-                Congregation = FileReader.LoadCongregation(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
-                Congregation.PropertyChanged += _congregationChangedEventHandler;
-
-                // Load User Access
-                var loadUserAccessResult = LoadUserAccess(restoreFromBackup);
-
-                // Loading stops at the first failing step. Later steps are skipped, and their
-                // error is prefixed so the caller can tell which step failed.
-                if (!loadUserAccessResult.success)
-                {
-                    return (loadUserAccessResult.success, "Load User Access ERROR!" + Environment.NewLine + loadUserAccessResult.error);
-                }
-
-                // Load Congregation UI
-                var loadCongregationUIResult = LoadCongregationUI();
-
-                if (!loadCongregationUIResult.success)
-                {
-                    return (loadCongregationUIResult.success, "Load Congregation UI ERROR!" + Environment.NewLine + loadCongregationUIResult.error);
-                }
-
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                return (false, "LoadCongregation Error: " + ex);
-            }
         }
 
         // UPDATE CONGREGATION //
@@ -174,9 +59,9 @@ namespace NWS_Desktop.Models
 
                 // The handler is attached after the timestamp is written, so that write does not
                 // run CongregationChanged. Edits made after replacement are tracked.
-                Congregation.PropertyChanged += _congregationChangedEventHandler;
+                Congregation.PropertyChanged += PropertyChangeHandler01;
 
-                _savingCongregation = true;
+                IsExportEnabled = true;
 
                 StartResetSaveTimer();
 
@@ -395,7 +280,7 @@ namespace NWS_Desktop.Models
                 StartSendPublicSpeakerSharingDataTimer();
             }
 
-            _savingCongregation = true;
+            IsExportEnabled = true;
 
             StartResetSaveTimer();
         }
@@ -408,155 +293,13 @@ namespace NWS_Desktop.Models
             // Replaces the congregation with a blank instance. The handler is reattached, and the
             // deletion is logged and saved.
             Congregation = new Congregation();
-            Congregation.PropertyChanged += _congregationChangedEventHandler;
+            Congregation.PropertyChanged += PropertyChangeHandler01;
 
             LogWriter.WriteAddUpdateDeleteDataLog(this, Congregation, true, false, false);
 
-            _savingCongregation = true;
+            IsExportEnabled = true;
 
             StartResetSaveTimer();
-        }
-
-
-
-        // CONGREGATION COUNTRY //
-        public string GetCongregationCountry
-        {
-            get
-            {
-                // If no key matches, FirstOrDefault returns a default pair whose Value is null, so
-                // the fallback text is used.
-                KeyValuePair<string, string> result = UI.Countries.FirstOrDefault(x => x.Key == Congregation.CountryCode);
-
-                if (result.Value != null)
-                {
-                    return result.Value;
-                }
-
-                return "No Country Selected. See Congregation Information.";
-            }
-        }
-
-        public string GetCongregationCountryEnglish
-        {
-            get
-            {
-                KeyValuePair<string, string> result = UI.CountriesEnglish.FirstOrDefault(x => x.Key == Congregation.CountryCode);
-
-                if (result.Value != null)
-                {
-                    return result.Value;
-                }
-
-                return "";
-            }
-        }
-
-        public string GetCongregationCountryDetectedEnglish
-        {
-            get
-            {
-                KeyValuePair<string, string> result = UI.CountriesEnglish.FirstOrDefault(x => x.Key == Congregation.CountryCode);
-
-                if (result.Value != null)
-                {
-                    return result.Value;
-                }
-
-                return "";
-            }
-        }
-
-        public bool HasCongregationCountry
-        {
-            get
-            {
-                return UI.Countries.Any(x => x.Key == Congregation.CountryCode);
-            }
-        }
-
-
-
-        // CONGREGATION REGIONS //
-        public bool ShowRegions
-        {
-            get
-            {
-                // Regions are offered only for the United States code.
-                return Congregation.CountryCode == "US";
-            }
-        }
-
-
-
-        // CAN REMOVE CONGREGATION FROM SHARING //
-        public bool CanRemoveCongregationFromSharing
-        {
-            get
-            {
-                // Removal needs sharing on, edit access, a data set not exported for CO, and at
-                // least one of the two sharing connections currently connected.
-                return Congregation.CongregationSharingEnabled && UserAccess.CongregationSharingAccess == ViewAccessTypes.Edit && !Congregation.ExportedForCO && (SharingConnector.SharingStatus == SharingStatusTypes.Connected || SharingConnector1.SharingStatus == SharingStatusTypes.Connected);
-            }
-        }
-
-
-
-        // SHOULD CHANGE CONGREGATION SHARING PASSWORD //
-        public bool ShouldChangeCongregationSharingPassword
-        {
-            get
-            {
-                if (Congregation.CongregationSharingEnabled && UserAccess.CongregationSharingAccess == ViewAccessTypes.Edit)
-                {
-                    // Prompts for a new password once the last change is more than two years old,
-                    // or when no transfer key is stored. Example: a password changed on 2022-01-10
-                    // prompts after 2024-01-10.
-                    return Congregation.SharingPasswordLastChangedDate.AddYears(2) < DateTime.Now || string.IsNullOrWhiteSpace(Settings.TransferKey);
-                }
-
-                return false;
-            }
-        }
-
-
-
-        // CONGREGATION APP //
-
-        // CONGREGATION APP PROPERTY //
-        public CongregationApp CongregationApp
-        {
-            get
-            {
-                return _congregationApp;
-            }
-            set
-            {
-                if (_congregationApp != value)
-                {
-                    _congregationApp = value;
-                    RaisePropertyChanged(nameof(CongregationApp));
-                }
-            }
-        }
-
-
-        // LOAD CONGREGATION APP //
-        public (bool success, string error) LoadCongregationApp(bool restoreFromBackup)
-        {
-            try
-            {
-                // Loads the congregation app settings. A failure, including a null result, is
-                // returned as an error text instead of being thrown.
-                CongregationApp = FileReader.LoadCongregationApp(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
-                CongregationApp.PropertyChanged += _congregationAppChangedEventHandler;
-
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                return (false, "LoadCongregationApp Error: " + ex);
-            }
         }
 
 
@@ -579,9 +322,9 @@ namespace NWS_Desktop.Models
                     }
                 }
 
-                CongregationApp.PropertyChanged += _congregationAppChangedEventHandler;
+                CongregationApp.PropertyChanged += PropertyChangeHandler02;
 
-                _savingCongregationApp = true;
+                IsSearchVisible = true;
 
                 StartResetSaveTimer();
 
@@ -617,7 +360,7 @@ namespace NWS_Desktop.Models
                 Congregation.SendToApp = true;
             }
 
-            _savingCongregationApp = true;
+            IsSearchVisible = true;
 
             StartResetSaveTimer();
         }
@@ -628,65 +371,13 @@ namespace NWS_Desktop.Models
         public void DeleteCongregationApp()
         {
             CongregationApp = new CongregationApp();
-            CongregationApp.PropertyChanged += _congregationAppChangedEventHandler;
+            CongregationApp.PropertyChanged += PropertyChangeHandler02;
 
             LogWriter.WriteAddUpdateDeleteDataLog(this, CongregationApp, true, false, false);
 
-            _savingCongregationApp = true;
+            IsSearchVisible = true;
 
             StartResetSaveTimer();
-        }
-
-
-
-        // CAN DISABLE APP //
-        public bool CanDisableApp
-        {
-            get
-            {
-                // The app can be disabled without a connection when sharing is off. With sharing
-                // on, at least one connector must be connected.
-                return CongregationApp.AppEnabled && UserAccess.CongregationSharingAccess == ViewAccessTypes.Edit && !Congregation.ExportedForCO && (!Congregation.CongregationSharingEnabled || SharingConnector.SharingStatus == SharingStatusTypes.Connected || SharingConnector1.SharingStatus == SharingStatusTypes.Connected);
-            }
-        }
-
-
-
-        // CONGREGATION SCHEDULE //
-
-        // CONGREGATION SCHEDULE PROPERTY //
-        public CongregationSchedule CongregationSchedule
-        {
-            get
-            {
-                return _congregationSchedule;
-            }
-            set
-            {
-                if (_congregationSchedule != value)
-                {
-                    _congregationSchedule = value;
-                    RaisePropertyChanged(nameof(CongregationSchedule));
-                }
-            }
-        }
-
-
-        // LOAD CONGREGATION SCHEDULE //
-        public (bool success, string error) LoadCongregationSchedule(bool restoreFromBackup)
-        {
-            try
-            {
-                // Loads the congregation schedule. A failure is returned as an error text.
-                CongregationSchedule = FileReader.LoadCongregationSchedule(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
-                CongregationSchedule.PropertyChanged += _congregationScheduleChangedEventHandler;
-
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                return (false, "LoadCongregationSchedule Error: " + ex);
-            }
         }
 
 
@@ -709,9 +400,9 @@ namespace NWS_Desktop.Models
                     }
                 }
 
-                CongregationSchedule.PropertyChanged += _congregationScheduleChangedEventHandler;
+                CongregationSchedule.PropertyChanged += PropertyChangeHandler03;
 
-                _savingCongregationSchedule = true;
+                FlagState01 = true;
 
                 StartResetSaveTimer();
 
@@ -755,7 +446,7 @@ namespace NWS_Desktop.Models
                 StartSendPublicSpeakerSharingDataTimer();
             }
 
-            _savingCongregationSchedule = true;
+            FlagState01 = true;
 
             StartResetSaveTimer();
         }
@@ -766,52 +457,13 @@ namespace NWS_Desktop.Models
         public void DeleteCongregationSchedule()
         {
             CongregationSchedule = new CongregationSchedule();
-            CongregationSchedule.PropertyChanged += _congregationScheduleChangedEventHandler;
+            CongregationSchedule.PropertyChanged += PropertyChangeHandler03;
 
             LogWriter.WriteAddUpdateDeleteDataLog(this, CongregationSchedule, true, false, false);
 
-            _savingCongregationSchedule = true;
+            FlagState01 = true;
 
             StartResetSaveTimer();
-        }
-
-
-
-        // CONGREGATION TERRITORY //
-
-        // CONGREGATION TERRITORY PROPERTY //
-        public CongregationTerritory CongregationTerritory
-        {
-            get
-            {
-                return _congregationTerritory;
-            }
-            set
-            {
-                if (_congregationTerritory != value)
-                {
-                    _congregationTerritory = value;
-                    RaisePropertyChanged(nameof(CongregationTerritory));
-                }
-            }
-        }
-
-
-        // LOAD CONGREGATION TERRITORY //
-        public (bool success, string error) LoadCongregationTerritory(bool restoreFromBackup)
-        {
-            try
-            {
-                // Loads the congregation territory. A failure is returned as an error text.
-                CongregationTerritory = FileReader.LoadCongregationTerritory(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
-                CongregationTerritory.PropertyChanged += _congregationTerritoryChangedEventHandler;
-
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                return (false, "LoadCongregationTerritory Error: " + ex);
-            }
         }
 
 
@@ -834,9 +486,9 @@ namespace NWS_Desktop.Models
                     }
                 }
 
-                CongregationTerritory.PropertyChanged += _congregationTerritoryChangedEventHandler;
+                CongregationTerritory.PropertyChanged += PropertyChangeHandler04;
 
-                _savingCongregationTerritory = true;
+                FlagState02 = true;
 
                 StartResetSaveTimer();
 
@@ -880,7 +532,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingCongregationTerritory = true;
+            FlagState02 = true;
 
             StartResetSaveTimer();
         }
@@ -891,11 +543,11 @@ namespace NWS_Desktop.Models
         public void DeleteCongregationTerritory()
         {
             CongregationTerritory = new CongregationTerritory();
-            CongregationTerritory.PropertyChanged += _congregationTerritoryChangedEventHandler;
+            CongregationTerritory.PropertyChanged += PropertyChangeHandler04;
 
             LogWriter.WriteAddUpdateDeleteDataLog(this, CongregationTerritory, true, false, false);
 
-            _savingCongregationTerritory = true;
+            FlagState02 = true;
 
             StartResetSaveTimer();
         }
@@ -930,4 +582,3 @@ namespace NWS_Desktop.Models
             CongregationSchedule.Timestamp = DataTimestamps.CongregationScheduleTimestamp;
         }
     }
-}

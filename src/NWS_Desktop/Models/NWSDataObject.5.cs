@@ -8,10 +8,9 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
+using NWS_Desktop.Models;
 
-namespace NWS_Desktop.Models
-{
-    public partial class NWSDataObject : MicroMvvm.ObservableObject
+    public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObject
     {
         #region General
 
@@ -34,58 +33,12 @@ namespace NWS_Desktop.Models
             return "";
         }
         #endregion
-
         #region Congregation Announcements
-        public ObservableCollection<CongregationAnnouncement> CongregationAnnouncements
-        {
-            get { return _congregationAnnouncements; }
-            set { if (_congregationAnnouncements != value) { _congregationAnnouncements = value; RaisePropertyChanged("CongregationAnnouncements"); RaisePropertyChanged("CongregationAnnouncementsList"); } }
-        }
-        /// <summary>
-        /// This view excludes deleted items and is rebuilt on every access. Callers should cache
-        /// the result instead of reading it repeatedly in a loop.
-        /// </summary>
-        public List<CongregationAnnouncement> CongregationAnnouncementsList => CongregationAnnouncements.Where(x => !x.Deleted).OrderBy(x => x.Order).ToList();
-        public (bool Success, string Message) LoadCongregationAnnouncements(bool restoreFromBackup)
-        {
-            try
-            {
-                foreach (CongregationAnnouncement congregationAnnouncement in FileReader.LoadCongregationAnnouncements(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup))
-                {
-                    // Expired items are logged and left out of the collection. Setting the save
-                    // flag makes the next save rewrite the file without them.
-                    if (CongregationSharingHelpers.HasDataExpired(congregationAnnouncement.ExpiryDate))
-                    {
-                        LogWriter.WriteExpiredDataLog(this, congregationAnnouncement);
-                        _savingCongregationAnnouncements = true;
-                        StartResetSaveTimer();
-                    }
-                    else
-                    {
-                        congregationAnnouncement.PropertyChanged += _congregationAnnouncementChangedEventHandler;
-                        // Loading may run off the UI thread, but the bound ObservableCollection
-                        // must be modified on the dispatcher thread.
-                        Application.Current.Dispatcher.Invoke(() =>
-                        {
-                            CongregationAnnouncements.Add(congregationAnnouncement);
-                        });
-                    }
-                }
-                RaisePropertyChanged("CongregationAnnouncements"); RaisePropertyChanged("CongregationAnnouncementsList");
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                // Any exception during load is reported as a failed result with its details rather
-                // than thrown to the caller.
-                return (false, $"LoadCongregationAnnouncements Error: {ex}");
-            }
-        }
         public void AddUpdateCongregationAnnouncement(CongregationAnnouncement congregationAnnouncement, bool fromSharing)
         {
             // The handler is attached before the item is inserted. On an update the replaced
             // instance is not detached, so it can still raise changes.
-            congregationAnnouncement.PropertyChanged += _congregationAnnouncementChangedEventHandler;
+            congregationAnnouncement.PropertyChanged += announcementChangedHandler;
             // The collection is bound to the UI, so it is changed on the dispatcher thread. This
             // lets the method be called from sharing code running on background threads.
             Application.Current.Dispatcher.Invoke(() =>
@@ -112,7 +65,7 @@ namespace NWS_Desktop.Models
                     StartSendSharedDataTimer();
                 }
             }
-            _savingCongregationAnnouncements = true;
+            FlagState04 = true;
             StartResetSaveTimer();
             LogWriter.WriteAddUpdateDeleteDataLog(this, congregationAnnouncement, congregationAnnouncement.Deleted, fromSharing, false);
             RaisePropertyChanged("CongregationAnnouncements"); RaisePropertyChanged("CongregationAnnouncementsList");
@@ -147,7 +100,7 @@ namespace NWS_Desktop.Models
                     }
                 }
             }
-            _savingCongregationAnnouncements = true;
+            FlagState04 = true;
             StartResetSaveTimer();
             RaisePropertyChanged("CongregationAnnouncements"); RaisePropertyChanged("CongregationAnnouncementsList");
             DiagnosticsReport.CongregationAnnouncements = true;
@@ -177,7 +130,7 @@ namespace NWS_Desktop.Models
                 // was before deletion. The item is kept in the collection with its Deleted flag
                 // set, which lets sharing propagate the removal, while
                 // CongregationAnnouncementsList hides it.
-                cannouncement.Delete(timestamp); _savingCongregationAnnouncements = true;
+                cannouncement.Delete(timestamp); FlagState04 = true;
                 StartResetSaveTimer();
                 RaisePropertyChanged("CongregationAnnouncements"); RaisePropertyChanged("CongregationAnnouncementsList");
             }
@@ -209,7 +162,7 @@ namespace NWS_Desktop.Models
             {
                 DataTimestamps.CongregationAnnouncementsTimestamp = 0;
             }
-            _savingCongregationAnnouncements = true;
+            FlagState04 = true;
             StartResetSaveTimer();
         }
         public int CongregationAnnouncementsNextID()
@@ -249,16 +202,8 @@ namespace NWS_Desktop.Models
             return "NO TITLE";
         }
         #endregion
-
         #endregion
-
         #region Congregation Documents
-        public ObservableCollection<CongregationDocument> CongregationDocuments
-        {
-            get { return _congregationDocuments; }
-            set { if (_congregationDocuments != value) { _congregationDocuments = value; RaisePropertyChanged("CongregationDocuments"); RaisePropertyChanged("CongregationDocumentsList"); } }
-        }
-        public List<CongregationDocument> CongregationDocumentsList => CongregationDocuments.Where(x => !x.Deleted).OrderBy(x => x.Order).ToList();
         public (bool Success, string Message) LoadCongregationDocuments(bool restoreFromBackup)
         {
             try
@@ -268,12 +213,12 @@ namespace NWS_Desktop.Models
                     if (CongregationSharingHelpers.HasDataExpired(congregationDocument.ExpiryDate))
                     {
                         LogWriter.WriteExpiredDataLog(this, congregationDocument);
-                        _savingCongregationDocuments = true;
+                        FlagState05 = true;
                         StartResetSaveTimer();
                     }
                     else
                     {
-                        congregationDocument.PropertyChanged += _congregationDocumentChangedEventHandler;
+                        congregationDocument.PropertyChanged += PropertyChangeHandler07;
                         Application.Current.Dispatcher.Invoke(() =>
                         {
                             CongregationDocuments.Add(congregationDocument);
@@ -290,7 +235,7 @@ namespace NWS_Desktop.Models
         }
         public void AddUpdateCongregationDocument(CongregationDocument congregationDocument, bool fromSharing)
         {
-            congregationDocument.PropertyChanged += _congregationDocumentChangedEventHandler;
+            congregationDocument.PropertyChanged += PropertyChangeHandler07;
             Application.Current.Dispatcher.Invoke(() =>
             {
                 CongregationDocument foundCongregationDocument = CongregationDocuments.FirstOrDefault(x => x.ID == congregationDocument.ID);
@@ -313,7 +258,7 @@ namespace NWS_Desktop.Models
                     StartSendSharedDataTimer();
                 }
             }
-            _savingCongregationDocuments = true;
+            FlagState05 = true;
             StartResetSaveTimer();
             LogWriter.WriteAddUpdateDeleteDataLog(this, congregationDocument, congregationDocument.Deleted, fromSharing, false);
             RaisePropertyChanged("CongregationDocuments"); RaisePropertyChanged("CongregationDocumentsList");
@@ -347,7 +292,7 @@ namespace NWS_Desktop.Models
                     }
                 }
             }
-            _savingCongregationDocuments = true;
+            FlagState05 = true;
             StartResetSaveTimer();
             RaisePropertyChanged("CongregationDocuments"); RaisePropertyChanged("CongregationDocumentsList");
             DiagnosticsReport.CongregationDocuments = true;
@@ -374,7 +319,7 @@ namespace NWS_Desktop.Models
                 }
                 LogWriter.WriteAddUpdateDeleteDataLog(this, cdocument, true, false, false);
                 cdocument.Delete(timestamp);
-                _savingCongregationDocuments = true;
+                FlagState05 = true;
                 StartResetSaveTimer();
                 RaisePropertyChanged("CongregationDocuments"); RaisePropertyChanged("CongregationDocumentsList");
             }
@@ -402,7 +347,7 @@ namespace NWS_Desktop.Models
             {
                 DataTimestamps.CongregationDocumentsTimestamp = 0;
             }
-            _savingCongregationDocuments = true;
+            FlagState05 = true;
             StartResetSaveTimer();
         }
         public int CongregationDocumentsNextID()
@@ -438,18 +383,7 @@ namespace NWS_Desktop.Models
         }
         #endregion
         #endregion
-
         #region Congregation Events
-        public ObservableCollection<CongregationEvent> CongregationEvents
-        {
-            get { return _congregationEvents; }
-            set { if (_congregationEvents != value) { _congregationEvents = value; RaisePropertyChanged("CongregationEvents"); RaisePropertyChanged("CongregationEventsList"); } }
-        }
-        /// <summary>
-        /// Unlike announcements and documents, events are not ordered here, so they keep their
-        /// insertion order.
-        /// </summary>
-        public List<CongregationEvent> CongregationEventsList => CongregationEvents.Where(x => !x.Deleted).ToList();
         public (bool Success, string Message) LoadCongregationEvents(bool restoreFromBackup)
         {
             try
@@ -459,12 +393,12 @@ namespace NWS_Desktop.Models
                     if (CongregationSharingHelpers.HasDataExpired(congregationEvent.ExpiryDate))
                     {
                         LogWriter.WriteExpiredDataLog(this, congregationEvent);
-                        _savingCongregationEvents = true;
+                        FlagState03 = true;
                         StartResetSaveTimer();
                     }
                     else
                     {
-                        congregationEvent.PropertyChanged += _congregationEventChangedEventHandler;
+                        congregationEvent.PropertyChanged += PropertyChangeHandler05;
                         Application.Current.Dispatcher.Invoke(() =>
                         {
                             CongregationEvents.Add(congregationEvent);
@@ -481,7 +415,7 @@ namespace NWS_Desktop.Models
         }
         public void AddUpdateCongregationEvent(CongregationEvent congregationEvent, bool fromSharing)
         {
-            congregationEvent.PropertyChanged += _congregationEventChangedEventHandler;
+            congregationEvent.PropertyChanged += PropertyChangeHandler05;
             Application.Current.Dispatcher.Invoke(() =>
             {
                 CongregationEvent foundCongregationEvent = CongregationEvents.FirstOrDefault(x => x.ID == congregationEvent.ID);
@@ -509,7 +443,7 @@ namespace NWS_Desktop.Models
                     }
                 }
             }
-            _savingCongregationEvents = true;
+            FlagState03 = true;
             StartResetSaveTimer();
             LogWriter.WriteAddUpdateDeleteDataLog(this, congregationEvent, congregationEvent.Deleted, fromSharing, false);
             RaisePropertyChanged("CongregationEvents"); RaisePropertyChanged("CongregationEventsList");
@@ -587,7 +521,7 @@ namespace NWS_Desktop.Models
                     }
                 }
             }
-            _savingCongregationEvents = true;
+            FlagState03 = true;
             StartResetSaveTimer();
             DiagnosticsReport.CongregationEvents = true;
         }
@@ -636,7 +570,7 @@ namespace NWS_Desktop.Models
                 }
                 LogWriter.WriteAddUpdateDeleteDataLog(this, cevent, true, false, false);
                 cevent.Delete(timestamp);
-                _savingCongregationEvents = true;
+                FlagState03 = true;
                 StartResetSaveTimer();
                 RaisePropertyChanged("CongregationEvents"); RaisePropertyChanged("CongregationEventsList");
             }
@@ -651,4 +585,3 @@ namespace NWS_Desktop.Models
         }
         #endregion
     }
-}

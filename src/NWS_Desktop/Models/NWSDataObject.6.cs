@@ -8,10 +8,9 @@ using NWS_Desktop.DataConnection;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Models;
 
-namespace NWS_Desktop.Models
-{
-    public partial class NWSDataObject : ObservableObject
+    public sealed partial class CongregationDataViewModel : ObservableObject
     {
         public void ClearAllCongregationEvents(bool pullData = false)
         {
@@ -21,7 +20,7 @@ namespace NWS_Desktop.Models
             // shared data replaces it. Setting 0 marks it as cleared locally.
             DataTimestamps.CongregationEventsTimestamp = pullData ? -1 : 0;
 
-            _savingCongregationEvents = true;
+            FlagState03 = true;
             StartResetSaveTimer();
         }
 
@@ -159,26 +158,7 @@ namespace NWS_Desktop.Models
 
             return null;
         }
-
         #region Congregation Field Service Report
-
-        public ObservableCollection<CongregationFieldServiceReport> CongregationFieldServiceReports
-        {
-            get => _congregationFieldServiceReports;
-            set
-            {
-                if (_congregationFieldServiceReports != value)
-                {
-                    _congregationFieldServiceReports = value;
-                    RaisePropertyChanged(nameof(CongregationFieldServiceReports));
-                }
-            }
-        }
-
-        /// <summary>
-        /// Newest report first. The list is rebuilt on every read.
-        /// </summary>
-        public List<CongregationFieldServiceReport> CongregationFieldServiceReportsList { get => CongregationFieldServiceReports.OrderByDescending(x => x.Date).ToList(); }
 
         public (bool, string) LoadCongregationFieldServiceReports(bool restoreFromBackup)
         {
@@ -196,7 +176,7 @@ namespace NWS_Desktop.Models
                     if (CongregationSharingHelpers.HasDataExpired(congregationFieldServiceReport.ExpiryDate))
                     {
                         LogWriter.WriteExpiredDataLog(this, congregationFieldServiceReport);
-                        _savingCongregationFieldServiceReports = true;
+                        FlagState06 = true;
                         StartResetSaveTimer();
 
                         continue;
@@ -204,7 +184,7 @@ namespace NWS_Desktop.Models
 
                     // The handler is attached before the report is added, so later edits are
                     // stamped and saved.
-                    congregationFieldServiceReport.PropertyChanged += _congregationFieldServiceReportChangedEventHandler;
+                    congregationFieldServiceReport.PropertyChanged += PropertyChangeHandler15;
 
                     // The ObservableCollection is bound to the UI, so changes must happen on the
                     // dispatcher thread.
@@ -230,7 +210,7 @@ namespace NWS_Desktop.Models
         {
             // The handler is attached even when an existing entry with the same ID is replaced.
             // The replaced object keeps its own handler subscription.
-            congregationFieldServiceReport.PropertyChanged += _congregationFieldServiceReportChangedEventHandler;
+            congregationFieldServiceReport.PropertyChanged += PropertyChangeHandler15;
 
             Application.Current.Dispatcher.Invoke(new Action(delegate
             {
@@ -266,7 +246,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingCongregationFieldServiceReports = true;
+            FlagState06 = true;
             StartResetSaveTimer();
 
             LogWriter.WriteAddUpdateDeleteDataLog(this, congregationFieldServiceReport, false, fromSharing, false);
@@ -287,7 +267,7 @@ namespace NWS_Desktop.Models
                 StartSendSharedDataTimer();
             }
 
-            _savingCongregationFieldServiceReports = true;
+            FlagState06 = true;
             StartResetSaveTimer();
         }
 
@@ -308,81 +288,15 @@ namespace NWS_Desktop.Models
             CongregationFieldServiceReports.Clear();
             DataTimestamps.CongregationFieldServiceReportsTimestamp = pullData ? -1 : 0;
 
-            _savingCongregationFieldServiceReports = true;
+            FlagState06 = true;
             StartResetSaveTimer();
         }
-
         #endregion
-
         #region Field Service Groups
-
-        public ObservableCollection<FieldServiceGroup> FieldServiceGroups
-        {
-            get => _fieldServiceGroups;
-            set
-            {
-                if (_fieldServiceGroups != value)
-                {
-                    _fieldServiceGroups = value;
-                    RaisePropertyChanged(nameof(FieldServiceGroups));
-                }
-            }
-        }
-
-        /// <summary>
-        /// Deleted groups stay in the collection as soft-deleted records so the deletion can be
-        /// shared. Every list below is built from this filtered, name-sorted view.
-        /// </summary>
-        public List<FieldServiceGroup> FieldServiceGroupsList { get => FieldServiceGroups.Where(x => !x.Deleted).OrderBy(x => x.Name).ToList(); }
-        /// <summary>
-        /// ID -1 stands for "all groups" and ID 0 for "unassigned". Callers must treat these as
-        /// pseudo-groups, not stored groups.
-        /// </summary>
-        public List<FieldServiceGroup> FieldServiceGroupsListWithAllNoUnassigned { get => FieldServiceGroupsList.Prepend(new FieldServiceGroup() { ID = -1, Name = ProgramUI.AllGroups }).ToList(); }
-        public List<FieldServiceGroup> FieldServiceGroupsListWithUnassigned { get => FieldServiceGroupsList.Append(new FieldServiceGroup() { ID = 0, Name = ProgramUI.Unassigned }).ToList(); }
-        public List<FieldServiceGroup> FieldServiceGroupsListWithUnassignedAtStart { get => FieldServiceGroupsList.Prepend(new FieldServiceGroup() { ID = 0, Name = ProgramUI.Unassigned }).ToList(); }
-        public List<FieldServiceGroup> FieldServiceGroupsListWithAll { get => FieldServiceGroupsList.Prepend(new FieldServiceGroup() { ID = -1, Name = ProgramUI.AllGroups }).Append(new FieldServiceGroup() { ID = 0, Name = ProgramUI.Unassigned }).ToList(); }
-        /// <summary>
-        /// Here ID -1 is "none", reusing the value that other lists use for "all groups".
-        /// </summary>
-        public List<FieldServiceGroup> FieldServiceGroupsWithNone { get => FieldServiceGroupsList.Prepend(new FieldServiceGroup() { ID = -1, Name = ProgramUI.None }).ToList(); }
-
-        public (bool, string) LoadFieldServiceGroups(bool restoreFromBackup)
-        {
-            try
-            {
-                var fieldServiceGroups = FileReader.LoadFieldServiceGroups(NWS_Desktop.UI_Objects.ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
-
-                foreach (var fieldServiceGroup in fieldServiceGroups)
-                {
-                    if (CongregationSharingHelpers.HasDataExpired(fieldServiceGroup.ExpiryDate))
-                    {
-                        LogWriter.WriteExpiredDataLog(this, fieldServiceGroup);
-                        _savingFieldServiceGroups = true;
-                        StartResetSaveTimer();
-
-                        continue;
-                    }
-
-                    fieldServiceGroup.PropertyChanged += _fieldServiceGroupChangedEventHandler;
-
-                    Application.Current.Dispatcher.Invoke(() =>
-                    {
-                        FieldServiceGroups.Add(fieldServiceGroup);
-                    });
-                }
-
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                return (false, "LoadFieldServiceGroups Error: " + ex);
-            }
-        }
 
         public void AddUpdateFieldServiceGroup(FieldServiceGroup fieldServiceGroup, bool fromSharing)
         {
-            fieldServiceGroup.PropertyChanged += _fieldServiceGroupChangedEventHandler;
+            fieldServiceGroup.PropertyChanged += PropertyChangeHandler08;
 
             Application.Current.Dispatcher.Invoke(new Action(delegate
             {
@@ -410,7 +324,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingFieldServiceGroups = true;
+            FlagState07 = true;
             StartResetSaveTimer();
 
             // The Deleted flag is passed through, so a soft delete received from sharing is logged
@@ -447,60 +361,10 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingFieldServiceGroups = true;
+            FlagState07 = true;
             StartResetSaveTimer();
             RefreshLanguageGroups();
 
-        }
-
-        internal void SaveFieldServiceGroups()
-        {
-            _savingFieldServiceGroups = true;
-            StartResetSaveTimer();
-        }
-
-        public void DeleteFieldServiceGroup(int id)
-        {
-            var fieldServiceGroup = FieldServiceGroups.FirstOrDefault(x => x.ID == id);
-            if (fieldServiceGroup != null)
-            {
-                long timestamp = HelperMethods.GetTimestampUtcNow;
-
-                DataTimestamps.FieldServiceGroupsTimestamp = timestamp;
-
-                if (Congregation.CongregationSharingEnabled)
-                {
-                    StartSendSharedDataTimer();
-                }
-
-                // Members of the deleted group fall back to 0, which means unassigned.
-                foreach (var person in PersonsListHere.Where(x => x.FieldServiceGroupID == id))
-                {
-                    person.FieldServiceGroupID = 0;
-                }
-
-                if (CongregationApp.AppEnabled && CongregationApp.AppShowPublisherInformation)
-                {
-                    PublishersSendToApp = true;
-                }
-
-                // The log entry is written before Delete, so it records the group as it was.
-                LogWriter.WriteAddUpdateDeleteDataLog(this, fieldServiceGroup, true, false, false);
-                // This is a soft delete stamped with the same timestamp as the set, so the
-                // deletion is shared instead of disappearing.
-                fieldServiceGroup.Delete(timestamp);
-
-                _savingFieldServiceGroups = true;
-                StartResetSaveTimer();
-
-                RaisePropertyChanged(nameof(FieldServiceGroups));
-                RaisePropertyChanged(nameof(FieldServiceGroupsList));
-                RaisePropertyChanged(nameof(FieldServiceGroupsListWithUnassigned));
-                RaisePropertyChanged(nameof(FieldServiceGroupsListWithUnassignedAtStart));
-                RaisePropertyChanged(nameof(FieldServiceGroupsListWithAll));
-                RaisePropertyChanged(nameof(FieldServiceGroupsWithNone));
-                RefreshLanguageGroups();
-            }
         }
 
         public void UpdateAllFieldServiceGroupsTimestamp()
@@ -518,7 +382,7 @@ namespace NWS_Desktop.Models
             FieldServiceGroups.Clear();
             DataTimestamps.FieldServiceGroupsTimestamp = pullData ? -1 : 0;
 
-            _savingFieldServiceGroups = true;
+            FlagState07 = true;
             StartResetSaveTimer();
         }
 
@@ -537,93 +401,12 @@ namespace NWS_Desktop.Models
 
             return Random.Next(10000, 99999);
         }
-
-        /// <summary>
-        /// Deleted or unknown groups, including the 0 and -1 pseudo-IDs, return an empty string.
-        /// </summary>
-        public string GetFieldServiceGroupName(int fieldServiceGroupID)
-        {
-            var fieldServiceGroup = FieldServiceGroupsList.FirstOrDefault(x => x.ID == fieldServiceGroupID);
-            if (fieldServiceGroup != null)
-            {
-                return fieldServiceGroup.Name;
-            }
-            // An empty string is returned here instead of the "UNKNOWN" that event names use.
-            return "";
-        }
-
         #endregion
-
         #region Other Groups
-
-        public ObservableCollection<OtherGroup> OtherGroups
-        {
-            get => _otherGroups;
-            set
-            {
-                if (_otherGroups != value)
-                {
-                    _otherGroups = value;
-                    RaisePropertyChanged(nameof(OtherGroups));
-                }
-            }
-        }
-
-        /// <summary>
-        /// Unlike field service groups, this list is not sorted.
-        /// </summary>
-        public List<OtherGroup> OtherGroupsList { get => OtherGroups.Where(x => !x.Deleted).ToList(); }
-
-        public List<OtherGroup> OtherGroupsWithEveryone
-        {
-            get => OtherGroupsList.Prepend(new OtherGroup() { ID = -1, Name = ProgramUI.Everyone }).ToList();
-        }
-
-        public (bool, string) LoadOtherGroups(bool restoreFromBackup)
-        {
-            try
-            {
-                var otherGroups = FileReader.LoadOtherGroups(NWS_Desktop.UI_Objects.ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
-
-                foreach (var otherGroup in otherGroups)
-                {
-                    if (CongregationSharingHelpers.HasDataExpired(otherGroup.ExpiryDate))
-                    {
-                        LogWriter.WriteExpiredDataLog(this, otherGroup);
-                        _savingOtherGroups = true;
-                        StartResetSaveTimer();
-
-                        continue;
-                    }
-
-                    otherGroup.PropertyChanged += _otherGroupChangedEventHandler;
-
-                    Application.Current.Dispatcher.Invoke(() =>
-                    {
-                        OtherGroups.Add(otherGroup);
-                    });
-                }
-
-                var result = false;
-                var message = "";
-
-                (result, message) = LoadLanguageGroupsUI();
-                if (result == false)
-                {
-                    return (result, "Load Language Groups UI ERROR!" + Environment.NewLine + message);
-                }
-
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                return (false, "LoadOtherGroups Error: " + ex);
-            }
-        }
 
         public void AddUpdateOtherGroup(OtherGroup otherGroup, bool fromSharing)
         {
-            otherGroup.PropertyChanged += _otherGroupChangedEventHandler;
+            otherGroup.PropertyChanged += PropertyChangeHandler09;
 
             Application.Current.Dispatcher.Invoke(new Action(delegate
             {
@@ -652,7 +435,7 @@ namespace NWS_Desktop.Models
 
             LogWriter.WriteAddUpdateDeleteDataLog(this, otherGroup, otherGroup.Deleted, fromSharing, false);
 
-            _savingOtherGroups = true;
+            FlagState08 = true;
             StartResetSaveTimer();
 
             RaisePropertyChanged(nameof(OtherGroups));
@@ -710,53 +493,8 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingOtherGroups = true;
+            FlagState08 = true;
             StartResetSaveTimer();
-        }
-
-        internal void SaveOtherGroups()
-        {
-            _savingOtherGroups = true;
-            StartResetSaveTimer();
-        }
-
-        public void DeleteOtherGroup(int id)
-        {
-            var otherGroup = OtherGroups.FirstOrDefault(x => x.ID == id);
-            if (otherGroup != null)
-            {
-                long timestamp = HelperMethods.GetTimestampUtcNow;
-
-                DataTimestamps.OtherGroupsTimestamp = timestamp;
-
-                if (Congregation.CongregationSharingEnabled)
-                {
-                    StartSendSharedDataTimer();
-                }
-
-                // The app is told to resend only when the deleted group had a meeting to show.
-                if (CongregationApp.AppEnabled)
-                {
-                    if (otherGroup.HasMidweekMeeting)
-                    {
-                        Congregation.SendToApp = true;
-                    }
-
-                    if (otherGroup.HasWeekendMeeting)
-                    {
-                        Congregation.SendToApp = true;
-                    }
-                }
-
-                LogWriter.WriteAddUpdateDeleteDataLog(this, otherGroup, true, false, false);
-                otherGroup.Delete(timestamp);
-
-                _savingOtherGroups = true;
-                StartResetSaveTimer();
-
-                RaisePropertyChanged(nameof(OtherGroups));
-                RaisePropertyChanged(nameof(OtherGroupsList));
-            }
         }
 
         public void UpdateAllOtherGroupsTimestamp()
@@ -775,10 +513,9 @@ namespace NWS_Desktop.Models
             OtherGroups.Clear();
             DataTimestamps.OtherGroupsTimestamp = pullData ? -1 : 0;
 
-            _savingOtherGroups = true;
+            FlagState08 = true;
             StartResetSaveTimer();
         }
 
         #endregion
     }
-}

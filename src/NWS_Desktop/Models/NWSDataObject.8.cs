@@ -10,10 +10,9 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Windows;
+using NWS_Desktop.Models;
 
-namespace NWS_Desktop.Models
-{
-    public partial class NWSDataObject : ObservableObject
+    public sealed partial class CongregationDataViewModel : ObservableObject
     {
         #region Public Speaker Congregations
 
@@ -30,13 +29,13 @@ namespace NWS_Desktop.Models
                     {
                         // Delete expired data
                         LogWriter.WriteExpiredDataLog(this, publicSpeakerCongregation);
-                        _savingPublicSpeakerCongregations = true;
+                        FlagState14 = true;
                         StartResetSaveTimer();
                         continue;
                     }
                     // The change handler is attached before the entry enters the collection, so
                     // later edits restamp the entry and trigger sharing and saving.
-                    publicSpeakerCongregation.PropertyChanged += _publicSpeakerCongregationChangedEventHandler;
+                    publicSpeakerCongregation.PropertyChanged += PropertyChangeHandler12;
                     // The collection is bound to the UI, so it is only changed on the dispatcher
                     // thread, even when loading runs on a worker thread.
                     Application.Current.Dispatcher.Invoke(() =>
@@ -56,7 +55,7 @@ namespace NWS_Desktop.Models
         {
             // The handler is attached to the incoming instance, which replaces any existing entry
             // with the same ID rather than merging into it.
-            publicSpeakerCongregation.PropertyChanged += _publicSpeakerCongregationChangedEventHandler;
+            publicSpeakerCongregation.PropertyChanged += PropertyChangeHandler12;
             Application.Current.Dispatcher.Invoke(() =>
             {
                 var existing = PublicSpeakerCongregations.FirstOrDefault(x => x.ID == publicSpeakerCongregation.ID);
@@ -81,7 +80,7 @@ namespace NWS_Desktop.Models
                     StartSendSharedDataTimer();
                 }
             }
-            _savingPublicSpeakerCongregations = true;
+            FlagState14 = true;
             StartResetSaveTimer();
             LogWriter.WriteAddUpdateDeleteDataLog(this, publicSpeakerCongregation, publicSpeakerCongregation.Deleted, fromSharing, false);
             RaisePropertyChanged("PublicSpeakerCongregations");
@@ -123,15 +122,9 @@ namespace NWS_Desktop.Models
                     }
                 }
             }
-            _savingPublicSpeakerCongregations = true;
+            FlagState14 = true;
             StartResetSaveTimer();
             DiagnosticsReport.PublicSpeakers = true;
-        }
-
-        internal void SavePublicSpeakerCongregations()
-        {
-            _savingPublicSpeakerCongregations = true;
-            StartResetSaveTimer();
         }
 
         public void DeletePublicSpeakerCongregation(string id)
@@ -156,7 +149,7 @@ namespace NWS_Desktop.Models
                 // The entry stays in the collection, marked deleted, so the deletion can be
                 // timestamped, shared and saved; the filtered lists leave it out.
                 publicSpeakerCongregation.Delete(timestamp);
-                _savingPublicSpeakerCongregations = true;
+                FlagState14 = true;
                 StartResetSaveTimer();
                 RaisePropertyChanged("PublicSpeakerCongregations");
                 RaisePropertyChanged("PublicSpeakerCongregationsList");
@@ -190,7 +183,7 @@ namespace NWS_Desktop.Models
             {
                 DataTimestamps.PublicSpeakerCongregationsTimestamp = 0;
             }
-            _savingPublicSpeakerCongregations = true;
+            FlagState14 = true;
             StartResetSaveTimer();
         }
 
@@ -329,131 +322,12 @@ namespace NWS_Desktop.Models
             }
             return result;
         }
-
-        public string PublicSpeakerSearchText
-        {
-            get { return _publicSpeakerSearchText; }
-            set
-            {
-                if (_publicSpeakerSearchText != value)
-                {
-                    _publicSpeakerSearchText = value;
-                    RaisePropertyChanged("PublicSpeakerSearchText");
-                    // Both filtered lists depend on the search text, so they are refreshed with
-                    // it.
-                    RaisePropertyChanged("PublicSpeakerCongregationsFiltered");
-                    RaisePropertyChanged("PublicSpeakersFiltered");
-                }
-            }
-        }
-
-        // Not saved
-        public PublicSpeakerCongregation SelectedPublicSpeakerCongregation
-        {
-            get { return _selectedPublicSpeakerCongregation; }
-            set
-            {
-                if (_selectedPublicSpeakerCongregation != value)
-                {
-                    _selectedPublicSpeakerCongregation = value;
-                    RaisePropertyChanged("SelectedPublicSpeakerCongregation");
-                    RaisePropertyChanged("PublicSpeakersFiltered");
-                }
-            }
-        }
         #endregion
-
-
         #region Public Speakers
-
-        public ObservableCollection<Person> PublicSpeakers
-        {
-            get { return _publicSpeakers; }
-            set
-            {
-                if (_publicSpeakers != value)
-                {
-                    _publicSpeakers = value;
-                    RaisePropertyChanged("PublicSpeakers");
-                }
-            }
-        }
-
-        public List<Person> PublicSpeakersList
-        {
-            get
-            {
-                // Deleted speakers are left out, and the sort follows the name display setting.
-                if (!Settings.DisplayLastNameFirstName)
-                {
-                    return PublicSpeakers.Where(x => !x.Deleted).OrderBy(x => x.FullName).ToList();
-                }
-                else
-                {
-                    return PublicSpeakers.Where(x => !x.Deleted).OrderBy(x => x.FullNameReverse).ToList();
-                }
-            }
-        }
-
-        public List<Person> PublicSpeakersFiltered
-        {
-            get
-            {
-                if (SelectedPublicSpeakerCongregation != null)
-                {
-                    // Selecting this congregation lists its own away speakers instead of visiting
-                    // speakers.
-                    if (SelectedPublicSpeakerCongregation.ID == Congregation.ID)
-                    {
-                        // The search compares upper-cased text, so it ignores case, and an empty
-                        // or whitespace search matches everyone.
-                        return AwayPublicSpeakersList.Where(x => string.IsNullOrWhiteSpace(PublicSpeakerSearchText) || x.DisplayName.ToUpper().Contains(PublicSpeakerSearchText.ToUpper()) || x.FullName.ToUpper().Contains(PublicSpeakerSearchText.ToUpper())).ToList();
-                    }
-                    else
-                    {
-                        return PublicSpeakersList.Where(x => x.CongregationID == SelectedPublicSpeakerCongregation.ID && (string.IsNullOrWhiteSpace(PublicSpeakerSearchText) || x.DisplayName.ToUpper().Contains(PublicSpeakerSearchText.ToUpper()) || x.FullName.ToUpper().Contains(PublicSpeakerSearchText.ToUpper()))).ToList();
-                    }
-                }
-                // With no congregation selected, an empty list is returned rather than null.
-                return new List<Person>();
-            }
-        }
-
-        public (bool, string) LoadPublicSpeakers(bool restoreFromBackup)
-        {
-            try
-            {
-                var publicSpeakers = FileReader.LoadPublicSpeakers(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
-                foreach (Person publicSpeaker in publicSpeakers)
-                {
-                    if (CongregationSharingHelpers.HasDataExpired(publicSpeaker.ExpiryDate))
-                    {
-                        // Delete expired data
-                        LogWriter.WriteExpiredDataLog(this, publicSpeaker);
-                        _savingPublicSpeakers = true;
-                        StartResetSaveTimer();
-                        continue;
-                    }
-                    // The selection flag is cleared on load, so no speaker starts out selected.
-                    publicSpeaker.IsSelected = false;
-                    publicSpeaker.PropertyChanged += _publicSpeakerChangedEventHandler;
-                    Application.Current.Dispatcher.Invoke(() =>
-                    {
-                        PublicSpeakers.Add(publicSpeaker);
-                    });
-                }
-                RaisePropertyChanged("PublicSpeakers");
-                return (true, "");
-            }
-            catch (Exception ex)
-            {
-                return (false, "LoadPublicSpeakers Error: " + ex);
-            }
-        }
 
         public void AddUpdatePublicSpeaker(Person publicSpeaker, bool fromSharing)
         {
-            publicSpeaker.PropertyChanged += _publicSpeakerChangedEventHandler;
+            publicSpeaker.PropertyChanged += PropertyChangeHandler13;
             Application.Current.Dispatcher.Invoke(() =>
             {
                 var existing = PublicSpeakers.FirstOrDefault(x => x.ID == publicSpeaker.ID);
@@ -476,7 +350,7 @@ namespace NWS_Desktop.Models
                     StartSendSharedDataTimer();
                 }
             }
-            _savingPublicSpeakers = true;
+            FlagState15 = true;
             StartResetSaveTimer();
             LogWriter.WriteAddUpdateDeleteDataLog(this, publicSpeaker, publicSpeaker.Deleted, fromSharing, false);
             RaisePropertyChanged("PublicSpeakers");
@@ -498,13 +372,7 @@ namespace NWS_Desktop.Models
             {
                 StartSendSharedDataTimer();
             }
-            _savingPublicSpeakers = true;
-            StartResetSaveTimer();
-        }
-
-        internal void SavePublicSpeakers()
-        {
-            _savingPublicSpeakers = true;
+            FlagState15 = true;
             StartResetSaveTimer();
         }
 
@@ -523,7 +391,7 @@ namespace NWS_Desktop.Models
             return NWSDataObject.Random.Next(1000000, 9999999);
         }
 
-        public void DeletePublicSpeaker(string id)
+        public void DeletePublicSpeaker(int id)
         {
             var publicSpeaker = PublicSpeakers.FirstOrDefault(x => x.ID == id);
             if (publicSpeaker != null)
@@ -561,7 +429,7 @@ namespace NWS_Desktop.Models
                 // The speaker stays in the collection marked deleted, with the shared timestamp,
                 // so the deletion can be shared and saved.
                 publicSpeaker.Delete(timestamp);
-                _savingPublicSpeakers = true;
+                FlagState15 = true;
                 StartResetSaveTimer();
                 RaisePropertyChanged("PublicSpeakers");
                 RaisePropertyChanged("PublicSpeakersList");
@@ -589,11 +457,11 @@ namespace NWS_Desktop.Models
             {
                 DataTimestamps.PublicSpeakersTimestamp = 0;
             }
-            _savingPublicSpeakers = true;
+            FlagState15 = true;
             StartResetSaveTimer();
         }
 
-        public string GetPublicSpeakerName(string id, NameFormats nameFormat = NameFormats.FirstLastName, Assignment assignment = null)
+        public string GetPublicSpeakerName(int id, NameFormats nameFormat = NameFormats.FirstLastName, Assignment assignment = null)
         {
             var ps = PublicSpeakersList.FirstOrDefault(x => x.ID == id);
             if (ps != null)
@@ -614,7 +482,7 @@ namespace NWS_Desktop.Models
             return "";
         }
 
-        public string GetPublicSpeakerFirstName(string id, Assignment assignment = null)
+        public string GetPublicSpeakerFirstName(int id, Assignment assignment = null)
         {
             var ps = PublicSpeakersList.FirstOrDefault(x => x.ID == id);
             if (ps != null)
@@ -630,7 +498,7 @@ namespace NWS_Desktop.Models
             return "";
         }
 
-        public string GetPublicSpeakerLastName(string id, Assignment assignment = null)
+        public string GetPublicSpeakerLastName(int id, Assignment assignment = null)
         {
             var ps = PublicSpeakersList.FirstOrDefault(x => x.ID == id);
             if (ps != null)
@@ -644,7 +512,7 @@ namespace NWS_Desktop.Models
             return "";
         }
 
-        public string GetPublicSpeakerContactDetails(string id)
+        public string GetPublicSpeakerContactDetails(int id)
         {
             var result = "";
             var ps = PublicSpeakersList.FirstOrDefault(x => x.ID == id);
@@ -669,7 +537,7 @@ namespace NWS_Desktop.Models
             return result.TrimEnd('\r', '\n');
         }
 
-        public string GetPublicSpeakerEmail(string id)
+        public string GetPublicSpeakerEmail(int id)
         {
             var person = PublicSpeakersList.FirstOrDefault(x => x.ID == id);
             if (person != null)
@@ -683,26 +551,5 @@ namespace NWS_Desktop.Models
             }
             return "";
         }
-
         #endregion
-
-
-        public ObservableCollection<PublicSpeakerRequest> PublicSpeakerRequests
-        {
-            get { return _publicSpeakerRequests; }
-            set
-            {
-                if (_publicSpeakerRequests != value)
-                {
-                    _publicSpeakerRequests = value;
-                    RaisePropertyChanged("PublicSpeakerRequests");
-                }
-            }
-        }
-
-        /// <summary>
-        /// The deleted requests stay in the main collection; this list leaves them out.
-        /// </summary>
-        public List<PublicSpeakerRequest> PublicSpeakerRequestsList => PublicSpeakerRequests.Where(x => !x.Deleted).ToList();
     }
-}

@@ -16,63 +16,11 @@ using NWS_Desktop.UI_Objects.Enums;
 using System.Net.Http;
 using System.Net.NetworkInformation;
 using Application = System.Windows.Application;
+using NWS_Desktop.Models;
 
-namespace NWS_Desktop.Models
-{
-    public partial class NWSDataObject : ObservableObject
+    public sealed partial class CongregationDataViewModel : ObservableObject
     {
         #region PublicSpeakerRequests
-        /// <summary>
-        /// Load Public Speaker Requests
-        /// </summary>
-        /// <param name="restoreFromBackup">restore from backup if there is an error loading</param>
-        /// <returns>
-        /// true if the file is loading correctly 
-        /// false if when an error occurs
-        /// </returns>
-        public (bool, string) LoadPublicSpeakerRequests(bool restoreFromBackup)
-        {
-            // Loading never throws. Any failure is returned as false plus a message that includes
-            // the whole exception text, so the caller decides whether to retry from backup.
-            try
-            {
-                var requestsFromFile = FileReader.LoadPublicSpeakerRequests(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
-
-                foreach (var request in requestsFromFile)
-                {
-                    // Expired requests are left out of memory, and a save is flagged so the file
-                    // is rewritten without them. One save flag covers every expired entry, so it
-                    // is set again on each skip and stays set.
-                    if (CongregationSharingHelpers.HasDataExpired(request.ExpiryDate))
-                    {
-                        LogWriter.WriteExpiredDataLog(this, request);
-                        _savingPublicSpeakerRequests = true;
-                        StartResetSaveTimer();
-                        continue;
-                    }
-
-                    // The handler is attached before the record joins the collection, so any later
-                    // edit restamps it and schedules a save.
-                    request.PropertyChanged += _publicSpeakerRequestChangedEventHandler;
-
-                    // The collection can be bound to the UI, so it is changed on the dispatcher
-                    // thread even when loading runs on a worker thread.
-                    Application.Current.Dispatcher.Invoke(() =>
-                    {
-                        PublicSpeakerRequests.Add(request);
-                    });
-                }
-
-                // The warning state is recomputed once after the whole load, not per record.
-                SetShowPublicSpeakerSharingWarnings();
-
-                return (true, "");
-            }
-            catch (Exception e)
-            {
-                return (false, "LoadPublicSpeakerRequests Error: " + e);
-            }
-        }
 
         /// <summary>
         /// Inserts a new request or replaces the one with the same ID. When fromSharing is true,
@@ -81,7 +29,7 @@ namespace NWS_Desktop.Models
         /// </summary>
         public void AddUpdatePublicSpeakerRequest(PublicSpeakerRequest publicSpeakerRequest, bool fromSharing)
         {
-            publicSpeakerRequest.PropertyChanged += _publicSpeakerRequestChangedEventHandler;
+            publicSpeakerRequest.PropertyChanged += PropertyChangeHandler14;
 
             Application.Current.Dispatcher.Invoke(delegate
             {
@@ -114,7 +62,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingPublicSpeakerRequests = true;
+            FlagState16 = true;
             StartResetSaveTimer();
             // The record's own Deleted flag is logged, so a soft-deleted record that arrives
             // through sharing is logged as a delete.
@@ -140,49 +88,11 @@ namespace NWS_Desktop.Models
                 StartSendSharedDataTimer();
             }
 
-            _savingPublicSpeakerRequests = true;
+            FlagState16 = true;
             StartResetSaveTimer();
             
             RaisePropertyChanged(nameof(PublicSpeakerRequestsList));
             SetShowPublicSpeakerSharingWarnings();
-        }
-
-        /// <summary>
-        /// Soft delete. The record stays in PublicSpeakerRequests with Deleted set, so the deletion
-        /// keeps a timestamp and can be shared. Only the filtered list drops it. An unknown ID does
-        /// nothing.
-        /// </summary>
-        public void DeletePublicSpeakerRequest(int id)
-        {
-            var publicSpeakerRequest = PublicSpeakerRequests.FirstOrDefault(x => x.ID == id);
-            if (publicSpeakerRequest is not null)
-            {
-                var timestamp = HelperMethods.GetTimestampUtcNow;
-                DataTimestamps.PublicSpeakerRequestsTimestamp = timestamp;
-
-                if (Congregation.CongregationSharingEnabled)
-                {
-                    StartSendSharedDataTimer();
-                }
-
-                // Logged before Delete runs, so the log still sees the record as it was.
-                LogWriter.WriteAddUpdateDeleteDataLog(this, publicSpeakerRequest, true);
-                // The same timestamp value goes to the collection and to the deleted record.
-                publicSpeakerRequest.Delete(timestamp);
-                
-                _savingPublicSpeakerRequests = true;
-                StartResetSaveTimer();
-                
-                RaisePropertyChanged(nameof(PublicSpeakerRequests));
-                RaisePropertyChanged(nameof(PublicSpeakerRequestsList));
-                SetShowPublicSpeakerSharingWarnings();
-            }
-        }
-
-        internal void SavePublicSpeakerRequests()
-        {
-            _savingPublicSpeakerRequests = true;
-            StartResetSaveTimer();
         }
 
         /// <summary>
@@ -209,7 +119,7 @@ namespace NWS_Desktop.Models
                 DeletePublicSpeakerRequest(publicSpeakerRequest.ID);
             }
 
-            _savingPublicSpeakerRequests = true;
+            FlagState16 = true;
             StartResetSaveTimer();
         }
 
@@ -230,7 +140,7 @@ namespace NWS_Desktop.Models
                 DataTimestamps.PublicSpeakerRequestsTimestamp = 0;
             }
 
-            _savingPublicSpeakerRequests = true;
+            FlagState16 = true;
             StartResetSaveTimer();
         }
 
@@ -262,62 +172,7 @@ namespace NWS_Desktop.Models
             return publicSpeakerRequest is null ? "NONE" : $"{publicSpeakerRequest.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}-{publicSpeakerRequest.RequestedCongregationID}";
         }
         #endregion
-
         #region MeetingAttendanceRecords
-        public ObservableCollection<MeetingAttendanceRecord> MeetingAttendanceRecords
-        {
-            get => _meetingAttendanceRecords;
-            set
-            {
-                if (_meetingAttendanceRecords != value)
-                {
-                    _meetingAttendanceRecords = value;
-                    RaisePropertyChanged("MeetingAttendanceRecords");
-                }
-            }
-        }
-
-        /// <summary>
-        /// Load Meeting Attendance Records
-        /// </summary>
-        /// <param name="restoreFromBackup">restore from backup if there is an error loading</param>
-        /// <returns>
-        /// true if the file is loading correctly 
-        /// false if when an error occurs
-        /// </returns>
-        public (bool, string) LoadMeetingAttendanceRecords(bool restoreFromBackup)
-        {
-            try
-            {
-                var meetingAttendanceRecordsFromFile = FileReader.LoadMeetingAttendanceRecords(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
-
-                foreach (var meetingAttendanceRecord in meetingAttendanceRecordsFromFile)
-                {
-                    if (CongregationSharingHelpers.HasDataExpired(meetingAttendanceRecord.ExpiryDate))
-                    {
-                        LogWriter.WriteExpiredDataLog(this, meetingAttendanceRecord);
-                        _savingMeetingAttendanceRecords = true;
-                        StartResetSaveTimer();
-                        continue;
-                    }
-
-                    meetingAttendanceRecord.PropertyChanged += _meetingAttendanceRecordChangedEventHandler;
-
-                    Application.Current.Dispatcher.Invoke(() =>
-                    {
-                        MeetingAttendanceRecords.Add(meetingAttendanceRecord);
-                    });
-                }
-
-                // A single notification is raised after the loop rather than one per added record.
-                RaisePropertyChanged("MeetingAttendanceRecords");
-                return (true, "");
-            }
-            catch (Exception e)
-            {
-                return (false, "LoadMeetingAttendanceRecords Error: " + e);
-            }
-        }
 
         /// <summary>
         /// Works like the speaker-request upsert, except the log always records a non-delete,
@@ -325,7 +180,7 @@ namespace NWS_Desktop.Models
         /// </summary>
         public void AddUpdateMeetingAttendanceRecord(MeetingAttendanceRecord meetingAttendanceRecord, bool fromSharing)
         {
-            meetingAttendanceRecord.PropertyChanged += _meetingAttendanceRecordChangedEventHandler;
+            meetingAttendanceRecord.PropertyChanged += PropertyChangeHandler16;
 
             Application.Current.Dispatcher.Invoke(delegate
             {
@@ -355,7 +210,7 @@ namespace NWS_Desktop.Models
             }
 
             LogWriter.WriteAddUpdateDeleteDataLog(this, meetingAttendanceRecord, false, fromSharing);
-            _savingMeetingAttendanceRecords = true;
+            FlagState10 = true;
             StartResetSaveTimer();
             RaisePropertyChanged("MeetingAttendanceRecords");
         }
@@ -371,7 +226,7 @@ namespace NWS_Desktop.Models
                 StartSendSharedDataTimer();
             }
 
-            _savingMeetingAttendanceRecords = true;
+            FlagState10 = true;
             StartResetSaveTimer();
             // Only attendance edits mark the diagnostics report. The other record kinds in this
             // file do not.
@@ -405,80 +260,18 @@ namespace NWS_Desktop.Models
                 DataTimestamps.MeetingAttendanceRecordsTimestamp = 0;
             }
 
-            _savingMeetingAttendanceRecords = true;
+            FlagState10 = true;
             StartResetSaveTimer();
         }
         #endregion        
-
         #region LiteratureItems
-        public ObservableCollection<LiteratureItem> LiteratureItems
-        {
-            get => _literatureItems;
-            set
-            {
-                if (_literatureItems != value)
-                {
-                    _literatureItems = value;
-                    RaisePropertyChanged("LiteratureItems");
-                }
-            }
-        }
-        /// <summary>
-        /// Soft-deleted items stay in LiteratureItems for sharing and are filtered out here. Each
-        /// read builds a new list.
-        /// </summary>
-        public List<LiteratureItem> LiteratureItemsList => LiteratureItems.Where(x => !x.Deleted).ToList();
-
-        /// <summary>
-        /// Load Literature Items
-        /// </summary>
-        /// <param name="restoreFromBackup">restore from backup if there is an error loading</param>
-        /// <returns>
-        /// true if the file is loading correctly 
-        /// false if when an error occurs
-        /// </returns>
-        public (bool, string) LoadLiteratureItems(bool restoreFromBackup)
-        {
-            try
-            {
-                var literatureItemsFromFile = FileReader.LoadLiteratureItems(ProgramConstants.MY_DATA_FOLDER, restoreFromBackup);
-
-                foreach (var literatureItem in literatureItemsFromFile)
-                {
-                    // Expired items are skipped and a rewrite of the file is flagged, the same way
-                    // as speaker requests.
-                    if (CongregationSharingHelpers.HasDataExpired(literatureItem.ExpiryDate))
-                    {
-                        LogWriter.WriteExpiredDataLog(this, literatureItem);
-                        _savingLiteratureItems = true;
-                        StartResetSaveTimer();
-                        continue;
-                    }
-
-                    literatureItem.PropertyChanged += _literatureItemChangedEventHandler;
-
-                    Application.Current.Dispatcher.Invoke(() =>
-                    {
-                        LiteratureItems.Add(literatureItem);
-                    });
-                }
-
-                RaisePropertyChanged("LiteratureItems");
-                RaisePropertyChanged("LiteratureItemsList");
-                return (true, "");
-            }
-            catch (Exception e)
-            {
-                return (false, "LoadLiteratureItems Error: " + e);
-            }
-        }
 
         /// <summary>
         /// An upsert by ID. Sharing input keeps its incoming timestamp and does not trigger a send.
         /// </summary>
         public void AddUpdateLiteratureItem(LiteratureItem literatureItem, bool fromSharing)
         {
-            literatureItem.PropertyChanged += _literatureItemChangedEventHandler;
+            literatureItem.PropertyChanged += PropertyChangeHandler18;
             Application.Current.Dispatcher.Invoke(delegate
             {
                 var index = LiteratureItems.FirstOrDefault(x => x.ID == literatureItem.ID) is { } existingRecord
@@ -506,7 +299,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingLiteratureItems = true;
+            FlagState12 = true;
             StartResetSaveTimer();
             LogWriter.WriteAddUpdateDeleteDataLog(this, literatureItem, literatureItem.Deleted, fromSharing);
             RaisePropertyChanged("LiteratureItems");
@@ -524,7 +317,7 @@ namespace NWS_Desktop.Models
                 StartSendSharedDataTimer();
             }
 
-            _savingLiteratureItems = true;
+            FlagState12 = true;
             StartResetSaveTimer();
         }
 
@@ -548,7 +341,7 @@ namespace NWS_Desktop.Models
                 LogWriter.WriteAddUpdateDeleteDataLog(this, literatureItem, true);
                 literatureItem.Delete(timestamp);
                 
-                _savingLiteratureItems = true;
+                FlagState12 = true;
                 StartResetSaveTimer();
                 RaisePropertyChanged("LiteratureItems");
                 RaisePropertyChanged("LiteratureItemsList");
@@ -600,28 +393,11 @@ namespace NWS_Desktop.Models
                 DataTimestamps.LiteratureItemsTimestamp = 0;
             }
 
-            _savingLiteratureItems = true;
+            FlagState12 = true;
             StartResetSaveTimer();
         }
         #endregion
-
         #region LiteratureRequests
-        public ObservableCollection<LiteratureRequest> LiteratureRequests
-        {
-            get => _literatureRequests;
-            set
-            {
-                if (_literatureRequests != value)
-                {
-                    _literatureRequests = value;
-                    RaisePropertyChanged("LiteratureRequests");
-                }
-            }
-        }
-        /// <summary>
-        /// Each read returns a new list that leaves out soft-deleted requests.
-        /// </summary>
-        public List<LiteratureRequest> LiteratureRequestsList => LiteratureRequests.Where(x => !x.Deleted).ToList();
 
         /// <summary>
         /// Load Literature Requests
@@ -642,12 +418,12 @@ namespace NWS_Desktop.Models
                     if (CongregationSharingHelpers.HasDataExpired(literatureRequest.ExpiryDate))
                     {
                         LogWriter.WriteExpiredDataLog(this, literatureRequest);
-                        _savingLiteratureRequests = true;
+                        FlagState11 = true;
                         StartResetSaveTimer();
                         continue;
                     }
 
-                    literatureRequest.PropertyChanged += _literatureRequestChangedEventHandler;
+                    literatureRequest.PropertyChanged += PropertyChangeHandler17;
 
                     Application.Current.Dispatcher.Invoke(() =>
                     {
@@ -670,7 +446,7 @@ namespace NWS_Desktop.Models
         /// </summary>
         public void AddUpdateLiteratureRequest(LiteratureRequest literatureRequest, bool fromSharing)
         {
-            literatureRequest.PropertyChanged += _literatureRequestChangedEventHandler;
+            literatureRequest.PropertyChanged += PropertyChangeHandler17;
             Application.Current.Dispatcher.Invoke(delegate
             {
                 var index = LiteratureRequests.FirstOrDefault(x => x.ID == literatureRequest.ID) is { } existingRecord
@@ -698,7 +474,7 @@ namespace NWS_Desktop.Models
                 }
             }
 
-            _savingLiteratureRequests = true;
+            FlagState11 = true;
             StartResetSaveTimer();
             LogWriter.WriteAddUpdateDeleteDataLog(this, literatureRequest, literatureRequest.Deleted, fromSharing);
             RaisePropertyChanged("LiteratureRequests");
@@ -716,7 +492,7 @@ namespace NWS_Desktop.Models
                 StartSendSharedDataTimer();
             }
 
-            _savingLiteratureRequests = true;
+            FlagState11 = true;
             StartResetSaveTimer();
         }
 
@@ -739,7 +515,7 @@ namespace NWS_Desktop.Models
                 LogWriter.WriteAddUpdateDeleteDataLog(this, literatureRequest, true);
                 literatureRequest.Delete(timestamp);
                 
-                _savingLiteratureRequests = true;
+                FlagState11 = true;
                 StartResetSaveTimer();
                 RaisePropertyChanged("LiteratureRequests");
                 RaisePropertyChanged("LiteratureRequestsList");
@@ -790,54 +566,10 @@ namespace NWS_Desktop.Models
                 DataTimestamps.LiteratureRequestsTimestamp = 0;
             }
 
-            _savingLiteratureRequests = true;
+            FlagState11 = true;
             StartResetSaveTimer();
         }
         #endregion
-        
         #region Persons
-        public ObservableCollection<Person> Persons
-        {
-            get => _persons;
-            set
-            {
-                if (_persons != value)
-                {
-                    _persons = value;
-                    RaisePropertyChanged("Persons");
-                    RaisePropertyChanged("PersonsList");
-                }
-            }
-        }
-        /// <summary>
-        /// Leaves out deleted people and sorts by FullNameReverse or FullName, following the
-        /// DisplayLastNameFirstName setting. Every narrower list below inherits that order.
-        /// </summary>
-        public List<Person> PersonsList
-        {
-            get => Settings.DisplayLastNameFirstName ? Persons.Where(x => !x.Deleted).OrderBy(x => x.FullNameReverse).ToList() : Persons.Where(x => !x.Deleted).OrderBy(x => x.FullName).ToList();
-        }
-        public List<Person> PersonsListHere => PersonsList.Where(x => !x.Moved && !x.Removed).ToList();
-        /// <summary>
-        /// An empty string counts as no email. A null Email is not equal to "" and so passes this
-        /// check.
-        /// </summary>
-        public List<Person> PersonsListEldersWithEmail => PersonsList.Where(x => !x.Moved && x.Privilege == Privilege.E && x.Email != "").ToList();
-        /// <summary>
-        /// People with Privilege.No are left out. Inactive people are still included.
-        /// </summary>
-        public List<Person> PersonsListReportHere => PersonsList.Where(x => !x.Moved && !x.DoesNotReportHere && x.Privilege != Privilege.No && !x.Removed).ToList();
-        public List<Person> PersonsListActive => PersonsList.Where(x => !x.Moved && !x.Removed && x.Active && x.Privilege != Privilege.No).ToList();
-        /// <summary>
-        /// Only active males who are elders, ministerial servants or publishers.
-        /// </summary>
-        public List<Person> PersonsListBrothers => PersonsListActive.Where(x => x.Gender == Gender.M && (x.Privilege == Privilege.E || x.Privilege == Privilege.MS || x.Privilege == Privilege.PUB)).ToList();
-        /// <summary>
-        /// Elders come from the active list, but ministerial servants come from PersonsListHere,
-        /// which does not require Active. Elders are listed first, then servants, each group in the
-        /// base sort order.
-        /// </summary>
-        public List<Person> PersonsListAppointed => PersonsListActive.Where(x => x.Privilege == Privilege.E).Concat(PersonsListHere.Where(x => x.Privilege == Privilege.MS)).ToList();
         #endregion
     }
-}

@@ -5,51 +5,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using NWS_Desktop.Models;
+using UI_Objects = NWS_Desktop.UI_Objects;
+using DataConnection = NWS_Desktop.DataConnection;
 
-namespace NWS_Desktop.Models
-{
-    public partial class NWSDataObject : ObservableObject
+    public sealed partial class CongregationDataViewModel : ObservableObject
     {
-        public List<Person> PersonListByAppointed => PersonsListActive.Where(x => x.Privilege == UI_Objects.Enums.Privilege.E).Concat(
-           PersonsListHere.Where(x => x.Privilege == UI_Objects.Enums.Privilege.MS)).Concat(
-           PersonsListHere.Where(x => x.Privilege == UI_Objects.Enums.Privilege.PUB)).ToList();
-
-        public List<Person> PersonListAssignTerritory => PersonsListActive.Prepend(new Person() { PersonID = -1, FirstName = ProgramUI.None }).Append(new Person() { PersonID = -2, FirstName = ProgramUI.CircuitOverseer }).ToList();
-
-        public List<Person> PersonListFieldServiceConductors => PersonsListHere.Where(x => x.UseForConductFSGroups).Append(new Person() { PersonID = -2, FirstName = ProgramUI.CircuitOverseer }).ToList();
-
-        public List<Person> PersonListFieldServiceCustomAssignment => PersonsListHere.Where(x => x.UseForCustomFS).ToList();
-
-        public List<Person> PersonsListPublicWitnessing => PersonsListHere.Where(x => x.Privilege != UI_Objects.Enums.Privilege.No && x.UseForPublicWitnessing).Append(
-            new Person() { PersonID = -6, FirstName = ProgramUI.NotAvailable, UseForPublicWitnessingKeyPerson = true }).
-        Append(new Person() { PersonID = -2, FirstName = ProgramUI.CircuitOverseer, UseForPublicWitnessingKeyPerson = true }).ToList();
-
-        public List<Person> PersonsListMaintenance => PersonsListHere.Where(x => x.UseForMaintenance).ToList();
-        public List<Person> PersonsListApp => PersonsListHere.Where(x => x.IsAppPerson).ToList();
-
-        public List<Person> PersonsListAppWithCO => PersonsListApp.Prepend(new Person() { PersonID = -2, FirstName = "CO", DisplayName = ProgramUI.CircuitOverseer, AppPIN = CongregationApp.AppCOPIN }).ToList();
-
-        public List<Person> AwayPublicSpeakersList => PersonsListHere.Where(x => !string.IsNullOrWhiteSpace(x.FullNameReverse) && x.UseForPublicTalksAway).ToList();
-
-        public List<Person> AwayPublicSpeakersListWithPending => AwayPublicSpeakersList.Prepend(new Person() { CongregationID = Congregation.ID, PersonID = -5, FirstName = ProgramUI.Pending.ToUpper() }).ToList();
-
-        public List<Person> PersonsEveryoneFilteredBySearch => PersonSearchText != "" ? PersonsList.Where(x =>
-            (!string.IsNullOrWhiteSpace(x.DisplayName) && x.DisplayName.ToUpper().Contains(PersonSearchText.ToUpper())) ||
-            x.FirstName.ToUpper().Contains(PersonSearchText.ToUpper()) || x.LastName.ToUpper().Contains(PersonSearchText.ToUpper()) ||
-            x.PersonID.ToString().Contains(PersonSearchText)).ToList() : PersonsList;
-
-        public List<Person> PersonsFilteredBySearch => PersonSearchText != "" ? PersonsListHere.Where(x =>
-            (!string.IsNullOrWhiteSpace(x.DisplayName) && x.DisplayName.ToUpper().Contains(PersonSearchText.ToUpper())) ||
-            x.FirstName.ToUpper().Contains(PersonSearchText.ToUpper()) || x.LastName.ToUpper().Contains(PersonSearchText.ToUpper()) ||
-            x.PersonID.ToString().Contains(PersonSearchText)).ToList() : PersonsListHere;
-
-        public List<Person> PersonsAssignFilteredBySearch => PersonSearchText != "" ? PersonsAssignFilter.Where(x =>
-            x.DisplayName.ToUpper().Contains(PersonSearchText.ToUpper()) || x.FirstName.ToUpper().Contains(PersonSearchText.ToUpper()) ||
-            x.LastName.ToUpper().Contains(PersonSearchText.ToUpper()) || x.PersonID.ToString().Contains(PersonSearchText)).ToList() : PersonsAssignFilter;
-
-        public List<Person> SelectedPersons => PersonsList.Where(x => x.IsSelected).ToList();
-
-        public int PersonsCount => PersonsListHere.Count;
 
         /// <summary>
         /// Loads people from the data folder (or backup) into Persons, skipping expired records and
@@ -67,14 +28,14 @@ namespace NWS_Desktop.Models
                     if (DataConnection.CongregationSharingHelpers.HasDataExpired(person.ExpiryDate))
                     {
                         DataConnection.LogWriter.WriteExpiredDataLog(this, person);
-                        _savingPersons = true;
+                        FlagState17 = true;
                         StartResetSaveTimer();
                     }
                     else if (!Persons.Any(x => x.ID == person.ID))
                     {
                         // Selection state is UI-only, so loaded people always start unselected.
                         person.IsSelected = false;
-                        person.PropertyChanged += _personChangedEventHandler;
+                        person.PropertyChanged += PropertyChangeHandler19;
                         // Persons is bound to the UI, so it is changed on the dispatcher thread;
                         // the load itself may run on a worker thread.
                         Application.Current.Dispatcher.Invoke(() => Persons.Add(person));
@@ -103,7 +64,7 @@ namespace NWS_Desktop.Models
         {
             // The handler is attached before the swap, so a replacement object raises change
             // events like the one it replaces.
-            person.PropertyChanged += _personChangedEventHandler;
+            person.PropertyChanged += PropertyChangeHandler19;
 
             Application.Current.Dispatcher.Invoke(delegate
             {
@@ -135,7 +96,7 @@ namespace NWS_Desktop.Models
                     StartSendSharedDataTimer();
                 }
             }
-            _savingPersons = true;
+            FlagState17 = true;
             StartResetSaveTimer();
             DataConnection.LogWriter.WriteAddUpdateDeleteDataLog(this, person, person.Deleted, fromSharing);
 
@@ -417,13 +378,7 @@ namespace NWS_Desktop.Models
             }
 
             // Every change that reaches here is saved through the debounced save timer.
-            _savingPersons = true;
-            StartResetSaveTimer();
-        }
-
-        internal void SavePersons()
-        {
-            _savingPersons = true;
+            FlagState17 = true;
             StartResetSaveTimer();
         }
 
@@ -463,7 +418,7 @@ namespace NWS_Desktop.Models
         /// contacts and away periods are always removed. Assignments, duties and family links are
         /// cleared only when clearAssignmentsAndDutiesAndFamily is true.
         /// </summary>
-        public void DeletePerson(string id, bool clearAssignmentsAndDutiesAndFamily = true)
+        public void DeletePerson(int id, bool clearAssignmentsAndDutiesAndFamily = true)
         {
             Person person = Persons.FirstOrDefault(x => x.ID == id);
 
@@ -548,7 +503,7 @@ namespace NWS_Desktop.Models
                 // Logged before Delete so the log still sees the live record.
                 DataConnection.LogWriter.WriteAddUpdateDeleteDataLog(this, person, true);
                 person.Delete(unixTime);
-                _savingPersons = true;
+                FlagState17 = true;
                 StartResetSaveTimer();
 
                 RaisePropertyChanged("Persons");
@@ -586,16 +541,16 @@ namespace NWS_Desktop.Models
             {
                 DataTimestamps.PersonsTimestamp = 0;
             }
-            _savingPersons = true;
+            FlagState17 = true;
             StartResetSaveTimer();
         }
 
         /// <summary>
         /// Returns a display name. Special IDs -1 to -6 map to fixed labels. Positive IDs are
-        /// matched on PersonID, and otherwise personIDString is matched on ID. An unknown person
+        /// matched on PersonID, and otherwise personIDString is matched on the ID's text. An unknown person
         /// gives "".
         /// </summary>
-        public string GetPersonName(int personID, UI_Objects.Enums.NameFormats nameFormat, string personIDString = "", bool showContactInformation = false)
+        public string GetPersonName(int personID, UI_Objects.Enums.NameFormats nameFormat = UI_Objects.Enums.NameFormats.DisplayName, string personIDString = "", bool showContactInformation = false)
         {
             string name = "";
             Person person = null;
@@ -630,7 +585,7 @@ namespace NWS_Desktop.Models
             }
             else if (!string.IsNullOrWhiteSpace(personIDString))
             {
-                person = PersonsList.FirstOrDefault(x => x.ID == personIDString);
+                person = PersonsList.FirstOrDefault(x => x.ID.ToString() == personIDString);
             }
             if (person != null)
             {
@@ -661,4 +616,3 @@ namespace NWS_Desktop.Models
             return name;
         }
     }
-}

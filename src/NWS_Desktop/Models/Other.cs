@@ -1,3 +1,10 @@
+// The report and schedule windows name these selection objects by what they select.
+global using ReportMonth = NWS_Desktop.Models.Month;
+global using ServiceWeek = NWS_Desktop.Models.Week;
+global using ServiceYear = global::NumberedSelection;
+global using ReportTemplate = global::TemplateFile;
+global using HistoryItem = global::PublicTalk;
+global using MissingReportPerson = NWS_Desktop.Models.NavigatePublisherRecordViewObject;
 using Newtonsoft.Json;
 using MicroMvvm;
 using System;
@@ -135,6 +142,13 @@ namespace NWS_Desktop.Models
         public DateTime Date { get; set; }
         public string? DisplayDate { get; set; }
         public bool IsSelected { get; set; }
+    }
+
+    // person and month of a missing report, for opening that publisher record
+    public class NavigatePublisherRecordViewObject
+    {
+        public int ReportMissingPerson { get; set; }
+        public DateTime ReportMissingDate { get; set; }
     }
 
     // object for selecting year of report

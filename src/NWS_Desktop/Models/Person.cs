@@ -188,6 +188,12 @@ public class Person : ObservableObject, ISyncableEntity
     }
 
     /// <summary>
+    /// The same Person ID under the name that assignments, duties and reports read and set.
+    /// </summary>
+    [JsonIgnore]
+    public int PersonID { get => ID; set => ID = value; }
+
+    /// <summary>
     /// Newtonsoft still uses this private wrapper because it carries JsonProperty, while ID itself
     /// is JsonIgnore. It is typed as object so that a stored ID of any JSON type can be read
     /// without a conversion error. Include makes sure an ID of 0 is still written.
@@ -2771,10 +2777,15 @@ public class Person : ObservableObject, ISyncableEntity
     public bool SendToAppContactInformation { get; set; }
 
     /// <summary>
-    /// True when any of the three app sections is flagged. SendToAppPublicSpeaker is not included.
+    /// True when any of the three app sections is flagged; setting it flags or clears all three.
+    /// SendToAppPublicSpeaker is not included.
     /// </summary>
     [JsonIgnore]
-    public bool SendToApp => SendToAppAuthentication || SendToAppBasicInformation || SendToAppContactInformation;
+    public bool SendToApp
+    {
+        get => SendToAppAuthentication || SendToAppBasicInformation || SendToAppContactInformation;
+        set => SendToAppAuthentication = SendToAppBasicInformation = SendToAppContactInformation = value;
+    }
 
     [JsonIgnore]
     public string? AppImportID { get; set; }

@@ -23,7 +23,7 @@ namespace NWS_Desktop.Models
         private string m_RequesterCongregationID = string.Empty;
         private string m_RequestedCongregationID = string.Empty;
         private ObservableCollection<DateTime> m_RequestedDates = new();
-        private ObservableCollection<Speaker> m_RequestedSpeakersAndOutlines = new();
+        private ObservableCollection<SpeakerOutlines> m_RequestedSpeakersAndOutlines = new();
         private string m_Message = string.Empty;
         private PublicSpeakerRequestStatuses m_RequestStatus = PublicSpeakerRequestStatuses.Undefined;
         private ObservableCollection<PublicSpeakerRequestApproval> m_PublicSpeakerRequestApprovals = new();
@@ -239,7 +239,7 @@ namespace NWS_Desktop.Models
         }
 
         [JsonProperty(PropertyName = "m")]
-        public ObservableCollection<Speaker> RequestedSpeakersAndOutlines
+        public ObservableCollection<SpeakerOutlines> RequestedSpeakersAndOutlines
         {
             get { return m_RequestedSpeakersAndOutlines; }
             set
@@ -317,7 +317,7 @@ namespace NWS_Desktop.Models
         /// </summary>
         public void AddSpeaker(int personID)
         {
-            RequestedSpeakersAndOutlines.Add(new Speaker { SpeakerID = personID });
+            RequestedSpeakersAndOutlines.Add(new SpeakerOutlines { SpeakerID = personID });
             // Adding to the collection changes its contents but not the property itself, so the
             // notification is raised by hand for bindings that watch the property.
             RaisePropertyChanged(nameof(RequestedSpeakersAndOutlines));

@@ -18,14 +18,14 @@ namespace NWS_Desktop.Models
         public List<PublicWitnessingLocationApp> PublicWitnessingLocations { get; set; }
 
         [JsonProperty(PropertyName = "pWS")]
-        public List<PublicWitnessingShift> PublicWitnessingShifts { get; set; }
+        public List<WitnessingSlot> PublicWitnessingShifts { get; set; }
 
         public void CreateSchedule(NWSDataObject _nwsDataObject, bool forApp)
         {
             // Both lists are reset first, so an early return still leaves empty lists rather than
             // null or stale data.
             PublicWitnessingLocations = new List<PublicWitnessingLocationApp>();
-            PublicWitnessingShifts = new List<PublicWitnessingShift>();
+            PublicWitnessingShifts = new List<WitnessingSlot>();
 
             // For the app, nothing is sent when the congregation has public witnessing turned off.
             if (forApp && !_nwsDataObject.CongregationApp.AppShowPublicWitnessing)
@@ -77,7 +77,7 @@ namespace NWS_Desktop.Models
 
                 // Shifts lacking a start or end time, or with no places, are skipped; this also
                 // keeps the .Value reads below from throwing.
-                foreach (PublicWitnessingShift publicWitnessingShift in publicWitnessingLocation.PublicWitnessingShifts.Where(x => x.StartTime.HasValue && x.EndTime.HasValue && x.MaxPersons > 0).OrderBy(x => x.StartTimeTimeOfDay))
+                foreach (WitnessingSlot publicWitnessingShift in publicWitnessingLocation.PublicWitnessingShifts.Where(x => x.StartTime.HasValue && x.EndTime.HasValue && x.MaxPersons > 0).OrderBy(x => x.StartTimeTimeOfDay))
                 {
                     int dayOfWeek = ((int)publicWitnessingShift.DayOfWeek);
                     // Sunday, 0 in DayOfWeek, becomes 7, so days run Monday 1 through Sunday 7.
@@ -88,7 +88,7 @@ namespace NWS_Desktop.Models
 
                     // For the app the raw times are set to null and only the strings are sent; the
                     // local display strings use the user's time format.
-                    PublicWitnessingShifts.Add(new PublicWitnessingShift
+                    PublicWitnessingShifts.Add(new WitnessingSlot
                     {
                         ID = publicWitnessingShift.ID,
                         DayOfWeek = dayOfWeek,

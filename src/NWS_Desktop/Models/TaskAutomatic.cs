@@ -1,6 +1,7 @@
 using MicroMvvm;
 using Newtonsoft.Json;
 using NWS_Desktop.UI_Objects.Enums;
+using System;
 using System.Collections.Generic;
 
 namespace NWS_Desktop.Models
@@ -119,5 +120,11 @@ namespace NWS_Desktop.Models
             get { return targetRoles; }
             set { targetRoles = value; }
         }
+
+        /// <summary>
+        /// When the task last ran; written under its own name, like ID. The task file keeps only
+        /// tasks that have run.
+        /// </summary>
+        public DateTime LastAutoUpdate { get; set; }
     }
 }

@@ -1,13 +1,21 @@
-namespace NWS_Desktop.UI_Objects
+global using Enums = NWS_Desktop.UI_Objects.Enums;
+// The sharing code names DataTypes SharedDataTypes, and the report window names ReportTypes ReportType.
+global using SharedDataTypes = NWS_Desktop.UI_Objects.Enums.DataTypes;
+global using ReportType = NWS_Desktop.UI_Objects.Enums.ReportTypes;
+// and the territory code names AddressVisitStatuses TerritoryAddressStatusTypes.
+global using TerritoryAddressStatusTypes = NWS_Desktop.UI_Objects.Enums.AddressVisitStatuses;
+// The field service schedule names DayPart TimeCategories.
+global using TimeCategories = NWS_Desktop.UI_Objects.Enums.DayPart;
+// Some printers name ApplyPartTypes ApplyTypes or ApplySelectionTypes.
+global using ApplyTypes = NWS_Desktop.UI_Objects.Enums.ApplyPartTypes;
+global using ApplySelectionTypes = NWS_Desktop.UI_Objects.Enums.ApplyPartTypes;
+
+// Every enum here numbers its members by position unless a value is given. Each unnumbered
+// member is the previous value plus one, so inserting, removing or reordering a member shifts
+// the number of every member after it. A new enum field, or one never explicitly set, holds
+// the member at 0.
+namespace NWS_Desktop.UI_Objects.Enums
 {
-    /// <summary>
-    /// Every enum here numbers its members by position unless a value is given. Each unnumbered
-    /// member is the previous value plus one, so inserting, removing or reordering a member shifts
-    /// the number of every member after it. A new enum field, or one never explicitly set, holds
-    /// the member at 0.
-    /// </summary>
-    public static class Enums
-    {
         public enum PersonInfoCategory
         {
             Authentication,
@@ -154,7 +162,10 @@ namespace NWS_Desktop.UI_Objects
             MakingDisciples,
             ExplainingYourBeliefsTalk,
             ExplainingYourBeliefsDemo,
-            MakingDisciplesChairmanTalk
+            MakingDisciplesChairmanTalk,
+            NONE = None,
+            NoPart = None,
+            N_A = None
         }
 
         public enum AssignToTypes
@@ -165,7 +176,8 @@ namespace NWS_Desktop.UI_Objects
             NeighborCongregation,
             MyCongregation,
             Family,
-            FreeText
+            FreeText,
+            Publisher = Person
         }
 
         public enum AssignmentTypes
@@ -179,7 +191,8 @@ namespace NWS_Desktop.UI_Objects
             FieldServiceConductor,
             CustomFieldService,
             Hospitality,
-            PublicWitnessing
+            PublicWitnessing,
+            PublicTalk = LocalPublicTalk
         }
 
         public enum AwayFrequencyTypes
@@ -457,7 +470,10 @@ namespace NWS_Desktop.UI_Objects
             Convention,
             None,
             MeetingDayChange,
-            ServiceOverseerVisit
+            ServiceOverseerVisit,
+            NextWeek,
+            MeetingCustomWeekend,
+            TheNextDay
         }
 
         public enum Gender
@@ -525,7 +541,8 @@ namespace NWS_Desktop.UI_Objects
             AuxiliaryPioneer,
             RegularPioneer,
             SpecialPioneer,
-            FieldMissionary
+            FieldMissionary,
+            None = No
         }
 
         /// <summary>
@@ -1073,5 +1090,153 @@ namespace NWS_Desktop.UI_Objects
             NoDataView,
             WaitingToConnectView
         }
-    }
+
+        public enum NameFormats
+        {
+            FirstLastName,
+            FirstMiddleLastName,
+            LastFirstName,
+            LastSpaceFirstName,
+            LastSpaceFirstMiddleName,
+            DisplayName,
+            DisplayNameLastFirstName
+        }
+
+        public enum NameFormat
+        {
+            FullName, FullNameComma, LastNameFirst, LastNameFirstName, Default, LastNameSpaceFirst, FamilyHeadAssistant,
+            FirstLast, FirstMiddleLast, LastFirst, LastCommaFirst, LastCommaFirstMiddle, DisplayName,
+            DisplayNameAndLastCommaFirst, Person, Name, Mobile, ChangesMany, FirstNameLastName, Id, DateSplit,
+            FullNameFMLOrdered, ElderOrMinisterialServant, FirstLastName, FirstNameFirstLettersLastName, NoCounselor,
+            FirstLastInitial, SECONDLASTNAMEFIRSTNAME, FullNameWithTelephone, FirstnameThenLastnameAndMaturityGroup,
+            FirstnameThenLastname, FirstWithName, Duplicate, AssignToType, FirstnameSurname
+        }
+
+        /// <summary>
+        /// Index order of ProgramUI.MeetingAttendanceTypesWithCombined. Workbook (in-person plus
+        /// online) and In_Person are the names the chart renderer uses.
+        /// </summary>
+        public enum MeetingAttendanceType
+        {
+            Combined,
+            InPerson,
+            Online,
+            Custom,
+            Workbook = Combined,
+            In_Person = InPerson
+        }
+
+        public enum ReportFileFormats
+        {
+            Word,
+            PDF,
+            XPS,
+            Image
+        }
+
+        public enum AppDataToSendTypes
+        {
+            All,
+            Congregation,
+            InformationBoard,
+            CongregationEvent,
+            Person,
+            PersonAuthentication,
+            Publishers,
+            CLMAssignment,
+            Assignment,
+            MidweekMeetingScheduleAssignments,
+            MidweekMeetingScheduleDuties,
+            WeekendMeetingScheduleAssignments,
+            WeekendMeetingScheduleDuties,
+            FieldServiceSchedule,
+            PublicWitnessingSchedule,
+            PublicWitnessingReservation,
+            Duty,
+            CongregationDuty,
+            Territory,
+            TerritoryAddress
+        }
+
+        public enum RegistrationKind
+        {
+            None, NotRegistered, FreeTrial, Expired, Cancelled, Individual, IndividualLimitedFinance, CongregationSilver,
+            CongregationSilverLimitedFinance, CongregationGold, CongregationGoldLimitedFinance, Individual_MonthlyFee,
+            Individual_YearlyFee, Congregation_Silver_MonthlyFee, Congregation_Silver_YearlyFee, Congregation_Gold_MonthlyFee,
+            Congregation_Gold_YearlyFee, LFM_1_0, LFM_1_0_TRIAL, LFM_1_0_SUBSCRIPTION_TRIAL
+        }
+
+        public enum MenuSection
+        {
+            GettingStarted, InstallingUpdating, Me, Congregation, CongregationSharing, Persons, Roles, Schedule,
+            Territories, ReportsSchedules, PrintingEmailing, ImportExport, NWPublisherApp, NWPublisherAppSettings, Other
+        }
+
+        public enum CLMApplyType { InitialCall, ReturnVisit, BibleStudy, StudentTalk, BibleTalk, SchoolTalk }
+
+        public enum CLMLivingType { Remove, LocalNeeds, Demonstration }
+
+        public enum DataImportMode { Default, All, Persons, Schedule, JWPUB_File, NWS_Database, Individual_File }
+
+        public enum ConnectionPurpose { Optional, CheckForUpdates, CheckIsNotCongregationAdminAndConnect }
+
+        public enum EmailAssignmentDutiesTypes
+        {
+            All, CLMAll, CLMSchool, CLMNonSchool, MwbAssignments, MinistryAndLiving, Weekend, LocalPublicTalk, AwayPublicTalk,
+            FieldService, Duties
+        }
+
+        public enum QuickStepEmailCategories { ReminderConfirmationOrInvitation, RequestsToPublicTalkCoordinators, RequestsToPublicTalkSpeakers }
+
+        public enum QuickStepEmailTemplates
+        {
+            AssignmentReminder, AssignmentConfirmationRequestOutgoing, PublicTalkReminder, PublicTalkInvitation,
+            PublicTalkConfirmationOutgoing, VisitingSpeakerInvitation, VisitingSpeakerConfirmationOrCancellation
+        }
+
+        public enum EmailTemplateCategories { AppPersons, PublicTalks }
+
+        public enum EmailTemplateID { AppUpdateMultipleNumberOfDays, PublicSpeakerHospitalityReminder }
+
+        public enum EmailFilterOptions
+        {
+            PublicTalkCurrentFilterPeriod, PublicTalkCoordinatorsSpeakersToConfirm, PersonsAndCOsWithNoAppDataFirstEmailSent,
+            AppPersonsNotConnectedNoAlternateIdSet, CommitteeAppPersonsNotConnectedNoAlternateIdSet,
+            AppPersonsWithConnectionIDAndFreqOldVersion
+        }
+
+        public enum EmailSendMode { To, Cc, Bcc, CcAll, BccAll }
+
+        public enum MapMode { Number, Name, Type, Publisher, Assignee, LastWorked, SelectAddress, SelectMultipleAddresses, CaptureLocation }
+
+        public enum HelpOfferLevel { None, No, Not_Helped, Currently, Normal, Basic, Offered, Expert, SameGender, SpecialEducation }
+
+        public enum AuthorizationType { SignedOut }
+
+        public enum LoginStatus { Inactive }
+
+        public enum AccountStatus { Unsubscribed }
+
+        public enum TemplateTypes { personinfo, pr_detail, TerritoryStats }
+
+        public enum PublicTalkEmailStatuses { TalkConfirmed }
+
+        public enum AssignmentUITitles { SpeakerPublic }
+
+        public enum ComparisonPeriodType { SixMonths, TwelveMonths, TwoYears }
+
+        public enum DutyCategory { Standard, Cleaning, GardenCare, Maintenance, FieldService }
+
+        public enum PartOrdinal { Part1, Part2, Part3 }
+
+        /// <summary>
+        /// Indexes ProgramUI.TimeCategories (AM, PM); Morning and Afternoon are the same two parts.
+        /// </summary>
+        public enum DayPart { AM, PM, Morning = AM, Afternoon = PM }
+
+        public enum ProgramStatuses
+        {
+            None, Processing, Completed, Information, Timeout, Registration, NotRegistered, Unregistered, Trial, Free,
+            Inactive, EmptyProgram, CongregationFileMissing, UpdateDownloadingRestartRequired
+        }
 }

@@ -112,6 +112,26 @@ namespace NWS_Desktop.UI_Objects
 
         public static readonly int MAX_NOTIFICATIONS_PER_DEVICE = 3; // The maximum amount of notifications that can be received per device within a one minute period. 
 
+        public const string DOLLAR_SIGN = "$";
+        public const string BR = "<br>";
+        public const string WHITESPACECHAR = " ";
+        public const string MINUSCHAR = "-";
+        public const string UNDERSCORECHAR = "_";
+        public const string CLOSEPARENTHESESCHAR = ")";
+        public const char L_CHR_SEM = ';';
+        public const string L_STR_SP = " ";
+        public const string WINDOWS_LINE_SEGMENT = "\r\n";
+        public const string STANDARD_LINE_SEGMENT = "\n";
+        public const string CONST_DOT = ".";
+        public const string CONST_DOT_PDF = ".pdf";
+        public const string CONST_DOT_JSON = ".json";
+        public const string CONST_DOT_CSV = ".csv";
+        public const string CSV_FILE_EXTENSION = ".csv";
+        public const string AUTHORIZATION = "Authorization";
+        public const string BEARER = "Bearer ";
+        public const string CUSTOM_HEADER_CONTENT_TYPE = "Content-Type";
+        public const string CUSTOM_HEADER_CONTENT_TYPE_JSONENCODED = "application/json";
+
         public static readonly string TOKEN_DELIMITER = "&";                    // A token of data consists of this symbol at the end, then the IV, then more delimiters at the start e.g. data&IV
         public static readonly string CONGREGATION_ADMINISTRATION_LOG_DELIMITER = "~";  // New line delimiter in the congregation administration log to separate admin log messages.
 
@@ -512,7 +532,7 @@ namespace NWS_Desktop.UI_Objects
             Serializer serializer = EmbeddedResources.GetInstance();
             Stream stream = EmbeddedResources.GetResourceStream();
             serializer.Deserialize(stream, "", data);
-            return (SettingsData)data[0];
+            return (SettingsData)data[0] ?? new SettingsData();
         }
     }
 }

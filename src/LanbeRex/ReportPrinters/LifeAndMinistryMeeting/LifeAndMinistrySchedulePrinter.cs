@@ -1,14 +1,14 @@
-using LanbeRex.Helpers;
-using LanbeRex.Models;
-using LanbeRex.UI_Objects;
-using LanbeRex.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace LanbeRex.ReportPrinters.LifeAndMinistryMeeting
+namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
 {
     /// <summary>
     /// Fills one midweek meeting template with several weeks of schedule data and writes it in the
@@ -18,13 +18,13 @@ namespace LanbeRex.ReportPrinters.LifeAndMinistryMeeting
     internal class LifeAndMinistrySchedulePrinter
     {
         #region Fields
-        private readonly BRILEVIODataObject _brilevioDataObject;
+        private readonly NWSDataObject _brilevioDataObject;
         List<string> personsWithPart;
         Document templateDocument;
         OtherGroup LanguageGroup;
         #endregion
 
-        public LifeAndMinistrySchedulePrinter(BRILEVIODataObject brilevioDataObject)
+        public LifeAndMinistrySchedulePrinter(NWSDataObject brilevioDataObject)
         {
             _brilevioDataObject = brilevioDataObject;
         }
@@ -664,7 +664,7 @@ namespace LanbeRex.ReportPrinters.LifeAndMinistryMeeting
                         // The list is read at indexes 0 to 16, so it must hold at least 17 times.
                         // Times 11 and 12 (TL, TM) are only printed when Living2 or Living3 has a
                         // length above 0. Otherwise their tags are removed by the final regex.
-                        List<DateTime> meetingTimings = HelperMethods.GetMidweekMeetingTimings(_brilevioDataObject, schedule, LanguageGroup, thisWeek);
+                        List<DateTime> meetingTimings = HelperMethods.GetMeetingTimes(_brilevioDataObject, schedule, LanguageGroup, thisWeek);
                         // Tag letters A to P follow the timing order, and TX takes index 16.
                         HelperMethods.ReplaceDocumentText(templateDocument, "<TA" + counter.ToString() + ">", meetingTimings[0].ToString(_brilevioDataObject.Settings.TimeFormatShort));
                         HelperMethods.ReplaceDocumentText(templateDocument, "<TB" + counter.ToString() + ">", meetingTimings[1].ToString(_brilevioDataObject.Settings.TimeFormatShort));
@@ -1292,7 +1292,7 @@ namespace LanbeRex.ReportPrinters.LifeAndMinistryMeeting
             {
                 // If an exception occurs after persons were collected, the caller still gets the
                 // partial list with a false result.
-                HelperMethods.HandlePrintingException(ex, _brilevioDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _brilevioDataObject.ProgramUI);
                 return (false, personsWithPart);
             }
         }

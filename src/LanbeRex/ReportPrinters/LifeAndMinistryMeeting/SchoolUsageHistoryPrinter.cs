@@ -1,11 +1,11 @@
-using LanbeRex.Helpers;
-using LanbeRex.Models;
-using LanbeRex.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using Spire.Doc;
 using System;
 using System.Linq;
 
-namespace LanbeRex.ReportPrinters.LifeAndMinistryMeeting
+namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
 {
     /// <summary>
     /// Fills a Word template with two tables of student assignments, brothers first, then sisters,
@@ -14,9 +14,9 @@ namespace LanbeRex.ReportPrinters.LifeAndMinistryMeeting
     /// </summary>
     internal class SchoolUsageHistoryPrinter
     {
-        private readonly BRILEVIODataObject _brilevioDataObject;
+        private readonly NWSDataObject _brilevioDataObject;
 
-        public SchoolUsageHistoryPrinter(BRILEVIODataObject brilevioDataObject)
+        public SchoolUsageHistoryPrinter(NWSDataObject brilevioDataObject)
         {
             _brilevioDataObject = brilevioDataObject;
         }
@@ -70,7 +70,7 @@ namespace LanbeRex.ReportPrinters.LifeAndMinistryMeeting
                     if (tableRowsCount == 1)
                     {
                         table.Rows[tableRowsCount].Cells[0].Paragraphs[0].Text =
-                            _brilevioDataObject.GetPersonName(availablePersons[p].PersonID, nameFormat);
+                            _brilevioDataObject.GetPersonName(availablePersons[p].ID, nameFormat);
                     }
                     else
                     {
@@ -78,7 +78,7 @@ namespace LanbeRex.ReportPrinters.LifeAndMinistryMeeting
                         // row exists when it is written to.
                         table.AddRow(true);
                         table.Rows[tableRowsCount].Cells[0].AddParagraph().Text =
-                            _brilevioDataObject.GetPersonName(availablePersons[p].PersonID, nameFormat);
+                            _brilevioDataObject.GetPersonName(availablePersons[p].ID, nameFormat);
                     }
 
                     string assignmentText = "", dateText = "";
@@ -87,7 +87,7 @@ namespace LanbeRex.ReportPrinters.LifeAndMinistryMeeting
                     // start January and end March covers January 1 up to April 1. Only school
                     // parts are counted.
                     var availableAssignments = _brilevioDataObject.CLMAssignmentsList
-                        .Where(x => x.PersonID == availablePersons[p].PersonID &&
+                        .Where(x => x.PersonID == availablePersons[p].ID &&
                         x.Date >= startMonth.Date && x.Date < endMonth.Date.AddMonths(1) &&
                         HelperMethods.IsSchoolPart(x.PartType)).OrderBy(x => x.Date);
 
@@ -166,18 +166,18 @@ namespace LanbeRex.ReportPrinters.LifeAndMinistryMeeting
                     if (tableRowsCount == 1)
                     {
                         table.Rows[tableRowsCount].Cells[0].Paragraphs[0].Text =
-                            _brilevioDataObject.GetPersonName(availablePersons[p].PersonID, nameFormat);
+                            _brilevioDataObject.GetPersonName(availablePersons[p].ID, nameFormat);
                     }
                     else
                     {
                         table.AddRow(true);
                         table.Rows[tableRowsCount].Cells[0].AddParagraph().Text =
-                            _brilevioDataObject.GetPersonName(availablePersons[p].PersonID, nameFormat);
+                            _brilevioDataObject.GetPersonName(availablePersons[p].ID, nameFormat);
                     }
 
                     string assignmentText = "", dateText = "";
                     var availableAssignments = _brilevioDataObject.CLMAssignmentsList
-                        .Where(x => x.PersonID == availablePersons[p].PersonID &&
+                        .Where(x => x.PersonID == availablePersons[p].ID &&
                         x.Date >= startMonth.Date && x.Date < endMonth.Date.AddMonths(1) &&
                         HelperMethods.IsSchoolPart(x.PartType)).OrderBy(x => x.Date);
 
@@ -209,7 +209,7 @@ namespace LanbeRex.ReportPrinters.LifeAndMinistryMeeting
                     tableRowsCount++;
                 }
 
-                if (fileFormat == ReportFileFormats.DOCX)
+                if (fileFormat == ReportFileFormats.Word)
                 {
                     doc.SaveToFile(outputFile, FileFormat.Docx);
                 }
@@ -238,7 +238,7 @@ namespace LanbeRex.ReportPrinters.LifeAndMinistryMeeting
             {
                 // Any error from loading, table indexing or saving ends the whole report. The
                 // caller only sees false.
-                HelperMethods.HandlePrintingException(ex, _brilevioDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _brilevioDataObject.ProgramUI);
                 return false;
             }
         }

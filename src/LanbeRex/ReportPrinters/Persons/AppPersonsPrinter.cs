@@ -1,7 +1,7 @@
-using LanbeRex.Helpers;
-using LanbeRex.Models;
-using LanbeRex.UI_Objects;
-using LanbeRex.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using System;
@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Drawing.Imaging;
 using System.Linq;
 
-namespace LanbeRex.ReportPrinters.Persons
+namespace NWS_Desktop.ReportPrinters.Persons
 {
     /// <summary>
     /// Lists each person's app PIN, delegate and device status. The output is either one combined
@@ -18,9 +18,9 @@ namespace LanbeRex.ReportPrinters.Persons
     /// </summary>
     internal class AppPersonsPrinter
     {
-        private readonly BRILEVIODataObject _brilevioDataObject;
+        private readonly NWSDataObject _brilevioDataObject;
 
-        public AppPersonsPrinter(BRILEVIODataObject brilevioDataObject)
+        public AppPersonsPrinter(NWSDataObject brilevioDataObject)
         {
             _brilevioDataObject = brilevioDataObject;
         }
@@ -70,7 +70,7 @@ namespace LanbeRex.ReportPrinters.Persons
 
                         if (overseer is not null)
                         {
-                            CongregationOverseersList.Add(_brilevioDataObject.Congregation.ID + "-" + overseer.PersonID);
+                            CongregationOverseersList.Add(_brilevioDataObject.Congregation.ID + "-" + overseer.ID);
                         }
 
                         personsForGroup = persons.Where(x => x.FieldServiceGroupID == group.ID).OrderBy(x => x.FullNameReverse).ToList();
@@ -141,7 +141,7 @@ namespace LanbeRex.ReportPrinters.Persons
                             {
                                 // The congregation check is made on the listed person, not on the
                                 // delegate being searched for.
-                                Person delegatePerson = _brilevioDataObject.PersonsList.FirstOrDefault(x => x.PersonID == person.DelegateID && person.CongregationID == _brilevioDataObject.Congregation.ID);
+                                Person delegatePerson = _brilevioDataObject.PersonsList.FirstOrDefault(x => x.ID == person.DelegateID && person.CongregationID == _brilevioDataObject.Congregation.ID);
 
                                 if (delegatePerson is not null)
                                 {
@@ -150,7 +150,7 @@ namespace LanbeRex.ReportPrinters.Persons
                             }
                             else
                             {
-                                foreach (var device in _brilevioDataObject.Devices.Where(x => x.PersonID == person.PersonID))
+                                foreach (var device in _brilevioDataObject.Devices.Where(x => x.PersonID == person.ID))
                                 {
                                     deviceCount++;
 
@@ -198,7 +198,7 @@ namespace LanbeRex.ReportPrinters.Persons
                                 }
 
                                 // Persons missing from PersonsListApp show NA in place of any PIN.
-                                if (!_brilevioDataObject.PersonsListApp.Any(x => x.PersonID == person.PersonID))
+                                if (!_brilevioDataObject.PersonsListApp.Any(x => x.ID == person.ID))
                                 {
                                     pinCode = _brilevioDataObject.CongregationLanguageUI.NA;
                                 }
@@ -231,7 +231,7 @@ namespace LanbeRex.ReportPrinters.Persons
                                     pinCode = pinCode.Insert(4, "-");
                                 }
 
-                                if (!_brilevioDataObject.PersonsListApp.Any(x => x.PersonID == person.PersonID))
+                                if (!_brilevioDataObject.PersonsListApp.Any(x => x.ID == person.ID))
                                 {
                                     pinCode = _brilevioDataObject.CongregationLanguageUI.NA;
                                 }
@@ -263,7 +263,7 @@ namespace LanbeRex.ReportPrinters.Persons
                                 // each group, and the outputFile argument is overwritten.
                                 outputFile = ProgramConstants.ATTACHMENTS_FOLDER + attachmentFileName + " " + _brilevioDataObject.CongregationLanguageUI.NWPAppPersons + HelperMethods.GetAttachmentExtension(fileFormat);
                                 // save file
-                                if (fileFormat == ReportFileFormats.DOCX)
+                                if (fileFormat == ReportFileFormats.Word)
                                 {
                                     document.SaveToFile(outputFile, FileFormat.Docx);
                                 }
@@ -290,7 +290,7 @@ namespace LanbeRex.ReportPrinters.Persons
                 if (!sendIndividually)
                 {
                     // save file
-                    if (fileFormat == ReportFileFormats.DOCX)
+                    if (fileFormat == ReportFileFormats.Word)
                     {
                         document.SaveToFile(outputFile, FileFormat.Docx);
                     }
@@ -314,7 +314,7 @@ namespace LanbeRex.ReportPrinters.Persons
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _brilevioDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _brilevioDataObject.ProgramUI);
                 return (false, CongregationOverseersList);
             }
             return (true, CongregationOverseersList);

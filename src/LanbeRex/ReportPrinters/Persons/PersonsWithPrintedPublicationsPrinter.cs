@@ -1,7 +1,7 @@
-using LanbeRex.Helpers;
-using LanbeRex.Models;
-using LanbeRex.UI_Objects;
-using LanbeRex.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using System;
@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Drawing.Imaging;
 using System.Linq;
 
-namespace LanbeRex.ReportPrinters.Persons
+namespace NWS_Desktop.ReportPrinters.Persons
 {
     /// <summary>
     /// Fills one template copy per field service group, or a single copy for everyone, and ticks
@@ -17,9 +17,9 @@ namespace LanbeRex.ReportPrinters.Persons
     /// </summary>
     class PersonsWithPrintedPublicationsPrinter
     {
-        private readonly BRILEVIODataObject _brilevioDataObject;
+        private readonly NWSDataObject _brilevioDataObject;
 
-        public PersonsWithPrintedPublicationsPrinter(BRILEVIODataObject brilevioDataObject)
+        public PersonsWithPrintedPublicationsPrinter(NWSDataObject brilevioDataObject)
         {
             _brilevioDataObject = brilevioDataObject;
         }
@@ -94,7 +94,7 @@ namespace LanbeRex.ReportPrinters.Persons
                     {
                         _brilevioDataObject.WaitingProgressPercent += processingStepSize;
 
-                        string fullName = _brilevioDataObject.GetPersonName(person.PersonID, nameFormat, "", false);
+                        string fullName = _brilevioDataObject.GetPersonName(person.ID, nameFormat, "", false);
 
                         // Row 0 is the header and row 1 is the empty data row that comes with the
                         // template, so the first person is written into its existing paragraphs.
@@ -178,7 +178,7 @@ namespace LanbeRex.ReportPrinters.Persons
                 }
 
                 // save file
-                if (fileFormat == ReportFileFormats.DOCX)
+                if (fileFormat == ReportFileFormats.Word)
                 {
                     document.SaveToFile(outputFile, FileFormat.Docx);
                 }
@@ -205,7 +205,7 @@ namespace LanbeRex.ReportPrinters.Persons
             {
                 // Any failure is reported through the UI and turns into false, and the document is
                 // not closed on that path.
-                HelperMethods.HandlePrintingException(ex, _brilevioDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _brilevioDataObject.ProgramUI);
                 return false;
             }
         }

@@ -1,6 +1,6 @@
-using LanbeRex.DataConnection;
-using LanbeRex.Helpers;
-using LanbeRex.UI_Objects;
+using NWS_Desktop.DataConnection;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.UI_Objects;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using System;
@@ -13,21 +13,21 @@ using System.Windows.Media;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 
-namespace LanbeRex.ReportPrinters.PublicTalks
+namespace NWS_Desktop.ReportPrinters.PublicTalks
 {
     /// <summary>
     /// Prints the public talk schedule using the specified settings and template import word document.
     /// </summary>
     class PublicTalkSchedulePrinter
     {
-        private readonly Models.BRILEVIODataObject _brilevioDataObject;
+        private readonly CongregationDataViewModel _brilevioDataObject;
         private Models.OtherGroup LanguageGroup { get; set; }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="PublicTalkSchedulePrinter"/> class.
         /// </summary>
-        /// <param name="brilevioDataObject">The BRILEVIODataObject that serves as the single source of data for this printer.</param>
-        public PublicTalkSchedulePrinter(Models.BRILEVIODataObject brilevioDataObject)
+        /// <param name="brilevioDataObject">The NWSDataObject that serves as the single source of data for this printer.</param>
+        public PublicTalkSchedulePrinter(CongregationDataViewModel brilevioDataObject)
         {
             _brilevioDataObject = brilevioDataObject;
         }
@@ -133,7 +133,7 @@ namespace LanbeRex.ReportPrinters.PublicTalks
                     _brilevioDataObject.WaitingProgressPercent += perEntry;
                     //Get matching assignment
                     var weekendEvent = HelperMethods.GetCongregationEventThisWeekend(_brilevioDataObject, date, LanguageGroup.ID);
-                    var publicTalkAssignment = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Type == Enums.AssignmentTypes.PublicTalk && x.Date.Date == date.Date && x.LanguageGroupID == LanguageGroup.ID);
+                    var publicTalkAssignment = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Type == Enums.AssignmentTypes.LocalPublicTalk && x.Date.Date == date.Date && x.LanguageGroupID == LanguageGroup.ID);
                     var assignmentChairman = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Type == Enums.AssignmentTypes.Chairman && x.Date.Date == date.Date && x.LanguageGroupID == LanguageGroup.ID);
                     var assignmentReader = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Type == Enums.AssignmentTypes.WatchtowerReader && x.Date.Date == date.Date && x.LanguageGroupID == LanguageGroup.ID);
                     var assignmentCustomWeekend1 = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Type == Enums.AssignmentTypes.CustomWeekend1 && x.Date.Date == date.Date && x.LanguageGroupID == LanguageGroup.ID);
@@ -595,7 +595,7 @@ namespace LanbeRex.ReportPrinters.PublicTalks
 
                     //Get matching event and assignments
                     var weekendEvent = HelperMethods.GetCongregationEventThisWeekend(_brilevioDataObject, date, LanguageGroup.ID);
-                    var publicTalkAssignment = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Type == Enums.AssignmentTypes.PublicTalk && x.Date.Date == date.Date && x.LanguageGroupID == LanguageGroup.ID);
+                    var publicTalkAssignment = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Type == Enums.AssignmentTypes.LocalPublicTalk && x.Date.Date == date.Date && x.LanguageGroupID == LanguageGroup.ID);
                     var assignmentChairman = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Type == Enums.AssignmentTypes.Chairman && x.Date.Date == date.Date && x.LanguageGroupID == LanguageGroup.ID);
                     var assignmentReader = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Type == Enums.AssignmentTypes.WatchtowerReader && x.Date.Date == date.Date && x.LanguageGroupID == LanguageGroup.ID);
                     var assignmentCustomWeekend1 = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Type == Enums.AssignmentTypes.CustomWeekend1 && x.Date.Date == date.Date && x.LanguageGroupID == LanguageGroup.ID);
@@ -823,7 +823,7 @@ namespace LanbeRex.ReportPrinters.PublicTalks
             {
                 // Failures here go to the shared handler. This method has no separate case for a
                 // file that is in use.
-                Helpers.HelperMethods.HandlePrintingException(ex, _brilevioDataObject.ProgramUI);
+                Helpers.HelperMethods.ReportException(ex, _brilevioDataObject.ProgramUI);
                 return false;
             }
         }

@@ -7,32 +7,32 @@ using System.Drawing;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using LanbeRex.Helpers;
-using LanbeRex.Models;
-using LanbeRex.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using Color = System.Drawing.Color;
 using FileFormat = Spire.Doc.FileFormat;
 using ImageType = Spire.Doc.Documents.ImageType;
 
-namespace LanbeRex.ReportPrinters.Secretary
+namespace NWS_Desktop.ReportPrinters.Secretary
 {
     /// <summary>
     /// Fills the pioneers report template for one month and saves it in the chosen format. It
     /// expects section 0 to hold a table at index 1 for auxiliary pioneers, 2 for regular pioneers,
     /// 3 for special pioneers and 4 for field missionaries.
     /// </summary>
-    class PioneersPrinter
+    class PioneerReportBuilder
     {
-        private readonly BRILEVIODataObject _brilevioDataObject;
-        public PioneersPrinter(BRILEVIODataObject brilevioDataObject)
+        private readonly CongregationDataViewModel _brilevioDataObject;
+        public PioneerReportBuilder(CongregationDataViewModel brilevioDataObject)
         {
             _brilevioDataObject = brilevioDataObject;
         }
         /// <summary>
         /// Returns true once the file is saved. Any exception, from loading the template through
-        /// saving, is passed to HandlePrintingException and the method returns false.
+        /// saving, is passed to ReportException and the method returns false.
         /// </summary>
-        public bool SaveSchedule(Month month, bool showDetails, NameFormats nameFormat, string templateFilePath, string outputFile, ReportFileFormats fileFormat)
+        public bool GenerateReport(Month month, bool showDetails, NameFormat nameFormat, string templateFilePath, string outputFile, ExportFormat fileFormat)
         {
             try
             {
@@ -67,11 +67,11 @@ namespace LanbeRex.ReportPrinters.Secretary
                 // report with the AP flag dated on the report month's day. The query is deferred,
                 // so Count() below enumerates it again.
                 var autiliaryPioneers = _brilevioDataObject.PersonsListHere
-                    .Where(x => x.PioneerStatus == PioneerStatusTypes.AuxiliaryPioneer || _brilevioDataObject.PublisherReportsList.Any(y => (y.PersonID == x.PersonID && y.Date.Date == month.Date.Date && y.AP)));
+                    .Where(x => x.PioneerStatus == PioneerStatusTypes.AuxiliaryPioneer || _brilevioDataObject.PublisherReportsList.Any(y => (y.PersonID == x.ID && y.Date.Date == month.Date.Date && y.AP)));
                 foreach (var person in autiliaryPioneers)
                 {
                     // Infirm pioneers get their label added to the name in every group.
-                    string name = _brilevioDataObject.GetPersonName(person.PersonID, nameFormat, "", false) + (person.InfirmRP ? " (" + _brilevioDataObject.CongregationLanguageUI.InfirmPioneer + ")" : "");
+                    string name = _brilevioDataObject.GetPersonLabel(person.PersonID, nameFormat, false) + (person.InfirmRP ? " (" + _brilevioDataObject.CongregationLanguageUI.InfirmPioneer + ")" : "");
                     if (person.PioneerStatus == PioneerStatusTypes.AuxiliaryPioneer)
                     {
                         // Only continuous auxiliary pioneers are marked this way. Those listed
@@ -132,7 +132,7 @@ namespace LanbeRex.ReportPrinters.Secretary
                     .Where(x => x.PioneerStatus == PioneerStatusTypes.RegularPioneer);
                 foreach (var person in regularPioneers)
                 {
-                    string name = _brilevioDataObject.GetPersonName(person.PersonID, nameFormat, "", false) + (person.InfirmRP ? " (" + _brilevioDataObject.CongregationLanguageUI.InfirmPioneer + ")" : "");
+                    string name = _brilevioDataObject.GetPersonLabel(person.ID, nameFormat, false) + (person.InfirmRP ? " (" + _brilevioDataObject.CongregationLanguageUI.InfirmPioneer + ")" : "");
 
                     if (rowCounter == 1)
                     {
@@ -185,7 +185,7 @@ namespace LanbeRex.ReportPrinters.Secretary
                     .Where(x => x.PioneerStatus == PioneerStatusTypes.SpecialPioneer);
                 foreach (var person in specialPioneers)
                 {
-                    string name = _brilevioDataObject.GetPersonName(person.PersonID, nameFormat, "", false) + (person.InfirmRP ? " (" + _brilevioDataObject.CongregationLanguageUI.InfirmPioneer + ")" : "");
+                    string name = _brilevioDataObject.GetPersonLabel(person.ID, nameFormat, false) + (person.InfirmRP ? " (" + _brilevioDataObject.CongregationLanguageUI.InfirmPioneer + ")" : "");
 
                     if (rowCounter == 1)
                     {
@@ -235,7 +235,7 @@ namespace LanbeRex.ReportPrinters.Secretary
                     .Where(x => x.PioneerStatus == PioneerStatusTypes.FieldMissionary);
                 foreach (var person in fieldMissionaries)
                 {
-                    string name = _brilevioDataObject.GetPersonName(person.PersonID, nameFormat, "", false) + (person.InfirmRP ? " (" + _brilevioDataObject.CongregationLanguageUI.InfirmPioneer + ")" : "");
+                    string name = _brilevioDataObject.GetPersonLabel(person.ID, nameFormat, false) + (person.InfirmRP ? " (" + _brilevioDataObject.CongregationLanguageUI.InfirmPioneer + ")" : "");
 
                     if (rowCounter == 1)
                     {
@@ -293,19 +293,19 @@ namespace LanbeRex.ReportPrinters.Secretary
                 }
 
 
-                if (fileFormat == ReportFileFormats.DOCX)
+                if (fileFormat == ExportFormat.Word)
                 {
                     document.SaveToFile(outputFile, FileFormat.Docx);
                 }
-                else if (fileFormat == ReportFileFormats.PDF)
+                else if (fileFormat == ExportFormat.PDF)
                 {
                     document.SaveToFile(outputFile, FileFormat.PDF);
                 }
-                else if (fileFormat == ReportFileFormats.XPS)
+                else if (fileFormat == ExportFormat.XPS)
                 {
                     document.SaveToFile(outputFile, FileFormat.XPS);
                 }
-                else if (fileFormat == ReportFileFormats.Image)
+                else if (fileFormat == ExportFormat.Image)
                 {
                     // Only page 0 is rendered, so multi-page reports lose the later pages. The
                     // bitmap is written as PNG.
@@ -320,7 +320,7 @@ namespace LanbeRex.ReportPrinters.Secretary
             }
             catch (Exception exception)
             {
-                HelperMethods.HandlePrintingException(exception, _brilevioDataObject.ProgramUI);
+                HelperMethods.ReportException(exception, _brilevioDataObject.ProgramUI);
                 return false;
             }
         }

@@ -7,12 +7,12 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-namespace LanbeRex.ReportPrinters.Secretary
+namespace NWS_Desktop.ReportPrinters.Secretary
 {
-    internal class PublisherCardsPrinter
+    internal class FieldServiceReportExporter
     {
-        private readonly Models.BRILEVIODataObject _brilevioDataObject;
-        private List<string> personsWithParts;
+        private readonly CongregationDataViewModel _brilevioDataObject;
+        private List<int> personsWithParts;
         /// <summary>
         /// Lazy match, so each "&lt;...&gt;" placeholder is removed on its own instead of
         /// everything from the first "&lt;" to the last "&gt;" on a line. Any literal text in angle
@@ -26,16 +26,16 @@ namespace LanbeRex.ReportPrinters.Secretary
         string fileName = "";
 
         // Constructor, collect data from dependency
-        public PublisherCardsPrinter(Models.BRILEVIODataObject brilevioDataObject)
+        public FieldServiceReportExporter(CongregationDataViewModel brilevioDataObject)
         {
             _brilevioDataObject = brilevioDataObject;
         }
 
         // Create the publisher cards
-        public (bool DidItWork, List<string> PersonsWithParts) SavePublisherCards(List<Models.Person> persons, List<Models.Year> years, UI_Objects.Enums.NameFormats nameFormat, bool combineInto1File, string templateFilePath, string outputFolder, UI_Objects.Enums.ReportFileFormats fileFormat)
+        public (bool DidItWork, List<int> PersonsWithParts) GeneratePersonDocuments(List<Models.Person> persons, List<Models.Year> years, UI_Objects.Enums.NameFormat nameFormat, bool combineInto1File, string templateFilePath, string outputFolder, UI_Objects.Enums.ExportFormat fileFormat)
         {
             // Reset on every run so the returned list only holds people from this call.
-            personsWithParts = new List<string>();
+            personsWithParts = new List<int>();
             // Cards lay the years out in ascending order. CreatePublisherCard also builds the file
             // name from the first and last entries.
             years = years.OrderBy(x => x.Number).ToList();
@@ -50,11 +50,11 @@ namespace LanbeRex.ReportPrinters.Secretary
                 // named, and larger sets use the congregation name plus a count.
                 if (persons.Count == 1) // Single person
                 {
-                    textToInsert = Helpers.HelperMethods.GetPersonName(persons.FirstOrDefault(), nameFormat);
+                    textToInsert = _brilevioDataObject.GetPersonLabel(persons.FirstOrDefault().ID, nameFormat, false);
                 }
                 else if (persons.Count == 2) // Two persons
                 {
-                    textToInsert = Helpers.HelperMethods.GetPersonName(persons.FirstOrDefault(), nameFormat) + " " + Helpers.HelperMethods.GetPersonName(persons.LastOrDefault(), nameFormat);
+                    textToInsert = _brilevioDataObject.GetPersonLabel(persons.FirstOrDefault().ID, nameFormat, false) + " " + _brilevioDataObject.GetPersonLabel(persons.LastOrDefault().ID, nameFormat, false);
                 }
                 else // Many persons
                 {
@@ -101,7 +101,7 @@ namespace LanbeRex.ReportPrinters.Secretary
                         {
                             combinedDocument.InsertTextFromFile(partsToCombineFiles[i], FileFormat.Docx);
                         }
-                        else if (fileFormat == UI_Objects.Enums.ReportFileFormats.PDF)
+                        else if (fileFormat == UI_Objects.Enums.ExportFormat.PDF)
                         {
                             Document doc = new Document(partsToCombineFiles[i]);
                             doc.SaveToFile(partsToCombineFiles[i].Replace(".docx", ".pdf"), FileFormat.PDF);
@@ -116,15 +116,15 @@ namespace LanbeRex.ReportPrinters.Secretary
                     string combinedFile = writePath + DateTime.Now.ToString("yyyy MMMM") + " " + Helpers.HelperMethods.CleanFileName(_brilevioDataObject.Congregation.Name) + " S-21" + Helpers.HelperMethods.GetAttachmentExtension(fileFormat);
                     // Only the combined save uses the congregation-wide file name. Word output
                     // without merging leaves the separate .docx parts in place.
-                    if (combineInto1File && fileFormat == UI_Objects.Enums.ReportFileFormats.Word)
+                    if (combineInto1File && fileFormat == UI_Objects.Enums.ExportFormat.Word)
                     {
                         combinedDocument.SaveToFile(combinedFile, FileFormat.Docx);
                     }
-                    else if (combineInto1File && fileFormat == UI_Objects.Enums.ReportFileFormats.PDF)
+                    else if (combineInto1File && fileFormat == UI_Objects.Enums.ExportFormat.PDF)
                     {
                         combinedDocument.SaveToFile(combinedFile, FileFormat.PDF);
                     }
-                    else if (fileFormat == UI_Objects.Enums.ReportFileFormats.PDF)
+                    else if (fileFormat == UI_Objects.Enums.ExportFormat.PDF)
                     {
                         // In this branch combinedDocument holds only part 0, so this writes that
                         // person's PDF next to the other converted parts.
@@ -132,29 +132,29 @@ namespace LanbeRex.ReportPrinters.Secretary
                     }
 
                     // Clean up individual parts
-                    if (combineInto1File || fileFormat == UI_Objects.Enums.ReportFileFormats.PDF)
+                    if (combineInto1File || fileFormat == UI_Objects.Enums.ExportFormat.PDF)
                         foreach (string item in partsToCombineFiles) { if (File.Exists(item)) { File.Delete(item); } };
                 }
 
                 // Reports the result of the last person only. Earlier failures are reported only
-                // through HandlePrintingException inside CreatePublisherCard.
+                // through ReportException inside CreatePublisherCard.
                 return (success, personsWithParts);
             }
             catch (Exception e)
             {
                 // Any failure while merging or saving ends the whole run. People already added to
                 // personsWithParts are still returned.
-                Helpers.HelperMethods.HandlePrintingException(e, _brilevioDataObject.ProgramUI);
+                Helpers.HelperMethods.ReportException(e, _brilevioDataObject.ProgramUI);
                 return (false, personsWithParts);
             }
         }
 
         //save publisher cargs for CO
-        public bool SavePublisherCardsForCO(UI_Objects.Enums.NameFormats nameFormat, bool combineInto1File, string templateFilePath, string outputFolder, UI_Objects.Enums.ReportFileFormats fileFormat)
+        public bool GenerateCongregationDocuments(UI_Objects.Enums.NameFormat nameFormat, bool combineInto1File, string templateFilePath, string outputFolder, UI_Objects.Enums.ExportFormat fileFormat)
         {
             try
             {
-                personsWithParts = new List<string>();
+                personsWithParts = new List<int>();
 
                 // Setup variables
                 string attachmentToReturn = "";
@@ -270,7 +270,7 @@ namespace LanbeRex.ReportPrinters.Secretary
                     // they are already in the first bundle.
                     var personsFS = _brilevioDataObject.PersonsListHere.Where(x => x.Active &&
                                                                                       x.Privilege != UI_Objects.Enums.Privilege.No &&
-                                                                                      (x.PioneerStatus == UI_Objects.Enums.PioneerStatusTypes.AuxiliaryPioneer || x.PioneerStatus == UI_Objects.Enums.PioneerStatusTypes.Null) &&
+                                                                                      (x.PioneerStatus == UI_Objects.Enums.PioneerStatusTypes.AuxiliaryPioneer || x.PioneerStatus == UI_Objects.Enums.PioneerStatusTypes.No) &&
                                                                                       x.FieldServiceGroupID == group.ID
                                                                                )
                     .OrderBy(x => x.FullNameReverse).ToList();
@@ -361,7 +361,7 @@ namespace LanbeRex.ReportPrinters.Secretary
 
                 // Word output without merging keeps the separate bundle files, and this block is
                 // skipped.
-                if (fileFormat == UI_Objects.Enums.ReportFileFormats.PDF || combineInto1File)
+                if (fileFormat == UI_Objects.Enums.ExportFormat.PDF || combineInto1File)
                 {
                     _brilevioDataObject.WaitingProgressPercent = 0;
 
@@ -389,11 +389,11 @@ namespace LanbeRex.ReportPrinters.Secretary
 
                     // Save combined document
                     string combinedFile = writePath + DateTime.Now.ToString("yyyy MMMM") + " " + Helpers.HelperMethods.CleanFileName(_brilevioDataObject.Congregation.Name) + " S-21" + Helpers.HelperMethods.GetAttachmentExtension(fileFormat);
-                    if (combineInto1File && fileFormat == UI_Objects.Enums.ReportFileFormats.Word)
+                    if (combineInto1File && fileFormat == UI_Objects.Enums.ExportFormat.Word)
                     {
                         combinedDocument.SaveToFile(combinedFile, FileFormat.Docx);
                     }
-                    else if (combineInto1File && fileFormat == UI_Objects.Enums.ReportFileFormats.PDF)
+                    else if (combineInto1File && fileFormat == UI_Objects.Enums.ExportFormat.PDF)
                     {
                         combinedDocument.SaveToFile(combinedFile, FileFormat.PDF);
                     }
@@ -412,13 +412,13 @@ namespace LanbeRex.ReportPrinters.Secretary
             }
             catch (Exception e)
             {
-                Helpers.HelperMethods.HandlePrintingException(e, _brilevioDataObject.ProgramUI);
+                Helpers.HelperMethods.ReportException(e, _brilevioDataObject.ProgramUI);
                 return false;
             }
         }
 
         // Create a single publisher card
-        private (bool DidItWork, string FileName) CreatePublisherCard(Models.Person person, List<Models.Year> years, UI_Objects.Enums.NameFormats nameFormat, string templateFilePath, string outputFolder, UI_Objects.Enums.ReportFileFormats fileFormat)
+        private (bool DidItWork, string FileName) CreatePublisherCard(Models.Person person, List<Models.Year> years, UI_Objects.Enums.NameFormat nameFormat, string templateFilePath, string outputFolder, UI_Objects.Enums.ExportFormat fileFormat)
         {
             try
             {
@@ -434,7 +434,7 @@ namespace LanbeRex.ReportPrinters.Secretary
                 doc.Styles.Add(tickStyle);
 
                 // Setup variables>
-                Table table; string name = _brilevioDataObject.GetPersonName(person.PersonID, nameFormat, "", false); int section = 0; int xCount = 1;
+                Table table; string name = _brilevioDataObject.GetPersonLabel(person.ID, nameFormat, false); int section = 0; int xCount = 1;
                 // Insert values
                 foreach (var f in years)
                 {
@@ -561,7 +561,7 @@ namespace LanbeRex.ReportPrinters.Secretary
                     // example, 2024 takes reports dated from 1 Sep 2023 to 1 Aug 2024, which
                     // assumes reports are dated on the first of the month.
                     var publisherRecords = _brilevioDataObject.PublisherReportsList.Where(x => x.PersonID ==
-                                                                                         person.PersonID && x.Date >=
+                                                                                         person.ID && x.Date >=
                                                                                          new DateTime(yearNumber - 1, 9, 1) && x.Date <=
                                                                                          new DateTime(yearNumber, 8, 1))
                                                                                   .ToList();
@@ -685,7 +685,7 @@ namespace LanbeRex.ReportPrinters.Secretary
             {
                 // A failure is reported and returned as an empty path, so callers skip this person
                 // and go on.
-                Helpers.HelperMethods.HandlePrintingException(v, _brilevioDataObject.ProgramUI);
+                Helpers.HelperMethods.ReportException(v, _brilevioDataObject.ProgramUI);
                 return (false, "");
             }
         }
@@ -695,7 +695,7 @@ namespace LanbeRex.ReportPrinters.Secretary
         /// status, birth and baptism dates. Tables[1] row 1 is the template's data row, and further
         /// rows are added after it.
         /// </summary>
-        private (bool DidItWork, string FileName) CreateOverviewPage(string groupName, List<Models.Person> persons, UI_Objects.Enums.NameFormats nameFormat, string templateFilePath, string outputFolder)
+        private (bool DidItWork, string FileName) CreateOverviewPage(string groupName, List<Models.Person> persons, UI_Objects.Enums.NameFormat nameFormat, string templateFilePath, string outputFolder)
         {
             try
             {
@@ -766,7 +766,7 @@ namespace LanbeRex.ReportPrinters.Secretary
                     if (person.InfirmRP)
                         status = status + " (" + _brilevioDataObject.CongregationLanguageUI.InfirmPioneer + ")";
 
-                    string fullname = _brilevioDataObject.GetPersonName(person.PersonID, nameFormat, "", false);
+                    string fullname = _brilevioDataObject.GetPersonLabel(person.ID, nameFormat, false);
 
                     // The first row reuses the template's paragraphs, keeping their formatting.
                     // Added rows get new centered paragraphs instead.
@@ -879,7 +879,7 @@ namespace LanbeRex.ReportPrinters.Secretary
             }
             catch (Exception v)
             {
-                Helpers.HelperMethods.HandlePrintingException(v, _brilevioDataObject.ProgramUI);
+                Helpers.HelperMethods.ReportException(v, _brilevioDataObject.ProgramUI);
                 return (false, "");
             }
         }
@@ -1028,7 +1028,7 @@ namespace LanbeRex.ReportPrinters.Secretary
             }
             catch (Exception v)
             {
-                Helpers.HelperMethods.HandlePrintingException(v, _brilevioDataObject.ProgramUI);
+                Helpers.HelperMethods.ReportException(v, _brilevioDataObject.ProgramUI);
                 // Returns the paths gathered so far, so the caller may receive files that were
                 // never written.
                 return (false, filenames);

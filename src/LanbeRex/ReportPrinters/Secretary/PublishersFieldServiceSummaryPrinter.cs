@@ -4,18 +4,18 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using LanbeRex.Helpers;
-using LanbeRex.Models;
-using LanbeRex.UI_Objects;
-using LanbeRex.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
 
-namespace LanbeRex.ReportPrinters.Secretary;
+namespace NWS_Desktop.ReportPrinters.Secretary;
 
 internal class PublishersFieldServiceSummaryPrinter
 {
-    private readonly BRILEVIODataObject _brilevioDataObject;
+    private readonly NWSDataObject _brilevioDataObject;
 
-    public PublishersFieldServiceSummaryPrinter(BRILEVIODataObject brilevioDataObject)
+    public PublishersFieldServiceSummaryPrinter(NWSDataObject brilevioDataObject)
     {
         _brilevioDataObject = brilevioDataObject;
     }
@@ -73,7 +73,7 @@ internal class PublishersFieldServiceSummaryPrinter
                         // The attachment key is the congregation ID and the person ID joined by a
                         // dash. It is added whether or not the group has members, so a group with
                         // no members still yields a key with no file.
-                        attachmentFileNameList.Add(_brilevioDataObject.Congregation.ID + "-" + overseer.PersonID);
+                        attachmentFileNameList.Add(_brilevioDataObject.Congregation.ID + "-" + overseer.ID);
                     }
 
                     // Members are limited to the passed persons in this group and sorted by
@@ -151,7 +151,7 @@ internal class PublishersFieldServiceSummaryPrinter
                         string remarks = "";
                         // A report matches only when its date falls on the same day as the month's
                         // date, so reports stored with another day of the month are not found.
-                        var publisherReport = _brilevioDataObject.PublisherReportsList.FirstOrDefault(x => x.PersonID == person.PersonID && x.Date.Date == month.Date.Date);
+                        var publisherReport = _brilevioDataObject.PublisherReportsList.FirstOrDefault(x => x.PersonID == person.ID && x.Date.Date == month.Date.Date);
                         if (publisherReport != null)
                         {
                             sharedInMinistry = publisherReport.SharedInMinistry;
@@ -168,7 +168,7 @@ internal class PublishersFieldServiceSummaryPrinter
                             remarks += publisherReport.Remarks.Trim();
                         }
 
-                        var nameText = _brilevioDataObject.GetPersonName(person.PersonID, nameFormat, "", false);
+                        var nameText = _brilevioDataObject.GetPersonName(person.ID, nameFormat, "", false);
                         var privilegeString = GetPrivilegeString(person);
                         var activeString = GetActiveString(person);
                         var pioneerString = GetPioneerString(person, month.Date);
@@ -390,7 +390,7 @@ internal class PublishersFieldServiceSummaryPrinter
         }
         catch (Exception ex)
         {
-            HelperMethods.HandlePrintingException(ex, _brilevioDataObject.ProgramUI);
+            HelperMethods.ReportException(ex, _brilevioDataObject.ProgramUI);
             return (false, attachmentFileNameList);
         }
     }
@@ -409,7 +409,7 @@ internal class PublishersFieldServiceSummaryPrinter
         {
             return _brilevioDataObject.CongregationLanguageUI.MinisterialServantAbbreviation;
         }
-        else if (person.Privilege == Privilege.Publisher)
+        else if (person.Privilege == Privilege.PUB)
         {
             return _brilevioDataObject.CongregationLanguageUI.PublisherAbbreviation;
         }
@@ -485,7 +485,7 @@ internal class PublishersFieldServiceSummaryPrinter
         {
             return System.Drawing.Color.DeepSkyBlue;
         }
-        else if (person.Privilege == Privilege.Publisher)
+        else if (person.Privilege == Privilege.PUB)
         {
             return System.Drawing.Color.Black;
         }

@@ -1,13 +1,13 @@
-using LanbeRex.Helpers;
-using LanbeRex.Models;
-using LanbeRex.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using System;
 using System.Drawing;
 using System.Linq;
 
-namespace LanbeRex.ReportPrinters.TerritoryPrinters
+namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
 {
     /// <summary>
     /// Fills a template's second table with one row per publisher note, on a detached address or on
@@ -15,8 +15,8 @@ namespace LanbeRex.ReportPrinters.TerritoryPrinters
     /// </summary>
     internal class AddressNotesFromPublishersPrinter
     {
-        private readonly BRILEVIODataObject _brilevioDataObject;
-        public AddressNotesFromPublishersPrinter(BRILEVIODataObject brilevioDataObject)
+        private readonly NWSDataObject _brilevioDataObject;
+        public AddressNotesFromPublishersPrinter(NWSDataObject brilevioDataObject)
         {
             _brilevioDataObject = brilevioDataObject;
         }
@@ -58,7 +58,7 @@ namespace LanbeRex.ReportPrinters.TerritoryPrinters
                         // note.
                         if (territoryAddress1.AddressType != 1 && territoryAddress1.HasNotesFromPublisher)
                         {
-                            territoryAddress = HelperMethods.GetTerritoryAddressDisplay(_brilevioDataObject, territoryAddress1, "", true, true, false, false, false, "");
+                            territoryAddress = HelperMethods.FormatAddress(_brilevioDataObject, territoryAddress1, "", true, true, false, false, false, "");
                             notesFromPublisher = territoryAddress1.NotesFromPublisher;
 
                             AddRow(table, row, territoryName, territoryAddress, notesFromPublisher);
@@ -69,7 +69,7 @@ namespace LanbeRex.ReportPrinters.TerritoryPrinters
                             // An apartment building with no noted apartments adds no rows.
                             foreach (TerritoryAddressApartment territoryAddressApartment in _brilevioDataObject.TerritoryAddressApartments.Where(x => x.TerritoryAddressID == territoryAddress1.ID && x.HasNotesFromPublisher).OrderBy(x => x.Number))
                             {
-                                territoryAddress = HelperMethods.GetTerritoryAddressDisplay(_brilevioDataObject, territoryAddress1, territoryAddressApartment.Number, true, true, false, false, false, "");
+                                territoryAddress = HelperMethods.FormatAddress(_brilevioDataObject, territoryAddress1, territoryAddressApartment.Number, true, true, false, false, false, "");
                                 notesFromPublisher = territoryAddressApartment.NotesFromPublisher;
 
                                 AddRow(table, row, territoryName, territoryAddress, notesFromPublisher);
@@ -95,7 +95,7 @@ namespace LanbeRex.ReportPrinters.TerritoryPrinters
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _brilevioDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _brilevioDataObject.ProgramUI);
                 return false;
             }
 

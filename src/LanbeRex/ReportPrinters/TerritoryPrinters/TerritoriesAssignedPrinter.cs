@@ -1,8 +1,8 @@
-using LanbeRex.Helpers;
-using LanbeRex.Models;
-using LanbeRex.UI_Objects;
-using LanbeRex.UI_Objects.Enums;
-using LanbeRex.Views.OtherViews;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Views.OtherViews;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using Spire.Doc.Fields;
@@ -12,7 +12,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows;
 
-namespace LanbeRex.ReportPrinters.TerritoryPrinters
+namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
 {
     /// <summary>
     /// Builds the list of open assignments per service group, one section per group in a single
@@ -20,8 +20,8 @@ namespace LanbeRex.ReportPrinters.TerritoryPrinters
     /// </summary>
     internal class TerritoriesAssignedPrinter
     {
-        private readonly BRILEVIODataObject _brilevioDataObject;
-        public TerritoriesAssignedPrinter(BRILEVIODataObject brilevioDataObject)
+        private readonly NWSDataObject _brilevioDataObject;
+        public TerritoriesAssignedPrinter(NWSDataObject brilevioDataObject)
         {
             _brilevioDataObject = brilevioDataObject;
         }
@@ -68,7 +68,7 @@ namespace LanbeRex.ReportPrinters.TerritoryPrinters
                 // one group.
                 foreach (FieldServiceGroup fieldServiceGroup in _brilevioDataObject.FieldServiceGroupsListWithUnassigned)
                 {
-                    List<TerritoryAssignment> groupTerritoryAssignments = territoryAssignments.Where(x => _brilevioDataObject.PersonsList.Any(y => y.PersonID == x.PublisherID && y.FieldServiceGroupID == fieldServiceGroup.ID)
+                    List<TerritoryAssignment> groupTerritoryAssignments = territoryAssignments.Where(x => _brilevioDataObject.PersonsList.Any(y => y.ID == x.PublisherID && y.FieldServiceGroupID == fieldServiceGroup.ID)
                         || (x.FieldServiceGroupID > 0 && x.FieldServiceGroupID == fieldServiceGroup.ID)).ToList();
 
                     if (groupTerritoryAssignments.Count > 0)
@@ -78,7 +78,7 @@ namespace LanbeRex.ReportPrinters.TerritoryPrinters
                         // printed but never saved when sending individually.
                         Person overseer = _brilevioDataObject.PersonsList.FirstOrDefault(x => x.FieldServiceGroupID == fieldServiceGroup.ID && x.GroupResponsibility == GroupResponsibilities.Overseer);
                         if (overseer != null)
-                            oversersDownloaded.Add(_brilevioDataObject.Congregation.ID + "-" + overseer.PersonID);
+                            oversersDownloaded.Add(_brilevioDataObject.Congregation.ID + "-" + overseer.ID);
 
 
                         // The first group, or every group when sending individually, starts from a
@@ -286,7 +286,7 @@ namespace LanbeRex.ReportPrinters.TerritoryPrinters
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _brilevioDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _brilevioDataObject.ProgramUI);
                 return (false, oversersDownloaded);
             }
         }

@@ -1,4 +1,4 @@
-namespace LanbeRex.ViewModels.MeViewModels
+namespace NWS_Desktop.ViewModels.MeViewModels
 {
     public class MeViewAlertsViewModel
     {

@@ -9,9 +9,9 @@ namespace LanbeRex.ViewModels.MeViewModels
 {
     class TasksAutomaticViewModel : ObservableObject
     {
-        private readonly BRILEVIODataObject _brilevioDataObject;
+        private readonly CongregationDataViewModel _brilevioDataObject;
 
-        public TasksAutomaticViewModel(BRILEVIODataObject brilevioDataObject)
+        public TasksAutomaticViewModel(CongregationDataViewModel brilevioDataObject)
         {
             _brilevioDataObject = brilevioDataObject;
         }

@@ -17,9 +17,9 @@ namespace LanbeRex.ViewModels.MeViewModels
 {
     class TasksUserViewModel : ObservableObject
     {
-        private readonly BRILEVIODataObject _brilevioDataObject;
+        private readonly CongregationDataViewModel _brilevioDataObject;
 
-        public TasksUserViewModel(BRILEVIODataObject brilevioDataObject)
+        public TasksUserViewModel(CongregationDataViewModel brilevioDataObject)
         {
             _brilevioDataObject = brilevioDataObject;
         }

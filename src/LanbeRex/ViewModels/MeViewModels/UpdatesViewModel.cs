@@ -16,12 +16,12 @@ namespace LanbeRex.ViewModels.MeViewModels
 {
     class UpdatesViewModel : ObservableObject
     {
-        private readonly BRILEVIODataObject _brilevioDataObject;
+        private readonly CongregationDataViewModel _brilevioDataObject;
         private readonly Stopwatch sw = new Stopwatch();
         private readonly Timer downloadTimer = new Timer();
         private WebClient downloadUpdateWebClient;
 
-        public UpdatesViewModel(BRILEVIODataObject brilevioDataObject)
+        public UpdatesViewModel(CongregationDataViewModel brilevioDataObject)
         {
             _brilevioDataObject = brilevioDataObject;
         }

@@ -29,7 +29,7 @@ namespace LanbeRex.ViewModels.ScheduleViewModels
         /// </summary>
         private PublicTalksLocalSelectPublicTalkView PublicTalkPersonView;
 
-        private readonly BRILEVIODataObject _brilevioDataObject;
+        private readonly CongregationDataViewModel _brilevioDataObject;
         /// <summary>
         /// Set by SetPublicTalkIncomingSchedule and cleared by RefreshDisplay.
         /// </summary>
@@ -113,7 +113,7 @@ namespace LanbeRex.ViewModels.ScheduleViewModels
 
         private List<string> _swapDatesDisplay = new List<string>();
 
-        public PublicTalksLocalViewModel(BRILEVIODataObject brilevioDataObject)
+        public PublicTalksLocalViewModel(CongregationDataViewModel brilevioDataObject)
         {
             _brilevioDataObject = brilevioDataObject;
         }

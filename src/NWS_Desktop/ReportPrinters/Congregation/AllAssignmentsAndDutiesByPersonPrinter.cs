@@ -78,7 +78,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                     HelperMethods.ReplaceDocumentText(document, "<CONGREGATION_NAME>", _nwsDataObject.Congregation.Name);
                     // Called directly on the document instead of the helper used for the other
                     // placeholders.
-                    document.Replace("<PERSON_NAME>", _nwsDataObject.GetPersonName(person.PersonID, nameFormat), true, true);
+                    document.Replace("<PERSON_NAME>", _nwsDataObject.GetPersonName(person.ID, nameFormat), true, true);
                     HelperMethods.ReplaceDocumentText(document, "<DATE_RANGE>", monthRangeString);
 
                     HelperMethods.ReplaceDocumentText(document, "<DATE>", _nwsDataObject.CongregationLanguageUI.Date);
@@ -92,7 +92,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
 
                     List<DataDisplay> assignments = new();
 
-                    foreach (var cLMAssignment in _nwsDataObject.CLMAssignmentsList.Where(x => x.PersonID == person.PersonID))
+                    foreach (var cLMAssignment in _nwsDataObject.CLMAssignmentsList.Where(x => x.PersonID == person.ID))
                     {
                         DataDisplay assignment = new DataDisplay();
 
@@ -112,7 +112,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                     }
 
 
-                    foreach (var weekendAssignment in _nwsDataObject.AssignmentsList.Where(x => x.UserID == person.PersonID && HelperMethods.IsAssignmentPublicTalkOrWeekend(x.Type)))
+                    foreach (var weekendAssignment in _nwsDataObject.AssignmentsList.Where(x => x.UserID == person.ID && HelperMethods.IsAssignmentPublicTalkOrWeekend(x.Type)))
                     {
                         DataDisplay assignment = new DataDisplay();
 
@@ -128,7 +128,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                         }
                     }
 
-                    foreach (var fieldMinistryAssignment in _nwsDataObject.AssignmentsList.Where(x => x.UserID == person.PersonID && HelperMethods.IsAssignmentFieldService(x.Type)))
+                    foreach (var fieldMinistryAssignment in _nwsDataObject.AssignmentsList.Where(x => x.UserID == person.ID && HelperMethods.IsAssignmentFieldService(x.Type)))
                     {
                         DataDisplay assignment = new DataDisplay();
 
@@ -144,7 +144,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
 
                     // Includes duties assigned to this person directly and duties assigned to the
                     // field service group the person belongs to.
-                    foreach (var duty in _nwsDataObject.DutiesList.Where(x => (x.AssignTo == AssignToTypes.Publisher && x.UserID == person.PersonID) || (x.AssignTo == AssignToTypes.FieldServiceGroup && x.UserID == person.FieldServiceGroupID)))
+                    foreach (var duty in _nwsDataObject.DutiesList.Where(x => (x.AssignTo == AssignToTypes.Person && x.UserID == person.ID) || (x.AssignTo == AssignToTypes.FieldServiceGroup && x.UserID == person.FieldServiceGroupID)))
                     {
                         DataDisplay assignment = new DataDisplay();
 
@@ -210,7 +210,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
 
                     // Added even when the person has no assignments in the range, so every listed
                     // person gets a page.
-                    personsWithPart.Add(_nwsDataObject.Congregation.ID + "-" + person.PersonID);
+                    personsWithPart.Add(_nwsDataObject.Congregation.ID + "-" + person.ID);
 
                     if (sendIndividually)
                     {
@@ -231,7 +231,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                         }
                         else if (fileFormat == ReportFileFormats.Image)
                         {
-                            var images = document.SaveToImages();
+                            var images = document.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);
                             images.Save(outputFile, ImageFormat.Png);
                         }
 
@@ -256,7 +256,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                     }
                     else if (fileFormat == ReportFileFormats.Image)
                     {
-                        var images = document.SaveToImages();
+                        var images = document.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);
                         images.Save(outputFile, ImageFormat.Png);
                     }
 
@@ -267,7 +267,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 // Returns the persons processed before the failure, not an empty list.
                 return (false, personsWithPart);
             }

@@ -41,7 +41,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                 // An announcement is shown from its DisplayAfterDate, or at once when none is set,
                 // through its ExpiryDate inclusive; only calendar dates are compared, so times of
                 // day are ignored.
-                var announcements = _nwsDataObject.CongregationAnnouncementsList.Where(x => (!x.DisplayAfterDate.HasValue || x.DisplayAfterDate.Value.Date <= today) && today <= x.ExpiryDate.Date).OrderBy(x => x.Order);
+                var announcements = _nwsDataObject.CongregationAnnouncementsList.Where(x => (!x.DisplayAfterDate.HasValue || x.DisplayAfterDate.Value.Date <= today) && (!x.ExpiryDate.HasValue || today <= x.ExpiryDate.Value.Date)).OrderBy(x => x.Order);
 
                 // With no current announcements a single localized None line is written, so the
                 // report is never left blank.
@@ -83,7 +83,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                 }
                 else if (fileFormat == ReportFileFormats.Image)
                 {
-                    var images = document.SaveToImages();
+                    var images = document.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);
                     images.Save(outputFile, ImageFormat.Png);
                 }
 
@@ -93,7 +93,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

@@ -112,7 +112,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                 }
                 else if (fileFormat == ReportFileFormats.Image)
                 {
-                    var images = document.SaveToImages();
+                    var images = document.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);
                     images.Save(outputFile, ImageFormat.Png);
                 }
 
@@ -122,7 +122,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

@@ -82,24 +82,24 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                     HelperMethods.ReplaceDocumentText(document, "<PRINTED_DATE>", _nwsDataObject.CongregationLanguageUI.Printed + " " + DateTime.Now.ToString(_nwsDataObject.Settings.DateFormat));
 
                     // COBE
-                    Models.Person cobePerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.COBEPersonID);
+                    Models.Person cobePerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.COBEPersonID);
                     // FirstOrDefault gives null when the stored ID matches no one in
                     // PersonsListHere, for example an unset ID or a person no longer listed. That
                     // slot is then left out of the text. If the list holds the same ID twice, only
                     // the first match is used.
-                    Models.Person cobeAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.COBEAssistant1PersonID);
-                    Models.Person cobeAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.COBEAssistant2PersonID);
+                    Models.Person cobeAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.COBEAssistant1PersonID);
+                    Models.Person cobeAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.COBEAssistant2PersonID);
                     string cobeMembers = "";
                     // Each role has a main person and up to two assistants, written in that order
                     // on separate lines.
-                    cobeMembers += cobePerson != null ? _nwsDataObject.GetPersonName(cobePerson.PersonID, nameFormat, "") + Environment.NewLine : "";
+                    cobeMembers += cobePerson != null ? _nwsDataObject.GetPersonName(cobePerson.ID, nameFormat, "") + Environment.NewLine : "";
                     // Assistants get SPACECHAR plus the localized bracketed marker after their
                     // name. The main person does not, which is the only way the report tells them
                     // apart.
-                    cobeMembers += cobeAss1 != null ? _nwsDataObject.GetPersonName(cobeAss1.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
+                    cobeMembers += cobeAss1 != null ? _nwsDataObject.GetPersonName(cobeAss1.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
                     // The last slot adds no line break, so the block never ends with one when all
                     // three people are present.
-                    cobeMembers += cobeAss2 != null ? _nwsDataObject.GetPersonName(cobeAss2.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
+                    cobeMembers += cobeAss2 != null ? _nwsDataObject.GetPersonName(cobeAss2.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
                     // The lines above may leave a trailing line break: for example, when only the
                     // main person is found ("Name\r\n"), or when the second assistant is missing.
                     // Trimming keeps the placeholder from adding an empty line under the role. No
@@ -110,206 +110,206 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                     HelperMethods.ReplaceDocumentText(document, "<COBE_MEMBERS>", cobeMembers);
 
                     // ATTENDANTS SERVANT
-                    Models.Person attendantsServantPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.AttendantsServantPersonID);
-                    Models.Person attendantsServantAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.AttendantsServantAssistant1PersonID);
-                    Models.Person attendantsServantAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.AttendantsServantAssistant2PersonID);
+                    Models.Person attendantsServantPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.AttendantsServantPersonID);
+                    Models.Person attendantsServantAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.AttendantsServantAssistant1PersonID);
+                    Models.Person attendantsServantAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.AttendantsServantAssistant2PersonID);
                     string attendantsServantMembers = "";
-                    attendantsServantMembers += attendantsServantPerson != null ? _nwsDataObject.GetPersonName(attendantsServantPerson.PersonID, nameFormat, "") + Environment.NewLine : "";
-                    attendantsServantMembers += attendantsServantAss1 != null ? _nwsDataObject.GetPersonName(attendantsServantAss1.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
-                    attendantsServantMembers += attendantsServantAss2 != null ? _nwsDataObject.GetPersonName(attendantsServantAss2.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
+                    attendantsServantMembers += attendantsServantPerson != null ? _nwsDataObject.GetPersonName(attendantsServantPerson.ID, nameFormat, "") + Environment.NewLine : "";
+                    attendantsServantMembers += attendantsServantAss1 != null ? _nwsDataObject.GetPersonName(attendantsServantAss1.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
+                    attendantsServantMembers += attendantsServantAss2 != null ? _nwsDataObject.GetPersonName(attendantsServantAss2.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
                     attendantsServantMembers = attendantsServantMembers.TrimEnd('\r', '\n');
                     HelperMethods.ReplaceDocumentText(document, "<ATTENDANTS_MEMBERS>", attendantsServantMembers);
 
                     // SOUND AND VIDEO SERVANT
-                    Models.Person avsPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.AudioVideoSupportCoordinatorPersonID);
-                    Models.Person avsAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.AudioVideoSupportCoordinatorAssistant1PersonID);
-                    Models.Person avsAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.AudioVideoSupportCoordinatorAssistant2PersonID);
+                    Models.Person avsPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.AudioVideoSupportCoordinatorPersonID);
+                    Models.Person avsAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.AudioVideoSupportCoordinatorAssistant1PersonID);
+                    Models.Person avsAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.AudioVideoSupportCoordinatorAssistant2PersonID);
                     string avsMembers = "";
-                    avsMembers += avsPerson != null ? _nwsDataObject.GetPersonName(avsPerson.PersonID, nameFormat, "") + Environment.NewLine : "";
-                    avsMembers += avsAss1 != null ? _nwsDataObject.GetPersonName(avsAss1.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
-                    avsMembers += avsAss2 != null ? _nwsDataObject.GetPersonName(avsAss2.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
+                    avsMembers += avsPerson != null ? _nwsDataObject.GetPersonName(avsPerson.ID, nameFormat, "") + Environment.NewLine : "";
+                    avsMembers += avsAss1 != null ? _nwsDataObject.GetPersonName(avsAss1.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
+                    avsMembers += avsAss2 != null ? _nwsDataObject.GetPersonName(avsAss2.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
                     avsMembers = avsMembers.TrimEnd('\r', '\n');
                     HelperMethods.ReplaceDocumentText(document, "<SOUND_AND_VIDEO_MEMBERS>", avsMembers);
 
                     // PUBLIC TALK COORDINATOR
-                    Models.Person ptcPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.PublicTalkCoordinatorPersonID);
-                    Models.Person ptcAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.PublicTalkCoordinatorAssistant1PersonID);
-                    Models.Person ptcAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.PublicTalkCoordinatorAssistant2PersonID);
+                    Models.Person ptcPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.PublicTalkCoordinatorPersonID);
+                    Models.Person ptcAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.PublicTalkCoordinatorAssistant1PersonID);
+                    Models.Person ptcAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.PublicTalkCoordinatorAssistant2PersonID);
                     string ptcMembers = "";
-                    ptcMembers += ptcPerson != null ? _nwsDataObject.GetPersonName(ptcPerson.PersonID, nameFormat, "") + Environment.NewLine : "";
-                    ptcMembers += ptcAss1 != null ? _nwsDataObject.GetPersonName(ptcAss1.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
-                    ptcMembers += ptcAss2 != null ? _nwsDataObject.GetPersonName(ptcAss2.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
+                    ptcMembers += ptcPerson != null ? _nwsDataObject.GetPersonName(ptcPerson.ID, nameFormat, "") + Environment.NewLine : "";
+                    ptcMembers += ptcAss1 != null ? _nwsDataObject.GetPersonName(ptcAss1.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
+                    ptcMembers += ptcAss2 != null ? _nwsDataObject.GetPersonName(ptcAss2.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
                     ptcMembers = ptcMembers.TrimEnd('\r', '\n');
                     HelperMethods.ReplaceDocumentText(document, "<PUBLIC_TALK_COORDINATOR_MEMBERS>", ptcMembers);
 
                     // SECRETARY
-                    Models.Person secPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.SecretaryPersonID);
-                    Models.Person secAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.SecretaryAssistant1PersonID);
-                    Models.Person secAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.SecretaryAssistant2PersonID);
+                    Models.Person secPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.SecretaryPersonID);
+                    Models.Person secAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.SecretaryAssistant1PersonID);
+                    Models.Person secAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.SecretaryAssistant2PersonID);
                     string secMembers = "";
-                    secMembers += secPerson != null ? _nwsDataObject.GetPersonName(secPerson.PersonID, nameFormat, "") + Environment.NewLine : "";
-                    secMembers += secAss1 != null ? _nwsDataObject.GetPersonName(secAss1.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
-                    secMembers += secAss2 != null ? _nwsDataObject.GetPersonName(secAss2.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
+                    secMembers += secPerson != null ? _nwsDataObject.GetPersonName(secPerson.ID, nameFormat, "") + Environment.NewLine : "";
+                    secMembers += secAss1 != null ? _nwsDataObject.GetPersonName(secAss1.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
+                    secMembers += secAss2 != null ? _nwsDataObject.GetPersonName(secAss2.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
                     secMembers = secMembers.TrimEnd('\r', '\n');
                     HelperMethods.ReplaceDocumentText(document, "<SECRETARY_MEMBERS>", secMembers);
 
                     // REPORTS SERVANT
-                    Models.Person repPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.ReportsServantPersonID);
-                    Models.Person repAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.ReportsServantAssistant1PersonID);
-                    Models.Person repAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.ReportsServantAssistant2PersonID);
+                    Models.Person repPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.ReportsServantPersonID);
+                    Models.Person repAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.ReportsServantAssistant1PersonID);
+                    Models.Person repAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.ReportsServantAssistant2PersonID);
                     string repMembers = "";
-                    repMembers += repPerson != null ? _nwsDataObject.GetPersonName(repPerson.PersonID, nameFormat, "") + Environment.NewLine : "";
-                    repMembers += repAss1 != null ? _nwsDataObject.GetPersonName(repAss1.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
-                    repMembers += repAss2 != null ? _nwsDataObject.GetPersonName(repAss2.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
+                    repMembers += repPerson != null ? _nwsDataObject.GetPersonName(repPerson.ID, nameFormat, "") + Environment.NewLine : "";
+                    repMembers += repAss1 != null ? _nwsDataObject.GetPersonName(repAss1.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
+                    repMembers += repAss2 != null ? _nwsDataObject.GetPersonName(repAss2.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
                     repMembers = repMembers.TrimEnd('\r', '\n');
                     HelperMethods.ReplaceDocumentText(document, "<REPORTS_MEMBERS>", repMembers);
 
                     // ACCOUNTS SERVANT
-                    Models.Person accPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.AccountsServantPersonID);
-                    Models.Person accAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.AccountsServantAssistant1PersonID);
-                    Models.Person accAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.AccountsServantAssistant2PersonID);
+                    Models.Person accPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.AccountsServantPersonID);
+                    Models.Person accAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.AccountsServantAssistant1PersonID);
+                    Models.Person accAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.AccountsServantAssistant2PersonID);
                     string accMembers = "";
-                    accMembers += accPerson != null ? _nwsDataObject.GetPersonName(accPerson.PersonID, nameFormat, "") + Environment.NewLine : "";
-                    accMembers += accAss1 != null ? _nwsDataObject.GetPersonName(accAss1.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
-                    accMembers += accAss2 != null ? _nwsDataObject.GetPersonName(accAss2.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
+                    accMembers += accPerson != null ? _nwsDataObject.GetPersonName(accPerson.ID, nameFormat, "") + Environment.NewLine : "";
+                    accMembers += accAss1 != null ? _nwsDataObject.GetPersonName(accAss1.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
+                    accMembers += accAss2 != null ? _nwsDataObject.GetPersonName(accAss2.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
                     accMembers = accMembers.TrimEnd('\r', '\n');
                     HelperMethods.ReplaceDocumentText(document, "<ACCOUNTS_MEMBERS>", accMembers);
 
                     // SERVICE OVERSEER
-                    Models.Person soPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.ServiceOverseerPersonID);
-                    Models.Person soAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.ServiceOverseerAssistant1PersonID);
-                    Models.Person soAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.ServiceOverseerAssistant2PersonID);
+                    Models.Person soPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.ServiceOverseerPersonID);
+                    Models.Person soAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.ServiceOverseerAssistant1PersonID);
+                    Models.Person soAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.ServiceOverseerAssistant2PersonID);
                     string soMembers = "";
-                    soMembers += soPerson != null ? _nwsDataObject.GetPersonName(soPerson.PersonID, nameFormat, "") + Environment.NewLine : "";
-                    soMembers += soAss1 != null ? _nwsDataObject.GetPersonName(soAss1.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
-                    soMembers += soAss2 != null ? _nwsDataObject.GetPersonName(soAss2.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
+                    soMembers += soPerson != null ? _nwsDataObject.GetPersonName(soPerson.ID, nameFormat, "") + Environment.NewLine : "";
+                    soMembers += soAss1 != null ? _nwsDataObject.GetPersonName(soAss1.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
+                    soMembers += soAss2 != null ? _nwsDataObject.GetPersonName(soAss2.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
                     soMembers = soMembers.TrimEnd('\r', '\n');
                     HelperMethods.ReplaceDocumentText(document, "<SERVICE_OVERSEER_MEMBERS>", soMembers);
 
                     // LITERATURE SERVANT
-                    Models.Person litPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.LiteratureServantPersonID);
-                    Models.Person litAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.LiteratureServantAssistant1PersonID);
-                    Models.Person litAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.LiteratureServantAssistant2PersonID);
+                    Models.Person litPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.LiteratureServantPersonID);
+                    Models.Person litAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.LiteratureServantAssistant1PersonID);
+                    Models.Person litAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.LiteratureServantAssistant2PersonID);
                     string litMembers = "";
-                    litMembers += litPerson != null ? _nwsDataObject.GetPersonName(litPerson.PersonID, nameFormat, "") + Environment.NewLine : "";
-                    litMembers += litAss1 != null ? _nwsDataObject.GetPersonName(litAss1.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
-                    litMembers += litAss2 != null ? _nwsDataObject.GetPersonName(litAss2.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
+                    litMembers += litPerson != null ? _nwsDataObject.GetPersonName(litPerson.ID, nameFormat, "") + Environment.NewLine : "";
+                    litMembers += litAss1 != null ? _nwsDataObject.GetPersonName(litAss1.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
+                    litMembers += litAss2 != null ? _nwsDataObject.GetPersonName(litAss2.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
                     litMembers = litMembers.TrimEnd('\r', '\n');
                     HelperMethods.ReplaceDocumentText(document, "<LITERATURE_MEMBERS>", litMembers);
 
                     // TERRITORY SERVANT
-                    Models.Person terPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.TerritoryServantPersonID);
-                    Models.Person terAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.TerritoryServantAssistant1PersonID);
-                    Models.Person terAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.TerritoryServantAssistant2PersonID);
+                    Models.Person terPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.TerritoryServantPersonID);
+                    Models.Person terAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.TerritoryServantAssistant1PersonID);
+                    Models.Person terAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.TerritoryServantAssistant2PersonID);
                     string terMembers = "";
-                    terMembers += terPerson != null ? _nwsDataObject.GetPersonName(terPerson.PersonID, nameFormat, "") + Environment.NewLine : "";
-                    terMembers += terAss1 != null ? _nwsDataObject.GetPersonName(terAss1.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
-                    terMembers += terAss2 != null ? _nwsDataObject.GetPersonName(terAss2.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
+                    terMembers += terPerson != null ? _nwsDataObject.GetPersonName(terPerson.ID, nameFormat, "") + Environment.NewLine : "";
+                    terMembers += terAss1 != null ? _nwsDataObject.GetPersonName(terAss1.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
+                    terMembers += terAss2 != null ? _nwsDataObject.GetPersonName(terAss2.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
                     terMembers = terMembers.TrimEnd('\r', '\n');
                     HelperMethods.ReplaceDocumentText(document, "<TERRITORY_MEMBERS>", terMembers);
 
                     // LIFE AND MINISTRY MEETING OVERSEER
-                    Models.Person lmmoPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.LMMOPersonID);
-                    Models.Person lmmoAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.LMMOAssistant1PersonID);
-                    Models.Person lmmoAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.LMMOAssistant2PersonID);
+                    Models.Person lmmoPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.LMMOPersonID);
+                    Models.Person lmmoAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.LMMOAssistant1PersonID);
+                    Models.Person lmmoAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.LMMOAssistant2PersonID);
                     string lmmoMembers = "";
-                    lmmoMembers += lmmoPerson != null ? _nwsDataObject.GetPersonName(lmmoPerson.PersonID, nameFormat, "") + Environment.NewLine : "";
-                    lmmoMembers += lmmoAss1 != null ? _nwsDataObject.GetPersonName(lmmoAss1.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
-                    lmmoMembers += lmmoAss2 != null ? _nwsDataObject.GetPersonName(lmmoAss2.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
+                    lmmoMembers += lmmoPerson != null ? _nwsDataObject.GetPersonName(lmmoPerson.ID, nameFormat, "") + Environment.NewLine : "";
+                    lmmoMembers += lmmoAss1 != null ? _nwsDataObject.GetPersonName(lmmoAss1.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
+                    lmmoMembers += lmmoAss2 != null ? _nwsDataObject.GetPersonName(lmmoAss2.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
                     lmmoMembers = lmmoMembers.TrimEnd('\r', '\n');
                     HelperMethods.ReplaceDocumentText(document, "<LMMO_MEMBERS>", lmmoMembers);
 
                     // AUXILIARY COUNSELOR
-                    Models.Person acPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.AuxiliaryCounselorPersonID);
-                    Models.Person acAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.AuxiliaryCounselorAssistant1PersonID);
-                    Models.Person acAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.AuxiliaryCounselorAssistant2PersonID);
+                    Models.Person acPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.AuxiliaryCounselorPersonID);
+                    Models.Person acAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.AuxiliaryCounselorAssistant1PersonID);
+                    Models.Person acAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.AuxiliaryCounselorAssistant2PersonID);
                     string acMembers = "";
-                    acMembers += acPerson != null ? _nwsDataObject.GetPersonName(acPerson.PersonID, nameFormat, "") + Environment.NewLine : "";
-                    acMembers += acAss1 != null ? _nwsDataObject.GetPersonName(acAss1.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
-                    acMembers += acAss2 != null ? _nwsDataObject.GetPersonName(acAss2.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
+                    acMembers += acPerson != null ? _nwsDataObject.GetPersonName(acPerson.ID, nameFormat, "") + Environment.NewLine : "";
+                    acMembers += acAss1 != null ? _nwsDataObject.GetPersonName(acAss1.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
+                    acMembers += acAss2 != null ? _nwsDataObject.GetPersonName(acAss2.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
                     acMembers = acMembers.TrimEnd('\r', '\n');
                     HelperMethods.ReplaceDocumentText(document, "<AUXILIARY_COUNSELOR_MEMBERS>", acMembers);
 
 
                     // WATCHTOWER STUDY CONDUCTOR
-                    Models.Person wscPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.WatchtowerStudyConductorPersonID);
-                    Models.Person wscAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.WatchtowerStudyConductorAssistant1PersonID);
-                    Models.Person wscAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.WatchtowerStudyConductorAssistant2PersonID);
+                    Models.Person wscPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.WatchtowerStudyConductorPersonID);
+                    Models.Person wscAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.WatchtowerStudyConductorAssistant1PersonID);
+                    Models.Person wscAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.WatchtowerStudyConductorAssistant2PersonID);
                     string wscMembers = "";
-                    wscMembers += wscPerson != null ? _nwsDataObject.GetPersonName(wscPerson.PersonID, nameFormat, "") + Environment.NewLine : "";
-                    wscMembers += wscAss1 != null ? _nwsDataObject.GetPersonName(wscAss1.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
-                    wscMembers += wscAss2 != null ? _nwsDataObject.GetPersonName(wscAss2.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
+                    wscMembers += wscPerson != null ? _nwsDataObject.GetPersonName(wscPerson.ID, nameFormat, "") + Environment.NewLine : "";
+                    wscMembers += wscAss1 != null ? _nwsDataObject.GetPersonName(wscAss1.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
+                    wscMembers += wscAss2 != null ? _nwsDataObject.GetPersonName(wscAss2.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
                     wscMembers = wscMembers.TrimEnd('\r', '\n');
                     HelperMethods.ReplaceDocumentText(document, "<WATCHTOWER_MEMBERS>", wscMembers);
 
                     // MAINTENANCE COORDINATOR
-                    Models.Person maintenancePerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.MaintenanceCoordinatorPersonID);
-                    Models.Person maintenanceAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.MaintenanceCoordinatorAssistant1PersonID);
-                    Models.Person maintenanceAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.MaintenanceCoordinatorAssistant2PersonID);
+                    Models.Person maintenancePerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.MaintenanceCoordinatorPersonID);
+                    Models.Person maintenanceAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.MaintenanceCoordinatorAssistant1PersonID);
+                    Models.Person maintenanceAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.MaintenanceCoordinatorAssistant2PersonID);
                     string maintenanceMembers = "";
-                    maintenanceMembers += maintenancePerson != null ? _nwsDataObject.GetPersonName(maintenancePerson.PersonID, nameFormat, "") + Environment.NewLine : "";
-                    maintenanceMembers += maintenanceAss1 != null ? _nwsDataObject.GetPersonName(maintenanceAss1.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
-                    maintenanceMembers += maintenanceAss2 != null ? _nwsDataObject.GetPersonName(maintenanceAss2.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
+                    maintenanceMembers += maintenancePerson != null ? _nwsDataObject.GetPersonName(maintenancePerson.ID, nameFormat, "") + Environment.NewLine : "";
+                    maintenanceMembers += maintenanceAss1 != null ? _nwsDataObject.GetPersonName(maintenanceAss1.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
+                    maintenanceMembers += maintenanceAss2 != null ? _nwsDataObject.GetPersonName(maintenanceAss2.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
                     maintenanceMembers = maintenanceMembers.TrimEnd('\r', '\n');
                     HelperMethods.ReplaceDocumentText(document, "<MAINTENANCE_MEMBERS>", maintenanceMembers);
 
                     // CLEANING COORDINATOR
-                    Models.Person cleaningPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.CleaningCoordinatorPersonID);
-                    Models.Person cleaningAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.CleaningCoordinatorAssistant1PersonID);
-                    Models.Person cleaningAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.CleaningCoordinatorAssistant2PersonID);
+                    Models.Person cleaningPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.CleaningCoordinatorPersonID);
+                    Models.Person cleaningAss1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.CleaningCoordinatorAssistant1PersonID);
+                    Models.Person cleaningAss2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.CleaningCoordinatorAssistant2PersonID);
                     string cleaningMembers = "";
-                    cleaningMembers += cleaningPerson != null ? _nwsDataObject.GetPersonName(cleaningPerson.PersonID, nameFormat, "") + Environment.NewLine : "";
-                    cleaningMembers += cleaningAss1 != null ? _nwsDataObject.GetPersonName(cleaningAss1.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
-                    cleaningMembers += cleaningAss2 != null ? _nwsDataObject.GetPersonName(cleaningAss2.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
+                    cleaningMembers += cleaningPerson != null ? _nwsDataObject.GetPersonName(cleaningPerson.ID, nameFormat, "") + Environment.NewLine : "";
+                    cleaningMembers += cleaningAss1 != null ? _nwsDataObject.GetPersonName(cleaningAss1.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
+                    cleaningMembers += cleaningAss2 != null ? _nwsDataObject.GetPersonName(cleaningAss2.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
                     cleaningMembers = cleaningMembers.TrimEnd('\r', '\n');
                     HelperMethods.ReplaceDocumentText(document, "<CLEANING_MEMBERS>", cleaningMembers);
 
                     // KH OPERATING COMMITTEE
-                    Models.Person khoc1Person = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.KingdomHallOperatingCommittee1PersonID);
-                    Models.Person khoc2Person = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.KingdomHallOperatingCommittee2PersonID);
-                    Models.Person khoc3Person = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.KingdomHallOperatingCommittee3PersonID);
+                    Models.Person khoc1Person = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.KingdomHallOperatingCommittee1PersonID);
+                    Models.Person khoc2Person = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.KingdomHallOperatingCommittee2PersonID);
+                    Models.Person khoc3Person = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.KingdomHallOperatingCommittee3PersonID);
                     string khocMembers = "";
                     // The operating committee has three equal members, not a main person with
                     // assistants. None of them gets the assistant marker, but the same
                     // join-and-trim rule applies.
-                    khocMembers += khoc1Person != null ? _nwsDataObject.GetPersonName(khoc1Person.PersonID, nameFormat, "") + Environment.NewLine : "";
-                    khocMembers += khoc2Person != null ? _nwsDataObject.GetPersonName(khoc2Person.PersonID, nameFormat, "") + Environment.NewLine : "";
+                    khocMembers += khoc1Person != null ? _nwsDataObject.GetPersonName(khoc1Person.ID, nameFormat, "") + Environment.NewLine : "";
+                    khocMembers += khoc2Person != null ? _nwsDataObject.GetPersonName(khoc2Person.ID, nameFormat, "") + Environment.NewLine : "";
                     // As with the other roles, the last member adds no line break, and the TrimEnd
                     // below removes the one left when a later member is missing.
-                    khocMembers += khoc3Person != null ? _nwsDataObject.GetPersonName(khoc3Person.PersonID, nameFormat, "") : "";
+                    khocMembers += khoc3Person != null ? _nwsDataObject.GetPersonName(khoc3Person.ID, nameFormat, "") : "";
                     khocMembers = khocMembers.TrimEnd('\r', '\n');
                     HelperMethods.ReplaceDocumentText(document, "<KH_OPERATING_COMMITTEE_MEMBERS>", khocMembers);
 
                     // CUSTOM RESPONSIBILITIES 1
-                    Models.Person cust1Person = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.CustomResponsibility1PersonID);
-                    Models.Person cust1Ass1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.CustomResponsibility1Assistant1PersonID);
-                    Models.Person cust1Ass2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.CustomResponsibility1Assistant2PersonID);
+                    Models.Person cust1Person = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.CustomResponsibility1PersonID);
+                    Models.Person cust1Ass1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.CustomResponsibility1Assistant1PersonID);
+                    Models.Person cust1Ass2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.CustomResponsibility1Assistant2PersonID);
                     string cust1Members = "";
-                    cust1Members += cust1Person != null ? _nwsDataObject.GetPersonName(cust1Person.PersonID, nameFormat, "") + Environment.NewLine : "";
-                    cust1Members += cust1Ass1 != null ? _nwsDataObject.GetPersonName(cust1Ass1.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
-                    cust1Members += cust1Ass2 != null ? _nwsDataObject.GetPersonName(cust1Ass2.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
+                    cust1Members += cust1Person != null ? _nwsDataObject.GetPersonName(cust1Person.ID, nameFormat, "") + Environment.NewLine : "";
+                    cust1Members += cust1Ass1 != null ? _nwsDataObject.GetPersonName(cust1Ass1.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
+                    cust1Members += cust1Ass2 != null ? _nwsDataObject.GetPersonName(cust1Ass2.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
                     cust1Members = cust1Members.TrimEnd('\r', '\n');
                     HelperMethods.ReplaceDocumentText(document, "<CUSTOM1_MEMBERS>", cust1Members);
 
                     // CUSTOM RESPONSIBILITIES 2
-                    Models.Person cust2Person = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.CustomResponsibility2PersonID);
-                    Models.Person cust2Ass1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.CustomResponsibility2Assistant1PersonID);
-                    Models.Person cust2Ass2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.CustomResponsibility2Assistant2PersonID);
+                    Models.Person cust2Person = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.CustomResponsibility2PersonID);
+                    Models.Person cust2Ass1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.CustomResponsibility2Assistant1PersonID);
+                    Models.Person cust2Ass2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.CustomResponsibility2Assistant2PersonID);
                     string cust2Members = "";
-                    cust2Members += cust2Person != null ? _nwsDataObject.GetPersonName(cust2Person.PersonID, nameFormat, "") + Environment.NewLine : "";
-                    cust2Members += cust2Ass1 != null ? _nwsDataObject.GetPersonName(cust2Ass1.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
-                    cust2Members += cust2Ass2 != null ? _nwsDataObject.GetPersonName(cust2Ass2.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
+                    cust2Members += cust2Person != null ? _nwsDataObject.GetPersonName(cust2Person.ID, nameFormat, "") + Environment.NewLine : "";
+                    cust2Members += cust2Ass1 != null ? _nwsDataObject.GetPersonName(cust2Ass1.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
+                    cust2Members += cust2Ass2 != null ? _nwsDataObject.GetPersonName(cust2Ass2.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
                     cust2Members = cust2Members.TrimEnd('\r', '\n');
                     HelperMethods.ReplaceDocumentText(document, "<CUSTOM2_MEMBERS>", cust2Members);
 
                     // CUSTOM RESPONSIBILITIES 3
-                    Models.Person cust3Person = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.CustomResponsibility3PersonID);
-                    Models.Person cust3Ass1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.CustomResponsibility3Assistant1PersonID);
-                    Models.Person cust3Ass2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.CustomResponsibility3Assistant2PersonID);
+                    Models.Person cust3Person = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.CustomResponsibility3PersonID);
+                    Models.Person cust3Ass1 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.CustomResponsibility3Assistant1PersonID);
+                    Models.Person cust3Ass2 = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.CustomResponsibility3Assistant2PersonID);
                     string cust3Members = "";
-                    cust3Members += cust3Person != null ? _nwsDataObject.GetPersonName(cust3Person.PersonID, nameFormat, "") + Environment.NewLine : "";
-                    cust3Members += cust3Ass1 != null ? _nwsDataObject.GetPersonName(cust3Ass1.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
-                    cust3Members += cust3Ass2 != null ? _nwsDataObject.GetPersonName(cust3Ass2.PersonID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
+                    cust3Members += cust3Person != null ? _nwsDataObject.GetPersonName(cust3Person.ID, nameFormat, "") + Environment.NewLine : "";
+                    cust3Members += cust3Ass1 != null ? _nwsDataObject.GetPersonName(cust3Ass1.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + Environment.NewLine : "";
+                    cust3Members += cust3Ass2 != null ? _nwsDataObject.GetPersonName(cust3Ass2.ID, nameFormat, "") + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets : "";
                     cust3Members = cust3Members.TrimEnd('\r', '\n');
                     HelperMethods.ReplaceDocumentText(document, "<CUSTOM3_MEMBERS>", cust3Members);
 
@@ -373,7 +373,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                 // Any failure while loading, filling or saving goes to the shared handler together
                 // with ProgramUI, and the caller receives false. A file may already be partly
                 // written if the exception came during saving.
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

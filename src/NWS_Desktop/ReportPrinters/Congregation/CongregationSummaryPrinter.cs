@@ -621,7 +621,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
             {
                 // The handler receives the UI language object so it can show the error in the
                 // user's language.
-                HelperMethods.HandlePrintingException(e, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(e, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

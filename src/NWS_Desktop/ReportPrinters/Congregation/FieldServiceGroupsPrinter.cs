@@ -149,7 +149,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
 
                     //Overseer
                     var groupOverseer = groupPersons.FirstOrDefault(x => x.GroupResponsibility == GroupResponsibilities.Overseer);
-                    if (groupOverseer != null && !printedIds.Any(x => x.PersonID == groupOverseer.PersonID))
+                    if (groupOverseer != null && !printedIds.Any(x => x.ID == groupOverseer.ID))
                     {
                         printedIds.Add(groupOverseer);
                         //Overseer's Family
@@ -161,14 +161,14 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                             // nobody.
                             var overseersFamily = groupPersons.Where(x => x.FamilyID > 0 && x.FamilyID == groupOverseer.FamilyID).OrderBy(x => x.DOB);
                             foreach (var familyPerson in overseersFamily)
-                                if (!printedIds.Any(x => x.PersonID == familyPerson.PersonID))
+                                if (!printedIds.Any(x => x.ID == familyPerson.ID))
                                     printedIds.Add(familyPerson);
                         }
                     }
 
                     //Group Assistant
                     foreach (var assistant in groupPersons.Where(x => x.GroupResponsibility == GroupResponsibilities.Assistant))
-                        if (!printedIds.Any(x => x.PersonID == assistant.PersonID))
+                        if (!printedIds.Any(x => x.ID == assistant.ID))
                         {
                             printedIds.Add(assistant);
                             //Assistant's Family
@@ -176,7 +176,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                             {
                                 var assistantsFamily = groupPersons.Where(x => x.FamilyID > 0 && x.FamilyID == assistant.FamilyID).OrderBy(x => x.DOB);
                                 foreach (var familyPerson in assistantsFamily)
-                                    if (!printedIds.Any(x => x.PersonID == familyPerson.PersonID))
+                                    if (!printedIds.Any(x => x.ID == familyPerson.ID))
                                         printedIds.Add(familyPerson);
                             }
                         }
@@ -194,7 +194,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
 
                     foreach (var person in activePublishers)
                     {
-                        if (!printedIds.Any(x => x.PersonID == person.PersonID))
+                        if (!printedIds.Any(x => x.ID == person.ID))
                         {
                             if (groupByFamily && person.FamilyHead)
                             {
@@ -206,7 +206,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                                 //Person's Family
                                 var familyPersons = activePublishers.Where(x => x.FamilyID > 0 && x.FamilyID == person.FamilyID).OrderBy(x => x.DOB);
                                 foreach (var familyPerson in familyPersons)
-                                    if (!printedIds.Any(x => x.PersonID == familyPerson.PersonID))
+                                    if (!printedIds.Any(x => x.ID == familyPerson.ID))
                                         printedIds.Add(familyPerson);
                             }
                             else
@@ -226,7 +226,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
 
                     //Inactive
                     foreach (var person in groupPersons.Where(x => !x.Active && x.Privilege != Privilege.No))
-                        if (!printedIds.Any(x => x.PersonID == person.PersonID))
+                        if (!printedIds.Any(x => x.ID == person.ID))
                             fieldServiceGroupInfo = fieldServiceGroupInfo + GetPersonString(person, nameFormat, includePrivilegeTags) + Environment.NewLine;
                     #endregion
 
@@ -418,7 +418,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                 //Save the Document
                 switch (fileFormat)
                 {
-                    case ReportFileFormats.Docx:
+                    case ReportFileFormats.Word:
                         doc.SaveToFile(outputFile, FileFormat.Docx);
                         break;
                     case ReportFileFormats.PDF:
@@ -442,7 +442,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
             {
                 // Any failure while loading, filling or saving is reported here, and the caller
                 // gets false.
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }
@@ -474,7 +474,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                     personString = personString + _nwsDataObject.CongregationLanguageUI.GroupAssistantAbbreviation + ": ";
             }
 
-            personString = personString + _nwsDataObject.GetPersonName(person.PersonID, nameFormat, "", false) + " ";
+            personString = personString + _nwsDataObject.GetPersonName(person.ID, nameFormat, "", false) + " ";
 
             if (includePrivilegeTags)
             {

@@ -9,6 +9,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows;
+using HorizontalAlignment = Spire.Doc.Documents.HorizontalAlignment;
 
 namespace NWS_Desktop.ReportPrinters.Congregation
 {
@@ -27,7 +28,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
 
         /// <summary>
         /// Returns true only when the file was written; false when there are no requests or when an
-        /// exception was reported through HandlePrintingException.
+        /// exception was reported through ReportException.
         /// </summary>
         public bool SaveSchedule(NameFormats nameFormat, string templateFilePath, string outputFile, ReportFileFormats fileFormat)
         {
@@ -194,7 +195,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                 }
 
                 // A format outside these four saves nothing, yet the method still returns true.
-                if (fileFormat == ReportFileFormats.DOCX)
+                if (fileFormat == ReportFileFormats.Word)
                 {
                     document.SaveToFile(outputFile, FileFormat.Docx);
                 }
@@ -219,7 +220,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
             }
             catch (Exception exce)
             {
-                HelperMethods.HandlePrintingException(exce, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(exce, _nwsDataObject.ProgramUI);
             }
 
             return false;

@@ -148,7 +148,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                 Regex regexText = new Regex("<.*?>");
                 document.Replace(regexText, "");
 
-                if (fileFormat == ReportFileFormats.DOCX)
+                if (fileFormat == ReportFileFormats.Word)
                 {
                     document.SaveToFile(outputFile, FileFormat.Docx);
                 }
@@ -173,7 +173,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
             }
             catch (Exception exce)
             {
-                HelperMethods.HandlePrintingException(exce, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(exce, _nwsDataObject.ProgramUI);
             }
 
             return false;

@@ -101,7 +101,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
 
                     // Also assemble the list of persons in the group for printing
                     List<Person> personsInGroup = new List<Person>();
-                    foreach (string personID in otherGroup.PersonsInGroup)
+                    foreach (int personID in otherGroup.PersonsInGroup)
                     {
                         // Person IDs with no match in PersonsList are skipped silently.
                         Person person = _nwsDataObject.PersonsList.FirstOrDefault(x => x.ID == personID);
@@ -316,7 +316,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
             {
                 // Any failure while loading, filling or saving is reported here and returns false.
                 // doc.Close is not reached on this path.
-                HelperMethods.HandlePrintingException(e, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(e, _nwsDataObject.ProgramUI);
                 return false;
             }
         }
@@ -324,7 +324,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
         private string GetPersonString(Person person, NameFormats nameFormat, bool captain)
         {
             // A space always follows the name, and the captain label is added after it.
-            string personString = _nwsDataObject.GetPersonName(person.PersonID, nameFormat, "", false) + " ";
+            string personString = _nwsDataObject.GetPersonName(person.ID, nameFormat, "", false) + " ";
 
             if (captain)
             {

@@ -2,7 +2,6 @@ using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.Events;
 using Spire.Doc.Interface;
 using Spire.Doc;
 using Spire.Doc.Documents;
@@ -486,7 +485,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                         // At least 17 timings are read here. The <TL> and <TM> slots are only
                         // filled when Living2 or Living3 has a length, and otherwise the regex at
                         // the end of the week clears them.
-                        List<DateTime> timings = HelperMethods.GetMidweekMeetingTimings(_nwsDataObject, scheduleMidweekRaw, this.LanguageGroup, circuitOverseerEvent);
+                        List<DateTime> timings = HelperMethods.GetMeetingTimes(_nwsDataObject, scheduleMidweekRaw, this.LanguageGroup, circuitOverseerEvent);
                         HelperMethods.ReplaceDocumentText(templateDocument, "<TA>", (timings)[0].ToString(_nwsDataObject.Settings.TimeFormatShort));
                         HelperMethods.ReplaceDocumentText(templateDocument, "<TB>", (timings)[1].ToString(_nwsDataObject.Settings.TimeFormatShort));
                         HelperMethods.ReplaceDocumentText(templateDocument, "<TC>", (timings)[2].ToString(_nwsDataObject.Settings.TimeFormatShort));
@@ -845,7 +844,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
 
                     DateTime publicTalkSpeakerDayTime = HelperMethods.GetNextWeekday(week.Date, DayOfWeek.Saturday);
                     WeekendMeetingScheduleDutiesAppObject weekendMeetingSchedule = new WeekendMeetingScheduleDutiesAppObject();
-                    weekendMeetingSchedule.CreateSchedule(_nwsDataObject, publicTalkSpeakerDayTime, this.LanguageGroup);
+                    weekendMeetingSchedule.CreateSchedule(_nwsDataObject, publicTalkSpeakerDayTime, this.LanguageGroup, false);
 
                     // Weekend assignments are keyed on the Saturday, 5 days after week.Date. A
                     // week dated the 4th looks them up under the 9th.
@@ -870,7 +869,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
   
                     // Each assignment is the first match for its type, the Saturday date and the
                     // language group. Any further matches are ignored.
-                    Assignment publicTalkAssignment = _nwsDataObject.AssignmentsList.FirstOrDefault(x => x.Type == AssignmentTypes.PublicTalk && x.Date.Date == weekendSaturdayDate.Date && x.LanguageGroupID == this.LanguageGroup.ID);
+                    Assignment publicTalkAssignment = _nwsDataObject.AssignmentsList.FirstOrDefault(x => x.Type == AssignmentTypes.LocalPublicTalk && x.Date.Date == weekendSaturdayDate.Date && x.LanguageGroupID == this.LanguageGroup.ID);
                     Assignment chairmanAssignment = _nwsDataObject.AssignmentsList.FirstOrDefault(x => x.Type == AssignmentTypes.Chairman && x.Date.Date == weekendSaturdayDate.Date && x.LanguageGroupID == this.LanguageGroup.ID);
                     Assignment readerAssignment = _nwsDataObject.AssignmentsList.FirstOrDefault(x => x.Type == AssignmentTypes.WatchtowerReader && x.Date.Date == weekendSaturdayDate.Date && x.LanguageGroupID == this.LanguageGroup.ID);
                     Assignment hospitalityAssignment = _nwsDataObject.AssignmentsList.FirstOrDefault(x => x.Type == AssignmentTypes.Hospitality && x.Date.Date == weekendSaturdayDate.Date && x.LanguageGroupID == this.LanguageGroup.ID);
@@ -932,7 +931,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                             // speaker lookups.
                             if (publicTalkAssignment.PublicSpeakerCongregationID == _nwsDataObject.Congregation.ID)
                             {
-                                publicSpeakerName = _nwsDataObject.GetPersonName(0, nameFormat, publicTalkAssignment.SpeakerID, false) + Environment.NewLine + "(" + _nwsDataObject.Congregation.Name + ")";
+                                publicSpeakerName = _nwsDataObject.GetPersonName(0, nameFormat, publicTalkAssignment.SpeakerID.ToString(), false) + Environment.NewLine + "(" + _nwsDataObject.Congregation.Name + ")";
                             }
                             else
                             {
@@ -1736,13 +1735,13 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                         }
                         // The seven day slots are filled from week.Date plus 0 to 6 days, so the
                         // template's Monday to Sunday tags assume week.Date is a Monday.
-                        string FieldServiceMeetingsToday = HelperMethods.GetFieldServiceMeetingsText(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date).ToList());
-                        string FieldServiceMeetingsDay1 = HelperMethods.GetFieldServiceMeetingsText(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date.AddDays(1).Date).ToList());
-                        string FieldServiceMeetingsDay2 = HelperMethods.GetFieldServiceMeetingsText(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date.AddDays(2).Date).ToList());
-                        string FieldServiceMeetingsDay3 = HelperMethods.GetFieldServiceMeetingsText(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date.AddDays(3).Date).ToList());
-                        string FieldServiceMeetingsDay4 = HelperMethods.GetFieldServiceMeetingsText(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date.AddDays(4).Date).ToList());
-                        string FieldServiceMeetingsDay5 = HelperMethods.GetFieldServiceMeetingsText(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date.AddDays(5).Date).ToList());
-                        string FieldServiceMeetingsDay6 = HelperMethods.GetFieldServiceMeetingsText(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date.AddDays(6).Date).ToList());
+                        string FieldServiceMeetingsToday = HelperMethods.BuildFieldServiceSummary(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date).ToList());
+                        string FieldServiceMeetingsDay1 = HelperMethods.BuildFieldServiceSummary(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date.AddDays(1).Date).ToList());
+                        string FieldServiceMeetingsDay2 = HelperMethods.BuildFieldServiceSummary(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date.AddDays(2).Date).ToList());
+                        string FieldServiceMeetingsDay3 = HelperMethods.BuildFieldServiceSummary(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date.AddDays(3).Date).ToList());
+                        string FieldServiceMeetingsDay4 = HelperMethods.BuildFieldServiceSummary(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date.AddDays(4).Date).ToList());
+                        string FieldServiceMeetingsDay5 = HelperMethods.BuildFieldServiceSummary(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date.AddDays(5).Date).ToList());
+                        string FieldServiceMeetingsDay6 = HelperMethods.BuildFieldServiceSummary(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date.AddDays(6).Date).ToList());
                         HelperMethods.ReplaceDocumentText(templateDocument, "<MONDAY_FS>", FieldServiceMeetingsToday);
                         HelperMethods.ReplaceDocumentText(templateDocument, "<TUESDAY_FS>", FieldServiceMeetingsDay1);
                         HelperMethods.ReplaceDocumentText(templateDocument, "<WEDNESDAY_FS>", FieldServiceMeetingsDay2);
@@ -1793,7 +1792,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
             {
                 // Exceptions are passed to the shared handler and the method returns false. The
                 // document is not closed on this path.
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return (false, personsWithPart);
             }
 

@@ -25,7 +25,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
 
         /// <summary>
         /// Returns true with the collected keys on success. On any exception it shows the error
-        /// through HandlePrintingException and returns false with whatever keys were collected
+        /// through ReportException and returns false with whatever keys were collected
         /// before the failure.
         /// </summary>
         public (bool, List<string>) SaveSchedule(Month startMonth, Month endMonth, bool includeCleaningDescription, NameFormats nameFormat, string templateFilePath, string outputFile, ReportFileFormats fileFormat)
@@ -461,7 +461,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
 
                 return (false, personsWithPart);
             }
@@ -487,12 +487,12 @@ namespace NWS_Desktop.ReportPrinters.Duties
                 //add the group overseer and assistant to personWithPart list.
                 if (overseer != null)
                 {
-                    personsWithPart.Add(_nwsDataObject.Congregation.ID + "-" + overseer.PersonID);
+                    personsWithPart.Add(_nwsDataObject.Congregation.ID + "-" + overseer.ID);
                 }
 
                 if (assistant != null)
                 {
-                    personsWithPart.Add(_nwsDataObject.Congregation.ID + "-" + assistant.PersonID);
+                    personsWithPart.Add(_nwsDataObject.Congregation.ID + "-" + assistant.ID);
                 }
             }
         }

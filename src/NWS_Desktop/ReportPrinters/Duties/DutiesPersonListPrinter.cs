@@ -61,7 +61,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
                 List<Person> persons = _nwsDataObject.PersonsListActive.Where(x => x.UseForDuty1 == true).ToList();
                 foreach (Person p in persons)
                 {
-                    names += _nwsDataObject.GetPersonName(p.PersonID, nameFormat);
+                    names += _nwsDataObject.GetPersonName(p.ID, nameFormat);
 
                     // Comparing against Last() keeps the line break off the final name, so three
                     // people give "A\nB\nC". The comparison is by reference, so a person that
@@ -80,7 +80,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
                 persons = _nwsDataObject.PersonsListActive.Where(x => x.UseForDuty2 == true).ToList();
                 foreach (Person p in persons)
                 {
-                    names += _nwsDataObject.GetPersonName(p.PersonID, nameFormat);
+                    names += _nwsDataObject.GetPersonName(p.ID, nameFormat);
 
                     if (p != persons.Last())
                         names += System.Environment.NewLine;
@@ -93,7 +93,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
                 persons = _nwsDataObject.PersonsListActive.Where(x => x.UseForDuty3 == true).ToList();
                 foreach (Person p in persons)
                 {
-                    names += _nwsDataObject.GetPersonName(p.PersonID, nameFormat);
+                    names += _nwsDataObject.GetPersonName(p.ID, nameFormat);
 
                     if (p != persons.Last())
                         names += System.Environment.NewLine;
@@ -107,7 +107,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
                 persons = _nwsDataObject.PersonsListActive.Where(x => x.UseForDuty4 == true).ToList();
                 foreach (Person p in persons)
                 {
-                    names += _nwsDataObject.GetPersonName(p.PersonID, nameFormat);
+                    names += _nwsDataObject.GetPersonName(p.ID, nameFormat);
 
                     if (p != persons.Last())
                         names += System.Environment.NewLine;
@@ -120,7 +120,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
                 persons = _nwsDataObject.PersonsListActive.Where(x => x.UseForDuty5 == true).ToList();
                 foreach (Person p in persons)
                 {
-                    names += _nwsDataObject.GetPersonName(p.PersonID, nameFormat);
+                    names += _nwsDataObject.GetPersonName(p.ID, nameFormat);
 
                     if (p != persons.Last())
                         names += System.Environment.NewLine;
@@ -133,7 +133,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
                 persons = _nwsDataObject.PersonsListActive.Where(x => x.UseForDuty6 == true).ToList();
                 foreach (Person p in persons)
                 {
-                    names += _nwsDataObject.GetPersonName(p.PersonID, nameFormat);
+                    names += _nwsDataObject.GetPersonName(p.ID, nameFormat);
 
                     if (p != persons.Last())
                         names += System.Environment.NewLine;
@@ -146,7 +146,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
                 persons = _nwsDataObject.PersonsListActive.Where(x => x.UseForDuty7 == true).ToList();
                 foreach (Person p in persons)
                 {
-                    names += _nwsDataObject.GetPersonName(p.PersonID, nameFormat);
+                    names += _nwsDataObject.GetPersonName(p.ID, nameFormat);
 
                     if (p != persons.Last())
                         names += System.Environment.NewLine;
@@ -159,7 +159,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
                 persons = _nwsDataObject.PersonsListActive.Where(x => x.UseForDuty8 == true).ToList();
                 foreach (Person p in persons)
                 {
-                    names += _nwsDataObject.GetPersonName(p.PersonID, nameFormat);
+                    names += _nwsDataObject.GetPersonName(p.ID, nameFormat);
 
                     if (p != persons.Last())
                         names += System.Environment.NewLine;
@@ -172,7 +172,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
                 persons = _nwsDataObject.PersonsListActive.Where(x => x.UseForDuty9 == true).ToList();
                 foreach (Person p in persons)
                 {
-                    names += _nwsDataObject.GetPersonName(p.PersonID, nameFormat);
+                    names += _nwsDataObject.GetPersonName(p.ID, nameFormat);
 
                     if (p != persons.Last())
                         names += System.Environment.NewLine;
@@ -284,7 +284,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
             {
                 // Errors are reported here and not rethrown, so callers learn of failure only from
                 // the return value. The document is not closed on this path.
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

@@ -526,7 +526,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
                 Regex regex = new Regex("<.*?>");
                 document.Replace(regex, "");
 
-                if (fileFormat == ReportFileFormats.DOCX)
+                if (fileFormat == ReportFileFormats.Word)
                 {
                     document.SaveToFile(outputFile, FileFormat.Docx);
                 }
@@ -555,7 +555,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
             {
                 // Any failure, such as a missing template, a table without ten cells or a save
                 // error, is reported here and not rethrown.
-                HelperMethods.HandlePrintingException(ex, this._nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, this._nwsDataObject.ProgramUI);
                 return (false, personsWithPart);
             }
         }

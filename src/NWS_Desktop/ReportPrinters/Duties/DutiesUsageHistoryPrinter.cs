@@ -67,19 +67,19 @@ namespace NWS_Desktop.ReportPrinters.Duties
                     // fresh paragraph.
                     if (i == 1)
                     {
-                        table.Rows[i].Cells[0].Paragraphs[0].Text = _nwsDataObject.GetPersonName(availablePersons[p].PersonID, nameFormat);
+                        table.Rows[i].Cells[0].Paragraphs[0].Text = _nwsDataObject.GetPersonName(availablePersons[p].ID, nameFormat);
                     }
                     else
                     {
                         table.AddRow(true);
-                        table.Rows[i].Cells[0].AddParagraph().Text = _nwsDataObject.GetPersonName(availablePersons[p].PersonID, nameFormat);
+                        table.Rows[i].Cells[0].AddParagraph().Text = _nwsDataObject.GetPersonName(availablePersons[p].ID, nameFormat);
                     }
 
                     string dutyNames = "", dutyNamesDate = "";
                     // Only duties assigned to a single person and of a standard type are counted.
                     // Group or neighbour-congregation assignments never appear here. Example:
                     // start March, end May covers 1 March up to, but not including, 1 June.
-                    var duties = _nwsDataObject.DutiesList.Where(x => x.AssignTo == AssignToTypes.Person && x.UserID == availablePersons[p].PersonID && HelperMethods.IsStandardDuty(x.Type) && x.Date.Date >= startMonth.Date.Date && x.Date.Date < endMonth.Date.AddMonths(1).Date).OrderBy(x => x.Date);
+                    var duties = _nwsDataObject.DutiesList.Where(x => x.AssignTo == AssignToTypes.Person && x.UserID == availablePersons[p].ID && HelperMethods.IsStandardDuty(x.Type) && x.Date.Date >= startMonth.Date.Date && x.Date.Date < endMonth.Date.AddMonths(1).Date).OrderBy(x => x.Date);
                     foreach (var item in duties)
                     {
                         // Last() re-runs the ordered query on every item, so the cost grows with
@@ -130,16 +130,16 @@ namespace NWS_Desktop.ReportPrinters.Duties
                     _nwsDataObject.WaitingProgressPercent = _nwsDataObject.WaitingProgressPercent + progressLength;
                     if (i == 1)
                     {
-                        table.Rows[i].Cells[0].Paragraphs[0].Text = _nwsDataObject.GetPersonName(availablePersons[p].PersonID, nameFormat);
+                        table.Rows[i].Cells[0].Paragraphs[0].Text = _nwsDataObject.GetPersonName(availablePersons[p].ID, nameFormat);
                     }
                     else
                     {
                         table.AddRow(true);
-                        table.Rows[i].Cells[0].AddParagraph().Text = _nwsDataObject.GetPersonName(availablePersons[p].PersonID, nameFormat);
+                        table.Rows[i].Cells[0].AddParagraph().Text = _nwsDataObject.GetPersonName(availablePersons[p].ID, nameFormat);
                     }
 
                     string dutyNames = "", dutyNamesDate = "";
-                    var duties = _nwsDataObject.DutiesList.Where(x => x.AssignTo == AssignToTypes.Person && x.UserID == availablePersons[p].PersonID && HelperMethods.IsStandardDuty(x.Type) && x.Date.Date >= startMonth.Date.Date && x.Date.Date < endMonth.Date.AddMonths(1).Date).OrderBy(x => x.Date);
+                    var duties = _nwsDataObject.DutiesList.Where(x => x.AssignTo == AssignToTypes.Person && x.UserID == availablePersons[p].ID && HelperMethods.IsStandardDuty(x.Type) && x.Date.Date >= startMonth.Date.Date && x.Date.Date < endMonth.Date.AddMonths(1).Date).OrderBy(x => x.Date);
                     foreach (var item in duties)
                     {
                         if (item == duties.Last())
@@ -210,7 +210,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

@@ -255,7 +255,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return (false, personsWithPart);
             }
         }

@@ -48,7 +48,7 @@ namespace NWS_Desktop.ReportPrinters.FieldService
                 var pw = _nwsDataObject.PersonsListActive.Where(x => x.UseForPublicWitnessing).ToList();
                 foreach (var item in pw)
                 {
-                    tempName += _nwsDataObject.GetPersonName(item.PersonID, nameFormat);
+                    tempName += _nwsDataObject.GetPersonName(item.ID, nameFormat);
                     // Newlines go between names only, so the placeholder gets no trailing blank
                     // line; an empty list leaves an empty string and a count of 0.
                     if (item != pw.Last())
@@ -64,7 +64,7 @@ namespace NWS_Desktop.ReportPrinters.FieldService
                 var csfs = _nwsDataObject.PersonsListActive.Where(x => x.UseForConductFSGroups).ToList();
                 foreach (var item in csfs)
                 {
-                    tempName += _nwsDataObject.GetPersonName(item.PersonID, nameFormat);
+                    tempName += _nwsDataObject.GetPersonName(item.ID, nameFormat);
                     if (item != csfs.Last())
                     {
                         tempName += Environment.NewLine;
@@ -78,7 +78,7 @@ namespace NWS_Desktop.ReportPrinters.FieldService
                 var cfs = _nwsDataObject.PersonsListActive.Where(x => x.UseForCustomFS).ToList();
                 foreach (var item in cfs)
                 {
-                    tempName += _nwsDataObject.GetPersonName(item.PersonID, nameFormat);
+                    tempName += _nwsDataObject.GetPersonName(item.ID, nameFormat);
                     if (item != cfs.Last())
                     {
                         tempName += Environment.NewLine;
@@ -92,7 +92,7 @@ namespace NWS_Desktop.ReportPrinters.FieldService
                 var fsp = _nwsDataObject.PersonsListActive.Where(x => x.UseForFSPrayers).ToList();
                 foreach (var item in fsp)
                 {
-                    tempName += _nwsDataObject.GetPersonName(item.PersonID, nameFormat);
+                    tempName += _nwsDataObject.GetPersonName(item.ID, nameFormat);
                     if (item != fsp.Last())
                     {
                         tempName += Environment.NewLine;
@@ -131,7 +131,7 @@ namespace NWS_Desktop.ReportPrinters.FieldService
             {
                 // Any failure, from loading the template through saving, is reported and turned
                 // into a false result rather than propagating.
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

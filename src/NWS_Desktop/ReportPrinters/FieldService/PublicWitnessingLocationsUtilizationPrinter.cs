@@ -78,7 +78,7 @@ namespace NWS_Desktop.ReportPrinters.FieldService
                     templateDocument.Sections[0].AddParagraph();
 
                     //Replace Fields
-                    table.Replace("<LOCATION>", _nwsDataObject.GetLocationName(location.LocationID),
+                    table.Replace("<LOCATION>", _nwsDataObject.GetLocationName(location.LocationID, false),
                         true, true);
                     table.Replace("<MONTH1>", month1.ToString("MMM yy", _nwsDataObject.CongregationLanguageCultureInfo),
                         true, true);

@@ -87,10 +87,10 @@ namespace NWS_Desktop.ReportPrinters.FieldService
 
                     // Counts every reservation of this person whose date falls in the given
                     // calendar month, at any location or shift.
-                    var totalReservationMonth1 = _nwsDataObject.PublicWitnessingReservationsList.Where(x => x.PersonID == publisher.PersonID).Count(x => (x.Date.ToString("yyyy-MM") == month1.ToString("yyyy-MM")));
-                    var totalReservationMonth2 = _nwsDataObject.PublicWitnessingReservationsList.Where(x => x.PersonID == publisher.PersonID).Count(x => (x.Date.ToString("yyyy-MM") == month2.ToString("yyyy-MM")));
-                    var totalReservationMonth3 = _nwsDataObject.PublicWitnessingReservationsList.Where(x => x.PersonID == publisher.PersonID).Count(x => (x.Date.ToString("yyyy-MM") == month3.ToString("yyyy-MM")));
-                    var totalReservationMonth4 = _nwsDataObject.PublicWitnessingReservationsList.Where(x => x.PersonID == publisher.PersonID).Count(x => (x.Date.ToString("yyyy-MM") == month4.ToString("yyyy-MM")));
+                    var totalReservationMonth1 = _nwsDataObject.PublicWitnessingReservationsList.Where(x => x.PersonID == publisher.ID).Count(x => (x.Date.ToString("yyyy-MM") == month1.ToString("yyyy-MM")));
+                    var totalReservationMonth2 = _nwsDataObject.PublicWitnessingReservationsList.Where(x => x.PersonID == publisher.ID).Count(x => (x.Date.ToString("yyyy-MM") == month2.ToString("yyyy-MM")));
+                    var totalReservationMonth3 = _nwsDataObject.PublicWitnessingReservationsList.Where(x => x.PersonID == publisher.ID).Count(x => (x.Date.ToString("yyyy-MM") == month3.ToString("yyyy-MM")));
+                    var totalReservationMonth4 = _nwsDataObject.PublicWitnessingReservationsList.Where(x => x.PersonID == publisher.ID).Count(x => (x.Date.ToString("yyyy-MM") == month4.ToString("yyyy-MM")));
 
                     #region This Month
 

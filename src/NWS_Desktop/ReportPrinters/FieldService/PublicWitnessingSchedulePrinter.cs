@@ -592,7 +592,7 @@ namespace NWS_Desktop.ReportPrinters.FieldService
             {
                 // Errors in the monthly layout are reported through the shared printing handler
                 // rather than the dialogs used by the weekly methods.
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return (false, personsWithPart);
             }
         }

@@ -146,7 +146,7 @@ internal class ApprovedCLMAssignmentsByPerson
                     // person. Every later person gets a new row.
                     if (index == 0)
                     {
-                        table.Rows[index].Cells[0].Paragraphs[0].Text = _nwsDataObject.GetPersonName(person.PersonID, nameFormat, "", false);
+                        table.Rows[index].Cells[0].Paragraphs[0].Text = _nwsDataObject.GetPersonName(person.ID, nameFormat, "", false);
 
                         if (person.UseForChairman)
                         {
@@ -251,7 +251,7 @@ internal class ApprovedCLMAssignmentsByPerson
                         name.ApplyStyle(namesStyle.Name);
                         // Name text is set after the style so that the paragraph carries the names
                         // style.
-                        name.Text = _nwsDataObject.GetPersonName(person.PersonID, nameFormat, "", false);
+                        name.Text = _nwsDataObject.GetPersonName(person.ID, nameFormat, "", false);
 
                         if (person.UseForChairman)
                         {
@@ -419,7 +419,7 @@ internal class ApprovedCLMAssignmentsByPerson
         catch (Exception ex)
         {
             // Errors are shown through the program's UI, and the caller sees only a false result.
-            HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+            HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
             return false;
         }
     }

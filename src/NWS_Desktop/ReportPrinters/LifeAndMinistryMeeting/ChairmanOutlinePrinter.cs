@@ -68,7 +68,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
 
                         if (eventThisCurrentMidweek is not null)
                         {
-                            if (eventThisCurrentMidweek.Type == EventTypes.CircuitOverseerVisit)
+                            if (eventThisCurrentMidweek.Type == EventTypes.CircuitOverseer)
                                 midweekMeetingDateTimeThisBlank = clmSchedule.Date.AddDays(1);
                             else if (eventThisCurrentMidweek.Type == EventTypes.MeetingDayChange)
                             {
@@ -116,7 +116,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                         HelperMethods.ReplaceDocumentText(templateDocument, "<LIVING_AS_CHRISTIANS>", programUi.LivingAsChristians);
 
                         // If Circuit Overseer visit, then a different CBS theme is needed.
-                        if (eventThisCurrentMidweek is not null && eventThisCurrentMidweek.Type == EventTypes.CircuitOverseerVisit)
+                        if (eventThisCurrentMidweek is not null && eventThisCurrentMidweek.Type == EventTypes.CircuitOverseer)
                         {
                             HelperMethods.ReplaceDocumentText(templateDocument, "<CBS_THEME>", clmSchedule.CBSDescription + Environment.NewLine + "(" + programUi.CircuitOverseerNote + ")");
                             HelperMethods.ReplaceDocumentText(templateDocument, "<CONCLUDING_COMMENTS>", "");
@@ -157,7 +157,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                         // The list is indexed 0 to 15, so it must hold at least 16 entries.
                         // Entries 11 to 15 may be DateTime.MinValue, which marks a timing with no
                         // slot; in that case the tag is left for RemoveUnreplacedTags to clear.
-                        List<DateTime> meetingTIming = HelperMethods.GetMidweekMeetingTimings(_nwsDataObject, clmSchedule, LanguageGroup, eventThisCurrentMidweek);
+                        List<DateTime> meetingTIming = HelperMethods.GetMeetingTimes(_nwsDataObject, clmSchedule, LanguageGroup, eventThisCurrentMidweek);
 
                         HelperMethods.ReplaceDocumentText(templateDocument, "<TA>", meetingTIming[0].ToString(_nwsDataObject.Settings.TimeFormatShort));
                         HelperMethods.ReplaceDocumentText(templateDocument, "<TB>", meetingTIming[1].ToString(_nwsDataObject.Settings.TimeFormatShort));
@@ -323,11 +323,11 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                         HelperMethods.ReplaceDocumentText(templateDocument, "<LP3_MEM>", living3Memorial);
                         // In a circuit overseer week the CBS slot shows the overseer's name, and
                         // the reader tag is left for RemoveUnreplacedTags to clear.
-                        if (eventThisCurrentMidweek is not null && eventThisCurrentMidweek.Type == EventTypes.CircuitOverseerVisit)
+                        if (eventThisCurrentMidweek is not null && eventThisCurrentMidweek.Type == EventTypes.CircuitOverseer)
                             HelperMethods.ReplaceDocumentText(templateDocument, "<CBS_MEM>", programUi.CircuitOverseerAbbreviation + ": " + clmSchedule.COName);
                         else
                             HelperMethods.ReplaceDocumentText(templateDocument, "<CBS_MEM>", cboMemorial);
-                        if (eventThisCurrentMidweek is null || (eventThisCurrentMidweek is not null && eventThisCurrentMidweek.Type != EventTypes.CircuitOverseerVisit))
+                        if (eventThisCurrentMidweek is null || (eventThisCurrentMidweek is not null && eventThisCurrentMidweek.Type != EventTypes.CircuitOverseer))
                             HelperMethods.ReplaceDocumentText(templateDocument, "<CBS_READER_MEM>", cboReaderMemorial);
 
                         string bibleReadingStudentAppName = "";
@@ -568,7 +568,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
             {
                 // On any failure the error is reported, and the recipient IDs gathered so far are
                 // still returned with false.
-                HelperMethods.HandlePrintingException(error, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(error, _nwsDataObject.ProgramUI);
                 return (false, attachmentPersonIDs);
             }
         }

@@ -195,7 +195,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                 }
 
                 //Save the doc
-                if (fileFormat == ReportFileFormats.DOCX)
+                if (fileFormat == ReportFileFormats.Word)
                 {
                     doc.SaveToFile(outputFile, Spire.Doc.FileFormat.Docx);
                 }
@@ -227,7 +227,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                 // Every failure, including a missing template, a missing table or row, or an
                 // unwritable output path, ends here and comes back as false instead of being
                 // thrown.
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
 
                 return false;
             }

@@ -14,10 +14,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Media;
-using NWS_Desktop.DBMtoAPIConversion.models;
-using EventResource.models;
-using NWS_Desktop.Data_Code;
-using static NWS_Desktop.UI_Objects.Values;
 
 namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
 {
@@ -197,7 +193,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                                     HelperMethods.ReplaceDocumentText(templateDocument, "<AP4_DESCRIPTION>", clmSchedule.Apply4Description);
                                 }
 
-                                var midweekMeetingTimings = HelperMethods.GetMidweekMeetingTimings(_nwsDataObject, clmSchedule, LanguageGroup);
+                                var midweekMeetingTimings = HelperMethods.GetMeetingTimes(_nwsDataObject, clmSchedule, LanguageGroup, null);
                                 // Indices 4 to 8 of the timings list fill the five time slots of
                                 // the student parts; the list must hold at least nine entries or
                                 // this throws.
@@ -220,13 +216,13 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                                     var clmAssignmentFilename = _nwsDataObject.CLMAssignmentsList.FirstOrDefault(x => x.Date.Date == clmSchedule.Date.Date && x.PartType == PartTypes.Chairman && x.School == 1);
                                     if (clmAssignmentFilename != null)
                                     {
-                                        personForFilename = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == clmAssignmentFilename.PersonID);
+                                        personForFilename = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == clmAssignmentFilename.PersonID);
                                         if (personForFilename != null)
                                         {
                                             // Entries take the form "congregationID-personID"; the
                                             // same person is added once per sheet, so duplicates
                                             // are possible across weeks.
-                                            personsWithPart.Add(_nwsDataObject.Congregation.ID + "-" + personForFilename.PersonID);
+                                            personsWithPart.Add(_nwsDataObject.Congregation.ID + "-" + personForFilename.ID);
                                         }
                                     }
                                 }
@@ -237,10 +233,10 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                                     var clmAssignmentFilename = _nwsDataObject.CLMAssignmentsList.FirstOrDefault(x => x.Date.Date == clmSchedule.Date.Date && x.PartType == PartTypes.AuxiliaryClassroomCounselor && x.School == 2);
                                     if (clmAssignmentFilename != null)
                                     {
-                                        personForFilename = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == clmAssignmentFilename.PersonID);
+                                        personForFilename = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == clmAssignmentFilename.PersonID);
                                         if (personForFilename != null)
                                         {
-                                            personsWithPart.Add(_nwsDataObject.Congregation.ID + "-" + personForFilename.PersonID);
+                                            personsWithPart.Add(_nwsDataObject.Congregation.ID + "-" + personForFilename.ID);
                                         }
                                     }
                                 }
@@ -251,10 +247,10 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                                     var clmAssignmentFilename = _nwsDataObject.CLMAssignmentsList.FirstOrDefault(x => x.Date.Date == clmSchedule.Date.Date && x.PartType == PartTypes.AuxiliaryClassroomCounselor && x.School == 3);
                                     if (clmAssignmentFilename != null)
                                     {
-                                        personForFilename = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == clmAssignmentFilename.PersonID);
+                                        personForFilename = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == clmAssignmentFilename.PersonID);
                                         if (personForFilename != null)
                                         {
-                                            personsWithPart.Add(_nwsDataObject.Congregation.ID + "-" + personForFilename.PersonID);
+                                            personsWithPart.Add(_nwsDataObject.Congregation.ID + "-" + personForFilename.ID);
                                         }
                                     }
                                 }
@@ -356,7 +352,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                                         // March 2024 gives "12_20240305_" followed by the name and
                                         // report title.
                                         outputFile = ProgramConstants.ATTACHMENTS_FOLDER + personForFilename.ID + "_" + scheduleDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "_" + personForFilename.DisplayName + " " + languageUI.SchoolWorksheets + HelperMethods.GetAttachmentExtension(fileFormat);
-                                        if (fileFormat == ReportFileFormats.Docx)
+                                        if (fileFormat == ReportFileFormats.Word)
                                         {
                                             templateDocument.SaveToFile(outputFile, FileFormat.Docx);
                                         }
@@ -412,7 +408,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                 // processed, and a single file holding all sections is saved here.
                 if (!sendIndividually)
                 {
-                    if (fileFormat == ReportFileFormats.Docx)
+                    if (fileFormat == ReportFileFormats.Word)
                     {
                         templateDocument.SaveToFile(outputFile, FileFormat.Docx);
                     }
@@ -438,7 +434,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
             {
                 // Any failure, including a missing template or a bad table index, is reported here
                 // and returns false with whatever persons were collected so far.
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return (false, personsWithPart);
             }
         }

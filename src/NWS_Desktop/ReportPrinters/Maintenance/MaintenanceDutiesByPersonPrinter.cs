@@ -58,7 +58,7 @@ namespace NWS_Desktop.ReportPrinters.Maintenance
                         // A duty can reach a person in three ways: directly, through their field
                         // service group, or through membership of an other group. The checks are
                         // exclusive, so a duty is added at most once per person.
-                        if (maintenanceDuty.AssignTo == AssignToTypes.Person && maintenanceDuty.UserID == person.PersonID)
+                        if (maintenanceDuty.AssignTo == AssignToTypes.Person && maintenanceDuty.UserID == person.ID)
                         {
                             maintenanceDuties.Add(maintenanceDuty);
                         }
@@ -120,14 +120,14 @@ namespace NWS_Desktop.ReportPrinters.Maintenance
 
                     doc.Sections[0].Tables.Add(duplicateUserTable);
 
-                    duplicateUserTable.Replace("<USER_NAME>", _nwsDataObject.GetPersonName(person.PersonID, nameFormat, "", false), true, true);
+                    duplicateUserTable.Replace("<USER_NAME>", _nwsDataObject.GetPersonName(person.ID, nameFormat, "", false), true, true);
 
                     PopulateTable(duplicateUserTable, maintenanceDuties, style);
 
                     // The ID is recorded as the congregation ID and the person ID joined by a
                     // hyphen. For example, congregation 5 and person 12 give "5-12". The caller
                     // receives one entry for each person who got a table.
-                    congregationPersonIDs.Add(_nwsDataObject.Congregation.ID + "-" + person.PersonID.ToString());
+                    congregationPersonIDs.Add(_nwsDataObject.Congregation.ID + "-" + person.ID.ToString());
 
                     if (sendIndividually)
                     {
@@ -151,7 +151,7 @@ namespace NWS_Desktop.ReportPrinters.Maintenance
                         // different files.
                         outputFile = ProgramConstants.ATTACHMENTS_FOLDER + attachmentPath;
 
-                        if (fileFormat == ReportFileFormats.DOCX)
+                        if (fileFormat == ReportFileFormats.Word)
                         {
                             doc.SaveToFile(outputFile, FileFormat.Docx2013);
                         }
@@ -229,13 +229,13 @@ namespace NWS_Desktop.ReportPrinters.Maintenance
 
                         if (fieldGroupOverseer != null)
                         {
-                            congregationPersonIDs.Add(_nwsDataObject.Congregation.ID + "-" + fieldGroupOverseer.PersonID.ToString());
+                            congregationPersonIDs.Add(_nwsDataObject.Congregation.ID + "-" + fieldGroupOverseer.ID.ToString());
 
                             string attachmentPath;
                             attachmentPath = HelperMethods.CleanFileName(fieldGroupOverseer.ID + "_" + fieldServiceGroup.Name + " " + _nwsDataObject.CongregationLanguageUI.MaintenanceDutiesByPerson) + HelperMethods.GetAttachmentExtension(fileFormat);
                             outputFile = ProgramConstants.ATTACHMENTS_FOLDER + attachmentPath;
 
-                            if (fileFormat == ReportFileFormats.DOCX)
+                            if (fileFormat == ReportFileFormats.Word)
                             {
                                 doc.SaveToFile(outputFile, FileFormat.Docx2013);
                             }
@@ -329,7 +329,7 @@ namespace NWS_Desktop.ReportPrinters.Maintenance
 
                     // If fileFormat matches none of these branches, nothing is written, but the
                     // method still reports success.
-                    if (fileFormat == ReportFileFormats.DOCX)
+                    if (fileFormat == ReportFileFormats.Word)
                     {
                         doc.SaveToFile(outputFile, FileFormat.Docx2013);
                     }
@@ -357,7 +357,7 @@ namespace NWS_Desktop.ReportPrinters.Maintenance
             {
                 // Any failure while loading, filling or saving is reported through the helper. The
                 // IDs gathered before the failure are still returned along with false.
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return (false, congregationPersonIDs);
             }
         }

@@ -27,7 +27,7 @@ namespace NWS_Desktop.ReportPrinters.Maintenance
 		/// <summary>
 		/// Only duties whose date equals month.Date are found, so the caller must pass the same day
 		/// the duties are stored under, not any day in the month. On any exception it reports
-		/// through HandlePrintingException and returns false instead of throwing.
+		/// through ReportException and returns false instead of throwing.
 		/// </summary>
 		public bool SaveSchedule(DateTime month,
 								 NameFormats nameFormat,
@@ -132,7 +132,7 @@ namespace NWS_Desktop.ReportPrinters.Maintenance
 						// name and ignores the IDs.
 						if (dutyU1 != null)
 						{
-							if (dutyU1.AssignTo == AssignToTypes.Individual)
+							if (dutyU1.AssignTo == AssignToTypes.Person)
 								assignedToU1 = _nwsDataObject.GetPersonName(dutyU1.UserID, nameFormat);
 							else if (dutyU1.AssignTo == AssignToTypes.FieldServiceGroup)
 								assignedToU1 = _nwsDataObject.GetFieldServiceGroupName(dutyU1.UserID);
@@ -146,7 +146,7 @@ namespace NWS_Desktop.ReportPrinters.Maintenance
 
 						if (dutyU2 != null)
 						{
-							if (dutyU2.AssignTo == AssignToTypes.Individual)
+							if (dutyU2.AssignTo == AssignToTypes.Person)
 								assignedToU2 = _nwsDataObject.GetPersonName(dutyU2.UserID, nameFormat);
 							else if (dutyU2.AssignTo == AssignToTypes.FieldServiceGroup)
 								assignedToU2 = _nwsDataObject.GetFieldServiceGroupName(dutyU2.UserID);
@@ -160,7 +160,7 @@ namespace NWS_Desktop.ReportPrinters.Maintenance
 
 						if (dutyU3 != null)
 						{
-							if (dutyU3.AssignTo == AssignToTypes.Individual)
+							if (dutyU3.AssignTo == AssignToTypes.Person)
 								assignedToU3 = _nwsDataObject.GetPersonName(dutyU3.UserID, nameFormat);
 							else if (dutyU3.AssignTo == AssignToTypes.FieldServiceGroup)
 								assignedToU3 = _nwsDataObject.GetFieldServiceGroupName(dutyU3.UserID);
@@ -174,7 +174,7 @@ namespace NWS_Desktop.ReportPrinters.Maintenance
 
 						if (dutyU4 != null)
 						{
-							if (dutyU4.AssignTo == AssignToTypes.Individual)
+							if (dutyU4.AssignTo == AssignToTypes.Person)
 								assignedToU4 = _nwsDataObject.GetPersonName(dutyU4.UserID, nameFormat);
 							else if (dutyU4.AssignTo == AssignToTypes.FieldServiceGroup)
 								assignedToU4 = _nwsDataObject.GetFieldServiceGroupName(dutyU4.UserID);
@@ -241,7 +241,7 @@ namespace NWS_Desktop.ReportPrinters.Maintenance
 			}
 			catch (Exception ex)
 			{
-				HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+				HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
 				return false;
 			}
 		}

@@ -25,7 +25,7 @@ namespace NWS_Desktop.ReportPrinters.Maintenance
 
 		/// <summary>
 		/// Duties are matched only when dated the first day of a month in the given year. Any
-		/// exception is reported through HandlePrintingException, and the method then returns
+		/// exception is reported through ReportException, and the method then returns
 		/// false.
 		/// </summary>
 		public bool SaveSchedule(int year,
@@ -86,7 +86,7 @@ namespace NWS_Desktop.ReportPrinters.Maintenance
 							var assignedTo = "";
 							foreach(var duty in dutyU1)
 							{
-								if (duty.AssignTo == AssignToTypes.Individual)
+								if (duty.AssignTo == AssignToTypes.Person)
 									assignedTo += _nwsDataObject.GetPersonName(duty.UserID, nameFormat) + Environment.NewLine;
 								else if (duty.AssignTo == AssignToTypes.FieldServiceGroup)
 									assignedTo += _nwsDataObject.GetFieldServiceGroupName(duty.UserID) + Environment.NewLine;
@@ -156,7 +156,7 @@ namespace NWS_Desktop.ReportPrinters.Maintenance
 			}
 			catch (Exception ex)
 			{
-				HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+				HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
 				return false;
 			}
 		}

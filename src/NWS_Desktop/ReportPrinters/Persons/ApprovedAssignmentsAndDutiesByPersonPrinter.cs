@@ -169,7 +169,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                                 // public witnessing, key person, conducting groups, prayers, and
                                 // the custom field-service item. This order must match the
                                 // template's columns and the header placeholders replaced above.
-                                tableSchedulePaper.Rows[_pRowCount].Cells[0].Paragraphs[0].Text = _nwsDataObject.GetPersonName(person.PersonID, nameFormat, "", false);
+                                tableSchedulePaper.Rows[_pRowCount].Cells[0].Paragraphs[0].Text = _nwsDataObject.GetPersonName(person.ID, nameFormat, "", false);
 
 
                                 if (person.UseForPublicTalksLocal)
@@ -318,7 +318,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                                 // row's formatting, and its cells are filled with AddParagraph()
                                 // instead of Paragraphs[0].
                                 tableSchedulePaper.AddRow(true);
-                                tableSchedulePaper.Rows[_pRowCount].Cells[0].AddParagraph().Text = _nwsDataObject.GetPersonName(person.PersonID, nameFormat, "", false);
+                                tableSchedulePaper.Rows[_pRowCount].Cells[0].AddParagraph().Text = _nwsDataObject.GetPersonName(person.ID, nameFormat, "", false);
 
                                 if (person.UseForPublicTalksLocal)
                                 {
@@ -469,7 +469,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 
                 // Workbook saves as Docx. Any format not listed here writes nothing, but the
                 // method still returns true.
-                if (fileFormat == ReportFileFormats.Workbook)
+                if (fileFormat == ReportFileFormats.Word)
                 {
                     doc.SaveToFile(outputFile, FileFormat.Docx);
                 }
@@ -500,7 +500,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
             {
                 // Every failure, including a template with too few columns, cells, sections or
                 // tables, ends here and returns false rather than throwing to the caller.
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

@@ -28,7 +28,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 
         /// <summary>
         /// Fills the template and writes the report in the chosen format. Returns true once the
-        /// save branch has run, and false after any exception, which HandlePrintingException
+        /// save branch has run, and false after any exception, which ReportException
         /// reports. A format matching none of the four branches saves nothing but still returns
         /// true.
         /// </summary>
@@ -66,7 +66,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                     // "\v" is a line break inside the same paragraph, as Word treats it. The name
                     // is bold 12 pt; the duties appended after it keep the paragraph's own
                     // formatting.
-                    TextRange tr = paragraph.AppendText(_nwsDataObject.GetPersonName(person.PersonID, nameFormat, "", false) + "\v");
+                    TextRange tr = paragraph.AppendText(_nwsDataObject.GetPersonName(person.ID, nameFormat, "", false) + "\v");
                     tr.CharacterFormat.Bold = true;
                     tr.CharacterFormat.FontSize = 12;
                     // Every duty line already ends in "\v". The extra "\v" added below leaves a
@@ -99,7 +99,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
             {
                 // Any failure while loading, filling or saving ends here. The caller sees only the
                 // false result, and the file at outputFile may be missing or partly written.
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }
@@ -115,86 +115,86 @@ namespace NWS_Desktop.ReportPrinters.Persons
             // Each role has a main slot and two assistant slots. Both assistant slots print the
             // same text, the role name plus a space and AssistantWithBrackets, so the report does
             // not show which assistant slot is meant.
-            response += person.PersonID == _nwsDataObject.Congregation.COBEPersonID ? _nwsDataObject.CongregationLanguageUI.CoordinatorOfTheBodyOfElders + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.COBEAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.CoordinatorOfTheBodyOfElders + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.COBEAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.CoordinatorOfTheBodyOfElders + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.COBEPersonID ? _nwsDataObject.CongregationLanguageUI.CoordinatorOfTheBodyOfElders + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.COBEAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.CoordinatorOfTheBodyOfElders + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.COBEAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.CoordinatorOfTheBodyOfElders + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
 
-            response += person.PersonID == _nwsDataObject.Congregation.SecretaryPersonID ? _nwsDataObject.CongregationLanguageUI.Secretary + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.SecretaryAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.Secretary + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.SecretaryAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.Secretary + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.SecretaryPersonID ? _nwsDataObject.CongregationLanguageUI.Secretary + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.SecretaryAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.Secretary + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.SecretaryAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.Secretary + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
 
-            response += person.PersonID == _nwsDataObject.Congregation.ServiceOverseerPersonID ? _nwsDataObject.CongregationLanguageUI.ServiceOverseer + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.ServiceOverseerAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.ServiceOverseer + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.ServiceOverseerAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.ServiceOverseer + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.ServiceOverseerPersonID ? _nwsDataObject.CongregationLanguageUI.ServiceOverseer + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.ServiceOverseerAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.ServiceOverseer + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.ServiceOverseerAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.ServiceOverseer + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
 
-            response += person.PersonID == _nwsDataObject.Congregation.LMMOPersonID ? _nwsDataObject.CongregationLanguageUI.LifeAndMinistryMeetingOverseer + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.LMMOAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.LifeAndMinistryMeetingOverseer + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.LMMOAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.LifeAndMinistryMeetingOverseer + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.LMMOPersonID ? _nwsDataObject.CongregationLanguageUI.LifeAndMinistryMeetingOverseer + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.LMMOAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.LifeAndMinistryMeetingOverseer + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.LMMOAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.LifeAndMinistryMeetingOverseer + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
 
-            response += person.PersonID == _nwsDataObject.Congregation.AuxiliaryCounselorPersonID ? _nwsDataObject.CongregationLanguageUI.AuxiliaryCounselor + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.AuxiliaryCounselorAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.AuxiliaryCounselor + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.AuxiliaryCounselorAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.AuxiliaryCounselor + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.AuxiliaryCounselorPersonID ? _nwsDataObject.CongregationLanguageUI.AuxiliaryCounselor + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.AuxiliaryCounselorAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.AuxiliaryCounselor + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.AuxiliaryCounselorAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.AuxiliaryCounselor + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
 
-            response += person.PersonID == _nwsDataObject.Congregation.WatchtowerStudyConductorPersonID ? _nwsDataObject.CongregationLanguageUI.WatchtowerStudyConductor + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.WatchtowerStudyConductorAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.WatchtowerStudyConductor + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.WatchtowerStudyConductorAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.WatchtowerStudyConductor + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.WatchtowerStudyConductorPersonID ? _nwsDataObject.CongregationLanguageUI.WatchtowerStudyConductor + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.WatchtowerStudyConductorAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.WatchtowerStudyConductor + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.WatchtowerStudyConductorAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.WatchtowerStudyConductor + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
 
-            response += person.PersonID == _nwsDataObject.Congregation.PublicTalkCoordinatorPersonID ? _nwsDataObject.CongregationLanguageUI.PublicTalkCoordinator + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.PublicTalkCoordinatorAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.PublicTalkCoordinator + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.PublicTalkCoordinatorAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.PublicTalkCoordinator + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.PublicTalkCoordinatorPersonID ? _nwsDataObject.CongregationLanguageUI.PublicTalkCoordinator + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.PublicTalkCoordinatorAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.PublicTalkCoordinator + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.PublicTalkCoordinatorAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.PublicTalkCoordinator + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
 
-            response += person.PersonID == _nwsDataObject.Congregation.AttendantsServantPersonID ? _nwsDataObject.CongregationLanguageUI.AttendantsServant + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.AttendantsServantAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.AttendantsServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.AttendantsServantAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.AttendantsServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.AttendantsServantPersonID ? _nwsDataObject.CongregationLanguageUI.AttendantsServant + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.AttendantsServantAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.AttendantsServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.AttendantsServantAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.AttendantsServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
 
-            response += person.PersonID == _nwsDataObject.Congregation.AccountsServantPersonID ? _nwsDataObject.CongregationLanguageUI.AccountsServant + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.AccountsServantAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.AccountsServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.AccountsServantAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.AccountsServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.AccountsServantPersonID ? _nwsDataObject.CongregationLanguageUI.AccountsServant + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.AccountsServantAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.AccountsServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.AccountsServantAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.AccountsServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
 
             // The three committee slots are equal members. They print the plain title with no
             // assistant suffix, and a person set in more than one slot gets the title repeated.
-            response += person.PersonID == _nwsDataObject.Congregation.KingdomHallOperatingCommittee1PersonID ? _nwsDataObject.CongregationLanguageUI.KingdomHallOperatingCommittee + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.KingdomHallOperatingCommittee2PersonID ? _nwsDataObject.CongregationLanguageUI.KingdomHallOperatingCommittee + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.KingdomHallOperatingCommittee3PersonID ? _nwsDataObject.CongregationLanguageUI.KingdomHallOperatingCommittee + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.KingdomHallOperatingCommittee1PersonID ? _nwsDataObject.CongregationLanguageUI.KingdomHallOperatingCommittee + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.KingdomHallOperatingCommittee2PersonID ? _nwsDataObject.CongregationLanguageUI.KingdomHallOperatingCommittee + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.KingdomHallOperatingCommittee3PersonID ? _nwsDataObject.CongregationLanguageUI.KingdomHallOperatingCommittee + "\v" : "";
 
-            response += person.PersonID == _nwsDataObject.Congregation.MaintenanceCoordinatorPersonID ? _nwsDataObject.CongregationLanguageUI.MaintenanceCoordinator + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.MaintenanceCoordinatorAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.MaintenanceCoordinator + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.MaintenanceCoordinatorAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.MaintenanceCoordinator + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.MaintenanceCoordinatorPersonID ? _nwsDataObject.CongregationLanguageUI.MaintenanceCoordinator + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.MaintenanceCoordinatorAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.MaintenanceCoordinator + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.MaintenanceCoordinatorAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.MaintenanceCoordinator + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
 
-            response += person.PersonID == _nwsDataObject.Congregation.CleaningCoordinatorPersonID ? _nwsDataObject.CongregationLanguageUI.CleaningCoordinator + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.CleaningCoordinatorAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.CleaningCoordinator + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.CleaningCoordinatorAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.CleaningCoordinator + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.CleaningCoordinatorPersonID ? _nwsDataObject.CongregationLanguageUI.CleaningCoordinator + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.CleaningCoordinatorAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.CleaningCoordinator + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.CleaningCoordinatorAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.CleaningCoordinator + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
 
-            response += person.PersonID == _nwsDataObject.Congregation.LiteratureServantPersonID ? _nwsDataObject.CongregationLanguageUI.LiteratureServant + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.LiteratureServantAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.LiteratureServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.LiteratureServantAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.LiteratureServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.LiteratureServantPersonID ? _nwsDataObject.CongregationLanguageUI.LiteratureServant + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.LiteratureServantAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.LiteratureServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.LiteratureServantAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.LiteratureServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
 
-            response += person.PersonID == _nwsDataObject.Congregation.TerritoryServantPersonID ? _nwsDataObject.CongregationLanguageUI.TerritoryServant + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.TerritoryServantAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.TerritoryServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.TerritoryServantAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.TerritoryServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.TerritoryServantPersonID ? _nwsDataObject.CongregationLanguageUI.TerritoryServant + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.TerritoryServantAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.TerritoryServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.TerritoryServantAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.TerritoryServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
 
-            response += person.PersonID == _nwsDataObject.Congregation.AudioVideoSupportCoordinatorPersonID ? _nwsDataObject.CongregationLanguageUI.AudioVideoSupportCoordinator + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.AudioVideoSupportCoordinatorAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.AudioVideoSupportCoordinator + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.AudioVideoSupportCoordinatorAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.AudioVideoSupportCoordinator + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.AudioVideoSupportCoordinatorPersonID ? _nwsDataObject.CongregationLanguageUI.AudioVideoSupportCoordinator + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.AudioVideoSupportCoordinatorAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.AudioVideoSupportCoordinator + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.AudioVideoSupportCoordinatorAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.AudioVideoSupportCoordinator + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
 
-            response += person.PersonID == _nwsDataObject.Congregation.ReportsServantPersonID ? _nwsDataObject.CongregationLanguageUI.ReportsServant + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.ReportsServantAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.ReportsServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.ReportsServantAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.ReportsServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.ReportsServantPersonID ? _nwsDataObject.CongregationLanguageUI.ReportsServant + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.ReportsServantAssistant1PersonID ? _nwsDataObject.CongregationLanguageUI.ReportsServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.ReportsServantAssistant2PersonID ? _nwsDataObject.CongregationLanguageUI.ReportsServant + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
 
             // Custom responsibility titles come from the congregation's own data rather than the
             // language strings. They are printed as stored, with the same assistant suffix rule as
             // the built-in roles.
-            response += person.PersonID == _nwsDataObject.Congregation.CustomResponsibility1PersonID ? _nwsDataObject.Congregation.CustomResponsibility1Title + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.CustomResponsibility1Assistant1PersonID ? _nwsDataObject.Congregation.CustomResponsibility1Title + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.CustomResponsibility1Assistant2PersonID ? _nwsDataObject.Congregation.CustomResponsibility1Title + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.CustomResponsibility1PersonID ? _nwsDataObject.Congregation.CustomResponsibility1Title + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.CustomResponsibility1Assistant1PersonID ? _nwsDataObject.Congregation.CustomResponsibility1Title + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.CustomResponsibility1Assistant2PersonID ? _nwsDataObject.Congregation.CustomResponsibility1Title + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
 
-            response += person.PersonID == _nwsDataObject.Congregation.CustomResponsibility2PersonID ? _nwsDataObject.Congregation.CustomResponsibility2Title + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.CustomResponsibility2Assistant1PersonID ? _nwsDataObject.Congregation.CustomResponsibility2Title + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.CustomResponsibility2Assistant2PersonID ? _nwsDataObject.Congregation.CustomResponsibility2Title + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.CustomResponsibility2PersonID ? _nwsDataObject.Congregation.CustomResponsibility2Title + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.CustomResponsibility2Assistant1PersonID ? _nwsDataObject.Congregation.CustomResponsibility2Title + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.CustomResponsibility2Assistant2PersonID ? _nwsDataObject.Congregation.CustomResponsibility2Title + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
 
-            response += person.PersonID == _nwsDataObject.Congregation.CustomResponsibility3PersonID ? _nwsDataObject.Congregation.CustomResponsibility3Title + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.CustomResponsibility3Assistant1PersonID ? _nwsDataObject.Congregation.CustomResponsibility3Title + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
-            response += person.PersonID == _nwsDataObject.Congregation.CustomResponsibility3Assistant2PersonID ? _nwsDataObject.Congregation.CustomResponsibility3Title + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.CustomResponsibility3PersonID ? _nwsDataObject.Congregation.CustomResponsibility3Title + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.CustomResponsibility3Assistant1PersonID ? _nwsDataObject.Congregation.CustomResponsibility3Title + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
+            response += person.ID == _nwsDataObject.Congregation.CustomResponsibility3Assistant2PersonID ? _nwsDataObject.Congregation.CustomResponsibility3Title + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.AssistantWithBrackets + "\v" : "";
 
             // The group line is added only when the caller asks for it and the person has a group
             // role. It always comes after all congregation duties.

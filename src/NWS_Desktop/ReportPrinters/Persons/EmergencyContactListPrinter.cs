@@ -72,7 +72,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                         {
                             // The key of every group overseer found is returned to the caller,
                             // even when the group has no persons and so no file is written for it.
-                            attachments.Add(_nwsDataObject.Congregation.ID + "-" + overseer.PersonID);
+                            attachments.Add(_nwsDataObject.Congregation.ID + "-" + overseer.ID);
                         }
 
                         groupPersons = persons.Where(x => x.FieldServiceGroupID == group.ID).OrderBy(x => x.FullNameReverse).ToList();
@@ -90,7 +90,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                             // A person may already have been added as a member of a family met
                             // earlier in the group, so skipping them here keeps each person listed
                             // once.
-                            if (!personsToPrint.Any(x => x.PersonID == person.PersonID))
+                            if (!personsToPrint.Any(x => x.ID == person.ID))
                             {
 
                                 if (groupByFamily)
@@ -106,7 +106,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                                         var familyMembers = groupPersons.Where(x => x.FamilyID > 0 && x.FamilyID == person.FamilyID).OrderBy(x => x.DOB);
                                         foreach (Person familyPerson in familyMembers)
                                         {
-                                            if (!personsToPrint.Any(x => x.PersonID == familyPerson.PersonID))
+                                            if (!personsToPrint.Any(x => x.ID == familyPerson.ID))
                                             {
                                                 personsToPrint.Add(familyPerson);
                                             }
@@ -166,7 +166,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                         HelperMethods.ReplaceDocumentText(doc, "<CO_DETAILS>", coDetailsText);
 
                         HelperMethods.ReplaceDocumentText(doc, "<COBE>", _nwsDataObject.CongregationLanguageUI.CoordinatorOfBodyOfEldersAbbreviation);
-                        var coPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.COBEPersonID);
+                        var coPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.COBEPersonID);
                         if (coPerson != null)
                         {
                             HelperMethods.ReplaceDocumentText(doc, "<COBE_NAME>", coPerson.DisplayName);
@@ -201,7 +201,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 
                             Family family = _nwsDataObject.FamiliesList.FirstOrDefault(x => x.ID > 0 && x.ID == person.FamilyID);
 
-                            string personName = _nwsDataObject.GetPersonName(person.PersonID, nameFormat, "", false);
+                            string personName = _nwsDataObject.GetPersonName(person.ID, nameFormat, "", false);
 
                             string personAddress = person.Address;
                             // Members whose address is linked to the family show the head's
@@ -287,7 +287,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                                 }
                             }
 
-                            var emergencyContactsList = _nwsDataObject.EmergencyContactsList.Where(x => x.PersonID == person.PersonID).OrderBy(x => x.Order);
+                            var emergencyContactsList = _nwsDataObject.EmergencyContactsList.Where(x => x.PersonID == person.ID).OrderBy(x => x.Order);
 
                             // The template's contact table supplies row 1 as an empty data row, so
                             // the first person fills its existing paragraphs. Every later person
@@ -390,7 +390,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                                 // the file name keep the files distinct.
                                 outputFile = ProgramConstants.ATTACHMENTS_FOLDER + attName;
 
-                                if (fileFormat == ReportFileFormats.DOCX)
+                                if (fileFormat == ReportFileFormats.Word)
                                 {
                                     doc.SaveToFile(outputFile, Spire.Doc.FileFormat.Docx);
                                 }
@@ -422,7 +422,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                 // saved once after every group has been added.
                 if (!sendIndividually)
                 {
-                    if (fileFormat == ReportFileFormats.DOCX)
+                    if (fileFormat == ReportFileFormats.Word)
                     {
                         doc.SaveToFile(outputFile, Spire.Doc.FileFormat.Docx);
                     }
@@ -447,7 +447,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return (false, attachments);
             }
         }
@@ -464,7 +464,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 
             if (emergencyContact.CongregationPersonID > 0)
             {
-                var person = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == emergencyContact.CongregationPersonID);
+                var person = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == emergencyContact.CongregationPersonID);
                 if (person != null)
                 {
                     result = _nwsDataObject.GetPersonName(person.PersonID, nameFormat, "", false) + " (" + emergencyContact.Relationship + ")";
@@ -495,7 +495,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 
             if (emergencyContact.CongregationPersonID > 0)
             {
-                var congregationPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == emergencyContact.CongregationPersonID);
+                var congregationPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == emergencyContact.CongregationPersonID);
 
                 if (congregationPerson != null)
                 {

@@ -57,7 +57,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                         {
                             // Overseers are recorded even if their group then turns out empty and
                             // is skipped.
-                            personsWithPart.Add(_nwsDataObject.Congregation.ID + "-" + overseer.PersonID);
+                            personsWithPart.Add(_nwsDataObject.Congregation.ID + "-" + overseer.ID);
                         }
                         groupPersons = persons.Where(x => x.FieldServiceGroupID == group.ID).OrderBy(x => x.FullNameReverse).ToList();
                     }
@@ -78,7 +78,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                     foreach (var person in groupPersons.OrderBy(x => x.FullNameReverseComma))
                     {
                         //ensure duplicates are not in the list
-                        if (!tempPersons.Any(x => x.PersonID == person.PersonID))
+                        if (!tempPersons.Any(x => x.ID == person.ID))
                         {
                             tempPersons.Add(person);
                         }
@@ -117,14 +117,14 @@ namespace NWS_Desktop.ReportPrinters.Persons
                         var dileDisplay = person.DateLastVisited.HasValue ? person.DateLastVisited.Value.ToString(_nwsDataObject.Settings.ShortDateFormat) : "";
                         if (currentTableRow == 1)
                         {
-                            table.Rows[currentTableRow].Cells[0].Paragraphs[0].Text = _nwsDataObject.GetPersonName(person.PersonID, nameFormat);
+                            table.Rows[currentTableRow].Cells[0].Paragraphs[0].Text = _nwsDataObject.GetPersonName(person.ID, nameFormat);
                             table.Rows[currentTableRow].Cells[1].Paragraphs[0].Text = dileDisplay;
                             table.Rows[currentTableRow].Cells[2].Paragraphs[0].Text = person.NotesSpiritual;
                         }
                         else
                         {
                             table.AddRow();
-                            table.Rows[currentTableRow].Cells[0].AddParagraph().Text = _nwsDataObject.GetPersonName(person.PersonID, nameFormat);
+                            table.Rows[currentTableRow].Cells[0].AddParagraph().Text = _nwsDataObject.GetPersonName(person.ID, nameFormat);
                             table.Rows[currentTableRow].Cells[1].AddParagraph().Text = dileDisplay;
                             table.Rows[currentTableRow].Cells[2].AddParagraph().Text = person.NotesSpiritual;
                         }
@@ -196,7 +196,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return (false, personsWithPart);
             }
         }

@@ -66,7 +66,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                         appointedUser = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.FieldServiceGroupID == group.ID && x.GroupResponsibility == GroupResponsibilities.Overseer);
                         if (appointedUser != null)
                         {
-                            updatedPersonIDList.Add(_nwsDataObject.Congregation.ID + "-" + appointedUser.PersonID);
+                            updatedPersonIDList.Add(_nwsDataObject.Congregation.ID + "-" + appointedUser.ID);
                         }
 
                         groupPersons = persons.Where(x => x.FieldServiceGroupID == group.ID).OrderBy(x => x.FullNameReverse).ToList();
@@ -87,7 +87,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                     // keeps each person from appearing twice.
                     foreach (var person in groupPersons.OrderBy(x => x.FullNameReverseComma))
                     {
-                        if (!addedPersons.Any(x => x.PersonID == person.PersonID))
+                        if (!addedPersons.Any(x => x.ID == person.ID))
                         {
                             if (groupByFamily)
                             {
@@ -97,7 +97,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 
                                     foreach (var familyPerson in groupPersons.Where(x => x.FamilyID > 0 && x.FamilyID == person.FamilyID).OrderBy(x => x.DOB))
                                     {
-                                        if (!addedPersons.Any(x => x.PersonID == familyPerson.PersonID))
+                                        if (!addedPersons.Any(x => x.ID == familyPerson.ID))
                                         {
                                             addedPersons.Add(familyPerson);
                                         }
@@ -182,7 +182,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                         }
                         else
                         {
-                            name = _nwsDataObject.GetPersonName(person.PersonID, nameFormat);
+                            name = _nwsDataObject.GetPersonName(person.ID, nameFormat);
                         }
 
                         string address = "";
@@ -221,7 +221,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                         }
                         if (groupByFamily)
                         {
-                            contact = _nwsDataObject.GetPersonName(person.PersonID, nameFormat) + Environment.NewLine + contact;
+                            contact = _nwsDataObject.GetPersonName(person.ID, nameFormat) + Environment.NewLine + contact;
                         }
 
                         // Removes line breaks left at the end, for example when only a name was
@@ -270,7 +270,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                             // written into the attachments folder.
                             outputFile = ProgramConstants.ATTACHMENTS_FOLDER + fileName;
 
-                            if (fileFormat == ReportFileFormats.MS_Word)
+                            if (fileFormat == ReportFileFormats.Word)
                             {
                                 document.SaveToFile(outputFile, FileFormat.Docx);
                             }
@@ -300,7 +300,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                 // The combined document is saved once, holding one section per non-empty group.
                 if (!sendIndividually)
                 {
-                    if (fileFormat == ReportFileFormats.MS_Word)
+                    if (fileFormat == ReportFileFormats.Word)
                     {
                         document.SaveToFile(outputFile, FileFormat.Docx);
                     }
@@ -324,7 +324,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return (false, updatedPersonIDList);
             }
         }

@@ -35,7 +35,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 
 					// One entry per member in the form "CongregationID-PersonID", added whether or
 					// not individual files are produced. The list keeps the same order as persons.
-					multipleAttachmentList.Add(_nwsDataObject.Congregation.ID + "-" + person.PersonID.ToString());
+					multipleAttachmentList.Add(_nwsDataObject.Congregation.ID + "-" + person.ID.ToString());
 
 					// The first member, or every member when sending individually, starts a fresh
 					// document from the template. In combined mode later members append another
@@ -75,7 +75,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 					HelperMethods.ReplaceDocumentText(document, "<PRINTED_DATE>", _nwsDataObject.CongregationLanguageUI.PrintedBy + _nwsDataObject.CongregationLanguageUI.SPACECHAR + _nwsDataObject.CongregationLanguageUI.ProgramName + " " + DateTime.Now.ToString(_nwsDataObject.Settings.DateFormat));
 					// Case-sensitive, whole-word replacement, unlike the helper used for the other
 					// tags.
-					document.Replace("<NAME_TEXT>", _nwsDataObject.GetPersonName(person.PersonID, nameFormat, "", false), true, true);
+					document.Replace("<NAME_TEXT>", _nwsDataObject.GetPersonName(person.ID, nameFormat, "", false), true, true);
 
 					var address = person.Address;
 					// A FamilyID of 0 or less means no family. Family text and the family-head
@@ -221,7 +221,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 
 					// Contacts are shown in their stored Order. Only the first three fit the
 					// template's slots.
-					var emergencyContacts = _nwsDataObject.EmergencyContactsList.Where(x => x.PersonID == person.PersonID).OrderBy(x=>x.Order).ToList();
+					var emergencyContacts = _nwsDataObject.EmergencyContactsList.Where(x => x.PersonID == person.ID).OrderBy(x=>x.Order).ToList();
 					if (emergencyContacts.Count > 0)
 					{
 						HelperMethods.ReplaceDocumentText(document, "<EMERGENCY_CONTACT1>", GetEmergencyContactName(emergencyContacts[0]) + Environment.NewLine + GetEmergencyContactText(emergencyContacts[0]));
@@ -248,7 +248,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 						// with the extension chosen by format. The ID prefix keeps files distinct
 						// for members sharing a display name.
 						outputFile = ProgramConstants.ATTACHMENTS_FOLDER + person.ID + "_" + person.DisplayName + " " + _nwsDataObject.CongregationLanguageUI.PersonInformationCheck + HelperMethods.GetAttachmentExtension(fileFormat);
-						if (fileFormat == ReportFileFormats.DOCX)
+						if (fileFormat == ReportFileFormats.Word)
 						{
 							document.SaveToFile(outputFile, FileFormat.Docx);
 						}
@@ -277,7 +277,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 				// appended.
 				if (!sendIndividually)
 				{
-					if (fileFormat == ReportFileFormats.DOCX)
+					if (fileFormat == ReportFileFormats.Word)
 					{
 						document.SaveToFile(outputFile, FileFormat.Docx);
 					}
@@ -304,7 +304,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 			{
 				// On any failure the attachment IDs gathered so far are still returned, together
 				// with false.
-				HelperMethods.HandlePrintingException(e, _nwsDataObject.ProgramUI);
+				HelperMethods.ReportException(e, _nwsDataObject.ProgramUI);
 				return (false, multipleAttachmentList);
 			}
 		}
@@ -355,7 +355,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 		{
 			if (emergencyContact.CongregationPersonID != 0)
 			{
-				var congregationPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == emergencyContact.CongregationPersonID);
+				var congregationPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == emergencyContact.CongregationPersonID);
 				if (congregationPerson != null)
 				{
 					return congregationPerson.FullNameReverseComma + " (" + emergencyContact.Relationship + ")";
@@ -381,7 +381,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 			// line.
 			if (emergencyContact.CongregationPersonID != 0)
 			{
-				var congregationPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == emergencyContact.CongregationPersonID);
+				var congregationPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == emergencyContact.CongregationPersonID);
 				if (congregationPerson != null)
 				{
 					if (congregationPerson.Address != "")

@@ -61,11 +61,11 @@ namespace NWS_Desktop.ReportPrinters.Persons
                     _nwsDataObject.WaitingProgressPercent += weight;
                     if (_nwsDataObject.SelectedPersonFilter == 1 && !person.FamilyHead)
                     {
-                        memberList += "   " + _nwsDataObject.GetPersonName(person.PersonID, nameFormat);
+                        memberList += "   " + _nwsDataObject.GetPersonName(person.ID, nameFormat);
                     }
                     else
                     {
-                        memberList += _nwsDataObject.GetPersonName(person.PersonID, nameFormat);
+                        memberList += _nwsDataObject.GetPersonName(person.ID, nameFormat);
                     }
 
                     if (includePrivilegeTags)
@@ -84,7 +84,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                 HelperMethods.ReplaceDocumentText(document, "<MEMBERS_LIST>", memberList);
 
 
-                if (fileFormat == ReportFileFormats.MS_Word)
+                if (fileFormat == ReportFileFormats.Word)
                 {
                     document.SaveToFile(outputFile, FileFormat.Docx);
                 }
@@ -108,7 +108,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

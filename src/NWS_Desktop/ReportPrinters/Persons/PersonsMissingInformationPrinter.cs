@@ -56,13 +56,13 @@ namespace NWS_Desktop.ReportPrinters.Persons
                 {
                     _nwsDataObject.WaitingProgressPercent += unitsPerIterator;
 
-                    var name = _nwsDataObject.GetPersonName(person.PersonID, nameFormat);
+                    var name = _nwsDataObject.GetPersonName(person.ID, nameFormat);
 
                     var missingInformation = "";
 
                     var missingPerson = HelperMethods.GetMissingPersonInformation(_nwsDataObject, person);
 
-                    var missingEmergencyContacts = HelperMethods.GetEmergencyContactsMissing(_nwsDataObject, _nwsDataObject.EmergencyContactsList.Where(x => x.PersonID == person.PersonID).ToList());
+                    var missingEmergencyContacts = HelperMethods.GetEmergencyContactsMissing(_nwsDataObject, _nwsDataObject.EmergencyContactsList.Where(x => x.PersonID == person.ID).ToList());
 
                     // When both parts exist they share one cell, separated by a line break.
                     if (!string.IsNullOrWhiteSpace(missingPerson) && !string.IsNullOrWhiteSpace(missingEmergencyContacts))
@@ -81,7 +81,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                     // Persons with nothing missing get no row and are not recorded.
                     if (!string.IsNullOrWhiteSpace(missingInformation))
                     {
-                        personsWithPart.Add(person.ID);
+                        personsWithPart.Add(person.ID.ToString());
 
                         // Row 1 exists in the template with its paragraphs; later rows are
                         // appended and given left-aligned paragraphs explicitly.
@@ -131,7 +131,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

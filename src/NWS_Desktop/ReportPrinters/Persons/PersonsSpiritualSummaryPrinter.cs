@@ -71,7 +71,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                             // The entry is congregation ID, a dash, then the overseer's PersonID,
                             // for example "12-345". It is added even if the group turns out to
                             // have no members.
-                            fileList.Add(_nwsDataObject.Congregation.ID + "-" + nbh.PersonID);
+                            fileList.Add(_nwsDataObject.Congregation.ID + "-" + nbh.ID);
                         }
 
                         // Sorting by reversed full name keeps each table in surname order before
@@ -92,7 +92,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                             // This check stops a person from appearing twice. That can happen when
                             // a family member was already pulled in under their head before their
                             // own turn in the loop.
-                            if (!personList.Any(x => x.PersonID == person.PersonID))
+                            if (!personList.Any(x => x.ID == person.ID))
                             {
                                 if (groupByFamily)
                                 {
@@ -108,7 +108,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                                         var fam = groupPersons.Where(x => x.FamilyID > 0 && x.FamilyID == person.FamilyID).OrderBy(x => x.DOB);
                                         foreach (var familyPerson in fam)
                                         {
-                                            if (!personList.Any(x => x.PersonID == familyPerson.PersonID))
+                                            if (!personList.Any(x => x.ID == familyPerson.ID))
                                             {
                                                 personList.Add(familyPerson);
                                             }
@@ -189,7 +189,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                             // the 10pt size set directly.
                             if (j == 1)
                             {
-                                table.Rows[j].Cells[0].Paragraphs[0].Text = _nwsDataObject.GetPersonName(person.PersonID, nameFormat);
+                                table.Rows[j].Cells[0].Paragraphs[0].Text = _nwsDataObject.GetPersonName(person.ID, nameFormat);
 
                                 var privText = table.Rows[j].Cells[1].Paragraphs[0].AppendText(GetPrivilegeString(person));
                                 privText.CharacterFormat.TextColor = GetPrivilegeColor(person);
@@ -228,7 +228,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 
                                 var cell0Par = table.Rows[j].Cells[0].AddParagraph();
                                 cell0Par.Format.HorizontalAlignment = HorizontalAlignment.Left;
-                                var text0 = cell0Par.AppendText(_nwsDataObject.GetPersonName(person.PersonID, nameFormat));
+                                var text0 = cell0Par.AppendText(_nwsDataObject.GetPersonName(person.ID, nameFormat));
                                 text0.CharacterFormat.FontSize = 10;
 
                                 var cell1Par = table.Rows[j].Cells[1].AddParagraph();
@@ -342,7 +342,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
             {
                 // On any failure the method returns false along with any file entries collected
                 // before the error.
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return (false, fileList);
             }
         }
@@ -365,7 +365,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
             {
                 return _nwsDataObject.CongregationLanguageUI.MinisterialServant;
             }
-            else if (person.Privilege == Enums.Privilege.RP)
+            else if (person.Privilege == Enums.Privilege.PUB)
             {
                 return _nwsDataObject.CongregationLanguageUI.Publisher;
             }
@@ -411,7 +411,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
             var pioneerSinceText = "";
             // Dates are shown only for someone with a pioneer status. For example, "Date
             // 01/02/2020, School 03/04/2021" comes out in parentheses on a second line.
-            if (person.PioneerStatus != Enums.PioneerStatusTypes.None)
+            if (person.PioneerStatus != Enums.PioneerStatusTypes.No)
             {
                 if (person.DateOfRP.HasValue)
                 {
@@ -614,7 +614,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
             {
                 return Color.DeepSkyBlue;
             }
-            else if (person.Privilege == Enums.Privilege.RP)
+            else if (person.Privilege == Enums.Privilege.PUB)
             {
                 return Color.Black;
             }

@@ -24,7 +24,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 
         /// <summary>
         /// Returns true when the file was written and false after any exception, which is passed to
-        /// HandlePrintingException instead of being rethrown.
+        /// ReportException instead of being rethrown.
         /// </summary>
         public bool SaveSchedule(NameFormats nameFormat, string templateFilePath,
             string outputFile, ReportFileFormats fileFormat)
@@ -65,7 +65,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                     if (countRow == 1)
                     {
                         table.Rows[countRow].Cells[0].Paragraphs[0].Text = _nwsDataObject
-                            .GetPersonName(person.PersonID, nameFormat);
+                            .GetPersonName(person.ID, nameFormat);
 
                         table.Rows[countRow].Cells[1].Paragraphs[0].Text = person.KHKeyNumber;
                     }
@@ -78,7 +78,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 
                         Paragraph paragraph = table.Rows[countRow].Cells[0].AddParagraph();
                         paragraph.Format.HorizontalAlignment = HorizontalAlignment.Left;
-                        paragraph.Text = _nwsDataObject.GetPersonName(person.PersonID, nameFormat);
+                        paragraph.Text = _nwsDataObject.GetPersonName(person.ID, nameFormat);
 
                         Paragraph paragraph1 = table.Rows[countRow].Cells[1].AddParagraph();
                         paragraph1.Format.HorizontalAlignment = HorizontalAlignment.Center;
@@ -88,7 +88,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                     countRow++;
                 }
 
-                if (fileFormat == ReportFileFormats.Word2007)
+                if (fileFormat == ReportFileFormats.Word)
                 {
                     document.SaveToFile(outputFile, FileFormat.Docx);
                 }
@@ -112,7 +112,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

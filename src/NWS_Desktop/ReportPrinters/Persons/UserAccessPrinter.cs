@@ -24,7 +24,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 
         /// <summary>
         /// Returns true on success and false after any exception, which is passed to
-        /// HandlePrintingException.
+        /// ReportException.
         /// </summary>
         public bool SaveSchedule(NameFormats nameFormat, string templateFilePath,
             string outputFile, ReportFileFormats fileFormat)
@@ -108,7 +108,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                         // A shared user with no matching person is skipped in the header only. The
                         // access loops below still fill a column for that user, so the names slide
                         // left against their access cells.
-                        var person = _nwsDataObject.PersonsList.FirstOrDefault(x => x.PersonID == sharedPerson.ID);
+                        var person = _nwsDataObject.PersonsList.FirstOrDefault(x => x.ID == sharedPerson.ID);
                         if (person == null)
                             continue;
 
@@ -274,7 +274,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                     }
                 }                
 
-                if (fileFormat == ReportFileFormats.Word2007)
+                if (fileFormat == ReportFileFormats.Word)
                 {
                     document.SaveToFile(outputFile, FileFormat.Docx);
                 }
@@ -298,7 +298,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

@@ -72,7 +72,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
 
                 foreach (Person person in publicSpeakers)
                 {
-                    string personName = _nwsDataObject.GetPersonName(person.PersonID, nameFormat);
+                    string personName = _nwsDataObject.GetPersonName(person.ID, nameFormat);
                     // The template's first speaker row already has a paragraph; later rows are
                     // added and right-aligned to match it.
                     if (talkPersonIndex == 1)
@@ -147,7 +147,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
                     }
                 }
 
-                if (fileFormat == ReportFileFormats.DOCX)
+                if (fileFormat == ReportFileFormats.Word)
                 {
                     publicSpeakersAvailabilityDocument.SaveToFile(outputFile, FileFormat.Docx);
                 }
@@ -172,7 +172,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

@@ -10,7 +10,6 @@ using System.Windows;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.Business_Logic;
 using NWS_Desktop.Models;
 using System.Drawing;
 
@@ -50,7 +49,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
                 Table tblAway;
 
                 //Add the UI as a person to the front of the list so we can do a pending round
-                var personsList = _nwsDataObject.PersonsListActive.Where(x => x.UseForPublicTalksAway || x.UseForPublicTalksLocal).Prepend(new Person() { PersonID = -5, FirstName = _nwsDataObject.ProgramUI.Pending.ToUpper() }).ToList();
+                var personsList = _nwsDataObject.PersonsListActive.Where(x => x.UseForPublicTalksAway || x.UseForPublicTalksLocal).Prepend(new Person() { ID = -5, FirstName = _nwsDataObject.ProgramUI.Pending.ToUpper() }).ToList();
 
                 int tempCounter = 0;
                 _nwsDataObject.WaitingProgressPercent = 0;
@@ -63,7 +62,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
                 {
                     // The key is "congregationID-personID", for example "3-17". The pending entry
                     // is listed too, with -5 as its ID.
-                    personsWithPart.Add(_nwsDataObject.Congregation.ID + "-" + person.PersonID);
+                    personsWithPart.Add(_nwsDataObject.Congregation.ID + "-" + person.ID);
 
                     _nwsDataObject.WaitingProgressPercent += progressStep;
                     //if emailing each individual person, a new document must be created and come fresh from the template each time
@@ -89,7 +88,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
                     HelperMethods.ReplaceDocumentText(document, "<REPORT_NAME>", _nwsDataObject.CongregationLanguageUI.PublicTalkAssignments);
                     HelperMethods.ReplaceDocumentText(document, "<CONGREGATION_NAME>", _nwsDataObject.Congregation.Name);
                     //Options for display last name or initial
-                    document.Replace("<MEMBER_NAME>", _nwsDataObject.GetPersonName(person.PersonID, nameFormat), true, true);
+                    document.Replace("<MEMBER_NAME>", _nwsDataObject.GetPersonName(person.ID, nameFormat), true, true);
                     HelperMethods.ReplaceDocumentText(document, "<DATE_RANGE>", strMonthRange);
                     HelperMethods.ReplaceDocumentText(document, "<LOCAL>", _nwsDataObject.CongregationLanguageUI.Local);
                     HelperMethods.ReplaceDocumentText(document, "<AWAY>", _nwsDataObject.CongregationLanguageUI.Away);
@@ -108,7 +107,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
                     // month after endMonth. For example, a start of 1 Mar and an end of 1 May
                     // gives the last day of Feb through 31 May. Only this congregation's local
                     // talks given by the current person are included.
-                    var lstAssignmentsLocal = _nwsDataObject.AssignmentsList.Where(x => (x.Date.Date >= startMonth.Date.AddDays(-1).Date && x.Date.Date < endMonth.Date.AddMonths(1) && x.UserID == person.PersonID && x.PublicSpeakerCongregationID == _nwsDataObject.Congregation.ID && x.Type == AssignmentTypes.LocalPublicTalk)).OrderBy(x => x.Date);
+                    var lstAssignmentsLocal = _nwsDataObject.AssignmentsList.Where(x => (x.Date.Date >= startMonth.Date.AddDays(-1).Date && x.Date.Date < endMonth.Date.AddMonths(1) && x.UserID == person.ID && x.PublicSpeakerCongregationID == _nwsDataObject.Congregation.ID && x.Type == AssignmentTypes.LocalPublicTalk)).OrderBy(x => x.Date);
 
 
                     if (lstAssignmentsLocal.Count() > 0)
@@ -163,7 +162,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
                     // Away talks start on startMonth itself (after the day before) and run up to
                     // and including the first day of the month after endMonth. No congregation
                     // filter is applied, only person and type.
-                    var lstAssignmentsAway = _nwsDataObject.AssignmentsList.Where(x => (x.UserID == person.PersonID && x.Date.Date > startMonth.Date.AddDays(-1).Date && x.Date.Date <= endMonth.Date.AddMonths(1) && x.Type == AssignmentTypes.AwayPublicTalk)).OrderBy(x => x.Date);
+                    var lstAssignmentsAway = _nwsDataObject.AssignmentsList.Where(x => (x.UserID == person.ID && x.Date.Date > startMonth.Date.AddDays(-1).Date && x.Date.Date <= endMonth.Date.AddMonths(1) && x.Type == AssignmentTypes.AwayPublicTalk)).OrderBy(x => x.Date);
 
                     //Show Away information if there is some
                     if (lstAssignmentsAway.Count() > 0)
@@ -282,7 +281,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
                         //Folder path and file name
                         outputFile = ProgramConstants.ATTACHMENTS_FOLDER + person.ID + "_" + person.DisplayName + " " + _nwsDataObject.CongregationLanguageUI.PublicTalks + HelperMethods.GetAttachmentExtension(fileFormat);
 
-                        if (fileFormat == ReportFileFormats.RTF)
+                        if (fileFormat == ReportFileFormats.Word)
                         {
                             document.SaveToFile(outputFile, FileFormat.Rtf);
                         }
@@ -313,7 +312,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
                 {
                     // The combined document is saved once to the caller's outputFile after all
                     // persons have been appended.
-                    if (fileFormat == ReportFileFormats.RTF)
+                    if (fileFormat == ReportFileFormats.Word)
                     {
                         document.SaveToFile(outputFile, FileFormat.Rtf);
                     }
@@ -337,7 +336,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 // On failure, the list holds every key added before the exception, including the
                 // person being processed.
                 return (false, personsWithPart);

@@ -154,7 +154,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
                     publicTalkOutlinesTable.Rows[i + 1].Cells[1].CellFormat.BackColor = publicSpeakerColor;
                 }
 
-                if (fileFormat == ReportFileFormats.DOCX)
+                if (fileFormat == ReportFileFormats.Word)
                 {
                     templateDocument.SaveToFile(outputFile, FileFormat.Docx);
                 }
@@ -178,7 +178,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

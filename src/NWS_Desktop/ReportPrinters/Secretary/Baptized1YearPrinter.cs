@@ -59,7 +59,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
                 {
                     if (index == 1)
                     {
-                        table.Rows[index].Cells[0].Paragraphs[0].Text = _nwsDataObject.GetPersonName(person.PersonID, nameFormat);
+                        table.Rows[index].Cells[0].Paragraphs[0].Text = _nwsDataObject.GetPersonName(person.ID, nameFormat);
 
                         // An empty mobile number shows only the home number, and an empty home
                         // number shows only the mobile. When both are set, both go in with labels
@@ -95,7 +95,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
 
                         paragraph.ApplyStyle(textAreaStyle.Name);
 
-                        paragraph.Text = _nwsDataObject.GetPersonName(person.PersonID, nameFormat);
+                        paragraph.Text = _nwsDataObject.GetPersonName(person.ID, nameFormat);
 
                         // Names are left-aligned, overriding the centred style; the other columns
                         // stay centred.
@@ -134,7 +134,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
                     index += 1;
                 }
 
-                if (fileFormat == ReportFileFormats.Document)
+                if (fileFormat == ReportFileFormats.Word)
                 {
                     document.SaveToFile(outputFile, FileFormat.Docx);
                 }
@@ -158,7 +158,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
             }
             catch (Exception ex)
             {
-                ex.HandlePrintingException(_nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

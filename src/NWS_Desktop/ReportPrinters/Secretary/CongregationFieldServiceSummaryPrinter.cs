@@ -23,7 +23,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
         }
         /// <summary>
         /// Returns true when the fill and save reach the end, and false after any exception has
-        /// been passed to HandlePrintingException. bibleStudiesChart must not be null, since its
+        /// been passed to ReportException. bibleStudiesChart must not be null, since its
         /// Length is read. The template is loaded fresh on every call, so nothing carries over
         /// between runs.
         /// </summary>
@@ -379,7 +379,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
                 // Every failure lands here, including a missing month report, an empty average
                 // window, a template with too few tables or rows, and a file that cannot be
                 // written.
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

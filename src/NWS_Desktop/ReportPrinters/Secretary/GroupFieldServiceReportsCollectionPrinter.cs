@@ -63,7 +63,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
                     Person overseer = _nwsDataObject.PersonsListHere.Where(x => x.FieldServiceGroupID == group.ID && x.GroupResponsibility == GroupResponsibilities.Overseer).FirstOrDefault();
                     if (overseer != null)
                     {
-                        attachmentIDs.Add(_nwsDataObject.Congregation.ID + "-" + overseer.PersonID);
+                        attachmentIDs.Add(_nwsDataObject.Congregation.ID + "-" + overseer.ID);
                     }
 
                     // The first group, and every group when sending individually, starts a fresh
@@ -109,7 +109,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
                         {
                             // Row 1 already exists in the template, so its existing paragraph is
                             // reused and keeps the template formatting. Only later rows are added.
-                            table.Rows[tableRowCounter].Cells[0].Paragraphs[0].Text = _nwsDataObject.GetPersonName(person.PersonID, nameFormat);
+                            table.Rows[tableRowCounter].Cells[0].Paragraphs[0].Text = _nwsDataObject.GetPersonName(person.ID, nameFormat);
                         }
                         else
                         {
@@ -118,7 +118,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
                             table.AddRow(true);
                             Paragraph cellParagraph = table.Rows[tableRowCounter].Cells[0].AddParagraph();
                             cellParagraph.Format.HorizontalAlignment = HorizontalAlignment.Left;
-                            cellParagraph.Text = _nwsDataObject.GetPersonName(person.PersonID, nameFormat);
+                            cellParagraph.Text = _nwsDataObject.GetPersonName(person.ID, nameFormat);
                         }
                         tableRowCounter++;
                     }
@@ -132,14 +132,14 @@ namespace NWS_Desktop.ReportPrinters.Secretary
                         {
                             if (tableRowCounter == 1)
                             {
-                                table.Rows[tableRowCounter].Cells[0].Paragraphs[0].Text = _nwsDataObject.GetPersonName(person.PersonID, nameFormat);
+                                table.Rows[tableRowCounter].Cells[0].Paragraphs[0].Text = _nwsDataObject.GetPersonName(person.ID, nameFormat);
                             }
                             else
                             {
                                 table.AddRow(true);
                                 Paragraph cellParagraph = table.Rows[tableRowCounter].Cells[0].AddParagraph();
                                 cellParagraph.Format.HorizontalAlignment = HorizontalAlignment.Left;
-                                cellParagraph.Text = _nwsDataObject.GetPersonName(person.PersonID, nameFormat);
+                                cellParagraph.Text = _nwsDataObject.GetPersonName(person.ID, nameFormat);
                             }
                             tableRowCounter++;
                         }
@@ -224,7 +224,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
             catch (Exception ex)
             {
                 // On any failure the IDs collected so far are still returned along with false.
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return (false, attachmentIDs);
             }
         }

@@ -23,7 +23,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
 
         /// <summary>
         /// Returns true once the file is written. Any exception, including a missing template
-        /// table, row or cell, is passed to HandlePrintingException, and the method then returns
+        /// table, row or cell, is passed to ReportException, and the method then returns
         /// false.
         /// </summary>
         public bool SaveSchedule(Month selectedMonth, FieldServiceGroup fieldServiceGroup, string templateFilePath, string outputFile, ReportFileFormats fileFormat)
@@ -62,7 +62,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
                 // This is a deferred LINQ query. Each Count() or Any() on it below filters
                 // PersonsListHere again.
                 var publishersInGroup =
-                    _nwsDataObject.PersonsListHere.Where(x => x.FieldServiceGroupID == fieldServiceGroup.ID && x.Privilege != Privilege.No && (x.PioneerStatus == PioneerStatusTypes.Regular || x.PioneerStatus == PioneerStatusTypes.AuxiliaryPioneer) && x.Active);
+                    _nwsDataObject.PersonsListHere.Where(x => x.FieldServiceGroupID == fieldServiceGroup.ID && x.Privilege != Privilege.No && (x.PioneerStatus == PioneerStatusTypes.RegularPioneer || x.PioneerStatus == PioneerStatusTypes.AuxiliaryPioneer) && x.Active);
 
                 //Summary of Publishers Field Service
                 var table = document.Sections[0].Tables[1] as Table;
@@ -111,10 +111,10 @@ namespace NWS_Desktop.ReportPrinters.Secretary
                 table = document.Sections[0].Tables[3] as Table;
                 var numberRegPioneers = regularPioneersInGroup.Count();
                 table.Rows[1].Cells[1].Paragraphs[0].Text = numberRegPioneers.ToString();
-                var RPHours = _nwsDataObject.PublisherReportsList.Where(x => x.Date == reportUntilMonth.Date && regularPioneersInGroup.Any(y => y.PersonID == x.PersonID)).Sum(x => x.Hours).GetValueOrDefault();
-                var RPHoursThreeMonths = _nwsDataObject.PublisherReportsList.Where(x => x.Date > reportUntilMonth.AddMonths(-3).Date && x.Date.Date <= reportUntilMonth.Date && regularPioneersInGroup.Any(y => y.PersonID == x.PersonID)).Sum(x => x.Hours).GetValueOrDefault() / 3;
-                var RPHoursSixMonths = _nwsDataObject.PublisherReportsList.Where(x => x.Date > reportUntilMonth.AddMonths(-6).Date && x.Date.Date <= reportUntilMonth.Date && regularPioneersInGroup.Any(y => y.PersonID == x.PersonID)).Sum(x => x.Hours).GetValueOrDefault() / 6;
-                var RPHoursTwelveMonths = _nwsDataObject.PublisherReportsList.Where(x => x.Date > reportUntilMonth.AddMonths(-12).Date && x.Date.Date <= reportUntilMonth.Date && regularPioneersInGroup.Any(y => y.PersonID == x.PersonID)).Sum(x => x.Hours).GetValueOrDefault() / 12;
+                var RPHours = _nwsDataObject.PublisherReportsList.Where(x => x.Date == reportUntilMonth.Date && regularPioneersInGroup.Any(y => y.ID == x.PersonID)).Sum(x => x.Hours).GetValueOrDefault();
+                var RPHoursThreeMonths = _nwsDataObject.PublisherReportsList.Where(x => x.Date > reportUntilMonth.AddMonths(-3).Date && x.Date.Date <= reportUntilMonth.Date && regularPioneersInGroup.Any(y => y.ID == x.PersonID)).Sum(x => x.Hours).GetValueOrDefault() / 3;
+                var RPHoursSixMonths = _nwsDataObject.PublisherReportsList.Where(x => x.Date > reportUntilMonth.AddMonths(-6).Date && x.Date.Date <= reportUntilMonth.Date && regularPioneersInGroup.Any(y => y.ID == x.PersonID)).Sum(x => x.Hours).GetValueOrDefault() / 6;
+                var RPHoursTwelveMonths = _nwsDataObject.PublisherReportsList.Where(x => x.Date > reportUntilMonth.AddMonths(-12).Date && x.Date.Date <= reportUntilMonth.Date && regularPioneersInGroup.Any(y => y.ID == x.PersonID)).Sum(x => x.Hours).GetValueOrDefault() / 12;
                 // Rows 2 and 3 are skipped together when the group has no one with this status, so
                 // the template text remains.
                 if (numberRegPioneers != 0)
@@ -127,10 +127,10 @@ namespace NWS_Desktop.ReportPrinters.Secretary
 
                 // These use the same "> month-N and <= month" windows and divisors as the hours
                 // above.
-                var RPBibleStudies =_nwsDataObject.PublisherReportsList.Where(x => x.Date == reportUntilMonth.Date && regularPioneersInGroup.Any(y => y.PersonID == x.PersonID)).Sum(x => x.BibleStudies).GetValueOrDefault();
-                var RPBibleStudiesThreeMonths = _nwsDataObject.PublisherReportsList.Where(x => x.Date > reportUntilMonth.AddMonths(-3).Date && x.Date.Date <= reportUntilMonth.Date && regularPioneersInGroup.Any(y => y.PersonID == x.PersonID)).Sum(x => x.BibleStudies).GetValueOrDefault() / 3;
-                var RPBibleStudiesSixMonths = _nwsDataObject.PublisherReportsList.Where(x => x.Date > reportUntilMonth.AddMonths(-6).Date && x.Date.Date <= reportUntilMonth.Date && regularPioneersInGroup.Any(y => y.PersonID == x.PersonID)).Sum(x => x.BibleStudies).GetValueOrDefault() / 6;
-                var RPBibleStudiesTwelveMonths = _nwsDataObject.PublisherReportsList.Where(x => x.Date > reportUntilMonth.AddMonths(-12).Date && x.Date.Date <= reportUntilMonth.Date && regularPioneersInGroup.Any(y => y.PersonID == x.PersonID)).Sum(x => x.BibleStudies).GetValueOrDefault() / 12;
+                var RPBibleStudies =_nwsDataObject.PublisherReportsList.Where(x => x.Date == reportUntilMonth.Date && regularPioneersInGroup.Any(y => y.ID == x.PersonID)).Sum(x => x.BibleStudies).GetValueOrDefault();
+                var RPBibleStudiesThreeMonths = _nwsDataObject.PublisherReportsList.Where(x => x.Date > reportUntilMonth.AddMonths(-3).Date && x.Date.Date <= reportUntilMonth.Date && regularPioneersInGroup.Any(y => y.ID == x.PersonID)).Sum(x => x.BibleStudies).GetValueOrDefault() / 3;
+                var RPBibleStudiesSixMonths = _nwsDataObject.PublisherReportsList.Where(x => x.Date > reportUntilMonth.AddMonths(-6).Date && x.Date.Date <= reportUntilMonth.Date && regularPioneersInGroup.Any(y => y.ID == x.PersonID)).Sum(x => x.BibleStudies).GetValueOrDefault() / 6;
+                var RPBibleStudiesTwelveMonths = _nwsDataObject.PublisherReportsList.Where(x => x.Date > reportUntilMonth.AddMonths(-12).Date && x.Date.Date <= reportUntilMonth.Date && regularPioneersInGroup.Any(y => y.ID == x.PersonID)).Sum(x => x.BibleStudies).GetValueOrDefault() / 12;
                 if (numberRegPioneers != 0)
                 {
                     table.Rows[3].Cells[1].Paragraphs[0].Text = RPBibleStudies + " (" + ((float)RPBibleStudies / numberRegPioneers).ToString("0.0") + ")";
@@ -164,7 +164,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
 
                 // If the format matches none of these branches, nothing is written, but the method
                 // still returns true.
-                if (fileFormat == ReportFileFormats.Doc)
+                if (fileFormat == ReportFileFormats.Word)
                 {
                     document.SaveToFile(outputFile, FileFormat.Docx);
                 }
@@ -192,7 +192,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
             }
             catch (Exception e)
             {
-                HelperMethods.HandlePrintingException(e, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(e, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

@@ -104,7 +104,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
                     return false;
                 }
 
-                if (fileFormat == ReportFileFormats.Document)
+                if (fileFormat == ReportFileFormats.Word)
                 {
                     document.SaveToFile(outputFile, FileFormat.Docx);
                 }
@@ -132,7 +132,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
             }
             catch (Exception ex)
             {
-                ex.HandlePrintingException(_nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

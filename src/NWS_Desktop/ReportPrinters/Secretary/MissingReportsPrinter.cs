@@ -30,7 +30,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
         /// when sendIndividually is set. Returns the overseer IDs of every group with at least one
         /// name listed.
         /// </summary>
-        public (bool success, List<string> personIDs) SaveSchedule(bool onePagePerGroup, bool includeInactive, bool sendIndividually, NameFormats nameFormat, string templateFilePath, string outputFile, ReportFileFormats fileFormat = ReportFileFormats.Document)
+        public (bool success, List<string> personIDs) SaveSchedule(bool onePagePerGroup, bool includeInactive, bool sendIndividually, NameFormats nameFormat, string templateFilePath, string outputFile, ReportFileFormats fileFormat = ReportFileFormats.Word)
         {
             List<string> personIDs = [];
 
@@ -81,7 +81,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
                             // month and any reinstatement date; months with no report at all are
                             // not listed.
                             PublisherReport? report = _nwsDataObject.PublisherReportsList.FirstOrDefault(x =>
-                            x.PersonID == person.PersonID &&
+                            x.PersonID == person.ID &&
                             x.Date.Date == month.Date.Date &&
                             !x.SharedInMinistry &&
                             String.IsNullOrWhiteSpace(x.Remarks) &&
@@ -98,7 +98,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
 
                         if (!String.IsNullOrWhiteSpace(months))
                         {
-                            names += _nwsDataObject.GetPersonName(person.PersonID, nameFormat) + " (" + months.TrimEnd(new char[] { ',', ' ' }) + ")" + Environment.NewLine;
+                            names += _nwsDataObject.GetPersonName(person.ID, nameFormat) + " (" + months.TrimEnd(new char[] { ',', ' ' }) + ")" + Environment.NewLine;
                         }
                     }
 
@@ -113,7 +113,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
 
                         if (overseer != null)
                         {
-                            personIDs.Add(overseer.ID);
+                            personIDs.Add(overseer.ID.ToString());
                         }
                     }
 
@@ -175,7 +175,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
 
                                 outputFile = ProgramConstants.ATTACHMENTS_FOLDER + filename;
 
-                                if (fileFormat == ReportFileFormats.Document)
+                                if (fileFormat == ReportFileFormats.Word)
                                 {
                                     document.SaveToFile(outputFile, FileFormat.Docx);
                                 }
@@ -209,7 +209,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
                 {
                     document.Replace(regex, "");
 
-                    if (fileFormat == ReportFileFormats.Document)
+                    if (fileFormat == ReportFileFormats.Word)
                     {
                         document.SaveToFile(outputFile, FileFormat.Docx);
                     }
@@ -234,7 +234,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
             }
             catch (Exception ex)
             {
-                ex.HandlePrintingException(_nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return (false, personIDs);
             }
         }

@@ -29,7 +29,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
 
         /// <summary>
         /// Returns true when the file was written. On any exception it reports the error through
-        /// HandlePrintingException and returns false, so callers never see the exception.
+        /// ReportException and returns false, so callers never see the exception.
         /// </summary>
         public bool SaveSchedule(Year serviceYear, NameFormats nameFormat, string templateFilePath, string outputFile, ReportFileFormats fileFormat)
         {
@@ -107,7 +107,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
                 {
                     var countFromDate = serviceYearStartMonth;
 
-                    var personName = _nwsDataObject.GetPersonName(person.PersonID, nameFormat);
+                    var personName = _nwsDataObject.GetPersonName(person.ID, nameFormat);
                     personName = $"{personName}{(person.InfirmRP ? $" ({_nwsDataObject.CongregationLanguageUI.InfirmPioneer})" : "")}";
 
                     var dateOfRp = "";
@@ -126,7 +126,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
                     // August of the service year are included.
                     var pubRecords = _nwsDataObject.PublisherReportsList.Where(x =>
                         (person.DateOfRP == null || person.DateOfRP.Value.Date <= x.Date.Date)
-                        && x.PersonID == person.PersonID
+                        && x.PersonID == person.ID
                         && x.Date.Date >= countFromDate.Date
                         && x.Date.Date <= serviceYearEndMonth.Date);
 
@@ -267,7 +267,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
 
                 return false;
             }

@@ -14,8 +14,8 @@ namespace NWS_Desktop.ReportPrinters.Secretary
     {
 
         //Constructor
-        readonly NWS_Desktop.Models.NWSDataObject _nwsDataObject;
-        public S10CongregationAnalysisReportPrinter(Models.NWSDataObject nwsDataObject)
+        readonly CongregationDataViewModel _nwsDataObject;
+        public S10CongregationAnalysisReportPrinter(CongregationDataViewModel nwsDataObject)
         {
             _nwsDataObject = nwsDataObject;
         }
@@ -99,14 +99,14 @@ namespace NWS_Desktop.ReportPrinters.Secretary
                 List<Models.Person> activePublishers = _nwsDataObject.PersonsListReportHere.Where(x => x.Removed == false
                                     && x.Privilege != UI_Objects.Enums.Privilege.No
                                     && _nwsDataObject.PublisherReportsList.Any(z =>
-                                    (z.PersonID == x.PersonID
+                                    (z.PersonID == x.ID
                                         && z.Date.Date == new DateTime(year.Number, 8, 1).Date
                                         && z.SharedInMinistry)
-                                    || (z.PersonID == x.PersonID && z.Date.Date == new DateTime(year.Number, 7, 1).Date && z.SharedInMinistry)
-                                    || (z.PersonID == x.PersonID && z.Date.Date == new DateTime(year.Number, 6, 1).Date && z.SharedInMinistry)
-                                    || (z.PersonID == x.PersonID && z.Date.Date == new DateTime(year.Number, 5, 1).Date && z.SharedInMinistry)
-                                    || (z.PersonID == x.PersonID && z.Date.Date == new DateTime(year.Number, 4, 1).Date && z.SharedInMinistry)
-                                    || (z.PersonID == x.PersonID && z.Date.Date == new DateTime(year.Number, 3, 1).Date && z.SharedInMinistry))).ToList();
+                                    || (z.PersonID == x.ID && z.Date.Date == new DateTime(year.Number, 7, 1).Date && z.SharedInMinistry)
+                                    || (z.PersonID == x.ID && z.Date.Date == new DateTime(year.Number, 6, 1).Date && z.SharedInMinistry)
+                                    || (z.PersonID == x.ID && z.Date.Date == new DateTime(year.Number, 5, 1).Date && z.SharedInMinistry)
+                                    || (z.PersonID == x.ID && z.Date.Date == new DateTime(year.Number, 4, 1).Date && z.SharedInMinistry)
+                                    || (z.PersonID == x.ID && z.Date.Date == new DateTime(year.Number, 3, 1).Date && z.SharedInMinistry))).ToList();
 
                 Helpers.HelperMethods.ReplaceDocumentText(document, "<ACTIVE_PUBLISHERS_TEXT>", activePublishers.Count().ToString());
 
@@ -175,10 +175,10 @@ namespace NWS_Desktop.ReportPrinters.Secretary
 
                 // The officers are looked up in PersonsListHere, not PersonsListReportHere. If no
                 // person matches the ID, the tag is cleared to an empty string.
-                Models.Person? cobePerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.COBEPersonID);
+                Models.Person? cobePerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.COBEPersonID);
                 Helpers.HelperMethods.ReplaceDocumentText(document, "<COBE_TEXT>", cobePerson != null ? cobePerson.DisplayName : "");
 
-                Models.Person? secretaryPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == _nwsDataObject.Congregation.SecretaryPersonID);
+                Models.Person? secretaryPerson = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == _nwsDataObject.Congregation.SecretaryPersonID);
                 Helpers.HelperMethods.ReplaceDocumentText(document, "<SECRETARY_TEXT>", secretaryPerson != null ? secretaryPerson.DisplayName : "");
 
 
@@ -188,7 +188,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
 
                 // Any file format not listed here saves nothing, yet the method still returns
                 // true.
-                if (fileFormat == UI_Objects.Enums.ReportFileFormats.DOC)
+                if (fileFormat == UI_Objects.Enums.ReportFileFormats.Word)
                     document.SaveToFile((outputFile), FileFormat.Docx);
                 else if (fileFormat == UI_Objects.Enums.ReportFileFormats.PDF)
                     document.SaveToFile((outputFile), FileFormat.PDF);
@@ -208,7 +208,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
                 // Any failure in loading-independent steps is reported through the UI and returns
                 // false. The template load sits outside the try, so a missing or unreadable
                 // template throws to the caller instead.
-                Helpers.HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                Helpers.HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
 

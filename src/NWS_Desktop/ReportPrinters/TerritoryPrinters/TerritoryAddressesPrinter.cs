@@ -135,7 +135,7 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                     // number, so numbers like "2" and "10" sort by value.
                     foreach (TerritoryAddress address in _nwsDataObject.TerritoryAddressesList.Where(x => x.TerritoryID == territory.ID).OrderBy(x => x.Suburb).ThenBy(x => x.Street).ThenBy(x => HelperMethods.GetNumbersFromString(x.Number, returnFirstNumberOnly: false)).ToList())
                     {
-                        if (address.AddressType == (int)AddressTypes.Apartment)
+                        if (address.AddressType == (int)TerritoryAddressTypes.Apartment)
                         {
                             // An apartment building gives one row for each apartment that passes
                             // the filter and no row for the building itself.
@@ -145,7 +145,7 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                                 // selecting 3 keeps only rows whose Status is 2.
                                 if (selectedAddressStatusType == 0 || apartment.Status == selectedAddressStatusType - 1)
                                 {
-                                    var addressText = HelperMethods.GetTerritoryAddressDisplay(_nwsDataObject, address, apartment.Number, showCitySuburb, showPostalCode, showStateProvince, false, false);
+                                    var addressText = HelperMethods.FormatAddress(_nwsDataObject, address, apartment.Number, showCitySuburb, showPostalCode, showStateProvince, false, false, "");
                                     // ElementAtOrDefault gives null for a status outside the list,
                                     // so the cell is left empty instead of throwing.
                                     var statusText = _nwsDataObject.TerritoryAddressStatusTypesCongregationLanguage.ElementAtOrDefault(apartment.Status);
@@ -188,7 +188,7 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                         {
                             if (selectedAddressStatusType == 0 || address.Status == selectedAddressStatusType - 1)
                             {
-                                var addressText = HelperMethods.GetTerritoryAddressDisplay(_nwsDataObject, address, "", showCitySuburb, showPostalCode, showStateProvince, false, false);
+                                var addressText = HelperMethods.FormatAddress(_nwsDataObject, address, "", showCitySuburb, showPostalCode, showStateProvince, false, false, "");
                                 var statusText = _nwsDataObject.TerritoryAddressStatusTypesCongregationLanguage.ElementAtOrDefault(address.Status);
                                 var dateText = "";
                                 if (address.Date1.HasValue)
@@ -313,7 +313,7 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                             Person person = null;
                             if (territoryAssignment.PublisherID > 0)
                             {
-                                person = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == territoryAssignment.PublisherID);
+                                person = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == territoryAssignment.PublisherID);
                             }
                             else if (territoryAssignment.FieldServiceGroupID > 0)
                             {
@@ -324,7 +324,7 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                             // returned, but the document is still closed.
                             if (person != null)
                             {
-                                personIDs.Add(person.ID);
+                                personIDs.Add(person.ID.ToString());
                                 var fileName = HelperMethods.CleanFileName(person.ID + "_" + person.DisplayName + " " + territoryCodeAndName + " " + _nwsDataObject.CongregationLanguageUI.TerritoryAddresses) + HelperMethods.GetAttachmentExtension(fileFormat);
                                 // For each recipient, the output path is rebuilt in the
                                 // attachments folder, replacing the outputFile argument. The
@@ -390,7 +390,7 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
             {
                 // On any failure the result is false, and the IDs already collected are still
                 // returned for the files written before the error.
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return (false, personIDs);
             }
         }

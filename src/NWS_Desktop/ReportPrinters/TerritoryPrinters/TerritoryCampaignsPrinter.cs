@@ -109,7 +109,7 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return false;
             }
         }

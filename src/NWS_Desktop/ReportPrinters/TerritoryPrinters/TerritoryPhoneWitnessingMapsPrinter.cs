@@ -173,7 +173,7 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                             // to the group's overseer. If neither is found, no file is written.
                             if (territoryAssignment.PublisherID > 0)
                             {
-                                person = _nwsDataObject.PersonsListHere.Where(x => x.PersonID == territoryAssignment.PublisherID).FirstOrDefault();
+                                person = _nwsDataObject.PersonsListHere.Where(x => x.ID == territoryAssignment.PublisherID).FirstOrDefault();
                             }
                             else if (territoryAssignment.FieldServiceGroupID > 0)
                             {
@@ -182,7 +182,7 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
 
                             if (person != null)
                             {
-                                publisherIDsWithAssignedTerritories.Add(person.ID);
+                                publisherIDsWithAssignedTerritories.Add(person.ID.ToString());
 
                                 // Get attachment name
                                 string signName = person.ID + "_" + person.DisplayName + " " + territoryCodeAndName + " " + _nwsDataObject.CongregationLanguageUI.PhoneWitnessing;
@@ -194,7 +194,7 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                                 string attachmentFileName = signName + HelperMethods.GetAttachmentExtension(fileFormat);
                                 outputFile = ProgramConstants.ATTACHMENTS_FOLDER + attachmentFileName;
 
-                                if (fileFormat == ReportFileFormats.DOCX)
+                                if (fileFormat == ReportFileFormats.Word)
                                 {
                                     territoriesPhoneWitnessingMapsDocument.SaveToFile(outputFile, FileFormat.Docx);
                                 }
@@ -226,7 +226,7 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                 {
                     territoriesPhoneWitnessingMapsDocument.Replace(regex, "");
 
-                    if (fileFormat == ReportFileFormats.DOCX)
+                    if (fileFormat == ReportFileFormats.Word)
                     {
                         territoriesPhoneWitnessingMapsDocument.SaveToFile(outputFile, FileFormat.Docx);
                     }
@@ -251,7 +251,7 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
             }
             catch (Exception ex)
             {
-                HelperMethods.HandlePrintingException(ex, _nwsDataObject.ProgramUI);
+                HelperMethods.ReportException(ex, _nwsDataObject.ProgramUI);
                 return (false, publisherIDsWithAssignedTerritories);
             }
         }

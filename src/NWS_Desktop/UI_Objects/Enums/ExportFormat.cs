@@ -8,6 +8,16 @@ namespace NWS_Desktop.UI_Objects.Enums
         Word,
         PDF,
         JPEG,
-        Html
+        Html,
+        Image,
+        XPS,
+        RTF,
+        ODT,
+        Doc,
+        // The same formats under the names some exporters use.
+        Docx = Word,
+        Pdf = PDF,
+        Png = Image,
+        word = Word, odt = ODT, Rtf = RTF, rtf = RTF, Jpeg = JPEG, jpeg = JPEG
     };
 }

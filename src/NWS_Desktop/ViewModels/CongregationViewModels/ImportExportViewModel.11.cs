@@ -30,7 +30,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 if (selectedTerritory != null)
                 {
-                    bool? UserSaysOpen = new MessageDialog4(bde.ProgramUI.ImportTerritoryAddressesMessage1 + Environment.NewLine + bde.ProgramUI.Territory + ": " + bde.GetTerritoryDisplayName(0, SelectedTerritory) + Environment.NewLine + Environment.NewLine + bde.ProgramUI.ImportTerritoryAddressesMessage2, bde.ProgramUI.AreYouSure, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    bool? UserSaysOpen = new MessageDialog4(bhde.ProgramUI.ImportTerritoryAddressesMessage1 + Environment.NewLine + bhde.ProgramUI.Territory + ": " + bhde.GetTerritoryDisplayName(0, SelectedTerritory) + Environment.NewLine + Environment.NewLine + bhde.ProgramUI.ImportTerritoryAddressesMessage2, bhde.ProgramUI.AreYouSure, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
 
                     if (UserSaysOpen != true)
                         return;
@@ -55,7 +55,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // return skips the reset further down.
                         if (records.Count > 5000)
                         {
-                            bool? UserWantsToContinue = new MessageDialog7(bde.ProgramUI.ImportTerritoryAddressesTooManyMessage1, bde.ProgramUI.ImportTerritoryAddressesTooManyMessage2, bde.ProgramUI.AreYouAbsolutelySure, string.Empty, string.Empty, true) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                            bool? UserWantsToContinue = new MessageDialog7(bhde.ProgramUI.ImportTerritoryAddressesTooManyMessage1, bhde.ProgramUI.ImportTerritoryAddressesTooManyMessage2, bhde.ProgramUI.AreYouAbsolutelySure, string.Empty, string.Empty, true) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
 
                             if (UserWantsToContinue != true)
                             {
@@ -68,7 +68,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // lambda reads SelectedTerritory when it runs rather than using the local
                         // captured above, so the territory the user confirmed is the one still
                         // selected while the dialogs are open.
-                        string result = await Task.Run( () => DataImporterMultiTerr.ImportTerritoryAddressesFromMultiTerr(records, bde, SelectedTerritory) );
+                        string result = await Task.Run( () => DataImporterMultiTerr.ImportTerritoryAddressesFromMultiTerr(records, bhde, SelectedTerritory) );
                         
                         ImportLog = result;
 
@@ -80,7 +80,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         RaisePropertyChanged(nameof(ImportLog));
                         RaisePropertyChanged(nameof(OpenImportLogToolTip));
 
-                        NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bde, ImportLog, bde.ProgramUI.TerritoryAddresses + ": " + bde.ProgramUI.FromMultiTerr);
+                        NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.TerritoryAddresses + ": " + bhde.ProgramUI.FromMultiTerr);
                     }
                     catch (Exception ex)
                     {
@@ -89,7 +89,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // true after a failure.
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            new TwoLineMessageWindow(bde.ProgramUI.Error, ex.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                            new TwoLineMessageWindow(bhde.ProgramUI.Error, ex.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                         });
                     }
                 }
@@ -114,42 +114,42 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // congregation's outgoing speakers.
                 if (olc.ID == "0")
                 {
-                    selectedCongregations = bde.PublicSpeakerCongregationsWithSelf;
-                    publicSpeakers = bde.PublicSpeakersList.OrderBy(a => a.LastName).ToList();
+                    selectedCongregations = bhde.PublicSpeakerCongregationsWithSelf;
+                    publicSpeakers = bhde.PublicSpeakersList.OrderBy(a => a.LastName).ToList();
 
                     // Speakers from the neighbour list come first, sorted by last name, and the
                     // local outgoing speakers are added after them as a separately sorted block.
                     // The whole list is not re-sorted.
-                    publicSpeakers.AddRange(bde.PersonsListHere.Where(a => a.UseForPublicTalksAway).OrderBy(a => a.LastName));
+                    publicSpeakers.AddRange(bhde.PersonsListHere.Where(a => a.UseForPublicTalksAway).OrderBy(a => a.LastName));
 
-                    selectedCongregation = bde.ProgramUI.All + bde.ProgramUI.SPACECHAR + bde.ProgramUI.NeighborCongregations;
+                    selectedCongregation = bhde.ProgramUI.All + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.NeighborCongregations;
                 }
-                else if (olc.ID != bde.Congregation.ID)
+                else if (olc.ID != bhde.Congregation.ID)
                 {
                     selectedCongregations = new List<PublicSpeakerCongregation>() { olc };
-                    publicSpeakers = bde.PublicSpeakersList.Where(a => a.PublicSpeakerCongregationID == olc.ID).OrderBy(a => a.LastName).ToList();
+                    publicSpeakers = bhde.PublicSpeakersList.Where(a => a.PublicSpeakerCongregationID == olc.ID).OrderBy(a => a.LastName).ToList();
                     selectedCongregation = olc.Name;
                 }
                 else
                 {
                     selectedCongregations = new List<PublicSpeakerCongregation>() { olc };
-                    publicSpeakers = bde.PersonsListHere.Where(a => a.UseForPublicTalksAway).OrderBy(a => a.LastName).ToList();
+                    publicSpeakers = bhde.PersonsListHere.Where(a => a.UseForPublicTalksAway).OrderBy(a => a.LastName).ToList();
                     selectedCongregation = olc.Name;
                 }
             }
             else
             {
-                selectedCongregations = bde.PublicSpeakerCongregationsWithSelf;
-                publicSpeakers = bde.PublicSpeakersList.OrderBy(a => a.LastName).ToList();
+                selectedCongregations = bhde.PublicSpeakerCongregationsWithSelf;
+                publicSpeakers = bhde.PublicSpeakersList.OrderBy(a => a.LastName).ToList();
 
-                publicSpeakers.AddRange(bde.PersonsListHere.Where(a => a.UseForPublicTalksAway).OrderBy(a => a.LastName));
+                publicSpeakers.AddRange(bhde.PersonsListHere.Where(a => a.UseForPublicTalksAway).OrderBy(a => a.LastName));
 
-                selectedCongregation = bde.ProgramUI.All + bde.ProgramUI.SPACECHAR + bde.ProgramUI.NeighborCongregations;
+                selectedCongregation = bhde.ProgramUI.All + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.NeighborCongregations;
             }
 
             SaveFileDialog saveFileDialog = new SaveFileDialog
             {
-                FileName = DateTime.Now.ToString(bde.Settings.ShortDateFormat).Replace('/','-') + "_" + selectedCongregation + "_" + bde.ProgramUI.PublicSpeakers,
+                FileName = DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/','-') + "_" + selectedCongregation + "_" + bhde.ProgramUI.PublicSpeakers,
                 DefaultExt = ".txt",
                 Filter = "NWS Public Speaker Data Files (*.nws)|*.nws"
             };
@@ -160,7 +160,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 ProcessingImportExport = true;
                 
-                string result = await Task.Run( () => DataExporter.ExportPublicSpeakers(saveFileDialog.FileName, selectedCongregations, publicSpeakers, bde) );
+                string result = await Task.Run( () => DataExporter.ExportPublicSpeakers(saveFileDialog.FileName, selectedCongregations, publicSpeakers, bhde) );
 
                 ImportLog = result;
 
@@ -172,12 +172,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        new TwoLineMessageWindow(bde.ProgramUI.Error, ImportLog) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                        new TwoLineMessageWindow(bhde.ProgramUI.Error, ImportLog) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                     });
                 }
                 else
                 {
-                    bool? UserSaysOpen = new MessageDialog4(bde.ProgramUI.SavedSuccessfully, bde.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    bool? UserSaysOpen = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
 
                     if (UserSaysOpen == true)
                     {
@@ -196,7 +196,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         {
                             Application.Current.Dispatcher.Invoke(() =>
                             {
-                                new TwoLineMessageWindow(bde.ProgramUI.ComputerCannotOpenFile, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                                new TwoLineMessageWindow(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                             });
                         }
                     }
@@ -221,7 +221,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         ProcessingImportExport = true;
 
-                        string result = await Task.Run( () => TerritoryImporter2.ImportTerritoriesFromJson(openDialog.FileName, bde) );
+                        string result = await Task.Run( () => TerritoryImporter2.ImportTerritoriesFromJson(openDialog.FileName, bhde) );
 
                         ImportLog = result;
 
@@ -231,21 +231,21 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // separate change notification for ImportLog is raised in this method.
                         RaisePropertyChanged(nameof(OpenImportLogToolTip));
 
-                        NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bde, ImportLog, bde.ProgramUI.Territories + ": " + bde.ProgramUI.FromTerritoryHelper);
+                        NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Territories + ": " + bhde.ProgramUI.FromTerritoryHelper);
 
                         // Imported territories do not appear on the master map until it is
                         // refreshed, so the user is told to refresh it after every successful
                         // import.
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            new MessageDialog2(bde.ProgramUI.RefreshMasterMapMessage) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                            new MessageDialog2(bhde.ProgramUI.RefreshMasterMapMessage) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                         });
                     }
                     catch (Exception ex)
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            new TwoLineMessageWindow(bde.ProgramUI.Error, ex.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                            new TwoLineMessageWindow(bhde.ProgramUI.Error, ex.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                         });
                     }
                 }
@@ -274,7 +274,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                         // Passes the current SelectedTerritory, which may be null. This import
                         // asks for no confirmation before it runs.
-                        string result = await Task.Run( () => TerritoryAddressImporter.BuildImportReport(openDialog.FileName, bde, SelectedTerritory) );
+                        string result = await Task.Run( () => TerritoryAddressImporter.BuildImportReport(openDialog.FileName, bhde, SelectedTerritory) );
 
                         ImportLog = result;
 
@@ -283,13 +283,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         RaisePropertyChanged(nameof(ImportLog));
                         RaisePropertyChanged(nameof(OpenImportLogToolTip));
 
-                        NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bde, ImportLog, bde.ProgramUI.TerritoryAddresses + ": " + bde.ProgramUI.FromGoogleKML);
+                        NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.TerritoryAddresses + ": " + bhde.ProgramUI.FromGoogleKML);
                     }
                     catch (Exception ex)
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            new TwoLineMessageWindow(bde.ProgramUI.Error, ex.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                            new TwoLineMessageWindow(bhde.ProgramUI.Error, ex.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                         });
                     }
                 }
@@ -336,7 +336,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // Runs after both success and failure, so a failed CSV import still saves a log
                 // that contains the exception.
-                NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bde, ImportLog, "Import");
+                NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bhde, ImportLog, "Import");
             }
         }
     }

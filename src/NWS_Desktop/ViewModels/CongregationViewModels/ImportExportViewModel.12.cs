@@ -5,7 +5,6 @@ using Microsoft.Win32;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
-using NWS_Desktop.Views.Dialogs;
 using PublicSpeakerSharing;
 using System;
 using System.Collections.Generic;
@@ -27,11 +26,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // The overwrite confirmation is only shown when a congregation with a non-empty ID is
             // loaded. With no congregation loaded, the file dialog opens straight away.
-            if (this.MyData.Congregation != null)
+            if (bhde.Congregation != null)
             {
-                if (this.MyData?.Congregation?.ID != string.Empty)
+                if (bhde?.Congregation?.ID != string.Empty)
                 {
-                    var dlg = new MessageDialog5(this.MyData.ProgramUI.WarningRestoreCongregationOverwriteExisting, this.MyData.ProgramUI.AreYouSure)
+                    var dlg = new MessageDialog5(bhde.ProgramUI.WarningRestoreCongregationOverwriteExisting, bhde.ProgramUI.AreYouSure)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this
@@ -47,10 +46,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 // The timestamps are reset before the import and the registration jobs run after
                 // it, whether or not the import succeeded.
-                this.MyData.DataTimestamps.ResetAll();
+                bhde.DataTimestamps.ResetAll();
                 await ImportCongregationFromPathAsync(zipdlg.FileName);
                 RaisePropertyChanged("Congregation");
-                this.MyData.RegistrationProcessor.RunRegistrationJobs(true);
+                bhde.RegistrationProcessor.RunRegistrationJobs(true);
             }
         }
         async Task<(bool isSuccessful, string importLog)> ImportMyDataBackup(string zipFilePath)
@@ -63,7 +62,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // The archive password is the SHA-256 hex of the configured general password,
                     // not the password itself, so a backup made under a different general password
                     // cannot be read.
-                    zip.Password = EncryptionHelper.Sha256Hex(this.MyData.Config.GeneralPassword);
+                    zip.Password = EncryptionHelper.Sha256Hex(bhde.Config.GeneralPassword);
                     //secondary check to ensure backup is valid, so we don't get rid of
                     // their data if we can't just replace with new
                     if (!zip.Any(a => a.FileName.Equals(ProgramConstants.CONGREGATION_FILENAME + " v" + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION)))
@@ -137,15 +136,15 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         async void ExportPublisherReports(DateTime? date)
         {
             string fileNamePrefix = string.Empty;
-            List<PublisherReport> reports = MyData.PublisherReportsList.ToList();
+            List<PublisherReport> reports = bhde.PublisherReportsList.ToList();
             if (date.HasValue)
             {
                 fileNamePrefix = date.Value.ToString(StringResolver.GetString(-280911684), CultureInfo.InvariantCulture) + StringResolver.GetString(-280913476);
                 // A date narrows the full list and also prefixes the file name. Without a date,
                 // every report is exported.
-                reports = MyData.PublisherReportsList.Where(a => MatchesReportDate(a, date)).ToList();
+                reports = bhde.PublisherReportsList.Where(a => MatchesReportDate(a, date)).ToList();
             }
-            string fileName = fileNamePrefix + MyData.Congregation.Name + StringResolver.GetString(-280913476) + MyData.CongregationLanguageUI.FieldServiceReports;
+            string fileName = fileNamePrefix + bhde.Congregation.Name + StringResolver.GetString(-280913476) + bhde.CongregationLanguageUI.FieldServiceReports;
             // An ID of zero or less is treated as "all groups" and does not filter.
             if (SelectedFieldServiceGroup != null && SelectedFieldServiceGroup.ID > 0)
             {
@@ -173,7 +172,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             else
             {
-                var dlgOpenFile = new MessageDialog4(MyData.ProgramUI.SavedSuccessfully, MyData.ProgramUI.OpenNow, string.Empty)
+                var dlgOpenFile = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
                 {
                     Owner = Application.Current.MainWindow,
                     DataContext = this
@@ -207,7 +206,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // The output path is the chosen folder followed by a resolved suffix, and it is the
             // same path that is later offered to be opened.
             string sourceName = dlg.FileName + StringResolver.GetString(-280990233);
-            string targetPath = MyData.Congregation.Name + StringResolver.GetString(-281013130) + MyData.ProgramUI.Maintenance + MyData.ProgramUI.SPACECHAR + MyData.ProgramUI.Assignments + StringResolver.GetString(-280654308);
+            string targetPath = bhde.Congregation.Name + StringResolver.GetString(-281013130) + bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Assignments + StringResolver.GetString(-280654308);
             ProcessingImportExport = true;
             string importLog = await Task.Run(() => ExecuteExport(sourceName, targetPath));
             ImportLog = importLog;
@@ -220,7 +219,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             else
             {
-                var dlgOpenFile = new MessageDialog4(MyData.ProgramUI.SavedSuccessfully, MyData.ProgramUI.OpenNow, string.Empty)
+                var dlgOpenFile = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
                 {
                     Owner = Application.Current.MainWindow,
                     DataContext = this

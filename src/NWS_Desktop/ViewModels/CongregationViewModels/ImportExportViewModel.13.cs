@@ -35,7 +35,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // declining leaves no partial import and no stuck busy state.
                         if (objectList.Count > 5000)
                         {
-                            MessageDialog7 tooManyDialog = new(NWSDataManager.ProgramUI.ImportTerritoryAddressesTooManyMessage1, NWSDataManager.ProgramUI.ImportTerritoryAddressesTooManyMessage2, NWSDataManager.ProgramUI.AreYouAbsolutelySure, string.Empty, string.Empty, true)
+                            MessageDialog7 tooManyDialog = new(bhde.ProgramUI.ImportTerritoryAddressesTooManyMessage1, bhde.ProgramUI.ImportTerritoryAddressesTooManyMessage2, bhde.ProgramUI.AreYouAbsolutelySure, string.Empty, string.Empty, true)
                             {
                                 Owner = Application.Current.MainWindow,
                                 DataContext = this,
@@ -65,14 +65,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // refresh.
                         RaisePropertyChanged("ImportLog");
 
-                        HelperMethods.SaveOpenImportLog(NWSDataManager, ImportLog, NWSDataManager.ProgramUI.Locations + " - " + NWSDataManager.ProgramUI.FromTerritoryHelper);
+                        HelperMethods.SaveOpenImportLog(NWSDataManager, ImportLog, bhde.ProgramUI.Locations + " - " + bhde.ProgramUI.FromTerritoryHelper);
                     }
                 }
                 catch (Exception e)
                 {
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        new TwoLineMessageWindow(NWSDataManager.ProgramUI.Error, e.ToString())
+                        new TwoLineMessageWindow(bhde.ProgramUI.Error, e.ToString())
                         {
                             Owner = Application.Current.MainWindow,
                             DataContext = this
@@ -88,7 +88,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // The default name starts with today's date in the user's short date format. Slashes
             // become dashes because '/' is not allowed in a file name, so "3/14/2024" turns into
             // "3-14-2024".
-            fileDialog.FileName = DateTime.Now.ToString(NWSDataManager.Settings.ShortDateFormat).Replace('/', '-') + "; " + NWSDataManager.Congregation.Name + "; " + NWSDataManager.ProgramUI.PublicTalkSchedule + ".csv";
+            fileDialog.FileName = DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-') + "; " + bhde.Congregation.Name + "; " + bhde.ProgramUI.PublicTalkSchedule + ".csv";
             fileDialog.DefaultExt = ".csv";
             fileDialog.Filter = "NWS Desktop File|*.csv";
 
@@ -103,8 +103,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 ProcessingImportExport = false;
 
                 if (!String.IsNullOrWhiteSpace(ImportLog))
-                    Application.Current.Dispatcher.Invoke(() => { WPFMessageBox.Show(NWSDataManager.ProgramUI.PleaseLetPublisherKnow, NWSDataManager.ProgramUI.PleaseLetPublisherKnow, MessageBoxButton.OK, MessageBoxImage.Error); });
-                else if (new MessageDialog4(NWSDataManager.ProgramUI.SavedSuccessfully, NWSDataManager.ProgramUI.OpenNow, string.Empty)
+                    Application.Current.Dispatcher.Invoke(() => { WPFMessageBox.Show(bhde.ProgramUI.PleaseLetPublisherKnow, bhde.ProgramUI.PleaseLetPublisherKnow, MessageBoxButton.OK, MessageBoxImage.Error); });
+                else if (new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
                 {
                     Owner = Application.Current.MainWindow,
                     DataContext = this
@@ -127,7 +127,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            new TwoLineMessageWindow(NWSDataManager.ProgramUI.Error, NWSDataManager.ProgramUI.CouldNotOpenFileTryImportingTheFileToNWSDesktopOrCheckOwnershipOfTheFile)
+                            new TwoLineMessageWindow(bhde.ProgramUI.Error, bhde.ProgramUI.CouldNotOpenFileTryImportingTheFileToNWSDesktopOrCheckOwnershipOfTheFile)
                             {
                                 Owner = Application.Current.MainWindow,
                                 DataContext = this
@@ -194,7 +194,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // the same early reset of the busy flag when declined.
                         if (objectList.Count > 5000)
                         {
-                            MessageDialog7 yesNoDialog = new(NWSDataManager.ProgramUI.ImportTerritoryAddressesTooManyMessage1, NWSDataManager.ProgramUI.ImportTerritoryAddressesTooManyMessage2, NWSDataManager.ProgramUI.AreYouAbsolutelySure, string.Empty, string.Empty, true)
+                            MessageDialog7 yesNoDialog = new(bhde.ProgramUI.ImportTerritoryAddressesTooManyMessage1, bhde.ProgramUI.ImportTerritoryAddressesTooManyMessage2, bhde.ProgramUI.AreYouAbsolutelySure, string.Empty, string.Empty, true)
                             {
                                 Owner = Application.Current.MainWindow,
                                 DataContext = this,
@@ -218,13 +218,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                         RaisePropertyChanged("ImportLog");
 
-                        HelperMethods.SaveOpenImportLog(NWSDataManager, ImportLog, NWSDataManager.ProgramUI.Territories + " - " + NWSDataManager.ProgramUI.OnlineTerritoryManager);
+                        HelperMethods.SaveOpenImportLog(NWSDataManager, ImportLog, bhde.ProgramUI.Territories + " - " + bhde.ProgramUI.OnlineTerritoryManager);
 
                         // After a territory import the user is told to refresh the master map; the
                         // import itself does not do it.
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            new MessageDialog2(NWSDataManager.ProgramUI.RefreshMasterMapMessage)
+                            new MessageDialog2(bhde.ProgramUI.RefreshMasterMapMessage)
                             {
                                 Owner = Application.Current.MainWindow,
                                 DataContext = this
@@ -236,7 +236,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        new TwoLineMessageWindow(NWSDataManager.ProgramUI.Error, e.ToString())
+                        new TwoLineMessageWindow(bhde.ProgramUI.Error, e.ToString())
                         {
                             Owner = Application.Current.MainWindow,
                             DataContext = this
@@ -261,7 +261,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             Microsoft.Win32.SaveFileDialog fileDialog = new Microsoft.Win32.SaveFileDialog();
             // No extension is set in the name; DefaultExt adds ".csv" when the user does not type
             // one.
-            fileDialog.FileName = NWSDataManager.CongregationLanguageUI.Territory + " - " + territory.DisplayNumber + " - " + NWSDataManager.CongregationLanguageUI.TerritoryAddresses;
+            fileDialog.FileName = bhde.CongregationLanguageUI.Territory + " - " + territory.DisplayNumber + " - " + bhde.CongregationLanguageUI.TerritoryAddresses;
             fileDialog.DefaultExt = ".csv";
             fileDialog.Filter = "NWS Desktop File|*.csv";
 
@@ -281,7 +281,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // message.
             if (!string.IsNullOrWhiteSpace(ImportLog))
                 Application.Current.Dispatcher.Invoke(() => ShowImportLog());
-            else if (new MessageDialog4(NWSDataManager.ProgramUI.SavedSuccessfully, NWSDataManager.ProgramUI.OpenNow, string.Empty)
+            else if (new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this

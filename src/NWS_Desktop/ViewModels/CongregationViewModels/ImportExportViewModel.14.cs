@@ -25,11 +25,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // When reports are requested but the user has no access to publisher records, the
             // whole export stops here, including the person list, and only the access dialog is
             // shown.
-            if (PersonsIncludePublisherReports && MainViewModel.UserAccess.PersonPublisherRecordsAccess == PersonPublisherRecordsAccessLevel.None)
+            if (PersonsIncludePublisherReports && bhde.UserAccess.PersonPublisherRecordsAccess == PersonPublisherRecordsAccessLevel.None)
             {
                 Application.Current.Dispatcher.Invoke((Action)(() =>
                 {
-                    var personsPublisherRecordsAccessMessageBox = new MessageDialog(MainViewModel.ProgramUI.PersonsPublisherRecordsAccess, MainViewModel.ProgramUI.RequestAccess)
+                    var personsPublisherRecordsAccessMessageBox = new MessageDialog(bhde.ProgramUI.PersonsPublisherRecordsAccess, bhde.ProgramUI.RequestAccess)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this,
@@ -41,8 +41,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
 
             // Copy the full list so the family-head filter below builds a new list and never
-            // changes MainViewModel.PersonsList.
-            var personsExportList = MainViewModel.PersonsList.ToList();
+            // changes bhde.PersonsList.
+            var personsExportList = bhde.PersonsList.ToList();
 
             // A null or empty argument means "export everyone". Only a non-empty list narrows the
             // export.
@@ -60,7 +60,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // "(0)" in the localized message is replaced with the final count. For example, 42
             // family heads gives "... 42 ..." in the confirmation.
-            var importMessageBox = new MessageDialog5(MainViewModel.ProgramUI.ExportPersonsMessage.Replace("(0)", personsExportList.Count.ToString()), MainViewModel.ProgramUI.AreYouSure)
+            var importMessageBox = new MessageDialog5(bhde.ProgramUI.ExportPersonsMessage.Replace("(0)", personsExportList.Count.ToString()), bhde.ProgramUI.AreYouSure)
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this,
@@ -70,7 +70,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 var saveFileDialog = new SaveFileDialog()
                 {
-                    FileName = MainViewModel.Congregation.Name + " " + MainViewModel.ProgramUI.Persons + " " + personsExportList.Count.ToString() + " ",
+                    FileName = bhde.Congregation.Name + " " + bhde.ProgramUI.Persons + " " + personsExportList.Count.ToString() + " ",
                     DefaultExt = Settings.ExcelXLSXDefaultExtension,
                     Filter = Settings.ExcelXLSXFileFilter
                 };
@@ -84,7 +84,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // first one. An exception thrown inside the try skips the reset below.
                         ProcessingImportExport = true;
 
-                        ImportLog = await Task.Run(() => HelperMethods.ExportPersonsXLSX(MainViewModel, personsExportList, saveFileDialog, MainViewModel.ProgramUI.Persons));
+                        ImportLog = await Task.Run(() => HelperMethods.ExportPersonsXLSX(MainViewModel, personsExportList, saveFileDialog, bhde.ProgramUI.Persons));
 
                         if (PersonsIncludePublisherReports)
                         {
@@ -94,8 +94,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             // path in that folder.
                             var personIds = personsExportList.Select(w => w.Id).ToList();
                             var directoryName = Path.GetDirectoryName(saveFileDialog.FileName);
-                            var filePath = directoryName + Settings.BackSlash + MainViewModel.Congregation.Name + " " + MainViewModel.ProgramUI.PublisherReports + Settings.ExcelXLSXDefaultExtension;
-                            var reportsList = MainViewModel.PublisherReportsList.Where(w => personIds.Contains(w.PersonId)).ToList();
+                            var filePath = directoryName + Settings.BackSlash + bhde.Congregation.Name + " " + bhde.ProgramUI.PublisherReports + Settings.ExcelXLSXDefaultExtension;
+                            var reportsList = bhde.PublisherReportsList.Where(w => personIds.Contains(w.PersonId)).ToList();
 
                             // Take a copy of the person export log before the await so the reports
                             // export adds its messages to it instead of replacing it.
@@ -111,11 +111,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         if (PersonsIncludeEmergencyContacts)
                         {
                             var directoryName = Path.GetDirectoryName(saveFileDialog.FileName);
-                            var filePath = directoryName + Settings.BackSlash + MainViewModel.Congregation.Name + " " + MainViewModel.ProgramUI.EmergencyContacts + Settings.ExcelXLSXDefaultExtension;
+                            var filePath = directoryName + Settings.BackSlash + bhde.Congregation.Name + " " + bhde.ProgramUI.EmergencyContacts + Settings.ExcelXLSXDefaultExtension;
                             // Only contacts whose PersonId belongs to someone in the exported list
                             // are kept. This honours both the explicit person list and the
                             // family-head filter.
-                            var emergencyContactsList = MainViewModel.EmergencyContactsList.Where(w => personsExportList.Any(p => p.Id == w.PersonId)).ToList();
+                            var emergencyContactsList = bhde.EmergencyContactsList.Where(w => personsExportList.Any(p => p.Id == w.PersonId)).ToList();
 
                             // The same rule as for reports applies: keep the earlier log text and
                             // append this export's messages to it.
@@ -136,7 +136,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         {
                             Application.Current.Dispatcher.Invoke((Action)(() =>
                             {
-                                var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(MainViewModel.ProgramUI.ExportCompletedWithErrors, MainViewModel.ProgramUI.ShowLog)
+                                var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.ExportCompletedWithErrors, bhde.ProgramUI.ShowLog)
                                 {
                                     Owner = Application.Current.MainWindow,
                                     DataContext = this,
@@ -146,7 +146,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         }
                         else
                         {
-                            var importMessageBox2 = new MessageDialog4(MainViewModel.ProgramUI.SavedSuccessfully, MainViewModel.ProgramUI.OpenNow, string.Empty)
+                            var importMessageBox2 = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
                             {
                                 Owner = Application.Current.MainWindow,
                                 DataContext = this,
@@ -172,7 +172,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                                 {
                                     Application.Current.Dispatcher.Invoke((Action)(() =>
                                     {
-                                        var cantOpenFileModalWindow = new MessageDialog3(MainViewModel.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+                                        var cantOpenFileModalWindow = new MessageDialog3(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
                                         {
                                             Owner = Application.Current.MainWindow,
                                             DataContext = this,
@@ -187,7 +187,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         Application.Current.Dispatcher.Invoke((Action)(() =>
                         {
-                            var exportModalWindow = new TwoLineMessageWindow(MainViewModel.ProgramUI.Error, ex.ToString())
+                            var exportModalWindow = new TwoLineMessageWindow(bhde.ProgramUI.Error, ex.ToString())
                             {
                                 Owner = Application.Current.MainWindow,
                                 DataContext = this,
@@ -222,7 +222,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // The log is saved and opened for every import that ran, whether or not it
                 // contains messages. Its name is built from the maintenance and categories labels.
-                HelperMethods.SaveOpenImportLog(MainViewModel, ImportLog, MainViewModel.ProgramUI.Maintenance + MainViewModel.ProgramUI.SPACECHAR + MainViewModel.ProgramUI.CategoriesAndTasks);
+                HelperMethods.SaveOpenImportLog(MainViewModel, ImportLog, bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.CategoriesAndTasks);
             }
         }
 
@@ -230,7 +230,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             var saveFileDialog = new SaveFileDialog()
             {
-                FileName = MainViewModel.Congregation.Name + " " + MainViewModel.CongregationLanguageUI.TerritoryAddresses,
+                FileName = bhde.Congregation.Name + " " + bhde.CongregationLanguageUI.TerritoryAddresses,
                 DefaultExt = Settings.ExcelXLSXDefaultExtension,
                 Filter = Settings.ExcelXLSXFileFilter
             };
@@ -246,7 +246,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // A non-empty returned log decides between the error dialog and the success dialog
                 // below.
-                ImportLog = await Task.Run(() => HelperMethods.ExportAddressesXLSX(MainViewModel, saveFileDialog, MainViewModel.CongregationLanguageUI.TerritoryAddresses, addressLanguageID));
+                ImportLog = await Task.Run(() => HelperMethods.ExportAddressesXLSX(MainViewModel, saveFileDialog, bhde.CongregationLanguageUI.TerritoryAddresses, addressLanguageID));
 
                 ProcessingImportExport = false;
 
@@ -254,7 +254,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke((Action)(() =>
                     {
-                        var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(MainViewModel.ProgramUI.ExportCompletedWithErrors, MainViewModel.ProgramUI.ShowLog)
+                        var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.ExportCompletedWithErrors, bhde.ProgramUI.ShowLog)
                         {
                             Owner = Application.Current.MainWindow,
                             DataContext = this,
@@ -264,7 +264,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 else
                 {
-                    var importMessageBox = new MessageDialog4(MainViewModel.ProgramUI.SavedSuccessfully, MainViewModel.ProgramUI.OpenNow, string.Empty)
+                    var importMessageBox = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this,
@@ -285,7 +285,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         {
                             Application.Current.Dispatcher.Invoke((Action)(() =>
                             {
-                                var cantOpenFileModalWindow = new MessageDialog3(MainViewModel.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+                                var cantOpenFileModalWindow = new MessageDialog3(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
                                 {
                                     Owner = Application.Current.MainWindow,
                                     DataContext = this,
@@ -302,7 +302,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             var saveFileDialog = new SaveFileDialog()
             {
-                FileName = MainViewModel.Congregation.Name + " " + MainViewModel.CongregationLanguageUI.Territories,
+                FileName = bhde.Congregation.Name + " " + bhde.CongregationLanguageUI.Territories,
                 DefaultExt = Settings.ExcelXLSXDefaultExtension,
                 Filter = Settings.ExcelXLSXFileFilter
             };
@@ -320,7 +320,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke((Action)(() =>
                     {
-                        var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(MainViewModel.ProgramUI.ExportCompletedWithErrors, MainViewModel.ProgramUI.ShowLog)
+                        var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.ExportCompletedWithErrors, bhde.ProgramUI.ShowLog)
                         {
                             Owner = Application.Current.MainWindow,
                             DataContext = this,
@@ -330,7 +330,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 else
                 {
-                    var importMessageBox = new MessageDialog4(MainViewModel.ProgramUI.SavedSuccessfully, MainViewModel.ProgramUI.OpenNow, string.Empty)
+                    var importMessageBox = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this,
@@ -349,7 +349,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         {
                             Application.Current.Dispatcher.Invoke((Action)(() =>
                             {
-                                var cantOpenFileModalWindow = new MessageDialog3(MainViewModel.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+                                var cantOpenFileModalWindow = new MessageDialog3(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
                                 {
                                     Owner = Application.Current.MainWindow,
                                     DataContext = this,
@@ -366,7 +366,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             var saveFileDialog = new SaveFileDialog()
             {
-                FileName = DateTime.Now.ToString(MainViewModel.Settings.ShortDateFormat).Replace('/', '-') + Settings.SPACECHAR + MainViewModel.Congregation.Name + Settings.SPACECHAR + MainViewModel.ProgramUI.NeighborCongregations,
+                FileName = DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-') + Settings.SPACECHAR + bhde.Congregation.Name + Settings.SPACECHAR + bhde.ProgramUI.NeighborCongregations,
                 DefaultExt = Settings.ExcelXLSXDefaultExtension,
                 Filter = Settings.ExcelXLSXFileFilter
             };
@@ -385,7 +385,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke((Action)(() =>
                     {
-                        var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(MainViewModel.ProgramUI.ExportCompletedWithErrors, MainViewModel.ProgramUI.ShowLog)
+                        var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.ExportCompletedWithErrors, bhde.ProgramUI.ShowLog)
                         {
                             Owner = Application.Current.MainWindow,
                             DataContext = this,
@@ -395,7 +395,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 else
                 {
-                    var importMessageBox = new MessageDialog4(MainViewModel.ProgramUI.SavedSuccessfully, MainViewModel.ProgramUI.OpenNow, string.Empty)
+                    var importMessageBox = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this,
@@ -414,7 +414,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         {
                             Application.Current.Dispatcher.Invoke((Action)(() =>
                             {
-                                var cantOpenFileModalWindow = new MessageDialog3(MainViewModel.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+                                var cantOpenFileModalWindow = new MessageDialog3(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
                                 {
                                     Owner = Application.Current.MainWindow,
                                     DataContext = this,
@@ -446,7 +446,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 ProcessingImportExport = false;
 
-                HelperMethods.SaveOpenImportLog(MainViewModel, ImportLog, MainViewModel.ProgramUI.Maintenance + MainViewModel.ProgramUI.SPACECHAR + MainViewModel.ProgramUI.Assignments);
+                HelperMethods.SaveOpenImportLog(MainViewModel, ImportLog, bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Assignments);
             }
         }
 
@@ -472,7 +472,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // This log is saved under the reports label, unlike the other imports, which use
                 // maintenance labels.
-                HelperMethods.SaveOpenImportLog(MainViewModel, ImportLog, MainViewModel.ProgramUI.Reports);
+                HelperMethods.SaveOpenImportLog(MainViewModel, ImportLog, bhde.ProgramUI.Reports);
             }
         }
     }

@@ -1,12 +1,9 @@
 using Microsoft.Win32;
 using MicroMvvm;
-using NWS_Desktop.Controls.Dialogs;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.EventArgs;
-using NWS_Desktop.Windows;
 using PublicSpeakerSharing;
 using System;
 using System.Collections.Generic;
@@ -16,7 +13,6 @@ using System.Linq;
 using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
-using NWS_Desktop.Controls.CongregationControls.OtherPages;
 
 namespace NWS_Desktop.ViewModels.CongregationViewModels
 {
@@ -30,17 +26,17 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private async void ImportPublicTalks()
         {
-            var persons = MainWindow.CongregationDataForCurrentSession.PersonsListHere.Where(a => a.Active && !a.Disqualified && !a.Deceased).ToList();
-            if (SelectedPublicSpeakerCongregation != null && SelectedPublicSpeakerCongregation.ID != MainWindow.CongregationDataForCurrentSession.Congregation.ID)
-                persons = MainWindow.CongregationDataForCurrentSession.PublicSpeakersList.Where(a => a.CongregationAppID == SelectedPublicSpeakerCongregation.ID).OrderBy(a => a.LastName).ToList();
+            var persons = bhde.PersonsListHere.Where(a => a.Active && !a.Disqualified && !a.Deceased).ToList();
+            if (SelectedPublicSpeakerCongregation != null && SelectedPublicSpeakerCongregation.ID != bhde.Congregation.ID)
+                persons = bhde.PublicSpeakersList.Where(a => a.CongregationAppID == SelectedPublicSpeakerCongregation.ID).OrderBy(a => a.LastName).ToList();
             else
-                SelectedPublicSpeakerCongregation = HelperMethods.CreatePublicSpeakerCongregation(MainWindow.CongregationDataForCurrentSession);
+                SelectedPublicSpeakerCongregation = HelperMethods.CreatePublicSpeakerCongregation(bhde);
 
             // The date format may contain '/', which is not allowed in file names, so each '/'
             // becomes '-'.
             Microsoft.Win32.SaveFileDialog sfd = new()
             {
-                FileName = DateTime.Now.ToString(MainWindow.CongregationDataForCurrentSession.Settings.ShortDateFormat).Replace('/', '-') + "-" + SelectedPublicSpeakerCongregation.Name + "-" + MainWindow.CongregationDataForCurrentSession.ProgramUI.PublicSpeakers,
+                FileName = DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-') + "-" + SelectedPublicSpeakerCongregation.Name + "-" + bhde.ProgramUI.PublicSpeakers,
                 DefaultExt = ".csv",
                 Filter = "Comma Separated Values (.*csv)|*.csv"
             };
@@ -57,7 +53,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     System.Windows.Application.Current.Dispatcher.Invoke((Action)delegate { new ImportLogWindow(ImportLog) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this, Width = System.Windows.Application.Current.MainWindow.ActualWidth }.Show(); });
                 else
                 {
-                    var dialogExport = new MessageDialog4(MainWindow.CongregationDataForCurrentSession.ProgramUI.SavedSuccessfully, MainWindow.CongregationDataForCurrentSession.ProgramUI.OpenNow, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this };
+                    var dialogExport = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this };
                     if (dialogExport.ShowDialog() == true)
                     {
                         Process p = new();
@@ -79,12 +75,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // The returned task is awaited. Being async void, exceptions from it reach the
             // dispatcher rather than a caller.
-            await ImportTerritories(MainWindow.CongregationDataForCurrentSession.TerritoriesList, MainWindow.CongregationDataForCurrentSession.Congregation.Name + "-" + MainWindow.CongregationDataForCurrentSession.CongregationLanguageUI.Territories);
+            await ImportTerritories(bhde.TerritoriesList, bhde.Congregation.Name + "-" + bhde.CongregationLanguageUI.Territories);
         }
 
         private async void ImportMaintenanceAsync()
         {
-            var database = MainWindow.CongregationDataForCurrentSession.Congregation.Name + "-" + MainWindow.CongregationDataForCurrentSession.ProgramUI.Maintenance + MainWindow.CongregationDataForCurrentSession.ProgramUI.SPACECHAR + MainWindow.CongregationDataForCurrentSession.ProgramUI.CategoriesAndTasks;
+            var database = bhde.Congregation.Name + "-" + bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.CategoriesAndTasks;
             Microsoft.Win32.SaveFileDialog sfd = new()
             {
                 FileName = database,
@@ -97,12 +93,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 ProcessingImportExport = true;
                 // Categories and tasks are written to the same file name one after the other. The
                 // second log is appended to the first, so the window shows problems from both.
-                ImportLog = await Task.Run(() => HelperMethods.ExportToCsv(MainWindow.CongregationDataForCurrentSession.CategoriesKeepingList.OrderBy(a => a.CategoryName).ToList(), sfd.FileName));
+                ImportLog = await Task.Run(() => HelperMethods.ExportToCsv(bhde.CategoriesKeepingList.OrderBy(a => a.CategoryName).ToList(), sfd.FileName));
 
                 // Saved because ImportLog is overwritten only after the tasks export finishes.
                 var log = ImportLog;
 
-                var tasksLog = await Task.Run(() => HelperMethods.ExportToCsv(MainWindow.CongregationDataForCurrentSession.TasksKeepingList.OrderBy(a => a.Title).ToList(), sfd.FileName));
+                var tasksLog = await Task.Run(() => HelperMethods.ExportToCsv(bhde.TasksKeepingList.OrderBy(a => a.Title).ToList(), sfd.FileName));
 
                 ImportLog = log + tasksLog;
                 ProcessingImportExport = false;
@@ -111,7 +107,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     System.Windows.Application.Current.Dispatcher.Invoke((Action)delegate { new ImportLogWindow(ImportLog) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this, Width = System.Windows.Application.Current.MainWindow.ActualWidth }.Show(); });
                 else
                 {
-                    var dialogExport = new MessageDialog4(MainWindow.CongregationDataForCurrentSession.ProgramUI.SavedSuccessfully, MainWindow.CongregationDataForCurrentSession.ProgramUI.OpenNow, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this };
+                    var dialogExport = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this };
                     if (dialogExport.ShowDialog() == true)
                     {
                         Process p = new();
@@ -138,18 +134,18 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // Sharing and the app are checked first and each stops the import with its own
                 // explanation. Overwriting the congregation while either is enabled is refused,
                 // not merely warned about.
-                if (MainWindow.CongregationDataForCurrentSession.Congregation.CongregationSharingEnabled)
+                if (bhde.Congregation.CongregationSharingEnabled)
                 {
-                    new InfoDialog(MainWindow.CongregationDataForCurrentSession.ProgramUI.ImportingKHSCongregationAppEnabled1 + Environment.NewLine + Environment.NewLine + MainWindow.CongregationDataForCurrentSession.ProgramUI.ImportingKHSCongregationSharingOrAppEnabled + Environment.NewLine + Environment.NewLine + MainWindow.CongregationDataForCurrentSession.ProgramUI.ImportingKHSCongregationSharingEnabled2, string.Empty, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new InfoDialog(bhde.ProgramUI.ImportingKHSCongregationAppEnabled1 + Environment.NewLine + Environment.NewLine + bhde.ProgramUI.ImportingKHSCongregationSharingOrAppEnabled + Environment.NewLine + Environment.NewLine + bhde.ProgramUI.ImportingKHSCongregationSharingEnabled2, string.Empty, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog();
                     return;
                 }
-                if (MainWindow.CongregationDataForCurrentSession.CongregationApp.AppEnabled)
+                if (bhde.CongregationApp.AppEnabled)
                 {
-                    new InfoDialog(MainWindow.CongregationDataForCurrentSession.ProgramUI.ImportingKHSCongregationAppEnabled1 + Environment.NewLine + Environment.NewLine + MainWindow.CongregationDataForCurrentSession.ProgramUI.ImportingKHSCongregationSharingOrAppEnabled + Environment.NewLine + Environment.NewLine + MainWindow.CongregationDataForCurrentSession.ProgramUI.ImportingKHSCongregationAppEnabled2, string.Empty, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new InfoDialog(bhde.ProgramUI.ImportingKHSCongregationAppEnabled1 + Environment.NewLine + Environment.NewLine + bhde.ProgramUI.ImportingKHSCongregationSharingOrAppEnabled + Environment.NewLine + Environment.NewLine + bhde.ProgramUI.ImportingKHSCongregationAppEnabled2, string.Empty, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog();
                     return;
                 }
                 // Anything but an explicit true, including closing the dialog, cancels the import.
-                if (new MessageDialog5(MainWindow.CongregationDataForCurrentSession.ProgramUI.ImportingCongregationOverwriteExisting, MainWindow.CongregationDataForCurrentSession.ProgramUI.AreYouAbsolutelySure) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog() != true)
+                if (new MessageDialog5(bhde.ProgramUI.ImportingCongregationOverwriteExisting, bhde.ProgramUI.AreYouAbsolutelySure) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog() != true)
                     return;
             }
 
@@ -166,7 +162,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // The current ID is captured before the save and refresh. It is written back
                     // afterwards, so the imported congregation keeps this app's ID and does not
                     // take the one brought in by the refresh.
-                    var congregationId = MainWindow.CongregationDataForCurrentSession.Congregation.ID;
+                    var congregationId = bhde.Congregation.ID;
                     // An ID is generated only when none exists yet. If generation throws, nothing
                     // has been saved or refreshed, so returning here leaves existing data
                     // untouched.
@@ -174,24 +170,24 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         try
                         {
-                            congregationId = await HelperMethods.GenerateUniqueCongregationID(MainWindow.CongregationDataForCurrentSession, false);
+                            congregationId = await HelperMethods.GenerateUniqueCongregationID(bhde, false);
                         }
                         catch (Exception ex)
                         {
                             ProcessingImportExport = false;
                             ImportLog = ex.ToString();
-                            new MessageWindow2(MainWindow.CongregationDataForCurrentSession.ProgramUI.Error, ImportLog) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                            new MessageWindow2(bhde.ProgramUI.Error, ImportLog) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog();
                             return;
                         }
                     }
 
                     // Existing data is saved before RefreshProgram replaces the in-memory session.
-                    await MainWindow.CongregationDataForCurrentSession.SaveCongregationDataAsync(false);
+                    await bhde.SaveCongregationDataAsync(false);
                     await Task.Run(() => context.RefreshProgram());
 
-                    MainWindow.CongregationDataForCurrentSession.Congregation.ID = congregationId;
-                    MainWindow.CongregationDataForCurrentSession.Congregation.ImportedFromKHS = true;
-                    MainWindow.CongregationDataForCurrentSession.Congregation.ImportedDate = DateTime.Now;
+                    bhde.Congregation.ID = congregationId;
+                    bhde.Congregation.ImportedFromKHS = true;
+                    bhde.Congregation.ImportedDate = DateTime.Now;
 
                     // Walks month by month from the record-keeping start date up to, but not
                     // including, one month past now. For example, if today is in March, the last
@@ -201,15 +197,15 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     var reportDate = new ReportDateClosure { ReportDate = ProgramConstants.PUBLISHER_RECORD_KEEP_START_DATE };
                     while (reportDate.ReportDate < DateTime.Now.AddMonths(1))
                     {
-                        if (!MainWindow.CongregationDataForCurrentSession.CongregationFieldServiceReports.Any(reportDate.MatchesReportDate))
-                            MainWindow.CongregationDataForCurrentSession.AddCongregationFieldServiceReport(new CongregationFieldServiceReport() { Date = reportDate.ReportDate, ExpiryDate = HelperMethods.GetFieldServiceReportExpiryDate(reportDate.ReportDate) }, true);
+                        if (!bhde.CongregationFieldServiceReports.Any(reportDate.MatchesReportDate))
+                            bhde.AddCongregationFieldServiceReport(new CongregationFieldServiceReport() { Date = reportDate.ReportDate, ExpiryDate = HelperMethods.GetFieldServiceReportExpiryDate(reportDate.ReportDate) }, true);
                         reportDate.ReportDate = reportDate.ReportDate.AddMonths(1);
                     }
 
                     // After a congregation import every access right is unlocked for this user.
                     var userAccess = new UserAccess();
                     userAccess.UnlockAll();
-                    MainWindow.CongregationDataForCurrentSession.UpdateUserAccess(userAccess);
+                    bhde.UpdateUserAccess(userAccess);
                 }
 
                 // BuildAssignmentsExport's text replaces ImportLog. Any earlier log content is not
@@ -219,9 +215,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // Archiving runs only when congregation or publisher records were imported and
                 // there are more than 20 publisher reports. Reports are saved one at a time, each
                 // awaited in turn.
-                if ((context.DataTypes.Contains(ImportDataType.Congregation) || context.DataTypes.Contains(ImportDataType.PublisherRecords)) && MainWindow.CongregationDataForCurrentSession.PublisherReportsList.Count > 20)
+                if ((context.DataTypes.Contains(ImportDataType.Congregation) || context.DataTypes.Contains(ImportDataType.PublisherRecords)) && bhde.PublisherReportsList.Count > 20)
                 {
-                    foreach (var report in MainWindow.CongregationDataForCurrentSession.CongregationFieldServiceReports.Where(DelegateCache.ReportGroupingHandlers.IsArchiveCandidate))
+                    foreach (var report in bhde.CongregationFieldServiceReports.Where(DelegateCache.ReportGroupingHandlers.IsArchiveCandidate))
                     {
                         var reportClosure = new FieldServiceReportClosure { Context = context, Report = report };
                         await Task.Run(() => reportClosure.SaveReport());
@@ -230,7 +226,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 ProcessingImportExport = false;
                 RaisePropertyChanged(StringResolver.GetString(-280654987));
-                HelperMethods.SaveOpenImportLog(MainWindow.CongregationDataForCurrentSession, ImportLog, StringResolver.GetString(-280641701));
+                HelperMethods.SaveOpenImportLog(bhde, ImportLog, StringResolver.GetString(-280641701));
             }
             else
                 System.Windows.Application.Current.Dispatcher.Invoke(new Action(context.ShowError));

@@ -6,7 +6,6 @@ using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
 using NWS_Desktop.Views;
-using NWS_Desktop.Views.Admin;
 using PublicSpeakerSharing;
 using Syncfusion.Windows.Controls.Grid;
 using System;

@@ -1,11 +1,9 @@
 using MicroMvvm;
 using Microsoft.Win32;
 using NWS_Desktop.Helpers;
-using NWS_Desktop.Helpers.Comparers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.OtherObjects;
 using NWS_Desktop.Views;
 using PublicSpeakerSharing;
 using System;
@@ -25,7 +23,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             string result = string.Empty;
             // The log header names the import and the program version, so a shared log shows which
             // build produced it.
-            string output = nWS_DesktopViewModel.ProgramUI.ImportOrExportFieldService + Environment.NewLine +
+            string output = bhde.ProgramUI.ImportOrExportFieldService + Environment.NewLine +
                 "NWS version: " + ProgramConstants.MAJOR_VERSION + "." + ProgramConstants.MINOR_VERSION.ToString() + Environment.NewLine;
 
             List<MinistryReport> publishers = new List<MinistryReport>();
@@ -59,7 +57,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // The KHS person ID is tried first because it is the most exact key. Zero
                         // or negative IDs are treated as absent. When several persons share an ID
                         // or a name, the first one in the list wins.
-                        person = nWS_DesktopViewModel.PersonsListHere.FirstOrDefault(x => x.KHSPersonID == item.PersonID);
+                        person = bhde.PersonsListHere.FirstOrDefault(x => x.KHSPersonID == item.PersonID);
                     }
 
                     // if not found yet try to match by publisher name if available directly in khs file
@@ -70,11 +68,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // case-sensitive.
                         if (string.IsNullOrWhiteSpace(item.FirstName) == false && string.IsNullOrWhiteSpace(item.LastName) == false)
                         {
-                            person = nWS_DesktopViewModel.PersonsListHere.FirstOrDefault(x => x.FirstName == item.FirstName && x.LastName == item.LastName);
+                            person = bhde.PersonsListHere.FirstOrDefault(x => x.FirstName == item.FirstName && x.LastName == item.LastName);
                         }
                         else if (string.IsNullOrWhiteSpace(item.Name) == false)
                         {
-                            person = nWS_DesktopViewModel.PersonsListHere.FirstOrDefault(x => x.FullName == item.Name);
+                            person = bhde.PersonsListHere.FirstOrDefault(x => x.FullName == item.Name);
                         }
                     }
 
@@ -83,14 +81,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // The report month is the month before the record's date, at midnight. For
                         // example, a record dated in March updates the stored report for February
                         // of the same year.
-                        var report = nWS_DesktopViewModel.PublisherReportsList.FirstOrDefault(x => x.PersonID == person.ID && x.ReportMonth == processDate.AddMonths(-1).Date);
+                        var report = bhde.PublisherReportsList.FirstOrDefault(x => x.PersonID == person.ID && x.ReportMonth == processDate.AddMonths(-1).Date);
                         // The access check comes before any change. A person in a group the user
                         // may not edit is only logged and left unchanged. When access is allowed
                         // but no stored report matches, nothing is added and no line is written.
-                        if (AccessRules.CanEditPublisherGroup(nWS_DesktopViewModel.UserAccess, person.FieldServiceGroupID) == false)
+                        if (AccessRules.CanEditPublisherGroup(bhde.UserAccess, person.FieldServiceGroupID) == false)
                         {
                             // not allowed.
-                            output += $"{nWS_DesktopViewModel.ProgramUI.UserAccessSorryNoAccess}: {person.FullName}" + Environment.NewLine;
+                            output += $"{bhde.ProgramUI.UserAccessSorryNoAccess}: {person.FullName}" + Environment.NewLine;
                         }
                         else if (report != null)
                         {
@@ -106,9 +104,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             report.Remarks = item.Remarks;
 
                             output += $"Field record updated ({person.FullName}; {processDate.Date.ToString("dd.MM.yyyy", CultureInfo.InvariantCulture)}" +
-                             $"; {nWS_DesktopViewModel.ProgramUI.SharedInMinistry}: {report.SharedInMinistry}" +
+                             $"; {bhde.ProgramUI.SharedInMinistry}: {report.SharedInMinistry}" +
                              $"; {report.BibleStudies}" +
-                             $"; {nWS_DesktopViewModel.ProgramUI.AuxiliaryPioneerAbbreviation}: {report.AP}{report.Hours}" +
+                             $"; {bhde.ProgramUI.AuxiliaryPioneerAbbreviation}: {report.AP}{report.Hours}" +
                              $"; {report.Credit}" +
                              $")" + Environment.NewLine;
                         }
@@ -141,8 +139,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // Emergency contacts can be imported only when the program is registered and the user
             // has edit access to person information.
-            return nWS_DesktopViewModel.RegistrationProcessor.ProgramStatus != ProgramStatuses.NotRegistered &&
-                nWS_DesktopViewModel.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
+            return bhde.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
+                bhde.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
         }
         private void ShowEmergencyContactsDialog()
         {
@@ -169,8 +167,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             SelectedKHSDataFileName = string.Empty;
             SelectedImportKHSDataTypes.Clear();
             // The field service type is preselected in the import dialog before it opens.
-            SelectedImportKHSDataTypes.Add(nWS_DesktopViewModel.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.FieldService));
-            var emergencyContactsType = nWS_DesktopViewModel.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.EmergencyContacts);
+            SelectedImportKHSDataTypes.Add(bhde.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.FieldService));
+            var emergencyContactsType = bhde.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.EmergencyContacts);
 
             ImportDataTypesDialog windowFrom = new()
             {
@@ -188,7 +186,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 foreach (object item in SelectedImportKHSDataTypes)
                 {
                     var selectedItem = item.ToString();
-                    var index = nWS_DesktopViewModel.ProgramUI.KHSDataToImportTypes.IndexOf(selectedItem);
+                    var index = bhde.ProgramUI.KHSDataToImportTypes.IndexOf(selectedItem);
                     result.Add((ImportDataType)index);
                 }
 
@@ -208,7 +206,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             OpenFileDialog openFileDialog = new OpenFileDialog
             {
-                Title = nWS_DesktopViewModel.ProgramUI.ImportEmergencyContacts + ProgramUIConstants.DOTS,
+                Title = bhde.ProgramUI.ImportEmergencyContacts + ProgramUIConstants.DOTS,
                 Filter = ProgramUIConstants.CSV_FILES_ALL_FILES,
                 Multiselect = false,
                 CheckFileExists = true
@@ -222,7 +220,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // The progress indicator is shown while the import runs and is hidden once the log
                 // is ready.
-                nWS_DesktopViewModel.LogoProgressShown = true;
+                bhde.LogoProgressShown = true;
 
                 // The log is built off the UI thread. Saves made by the builder therefore happen
                 // on that worker thread.
@@ -231,7 +229,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     return BuildEmergencyContactsImportLog(content);
                 });
 
-                nWS_DesktopViewModel.LogoProgressShown = false;
+                bhde.LogoProgressShown = false;
 
                 // The log is shown in a modal window sized for short contact lines.
                 var dataResultViewModel = new DataResultViewModel(output);
@@ -248,14 +246,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         private string BuildEmergencyContactsImportLog(string allData)
         {
             string result = string.Empty;
-            string output = nWS_DesktopViewModel.ProgramUI.ImportEmergencyContacts + Environment.NewLine +
+            string output = bhde.ProgramUI.ImportEmergencyContacts + Environment.NewLine +
                 "NWS version: " + ProgramConstants.MAJOR_VERSION + "." + ProgramConstants.MINOR_VERSION.ToString() + Environment.NewLine;
 
             List<EmergencyContact> contacts = new List<EmergencyContact>();
 
             try
             {
-                (result, contacts) = DynamicCallSites2.LoadEmergencyContacts(allData, nWS_DesktopViewModel);
+                (result, contacts) = DynamicCallSites2.LoadEmergencyContacts(allData, bhde);
                 output += result + Environment.NewLine;
 
                 output += $"Contacts in imported file {contacts.Count}" + Environment.NewLine;
@@ -264,7 +262,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     // An existing contact is matched on both contact name and PublisherID,
                     // compared exactly. A name spelled differently counts as a new contact.
-                    var contact = nWS_DesktopViewModel.EmergencyContactsList.FirstOrDefault(x => x.Name == item.Name && x.PublisherID == item.PublisherID);
+                    var contact = bhde.EmergencyContactsList.FirstOrDefault(x => x.Name == item.Name && x.PublisherID == item.PublisherID);
                     if (contact != null)
                     {
                         output += $"Contact in database updated for {contact.Name}, PersonID: {contact.PublisherID}" + Environment.NewLine;
@@ -319,12 +317,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             // found, the names are not tried.
                             if (item.PublisherID > 0)
                             {
-                                person = nWS_DesktopViewModel.PersonsListHere.FirstOrDefault(x => x.KHSPersonID == item.PublisherID);
+                                person = bhde.PersonsListHere.FirstOrDefault(x => x.KHSPersonID == item.PublisherID);
                             }
                             else if (string.IsNullOrWhiteSpace(item.PublisherFirstName) == false &&
                                 string.IsNullOrWhiteSpace(item.PublisherLastName) == false)
                             {
-                                person = nWS_DesktopViewModel.PersonsListHere.FirstOrDefault(x => x.FirstName == item.PublisherFirstName && x.LastName == item.PublisherLastName);
+                                person = bhde.PersonsListHere.FirstOrDefault(x => x.FirstName == item.PublisherFirstName && x.LastName == item.PublisherLastName);
                             }
 
                             if (person == null)
@@ -338,10 +336,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                                 // The contact gets a fresh local ID. PersonID is set to the local
                                 // person's ID, while PublisherID keeps the value from the file.
-                                item.ID = nWS_DesktopViewModel.GenerateUniqueEmergencyContactId();
+                                item.ID = bhde.GenerateUniqueEmergencyContactId();
                                 item.PersonID = person.ID;
 
-                                nWS_DesktopViewModel.SaveEmergencyContact(item, false);
+                                bhde.SaveEmergencyContact(item, false);
                             }
                         }
                     }
@@ -365,8 +363,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     // Neighbour congregations can be imported only when the program is registered
                     // and the user has edit access to public talk scheduling.
-                    return nWS_DesktopViewModel.RegistrationProcessor.ProgramStatus != ProgramStatuses.NotRegistered &&
-                    nWS_DesktopViewModel.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+                    return bhde.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
+                    bhde.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
                 });
             }
         }
@@ -398,7 +396,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     if (IsSelectedOwnKHSCongregation)
                     {
                         SelectedImportKHSDataTypes.Clear();
-                        SelectedImportKHSDataTypes.Add(nWS_DesktopViewModel.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.Weekend));
+                        SelectedImportKHSDataTypes.Add(bhde.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.Weekend));
 
                         ImportDataTypesDialog windowFrom = new()
                         {
@@ -413,7 +411,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             foreach (object item in SelectedImportKHSDataTypes)
                             {
                                 var selectedItem = item.ToString();
-                                var index = nWS_DesktopViewModel.ProgramUI.KHSDataToImportTypes.IndexOf(selectedItem);
+                                var index = bhde.ProgramUI.KHSDataToImportTypes.IndexOf(selectedItem);
                                 result.Add((ImportDataType)index);
                             }
 
@@ -448,7 +446,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             OpenFileDialog openFileDialog = new OpenFileDialog
             {
-                Title = nWS_DesktopViewModel.ProgramUI.ImportNeighborCongregationsFromNWS + ProgramUIConstants.DOTS,
+                Title = bhde.ProgramUI.ImportNeighborCongregationsFromNWS + ProgramUIConstants.DOTS,
                 Filter = ProgramUIConstants.CSV_FILES_ALL_FILES,
                 Multiselect = false,
                 CheckFileExists = true
@@ -458,14 +456,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 string content = File.ReadAllText(openFileDialog.FileName);
 
-                nWS_DesktopViewModel.LogoProgressShown = true;
+                bhde.LogoProgressShown = true;
 
                 var output = await Task.Run(() =>
                 {
                     return BuildPublicSpeakersImportLog(content);
                 });
 
-                nWS_DesktopViewModel.LogoProgressShown = false;
+                bhde.LogoProgressShown = false;
 
                 // This window is larger because the speaker logs are longer.
                 var dataResultViewModel = new DataResultViewModel(output);
@@ -483,10 +481,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             string result = string.Empty;
 
-            string output = nWS_DesktopViewModel.ProgramUI.ImportNeighborCongregationsAndPublicSpeakers + " from NWScheduler for NWS version " +
+            string output = bhde.ProgramUI.ImportNeighborCongregationsAndPublicSpeakers + " from NWScheduler for NWS version " +
                 ProgramConstants.MAJOR_VERSION + "." + ProgramConstants.MINOR_VERSION.ToString() + Environment.NewLine;
 
-            (result, List<PublicSpeakerCongregation> congregations, List<Person> personsList) = congregationImporter.ReadPublicSpeakerPackage(allData, nWS_DesktopViewModel);
+            (result, List<PublicSpeakerCongregation> congregations, List<Person> personsList) = congregationImporter.ReadPublicSpeakerPackage(allData, bhde);
 
             output += result + Environment.NewLine;
 
@@ -497,8 +495,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // The own congregation is recognised by ID or by name, ignoring case and
                 // surrounding spaces. This keeps it from being replaced by the import.
-                if (item.ID == nWS_DesktopViewModel.Congregation.ID ||
-                    item.Name.ToUpper().Trim() == nWS_DesktopViewModel.Congregation.Name.ToUpper().Trim())
+                if (item.ID == bhde.Congregation.ID ||
+                    item.Name.ToUpper().Trim() == bhde.Congregation.Name.ToUpper().Trim())
                 {
                     output += $"Congregation same as own, will not be imported: {item.Name}" + Environment.NewLine;
                 }
@@ -507,7 +505,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                     output += $"Checking congregation: {item.Name}" + Environment.NewLine;
 
-                    var congregation = nWS_DesktopViewModel.PublicSpeakerCongregationsList
+                    var congregation = bhde.PublicSpeakerCongregationsList
                         .FirstOrDefault(x => x.ID == item.ID || item.Name.ToUpper().Trim() == x.Name.ToUpper().Trim());
 
                     // An existing congregation is replaced, not merged. It and all of its speakers
@@ -516,13 +514,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     if (congregation != null)
                     {
                         //remove existing congregation
-                        nWS_DesktopViewModel.DeleteCongregation(congregation.ID);
+                        bhde.DeleteCongregation(congregation.ID);
 
                         //remove congregation's public speakers
-                        var speakers = nWS_DesktopViewModel.PublicSpeakersList.Where(x => x.CongregationID == congregation.ID).ToList();
+                        var speakers = bhde.PublicSpeakersList.Where(x => x.CongregationID == congregation.ID).ToList();
                         foreach (var speaker in speakers)
                         {
-                            nWS_DesktopViewModel.DeleteSpeaker(speaker.ID);
+                            bhde.DeleteSpeaker(speaker.ID);
                         }
                     }
 
@@ -530,7 +528,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // if circuit does not exist in database add it..
                     if (item.CircuitID != ProgramConstants.PUBLIC_TALK_YOUR_CIRCUIT &&
                         item.CircuitID != ProgramConstants.PUBLIC_TALK_ADMIN_CIRCUIT &&
-                        nWS_DesktopViewModel.CircuitsList.Any(x => x.ID == item.CircuitID || x.Name.ToUpper().Trim() == item.CircuitName.ToUpper().Trim()) == false)
+                        bhde.CircuitsList.Any(x => x.ID == item.CircuitID || x.Name.ToUpper().Trim() == item.CircuitName.ToUpper().Trim()) == false)
                     {
                         output += $"Congregation's circuit not found, will be added: {item.CircuitName}" + Environment.NewLine;
 
@@ -539,11 +537,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             ID = item.CircuitID,
                             Name = item.CircuitName
                         };
-                        nWS_DesktopViewModel.SaveCircuit(circuit, false);
+                        bhde.SaveCircuit(circuit, false);
                     }
 
                     //save congregation
-                    nWS_DesktopViewModel.SaveCongregation(item, false);
+                    bhde.SaveCongregation(item, false);
 
                     //add persons
                     var people = personsList.Where(x => x.CongregationID == item.ID).ToList();
@@ -552,7 +550,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         output += $"Congregation's public speaker: {person.DisplayName}" + Environment.NewLine;
                         // Every imported speaker is flagged for public talks away.
                         person.UseForPublicTalksAway = true;
-                        nWS_DesktopViewModel.SavePublicSpeaker(person, false);
+                        bhde.SavePublicSpeaker(person, false);
                     }
                 }
             }
@@ -571,7 +569,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             OpenFileDialog openFileDialog = new OpenFileDialog
             {
-                Title = nWS_DesktopViewModel.ProgramUI.ImportNeighborCongregations + ProgramUIConstants.DOTS,
+                Title = bhde.ProgramUI.ImportNeighborCongregations + ProgramUIConstants.DOTS,
                 Filter = ProgramUIConstants.CSV_FILES_ALL_FILES,
                 Multiselect = false,
                 CheckFileExists = true
@@ -581,14 +579,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 string content = File.ReadAllText(openFileDialog.FileName);
 
-                nWS_DesktopViewModel.LogoProgressShown = true;
+                bhde.LogoProgressShown = true;
 
                 var output = await Task.Run(() =>
                 {
                     return BuildNeighborCongregationsCsvLog(content, obj);
                 });
 
-                nWS_DesktopViewModel.LogoProgressShown = false;
+                bhde.LogoProgressShown = false;
 
                 var dataResultViewModel = new DataResultViewModel(output);
                 var window = new NWS_Desktop.Windows.ImportExport.DataResult
@@ -623,7 +621,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // CSV congregations are matched by name only, ignoring case and spaces. An
                 // existing congregation keeps its circuit and ID. Only the listed contact and
                 // meeting fields are overwritten, even with blank values.
-                congregation = nWS_DesktopViewModel.PublicSpeakerCongregationsList.FirstOrDefault(x => x.Name.ToUpper().Trim() == item.Name.ToUpper().Trim());
+                congregation = bhde.PublicSpeakerCongregationsList.FirstOrDefault(x => x.Name.ToUpper().Trim() == item.Name.ToUpper().Trim());
 
                 if (congregation != null)
                 {
@@ -648,7 +646,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // The circuit is chosen in this order: a circuit whose name matches, then the
                     // circuit passed with the command, then the "your circuit" constant.
                     string circuitID = ProgramConstants.PUBLIC_TALK_YOUR_CIRCUIT;
-                    var circuit = nWS_DesktopViewModel.CircuitsList.FirstOrDefault(x => x.Name.ToUpper().Trim() == item.CircuitName.ToUpper().Trim());
+                    var circuit = bhde.CircuitsList.FirstOrDefault(x => x.Name.ToUpper().Trim() == item.CircuitName.ToUpper().Trim());
                     if (circuit != null)
                     {
                         circuitID = circuit.ID;
@@ -664,7 +662,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     //save congregation
                     congregation = new PublicSpeakerCongregation()
                     {
-                        ID = nWS_DesktopViewModel.CreateUniqueCongregationId(),
+                        ID = bhde.CreateUniqueCongregationId(),
                         Name = item.Name,
                         CircuitID = circuitID,
                         KingdomHallAddress = item.KingdomHallAddress,
@@ -680,7 +678,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         PTCEmail = item.PTCEmail,
                         Notes = item.Notes
                     };
-                    nWS_DesktopViewModel.SaveCongregation(congregation, false);
+                    bhde.SaveCongregation(congregation, false);
                 }
             }
 
@@ -716,8 +714,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private bool CanEditPublicSpeakers(PublicSpeakerCongregation congregation)
         {
-            return nWS_DesktopViewModel.RegistrationProcessor.ProgramStatus != ProgramStatuses.NotRegistered &&
-                nWS_DesktopViewModel.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+            return bhde.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
+                bhde.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
         }
     }
 }

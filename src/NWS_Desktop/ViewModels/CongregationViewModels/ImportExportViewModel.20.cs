@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using MicroMvvm;
 using Newtonsoft.Json;
-using NWS_Desktop.Converters;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
@@ -29,14 +28,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				if (new PublicSpeakerSharing.PromptDialog3()
 				{
 					// Set the data-context to current class, so bindings in the dialog still work
-					Owner = App.Current.MainWindow,
+					Owner = Application.Current.MainWindow,
 					DataContext = this
 				}.ShowDialog() == true)
 				{
 					// create an open file dialog to allow user to interact with a file they wish to import
 					OpenFileDialog fileOpenDialog = new OpenFileDialog
 					{
-						Filter = this.MainViewModel.ProgramUI.AllFiles + " (*.*)|*.*"
+						Filter = bhde.ProgramUI.AllFiles + " (*.*)|*.*"
 			};
 					// Show open file dialog box
 					bool? result = fileOpenDialog.ShowDialog();
@@ -49,13 +48,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						// The helper runs on a worker thread, so the file read and merge do not
 						// block the UI; ProcessingImportExport brackets it to drive the busy
 						// indicator.
-						this.ImportLog = await Task.Run(() => ImportExportHelper.OpenProgramDataFile(fileOpenDialog.FileName, this.MainViewModel));
+						this.ImportLog = await Task.Run(() => ImportExportHelper.OpenProgramDataFile(fileOpenDialog.FileName, bhde));
 						this.ProcessingImportExport = false;
 					}
 
 					// This runs whenever the confirmation was accepted, even if the file dialog
 					// was cancelled, so the log shown is the one left from the previous operation.
-					NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(this.MainViewModel, this.ImportLog, this.MainViewModel.ProgramUI.OpeningTheProgramUsingAnExistingDataFile);
+					NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bhde, this.ImportLog, bhde.ProgramUI.OpeningTheProgramUsingAnExistingDataFile);
 				}
 			} finally
 			{
@@ -70,30 +69,30 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 		{
 			// Starts with every person marked for away public talks; this list is used as is when
 			// exporting the current congregation.
-			List<Person> ABSpeakersList = this.MainViewModel.PersonsListHere.Where(a => a.UseForPublicTalksAway == true).ToList();
+			List<Person> ABSpeakersList = bhde.PersonsListHere.Where(a => a.UseForPublicTalksAway == true).ToList();
 
 			//if selected speaker's congregation isn't current congregation,
 			//remove speakers that are in away speakers
-			if (SelectedPublicSpeakerCongregation != null && SelectedPublicSpeakerCongregation.ID != this.MainViewModel.Congregation.ID)
+			if (SelectedPublicSpeakerCongregation != null && SelectedPublicSpeakerCongregation.ID != bhde.Congregation.ID)
 			{
 				// For another congregation, keeps only public speakers who are also away speakers,
 				// ordered by name; comparison is by reference, so only the same Person instances
 				// match.
-				ABSpeakersList = this.MainViewModel.PublicSpeakersList.Where(a => ABSpeakersList.Any(mp => mp == a)).OrderBy(speaker => speaker.Name).ToList();
+				ABSpeakersList = bhde.PublicSpeakersList.Where(a => ABSpeakersList.Any(mp => mp == a)).OrderBy(speaker => speaker.Name).ToList();
 			}
 			else
 			{
 				// No other congregation is selected, so a public speaker congregation is built for
 				// the current one; its Name is needed for the default file name below.
-				SelectedPublicSpeakerCongregation = NWS_Desktop.Helpers.HelperMethods.CreatePublicSpeakerCongregation(this.MainViewModel);
+				SelectedPublicSpeakerCongregation = NWS_Desktop.Helpers.HelperMethods.CreatePublicSpeakerCongregation(bhde);
 			}
 
 			//create save dialog box where admin can choose save folder and file name
 			SaveFileDialog fileSaveDialog = new SaveFileDialog
 			{
-				FileName = DateTime.Now.ToString(this.MainViewModel.Settings.ShortDateFormat).Replace('/', '-') + " " + SelectedPublicSpeakerCongregation.Name + " " + this.MainViewModel.ProgramUI.PublicSpeakers,
+				FileName = DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-') + " " + SelectedPublicSpeakerCongregation.Name + " " + bhde.ProgramUI.PublicSpeakers,
 				DefaultExt = "." + NdtFileExtropt,  // Default file extension
-				Filter = this.MainViewModel.ProgramUI.NWSProgramDataFiles + " (" + this.MainViewModel.ProgramUI.NWSProgramDataFilesSaveNdt + ")|" + EscapeOpenFileDialogFilter(this.MainViewModel.ProgramUI.NWSProgramDataFilesSaveNdt) + "|" + this.MainViewModel.ProgramUI.AllFiles + " (*.*)|*.*",
+				Filter = bhde.ProgramUI.NWSProgramDataFiles + " (" + bhde.ProgramUI.NWSProgramDataFilesSaveNdt + ")|" + EscapeOpenFileDialogFilter(bhde.ProgramUI.NWSProgramDataFilesSaveNdt) + "|" + bhde.ProgramUI.AllFiles + " (*.*)|*.*",
 			};
 
 			// Show save file dialog box
@@ -106,7 +105,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				this.ProcessingImportExport = true;
 				// A non-empty log returned here means some speakers failed to save; an empty or
 				// whitespace log is treated as full success.
-				ImportLog = await Task.Run(() => ImportExportHelper.SaveProgramDataFile(fileSaveDialog.FileName, this.MainViewModel, this.SelectedPublicSpeakerCongregation, ABSpeakersList));
+				ImportLog = await Task.Run(() => ImportExportHelper.SaveProgramDataFile(fileSaveDialog.FileName, bhde, this.SelectedPublicSpeakerCongregation, ABSpeakersList));
 				this.ProcessingImportExport = false;
 
 				//if there are speakers that failed to save, let admin know.  Otherwise, it saved successfully
@@ -114,16 +113,16 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				{
 					// The dialog is marshalled through the dispatcher so it opens on the UI thread
 					// regardless of where the continuation resumes.
-					App.Current.Dispatcher.Invoke(() =>
+					Application.Current.Dispatcher.Invoke(() =>
 					{
 						// Open export data file log window
 						new Views.ExportLogWindow(this.ImportLog,
-							this.MainViewModel.ProgramUI.ExportActivityLog,
-							this.MainViewModel.ProgramUI.CSVSpeakersTranslatorsReportDataWatchInExplorerLAFIFFolder
+							bhde.ProgramUI.ExportActivityLog,
+							bhde.ProgramUI.CSVSpeakersTranslatorsReportDataWatchInExplorerLAFIFFolder
 							)
 						{
 							// Set the data-context to current class, so bindings in Views.ExportLogWindow.xaml still work
-							Owner = App.Current.MainWindow,
+							Owner = Application.Current.MainWindow,
 							DataContext = this
 						}.ShowDialog();
 					});
@@ -131,10 +130,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				else
 				{
 					//open from file prompt.  Default to open
-					bool? OpenNow = new PublicSpeakerSharing.MessageDialog4(this.MainViewModel.ProgramUI.SavedSuccessfully, this.MainViewModel.ProgramUI.OpenNow, string.Empty)
+					bool? OpenNow = new PublicSpeakerSharing.MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
 					{
 						// Set the data-context to current class, so bindings in the dialog still work
-						Owner = App.Current.MainWindow,
+						Owner = Application.Current.MainWindow,
 						DataContext = this
 					}.ShowDialog();
 
@@ -153,15 +152,15 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						}
 						catch (Exception)
 						{
-							App.Current.Dispatcher.Invoke(() =>
+							Application.Current.Dispatcher.Invoke(() =>
 							{
-								new Views.ExportLogWindow(this.MainViewModel.ProgramUI.UnableToOpenProgramDataFile + fileSaveDialog.FileName + ". "
-									, this.MainViewModel.ProgramUI.ExportActivityLog,
-									this.MainViewModel.ProgramUI.CSVSpeakersTranslatorsReportDataWatchInExplorerLAFIFFolder
+								new Views.ExportLogWindow(bhde.ProgramUI.UnableToOpenProgramDataFile + fileSaveDialog.FileName + ". "
+									, bhde.ProgramUI.ExportActivityLog,
+									bhde.ProgramUI.CSVSpeakersTranslatorsReportDataWatchInExplorerLAFIFFolder
 									)
 								{
 									// Set the data-context to current class, so bindings in Views.ExportLogWindow.xaml still work
-									Owner = App.Current.MainWindow,
+									Owner = Application.Current.MainWindow,
 									DataContext = this
 								}.ShowDialog();
 							});
@@ -180,7 +179,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 		{
 			// Falls back to the current congregation's name when no public speaker congregation is
 			// selected; used only in the default file name.
-			string congregationName = this.MainViewModel.Congregation.Name;
+			string congregationName = bhde.Congregation.Name;
 			if (SelectedPublicSpeakerCongregation != null)
 			{
 				congregationName = SelectedPublicSpeakerCongregation.Name;
@@ -190,7 +189,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 			SaveFileDialog fileSaveDialog = new SaveFileDialog
 			{
 				InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop),
-				FileName = DateTime.Now.ToString(this.MainViewModel.Settings.ShortDateFormat).Replace('/', '-') + " " + congregationName + StringResolver.GetString(-280655839),
+				FileName = DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-') + " " + congregationName + StringResolver.GetString(-280655839),
 				DefaultExt = StringResolver.GetString(-280759151),
 				Filter = StringResolver.GetString(-280654263)
 			};
@@ -210,15 +209,15 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				//if anything failed to save, let admin know.  Otherwise, it saved successfully
 				if (!string.IsNullOrWhiteSpace(exportLog))
 				{
-					App.Current.Dispatcher.Invoke(() =>
+					Application.Current.Dispatcher.Invoke(() =>
 					{
 						new Views.ExportLogWindow(exportLog,
-							this.MainViewModel.ProgramUI.ExportActivityLog,
-							this.MainViewModel.ProgramUI.CSVSpeakersTranslatorsReportDataWatchInExplorerLAFIFFolder
+							bhde.ProgramUI.ExportActivityLog,
+							bhde.ProgramUI.CSVSpeakersTranslatorsReportDataWatchInExplorerLAFIFFolder
 							)
 						{
 							// Set the data-context to current class, so bindings in Views.ExportLogWindow.xaml still work
-							Owner = App.Current.MainWindow,
+							Owner = Application.Current.MainWindow,
 							DataContext = this
 						}.ShowDialog();
 					});
@@ -226,10 +225,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				else
 				{
 					//open folder prompt
-					bool? OpenNow = new PublicSpeakerSharing.MessageDialog4(this.MainViewModel.ProgramUI.SavedSuccessfully, this.MainViewModel.ProgramUI.OpenNow, string.Empty)
+					bool? OpenNow = new PublicSpeakerSharing.MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
 					{
 						// Set the data-context to current class, so bindings in the dialog still work
-						Owner = App.Current.MainWindow,
+						Owner = Application.Current.MainWindow,
 						DataContext = this
 					}.ShowDialog();
 
@@ -246,15 +245,15 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						}
 						catch (Exception)
 						{
-							App.Current.Dispatcher.Invoke(() =>
+							Application.Current.Dispatcher.Invoke(() =>
 							{
-								new Views.ExportLogWindow(this.MainViewModel.ProgramUI.UnableToOpenProgramDataFile + fileSaveDialog.FileName + ". "
-									, this.MainViewModel.ProgramUI.ExportActivityLog,
-									this.MainViewModel.ProgramUI.CSVSpeakersTranslatorsReportDataWatchInExplorerLAFIFFolder
+								new Views.ExportLogWindow(bhde.ProgramUI.UnableToOpenProgramDataFile + fileSaveDialog.FileName + ". "
+									, bhde.ProgramUI.ExportActivityLog,
+									bhde.ProgramUI.CSVSpeakersTranslatorsReportDataWatchInExplorerLAFIFFolder
 									)
 								{
 									// Set the data-context to current class, so bindings in Views.ExportLogWindow.xaml still work
-									Owner = App.Current.MainWindow,
+									Owner = Application.Current.MainWindow,
 									DataContext = this
 								}.ShowDialog();
 							});
@@ -271,10 +270,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             try
 			{
 				//ask if admin is sure to import
-				bool? sure = new PublicSpeakerSharing.MessageDialog4(this.MainViewModel.ProgramUI.AreYouSure, this.MainViewModel.ProgramUI.ImportTerritoriesFromCSVMessage, string.Empty)
+				bool? sure = new PublicSpeakerSharing.MessageDialog4(bhde.ProgramUI.AreYouSure, bhde.ProgramUI.ImportTerritoriesFromCSVMessage, string.Empty)
 				{
 					// Set the data-context to current class, so bindings in the dialog still work
-					Owner = App.Current.MainWindow,
+					Owner = Application.Current.MainWindow,
 					DataContext = this
 				}.ShowDialog();
 				if (sure == true)
@@ -284,14 +283,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						// Create OpenFileDialog
 						OpenFileDialog open_dlg = new OpenFileDialog
 						{
-							Filter = this.MainViewModel.ProgramUI.CommaSeparatedValues + " (*.csv)|*.csv"
+							Filter = bhde.ProgramUI.CommaSeparatedValues + " (*.csv)|*.csv"
 						};
 
 						//only continue if the admin selects a file
 						bool? PickedAFile = open_dlg.ShowDialog();
 						if (PickedAFile == true)
 						{
-							var mainVM = this.MainViewModel;
+							var mainVM = bhde;
 
 							this.ProcessingImportExport = true;
 							// The view model is captured in a local before the worker thread
@@ -302,19 +301,19 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 							RaisePropertyChanged(nameof(ImportLog));
 
 							// Save/Open Log, showing desired title
-							NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(this.MainViewModel, this.ImportLog,
-								this.MainViewModel.ProgramUI.Territories + " " + this.MainViewModel.ProgramUI.FromCSVFile
+							NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bhde, this.ImportLog,
+								bhde.ProgramUI.Territories + " " + bhde.ProgramUI.FromCSVFile
 								);
 
 							//import done
-							App.Current.Dispatcher.Invoke(() =>
+							Application.Current.Dispatcher.Invoke(() =>
 							{
 								// Shown after the log so the admin is told to refresh the master
 								// map once the territories are imported.
-								new PublicSpeakerSharing.MessageDialog2(this.MainViewModel.ProgramUI.RefreshMasterMapMessage)
+								new PublicSpeakerSharing.MessageDialog2(bhde.ProgramUI.RefreshMasterMapMessage)
 								{
 									// Set the data-context to current class, so bindings in the dialog still work
-									Owner = App.Current.MainWindow,
+									Owner = Application.Current.MainWindow,
 									DataContext = this
 								}.ShowDialog();
 
@@ -325,15 +324,15 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 					catch (Exception ex)
 					{
 						//error
-						App.Current.Dispatcher.Invoke(() =>
+						Application.Current.Dispatcher.Invoke(() =>
 						{
 							// The whole exception text, including stack trace, is shown so import
 							// failures can be diagnosed; ProcessingImportExport stays true if the
 							// failure happens during the import task.
-							new PublicSpeakerSharing.TwoLineMessageWindow(this.MainViewModel.ProgramUI.Error, ex.ToString())
+							new PublicSpeakerSharing.TwoLineMessageWindow(bhde.ProgramUI.Error, ex.ToString())
 							{
 								// Set the data-context to current class, so bindings in the dialog still work
-								Owner = App.Current.MainWindow,
+								Owner = Application.Current.MainWindow,
 								DataContext = this
 							}.ShowDialog();
 						});
@@ -353,12 +352,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 			{
 				// This import overwrites the existing congregation, so an explicit confirmation is
 				// required first.
-				bool? sure = new PublicSpeakerSharing.MessageDialog5(this.MainViewModel.ProgramUI.ImportingCongregationOverwriteExisting,
-					this.MainViewModel.ProgramUI.AreYouSure
+				bool? sure = new PublicSpeakerSharing.MessageDialog5(bhde.ProgramUI.ImportingCongregationOverwriteExisting,
+					bhde.ProgramUI.AreYouSure
 					)
 				{
 					// Set the data-context to current class, so bindings in the dialog still work
-					Owner = App.Current.MainWindow,
+					Owner = Application.Current.MainWindow,
 					DataContext = this
 				}.ShowDialog();
 				if (sure == true)
@@ -367,14 +366,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 					if (new PublicSpeakerSharing.ImportCongregationValidationWindow()
 					{
 						// Set the data-context to current class, so bindings in the dialog still work
-						Owner = App.Current.MainWindow,
+						Owner = Application.Current.MainWindow,
 						DataContext = this
 					}.ShowDialog() == true)
 					{
 						this.ProcessingImportExport = true;
 
 						//create a congregation id if there is none yet
-						string CongregationID = this.MainViewModel.Congregation.ID;
+						string CongregationID = bhde.Congregation.ID;
 						// An ID is generated before anything is deleted; if generation fails the
 						// method returns with existing data untouched.
 						if (string.IsNullOrWhiteSpace(CongregationID))
@@ -382,7 +381,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 							try
 							{
 								// The second argument is passed as false to the ID generator.
-								CongregationID = await NWS_Desktop.Helpers.HelperMethods.GenerateUniqueCongregationID(this.MainViewModel, false);
+								CongregationID = await NWS_Desktop.Helpers.HelperMethods.GenerateUniqueCongregationID(bhde, false);
 							}
 							catch (Exception idEx)
 							{
@@ -390,9 +389,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 								// exits before reaching the normal reset below.
 								this.ProcessingImportExport = false;
 								this.ImportLog = idEx.ToString();
-								new PublicSpeakerSharing.MessageWindow2(this.MainViewModel.ProgramUI.Error, this.ImportLog)
+								new PublicSpeakerSharing.MessageWindow2(bhde.ProgramUI.Error, this.ImportLog)
 								{
-									Owner = App.Current.MainWindow,
+									Owner = Application.Current.MainWindow,
 									DataContext = this
 								}.ShowDialog();
 								// Returns before the backup and delete, so a failed ID generation
@@ -402,18 +401,18 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						}
 
 						//backup current congregation first
-						await this.MainViewModel.BackupCurrentData(false);
+						await bhde.BackupCurrentData(false);
 
 						//delete all congregation data
 						await Task.Run(this.DeleteDeckhandCongregationData);
 
 						//assign congregation id
-						this.MainViewModel.Congregation.ID = CongregationID;
+						bhde.Congregation.ID = CongregationID;
 						// Marks the congregation as imported from Deckhand with the time of
 						// import; set before SaveCongregationFile so these values go into the
 						// saved file.
-						this.MainViewModel.Congregation.ImportedFromDeckhand = true;
-						this.MainViewModel.Congregation.ImportedDate = DateTime.Now;
+						bhde.Congregation.ImportedFromDeckhand = true;
+						bhde.Congregation.ImportedDate = DateTime.Now;
 
 						//give admin unlocked access after import
 						UserAccess LoginUser = new UserAccess();
@@ -423,10 +422,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						LoginUser.UnlockAll();
 
 						//save congregation file
-						this.MainViewModel.SaveCongregationFile(LoginUser);
+						bhde.SaveCongregationFile(LoginUser);
 
 						//import files
-						this.ImportLog = await Task.Run(() => PersonImporter.BuildImportReport(this.MainViewModel, this.SelectedDeckhandPersonsDataFileName, this.SelectedDeckhandReportsDataFileName, DataImportMode.Default, this.SelectedDateFormat));
+						this.ImportLog = await Task.Run(() => PersonImporter.BuildImportReport(bhde, this.SelectedDeckhandPersonsDataFileName, this.SelectedDeckhandReportsDataFileName, DataImportMode.Default, this.SelectedDateFormat));
 
 						this.ProcessingImportExport = false;
 
@@ -435,7 +434,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						RaisePropertyChanged("LastCheckDateString"); // Update bottom strip
 
 						//save log
-						NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(this.MainViewModel, this.ImportLog, this.MainViewModel.ProgramUI.OpeningTheProgramUsingAnExistingDataFile);
+						NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bhde, this.ImportLog, bhde.ProgramUI.OpeningTheProgramUsingAnExistingDataFile);
 					}
 				}
 			} finally
@@ -455,7 +454,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				bool? sure = new PublicSpeakerSharing.ApplyDialog()
 				{
 					// Set the data-context to current class, so bindings in the dialog still work
-					Owner = App.Current.MainWindow,
+					Owner = Application.Current.MainWindow,
 					DataContext = this
 				}.ShowDialog();
 				if (sure == true)
@@ -473,13 +472,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						this.ProcessingImportExport = true;
 						// The whole zip is processed in one call on a worker thread; its returned
 						// text becomes the import log.
-						ImportLog = await Task.Run(() => PersonPhotoImportHelper.OpenImportPersonPhotosZipFileAllAtOnce(open_dlg.FileName, this.MainViewModel));
+						ImportLog = await Task.Run(() => PersonPhotoImportHelper.OpenImportPersonPhotosZipFileAllAtOnce(open_dlg.FileName, bhde));
 						this.ProcessingImportExport = false;
 
 						// Save/Open Log, showing desired title
-						NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(this.MainViewModel, this.ImportLog,
-							this.MainViewModel.ProgramUI.ImportingPersonPhotos
-							+ " " + this.MainViewModel.ProgramUI.FromJPGZippedFile
+						NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bhde, this.ImportLog,
+							bhde.ProgramUI.ImportingPersonPhotos
+							+ " " + bhde.ProgramUI.FromJPGZippedFile
 							);
 					}
 				}

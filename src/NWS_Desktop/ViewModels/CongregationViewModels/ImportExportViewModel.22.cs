@@ -32,36 +32,6 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 {
     public partial class ImportExportViewModel : ObservableObject
     {
-        async void ExportPersons()
-        {
-            var exporter = new CongregationFileExporter { Owner = this };
-            // The using declaration keeps the operation scope open until the method ends,
-            // including across the await below.
-            using var _ = DiagnosticLogHelper.BeginOperation(nameof(ExportPersons));
-            if (new MessageDialog4(AppData.ProgramUI.ImportDataWillOverwriteExisting, AppData.ProgramUI.AreYouSure, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
-            {
-                exporter.Dialog = new Microsoft.Win32.OpenFileDialog
-                {
-                    Filter = "JSON Files|*.json"
-                };
-
-                if (exporter.Dialog.ShowDialog() == true)
-                {
-                    ProcessingImportExport = true;
-                    // Export runs off the UI thread while ProcessingImportExport is true. If it
-                    // throws, the flag is not reset, because there is no try/finally.
-                    var log = await Task.Run<string>(exporter.Export);
-
-                    ImportLog = log;
-                    ProcessingImportExport = false;
-                    // The log is saved and opened even when it is empty.
-                    SaveOpenImportLog(AppData, ImportLog, StringResolver.GetString(-280644357));
-                }
-            }
-
-            // This reset runs on every path, including when either dialog is cancelled.
-            SelectedDateTime = null;
-        }
 
         async void ExportParticipantsList(List<Person> persons)
         {
@@ -70,7 +40,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // file name below uses the count.
             if (khsExport.Persons == null || khsExport.Persons.Count == 0)
             {
-                new SingleMessageWindow(AppData.ProgramUI.NoPersonsSelected) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                new SingleMessageWindow(bhde.ProgramUI.NoPersonsSelected) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 return;
             }
 
@@ -78,9 +48,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop),
                 FileName = string.Concat(
-                    DateTime.Now.ToString(AppData.Settings.ShortDateFormat).Replace('/', '-'),
+                    DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-'),
                     StringResolver.GetString(-280913476),
-                    AppData.Congregation.Name,
+                    bhde.Congregation.Name,
                     StringResolver.GetString(-280913476),
                     khsExport.Persons.Count.ToString(),
                     StringResolver.GetString(-280655686)),
@@ -104,7 +74,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     System.Windows.Application.Current.Dispatcher.Invoke(new Action(errorLog.ShowErrorMessage));
                 else
                 {
-                    if (new MessageDialog4(AppData.ProgramUI.SavedSuccessfully, AppData.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
+                    if (new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
                     {
                         var processStarter = new Process();
                         // This opens the folder that contains the saved file, not the file itself.
@@ -132,12 +102,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             var archive = new CircuitArchiveClosure { ViewModel = this, IncludeAll = exportWithPin };
             // The default label names the assistant. The PIN branch replaces it with the manager
             // label, and both the failure message and the file name use whichever is set.
-            var label = AppData.CongregationLanguageUI.CircuitAssistant;
+            var label = bhde.CongregationLanguageUI.CircuitAssistant;
 
             if (archive.IncludeAll)
             {
                 var cancelHandler = new DialogCancelHandler();
-                label = AppData.ProgramUI.CircuitManager;
+                label = bhde.ProgramUI.CircuitManager;
 
                 byte[] key;
                 try
@@ -145,7 +115,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // A missing key becomes an empty string, which decodes to zero bytes and fails
                     // the length check below. Bad base64 and a wrong length both end in the same
                     // export-failed message, and no PIN is generated.
-                    key = Convert.FromBase64String(AppData.Config.ExportKey ?? string.Empty);
+                    key = Convert.FromBase64String(bhde.Config.ExportKey ?? string.Empty);
                     // HMACSHA256 accepts keys of any length, so this check is what enforces
                     // exactly 32 bytes.
                     if (key.Length != 32)
@@ -153,7 +123,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 catch (FormatException)
                 {
-                    new TwoLineMessageWindow(AppData.ProgramUI.ExportFailed, label) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new TwoLineMessageWindow(bhde.ProgramUI.ExportFailed, label) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                     return;
                 }
 
@@ -170,7 +140,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     archive.ArchiveLabel = BitConverter.ToString(hmac.ComputeHash(Encoding.ASCII.GetBytes(pin))).Replace(StringResolver.GetString(-280913405), string.Empty).ToLowerInvariant();
                 }
 
-                var ui = AppData.ProgramUI;
+                var ui = bhde.ProgramUI;
                 cancelHandler.Dialog = new PinMessageWindow(
                     string.Concat(ui.Export, ui.SPACECHAR, ui.CongregationForCircuitOverseer),
                     string.Concat(ui.PIN, StringResolver.GetString(-280921364), ui.SPACECHAR, pin.Insert(4, ui.SPACECHAR)),
@@ -189,15 +159,15 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 // Without a PIN, the configured password is used as the label as it stands. It may
                 // be null.
-                archive.ArchiveLabel = AppData.Config.ExportPassword;
+                archive.ArchiveLabel = bhde.Config.ExportPassword;
             }
 
             archive.SaveDialog = new Microsoft.Win32.SaveFileDialog
             {
                 FileName = string.Concat(
-                    DateTime.Now.ToString(AppData.Settings.ShortDateFormat).Replace('/', '-'),
+                    DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-'),
                     StringResolver.GetString(-280913476),
-                    AppData.Congregation.Name,
+                    bhde.Congregation.Name,
                     StringResolver.GetString(-280916585),
                     label,
                     StringResolver.GetString(-280914433)),
@@ -218,7 +188,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     System.Windows.Application.Current.Dispatcher.Invoke(new Action(archive.ShowErrorLog));
                 else
                 {
-                    if (new MessageDialog4(AppData.ProgramUI.SavedSuccessfully, AppData.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
+                    if (new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
                     {
                         var processStarter = new Process();
                         processStarter.StartInfo.FileName = Path.GetDirectoryName(archive.SaveDialog.FileName);
@@ -257,7 +227,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     System.Windows.Application.Current.Dispatcher.Invoke(new Action(speakerImport.ShowErrorDialog));
                 else
                 {
-                    if (new MessageDialog4(AppData.ProgramUI.SavedSuccessfully, AppData.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
+                    if (new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
                     {
                         var processStarter = new Process();
                         // A folder picker returns the chosen folder, so here the folder itself is
@@ -300,7 +270,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             internal void ShowError()
             {
                 // The full exception text, including the stack trace, is shown to the user.
-                new TwoLineMessageWindow(ViewModel.AppData.ProgramUI.Error, Error.ToString()) { Owner = Application.Current.MainWindow, DataContext = ViewModel }.ShowDialog();
+                new TwoLineMessageWindow(ViewModel.bhde.ProgramUI.Error, Error.ToString()) { Owner = Application.Current.MainWindow, DataContext = ViewModel }.ShowDialog();
             }
         }
 

@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using NWS_Desktop.DataConnection;
-using NWS_Desktop.Enums;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using PublicSpeakerSharing;
@@ -10,7 +9,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using NWS_Desktop.Windows.CongregationPages.ImportDataPages;
 
 namespace NWS_Desktop.ViewModels.CongregationViewModels
 {

@@ -17,9 +17,6 @@ using System.Text.Json;
 using System.Diagnostics;
 using System.Windows.Controls;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using NWS_Desktop.Interfaces.CongregationInterfaces;
-using NWS_Desktop.ViewModels.LoginViewModel;
-using NWS_Desktop.ViewModels.MeetingViewModels;
 using PublicSpeakerSharing;
 
 namespace NWS_Desktop.ViewModels.CongregationViewModels
@@ -34,31 +31,31 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         public async Task StartSharePointSynchronization(string BackupToImport)
         {
             ProcessingImportExport = true;
-            if (CongregationData?.Congregation?.CongregationSharingEnabled == true)
+            if (bhde?.Congregation?.CongregationSharingEnabled == true)
             {
                 // With sharing on, the sync timer and Firestore listeners are stopped before the
                 // files are replaced, so no sync runs against data that is being overwritten.
-                CongregationData.StopSyncTimer();
+                bhde.StopSyncTimer();
                 // Stop listeners (if any) and reset the connection state
                 try
                 {
                     // The status is reset before stopping the listeners, so it already reads as
                     // not connected even if the stop call throws.
-                    CongregationData.SharingConnectedInitialSyncCompleted = false;
-                    CongregationData.SharingConnector1.SharingStatus = SharingStatusTypes.NotConnected;
-                    await CongregationData.SharingConnector1.StopFirestoreChangeListenersAsync();
+                    bhde.SharingConnectedInitialSyncCompleted = false;
+                    bhde.SharingConnector1.SharingStatus = SharingStatusTypes.NotConnected;
+                    await bhde.SharingConnector1.StopFirestoreChangeListenersAsync();
                 }
                 catch (Exception ex)
                 {
                     // If the listeners cannot be stopped, the import is abandoned and the data on
                     // disk is left as it was.
-                    CongregationData.SharingConnector1.ErrorMessage += StringResolver.GetString(-280641890) + ex;
-                    CongregationData.SharingConnector1.SharingStatus = SharingStatusTypes.ConnectionError;
+                    bhde.SharingConnector1.ErrorMessage += StringResolver.GetString(-280641890) + ex;
+                    bhde.SharingConnector1.SharingStatus = SharingStatusTypes.ConnectionError;
                     ProcessingImportExport = false;
                     return;
                 }
             }
-            await CongregationData.ValidateAsync(false);
+            await bhde.ClearCurrentDataAsync(false);
             bool ImportSuccessful = false;
             (bool Success, string ImportResult) Results = await ExtractCongregationFromZipFileAsync(BackupToImport);
             ImportSuccessful = Results.Success;
@@ -67,44 +64,44 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 // Each part is reloaded from the restored files before the startup checks, which
                 // then run against the imported data rather than the previous one.
-                CongregationData.LoadCongregationApp(true);
-                CongregationData.LoadCongregationSchedule(true);
-                CongregationData.LoadCongregationTerritory(true);
-                CongregationData.LoadCongregation(true);
+                bhde.LoadCongregationApp(true);
+                bhde.LoadCongregationSchedule(true);
+                bhde.LoadCongregationTerritory(true);
+                bhde.LoadCongregation(true);
 
                 System.Diagnostics.Stopwatch stopWatch = new System.Diagnostics.Stopwatch();
-                (bool Success, string Result1, string Result2) = CongregationData.RunStartupChecks(stopWatch, true);
+                (bool Success, string Result1, string Result2) = bhde.RunStartupChecks(stopWatch, true);
                 // A failed startup check sets ImportSuccessful to false, but the steps below still
                 // run because they sit inside the block entered earlier.
                 ImportSuccessful = Success;
 
                 // The app send flags are reset only for a regular backup with the app enabled; a
                 // backup exported for the CO skips this.
-                if (CongregationData?.CongregationApp.AppEnabled == true && CongregationData?.Congregation?.ExportedForCO == false)
+                if (bhde?.CongregationApp.AppEnabled == true && bhde?.Congregation?.ExportedForCO == false)
                 {
-                    CongregationData.ResetSendToAppFlags(DataTypes.Congregation, true, true);
+                    bhde.ResetSendToAppFlags(DataTypes.Congregation, true, true);
                 }
 
-                CongregationData.InitializeDefaults();
+                bhde.InitializeDefaults();
 
-                new MessageDialog2(CongregationData.ProgramUI.ImportCompleted) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                new MessageDialog2(bhde.ProgramUI.ImportCompleted) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
 
                 // A backup exported for the CO unlocks all access instead of loading the stored
                 // user access.
-                if (CongregationData?.Congregation?.ExportedForCO == true)
+                if (bhde?.Congregation?.ExportedForCO == true)
                 {
                     UserAccess NewUserAccess = new UserAccess();
                     NewUserAccess.UnlockAll();
-                    CongregationData.SetUserAccess(NewUserAccess);
+                    bhde.SetUserAccess(NewUserAccess);
                 }
                 else
                 {
-                    if (CongregationData?.Congregation?.CongregationSharingEnabled == true)
+                    if (bhde?.Congregation?.CongregationSharingEnabled == true)
                     {
                         // Only a user with edit rights on congregation administration sees the
                         // server-region dialog; other users go straight to the region copy and
                         // access reload below.
-                        if (CongregationData.UserAccess.CongregationAdministration == ViewAccessTypes.Edit)
+                        if (bhde.UserAccess.CongregationAdministration == ViewAccessTypes.Edit)
                         {
                             var ChangeServerRegionDialogForOrganizationId = new ChangeServerRegionDialog() { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                             if (ChangeServerRegionDialogForOrganizationId == true)
@@ -113,60 +110,60 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                                 // touched or refreshed so that the restored records are newer than
                                 // whatever the sharing store holds. A group left out of this list
                                 // would not be marked newer.
-                                CongregationData.TouchCongregationTimestamp();
-                                CongregationData.TouchCongregationAppTimestamp();
-                                CongregationData.TouchCongregationScheduleTimestamp();
-                                CongregationData.TouchCongregationTerritoryTimestamp();
-                                CongregationData.RefreshAnnouncementTimestamps();
-                                CongregationData.RefreshDocumentTimestamps();
-                                CongregationData.RefreshEventTimestamps();
-                                CongregationData.TouchFieldServiceReports();
-                                CongregationData.TouchFieldServiceGroups();
-                                CongregationData.TouchOtherGroups();
-                                CongregationData.UpdateFamilyTimestamps();
-                                CongregationData.TouchAttendanceTimestamps();
-                                CongregationData.UpdateTerritoryAreaTimestamps();
-                                CongregationData.UpdateCategoryTimestamps();
-                                CongregationData.TouchAssignmentTimestamps();
-                                CongregationData.UpdateTerritoryTimestamps();
-                                CongregationData.TouchAttendanceCountTimestamps();
-                                CongregationData.TouchAttendanceNoteTimestamps();
-                                CongregationData.UpdateCircuitTimestamps();
-                                CongregationData.UpdateCongregationTimestamps();
-                                CongregationData.TouchSpeakerTimestamps();
-                                CongregationData.TouchRequestTimestamps();
-                                CongregationData.RefreshPersonTimestamps();
-                                CongregationData.StampAwayPeriods();
-                                CongregationData.StampEmergencyContacts();
-                                CongregationData.StampPublisherReports();
-                                CongregationData.UpdateScheduleTimestamps();
-                                CongregationData.UpdateAssignmentTimestamps();
-                                CongregationData.StampPublicTalkAssignments();
-                                CongregationData.StampWeekendAssignments();
-                                CongregationData.StampFieldServiceAssignments();
-                                CongregationData.UpdateDutyTimestamps();
-                                CongregationData.UpdateLocationTimestamps();
-                                CongregationData.UpdateFieldServiceMeetingTimestamps();
-                                CongregationData.UpdateFieldServiceTemplateTimestamps();
-                                CongregationData.UpdatePublicWitnessingLocationTimestamps();
-                                CongregationData.StampReservationTimestamps();
-                                CongregationData.StampTaskTimestamps();
-                                CongregationData.StampCategoryTimestamps();
-                                CongregationData.UpdateVisitActivityTimestamps();
-                                CongregationData.UpdateCustomTemplateTimestamps();
+                                bhde.TouchCongregationTimestamp();
+                                bhde.TouchCongregationAppTimestamp();
+                                bhde.TouchCongregationScheduleTimestamp();
+                                bhde.TouchCongregationTerritoryTimestamp();
+                                bhde.RefreshAnnouncementTimestamps();
+                                bhde.RefreshDocumentTimestamps();
+                                bhde.RefreshEventTimestamps();
+                                bhde.TouchFieldServiceReports();
+                                bhde.TouchFieldServiceGroups();
+                                bhde.TouchOtherGroups();
+                                bhde.UpdateFamilyTimestamps();
+                                bhde.TouchAttendanceTimestamps();
+                                bhde.UpdateTerritoryAreaTimestamps();
+                                bhde.UpdateCategoryTimestamps();
+                                bhde.TouchAssignmentTimestamps();
+                                bhde.UpdateTerritoryTimestamps();
+                                bhde.TouchAttendanceCountTimestamps();
+                                bhde.TouchAttendanceNoteTimestamps();
+                                bhde.UpdateCircuitTimestamps();
+                                bhde.UpdateCongregationTimestamps();
+                                bhde.TouchSpeakerTimestamps();
+                                bhde.TouchRequestTimestamps();
+                                bhde.RefreshPersonTimestamps();
+                                bhde.StampAwayPeriods();
+                                bhde.StampEmergencyContacts();
+                                bhde.StampPublisherReports();
+                                bhde.UpdateScheduleTimestamps();
+                                bhde.UpdateAssignmentTimestamps();
+                                bhde.StampPublicTalkAssignments();
+                                bhde.StampWeekendAssignments();
+                                bhde.StampFieldServiceAssignments();
+                                bhde.UpdateDutyTimestamps();
+                                bhde.UpdateLocationTimestamps();
+                                bhde.UpdateFieldServiceMeetingTimestamps();
+                                bhde.UpdateFieldServiceTemplateTimestamps();
+                                bhde.UpdatePublicWitnessingLocationTimestamps();
+                                bhde.StampReservationTimestamps();
+                                bhde.StampTaskTimestamps();
+                                bhde.StampCategoryTimestamps();
+                                bhde.UpdateVisitActivityTimestamps();
+                                bhde.UpdateCustomTemplateTimestamps();
                             }
                         }
                         // The region stored in the restored congregation overrides the local
                         // setting, whether or not the dialog was shown or confirmed.
-                        CongregationData.Settings.SharingServerRegion = CongregationData.Congregation.SharingServerRegion;
-                        CongregationData.LoadUserAccess(true);
+                        bhde.Settings.SharingServerRegion = bhde.Congregation.SharingServerRegion;
+                        bhde.LoadUserAccess(true);
                     }
                     else //everything off
                     {
                         //Set user access
                         UserAccess NewUserAccess = new UserAccess();
                         NewUserAccess.UnlockAll();
-                        CongregationData.SetUserAccess(NewUserAccess);
+                        bhde.SetUserAccess(NewUserAccess);
                     }
                 }
                 // Notification IDs are compiled off the UI thread only after user access has been
@@ -185,17 +182,17 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         public async void ExportPersonData(List<Person> PersonsToExportList)
         {
-            if (PersonsIncludePublisherReports == true && CongregationData.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.None)
+            if (PersonsIncludePublisherReports == true && bhde.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.None)
             {
                 System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(() =>
                 {
-                    new TwoLineMessageWindow(CongregationData.ProgramUI.Error, CongregationData.ProgramUI.NoAccessForPublisherRecords) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new TwoLineMessageWindow(bhde.ProgramUI.Error, bhde.ProgramUI.NoAccessForPublisherRecords) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 }));
                 return;
             }
 
             //apply selected persons or defined in full congregation backup person list
-            List<Person> PersonsListToExport = CongregationData.PersonsList.ToList();
+            List<Person> PersonsListToExport = bhde.PersonsList.ToList();
             if (PersonsToExportList != null && PersonsToExportList.Count > 0)
             {
                 PersonsListToExport = PersonsToExportList;
@@ -211,7 +208,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
 
             // The "__" placeholder in the message is replaced with the number of people to export.
-            bool? OpenFileResult = new MessageDialog5(CongregationData.ProgramUI.ExportPersonsMessage.Replace(@"__", PersonsListToExport.Count.ToString()), CongregationData.ProgramUI.AreYouSure) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+            bool? OpenFileResult = new MessageDialog5(bhde.ProgramUI.ExportPersonsMessage.Replace(@"__", PersonsListToExport.Count.ToString()), bhde.ProgramUI.AreYouSure) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
 
             if (OpenFileResult == true)
             {
@@ -232,12 +229,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(() =>
                         {
-                            new TwoLineMessageWindow(CongregationData.ProgramUI.Error, ImportLog) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                            new TwoLineMessageWindow(bhde.ProgramUI.Error, ImportLog) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                         }));
                         return;
                     }
 
-                    bool? OpenNow = new MessageDialog4(CongregationData.ProgramUI.SavedSuccessfully, CongregationData.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    bool? OpenNow = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                     if (OpenNow == true)
                     {
                         // The chosen folder is opened with the shell's default action. If that
@@ -253,7 +250,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         {
                             Application.Current.Dispatcher.Invoke(new Action(() =>
                             {
-                                new MessageDialog3(CongregationData.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                                new MessageDialog3(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                             }));
                             return;
                         }
@@ -286,42 +283,5 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
         }
 
-        public async void ImportTerritoryAssignmentsFromTerritoryHelper()
-        {
-            using (DiagnosticLogHelper.BeginOperation(StringResolver.GetString(-280642504), null, null, false, false))
-            {
-                try
-                {
-                    // The dialog and the import both sit inside try, so a failure in either is
-                    // shown as an error message. If the import throws, ProcessingImportExport
-                    // stays true.
-                    OpenFileDialog openFileDialog = new OpenFileDialog() { Filter = StringResolver.GetString(-280654239) };
-                    if (openFileDialog.ShowDialog() == true)
-                    {
-                        ProcessingImportExport = true;
-
-                        string Result = await Task.Run(() => TerritoryImporter2.ImportAssignmentsFromCsv(openFileDialog.FileName, CongregationData, null));
-
-                        ImportLog = Result;
-                        ProcessingImportExport = false;
-                        // A property change is raised so that bound views refresh after the
-                        // assignments change.
-                        RaisePropertyChanged(StringResolver.GetString(-280644892));
-                        HelperMethods.SaveOpenImportLog(CongregationData, ImportLog, CongregationData.ProgramUI.TerritoryAssignments + StringResolver.GetString(-280913476) + CongregationData.ProgramUI.FromTerritoryHelper);
-                    }
-                }
-                catch (Exception ex)
-                {
-                    Application.Current.Dispatcher.Invoke(new Action(() =>
-                    {
-                        new TwoLineMessageWindow(CongregationData.ProgramUI.Error, ex.Message) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
-                    }));
-                }
-
-                // SelectedTerritory is cleared on every path, whether the dialog was cancelled,
-                // the import succeeded, or it failed.
-                SelectedTerritory = null;
-            }
-        }
     }
 }

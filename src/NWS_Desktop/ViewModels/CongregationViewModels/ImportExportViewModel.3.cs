@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using MicroMvvm;
 using NWS_Desktop.DataConnection;
-using NWS_Desktop.Enums;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
@@ -550,7 +549,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         bool CanEditPublicTalkSchedule()
         {
-            return bhde.RegistrationProcessor.ProgramStatus != ProgramStatus.Registration && bhde.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+            return bhde.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && bhde.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
         }
 
         public ICommand ImportPublicTalkScheduleFromTa1ks
@@ -617,7 +616,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         bool CanEditCLMSchedule()
         {
-            return bhde.RegistrationProcessor.ProgramStatus != ProgramStatus.Registration && bhde.UserAccess.ScheduleLifeAndMinistryMeetingAccess == ViewAccessTypes.Edit;
+            return bhde.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && bhde.UserAccess.ScheduleLifeAndMinistryMeetingAccess == ViewAccessTypes.Edit;
         }
 
         public ICommand ImportCLMScheduleFromKHS
@@ -835,7 +834,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         bool CanImportDuties()
         {
-            return bhde.RegistrationProcessor.ProgramStatus != ProgramStatus.Registration && bhde.UserAccess.ScheduleDutiesAccess == ViewAccessTypes.Edit;
+            return bhde.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && bhde.UserAccess.ScheduleDutiesAccess == ViewAccessTypes.Edit;
         }
         void ShowImportDutiesDialog()
         {

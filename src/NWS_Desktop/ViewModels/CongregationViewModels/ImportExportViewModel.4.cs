@@ -1,14 +1,7 @@
 using MicroMvvm;
-using NWS_Desktop.Dialogs;
-using NWS_Desktop.Dialogs.DataImportExport;
-using NWS_Desktop.Dialogs.DataImportExport.ImportTerritories;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
-using NWS_Desktop.Models.Serializable;
-using NWS_Desktop.ModelsFirestore.History;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.ViewModels.CongregationViewModels.DataImportExport;
-using NWS_Desktop.Controls;
 using NWS_Desktop.UI_Objects;
 using PublicSpeakerSharing;
 using System;
@@ -21,9 +14,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
-using NWS_Desktop.Classes;
-using NWS_Desktop.Helpers.HelperProcesses;
-using NWS_Desktop.ViewModels.CongregationViewModels.ImportMaintenanceInfoModals;
 using static NWS_Desktop.Helpers.DiagnosticLogHelper;
 
 namespace NWS_Desktop.ViewModels.CongregationViewModels
@@ -190,7 +180,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // The same two conditions gate every territory import: the device must not be
             // suspended and the user needs edit access to territories.
-            return bhde.RegistrationProcessor.ProgramStatus != ValidationResultEnum.FAILED_DEVICE_SUSPENDED &&
+            return bhde.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
                 bhde.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
         }
         private void OpenTerritoryImportDialog(Territory param)
@@ -226,7 +216,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // The status is refreshed first so the suspended check below uses the current value
             // rather than a stale one.
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_DIALOG");
-            if (bhde.RegistrationProcessor.ProgramStatus == ValidationResultEnum.FAILED_DEVICE_SUSPENDED)
+            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
@@ -324,7 +314,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             CSharpHelpers.ForceClearPressedKeyStates();
 
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_DIALOG");
-            if (bhde.RegistrationProcessor.ProgramStatus == ValidationResultEnum.FAILED_DEVICE_SUSPENDED)
+            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
@@ -389,7 +379,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             CSharpHelpers.ForceClearPressedKeyStates();
 
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_DIALOG");
-            if (bhde.RegistrationProcessor.ProgramStatus == ValidationResultEnum.FAILED_DEVICE_SUSPENDED)
+            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
@@ -456,7 +446,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_TERRITORYHELPER");
-            if (bhde.RegistrationProcessor.ProgramStatus == ValidationResultEnum.FAILED_DEVICE_SUSPENDED)
+            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
@@ -554,7 +544,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORY_LOCATIONS_BY_TERRITORYHELPER");
-            if (bhde.RegistrationProcessor.ProgramStatus == ValidationResultEnum.FAILED_DEVICE_SUSPENDED)
+            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
@@ -586,7 +576,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_TERRITORYHELPER");
-            if (bhde.RegistrationProcessor.ProgramStatus == ValidationResultEnum.FAILED_DEVICE_SUSPENDED)
+            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
@@ -618,7 +608,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORY_ASSIGNMENTS_BY_TERRITORYHELPER");
-            if (bhde.RegistrationProcessor.ProgramStatus == ValidationResultEnum.FAILED_DEVICE_SUSPENDED)
+            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
@@ -889,7 +879,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_OTM");
-            if (bhde.RegistrationProcessor.ProgramStatus == ValidationResultEnum.FAILED_DEVICE_SUSPENDED)
+            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
@@ -927,7 +917,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         public ICommand ImportTerritoryAddresses
         {
             // Uses the same suspended-device and edit-access conditions as CanImportTerritories.
-            get { return new RelayCommand<Territory>(OpenTerritoryAddressImportDialog, (Territory a) => bhde.RegistrationProcessor.ProgramStatus != ValidationResultEnum.FAILED_DEVICE_SUSPENDED && bhde.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit); }
+            get { return new RelayCommand<Territory>(OpenTerritoryAddressImportDialog, (Territory a) => bhde.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && bhde.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit); }
         }
         private void OpenTerritoryAddressImportDialog(Territory param)
         {
@@ -955,7 +945,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_DIALOG");
-            if (bhde.RegistrationProcessor.ProgramStatus == ValidationResultEnum.FAILED_DEVICE_SUSPENDED)
+            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
@@ -1020,7 +1010,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_DIALOG");
-            if (bhde.RegistrationProcessor.ProgramStatus == ValidationResultEnum.FAILED_DEVICE_SUSPENDED)
+            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
@@ -1079,7 +1069,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_DIALOG");
-            if (bhde.RegistrationProcessor.ProgramStatus == ValidationResultEnum.FAILED_DEVICE_SUSPENDED)
+            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
@@ -1111,7 +1101,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_DIALOG");
-            if (bhde.RegistrationProcessor.ProgramStatus == ValidationResultEnum.FAILED_DEVICE_SUSPENDED)
+            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
@@ -1174,7 +1164,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORY_ADDRESSES_BY_DIALOG");
-            if (bhde.RegistrationProcessor.ProgramStatus == ValidationResultEnum.FAILED_DEVICE_SUSPENDED)
+            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
@@ -1240,7 +1230,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private bool CanImportMaintenance()
         {
-            return bhde.RegistrationProcessor.ProgramStatus != ValidationResultEnum.FAILED_DEVICE_SUSPENDED &&
+            return bhde.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
                 bhde.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit;
         }
         private void OpenMaintenanceImportDialog()
@@ -1266,7 +1256,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             using var _ = BeginOperation(nameof(ImportMaintenanceCategoriesAndTasksFromNWSchedulerExecute));
 
-            if (bhde.RegistrationProcessor.ProgramStatus == ValidationResultEnum.FAILED_DEVICE_SUSPENDED)
+            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 // Key states are cleared on the early exits too, so a key held when the command
                 // fired does not stay pressed.
@@ -1395,7 +1385,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             using var _ = BeginOperation(nameof(ImportMaintenanceAssignmentsFromNWSchedulerExecute));
 
-            if (bhde.RegistrationProcessor.ProgramStatus == ValidationResultEnum.FAILED_DEVICE_SUSPENDED)
+            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 CSharpHelpers.ForceClearPressedKeyStates();
                 return;
@@ -1502,7 +1492,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             using var _ = BeginOperation(nameof(ImportMaintenanceCategoriesFromCSVExecute));
 
-            if (bhde.RegistrationProcessor.ProgramStatus == ValidationResultEnum.FAILED_DEVICE_SUSPENDED)
+            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 CSharpHelpers.ForceClearPressedKeyStates();
                 return;

@@ -7,7 +7,6 @@ using NWS_Desktop.DataConnection;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.PopUpWindows;
 using PublicSpeakerSharing;
 using System;
 using System.Collections.Generic;

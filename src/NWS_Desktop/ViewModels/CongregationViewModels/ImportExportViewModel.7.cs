@@ -13,10 +13,8 @@ using System.Windows;
 using System.Windows.Input;
 
 using NWS_Desktop;
-using NWS_Desktop.Package;
 using NWS_Desktop.DataConnection;
 using NWS_Desktop.Models;
-using NWS_Desktop.Services;
 using NWS_Desktop.UI_Objects.Enums;
 using PublicSpeakerSharing;
 

@@ -2,8 +2,6 @@ using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.Wrappers;
-using NWS_Desktop.ViewModels.ProgramViewModels;
 using CsvHelper;
 using MicroMvvm;
 using System;

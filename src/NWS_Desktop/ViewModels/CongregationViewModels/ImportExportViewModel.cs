@@ -6,9 +6,6 @@ using MicroMvvm;
 using System.Collections.Generic;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
-using NWS_Desktop.Services.Interfaces;
-using NWS_Desktop.Services.Features.LocalData;
-using NWS_Desktop.Services.Features.ImportExport;
 using Microsoft.Win32;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
@@ -597,7 +594,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // publisher records.
                 return new RelayCommand<DateTime?>(
                     ShowFieldServiceReportsDialog,
-                    a => bhde.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.App && bhde.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.Edit);
+                    a => bhde.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && bhde.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.Edit);
             }
         }
 
@@ -621,7 +618,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         public ICommand ImportFieldServiceReportsFromDeckhand
         {
             // This uses the same enable rule as the other report imports.
-            get { return new RelayCommand(RunDeckhandReportImportAsync, () => bhde.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.App && bhde.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.Edit); }
+            get { return new RelayCommand(RunDeckhandReportImportAsync, () => bhde.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && bhde.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.Edit); }
         }
 
         public ICommand ImportFieldServiceReportsFromCSV
@@ -732,7 +729,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             });
                         }
                     }
-                }, () => bhde.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.App && bhde.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.Edit);
+                }, () => bhde.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && bhde.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.Edit);
             }
         }
         #endregion

@@ -1,0 +1,62 @@
+namespace PublicSpeakerSharing
+{
+    /// <summary>
+    /// The screens the main view model records in its recent-screen history (TrackRecentScreen)
+    /// and opens again from it (NavigateToScreen).
+    /// </summary>
+    internal enum MainHeadingIndex
+    {
+        CongregationView,
+        CongregationInformation,
+        CongregationSharing,
+        InformationBoardModule,
+        CongregationEventsModule,
+        CongregationFieldServiceReportModule,
+        GroupsAndFamiliesModule,
+        CircuitsCongregationsAndSpeakersModule,
+        PublicSpeakerSharingModule,
+        PublicWitnessingLocalSchedules,
+        MeetingAttendanceModule,
+        LiteratureModule,
+        CongregationResponsibilitiesModule,
+        ImportExportView,
+        DataMaintenanceView,
+        BackupRestoreView,
+        PersonsModule,
+        Schedule,
+        CLMSchedule,
+        LocalNeedsSchedule,
+        IncomingTalksSchedule,
+        OutgoingTalksSchedule,
+        PublicTalks,
+        FieldServiceSchedule,
+        PublicWitnessing,
+        DutiesSchedule,
+        CleaningSchedule,
+        GardenCareSchedule,
+        MaintenanceSchedule,
+        COVisitScheduleView,
+        MemorialScheduleView,
+        CustomSchedulesView,
+        TerritoriesListView,
+        TerritoriesListAndMap,
+        TerritoriesMasterMap,
+        TerritoriesCampaignsView,
+        TerritoriesSettingsView,
+        SaveAndPrint,
+        EmailView,
+        NWPAppView,
+        MeView,
+        TasksView,
+        RegistrationView,
+        MeViewAlertsView,
+        SettingsView,
+        UpdateView,
+        HelpLogsView,
+        HelpView,
+        RequestHelpPersonalView,
+        OfferHelpPersonalView,
+        HelpVideosView,
+        HelpTestimonialsView
+    }
+}

@@ -1,0 +1,20 @@
+using System.Windows;
+
+namespace PublicSpeakerSharing
+{
+    /// <summary>
+    /// Lets the user pick one of the automatic backups.
+    /// </summary>
+    public partial class MoreInformationNeeded_BackupSelector : Window
+    {
+        public MoreInformationNeeded_BackupSelector()
+        {
+            InitializeComponent();
+        }
+
+        private void OkButton_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
+    }
+}
