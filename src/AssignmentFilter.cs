@@ -14,6 +14,11 @@ internal sealed class AssignmentFilter
         this.congregationData = congregationData;
     }
 
+    public bool ExportPublicTalkHistory(OtherGroup selectedLanguageGroup, string templatePath, string outputPath, NWS_Desktop.UI_Objects.Enums.ExportFormat format)
+    {
+        return new NWS_Desktop.ReportPrinters.PublicTalks.PublicTalkHistoryPrinter(congregationData).SaveSchedule(selectedLanguageGroup, templatePath, outputPath, format);
+    }
+
     /// <summary>
     /// Needs otherGroup set first; while it is null this throws NullReferenceException.
     /// </summary>

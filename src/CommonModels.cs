@@ -140,7 +140,7 @@ public sealed class LanguageInfo : ObservableObject {
 /// Configuration exchanged with the mobile app. The short JSON keys form the wire format, so
 /// renaming a key breaks the exchange, while renaming a property does not.
 /// </summary>
-public sealed class AppConfigurationData
+public class AppConfigurationData : NWS_Desktop.DataConnection.Config
 {
     [JsonProperty(PropertyName = "a")]
     public string Option01 { get; set; }

@@ -262,21 +262,13 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     public bool IsSpeakerRecentlyActive(Person person)
     {
         // The window begins at midnight six days ago. If today is the 10th, assignments dated from
-        // the 4th onward count, but only when their notification time has already passed and no
-        // time-specific notification has been sent.
+        // the 4th onward count. Assignments and requests hold no notification time, and requests
+        // name no requested person, so only the assignment dates are checked.
         var startDate = DateTime.Now.AddDays(-6).Date;
 
         // Check for normal meeting assignments
-        if (AssignmentsList.Any(a => a.UserID == person.ID && a.PublicSpeakerCongregationID == person.CongregationID &&
-                a.TimeSpecificNotificationSent == false &&
-                (a.Date >= startDate && a.NotificationDateTime <= DateTime.Now)))
-            return true;
-
-        // Check for Special Event Assignments
-        return PublicSpeakerRequestsList.Any(b =>
-            b.CongregationPersonRequestedID == person.ID && b.RequestedCongregationID == person.CongregationID &&
-                b.TimeSpecificNotificationSent == false &&
-                (b.Date >= startDate && b.NotificationDateTime <= DateTime.Now));
+        return AssignmentsList.Any(a => a.UserID == person.ID && a.PublicSpeakerCongregationID == person.CongregationID &&
+                a.Date >= startDate);
     }
     #region Public Speaker Requests
 

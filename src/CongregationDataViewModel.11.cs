@@ -330,19 +330,19 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             : Persons.Where(person => !person.Deleted).OrderBy(person => person.FirstName).ToList();
     public List<Person> PersonsListHere => PersonsList.Where(person => !person.Moved && !person.Removed).ToList();
     public List<Person> PersonsListEldersWithEmail => PersonsList.Where(person => !person.Moved && person.Privilege == Privilege.E && person.Email != "").ToList();
-    public List<Person> PersonsListReportHere => PersonsList.Where(person => !person.Moved && !person.Removed && person.CountsForPioneerReport == true && person.Active == true && person.Privilege != Privilege.No).ToList();
+    /// <summary>
+    /// People with Privilege.No are left out. Inactive people are still included.
+    /// </summary>
+    public List<Person> PersonsListReportHere => PersonsList.Where(person => !person.Moved && !person.DoesNotReportHere && person.Privilege != Privilege.No && !person.Removed).ToList();
     public List<Person> PersonsListActive => PersonsList.Where(person => !person.Moved && !person.Removed && person.Active == true && person.Privilege != Privilege.No).ToList();
     public List<Person> PersonsListBrothers => PersonsListActive.Where(person => person.Gender == Gender.Male && person.Privilege is Privilege.E or Privilege.MS or Privilege.PUB).ToList();
     /// <summary>
-    /// Elders and ministerial servants first, then everyone present appointed for weekends; a
-    /// person in both groups appears twice.
+    /// Elders come from the active list, but ministerial servants come from PersonsListHere,
+    /// which does not require Active. Elders are listed first, then servants, each group in the
+    /// base sort order.
     /// </summary>
-    public List<Person> PersonsListAppointed => PersonsListActive.Where(person => person.Privilege == Privilege.E || person.Privilege == Privilege.MS).Concat(PersonsListHere.Where(person => person.IsAppointedForWeekend == true)).ToList();
-    /// <summary>
-    /// The weekend-appointed group is concatenated twice, so each such person appears at least
-    /// twice in the result.
-    /// </summary>
-    public List<Person> PersonListByAppointed => PersonsListActive.Where(person => person.Privilege == Privilege.E).Concat(PersonsListHere.Where(person => person.IsAppointedForWeekend == true)).Concat(PersonsListHere.Where(person => person.IsAppointedForWeekend == true)).ToList();
+    public List<Person> PersonsListAppointed => PersonsListActive.Where(person => person.Privilege == Privilege.E).Concat(PersonsListHere.Where(person => person.Privilege == Privilege.MS)).ToList();
+    public List<Person> PersonListByAppointed => PersonsListActive.Where(person => person.Privilege == Privilege.E).Concat(PersonsListHere.Where(person => person.Privilege == Privilege.MS)).Concat(PersonsListHere.Where(person => person.Privilege == Privilege.PUB)).ToList();
     public List<Person> PersonListAssignTerritory
     {
         get
@@ -355,7 +355,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
     }
     public List<Person> PersonListFieldServiceConductors => PersonsListHere.Where(person => person.UseForConductFSGroups == true).Append(new Person { ID = -2, LegacyPersonID = -2, FirstName = ProgramUI.CircuitOverseer }).ToList();
-    public List<Person> PersonListFieldServiceCustomAssignment => PersonsListHere.Where(person => person.UseForCustomAssignment == true).ToList();
+    public List<Person> PersonListFieldServiceCustomAssignment => PersonsListHere.Where(person => person.UseForCustomFS).ToList();
     /// <summary>
     /// Placeholders -6 (not available) and -2 (circuit overseer) are appended and flagged as key
     /// persons.
@@ -378,7 +378,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
     }
 
-    public List<Person> AwayPublicSpeakersList => PersonsListHere.Where(person => person.IsAwayPublicSpeakerPerson).ToList();
+    public List<Person> AwayPublicSpeakersList => PersonsListHere.Where(person => !string.IsNullOrWhiteSpace(person.FullNameReverse) && person.UseForPublicTalksAway).ToList();
 
     /// <summary>
     /// -5 is the pending placeholder, tied to this congregation's ID and shown in upper case.

@@ -26,7 +26,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                     // New persons are subscribed here, and the subscription is what drives
                     // per-field stamping, sync scheduling and app flags in OnPersonPropertyChanged
                     // later on.
-                    p.PersonUpdated += OnPersonPropertyChanged;
+                    p.PropertyChanged += OnPersonPropertyChanged;
                     // Adding to Persons inside the dispatcher keeps the collection change on the
                     // UI thread that owns the bound views.
                     Persons.Add(p);
@@ -92,15 +92,6 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         {
             RaisePropertyChanged(nameof(PersonsList));
         }
-        else if (e.PropertyName == nameof(Person.CanResponsibleToPerson)
-            || e.PropertyName == nameof(Person.CharacterInformationReceived)
-            || e.PropertyName == nameof(Person.CongregationInformationReceived)
-            || e.PropertyName == nameof(Person.PhysicalInformationReceived)
-            || e.PropertyName == nameof(Person.SpiritualInformationReceived)
-            || e.PropertyName == nameof(Person.AssignmentInformationReceived))
-        {
-            return;
-        }
         DataTimestamps.PersonsTimestamp = HelperMethods.GetTimestampUtcNow;
         p.Timestamp = DataTimestamps.PersonsTimestamp;
         // Clearing a talk flag deletes every Talk assignment in AssignmentsList, with no filter on
@@ -108,14 +99,14 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         // being enumerated.
         if (e.PropertyName == nameof(Person.UseForPublicTalksLocal) && !p.UseForPublicTalksLocal)
         {
-            foreach (Assignment assignment in AssignmentsList.Where(a => a.Type == AssignmentType.Talk).ToList())
+            foreach (Assignment assignment in AssignmentsList.Where(a => a.Type == AssignmentTypes.LocalPublicTalk).ToList())
             {
                 DeleteAssignmentById(assignment.ID);
             }
         }
         else if (e.PropertyName == nameof(Person.UseForPublicTalksAway) && !p.UseForPublicTalksAway)
         {
-            foreach (Assignment assignment in AssignmentsList.Where(a => a.Type is AssignmentType.AwayTalk).ToList())
+            foreach (Assignment assignment in AssignmentsList.Where(a => a.Type is AssignmentTypes.AwayPublicTalk).ToList())
             {
                 DeleteAssignmentById(assignment.ID);
             }
@@ -128,9 +119,9 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             ScheduleSync();
 
             //If the person ID has been changed, re-add to the sharing server queue
-            if (e.PropertyName == nameof(Person.PersonID) || e.PropertyName == nameof(Person.PersonSharingGuid))
+            if (e.PropertyName == nameof(Person.PersonID) || e.PropertyName == nameof(Person.ID))
             {
-                SharedPerson sp = SharedPersons.FirstOrDefault(a => a.PersonSharingGuid == p.PersonSharingGuid);
+                SharedPerson sp = SharedPersons.FirstOrDefault(a => a.ID == p.PersonID);
                 if (sp != null)
                 {
                     // Nothing here checks whether the entry is already queued, so repeated ID

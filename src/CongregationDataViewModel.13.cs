@@ -27,13 +27,13 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 // shifts every later filter, so any list of choices bound to SelectedAssignFilter
                 // has to keep the same positions.
                 case 1: return PersonsFilter
-                    .Where(a => a.ReceiveChairMan)
+                    .Where(a => a.UseForChairman)
                     .ToList();
                 case 2: return PersonsFilter
-                    .Where(a => a.ReceiveCounselor)
+                    .Where(a => a.UseForAuxiliaryCounselor)
                     .ToList();
                 case 3: return PersonsFilter
-                    .Where(a => a.ReceiveDuty)
+                    .Where(a => a.UseForPrayers)
                     .ToList();
                 case 4: return PersonsFilter
                     .Where(a => a.UseForTreasuresTalk)
@@ -51,109 +51,106 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                     .Where(a => a.UseForApplyIC)
                     .ToList();
                 case 9: return PersonsFilter
-                    .Where(a => a.ReceiveApplyReader)
+                    .Where(a => a.UseForApplyRV)
                     .ToList();
                 case 10: return PersonsFilter
-                    .Where(a => a.ReceiveApplyStudentTalk)
+                    .Where(a => a.UseForApplyBS)
                     .ToList();
                 case 11: return PersonsFilter
-                    .Where(a => a.ReceiveApplyVideoDemonstration)
+                    .Where(a => a.UseForApplyExplaining)
                     .ToList();
                 case 12: return PersonsFilter
                     .Where(a => a.UseForApplyStudentTalk)
                     .ToList();
                 case 13: return PersonsFilter
-                    .Where(a => a.ReceiveLivingParts)
+                    .Where(a => a.UseForApplyAssistant)
                     .ToList();
                 case 14: return PersonsFilter
                     .Where(a => a.UseForLivingParts)
                     .ToList();
                 case 15: return PersonsFilter
-                    .Where(a => a.ReceiveCBSCounselor)
+                    .Where(a => a.UseForCBS)
                     .ToList();
                 case 16: return PersonsFilter
-                    .Where(a => a.ReceiveCBSReader)
+                    .Where(a => a.UseForCBSReader)
                     .ToList();
                 case 17: return PersonsFilter
-                    .Where(a => a.ReceivePublicTalksAway)
+                    .Where(a => a.UseForPublicTalksLocal)
                     .ToList();
                 case 18: return PersonsFilter
                     .Where(a => a.UseForPublicTalksAway)
                     .ToList();
                 case 19: return PersonsFilter
-                    .Where(a => a.ReceiveWTStudyConductor)
+                    .Where(a => a.UseForWeekendChairman)
                     .ToList();
                 case 20: return PersonsFilter
-                    .Where(a => a.ReceiveWTStudyReader)
+                    .Where(a => a.UseForWatchtowerReader)
                     .ToList();
                 case 21: return PersonsFilter
-                    .Where(a => a.ReceiveMeetingStarterClosingPrayer)
+                    .Where(a => a.UseForCustomWeekendAssignment1)
                     .ToList();
                 case 22: return PersonsFilter
-                    .Where(a => a.ReceiveMeetingStarterClosingSong)
+                    .Where(a => a.UseForCustomWeekendAssignment2)
                     .ToList();
                 case 23: return PersonsFilter
                     .Where(a => a.UseForHospitality)
                     .ToList();
                 case 24: return PersonsFilter
-                    .Where(a => a.ReceiveFSPrayers)
+                    .Where(a => a.UseForPublicWitnessing)
                     .ToList();
                 case 25: return PersonsFilter
-                    .Where(a => a.ReceiveAPGBrother)
+                    .Where(a => a.UseForConductFSGroups)
                     .ToList();
                 case 26: return PersonsFilter
-                    .Where(a => a.ReceiveAPGSister)
+                    .Where(a => a.UseForCustomFS)
                     .ToList();
                 case 27: return PersonsFilter
                     .Where(a => a.UseForFSPrayers)
                     .ToList();
-                // For duties the numbering mixes UseFor and Receive flags, for example 28 is
-                // UseForDuty1 and 29 is ReceiveDuty1. Check which of the two flags a new entry
-                // should use before adding one.
                 case 28: return PersonsFilter
                     .Where(a => a.UseForDuty1)
                     .ToList();
                 case 29: return PersonsFilter
-                    .Where(a => a.ReceiveDuty1)
+                    .Where(a => a.UseForDuty2)
                     .ToList();
                 case 30: return PersonsFilter
                     .Where(a => a.UseForDuty3)
                     .ToList();
                 case 31: return PersonsFilter
-                    .Where(a => a.ReceiveDuty3)
+                    .Where(a => a.UseForDuty4)
                     .ToList();
                 case 32: return PersonsFilter
-                    .Where(a => a.ReceiveDuty5)
+                    .Where(a => a.UseForDuty5)
                     .ToList();
                 case 33: return PersonsFilter
-                    .Where(a => a.ReceiveDuty7)
+                    .Where(a => a.UseForDuty6)
                     .ToList();
                 case 34: return PersonsFilter
-                    .Where(a => a.ReceiveDuty9)
+                    .Where(a => a.UseForDuty7)
                     .ToList();
                 case 35: return PersonsFilter
-                    .Where(a => a.ReceiveDuty11)
+                    .Where(a => a.UseForDuty8)
                     .ToList();
                 case 36: return PersonsFilter
-                    .Where(a => a.ReceiveDuty13)
+                    .Where(a => a.UseForDuty9)
                     .ToList();
                 case 37: return PersonsFilter
                     .Where(a => a.UseForMaintenance)
                     .ToList();
                 case 38: return PersonsFilter
-                    .Where(a => a.ReceiveCleaningType1)
+                    .Where(a => a.UseForCleaningType1)
                     .ToList();
                 case 39: return PersonsFilter
-                    .Where(a => a.ReceiveCleaningType2)
+                    .Where(a => a.UseForCleaningType2)
                     .ToList();
                 case 40: return PersonsFilter
-                    .Where(a => a.ReceiveCleaningType3)
+                    .Where(a => a.UseForCleaningType3)
                     .ToList();
                 case 41: return PersonsFilter
                     .Where(a => a.UseForCleaningType4)
                     .ToList();
                 case 42: return PersonsFilter
-                    .Where(a => a.ReceiveGardenCareType1)
+                    .Where(a => a.UseForGardenCareType1)
                     .ToList();
                 case 43: return PersonsFilter
                     .Where(a => a.UseForGardenCareType2)

@@ -28,9 +28,9 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             {
                 0 => EmailToPersonsFilter,
 
-                1 => EmailToPersonsFilter.Where(a => a.UseForPublicTalksOutgoing).ToList(),
+                1 => EmailToPersonsFilter.Where(a => a.UseForChairman).ToList(),
 
-                2 => EmailToPersonsFilter.Where(a => a.UseForPublicTalksIncoming).ToList(),
+                2 => EmailToPersonsFilter.Where(a => a.UseForAuxiliaryCounselor).ToList(),
 
                 3 => EmailToPersonsFilter.Where(a => a.UseForPrayers).ToList(),
 
@@ -40,9 +40,9 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
                 6 => EmailToPersonsFilter.Where(a => a.UseForTreasuresBR).ToList(),
 
-                7 => EmailToPersonsFilter.Where(a => a.UseForWatchtowerStudy).ToList(),
+                7 => EmailToPersonsFilter.Where(a => a.CLMStudent).ToList(),
 
-                8 => EmailToPersonsFilter.Where(a => a.UseForWatchtowerConductor).ToList(),
+                8 => EmailToPersonsFilter.Where(a => a.UseForApplyIC).ToList(),
 
                 9 => EmailToPersonsFilter.Where(a => a.UseForApplyRV).ToList(),
 
@@ -50,15 +50,15 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
                 11 => EmailToPersonsFilter.Where(a => a.UseForApplyExplaining).ToList(),
 
-                12 => EmailToPersonsFilter.Where(a => a.UseForLCTalk1).ToList(),
+                12 => EmailToPersonsFilter.Where(a => a.UseForApplyStudentTalk).ToList(),
 
                 13 => EmailToPersonsFilter.Where(a => a.UseForApplyAssistant).ToList(),
 
-                14 => EmailToPersonsFilter.Where(a => a.UseForLCTalk4).ToList(),
+                14 => EmailToPersonsFilter.Where(a => a.UseForLivingParts).ToList(),
 
-                15 => EmailToPersonsFilter.Where(a => a.UseForLCTalk2).ToList(),
+                15 => EmailToPersonsFilter.Where(a => a.UseForCBS).ToList(),
 
-                16 => EmailToPersonsFilter.Where(a => a.UseForLCTalk3).ToList(),
+                16 => EmailToPersonsFilter.Where(a => a.UseForCBSReader).ToList(),
 
                 17 => EmailToPersonsFilter.Where(a => a.UseForPublicTalksLocal).ToList(),
 
@@ -74,45 +74,45 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
                 23 => EmailToPersonsFilter.Where(a => a.UseForHospitality).ToList(),
 
-                24 => EmailToPersonsFilter.Where(a => a.UseForCustomMeeting1).ToList(),
+                24 => EmailToPersonsFilter.Where(a => a.UseForPublicWitnessing).ToList(),
 
                 25 => EmailToPersonsFilter.Where(a => a.UseForConductFSGroups).ToList(),
 
                 26 => EmailToPersonsFilter.Where(a => a.UseForCustomFS).ToList(),
 
-                27 => EmailToPersonsFilter.Where(a => a.UseForLCTalk5).ToList(),
+                27 => EmailToPersonsFilter.Where(a => a.UseForFSPrayers).ToList(),
 
                 28 => EmailToPersonsFilter.Where(a => a.UseForDuty1).ToList(),
 
                 29 => EmailToPersonsFilter.Where(a => a.UseForDuty2).ToList(),
 
-                30 => EmailToPersonsFilter.Where(a => a.UseForLCTalk6).ToList(),
+                30 => EmailToPersonsFilter.Where(a => a.UseForDuty3).ToList(),
 
                 31 => EmailToPersonsFilter.Where(a => a.UseForDuty4).ToList(),
 
-                32 => EmailToPersonsFilter.Where(a => a.UseForLCTalk7).ToList(),
+                32 => EmailToPersonsFilter.Where(a => a.UseForDuty5).ToList(),
 
                 33 => EmailToPersonsFilter.Where(a => a.UseForDuty6).ToList(),
 
                 34 => EmailToPersonsFilter.Where(a => a.UseForDuty7).ToList(),
 
-                35 => EmailToPersonsFilter.Where(a => a.UseForSound).ToList(),
+                35 => EmailToPersonsFilter.Where(a => a.UseForDuty8).ToList(),
 
-                36 => EmailToPersonsFilter.Where(a => a.UseForPodium).ToList(),
+                36 => EmailToPersonsFilter.Where(a => a.UseForDuty9).ToList(),
 
-                37 => EmailToPersonsFilter.Where(a => a.UseForVideoSwitching).ToList(),
+                37 => EmailToPersonsFilter.Where(a => a.UseForMaintenance).ToList(),
 
-                38 => EmailToPersonsFilter.Where(a => a.UseForZoomHost).ToList(),
+                38 => EmailToPersonsFilter.Where(a => a.UseForCleaningType1).ToList(),
 
-                39 => EmailToPersonsFilter.Where(a => a.UseForTablet4).ToList(),
+                39 => EmailToPersonsFilter.Where(a => a.UseForCleaningType2).ToList(),
 
                 40 => EmailToPersonsFilter.Where(a => a.UseForCleaningType3).ToList(),
 
-                41 => EmailToPersonsFilter.Where(a => a.UseForMainHall).ToList(),
+                41 => EmailToPersonsFilter.Where(a => a.UseForCleaningType4).ToList(),
 
                 42 => EmailToPersonsFilter.Where(a => a.UseForGardenCareType1).ToList(),
 
-                43 => EmailToPersonsFilter.Where(a => a.UseForLCTalk8).ToList(),
+                43 => EmailToPersonsFilter.Where(a => a.UseForGardenCareType2).ToList(),
 
                 _ => [],
             };
@@ -379,8 +379,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     {
         using var __ = DiagnosticLogHelper.BeginOperation(
             "Add Away Period",
-            () => $"Person Name: {newAwayPeriodItem.Person.Name} :: " +
-                $"ID: {newAwayPeriodItem.Person.ID}"
+            () => $"Person ID: {newAwayPeriodItem.PersonID}"
         );
 
         // The item is remembered before it is added to the collection.
@@ -468,7 +467,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         {
             // FirstOrDefault returns null when the person is no longer in the list. That case is
             // skipped.
-            var speaker = PersonsListHere.FirstOrDefault(p => p.ID == item.Person.ID);
+            var speaker = PersonsListHere.FirstOrDefault(p => p.ID == item.PersonID);
 
             if (speaker != null && speaker.UseForPublicTalksAway)
             {

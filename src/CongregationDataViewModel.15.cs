@@ -129,7 +129,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
             personID = assignment.UserID;
         }
-        else if (duty != null && duty.AssignTo == AssignTypes.Person && duty.UserID > 0)
+        else if (duty != null && duty.AssignTo == AssignToTypes.Person && duty.UserID > 0)
         {
             personID = duty.UserID;
             // A value of zero means duties are assigned per week.
@@ -371,7 +371,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         DiagnosticLogHelper.RecordFieldChange(sender, e.PropertyName);
         // Timestamp changes come from this handler itself, so returning early prevents every edit
         // from restamping in a loop.
-        if (e.PropertyName == nameof(EmergencyContact.Timestamp) || e.PropertyName == nameof(EmergencyContact.PropertyChange))
+        if (e.PropertyName == nameof(EmergencyContact.Timestamp))
         {
             return;
         }
@@ -686,7 +686,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         {
             foreach (var date in dates)
             {
-                PublisherReport publisherReport = new(date, person, this);
+                PublisherReport publisherReport = new() { Date = date, ExpiryDate = HelperMethods.GetFieldServiceReportExpiryDate(date), PersonID = person.ID, AP = person.PioneerStatus == PioneerStatusTypes.AuxiliaryPioneer };
                 // keepTimestamp is true, so generated months skip the access check, are not
                 // restamped and are not queued for sharing.
                 SavePublisherReport(publisherReport, true);

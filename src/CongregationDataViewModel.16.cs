@@ -111,20 +111,11 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
 
         Models.CLMSchedule clmSchedule = (Models.CLMSchedule)sender;
 
-        UI_Objects.Enums.PartTypes partType = e.PropertyName switch
-        {
-            nameof(Models.CLMSchedule.Apply1AssignmentPersonIDs) => UI_Objects.Enums.PartTypes.Apply1,
-            nameof(Models.CLMSchedule.Apply2AssignmentPersonIDs) => UI_Objects.Enums.PartTypes.Apply2,
-            nameof(Models.CLMSchedule.Apply3AssignmentPersonIDs) => UI_Objects.Enums.PartTypes.Apply3,
-            nameof(Models.CLMSchedule.Apply4AssignmentPersonIDs) => UI_Objects.Enums.PartTypes.Apply4,
-            nameof(Models.CLMSchedule.Living1AssignmentPersonIDs) => UI_Objects.Enums.PartTypes.Living1,
-            nameof(Models.CLMSchedule.Living2AssignmentPersonIDs) => UI_Objects.Enums.PartTypes.Living2,
-            nameof(Models.CLMSchedule.Living3AssignmentPersonIDs) => UI_Objects.Enums.PartTypes.Living3,
-            _ => UI_Objects.Enums.PartTypes.Unknown,
-        };
+        // The schedule model holds no per-part person-ID lists (Apply1..4, Living1..3
+        // AssignmentPersonIDs), so no schedule property selects a part here and the rebuild below
+        // does not run from this handler.
+        UI_Objects.Enums.PartTypes partType = UI_Objects.Enums.PartTypes.Unknown;
 
-        // Only the seven assignment-person-ID properties trigger this. Any other schedule property
-        // change goes straight to timestamping.
         if (partType != UI_Objects.Enums.PartTypes.Unknown)
         {
             // The apply assignments are rebuilt first. Assignments that the rebuild leaves
@@ -361,7 +352,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
             // re-evaluated. That schedule may be null when none matches.
             if (clmAssignment.PartType == 0 || clmAssignment.PartType == UI_Objects.Enums.PartTypes.AuxiliaryClassroomCounselor)
             {
-                PublicSpeakerSharing.MidweekScheduleViewModel.UpdateApplyAssignments(this, this.CLMSchedulesList.FirstOrDefault(a => a.Date == clmAssignment.Date && a.SchoolType == clmAssignment.School)); //Assures that the Assistant assignment is correct if the Leader got reasigned
+                PublicSpeakerSharing.MidweekScheduleViewModel.UpdateApplyAssignments(this, this.CLMSchedulesList.FirstOrDefault(a => a.Date == clmAssignment.Date && a.LanguageGroupID == clmAssignment.LanguageGroupID)); //Assures that the Assistant assignment is correct if the Leader got reasigned
             }
         }
 
@@ -384,7 +375,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
             {
                 if (clmAssignment.PartType == 0 || clmAssignment.PartType == UI_Objects.Enums.PartTypes.AuxiliaryClassroomCounselor)
                 {
-                    PublicSpeakerSharing.MidweekScheduleViewModel.UpdateApplyAssignments(this, this.CLMSchedulesList.FirstOrDefault(a => a.Date == clmAssignment.Date && a.SchoolType == clmAssignment.School)); //Assures that the Assistant assignment is correct if the Leader got reasigned
+                    PublicSpeakerSharing.MidweekScheduleViewModel.UpdateApplyAssignments(this, this.CLMSchedulesList.FirstOrDefault(a => a.Date == clmAssignment.Date && a.LanguageGroupID == clmAssignment.LanguageGroupID)); //Assures that the Assistant assignment is correct if the Leader got reasigned
                 }
             }
         }
@@ -401,9 +392,8 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
         // same step.
         if (this.CongregationApp.AppEnabled && clmAssignment.PersonID != 0)
         {
-            // A change to HasStudentPartType alone never marks the assignment for the app. All
-            // other property changes within the window do.
-            if (clmAssignment.Date >= DateTime.Now.AddDays(-6) && clmAssignment.Draft == false && e.PropertyName != nameof(Models.CLMAssignment.HasStudentPartType))
+            // Every property change within the window marks the assignment for the app.
+            if (clmAssignment.Date >= DateTime.Now.AddDays(-6) && clmAssignment.Draft == false)
             {
                 clmAssignment.SendToApp = true;
                 if (Helpers.HelperMethods.IsAssistantPart(clmAssignment.PartType))
@@ -458,7 +448,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
 
             // The schedule is looked up before Delete is called. UpdateApplyAssignments then runs
             // after the leader is marked deleted, so it sees the leader as gone.
-            Models.CLMSchedule clmSchedule = this.CLMSchedulesList.FirstOrDefault(a => a.Date == clmAssignment.Date && a.SchoolType == clmAssignment.School);
+            Models.CLMSchedule clmSchedule = this.CLMSchedulesList.FirstOrDefault(a => a.Date == clmAssignment.Date && a.LanguageGroupID == clmAssignment.LanguageGroupID);
             clmAssignment.Delete(timestampNow);
             // Only part type 0 and AuxiliaryClassroomCounselor trigger this re-evaluation.
             // Deleting any other part leaves the schedule's apply assignments untouched.
@@ -622,12 +612,12 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
             }
             else if (classType == UI_Objects.Enums.PartTypes.Living1)
             {
-                // Living type 1 takes its title from the local-needs entry of the assigned person.
+                // Living type 1 takes its title from the local-needs entry chosen for the part.
                 // If no such entry exists, it falls back to the generic local-needs label. Any
                 // other type uses the theme stored on the schedule.
                 if (clmSchedule.Living1Type == 1)
                 {
-                    var tqw = LocalNeedsList.FirstOrDefault(a => a.PersonID == assignmnedPersonID);
+                    var tqw = LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living1LocalNeedsID);
                     if (tqw != null)
                     {
                         assignment = tqw.Title;
@@ -646,7 +636,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
             {
                 if (clmSchedule.Living2Type == 1)
                 {
-                    var tqw = LocalNeedsList.FirstOrDefault(a => a.PersonID == assignmnedPersonID);
+                    var tqw = LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living2LocalNeedsID);
                     if (tqw != null)
                     {
                         assignment = tqw.Title;
@@ -665,7 +655,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
             {
                 if (clmSchedule.Living3Type == 1)
                 {
-                    var tqw = LocalNeedsList.FirstOrDefault(a => a.PersonID == assignmnedPersonID);
+                    var tqw = LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living3LocalNeedsID);
                     if (tqw != null)
                     {
                         assignment = tqw.Title;

@@ -16,7 +16,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 {
     public string GetPartDescription(DateTime date, PartTypes partType, int courseID)
     {
-        CLMSchedule clmSchedule = CLMSchedulesList.FirstOrDefault(a => a.Date == date && a.CourseID == courseID);
+        CLMSchedule clmSchedule = CLMSchedulesList.FirstOrDefault(a => a.Date == date && a.LanguageGroupID == courseID);
 
         if (clmSchedule != null)
         {
@@ -36,7 +36,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             {
                 if (clmSchedule.Living1Type == 1)
                 {
-                    LocalNeed localNeed = LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living1LocalNeedID);
+                    LocalNeed localNeed = LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living1LocalNeedsID);
                     if (localNeed != null)
                         return localNeed.Description;
                 }
@@ -49,7 +49,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             {
                 if (clmSchedule.Living2Type == 1)
                 {
-                    LocalNeed localNeed = LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living2LocalNeedID);
+                    LocalNeed localNeed = LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living2LocalNeedsID);
                     if (localNeed != null)
                         return localNeed.Description;
                 }
@@ -62,7 +62,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             {
                 if (clmSchedule.Living3Type == 1)
                 {
-                    LocalNeed localNeed = LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living3LocalNeedID);
+                    LocalNeed localNeed = LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living3LocalNeedsID);
                     if (localNeed != null)
                         return localNeed.Description;
                 }
@@ -81,7 +81,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     public string GetAssignedPersonLabel(DateTime date, PartTypes partType, int courseID, int assistantNumber, NameFormat format, bool partMainTitleMinistry)
     {
         string result = string.Empty;
-        CLMAssignment clmAssignment = CLMAssignmentsList.Where(a => a.Date == date && a.PartType == partType && a.PartNumber == courseID && a.AssistantNumber == assistantNumber).FirstOrDefault();
+        CLMAssignment clmAssignment = CLMAssignmentsList.Where(a => a.Date == date && a.PartType == partType && a.School == courseID && a.LanguageGroupID == assistantNumber).FirstOrDefault();
         if (clmAssignment != null)
         {
             result = GetPersonLabel(clmAssignment.PersonID, format, partMainTitleMinistry);
@@ -95,7 +95,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
     public int GetAssignedPersonId(DateTime date, PartTypes partType, int courseID, int assistantNumber)
     {
-        CLMAssignment clmAssignment = CLMAssignmentsList.Where(a => a.Date == date && a.PartType == partType && a.PartNumber == courseID && a.AssistantNumber == assistantNumber).FirstOrDefault();
+        CLMAssignment clmAssignment = CLMAssignmentsList.Where(a => a.Date == date && a.PartType == partType && a.School == courseID && a.LanguageGroupID == assistantNumber).FirstOrDefault();
         if (clmAssignment != null)
         {
             return clmAssignment.PersonID;
@@ -292,23 +292,23 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     public LocalNeed FindLocalNeedForPart(CLMSchedule clmSchedule, PartTypes partType)
     {
         if (partType == PartTypes.Living1)
-            return LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living1LocalNeedID);
+            return LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living1LocalNeedsID);
         else if (partType == PartTypes.Living2)
-            return LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living2LocalNeedID);
+            return LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living2LocalNeedsID);
         else
-            return LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living3LocalNeedID);
+            return LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living3LocalNeedsID);
     }
     public (CLMSchedule clmSchedule, PartTypes partType) FindSchedulePartForNeed(LocalNeed localNeed)
     {
-        CLMSchedule clmSchedule = CLMSchedulesList.FirstOrDefault(a => a.Living1LocalNeedID == localNeed.ID);
+        CLMSchedule clmSchedule = CLMSchedulesList.FirstOrDefault(a => a.Living1LocalNeedsID == localNeed.ID);
         if (clmSchedule != null)
             return (clmSchedule, PartTypes.Living1);
 
-        clmSchedule = CLMSchedulesList.FirstOrDefault(a => a.Living2LocalNeedID == localNeed.ID);
+        clmSchedule = CLMSchedulesList.FirstOrDefault(a => a.Living2LocalNeedsID == localNeed.ID);
         if (clmSchedule != null)
             return (clmSchedule, PartTypes.Living2);
 
-        clmSchedule = CLMSchedulesList.FirstOrDefault(a => a.Living3LocalNeedID == localNeed.ID);
+        clmSchedule = CLMSchedulesList.FirstOrDefault(a => a.Living3LocalNeedsID == localNeed.ID);
         if (clmSchedule != null)
             return (clmSchedule, PartTypes.Living3);
 
@@ -331,7 +331,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             LocalNeed localNeed = FindLocalNeedForPart(clmSchedule, partType);
             if (localNeed != null)
             {
-                return CLMAssignmentsList.FirstOrDefault(a => a.Date == clmSchedule.Date && a.PartType == partType && a.PartNumber == 0 && a.AssistantNumber == 0);
+                return CLMAssignmentsList.FirstOrDefault(a => a.Date == clmSchedule.Date && a.PartType == partType && a.LanguageGroupID == clmSchedule.LanguageGroupID);
             }
         }
         return null;
@@ -344,7 +344,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             (CLMSchedule clmSchedule, PartTypes partType) = FindSchedulePartForNeed(localNeed);
             if (clmSchedule != null)
             {
-                return CLMAssignmentsList.FirstOrDefault(a => a.Date == clmSchedule.Date && a.PartType == partType && a.PartNumber == 0 && a.AssistantNumber == 0);
+                return CLMAssignmentsList.FirstOrDefault(a => a.Date == clmSchedule.Date && a.PartType == partType && a.LanguageGroupID == clmSchedule.LanguageGroupID);
             }
         }
         return null;
@@ -544,7 +544,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             }
         }
     }
-    public List<Assignment> AssignmentsList => Assignments.Where(a => a.Active).ToList();
+    public List<Assignment> AssignmentsList => Assignments.Where(a => !a.Deleted).ToList();
     public (bool success, string message) LoadAssignments2(bool usingJsonFile)
     {
         List<Assignment> _assignments;

@@ -25,12 +25,12 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     }
 
     /// <summary>
-    /// Built fresh on every read and never holds deleted locations. Favorites come first, then the
-    /// rest by name, and a synthetic Kingdom Hall entry with ID -1 is always placed at index 0.
+    /// Built fresh on every read and never holds deleted locations. The locations are sorted by
+    /// name, and a synthetic Kingdom Hall entry with ID -1 is always placed at index 0.
     /// Because of that, the list is never empty and callers can look up ID -1 to get the hall's
     /// name and address.
     /// </summary>
-    public List<FieldServiceLocation> FieldServiceLocationsList => FieldServiceLocations.Where(p => !p.Deleted).OrderByDescending(p => p.IsFavoriteLocation).ThenBy(x => x.Name).Prepend(new FieldServiceLocation() { ID = -1, Name = ProgramUI.KingdomHall, Address = Congregation.KingdomHallAddress }).ToList();
+    public List<FieldServiceLocation> FieldServiceLocationsList => FieldServiceLocations.Where(p => !p.Deleted).OrderBy(x => x.Name).Prepend(new FieldServiceLocation() { ID = -1, Name = ProgramUI.KingdomHall, Address = Congregation.KingdomHallAddress }).ToList();
 
     public ObservableCollection<FieldServiceMeeting> FieldServiceMeetings
     {
@@ -423,8 +423,8 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             personIDList = PersonsList.Where(db => db.FieldServiceGroupID == duty.UserID).Select(db => db.ID).ToList();
         else if (duty.AssignTo == AssignToTypes.OtherGroup)
         {
-            // For other groups, UserID holds the group's Type rather than an ID.
-            var otherGroup = OtherGroupsList.FirstOrDefault(db => db.Type == duty.UserID);
+            // For other groups, UserID holds the group's ID.
+            var otherGroup = OtherGroupsList.FirstOrDefault(db => db.ID == duty.UserID);
             if (otherGroup != null)
                 foreach (var id in otherGroup.PersonsInGroup)
                     personIDList.Add(id);

@@ -15,7 +15,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 {
     public void SaveFieldServiceMeeting(FieldServiceMeeting fieldServiceMeeting, bool fromSync)
     {
-        using var op = DiagnosticLogHelper.BeginOperation("Add Field Service Meeting", new Func<object>(() => new { ID = fieldServiceMeeting.ID, Deleted = fieldServiceMeeting.Canceled, Timestamp = fieldServiceMeeting.Timestamp }));
+        using var op = DiagnosticLogHelper.BeginOperation("Add Field Service Meeting", new Func<object>(() => new { ID = fieldServiceMeeting.ID, Deleted = fieldServiceMeeting.Deleted, Timestamp = fieldServiceMeeting.Timestamp }));
         DiagnosticLogHelper.RememberRecord(fieldServiceMeeting);
         // The handler is attached before the record is added, so edits made right after adding are
         // tracked.
@@ -579,111 +579,11 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
     }
 
+    /// <summary>
+    /// The same work as AddUpdatePublicWitnessingReservation, which holds the one copy of it.
+    /// </summary>
     public void SavePublicWitnessingReservation(PublicWitnessingReservation publicWitnessingReservation, bool fromSync, bool fromAPI)
-    {
-        using var op = DiagnosticLogHelper.BeginOperation("Add Public Witnessing Reservation", new Func<object>(() => new { ID = publicWitnessingReservation.ID, Deleted = publicWitnessingReservation.Deleted, Timestamp = publicWitnessingReservation.Timestamp }));
-        bool duplicate = false;
-        // All checks and the Add run on the UI thread in one Invoke. This keeps the conflict
-        // search and the insert on the same snapshot of the bound collection.
-        Application.Current.Dispatcher.Invoke(delegate
-        {
-            // A reservation counts as a same-week clash only when date, location, user and address
-            // all match an uncanceled reservation. Canceled reservations never count as conflicts.
-            bool sameScheduleWeek = PublicWitnessingReservations.FirstOrDefault(x => x.Date == publicWitnessingReservation.Date && x.LocationID == publicWitnessingReservation.LocationID && x.UserID == publicWitnessingReservation.UserID && x.AddressID == publicWitnessingReservation.AddressID && x.Canceled == false) is not null;
-            // The same user, location and address on any other date, uncanceled. The first such
-            // match found is the one used for the note below.
-            PublicWitnessingReservation? sameLocationOtherWeek = PublicWitnessingReservations.FirstOrDefault(x => x.Date != publicWitnessingReservation.Date && x.LocationID == publicWitnessingReservation.LocationID && x.AddressID == publicWitnessingReservation.AddressID && x.UserID == publicWitnessingReservation.UserID && x.Canceled == false);
-            // The same user, address and date at a different location, uncanceled.
-            PublicWitnessingReservation? otherLocationSameWeek = PublicWitnessingReservations.FirstOrDefault(x => x.Date == publicWitnessingReservation.Date && x.LocationID != publicWitnessingReservation.LocationID && x.UserID == publicWitnessingReservation.UserID && x.AddressID == publicWitnessingReservation.AddressID && x.Canceled == false);
-
-            // An expired date cancels the reservation and puts a violation at the front of its
-            // note. It still goes through the conflict checks below, so its note can carry both
-            // messages.
-            if (publicWitnessingReservation.DateExpired)
-            {
-                publicWitnessingReservation.Canceled = true;
-                publicWitnessingReservation.Note = "Violation: Date Expired. " + publicWitnessingReservation.Note;
-            }
-
-            // A flagged reservation is still added to the collection, with the reason written into
-            // its note.
-            if (sameScheduleWeek || sameLocationOtherWeek is not null || otherLocationSameWeek is not null)
-            {
-                string duplicateNote = "";
-
-                if (sameScheduleWeek)
-                {
-                    // The messages are joined without separators, then trimmed. One period goes at
-                    // the very end, so several hits read as one run-on sentence.
-                    duplicateNote += "Violation: Already Reserved That Address/Location/Date";
-                }
-                if (sameLocationOtherWeek is not null)
-                {
-                    // This covers seven days on either side, so a reservation 7 days before or
-                    // after still gets the "one week" warning.
-                    if (Math.Abs((sameLocationOtherWeek.Date - publicWitnessingReservation.Date).TotalDays) <= 7)
-                        duplicateNote += "Warning: Already Reserved That Address In One Week For That Location";
-                    else
-                        duplicateNote += "Warning: Already Reserved That Address For That Location On " + sameLocationOtherWeek.Date.ToString().Substring(0, sameLocationOtherWeek.Date.ToString().IndexOf(' '));
-                }
-                if (otherLocationSameWeek is not null)
-                {
-                    duplicateNote += "Warning: Already Reserved In A Different Location That Week At This Address";
-                }
-
-                // For example, if only the same-week check hits and the note was "Bring cart", the
-                // result is "Violation: Already Reserved That Address/Location/Date. Bring cart".
-                duplicateNote = duplicateNote.Trim();
-                if (duplicateNote.Length > 0)
-                    duplicateNote += ".";
-
-                // The space is added only when a note already exists. An empty note gets just the
-                // flagged text, with no trailing space.
-                if (publicWitnessingReservation.Note.Trim().Length > 0)
-                    duplicateNote += " ";
-
-                publicWitnessingReservation.Note = duplicateNote + publicWitnessingReservation.Note;
-                duplicate = true;
-            }
-
-            DiagnosticLogHelper.RememberRecord(publicWitnessingReservation);
-            publicWitnessingReservation.PropertyChanged += PropertyChangeHandler33;
-
-            // When publishing as a video, there are occasions in the code where the same PublicWitnessingLocation object will be replaced by a different one within the collection because of binding issues with the datepickers.
-            PublicWitnessingReservations.Add(publicWitnessingReservation);
-        });
-
-        // A flagged reservation leaves here without a new timestamp, a sync, the app flag, the
-        // dirty flag, a log write or change notifications. It stays in memory only.
-        if (duplicate)
-            return;
-
-        if (!fromSync)
-        {
-            DataTimestamps.PublicWitnessingReservationsTimestamp = HelperMethods.GetTimestampUtcNow;
-            publicWitnessingReservation.Timestamp = DataTimestamps.PublicWitnessingReservationsTimestamp;
-
-            if (Congregation.CongregationSharingEnabled)
-                ScheduleSync();
-
-            // Start sending this Witnessing weekend to any applicable territorians.
-            if (!fromAPI && CongregationApp.AppEnabled && CongregationApp.AppShowPublicWitnessing)
-            {
-                // Only reservations dated within the last six days or later are sent. Reservations
-                // that came in through the API are never flagged here.
-                if (publicWitnessingReservation.Date > DateTime.Now.AddDays(-6))
-                    publicWitnessingReservation.SendToApp = true;
-            }
-        }
-
-        reservationsDirty = true;
-        ScheduleLogWrite();
-
-        DiagnosticLogger.RecordObjectChange(this, publicWitnessingReservation, publicWitnessingReservation.Deleted, fromSync, fromAPI);
-
-        RaisePropertyChanged("PublicWitnessingReservations");
-        RaisePropertyChanged("PublicWitnessingReservationsList");
-    }
+        => AddUpdatePublicWitnessingReservation(publicWitnessingReservation, fromSync, fromAPI);
 
     private void OnPublicWitnessingReservationChanged(object? sender, PropertyChangedEventArgs e)
     {

@@ -168,10 +168,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
 
         if (CongregationApp.AppEnabled && CongregationApp.AppShowTerritories)
         {
-            // UsageHistory edits alone never flag the address for the app, but they still update
-            // the timestamp and trigger a sync.
-            if (e.PropertyName != nameof(TerritoryAddress.UsageHistory) && 
-                isTerritorySentToUser(null, senderTerritoryAddress.TerritoryID))
+            if (isTerritorySentToUser(null, senderTerritoryAddress.TerritoryID))
             {
                 senderTerritoryAddress.SendToApp = true;
             }
@@ -433,8 +430,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
         using var _ = DiagnosticLogHelper.BeginOperation(@"Apartment_List", details: new SharedValue<bool>(true));
         if (upsertTerritoryAddressApartmentsList == null || upsertTerritoryAddressApartmentsList.Count == 0) return;
 
-        // Matching is by ID: existing items are updated in place so bindings keep the same
-        // instance, and new IDs are appended.
+        // Matching is by ID: an existing item is replaced at its index, and new IDs are appended.
         Application.Current.Dispatcher.InvokeOrExecute(() =>
         {
             // ----------
@@ -445,9 +441,10 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
                 // Check to see if we need to add or update any of the existing apartment addresses.
                 if(TerritoryAddressApartments.Any(x=> x.ID == current.ID))
                 {
-                    // Any cannot be true while FirstOrDefault returns null, so this dereference
-                    // always finds its item.
-                    TerritoryAddressApartments.FirstOrDefault(x => x.ID == current.ID).NotifyExistingItemChanged(current);
+                    // Any cannot be true while FirstOrDefault returns null, so this always finds
+                    // its item, which the incoming one takes the place of.
+                    var existing = TerritoryAddressApartments.FirstOrDefault(x => x.ID == current.ID);
+                    TerritoryAddressApartments[TerritoryAddressApartments.IndexOf(existing)] = current;
                 }
                 else
                 {
@@ -487,9 +484,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
 
         if (CongregationApp.AppEnabled && CongregationApp.AppShowTerritories)
         {
-            // UsageHistory edits alone never flag the apartment for the app.
-            if (e.PropertyName != nameof(TerritoryAddress.UsageHistory) && 
-                isTerritorySentToUser(null, senderApartmentAddress.TerritoryID))
+            if (isTerritorySentToUser(null, senderApartmentAddress.TerritoryID))
             {
                 senderApartmentAddress.SendToApp = true;
             }
@@ -729,7 +724,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
                 {
                     oldTerritoryAssignment.SendToApp = true;
 
-                    var existingTerritory = TerritoriesList.FirstOrDefault(i => i.TerritoryID == oldTerritoryAssignment.TerritoryID);
+                    var existingTerritory = TerritoriesList.FirstOrDefault(i => i.ID == oldTerritoryAssignment.TerritoryID);
                     if (existingTerritory != null)
                     {
                         existingTerritory.SendToApp = true;
@@ -783,12 +778,14 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
             if (CanSelfAssign(senderAssignment) ||
                 e.PropertyName == nameof(TerritoryAssignment.DateAssigned) ||
                 e.PropertyName == nameof(TerritoryAssignment.DateCompleted) ||
-                e.PropertyName == nameof(TerritoryAssignment.AssignedTo))
+                e.PropertyName == nameof(TerritoryAssignment.AssignedPublisherID) ||
+                e.PropertyName == nameof(TerritoryAssignment.AssignedFieldServiceGroupID) ||
+                e.PropertyName == nameof(TerritoryAssignment.AssignedPublicSpeakerCongregationID))
             {
                 senderAssignment.SendToApp = true;
 
                 // ----------
-                var territoryTag = TerritoriesList.FirstOrDefault(i => i.TerritoryID == senderAssignment.TerritoryID);
+                var territoryTag = TerritoriesList.FirstOrDefault(i => i.ID == senderAssignment.TerritoryID);
                 if (territoryTag != null)
                 {
                     territoryTag.SendToApp = true;
@@ -824,7 +821,7 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
                 {
                     existingTerritoryAssignment.SendToApp = true;
 
-                    var existingTerritory = TerritoriesList.FirstOrDefault(i => i.TerritoryID == existingTerritoryAssignment.TerritoryID);
+                    var existingTerritory = TerritoriesList.FirstOrDefault(i => i.ID == existingTerritoryAssignment.TerritoryID);
                     if (existingTerritory != null)
                     {
                         existingTerritory.SendToApp = true;

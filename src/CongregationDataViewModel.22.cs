@@ -58,12 +58,12 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
     /// <summary>
     /// This property is rebuilt on every read, so code that changes the collection must raise a
-    /// property change for it. Soft-deleted items are hidden, and the newest campaign by date comes
-    /// first.
+    /// property change for it. Soft-deleted items are hidden, and the newest campaign by start date
+    /// comes first.
     /// </summary>
     public List<TerritoryCampaign> TerritoryCampaignsList => this.campaignItems
         .Where(a => a.Deleted == false)
-        .OrderByDescending(a => a.Date)
+        .OrderByDescending(a => a.StartDate)
         .ToList();
 
     /// <summary>

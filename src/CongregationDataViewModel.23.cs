@@ -342,22 +342,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         {
             var groupMatchedById = FieldServiceGroupsList.FirstOrDefault(group => group.ID == task.TargetFieldServiceGroupID);
 
-            // A TargetFieldServiceGroupID of 0 falls back to the enabled automatic task with the
-            // same ID. Its MyGroup value picks the group, but only when exactly one group matches.
-            // With zero or several matches nothing is recorded.
-            if (groupMatchedById is null && task.TargetFieldServiceGroupID == 0)
-            {
-                var activeTasks = TasksAutomatic.FirstOrDefault(t => t.ID == task.AutomaticTaskID && t.Enabled);
-
-                if (activeTasks is not null)
-                {
-                    var groupsToCheck = FieldServiceGroupsList.Where(group => group.MyGroup == activeTasks.MyGroup).ToList();
-
-                    if (groupsToCheck.Count == 1)
-                        groupMatchedById = groupsToCheck[0];
-                }
-            }
-
+            // With no group of that ID nothing is recorded.
             if (groupMatchedById is not null)
             {
                 // LastVisited moves only if it is unset or its date is more than 30 days before
@@ -583,10 +568,10 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     }
 
     /// <summary>
-    /// Disabled templates are hidden. The default and custom lists both derive from this list, so
-    /// each is sorted by DefaultID.
+    /// Soft-deleted templates are hidden. The default and custom lists both derive from this list,
+    /// so each is sorted by ID.
     /// </summary>
-    public List<EmailTemplate> EmailTemplatesList => EmailTemplates.Where(a => a.Enabled).OrderBy(a => a.DefaultID).ToList();
+    public List<EmailTemplate> EmailTemplatesList => EmailTemplates.Where(a => !a.Deleted).OrderBy(a => a.ID).ToList();
 
     public List<EmailTemplate> DefaultEmailTemplates => EmailTemplatesList.Where(a => !a.Custom).ToList();
 

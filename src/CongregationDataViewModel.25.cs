@@ -460,39 +460,22 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         // Invoke runs inline there.
         System.Windows.Application.Current.Dispatcher.Invoke(() =>
         {
-            // See if there's already shared information sent for this person
-            var existing = SharedPersons.FirstOrDefault(x => x.LocalID == spn.LocalID);
-
-            // If so, use the same record for the new data
-            spn.KeyID = existing?.KeyID ?? spn.KeyID;
-            spn.LocalID = existing?.LocalID ?? spn.LocalID;
-
-            // If they don't have an existing record, add it, else modify it in the existing pool of shared information
+            // A record with the same ID is replaced at its index, which keeps its position and
+            // sends a single Remove and Add pair to bound controls; an unknown ID is added.
+            var existing = SharedPersons.FirstOrDefault(x => x.ID == spn.ID);
             if (existing == null)
             {
-                // If this is a restore record operation, avoid checking for duplicated information
-                // just blindly restore.
-                if (preventDuplicationCheck) { SharedPersons.Add(spn); return; }
-
-                // They don't have an existing record. Make sure they don't match any of the existing information first.
-                SharedPerson found = SharedPersons.FirstOrDefault(x =>
-                 $"{x.FirstName} {x.MiddleName} {x.LastName}" == spn.FullName ||
-                 $"{x.ListAs} {x.PreferredName}" == spn.FullName);
-
-                if (found == null) SharedPersons.Add(spn);
+                SharedPersons.Add(spn);
             }
             else
             {
-                // Replacing the record at the same index keeps its position and sends a single
-                // Remove and Add pair to bound controls.
                 var ind = SharedPersons.IndexOf(existing);
                 SharedPersons.RemoveAt(ind);
                 SharedPersons.Insert(ind, spn);
             }
         });
 
-        // Restored records are not queued for sending. Everything else is queued, even a
-        // duplicate-named record that was never added to SharedPersons.
+        // Restored records are not queued for sending. Everything else is queued.
         if (!preventDuplicationCheck)
         {
             SharedPersonsWaitingToSend.Add(spn);
@@ -523,7 +506,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
     public void RemoveSharedPerson(int localID, bool remotelyDeleteData)
     {
-        var spn = SharedPersons.FirstOrDefault(x => x.LocalID == localID);
+        var spn = SharedPersons.FirstOrDefault(x => x.ID == localID);
         if (spn == null) return;
 
         // Marking the profile keeps it in the list so the remote deletion can still be sent. Only

@@ -122,7 +122,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             tempCollection.Add(new AppDataToSend { Type = DataTypes.AssignmentWeekend, Count = tempAssignmentWeekend, IsSelected = true });
 
         ///Field Service
-        var tempFieldServiceAssignments = Assignments.ToList().Count(a => a.Type.HasFS()); ///GetData contains Assignment.SendToApp
+        var tempFieldServiceAssignments = Assignments.ToList().Count(a => HelperMethods.IsFieldServiceAssignment(a.Type)); ///GetData contains Assignment.SendToApp
         if (tempFieldServiceAssignments > 0)
             tempCollection.Add(new AppDataToSend { Type = DataTypes.AssignmentFieldService, Count = tempFieldServiceAssignments, IsSelected = true });
 

@@ -207,7 +207,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
         if (toRefresh == DataTypes.AssignmentFieldService || isEmpty)
         {
-            foreach (var item in Assignments.Where(x => x.IsFieldServiceType && x.SendToApp))
+            foreach (var item in Assignments.Where(x => HelperMethods.IsFieldServiceAssignment(x.Type) && x.SendToApp))
             {
                 item.SendToApp = false;
             }
@@ -446,7 +446,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
     }
 
-    private void QueuePublicSpeakerSharingSync()
+    internal void QueuePublicSpeakerSharingSync()
     {
         // The sharing flag is set only when sharing is enabled for the schedule. The timer below
         // is started or reset either way.

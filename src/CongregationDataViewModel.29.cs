@@ -61,7 +61,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     {
         // The dialog is modal, and the caller blocks until it closes. Because DataContext is this
         // view model, the dialog's bindings resolve against it.
-        new CongregationLanguageReminderUI(ProgramUI.CongregationLanguageChangeReminder, CongregationLanguageUI.ProblemsWithTranslation + "\n\n" + CongregationLanguageUI.Help + "\n" + CongregationLanguageUI.ImproveTranslation, string.Empty)
+        new NWS_Desktop.Views.OtherViews.CustomMessageInformationMedium(ProgramUI.CongregationLanguageChangeReminder, CongregationLanguageUI.ProblemsWithTranslation + "\n\n" + CongregationLanguageUI.Help + "\n" + CongregationLanguageUI.ImproveTranslation, string.Empty)
         {
             // The main window owns the dialog, so it stays above the main window and centres on
             // it.

@@ -213,13 +213,13 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         public Func<Assignment, bool> UpcomingAwayTalkFilter;
 
         /// <summary>
-        /// Upcoming parts for this person, matched on either of the person's ids.
+        /// Upcoming local public talks for this person, matched on either of the person's ids.
         /// </summary>
         internal bool IsUpcomingPart(Assignment assignment)
         {
             // Uses the local clock at the time of the call; an assignment dated exactly now or
             // earlier does not count as upcoming.
-            return Person.MatchesPersonIDOrID(assignment.UserID) && assignment.Type == AssignmentTypes.Part && assignment.Date > DateTime.Now;
+            return Person.MatchesPersonIDOrID(assignment.UserID) && assignment.Type == AssignmentTypes.LocalPublicTalk && assignment.Date > DateTime.Now;
         }
 
         internal bool IsUpcomingAwayTalk(Assignment assignment)

@@ -656,14 +656,6 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             else
             {
                 Owner.CLMAssignments.Add(Assignment);
-                // Only newly appended Watchtower readings are also attached to the schedule for
-                // the same day and language group. When no schedule exists, only the flat list is
-                // updated.
-                if (Assignment.PartType == PartTypes.WatchtowerReading)
-                {
-                    var schedule = Owner.CLMSchedules.FirstOrDefault(MatchesSchedule);
-                    schedule?.CLMAssignments.Add(Assignment);
-                }
             }
         }
 

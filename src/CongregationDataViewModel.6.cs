@@ -651,111 +651,17 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
     }
 
+    /// <summary>
+    /// The same list as GetCongregationEventsThisWeek, which holds the one copy of this lookup.
+    /// </summary>
     public List<CongregationEvent> GetEventsForWeek(DateTime p_ReferenceDate, int p_LanguageGroupID)
-    {
-        var l_LanguageGroupEventsForTheWeek = new List<CongregationEvent>();
-        // Searching from six days before the reference date lands on the Monday of the week that
-        // holds it. For a Wednesday reference, six days back is the previous Thursday, and the
-        // next Monday from there is the Monday two days before the reference.
-        var l_WeekStartDate = HelperMethods.GetNextWeekday(p_ReferenceDate.AddDays(-6), DayOfWeek.Monday);
-
-        // Temporary events are kept when their span overlaps the seven-day window. Every other
-        // type is kept only when it starts inside the window. The upper bound is exclusive, so a
-        // Monday start counts for the week that begins that day, not the week before. Other,
-        // ServiceOverseerVisit, None and undated events never appear.
-        foreach (var l_CongregationEvent in CongregationEventsList.Where(db => db.LanguageGroupID == p_LanguageGroupID &&
-                                                                               db.Type != EventTypes.Other &&
-                                                                               db.Type != EventTypes.ServiceOverseerVisit &&
-                                                                               db.Type != EventTypes.None &&
-                                                                               db.StartDate.HasValue &&
-                                                                               (db.Type == EventTypes.Temporary ?
-                                                                                    db.StartDate.Value.Date < l_WeekStartDate.AddDays(7).Date &&
-                                                                                    (db.EndDate ?? db.StartDate.Value).Date >= l_WeekStartDate.Date :
-                                                                                    db.StartDate.Value.Date >= l_WeekStartDate.Date &&
-                                                                                    db.StartDate.Value.Date < l_WeekStartDate.AddDays(7).Date)))
-        {
-            // MeetingDayChange and NoMeeting only count when the event day and the reference date
-            // are on the same side of the weekend. A midweek change then leaves the weekend
-            // meeting alone, and the reverse. If they are on different sides the event is dropped.
-            if (l_CongregationEvent.Type == EventTypes.MeetingDayChange)
-            {
-                // The weekend test uses the event's start day only. An event spanning into the
-                // weekend is judged by when it starts.
-                if (NWS_Desktop.Helpers.HelperMethods.IsWeekend(p_ReferenceDate) && NWS_Desktop.Helpers.HelperMethods.IsWeekend(l_CongregationEvent.StartDate.Value))
-                {
-                    l_LanguageGroupEventsForTheWeek.Add(l_CongregationEvent);
-                    continue;
-                }
-                else if (!NWS_Desktop.Helpers.HelperMethods.IsWeekend(p_ReferenceDate) && !NWS_Desktop.Helpers.HelperMethods.IsWeekend(l_CongregationEvent.StartDate.Value))
-                {
-                    l_LanguageGroupEventsForTheWeek.Add(l_CongregationEvent);
-                    continue;
-                }
-            }
-            else if (l_CongregationEvent.Type == EventTypes.NoMeeting)
-            {
-                if (NWS_Desktop.Helpers.HelperMethods.IsWeekend(p_ReferenceDate) && NWS_Desktop.Helpers.HelperMethods.IsWeekend(l_CongregationEvent.StartDate.Value))
-                {
-                    l_LanguageGroupEventsForTheWeek.Add(l_CongregationEvent);
-                    continue;
-                }
-                else if (!NWS_Desktop.Helpers.HelperMethods.IsWeekend(p_ReferenceDate) && !NWS_Desktop.Helpers.HelperMethods.IsWeekend(l_CongregationEvent.StartDate.Value))
-                {
-                    l_LanguageGroupEventsForTheWeek.Add(l_CongregationEvent);
-                    continue;
-                }
-            }
-            else
-            {
-                l_LanguageGroupEventsForTheWeek.Add(l_CongregationEvent);
-            }
-        }
-
-        return l_LanguageGroupEventsForTheWeek;
-    }
+        => GetCongregationEventsThisWeek(p_ReferenceDate, p_LanguageGroupID);
 
     /// <summary>
-    /// Returns the first match in priority order: a temporary event this weekend, then a temporary
-    /// event this week, then an assembly or convention on the coming weekend. Returns null when
-    /// none applies. The temporary checks compare full date-and-time values rather than dates, so
-    /// the time of day on StartDate and EndDate matters.
+    /// The same event as GetEventThisMidweek, which holds the one copy of this lookup.
     /// </summary>
     public CongregationEvent FindEventForWeek(DateTime p_ReferenceDate, int p_LanguageGroupID)
-    {
-        // First, check if there are any temporary events this weekend.
-        var l_TemporaryEventThisWeekend = CongregationEventsList.FirstOrDefault(db => db.Type == EventTypes.Temporary && db.StartDate.HasValue &&
-                                                                                      db.StartDate.Value >= p_ReferenceDate &&
-                                                                                      db.StartDate.Value <= HelperMethods.GetNextWeekday(p_ReferenceDate, DayOfWeek.Saturday) && 
-                                                                                      (db.EndDate ?? db.StartDate.Value) <= HelperMethods.GetNextWeekday(p_ReferenceDate, DayOfWeek.Sunday) &&
-                                                                                      db.LanguageGroupID == p_LanguageGroupID);
-        if (l_TemporaryEventThisWeekend != null)
-        {
-            return l_TemporaryEventThisWeekend;
-        }
-
-        // Second, check if there are any temporary events this week.
-        var l_TemporaryEventThisWeek = CongregationEventsList.FirstOrDefault(db => db.Type == EventTypes.Temporary && db.StartDate.HasValue &&
-                                                                                   db.StartDate.Value >= HelperMethods.GetNextWeekday(p_ReferenceDate, DayOfWeek.Monday) &&
-                                                                                   db.StartDate.Value <= HelperMethods.GetNextWeekday(p_ReferenceDate, DayOfWeek.Saturday) &&
-                                                                                   (db.EndDate ?? db.StartDate.Value) <= HelperMethods.GetNextWeekday(p_ReferenceDate, DayOfWeek.Sunday) &&
-                                                                                   db.LanguageGroupID == p_LanguageGroupID);
-        if (l_TemporaryEventThisWeek != null)
-        {
-            return l_TemporaryEventThisWeek;
-        }
-
-        // Third, check if there are any assemblies or conventions on the upcoming weekend.
-        var l_SpecialEventThisWeekend = HelperMethods.FindWeekendCongregationEvent(this, HelperMethods.GetNextWeekday(p_ReferenceDate, DayOfWeek.Saturday), p_LanguageGroupID, null);
-        if (l_SpecialEventThisWeekend != null)
-        {
-            if (l_SpecialEventThisWeekend.Type == EventTypes.Assembly || l_SpecialEventThisWeekend.Type == EventTypes.Convention)
-            {
-                return l_SpecialEventThisWeekend;
-            }
-        }
-
-        return null;
-    }
+        => GetEventThisMidweek(p_ReferenceDate, p_LanguageGroupID);
 
     public ObservableCollection<CongregationFieldServiceReport> CongregationFieldServiceReports
     {

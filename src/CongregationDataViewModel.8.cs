@@ -87,7 +87,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             {
                 // A group whose code has no entry in Languages is skipped silently and keeps
                 // whatever LanguageUI it had.
-                var language = this.Languages.FirstOrDefault(b => b.LanguageGroup == a.LanguageCode);
+                var language = this.Languages.FirstOrDefault(b => b.Code == a.LanguageCode);
 
                 if (language != null)
                 {
@@ -490,13 +490,10 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     }
 
     /// <summary>
-    /// The IDs in circuitGroup are captured before any change. Every one of them is deleted at the
-    /// end, which can include the circuit just saved or updated if it already belonged to that
-    /// group.
+    /// Circuits hold no group, so circuitGroup selects no circuits to remove here.
     /// </summary>
     internal void ShareCircuit(Circuit thisCircuit, string circuitGroup, Enums.CircuitSharedTypes type)
     {
-        HashSet<string> circuitGroupSchedule = this.CircuitsList.Where(a => a.CircuitGroup == circuitGroup).Select(a => a.ID).ToHashSet();
         var group = this.CircuitsList.FirstOrDefault(a => a.ID == thisCircuit.ID);
         if (group == null)
         {
@@ -537,9 +534,6 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         {
             pub.CircuitID = group.ID;
         }
-
-        foreach (var circuitID in circuitGroupSchedule)
-            DeleteCircuit(circuitID);
     }
 
     /// <summary>

@@ -205,38 +205,15 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 publicSpeakerCongregation.ExpiryDate,
                 publicSpeakerCongregation.Timestamp,
                 publicSpeakerCongregation.SendToApp,
-                publicSpeakerCongregation.CongregationType,
                 publicSpeakerCongregation.CircuitID,
-                publicSpeakerCongregation.CongregationPhoneNumber1,
-                publicSpeakerCongregation.CongregationPhoneNumber2,
-                publicSpeakerCongregation.CongregationPhoneNumber3,
-                publicSpeakerCongregation.CongregationPhoneNumber4,
-                publicSpeakerCongregation.CongregationPhoneNumber5,
-                publicSpeakerCongregation.CongregationPhoneNumber6,
-                publicSpeakerCongregation.Circuit,
-                publicSpeakerCongregation.PublicHandle,
-                publicSpeakerCongregation.PublicLat,
-                publicSpeakerCongregation.PublicLng,
+                publicSpeakerCongregation.CircuitName,
                 publicSpeakerCongregation.Notes,
                 publicSpeakerCongregation.WeekendMeetingDay,
                 publicSpeakerCongregation.WeekendMeetingTime,
-                publicSpeakerCongregation.WeekendMeetingLanguageCulture,
-                publicSpeakerCongregation.WeekendMeetingStreet,
-                publicSpeakerCongregation.WeekendMeetingCity,
-                publicSpeakerCongregation.WeekendMeetingState,
-                publicSpeakerCongregation.WeekendMeetingZip,
-                publicSpeakerCongregation.WeekendMeetingCountry,
-                publicSpeakerCongregation.WeekendMeetingValidated,
+                publicSpeakerCongregation.KingdomHallAddress,
                 publicSpeakerCongregation.WeekendMeetingDayNextYear,
                 publicSpeakerCongregation.WeekendMeetingTimeNextYear,
-                publicSpeakerCongregation.WeekendMeetingLanguageCultureNextYear,
-                publicSpeakerCongregation.WeekendMeetingStreetNextYear,
-                publicSpeakerCongregation.WeekendMeetingCityNextYear,
-                publicSpeakerCongregation.WeekendMeetingStateNextYear,
-                publicSpeakerCongregation.WeekendMeetingZipNextYear,
-                publicSpeakerCongregation.WeekendMeetingCountryNextYear,
-                publicSpeakerCongregation.WeekendMeetingValidatedNextYear,
-                publicSpeakerCongregation.WeekendMeetingYearEffectiveFor
+                publicSpeakerCongregation.NextYear
             }
         }))
         {
@@ -310,15 +287,10 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             // Only these fields are sent to the app; a change to another field, such as a phone
             // number, is saved and synced but does not set SendToApp.
             if (e.PropertyName == nameof(PublicSpeakerCongregation.Name) ||
-                  e.PropertyName == nameof(PublicSpeakerCongregation.Circuit) ||
-                  e.PropertyName == nameof(PublicSpeakerCongregation.WeekendMeetingCity) ||
+                  e.PropertyName == nameof(PublicSpeakerCongregation.CircuitName) ||
+                  e.PropertyName == nameof(PublicSpeakerCongregation.KingdomHallAddress) ||
                   e.PropertyName == nameof(PublicSpeakerCongregation.WeekendMeetingDay) ||
                   e.PropertyName == nameof(PublicSpeakerCongregation.WeekendMeetingDayNextYear) ||
-                  e.PropertyName == nameof(PublicSpeakerCongregation.WeekendMeetingLanguageCulture) ||
-                  e.PropertyName == nameof(PublicSpeakerCongregation.WeekendMeetingLanguageCultureNextYear) ||
-                  e.PropertyName == nameof(PublicSpeakerCongregation.WeekendMeetingState) ||
-                  e.PropertyName == nameof(PublicSpeakerCongregation.WeekendMeetingStreet) ||
-                  e.PropertyName == nameof(PublicSpeakerCongregation.WeekendMeetingZip) ||
                   e.PropertyName == nameof(PublicSpeakerCongregation.WeekendMeetingTime) ||
                   e.PropertyName == nameof(PublicSpeakerCongregation.WeekendMeetingTimeNextYear)
                   || e.PropertyName == nameof(PublicSpeakerCongregation.Notes)
@@ -513,51 +485,10 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     }
 
     /// <summary>
-    /// Picks the outline by number and by Revised equal to weekOf, in the congregation's language
-    /// or the program's. If none matches, falls back to the name stored on the assignment. Returns
-    /// empty if there is no assignment.
+    /// The same text as GetPublicTalkOutlineText, which holds the one copy of this lookup.
     /// </summary>
     public string GetOutlineDisplayText(DateTime weekOf, Assignment? assignment, bool currentCong, bool displayOutlineUpdateDate)
-    {
-        var outlineName = string.Empty;
-
-        if (assignment == null)
-        {
-            assignment = AssignmentsList.FirstOrDefault(a => a.WeekOf == weekOf);
-        }
-
-        if (assignment != null)
-        {
-            Outline? outline = null;
-            if (currentCong)
-            {
-                outline = CongregationLanguageOutlines.FirstOrDefault(a => a.OutlineNum == assignment.OutlineNum && a.Revised == weekOf);
-            }
-            else
-            {
-                outline = ProgramLanguageOutlines.FirstOrDefault(a => a.OutlineNum == assignment.OutlineNum && a.Revised == weekOf);
-            }
-            if (outline != null)
-            {
-                outlineName = outline.DisplayName;
-                if (displayOutlineUpdateDate)
-                {
-                    // A missing or default date is left out, so no "Updated" suffix shows a
-                    // meaningless date.
-                    if (outline.LastUpdated != null && outline.LastUpdated.Value != default(DateTime))
-                    {
-                        outlineName += ", " + ProgramUI.Updated + ProgramUI.SPACECHAR
-                            + outline.LastUpdated.Value.ToString("d", System.Globalization.CultureInfo.InvariantCulture);
-                    }
-                }
-            }
-            else
-            {
-                outlineName = assignment.OutlineName;
-            }
-        }
-        return outlineName;
-    }
+        => GetPublicTalkOutlineText(weekOf, assignment, currentCong, displayOutlineUpdateDate);
 
     #endregion
     #region Public Speakers
@@ -710,28 +641,19 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 publicSpeaker.LastName,
                 publicSpeaker.ExpiryDate,
                 publicSpeaker.Timestamp,
-                publicSpeaker.BackColor,
-                publicSpeaker.ElderCongregations,
-                publicSpeaker.MinisterialServants,
-                publicSpeaker.UseForPublicTalksHome,
+                publicSpeaker.Privilege,
+                publicSpeaker.UseForPublicTalksLocal,
                 publicSpeaker.UseForPublicTalksAway,
-                publicSpeaker.NotAvailable,
                 publicSpeaker.CongregationID,
-                publicSpeaker.Phone,
-                publicSpeaker.HomePhone,
-                publicSpeaker.Mobile,
+                publicSpeaker.PhoneWork,
+                publicSpeaker.PhoneHome,
+                publicSpeaker.PhoneMobile,
                 publicSpeaker.Email,
-                publicSpeaker.EmergencyContact,
                 publicSpeaker.Address,
                 publicSpeaker.Notes,
-                publicSpeaker.IsMale,
-                publicSpeaker.AwayAvailability.Sunday,
-                publicSpeaker.AwayAvailability.Monday,
-                publicSpeaker.AwayAvailability.Tuesday,
-                publicSpeaker.AwayAvailability.Wednesday,
-                publicSpeaker.AwayAvailability.Thursday,
-                publicSpeaker.AwayAvailability.Friday,
-                publicSpeaker.AwayAvailability.Saturday,
+                publicSpeaker.Gender,
+                publicSpeaker.AwayFrequencyPeriod,
+                publicSpeaker.AwayFrequencyType,
                 publicSpeaker.SendToAppPublicSpeaker
             }
         }))

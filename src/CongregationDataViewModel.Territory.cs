@@ -130,11 +130,10 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 	{
 		// Don't allow recursion
 		DiagnosticLogHelper.RecordFieldChange(sender, e.PropertyName);
-		const string isOpenPropertyName = nameof(Territory.IsOpen);
-		const string territoryExValuesPropertyName = nameof(Territory.ExValues);
-		// IsOpen and ExValues changes are ignored so that they neither restamp the territory nor
-		// trigger a sync, app send or save.
-		if (e.PropertyName == isOpenPropertyName || e.PropertyName == territoryExValuesPropertyName)
+		const string isSelectedPropertyName = nameof(Territory.IsSelected);
+		// IsSelected changes are UI-only state and are ignored so that they neither restamp the
+		// territory nor trigger a sync, app send or save.
+		if (e.PropertyName == isSelectedPropertyName)
 		{
 			return;
 		}
@@ -350,7 +349,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 		}
 
 		// Did not get a random number after 10,000 tries (should never happen)
-		throw new InvalidOperationException(Language.LangCommon.ErrorLoadingDataFromFileMessageSimple);
+		throw new InvalidOperationException("Failed to create unique territory ID");
 	}
 
 	public string GetDbTerritoryNumberById(int territoryId, Territory territory = null)
@@ -642,9 +641,10 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 	{
 		get
 		{
-			// Addresses with DisabledAssignments set are left out, so RemoveTerritory does not
-			// delete them.
-			return TerritoryAddresses.Where(x => x.DisabledAssignments is false).ToList();
+			// The collection is copied before filtering so the list can be built while other
+			// code adds to it.
+			return TerritoryAddresses.ToList().Where(x => x.Deleted == false)
+				.OrderBy(x => x.Street).ThenBy(x => x.Number).ToList();
 		}
 	}
 
@@ -819,7 +819,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 			}, true);
 
 			// On failure, items added before the exception stay in TerritoryAddresses.
-			return (false, Language.LangCommon.ErrorLoadingDataFromFileMessage + e?.ToString());
+			return (false, @"An error occured: " + e?.ToString());
 		}
 	}
 }

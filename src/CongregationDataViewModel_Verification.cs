@@ -31,7 +31,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
     public void SaveAssignment(Assignment a, bool d)
     {
-        using IDisposable eg = DiagnosticLogHelper.BeginOperation(StringResolver.GetString(-280828499), delegate { return new { Name = a.Name, Type = (int)a.Type, Date = a.Date, UserID = a.UserID, UserName = a.UserName, Deleted = d }; });
+        using IDisposable eg = DiagnosticLogHelper.BeginOperation(StringResolver.GetString(-280828499), delegate { return new { Type = (int)a.Type, Date = a.Date, UserID = a.UserID, UserName = a.UserName, Deleted = d }; });
         DiagnosticLogHelper.RememberRecord(a);
         // The handler is attached on every call, so saving the same instance twice subscribes it
         // twice and each later property change is then processed once per subscription.
@@ -494,11 +494,11 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     public List<int> GetAssignedPersonIds(Assignment a)
     {
 
-        // Congregation assignments give at most one ID, which is the person's delegate when one is
+        // Person assignments give at most one ID, which is the person's delegate when one is
         // set; group assignments give every member. Other AssignTo values give an empty list.
         List<int> ConductorsList = new List<int>();
 
-        if (a.AssignTo == AssignToTypes.Congregation)
+        if (a.AssignTo == AssignToTypes.Person)
         {
 
             Person Conductor = PersonsList.FirstOrDefault(a0 => a0.ID == a.UserID);
@@ -519,7 +519,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         else if (a.AssignTo == AssignToTypes.FieldServiceGroup)
         {
 
-            ConductorsList = PersonsList.Where(a0 => a0.Settings.FieldServGroupID == a.UserID).Select(a0 => a0.ID).ToList();
+            ConductorsList = PersonsList.Where(a0 => a0.FieldServiceGroupID == a.UserID).Select(a0 => a0.ID).ToList();
 
         }
         else if (a.AssignTo == AssignToTypes.OtherGroup)
@@ -592,7 +592,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
     public void SaveDuty(Duty a, bool d)
     {
-        using IDisposable i = DiagnosticLogHelper.BeginOperation(StringResolver.GetString(-280828573), delegate { return new { Name = a.Name, Type = (int)a.Type, Date = a.Date, UserID = a.UserID, UserName = a.UserName, Deleted = d }; });
+        using IDisposable i = DiagnosticLogHelper.BeginOperation(StringResolver.GetString(-280828573), delegate { return new { Type = (int)a.Type, Date = a.Date, UserID = a.UserID, UserName = a.UserName, Deleted = d }; });
         DiagnosticLogHelper.RememberRecord(a);
         a.PropertyChanged += PropertyChangeHandler28;
 

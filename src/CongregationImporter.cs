@@ -91,9 +91,9 @@ public static class CongregationImporter
                     pscong.PTCEmail = ng.ptc_email;
                 }
 
-                if (!string.IsNullOrWhiteSpace(ng.cobe))
+                if (!string.IsNullOrWhiteSpace(ng.CoordinatorOfBodyOfElders))
                 {
-                    pscong.COBEFirstName = ng.cobe;
+                    pscong.COBEFirstName = ng.CoordinatorOfBodyOfElders;
                 }
 
                 foreach (var s in ng.speakers)
@@ -140,8 +140,8 @@ public static class CongregationImporter
                     speaker.PhoneHome = s.phone;
                     speaker.PhoneMobile = s.mobile;
                     speaker.Email = s.email;
-                    // Anyone not marked as an elder is stored with the Student privilege.
-                    speaker.Privilege = s.is_elder ? Privilege.Elder : Privilege.Student;
+                    // Anyone not marked as an elder is stored with privilege No.
+                    speaker.Privilege = s.is_elder ? Privilege.E : Privilege.No;
                     speaker.UseForPublicTalksAway = s.is_approved_out;
                     speaker.Notes = s.notes;
                     // Outline numbers are stored as one comma-separated string, for example [12,

@@ -11,6 +11,11 @@ internal sealed class ContactDetailsFormatter
         viewModel = model;
     }
 
+    public (bool, System.Collections.Generic.List<int>) ExportInformationCheck(System.Collections.Generic.List<Person> persons, bool sendIndividually, NWS_Desktop.UI_Objects.Enums.NameFormat nameFormat, string templatePath, string outputPath, NWS_Desktop.UI_Objects.Enums.ExportFormat format)
+    {
+        return ReportPersonKeys.ToPersonIDs(new NWS_Desktop.ReportPrinters.Persons.PersonInformationCheckPrinter(viewModel).SaveSchedule(persons, sendIndividually, (NWS_Desktop.UI_Objects.Enums.NameFormats)nameFormat, templatePath, outputPath, format));
+    }
+
     /// <summary>
     /// Builds a multi-line block: a name line, then only the fields that are present. Phones are
     /// checked against the empty string only, so a null phone would still print its label.

@@ -559,9 +559,9 @@ public sealed partial class DataFileLoader
             }
         }
 
-        // Items flagged IsDeleted stay in the file but are never handed to callers. The returned
+        // Items flagged Deleted stay in the file but are never handed to callers. The returned
         // list is a new list, even when nothing was filtered out.
-        return result.Where(x => !x.IsDeleted).ToList();
+        return result.Where(x => !x.Deleted).ToList();
     }
 
     // Other Item Requests

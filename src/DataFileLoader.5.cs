@@ -205,7 +205,7 @@ public sealed partial class DataFileLoader
 			string loadedData = System.IO.File.ReadAllText(MyDataFilename);
 			if (!string.IsNullOrWhiteSpace(loadedData))
 			{
-				Helpers.EncryptionHelper.CryptoResult DecryptedLoadedData = Helpers.EncryptionHelper.DecryptArgon2idAES256_Auto(loadedData, appContext.Config.Key3, string.Empty);
+				Helpers.EncryptionHelper.CryptoResult DecryptedLoadedData = Helpers.EncryptionHelper.DecryptArgon2idAES256_Auto(loadedData, appContext.Config.DATA_KEY, string.Empty);
 				if (DecryptedLoadedData.IsSuccess() == false)
 				{
 					Helpers.DiagnosticLogHelper.Write(Helpers.DiagnosticLogHelper.LogEventKind.Failed, "LoadEncryptedFileAsync()", () => new
@@ -254,7 +254,7 @@ public sealed partial class DataFileLoader
 	{
 		List<SharedPerson> SharedPersons = [];
 		string encryptedData = System.IO.File.ReadAllText(FilePath);
-		Helpers.EncryptionHelper.CryptoResult result = Helpers.EncryptionHelper.DecryptArgon2idAES256_Auto(encryptedData, appContext.Config.Key3, string.Empty);
+		Helpers.EncryptionHelper.CryptoResult result = Helpers.EncryptionHelper.DecryptArgon2idAES256_Auto(encryptedData, appContext.Config.DATA_KEY, string.Empty);
 
 		// A failed decryption returns an empty list without adding to ImportErrors.
 		if (result.IsSuccess())
@@ -307,7 +307,7 @@ public sealed partial class DataFileLoader
 			fileWriter.ClearTempFolder(true);
 			using (var programZip = ZipFile.Read(FilePath))
 			{
-				programZip.Password = EncryptionHelper.Sha256Hex(appContext.Config.Key4);
+				programZip.Password = EncryptionHelper.Sha256Hex(appContext.Config.ZIP_KEY);
 				// The containment check must run before any extraction call. It only reads entry
 				// names, so it does not need the password.
 				EnsureEntriesWithinFolder(programZip, UI_Objects.ProgramConstants.TEMP_FOLDER);
@@ -358,7 +358,7 @@ public sealed partial class DataFileLoader
 						// The password is derived from Key4 by hashing, not used raw. Packages
 						// written with the same derivation open here; ExtractUpdatePackage uses
 						// Key5 directly instead.
-						programZip.Password = EncryptionHelper.Sha256Hex(appContext.Config.Key4);
+						programZip.Password = EncryptionHelper.Sha256Hex(appContext.Config.ZIP_KEY);
 						EnsureEntriesWithinFolder(programZip, UI_Objects.ProgramConstants.UPDATES_FOLDER);
 						programZip.ExtractAll(UI_Objects.ProgramConstants.UPDATES_FOLDER, ExtractExistingFileAction.OverwriteSilently);
 
@@ -368,7 +368,7 @@ public sealed partial class DataFileLoader
 						string data = System.IO.File.ReadAllText(UI_Objects.ProgramConstants.UPDATES_FOLDER + UI_Objects.ProgramConstants.EXPORT_PUBLIC_SPEAKER_CONGREGATIONS_FILENAME);
 						// A failed decryption leaves the list empty rather than null. The package
 						// is still reported as successful with an empty error string.
-						var decryptedSpeakerCongregations = EncryptionHelper.DecryptArgon2idAES256_Auto(data, appContext.Config.Key2, string.Empty);
+						var decryptedSpeakerCongregations = EncryptionHelper.DecryptArgon2idAES256_Auto(data, appContext.Config.PUBLIC_SPEAKERS_TRANSFER_KEY, string.Empty);
 						if (decryptedSpeakerCongregations.IsSuccess())
 						{
 							PublicSpeakersCongregations = JsonConvert.DeserializeObject<List<PublicSpeakerCongregation>>(decryptedSpeakerCongregations.Value)!;
@@ -378,7 +378,7 @@ public sealed partial class DataFileLoader
 						// file is. If it is absent, ReadAllText throws and the catch returns the
 						// exception text.
 						data = System.IO.File.ReadAllText(UI_Objects.ProgramConstants.UPDATES_FOLDER + UI_Objects.ProgramConstants.EXPORT_PUBLIC_SPEAKERS_FILENAME);
-						var decryptedSpeakers = EncryptionHelper.DecryptArgon2idAES256_Auto(data, appContext.Config.Key2, string.Empty);
+						var decryptedSpeakers = EncryptionHelper.DecryptArgon2idAES256_Auto(data, appContext.Config.PUBLIC_SPEAKERS_TRANSFER_KEY, string.Empty);
 						if (decryptedSpeakers.IsSuccess())
 						{
 							PublicSpeakers = JsonConvert.DeserializeObject<List<Person>>(decryptedSpeakers.Value, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore })!;
@@ -421,7 +421,7 @@ public sealed partial class DataFileLoader
 					if (containsPublicTalkSchedulesFile)
 					{
 						fileWriter.ClearTempFolder(true);
-						programZip.Password = EncryptionHelper.Sha256Hex(appContext.Config.Key4);
+						programZip.Password = EncryptionHelper.Sha256Hex(appContext.Config.ZIP_KEY);
 						EnsureEntriesWithinFolder(programZip, UI_Objects.ProgramConstants.TEMP_FOLDER);
 						programZip.ExtractAll(UI_Objects.ProgramConstants.TEMP_FOLDER, ExtractExistingFileAction.OverwriteSilently);
 
@@ -433,7 +433,7 @@ public sealed partial class DataFileLoader
 						if (File.Exists(UI_Objects.ProgramConstants.TEMP_FOLDER + UI_Objects.ProgramConstants.TRANSFER_PERSON_FILENAME))
 						{
 							string data = File.ReadAllText(UI_Objects.ProgramConstants.TEMP_FOLDER + UI_Objects.ProgramConstants.TRANSFER_PERSON_FILENAME);
-							Helpers.EncryptionHelper.CryptoResult decryptedPersons = Helpers.EncryptionHelper.DecryptArgon2idAES256_Auto(data, appContext.Config.Key1, string.Empty);
+							Helpers.EncryptionHelper.CryptoResult decryptedPersons = Helpers.EncryptionHelper.DecryptArgon2idAES256_Auto(data, appContext.Config.PERSONS_TRANSFER_KEY, string.Empty);
 							if (decryptedPersons.IsSuccess())
 							{
 								string decryptedData;
@@ -453,7 +453,7 @@ public sealed partial class DataFileLoader
 						if (File.Exists(UI_Objects.ProgramConstants.TEMP_FOLDER + UI_Objects.ProgramConstants.TRANSFER_PUBLISHER_REPORTS_FILENAME))
 						{
 							string data = File.ReadAllText(UI_Objects.ProgramConstants.TEMP_FOLDER + UI_Objects.ProgramConstants.TRANSFER_PUBLISHER_REPORTS_FILENAME);
-							Helpers.EncryptionHelper.CryptoResult decryptedPublishersReports = Helpers.EncryptionHelper.DecryptArgon2idAES256_Auto(data, appContext.Config.Key1, string.Empty);
+							Helpers.EncryptionHelper.CryptoResult decryptedPublishersReports = Helpers.EncryptionHelper.DecryptArgon2idAES256_Auto(data, appContext.Config.PERSONS_TRANSFER_KEY, string.Empty);
 							if (decryptedPublishersReports.IsSuccess())
 							{
 								string decryptedData;
@@ -473,7 +473,7 @@ public sealed partial class DataFileLoader
 						if (File.Exists(UI_Objects.ProgramConstants.TEMP_FOLDER + UI_Objects.ProgramConstants.TRANSFER_EMERGENCY_CONTACTS_FILENAME))
 						{
 							string data = File.ReadAllText(UI_Objects.ProgramConstants.TEMP_FOLDER + UI_Objects.ProgramConstants.TRANSFER_EMERGENCY_CONTACTS_FILENAME);
-							Helpers.EncryptionHelper.CryptoResult decryptedEmergencyContacts = Helpers.EncryptionHelper.DecryptArgon2idAES256_Auto(data, appContext.Config.Key1, string.Empty);
+							Helpers.EncryptionHelper.CryptoResult decryptedEmergencyContacts = Helpers.EncryptionHelper.DecryptArgon2idAES256_Auto(data, appContext.Config.PERSONS_TRANSFER_KEY, string.Empty);
 							if (decryptedEmergencyContacts.IsSuccess())
 							{
 								string decryptedData;
@@ -528,7 +528,7 @@ public sealed partial class DataFileLoader
 					if (containsMaintenanceCategoriesFile)
 					{
 						fileWriter.ClearUpdatesFolder(true);
-						programZip.Password = EncryptionHelper.Sha256Hex(appContext.Config.Key4);
+						programZip.Password = EncryptionHelper.Sha256Hex(appContext.Config.ZIP_KEY);
 						EnsureEntriesWithinFolder(programZip, UI_Objects.ProgramConstants.UPDATES_FOLDER);
 						programZip.ExtractAll(UI_Objects.ProgramConstants.UPDATES_FOLDER, ExtractExistingFileAction.OverwriteSilently);
 
@@ -571,7 +571,7 @@ public sealed partial class DataFileLoader
 					if (containsMaintenanceCategoriesFile)
 					{
 						fileWriter.ClearUpdatesFolder(true);
-						programZip.Password = EncryptionHelper.Sha256Hex(appContext.Config.Key4);
+						programZip.Password = EncryptionHelper.Sha256Hex(appContext.Config.ZIP_KEY);
 						EnsureEntriesWithinFolder(programZip, UI_Objects.ProgramConstants.UPDATES_FOLDER);
 						programZip.ExtractAll(UI_Objects.ProgramConstants.UPDATES_FOLDER, ExtractExistingFileAction.OverwriteSilently);
 
@@ -607,7 +607,7 @@ public sealed partial class DataFileLoader
 				using (var programZip = ZipFile.Read(FilePath))
 				{
 					fileWriter.ClearUpdatesFolder(true);
-					programZip.Password = appContext.Config.Key5;
+					programZip.Password = appContext.Config.IMPORT_FROM_KHS_KEY;
 					EnsureEntriesWithinFolder(programZip, UI_Objects.ProgramConstants.UPDATES_FOLDER);
 					programZip.ExtractAll(UI_Objects.ProgramConstants.UPDATES_FOLDER, ExtractExistingFileAction.OverwriteSilently);
 

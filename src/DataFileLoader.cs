@@ -19,6 +19,8 @@ public sealed partial class DataFileLoader
         fileWriter = new NWS_Desktop.DataConnection.FileWriter(appContext);
     }
 
+    public (string, AppConfigurationData) Dispatch() => new NWS_Desktop.DataConnection.FileReader(appContext).LoadConfig();
+
     public string ReadRegistrationKey()
     {
         if (File.Exists(ProgramConstants.NW_SCHEDULER_FOLDER + ProgramConstants.REGISTRATION_KEY_FILENAME))
@@ -26,7 +28,7 @@ public sealed partial class DataFileLoader
             try
             {
                 string registrationKeyFile = File.ReadAllText(ProgramConstants.NW_SCHEDULER_FOLDER + ProgramConstants.REGISTRATION_KEY_FILENAME);
-                string registrationKey = EncryptionHelper.UnprotectForCurrentUser(registrationKeyFile, appContext.Config.Option02);
+                string registrationKey = EncryptionHelper.UnprotectForCurrentUser(registrationKeyFile, appContext.Config.LOCAL_DATA_ENTROPY);
 
                 if (registrationKey != ProgramConstants.GUID_EMPTY)
                 {
@@ -63,7 +65,7 @@ public sealed partial class DataFileLoader
             try
             {
                 string settingsFile = File.ReadAllText(ProgramConstants.NW_SCHEDULER_FOLDER + ProgramConstants.SETTINGS_NEW_FILENAME);
-                string settingsFileDecrypted = NWS_Desktop.Helpers.EncryptionHelper.UnprotectForCurrentUser(settingsFile, appContext.Config.Option02);
+                string settingsFileDecrypted = NWS_Desktop.Helpers.EncryptionHelper.UnprotectForCurrentUser(settingsFile, appContext.Config.LOCAL_DATA_ENTROPY);
 
                 if (settingsFileDecrypted != ProgramConstants.GUID_EMPTY)
                 {
@@ -79,7 +81,7 @@ public sealed partial class DataFileLoader
                     return (settings, result);
                 }
 
-                result = $"{additional._-("9157")}: {additional._-("9279")}";
+                result = $"{StringResolver.GetString(9157)}: {StringResolver.GetString(9279)}";
                 DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "", () => (
                     ProgramConstants.NW_SCHEDULER_FOLDER + ProgramConstants.SETTINGS_NEW_FILENAME
                 ));
@@ -94,7 +96,7 @@ public sealed partial class DataFileLoader
                 DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "", () => (
                     ProgramConstants.NW_SCHEDULER_FOLDER + ProgramConstants.SETTINGS_NEW_FILENAME
                 ), true);
-                result = $"{additional._-("9157")}: {additional._-("9299")}" + exc.ToString();
+                result = $"{StringResolver.GetString(9157)}: {StringResolver.GetString(9299)}" + exc.ToString();
                 Task.Run(() => File.Delete(ProgramConstants.NW_SCHEDULER_FOLDER + ProgramConstants.SETTINGS_NEW_FILENAME));
 
                 return (settings, result);
@@ -103,7 +105,7 @@ public sealed partial class DataFileLoader
 
         else
         {
-            result = $"{additional._-("9157")}: {additional._-("9390")}";
+            result = $"{StringResolver.GetString(9157)}: {StringResolver.GetString(9390)}";
             Task.Run(() => File.Delete(ProgramConstants.NW_SCHEDULER_FOLDER + ProgramConstants.REGISTRATION_KEY_FILENAME));
 
             return (settings, result);
@@ -145,7 +147,7 @@ public sealed partial class DataFileLoader
             try
             {
                 string registrationKeyFile = File.ReadAllText(filePath);
-                string registrationKey = EncryptionHelper.UnprotectForCurrentUser(registrationKeyFile, appContext.Config.Option02);
+                string registrationKey = EncryptionHelper.UnprotectForCurrentUser(registrationKeyFile, appContext.Config.LOCAL_DATA_ENTROPY);
                 return JsonConvert.DeserializeObject<List<LogEntry2>>(registrationKey);
             }
             catch (Exception exc)
@@ -167,7 +169,7 @@ public sealed partial class DataFileLoader
             try
             {
                 string registrationKeyFile = File.ReadAllText(filePath);
-                string registrationKey = EncryptionHelper.UnprotectForCurrentUser(registrationKeyFile, appContext.Config.Option02);
+                string registrationKey = EncryptionHelper.UnprotectForCurrentUser(registrationKeyFile, appContext.Config.LOCAL_DATA_ENTROPY);
                 return JsonConvert.DeserializeObject<List<LogEntry2>>(registrationKey);
             }
             catch (Exception exc)
@@ -459,7 +461,7 @@ public sealed partial class DataFileLoader
         try
         {
             string rawFile = File.ReadAllText(filePath);
-            string encryptionPassword = appContext.Config.Option02;
+            string encryptionPassword = appContext.Config.LOCAL_DATA_ENTROPY;
             string jsonFile = EncryptionHelper.UnprotectForCurrentUser(rawFile, encryptionPassword);
 
             if (jsonFile == ProgramConstants.GUID_EMPTY)

@@ -28,6 +28,11 @@ internal sealed class DocumentTableValidator
         this.otherGroup = null;
     }
 
+    public (bool, List<int>) ExportLifeAndMinistrySchedule(OtherGroup selectedLanguageGroup, List<ServiceWeek> weeks, NWS_Desktop.UI_Objects.Enums.NameFormat nameFormat, ReportTemplate template, string outputPath, NWS_Desktop.UI_Objects.Enums.ExportFormat format)
+    {
+        return ReportPersonKeys.ToPersonIDs(new NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting.LifeAndMinistrySchedulePrinter(viewModel).SaveSchedule(selectedLanguageGroup, weeks, (NWS_Desktop.UI_Objects.Enums.NameFormats)nameFormat, template, outputPath, format));
+    }
+
     /// <summary>
     /// Returns whether a template section has the expected tables and rows, and warns the user when it does not.
     /// </summary>

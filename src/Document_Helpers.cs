@@ -12,6 +12,18 @@ using System.Drawing.Imaging;
 using System.Linq;
 
 /// <summary>
+/// The printers list the people with a part as "congregationID-personID" (some as the person ID
+/// alone); the report screen keeps only the person IDs.
+/// </summary>
+internal static class ReportPersonKeys
+{
+    internal static (bool, List<int>) ToPersonIDs((bool, List<string>) result)
+    {
+        return (result.Item1, result.Item2.Select(key => int.Parse(key.Substring(key.LastIndexOf('-') + 1))).ToList());
+    }
+}
+
+/// <summary>
 /// Builds one duty schedule file from a template. Placeholders #D1# to #D9# take the duty names,
 /// #DnNames# takes the assigned people, and #DnCount# takes how many there are. Columns for unnamed
 /// duties are then dropped.

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Drawing.Imaging;
 using System.Linq;
 using NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
 using static NWS_Desktop.Helpers.HelperMethods;
 
 
@@ -56,23 +57,23 @@ internal sealed class DutyScheduleExporter
 
             // Header placeholders are replaced before the loop, so the table clones made later
             // already carry the filled duty names.
-            ReplaceDocumentText(weekTemplateDocument, "%MeetingSchedule_Title%", MainWindow.Congregation.Name);
-            ReplaceDocumentText(weekTemplateDocument, "%DutiesSchedule%", MainWindow.CongregationLanguageUI.DutiesSchedule);
-            ReplaceDocumentText(weekTemplateDocument, "%DutiesSchedule_MonthHeader%", monthRangeString);
-            ReplaceDocumentText(weekTemplateDocument, "%DutiesSchedule_TableDutyIDescription%", MainWindow.CongregationLanguageUI.Date); //Date
-            ReplaceDocumentText(weekTemplateDocument, "%Schedule_Duty1Name%", MainWindow.CongregationSchedule.Duty1Name);
-            ReplaceDocumentText(weekTemplateDocument, "%Schedule_Duty2Name%", MainWindow.CongregationSchedule.Duty2Name);
-            ReplaceDocumentText(weekTemplateDocument, "%Schedule_Duty3Name%", MainWindow.CongregationSchedule.Duty3Name);
-            ReplaceDocumentText(weekTemplateDocument, "%Schedule_Duty4Name%", MainWindow.CongregationSchedule.Duty4Name);
-            ReplaceDocumentText(weekTemplateDocument, "%Schedule_Duty5Name%", MainWindow.CongregationSchedule.Duty5Name);
-            ReplaceDocumentText(weekTemplateDocument, "%Schedule_Duty6Name%", MainWindow.CongregationSchedule.Duty6Name);
-            ReplaceDocumentText(weekTemplateDocument, "%Schedule_Duty7Name%", MainWindow.CongregationSchedule.Duty7Name);
-            ReplaceDocumentText(weekTemplateDocument, "%Schedule_Duty8Name%", MainWindow.CongregationSchedule.Duty8Name);
-            ReplaceDocumentText(weekTemplateDocument, "%Schedule_Duty9Name%", MainWindow.CongregationSchedule.Duty9Name);
+            HelperMethods.ReplaceDocumentText(weekTemplateDocument, "%MeetingSchedule_Title%", MainWindow.Congregation.Name);
+            HelperMethods.ReplaceDocumentText(weekTemplateDocument, "%DutiesSchedule%", MainWindow.CongregationLanguageUI.DutiesSchedule);
+            HelperMethods.ReplaceDocumentText(weekTemplateDocument, "%DutiesSchedule_MonthHeader%", monthRangeString);
+            HelperMethods.ReplaceDocumentText(weekTemplateDocument, "%DutiesSchedule_TableDutyIDescription%", MainWindow.CongregationLanguageUI.Date); //Date
+            HelperMethods.ReplaceDocumentText(weekTemplateDocument, "%Schedule_Duty1Name%", MainWindow.CongregationSchedule.Duty1Name);
+            HelperMethods.ReplaceDocumentText(weekTemplateDocument, "%Schedule_Duty2Name%", MainWindow.CongregationSchedule.Duty2Name);
+            HelperMethods.ReplaceDocumentText(weekTemplateDocument, "%Schedule_Duty3Name%", MainWindow.CongregationSchedule.Duty3Name);
+            HelperMethods.ReplaceDocumentText(weekTemplateDocument, "%Schedule_Duty4Name%", MainWindow.CongregationSchedule.Duty4Name);
+            HelperMethods.ReplaceDocumentText(weekTemplateDocument, "%Schedule_Duty5Name%", MainWindow.CongregationSchedule.Duty5Name);
+            HelperMethods.ReplaceDocumentText(weekTemplateDocument, "%Schedule_Duty6Name%", MainWindow.CongregationSchedule.Duty6Name);
+            HelperMethods.ReplaceDocumentText(weekTemplateDocument, "%Schedule_Duty7Name%", MainWindow.CongregationSchedule.Duty7Name);
+            HelperMethods.ReplaceDocumentText(weekTemplateDocument, "%Schedule_Duty8Name%", MainWindow.CongregationSchedule.Duty8Name);
+            HelperMethods.ReplaceDocumentText(weekTemplateDocument, "%Schedule_Duty9Name%", MainWindow.CongregationSchedule.Duty9Name);
 
             // The printed stamp uses the current local time in the user's date format, so two
             // exports of the same data can differ here.
-            ReplaceDocumentText(weekTemplateDocument, "%DutiesSchedule_PrintedDescription%", MainWindow.CongregationLanguageUI.Printed + ": " + DateTime.Now.ToString(MainWindow.Settings.DateFormat));
+            HelperMethods.ReplaceDocumentText(weekTemplateDocument, "%DutiesSchedule_PrintedDescription%", MainWindow.CongregationLanguageUI.Printed + ": " + DateTime.Now.ToString(MainWindow.Settings.DateFormat));
 
             bool readyToConvert = true;
 
@@ -102,20 +103,20 @@ internal sealed class DutyScheduleExporter
                     {
                         // The key is worked out from the date six days earlier, so every midweek
                         // meeting maps to the Monday its duties are stored under.
-                        weeks.Add(GetNextWeekday(d.AddDays(-6), DayOfWeek.Monday));
+                        weeks.Add(HelperMethods.GetNextWeekday(d.AddDays(-6), DayOfWeek.Monday));
                     }
                     else if (d.DayOfWeek == MainWindow.Congregation.WeekendMeetingDay)
                     {
                         // Same as above, but weekend meetings map to a Saturday key, which keeps
                         // them apart from the midweek entries of the same week.
-                        weeks.Add(GetNextWeekday(d.AddDays(-6), DayOfWeek.Saturday));
+                        weeks.Add(HelperMethods.GetNextWeekday(d.AddDays(-6), DayOfWeek.Saturday));
                     }
                 }
             }
             else
             {
                 //Get weeks
-                for (DateTime d = GetNextWeekday(startDate.Date, DayOfWeek.Monday); d < endDate.Date.AddMonths(1); d = d.AddDays(7))
+                for (DateTime d = HelperMethods.GetNextWeekday(startDate.Date, DayOfWeek.Monday); d < endDate.Date.AddMonths(1); d = d.AddDays(7))
                 {
                     weeks.Add(d);
                 }

@@ -12,7 +12,6 @@ using System.Drawing.Imaging;
 using System.Globalization;
 using System.Linq;
 using NWS_Desktop.UI_Objects;
-using NWS_Desktop.UI_Objects.Settings;
 
 /// <summary>
 /// Fills a Word template with a per-person list of platform duties over a month range and saves it
@@ -122,7 +121,7 @@ public sealed class DutyDocumentExporter
                 // month. For example, From 2024-01-01 and To 2024-03-01 keep dates from Jan 1 up
                 // to but not including Apr 1. Only platform duties assigned to a user are counted,
                 // and they are sorted by date so the name and date columns line up line by line.
-                List<Duty> TempUsage = (from Duty in CominHesCoreLogic.DutiesList where Duty.AssignTo == DutyUser.User && Persons[i].MatchesPersonIDOrID(Duty.UserID) && HelperMethods.IsPlatformDuty(Duty.Type) && Duty.Date.Date >= FromDate.Date.Date && Duty.Date.Date < ToDate.Date.AddMonths(1).Date orderby Duty.Date select Duty).ToList();
+                List<Duty> TempUsage = (from Duty in CominHesCoreLogic.DutiesList where Duty.AssignTo == AssignToTypes.Person && Persons[i].MatchesPersonIDOrID(Duty.UserID) && HelperMethods.IsPlatformDuty(Duty.Type) && Duty.Date.Date >= FromDate.Date.Date && Duty.Date.Date < ToDate.Date.AddMonths(1).Date orderby Duty.Date select Duty).ToList();
 
                 foreach (Duty Duty in TempUsage)
                 {
@@ -187,7 +186,7 @@ public sealed class DutyDocumentExporter
                 string UsageDates, UsageDatesHistory;
                 UsageDates = UsageDatesHistory = string.Empty;
 
-                List<Duty> TempUsage = (from Duty in CominHesCoreLogic.DutiesList where Duty.AssignTo == DutyUser.User && Persons[i].MatchesPersonIDOrID(Duty.UserID) && HelperMethods.IsPlatformDuty(Duty.Type) && Duty.Date.Date >= FromDate.Date.Date && Duty.Date.Date < ToDate.Date.AddMonths(1).Date orderby Duty.Date select Duty).ToList();
+                List<Duty> TempUsage = (from Duty in CominHesCoreLogic.DutiesList where Duty.AssignTo == AssignToTypes.Person && Persons[i].MatchesPersonIDOrID(Duty.UserID) && HelperMethods.IsPlatformDuty(Duty.Type) && Duty.Date.Date >= FromDate.Date.Date && Duty.Date.Date < ToDate.Date.AddMonths(1).Date orderby Duty.Date select Duty).ToList();
 
                 foreach (Duty Duty in TempUsage)
                 {

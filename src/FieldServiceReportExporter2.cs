@@ -40,55 +40,55 @@ internal sealed class FieldServiceReportExporter2
 
             // Each placeholder is replaced with text in the congregation's UI language. Any
             // placeholder missing from the template is simply not replaced.
-            ReplaceDocumentText(doc, "#SPECIALTEXT0", LocalCongregation.Congregation.Name);
-            ReplaceDocumentText(doc, "#SPECIALTEXT1", LocalCongregation.CongregationLanguageUI.CircuitOverseerReport);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT0", LocalCongregation.Congregation.Name);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT1", LocalCongregation.CongregationLanguageUI.CircuitOverseerReport);
             // The heading reads as the start month and year, a separator from the string resolver,
             // then the end month and year, using the current culture's month names.
-            ReplaceDocumentText(doc, "#SPECIALTEXT2",
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT2",
                 startMonth.Date.ToString("MMMM yyyy") + StringResolver.GetString(-280998066) + endMonth.Date.ToString("MMMM yyyy"));
-            ReplaceDocumentText(doc, "#SPECIALTEXT3", LocalCongregation.CongregationLanguageUI.CongregationOverview);
-            ReplaceDocumentText(doc, "#SPECIALTEXT4", LocalCongregation.CongregationLanguageUI.ActivePublishers);
-            ReplaceDocumentText(doc, "#SPECIALTEXT5", LocalCongregation.CongregationLanguageUI.RegularPublishers);
-            ReplaceDocumentText(doc, "#SPECIALTEXT6", LocalCongregation.CongregationLanguageUI.FieldServiceGroups);
-            ReplaceDocumentText(doc, "#SPECIALTEXT7", LocalCongregation.CongregationLanguageUI.Elders);
-            ReplaceDocumentText(doc, "#SPECIALTEXT8", LocalCongregation.CongregationLanguageUI.MinisterialServants);
-            ReplaceDocumentText(doc, "#SPECIALTEXT9", LocalCongregation.CongregationLanguageUI.TerritoriesCompleted);
-            ReplaceDocumentText(doc, "#SPECIALTEXT10", LocalCongregation.CongregationLanguageUI.SpecialPioneers);
-            ReplaceDocumentText(doc, "#SPECIALTEXT11", LocalCongregation.CongregationLanguageUI.AuxiliaryPioneers);
-            ReplaceDocumentText(doc, "#SPECIALTEXT12", LocalCongregation.CongregationLanguageUI.RegularPioneers);
-            ReplaceDocumentText(doc, "#SPECIALTEXT13", LocalCongregation.CongregationLanguageUI.DifferentAPs);
-            ReplaceDocumentText(doc, "#SPECIALTEXT14", LocalCongregation.CongregationLanguageUI.RecentActivity);
-            ReplaceDocumentText(doc, "#SPECIALTEXT15", LocalCongregation.CongregationLanguageUI.Baptized);
-            ReplaceDocumentText(doc, "#SPECIALTEXT16", LocalCongregation.CongregationLanguageUI.ReactivatedPublishers);
-            ReplaceDocumentText(doc, "#SPECIALTEXT17", LocalCongregation.CongregationLanguageUI.Removed);
-            ReplaceDocumentText(doc, "#SPECIALTEXT18", LocalCongregation.CongregationLanguageUI.Reinstated);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT3", LocalCongregation.CongregationLanguageUI.CongregationOverview);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT4", LocalCongregation.CongregationLanguageUI.ActivePublishers);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT5", LocalCongregation.CongregationLanguageUI.RegularPublishers);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT6", LocalCongregation.CongregationLanguageUI.FieldServiceGroups);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT7", LocalCongregation.CongregationLanguageUI.Elders);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT8", LocalCongregation.CongregationLanguageUI.MinisterialServants);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT9", LocalCongregation.CongregationLanguageUI.TerritoriesCompleted);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT10", LocalCongregation.CongregationLanguageUI.SpecialPioneers);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT11", LocalCongregation.CongregationLanguageUI.AuxiliaryPioneers);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT12", LocalCongregation.CongregationLanguageUI.RegularPioneers);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT13", LocalCongregation.CongregationLanguageUI.DifferentAPs);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT14", LocalCongregation.CongregationLanguageUI.RecentActivity);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT15", LocalCongregation.CongregationLanguageUI.Baptized);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT16", LocalCongregation.CongregationLanguageUI.ReactivatedPublishers);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT17", LocalCongregation.CongregationLanguageUI.Removed);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT18", LocalCongregation.CongregationLanguageUI.Reinstated);
 
-            ReplaceDocumentText(doc, "#SPECIALTEXT19", LocalCongregation.CongregationLanguageUI.MeetingAttendance);
-            ReplaceDocumentText(doc, "#SPECIALTEXT20", LocalCongregation.CongregationLanguageUI.Midweek);
-            ReplaceDocumentText(doc, "#SPECIALTEXT21", LocalCongregation.CongregationLanguageUI.Weekend);
-            ReplaceDocumentText(doc, "#SPECIALTEXT22", LocalCongregation.CongregationLanguageUI.Total);
-            ReplaceDocumentText(doc, "#SPECIALTEXT23", LocalCongregation.CongregationLanguageUI.InPersonOnline);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT19", LocalCongregation.CongregationLanguageUI.MeetingAttendance);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT20", LocalCongregation.CongregationLanguageUI.Midweek);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT21", LocalCongregation.CongregationLanguageUI.Weekend);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT22", LocalCongregation.CongregationLanguageUI.Total);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT23", LocalCongregation.CongregationLanguageUI.InPersonOnline);
 
-            ReplaceDocumentText(doc, "#SPECIALTEXT24", LocalCongregation.CongregationLanguageUI.ThreeMonthAvg);
-            ReplaceDocumentText(doc, "#SPECIALTEXT25", LocalCongregation.CongregationLanguageUI.SixMonthAvg);
-            ReplaceDocumentText(doc, "#SPECIALTEXT26", LocalCongregation.CongregationLanguageUI.TwelveMonthAvg);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT24", LocalCongregation.CongregationLanguageUI.ThreeMonthAvg);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT25", LocalCongregation.CongregationLanguageUI.SixMonthAvg);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT26", LocalCongregation.CongregationLanguageUI.TwelveMonthAvg);
 
 
-            ReplaceDocumentText(doc, "#SPECIALTEXT27", LocalCongregation.CongregationLanguageUI.FieldService);
-            ReplaceDocumentText(doc, "#SPECIALTEXT28", LocalCongregation.CongregationLanguageUI.Publishers);
-            ReplaceDocumentText(doc, "#SPECIALTEXT29", LocalCongregation.CongregationLanguageUI.SpecialPioneersAndFieldMissionaries);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT27", LocalCongregation.CongregationLanguageUI.FieldService);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT28", LocalCongregation.CongregationLanguageUI.Publishers);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT29", LocalCongregation.CongregationLanguageUI.SpecialPioneersAndFieldMissionaries);
 
-            ReplaceDocumentText(doc, "#SPECIALTEXT22", LocalCongregation.CongregationLanguageUI.Total);
-            ReplaceDocumentText(doc, "#SPECIALTEXT30", LocalCongregation.CongregationLanguageUI.Count);
-            ReplaceDocumentText(doc, "#SPECIALTEXT31", LocalCongregation.CongregationLanguageUI.Hours);
-            ReplaceDocumentText(doc, "#SPECIALTEXT32", LocalCongregation.CongregationLanguageUI.BibleStudies);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT22", LocalCongregation.CongregationLanguageUI.Total);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT30", LocalCongregation.CongregationLanguageUI.Count);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT31", LocalCongregation.CongregationLanguageUI.Hours);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT32", LocalCongregation.CongregationLanguageUI.BibleStudies);
 
-            ReplaceDocumentText(doc, StringResolver.GetString(-280868875), LocalCongregation.CongregationLanguageUI.BibleStudies
+            HelperMethods.ReplaceDocumentText(doc, StringResolver.GetString(-280868875), LocalCongregation.CongregationLanguageUI.BibleStudies
                                                        + LocalCongregation.CongregationLanguageUI.SPACECHAR
                                                        + LocalCongregation.CongregationLanguageUI.Graph);
 
             // The print stamp uses the local current time in the user's configured date format.
-            ReplaceDocumentText(doc, "#SPECIALDATE00", LocalCongregation.CongregationLanguageUI.Printed
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALDATE00", LocalCongregation.CongregationLanguageUI.Printed
                                                           + StringResolver.GetString(-280913476)
                                                           + DateTime.Now.ToString(LocalCongregation.Settings.DateFormat));
 
@@ -166,7 +166,7 @@ internal sealed class FieldServiceReportExporter2
                     .OrderBy(a => a.FullNameReverse).ToList();
 
             HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT33", LocalCongregation.CongregationLanguageUI.UnbaptizedPublishers);
-            ReplaceDocumentText(doc, "#SPECIALNUM0", UnbaptizedPublishers.Count().ToString());
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALNUM0", UnbaptizedPublishers.Count().ToString());
 
             table = (Table)doc.Sections[0].Tables[2];
 
@@ -215,7 +215,7 @@ internal sealed class FieldServiceReportExporter2
                     .OrderBy(a => a.FullNameReverse).ToList();
 
             HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT34", LocalCongregation.CongregationLanguageUI.IrregularPublishers);
-            ReplaceDocumentText(doc, "#SPECIALNUM1",
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALNUM1",
                 IrregularPublishers.Count().ToString());
 
 
@@ -261,7 +261,7 @@ internal sealed class FieldServiceReportExporter2
                     .OrderBy(a => a.FullNameReverse).ToList();
 
             HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT35", LocalCongregation.CongregationLanguageUI.InactivePublishers);
-            ReplaceDocumentText(doc, "#SPECIALNUM2",
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALNUM2",
                 InactivePublishers.Count().ToString());
 
             table = (Table)doc.Sections[0].Tables[4];
@@ -393,9 +393,9 @@ internal sealed class FieldServiceReportExporter2
 
             table.Rows[1].Cells[3].Paragraphs[0].Text = reinstated.TrimEnd('\r', '\n');
 
-            ReplaceDocumentText(doc, "#SPECIALTEXT36", LocalCongregation.CongregationLanguageUI.TotalPublishers);
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALTEXT36", LocalCongregation.CongregationLanguageUI.TotalPublishers);
             // The total counts everyone in PersonsListHere whose privilege is anything but No.
-            ReplaceDocumentText(doc, "#SPECIALNUM3",
+            HelperMethods.ReplaceDocumentText(doc, "#SPECIALNUM3",
                 LocalCongregation.PersonsListHere.Count(a => a.Privilege != Privilege.No).ToString());
 
 

@@ -37,7 +37,7 @@ public sealed partial class FirestoreSharingService : ObservableObject
     private readonly System.Collections.Generic.Dictionary<FirestoreChangeListener, Task> _listenerTasks =
 new();
 
-    internal int _failureReportEpochInCicloAtual;
+    internal int SendingReference;
 
     private readonly string _programSyncConnector = StringResolver.GetString(-280998240) + ProgramConstants.MAJOR_VERSION + StringResolver.GetString(-280921816) + ProgramConstants.MINOR_VERSION.ToString();
 
@@ -57,7 +57,7 @@ new();
     /// </summary>
     public async Task<(SharingRequestStates status, string error)> ConnectAsync()
     {
-        Interlocked.Increment(ref _failureReportEpochInCicloAtual);
+        Interlocked.Increment(ref SendingReference);
 
         try
         {
@@ -108,7 +108,7 @@ new();
             var response = await _app.Config.bjkk
                 .WithHeader(StringResolver.GetString(-280918477), StringResolver.GetString(-280918516))
                 .WithTimeout(TimeSpan.FromSeconds(ProgramConstants.PUBLIC_SPEAKER_SHARING_TIMEOUT_SECONDS))
-                .PostJsonAsync(new CongregationCodePair<string, string>(_app.Congregation.ID, _app.Config.bjkh));
+                .PostJsonAsync(new { congregationID = _app.Congregation.ID, code = _app.Config.bjkh });
 
             statusError += StringResolver.GetString(-280999581) + response.StatusCode.ToString();
 
@@ -146,7 +146,7 @@ new();
     /// </summary>
     public async Task<(SharingRequestStates status, string error)> ApplyCircuitSharingStatusAsync(string circuitID)
     {
-        Interlocked.Increment(ref _failureReportEpochInCicloAtual);
+        Interlocked.Increment(ref SendingReference);
 
         try
         {
@@ -278,7 +278,7 @@ new();
             string responseString = await _app.Config.bjkj
                 .WithHeader(StringResolver.GetString(-280918477), StringResolver.GetString(-280918516))
                 .WithTimeout(TimeSpan.FromSeconds(ProgramConstants.PUBLIC_SPEAKER_SHARING_TIMEOUT_SECONDS))
-                .PostJsonAsync(new CircuitErrorKey<string, string, string>(congregationID, circuitID, _app.Config.bjkh))
+                .PostJsonAsync(new { congregationID, circuitID, code = _app.Config.bjkh })
                 .ReceiveString();
 
             AuthResponse result = JsonConvert.DeserializeObject<AuthResponse>(responseString);
@@ -304,7 +304,7 @@ new();
     {
         // The epoch must be read before the wait starts. Reading it after the timeout would tie a
         // late fault to whatever cycle is current by then, and a stale failure would reach the UI.
-        int failureEpoch = Volatile.Read(ref _failureReportEpochInCicloAtual);
+        int failureEpoch = Volatile.Read(ref SendingReference);
         string message = _app.ProgramUI.PublicSpeakerSharingTimedOut + StringResolver.GetString(-280916585) + name + StringResolver.GetString(-280914433);
 
         var timeout = Task.Delay(TimeSpan.FromSeconds(ProgramConstants.PUBLIC_SPEAKER_SHARING_TIMEOUT_SECONDS));
@@ -322,7 +322,7 @@ new();
         _ = task.ContinueWith(t =>
         {
             var ex = t.Exception.Flatten();
-            ReportFailure(ex.ToString(), message, failureEpoch);
+            HasErrorMessageToDisplay(ex.ToString(), message, failureEpoch);
         },
         CancellationToken.None,
         TaskContinuationOptions.NotOnRanToCompletion |
@@ -341,7 +341,7 @@ new();
     /// </summary>
     private async Task AwaitWithTimeoutAsync(Task task, string name)
     {
-        int failureEpoch = Volatile.Read(ref _failureReportEpochInCicloAtual);
+        int failureEpoch = Volatile.Read(ref SendingReference);
         string message = _app.ProgramUI.PublicSpeakerSharingTimedOut + StringResolver.GetString(-280916585) + name + StringResolver.GetString(-280914433);
 
         var timeout = Task.Delay(TimeSpan.FromSeconds(ProgramConstants.PUBLIC_SPEAKER_SHARING_TIMEOUT_SECONDS));
@@ -359,7 +359,7 @@ new();
         _ = task.ContinueWith(t =>
         {
             var ex = t.Exception.Flatten();
-            ReportFailure(ex.ToString(), message, failureEpoch);
+            HasErrorMessageToDisplay(ex.ToString(), message, failureEpoch);
         },
         CancellationToken.None,
         TaskContinuationOptions.NotOnRanToCompletion |
@@ -372,15 +372,15 @@ new();
 
     /// <summary>
     /// Reports a connector failure only when <paramref name="failureEpoch"/> matches the latest
-    /// <see cref="_failureReportEpochInCicloAtual"/> or when <paramref name="failureEpoch"/> is omitted.
+    /// <see cref="SendingReference"/> or when <paramref name="failureEpoch"/> is omitted.
     /// </summary>
-    internal void ReportFailure(string message, string name, int? failureEpoch)
+    internal void HasErrorMessageToDisplay(string message, string name, int? failureEpoch)
     {
         DiagnosticLogger.WriteErrorLog(StringResolver.GetString(-281015791) + message, null, StringResolver.GetString(-281015681), false);
 
         // A null epoch means the report always matches the current cycle, so only epoch-tagged
         // reports from background work can be suppressed.
-        int expected = failureEpoch ?? Volatile.Read(ref _failureReportEpochInCicloAtual);
+        int expected = failureEpoch ?? Volatile.Read(ref SendingReference);
 
         // After the application has started shutting down, nothing is raised to the UI. The error
         // log above is still written first, so the failure is never lost entirely.
@@ -397,7 +397,7 @@ new();
             // cycle may have begun while the invoke was queued.
             dispatcher.Invoke(() =>
             {
-                if (expected == Volatile.Read(ref _failureReportEpochInCicloAtual))
+                if (expected == Volatile.Read(ref SendingReference))
                 {
                     FailureReported?.Invoke(message, name);
                 }
@@ -423,7 +423,7 @@ new();
     {
         // The epoch is captured once, at setup. Callbacks from this listener stop surfacing
         // failures once any later connect, circuit change or stop increments it.
-        int failureEpoch = Volatile.Read(ref _failureReportEpochInCicloAtual);
+        int failureEpoch = Volatile.Read(ref SendingReference);
         try
         {
             if (firestoreDB == null)
@@ -444,7 +444,7 @@ new();
 
                         if (result.Item1 == SharingRequestStates.Error)
                         {
-                            ReportFailure(result.Item2, null, failureEpoch);
+                            HasErrorMessageToDisplay(result.Item2, null, failureEpoch);
                         }
                     }
                     catch (Exception ex)
@@ -453,7 +453,7 @@ new();
                             DiagnosticLogHelper.LogEventKind.Failed, StringResolver.GetString(-281011888),
                             () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(ex)), true);
 
-                        ReportFailure(ex.ToString(), null, failureEpoch);
+                        HasErrorMessageToDisplay(ex.ToString(), null, failureEpoch);
                     }
                 }, default(CancellationToken));
 
@@ -465,7 +465,7 @@ new();
                 DiagnosticLogHelper.LogEventKind.Failed, StringResolver.GetString(-281011888),
                 () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(ex)), true);
 
-            ReportFailure(ex.ToString(), null, failureEpoch);
+            HasErrorMessageToDisplay(ex.ToString(), null, failureEpoch);
         }
 
         return null;
@@ -478,7 +478,7 @@ new();
     /// </summary>
     public async Task<bool> StopListenerAsync()
     {
-        Interlocked.Increment(ref _failureReportEpochInCicloAtual);
+        Interlocked.Increment(ref SendingReference);
 
         await _bw_lock.WaitAsync();
 
@@ -505,7 +505,7 @@ new();
         }
         catch (Exception e)
         {
-            ReportFailure(e.ToString(), null, null);
+            HasErrorMessageToDisplay(e.ToString(), null, null);
             return false;
         }
         finally
@@ -1169,7 +1169,7 @@ new();
 
         Application.Current.Dispatcher.Invoke(() =>
         {
-            new PublicSpeakerSharing.dje_z7QC3B43BAKS7E5ZK28Z5JBFJ4VV659RLJUV7D6G2_ejd(StringResolver.GetString(-281012075) + lineNumber.ToString() + Environment.NewLine + exception.ToString())
+            new NWS_Desktop.Views.OtherViews.CustomErrorCrashView(StringResolver.GetString(-281012075) + lineNumber.ToString() + Environment.NewLine + exception.ToString())
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this
@@ -1181,6 +1181,17 @@ new();
     /// Refreshes an expired token before each gRPC call. The existing metadata is cleared, so only
     /// the bearer header is sent. userCredential must already be set.
     /// </summary>
+    /// <summary>
+    /// Signs in with the token the sharing function returned and opens the database, whose calls
+    /// carry the signed-in user's token through AddAuthorizationHeaderAsync.
+    /// </summary>
+    private async Task<FirestoreDb> ConnectFirebaseAsync(string token, string firebaseApiKey, string firebaseProjectId)
+    {
+        userCredential = await new FirebaseAuthProvider(new FirebaseConfig(firebaseApiKey)).SignInWithCustomTokenAsync(token);
+        ChannelCredentials channelCredentials = ChannelCredentials.Create(new SslCredentials(), CallCredentials.FromInterceptor(AddAuthorizationHeaderAsync));
+        return FirestoreDb.Create(firebaseProjectId, new Google.Cloud.Firestore.V1.FirestoreClientBuilder { ChannelCredentials = channelCredentials }.Build());
+    }
+
     private async Task AddAuthorizationHeaderAsync(AuthInterceptorContext context, Metadata metadata)
     {
         if (userCredential.IsExpired())

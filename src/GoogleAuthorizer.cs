@@ -21,8 +21,8 @@ public static class GoogleAuthorizer
         // Get the client secrets
         var secrets = new ClientSecrets
         {
-            ClientId = programData.Config.bjkb,
-            ClientSecret = programData.Config.bjkc
+            ClientId = programData.Config.GOOGLE_CLIENT_ID,
+            ClientSecret = programData.Config.GOOGLE_CLIENT_SECRET
         };
 
         // Create Google OAuth Authorization Code flow

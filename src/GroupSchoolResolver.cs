@@ -20,6 +20,11 @@ internal sealed class GroupSchoolResolver
         Direct = _aua;
     }
 
+    public (bool, List<int>) ExportSchoolWorksheets(OtherGroup selectedLanguageGroup, List<ServiceWeek> weeks, bool sendIndividually, NWS_Desktop.UI_Objects.Enums.NameFormat nameFormat, string templatePath, string outputPath, NWS_Desktop.UI_Objects.Enums.ExportFormat format)
+    {
+        return ReportPersonKeys.ToPersonIDs(new NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting.SchoolWorksheetsPrinter(Direct).SaveSchedule(selectedLanguageGroup, weeks, sendIndividually, (NWS_Desktop.UI_Objects.Enums.NameFormats)nameFormat, templatePath, outputPath, format));
+    }
+
     /// <summary>
     /// Takes the highest school number assigned on the date, up to 3. The match needs the exact
     /// DateTime, so a time part other than the one stored will not match. A value is needed in

@@ -80,13 +80,13 @@ internal static class ImportOperations
 		}
 		var assignedTerritory = viewModel.TerritoriesList.FirstOrDefault(territory => territory.ID == address.TerritoryID);
 
-		if (TerritoryContainsCoordinate(assignedTerritory, address.Latitude.Value, address.Longitude.Value))
+		if (TerritoryContainsCoordinate(assignedTerritory, address.Latitude, address.Longitude))
 		{
 			return assignedTerritory;
 		}
 
 		// The assigned territory is excluded here because it was already tested above.
-		return viewModel.TerritoriesList.FirstOrDefault(territory => territory.ID != address.TerritoryID && TerritoryContainsCoordinate(territory, address.Latitude.Value, address.Longitude.Value));
+		return viewModel.TerritoriesList.FirstOrDefault(territory => territory.ID != address.TerritoryID && TerritoryContainsCoordinate(territory, address.Latitude, address.Longitude));
 	}
 
 	private static bool TerritoryContainsCoordinate(Territory territory, double latitude, double longitude)

@@ -407,7 +407,7 @@ public sealed class LicenseState : ObservableObject
     {
         // This overwrites lastValidKey before validation. ApplyRegistrationKey then keeps it or
         // clears it.
-        lastValidKey = viewModel.DataService.GetRegistrationKey();
+        lastValidKey = viewModel.DataService.ReadRegistrationKey();
 
         if (!string.IsNullOrWhiteSpace(lastValidKey))
         {

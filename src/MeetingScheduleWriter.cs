@@ -20,6 +20,68 @@ internal sealed class MeetingScheduleWriter
         driver = driverInput;
     }
 
+    public (bool, List<int>) ExportWeeklySchedule(List<ServiceWeek> weeks, bool showTerritory, bool showAddress, bool showDone, bool noGroups, NameFormat nameFormat, string templatePath, string outputPath, ExportFormat format)
+    {
+        return ExportSchedule(null, weeks, showTerritory, showAddress, showDone, noGroups, nameFormat, templatePath, outputPath, format);
+    }
+
+    /// <summary>
+    /// One copy of the template per week (every week touching the month when a month is given).
+    /// The first table of each copy has the days Monday to Sunday as columns, the headers in row 0
+    /// and the morning and afternoon meetings in rows 1 and 2. Returns the conductors and custom
+    /// assignees printed.
+    /// </summary>
+    public (bool, List<int>) ExportSchedule(SelectableItem2 month, List<ServiceWeek> weeks, bool showTerritory, bool showAddress, bool showDone, bool noGroups, NameFormat nameFormat, string templatePath, string outputPath, ExportFormat format)
+    {
+        overseerIds = new List<int>();
+        try
+        {
+            List<DateTime> weekStarts = new List<DateTime>();
+            if (month != null)
+            {
+                for (DateTime day = month.Date.AddDays(-(((int)month.Date.DayOfWeek + 6) % 7)); day < month.Date.AddMonths(1); day = day.AddDays(7))
+                {
+                    weekStarts.Add(day.Date);
+                }
+            }
+            else
+            {
+                weekStarts = weeks.Select(w => w.Date.Date.AddDays(-(((int)w.Date.DayOfWeek + 6) % 7))).ToList();
+            }
+
+            var culture = driver.CongregationLanguageCultureInfo;
+            document = new Document();
+            for (int section = 0; section < weekStarts.Count; section++)
+            {
+                if (section == 0) document.LoadFromFile(templatePath);
+                else document.InsertTextFromFile(templatePath, FileFormat.Docx);
+                NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "<REPORT_NAME>", driver.CongregationLanguageUI.FieldServiceSchedule);
+                NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "<CONGREGATION_NAME>", driver.Congregation.Name);
+                NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "<WEEK>", weekStarts[section].ToString(driver.Settings.ShortDateFormat, culture) + " - " + weekStarts[section].AddDays(6).ToString(driver.Settings.ShortDateFormat, culture));
+                NWS_Desktop.Helpers.HelperMethods.ReplaceDocumentText(document, "<PRINTED_DATE>", driver.CongregationLanguageUI.Printed + " " + DateTime.Now.ToString(driver.Settings.ShortDateFormat));
+                Table table = document.Sections[section].Tables[0] as Table;
+                for (int day = 0; day < 7; day++)
+                {
+                    DateTime date = weekStarts[section].AddDays(day);
+                    table.Rows[0].Cells[day].Paragraphs[0].Text = culture.DateTimeFormat.GetDayName(date.DayOfWeek) + " " + date.ToString(driver.Settings.ShortDateFormat, culture);
+                    FieldServiceMeetingSummary(table, driver.FieldServiceMeetingsList.Where(m => m.DateAndTime.Date == date).ToList(), showAddress, showTerritory, showDone, noGroups, true, nameFormat);
+                }
+            }
+
+            if (format == ExportFormat.Word) document.SaveToFile(outputPath, FileFormat.Docx);
+            else if (format == ExportFormat.PDF) document.SaveToFile(outputPath, FileFormat.PDF);
+            else if (format == ExportFormat.XPS) document.SaveToFile(outputPath, FileFormat.XPS);
+            else if (format == ExportFormat.Image) document.SaveToImages(0, ImageType.Bitmap).Save(outputPath, System.Drawing.Imaging.ImageFormat.Png);
+            document.Close();
+            return (true, overseerIds);
+        }
+        catch (Exception ex)
+        {
+            NWS_Desktop.Helpers.HelperMethods.ReportException(ex, driver.ProgramUI);
+            return (false, overseerIds);
+        }
+    }
+
     private void FieldServiceMeetingSummary(Table table, List<FieldServiceMeeting> mtgList, bool showAddress, bool showTerritory, bool showDone, bool noGroups, 
         bool offerDuplex, NameFormat nameFormat)
     {
@@ -183,8 +245,6 @@ internal sealed class MeetingScheduleWriter
             if (condPerson != null)
             {
                 info += Environment.NewLine + driver.CongregationLanguageUI.Conductor + ": " + driver.GetPersonLabel(condPerson.ID, nameFormat, false);
-                // overseerIds is never assigned in the code shown, so this Add needs the list to
-                // be created elsewhere first.
                 overseerIds.Add(condPerson.ID);
             }
 

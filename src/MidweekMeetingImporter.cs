@@ -307,7 +307,7 @@ internal static class MidweekMeetingImporter
             }
             // The third and fourth apply parts are only read when the English meeting has them, so
             // their Type and Length stay at default otherwise.
-            if (englishMeeting.Apply3Type != MidweekMeetingDataEnums.WorkbookPartType.None)
+            if (englishMeeting.Apply3Type != Enums.ApplyPartTypes.None)
             {
                 if (targetString.Contains("&lt;p class=\"WorkbookTpl\"&gt;&lt;span class=\"Strong\"&gt;&lt;span  &gt;" + (englishMeeting.ApplyLine + 5) + "&lt;/span&gt;&lt;/span&gt;"))
                 {
@@ -320,7 +320,7 @@ internal static class MidweekMeetingImporter
                     meeting.Apply3Length = englishMeeting.Apply3Length;
                 }
             }
-            if (englishMeeting.Apply4Type != MidweekMeetingDataEnums.WorkbookPartType.None)
+            if (englishMeeting.Apply4Type != Enums.ApplyPartTypes.None)
             {
                 if (targetString.Contains("&lt;p class=\"WorkbookTpl\"&gt;&lt;span class=\"Strong\"&gt;&lt;span  &gt;" + (englishMeeting.ApplyLine + 7) + "&lt;/span&gt;&lt;/span&gt;"))
                 {

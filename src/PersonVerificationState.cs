@@ -14,4 +14,6 @@ public sealed class PersonVerificationState
     public bool SummaryExists { get; set; } = false;
     public List<string> AuthenticationDocumentIDs { get; set; } = new List<string>();
     public List<string> DeviceDocumentIDs { get; set; } = new List<string>();
+    // As the app connector's reply names it; "undefined" marks a person it could not read.
+    public string accountStatus { get; set; }
 }

@@ -14,6 +14,11 @@ internal sealed class PrintCheckDialogHelper
         this.viewModel = viewModel;
     }
 
+    public (bool, System.Collections.Generic.List<int>) ExportChairmanOutline(OtherGroup selectedLanguageGroup, System.Collections.Generic.List<ServiceWeek> weeks, bool sendIndividually, NWS_Desktop.UI_Objects.Enums.NameFormat nameFormat, string templatePath, string outputPath, NWS_Desktop.UI_Objects.Enums.ExportFormat format)
+    {
+        return ReportPersonKeys.ToPersonIDs(new NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting.ChairmanOutlinePrinter(viewModel).SaveSchedule(selectedLanguageGroup, weeks, sendIndividually, (NWS_Desktop.UI_Objects.Enums.NameFormats)nameFormat, templatePath, outputPath, format));
+    }
+
     // Informs the user that the selected dates hold nothing to print
     private void ShowNoInformationDialog()
     {

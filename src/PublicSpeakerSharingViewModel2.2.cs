@@ -32,9 +32,9 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
                 selectedCongregation = value;
                 RaisePropertyChanged(nameof(SelectedPublicSpeakerCongregation));
                 RaisePropertyChanged(nameof(IsCongregationSelected));
-                RaisePropertyChanged(nameof(CanSubmitCreateRequest));
-                RaisePropertyChanged(nameof(CanSubmitEditRequest));
-                RaisePropertyChanged(nameof(RequestFooter));
+                RaisePropertyChanged("CanSubmitCreateRequest");
+                RaisePropertyChanged("CanSubmitEditRequest");
+                RaisePropertyChanged("RequestFooter");
                 RaisePropertyChanged(StringResolver.GetString(-280694594));
                 RaisePropertyChanged(StringResolver.GetString(-280691787));
             }
@@ -92,7 +92,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
                 RaisePropertyChanged(nameof(OutgoingRequestsSelected));
                 // Status labels depend on the direction, so the option list has to be rebuilt.
                 RaisePropertyChanged(nameof(InlineRequestStatusOptions));
-                RaisePropertyChanged(nameof(CreateRequestFooterTip));
+                RaisePropertyChanged("CreateRequestFooterTip");
 
                 // Switching between incoming and outgoing lists clears the selection, because the
                 // selected request belongs to the list that was shown before.
@@ -176,7 +176,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         // the status test.
         string search = searchText.Trim();
         return RequestsList.Where(r =>
-            (search.Length == 0 || r.RequestedCongregationFullName.IndexOf(search, StringComparison.CurrentCultureIgnoreCase) >= 0 || r.RequesterCongregationFullName.IndexOf(search, StringComparison.CurrentCultureIgnoreCase) >= 0 || r.RequestedBy.IndexOf(search, StringComparison.CurrentCultureIgnoreCase) >= 0 || r.RequestedTo.IndexOf(search, StringComparison.CurrentCultureIgnoreCase) >= 0) &&
+            (search.Length == 0 || (GetCongregationName(r.RequestedCongregationID, null) ?? string.Empty).IndexOf(search, StringComparison.CurrentCultureIgnoreCase) >= 0 || (GetCongregationName(r.RequesterCongregationID, null) ?? string.Empty).IndexOf(search, StringComparison.CurrentCultureIgnoreCase) >= 0) &&
             (!statusFilter.HasValue || r.RequestStatus == statusFilter.Value)).ToList();
     }
     /// <summary>
@@ -229,7 +229,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         }
     }
 
-    public IEnumerable<object> SelectedRequestMessages => (SelectedPublicSpeakerRequest?.Messages ?? new JArray()).OfType<JObject>().Select(ParseCongregationRecord);
+    public IEnumerable<object> SelectedRequestMessages => (SelectedPublicSpeakerRequest?.Messages ?? new JArray()).OfType<JObject>().Select(m => (object)ParseCongregationRecord(m));
 
     /// <summary>
     /// Sending needs compose rights, no send in progress, a live connection, and a draft that is
@@ -237,7 +237,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
     /// </summary>
     private bool CanSendRequestMessage() => CanComposeRequestMessage && !isInlineSearchActive && (connection?.IsConnected ?? false) && !string.IsNullOrWhiteSpace(RequestMessageDraft) && RequestMessageDraft.Length <= 500;
 
-    public ICommand SendRequestMessage => new RelayCommand(LoadSharingDataAsync3, IsSharingDataLoaded);
+    public ICommand SendRequestMessage => new RelayCommand(SendRequestMessageAsync, IsSharingDataLoaded);
     public PublicSpeakerRequestItem SelectedPublicSpeakerRequest
     {
         get => pendingDialogState;
@@ -255,7 +255,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
                 RaisePropertyChanged(nameof(RequestMessageError));
                 RaisePropertyChanged(nameof(CanComposeRequestMessage));
                 RaisePropertyChanged(nameof(SelectedRequestMessages));
-                RaisePropertyChanged(nameof(RequestFooter));
+                RaisePropertyChanged("RequestFooter");
                 RaisePropertyChanged(StringResolver.GetString(-280693805));
                 RaisePropertyChanged(StringResolver.GetString(-280693954));
                 NotifyPublicSpeakerStateChanged();
@@ -269,11 +269,10 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
             if (SelectedPublicSpeakerRequest == null)
                 return String.Empty;
 
-            ProgramUI programUI = appContext.ProgramUI;
-            // History entries are ordered newest first by their CreatedOn value; the plain request
-            // log, when present, is appended after them, so it always ends the text.
-            List<string> entries = SelectedPublicSpeakerRequest.RequestHistory.OfType<JObject>().OrderByDescending(h => h.Value<long>(RequestHistoryMessageKey.CreatedOn)).Select(h =>
-                h.Value<string>(RequestHistoryMessageKey.Author) + ", " + programUI.GetLocalizedEnumFriendlyName(h.Value<PublicSpeakerRequestStatuses>(RequestHistoryMessageKey.Status)) + ": " + h.Value<DateTime>(RequestHistoryMessageKey.CreatedOn).ToString(programUI.DateAndTimeFormat()) + " " + h.Value<string>(RequestHistoryMessageKey.Type) + Environment.NewLine + h.Value<string>(RequestHistoryMessageKey.Description)).ToList();
+            // History entries are ordered newest first by the request timestamp they were written
+            // for; the plain request log, when present, is appended after them, so it always ends
+            // the text.
+            List<string> entries = SelectedPublicSpeakerRequest.RequestHistory.OfType<JObject>().OrderByDescending(DelegateCache.Instance.GetJsonLongValue).Select(new RequestHistoryFormatter { ProgramUi = appContext.ProgramUI, Owner = this }.BuildRequestSummary).ToList();
 
             if (!string.IsNullOrWhiteSpace(SelectedPublicSpeakerRequest.RequestLog))
                 entries.Add(SelectedPublicSpeakerRequest.RequestLog.TrimEnd());
@@ -313,11 +312,12 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
             // ones it is the requester.
             string otherPartyCongIdHash = OutgoingRequestsSelected ? SelectedPublicSpeakerRequest.RequestedCongregationID : SelectedPublicSpeakerRequest.RequesterCongregationID;
             // A congregation already in the main list is returned as is.
-            PublicSpeakerCongregation found = appContext.PublicSpeakerCongregations.FirstOrDefault(p => p.Uuid == otherPartyCongIdHash);
+            CongregationIdMatcher matcher = new CongregationIdMatcher { CongregationId = otherPartyCongIdHash };
+            PublicSpeakerCongregation found = appContext.PublicSpeakerCongregations.FirstOrDefault(matcher.MatchesSpeakerId);
             if (found != null)
                 return found;
 
-            PublicSpeakerCongregation fromList = appContext.PublicSpeakerCongregationsList.FirstOrDefault(p => p.Uuid == otherPartyCongIdHash);
+            PublicSpeakerCongregation fromList = appContext.PublicSpeakerCongregationsList.FirstOrDefault(matcher.MatchesHashedSharedCongregation);
             // Returns null when the other party is in neither list, which also makes
             // IsCancelledOrNoApprovalsRequestSelected true.
             if (fromList == null)
@@ -348,7 +348,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
     public bool IsCancelledOrNoApprovalsRequestSelected => SelectedPublicSpeakerRequest != null && (SelectedPublicSpeakerRequest.RequestStatus == PublicSpeakerRequestStatuses.Cancelled || SelectedPublicSpeakerRequest.RequestStatus == PublicSpeakerRequestStatuses.RepliedNoApprovals || SelectedPublicSpeakerRequestCongregation == null);
 
     public int IncomingRequestCount => appContext.PublicSpeakerRequests1.Where(a => !a.Deleted).Count(IsRequestForThisCongregation);
-    public int OutgoingRequestCount => appContext.PublicSpeakerRequests1.Where(IsRecordLive).Count(IsRequestForOtherCongregation);
+    public int OutgoingRequestCount => appContext.PublicSpeakerRequests1.Where(DelegateCache.Instance.IsRecordLive).Count(IsRequestForOtherCongregation);
     public int IncomingActionRequiredCount => appContext.PublicSpeakerRequests1.Where(a => !a.Deleted).Count(IsActionRequiredForThisCongregation);
     public int OutgoingActionRequiredCount => appContext.PublicSpeakerRequests1.Where(a => !a.Deleted).Count(IsActionRequiredForOtherCongregation);
 
@@ -356,7 +356,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
     /// Outgoing lists are sorted by request date, incoming ones by the date GetRecordDate returns;
     /// both are newest first.
     /// </summary>
-    public List<PublicSpeakerRequestItem> RequestsList => OutgoingRequestsSelected ? appContext.PublicSpeakerRequests1.Where(IsRecordEnabled).Where(r => r.RequestedCongregationID != CongregationIDHash).OrderByDescending(r => r.Date).ToList() : appContext.PublicSpeakerRequests1.Where(IsRecordPresent).Where(IsRequestedToThisCongregation).OrderByDescending(GetRecordDate).ToList();
+    public List<PublicSpeakerRequestItem> RequestsList => OutgoingRequestsSelected ? appContext.PublicSpeakerRequests1.Where(DelegateCache.Instance.IsRecordEnabled).Where(r => r.RequestedCongregationID != CongregationIDHash).OrderByDescending(r => r.Date).ToList() : appContext.PublicSpeakerRequests1.Where(DelegateCache.Instance.IsRecordPresent).Where(IsRequestedToThisCongregation).OrderByDescending(DelegateCache.Instance.GetRecordDate).ToList();
     public List<SpeakerOutlines> SelectedPublicSpeakerRequestRequestedSpeakersAndOutlines
     {
         get => requestedSpeakersAndOutlines;
@@ -390,9 +390,9 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
             {
                 selectedSpeakerOutlinePair = value;
                 RaisePropertyChanged(nameof(SelectedRequestedSpeakerAndOutlinePair));
-                RaisePropertyChanged(nameof(CanPreview));
-                // Approved dates are recalculated for each new speaker and outline pair.
-                UpdateApprovedDates();
+                RaisePropertyChanged("CanPreview");
+                // The speaker and outline to approve follow each new speaker and outline pair.
+                SetSelectedRequestedPublicSpeakerData();
             }
         }
     }

@@ -13,15 +13,15 @@ using System.Windows.Input;
 
 public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 {
-    public ICommand CancelEnable => new RelayCommand(CancelSharingAsync, IsNotBusy);
+    public ICommand CancelEnable => new RelayCommand(() => SetSharingAccessAsync(false), IsNotBusy);
 
-    public ICommand EnablePublicSpeakerSharing => new RelayCommand(EnableSharingAsync, () => !HasVerificationCode && CanEnablePublicSpeakerSharing());
+    public ICommand EnablePublicSpeakerSharing => new RelayCommand(() => SetSharingAccessAsync(true), () => !HasVerificationCode && CanEnablePublicSpeakerSharing());
 
     public ICommand ResendVerificationCode => new RelayCommand(ShowVerificationDialog, CanResendVerification);
 
-    public ICommand RecoverAccount => new RelayCommand(RecoverAccountAsync, () => CanManageSharing() && IsSharingCoordinator);
+    public ICommand RecoverAccount => new RelayCommand(RequestAuthenticationCode, () => CanManageSharing() && IsSharingCoordinator);
 
-    public ICommand VerifyEmailCode => new RelayCommand(VerifyEmailCodeAsync, () => CanManageSharing() && IsSharingCoordinator && HasVerificationCode && VerificationCode?.Length == 6 && VerificationCode.All(ch => char.IsDigit(ch)));
+    public ICommand VerifyEmailCode => new RelayCommand(VerifyAuthenticationCode, () => CanManageSharing() && IsSharingCoordinator && HasVerificationCode && VerificationCode?.Length == 6 && VerificationCode.All(ch => char.IsDigit(ch)));
 
     public ICommand Reconnect => new RelayCommand(ReconnectAsync, CanManageSharing);
 
@@ -52,7 +52,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 
             if (verifyEmailWindow.ShowDialog() == true)
             {
-                EnableSharingAsync();
+                _ = SetSharingAccessAsync(true);
             }
         }
     }
@@ -90,7 +90,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
             {
                 // As with congregations, a speaker is matched by name only when exactly one
                 // unclaimed speaker has that name. Two or more matches are treated as no match.
-                var namedSpeakers = unmatchedSpeakers.Where(p => p.Name == speaker.Name).Take(2).ToList();
+                var namedSpeakers = unmatchedSpeakers.Where(p => p.FullName == speaker.FullName).Take(2).ToList();
                 if (namedSpeakers.Count == 1)
                 {
                     existingSpeaker = namedSpeakers[0];
@@ -100,7 +100,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
             // Keeps the local ID of a matched speaker. An unmatched speaker keeps its incoming ID,
             // unless that ID is already used by another local person; then it gets a new ID. For
             // example, incoming ID 42 with a local person 42 gets NewPersonId().
-            speaker.ID = existingSpeaker?.ID ?? (appContext.PublicSpeakers.Any(p => p.ID == speakerId) ? appContext.NewPersonId() : speakerId);
+            speaker.ID = existingSpeaker?.ID ?? (appContext.PublicSpeakers.Any(p => p.ID == speakerId) ? appContext.GenerateUniquePersonId() : speakerId);
             if (speaker.ID != speakerId)
             {
                 // Records the incoming ID whenever it was replaced, whether by a matched speaker's
@@ -136,7 +136,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
                     assignment.OutgoingTalkCongregationID = congregation.ID;
                 }
             }
-            appContext.RemovePublicSpeakerCongregation(replacedCongregation.ID);
+            appContext.DeleteCongregation(replacedCongregation.ID);
         }
     }
 
@@ -211,7 +211,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         var response = responseJson?.ToObject<PublicSpeakerRequestItem>();
 
         request.RequestHistory = GroupRequestJson(requestJson, responseJson);
-        request.ID = existingRequest?.ID ?? appContext.NewRequestId();
+        request.ID = existingRequest?.ID ?? appContext.GenerateRequestId();
         request.DocumentID = snapshot.Id;
         request.RequesterCongregationID = snapshot.GetValue<string>(StringResolver.GetString(-281006030));
         request.RequestedCongregationID = snapshot.GetValue<string>(StringResolver.GetString(-281006073));
@@ -276,7 +276,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         request.ActionRequired = existingRequest?.ActionRequired == true || isNewer && (isOwnRequest ? hasNewerResponse : !hasNewerResponse);
         request.Deleted = existingRequest?.Deleted ?? false;
         documentSnapshotCache[snapshot.Id] = snapshot;
-        appContext.AddOrUpdatePublicSpeakerRequest(request);
+        appContext.UpsertPublicSpeakerRequest(request);
 
         if (SelectedPublicSpeakerRequest?.DocumentID == request.DocumentID)
         {
@@ -297,12 +297,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         var congregation = existingCongregation ?? new PublicSpeakerCongregation { ID = snapshot.Id };
 
         var memberships = snapshot.GetValue<Dictionary<string, object>>(StringResolver.GetString(-281004464));
-        var circuits = memberships.Select(m =>
-        {
-            var circuit = JObject.FromObject(m.Value).ToObject<Circuit>();
-            circuit.ID = m.Key;
-            return circuit;
-        }).ToList();
+        var circuits = memberships.Select(DelegateCache.Instance.CircuitFromSnapshot).ToList();
 
         congregation.Name = snapshot.GetValue<string>(StringResolver.GetString(-280940588));
         congregation.ExpiryDate = snapshot.GetValue<Timestamp>(StringResolver.GetString(-280918197)).ToDateTime();
@@ -341,7 +336,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 
         foreach (var circuit in circuits.Where(c => !appContext.CircuitsList.Any(x => x.ID == c.ID)))
         {
-            appContext.AddOrUpdateCircuit(circuit, true);
+            appContext.SaveCircuit(circuit, true);
         }
     }
 
@@ -366,7 +361,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
                 {
                     assignment.RequestID = 0;
                 }
-                appContext.RemovePublicSpeakerRequest(request);
+                appContext.RemovePublicSpeakerRequestFile(request);
             }
         }
         else

@@ -25,12 +25,12 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
     );
 
     public ICommand RequestToJoin => new RelayCommand(
-        RequestJoinCircuit,
+        RefreshCircuitFromRemote,
         () => CanManageSharing() && SelectedCircuit != null && SelectedCircuit.Status == CircuitSharedCongregationStatuses.NotRequested
     );
 
     public ICommand CreateMyCircuit => new RelayCommand(
-        CreateCircuit,
+        AddCircuitToDatabase,
         CanCreateMyCircuit
     );
 
@@ -54,9 +54,9 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         CanDeleteCircuit
     );
 
-    public ICommand ApproveCongregation => new RelayCommand(ApproveCongregation2, CanApproveCongregation);
+    public ICommand ApproveCongregation => new RelayCommand(() => SetSelectedCongregationStatusAsync(CircuitSharedCongregationStatuses.Approved), CanApproveCongregation);
 
-    public ICommand DenyCongregation => new RelayCommand(DenyCongregation2, CanApproveCongregation);
+    public ICommand DenyCongregation => new RelayCommand(() => SetSelectedCongregationStatusAsync(CircuitSharedCongregationStatuses.NotApproved), CanApproveCongregation);
 
     /// <summary>
     /// This command will allow you to refresh the Congregations list
@@ -102,11 +102,11 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 
     public string GetCongregationName(string congregationID, Assignment checkIfItem)
     {
-        CongregationIdFilter filter = new CongregationIdFilter { congregationHash = congregationID };
+        CongregationIdMatcher filter = new CongregationIdMatcher { CongregationId = congregationID };
         // The local congregation is matched by its hash first, then by the plain shared list, then
         // by the encrypted-ID list, and finally by the assignment lookup.
         if (congregationID == CongregationIDHash) return appContext.Congregation.Name;
-        string toCongregation = appContext.PublicSpeakerCongregations.FirstOrDefault(filter.IsCongregationId)?.Name ?? appContext.PublicSpeakerCongregationsList.FirstOrDefault(filter.IsEncryptedCongregationId)?.Name ?? appContext.GetCongregationNameForAssignment(congregationID, checkIfItem);
+        string toCongregation = appContext.PublicSpeakerCongregations.FirstOrDefault(filter.MatchesSpeakerId)?.Name ?? appContext.PublicSpeakerCongregationsList.FirstOrDefault(filter.MatchesHashedSharedCongregation)?.Name ?? appContext.GetCongregationNameForAssignment(congregationID, checkIfItem);
         return toCongregation;
     }
 
@@ -166,7 +166,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
     /// </summary>
     public void CreateOutgoingRequest(string congregationId, DateTime requestedDate, int speakerId, int outline, bool showDialog)
     {
-        CongregationMatcher matcher = new CongregationMatcher { CongregationId = congregationId };
+        CongregationIdMatcher matcher = new CongregationIdMatcher { CongregationId = congregationId };
         if (!HasPublicSpeakerSharingEditAccess) return;
 
         PublicSpeakerRequestItem previousRequest = SelectedPublicSpeakerRequest;
@@ -174,8 +174,8 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         // The previous selection is captured first, because ConfirmDiscardChanges may change it.
         if (!CanEditSharingAdministration || !ConfirmDiscardChanges(false)) return;
 
-        PublicSpeakerCongregation congregation = appContext.PublicSpeakerCongregations.FirstOrDefault(matcher.MatchesCongregationId);
-        PublicSpeakerCongregation sharedCongregation = appContext.PublicSpeakerCongregationsList.FirstOrDefault(matcher.MatchesSharedCongregation);
+        PublicSpeakerCongregation congregation = appContext.PublicSpeakerCongregations.FirstOrDefault(matcher.MatchesSpeakerId);
+        PublicSpeakerCongregation sharedCongregation = appContext.PublicSpeakerCongregationsList.FirstOrDefault(matcher.MatchesHashedSharedCongregation);
         // Only congregations that are shared, or that appear in the shared list, can receive a
         // request.
         if (congregation?.Shared != true && sharedCongregation == null) return;
@@ -360,7 +360,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
             if (assignment == null)
             {
                 Assignment newAssignment = new Assignment { ID = appContext.GenerateUniqueAssignmentId(), RequestID = request.ID, Date = approval.Date };
-                newAssignment.Type = isRequester ? AssignmentTypes.IncomingPublicTalk : AssignmentTypes.OutgoingPublicTalk;
+                newAssignment.Type = isRequester ? AssignmentTypes.LocalPublicTalk : AssignmentTypes.AwayPublicTalk;
                 newAssignment.PublicSpeakerCongregationID = isRequester ? request.RequestedCongregationID : appContext.Congregation.ID;
                 newAssignment.OutgoingTalkCongregationID = isRequester ? string.Empty : request.RequesterCongregationID;
                 newAssignment.UserID = isRequester

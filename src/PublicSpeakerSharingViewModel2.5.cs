@@ -16,19 +16,19 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         get { return selectedRegionName; }
         set { selectedRegionName = value; }
     }
-    public ICommand DeleteUnrepliedOutgoingRequest => new RelayCommand(DeleteUnrepliedRequestAsync, CanSendInlineRequest);
+    public ICommand DeleteUnrepliedOutgoingRequest => new RelayCommand(DeleteSelectedRequestAsync, CanSendInlineRequest);
     private void RemoveRequestFromList(string documentId)
     {
         // Detaches the request from its talk assignments and the local store, then forgets its
         // cached snapshot.
-        var request = appContext.PublicSpeakerRequests1.FirstOrDefault(x => x.ID == documentId);
+        var request = appContext.PublicSpeakerRequests1.FirstOrDefault(x => x.DocumentID == documentId);
         if (request != null)
         {
             // Unassign all the talks
-            foreach (var assignment in appContext.AssignmentsList.Where(x => x.RequestID.ToString() == request.ID).ToList())
+            foreach (var assignment in appContext.AssignmentsList.Where(x => x.RequestID == request.ID).ToList())
                 assignment.RequestID = 0;
 
-            appContext.DeletePublicSpeakerRequest(request);
+            appContext.RemovePublicSpeakerRequestFile(request);
         }
 
         // The snapshot cache entry is dropped even when no local request matched, so a stale
@@ -41,8 +41,8 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         PublicSpeakerSharingLogsTitle = appContext.ProgramUI.CongregationsAndSpeakersLogs;
         // Entries are listed newest first, one per line, each prefixed with its date, e.g.
         // "05-March-2024 3:07 PM: detail".
-        PublicSpeakerSharingLogsFull = string.Join($"{Environment.NewLine}", appContext.soh.gyf()
-            .OrderByDescending(x => x.Date).Select(x => $"{x.Date.ToString("dd-MMMM-yyyy h:mm tt")}: {x.Detail}"));
+        PublicSpeakerSharingLogsFull = string.Join($"{Environment.NewLine}", appContext.FileReader.LoadPublicSpeakerSharingCongregationAndSpeakersLogs()
+            .OrderByDescending(x => x.Date).Select(x => $"{x.Date.ToString("dd-MMMM-yyyy h:mm tt")}: {x.LogText}"));
         // The dialog preview is capped at the first 10,000 characters; the full text stays in
         // PublicSpeakerSharingLogsFull.
         PublicSpeakerSharingLogsPreview = PublicSpeakerSharingLogsFull.Length > 10000 ?
@@ -69,7 +69,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         // The request is flagged as deleted and saved rather than removed, so the request counts,
         // which skip Deleted entries, stop including it.
         SelectedPublicSpeakerRequest.Deleted = true;
-        appContext.SavePublicSpeakerRequests();
+        appContext.MarkRequestsChanged();
 
         // The selection is cleared before raising the sharing properties so bindings no longer
         // point at the deleted request.
@@ -138,9 +138,9 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
     private KeyValuePair<PublicSpeakerCongregation, Tuple<int, int, DateTime?>> BuildRequestCountEntry(PublicSpeakerCongregation g)
     {
         var sentOutCount = appContext.PublicSpeakerRequests1.Where(x => x.Deleted == false &&
-                                              x.OutgoingCongregationID == g.ID).Count();
+                                              x.RequestedCongregationID == g.ID).Count();
         var incomingToCurrentCongregationCount = appContext.PublicSpeakerRequests1.Where(x => x.Deleted == false &&
-                                                x.IncomingCongregationID == g.ID).Count();
+                                                x.RequesterCongregationID == g.ID).Count();
 
         // The locally stored congregation's expiry date takes precedence over the one passed in;
         // if neither has one, the date stays null.
@@ -171,14 +171,16 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 
         return true;
     }
-    private MessageRecord<string, string, DateTime, bool> ParseCongregationRecord(JObject publicSpeakerRequestJSON)
+    private (string, string, DateTime, bool) ParseCongregationRecord(JObject publicSpeakerRequestJSON)
     {
-        return new MessageRecord<string, string, DateTime, bool>(
-            publicSpeakerRequestJSON.Value<string>("id"),
-            GetCongregationName(publicSpeakerRequestJSON.Value<string>("incomingCongregationID"), null),
-            DateTimeOffset.FromUnixTimeMilliseconds(publicSpeakerRequestJSON.Value<long>("lastModified"))
+        // A message's text, the name of the congregation that sent it, its local time and whether
+        // this congregation sent it.
+        return (
+            publicSpeakerRequestJSON.Value<string>(StringResolver.GetString(-281005982)),
+            GetCongregationName(publicSpeakerRequestJSON.Value<string>(StringResolver.GetString(-281004446)), null),
+            DateTimeOffset.FromUnixTimeMilliseconds(publicSpeakerRequestJSON.Value<long>(StringResolver.GetString(-281005961)))
             .LocalDateTime,
-            publicSpeakerRequestJSON.Value<string>("incomingCongregationID") == CongregationIDHash);
+            publicSpeakerRequestJSON.Value<string>(StringResolver.GetString(-281004446)) == CongregationIDHash);
     }
     private bool IsSharingDataLoaded()
     {
@@ -303,7 +305,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
             AwayFrequencyPeriod = person.AwayFrequencyPeriod,
             AwayFrequencyType = person.AwayFrequencyType,
             AwayPeriods = appContext.AwayPeriodsList
-                .Where(x => person.MatchesPersonIDOrID(x.PersonID) && x.EndDate.Date >= DateTime.Today).ToList(),
+                .Where(x => person.MatchesPersonIDOrID(x.PersonID) && x.ToDate.Date >= DateTime.Today).ToList(),
             FuturePublicTalks = appContext.AssignmentsList
                 .Where(x => person.MatchesPersonIDOrID(x.SpeakerID) && x.Date.Date >= DateTime.Today)
                 .Select(x => x.Date.Date).ToList()

@@ -191,7 +191,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 				await GetCircuitAsync(deleteContext.circuit.ID);
 				await RefreshCongregationsAsync();
 				await SaveUpdatesAsync();
-				await LoadDataAsync();
+				await GetCircuitsInCountry();
 			}
 			catch (Exception ex)
 			{
@@ -226,7 +226,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 
 		if (importCircuit.ShowDialog() == true)
 		{
-			await SendCircuitRequestAsync(circuit.ID, importCircuit.GetSelectedCircuitType(), false, circuit, congregationID);
+			await LoadNewCircuit(circuit.ID, importCircuit.GetSelectedCircuitType(), circuit, congregationID, false);
 		}
 	}
 
@@ -265,8 +265,8 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 			// A null region is sent as an empty string.
 			await connection.UpdateCircuitAsync(circuit.ID, NewCircuitName, circuit.Country, circuit.Region ?? string.Empty, default);
 			circuit.Name = NewCircuitName;
-			appContext.RefreshCircuitsList();
-			await LoadDataAsync();
+			appContext.MarkCircuitsChanged();
+			await GetCircuitsInCountry();
 		}
 		catch (Exception ex)
 		{

@@ -32,7 +32,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
                 {
                     // A new circuit replaces the local selection. Otherwise the ID is copied to
                     // the schedule only when the caller asks for it.
-                    appContext.AppySelectedCircuit(newCircuit, originalCircuitName, circuitSharedType);
+                    appContext.ApplySelectedCircuit(newCircuit, originalCircuitName, circuitSharedType);
 
                     await RefreshCongregationsAsync();
                 }
@@ -121,7 +121,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         {
             // The guards run in order: a missing, online-group or unnamed circuit; then a circuit
             // that already exists; then the join limit. Each one stops with its own message.
-            Circuit circuit = appContext.CircuitsList.FirstOrDefault(x => x.ID == ProgramUI.Local.CircuitID);
+            Circuit circuit = appContext.CircuitsList.FirstOrDefault(x => x.ID == appContext.CongregationSchedule.CircuitID);
             if (circuit is null || circuit.ID == ProgramConstants.GROUPID_ONLINE_CIRCUIT
                                 || string.IsNullOrWhiteSpace(circuit.Name))
             {
@@ -200,7 +200,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
                 await SaveUpdatesAsync();
 
                 // A full reload follows the save so the new circuit appears in the lists.
-                await LoadDataAsync();
+                await GetCircuitsInCountry();
             }
             catch (Exception ex)
             {
@@ -242,9 +242,9 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
             ResendVerificationCodeCounter = 0;
             VerificationCode = string.Empty;
             ErrorMessage = string.Empty;
-            RaisePropertyChanged(nameof(CanResendVerificationCode));
-            RaisePropertyChanged(nameof(DisplayVerificationCodeTimer));
-            RaisePropertyChanged(nameof(ShowVerifyCodeScreen));
+            RaisePropertyChanged(nameof(CanResendVerificationEmail));
+            RaisePropertyChanged(nameof(ResendVerificationCodeCounter));
+            RaisePropertyChanged(nameof(HasVerificationCode));
         }
         catch (Exception ex)
         {

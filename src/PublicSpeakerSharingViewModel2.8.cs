@@ -5,6 +5,7 @@ using System.Windows;
 using Grpc.Core;
 using MicroMvvm;
 using Newtonsoft.Json.Linq;
+using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
 using PublicSpeakerSharing;
 
@@ -42,12 +43,12 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 		// Returns false without touching any message when another operation or a poll is running,
 		// so a second save cannot overlap the first.
 		if (IsBusy || isPolling || !CanEditSharingAdministration || connection?.IsConnected != true) return false;
-		// Errors go to SendMessage only for a new request whose ID matches the open assignment
-		// dialog; otherwise they go to ErrorMessage.
+		// Errors go to NewOutgoingRequestError only for a new request whose ID matches the open
+		// assignment dialog; otherwise they go to ErrorMessage.
 		var existingRequest = !isEditing && assignmentDialogState?.DocumentID == request.DocumentID ? assignmentDialogState : null;
 		void ApplyRequestError(string message)
 		{
-			if (existingRequest != null) SendMessage = message;
+			if (existingRequest != null) NewOutgoingRequestError = message;
 			else ErrorMessage = message;
 		}
 		#region Validation
@@ -115,9 +116,9 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 				// Any other status returned for the congregation is treated as an error text and
 				// aborts the create.
 				if (congregationSchedules.TryGetValue(request.RequestedCongregationID, out var congSchedError)) throw new InvalidOperationException(congSchedError);
-				// The document ID is the congregation hash, one separator character, then the
-				// request part; only the part after the separator is passed.
-				await connection.CreateRequestAsync(request.DocumentID.Substring(CongregationIDHash.Length + 1), request.RequestedCongregationID, requestJObject, request.RequestedDates.ToList());
+				// The document ID begins with the congregation hash, which the sharing service
+				// requires of a new request.
+				await connection.CreateRequestAsync(request.DocumentID, request.RequestedCongregationID, requestJObject, request.RequestedDates.ToList());
 			}
 			else await connection.UpdateRequestAsync(requestDoc, requestJObject, false, datesChanged ? request.RequestedDates.ToList() : null);
 			// Set right after the remote write, so a failure in the local updates below still
@@ -126,7 +127,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 			request.RequestHistory = GroupRequestJson(isEditing ? remoteRequest : requestJObject, isEditing ? requestJObject : previousRequest);
 			request.Sent = true;
 			documentSnapshotCache.Remove(request.DocumentID);
-			request.Messages = appContext.PublicSpeakerRequests1.FirstOrDefault(r => r.RequestDocumentID == request.RequestDocumentID)?.Messages ?? new JArray();
+			request.Messages = appContext.PublicSpeakerRequests1.FirstOrDefault(r => r.DocumentID == request.DocumentID)?.Messages ?? new JArray();
 			// With no known messages, the outgoing message is copied and tagged with the requester
 			// congregation so the local list shows it.
 			if (request.Messages.Count == 0 && requestJObject[StringResolver.GetString(-280692608)] is JObject requestMessage)
@@ -179,19 +180,19 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 			switch (appContext.Settings.SharingServerRegion)
 			{
 				case 11:
-					appContext.CongregationSchedule.PublicSpeakerSharingRegion1 = default(SharingRegion);
+					appContext.CongregationSchedule.PublicSpeakerSharingRegion1 = SharingRegion.NorthAmerica;
 					break;
 				case 12:
-					appContext.CongregationSchedule.PublicSpeakerSharingRegion1 = SharingRegion.Asia;
+					appContext.CongregationSchedule.PublicSpeakerSharingRegion1 = SharingRegion.SouthAmerica;
 					break;
 				case 13:
 					appContext.CongregationSchedule.PublicSpeakerSharingRegion1 = SharingRegion.Europe;
 					break;
 				case 14:
-					appContext.CongregationSchedule.PublicSpeakerSharingRegion1 = SharingRegion.SouthAmerica;
+					appContext.CongregationSchedule.PublicSpeakerSharingRegion1 = SharingRegion.AsiaPacific;
 					break;
 				case 15:
-					appContext.CongregationSchedule.PublicSpeakerSharingRegion1 = SharingRegion.NorthAmerica;
+					appContext.CongregationSchedule.PublicSpeakerSharingRegion1 = SharingRegion.Africa;
 					break;
 				default:
 					appContext.CongregationSchedule.PublicSpeakerSharingRegion1 = null;
@@ -225,7 +226,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 			foreach (var property in new[] { StringResolver.GetString(-280692451), StringResolver.GetString(-280692439) }) RaisePropertyChanged(property);
 			OnDependentPropertyChanged(null, null);
 			RaiseAllSharingProperties();
-			await RunSessionRefreshAsync();
+			await StartStopSharing();
 			#endregion Final UI Updates
 		}
 		catch (Exception ex)

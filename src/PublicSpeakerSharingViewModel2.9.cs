@@ -63,7 +63,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
             // The connection call is awaited before the timer stops and local state changes. If it
             // throws, sharing stays enabled and the timer keeps running, and only ErrorMessage is
             // set.
-            await connection.inf(CancellationToken.None);
+            await connection.DisableSharingAsync(CancellationToken.None);
             refreshTimer.Stop();
             // The enabled flag is cleared before the refresh, so RefreshCongregationsAsync and
             // ResumeSharingSync already see sharing as off.
@@ -116,7 +116,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
             }
             else
             {
-                await connection.imw(appContext.CongregationSchedule.PublicSpeakerSharingAuthenticationKey1, CancellationToken.None);
+                await connection.SignInAsync(appContext.CongregationSchedule.PublicSpeakerSharingAuthenticationKey1, CancellationToken.None);
                 StartRealtimeListening();
             }
         }

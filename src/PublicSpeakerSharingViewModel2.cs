@@ -173,11 +173,11 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         congregationIdHash = EncryptionHelper.Sha256Hex(mainWindowObj.Congregation.ID);
 
 
-        refreshTimer.Tick += OnSharingRefreshRequested;
+        refreshTimer.Tick += delegate { ResumeSharingSync(); };
         pollTimer.Tick += OnResendCountdownTick;
 
-        // Lets the main view model trigger a request refresh through this instance.
-        appContext.SendPublicSpeakerSharingData1 = RefreshRequestsAsync;
+        // Lets the main view model send this congregation's shared data through this instance.
+        appContext.SendPublicSpeakerSharingData1 = SaveUpdatesAsync;
 
         congregationSchedule = appContext.CongregationSchedule;
         congregationSchedule.PropertyChanged += OnScheduleOrSettingsChanged;
@@ -317,10 +317,10 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
     }
 
     /// <summary>
-    /// Circuits where this congregation is active, with the schedule's circuit first and then
-    /// circuits that have administrators.
+    /// The schedule's circuit and the circuits this congregation asked to join or was approved in,
+    /// with the schedule's circuit first and then the circuits where it is primary.
     /// </summary>
-    public List<Circuit> MyCircuitsList => appContext.CircuitsList.Where(a => a.ActiveCongregationsList.Any(aa => aa != null && string.Equals(aa.ID, appContext.Congregation.ID, StringComparison.CurrentCultureIgnoreCase))).OrderByDescending(x => x.ID == appContext.CongregationSchedule.CircuitID).ThenByDescending(x => x.AdministratorsList.Count > 0).ToList();
+    public List<Circuit> MyCircuitsList => appContext.CircuitsList.Where(IsCircuitRelevant).OrderByDescending(IsCurrentCircuit).ThenByDescending(DelegateCache.Instance.IsPrimaryCircuit).ToList();
 
     private string countryCode = string.Empty;
     public string SelectedCountryCode
@@ -357,7 +357,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
                 else
                 {
                     SelectedRegionCode = string.Empty;
-                    LoadDataAsync();
+                    GetCircuitsInCountry();
                 }
             }
         }
@@ -382,13 +382,13 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
                 // An empty region, as set when a non-US country is chosen, does not start a load.
                 if (!string.IsNullOrWhiteSpace(value))
                 {
-                    LoadDataAsync();
+                    GetCircuitsInCountry();
                 }
             }
         }
     }
 
-    public List<RegionInfo2> Regions => appContext.UI.Regions.Where(a => string.Equals(a.CountryCode, SelectedCountryCode, StringComparison.CurrentCultureIgnoreCase)).OrderBy(a => a.Name).ToList();
+    public List<RegionInfo2> Regions => appContext.UI.Regions.Where(IsCountryCodeMatch).OrderBy(a => a.Name).ToList();
 
 
 
@@ -421,10 +421,10 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
     }
 
     /// <summary>
-    /// Own circuit first, then by status, then by the short name and the first and third parts of
-    /// the split code, with the full name as final tie-break.
+    /// Own circuit first, then by status, then by the second, first and third parts of the split
+    /// code, with the full name as final tie-break.
     /// </summary>
-    public List<Circuit> CircuitsList => Circuits.OrderByDescending(a => a.ID == appContext.CongregationSchedule.CircuitID).ThenByDescending(a => a.Status).ThenBy(a => HelperMethods.CircuitLongNameToShort(a.Name)).ThenBy(a => HelperMethods.SplitCodeIntoParts(a.Name).Item1).ThenBy(a => HelperMethods.SplitCodeIntoParts(a.Name).Item3).ThenBy(a => a.Name).ToList();
+    public List<Circuit> CircuitsList => Circuits.OrderByDescending(a => a.ID == appContext.CongregationSchedule.CircuitID).ThenByDescending(a => a.Status).ThenBy(DelegateCache.Instance.GetCircuitLocality).ThenBy(a => HelperMethods.SplitCodeIntoParts(a.Name).Item1).ThenBy(a => HelperMethods.SplitCodeIntoParts(a.Name).Item3).ThenBy(a => a.Name).ToList();
 
 
 
@@ -479,7 +479,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
     /// </summary>
     public bool CanEditSharingAdministration => HasPublicSpeakerSharingEditAccess && appContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired;
 
-    public IEnumerable<Circuit> AdministrationCircuits => appContext.CircuitsList.Where(a => a.CircuitStatus == CircuitApprovalStatuses.Approved);
+    public IEnumerable<Circuit> AdministrationCircuits => appContext.CircuitsList.Where(DelegateCache.Instance.IsCircuitApproved);
 
     public string AdministrationCircuitID
     {
@@ -495,7 +495,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
                 var result = new NoticeDialog { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 if (result ?? false)
                 {
-                    SendCircuitRequestAsync(value, CircuitSharedTypes.Primary, true, null, null);
+                    LoadNewCircuit(value, CircuitSharedTypes.Primary, null, null, true);
                 }
 
 
@@ -518,9 +518,9 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
                 RaisePropertyChanged("LocalCircuitsList");
                 NotifyAdministrationChanged();
 
-                // The app-wide warning reflects whether any listed congregation has a pending
-                // invitation; a null collection turns it off.
-                if (value is not null && PublicSpeakerCongregations.Any(a => a.Status == CircuitSharedCongregationStatuses.Invited))
+                // The app-wide warning reflects whether any listed congregation waits for
+                // approval; a null collection turns it off.
+                if (value is not null && PublicSpeakerCongregations.Any(a => a.Status == CircuitSharedCongregationStatuses.Requested))
                 {
                     appContext.ShowPublicSpeakerSharingCongregationsWarning = true;
                 }
@@ -556,13 +556,9 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 
     /// <summary>
     /// Filters by trimmed search text against congregation or circuit name, ignoring case; blank
-    /// text shows all. Both counts are 1 for an approved entry with dates and 0 otherwise, and the
-    /// date is always null.
+    /// text shows all. Each entry carries its request counts and reminder date (BuildRequestCountEntry).
     /// </summary>
-    public List<KeyValuePair<PublicSpeakerCongregation, Tuple<int, int, DateTime?>>> PublicSpeakerCongregationsWithRequestCounts => PublicSpeakerCongregationsOrdered.Where(a => string.IsNullOrWhiteSpace(InlineCongregationSearchText) || (a.Name?.IndexOf(InlineCongregationSearchText.Trim(), StringComparison.CurrentCultureIgnoreCase) >= 0 || a.CircuitName?.IndexOf(InlineCongregationSearchText.Trim(), StringComparison.CurrentCultureIgnoreCase) >= 0)).Select(x =>
-                                                                                                                                                                                                                                                                                                               {
-                                                                                                                                                                                                                                                                                                                   return new KeyValuePair<PublicSpeakerCongregation, Tuple<int, int, DateTime?>>(x, new Tuple<int, int, DateTime?>(x.Status == CircuitSharedCongregationStatuses.Approved && !string.IsNullOrWhiteSpace(x.DatesString) ? 1 : 0, x.Status == CircuitSharedCongregationStatuses.Approved && !string.IsNullOrWhiteSpace(x.DatesString) ? 1 : 0, null));
-                                                                                                                                                                                                                                                                                                               }).ToList();
+    public List<KeyValuePair<PublicSpeakerCongregation, Tuple<int, int, DateTime?>>> PublicSpeakerCongregationsWithRequestCounts => PublicSpeakerCongregationsOrdered.Where(a => string.IsNullOrWhiteSpace(InlineCongregationSearchText) || (a.Name?.IndexOf(InlineCongregationSearchText.Trim(), StringComparison.CurrentCultureIgnoreCase) >= 0 || a.CircuitName?.IndexOf(InlineCongregationSearchText.Trim(), StringComparison.CurrentCultureIgnoreCase) >= 0)).Select(BuildRequestCountEntry).ToList();
 
 
 
@@ -599,7 +595,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
     /// speakers carry hashed congregation IDs while local assignments may hold the plain ID. No
     /// past assignment gives null.
     /// </summary>
-    public List<KeyValuePair<Person, DateTime?>> SelectedSharingCongregationSpeakersWithRecent => SelectedSharingCongregationSpeakers.Select(a => new KeyValuePair<Person, DateTime?>(a, appContext.AssignmentsList.Where(e => e.Type == AssignmentTypes.Public && e.Date.Date <= DateTime.Today && a.MatchesPersonIDOrID(e.UserID) && (e.PublicSpeakerCongregationID == a.CongregationID || (!string.IsNullOrEmpty(e.PublicSpeakerCongregationID) && EncryptionHelper.Sha256Hex(e.PublicSpeakerCongregationID) == a.CongregationID))).OrderByDescending(x => x.Date).Select(x => (DateTime?)x.Date).FirstOrDefault())).ToList();
+    public List<KeyValuePair<Person, DateTime?>> SelectedSharingCongregationSpeakersWithRecent => SelectedSharingCongregationSpeakers.Select(a => new KeyValuePair<Person, DateTime?>(a, appContext.AssignmentsList.Where(e => e.Type == AssignmentTypes.PublicTalk && e.Date.Date <= DateTime.Today && a.MatchesPersonIDOrID(e.UserID) && (e.PublicSpeakerCongregationID == a.CongregationID || (!string.IsNullOrEmpty(e.PublicSpeakerCongregationID) && EncryptionHelper.Sha256Hex(e.PublicSpeakerCongregationID) == a.CongregationID))).OrderByDescending(x => x.Date).Select(x => (DateTime?)x.Date).FirstOrDefault())).ToList();
 
 
 

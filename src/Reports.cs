@@ -14,6 +14,17 @@ internal sealed class PublicWitnessingScheduleDocument
 	{
 		MainWindowHandle = mainWindowHandle;
 	}
+
+	public (bool, List<int>) GenerateWeeklyScheduleDocument(List<ServiceWeek> weeks, bool showReservedShiftsOnly, NWS_Desktop.UI_Objects.Enums.NameFormat nameFormat, string templatePath, string outputPath, NWS_Desktop.UI_Objects.Enums.ExportFormat fileType)
+	{
+		return ReportPersonKeys.ToPersonIDs(new NWS_Desktop.ReportPrinters.FieldService.PublicWitnessingSchedulePrinter(MainWindowHandle).SaveScheduleWeek(weeks, showReservedShiftsOnly, (NWS_Desktop.UI_Objects.Enums.NameFormats)nameFormat, templatePath, outputPath, fileType));
+	}
+
+	public (bool, List<int>) GenerateWeekListScheduleDocument(List<ServiceWeek> weeks, bool showReservedShiftsOnly, NWS_Desktop.UI_Objects.Enums.NameFormat nameFormat, string templatePath, string outputPath, NWS_Desktop.UI_Objects.Enums.ExportFormat fileType)
+	{
+		return ReportPersonKeys.ToPersonIDs(new NWS_Desktop.ReportPrinters.FieldService.PublicWitnessingSchedulePrinter(MainWindowHandle).SaveScheduleWeeks(weeks, showReservedShiftsOnly, (NWS_Desktop.UI_Objects.Enums.NameFormats)nameFormat, templatePath, outputPath, fileType));
+	}
+
 	public (bool Success, List<int> RemovePublicWitnessingReservationIDList) GenerateScheduleDocument(SelectableItem2 publicWitnessing, bool notifyPublishers, NWS_Desktop.UI_Objects.Enums.NameFormat nameFormat, string templatePath, string outputPath, NWS_Desktop.UI_Objects.Enums.ExportFormat fileType)
 	{
 		RemovePublicWitnessingReservationIDList = new List<int>();

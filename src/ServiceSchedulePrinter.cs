@@ -23,6 +23,11 @@ internal sealed class ServiceSchedulePrinter
 		this.viewModel = viewModel;
 	}
 
+	public (bool, List<int>) PrintWeeklyOverview(NWS_Desktop.Models.OtherGroup selectedLanguageGroup, List<ServiceWeek> weeks, bool includeFieldService, bool includeAddresses, NameFormat nameFormat, ReportTemplate template, string outputPath, ExportFormat format)
+	{
+		return ReportPersonKeys.ToPersonIDs(new NWS_Desktop.ReportPrinters.Congregation.WeeklyOverviewPrinter(viewModel).SaveSchedule(selectedLanguageGroup, weeks, includeFieldService, includeAddresses, (NameFormats)nameFormat, template, outputPath, format));
+	}
+
 	/// <summary>
 	/// Holds the template and week state that the duty and assignment predicates read through
 	/// Owner, so Owner must be set before any of them run.

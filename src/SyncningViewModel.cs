@@ -1,3 +1,5 @@
+// A push-notification row is the model's Notification; the second name stays for its callers.
+global using PushNotificationItem = NWS_Desktop.Models.Notification;
 using MicroMvvm;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
@@ -274,61 +276,4 @@ internal sealed class GroupDocumentExporter2
             return (false, AttachedDelegateIDs);
         }
     }
-}
-
-/// <summary>
-/// A bindable row for push-notification results. Only the name, device and result properties raise
-/// change notifications, so the remaining properties must be set before the item is bound.
-/// </summary>
-public sealed class PushNotificationItem : ObservableObject
-{
-    private string _personName = string.Empty;
-    private string _deviceName = string.Empty;
-    private string _result = string.Empty;
-
-    public string PersonName
-    {
-        get => _personName;
-        set
-        {
-            // The notification is raised only when the value actually changes, which avoids
-            // redundant UI refreshes.
-            if (_personName != value)
-            {
-                _personName = value;
-                RaisePropertyChanged(nameof(PersonName));
-            }
-        }
-    }
-
-    public string DeviceName
-    {
-        get => _deviceName;
-        set
-        {
-            if (_deviceName != value)
-            {
-                _deviceName = value;
-                RaisePropertyChanged(nameof(DeviceName));
-            }
-        }
-    }
-
-    public string Result
-    {
-        get => _result;
-        set
-        {
-            if (_result != value)
-            {
-                _result = value;
-                RaisePropertyChanged(nameof(Result));
-            }
-        }
-    }
-
-    public int ID { get; set; }
-    public string DeviceToken { get; set; }
-    public string Title { get; set; }
-    public string Description { get; set; }
 }

@@ -13,6 +13,11 @@ internal sealed class TerritoryAssignmentView
 
   public TerritoryAssignmentView(CongregationDataViewModel congregationData) => this.congregationData = congregationData;
 
+  public bool ExportAssignmentRecords(List<ServiceYear> serviceYears, int selectedTerritoryTypeIndex, TerritoryCategory selectedTerritoryCategory, int selectedTerritoryAreaIndex, bool useActualLastCompletedDate, NameFormat nameFormat, string templatePath, string outputPath, ExportFormat format)
+  {
+    return new NWS_Desktop.ReportPrinters.TerritoryPrinters.TerritoryAssignmentRecordsPrinter(this.congregationData).SaveSchedule(serviceYears, selectedTerritoryTypeIndex, selectedTerritoryCategory, selectedTerritoryAreaIndex, useActualLastCompletedDate, (NameFormats)nameFormat, templatePath, outputPath, format);
+  }
+
   /// <summary>
   /// A publisher assignment takes precedence over a group; with neither set, the label falls back
   /// to a congregation name.

@@ -493,9 +493,9 @@ internal static class TerritoryImporter2
                                         TerritoryID = targetTerritory.ID,
                                         TerritoryAddressID = address.ID,
                                         Number = apartmentNumber,
-                                        Status = statusTypeResult
+                                        Status = (int)statusTypeResult
                                     };
-                                    if (apartment.Status != AddressVisitStatuses.Available && apartment.Status != AddressVisitStatuses.Questionable && resultDate1.HasValue)
+                                    if (apartment.Status != (int)AddressVisitStatuses.Available && apartment.Status != (int)AddressVisitStatuses.Questionable && resultDate1.HasValue)
                                         apartment.Date1 = resultDate1.Value;
 
                                     view.UpdateApartment(apartment, false, false);
@@ -518,15 +518,15 @@ internal static class TerritoryImporter2
                                 }
                                 // An address already marked Apartment keeps its type, so a later
                                 // house row cannot reset it.
-                                if (address.AddressType != TerritoryAddressTypes.Apartment) // Apartments marked separately, after addresses applied.
+                                if (address.AddressType != (int)TerritoryAddressTypes.Apartment) // Apartments marked separately, after addresses applied.
                                 {
-                                    address.AddressType = addressTypeResult;
+                                    address.AddressType = (int)addressTypeResult;
                                 }
-                                address.Status = statusTypeResult;
+                                address.Status = (int)statusTypeResult;
                                 // The date is kept only for statuses other than Available and
                                 // Questionable. In the shown parsing the status is only Available
                                 // or DoNotCall, so in practice only DNC rows store it.
-                                if (address.Status != AddressVisitStatuses.Available && address.Status != AddressVisitStatuses.Questionable && resultDate1.HasValue)
+                                if (address.Status != (int)AddressVisitStatuses.Available && address.Status != (int)AddressVisitStatuses.Questionable && resultDate1.HasValue)
                                 {
                                     address.Date1 = resultDate1.Value;
                                 }
@@ -539,8 +539,8 @@ internal static class TerritoryImporter2
                             {
                                 ID = view.GenerateUniqueAddressId(),
                                 TerritoryID = targetTerritory.ID,
-                                Status = statusTypeResult,
-                                AddressType = addressTypeResult,
+                                Status = (int)statusTypeResult,
+                                AddressType = (int)addressTypeResult,
                                 Number = number,
                                 Street = street,
                                 Suburb = suburb,
@@ -552,7 +552,7 @@ internal static class TerritoryImporter2
                                 newAddress.Latitude = latitude;
                                 newAddress.Longitude = longitude;
                             }
-                            if (newAddress.Status != AddressVisitStatuses.Available && newAddress.Status != AddressVisitStatuses.Questionable && resultDate1.HasValue)
+                            if (newAddress.Status != (int)AddressVisitStatuses.Available && newAddress.Status != (int)AddressVisitStatuses.Questionable && resultDate1.HasValue)
                             {
                                 newAddress.Date1 = resultDate1.Value;
                             }
@@ -567,12 +567,12 @@ internal static class TerritoryImporter2
                                     TerritoryID = targetTerritory.ID,
                                     TerritoryAddressID = newAddress.ID,
                                     Number = apartmentNumber,
-                                    Status = statusTypeResult
+                                    Status = (int)statusTypeResult
                                 };
                                 // The apartment's date follows the parent's status. Both come from
                                 // the same row, so it gives the same result as testing the
                                 // apartment.
-                                if (newAddress.Status != AddressVisitStatuses.Available && newAddress.Status != AddressVisitStatuses.Questionable && resultDate1.HasValue)
+                                if (newAddress.Status != (int)AddressVisitStatuses.Available && newAddress.Status != (int)AddressVisitStatuses.Questionable && resultDate1.HasValue)
                                     apartment.Date1 = resultDate1.Value;
 
                                 view.UpdateApartment(apartment, false, false);

@@ -13,6 +13,17 @@ internal sealed class WeekendScheduleEditor
         this.congregationData = congregationData;
     }
 
+    // The list layout prints one table per weekend, the table layout one row per weekend.
+    public bool ExportPublicTalkScheduleList(OtherGroup selectedLanguageGroup, Month startMonth, Month endMonth, bool showOutlineNumbers, bool includeHospitality, bool includeAwaySpeakers, NameFormat nameFormat, string templatePath, string outputPath, ExportFormat format)
+    {
+        return new NWS_Desktop.ReportPrinters.PublicTalks.PublicTalkSchedulePrinter(congregationData).SaveAlternateSchedule(selectedLanguageGroup, startMonth, endMonth, showOutlineNumbers, includeHospitality, includeAwaySpeakers, (NameFormats)nameFormat, templatePath, outputPath, format);
+    }
+
+    public bool ExportPublicTalkScheduleTable(OtherGroup selectedLanguageGroup, Month startMonth, Month endMonth, bool showOutlineNumbers, bool includeHospitality, bool includeAwaySpeakers, NameFormat nameFormat, string templatePath, string outputPath, ExportFormat format)
+    {
+        return new NWS_Desktop.ReportPrinters.PublicTalks.PublicTalkSchedulePrinter(congregationData).SaveSchedule(selectedLanguageGroup, startMonth, endMonth, showOutlineNumbers, includeHospitality, includeAwaySpeakers, (NameFormats)nameFormat, templatePath, outputPath, format);
+    }
+
     /// <summary>
     /// A null assignment gives an empty name, and a null schedule returns that name without
     /// checking hospitality.

@@ -87,13 +87,13 @@ internal static class EmailSender
             return new EmailResult()
             {
                 ResultType = EmailResultTypes.Error,
-                message = "You must be signed in with a Google account before sending email."
+                ErrorMessage = "You must be signed in with a Google account before sending email."
             };
         if (toRecipients == null || toRecipients.Count == 0)
             return new EmailResult()
             {
                 ResultType = EmailResultTypes.Error,
-                message = "Please enter a recipient email address."
+                ErrorMessage = "Please enter a recipient email address."
             };
         var mail = new
         {
@@ -129,7 +129,7 @@ internal static class EmailSender
                     EmailResult emailSendResult = new EmailResult();
                     emailSendResult.ResultType = EmailResultTypes.Error;
                     EmailResult result = emailSendResult;
-                    result.message = await response.Content.ReadAsStringAsync();
+                    result.ErrorMessage = await response.Content.ReadAsStringAsync();
                     return result;
                 }
                 finally
@@ -148,7 +148,7 @@ internal static class EmailSender
             return new EmailResult()
             {
                 ResultType = EmailResultTypes.Error,
-                message = ex.ToString()
+                ErrorMessage = ex.ToString()
             };
         }
     }

@@ -40,9 +40,9 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
                 // The legacy person ID is preferred when it is positive, otherwise the ID is used.
                 // The outline call below must use the same key so the outline attaches to this
                 // speaker.
-                NewEditOutgoingPublicSpeakerRequest.AddNewSpeaker(SelectedPublicSpeaker.LegacyPersonID > 0 ? SelectedPublicSpeaker.LegacyPersonID : SelectedPublicSpeaker.ID);
+                NewEditOutgoingPublicSpeakerRequest.AddSpeakerRequest(SelectedPublicSpeaker.LegacyPersonID > 0 ? SelectedPublicSpeaker.LegacyPersonID : SelectedPublicSpeaker.ID);
                 if (SelectedOutline != null)
-                    NewEditOutgoingPublicSpeakerRequest.AddOutlineToSpeaker(SelectedPublicSpeaker.LegacyPersonID > 0 ? SelectedPublicSpeaker.LegacyPersonID : SelectedPublicSpeaker.ID, SelectedOutline.Number);
+                    NewEditOutgoingPublicSpeakerRequest.UpdateSpeakerOutline(SelectedPublicSpeaker.LegacyPersonID > 0 ? SelectedPublicSpeaker.LegacyPersonID : SelectedPublicSpeaker.ID, SelectedOutline.Number);
                 isRefreshingCircuits = true;
             },
             () => HasPublicSpeakerSharingEditAccess && SelectedPublicSpeaker != null && NewEditOutgoingPublicSpeakerRequest != null && !NewEditOutgoingPublicSpeakerRequest.RequestedSpeakersAndOutlines.Any(IsSelectedSpeakerAssignment));
@@ -68,7 +68,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         {
             return new RelayCommand(() =>
             {
-                NewEditOutgoingPublicSpeakerRequest.AddOutlineToSpeaker(SelectedPublicSpeaker.LegacyPersonID > 0 ? SelectedPublicSpeaker.LegacyPersonID : SelectedPublicSpeaker.ID, SelectedOutline.Number);
+                NewEditOutgoingPublicSpeakerRequest.UpdateSpeakerOutline(SelectedPublicSpeaker.LegacyPersonID > 0 ? SelectedPublicSpeaker.LegacyPersonID : SelectedPublicSpeaker.ID, SelectedOutline.Number);
                 isRefreshingCircuits = true;
             },
             () => HasPublicSpeakerSharingEditAccess && SelectedPublicSpeaker != null && SelectedOutline != null && NewEditOutgoingPublicSpeakerRequest != null && NewEditOutgoingPublicSpeakerRequest.RequestedSpeakersAndOutlines.Any(IsSelectedSpeakerAssignmentMatch) && !NewEditOutgoingPublicSpeakerRequest.RequestedSpeakersAndOutlines.Any(IsSelectedOutlineAssignment));
@@ -155,7 +155,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
                     var onlyAvailable = NewEditOutgoingPublicSpeakerRequest.RequestedSpeakersAndOutlines.All(CanRequestSpeakerOnDates);
 
                     if (new MessageDialog4($"{appContext.ProgramUI.Summary}{Environment.NewLine}{appContext.ProgramUI.RequestedDates}: {NewEditOutgoingPublicSpeakerRequest.RequestedDates.Count}{Environment.NewLine}{appContext.ProgramUI.RequestedSpeakers}: {NewEditOutgoingPublicSpeakerRequest.RequestedSpeakersAndOutlines.Count}{(onlyAvailable ? $"{Environment.NewLine}{Environment.NewLine}{appContext.ProgramUI.WarningAllRequestedSpeakersUnavailableAllRequestedDates}" : string.Empty)}", appContext.ProgramUI.AreYouSure, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
-                        SetRequestStatus(oldStatus);
+                        SaveOutgoingRequestAsync(oldStatus);
                 }
                 else if (NewEditOutgoingPublicSpeakerRequest.RequestStatus is PublicSpeakerRequestStatuses.RepliedApprovals or PublicSpeakerRequestStatuses.Confirmed or PublicSpeakerRequestStatuses.ConfirmedUpdated)
                 {
@@ -188,7 +188,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
                             NewEditOutgoingPublicSpeakerRequest.RequestStatus = PublicSpeakerRequestStatuses.ConfirmedUpdated;
                         }
                     
-                        SetRequestStatus(oldStatus);
+                        SaveOutgoingRequestAsync(oldStatus);
                     }
                 }
             },
@@ -218,7 +218,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
                 // After clearing ActionRequired, the assignments are synced before the sharing
                 // queue is processed, so the queue sees the acknowledged state.
                 SyncAssignments(SelectedPublicSpeakerRequest);
-                appContext.ProcessPublicSpeakerSharingQueue();
+                appContext.QueuePublicSpeakerSharingSync();
                 RaiseAllSharingProperties();
             },
             () => HasPublicSpeakerSharingEditAccess && NewEditOutgoingPublicSpeakerRequest != null && SelectedPublicSpeakerRequest != null);
@@ -234,7 +234,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
                 if (NewEditOutgoingPublicSpeakerRequest != null)
                     NewEditOutgoingPublicSpeakerRequest.ActionRequired = false;
                 SyncAssignments(SelectedPublicSpeakerRequest);
-                appContext.ProcessPublicSpeakerSharingQueue();
+                appContext.QueuePublicSpeakerSharingSync();
                 RaiseAllSharingProperties();
             },
             () => HasPublicSpeakerSharingEditAccess && SelectedPublicSpeakerRequest != null);
@@ -250,7 +250,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
                 // Only an Edited request can be cancelled, and only after the warning dialog
                 // returns true. A closed dialog counts as false.
                 if (NewEditOutgoingPublicSpeakerRequest.RequestStatus == PublicSpeakerRequestStatuses.Edited && new MessageDialog5(appContext.ProgramUI.PublicSpeakerSharingRequestPermanentlyCancelled, appContext.ProgramUI.AreYouAbsolutelySure) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
-                    ResetSelection();
+                    MarkAssignmentArrangementAsCanceled();
             },
             () => HasPublicSpeakerSharingEditAccess && NewEditOutgoingPublicSpeakerRequest != null);
         }
@@ -261,9 +261,9 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
     #region Public Properties
 
     /// <summary>
-    /// A region without name keys maps to SharingRegion.None.
+    /// The configured sharing regions, each keyed by its ID.
     /// </summary>
-    public List<KeyValuePair<SharingRegion, string>> ServerRegions => appContext.Config.ServerRegions.Select(a => new KeyValuePair<SharingRegion, string>(a.KeysFromName.Any() ? a.KeysFromName.First() : SharingRegion.None, a.Name)).ToList();
+    public List<KeyValuePair<SharingRegion, string>> ServerRegions => appContext.SharingRegions.Select(DelegateCache.Instance.ToCollectionEntry).ToList();
 
     public SharingRegion? SelectedServerRegion => appContext.CongregationSchedule.PublicSpeakerSharingRegion1;
 
@@ -399,14 +399,14 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 
         if (sender == appContext)
         {
-            if (e.PropertyName == nameof(dwConfiguration.CongregationSchedule) || e.PropertyName == nameof(dwConfiguration.Congregation) || e.PropertyName == nameof(dwConfiguration.MyPerson))
+            if (e.PropertyName == nameof(CongregationDataViewModel.PersonsListHere) || e.PropertyName == nameof(CongregationDataViewModel.Congregation) || e.PropertyName == nameof(CongregationDataViewModel.MyPerson))
             {
                 // Passing null sender and arguments is allowed here, because
                 // OnDependentPropertyChanged reads neither of them.
                 OnDependentPropertyChanged(null, null);
                 return;
             }
-            else if (e.PropertyName == nameof(dwConfiguration.ProgramSettings) || e.PropertyName == nameof(dwConfiguration.SelectedServerRegion))
+            else if (e.PropertyName == nameof(CongregationDataViewModel.Settings) || e.PropertyName == nameof(CongregationDataViewModel.CongregationSchedule))
             {
                 // When the schedule object is replaced, the handler moves to the new instance.
                 // Without this, changes on the new schedule would go unnoticed and the old one
@@ -423,16 +423,16 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         }
         else
         {
-            // A connection state change only affects setup and access flags, so it returns before
+            // Turning sharing on or off only affects setup and access flags, so it returns before
             // the full refresh below.
-            if (e.PropertyName == nameof(dwBindableObject.ConnectionState))
+            if (e.PropertyName == nameof(CongregationSchedule.PublicSpeakerSharingEnabled))
             {
                 RaisePropertyChanged(nameof(NeedsSetup));
                 RaisePropertyChanged(nameof(HasPublicSpeakerSharingEditAccess));
                 return;
             }
 
-            if (e.PropertyName != nameof(Temp.PublicSpeakerSharingVerificationCode) && e.PropertyName != nameof(Temp.PublicSpeakerSharingServerRegion))
+            if (e.PropertyName != nameof(CongregationSchedule.PublicSpeakerSharingAuthenticationKey1) && e.PropertyName != nameof(CongregationSchedule.PublicSpeakerSharingRegion1))
                 return;
         }
 
@@ -440,7 +440,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         if (!isSharingChanged)
             return;
 
-        var ps = new string[] { "PublicSpeakerSharingSettings", nameof(NeedsSetup), nameof(HasPublicSpeakerSharingEditAccess), nameof(PublicSpeakerSharingRequestsTitle), nameof(NewEditOutgoingPublicSpeakerRequestColorObject), nameof(NewEditOutgoingPublicSpeakerRequestStatusString) };
+        var ps = new string[] { "PublicSpeakerSharingSettings", nameof(NeedsSetup), nameof(HasPublicSpeakerSharingEditAccess), "PublicSpeakerSharingRequestsTitle", "NewEditOutgoingPublicSpeakerRequestColorObject", "NewEditOutgoingPublicSpeakerRequestStatusString" };
         foreach (var p in ps)
             RaisePropertyChanged(p);
 
@@ -455,8 +455,8 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         isSpeakerListLoaded = true;
 
         // This is fire-and-forget: the event handler does not await it, so any errors must be
-        // handled inside RunSessionRefreshAsync.
-        _ = RunSessionRefreshAsync();
+        // handled inside StartStopSharing.
+        _ = StartStopSharing();
     }
 
     /// <summary>

@@ -84,7 +84,7 @@ namespace PublicSpeakerSharing
                 // Notification records are built only when the selected items total 300 or fewer;
                 // above that, the send goes ahead with an empty notification list. Example: 250 +
                 // 60 = 310 selected items means no notifications are created.
-                if (congregationData.AppDataToSendSummary.Where(a => a.IsSelected).Sum(a => a.Count) <= 300) Notifications = AppDataFilters.CreateNotificationRecords(congregationData);
+                if (congregationData.AppDataToSendSummary.Where(a => a.IsSelected).Sum(a => a.Count) <= 300) Notifications = AppNotificationsCreator.CreateNotifications(congregationData);
                 // Notifications are pushed only after every data send reports success, so devices
                 // are never told about data that failed to arrive.
                 if (await SendAllData()) await PushNotifications();
@@ -152,6 +152,20 @@ namespace PublicSpeakerSharing
                 congregationData.ResetSendToAppFlags(NWS_Desktop.UI_Objects.Enums.DataTypes.Congregation, true, true);
             }
         }, () => congregationData.AppDataToSendSummary.Count > 0);
+        /// <summary>
+        /// Entries sharing an ID are one message to many devices: each group is sent once with its
+        /// device tokens joined by commas, and every entry of it is marked sent or failed.
+        /// </summary>
+        private async System.Threading.Tasks.Task PushNotifications()
+        {
+            foreach (var group in Notifications.GroupBy(a => a.ID).ToList())
+            {
+                var result = await congregationData.AppConnector.SendNotifications(congregationData.Settings.AppServerID, group.First(), string.Join(",", group.Select(a => a.DeviceToken)));
+                foreach (var item in group)
+                    item.Result = result != null ? congregationData.ProgramUI.Sent : congregationData.ProgramUI.SendFail;
+            }
+            RaisePropertyChanged(nameof(NotificationsToSendCount));
+        }
         private async System.Threading.Tasks.Task<bool> SendAllData()
         {
             // The sends work on fresh copies marked as selected, so selection changes made in the
@@ -607,10 +621,10 @@ namespace PublicSpeakerSharing
                     return await congregationData.AppConnector.RemoveTerritoryAppData();
                 }
 
-                // The 0 argument is passed to IsTerritoryShownInApp for every territory.
+                // Territories shown in the app are those that can be self-assigned or are assigned.
                 // Assignments for territories outside this set are never sent.
                 HashSet<int> AssignedTerritoriesHashSet = new HashSet<int>(congregationData.TerritoriesList
-                    .Where(a => congregationData.IsTerritoryShownInApp(a, 0))
+                    .Where(a => a.AllowSelfAssign || congregationData.GetTerritoryDateAssigned(a.ID) != null)
                     .Select(a => a.ID));
 
                 var TerritoriesToSend = (congregationData.Territories.Where(a => a.SendToApp).Select(a => a.ID)
@@ -656,7 +670,7 @@ namespace PublicSpeakerSharing
                 }
 
                 HashSet<int> AssignedTerritoriesHashSet = new HashSet<int>(congregationData.TerritoriesList
-                    .Where(a => congregationData.IsTerritoryShownInApp(a, 0))
+                    .Where(a => a.AllowSelfAssign || congregationData.GetTerritoryDateAssigned(a.ID) != null)
                     .Select(a => a.ID));
 
                 // An assignment qualifies if it can be self-assigned, or if it is assigned, not

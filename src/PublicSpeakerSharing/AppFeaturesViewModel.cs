@@ -627,9 +627,9 @@ namespace PublicSpeakerSharing
                 dataViewModel.CongregationTerritory.AppAllowTerritoryRequests = false;
                 dataViewModel.CongregationTerritory.AppTerritoryNotificationEmails = string.Empty;
             }
-            // Only territories for which tlh returns a value are resent, together with their first
+            // Only territories with an assigned date are resent, together with their first
             // address and apartment if any.
-            foreach (Territory territory in dataViewModel.TerritoriesList.Where(t => { return dataViewModel.tlh(t.ID, true).HasValue; }))
+            foreach (Territory territory in dataViewModel.TerritoriesList.Where(t => { return dataViewModel.GetTerritoryDateAssigned(t.ID, true).HasValue; }))
             {
                 territory.SendToApp = true;
                 // FirstOrDefault flags at most one address and one apartment per territory; any

@@ -90,6 +90,13 @@ internal sealed class AppLogViewModel : ObservableObject
     }
     private readonly HashSet<AppLogDataGroups> downloadedGroups = new HashSet<AppLogDataGroups>();
 
+    public AppLogViewModel(CongregationDataViewModel congregationData)
+    {
+        this.congregationData = congregationData;
+        // Every log group can be chosen, in the order the enum declares them.
+        appLogDataGroupValues.AddRange(Enum.GetValues<AppLogDataGroups>());
+    }
+
     public bool IsLoading
     {
         get => isLoading;
@@ -252,4 +259,11 @@ internal sealed class AppLogViewModel : ObservableObject
             : display;
         fullLogsText = full;
     }
+}
+
+public enum AppLogCategories
+{
+    Synced,
+    Received,
+    Imported
 }

@@ -37,9 +37,9 @@ namespace PublicSpeakerSharing
                 // setting of 2, schedules more than two months from now are skipped.
                 if (schedule.Date > DateTime.Now.AddMonths(context.Settings.LifeAndMinistryMeetingNotScheduledPeriod)) continue;
 
-                CongregationEvent checkEvent = context.GetCongregationEventOnDate(schedule.Date, -2);
+                CongregationEvent checkEvent = context.GetEventThisMidweek(schedule.Date, -2);
 
-                List<CongregationEvent> eventsOnDate = context.GetCongregationEventsOnDate(schedule.Date, -2);
+                List<CongregationEvent> eventsOnDate = context.GetCongregationEventsThisWeek(schedule.Date, -2);
 
                 for (int schoolIndex = 1; schoolIndex <= context.CongregationSchedule.UsualSchools; schoolIndex++)
                 {
@@ -66,7 +66,7 @@ namespace PublicSpeakerSharing
                         {
                             // The assignment is matched on schedule and part only, not on school,
                             // so every school index finds the same assignment for a given part.
-                            CLMAssignment assignment = context.CLMAssignmentsList.FirstOrDefault(a => a.ScheduleID == schedule.ID && a.Part == partType);
+                            CLMAssignment assignment = context.CLMAssignmentsList.FirstOrDefault(a => a.Date.Date == schedule.Date.Date && a.LanguageGroupID == schedule.LanguageGroupID && a.PartType == partType);
                             // With no assignment the part counts as unscheduled. When one exists
                             // it is checked against the assignee's away periods, so one part feeds
                             // only one of the two lists.
@@ -120,7 +120,7 @@ namespace PublicSpeakerSharing
                                 DateTime checkDate = HelperMethods.MondayDateToCongregationMidweekMeetingDateTime(schedule.Date, context, null, 0);
                                 // The away check uses the actual midweek meeting date worked out
                                 // from the schedule's Monday date, not the schedule date itself.
-                                if (context.IsPersonAwayPeriodConflict(assignment.PersonID, checkDate))
+                                if (context.IsPersonAwayOn(assignment.PersonID, checkDate))
                                 {
                                     awayConflictCounter++;
                                     if (awayConflictCounter == 1)
@@ -129,32 +129,32 @@ namespace PublicSpeakerSharing
                                         // shows the meeting date, so the two can differ for the
                                         // same entry.
                                         CLMAwayPeriodConflict1Date = schedule.Date;
-                                        CLMAwayPeriodConflict1Display = checkDate.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonName(assignment.PersonID, NameFormat.NoCounselor, false);
+                                        CLMAwayPeriodConflict1Display = checkDate.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonLabel(assignment.PersonID, NameFormat.NoCounselor, false);
                                     }
                                     else if (awayConflictCounter == 2)
                                     {
                                         CLMAwayPeriodConflict2Date = schedule.Date;
-                                        CLMAwayPeriodConflict2Display = StringResolver.GetString(-280913476) + checkDate.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonName(assignment.PersonID, NameFormat.NoCounselor, false);
+                                        CLMAwayPeriodConflict2Display = StringResolver.GetString(-280913476) + checkDate.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonLabel(assignment.PersonID, NameFormat.NoCounselor, false);
                                     }
                                     else if (awayConflictCounter == 3)
                                     {
                                         CLMAwayPeriodConflict3Date = schedule.Date;
-                                        CLMAwayPeriodConflict3Display = StringResolver.GetString(-280913476) + checkDate.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonName(assignment.PersonID, NameFormat.NoCounselor, false);
+                                        CLMAwayPeriodConflict3Display = StringResolver.GetString(-280913476) + checkDate.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonLabel(assignment.PersonID, NameFormat.NoCounselor, false);
                                     }
                                     else if (awayConflictCounter == 4)
                                     {
                                         CLMAwayPeriodConflict4Date = schedule.Date;
-                                        CLMAwayPeriodConflict4Display = StringResolver.GetString(-280913476) + checkDate.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonName(assignment.PersonID, NameFormat.NoCounselor, false);
+                                        CLMAwayPeriodConflict4Display = StringResolver.GetString(-280913476) + checkDate.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonLabel(assignment.PersonID, NameFormat.NoCounselor, false);
                                     }
                                     else if (awayConflictCounter == 5)
                                     {
                                         CLMAwayPeriodConflict5Date = schedule.Date;
-                                        CLMAwayPeriodConflict5Display = StringResolver.GetString(-280913476) + checkDate.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonName(assignment.PersonID, NameFormat.NoCounselor, false);
+                                        CLMAwayPeriodConflict5Display = StringResolver.GetString(-280913476) + checkDate.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonLabel(assignment.PersonID, NameFormat.NoCounselor, false);
                                     }
                                     else if (awayConflictCounter == 6)
                                     {
                                         CLMAwayPeriodConflict6Date = schedule.Date;
-                                        CLMAwayPeriodConflict6Display = StringResolver.GetString(-280913476) + checkDate.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonName(assignment.PersonID, NameFormat.NoCounselor, false);
+                                        CLMAwayPeriodConflict6Display = StringResolver.GetString(-280913476) + checkDate.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonLabel(assignment.PersonID, NameFormat.NoCounselor, false);
                                     }
                                     else if (awayConflictCounter == 7)
                                     {
@@ -338,8 +338,8 @@ namespace PublicSpeakerSharing
             int personCounter = 0;
             int fsgCounter = 0;
 
-            // Only persons here who are flagged to show in a field service group are checked.
-            foreach (Person person in context.PersonsListHere.Where(a => a.IsDisplayInFieldServiceGroup))
+            // Only persons here who are publishers (any privilege but No) are checked.
+            foreach (Person person in context.PersonsListHere.Where(a => a.Privilege != Privilege.No))
             {
                 // An ID of zero or less, or one that matches no existing group, both count as
                 // unassigned, which covers links to deleted groups.
@@ -391,9 +391,9 @@ namespace PublicSpeakerSharing
             {
                 if (context.Settings.ShowMissingGroupOverseersAndAssistants)
                 {
-                    // A group is flagged when either its overseer or its assistant is not among
-                    // persons here, which covers both an unset ID and a person who has moved away.
-                    if (!context.PersonsListHere.Any(a => a.ID == fsg.OverseerID) || !context.PersonsListHere.Any(a => a.ID == fsg.AssistantID))
+                    // A group is flagged when no person here in it is its overseer, or none is its
+                    // assistant, which covers both an unset role and a person who has moved away.
+                    if (!context.PersonsListHere.Any(a => a.FieldServiceGroupID == fsg.ID && a.GroupResponsibility == GroupResponsibilities.Overseer) || !context.PersonsListHere.Any(a => a.FieldServiceGroupID == fsg.ID && a.GroupResponsibility == GroupResponsibilities.Assistant))
                     {
                         fsgCounter++;
                         if (fsgCounter == 1)

@@ -68,7 +68,7 @@ namespace PublicSpeakerSharing
                         // This matches on date alone, with no filter by meeting or type. When
                         // several assignments share the Saturday, the last one in the list is the
                         // one tested.
-                        NWS_Desktop.Models.Assignment assignment = this.context.AssignmentsList.LastOrDefault(x => x.AssignmentDate == i);
+                        NWS_Desktop.Models.Assignment assignment = this.context.AssignmentsList.LastOrDefault(x => x.Date == i);
                         var meetingDate = NWS_Desktop.Helpers.HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(i, this.context, null, null, 0, true);
                         // A talk counts as not scheduled when there is no assignment, when there
                         // is neither a user nor a visiting speaker name, or when there is neither
@@ -164,11 +164,11 @@ namespace PublicSpeakerSharing
                         // together share the single six-slot limit. This loop runs for every
                         // weekend without an event, even when the local talk was found missing
                         // above.
-                        foreach (var awayTalk in this.context.AssignmentsList.Where(x => x.Meeting == NWS_Desktop.UI_Objects.Enums.Meetings.WeekendMeeting && x.AssignUITitle == NWS_Desktop.UI_Objects.Enums.AssignmentUITitles.SpeakerPublic && x.AssignmentDate == i))
+                        foreach (var awayTalk in this.context.AssignmentsList.Where(x => x.Type == NWS_Desktop.UI_Objects.Enums.AssignmentTypes.AwayPublicTalk && x.Date == i))
                         {
                             // If no congregation matches, congregation is null. The date call then
                             // gets the same null argument as the local meeting call above.
-                            var congregation = this.context.PublicSpeakerCongregationsList.FirstOrDefault(x => x.ID == awayTalk.CongregationID);
+                            var congregation = this.context.PublicSpeakerCongregationsList.FirstOrDefault(x => x.ID == awayTalk.OutgoingTalkCongregationID);
                             // The date is worked out with the other congregation passed in, so the
                             // away check uses the day that congregation meets, not the local
                             // meeting day.
@@ -240,7 +240,7 @@ namespace PublicSpeakerSharing
                             {
                                 // This lookup matches on date and type and takes the first match.
                                 // The talk lookup above takes the last match on date alone.
-                                var scheduled = this.context.AssignmentsList.FirstOrDefault(x => x.AssignmentDate == i && x.AssignmentType == assignmentType);
+                                var scheduled = this.context.AssignmentsList.FirstOrDefault(x => x.Date == i && x.Type == assignmentType);
                                 // Only a missing assignment counts as not scheduled here. Unlike
                                 // the talk check, the user ID is not tested.
                                 if (scheduled == null)

@@ -54,7 +54,7 @@ namespace PublicSpeakerSharing
 
                     // Duties are matched on the exact congregation midweek date and time, so an
                     // entry saved at another time of day counts as unassigned.
-                    Duty Assignment = context.DutiesList.FirstOrDefault(a => a.DateTime == MidweekDateCongregation && a.Type == enumValue);
+                    Duty Assignment = context.DutiesList.FirstOrDefault(a => a.Date == MidweekDateCongregation && a.Type == enumValue);
 
                     // A week that holds a congregation event found by FindEventForWeek with -2 is
                     // skipped for the midweek check; the weekend check uses its own event lookup.
@@ -155,7 +155,7 @@ namespace PublicSpeakerSharing
                     // as the midweek check.
                     if (context.CongregationSchedule.DutiesAssignByPeriod == 1 && HelperMethods.FindWeekendCongregationEvent(context, WeekendMeetingDate, -2, null) == null)
                     {
-                        Duty WeekendAssignment = context.DutiesList.FirstOrDefault(a => a.DateTime == WeekendMeetingDateCongregation && a.Type == enumValue);
+                        Duty WeekendAssignment = context.DutiesList.FirstOrDefault(a => a.Date == WeekendMeetingDateCongregation && a.Type == enumValue);
 
                         if (WeekendAssignment == null && IsDutyPrimaryNotScheduled(enumValue))
                         {
@@ -283,7 +283,7 @@ namespace PublicSpeakerSharing
                 {
                     // Cleaning entries are matched on the Monday StartDate itself, including its
                     // time of day, which comes from DateTime.Now as passed through GetNextWeekday.
-                    Duty Assignment = context.DutiesList.FirstOrDefault(a => a.DateTime == StartDate && a.Type == DutyTypes.Cleaning);
+                    Duty Assignment = context.DutiesList.FirstOrDefault(a => a.Date == StartDate && HelperMethods.IsCleaningDuty(a.Type));
 
                     if (Assignment == null)
                     {
@@ -422,9 +422,9 @@ namespace PublicSpeakerSharing
         }
 
         /// <summary>
-        /// Returns the reports for a person from the last six months before the given date that are
-        /// not marked Changed, starting later if the person was reinstated or began reporting
-        /// later.
+        /// Returns the reports for a person from the last six months before the given date that
+        /// hold nothing (no hours, not shared in ministry, blank remarks), starting later if the
+        /// person was reinstated or began reporting later.
         /// </summary>
         private List<PublisherReport> GetMissingReports(Person person, DateTime date)
         {
@@ -451,8 +451,8 @@ namespace PublicSpeakerSharing
             // The upper bound is exclusive and uses date.Date, so reports dated on the given day
             // or later are left out.
             return context.PublisherReportsList.Where(r => r.PersonID == person.ID
-                && !r.Changed && r.ReportMonthDate >= earliestServiceMonth
-                && r.ReportMonthDate < date.Date).ToList();
+                && r.Hours is null && !r.SharedInMinistry && string.IsNullOrWhiteSpace(r.Remarks) && r.Date >= earliestServiceMonth
+                && r.Date < date.Date).ToList();
         }
     }
 }

@@ -660,6 +660,8 @@ namespace PublicSpeakerSharing
 
         #endregion
 
+        private enum ExpandableSection { COBE, Secretary, ServiceOverseer, Meetings, KingdomHall, Custom }
+
         //Handles Expander Visual States
         private void CollapseOtherSections(ExpandableSection section)
         {

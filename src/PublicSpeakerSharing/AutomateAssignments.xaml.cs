@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
 using MicroMvvm;
@@ -67,7 +68,7 @@ namespace PublicSpeakerSharing
                 return MidweekMeetingImporter.ImportMeetings(this.FileContext.ViewModel.appContext, this.LanguageCode, this.FileContext.FileDialog.FileName);
             }
 
-            internal bool MatchesLanguageCode(LanguageItem l)
+            internal bool MatchesLanguageCode(LanguageInfo l)
             {
                 return l.Code == this.LanguageCode;
             }
@@ -94,13 +95,13 @@ namespace PublicSpeakerSharing
                 if (!a.Deleted
                     && (a.PartType == PartTypes.Apply1 || a.PartType == PartTypes.Apply2 || a.PartType == PartTypes.Apply3 || a.PartType == PartTypes.Apply4)
                     && a.School == this.School
-                    && HelperMethods.GetApplyPartType(a.PartType, this.PersonSelectionContext.Schedule) != ApplyPartTypes.Video)
+                    && HelperMethods.GetApplyPartType(a.PartType, this.PersonSelectionContext.SelectedSchedule) != ApplyPartTypes.Video)
                 {
                     // Looks up the schedule for the assignment's own week and language group
                     // instead of the selected schedule, so parts carried in from other weeks are
                     // classed by their own week's apply layout. An assignment whose key has no
                     // schedule gives a null schedule here.
-                    CLMSchedule schedule = this.PersonSelectionContext.ScheduleLookup[new ValueTuple<DateTime, int>(a.Date.Date, a.LanguageGroupID)].FirstOrDefault();
+                    CLMSchedule schedule = this.PersonSelectionContext.SchedulesLookup[new ValueTuple<DateTime, int>(a.Date.Date, a.LanguageGroupID)].FirstOrDefault();
                     return HelperMethods.GetApplyPartType(a.PartType, schedule) != ApplyPartTypes.MakingDisciplesChairmanTalk;
                 }
                 return false;
@@ -140,6 +141,13 @@ namespace PublicSpeakerSharing
                     DataContext = this.Context.ViewModel
                 }.ShowDialog();
             }
+        }
+
+        private Task<string> GetPartDisplayTextAsync(CLMSchedule schedule, PartTypes partType, int school, bool allowYield)
+        {
+            GetPartTextStateMachine stateMachine = new GetPartTextStateMachine { builder = AsyncTaskMethodBuilder<string>.Create(), ViewModel = this, Schedule = schedule, PartType = partType, School = school, AllowYield = allowYield, state = -1 };
+            stateMachine.builder.Start(ref stateMachine);
+            return stateMachine.builder.Task;
         }
 
         private struct GetPartTextStateMachine : IAsyncStateMachine
@@ -311,7 +319,7 @@ namespace PublicSpeakerSharing
         private sealed class ApplyPartContext
         {
             public PartTypes PartType;
-            public ApplyUpdateContext ScheduleSelection;
+            public ScheduleContext ScheduleSelection;
             public Func<CLMAssignment, bool> Filter;
 
             internal bool MatchesSelectedPart(CLMAssignment a)
@@ -339,6 +347,17 @@ namespace PublicSpeakerSharing
             {
                 return a.Date.Date == this.Selection.ScheduleSelection.Schedule.Date.Date && a.LanguageGroupID == this.Selection.ScheduleSelection.Schedule.LanguageGroupID && a.School == this.SchoolNumber && a.PartType == this.Selection.PartType;
             }
+        }
+
+        /// <summary>
+        /// forceNamesUpdate only clears the person of each part (the slot stays); otherwise the
+        /// parts are deleted. useDemo lets the work yield to the dispatcher.
+        /// </summary>
+        private Task AssignPartsAsync(List<CLMAssignment> assignments, bool forceNamesUpdate, bool useDemo)
+        {
+            AssignPartsStateMachine stateMachine = new AssignPartsStateMachine { builder = AsyncTaskMethodBuilder.Create(), ViewModel = this, Assignments = assignments, ClearPersonOnly = forceNamesUpdate, AllowYield = useDemo, state = -1 };
+            stateMachine.builder.Start(ref stateMachine);
+            return stateMachine.builder.Task;
         }
 
         private struct AssignPartsStateMachine : IAsyncStateMachine
@@ -406,7 +425,7 @@ namespace PublicSpeakerSharing
                                 }
                                 else
                                 {
-                                    viewModel.appContext.DeleteCLMAssignmentByAssignmentID(current.ID);
+                                    viewModel.appContext.DeleteCLMAssignment(current.ID);
                                 }
                                 // Yields at most about once per 16 ms of work, near one display
                                 // frame, so long batches keep the UI responsive without yielding
@@ -846,55 +865,6 @@ namespace PublicSpeakerSharing
                 // Compares calendar days only, so the imported meeting time of day is ignored.
                 return a.Date.Date == this.ViewModel.SelectedWeek.Date;
             }
-        }
-
-        private partial struct LoadWeekStateMachine : IAsyncStateMachine
-        {
-            public int State;
-
-            public AsyncTaskMethodBuilder MethodBuilder;
-
-            public DateTime StartDate;
-
-            public MidweekScheduleViewModel Owner;
-
-            public bool ReloadPersons;
-
-            public bool IsRefresh;
-
-            public bool ReloadSchedules;
-
-            public bool ReloadGroups;
-
-            public bool ReloadOther;
-
-            public bool ReloadLanguage;
-
-            public bool ReloadSelection;
-
-            public bool ReloadFilters;
-
-            public bool ReloadSummary;
-
-            private DateFilterContext DateFilter;
-
-            public bool ReloadDetails;
-
-            private PartSlotContext PartLoop;
-
-            public bool HasSlotTwo;
-
-            public bool HasSlotThree;
-
-            public bool ReloadFlagC;
-
-            public bool ReloadFlagD;
-
-            public bool ReloadFlagE;
-
-            private List<CLMAssignment> Assignments;
-
-            private TaskAwaiter Awaiter;
         }
     }
 }

@@ -987,7 +987,7 @@ namespace PublicSpeakerSharing
 							(a.Type == NWS_Desktop.UI_Objects.Enums.AssignmentTypes.AwayPublicTalk || a.Type == NWS_Desktop.UI_Objects.Enums.AssignmentTypes.LocalPublicTalk)))
 						{
 							// Co-Swap
-							MessageDialog2 cannotSwapDialog = new MessageDialog2(mainViewModel.ProgramUI.WarningCannotSwapPublicSpeaker)
+							MessageDialog2 cannotSwapDialog = new MessageDialog2(mainViewModel.ProgramUI.PublicSpeakerSharingCannotSwap)
 							{
 								Owner = Application.Current.MainWindow,
 								DataContext = this

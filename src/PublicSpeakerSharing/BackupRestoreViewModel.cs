@@ -557,7 +557,7 @@ namespace PublicSpeakerSharing
                     {
                         // The archive password is the SHA-256 hex digest of the configured value,
                         // so the archive can be opened only with the same derived password.
-                        zipFile.Password = EncryptionHelper.Sha256Hex(dataContext.Config.bjjs);
+                        zipFile.Password = EncryptionHelper.Sha256Hex(dataContext.Config.AutomaticBackupEncryptionPassword);
                         zipFile.Encryption = EncryptionAlgorithm.WinZipAes256;
                         // The data files go into the archive root. Map files, when included, go
                         // under their own folder name inside the archive.
@@ -717,7 +717,7 @@ namespace PublicSpeakerSharing
         {
             // The whole restore is logged as one operation, including the year and month filters
             // for publisher reports.
-            using (DiagnosticLogHelper.BeginOperation(StringResolver.GetString(-280629157), () => new SourceDateParts<string, bool, string, int>(StringResolver.GetString(-280989483), RestoreEverything, SelectedRestorePublisherReportsYearIndex == 0 ? null : RestorePublisherReportsYears.ElementAtOrDefault(SelectedRestorePublisherReportsYearIndex), SelectedRestorePublisherReportsMonthIndex), null, false, false))
+            using (DiagnosticLogHelper.BeginOperation(StringResolver.GetString(-280629157), () => new { Source = StringResolver.GetString(-280989483), RestoreEverything, Year = SelectedRestorePublisherReportsYearIndex == 0 ? null : RestorePublisherReportsYears.ElementAtOrDefault(SelectedRestorePublisherReportsYearIndex), Month = SelectedRestorePublisherReportsMonthIndex }, null, false, false))
             {
                 // Output holds the display labels of the checked types. Every later test matches
                 // on these label strings.
@@ -732,7 +732,7 @@ namespace PublicSpeakerSharing
                     {
                         if (AccessRules.CanRestoreDataType(dataContext, (DataTypesCanRestore)item) == false)
                         {
-                            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Skipped, StringResolver.GetString(-280629157), () => new ReasonHolder<string>(StringResolver.GetString(-280910226)), false);
+                            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Skipped, StringResolver.GetString(-280629157), () => new { Reason = StringResolver.GetString(-280910226) }, false);
                             new InfoDialog(dataContext.ProgramUI.UserAccessSorryNoAccess + " " + DisplayName + "." + Environment.NewLine + Environment.NewLine + dataContext.ProgramUI.UserAccessSeeHelp, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                             return;
                         }
@@ -744,7 +744,7 @@ namespace PublicSpeakerSharing
                 var result = new MessageDialog5(dataContext.ProgramUI.WarningRestoreDataOverwriteExisting, dataContext.ProgramUI.AreYouSure) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 if (result != true)
                 {
-                    DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Skipped, StringResolver.GetString(-280629157), () => new ReasonHolder<string>(StringResolver.GetString(-280774471)), false);
+                    DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Skipped, StringResolver.GetString(-280629157), () => new { Reason = StringResolver.GetString(-280774471) }, false);
                     return;
                 }
 
@@ -1003,10 +1003,10 @@ namespace PublicSpeakerSharing
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    dataContext.Literature.Clear();
+                    dataContext.LiteratureItems.Clear();
                     foreach (var item in Literature)
                     {
-                        dataContext.WriteLiterature(item, false);
+                        dataContext.AddOrUpdateLiteratureItem(item, false);
                     }
                 });
                 dataTypesToPush.Add(DataTypes.LiteratureItem);
@@ -1016,7 +1016,7 @@ namespace PublicSpeakerSharing
                     dataContext.LiteratureRequests.Clear();
                     foreach (var item in LiteratureRequests)
                     {
-                        dataContext.WriteLiteratureRequest(item, false);
+                        dataContext.AddOrUpdateLiteratureRequest(item, false);
                     }
                 });
                 dataTypesToPush.Add(DataTypes.LiteratureRequest);
@@ -1494,7 +1494,7 @@ namespace PublicSpeakerSharing
                         }
                         foreach (var item in territories)
                         {
-                            dataContext.WriteTerritory(item, false);
+                            dataContext.AddTerritoryFromList(item, false);
                         }
                     });
                 }
@@ -1507,7 +1507,7 @@ namespace PublicSpeakerSharing
                         dataContext.Territories.Clear();
                         foreach (var item in Territories)
                         {
-                            dataContext.WriteTerritory(item, false);
+                            dataContext.AddTerritoryFromList(item, false);
                         }
                     });
                     dataTypesToPush.Add(DataTypes.Territory);

@@ -979,7 +979,7 @@ namespace PublicSpeakerSharing
             // qualifies when it is a visit for the selected language group and starts no more than
             // seven days before today. Example: on the 10th, an event starting on the 3rd still
             // qualifies, but one starting on the 2nd does not.
-            SelectedCOEvent = congregationData.CongregationEventsList.FirstOrDefault((CongregationEvent a) => a.StartDate.HasValue && a.StartDate.Value.Date >= DateTime.Now.AddDays(-7.0).Date && a.Type == COVisitEventTypes.COVisit && a.LanguageGroupID == SelectedLanguageGroup?.ID);
+            SelectedCOEvent = congregationData.CongregationEventsList.FirstOrDefault((CongregationEvent a) => a.StartDate.HasValue && a.StartDate.Value.Date >= DateTime.Now.AddDays(-7.0).Date && a.Type == EventTypes.CircuitOverseer && a.LanguageGroupID == SelectedLanguageGroup?.ID);
             if (SelectedCOEvent != null)
             {
                 // Today is chosen when it falls inside the visit, otherwise the first day. When

@@ -54,7 +54,7 @@ namespace PublicSpeakerSharing
         /// The type comes from a straight cast of the index, so the index order must match the
         /// order of the enum values.
         /// </summary>
-        public dwv SelectedCalendarAwayPeriodsToShowType => (dwv)SelectedCalendarAwayPeriodsToShowTypeIndex;
+        public CalendarAwayPeriodsToShowTypes SelectedCalendarAwayPeriodsToShowType => (CalendarAwayPeriodsToShowTypes)SelectedCalendarAwayPeriodsToShowTypeIndex;
 
         public List<ICalendarEvent> CalendarEventItems = new List<ICalendarEvent>();
 
@@ -90,19 +90,19 @@ namespace PublicSpeakerSharing
             {
                 List<Person> persons;
 
-                if (SelectedCalendarAwayPeriodsToShowType == dwv.Elders)
+                if (SelectedCalendarAwayPeriodsToShowType == CalendarAwayPeriodsToShowTypes.Elders)
                 {
                     persons = dataContext.PersonsListHere.Where(a => a.Privilege == Privilege.E).ToList();
                 }
-                else if (SelectedCalendarAwayPeriodsToShowType == dwv.MS)
+                else if (SelectedCalendarAwayPeriodsToShowType == CalendarAwayPeriodsToShowTypes.MS)
                 {
                     persons = dataContext.PersonsListHere.Where(a => a.Privilege == Privilege.MS).ToList();
                 }
-                else if (SelectedCalendarAwayPeriodsToShowType == dwv.Midweek)
+                else if (SelectedCalendarAwayPeriodsToShowType == CalendarAwayPeriodsToShowTypes.Midweek)
                 {
                     persons = dataContext.PersonsListHere.Where(a => a.Privilege == Privilege.E || a.Privilege == Privilege.MS).ToList();
                 }
-                else if (SelectedCalendarAwayPeriodsToShowType == dwv.Active)
+                else if (SelectedCalendarAwayPeriodsToShowType == CalendarAwayPeriodsToShowTypes.Active)
                 {
                     persons = dataContext.PersonsListHere.Where(IsPioneer).ToList();
                 }
@@ -125,7 +125,7 @@ namespace PublicSpeakerSharing
 
         private bool IsPioneer(Person person)
         {
-            if (person.PioneerStatus != ecb.None)
+            if (person.PioneerStatus != PioneerStatusTypes.None)
             {
                 return true;
             }
@@ -137,5 +137,18 @@ namespace PublicSpeakerSharing
                 return dataContext.PublisherReportsList.Any(r => person.MatchesPersonIDOrID(r.PersonID) && r.Date.Month == DateTime.Now.Month && r.Date.Year == DateTime.Now.Year && r.AP);
             }
         }
+    }
+
+    /// <summary>
+    /// The away periods the calendar shows, in the order of ProgramUI.CalendarAwayPeriodsToShowTypes:
+    /// elders, ministerial servants, appointed brothers, pioneers, all publishers.
+    /// </summary>
+    public enum CalendarAwayPeriodsToShowTypes
+    {
+        Elders,
+        MS,
+        Midweek,
+        Active,
+        All
     }
 }

@@ -90,7 +90,7 @@ namespace PublicSpeakerSharing
                     _vm.CongregationSchedule.CleaningAssignByPeriod = value;
                     // The schedule is reloaded because week and meeting modes use different dates
                     // and labels.
-                    SelectAllCleaning();
+                    SetCleaningSchedule();
                 }
             }
         }
@@ -443,6 +443,48 @@ namespace PublicSpeakerSharing
             SetSelectUserList(SelectedDisplayCleaningSchedule.Date, SelectedDutyType, SelectedAssignToType, false);
         }
 
+        private void SetSelectUserList(DateTime date, DutyTypes dutyType, AssignToTypes assignTo, bool excludeAssignedOnDate)
+        {
+            SelectUserList = GetSelectUserList(date, dutyType, assignTo, excludeAssignedOnDate);
+            SelectUserListView = System.Windows.Data.CollectionViewSource.GetDefaultView(SelectUserList);
+            SelectUserListView.Filter = SelectUserListFilter;
+            SelectUserListView.Refresh();
+        }
+
+        /// <summary>
+        /// Candidates of the given kind for a cleaning task, those who held it longest ago (or never) first.
+        /// </summary>
+        private List<SelectUserAssignment> GetSelectUserList(DateTime date, DutyTypes dutyType, AssignToTypes assignTo, bool excludeAssignedOnDate)
+        {
+            List<SelectUserAssignment> list = [];
+            if (assignTo == AssignToTypes.Person)
+                list = _vm.PersonsListHere.Where(x => IsPersonValidForCleaning(x, dutyType)).Select(x => new SelectUserAssignment { PersonID = x.ID, LegacyPersonID = x.LegacyPersonID, FirstName = x.FirstName, LastName = x.LastName, RecentThisAssignment = GetLastAssignedDate(dutyType, assignTo, x.ID, string.Empty) }).ToList();
+            else if (assignTo == AssignToTypes.FieldServiceGroup)
+                list = _vm.FieldServiceGroupsList.Select(x => new SelectUserAssignment { GroupID = x.ID, Name = x.Name, RecentThisAssignment = GetLastAssignedDate(dutyType, assignTo, x.ID, string.Empty) }).ToList();
+            else if (assignTo == AssignToTypes.OtherGroup)
+                list = _vm.OtherGroupsList.Select(x => new SelectUserAssignment { GroupID = x.ID, Name = x.Name, RecentThisAssignment = GetLastAssignedDate(dutyType, assignTo, x.ID, string.Empty) }).ToList();
+            else if (assignTo == AssignToTypes.NeighborCongregation)
+                list = _vm.PublicSpeakerCongregationsList.Where(x => x.ID != _vm.Congregation.ID).Select(x => new SelectUserAssignment { NeighborCongregationID = x.ID, Name = x.Name, RecentThisAssignment = GetLastAssignedDate(dutyType, assignTo, 0, x.ID) }).ToList();
+            else if (assignTo == AssignToTypes.MyCongregation)
+                list = [new SelectUserAssignment { NeighborCongregationID = _vm.Congregation.ID, Name = _vm.Congregation.Name, RecentThisAssignment = GetLastAssignedDate(dutyType, assignTo, 0, _vm.Congregation.ID) }];
+
+            if (excludeAssignedOnDate)
+                list = list.Where(x => !IsAssignedOnDate(date, assignTo, assignTo == AssignToTypes.Person ? x.PersonID : x.GroupID, x.NeighborCongregationID)).ToList();
+
+            return list.OrderBy(x => x.RecentThisAssignment).ToList();
+        }
+
+        /// <summary>
+        /// Gives the task on that date to the first candidate not already cleaning that day; nothing is saved when there is none.
+        /// </summary>
+        private void AutoAssignUser(DateTime date, DutyTypes dutyType, AssignToTypes assignTo)
+        {
+            var user = GetSelectUserList(date, dutyType, assignTo, true).FirstOrDefault();
+            if (user is null) return;
+
+            _vm.SaveDuty(new Duty { ID = _vm.GenerateUniqueDutyId(), Date = date, Type = dutyType, UserID = assignTo == AssignToTypes.Person ? user.PersonID : user.GroupID, NeighborCongregationID = user.NeighborCongregationID, AssignTo = assignTo }, false);
+        }
+
         private bool SelectUserListFilter(object obj)
         {
             if (obj is not SelectUserAssignment selectUserAssignment) return false;
@@ -562,7 +604,7 @@ namespace PublicSpeakerSharing
         {
             // The span is disposed when the method returns, so the logged operation covers the
             // clear and all of the assignments.
-            using var span = DiagnosticLogHelper.BeginOperation("CleaningScheduleAutoAssign", () => new StartDateHolder<DateTime>(startingDate));
+            using var span = DiagnosticLogHelper.BeginOperation("CleaningScheduleAutoAssign", () => new { StartDate = startingDate });
 
             // Existing cleaning duties of each chosen task pair are removed from the starting date
             // onward, with no end date, before any new ones are made, so the picks below see only
@@ -791,7 +833,7 @@ namespace PublicSpeakerSharing
                 // If the selection was cleared, AddCleaningDuty returns without saving, so
                 // accepting the dialog with nothing chosen removes the existing duty.
                 AddCleaningDuty(SelectedDutyType);
-                SelectAllCleaning();
+                SetCleaningSchedule();
             }
 
             // The selection is reset after the dialog so the next task does not open with this
@@ -998,7 +1040,7 @@ namespace PublicSpeakerSharing
                  AutoAssignCleaningType4U1,
                  AutoAssignCleaningType4U2
                  );
-                SelectAllCleaning();
+                SetCleaningSchedule();
             }
         }
 
@@ -1032,7 +1074,7 @@ namespace PublicSpeakerSharing
                 {
                     _vm.DeleteDutyById(duty.ID);
                 }
-                SelectAllCleaning();
+                SetCleaningSchedule();
             }
         }
 

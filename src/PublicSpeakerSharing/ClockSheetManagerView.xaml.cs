@@ -9,11 +9,14 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using static NWS_Desktop.Helpers.DiagnosticLogHelper;
 
 namespace PublicSpeakerSharing
 {
     public sealed partial class MidweekScheduleViewModel : ObservableObject
     {
+        private bool isAutoAssigning;
+
         private async Task RefreshScheduleAsync(
             CLMSchedule selectedCLMSchedule,
             bool autoAssignMainHall,
@@ -82,23 +85,23 @@ namespace PublicSpeakerSharing
 
                         // Week data is loaded first, because the part checks below read IsCOVisit
                         // and the schedule's part types and flags.
-                        await LoadWeekDataAsync(
+                        await LoadWeekAsync(
                             selectedCLMSchedule.Date,
-                            autoAssignMainHall,
-                            autoAssignAuxiliaryClassroom1,
-                            autoAssignAuxiliaryClassroom2,
-                            autoAssignChairman,
-                            autoAssignCongregationBibleStudy,
-                            autoAssignTreasuresTalk,
-                            autoAssignLivingParts,
-                            autoAssignDiggingForSpiritualGems,
-                            autoAssignCBSReader,
-                            autoAssignPrayers,
-                            autoAssignAuxiliaryCounselor,
-                            autoAssignBibleReading,
-                            autoAssignSchoolParts,
-                            autoAssignSchoolPartsAssistants,
-                            forceRefresh);
+                            reloadDetails: autoAssignMainHall,
+                            hasSlotTwo: autoAssignAuxiliaryClassroom1,
+                            hasSlotThree: autoAssignAuxiliaryClassroom2,
+                            reloadPersons: autoAssignChairman,
+                            reloadSelection: autoAssignCongregationBibleStudy,
+                            reloadGroups: autoAssignTreasuresTalk,
+                            reloadLanguage: autoAssignLivingParts,
+                            reloadOther: autoAssignDiggingForSpiritualGems,
+                            reloadSummary: autoAssignCBSReader,
+                            reloadSchedules: autoAssignPrayers,
+                            reloadFilters: autoAssignAuxiliaryCounselor,
+                            reloadFlagC: autoAssignBibleReading,
+                            reloadFlagD: autoAssignSchoolParts,
+                            reloadFlagE: autoAssignSchoolPartsAssistants,
+                            isRefresh: forceRefresh);
 
                         if (autoAssignChairman)
                             fullErrorMessage += await GetPartDisplayTextAsync(selectedCLMSchedule, PartTypes.Chairman, 1, forceRefresh);
@@ -110,11 +113,11 @@ namespace PublicSpeakerSharing
                             fullErrorMessage += await GetPartDisplayTextAsync(selectedCLMSchedule, PartTypes.TreasuresTalk, 1, forceRefresh);
                         if (autoAssignLivingParts)
                         {
-                            if (selectedCLMSchedule.Living1Type == PartItemTypes.Normal)
+                            if (selectedCLMSchedule.Living1Type == 0)
                                 fullErrorMessage += await GetPartDisplayTextAsync(selectedCLMSchedule, PartTypes.Living1, 1, forceRefresh);
                             // Living part 2 also needs a non-blank theme. A week with no second
                             // living part therefore produces no request.
-                            if (selectedCLMSchedule != null && !string.IsNullOrWhiteSpace(selectedCLMSchedule.Living2Theme) && selectedCLMSchedule.Living2Type == PartItemTypes.Normal)
+                            if (selectedCLMSchedule != null && !string.IsNullOrWhiteSpace(selectedCLMSchedule.Living2Theme) && selectedCLMSchedule.Living2Type == 0)
                                 fullErrorMessage += await GetPartDisplayTextAsync(selectedCLMSchedule, PartTypes.Living2, 1, forceRefresh);
                         }
                         if (autoAssignDiggingForSpiritualGems)
@@ -151,19 +154,19 @@ namespace PublicSpeakerSharing
                                     if (autoAssignSchoolParts)
                                     {
                                         // Apply parts are requested in the order 4, 3, 2, 1, and
-                                        // only when their type is none of Normal, Student or
-                                        // Assistant. Keep this order if results depend on which
+                                        // only when their type is none of None, Video or
+                                        // MakingDisciplesChairmanTalk. Keep this order if results depend on which
                                         // part is filled first.
-                                        if (selectedCLMSchedule.Apply4Type is not PartItemTypes.Normal and not PartItemTypes.Student and not PartItemTypes.Assistant)
+                                        if (selectedCLMSchedule.Apply4Type is not (int)ApplyPartTypes.None and not (int)ApplyPartTypes.Video and not (int)ApplyPartTypes.MakingDisciplesChairmanTalk)
                                             fullErrorMessage += await GetPartDisplayTextAsync(selectedCLMSchedule, PartTypes.Apply4, schoolIndex, forceRefresh);
 
-                                        if (selectedCLMSchedule.Apply3Type is not PartItemTypes.Normal and not PartItemTypes.Student and not PartItemTypes.Assistant)
+                                        if (selectedCLMSchedule.Apply3Type is not (int)ApplyPartTypes.None and not (int)ApplyPartTypes.Video and not (int)ApplyPartTypes.MakingDisciplesChairmanTalk)
                                             fullErrorMessage += await GetPartDisplayTextAsync(selectedCLMSchedule, PartTypes.Apply3, schoolIndex, forceRefresh);
 
-                                        if (selectedCLMSchedule.Apply2Type is not PartItemTypes.Normal and not PartItemTypes.Student and not PartItemTypes.Assistant)
+                                        if (selectedCLMSchedule.Apply2Type is not (int)ApplyPartTypes.None and not (int)ApplyPartTypes.Video and not (int)ApplyPartTypes.MakingDisciplesChairmanTalk)
                                             fullErrorMessage += await GetPartDisplayTextAsync(selectedCLMSchedule, PartTypes.Apply2, schoolIndex, forceRefresh);
 
-                                        if (selectedCLMSchedule.Apply1Type is not PartItemTypes.Normal and not PartItemTypes.Student and not PartItemTypes.Assistant)
+                                        if (selectedCLMSchedule.Apply1Type is not (int)ApplyPartTypes.None and not (int)ApplyPartTypes.Video and not (int)ApplyPartTypes.MakingDisciplesChairmanTalk)
                                             fullErrorMessage += await GetPartDisplayTextAsync(selectedCLMSchedule, PartTypes.Apply1, schoolIndex, forceRefresh);
                                     }
 
@@ -207,7 +210,7 @@ namespace PublicSpeakerSharing
                         Application.Current.Dispatcher.Invoke(() =>
                         {
                             WarningDialog warningDialog = new WarningDialog();
-                            warningDialog.DescriptionTextBlock.Text = LanguageHelper.TranslateKey("RevisionWarningMessage");
+                            warningDialog.DescriptionTextBlock.Text = appContext.ProgramUI.AutoAssignNotEnoughPersonsAvailable;
                             warningDialog.MessageTextBlock.Text = fullErrorMessage.Trim();
 
                             warningDialog.ShowDialog();
@@ -224,14 +227,7 @@ namespace PublicSpeakerSharing
 
                     // A failure in any part request ends the whole run. Parts already requested
                     // stay as they are, and the error is both logged and shown.
-                    Application.Current.Dispatcher.Invoke(() =>
-                    {
-                        ErrorDialog errorDialog = new ErrorDialog();
-                        errorDialog.DescriptionTextBlock.Text = LanguageHelper.TranslateKey("ErrorOccurredAndSendToDeveloper");
-                        errorDialog.MessageException = ex;
-
-                        errorDialog.ShowDialog();
-                    });
+                    Application.Current.Dispatcher.Invoke(new ExceptionReportContext { Error = ex, Context = new ScheduleContext { Schedule = selectedCLMSchedule, ViewModel = this } }.ShowErrorDialog);
                 }
             }
             finally
@@ -248,7 +244,7 @@ namespace PublicSpeakerSharing
         /// This is async void, so exceptions that escape the awaited call are not observed by a
         /// caller. The run is wrapped in try/finally so the processing state is always restored.
         /// </summary>
-        private async void AutoAssign()
+        private async void AutoAssignParts()
         {
             // The auto-assign options are reset before the options dialog opens. A failure here is
             // reported, but the dialog is still shown afterwards.
@@ -262,13 +258,7 @@ namespace PublicSpeakerSharing
             }
             catch (Exception ex)
             {
-                Application.Current.Dispatcher.Invoke(() =>
-                {
-                    ErrorDialog errorDialog = new ErrorDialog();
-                    errorDialog.DescriptionTextBlock.Text = LanguageHelper.TranslateKey("ErrorOccurredAndSendToDeveloper");
-                    errorDialog.MessageException = ex;
-                    errorDialog.ShowDialog();
-                });
+                Application.Current.Dispatcher.Invoke(new ExceptionReportContext { Error = ex, Context = new ScheduleContext { Schedule = SelectedCLMSchedule, ViewModel = this } }.ShowErrorDialog);
             }
 
             SingleButtonDialog autoAssignDialog = new SingleButtonDialog();

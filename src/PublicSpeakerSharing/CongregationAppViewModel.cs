@@ -945,7 +945,7 @@ namespace PublicSpeakerSharing
 			{
 				return new RelayCommand(async delegate
 				{
-					if (new NoticeDialog(this.congregationData.ProgramUI.WarningChangeAppServer, this.congregationData.ProgramUI.AreYouAbsolutelySure)
+					if (new MessageDialog5(this.congregationData.ProgramUI.WarningChangeAppServer, this.congregationData.ProgramUI.AreYouAbsolutelySure)
 					{
 						Owner = Application.Current.MainWindow,
 						DataContext = this
@@ -1128,7 +1128,7 @@ namespace PublicSpeakerSharing
 
 		private async void ConfirmChangePinAsync()
 		{
-			if (new NoticeDialog(this.congregationData.CongregationLanguageUI.AppCongregationPINMessage + Environment.NewLine + Environment.NewLine + this.congregationData.ProgramUI.NewCongregationPIN_ + Environment.NewLine + this.NewCongregationPIN, this.congregationData.ProgramUI.AreYouAbsolutelySure)
+			if (new MessageDialog5(this.congregationData.CongregationLanguageUI.AppCongregationPINMessage + Environment.NewLine + Environment.NewLine + this.congregationData.ProgramUI.NewCongregationPIN_ + Environment.NewLine + this.NewCongregationPIN, this.congregationData.ProgramUI.AreYouAbsolutelySure)
 			{
 				Owner = Application.Current.MainWindow,
 				DataContext = this
@@ -1627,6 +1627,26 @@ namespace PublicSpeakerSharing
 			return region.ID == this.congregationData.Settings.SharingServerRegion;
 		}
 
+		private void TestSharingServerConnection()
+		{
+			try
+			{
+				// If no sharing region matches, FirstOrDefault returns null. The resulting
+				// exception is caught and reported as a failed test.
+				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(this.congregationData.SharingRegions.FirstOrDefault(new Func<ServerEndpoint, bool>(this.MatchesSelectedSharingRegion)).CloudFunction);
+				httpWebRequest.KeepAlive = false;
+				httpWebRequest.Timeout = 4000;
+				using (httpWebRequest.GetResponse())
+				{
+					this.Test2Connect = new bool?(true);
+				}
+			}
+			catch (Exception)
+			{
+				this.Test2Connect = new bool?(false);
+			}
+		}
+
 		private void TestConnection3()
 		{
 			try
@@ -1649,7 +1669,7 @@ namespace PublicSpeakerSharing
 		{
 			try
 			{
-				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(this.congregationData.Config.ConnectionTestUrl);
+				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(this.congregationData.Config.FIREBASE_NW_SCHEDULER_LICENSE_SERVER_GET_KEY_FUNCTION);
 				httpWebRequest.KeepAlive = false;
 				httpWebRequest.Timeout = 4000;
 				using (httpWebRequest.GetResponse())

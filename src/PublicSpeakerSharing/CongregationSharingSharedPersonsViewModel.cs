@@ -185,6 +185,12 @@ namespace PublicSpeakerSharing
             get { return SelectedSharedPerson != null && (SelectedSharedPerson.ID == _mainUI.Settings.SharedPersonID); }
         }
 
+        /// <summary>
+        /// The automatic backups the backup choice window lists; SelectedAutomaticBackupIndex points
+        /// into it.
+        /// </summary>
+        public List<ReportFile> AutomaticBackups => _mainUI.AutomaticBackups;
+
         private int _selectedAutomaticBackupIndex = -1;
         public int SelectedAutomaticBackupIndex
         {
@@ -273,8 +279,8 @@ namespace PublicSpeakerSharing
 
         private void ChangeUserAccess()
         {
-            // Roles.No means "no template". The current access values are left as they are.
-            if (SelectedUserAccess != null && SelectedRoleType != (int)Roles.No)
+            // Roles.SelectRole means "no template". The current access values are left as they are.
+            if (SelectedUserAccess != null && SelectedRoleType != (int)Roles.SelectRole)
             {
                 SelectedUserAccess.LoadRecommendedUserAccess((Roles)SelectedRoleType);
 
@@ -336,8 +342,8 @@ namespace PublicSpeakerSharing
                 return;
             }
 
-            // APP persons get an extra confirmation before sharing.
-            if (SelectedFilterPerson.Privilege == Privilege.APP)
+            // Persons without a privilege get an extra confirmation before sharing.
+            if (SelectedFilterPerson.Privilege == Privilege.No)
             {
                 var continueSharingReportAccounting = new MessageDialog5(_mainUI.ProgramUI.AreYouSure, _mainUI.ProgramUI.CongregationSharingAppointedBrothers) { Owner = Application.Current.MainWindow, DataContext = this };
                 if (continueSharingReportAccounting.ShowDialog() != true)
@@ -345,9 +351,9 @@ namespace PublicSpeakerSharing
             }
 
             var userAccess = new UserAccess();
-            // E persons start from the Secretary template. Everyone else starts from
-            // Administrator.
-            userAccess.LoadRecommendedUserAccess(SelectedFilterPerson.Privilege == Privilege.E ? Roles.Secretary : Roles.Administrator);
+            // E persons start from the Secretary template. Everyone else starts with no role
+            // template.
+            userAccess.LoadRecommendedUserAccess(SelectedFilterPerson.Privilege == Privilege.E ? Roles.Secretary : Roles.SelectRole);
 
             var newShared = new SharedPerson()
             {
@@ -381,9 +387,9 @@ namespace PublicSpeakerSharing
             // NOTE: Must be .zip!
             var internalSaveFileDialog = new SaveFileDialog()
             {
-                FileName = DateTime.Now.ToString(ProgramConstants.MY_FOLLOWUP_EXPORT_FILE_EXTENSION, CultureInfo.InvariantCulture) + " " + _mainUI?.Congregation?.Name + " " + ProgramConstants.MAJOR_VERSION.Replace("_", string.Empty) + " " + ProgramConstants.MINOR_VERSION,
+                FileName = DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " " + _mainUI?.Congregation?.Name + " " + ProgramConstants.MAJOR_VERSION.Replace("_", string.Empty) + " " + ProgramConstants.MINOR_VERSION,
                 DefaultExt = ProgramConstants.BACKUP_FILE_EXTENSION,
-                Filter = FileFilters.SHARED_PERSONS_BACKUP
+                Filter = _mainUI.ProgramUI.Backup + " (*.zip)|*.zip"
             };
 
             bool? result = internalSaveFileDialog.ShowDialog();
@@ -402,14 +408,14 @@ namespace PublicSpeakerSharing
                     // Save JSON.
                     string tempTextFile = ProgramConstants.TEMP_FOLDER + ProgramConstants.SHARED_PERSONS_FILENAME + ProgramConstants.MY_DOT + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
 
-                    // Steps in order: serialise, gzip, encrypt with Argon2id/GCM, write the text
-                    // to the temp file, then wrap it in an AES-256 zip. The restore reads the same
-                    // file name back.
+                    // Steps in order: serialise, gzip, encrypt with Argon2id/GCM under the data key
+                    // the restore decrypts with, write the text to the temp file, then wrap it in
+                    // an AES-256 zip. The restore reads the same file name back.
                     string data = JsonConvert.SerializeObject(_mainUI.SharedPersons);
 
                     var compressedData = GzipStringCodec.Compress(data);
 
-                    var encryptedData = EncryptionHelper.EncryptV2Argon2idGcm(compressedData, _mainUI.Config.ACCESS_KEY, Argon2Config.ENCRYPTION_SALT_SHARED_PERSON_BACKUP);
+                    var encryptedData = EncryptionHelper.EncryptV2Argon2idGcm(compressedData, _mainUI.Config.DATA_KEY, string.Empty);
 
                     // NOTE: Anything written in the file will be encoded as UTF-8 when saving.
                     System.IO.File.WriteAllText(tempTextFile, encryptedData);
@@ -478,7 +484,7 @@ namespace PublicSpeakerSharing
             {
                 // The list is refreshed before the dialog, so the selection index refers to the
                 // current entries.
-                _mainUI.AutomaticBackups = _mainUI.DataService.GetAutomaticBackups();
+                _mainUI.AutomaticBackups = _mainUI.DataService.LoadAutomaticBackups();
 
                 var chooseBackup = new AutomaticBackupSelectionWindow() { Owner = Application.Current.MainWindow, DataContext = this };
                 // ElementAtOrDefault returns null for -1 or any out-of-range index, so no valid
@@ -492,7 +498,7 @@ namespace PublicSpeakerSharing
 
                 // The backup is opened off the UI thread. Restore then expects the shared-persons
                 // JSON to be in TEMP_FOLDER.
-                await Task.Run(() => { _mainUI.DataService.OpenAutomaticBackup(_mainUI.AutomaticBackups.ElementAtOrDefault(SelectedAutomaticBackupIndex).FilePath, true, true); });
+                await Task.Run(() => { _mainUI.DataService.RestoreBackup(_mainUI.AutomaticBackups.ElementAtOrDefault(SelectedAutomaticBackupIndex).FilePath, true, true); });
 
                 // NOTE: Open JSON.
                 string fileWeSearch = ProgramConstants.SHARED_PERSONS_FILENAME + ProgramConstants.MY_DOT + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
@@ -501,7 +507,7 @@ namespace PublicSpeakerSharing
                 {
                     // Entries that fail to read are added to lstCorruptedFilename rather than
                     // thrown.
-                    var lstSharedPersons = _mainUI.DataService.RestoreSharedPersons(ProgramConstants.TEMP_FOLDER + fileWeSearch, lstCorruptedFilename);
+                    var lstSharedPersons = _mainUI.DataService.LoadSharedPersons(ProgramConstants.TEMP_FOLDER + fileWeSearch, lstCorruptedFilename);
                     if (lstSharedPersons.Count > 0)
                     {
                         // The entry whose email equals this user's own settings email is skipped,
@@ -589,7 +595,7 @@ namespace PublicSpeakerSharing
         private async Task DoRestoreSharedPersonsFromFile()
         {
             var lstCorruptedFilename = new List<string>();
-            OpenFileDialog internalOpenDialog = new OpenFileDialog() { Filter = FileFilters.SHARED_PERSONS_BACKUP };
+            OpenFileDialog internalOpenDialog = new OpenFileDialog() { Filter = _mainUI.ProgramUI.Backup + " (*.zip)|*.zip" };
             if (internalOpenDialog.ShowDialog() != true)
                 return;
 
@@ -622,7 +628,7 @@ namespace PublicSpeakerSharing
                     else
                         throw new InvalidDataException(_mainUI.ProgramUI.FileNotValidSharedPersonsBackup);
 
-                    var lstSharedPersons = _mainUI.DataService.RestoreSharedPersons(fileWithV300, lstCorruptedFilename);
+                    var lstSharedPersons = _mainUI.DataService.LoadSharedPersons(fileWithV300, lstCorruptedFilename);
 
                     if (lstSharedPersons.Count > 0)
                     {

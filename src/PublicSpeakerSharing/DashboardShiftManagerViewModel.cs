@@ -125,6 +125,7 @@ namespace PublicSpeakerSharing
             }
         }
         public ScheduleGroupings SelectedDutyAssignByPeriod { get { return (ScheduleGroupings)SelectedDutiesAssignBy; } }
+        private CongregationEvent SpecialEvent { get { return SelectedDisplayDuties == null ? null : NWSSettings.FindEventForWeek(SelectedDisplayDuties.Date, -2); } }
         public string SpecialEventName { get { if (SpecialEvent == null) { return string.Empty; } else { return "[ " + NWSSettings.ProgramUI.EventTypes[HelperMethods.EventTypeToIndex(SpecialEvent.Type)] + " ]"; } } }
 
         private Duty _Duty1P1;
@@ -212,9 +213,9 @@ namespace PublicSpeakerSharing
         {
             // Weekly entries show a seven-day range from the start date. Daily entries show the
             // meeting date and its abbreviated day name.
-            if ((int)SelectedDutyAssignByPeriod == (int)ScheduleGroupings.Weekly)
+            if ((int)SelectedDutyAssignByPeriod == (int)ScheduleGroupings.Week)
             {
-                return HelperMethods.GetDateRangeString(date, date.AddDays(6), NWSSettings.Settings.DateRangeFormat, NWSSettings.ProgramLanguageCultureInfo, maybeForPrinting, addTopMarginIfPrinting: false);
+                return HelperMethods.GetDateRangeString(date, date.AddDays(6), NWSSettings.Settings.DateRangeFormat, NWSSettings.ProgramLanguageCultureInfo, maybeForPrinting, false);
             }
             else if (date.DayOfWeek == DayOfWeek.Monday)
             {
@@ -287,7 +288,7 @@ namespace PublicSpeakerSharing
         public void SetDutiesSchedule()
         {
             DateTime monday = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7)).AddDays(-28);
-            bool weekly = (int)SelectedDutyAssignByPeriod == (int)ScheduleGroupings.Weekly;
+            bool weekly = (int)SelectedDutyAssignByPeriod == (int)ScheduleGroupings.Week;
             var rows = new ObservableCollection<DailyReportModel>();
             for (int week = 0; week < 30; week++, monday = monday.AddDays(7))
             {
@@ -297,6 +298,35 @@ namespace PublicSpeakerSharing
                 }
             }
             DutiesSchedule = rows;
+        }
+
+        private void DisplayDuties()
+        {
+            SetDutiesSchedule();
+            SelectDutiesForToday();
+        }
+
+        /// <summary>
+        /// Fills the chosen duty parts on every schedule entry from the start date for the given
+        /// number of weeks, each with the first listed person (longest without the duty) who is
+        /// not away and has no other part or duty at that meeting. With CheckForExistingAssignment
+        /// set, parts already filled are kept.
+        /// </summary>
+        private void PerformAutoAssign(DateTime startDate, int weeks, ScheduleGroupings grouping, List<int> dutyTypes, bool maybeEnforceTimeRestraints)
+        {
+            var dates = DutiesSchedule.Select(x => x.Date).Where(x => x.Date >= startDate.Date && x.Date < startDate.Date.AddDays(7 * weeks)).ToList();
+            foreach (var date in dates)
+            {
+                foreach (DutyTypes dutyType in dutyTypes)
+                {
+                    if (CheckForExistingAssignment && NWSSettings.DutiesList.Any(x => x.Date.Date == date.Date && x.Type == dutyType && x.UserID != 0))
+                        continue;
+
+                    var candidate = GetDutyPersonList(date, dutyType, maybeEnforceTimeRestraints).FirstOrDefault(x => !x.Away && !x.WarningPartThisMeeting && !x.FlagOne);
+                    if (candidate != null)
+                        SetDutyAssigment(date, dutyType, GetPersonFromDutyPerson(candidate));
+                }
+            }
         }
 
         public void SelectDutiesForToday()
@@ -563,10 +593,10 @@ namespace PublicSpeakerSharing
             }
 
             // Which meetings are they available for.
-            IEnumerable<Person> filteredPersons = NWSSettings.PersonsListHere.Where(day => (int)SelectedDutyAssignByPeriod == (int)ScheduleGroupings.Weekly
-                                                        || day.DutyAvailableMeetings == (int)DutiesMeetingsAvailable.Both
-                                                        || (day.DutyAvailableMeetings == (int)DutiesMeetingsAvailable.Midweek && startOfWeek.DayOfWeek == DayOfWeek.Monday)
-                                                        || (day.DutyAvailableMeetings == (int)DutiesMeetingsAvailable.Weekend && startOfWeek.DayOfWeek == DayOfWeek.Saturday));
+            IEnumerable<Person> filteredPersons = NWSSettings.PersonsListHere.Where(day => (int)SelectedDutyAssignByPeriod == (int)ScheduleGroupings.Week
+                                                        || day.DutyAvailableMeetings == (int)DutyAvailableMeetings.AllMeetings
+                                                        || (day.DutyAvailableMeetings == (int)DutyAvailableMeetings.MidweekMeeting && startOfWeek.DayOfWeek == DayOfWeek.Monday)
+                                                        || (day.DutyAvailableMeetings == (int)DutyAvailableMeetings.WeekendMeeting && startOfWeek.DayOfWeek == DayOfWeek.Saturday));
             // Who's eligible for what type of duties
             if (dutyType == DutyTypes.Duty1P1 || dutyType == DutyTypes.Duty1P2)
             {
@@ -608,7 +638,7 @@ namespace PublicSpeakerSharing
             DateTime weekStartDate = default, weekEndDate = default;
             // When grouping by day, weekEndDate stays at its default value. The helpers then get
             // the meeting time with no real end date.
-            if ((int)SelectedDutyAssignByPeriod == (int)ScheduleGroupings.Weekly)
+            if ((int)SelectedDutyAssignByPeriod == (int)ScheduleGroupings.Week)
             {
                 weekStartDate = date;
                 weekEndDate = weekStartDate.AddDays(6);
@@ -695,21 +725,21 @@ namespace PublicSpeakerSharing
                     WarningPartThisMeeting = thisPartThisMeeting,
                     FlagOne = thisDutyThisMeeting,
                     FlagTwo = thisFutureDuty,
-                    WarningRecentDuty = thisRecentDuty,
+                    FlagThree = thisRecentDuty,
                     WarningText = warning,
                     PersonID = freeDay.ID
                 };
                 personWarning.SetRank(freeDay.LegacyPersonID);
                 personWarning.FirstName = freeDay.FirstName;
                 personWarning.LastName = freeDay.LastName;
-                personWarning.DutyScheduledDate = GetLastDutyDate(freeDay, dutyType);
+                personWarning.HappenedDate = GetLastDutyDate(freeDay, dutyType);
                 matchingPersonList.Add(personWarning);
             }
 
             // A person with no duty on record has a null date, and LINQ orders null nullable dates
             // first. People never assigned therefore head the list, followed by the oldest duty
             // dates.
-            return matchingPersonList.OrderBy(x => x.DutyScheduledDate).ToList();
+            return matchingPersonList.OrderBy(x => x.HappenedDate).ToList();
         }
 
         /// <summary>
@@ -766,7 +796,7 @@ namespace PublicSpeakerSharing
             // When grouping by day, the last duty date becomes that meeting's planned date and
             // time. A Monday maps to the midweek meeting and any other day to the weekend meeting.
             // This keeps the week gap measured between meeting dates.
-            if (matchingDuty != null && NWSSettings.CongregationSchedule.DutiesAssignByPeriod == (int)ScheduleGroupings.Daily)
+            if (matchingDuty != null && NWSSettings.CongregationSchedule.DutiesAssignByPeriod == (int)ScheduleGroupings.Meeting)
             {
                 DateTime startDate = default;
                 if (matchingDuty.Date.DayOfWeek == DayOfWeek.Monday)

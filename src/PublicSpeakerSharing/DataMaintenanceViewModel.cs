@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
-using System.Windows.Documents;
 using System.Windows.Input;
 using Google.Cloud.Firestore;
 using MicroMvvm;
@@ -150,7 +149,7 @@ namespace PublicSpeakerSharing
 
                     if (!string.IsNullOrWhiteSpace(dataAttendance))
                     {
-                        DataProblemsLog = $"{DataProblemsLog}{MainWindow.ProgramUI.MeetingAttendanceAttendanceGroup}:{Environment.NewLine}{dataAttendance}{Environment.NewLine}";
+                        DataProblemsLog = $"{DataProblemsLog}{MainWindow.ProgramUI.MeetingAttendanceRecords}:{Environment.NewLine}{dataAttendance}{Environment.NewLine}";
                     }
                 }
 
@@ -172,7 +171,7 @@ namespace PublicSpeakerSharing
 
                     if (!string.IsNullOrWhiteSpace(dataPerson))
                     {
-                        DataProblemsLog = $"{DataProblemsLog}{MainWindow.ProgramUI.People}:{Environment.NewLine}{dataPerson}{Environment.NewLine}";
+                        DataProblemsLog = $"{DataProblemsLog}{MainWindow.ProgramUI.Persons}:{Environment.NewLine}{dataPerson}{Environment.NewLine}";
                     }
                 }
 
@@ -231,7 +230,7 @@ namespace PublicSpeakerSharing
 
                     if (!string.IsNullOrWhiteSpace(dataAssignment))
                     {
-                        DataProblemsLog = $"{DataProblemsLog}{MainWindow.ProgramUI.WeekendMeetingAssignments}:{Environment.NewLine}{dataAssignment}{Environment.NewLine}";
+                        DataProblemsLog = $"{DataProblemsLog}{MainWindow.ProgramUI.AssignmentsWeekend}:{Environment.NewLine}{dataAssignment}{Environment.NewLine}";
                     }
                 }
 
@@ -253,7 +252,7 @@ namespace PublicSpeakerSharing
 
                     if (!string.IsNullOrWhiteSpace(dataFieldMeeting))
                     {
-                        DataProblemsLog = $"{DataProblemsLog}{MainWindow.ProgramUI.MoweekFieldServiceMeeting}:{Environment.NewLine}{dataFieldMeeting}{Environment.NewLine}";
+                        DataProblemsLog = $"{DataProblemsLog}{MainWindow.ProgramUI.FieldServiceMeetings}:{Environment.NewLine}{dataFieldMeeting}{Environment.NewLine}";
                     }
                 }
 
@@ -291,7 +290,7 @@ namespace PublicSpeakerSharing
 
                     if (!string.IsNullOrWhiteSpace(dataTerritoryAddressApartments))
                     {
-                        DataProblemsLog = $"{DataProblemsLog}{MainWindow.ProgramUI.TerritoryAddressApartments}:{Environment.NewLine}{dataTerritoryAddressApartments}{Environment.NewLine}";
+                        DataProblemsLog = $"{DataProblemsLog}{MainWindow.ProgramUI.TerritoryApartments}:{Environment.NewLine}{dataTerritoryAddressApartments}{Environment.NewLine}";
                     }
 
                     // TerritoryAssignments
@@ -318,7 +317,7 @@ namespace PublicSpeakerSharing
                     var dataTerritoryApp = await FixProblem_TerritoriesOnApp(fix);
                     if (!string.IsNullOrWhiteSpace(dataTerritoryApp))
                     {
-                        DataProblemsLog = $"{DataProblemsLog}{MainWindow.ProgramUI.TerritoriesFromApp}:{Environment.NewLine}{dataTerritoryApp}{Environment.NewLine}";
+                        DataProblemsLog = $"{DataProblemsLog}{MainWindow.ProgramUI.Territories} ({MainWindow.ProgramUI.NWPublisherApp}):{Environment.NewLine}{dataTerritoryApp}{Environment.NewLine}";
                     }
                 }
 
@@ -690,7 +689,7 @@ namespace PublicSpeakerSharing
 
         static internal bool IsEmptyAssignment(Assignment a)
         {
-            return a.Type == AssignmentTypes.None &&
+            return a.Type == AssignmentTypes.LocalPublicTalk &&
                 string.IsNullOrWhiteSpace(a.PublicSpeakerCongregationID) &&
                 string.IsNullOrWhiteSpace(a.OtherCongregationName) &&
                 a.UserID == 0 &&
@@ -769,7 +768,7 @@ namespace PublicSpeakerSharing
         private string FixProblem_Duties(bool fix)
         {
             var text = string.Empty;
-            foreach (var item in MainWindow.DutiesList.Where(x => x.Type == DutyTypes.None || !Enum.IsDefined(typeof(DutyTypes), x.Type)).ToList())
+            foreach (var item in MainWindow.DutiesList.Where(x => x.Type == DutyTypes.Unknown || !Enum.IsDefined(typeof(DutyTypes), x.Type)).ToList())
             {
                 text +=  $"'{MainWindow.ProgramUI.InvalidDutyType}': {item.ID}{Environment.NewLine}'Date': {item.Date.ToString(MainWindow.Settings.ShortDateFormat)}{Environment.NewLine}'Duty type': {((int)item.Type).ToString()}{Environment.NewLine}";
 
@@ -1016,7 +1015,7 @@ namespace PublicSpeakerSharing
                 var checkResult = HelperMethods.ValidateTerritoryBoundary(territory);
                 if (!checkResult.Item1)
                 {
-                    text += $"'Territory'{MainWindow.RepresentativeFieldValue(territory.ID, null)}{Environment.NewLine}'Status'{checkResult.Item2}{Environment.NewLine}";
+                    text += $"'Territory'{MainWindow.GetDbTerritoryDisplayNumberById(territory.ID, null)}{Environment.NewLine}'Status'{checkResult.Item2}{Environment.NewLine}";
 
                     if (fix)
                     {
@@ -1160,7 +1159,7 @@ namespace PublicSpeakerSharing
                 return text;
             }
 
-            var territoriesHereIDs = new HashSet<int>(MainWindow.TerritoriesList.Where(a => MainWindow.TerritoryHasInfo(a, 0)).Select(a => a.ID));
+            var territoriesHereIDs = new HashSet<int>(MainWindow.TerritoriesList.Where(a => a.AllowSelfAssign || MainWindow.GetTerritoryDateAssigned(a.ID) != null).Select(a => a.ID));
             var territoryAddressesDic = MainWindow.TerritoryAddressesList.GroupBy(x => x.ID).ToDictionary(x => x.Key, x => x.First());
             var territoryAddressApartmentsDic = MainWindow.TerritoryAddressApartmentsList.GroupBy(x => x.ID).ToDictionary(x => x.Key, x => x.First());
 
@@ -1241,7 +1240,7 @@ namespace PublicSpeakerSharing
             string GetTerritoryDisplayName(int territoryId)
             {
                 var t = MainWindow.Territories.FirstOrDefault(x => x.ID == territoryId);
-                var name = MainWindow.RepresentativeFieldValue(0, t);
+                var name = MainWindow.GetDbTerritoryDisplayNumberById(0, t);
                 if (string.IsNullOrWhiteSpace(name))
                 {
                     name = MainWindow.ProgramUI.Unknown;
@@ -1400,7 +1399,7 @@ namespace PublicSpeakerSharing
                     continue;
                 }
 
-                var territoryName = MainWindow.RepresentativeFieldValue(territoryIDForAppPath, null);
+                var territoryName = MainWindow.GetDbTerritoryDisplayNumberById(territoryIDForAppPath, null);
                 var keysToRemove = new List<string>();
 
                 //  Scan fields
@@ -1433,7 +1432,7 @@ namespace PublicSpeakerSharing
                         else if (territoryAddress.TerritoryID != territoryIDForAppPath)
                         {
                             var addressLabel = MainWindow.GetAddressLogAddress(territoryAddressID);
-                            var territoryNameWhereItShouldBe = MainWindow.RepresentativeFieldValue(territoryAddress.TerritoryID, null);
+                            var territoryNameWhereItShouldBe = MainWindow.GetDbTerritoryDisplayNumberById(territoryAddress.TerritoryID, null);
                             text += $"'Address in wrong territory'{Environment.NewLine}{indent}{territoryName}{Environment.NewLine}'Address': {addressLabel}{Environment.NewLine}'Should be in': {territoryNameWhereItShouldBe}{Environment.NewLine}";
                             keysToRemove.Add(kvp.Key);
                         }
@@ -1460,8 +1459,8 @@ namespace PublicSpeakerSharing
                         else if (territoryAddress.TerritoryID != territoryIDForAppPath || territoryAddressApartment.TerritoryID != territoryIDForAppPath || territoryAddressApartment.TerritoryAddressID != territoryAddressID)
                         {
                             var addressLabel = MainWindow.GetAddressLogAddress(territoryAddressID);
-                            var itShouldBeInTerritoryLabel = MainWindow.RepresentativeFieldValue(territoryAddress.TerritoryID, null);
-                            var theTerritoryForTargetAddressIDLabel = MainWindow.RepresentativeFieldValue(territoryAddressApartment.TerritoryID, null);
+                            var itShouldBeInTerritoryLabel = MainWindow.GetDbTerritoryDisplayNumberById(territoryAddress.TerritoryID, null);
+                            var theTerritoryForTargetAddressIDLabel = MainWindow.GetDbTerritoryDisplayNumberById(territoryAddressApartment.TerritoryID, null);
 
                             text += $"'Apartment in wrong territory'{Environment.NewLine}{indent}{territoryName}{Environment.NewLine}" +
                                 $"'Address': {addressLabel}{Environment.NewLine}" +

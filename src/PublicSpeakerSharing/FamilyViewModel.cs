@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using MicroMvvm;
 using System.Windows;
 using Newtonsoft.Json;
@@ -56,9 +57,9 @@ namespace PublicSpeakerSharing
                     _selectedFamily = value;
                     // CanEditSelectedFamily and IsSelectedPersonInFamilySelected depend on the
                     // family, so bindings to them must be refreshed here as well.
-                    RaisePropertyChanged(Strings.SelectedFamily);
-                    RaisePropertyChanged(Strings.CanEditSelectedFamily);
-                    RaisePropertyChanged(Strings.IsSelectedPersonInFamilySelected);
+                    RaisePropertyChanged(nameof(SelectedFamily));
+                    RaisePropertyChanged(nameof(CanEditSelectedFamily));
+                    RaisePropertyChanged(nameof(IsSelectedPersonInFamilySelected));
 
                     // A member picked in the previous family must not stay selected once the
                     // family changes.
@@ -98,7 +99,7 @@ namespace PublicSpeakerSharing
                 if (_selectedPerson != value)
                 {
                     _selectedPerson = value;
-                    RaisePropertyChanged(Strings.SelectedPerson);
+                    RaisePropertyChanged(nameof(SelectedPerson));
                 }
             }
         }
@@ -114,10 +115,10 @@ namespace PublicSpeakerSharing
                 if (_selectedPersonInFamily != value)
                 {
                     _selectedPersonInFamily = value;
-                    RaisePropertyChanged(Strings.SelectedPersonInFamily);
+                    RaisePropertyChanged(nameof(SelectedPersonInFamily));
                     // IsSelectedPersonInFamilySelected depends on this selection, so its binding
                     // is refreshed here too.
-                    RaisePropertyChanged(Strings.IsSelectedPersonInFamilySelected);
+                    RaisePropertyChanged(nameof(IsSelectedPersonInFamilySelected));
                 }
             }
         }
@@ -144,12 +145,21 @@ namespace PublicSpeakerSharing
                 if (_personsInFamily != value)
                 {
                     _personsInFamily = value;
-                    RaisePropertyChanged(Strings.PersonsInFamily);
+                    RaisePropertyChanged(nameof(PersonsInFamily));
                 }
             }
         }
 
         #endregion
+
+        /// <summary>
+        /// Rebuilds the member list from the persons whose FamilyID is the selected family's; with
+        /// no family selected the list is empty.
+        /// </summary>
+        private void TriggerPersonsInFamilyUpdate()
+        {
+            PersonsInFamily = new ObservableCollection<Person>(SelectedFamily == null ? Enumerable.Empty<Person>() : _mainViewModel.PersonsListHere.Where(p => p.FamilyID == SelectedFamily.ID));
+        }
 
         #region Command Properties
 
@@ -183,7 +193,7 @@ namespace PublicSpeakerSharing
             SelectedFamily = new Family()
             {
                 ID = _mainViewModel.GenerateFamilyId(),
-                Name = Strings.Family.ToUpper() + " " + _mainViewModel.ProgramUI.Name + " #1",
+                Name = _mainViewModel.ProgramUI.Family.ToUpper() + " " + _mainViewModel.ProgramUI.Name + " #1",
             };
 
             // Saves the new family as soon as it is created. The meaning of false is defined by

@@ -381,6 +381,31 @@ namespace PublicSpeakerSharing
             UpdateFieldServiceGroup5Persons();
             UpdateFieldServiceGroup6Persons();
         }
+        private void UpdateFieldServiceGroup1Persons() => UpdateFieldServiceGroupPersons(FieldServiceGroup1ViewModel, SelectedFieldServiceGroup1);
+        private void UpdateFieldServiceGroup2Persons() => UpdateFieldServiceGroupPersons(FieldServiceGroup2ViewModel, SelectedFieldServiceGroup2);
+        private void UpdateFieldServiceGroup3Persons() => UpdateFieldServiceGroupPersons(FieldServiceGroup3ViewModel, SelectedFieldServiceGroup3);
+        private void UpdateFieldServiceGroup4Persons() => UpdateFieldServiceGroupPersons(FieldServiceGroup4ViewModel, SelectedFieldServiceGroup4);
+        private void UpdateFieldServiceGroup5Persons() => UpdateFieldServiceGroupPersons(FieldServiceGroup5ViewModel, SelectedFieldServiceGroup5);
+        private void UpdateFieldServiceGroup6Persons() => UpdateFieldServiceGroupPersons(FieldServiceGroup6ViewModel, SelectedFieldServiceGroup6);
+        /// <summary>
+        /// Fills a slot with the members of its group (overseer and assistant first, then by name)
+        /// and counts them. A slot past the end of the list is left empty; the unassigned group
+        /// (ID 0) has no overseer to edit.
+        /// </summary>
+        private void UpdateFieldServiceGroupPersons(GroupSlotViewModel slot, FieldServiceGroup group)
+        {
+            var persons = group == null ? new List<Person>() : myMainViewModel.PersonsListHere.Where(a => a.FieldServiceGroupID == group.ID)
+                .OrderBy(a => a.GroupResponsibility == GroupResponsibilities.None).ThenBy(a => a.GroupResponsibility).ThenBy(a => a.LastName).ThenBy(a => a.FirstName).ToList();
+            slot.Persons = new ObservableCollection<Person>(persons);
+            slot.CanEditOverseer = group != null && group.ID > 0;
+            slot.Publishers = persons.Count(a => a.Privilege != Privilege.No && a.Privilege != Privilege.UBP);
+            slot.Unbaptized = persons.Count(a => a.Privilege == Privilege.UBP);
+            slot.Elders = persons.Count(a => a.Privilege == Privilege.E);
+            slot.MinisterialServants = persons.Count(a => a.Privilege == Privilege.MS);
+            slot.SpecialPioneers = persons.Count(a => a.PioneerStatus == PioneerStatusTypes.SpecialPioneer);
+            slot.RegularPioneers = persons.Count(a => a.PioneerStatus == PioneerStatusTypes.RegularPioneer);
+            slot.AuxiliaryPioneers = persons.Count(a => a.PioneerStatus == PioneerStatusTypes.AuxiliaryPioneer);
+        }
 
         #endregion // Methods
 

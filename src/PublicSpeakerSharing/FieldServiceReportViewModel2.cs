@@ -237,13 +237,13 @@ namespace PublicSpeakerSharing
                     // This is a cross join of every report with every person, keeping only the
                     // pairs whose IDs match. A report whose PersonID matches two people appears
                     // twice.
-                    PublishersReports = personsListReportHereOnly.SelectMany(a => selectedFilteredPersonsList, (a, d) => new OptionKindPair<PublisherReport, Person>(a, d))
+                    PublishersReports = personsListReportHereOnly.SelectMany(a => selectedFilteredPersonsList, (a, d) => (option: a, Kind: d))
                         .Where(a => a.Kind.MatchesPersonIDOrID(a.option.PersonID) && (a.Kind.PioneerStatus == PioneerStatusTypes.AuxiliaryPioneer || a.option.AP))
-                        .OrderBy((OptionKindPair<PublisherReport, Person> a) =>
+                        .OrderBy(((PublisherReport option, Person Kind) a) =>
                         {
                             return SortByFirstName ? a.Kind.FirstName : a.Kind.FullNameReverse;
                         })
-                        .Select((OptionKindPair<PublisherReport, Person> a) => a.option).ToList();
+                        .Select(((PublisherReport option, Person Kind) a) => a.option).ToList();
                     // This return skips the general join below, which would otherwise overwrite
                     // the auxiliary pioneer list.
                     return;
@@ -252,10 +252,10 @@ namespace PublicSpeakerSharing
 
                 // A report whose person is not in selectedFilteredPersonsList drops out here. That
                 // is how the privilege and pioneer filters take effect.
-                PublishersReports = personsListReportHereOnly.SelectMany(a => selectedFilteredPersonsList, (a, d) => new OptionKindPair<PublisherReport, Person>(a, d))
+                PublishersReports = personsListReportHereOnly.SelectMany(a => selectedFilteredPersonsList, (a, d) => (option: a, Kind: d))
                     .Where(a => a.Kind.MatchesPersonIDOrID(a.option.PersonID))
                     .OrderBy(ResolveSortBy)
-                    .Select((OptionKindPair<PublisherReport, Person> a) => a.option).ToList();
+                    .Select(((PublisherReport option, Person Kind) a) => a.option).ToList();
 
             }
         }
@@ -308,7 +308,7 @@ namespace PublicSpeakerSharing
         }
 
         //Resolve sort key
-        string ResolveSortBy(OptionKindPair<PublisherReport, Person> a)
+        string ResolveSortBy((PublisherReport option, Person Kind) a)
         {
             return SortByFirstName ? a.Kind.FirstName : a.Kind.FullNameReverse;
         }

@@ -1182,7 +1182,7 @@ namespace PublicSpeakerSharing
                             EventID = sWeek.ID,
                             DateAndTime = i.DateAndTime,
                             Type = COVisitActivityTypes.FieldService,
-                            TimeCategory = i.DateAndTime.Hour < 12 ? COVisitTimeCategories.AM : COVisitTimeCategories.PM,
+                            TimeCategory = i.DateAndTime.Hour < 12 ? COVisitTimeCategories.Morning : COVisitTimeCategories.Afternoon,
                             LocationID = i.LocationID,
                             Notes = i.Notes
                         };
@@ -2113,14 +2113,14 @@ namespace PublicSpeakerSharing
                 {
                     if (groupNames.TryGetValue(groupID, out var groupName) && !string.IsNullOrEmpty(groupName))
                     {
-                        groups += groupName + this.congregationData.ProgramUI.COMMASPACECHAR;
+                        groups += groupName + ", ";
                     }
                 }
                 if (!string.IsNullOrWhiteSpace(groups))
                 {
                     // The group list loses its trailing comma and space and is followed by a
                     // closing parenthesis.
-                    text += "   " + groups.TrimEnd(' ').TrimEnd(',') + this.congregationData.ProgramUI.CLOSEPARENTHESIS;
+                    text += "   " + groups.TrimEnd(' ').TrimEnd(',') + ")";
                 }
 
                 if (conductorNames.TryGetValue(meeting.ConductorPersonID, out var conductor) && !string.IsNullOrEmpty(conductor))
@@ -2136,15 +2136,15 @@ namespace PublicSpeakerSharing
                 var places = string.Empty;
                 if (meeting.TerritoryID1 > 0 && territories.TryGetValue(meeting.TerritoryID1, out var territory))
                 {
-                    places += this.congregationData.TerritoryString(TerritoriesStringFormat.TERRITORYONLY, territory);
+                    places += this.congregationData.GetDbTerritoryDisplayNumberById(territory.ID, territory) + " ";
                 }
                 if (meeting.TerritoryID2 > 0 && territories.TryGetValue(meeting.TerritoryID2, out var territory2))
                 {
-                    places += this.congregationData.TerritoryString(TerritoriesStringFormat.TERRITORYONLY, territory2);
+                    places += this.congregationData.GetDbTerritoryDisplayNumberById(territory2.ID, territory2) + " ";
                 }
                 if (meeting.TerritoryID3 > 0 && territories.TryGetValue(meeting.TerritoryID3, out var territory3))
                 {
-                    places += this.congregationData.TerritoryString(TerritoriesStringFormat.TERRITORYONLY, territory3);
+                    places += this.congregationData.GetDbTerritoryDisplayNumberById(territory3.ID, territory3) + " ";
                 }
                 if (!string.IsNullOrWhiteSpace(places))
                 {
@@ -2332,7 +2332,7 @@ namespace PublicSpeakerSharing
         {
             // An event overlaps the week if it starts before next Monday and ends, or starts when
             // it has no end date, on or after this Monday.
-            return congregationEvent.Type == CongregationEventTypes.WEEK && congregationEvent.StartDate != null && congregationEvent.StartDate.Value.Date < this.SelectedWeek.Date.AddDays(7) && 
+            return congregationEvent.Type == CongregationEventTypes.CircuitOverseerVisit && congregationEvent.StartDate != null && congregationEvent.StartDate.Value.Date < this.SelectedWeek.Date.AddDays(7) && 
                 (congregationEvent.EndDate ?? congregationEvent.StartDate.Value).Date >= this.SelectedWeek.Date;
         }
 
@@ -2353,7 +2353,7 @@ namespace PublicSpeakerSharing
 
         private bool IsCompletedEventInSelectedWeek(CongregationEvent congregationEvent)
         {
-            return congregationEvent.Type == CongregationEventTypes.WEEK && congregationEvent.StartDate != null && congregationEvent.StartDate.Value.Date < this.SelectedWeek.Date.AddDays(7) && 
+            return congregationEvent.Type == CongregationEventTypes.CircuitOverseerVisit && congregationEvent.StartDate != null && congregationEvent.StartDate.Value.Date < this.SelectedWeek.Date.AddDays(7) && 
                 (congregationEvent.EndDate ?? congregationEvent.StartDate.Value).Date >= this.SelectedWeek.Date && congregationEvent.EndDate != null;
         }
 

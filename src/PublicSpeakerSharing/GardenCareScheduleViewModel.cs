@@ -467,7 +467,7 @@ namespace PublicSpeakerSharing
 				NWS_Desktop.Models.Duty duty2U1 = FindAssignedDuty(date, NWS_Desktop.UI_Objects.Enums.DutyTypes.GardenCareType2U1);
 				NWS_Desktop.Models.Duty duty2U2 = FindAssignedDuty(date, NWS_Desktop.UI_Objects.Enums.DutyTypes.GardenCareType2U2);
 				// The row's fields are reused for the four slots: FirstName holds type 1 slot 1,
-				// LastName holds type 1 slot 2, UserAssigned2U1 holds type 2 slot 1, and Address2
+				// LastName holds type 1 slot 2, Address1 holds type 2 slot 1, and Address2
 				// holds type 2 slot 2.
 				schedule.Add(new ScheduleRow
 				{
@@ -475,7 +475,7 @@ namespace PublicSpeakerSharing
 					DisplayDate = (SelectedGardenCareAssignByPeriod == AssignByPeriodTypes.Week) ? HelperMethods.GetDateRangeString(date, date.AddDays(6.0), congregationData.Settings.DateRangeFormat, congregationData.ProgramLanguageCultureInfo, false, false) : date.ToString("MMMM yyyy", congregationData.ProgramLanguageCultureInfo),
 					FirstName = GetAssigneeName(duty1U1),
 					LastName = GetAssigneeName(duty1U2),
-					UserAssigned2U1 = GetAssigneeName(duty2U1),
+					Address1 = GetAssigneeName(duty2U1),
 					Address2 = GetAssigneeName(duty2U2)
 				});
 				if (SelectedGardenCareAssignByPeriod == AssignByPeriodTypes.Week)
@@ -565,6 +565,57 @@ namespace PublicSpeakerSharing
 			}
 		}
 
+		private void LoadSelectUserList(DateTime date, NWS_Desktop.UI_Objects.Enums.DutyTypes dutyType, NWS_Desktop.UI_Objects.Enums.AssignToTypes assignTo)
+		{
+			SelectUserList = GetSelectUserCandidates(dutyType, assignTo);
+			SelectUserListView = CollectionViewSource.GetDefaultView(SelectUserList);
+			SelectUserListView.Filter = FilterSelectUser;
+			SelectUserListView.Refresh();
+		}
+
+		/// <summary>
+		/// Candidates of the given kind for a garden-care slot, those who held the same care type
+		/// longest ago (or never) first.
+		/// </summary>
+		private List<NWS_Desktop.Models.SelectUserAssignment> GetSelectUserCandidates(NWS_Desktop.UI_Objects.Enums.DutyTypes dutyType, NWS_Desktop.UI_Objects.Enums.AssignToTypes assignTo)
+		{
+			List<NWS_Desktop.Models.SelectUserAssignment> list = new List<NWS_Desktop.Models.SelectUserAssignment>();
+			if (assignTo == NWS_Desktop.UI_Objects.Enums.AssignToTypes.Person)
+			{
+				list = congregationData.PersonsListHere.Where(p => IsGardenCareType1(dutyType) ? p.UseForGardenCareType1 : p.UseForGardenCareType2).Select(p => new NWS_Desktop.Models.SelectUserAssignment { PersonID = p.ID, LegacyPersonID = p.LegacyPersonID, FirstName = p.FirstName, LastName = p.LastName, RecentThisAssignment = GetLastAssignmentDate(dutyType, assignTo, p.ID, string.Empty) }).ToList();
+			}
+			else if (assignTo == NWS_Desktop.UI_Objects.Enums.AssignToTypes.FieldServiceGroup)
+			{
+				list = congregationData.FieldServiceGroupsList.Select(g => new NWS_Desktop.Models.SelectUserAssignment { GroupID = g.ID, Name = g.Name, RecentThisAssignment = GetLastAssignmentDate(dutyType, assignTo, g.ID, string.Empty) }).ToList();
+			}
+			else if (assignTo == NWS_Desktop.UI_Objects.Enums.AssignToTypes.OtherGroup)
+			{
+				list = congregationData.OtherGroupsList.Select(g => new NWS_Desktop.Models.SelectUserAssignment { GroupID = g.ID, Name = g.Name, RecentThisAssignment = GetLastAssignmentDate(dutyType, assignTo, g.ID, string.Empty) }).ToList();
+			}
+			else if (assignTo == NWS_Desktop.UI_Objects.Enums.AssignToTypes.NeighborCongregation)
+			{
+				list = congregationData.PublicSpeakerCongregationsList.Where(c => c.ID != congregationData.Congregation.ID).Select(c => new NWS_Desktop.Models.SelectUserAssignment { NeighborCongregationID = c.ID, Name = c.Name, RecentThisAssignment = GetLastAssignmentDate(dutyType, assignTo, 0, c.ID) }).ToList();
+			}
+			else if (assignTo == NWS_Desktop.UI_Objects.Enums.AssignToTypes.MyCongregation)
+			{
+				list.Add(new NWS_Desktop.Models.SelectUserAssignment { NeighborCongregationID = congregationData.Congregation.ID, Name = congregationData.Congregation.Name, RecentThisAssignment = GetLastAssignmentDate(dutyType, assignTo, 0, congregationData.Congregation.ID) });
+			}
+			return list.OrderBy(u => u.RecentThisAssignment).ToList();
+		}
+
+		/// <summary>
+		/// Gives the slot on that date to the first candidate, the one who held it longest ago;
+		/// the list is built again for each slot, so the one just placed moves to the end.
+		/// </summary>
+		private void AutoAssignDuty(DateTime date, NWS_Desktop.UI_Objects.Enums.DutyTypes dutyType, NWS_Desktop.UI_Objects.Enums.AssignToTypes assignTo)
+		{
+			NWS_Desktop.Models.SelectUserAssignment user = GetSelectUserCandidates(dutyType, assignTo).FirstOrDefault();
+			if (user != null)
+			{
+				congregationData.SaveDuty(new NWS_Desktop.Models.Duty { ID = congregationData.GenerateUniqueDutyId(), Date = date.Date, Type = dutyType, UserID = assignTo == NWS_Desktop.UI_Objects.Enums.AssignToTypes.Person ? user.PersonID : user.GroupID, NeighborCongregationID = user.NeighborCongregationID, AssignTo = assignTo }, false);
+			}
+		}
+
 		private bool FilterSelectUser(object item)
 		{
 			if (!(item is NWS_Desktop.Models.SelectUserAssignment selectUserAssignment))
@@ -624,7 +675,7 @@ namespace PublicSpeakerSharing
 
 		public void AutoAssignDuties(DateTime startDate, int periods, NWS_Desktop.UI_Objects.Enums.AssignToTypes assignTo)
 		{
-			using (DiagnosticLogHelper.BeginOperation("GardenCareScheduleViewModel-AutoAssign", () => new StartDateHolder<DateTime>(startDate)))
+			using (DiagnosticLogHelper.BeginOperation("GardenCareScheduleViewModel-AutoAssign", () => new { StartDate = startDate }))
 			{
 				// Before anything is reassigned, every garden-care duty from startDate onward is
 				// deleted. This covers all four slots, including unchecked ones, and dates beyond
@@ -1052,5 +1103,11 @@ namespace PublicSpeakerSharing
 				RebuildSchedule();
 			}
 		}
+	}
+
+	public enum AssignByPeriodTypes
+	{
+		Week,
+		Month
 	}
 }

@@ -228,7 +228,7 @@ namespace PublicSpeakerSharing
             return DiagnosticLogHelper.GetDiagnosticLogDates(progress, token)!.ToDictionary((DateTime a) => a, (DateTime a) => new List<string>());
           }
 
-          var text = (logType == HelpLogTypes.DataMaintenance) ? ProgramConstants.DATA_MAINTENANCE_LOGS_FOLDER! : ProgramConstants.ERROR_LOGS_FOLDER!;
+          var text = (logType == HelpLogTypes.AutomaticMaintenance) ? ProgramConstants.DATA_MAINTENANCE_LOGS_FOLDER! : ProgramConstants.ERROR_LOGS_FOLDER!;
 
           Dictionary<DateTime, List<string>> dictionary = [];
           if (!Directory.Exists(text))
@@ -236,12 +236,12 @@ namespace PublicSpeakerSharing
             return dictionary;
           }
 
-          foreach (string text2 in Directory.GetFiles(text, ProgramConstants.NWS_FILES_LOGS_SEARCH_STRING!))
+          foreach (string text2 in Directory.GetFiles(text, "*" + StringResolver.GetString(-280990350)))
           {
             token.ThrowIfCancellationRequested();
             // Files whose names don't parse with the log filename format are skipped. Several
             // files may parse to the same date and are grouped under one key.
-            if (DateTime.TryParseExact(Path.GetFileNameWithoutExtension(text2), ProgramConstants.NWS_FILES_LOGS_FILENAME_FORMAT!, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime key))
+            if (DateTime.TryParseExact(Path.GetFileNameWithoutExtension(text2), StringResolver.GetString(-280912567), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime key))
             {
               if (!dictionary.TryGetValue(key, out List<string>? value))
               {
@@ -282,7 +282,7 @@ namespace PublicSpeakerSharing
         }
 
         DiagnosticLogger.WriteErrorLog("HelpWindowViewModel.LoadLogDates() Error:\n" + exception, exception, "NWS Desktop - Problem loading help logs", false);
-        var errorDialog = new ErrorDialog(exception.ToString())
+        var errorDialog = new ErrorDetailsDialog(exception.ToString())
         {
           Owner = Application.Current.MainWindow,
           DataContext = this
@@ -409,7 +409,7 @@ namespace PublicSpeakerSharing
         }
 
         DiagnosticLogger.WriteErrorLog("HelpWindowViewModel.LoadSelectedLog() Error:\n" + exception, exception, "NWS Desktop - Problem loading packet log", false);
-        var errorDialog = new ErrorDialog(exception.ToString())
+        var errorDialog = new ErrorDetailsDialog(exception.ToString())
         {
           Owner = Application.Current.MainWindow,
           DataContext = this
@@ -479,7 +479,7 @@ namespace PublicSpeakerSharing
       {
         Exception exception = ex;
         DiagnosticLogger.WriteErrorLog("HelpWindowViewModel.SaveDiagnosticLogs() Error:\n" + exception, exception, "NWS Desktop - Problem saving diagnostic logs", false);
-        new ErrorDialog(exception.ToString())
+        new ErrorDetailsDialog(exception.ToString())
         {
           Owner = Application.Current.MainWindow,
           DataContext = this

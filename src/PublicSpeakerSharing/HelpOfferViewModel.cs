@@ -266,7 +266,7 @@ namespace PublicSpeakerSharing
 		{
 			if ( congregationData.Congregation == null || !HelperMethods.IsValidCongregationId ( congregationData.Congregation.ID ) )
 			{
-				Application.Current.Dispatcher.Invoke ( ( ) => new dje_zT7YZXQH34ULU2EF9VEKSY56YJT9LKK44V2AT4X7W_ejd (congregationData.ProgramUI.HelpOfferPersonalHelpRequirementMessage1, string.Empty, string.Empty)
+				Application.Current.Dispatcher.Invoke ( ( ) => new NWS_Desktop.Views.OtherViews.CustomMessageInformationMedium(congregationData.ProgramUI.HelpOfferPersonalHelpRequirementMessage1, string.Empty, string.Empty)
 				{
 					Owner       = Application.Current.MainWindow,
 					DataContext = this
@@ -440,7 +440,7 @@ namespace PublicSpeakerSharing
 
 		private void ShowRequirementMessage2 ()
 		{
-			new dje_zT7YZXQH34ULU2EF9VEKSY56YJT9LKK44V2AT4X7W_ejd (congregationData.ProgramUI.HelpOfferPersonalHelpRequirementMessage2, string.Empty, string.Empty)
+			new NWS_Desktop.Views.OtherViews.CustomMessageInformationMedium(congregationData.ProgramUI.HelpOfferPersonalHelpRequirementMessage2, string.Empty, string.Empty)
 			{
 				Owner       = Application.Current.MainWindow,
 				DataContext = this
@@ -449,7 +449,7 @@ namespace PublicSpeakerSharing
 
 		private void ShowRequirementMessage3 ()
 		{
-			new dje_zT7YZXQH34ULU2EF9VEKSY56YJT9LKK44V2AT4X7W_ejd (congregationData.ProgramUI.HelpOfferPersonalHelpRequirementMessage3, string.Empty, string.Empty)
+			new NWS_Desktop.Views.OtherViews.CustomMessageInformationMedium(congregationData.ProgramUI.HelpOfferPersonalHelpRequirementMessage3, string.Empty, string.Empty)
 			{
 				Owner       = Application.Current.MainWindow,
 				DataContext = this
@@ -458,7 +458,7 @@ namespace PublicSpeakerSharing
 
 		private void ShowRequirementMessage4 ()
 		{
-			new dje_zT7YZXQH34ULU2EF9VEKSY56YJT9LKK44V2AT4X7W_ejd (congregationData.ProgramUI.HelpOfferPersonalHelpRequirementMessage4, string.Empty, string.Empty)
+			new NWS_Desktop.Views.OtherViews.CustomMessageInformationMedium(congregationData.ProgramUI.HelpOfferPersonalHelpRequirementMessage4, string.Empty, string.Empty)
 			{
 				Owner       = Application.Current.MainWindow,
 				DataContext = this

@@ -2,8 +2,6 @@ using MicroMvvm;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.SearchFilters;
-using NWS_Desktop.UI_Objects.ViewModels.SubViewModels;
 using Syncfusion.Windows.Tools.Controls;
 using System;
 using System.Security.Cryptography;

@@ -21,7 +21,7 @@ namespace PublicSpeakerSharing
         {
             // Allows at most three schools in a week; adding is also blocked once the program
             // status is Expired or the user lacks edit access to this meeting.
-            return HasSelectedCLMSchedule && SelectedCLMSchedule.SchoolsThisWeek < 3 && appContext.RegistrationProcessor.ProgramStatus != ProgramStatus.Expired && appContext.UserAccess.ScheduleLifeAndMinistryMeetingAccess == ViewAccessTypes.Edit;
+            return HasSelectedCLMSchedule && SelectedCLMSchedule.SchoolsThisWeek < 3 && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && appContext.UserAccess.ScheduleLifeAndMinistryMeetingAccess == ViewAccessTypes.Edit;
         }
 
         public ICommand RemoveSchool
@@ -220,7 +220,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        private bool MatchesCongregationLanguage(LanguageItem a)
+        private bool MatchesCongregationLanguage(LanguageInfo a)
         {
             return a.Code == appContext.Congregation.LanguageCode;
         }
@@ -287,7 +287,7 @@ namespace PublicSpeakerSharing
                 var fileInfoParts = Path.GetFileNameWithoutExtension(openFileDialog.FileName).Split('_');
                 if (fileInfoParts.Length != 3)
                 {
-                    Application.Current.Dispatcher.Invoke(() => MessageBox.Show(appContext.ProgramUI.WrongFile));
+                    Application.Current.Dispatcher.Invoke(() => MessageBox.Show(appContext.ProgramUI.ImportMeetingWorkbookFilenameIncorrect));
                     return;
                 }
                 var congregationCode = fileInfoParts[2];
@@ -297,7 +297,7 @@ namespace PublicSpeakerSharing
                 DateTime.TryParseExact(congregationCode, "yyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out canBeDate);
                 if (canBeDate == DateTime.MinValue)
                 {
-                    Application.Current.Dispatcher.Invoke(() => MessageBox.Show(appContext.ProgramUI.WrongFile));
+                    Application.Current.Dispatcher.Invoke(() => MessageBox.Show(appContext.ProgramUI.ImportMeetingWorkbookDateInvalid));
                     return;
                 }
 
@@ -324,7 +324,7 @@ namespace PublicSpeakerSharing
                     // The load and save run on a worker thread so the window stays responsive.
                     // Only IO and access errors are reported here; any other exception escapes
                     // this async void method.
-                    saved = await Task.Run(() => LoadFromExcelAndSave(openFileDialog.FileName, languageCode));
+                    saved = await Task.Run(() => MidweekMeetingImporter.ImportMeetings(appContext, languageCode, openFileDialog.FileName));
                 }
                 catch (Exception ex) when (ex is IOException or UnauthorizedAccessException)
                 {

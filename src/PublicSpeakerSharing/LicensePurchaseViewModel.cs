@@ -141,8 +141,8 @@ namespace PublicSpeakerSharing
             }
         }
 
-        private PurchaseType selectedPurchaseType;
-        public PurchaseType SelectedPurchaseType
+        private ProgramStatusTypes selectedPurchaseType;
+        public ProgramStatusTypes SelectedPurchaseType
         {
             get
             {
@@ -162,7 +162,7 @@ namespace PublicSpeakerSharing
             {
                 // Both congregation tiers count as congregation purchases. Only Individual does
                 // not.
-                return SelectedPurchaseType != PurchaseType.Individual;
+                return SelectedPurchaseType != ProgramStatusTypes.Individual;
             }
         }
 
@@ -289,11 +289,11 @@ namespace PublicSpeakerSharing
 
                 if (StringTable.SecondStringList.Contains(context.Congregation.CountryCode))
                 {
-                    return ". " + ProgramConstants.LFM_CATEGORY2_DISCOUNT_TEXT + " " + context.ProgramUI.Discount + ".";
+                    return ". " + ProgramConstants.LFM_CATEGORY2_DISCOUNT.ToString("P0") + " " + context.ProgramUI.Discount + ".";
                 }
                 else if (StringTable.ThirdStringList.Contains(context.Congregation.CountryCode))
                 {
-                    return ". " + ProgramConstants.LFM_CATEGORY3_DISCOUNT_TEXT + " " + context.ProgramUI.Discount + ".";
+                    return ". " + ProgramConstants.LFM_CATEGORY3_DISCOUNT.ToString("P0") + " " + context.ProgramUI.Discount + ".";
                 }
                 else if (StringTable.FourthStringList.Contains(context.Congregation.CountryCode))
                 {
@@ -301,11 +301,11 @@ namespace PublicSpeakerSharing
                     // is when YearsList was filled for a term choice.
                     if (YearsList.Count > 1)
                     {
-                        return ". " + ProgramConstants.LFM_CATEGORY4_DISCOUNT_TEXT + " " + context.ProgramUI.Discount + ". " + context.ProgramUI.OneYearFree + ".";
+                        return ". " + ProgramConstants.LFM_CATEGORY4_DISCOUNT.ToString("P0") + " " + context.ProgramUI.Discount + ". " + context.ProgramUI.OneYearFree + ".";
                     }
                     else
                     {
-                        return ". " + ProgramConstants.LFM_CATEGORY4_DISCOUNT_TEXT + " " + context.ProgramUI.Discount + ".";
+                        return ". " + ProgramConstants.LFM_CATEGORY4_DISCOUNT.ToString("P0") + " " + context.ProgramUI.Discount + ".";
                     }
                 }
 
@@ -470,6 +470,7 @@ namespace PublicSpeakerSharing
         /// The plan levels record which price path applies to each congregation tier, given the
         /// current registration. UpdatePlanLevels sets them and the price getters branch on them.
         /// </summary>
+        private enum PlanLevel { None, Silver, IndividualToSilver, Gold, IndividualToGold, SilverToGold }
         private PlanLevel silverPlanLevel;
         private PlanLevel GetSilverPlanLevel()
         {
@@ -770,7 +771,7 @@ namespace PublicSpeakerSharing
         {
             get
             {
-                return SelectedCurrency != CurrencyCodes.NotSet;
+                return SelectedCurrency != CurrencyCodes.None;
             }
         }
 
@@ -1384,12 +1385,12 @@ namespace PublicSpeakerSharing
 
             if (LimitedFinancialMeansEnabled)
             {
-                description += " (" + context.ProgramUI.LimitedFinancialMeansShort + ")";
+                description += " (" + context.ProgramUI.LimitedFinancialMeans + ")";
             }
 
             // The line break is a literal CRLF, so the text looks the same whatever the platform's
             // newline is.
-            description = description + "\r\n" + context.ProgramUI.ExpiresOn + " " + NewExpiryDate.ToString("MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture) + ".";
+            description = description + "\r\n" + context.ProgramUI.ExpiryDate + " " + NewExpiryDate.ToString("MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture) + ".";
 
             if (includeCountry)
             {
@@ -1406,11 +1407,11 @@ namespace PublicSpeakerSharing
         private void UpdateConfirmationAmount()
         {
             double amount;
-            if (SelectedPurchaseType == PurchaseType.Individual)
+            if (SelectedPurchaseType == ProgramStatusTypes.Individual)
             {
                 amount = GetIndividualPrice();
             }
-            else if (SelectedPurchaseType == PurchaseType.CongregationSilver)
+            else if (SelectedPurchaseType == ProgramStatusTypes.CongregationSilver)
             {
                 amount = GetCongregationSilverPrice();
             }
@@ -1473,7 +1474,7 @@ namespace PublicSpeakerSharing
                 {
                     IsRefreshing = true;
 
-                    string result = await context.RegistrationProcessor.RefreshRegistrationKeyAsync(false);
+                    string result = await context.RegistrationProcessor.RefreshLicenseAsync(false);
                     // Options are rebuilt even when the refresh returns an error, because the
                     // registration may still have changed.
                     RefreshPurchaseOptions();
@@ -1638,7 +1639,7 @@ namespace PublicSpeakerSharing
 
         private void ExecuteIndividualPurchase()
         {
-            SelectedPurchaseType = PurchaseType.Individual;
+            SelectedPurchaseType = ProgramStatusTypes.Individual;
             ConfirmationType = context.ProgramUI.Individual;
             ConfirmationDescription = IndividualPurchaseDescription;
             ConfirmationLicensedTo = context.Settings.Email;
@@ -1663,7 +1664,7 @@ namespace PublicSpeakerSharing
 
         private void ExecuteCongregationSilverPurchase()
         {
-            SelectedPurchaseType = PurchaseType.CongregationSilver;
+            SelectedPurchaseType = ProgramStatusTypes.CongregationSilver;
             ConfirmationType = context.ProgramUI.CongregationSilver;
             ConfirmationDescription = CongregationSilverPurchaseDescription;
 
@@ -1702,7 +1703,7 @@ namespace PublicSpeakerSharing
 
         private void ExecuteCongregationGoldPurchase()
         {
-            SelectedPurchaseType = PurchaseType.CongregationGold;
+            SelectedPurchaseType = ProgramStatusTypes.CongregationGold;
             ConfirmationType = context.ProgramUI.CongregationGold;
             ConfirmationDescription = CongregationGoldPurchaseDescription;
 

@@ -418,7 +418,7 @@ namespace PublicSpeakerSharing
                         // list is refreshed. It expires one year from now and defaults to a
                         // quantity of 1.
                         SelectedLiteratureRequest = new LiteratureRequest { ID = viewModel.GetNextLiteratureRequestID(), Date = DateTime.Now, ExpiryDate = DateTime.Now.AddYears(1), Quantity = 1 };
-                        viewModel.UpsertLiteratureRequest(SelectedLiteratureRequest, false);
+                        viewModel.AddOrUpdateLiteratureRequest(SelectedLiteratureRequest, false);
                         RefreshLiteratureRequests();
                     }
                 }, () => viewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && viewModel.UserAccess.LiteratureAccess == NWS_Desktop.UI_Objects.Enums.ViewAccessTypes.Edit);
@@ -453,7 +453,7 @@ namespace PublicSpeakerSharing
                     // re-raised so the new entry appears.
                     var literatureItem = new LiteratureItem { ID = viewModel.GetNextLiteratureItemID() };
                     SelectedLiteratureItem = literatureItem;
-                    viewModel.UpsertLiteratureItem(literatureItem, false);
+                    viewModel.AddOrUpdateLiteratureItem(literatureItem, false);
                     RaisePropertyChanged(nameof(LiteratureItemsFiltered));
                 }, () => viewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && viewModel.UserAccess.LiteratureAccess == NWS_Desktop.UI_Objects.Enums.ViewAccessTypes.Edit);
             }

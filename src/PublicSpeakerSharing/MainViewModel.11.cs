@@ -473,7 +473,7 @@ namespace PublicSpeakerSharing
         {
             // Starts at the Saturday found from the date three months back and passes 26 as the
             // count.
-            PublicTalksLocalViewModel.SetNewFilteredPublicTalkSchedules(HelperMethods.GetNextWeekday(DateTime.Now.Date.AddMonths(-3), DayOfWeek.Saturday), 26, true, true, false, false, true); 
+            PublicTalksLocalViewModel.AutoAssignWeekendAssignments(HelperMethods.GetNextWeekday(DateTime.Now.Date.AddMonths(-3), DayOfWeek.Saturday), 26, true, true, false, false, true); 
         }
 
         private void LoadCleaningSchedule() 
@@ -697,6 +697,44 @@ namespace PublicSpeakerSharing
             await Task.Delay(500);
             // If no territory has this ID, the selection becomes null.
             TerritoriesViewModel.SelectedTerritory = NWSDataObject.TerritoriesList.FirstOrDefault(a => a.ID == territoryId); 
+        }
+
+        /// <summary>
+        /// Resets the group selection, then takes the custom template with this number; if none
+        /// exists, it falls back to the default template with the same number. ApplyTemplate(false)
+        /// then fills the draft.
+        /// </summary>
+        private void PrepareEmailTemplate(int category, int template)
+        {
+            NWSDataObject.SelectedGroupIndex = 0;
+            EmailViewModel.SelectedEmailTemplateCategory = category;
+            EmailViewModel.EmailTemplatesCustomSelected = true;
+            // EmailTemplatesInCategory follows the category set just above, so the category must
+            // be set first. A custom template is matched on LinkID, the default fallback on its ID.
+            EmailViewModel.SelectedCustomEmailTemplate = EmailViewModel.EmailTemplatesInCategory.FirstOrDefault(item => item.LinkID == template);
+            if (EmailViewModel.SelectedCustomEmailTemplate == null)
+            {
+                EmailViewModel.EmailTemplatesCustomSelected = false;
+                EmailViewModel.SelectedDefaultEmailTemplate = EmailViewModel.EmailTemplatesInCategory.FirstOrDefault(item => item.ID == template);
+            }            
+            EmailViewModel.ApplyTemplate(false);
+        }
+
+        /// <summary>
+        /// Clears drafts and recipients and sets every filter back to 0 before each quick step, so
+        /// nothing carries over from the last one.
+        /// </summary>
+        private void ResetEmailState()
+        {
+            EmailViewModel.Emails.Clear();
+            EmailViewModel.PersonsToEmail.Clear();
+            NWSDataObject.SelectedEmailToAssignFilter = 0;
+            NWSDataObject.SelectedEmailToPersonsFilter = 0;
+            NWSDataObject.SelectedGroupIndex = 0;
+            EmailViewModel.SelectedSpecialEmailFilter = 0;
+            // Filtered persons are rebuilt after the filters are reset so later lookups see the
+            // unfiltered list.
+            EmailViewModel.UpdateFilteredPersons();
         }
     }
 }

@@ -106,10 +106,10 @@ namespace PublicSpeakerSharing
                     foreach (var item in QuickStepWeeks.Where(a => a.IsSelected))
                     {
                         // A selected week counts as covered if any assignment date lies less than
-                        // the section's backup-day window before it (default 3 when no setting);
-                        // later assignment dates give negative differences and also satisfy the
-                        // test. The first uncovered week aborts the whole quick step.
-                        if (!NWSDataObject.CLMAssignmentsList.Any(a => (item.Date.Date - a.Date.Date).Days < Math.Abs(a.PartLocationSetting?.SectionSetting.ConsiderOverseerNotSelectedAsBackupDays ?? 3)))
+                        // 3 days before it; later assignment dates give negative differences and
+                        // also satisfy the test. The first uncovered week aborts the whole quick
+                        // step.
+                        if (!NWSDataObject.CLMAssignmentsList.Any(a => (item.Date.Date - a.Date.Date).Days < 3))
                         {
                             new MessageDialog(NWSDataObject.ProgramUI.NoChairmanAssigned + " - " + item.Date.ToString(NWSDataObject.Settings.ShortDateFormat), string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                             return;
@@ -130,7 +130,7 @@ namespace PublicSpeakerSharing
                 }
 
                 SaveAndPrintViewModel.SendIndividually = true;
-                EmailViewModel.InitializeEmail();
+                EmailViewModel.ClearEmailLists();
 
                 PrepareEmailTemplate(2, 1);
 

@@ -764,17 +764,16 @@ namespace PublicSpeakerSharing
         /// <summary>
         /// Opens a congregation from the sharing.
         /// </summary>
-        private async Task RunOpenCongregationFromSharing()
+        private Task RunOpenCongregationFromSharing()
         {
-            // If preparation fails, nothing is changed and the current screen stays.
-            if (!await PrepareSharedCongregationAsync().ConfigureAwait(true))
-            {
-                return;
-            }
+            // The congregation is chosen and connected on the sharing screen, whose state is
+            // refreshed before it is shown.
+            CongregationSharingViewModel.RefreshSharingViewState();
 
-            MainHeading = NWSDataObject.ProgramUI.SelectSharedCongregation;
+            MainHeading = NWSDataObject.ProgramUI.OpenCongregationFromSharing;
             SelectedMainView = MainViews.CongregationView;
-            SelectedViewModel = InstructionsCheckSharingCongregationViewModel;
+            SelectedViewModel = CongregationSharingViewModel;
+            return Task.CompletedTask;
         }
 
         /// <summary>

@@ -855,43 +855,6 @@ namespace PublicSpeakerSharing
             return GroupsAndFamiliesOtherGroupsViewModel.SelectedOtherGroup != null && GroupsAndFamiliesOtherGroupsViewModel.SelectedOtherGroup.PersonsInGroup.Count > 0;
         }
 
-        /// <summary>
-        /// Resets the group selection, then takes the custom template with this number; if none
-        /// exists, it falls back to the default template with the same number. ApplyTemplate(false)
-        /// then fills the draft.
-        /// </summary>
-        private void PrepareEmailTemplate(int category, int template)
-        {
-            NWSDataObject.SelectedGroupIndex = 0;
-            EmailViewModel.SelectedEmailTemplateCategory = category;
-            EmailViewModel.EmailTemplatesCustomSelected = true;
-            // EmailTemplatesInCategory follows the category set just above, so the category must
-            // be set first.
-            EmailViewModel.SelectedCustomEmailTemplate = EmailViewModel.EmailTemplatesInCategory.FirstOrDefault(item => item.Template == template);
-            if (EmailViewModel.SelectedCustomEmailTemplate == null)
-            {
-                EmailViewModel.EmailTemplatesCustomSelected = false;
-                EmailViewModel.SelectedDefaultEmailTemplate = EmailViewModel.EmailTemplatesInCategory.FirstOrDefault(item => item.Template == template);
-            }            
-            EmailViewModel.ApplyTemplate(false);
-        }
-
-        /// <summary>
-        /// Clears drafts and recipients and sets every filter back to 0 before each quick step, so
-        /// nothing carries over from the last one.
-        /// </summary>
-        private void ResetEmailState()
-        {
-            EmailViewModel.Emails.Clear();
-            EmailViewModel.PersonsToEmail.Clear();
-            NWSDataObject.SelectedEmailToAssignFilter = 0;
-            NWSDataObject.SelectedEmailToPersonsFilter = 0;
-            NWSDataObject.SelectedGroupIndex = 0;
-            EmailViewModel.SelectedSpecialEmailFilter = 0;
-            // Filtered persons are rebuilt after the filters are reset so later lookups see the
-            // unfiltered list.
-            EmailViewModel.UpdateFilteredPersons();
-        }
         public ICommand SendDataToApp
         {
             get

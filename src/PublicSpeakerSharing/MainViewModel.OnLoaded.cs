@@ -180,9 +180,9 @@ namespace PublicSpeakerSharing
                         }
                         else if (NWSDataObject?.CongregationSchedule.PublicSpeakerSharingEnabled == true && NWSDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit && sharingAccessType != SharingStatusTypes.Connected)
                         {
-                            // Without a sharing connection, only the sync counter is decremented.
-                            // No data is exchanged.
-                            PublicSpeakerSharingViewModel.DecrementSyncCounter();
+                            // Without a sharing connection, only the public speaker sharing sync
+                            // timer is stopped. No data is exchanged.
+                            NWSDataObject.StopPublicSpeakerSharingSync();
                             LoadingLog += MainWindow.stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + StringResolver.GetString(-280672992) + Environment.NewLine;
                         }
                     }

@@ -124,9 +124,9 @@ namespace PublicSpeakerSharing
             }
         }
 
-        private ObservableCollection<ScheduleDay> selectedMaintenanceTaskSchedule = new ObservableCollection<ScheduleDay>();
+        private ObservableCollection<UpdateStatus> selectedMaintenanceTaskSchedule = new ObservableCollection<UpdateStatus>();
 
-        public ObservableCollection<ScheduleDay> SelectedMaintenanceTaskSchedule
+        public ObservableCollection<UpdateStatus> SelectedMaintenanceTaskSchedule
         {
             get
             {
@@ -142,7 +142,7 @@ namespace PublicSpeakerSharing
             }
         }
 
-        private ScheduleDay selectedMaintenanceTaskScheduleDisplay;
+        private UpdateStatus selectedMaintenanceTaskScheduleDisplay;
         /// <summary>
         /// This starts at the first of the current month so that the first rebuild selects this
         /// month's row. It is kept apart from SelectedMaintenanceTaskScheduleDisplay so the choice
@@ -150,7 +150,7 @@ namespace PublicSpeakerSharing
         /// </summary>
         private DateTime selectedDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
 
-        public ScheduleDay SelectedMaintenanceTaskScheduleDisplay
+        public UpdateStatus SelectedMaintenanceTaskScheduleDisplay
         {
             get { return selectedMaintenanceTaskScheduleDisplay; }
             set
@@ -204,7 +204,7 @@ namespace PublicSpeakerSharing
                 }
 
                 // These run even when no task or month is selected. The rebuild replaces every
-                // ScheduleDay, so the completed flag on the grid is refreshed too.
+                // UpdateStatus, so the completed flag on the grid is refreshed too.
                 RaisePropertyChanged(ResourceStrings.GetString(-280722404));
                 RebuildSchedule();
             }
@@ -219,27 +219,27 @@ namespace PublicSpeakerSharing
                     new AssignToTypeItem()
                     {
                         Type = AssignToTypes.Person,
-                        Text = StatusFormatter.GetAssignToLabel(context.ProgramUI, AssignToTypes.Person, false)
+                        Text = UiLabelResolver.GetAssignToLabel(context.ProgramUI, AssignToTypes.Person, false)
                     },
                     new AssignToTypeItem()
                     {
                         Type = AssignToTypes.FieldServiceGroup,
-                        Text = StatusFormatter.GetAssignToLabel(context.ProgramUI, AssignToTypes.FieldServiceGroup, false)
+                        Text = UiLabelResolver.GetAssignToLabel(context.ProgramUI, AssignToTypes.FieldServiceGroup, false)
                     },
                     new AssignToTypeItem()
                     {
                         Type = AssignToTypes.OtherGroup,
-                        Text = StatusFormatter.GetAssignToLabel(context.ProgramUI, AssignToTypes.OtherGroup, false)
+                        Text = UiLabelResolver.GetAssignToLabel(context.ProgramUI, AssignToTypes.OtherGroup, false)
                     },
                     new AssignToTypeItem()
                     {
                         Type = AssignToTypes.NeighborCongregation,
-                        Text = StatusFormatter.GetAssignToLabel(context.ProgramUI, AssignToTypes.NeighborCongregation, false)
+                        Text = UiLabelResolver.GetAssignToLabel(context.ProgramUI, AssignToTypes.NeighborCongregation, false)
                     },
                     new AssignToTypeItem()
                     {
                         Type = AssignToTypes.MyCongregation,
-                        Text = StatusFormatter.GetAssignToLabel(context.ProgramUI, AssignToTypes.MyCongregation, false)
+                        Text = UiLabelResolver.GetAssignToLabel(context.ProgramUI, AssignToTypes.MyCongregation, false)
                     }
                 };
             }
@@ -413,7 +413,7 @@ namespace PublicSpeakerSharing
                 return;
             }
 
-            var schedule = new ObservableCollection<ScheduleDay>();
+            var schedule = new ObservableCollection<UpdateStatus>();
 
             var lastYear = DateTime.Now.Date.AddYears(-1);
             var month = new DateTime(lastYear.Year, 1, 1);
@@ -432,7 +432,7 @@ namespace PublicSpeakerSharing
                 Duty U4 = FindDuty(monthDate, DutyTypes.MaintenanceTaskU4);
 
                 schedule.Add(
-                        new ScheduleDay()
+                        new UpdateStatus()
                         {
                             Date = month,
                             DisplayDate = month.ToString(ResourceStrings.GetString(-280908459), context.ProgramLanguageCultureInfo),
@@ -505,6 +505,45 @@ namespace PublicSpeakerSharing
             }
 
             return string.Empty;
+        }
+
+        /// <summary>
+        /// Lists the candidates of the chosen kind, those who last held the selected task longest
+        /// ago (or never) first.
+        /// </summary>
+        private void RefreshSelectUserList()
+        {
+            var users = new List<SelectUserAssignment>();
+            if (SelectedAssignToType == AssignToTypes.Person)
+            {
+                users = context.PersonsListMaintenance.Select(p => new SelectUserAssignment { PersonID = p.ID, LegacyPersonID = p.LegacyPersonID, FirstName = p.FirstName, LastName = p.LastName, RecentThisAssignment = GetLastTaskDate(x => x.AssignTo == AssignToTypes.Person && p.MatchesPersonIDOrID(x.UserID)) }).ToList();
+            }
+            else if (SelectedAssignToType == AssignToTypes.FieldServiceGroup)
+            {
+                users = context.FieldServiceGroupsList.Select(g => new SelectUserAssignment { GroupID = g.ID, Name = g.Name, RecentThisAssignment = GetLastTaskDate(x => x.AssignTo == AssignToTypes.FieldServiceGroup && x.UserID == g.ID) }).ToList();
+            }
+            else if (SelectedAssignToType == AssignToTypes.OtherGroup)
+            {
+                users = context.OtherGroupsList.Select(g => new SelectUserAssignment { GroupID = g.ID, Name = g.Name, RecentThisAssignment = GetLastTaskDate(x => x.AssignTo == AssignToTypes.OtherGroup && x.UserID == g.ID) }).ToList();
+            }
+            else if (SelectedAssignToType == AssignToTypes.NeighborCongregation)
+            {
+                users = context.PublicSpeakerCongregationsList.Where(c => c.ID != context.Congregation.ID).Select(c => new SelectUserAssignment { NeighborCongregationID = c.ID, Name = c.Name, RecentThisAssignment = GetLastTaskDate(x => x.AssignTo == AssignToTypes.NeighborCongregation && x.NeighborCongregationID == c.ID) }).ToList();
+            }
+            else if (SelectedAssignToType == AssignToTypes.MyCongregation)
+            {
+                users.Add(new SelectUserAssignment { NeighborCongregationID = context.Congregation.ID, Name = context.Congregation.Name, RecentThisAssignment = GetLastTaskDate(x => x.AssignTo == AssignToTypes.MyCongregation) });
+            }
+
+            SelectUserList = users.OrderBy(x => x.RecentThisAssignment).ToList();
+            SelectUserListView = System.Windows.Data.CollectionViewSource.GetDefaultView(SelectUserList);
+            SelectUserListView.Filter = FilterSelectUser;
+            SelectUserListView.Refresh();
+        }
+
+        private DateTime? GetLastTaskDate(Func<Duty, bool> match)
+        {
+            return context.DutiesList.Where(x => x.MaintenanceTaskID == SelectedMaintenanceTask?.ID && HelperMethods.IsMaintenanceDuty(x.Type) && match(x)).OrderByDescending(x => x.Date).FirstOrDefault()?.Date;
         }
 
         private bool FilterSelectUser(object a)
@@ -622,7 +661,7 @@ namespace PublicSpeakerSharing
                     MaintenanceTaskID = SelectedMaintenanceTask.ID,
                     AssignTo = SelectedAssignToType,
                 },
-                useSync: false
+                false
             );
         }
 
@@ -802,7 +841,7 @@ namespace PublicSpeakerSharing
                 Name = ResourceStrings.GetString(-280926410) + context.ProgramUI.Category + ResourceStrings.GetString(-280926402),
             };
 
-            context.SaveCategory(SelectedEditMaintenanceTaskCategory, useSync: false);
+            context.SaveCategory(SelectedEditMaintenanceTaskCategory, false);
 
             // If the new category is not found, FindIndex returns -1, and the index setter ignores
             // it.
@@ -879,7 +918,7 @@ namespace PublicSpeakerSharing
                 CategoryID = SelectedMaintenanceTaskCategory.ID,
             };
 
-            context.SaveTask(SelectedMaintenanceTask, useSync: false);
+            context.SaveTask(SelectedMaintenanceTask, false);
 
             // The new task must show up in the category's task list.
             RaisePropertyChanged(ResourceStrings.GetString(-280722115));
@@ -1025,7 +1064,7 @@ namespace PublicSpeakerSharing
             return a.ID == SelectedMaintenanceTask?.CategoryID;
         }
 
-        private bool IsSelectedScheduleDate(ScheduleDay a)
+        private bool IsSelectedScheduleDate(UpdateStatus a)
         {
             // Only the date part is compared, since schedule rows are always on the first of the
             // month.

@@ -11,6 +11,7 @@ namespace PublicSpeakerSharing
     public class GrayDialogBox : MessageDialog7 { public GrayDialogBox(string message) : base(message, showCancel: false) { } }
     public class AssignmentWarningDialog : MessageDialog7 { public AssignmentWarningDialog(string message) : base(message, showCancel: false) { } }
     public class InformationDialog : MessageDialog7 { public InformationDialog(string message) : base(message, showCancel: false) { } }
+    public class NoInformationToPrintDialog : MessageDialog7 { public NoInformationToPrintDialog(string message) : base(message, showCancel: false) { } }
     public class NoAccessDialog : MessageDialog7 { public NoAccessDialog(string message) : base(message, showCancel: false) { } }
     public class OkMessageBox : MessageDialog7 { public OkMessageBox(string message) : base(message, showCancel: false) { } }
     public class SingleLineMessageWindow : MessageDialog7 { public SingleLineMessageWindow(string message) : base(message, showCancel: false) { } }
@@ -18,12 +19,10 @@ namespace PublicSpeakerSharing
     public class SingleMessageWindow : MessageDialog7 { public SingleMessageWindow(string message) : base(message, showCancel: false) { } }
     public class MessageBoxWindow : MessageDialog7 { public MessageBoxWindow(string message) : base(message, showCancel: false) { } }
     public class MessageBoxYesNo : MessageDialog7 { public MessageBoxYesNo(string message) : base(message, showCancel: false) { } }
-    public class WarningPopup : MessageDialog7 { public WarningPopup(string message) : base(message, showCancel: false) { } }
     public class WinAcceptWarning : MessageDialog7 { public WinAcceptWarning(string message) : base(message, showCancel: false) { } }
     public class Dialog_Confirmation : MessageDialog7 { public Dialog_Confirmation(string message) : base(message, showCancel: false) { } }
     public class ErrorReport : MessageDialog7 { public ErrorReport(string message) : base(message, showCancel: false) { } }
     public class MustHaveCountPersonOrMoreCampaignWarning : MessageDialog7 { public MustHaveCountPersonOrMoreCampaignWarning(string message) : base(message, showCancel: false) { } }
-    public class CLMLanguageGroup2LocaleMissingModal : MessageDialog7 { public CLMLanguageGroup2LocaleMissingModal(string message) : base(message, showCancel: false) { } }
 
     public class MessageDialog : MessageDialog7 { public MessageDialog(string title, string detail = "") : base(title, detail, showCancel: false) { } }
     public class TwoLineMessageWindow : MessageDialog7 { public TwoLineMessageWindow(string title, string detail) : base(title, detail, showCancel: false) { } }
@@ -36,7 +35,6 @@ namespace PublicSpeakerSharing
     public class FileOpenErrorDialog : MessageDialog7 { public FileOpenErrorDialog(string title, string detail, string note) : base(title, detail, note, showCancel: false) { } }
     public class Confirm_OK_Cancel_Window : MessageDialog7 { public Confirm_OK_Cancel_Window(string title, string detail, string note) : base(title, detail, note, showCancel: false) { } }
     public class ContactDetailsDialog : MessageDialog7 { public ContactDetailsDialog(string title, string detail, string note) : base(title, detail, note, showCancel: false) { } }
-    public class PopUp : MessageDialog7 { public PopUp(string title, string detail, string note) : base(title, detail, note, showCancel: false) { } }
     public class WinInformationMessageLargeText : MessageDialog7 { public WinInformationMessageLargeText(string title, string text, string note) : base(title, note, detailedText: text, showCancel: false) { } }
 
     /// <summary>

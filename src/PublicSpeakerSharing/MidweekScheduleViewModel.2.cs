@@ -35,14 +35,14 @@ namespace PublicSpeakerSharing
 				// FirstOrDefault takes the first match in list order, so a duplicate part on the
 				// same date is never shown. Where a part has no match, its property becomes null
 				// and its button falls back to the person id 0 label.
-				ChairmanAssignment = i.FirstOrDefault(PredicateCache.IsChairmanPart);
+				ChairmanAssignment = i.FirstOrDefault(PredicateCache.Instance.IsChairmanPart);
 				OpeningPrayerAssignment = i.FirstOrDefault((CLMAssignment x) => x.PartType == PartTypes.OpeningPrayer);
 				ClosingPrayerAssignment = i.FirstOrDefault((CLMAssignment y) => y.PartType == PartTypes.ClosingPrayer);
-				TreasuresTalkAssignment = i.FirstOrDefault(PredicateCache.IsTreasuresTalkPart);
+				TreasuresTalkAssignment = i.FirstOrDefault(PredicateCache.Instance.IsTreasuresTalkPart);
 				SpiritualGemsAssignment = i.FirstOrDefault((CLMAssignment x) => x.PartType == PartTypes.SpiritualGems);
-				Living1Assignment = i.FirstOrDefault(PredicateCache.IsLiving1Part);
-				Living2Assignment = i.FirstOrDefault(PredicateCache.IsLiving2Part);
-				Living3Assignment = i.FirstOrDefault(PredicateCache.IsLiving3Part);
+				Living1Assignment = i.FirstOrDefault(PredicateCache.Instance.IsLiving1Part);
+				Living2Assignment = i.FirstOrDefault(PredicateCache.Instance.IsLiving2Part);
+				Living3Assignment = i.FirstOrDefault(PredicateCache.Instance.IsLiving3Part);
 				CBSAssignment = i.FirstOrDefault((CLMAssignment x) => x.PartType == PartTypes.CBS);
 				CBSReaderAssignment = i.FirstOrDefault((CLMAssignment x) => x.PartType == PartTypes.CBSReader);
 				// The counselor, Bible reading and Apply lookups go through the filter, whose
@@ -85,10 +85,10 @@ namespace PublicSpeakerSharing
 
 		/// <summary>
 		/// With no assignment, the person id passed is 0, so GetPersonLabel decides what an empty
-		/// part shows. The label uses NameFormat.Duplicate with noPending false, and every button
+		/// part shows. The label uses NameFormat.Duplicate with no contact information, and every button
 		/// text in this class uses the same arguments.
 		/// </summary>
-		public string ChairmanButtonText => appContext.GetPersonLabel(ChairmanAssignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string ChairmanButtonText => appContext.GetPersonLabel(ChairmanAssignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment OpeningPrayerAssignment
 		{
@@ -107,7 +107,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string OpeningPrayerButtonText => appContext.GetPersonLabel(OpeningPrayerAssignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string OpeningPrayerButtonText => appContext.GetPersonLabel(OpeningPrayerAssignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment ClosingPrayerAssignment
 		{
@@ -126,7 +126,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string ClosingPrayerButtonText => appContext.GetPersonLabel(ClosingPrayerAssignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string ClosingPrayerButtonText => appContext.GetPersonLabel(ClosingPrayerAssignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment TreasuresTalkAssignment
 		{
@@ -145,7 +145,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string TreasuresTalkButtonText => appContext.GetPersonLabel(TreasuresTalkAssignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string TreasuresTalkButtonText => appContext.GetPersonLabel(TreasuresTalkAssignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment SpiritualGemsAssignment
 		{
@@ -164,7 +164,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string SpiritualGemsButtonText => appContext.GetPersonLabel(SpiritualGemsAssignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string SpiritualGemsButtonText => appContext.GetPersonLabel(SpiritualGemsAssignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment Living1Assignment
 		{
@@ -183,7 +183,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string Living1ButtonText => appContext.GetPersonLabel(Living1Assignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string Living1ButtonText => appContext.GetPersonLabel(Living1Assignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment Living2Assignment
 		{
@@ -202,7 +202,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string Living2ButtonText => appContext.GetPersonLabel(Living2Assignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string Living2ButtonText => appContext.GetPersonLabel(Living2Assignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment Living3Assignment
 		{
@@ -221,7 +221,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string Living3ButtonText => appContext.GetPersonLabel(Living3Assignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string Living3ButtonText => appContext.GetPersonLabel(Living3Assignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment CBSAssignment
 		{
@@ -240,7 +240,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string CBSButtonText => appContext.GetPersonLabel(CBSAssignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string CBSButtonText => appContext.GetPersonLabel(CBSAssignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment CBSReaderAssignment
 		{
@@ -259,7 +259,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string CBSReaderButtonText => appContext.GetPersonLabel(CBSReaderAssignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string CBSReaderButtonText => appContext.GetPersonLabel(CBSReaderAssignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment AuxiliaryCounselorAssignment
 		{
@@ -278,7 +278,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string AuxiliaryCounselorButtonText => appContext.GetPersonLabel(AuxiliaryCounselorAssignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string AuxiliaryCounselorButtonText => appContext.GetPersonLabel(AuxiliaryCounselorAssignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment BibleReadingAssignment
 		{
@@ -297,7 +297,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string BibleReadingButtonText => appContext.GetPersonLabel(BibleReadingAssignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string BibleReadingButtonText => appContext.GetPersonLabel(BibleReadingAssignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment Apply1Assignment
 		{
@@ -316,7 +316,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string Apply1ButtonText => appContext.GetPersonLabel(Apply1Assignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string Apply1ButtonText => appContext.GetPersonLabel(Apply1Assignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment Apply2Assignment
 		{
@@ -335,7 +335,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string Apply2ButtonText => appContext.GetPersonLabel(Apply2Assignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string Apply2ButtonText => appContext.GetPersonLabel(Apply2Assignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment Apply3Assignment
 		{
@@ -354,7 +354,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string Apply3ButtonText => appContext.GetPersonLabel(Apply3Assignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string Apply3ButtonText => appContext.GetPersonLabel(Apply3Assignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment Apply4Assignment
 		{
@@ -373,7 +373,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string Apply4ButtonText => appContext.GetPersonLabel(Apply4Assignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string Apply4ButtonText => appContext.GetPersonLabel(Apply4Assignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment Apply1AssistantAssignment
 		{
@@ -392,7 +392,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string Apply1AssistantButtonText => appContext.GetPersonLabel(Apply1AssistantAssignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string Apply1AssistantButtonText => appContext.GetPersonLabel(Apply1AssistantAssignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment Apply2AssistantAssignment
 		{
@@ -411,7 +411,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string Apply2AssistantButtonText => appContext.GetPersonLabel(Apply2AssistantAssignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string Apply2AssistantButtonText => appContext.GetPersonLabel(Apply2AssistantAssignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment Apply3AssistantAssignment
 		{
@@ -430,7 +430,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string Apply3AssistantButtonText => appContext.GetPersonLabel(Apply3AssistantAssignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string Apply3AssistantButtonText => appContext.GetPersonLabel(Apply3AssistantAssignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		public CLMAssignment Apply4AssistantAssignment
 		{
@@ -449,7 +449,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string Apply4AssistantButtonText => appContext.GetPersonLabel(Apply4AssistantAssignment?.PersonID ?? 0, NameFormat.Duplicate, noPending: false);
+		public string Apply4AssistantButtonText => appContext.GetPersonLabel(Apply4AssistantAssignment?.PersonID ?? 0, NameFormat.Duplicate, false);
 
 		/// <summary>
 		/// Master switch for the main-hall parts. Its effect on the part switches runs in one

@@ -57,7 +57,7 @@ namespace PublicSpeakerSharing
 				{
 					// A group ID of -2 counts the same as no group selected.
 					// RefreshCongregationEvents passes -2 when no group is chosen.
-					tempPersonList = tempPersonList.Where(x => x.LanguageGroups.Contains(SelectedLanguageGroup.ID)).ToList();
+					tempPersonList = tempPersonList.Where(x => SelectedLanguageGroup.PersonsInGroup.Contains(x.ID)).ToList();
 				}
 				else if (appContext.OtherGroupsList.Any(x => x.IsLanguageGroup))
 				{
@@ -67,13 +67,13 @@ namespace PublicSpeakerSharing
 
 				// Finally filter the list of persons by part position
 
-				if (partType == PartTypes.OpeningComments)
+				if (partType == PartTypes.Chairman)
 				{
-					return CreateCandidateItems(partDate, tempPersonList.Where(x => x.UseForOpeningComments).ToList(), partType, SelectedApplyPartType, includeLastAssignmentDates);
+					return CreateCandidateItems(partDate, tempPersonList.Where(x => x.UseForChairman).ToList(), partType, SelectedApplyPartType, includeLastAssignmentDates);
 				}
 				else if (partType == PartTypes.AuxiliaryClassroomCounselor)
 				{
-					return CreateCandidateItems(partDate, tempPersonList.Where(x => x.UseForAuxClassCounselor).ToList(), partType, SelectedApplyPartType, includeLastAssignmentDates);
+					return CreateCandidateItems(partDate, tempPersonList.Where(x => x.UseForAuxiliaryCounselor).ToList(), partType, SelectedApplyPartType, includeLastAssignmentDates);
 				}
 				else if (partType == PartTypes.OpeningPrayer || partType == PartTypes.ClosingPrayer)
 				{
@@ -93,7 +93,7 @@ namespace PublicSpeakerSharing
 				}
 				else if (partType == PartTypes.CBS)
 				{
-					return CreateCandidateItems(partDate, tempPersonList.Where(x => x.UseForCBSConductor).ToList(), partType, SelectedApplyPartType, includeLastAssignmentDates);
+					return CreateCandidateItems(partDate, tempPersonList.Where(x => x.UseForCBS).ToList(), partType, SelectedApplyPartType, includeLastAssignmentDates);
 				}
 				else if (partType == PartTypes.CBSReader)
 				{
@@ -101,9 +101,8 @@ namespace PublicSpeakerSharing
 				}
 				else if (partType == PartTypes.BibleReading)
 				{
-					// Bible reading eligibility comes from AssignmentType, not from a UseFor flag.
 					// The Apply and assistant branches exclude those same people.
-					return CreateCandidateItems(partDate, tempPersonList.Where(x => x.AssignmentType == AssignmentType.BibleReading).ToList(), partType, SelectedApplyPartType, includeLastAssignmentDates);
+					return CreateCandidateItems(partDate, tempPersonList.Where(x => x.UseForTreasuresBR).ToList(), partType, SelectedApplyPartType, includeLastAssignmentDates);
 				}
 				else if (partType == PartTypes.Apply1 || partType == PartTypes.Apply2 || partType == PartTypes.Apply3 || partType == PartTypes.Apply4)
 				{
@@ -113,15 +112,15 @@ namespace PublicSpeakerSharing
 
 					if (SelectedApplyPartType == ApplyPartTypes.StartingAConversation)
 					{
-						tempList = tempPersonList.Where(x => x.UseForApplyStart).ToList();
+						tempList = tempPersonList.Where(x => x.UseForApplyIC).ToList();
 					}
 					else if (SelectedApplyPartType == ApplyPartTypes.FollowingUp)
 					{
-						tempList = tempPersonList.Where(x => x.UseForApplyFollow).ToList();
+						tempList = tempPersonList.Where(x => x.UseForApplyRV).ToList();
 					}
 					else if (SelectedApplyPartType == ApplyPartTypes.MakingDisciples)
 					{
-						tempList = tempPersonList.Where(x => x.UseForApplyDisciple).ToList();
+						tempList = tempPersonList.Where(x => x.UseForApplyBS).ToList();
 					}
 					else if (SelectedApplyPartType == ApplyPartTypes.ExplainingYourBeliefsTalk)
 					{
@@ -135,7 +134,7 @@ namespace PublicSpeakerSharing
 					}
 					else if (SelectedApplyPartType == ApplyPartTypes.Talk)
 					{
-						tempList = tempPersonList.Where(x => x.UseForApplyTalk).ToList();
+						tempList = tempPersonList.Where(x => x.UseForApplyStudentTalk).ToList();
 					}
 					else if (SelectedApplyPartType == ApplyPartTypes.Discussion)
 					{
@@ -143,19 +142,18 @@ namespace PublicSpeakerSharing
 						tempList = tempPersonList.Where(x => x.UseForLivingParts).ToList();
 					}
 
-					tempList = tempList.Where(x => x.AssignmentType != AssignmentType.BibleReading).ToList();
+					tempList = tempList.Where(x => !x.UseForTreasuresBR).ToList();
 
 					return CreateCandidateItems(partDate, tempList, partType, SelectedApplyPartType, includeLastAssignmentDates);
 				}
 				// Unique, assistants could be male or female
 				else if (partType == PartTypes.Apply1Assistant || partType == PartTypes.Apply2Assistant || partType == PartTypes.Apply3Assistant || partType == PartTypes.Apply4Assistant)
 				{
-					(Gender linkedPartGender, int labelPartNumber) = GetAssistantGenderAndFamily(clmSchedule.Date, partType, partNumber);
+					(Gender linkedPartGender, int linkedFamilyID) = GetAssistantGenderAndFamily(clmSchedule.Date, partType, partNumber);
 
-					// A candidate either matches the gender of the linked part, or, when that part
-					// is female, is anyone not flagged UseForOppositeGenderPart. Example: linked
-					// part female, male person with the flag false → included.
-					IEnumerable<Person> peoples = tempPersonList.Where(x => x.AssignmentType != AssignmentType.BibleReading && (x.Gender == linkedPartGender || (!x.UseForOppositeGenderPart && linkedPartGender == Gender.Female)));
+					// A candidate either matches the gender of the linked part's student, or
+					// belongs to the student's family (FamilyID 0 or below never pairs).
+					IEnumerable<Person> peoples = tempPersonList.Where(x => !x.UseForTreasuresBR && (x.Gender == linkedPartGender || (linkedFamilyID > 0 && x.FamilyID == linkedFamilyID)));
 
 					return CreateCandidateItems(partDate, peoples.ToList(), partType, SelectedApplyPartType, includeLastAssignmentDates);
 				}
@@ -304,7 +302,7 @@ namespace PublicSpeakerSharing
 
 			// Only a circuit overseer visit is exposed here. Any other event type found for the
 			// week gives null.
-			COEventThisWeek = coEventThisWeek != null && coEventThisWeek.Type == EventType.CircuitOverseerVisit ? coEventThisWeek : null;
+			COEventThisWeek = coEventThisWeek != null && coEventThisWeek.Type == EventTypes.CircuitOverseerVisit ? coEventThisWeek : null;
 		}
 	}
 }

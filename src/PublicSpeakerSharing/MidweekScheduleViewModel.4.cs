@@ -1,9 +1,13 @@
 using MicroMvvm;
+using Microsoft.Win32;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 
@@ -105,6 +109,46 @@ namespace PublicSpeakerSharing
         }
 
         /// <summary>
+        /// Imports a meeting workbook file named "name_LANGUAGE_yyyyMM"; the meetings are saved for
+        /// that language and the one for the week on screen is applied.
+        /// </summary>
+        private async Task GetMeetingDataFromWorkbookEPUB()
+        {
+            ImportFileContext fileContext = new ImportFileContext { ViewModel = this, FileDialog = new OpenFileDialog { Filter = "Meeting Workbook (*.epub;*.wbz)|*.epub;*.wbz" } };
+            if (fileContext.FileDialog.ShowDialog() != true) return;
+            string[] fileInfoParts = Path.GetFileNameWithoutExtension(fileContext.FileDialog.FileName).Split('_');
+            if (fileInfoParts.Length != 3)
+            {
+                fileContext.ShowInvalidFilenameError();
+                return;
+            }
+            ImportState importState = new ImportState { FileContext = fileContext, LanguageCode = fileInfoParts[1] };
+            List<MidweekMeetingData> meetings;
+            IsProcessing = true;
+            try
+            {
+                (importState.Message, meetings) = await Task.Run(importState.ImportWorkbook);
+            }
+            finally
+            {
+                IsProcessing = false;
+            }
+            if (meetings.Count == 0)
+            {
+                importState.ShowImportError();
+                return;
+            }
+            LoadMidweekLanguages();
+            AutomaticallyImportMeetingDataLanguage = MidweekMeetingLanguageList.FirstOrDefault(importState.MatchesLanguageCode) ?? MidweekMeetingLanguageList.First();
+            MidweekMeetingData selectedWeekData = meetings.FirstOrDefault(fileContext.IsForSelectedWeek);
+            if (selectedWeekData != null)
+            {
+                ApplyMeetingData(selectedWeekData);
+            }
+            HelperMethods.SaveOpenImportLog(appContext, importState.Message, "Meeting");
+        }
+
+        /// <summary>
         /// Update schedule with provided meeting data
         /// </summary>
         /// <param name="midweekMeetingData">Midweek meeting data</param>
@@ -190,10 +234,10 @@ namespace PublicSpeakerSharing
 
         private bool CanAutoAssign()
         {
-            // Auto-assign is also blocked while processing is running and while aoit is set, so it
+            // Auto-assign is also blocked while processing is running and while isAutoAssigning is set, so it
             // cannot start twice.
             return !IsProcessing
-            && !aoit
+            && !isAutoAssigning
             && SelectedCLMSchedule is not null
             && appContext.RegistrationProcessor.ProgramStatus != 0
             && appContext.UserAccess.ScheduleLifeAndMinistryMeetingAccess == ViewAccessTypes.Edit;

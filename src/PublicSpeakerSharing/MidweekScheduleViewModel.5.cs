@@ -30,15 +30,15 @@ namespace PublicSpeakerSharing
             }
             if (reloadSchedules)
             {
-                await AssignPartsAsync(assignments.Where((NWS_Desktop.Models.CLMAssignment a) => !a.Deleted && a.PartType == NWS_Desktop.UI_Objects.Enums.PartTypes.Prayer).ToList(), forceNamesUpdate: false, useDemo: isRefresh);
+                await AssignPartsAsync(assignments.Where(PredicateCache.Instance.IsActivePrayerPart).ToList(), forceNamesUpdate: false, useDemo: isRefresh);
             }
             if (reloadGroups)
             {
-                await AssignPartsAsync(assignments.Where((NWS_Desktop.Models.CLMAssignment a) => !a.Deleted && a.PartType == NWS_Desktop.UI_Objects.Enums.PartTypes.TMStudent).ToList(), forceNamesUpdate: false, useDemo: isRefresh);
+                await AssignPartsAsync(assignments.Where(PredicateCache.Instance.IsActiveTreasuresTalkPart).ToList(), forceNamesUpdate: false, useDemo: isRefresh);
             }
             if (reloadOther)
             {
-                await AssignPartsAsync(assignments.Where((NWS_Desktop.Models.CLMAssignment a) => !a.Deleted && a.PartType == NWS_Desktop.UI_Objects.Enums.PartTypes.AYFStudent).ToList(), forceNamesUpdate: false, useDemo: isRefresh);
+                await AssignPartsAsync(assignments.Where(PredicateCache.Instance.IsActiveSpiritualGemsPart).ToList(), forceNamesUpdate: false, useDemo: isRefresh);
             }
             if (reloadLanguage)
             {
@@ -52,11 +52,11 @@ namespace PublicSpeakerSharing
             }
             if (reloadFilters)
             {
-                await AssignPartsAsync(assignments.Where((NWS_Desktop.Models.CLMAssignment a) => !a.Deleted && a.PartType == NWS_Desktop.UI_Objects.Enums.PartTypes.Counselor).ToList(), forceNamesUpdate: false, useDemo: isRefresh);
+                await AssignPartsAsync(assignments.Where(PredicateCache.Instance.IsActiveAuxiliaryCounselorPart).ToList(), forceNamesUpdate: false, useDemo: isRefresh);
             }
             if (reloadSummary)
             {
-                await AssignPartsAsync(assignments.Where((NWS_Desktop.Models.CLMAssignment a) => !a.Deleted && a.PartType == NWS_Desktop.UI_Objects.Enums.PartTypes.Concluding).ToList(), forceNamesUpdate: false, useDemo: isRefresh);
+                await AssignPartsAsync(assignments.Where(PredicateCache.Instance.IsActiveCbsReaderPart).ToList(), forceNamesUpdate: false, useDemo: isRefresh);
             }
             // The list is rebuilt here, so the school passes see whatever the category passes
             // above changed. Its filter uses the same test as the first one.

@@ -814,4 +814,16 @@ namespace PublicSpeakerSharing {
         }
         #endregion
     }
+
+    /// <summary>
+    /// The persons offered for a part, in the order of ShowPersonTypes: those who may take the
+    /// part, brothers, sisters, everyone.
+    /// </summary>
+    public enum PersonFilterType
+    {
+        Part,
+        MaleOnly,
+        FemaleOnly,
+        Unfiltered
+    }
 }

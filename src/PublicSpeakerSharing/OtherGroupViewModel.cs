@@ -131,6 +131,15 @@ namespace PublicSpeakerSharing
             }
         }
 
+        /// <summary>
+        /// Rebuilds the member list of the selected group from the persons here; it is empty when
+        /// no group is selected.
+        /// </summary>
+        private void UpdateInOtherGroups()
+        {
+            PersonsInOtherGroup = SelectedOtherGroup != null ? new ObservableCollection<Person>(appCore.PersonsListHere.Where(a => SelectedOtherGroup.PersonsInGroup.Contains(a.ID))) : new ObservableCollection<Person>();
+        }
+
         public ObservableCollection<Person> PersonsInOtherGroup
         {
             get

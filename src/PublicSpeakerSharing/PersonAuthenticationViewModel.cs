@@ -61,7 +61,6 @@ namespace PublicSpeakerSharing
                 // because it also resets the approval text.
                 if (AppApprovePersons?.IsCheckingAppPersonsStatus != true && (args.PropertyName == nameof(Person.AppAuthenticationExists) 
                     || args.PropertyName == nameof(Person.AppAccountExists) || args.PropertyName == nameof(Person.AppDeviceCount) 
-                    || args.PropertyName == nameof(Person.SummaryExists) || args.PropertyName == nameof(Person.IsMaster) 
                     || args.PropertyName == nameof(Person.IsAppPerson) || args.PropertyName == nameof(Person.Privilege) 
                     || args.PropertyName == nameof(Person.CLMStudent) || args.PropertyName == nameof(Person.FirstName)
                     || args.PropertyName == StringResolver.GetString(-280933504)))
@@ -157,6 +156,8 @@ namespace PublicSpeakerSharing
         (a.AppAuthenticationExists.GetValueOrDefault() || a.AppAccountExists.GetValueOrDefault() || a.AppDeviceCount > 0 ||
                 AppDataModel.Devices.Any(b => a.MatchesPersonIDOrID(b.PersonID))))
             .Select(a => a.ID).Concat(UnusedAppAccessRecords.Select(a => a.PersonID)).Distinct().ToList();
+        // In the order of ProgramUI.AppPersonsFilter.
+        private enum AppApprovePersonsFilter { ApprovedAppPersons, WithoutAppAccess, WithBadAppAccess, WithDelegatesAssigned, AllInCongregation }
         public int SelectedAppPersonsFilter
         {
             get => selectedAppPersonsFilter;
@@ -297,7 +298,7 @@ namespace PublicSpeakerSharing
                     AppDataModel.BuildDataToSend();
 
                     List<ServerLog> ServerLogs = new List<ServerLog>() { SharingLogBuilder.CreateAppLog(AppDataModel, DataTypes.Person,
-                            $"{AppDataModel.ProgramUI.PersonAuthentication} {warningsList.Count}", true, false) };
+                            $"{AppDataModel.ProgramUI.PersonAuthentication} {warningsList.Count}", true, false, null) };
                     // Only positive IDs are sent in the second list. The unused server records are
                     // passed separately so they can be cleaned even though no local person matches
                     // them.
@@ -314,7 +315,7 @@ namespace PublicSpeakerSharing
                     // Errors are recorded on the connector instead of shown, and are appended so
                     // earlier messages are kept.
                     AppDataModel.AppConnector.AppStatus = AppStatus.Error;
-                    AppDataModel.AppConnector.ErrorMessage += NWS_Desktop.Properties.Resources.Tag + Environment.NewLine + ex;
+                    AppDataModel.AppConnector.ErrorMessage += Environment.NewLine + ex;
                 }
                 finally
                 {
@@ -350,7 +351,7 @@ namespace PublicSpeakerSharing
             try
             {
                 List<ServerLog> ServerLogs = new List<ServerLog> { SharingLogBuilder.CreateAppLog(AppDataModel, DataTypes.Person,
-                    $"{AppDataModel.ProgramUI.PersonAuthentication} {ids.Count}", true, false) };
+                    $"{AppDataModel.ProgramUI.PersonAuthentication} {ids.Count}", true, false, null) };
                 await AppDataModel.AppConnector.UpdatePersonAuthentication(ids, new List<int>(), ServerLogs, null);
                 if (AppDataModel.AppConnector.AppStatus == AppStatus.Connected)
                 {
@@ -365,13 +366,13 @@ namespace PublicSpeakerSharing
                     }
                     List<ServerLog> spaList = new List<ServerLog>();
                     if (!string.IsNullOrWhiteSpace(updatedMessage))
-                        spaList.Add(SharingLogBuilder.CreateAppLog(AppDataModel, DataTypes.Person, updatedMessage, true, false));
+                        spaList.Add(SharingLogBuilder.CreateAppLog(AppDataModel, DataTypes.Person, updatedMessage, true, false, null));
                     await AppApprovePersons.UpdatePersonsStatusAsync();
                 }
                 else
                     Application.Current.Dispatcher.Invoke(delegate
                     {
-                        new MessageWindow2($"{NWS_Desktop.Properties.Resources.Error}", AppDataModel.AppConnector.ErrorMessage)
+                        new MessageWindow2($"{AppDataModel.ProgramUI.Error}", AppDataModel.AppConnector.ErrorMessage)
                         { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                     });
             }
@@ -379,7 +380,7 @@ namespace PublicSpeakerSharing
             {
                 Application.Current.Dispatcher.Invoke(delegate
                 {
-                    new MessageWindow2($"{NWS_Desktop.Properties.Resources.Error}", $"{ex}")
+                    new MessageWindow2($"{AppDataModel.ProgramUI.Error}", $"{ex}")
                     { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 });
             }
@@ -402,7 +403,7 @@ namespace PublicSpeakerSharing
                         if (AppDataModel.AppConnector.AppStatus == AppStatus.Connected)
                             await AppApprovePersons.UpdatePersonsStatusAsync();
                         else
-                            new MessageWindow2($"{NWS_Desktop.Properties.Resources.Error}", AppDataModel.AppConnector.ErrorMessage)
+                            new MessageWindow2($"{AppDataModel.ProgramUI.Error}", AppDataModel.AppConnector.ErrorMessage)
                             { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                     }
                     else
@@ -411,7 +412,7 @@ namespace PublicSpeakerSharing
             }
             catch (Exception ex)
             {
-                new MessageWindow2($"{NWS_Desktop.Properties.Resources.Error}", $"{ex}")
+                new MessageWindow2($"{AppDataModel.ProgramUI.Error}", $"{ex}")
                 { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
             }
         }, () => SelectedPerson != null && SelectedPerson.IsAppPerson && (SelectedPerson.ID > 0 || SelectedPerson.ID == -2) 
@@ -457,7 +458,7 @@ namespace PublicSpeakerSharing
             {
                 Application.Current.Dispatcher.Invoke(delegate
                 {
-                    new MessageWindow2($"{NWS_Desktop.Properties.Resources.Error}", $"{ex}")
+                    new MessageWindow2($"{AppDataModel.ProgramUI.Error}", $"{ex}")
                     { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 });
             }

@@ -1686,6 +1686,14 @@ namespace PublicSpeakerSharing
             RaisePropertyChanged(nameof(SelectedPersonUseForPublicTalksLocal));
             RaisePropertyChanged(nameof(SelectedPersonUseForPublicTalksAway));
         }
+        /// <summary>
+        /// Lists the selected person's reports of the selected service year, oldest month first.
+        /// </summary>
+        private void RefreshPublisherReports()
+        {
+            PersonsPublisherReports = SelectedPerson == null ? new ObservableCollection<PublisherReport>() : new ObservableCollection<PublisherReport>(Model.PublisherReportsList.Where(a => SelectedPerson.MatchesPersonIDOrID(a.PersonID) && HelperMethods.DateToServiceYear(a.Date) == SelectedServiceYear).OrderBy(a => a.Date));
+        }
+
         private void PublisherReportSelected()
         {
             RecalculateMonthsForAverage();
@@ -1965,7 +1973,7 @@ namespace PublicSpeakerSharing
             // A local public talk is only counted when no speaker congregation is set or it is
             // this congregation. A talk given here by a visiting speaker stays on the schedule
             // after this person leaves.
-            foreach (var assignment in Model.AssignmentsList.Where(a => a.AssignTo == AssignTo.Publisher && person.MatchesPersonIDOrID(a.UserID) && (a.Type != AssignmentTypes.LocalPublicTalk || string.IsNullOrWhiteSpace(a.PublicSpeakerCongregationID) || a.PublicSpeakerCongregationID == Model.Congregation.ID)))
+            foreach (var assignment in Model.AssignmentsList.Where(a => a.AssignTo == AssignToTypes.Publisher && person.MatchesPersonIDOrID(a.UserID) && (a.Type != AssignmentTypes.LocalPublicTalk || string.IsNullOrWhiteSpace(a.PublicSpeakerCongregationID) || a.PublicSpeakerCongregationID == Model.Congregation.ID)))
             {
                 var newDate = assignment.Date;
                 // Public and weekend assignments are stored on a Saturday date. They are shifted
@@ -2037,7 +2045,7 @@ namespace PublicSpeakerSharing
                     futureDates.Add((newDate, clmName));
                 }
             }
-            foreach (var d in Model.DutiesList.Where(a => a.AssignTo == AssignTo.Publisher && person.MatchesPersonIDOrID(a.UserID)))
+            foreach (var d in Model.DutiesList.Where(a => a.AssignTo == AssignToTypes.Publisher && person.MatchesPersonIDOrID(a.UserID)))
             {
                 var newDate = d.Date;
                 var dutyName = Model.ProgramUI.Duties + ": " + Model.GetDutyDisplayName(d);

@@ -7,7 +7,7 @@ namespace PublicSpeakerSharing
 {
     public sealed partial class PublicSpeakerAvailabilityDialog : Window
     {
-        private CongregationContext ContextVM;
+        private PublicSpeakerSharingViewModel2 ContextVM;
 
         public PublicSpeakerAvailabilityDialog()
         {
@@ -16,9 +16,9 @@ namespace PublicSpeakerSharing
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            // Listens only when the DataContext is a CongregationContext. Otherwise the dialog
+            // Listens only when the DataContext is a PublicSpeakerSharingViewModel2. Otherwise the dialog
             // behaves as a plain window.
-            ContextVM = DataContext as CongregationContext;
+            ContextVM = DataContext as PublicSpeakerSharingViewModel2;
 
             if (ContextVM != null)
             {

@@ -42,6 +42,18 @@ namespace PublicSpeakerSharing
         private JArray requestHistory = new JArray();
         private JArray messages = new JArray();
 
+        public PublicSpeakerRequestItem()
+        {
+        }
+
+        /// <summary>
+        /// A deep copy made through the JSON form, so the dates lose their time of day as in any round trip.
+        /// </summary>
+        public PublicSpeakerRequestItem(PublicSpeakerRequestItem source)
+        {
+            JsonConvert.PopulateObject(JsonConvert.SerializeObject(source), this);
+        }
+
         #region Helpers
 
         public int ID

@@ -661,7 +661,7 @@ namespace PublicSpeakerSharing
 
                             strMonths = strMonths.TrimEnd(' ').TrimEnd(',');
 
-                            NoticeDialog window3 = new(_ProgramContext.ProgramUI.PublicSpeakerHasUpcomingLocalPublicTalks + Environment.NewLine + Environment.NewLine + ResourceStrings.GetString(-280914441) + strMonths + ResourceStrings.GetString(-280914433))
+                            MessageDialog2 window3 = new(_ProgramContext.ProgramUI.PublicSpeakerHasUpcomingLocalPublicTalks + Environment.NewLine + Environment.NewLine + ResourceStrings.GetString(-280914441) + strMonths + ResourceStrings.GetString(-280914433))
                             {
                                 Owner = System.Windows.Application.Current.MainWindow,
                                 DataContext = this,

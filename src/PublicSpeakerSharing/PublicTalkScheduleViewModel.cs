@@ -723,7 +723,7 @@ namespace PublicSpeakerSharing
 
         public string SelectedOutlineUpdatedDate
         {
-            get => SelectedOutline?.LastUpdated != null && SelectedOutline.LastUpdated.Value != default(DateTime) ? mainViewModel.ProgramUI.Updated + mainViewModel.ProgramUI.SPACECHAR + SelectedOutline.LastUpdated.Value.ToString(General.DateFormatPreferenceDayMon) : string.Empty;
+            get => SelectedOutline?.LastUpdated != null && SelectedOutline.LastUpdated.Value != default(DateTime) ? mainViewModel.ProgramUI.Updated + mainViewModel.ProgramUI.SPACECHAR + SelectedOutline.LastUpdated.Value.ToString(mainViewModel.Settings.DayMonthFormat) : string.Empty;
         }
 
         public string VisitingSpeakerName
@@ -1941,6 +1941,34 @@ namespace PublicSpeakerSharing
         }
 
         /// <summary>
+        /// Empty when no congregation is selected. For this congregation, people marked for local
+        /// or away talks are offered; for another, its listed public speakers. The list is then
+        /// narrowed by the outline filter and the search text.
+        /// </summary>
+        private void LoadSpeakers(bool sortByRecent)
+        {
+            var speakers = new List<Person>();
+
+            if (SelectedPublicSpeakerCongregation != null)
+            {
+                speakers = SelectedPublicSpeakerCongregation.ID == mainViewModel.Congregation.ID ? mainViewModel.PersonsListHere.Where(a => a.UseForPublicTalksAway || a.UseForPublicTalksLocal).ToList() : mainViewModel.PublicSpeakersList.Where(a => a.CongregationID == SelectedPublicSpeakerCongregation.ID).ToList();
+
+                if (FilterBySelectedOutline && SelectedOutline != null)
+                {
+                    speakers = speakers.Where(a => a.PublicTalkNumbersCanGive.Contains(SelectedOutline.Number)).ToList();
+                }
+
+                if (!string.IsNullOrWhiteSpace(PublicSpeakerSearchText))
+                {
+                    speakers = speakers.Where(a => a.DisplayName.ToUpper().Contains(PublicSpeakerSearchText.ToUpper()) || a.FullName.ToUpper().Contains(PublicSpeakerSearchText.ToUpper())).ToList();
+                }
+            }
+
+            // Sorted by the date of each speaker's last public talk, oldest first.
+            PublicSpeakers = new ObservableCollection<Person>(sortByRecent ? speakers.OrderBy(a => mainViewModel.GetLastPublicTalkDate(a, null)) : speakers);
+        }
+
+        /// <summary>
         /// Recomputes the last date and speaker for each outline from all local talks of this
         /// language group. It writes onto the shared outline objects, so other views of
         /// ProgramLanguageOutlines see the same values.
@@ -2251,6 +2279,34 @@ namespace PublicSpeakerSharing
             var name = (c.Name ?? string.Empty).ToLower();
 
             return (big.Contains(searchText) || name.Contains(searchText));
+        }
+
+        /// <summary>
+        /// Clears the chosen duty types from startDate onward, then fills them for the weekends from
+        /// startDate up to weeks weeks later, both ends included. Weekends with a congregation event
+        /// are skipped. Each duty takes the first candidate of the select-user list, that is the one
+        /// longest without that duty; with no candidate the duty stays empty.
+        /// </summary>
+        public void AutoAssignWeekendAssignments(DateTime startDate, int weeks, bool assignChairman, bool assignWatchtowerReader, bool assignCustom1, bool assignCustom2, bool assignHospitality)
+        {
+            ClearOldWeekendAssignments(startDate, assignChairman, assignWatchtowerReader, assignCustom1, assignCustom2, assignHospitality);
+
+            var duties = new[] { (assignChairman, AssignmentTypes.Chairman), (assignWatchtowerReader, AssignmentTypes.WatchtowerReader), (assignCustom1, AssignmentTypes.CustomWeekend1), (assignCustom2, AssignmentTypes.CustomWeekend2), (assignHospitality, AssignmentTypes.Hospitality) };
+
+            for (DateTime date = startDate; date <= startDate.AddDays(7 * weeks); date = date.AddDays(7))
+            {
+                if (HelperMethods.FindWeekendCongregationEvent(mainViewModel, date, SelectedLanguageGroup?.ID ?? -2, null) != null) continue;
+
+                foreach (var (enabled, type) in duties.Where(a => a.Item1))
+                {
+                    var user = LoadSelectUserList(date, type, SelectedAssignToType, true).FirstOrDefault();
+                    if (user != null)
+                    {
+                        // UserID holds the person ID or the group ID, according to AssignTo.
+                        mainViewModel.SaveAssignment(new Assignment() { ID = mainViewModel.GenerateUniqueAssignmentId(), Date = date, Type = type, LanguageGroupID = (SelectedLanguageGroup?.ID ?? -2), AssignTo = SelectedAssignToType, UserID = SelectedAssignToType == AssignToTypes.Person ? user.PersonID : user.GroupID }, false);
+                    }
+                }
+            }
         }
 
         /// <summary>

@@ -1875,6 +1875,27 @@ namespace PublicSpeakerSharing
             return s;
         }
 
+        /// <summary>
+        /// Reloads the locations for the selected date and day part. The location selection is
+        /// cleared, which also clears the shifts.
+        /// </summary>
+        private void UpdateScheduleLocations()
+        {
+            SchedulePublicWitnessingLocations = new ObservableCollection<PublicWitnessingLocation>(GetLocationsForDayPart(SelectedDate, SelectedTimeCategory));
+            SelectedSchedulePublicWitnessingLocation = null;
+            UpdateScheduleShifts();
+        }
+
+        /// <summary>
+        /// Reloads the shifts of the selected location for the selected date and day part, by start
+        /// time. The shift last given an assignment stays selected when it is among them.
+        /// </summary>
+        private void UpdateScheduleShifts()
+        {
+            SchedulePublicWitnessingShifts = new ObservableCollection<WitnessingSlot>(GetShiftsForDayPart(SelectedSchedulePublicWitnessingLocation, SelectedDate, SelectedTimeCategory).OrderBy(a => a.StartTimeTimeOfDay));
+            SelectedSchedulePublicWitnessingShift = SchedulePublicWitnessingShifts.FirstOrDefault(IsLastEditedShift);
+        }
+
         private List<PublicWitnessingLocation> GetLocationsForDayPart(DateTime date, DayPart dayPart)
         {
             var publicWitnessingLocations = new List<PublicWitnessingLocation>();

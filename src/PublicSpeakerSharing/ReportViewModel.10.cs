@@ -285,21 +285,40 @@ namespace PublicSpeakerSharing
         {
             // FirstOrDefault followed by .Number assumes exactly one year is selected; with none
             // selected this throws.
-            byte[] attendanceTemplate = templateLoader.GetMeetingAttendanceTemplate(SelectedMeetingAttendanceType, SelectedLanguageGroup, YearsList.FirstOrDefault(year => year.IsSelected).Number);
-            byte[] summaryTemplate = templateLoader.GetMeetingAttendanceSummaryTemplate(SelectedMeetingAttendanceType, SelectedLanguageGroup, YearsList.FirstOrDefault(year => year.IsSelected).Number);
+            byte[] attendanceTemplate = chartRenderer.RenderMidweekAttendanceChart(SelectedMeetingAttendanceType, SelectedLanguageGroup, YearsList.FirstOrDefault(year => year.IsSelected).Number);
+            byte[] summaryTemplate = chartRenderer.RenderWeekendAttendanceChart(SelectedMeetingAttendanceType, SelectedLanguageGroup, YearsList.FirstOrDefault(year => year.IsSelected).Number);
             return new AttendanceReportWriter(appContext).FillAttendanceDocument(SelectedMeetingAttendanceType, SelectedLanguageGroup, YearsList.FirstOrDefault(year => year.IsSelected), attendanceTemplate, summaryTemplate, CombinedMeetingAttendance, SelectedTemplate.FilePath, outputPath, format);
         }
 
         private bool GenerateMonthlyReport(string outputPath, ExportFormat format)
         {
-            byte[] monthlyTemplate = templateLoader.GetMonthlyReportTemplate(SelectedMonth.Date);
+            byte[] monthlyTemplate = chartRenderer.RenderBibleStudiesChart(SelectedMonth.Date);
             return new FieldServiceReportExporter3(appContext).ExportReport(SelectedMonth, monthlyTemplate, SelectedTemplate.FilePath, outputPath, format);
         }
 
         private bool GenerateTerritoryReport(string outputPath, ExportFormat format)
         {
-            byte[] territoryTemplate = templateLoader.GetTerritoryReportTemplate();
+            byte[] territoryTemplate = chartRenderer.RenderTerritoryCompletionChart();
             return new TerritoryReportExporter(appContext).GenerateReport(territoryTemplate, SelectedTerritoryTypeIndex, SelectedTerritoryCategory, SelectedTerritoryAreaIndex, SelectedTemplate.FilePath, outputPath, format);
+        }
+
+        /// <summary>
+        /// The circuit overseer report carries the meeting attendance chart and the Bible studies
+        /// chart of the last selected month.
+        /// </summary>
+        private bool GenerateCircuitOverseerReport(string outputPath, ExportFormat format)
+        {
+            byte[] attendanceChart = chartRenderer.RenderMeetingAttendanceChart(SelectedLanguageGroup);
+            byte[] bibleStudiesChart = chartRenderer.RenderBibleStudiesChart(SelectedEndMonth.Date);
+            return new FieldServiceReportExporter2(appContext).ExportReport(SelectedStartMonth.Date, SelectedEndMonth.Date, attendanceChart, bibleStudiesChart, (NameFormat)appContext.Settings.SelectedNameFormatIndex, SelectedTemplate.FilePath, outputPath, format);
+        }
+
+        /// <summary>
+        /// The report's file name without extension: the template name and today's date.
+        /// </summary>
+        private string GetReportFileName()
+        {
+            return HelperMethods.CleanFileName(SelectedTemplate.Name + " " + DateTime.Now.ToString("yyyy-MM-dd"));
         }
 
         private void ShowMissingTemplateError()

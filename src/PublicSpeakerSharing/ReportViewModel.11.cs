@@ -295,7 +295,7 @@ namespace PublicSpeakerSharing
 
         private sealed class ExportRequest
         {
-            public NameFormat nameFormat;
+            public NameFormat NameFormat;
         }
 
         private sealed class ToggleCapture

@@ -234,10 +234,9 @@ namespace PublicSpeakerSharing
 		{
 			get
 			{
-				// Publisher cards for the CO take only the templates under the persons-letter path
-				// and skip the report-type match.
+				// Publisher cards for the CO take the publisher card templates.
 				if (SelectedReportType == ReportTypes.S21PublisherCardsForCO)
-					return appContext.Templates.Where(template => template.FilePath.Contains(Core.TemplatesPathPersonsLetter)).ToList();
+					return appContext.Templates.Where(template => template.Type == ReportTypes.S21PublisherCards.ToString()).ToList();
 				// Templates that share a Name are reduced to the first one found, so the list
 				// never shows the same name twice. For example, two matching templates both named
 				// "A" give one entry.

@@ -263,8 +263,7 @@ namespace PublicSpeakerSharing
 				}
 				else if (SelectedTerritoryFilterIndex == 3)
 				{
-					// Only people for whom CanHaveTerritoryAssignments() is true are offered.
-					foreach (Person item in this.appContext.PersonListAssignTerritory.Where(a => a.CanHaveTerritoryAssignments()))
+					foreach (Person item in this.appContext.PersonListAssignTerritory)
 					{
 						// The ContainsKey check skips a repeated ID instead of letting Add throw,
 						// and keeps the first name seen.

@@ -34,7 +34,7 @@ namespace PublicSpeakerSharing
                 || (ReportNeedsYears && !YearsList.Any(a => a.IsSelected))
                 || (ReportNeedsMonth && SelectedMonth == null)
                 || (ReportNeedsMultipleMonths && (SelectedStartMonth == null || SelectedEndMonth == null))
-                || (ReportNeedsWeeks && !Weeks.Any(a => a.GenerateOnPrintReport == true))
+                || (ReportNeedsWeeks && !Weeks.Any(a => a.IsSelected == true))
                 || (ReportNeedsTerritories && SelectedTerritoryObjects.Count == 0)
                 || (SelectedReportType == ReportTypes.MemorialSchedule && (MemorialSchedule == null || MemorialEvent == null))
                 || (SelectedReportType == ReportTypes.CustomSchedules && SelectedCustomSchedule == null)
@@ -43,7 +43,7 @@ namespace PublicSpeakerSharing
                 || (SelectedReportType == ReportTypes.PublicSpeakersExchangeSummary && (SelectedPublicSpeakerCongregationID == "-1" || SelectedPublicSpeakerCongregationID == string.Empty))
                 || (SelectedReportType == ReportTypes.FieldServiceSchedule
                     && SelectedTemplate != null && SelectedTemplate.FilePath.Contains("2_columns_2023_2_weeks")
-                    && Weeks.Count(a => a.GenerateOnPrintReport) != 4)
+                    && Weeks.Count(a => a.IsSelected) != 4)
                 || (CanSelectPersons && SelectedPersonObjects.Count == 0))
             {
                 // A two-week, two-column field service template needs exactly four weeks marked
@@ -80,10 +80,10 @@ namespace PublicSpeakerSharing
                 }
                 else if (SelectedTerritoryFilterIndex == 4)
                 {
-                    // Matches territories whose value from appContext.tlo equals
+                    // Matches territories whose assigned service group equals
                     // SelectedTerritoryDataID; -1 keeps every territory in the category.
                     TerritoriesList = appContext.TerritoriesList.Where(a => (a.CategoryID == SelectedTerritoryCategory.ID || SelectedTerritoryCategory.ID == -1))
-                                                       .Where(a => appContext.tlo(a.ID) == SelectedTerritoryDataID || SelectedTerritoryDataID == -1).ToList();
+                                                       .Where(a => appContext.GetTerritoryAssignedFieldServiceGroupID(a.ID) == SelectedTerritoryDataID || SelectedTerritoryDataID == -1).ToList();
                 }
                 else if (SelectedTerritoryFilterIndex == 5)
                 {
@@ -95,21 +95,21 @@ namespace PublicSpeakerSharing
                 }
                 else if (SelectedTerritoryFilterIndex == 7)
                 {
-                    // A territory with no value from tlh is never overdue. Otherwise it becomes
+                    // A territory not assigned is never overdue. Otherwise it becomes
                     // overdue once TerritoriesOverduePeriod months have passed since that date,
                     // e.g. a period of 4 and a date of 10 January means overdue after 10 May.
                     TerritoriesList = appContext.TerritoriesList.Where(a => ((a.CategoryID == SelectedTerritoryCategory.ID || SelectedTerritoryCategory.ID == -1)
-                                                                      && appContext.tlh(a.ID, true).HasValue && (System.DateTime.Now > appContext.tlh(a.ID, true).Value.AddMonths(appContext.CongregationTerritory.TerritoriesOverduePeriod))))
+                                                                      && appContext.GetTerritoryDateAssigned(a.ID, true).HasValue && (System.DateTime.Now > appContext.GetTerritoryDateAssigned(a.ID, true).Value.AddMonths(appContext.CongregationTerritory.TerritoriesOverduePeriod))))
                                                        .ToList();
                 }
                 else if (SelectedTerritoryFilterIndex == 8)
                 {
                     // Unlike the branch above, a missing date counts as qualifying here. A
-                    // territory passes only when neither tlh nor tll holds a date from the last
+                    // territory passes only when neither the assigned nor the last completed date is from the last
                     // six months.
                     TerritoriesList = appContext.TerritoriesList.Where(a => ((a.CategoryID == SelectedTerritoryCategory.ID || SelectedTerritoryCategory.ID == -1)
-                                                                      && (!appContext.tlh(a.ID, true).HasValue || (appContext.tlh(a.ID, true).Value.AddMonths(6) < System.DateTime.Now))
-                                                                      && (!appContext.tll(a.ID).HasValue || (appContext.tll(a.ID).Value.AddMonths(6) < System.DateTime.Now))))
+                                                                      && (!appContext.GetTerritoryDateAssigned(a.ID, true).HasValue || (appContext.GetTerritoryDateAssigned(a.ID, true).Value.AddMonths(6) < System.DateTime.Now))
+                                                                      && (!appContext.GetTerritoryDateLastCompleted(a.ID).HasValue || (appContext.GetTerritoryDateLastCompleted(a.ID).Value.AddMonths(6) < System.DateTime.Now))))
                                                        .ToList();
                 }
                 else if (SelectedTerritoryFilterIndex == 9)
@@ -164,11 +164,11 @@ namespace PublicSpeakerSharing
         /// S21 card types, while Save depends on IsReportValid alone.
         /// </summary>
         public ICommand Preview => new RelayCommand(
-            PreviewAsync,
+            PreviewReport,
             () => (IsReportValid() && (SelectedReportType != ReportTypes.S21PublisherCards && SelectedReportType != ReportTypes.S21PublisherCardsForCO)));
 
         public ICommand Save => new RelayCommand(
-            SaveAndOpenAsync,
+            SaveReport,
             () => IsReportValid());
 
         /// <summary>
@@ -176,11 +176,11 @@ namespace PublicSpeakerSharing
         /// enabled or disabled together.
         /// </summary>
         public ICommand Email => new RelayCommand<RecipientGroups?>(
-            EmailAsync,
+            EmailReport,
             (a) => IsReportValid() && (SelectedReportType != ReportTypes.S21PublisherCards && SelectedReportType != ReportTypes.S21PublisherCardsForCO));
 
         public ICommand Print => new RelayCommand(
-            PrintAsync,
+            PrintReport,
             () => IsReportValid() && (SelectedReportType != ReportTypes.S21PublisherCards && SelectedReportType != ReportTypes.S21PublisherCardsForCO));
 
         #endregion Commands

@@ -313,6 +313,28 @@ internal sealed partial class ReportViewModel : ObservableObject
 		return (initial + person.LastName).Trim();
 	}
 
+	private sealed class PassContext
+	{
+		public ExportRequest Request;
+
+		public bool UseCompactNames;
+
+		internal string FormatName(Person person)
+		{
+			return BuildPersonFileLabel(person, Request.NameFormat, UseCompactNames);
+		}
+	}
+
+	private sealed class ExportDestination
+	{
+		public string BasePath;
+
+		internal string CombineWithBasePath(string fileName)
+		{
+			return Path.Combine(BasePath, fileName);
+		}
+	}
+
 	internal static (string FolderPath, string AttachmentPath, Dictionary<Person, string> PersonFiles) CreateExportPath(CongregationDataViewModel congregationData, List<Person> personsToExport, List<ServiceYear> periodsToExport, NameFormat nameFormat, string parentFolderPath, bool includeAttachment, bool useGroups, ExportFormat exportFormat)
 	{
 		// The time is read once, so both passes and every name use the same date.

@@ -19,7 +19,7 @@ namespace PublicSpeakerSharing {
         private string ChooseOutputFile() {
             string result;
             try {
-                string outputPath = GetOutputPath();
+                string outputPath = GetReportFileName();
                 // Both S21 card reports get a folder picker instead of a save dialog, so FileName
                 // here is a directory, not a file.
                 if (SelectedReportType == ReportType.S21PublisherCardsForCO || SelectedReportType == ReportType.S21PublisherCards) {
@@ -83,7 +83,7 @@ namespace PublicSpeakerSharing {
             // the missing months as month and year in the program language.
             if (list.Any()) {
                 Application.Current.Dispatcher.Invoke(new Action(() => {
-                    new ErrorReport(appContext.ProgramUI.TheFollowingReportsAreNeededString + string.Join(", ", from a in list select a.ToString("MMMM yyyy", appContext.ProgramLanguageCultureInfo))) {
+                    new ErrorReport(appContext.ProgramUI.CongregationFieldServiceReportsNotYetSubmitted + string.Join(", ", from a in list select a.ToString("MMMM yyyy", appContext.ProgramLanguageCultureInfo))) {
                         Owner = Application.Current.MainWindow,
                         DataContext = this
                     }.ShowDialog();
@@ -541,20 +541,20 @@ namespace PublicSpeakerSharing {
         private bool MatchesTerritoryDataId(Territory a) {
             // Here the same selection is compared with the data ID looked up for the territory,
             // not with its Type.
-            return (a.CategoryID == SelectedTerritoryCategory.ID || SelectedTerritoryCategory.ID == -1) && (appContext.GetTerritoryDataID(a.ID) == SelectedTerritoryDataID || SelectedTerritoryDataID == -1);
+            return (a.CategoryID == SelectedTerritoryCategory.ID || SelectedTerritoryCategory.ID == -1) && (appContext.GetTerritoryAssignedPersonID(a.ID) == SelectedTerritoryDataID || SelectedTerritoryDataID == -1);
         }
 
         private bool HasLastVisitRecord(Territory a) {
             if (a.CategoryID == SelectedTerritoryCategory.ID || SelectedTerritoryCategory.ID == -1) {
                 // Only territories in the selected category are counted, and they must have a last
                 // visit date.
-                return appContext.GetTerritoryLastVisitDate(a.ID, true).HasValue;
+                return appContext.GetTerritoryDateAssigned(a.ID, true).HasValue;
             }
             return false;
         }
 
         private bool HasTerritoryCoverage(Territory a) {
-            return (a.CategoryID == SelectedTerritoryCategory.ID || SelectedTerritoryCategory.ID == -1) && appContext.GetTerritoryHasAssignments(a, 0);
+            return (a.CategoryID == SelectedTerritoryCategory.ID || SelectedTerritoryCategory.ID == -1) && appContext.TerritoryIsOutForService(a, 0);
         }
 
         /// <summary>
@@ -564,9 +564,9 @@ namespace PublicSpeakerSharing {
         /// </summary>
         private bool IsTerritoryVisitOverdue(Territory a) {
             if (a.CategoryID == SelectedTerritoryCategory.ID || SelectedTerritoryCategory.ID == -1) {
-                if (!appContext.GetTerritoryLastVisitDate(a.ID, true).HasValue || appContext.GetTerritoryLastVisitDate(a.ID, true).Value.AddMonths(12) < DateTime.Now) {
-                    if (appContext.GetTerritoryLastWorkedDate(a.ID).HasValue) {
-                        return appContext.GetTerritoryLastWorkedDate(a.ID).Value.AddMonths(12) < DateTime.Now;
+                if (!appContext.GetTerritoryDateAssigned(a.ID, true).HasValue || appContext.GetTerritoryDateAssigned(a.ID, true).Value.AddMonths(12) < DateTime.Now) {
+                    if (appContext.GetTerritoryDateLastCompleted(a.ID).HasValue) {
+                        return appContext.GetTerritoryDateLastCompleted(a.ID).Value.AddMonths(12) < DateTime.Now;
                     }
                     return true;
                 }
@@ -580,8 +580,8 @@ namespace PublicSpeakerSharing {
         /// </summary>
         private bool IsTerritoryRecordDueSixMonths(Territory a) {
             if (a.CategoryID == SelectedTerritoryCategory.ID || SelectedTerritoryCategory.ID == -1) {
-                if (appContext.GetTerritoryLastWorkedDate(a.ID).HasValue) {
-                    return appContext.GetTerritoryLastWorkedDate(a.ID).Value.AddMonths(6) < DateTime.Now;
+                if (appContext.GetTerritoryDateLastCompleted(a.ID).HasValue) {
+                    return appContext.GetTerritoryDateLastCompleted(a.ID).Value.AddMonths(6) < DateTime.Now;
                 }
                 return true;
             }
@@ -594,8 +594,8 @@ namespace PublicSpeakerSharing {
         /// </summary>
         private bool IsTerritoryRecordOverdue(Territory a) {
             if (a.CategoryID == SelectedTerritoryCategory.ID || SelectedTerritoryCategory.ID == -1) {
-                if (appContext.GetTerritoryLastWorkedDate(a.ID).HasValue) {
-                    return appContext.GetTerritoryLastWorkedDate(a.ID).Value.AddMonths(12) < DateTime.Now;
+                if (appContext.GetTerritoryDateLastCompleted(a.ID).HasValue) {
+                    return appContext.GetTerritoryDateLastCompleted(a.ID).Value.AddMonths(12) < DateTime.Now;
                 }
                 return true;
             }

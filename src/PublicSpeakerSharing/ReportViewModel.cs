@@ -392,8 +392,8 @@ namespace PublicSpeakerSharing
 		{
 			get
 			{
-				// Undefined means no report is chosen; every other report type counts as selected.
-				return this.SelectedReportType != NWS_Desktop.UI_Objects.Enums.ReportTypes.Undefined;
+				// NotSelected means no report is chosen; every other report type counts as selected.
+				return this.SelectedReportType != NWS_Desktop.UI_Objects.Enums.ReportTypes.NotSelected;
 			}
 		}
 
@@ -767,7 +767,7 @@ namespace PublicSpeakerSharing
 			{
 				// The first schedule in the list that matches the memorial test wins; null when
 				// there is none.
-				return this.appContext.SchedulesList.FirstOrDefault(DelegateCache.IsMemorialSchedule);
+				return this.appContext.SchedulesList.FirstOrDefault(a => a.Type == NWS_Desktop.UI_Objects.Enums.CustomScheduleTypes.Memorial);
 			}
 		}
 
@@ -778,13 +778,13 @@ namespace PublicSpeakerSharing
 				MemorialQuery query = new MemorialQuery();
 				// The filter date is the earliest selected date of the memorial schedule, and is
 				// null when there is no memorial schedule, its dates are null, or it has no dates.
-				query.FilterDate = this.MemorialSchedule?.SelectedDates?.OrderBy<DateTime, DateTime>(DelegateCache.ToDate).Select<DateTime, DateTime?>(DelegateCache.ToNullableDate).FirstOrDefault();
+				query.filterDate = this.MemorialSchedule?.SelectedDates?.OrderBy(a => a).Select(a => (DateTime?)a).FirstOrDefault();
 
 				// Only memorial events with a start date are kept, so the Value read in the
 				// ordering never meets a null; among them the earliest that passes the date filter
 				// is returned, or null if none passes.
 				return this.appContext.CongregationEventsList
-					.Where(DelegateCache.IsMemorialEventWithStartDate)
+					.Where(a => a.Type == NWS_Desktop.UI_Objects.Enums.EventTypes.Memorial && a.StartDate.HasValue)
 					.OrderBy((CongregationEvent item) => item.StartDate.Value)
 					.FirstOrDefault(query.MatchesFilterDate);
 			}

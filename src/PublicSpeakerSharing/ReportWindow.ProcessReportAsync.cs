@@ -5,6 +5,38 @@ namespace PublicSpeakerSharing
 	internal sealed partial class ReportViewModel : MicroMvvm.ObservableObject
 	{
 		private bool cardsExportFailed;
+
+		/// <summary>
+		/// Carries one run's output path, format and result, so the report methods run on the UI
+		/// thread through the Dispatcher can set the same result as GenerateReport reads.
+		/// </summary>
+		private sealed class ReportGenerator
+		{
+			public ReportViewModel Owner;
+
+			public string OutputPath;
+
+			public NWS_Desktop.UI_Objects.Enums.ExportFormat Format;
+
+			public bool Succeeded;
+
+			internal void GenerateMeetingAttendanceReport() => Succeeded = Owner.GenerateMeetingAttendanceReport(OutputPath, Format);
+
+			internal void GenerateMonthlyReport() => Succeeded = Owner.GenerateMonthlyReport(OutputPath, Format);
+
+			internal void GenerateTerritoryReport() => Succeeded = Owner.GenerateTerritoryReport(OutputPath, Format);
+
+			internal void GenerateCircuitOverseerReport() => Succeeded = Owner.GenerateCircuitOverseerReport(OutputPath, Format);
+
+			internal void ShowMissingTemplateError() => Owner.ShowMissingTemplateError();
+
+			internal bool IsSelectedCongregation(NWS_Desktop.Models.PublicSpeakerCongregation a) => a.ID == Owner.SelectedPublicSpeakerCongregationID;
+
+			internal bool IsSelectedCongregationAlternate(NWS_Desktop.Models.PublicSpeakerCongregation a) => a.ID == Owner.SelectedPublicSpeakerCongregationID;
+
+			internal bool IsSelectedCongregationSecondary(NWS_Desktop.Models.PublicSpeakerCongregation a) => a.ID == Owner.SelectedPublicSpeakerCongregationID;
+		}
+
 		/// <summary>
 		/// Runs one report export and returns whether it succeeded. When the template is missing or
 		/// unreadable, nothing is written, an error is shown on the UI thread, and the method
@@ -158,9 +190,9 @@ namespace PublicSpeakerSharing
 					}
 					case NWS_Desktop.UI_Objects.Enums.ReportTypes.S21PublisherCards:
 					{
-						// Cards are ordered by Name so multi-person output comes out in a stable
+						// Cards are ordered by reversed full name so multi-person output comes out in a stable
 						// alphabetical order, whatever order the people were selected in.
-						result = new FieldServiceReportExporter(appContext).GeneratePersonDocuments(SelectedPersonsToPrint.OrderBy((NWS_Desktop.Models.Person person) => person.Name).ToList(), YearsList.Where((ServiceYear year) => year.IsSelected).ToList(), (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, CombineInto1File, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
+						result = new FieldServiceReportExporter(appContext).GeneratePersonDocuments(SelectedPersonsToPrint.OrderBy((NWS_Desktop.Models.Person person) => person.FullNameReverse).ToList(), YearsList.Where((ServiceYear year) => year.IsSelected).ToList(), (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, CombineInto1File, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						// This records a card export failure separately from Succeeded so callers
@@ -262,11 +294,11 @@ namespace PublicSpeakerSharing
 						// the document cannot include spiritual or assignment data without the
 						// matching permission. Like SeparateByGroup, the change persists in the
 						// view model.
-						if (appContext.UserAccess.PersonSpiritualAccess == NWS_Desktop.UI_Objects.Enums.AccessLevel.None)
+						if (appContext.UserAccess.PersonSpiritualAccess == NWS_Desktop.UI_Objects.Enums.ViewAccessTypes.None)
 						{
 							IncludeSpiritual = false;
 						}
-						if (appContext.UserAccess.PersonAssignAccess == NWS_Desktop.UI_Objects.Enums.AccessLevel.None)
+						if (appContext.UserAccess.PersonAssignAccess == NWS_Desktop.UI_Objects.Enums.ViewAccessTypes.None)
 						{
 							IncludeAssign = false;
 						}

@@ -69,6 +69,22 @@ namespace PublicSpeakerSharing {
         
         private string selectUserSearchText;
         
+        public ScheduleViewModel(CongregationDataViewModel congregationData) {
+            this.congregationData = congregationData;
+            // The working window runs from one month before today to four months after.
+            this.displayStartDate = DateTime.Today.AddMonths(-1).Date;
+            this.displayEndDate = DateTime.Today.AddMonths(4).Date;
+            // The week is listed Monday first, so Sunday comes last.
+            this.weekdays = new ObservableCollection<MeetingDayOption>();
+            for (int idx = 0; idx < 7; idx++) {
+                DayOfWeek day = (DayOfWeek)(((int)DayOfWeek.Monday + idx) % 7);
+                this.weekdays.Add(new MeetingDayOption(day, congregationData.ProgramLanguageCultureInfo.DateTimeFormat.GetDayName(day)));
+            }
+            this.selectedWeekdays = new ObservableCollection<MeetingDayOption>();
+            this.selectedWeekdays.CollectionChanged += new NotifyCollectionChangedEventHandler(this.OnSelectedWeekdaysChanged);
+            this.SelectedSchedule = congregationData.SchedulesListUser.FirstOrDefault();
+        }
+        
         public DateTime DisplayStartDate {
             get {
                 return this.displayStartDate;
@@ -785,6 +801,30 @@ namespace PublicSpeakerSharing {
         private bool CanRemoveSchedule() {
             return (this.CanEdit() 
                         && (this.SelectedSchedule != null));
+        }
+        
+        /// <summary>
+        /// Deletes the schedule, its roles and the duties of those roles, then selects the first
+        /// remaining schedule, or none.
+        /// </summary>
+        private void ExecuteRemoveSchedule() {
+            if (!this.CanRemoveSchedule()) {
+                return;
+            }
+            Schedule schedule = this.SelectedSchedule;
+            // The role IDs are taken before deletion, because the roles are gone afterwards.
+            List<Role> roles = this.congregationData.RolesList.Where(role =>
+                        (role.ScheduleID == schedule.ID)).ToList();
+            this.congregationData.DeleteSchedule(schedule.ID);
+            foreach (Role role in roles) {
+                this.congregationData.DeleteRole(role.ID);
+                foreach (Duty duty in this.congregationData.DutiesList.Where(d =>
+                            (d.CustomScheduleRoleID == role.ID)).ToList()) {
+                    this.congregationData.DeleteDutyById(duty.ID);
+                }
+            }
+            this.SelectedSchedule = this.congregationData.SchedulesListUser.FirstOrDefault();
+            this.RebuildScheduleRows();
         }
         
         /// <summary>

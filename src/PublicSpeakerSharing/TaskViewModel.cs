@@ -56,7 +56,7 @@ namespace PublicSpeakerSharing
                     RaisePropertyChanged(nameof(UserCreatedTaskSelected));
                     RaisePropertyChanged(nameof(SelectedTaskStatus));
                     RaisePropertyChanged(nameof(SelectedTaskStatusColor));
-                    UpdateSelectedTaskPersons();
+                    LoadSelectedTaskPersons();
                 }
             }
         }
@@ -87,6 +87,18 @@ namespace PublicSpeakerSharing
                     _SelectedTaskPersons = value;
                     RaisePropertyChanged(nameof(SelectedTaskPersons));
                 }
+            }
+        }
+
+        /// <summary>
+        /// Fills the persons list from the selected task's person IDs and listens for changes to it.
+        /// </summary>
+        private void LoadSelectedTaskPersons()
+        {
+            if (SelectedTask != null)
+            {
+                SelectedTaskPersons = new ObservableCollection<Person>(main.PersonsList.Where(a => SelectedTask.PersonIDs.Contains(a.ID)));
+                SelectedTaskPersons.CollectionChanged += UpdateSelectedTaskPersons;
             }
         }
 

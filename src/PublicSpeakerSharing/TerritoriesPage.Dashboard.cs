@@ -92,7 +92,7 @@ internal sealed partial class TerritoryAssignmentViewModel : ObservableObject
         List<TerritoryAssignment> allAssignments = appContext.TerritoryAssignmentsList.ToList();
 
         // Build lookup dictionaries
-        List<Territory> dashboardTerritories = allTerritories.Where(t => t.TerritoryCategoryID == categoryId).ToList();
+        List<Territory> dashboardTerritories = allTerritories.Where(t => t.CategoryID == categoryId).ToList();
         HashSet<int> territoryIdsToConsider = dashboardTerritories.Select(a => a.ID).ToHashSet();
         Dictionary<int, Territory> territoryLookup = dashboardTerritories.ToDictionary(a => a.ID);
         

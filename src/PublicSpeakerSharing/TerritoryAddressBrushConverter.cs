@@ -27,13 +27,13 @@ public class TerritoryAddressBrushConverter : IMultiValueConverter
 
 				// A single address is coloured from its own status, while a location with
 				// apartments is coloured from all of them.
-				if (address.AddressType != (int)TerritoryAddressTypeEnum.LocationWithApartments)
+				if (address.AddressType != (int)TerritoryAddressTypes.Apartment)
 				{
 					var notHomeAttempts = address.NotHomeAttempt;
 
 					switch (status)
 					{
-						case AddressVisitStatuses.Unassigned:
+						case AddressVisitStatuses.Available:
 							return Brushes.White;
 						// A not-home visit stays white until the attempt count reaches the
 						// configured limit. For example, with a limit of 3, two attempts give
@@ -78,7 +78,7 @@ public class TerritoryAddressBrushConverter : IMultiValueConverter
 				{
 					switch ((AddressVisitStatuses)apartment.Status)
 					{
-						case AddressVisitStatuses.Unassigned:
+						case AddressVisitStatuses.Available:
 							unassignedCounter += 1;
 							break;
 						case AddressVisitStatuses.Home:

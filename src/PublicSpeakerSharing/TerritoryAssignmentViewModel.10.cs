@@ -63,7 +63,7 @@ namespace PublicSpeakerSharing {
                 {
                     // Without sharing there is nothing to download, so the local map is opened on
                     // the UI thread.
-                    Application.Current.Dispatcher.Invoke(new Action(OpenSelectedTerritoryMap));
+                    Application.Current.Dispatcher.Invoke(() => OpenMapImage.Execute(null));
                     return;
                 }
 
@@ -91,11 +91,11 @@ namespace PublicSpeakerSharing {
                 if (!result.GetValueOrDefault())
                     return;
 
-                PlaceAddressMarker(3);
-                // Gives the marker placement a second before the save check runs.
+                ShowMapLoadingFor(3);
+                // Gives the map loading a second before the upload runs.
                 await Task.Delay(1000);
 
-                bool fileExists = await ConfirmTerritorySaveAsync(SelectedTerritory);
+                bool fileExists = await UploadTerritoryMapAsync(SelectedTerritory);
 
                 // Territory properties are raised only when the check returns false.
                 if (!fileExists)

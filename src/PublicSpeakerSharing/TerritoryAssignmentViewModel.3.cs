@@ -131,7 +131,7 @@ namespace PublicSpeakerSharing
             // key.
             SelectedTerritoryLabel = new NWS_Desktop.Models.TerritoryLabel()
             {
-                ID = appContext.GetNewTerritoryLabelPrimaryKeyCode(),
+                ID = appContext.GenerateUniqueLabelId(),
                 TerritoryID = SelectedTerritory.ID,
                 LatitudeMeters = latitude,
                 LongitudeMeters = longitude,
@@ -147,7 +147,7 @@ namespace PublicSpeakerSharing
             // Otherwise the pending label is dropped.
             if ((territoryLabelDialog.ShowDialog() ?? false) && !string.IsNullOrWhiteSpace(SelectedTerritoryLabel.Text))
             {
-                appContext.AddTerritoryLabel(SelectedTerritoryLabel, false);
+                appContext.SaveTerritoryLabel(SelectedTerritoryLabel, false);
 
                 AddLabelsToMap?.Invoke();
                 RaiseAllTerritoryProperties();
@@ -271,7 +271,7 @@ namespace PublicSpeakerSharing
             RaiseAllTerritoryProperties();
             if (IsAddressListMode())
             {
-                UpdateAddressesCollectionView();
+                UpdateFilteredTerritories();
             }
             else
             {
@@ -319,7 +319,7 @@ namespace PublicSpeakerSharing
                 {
                     // When none matches, a new assignment is created with a fresh key, tied only
                     // to the selected territory.
-                    DefaultTerritoryAssignment = new NWS_Desktop.Models.TerritoryAssignment { ID = appContext.GetNewTerritoryAssignmentPrimaryKeyCode(), TerritoryID = SelectedTerritory.ID };
+                    DefaultTerritoryAssignment = new NWS_Desktop.Models.TerritoryAssignment { ID = appContext.GenerateUniqueAssignmentId2(), TerritoryID = SelectedTerritory.ID };
                 }
 
                 PublisherLocked = IsSelectedTerritoryAssigned || SelectedTerritorySelfAssigned;
@@ -391,7 +391,7 @@ namespace PublicSpeakerSharing
             RaisePropertyChanged(StringResolver.GetString(-280714683));
             RaisePropertyChanged(StringResolver.GetString(-280711774));
 
-            LoadTerritoryDataAsync();
+            LoadSelectedTerritoryDataSize();
             RaiseMapStateChanged();
             LoadSelectedTerritoryMap();
         }
@@ -421,7 +421,7 @@ namespace PublicSpeakerSharing
         public void SetTerritoryListFilter(MapMode mode)
         {
             ApplyTerritoryListFilter(mode);
-            UpdateAddressesCollectionView();
+            UpdateFilteredTerritories();
         }
 
         /// <summary>
@@ -643,8 +643,8 @@ namespace PublicSpeakerSharing
                 item.IsSelected = false;
             }
 
-            SelectedEditTerritoryCategory = new NWS_Desktop.Models.TerritoryCategory { ID = appContext.GetNewTerritoryCategoryPrimaryKeyCode(), Name = StringResolver.GetString(-280926410) + appContext.ProgramUI.Name + StringResolver.GetString(-280926402) };
-            appContext.AddTerritoryCategory(SelectedEditTerritoryCategory, false);
+            SelectedEditTerritoryCategory = new NWS_Desktop.Models.TerritoryCategory { ID = appContext.GenerateCategoryId(), Name = StringResolver.GetString(-280926410) + appContext.ProgramUI.Name + StringResolver.GetString(-280926402) };
+            appContext.SaveCategory(SelectedEditTerritoryCategory, false);
         }
 
         public ICommand DeleteTerritoryCategory
@@ -667,7 +667,7 @@ namespace PublicSpeakerSharing
                             item.CategoryID = 0;
                         }
 
-                        appContext.DeleteTerritoryCategory(SelectedEditTerritoryCategory.ID);
+                        appContext.DeleteCategory2(SelectedEditTerritoryCategory.ID);
                     }
 
                 }, () => SelectedEditTerritoryCategory != null && SelectedEditTerritoryCategory.ID > 0 && appContext.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit);
@@ -721,8 +721,8 @@ namespace PublicSpeakerSharing
             {
                 return new RelayCommand(() =>
                 {
-                    SelectedEditTerritoryArea = new NWS_Desktop.Models.TerritoryArea { ID = appContext.GetNewTerritoryAreaPrimaryKeyCode(), Name = StringResolver.GetString(-280926410) + appContext.ProgramUI.Name + StringResolver.GetString(-280926402) };
-                    appContext.AddTerritoryArea(SelectedEditTerritoryArea, false);
+                    SelectedEditTerritoryArea = new NWS_Desktop.Models.TerritoryArea { ID = appContext.GenerateUniqueAreaId(), Name = StringResolver.GetString(-280926410) + appContext.ProgramUI.Name + StringResolver.GetString(-280926402) };
+                    appContext.SaveArea(SelectedEditTerritoryArea, false);
                 }, CanAddTerritoryArea);
             }
         }
@@ -760,7 +760,7 @@ namespace PublicSpeakerSharing
                     item.AreaID = 0;
                 }
 
-                appContext.DeleteTerritoryArea(SelectedEditTerritoryArea.ID);
+                appContext.DeleteArea(SelectedEditTerritoryArea.ID);
             }
         }
 

@@ -67,12 +67,12 @@ namespace PublicSpeakerSharing
             // The new territory is assigned to SelectedTerritory before it is saved, so the
             // property refresh below shows it as the current one.
             SelectedTerritory = new Territory() { ID = appContext.GenerateUniqueTerritoryId(), CategoryID = catID };
-            appContext.UpdateTerritory(SelectedTerritory, false);
+            appContext.AddTerritoryFromList(SelectedTerritory, false);
 
-            // The property change notifications are raised before SelectedTerritoryChanged, so
-            // that the handler works with bindings that already reflect the new territory.
+            // The property change notifications are raised before UpdateFilteredTerritories, so
+            // that the list is rebuilt with bindings that already reflect the new territory.
             RaiseAllTerritoryProperties();
-            SelectedTerritoryChanged();
+            UpdateFilteredTerritories();
         }
 
 
@@ -88,7 +88,7 @@ namespace PublicSpeakerSharing
                     // Only 50 territories can erased at a time
                     if (selectedTerritoryObjects.Count() > 50)
                     {
-                        MessageBoxCustom mb = new MessageBoxCustom(appContext.ProgramUI.OnlyDelete50Territories);
+                        MessageDialog2 mb = new MessageDialog2(appContext.ProgramUI.OnlyDelete50Territories);
                         mb.Owner = System.Windows.Application.Current.MainWindow;
                         mb.DataContext = this;
                         mb.ShowDialog();
@@ -111,7 +111,7 @@ namespace PublicSpeakerSharing
                         RefreshTerritories?.Invoke();
                         SelectedTerritory = null;
                         RaiseAllTerritoryProperties();
-                        SelectedTerritoryChanged();
+                        UpdateFilteredTerritories();
                     }
                 }, () =>
                 {
@@ -140,7 +140,7 @@ namespace PublicSpeakerSharing
                         var addressItems = appContext.TerritoryAddressesList.Where(a => a.TerritoryID == SelectedTerritory.ID).ToList();
                         foreach (var da in addressItems)
                         {
-                            da.Latitude = da.Longitude = null;
+                            da.Latitude = da.Longitude = 0;
                         }
 
                         // Both MapPolygon and GeoJson are cleared because the can-execute checks
@@ -237,12 +237,12 @@ namespace PublicSpeakerSharing
             {
                 return new RelayCommand(() =>
                 {
-                    // A right click places a marker only when a territory is selected and no shape
+                    // A right click shows the map loading only when a territory is selected and no shape
                     // drawing, shape editing or marker editing is in progress. Otherwise it does
                     // nothing.
                     if (SelectedTerritory != null && !IsDrawingShape && !IsEditingShape && !IsEditingAddressMarker)
                     {
-                        PlaceAddressMarker(5);
+                        ShowMapLoadingFor(5);
                     }
                 });
             }
@@ -322,7 +322,7 @@ namespace PublicSpeakerSharing
 
             // Physical and Business territories need a boundary before they can take addresses.
             // Only MapPolygon is checked here.
-            if (SelectedTerritory.Type == TerritoryTypes.Physical || SelectedTerritory.Type == TerritoryTypes.Business)
+            if (SelectedTerritory.Type == TerritoryTypes.InPerson || SelectedTerritory.Type == TerritoryTypes.Business)
             {
                 if (string.IsNullOrWhiteSpace(SelectedTerritory.MapPolygon))
                 {
@@ -385,7 +385,7 @@ namespace PublicSpeakerSharing
         {
             get
             {
-                return new RelayCommand(LocateAddress, () =>
+                return new RelayCommand(async () => await SearchAddress(SelectedTerritoryAddress, false), () =>
                 {
                     // Locating is offered only for an address that has no coordinates yet and has
                     // LogAddress text to search with.
@@ -446,7 +446,7 @@ namespace PublicSpeakerSharing
 
                     // FindIndex returns -1 when no category matches the territory's CategoryID.
                     SelectedTerritoryCategoryIndexMoveAddress = appContext.TerritoryCategoriesListWithAll.FindIndex(a => a.ID == SelectedTerritory.CategoryID);
-                    TerritoryCategoryChangedMoveAddress();
+                    UpdateFilteredTerritoriesMoveAddress();
                     // The default target is the first listed territory other than the current one.
                     // If there is none it stays null, and the move below is skipped even when the
                     // dialog is accepted.

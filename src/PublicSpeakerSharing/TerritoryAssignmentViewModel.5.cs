@@ -39,7 +39,7 @@ DataContext = this
 };
 if (a.ShowDialog().GetValueOrDefault()) {
 // Both coordinates are cleared together, so an address never keeps one without the other.
-SelectedTerritoryAddress.Latitude = SelectedTerritoryAddress.Longitude = null;
+SelectedTerritoryAddress.Latitude = SelectedTerritoryAddress.Longitude = 0;
 }
 }
 ,
@@ -465,7 +465,7 @@ return CanConvertTerritory();
     }
 
     private bool CanConvertTerritory() {
-      if (SelectedTerritory != null && (SelectedTerritory.Type == TerritoryTypes.Residential || SelectedTerritory.Type == TerritoryTypes.Business) && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit) {
+      if (SelectedTerritory != null && (SelectedTerritory.Type == TerritoryTypes.InPerson || SelectedTerritory.Type == TerritoryTypes.Business) && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit) {
         return true;
       }
       return false;
@@ -511,7 +511,7 @@ DataContext = this
         // The territory record is written before its addresses and apartments, so they never refer
         // to a territory that has not been stored yet.
         if (c.Count > 0) {
-          appContext.UpdateTerritory(NewConvertTerritory, false);
+          appContext.AddTerritoryFromList(NewConvertTerritory, false);
           foreach (var e in c) {
             appContext.UpdateAddress(e, false, false);
           }
@@ -526,7 +526,7 @@ RaisePropertyChanged("SelectedTerritory"));
 RaisePropertyChanged("TerritoriesList"));
         }
         RaiseAllTerritoryProperties();
-        SaveData();
+        SaveSelectedTerritory();
       }
     }
 

@@ -61,7 +61,7 @@ namespace PublicSpeakerSharing
             {
                 // For a building, the building's own status is ignored and each apartment is
                 // tested instead.
-                if(address.AddressType == (int)TerritoryAddress.TerritoryAddressTypes.Building)
+                if(address.AddressType == (int)TerritoryAddressTypes.Apartment)
                 {
                     // The building record is created up front but is only added if at least one
                     // apartment matched; a building whose apartments all fail the filter is
@@ -141,7 +141,7 @@ namespace PublicSpeakerSharing
         {
             foreach (var address in appContext.TerritoryAddressesList.Where(ex => ex.TerritoryID == SelectedTerritory.ID).ToList())
             {
-                if (address.AddressType == (int)TerritoryAddress.TerritoryAddressTypes.Building)
+                if (address.AddressType == (int)TerritoryAddressTypes.Apartment)
                 {
                     // Each apartment in a building becomes a separate address in the new
                     // territory. Neither its status nor an empty phone number is checked here, so
@@ -203,7 +203,7 @@ namespace PublicSpeakerSharing
         {
             // A territory that is out with someone is not reset, so work in progress keeps its
             // visit history. The user is told why and nothing changes.
-            if(appContext.IsTerritoryAssigned(SelectedTerritory, 0)) // Check if territory is currently assigned
+            if(appContext.GetTerritoryAssignmentFromCheckoutTerritoryId(SelectedTerritory.ID) != null) // Check if territory is currently assigned
             {
                 new MessageDialog2(appContext.ProgramUI.TerritoryCurrentlyAssignedResetAddressesMessage)
                 {
@@ -268,7 +268,7 @@ namespace PublicSpeakerSharing
         {
             get
             {
-                return new RelayCommand(async () => { await ReceiveUpdatedTerritoryAddressesAsync(); }, () =>
+                return new RelayCommand(async () => { await appContext.AppConnector.ReceiveNWPAppData(); }, () =>
                 {
                     // Fetching updates only makes sense for a territory that is currently
                     // assigned, and it needs the congregation app enabled plus edit rights.
@@ -470,7 +470,7 @@ namespace PublicSpeakerSharing
                     }
                     var message = appContext.ProgramUI.TerritoryAssignmentsMaxSelfAssign + ProgramConstants.MAX_TERRITORIES_SELF_ASSIGN.ToString()
                         + Environment.NewLine + StringResolver.GetString(-280914441) + maxTerritoryAssignedMessage + StringResolver.GetString(-280914433);
-                    var sh = new NoticeDialog(message)
+                    var sh = new MessageDialog2(message)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this
@@ -483,7 +483,7 @@ namespace PublicSpeakerSharing
                     // A self-assign offer runs out three months after it is made; for example, one
                     // made on 10 January expires on 10 April.
                     DefaultTerritoryAssignment.ExpiryDate = DateTime.Now.AddMonths(3);
-                    appContext.UpdateAssignment(DefaultTerritoryAssignment, false);
+                    appContext.UpdateAssignment(DefaultTerritoryAssignment, false, false);
                     RefreshTerritoriesView();
                 }
             }
@@ -542,7 +542,7 @@ namespace PublicSpeakerSharing
                     }
                     var message = appContext.ProgramUI.TerritoryAssignmentsPublisherMaxMessage1 + ProgramConstants.MAX_TERRITORIES_ASSIGNED_PERSON.ToString() + Environment.NewLine
                         + StringResolver.GetString(-280914441) + maxTerritoryAssignedMessage + StringResolver.GetString(-280914433);
-                    var sh = new NoticeDialog(message)
+                    var sh = new MessageDialog2(message)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this
@@ -565,7 +565,7 @@ namespace PublicSpeakerSharing
                     }
                     var message = appContext.ProgramUI.TerritoryAssignmentsFieldServiceGroupMaxMessage1 + ProgramConstants.MAX_TERRITORIES_ASSIGNED_GROUP.ToString() + Environment.NewLine
                         + StringResolver.GetString(-280914441) + maxTerritoryAssignedMessage + StringResolver.GetString(-280914433);
-                    var sh = new NoticeDialog(message)
+                    var sh = new MessageDialog2(message)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this
@@ -577,8 +577,8 @@ namespace PublicSpeakerSharing
 
             // Not-home or do-not-call marks left on addresses or apartments mean the territory was
             // not reset; the user must agree before it is handed out again.
-            if (appContext.TerritoryAddressesList.Any(ex => ex.TerritoryID == SelectedTerritory.ID && (ex.Status == (int)AddressVisitStatuses.NotHome || ex.Status == (int)AddressVisitStatuses.DoNotCallAgain))
-                || appContext.TerritoryAddressApartments.Any(ex => ex.TerritoryID == SelectedTerritory.ID && (ex.Status == (int)AddressVisitStatuses.NotHome || ex.Status == (int)AddressVisitStatuses.DoNotCallAgain)))
+            if (appContext.TerritoryAddressesList.Any(ex => ex.TerritoryID == SelectedTerritory.ID && (ex.Status == (int)AddressVisitStatuses.NotHome || ex.Status == (int)AddressVisitStatuses.DoNotCall))
+                || appContext.TerritoryAddressApartments.Any(ex => ex.TerritoryID == SelectedTerritory.ID && (ex.Status == (int)AddressVisitStatuses.NotHome || ex.Status == (int)AddressVisitStatuses.DoNotCall)))
             {
                 if(!(bool)new MessageDialog5(appContext.ProgramUI.TerritoryNotReset, appContext.ProgramUI.TerritoryNotResetAssignAnyway)
                 {
@@ -594,7 +594,7 @@ namespace PublicSpeakerSharing
             // worked out from it, so it must be set first.
             DefaultTerritoryAssignment.DateAssigned = CheckOutDate;
             DefaultTerritoryAssignment.SetExpiryDate();
-            appContext.UpdateAssignment(DefaultTerritoryAssignment, false);
+            appContext.UpdateAssignment(DefaultTerritoryAssignment, false, false);
             SelectedHistoricTerritoryAssignment = DefaultTerritoryAssignment;
             // The assignee is locked once the territory is out, so the holder cannot be changed
             // until check-in.

@@ -39,7 +39,7 @@ namespace PublicSpeakerSharing
             // Checking in while any address of the territory is still at status 1 or 2, or any
             // apartment is not reset, needs explicit confirmation. Cancelling leaves the
             // assignment open and unchanged.
-            if (appContext.TerritoryAddressesList.Any(a => a.TerritoryID == SelectedTerritory.ID && (a.Status == 2 || a.Status == 1)) || appContext.TerritoryAddressApartments.Any(IsApartmentNotReset))
+            if (appContext.TerritoryAddressesList.Any(a => a.TerritoryID == SelectedTerritory.ID && (a.Status == 2 || a.Status == 1)) || appContext.TerritoryAddressApartments.Any(DoesApartmentMatchCurrentTerritoryAndIsReturnedOrReal))
             {
                 if (!new MessageDialog5(appContext.ProgramUI.TerritoryNotReset, appContext.ProgramUI.TerritoryNotResetCompleteAnyway) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
                 {
@@ -162,53 +162,11 @@ namespace PublicSpeakerSharing
         {
             get
             {
-                return new RelayCommand(CaptureMapAsync, CanCaptureFromMap);
+                return new RelayCommand(CheckForMapUpdates, CanCaptureFromMap);
             }
         }
         ///Determines if the CaptureFromMap Command Can Execute
         private bool CanCaptureFromMap() => (this.SelectedTerritory != null && string.IsNullOrWhiteSpace(this.SelectedTerritory.MapFileName) && !string.IsNullOrWhiteSpace(this.SelectedTerritory.MapPolygon));
-
-        /// <summary>
-        /// Import Corners from Map Command
-        /// </summary>
-        private async void CaptureMapAsync()
-        {
-            //Uploading or Downloading?
-            this.MapUploadingDownloading = true;
-
-            // The CanExecute only allows this command while MapFileName is blank, so this path is
-            // the maps folder itself. File.Exists returns false for a directory, so the download
-            // branch is the usual route.
-            bool MapFileExists = File.Exists(ProgramConstants.MAPS_FOLDER + this.SelectedTerritory.MapFileName);
-
-            if (MapFileExists)
-            {
-                // A file that exists but decodes to a blank polygon is treated as missing and
-                // downloaded again.
-                MapFileExists = !string.IsNullOrWhiteSpace(await this.SelectedTerritory.DecodeMap(
-                    ProgramConstants.MAPS_FOLDER + this.SelectedTerritory.MapFileName,
-                    Application.Current.MainWindow
-                    ));
-            }
-
-            if (!MapFileExists)
-            {
-                //Download the map from PostGIS
-                ThinkGeoOverlay TgOverlay = new ThinkGeoOverlay();
-                TgOverlay.PopulateOverlay(new Collection<Territory>() { this.SelectedTerritory });
-                // The overlay is populated with the territory first so the download has a layer to
-                // write into. The decode that follows reads the file name that the layer holds.
-                await TgOverlay.DownloadTgJsonMap(this.SelectedTerritory.ID, this.appContext.UserAccess.GeneralAccessRights.SuperAdminAccess);
-
-                await this.SelectedTerritory.DecodeMap(TgOverlay.TerritoryPolygonFeatureLayer.MapFileName, Application.Current.MainWindow);
-            }
-
-
-            this.MapUploadingDownloading = false;
-
-            //Update the data table
-            this.RefreshTerritoriesView();
-        }
 
         /// <summary>
         /// AddMapFromFile Command
@@ -219,132 +177,13 @@ namespace PublicSpeakerSharing
             {
                 // Unlike CaptureFromMap, adding from file does not need an existing polygon, only
                 // a blank MapFileName.
-                return new RelayCommand(AddMapFromFileAsync, 
+                return new RelayCommand(() => EditMap_Click(null, null), 
                     () => (
                         this.SelectedTerritory != null && 
                         string.IsNullOrWhiteSpace(this.SelectedTerritory.MapFileName) && 
                         this.appContext.RegistrationProcessor.ProgramStatus != default && 
                         this.appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit
                         ));
-            }
-        }
-
-        /// <summary>
-        /// AddMapFromFile Command
-        /// </summary>
-        private async void AddMapFromFileAsync()
-        {
-            OpenFileDialog ofd = new OpenFileDialog
-            {
-                //Set the filter to be a jpg or png
-                Filter = ProgramConstants.FILE_TYPES_JPG_FILTER,
-
-                //Allow to have multiple selection
-                Multiselect = false
-            };
-
-            //Open the file dialog
-            if ((ofd.ShowDialog() ?? false))
-            {
-                //Supported Filetypes
-                string lsExtension = System.IO.Path.GetExtension(ofd.FileName);
-                // The extension is lowercased before the lookup, so "MAP.JPG" and "map.jpg" are
-                // handled the same way.
-                if (!ProgramConstants.FILE_TYPES_JPG.Contains(lsExtension.ToLower()))
-                {
-                    MessageBoxResult result = System.Windows.MessageBox.Show(
-                        ProgramConstants.FILE_TYPES_NOT_SUPPORTED + ": " + ofd.FileName, this.appContext.ProgramUI.NotSupported, MessageBoxButton.OK, MessageBoxImage.Information);
-
-                    return;
-                }
-
-                //We cannot upload this map unless there is a connection
-                if(!this.SelectedTerritory.GetCongregation(appContext).CongregationSharingEnabled || this.appContext.SharingConnector1.SharingStatus != SharingStatusTypes.Connected)
-                {
-                    // Nothing has been changed yet when this returns, so a missing connection
-                    // leaves the territory untouched. No message is shown.
-                    return;
-                }
-
-                //Start Uploading/Downloading Process
-                this.MapUploadingDownloading = true;
-
-                //Replace the Etag in the general area for the selected territory.
-                this.SelectedTerritory.MapEtag = Guid.NewGuid().ToString().Replace("-", null);
-
-                // The stored name is congregation_territory_etag plus the original extension, for
-                // example "12_345_" + 32 hex characters + ".png". A fresh GUID with dashes removed
-                // gives each upload its own file name.
-                string lsFileExtension = Path.GetExtension(ofd.FileName);
-
-                //Rename the map file name
-                this.SelectedTerritory.MapFileName = appContext.CongregationID.ToString() + "_" + this.SelectedTerritory.ID.ToString() + "_" + this.SelectedTerritory.MapEtag + lsFileExtension;
-
-                //Copy From
-                string lsSource = ofd.FileName;
-                // GetFileName returns the whole string only when it has no directory part. In that
-                // case the file is looked up in the maps folder.
-                if(lsSource == Path.GetFileName(lsSource))
-                {
-                    //Source has no path, assume this is from the Captured Folder
-                    lsSource = ProgramConstants.MAPS_FOLDER + lsSource;
-                }
-
-                //Copy To
-                string lsDestination = ProgramConstants.MAPS_FOLDER + this.SelectedTerritory.MapFileName;
-
-                //Copy it to the local drive
-                Common.CopyFile(lsSource, lsDestination, appContext);
-
-                // Assumed present until the decode below yields no polygon.
-                bool MapFileExists = true;
-
-                //Try to extract the map and calculate the extremities
-                string lsPolygon = await this.SelectedTerritory.DecodeMap(
-                    ProgramConstants.MAPS_FOLDER + this.SelectedTerritory.MapFileName,
-                    Application.Current.MainWindow
-                    );
-
-                //Update the polygon
-                if (!string.IsNullOrWhiteSpace(lsPolygon))
-                {
-                    // The polygon and LastModified change together, so a successful decode is
-                    // always stamped as a modification.
-                    this.SelectedTerritory.MapPolygon = lsPolygon;
-                    this.SelectedTerritory.LastModified = appContext.Preferences.CurrentDateAndTime;
-                }
-                else
-                {
-                    // A blank polygon skips the upload and clears the map references below. The
-                    // copied file stays in the maps folder.
-                    MapFileExists = false;
-                }
-
-                //Upload it to FireStore
-                if (MapFileExists)
-                {
-                    //Add to PostGIS.
-                    ThinkGeoOverlay TgOverlay = new ThinkGeoOverlay();
-                    // The overlay is built after MapPolygon is updated, so the upload carries the
-                    // newly decoded polygon.
-                    TgOverlay.PopulateOverlay(new Collection<Territory>() { this.SelectedTerritory });
-                    await TgOverlay.UploadTgJsonMap(this.SelectedTerritory.ID, this.SelectedTerritory.MapFileName, this.appContext.UserAccess.GeneralAccessRights.SuperAdminAccess);
-                }
-                else
-                {
-                    //Clear the reference to the missing file
-                    this.SelectedTerritory.MapFileName = string.Empty;
-                    this.SelectedTerritory.MapPolygon = string.Empty;
-                    // Clearing also updates LastModified, so the reset is recorded like any other
-                    // change.
-                    this.SelectedTerritory.LastModified = appContext.Preferences.CurrentDateAndTime;
-                }
-
-                //Update the data table
-                this.RefreshTerritoriesView();
-
-                //End Uploading/Downloading Process
-                this.MapUploadingDownloading = false;
             }
         }
 
@@ -357,73 +196,11 @@ namespace PublicSpeakerSharing
             {
                 // Removal requires a current MapFileName, because the local file path below is
                 // built from it.
-                return new RelayCommand(RemoveMapAsync, CanRemoveMap);
+                return new RelayCommand(() => OpenTerritoryMap_Click(null, null), CanRemoveMap);
             }
         }
         //Determines if the RemoveMap Command Can Execute
         private bool CanRemoveMap() => (this.SelectedTerritory != null && !string.IsNullOrWhiteSpace(this.SelectedTerritory.MapFileName) && this.appContext.RegistrationProcessor.ProgramStatus != default && this.appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit);
-
-        /// <summary>
-        /// RemoveMap Command
-        /// </summary>
-        private async void RemoveMapAsync()
-        {
-            MessageBoxResult Result = System.Windows.MessageBox.Show(
-                    this.appContext.ProgramUI.AreYouSure,
-                    this.appContext.ProgramUI.ClearMap,
-                    MessageBoxButton.YesNo,
-                    MessageBoxImage.Warning
-                    );
-
-            // Any answer other than Yes leaves the map, the file and the upload list untouched.
-            if (Result == MessageBoxResult.Yes)
-            {
-                //Start Uploading/Downloading Process
-                this.MapUploadingDownloading = true;
-
-                ThinkGeoOverlay TgOverlay = new ThinkGeoOverlay();
-                TgOverlay.PopulateOverlay(new Collection<Territory>() { this.SelectedTerritory });
-                // The remote copy is deleted while MapFileName is still set. That name is needed
-                // for the local path and is cleared only afterwards.
-                await TgOverlay.DeleteTgJsonMap(this.SelectedTerritory.ID, this.appContext.UserAccess.GeneralAccessRights.SuperAdminAccess);
-
-                //Remove Local Copy
-                File.Delete(ProgramConstants.MAPS_FOLDER + this.SelectedTerritory.MapFileName);
-
-                //Remove from Automatic Upload List
-                lock (this.appContext.MapAutoUploadList)
-                {
-                    // The lock covers both the lookup and the RemoveAt, so the index cannot go
-                    // stale between them when other code locks the same list.
-                    if (this.appContext.MapAutoUploadList.IndexOf(this.SelectedTerritory) != -1)
-                    {
-                        this.appContext.MapAutoUploadList.RemoveAt(this.appContext.MapAutoUploadList.IndexOf(this.SelectedTerritory));
-                    }
-                }
-
-                //Remove Map Properties
-                this.SelectedTerritory.MapEtag = string.Empty;
-                // All map properties are cleared together, so the territory never keeps a file
-                // name without an etag or polygon.
-                this.SelectedTerritory.MapFileName = string.Empty;
-                this.SelectedTerritory.MapPolygon = string.Empty;
-                this.SelectedTerritory.LastModified = appContext.Preferences.CurrentDateAndTime;
-
-                //Update the data table
-                this.RefreshTerritoriesView();
-
-                //End Uploading/Downloading Process
-                this.MapUploadingDownloading = false;
-
-                // This information message comes only after the removal has completed.
-                System.Windows.MessageBox.Show(
-                        this.appContext.ProgramUI.IfThisMapIsAlreadyAssignedForPublisherMessage1 + "\n" +
-                        this.appContext.ProgramUI.IfThisMapIsAlreadyAssignedForPublisherMessage2,
-                        this.appContext.ProgramUI.ClearMap,
-                        MessageBoxButton.OK, MessageBoxImage.Information
-                        );
-            }
-        }
 
         /// <summary>
         /// UploadMap Command
@@ -434,122 +211,11 @@ namespace PublicSpeakerSharing
             {
                 // Upload is offered only while sharing is enabled and connected. The handler
                 // checks both again using the territory's own congregation.
-                return new RelayCommand(UploadMapAsync, CanUploadMap);
+                return new RelayCommand(async () => await UploadTerritoryMapAsync(this.SelectedTerritory), CanUploadMap);
             }
         }
         //Determines if the UploadMap Command Can Execute
         private bool CanUploadMap() => (this.SelectedTerritory != null && this.appContext.RegistrationProcessor.ProgramStatus != default && this.appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit && this.appContext.Congregation.CongregationSharingEnabled && this.appContext.SharingConnector1.SharingStatus == SharingStatusTypes.Connected);
-
-        /// <summary>
-        /// UploadMap Command
-        /// </summary>
-        private async void UploadMapAsync()
-        {
-            // The dialog starts in the maps folder, so maps captured earlier can be picked
-            // directly.
-            OpenFileDialog ofd = new OpenFileDialog
-            {
-                //Set the filter to be a jpg or png
-                Filter = ProgramConstants.FILE_TYPES_JPG_FILTER,
-
-                //Allow to have multiple selection
-                Multiselect = false,
-                InitialDirectory = ProgramConstants.MAPS_FOLDER
-            };
-
-            //Open the file dialog
-            if ((ofd.ShowDialog() ?? false))
-            {
-                //Supported Filetypes
-                string lsExtension = System.IO.Path.GetExtension(ofd.FileName);
-                // The extension is lowercased before the lookup, the same as in
-                // AddMapFromFileAsync.
-                if (!ProgramConstants.FILE_TYPES_JPG.Contains(lsExtension.ToLower()))
-                {
-                    MessageBoxResult result = System.Windows.MessageBox.Show(
-                        ProgramConstants.FILE_TYPES_NOT_SUPPORTED + ": " + ofd.FileName, this.appContext.ProgramUI.NotSupported, MessageBoxButton.OK, MessageBoxImage.Information);
-
-                    return;
-                }
-
-                //We cannot upload this map unless there is a connection
-                if (!this.SelectedTerritory.GetCongregation(appContext).CongregationSharingEnabled || this.appContext.SharingConnector1.SharingStatus != SharingStatusTypes.Connected)
-                {
-                    // Returning here happens before the etag or file name change, so a missing
-                    // connection leaves the territory as it was.
-                    return;
-                }
-
-                //Start Uploading/Downloading Process
-                this.MapUploadingDownloading = true;
-
-                //Replace the Etag in the general area for the selected territory.
-                this.SelectedTerritory.MapEtag = Guid.NewGuid().ToString().Replace("-", null);
-
-                // The naming follows AddMapFromFileAsync: congregation_territory_etag plus
-                // extension.
-                string lsFileExtension = Path.GetExtension(ofd.FileName);
-
-                //Rename the map file name
-                this.SelectedTerritory.MapFileName = appContext.CongregationID.ToString() + "_" + this.SelectedTerritory.ID.ToString() + "_" + this.SelectedTerritory.MapEtag + lsFileExtension;
-
-                //Copy From
-                string lsSource = ofd.FileName;
-
-                //Copy To
-                string lsDestination = ProgramConstants.MAPS_FOLDER + this.SelectedTerritory.MapFileName;
-
-                //Copy it to the local drive, in case it is not already
-                Common.CopyFile(lsSource, lsDestination, appContext);
-
-                bool MapFileExists = true;
-
-                //Try to extract the map and calculate the extremities
-                string lsPolygon = await this.SelectedTerritory.DecodeMap(
-                    ProgramConstants.MAPS_FOLDER + this.SelectedTerritory.MapFileName,
-                    Application.Current.MainWindow
-                    );
-
-                //Update the polygon
-                if (!string.IsNullOrWhiteSpace(lsPolygon))
-                {
-                    // Unlike AddMapFromFileAsync, this path also recalculates the extremities from
-                    // the new polygon.
-                    this.SelectedTerritory.MapPolygon = lsPolygon;
-                    this.SelectedTerritory.LastModified = appContext.Preferences.CurrentDateAndTime;
-
-                    //Calculate the Extremities again
-                    this.SelectedTerritory.CalculateExtremities();
-                }
-                else
-                {
-                    // No polygon means no upload, and the references are cleared below.
-                    MapFileExists = false;
-                }
-
-                //Upload it to FireStore
-                if (MapFileExists)
-                {
-                    //Add to PostGIS.
-                    ThinkGeoOverlay TgOverlay = new ThinkGeoOverlay();
-                    TgOverlay.PopulateOverlay(new Collection<Territory>() { this.SelectedTerritory });
-                    await TgOverlay.UploadTgJsonMap(this.SelectedTerritory.ID, this.SelectedTerritory.MapFileName, this.appContext.UserAccess.GeneralAccessRights.SuperAdminAccess);
-                }
-                else
-                {
-                    //Clear the reference to the missing file
-                    this.SelectedTerritory.MapFileName = string.Empty;
-                    this.SelectedTerritory.MapPolygon = string.Empty;
-                    this.SelectedTerritory.LastModified = appContext.Preferences.CurrentDateAndTime;
-                }
-
-                //Update the data table
-                this.RefreshTerritoriesView();
-
-                //End Uploading/Downloading Process
-                this.MapUploadingDownloading = false;
-            }
-        }
 
         /// <summary>
         /// RefreshOnlineMap Command
@@ -558,30 +224,11 @@ namespace PublicSpeakerSharing
         {
             get
             {
-                return new RelayCommand(RefreshOnlineMapAsync, CanRefreshOnlineMap);
+                return new RelayCommand(async () => await UploadTerritoryMapAsync(this.SelectedTerritory), CanRefreshOnlineMap);
             }
         }
         //Determines if the RefreshOnlineMap Command Can Execute
         private bool CanRefreshOnlineMap() => (this.SelectedTerritory != null && !string.IsNullOrWhiteSpace(this.SelectedTerritory.MapFileName) && File.Exists(ProgramConstants.MAPS_FOLDER + this.SelectedTerritory.MapFileName) && !this.MapUploadingDownloading && this.appContext.RegistrationProcessor.ProgramStatus != default && this.appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit && this.appContext.Congregation.CongregationSharingEnabled && this.appContext.SharingConnector1.SharingStatus == SharingStatusTypes.Connected);
-
-        /// <summary>
-        /// RefreshOnlineMap Command
-        /// </summary>
-        private async void RefreshOnlineMapAsync()
-        {
-            //Start Uploading/Downloading Process
-            this.MapUploadingDownloading = true;
-
-            //Add to PostGIS.
-            ThinkGeoOverlay TgOverlay = new ThinkGeoOverlay();
-            TgOverlay.PopulateOverlay(new Collection<Territory>() { this.SelectedTerritory });
-            // The local file is uploaded again under the same MapFileName. The etag is not
-            // changed.
-            await TgOverlay.UploadTgJsonMap(this.SelectedTerritory.ID, this.SelectedTerritory.MapFileName, this.appContext.UserAccess.GeneralAccessRights.SuperAdminAccess);
-
-            //End Uploading/Downloading Process
-            this.MapUploadingDownloading = false;
-        }
 
         /// <summary>
         /// DownloadMap Command
@@ -592,24 +239,8 @@ namespace PublicSpeakerSharing
             {
                 // Downloading needs no Edit access, only a selected territory, no transfer in
                 // progress and a live sharing connection.
-                return new RelayCommand(DownloadMapAsync, () => (this.SelectedTerritory != null && !this.MapUploadingDownloading && this.appContext.Congregation.CongregationSharingEnabled && this.appContext.SharingConnector1.SharingStatus == SharingStatusTypes.Connected));
+                return new RelayCommand(async () => await BeginMapUploadingDownloading(this.SelectedTerritory), () => (this.SelectedTerritory != null && !this.MapUploadingDownloading && this.appContext.Congregation.CongregationSharingEnabled && this.appContext.SharingConnector1.SharingStatus == SharingStatusTypes.Connected));
             }
-        }
-
-        /// <summary>
-        /// DownloadMap Command
-        /// </summary>
-        private async void DownloadMapAsync()
-        {
-
-            //Start Uploading/Downloading Process
-            this.MapUploadingDownloading = true;
-
-            //Download the map from PostGIS.
-            await this.SelectedTerritory.DownloadMap(Application.Current.MainWindow);
-
-            //End Uploading/Downloading Process
-            this.MapUploadingDownloading = false;
         }
 
         /// <summary>
@@ -638,16 +269,8 @@ namespace PublicSpeakerSharing
                             catch (Exception)
                             {
                                 //Need to call this on Dispatcher due to Task Call
-                                Application.Current.Dispatcher.Invoke((Action)(() =>
-                                {
-                                    // Start fails when no application is associated with the image
-                                    // type. The message names the accepted types so the user can
-                                    // set one.
-                                    new TwoLineMessageWindow(
-                                        appContext.ProgramUI.WarningSetDefaultProcessTo + " " + ProgramConstants.FILE_TYPES_JPG_FILTER + " " + appContext.ProgramUI.WarningSetDefaultProcessTo2,
-                                        appContext.ProgramUI.UnableToOpenMapImage
-                                        ) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
-                                }));
+                                // Start fails when no application is associated with the image type.
+                                Application.Current.Dispatcher.Invoke(ShowCannotOpenFileMessage);
                             }
 
                         }
@@ -721,7 +344,7 @@ namespace PublicSpeakerSharing
         {
             // RefreshDashboard runs on the thread pool and is not awaited, so the command returns
             // at once. Any UI updates inside it must go through the dispatcher.
-            Task.Run(new Action(() => { RefreshDashboard(); }));
+            Task.Run(new Action(() => { DoLoadDashboardData(); }));
         }
 
         /// <summary>
@@ -739,7 +362,7 @@ namespace PublicSpeakerSharing
         {
             // Clearing rebuilds the dashboard the same way as creating it. Any reset of the search
             // fields happens inside RefreshDashboard.
-            Task.Run(new Action(() => { RefreshDashboard(); }));
+            Task.Run(new Action(() => { DoLoadDashboardData(); }));
         }
 
         /// <summary>
@@ -795,7 +418,7 @@ namespace PublicSpeakerSharing
         private bool IsApartmentOfSelectedAddress(TerritoryAddressApartment a) { return a.TerritoryAddressID == this.SelectedTerritoryAddress.ID; }
 
         //Determines which of the fetched Language objects should be shown
-        private bool IsSelectedApartmentLanguage(LanguageItem a) { return a.ID == this.SelectedTerritoryAddressApartment.LanguageID; }
+        private bool IsSelectedApartmentLanguage(LanguageInfo a) { return a.ID == this.SelectedTerritoryAddressApartment.LanguageID; }
 
         //Determines which of the fetched Publisher objects should be shown
         private bool MatchesAssignedPublisher(Person a) { return a.MatchesPersonIDOrID(this.DefaultTerritoryAssignment.AssignedPublisherID); }
@@ -818,7 +441,7 @@ namespace PublicSpeakerSharing
         }
 
         //Gets the size of the selected territory
-        private int GetSelectedTerritoryCount() { return this.GetCompressedTerritorySize(this.SelectedTerritory); }
+        private int GetSelectedTerritoryCount() { return GetCompressedTerritorySize(this.SelectedTerritory); }
 
         //Determines which of the fetched Territory Type objects should be shown
         private bool MatchesTypeFilter(Territory a) { return (a.CategoryID == this.SelectedTerritoryCategory.ID || this.SelectedTerritoryCategory.ID == -1) && (int) a.Type == this.SelectedTerritoryDataID || this.SelectedTerritoryDataID == -1; }
@@ -833,7 +456,7 @@ namespace PublicSpeakerSharing
         private bool MatchesStatusFilter(Territory a)
         {
             return (a.CategoryID == this.SelectedTerritoryCategory.ID || this.SelectedTerritoryCategory.ID == -1) &&
-                appContext.GetTerritoryStatus(a.ID) == this.SelectedTerritoryDataID ||
+                GetTerritorySelection(a).Item2 == this.SelectedTerritoryDataID ||
                 this.SelectedTerritoryDataID == -1;
         }
 
@@ -844,7 +467,7 @@ namespace PublicSpeakerSharing
             // completion date.
             if (a.CategoryID == this.SelectedTerritoryCategory.ID || this.SelectedTerritoryCategory.ID == -1)
             {
-                DateTime? lastCompleted = appContext.GetLastCompletedDate(a.ID, true);
+                DateTime? lastCompleted = appContext.GetLatestTerritoryCompleteDateWithHistorical(a.ID);
                 if (lastCompleted.HasValue)
                 {
                     return true;
@@ -857,7 +480,7 @@ namespace PublicSpeakerSharing
         //Determines which of the fetched TerritoryStatusColors objects should be shown
         private bool PassesSelectionFilter(Territory a)
         {
-            return (a.CategoryID == this.SelectedTerritoryCategory.ID || this.SelectedTerritoryCategory.ID == -1) && appContext.IsTerritoryInStatus(a, 0);
+            return (a.CategoryID == this.SelectedTerritoryCategory.ID || this.SelectedTerritoryCategory.ID == -1) && appContext.TerritoryAvailableForSelfAssign(a, 0);
         }
 
         //Determines which of the fetched Overdue objects should be shown
@@ -865,7 +488,7 @@ namespace PublicSpeakerSharing
         {
             if (a.CategoryID == this.SelectedTerritoryCategory.ID || this.SelectedTerritoryCategory.ID == -1)
             {
-                DateTime? lastCompleted = appContext.GetLastCompletedDate(a.ID, true);
+                DateTime? lastCompleted = appContext.GetLatestTerritoryCompleteDateWithHistorical(a.ID);
                 if (lastCompleted.HasValue)
                 {
                     // A territory becomes overdue once the overdue period has passed since its
@@ -1009,7 +632,7 @@ namespace PublicSpeakerSharing
         private bool IsConvertedValueEmpty(Territory a)
         {
             // A blank or whitespace description counts as empty.
-            return string.IsNullOrWhiteSpace(new TerritoryAreaDescriptionConvertor().Convert(new object[] { a.ID, appContext }, typeof(int), null, null).ToString());
+            return string.IsNullOrWhiteSpace(new TerritoryAreasNameConverter().Convert(new object[] { a.AreaID, appContext }, typeof(int), null, null).ToString());
         }
 
         //Gets the AreaDescription of the territory
@@ -1017,13 +640,13 @@ namespace PublicSpeakerSharing
         {
             // The display and sort values both come from the same converter call, so sorting
             // follows the shown text.
-            return new TerritoryAreaDescriptionConvertor().Convert(new object[] { a.ID, appContext }, typeof(int), null, null);
+            return new TerritoryAreasNameConverter().Convert(new object[] { a.AreaID, appContext }, typeof(int), null, null);
         }
 
         //Gets the AreaDescription of the territory
         private object ConvertToSortValue(Territory a)
         {
-            return new TerritoryAreaDescriptionConvertor().Convert(new object[]{a.ID, appContext}, typeof(int), null, null);
+            return new TerritoryAreasNameConverter().Convert(new object[] { a.AreaID, appContext }, typeof(int), null, null);
         }
     }
 }

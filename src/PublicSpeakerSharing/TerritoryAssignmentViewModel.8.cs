@@ -18,12 +18,12 @@ namespace PublicSpeakerSharing
         {
             // This is the same query as in the _Fast variant. Both return the checked-out date and
             // not a completion date.
-            return appContext.GetCheckedOutDate(territory.ID, true);
+            return appContext.GetCurrentTerritoryCheckoutDate(territory.ID, true);
         }
 
         private DateTime? GetLastCompletionDate_Fast(Territory territory)
         {
-            return appContext.GetCheckedOutDate(territory.ID, true);
+            return appContext.GetCurrentTerritoryCheckoutDate(territory.ID, true);
         }
 
         /// <summary>
@@ -32,9 +32,9 @@ namespace PublicSpeakerSharing
         /// otherwise the result is 0 with the latest completion date, or 2 when no date exists at
         /// all.
         /// </summary>
-        private TerritoryAssignment3<Territory, int, DateTime?, int?> GetTerritorySelection(Territory territory)
+        private (Territory, int, DateTime?, int?) GetTerritorySelection(Territory territory)
         {
-            DateTime? checkedOutDate = appContext.GetCheckedOutDate(territory.ID, true);
+            DateTime? checkedOutDate = appContext.GetCurrentTerritoryCheckoutDate(territory.ID, true);
 
             if (checkedOutDate.HasValue)
             {
@@ -50,12 +50,12 @@ namespace PublicSpeakerSharing
 
                 // Checked-out entries never carry a date, only a coverage. For example, a 40
                 // percent result gives state 1 with coverage 40, and -1 gives state 2 with null.
-                return new TerritoryAssignment3<Territory, int, DateTime?, int?>(territory, coveragePercent >= 0 ? 1 : 2, null, coverage);
+                return (territory, coveragePercent >= 0 ? 1 : 2, null, coverage);
             }
 
             // The recorded completion date and the historical value are merged so that the later
             // of the two wins. If only one exists, that one is used.
-            DateTime? completionDate = appContext.GetLastCompletedDate(territory.ID);
+            DateTime? completionDate = appContext.GetLatestTerritoryCompleteDate(territory.ID);
             DateTime? lastCompleted = territory.HistoricalLastCompleted;
             DateTime? latestCompletedDate = null;
 
@@ -76,7 +76,7 @@ namespace PublicSpeakerSharing
 
             // A territory that is not checked out and has no completion date in either source
             // falls to state 2. This is the same code as a checked-out territory with no coverage.
-            return new TerritoryAssignment3<Territory, int, DateTime?, int?>(territory, latestCompletedDate.HasValue ? 0 : 2, latestCompletedDate, null);
+            return (territory, latestCompletedDate.HasValue ? 0 : 2, latestCompletedDate, null);
         }
 
         private bool DoesTerritoryMatchCategory(Territory territory)
@@ -325,12 +325,9 @@ namespace PublicSpeakerSharing
             new MessageWindow2(appContext.ProgramUI.UploadFailedPleaseTryAgain, details) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
         }
 
-        /// <summary>
-        /// async void means a failure in the save cannot be awaited or caught by the caller.
-        /// </summary>
-        private async void SaveSelectedTerritory()
+        private void SaveSelectedTerritory()
         {
-            await SaveTerritoryAsync(SelectedTerritory);
+            appContext.AddTerritoryFromList(SelectedTerritory, false);
         }
 
         /// <summary>
@@ -339,33 +336,33 @@ namespace PublicSpeakerSharing
         /// </summary>
         private sealed class DashboardSnapshot
         {
-            public int TotalTerritories { get; set; }
+            public int TotalCountForPeriod { get; set; }
 
-            public int AssignedTerritories { get; set; }
+            public int AssignedCountForPeriod { get; set; }
 
-            public int CompletedTerritories { get; set; }
+            public int WorkedCountForPeriod { get; set; }
 
-            public int UnassignedTerritories { get; set; }
+            public int AvailableCountForPeriod { get; set; }
 
-            public string CoverageText { get; set; }
+            public string WorkedPercentageForPeriod { get; set; }
 
-            public int TotalAddresses { get; set; }
+            public int OverdueCountForPeriod { get; set; }
 
-            public int TotalApartments { get; set; }
+            public int NotWorkedCountForPeriod { get; set; }
 
-            public string PeriodStartText { get; set; }
+            public string AverageOutDaysText { get; set; }
 
-            public string PeriodEndText { get; set; }
+            public string AverageDaysPerCompletion { get; set; }
 
-            public Dictionary<int, string> CategoryNames { get; set; }
+            public Dictionary<int, string> ChartMostDormant { get; set; }
 
-            public Dictionary<int, string> AreaNames { get; set; }
+            public Dictionary<int, string> ChartMostActive { get; set; }
 
-            public Dictionary<int, string> PublisherNames { get; set; }
+            public Dictionary<int, string> MostActiveOrDormantTimeTerritories { get; set; }
 
-            public List<ColorOption> CategoryColors { get; set; }
+            public List<ColorOption> ChartStatusDistribution { get; set; }
 
-            public List<ColorOption> AreaColors { get; set; }
+            public List<ColorOption> ChartCompletionsPerMonth { get; set; }
         }
     }
 }

@@ -87,12 +87,12 @@ namespace PublicSpeakerSharing
             {
                 try
                 {
-                    var addresses = TerritoryAddresses;
-                    var conver = new ConvertToPDF(appContext.MainWindow);
+                    var addresses = appContext.TerritoryAddressesList;
+                    var conver = new ConvertToPDF(appContext);
                     // Provider 6 selects offline tiles: the online flag is false and the offline
                     // tile options are passed; any other provider passes true and null options.
                     string filePath = conver.ConvertToPdf(types, addresses, SelectedTerritory, saveFileDialog.FileName, NWS_Desktop.Properties.Settings.Default.TerritoryMapProvider != 6, NWS_Desktop.Properties.Settings.Default.TerritoryMapProvider == 6
-                        ? NWS_Desktop.Properties.Settings.Default.OfflineTerritoryMapTileOptions : null, CongregationLogo, ShowAddressLanguage, TerritoryAddressLanguages, SelectedLanguageIndex);
+                        ? NWS_Desktop.Properties.Settings.Default.OfflineTerritoryMapTileOptions : null, new byte[0], ShowAddressLanguage, appContext.TerritoryAddressLanguages, SelectedLanguageIndex);
                     return filePath;
                 }
                 catch (Exception ex)
@@ -107,7 +107,7 @@ namespace PublicSpeakerSharing
 
             if (!string.IsNullOrWhiteSpace(result))
             {
-                Application.Current.Dispatcher.Invoke(PlayCompletedSound);
+                Application.Current.Dispatcher.Invoke(System.Media.SystemSounds.Asterisk.Play);
             }
             else
             {
@@ -125,7 +125,7 @@ namespace PublicSpeakerSharing
                     catch (Exception)
                     {
                         // When the file cannot be opened, the folder is opened instead.
-                        Application.Current.Dispatcher.Invoke(OpenFolder);
+                        Application.Current.Dispatcher.Invoke(() => Process.Start(new ProcessStartInfo(System.IO.Path.GetDirectoryName(saveFileDialog.FileName)) { UseShellExecute = true }));
                     }
                 }
             }
@@ -149,21 +149,21 @@ namespace PublicSpeakerSharing
                 // await, back on the calling context.
                 DashboardSnapshot task = await Task.Run(() => BuildDashboardData());
 
-                DashboardTotalTerritoriesCount = task.TotalTerritoriesCount();
-                DashboardAssignedTerritoriesCount = task.AssignedTerritoriesCount();
-                DashboardUnassignedTerritoriesCount = task.UnassignedTerritoriesCount();
-                DashboardCompletedTerritoriesCount = task.CompletedTerritoriesCount();
-                DashboardCompletedTerritoriesText = task.CompletedTerritoriesText();
-                DashboardCurrentlyBeingWorkedTerritoriesCount = task.CurrentlyBeingWorkedTerritoriesCount();
-                DashboardNotWorkedTerritoriesCount = task.NotWorkedTerritoriesCount();
-                AverageTimeToCompleteTerritoryText = task.AverageTimeToCompleteTerritoryText();
-                EstimatedTimeToCompleteTerritoryText = task.EstimatedTimeToCompleteTerritoryText();
+                DashboardTotalTerritoriesCount = task.TotalCountForPeriod;
+                DashboardAssignedTerritoriesCount = task.AssignedCountForPeriod;
+                DashboardUnassignedTerritoriesCount = task.AvailableCountForPeriod;
+                DashboardCompletedTerritoriesCount = task.WorkedCountForPeriod;
+                DashboardCompletedTerritoriesText = task.WorkedPercentageForPeriod;
+                DashboardCurrentlyBeingWorkedTerritoriesCount = task.NotWorkedCountForPeriod;
+                DashboardNotWorkedTerritoriesCount = task.OverdueCountForPeriod;
+                AverageTimeToCompleteTerritoryText = task.AverageOutDaysText;
+                EstimatedTimeToCompleteTerritoryText = task.AverageDaysPerCompletion;
 
-                NextToAssignTerritories = task.NextToAssignTerritories();
-                RecentlyCompletedTerritories = task.RecentlyCompletedTerritories();
-                OverdueTerritories = task.OverdueTerritories();
-                OverviewChartData = new ObservableCollection<ColorOption>(task.OverviewChartData());
-                CompletedPerMonthChartData = new ObservableCollection<ColorOption>(task.CompletedPerMonthChartData());
+                NextToAssignTerritories = task.ChartMostDormant;
+                RecentlyCompletedTerritories = task.ChartMostActive;
+                OverdueTerritories = task.MostActiveOrDormantTimeTerritories;
+                OverviewChartData = new ObservableCollection<ColorOption>(task.ChartStatusDistribution);
+                CompletedPerMonthChartData = new ObservableCollection<ColorOption>(task.ChartCompletionsPerMonth);
             }
             catch (Exception ex)
             {
@@ -250,7 +250,7 @@ namespace PublicSpeakerSharing
             // Removes the trailing ", " left by the last non-empty part; for example "12 Main St,
             // Springfield, " becomes "12 Main St, Springfield".
             address = address.Trim().TrimEnd(',');
-            var (AddressFound, closestAddress, pointShape) = await HelperMethods.GetTerritoryPointAsync(appContext, address);
+            var (AddressFound, closestAddress, pointShape) = await HelperMethods.PerformForwardGeocodingQueryAsync(appContext, address);
 
             // A non-empty AddressFound result is handled by the locate dialog instead of placing a
             // point, and the method stops here.

@@ -97,8 +97,8 @@ namespace PublicSpeakerSharing {
         private string mapLoadError = string.Empty;
         public int ComparisonPeriodIndex = 1;
         private int defaultPageNumber = 1;
-        public ObservableCollection<MapLayerItem> OverviewItems = new ObservableCollection<MapLayerItem>();
-        public ObservableCollection<MapLayerItem> CompletedPerMonthItems = new ObservableCollection<MapLayerItem>();
+        public ObservableCollection<ColorOption> OverviewItems = new ObservableCollection<ColorOption>();
+        public ObservableCollection<ColorOption> CompletedPerMonthItems = new ObservableCollection<ColorOption>();
         public Dictionary<int, string> categoryNameMap = new Dictionary<int, string>();
         public Dictionary<int, string> areaNameMap = new Dictionary<int, string>();
         public Dictionary<int, string> personNameMap = new Dictionary<int, string>();
@@ -312,7 +312,7 @@ namespace PublicSpeakerSharing {
                     UpdateFilteredTerritories();
                     // Typing both refilters the list right away and starts an asynchronous reload
                     // on every changed keystroke.
-                    ReloadTerritoriesAsync();
+                    QueueTerritoryRefreshResults();
                 }
             }
         }
@@ -415,7 +415,7 @@ namespace PublicSpeakerSharing {
         /// </summary>
         public bool WarnNoTerritoryNumber => IsTerritorySelected && SelectedTerritoryNumber == 0;
 
-        public string SelectedTerritoryDisplayName => appContext.TerritoryDisplayName(0, SelectedTerritory);
+        public string SelectedTerritoryDisplayName => appContext.GetDbTerritoryDisplayNumberById(0, SelectedTerritory);
 
         public int SelectedTerritoryDataSize {
             get => currentDataSize;

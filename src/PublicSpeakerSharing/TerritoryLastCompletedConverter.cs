@@ -23,14 +23,14 @@ namespace PublicSpeakerSharing {
             CongregationDataViewModel congregationData = ((CongregationDataViewModel)(values[1]));
             // An active assignment shows progress instead of a completion date; a negative percent
             // means none can be shown.
-            if (congregationData.GetCurrentAssignmentDate(territory.ID, true).HasValue) {
+            if (congregationData.GetCurrentTerritoryCheckoutDate(territory.ID, true).HasValue) {
                 int coveragePercent = NWS_Desktop.Helpers.HelperMethods.GetTerritoryCoveragePercent(congregationData, territory.ID);
                 if ((coveragePercent < 0)) {
                     return string.Empty;
                 }
                 return (coveragePercent.ToString() + StringResolver.GetString(-280949905));
             }
-            System.Nullable<System.DateTime> lastCompleted = congregationData.GetTerritoryLastCompletedDate(territory.ID);
+            System.Nullable<System.DateTime> lastCompleted = congregationData.GetLatestTerritoryCompleteDate(territory.ID);
             System.Nullable<System.DateTime> historicalLastCompleted = territory.HistoricalLastCompleted;
             System.Nullable<System.DateTime> latestCompleted = default(System.DateTime?);
             // Uses the later of the recorded and historical completion dates, or whichever one

@@ -27,9 +27,9 @@ namespace PublicSpeakerSharing
         /// Set once in UserControl_Loaded from the MainViewModel data context; every handler below
         /// assumes that has already happened.
         /// </summary>
-        private ProgramContext ndo = null;
+        private CongregationDataViewModel ndo = null;
         private TerritoryAssignmentViewModel tvm = null;
-        private TerritoriesMasterMap_ViewModel tmmvm = null;
+        private TerritoryMasterMapViewModel tmmvm = null;
         /// <summary>
         /// Kingdom hall and publisher point styles come in three sizes, one per zoom band (levels
         /// 1-14, 15-17 and 18-20), and are reused each time the layers are rebuilt.
@@ -120,7 +120,7 @@ namespace PublicSpeakerSharing
                 return;
 
             this.loaded = true;
-            this.ndo = ((MainViewModel)this.DataContext).BRILEVIODataObject;
+            this.ndo = ((MainViewModel)this.DataContext).NWSDataObject;
             this.tvm = ((MainViewModel)this.DataContext).TerritoriesViewModel;
             this.tmmvm = ((MainViewModel)this.DataContext).TerritoriesMasterMapViewModel;
             // The view model calls back into this control through these parameterless delegates.

@@ -64,9 +64,7 @@ namespace PublicSpeakerSharing
             }
 
             // Null input stores an empty list. Duplicates in the input are kept as duplicate IDs.
-            // The selector delegate is created once and cached in DelegateCache, then reused on
-            // later calls.
-            DefaultTerritoryAssignment.ShowToPublisherIDs = items == null ? new System.Collections.Generic.List<int>() : System.Linq.Enumerable.ToList<int>(System.Linq.Enumerable.Select<NWS_Desktop.Models.Person, int>(System.Linq.Enumerable.Cast<NWS_Desktop.Models.Person>(items), TerritoryAssignmentViewModel.DelegateCache.PersonSortKey ?? (TerritoryAssignmentViewModel.DelegateCache.PersonSortKey = new System.Func<NWS_Desktop.Models.Person, int>(TerritoryAssignmentViewModel.DelegateCache.Instance.GetPersonId))));
+            DefaultTerritoryAssignment.ShowToPublisherIDs = items == null ? new System.Collections.Generic.List<int>() : System.Linq.Enumerable.ToList<int>(System.Linq.Enumerable.Select<NWS_Desktop.Models.Person, int>(System.Linq.Enumerable.Cast<NWS_Desktop.Models.Person>(items), (NWS_Desktop.Models.Person person) => person.ID));
             RaisePropertyChanged(StringResolver.GetString(-280711774));
         }
 
@@ -512,7 +510,7 @@ namespace PublicSpeakerSharing
                 return System.Linq.Enumerable.ToList<NWS_Desktop.Models.TerritoryAssignment>(System.Linq.Enumerable.ThenByDescending<NWS_Desktop.Models.TerritoryAssignment, System.Nullable<System.DateTime>>(System.Linq.Enumerable.OrderByDescending<NWS_Desktop.Models.TerritoryAssignment, bool>(System.Linq.Enumerable.Where<NWS_Desktop.Models.TerritoryAssignment>(appContext.TerritoryAssignmentsList, (NWS_Desktop.Models.TerritoryAssignment assignment) =>
                 {
                     return assignment.TerritoryID == SelectedTerritory.ID;
-                }), TerritoryAssignmentViewModel.DelegateCache.SelfAssignAllowedSelector ?? (TerritoryAssignmentViewModel.DelegateCache.SelfAssignAllowedSelector = new System.Func<NWS_Desktop.Models.TerritoryAssignment, bool>(TerritoryAssignmentViewModel.DelegateCache.Instance.IsSelfAssignAllowed))), TerritoryAssignmentViewModel.DelegateCache.DateAssignedSelector ?? (TerritoryAssignmentViewModel.DelegateCache.DateAssignedSelector = new System.Func<NWS_Desktop.Models.TerritoryAssignment, System.Nullable<System.DateTime>>(TerritoryAssignmentViewModel.DelegateCache.Instance.GetDateAssigned))));
+                }), (NWS_Desktop.Models.TerritoryAssignment assignment) => assignment.AllowSelfAssign), (NWS_Desktop.Models.TerritoryAssignment assignment) => assignment.DateAssigned));
             }
         }
 
@@ -628,7 +626,7 @@ namespace PublicSpeakerSharing
                     ComparisonPeriodIndex = value;
                     RaisePropertyChanged(StringResolver.GetString(-280626443));
                     RaisePropertyChanged(StringResolver.GetString(-280711256));
-                    RefreshDashboard();
+                    DoLoadDashboardData();
                 }
             }
         }
@@ -654,7 +652,7 @@ namespace PublicSpeakerSharing
                 {
                     defaultPageNumber = value;
                     RaisePropertyChanged(StringResolver.GetString(-280711275));
-                    RefreshDashboard();
+                    DoLoadDashboardData();
                 }
             }
         }
@@ -673,7 +671,7 @@ namespace PublicSpeakerSharing
                     pageIndex = value;
                     RaisePropertyChanged(StringResolver.GetString(-280711169));
                     RaisePropertyChanged(StringResolver.GetString(-280711379));
-                    RefreshDashboard();
+                    DoLoadDashboardData();
                 }
             }
         }

@@ -21,7 +21,7 @@ namespace PublicSpeakerSharing
                 {
                     var status = (AddressVisitStatuses)apartment.Status;
                     var attemptCount = apartment.NotHomeAttempt;
-                    if (status == AddressVisitStatuses.NoStatus)
+                    if (status == AddressVisitStatuses.Available)
                     {
                         return Brushes.White;
                     }

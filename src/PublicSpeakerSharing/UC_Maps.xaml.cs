@@ -60,8 +60,8 @@ internal sealed partial class TerritoryAssignmentViewModel : ObservableObject
             if (dialogResult != true)
                 return;
 
-            // Runs only after a file was chosen, so cancelling the picker never places a marker.
-            PlaceAddressMarker(3);
+            // Runs only after a file was chosen, so cancelling the picker never shows the map loading.
+            ShowMapLoadingFor(3);
 
             var file = new FileInfo(dlg.FileName);
 
@@ -150,7 +150,7 @@ internal sealed partial class TerritoryAssignmentViewModel : ObservableObject
 
                     // If the save is declined, the properties are raised again so the view
                     // reflects the territory's current values.
-                    if (await this.ConfirmTerritorySaveAsync(this.SelectedTerritory) == false)
+                    if (await this.UploadTerritoryMapAsync(this.SelectedTerritory) == false)
                         RaiseAllTerritoryProperties();
                 }
             }
@@ -183,7 +183,7 @@ internal sealed partial class TerritoryAssignmentViewModel : ObservableObject
 
                 await Task.Delay(1000);
 
-                if (await this.ConfirmTerritorySaveAsync(this.SelectedTerritory) == false)
+                if (await this.UploadTerritoryMapAsync(this.SelectedTerritory) == false)
                     RaiseAllTerritoryProperties();
             }
         }
@@ -252,7 +252,7 @@ internal sealed partial class TerritoryAssignmentViewModel : ObservableObject
                 ResourceStrings.GetString(-280708409),
                 false);
 
-            Application.Current.Dispatcher.Invoke(new Action(() => ShowExceptionDetails(ex)));
+            Application.Current.Dispatcher.Invoke(new Action(() => new MessageDialog(ex.ToString(), string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog()));
         }
     }
 
@@ -404,14 +404,14 @@ internal sealed partial class TerritoryAssignmentViewModel : ObservableObject
             if (locateMultipleDialog.ShowDialog() != true)
                 return;
 
-            // The marker argument grows with the batch. For example, 4 addresses pass 9.
-            PlaceAddressMarker(filteredAddresses.Count + 5);
+            // The loading time grows with the batch. For example, 4 addresses show it for 9 seconds.
+            ShowMapLoadingFor(filteredAddresses.Count + 5);
 
             foreach (var filteredAddress in filteredAddresses)
             {
                 // Addresses are saved one at a time, with a 1.5 s pause between them, so a batch
                 // of 4 takes at least 6 s.
-                await SaveAddressAsync(filteredAddress, true);
+                await SearchAddress(filteredAddress, true);
 
                 await Task.Delay(1500);
 
@@ -425,8 +425,8 @@ internal sealed partial class TerritoryAssignmentViewModel : ObservableObject
             // Captured first because SaveAddressAsync is awaited and the selection could change
             // while it runs.
             var selectedAddress = SelectedTerritoryAddress;
-            PlaceAddressMarker(3);
-            await SaveAddressAsync(selectedAddress, false);
+            ShowMapLoadingFor(3);
+            await SearchAddress(selectedAddress, false);
         }
     }
 }

@@ -848,7 +848,7 @@ namespace PublicSpeakerSharing
       }
       else if (_model.SharingConnector1.SharingStatus == NWS_Desktop.UI_Objects.Enums.SharingStatusTypes.Connected)
       {
-        CongregationSharingView = _model.SharingConnectedInitialSyncCompleted ? NWS_Desktop.UI_Objects.Enums.SharingViews.ConnectedInitialSyncCompleteView : NWS_Desktop.UI_Objects.Enums.SharingViews.ConnectedView;
+        CongregationSharingView = _model.SharingConnectedInitialSyncCompleted ? NWS_Desktop.UI_Objects.Enums.SharingViews.OverviewView : NWS_Desktop.UI_Objects.Enums.SharingViews.ConnectingView;
       }
       else if (_model.SharingConnector1.SharingStatus == NWS_Desktop.UI_Objects.Enums.SharingStatusTypes.PersonRemotelyDeleteData)
       {
@@ -1150,7 +1150,7 @@ namespace PublicSpeakerSharing
           if (_model.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Individual)
             new MessageDialog2(_model.ProgramUI.FeatureNotAvailableInIndividualVersion) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
           else if (!_model.PersonsList.Any(person => (person.Privilege == NWS_Desktop.UI_Objects.Enums.Privilege.E || person.Privilege == NWS_Desktop.UI_Objects.Enums.Privilege.MS) && !string.IsNullOrWhiteSpace(person.Email)))
-            System.Windows.Application.Current.Dispatcher.Invoke(() => new dje_zT7YZXQH34ULU2EF9VEKSY56YJT9LKK44V2AT4X7W_ejd(_model.ProgramUI.NoAppointedBrothersWithEmail, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog());
+            System.Windows.Application.Current.Dispatcher.Invoke(() => new NWS_Desktop.Views.OtherViews.CustomMessageInformationMedium(_model.ProgramUI.NoAppointedBrothersWithEmail, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog());
           else if (new MessageDialog4(_model.ProgramUI.YouHaveSelectedSharingRegion + ": " + _model.SharingRegions.FirstOrDefault(region => region.ID == _model.Settings.SharingServerRegion)?.DisplayName, _model.ProgramUI.AreYouSure, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
           {
             _model.UserAccess.UnlockAll();
@@ -1750,7 +1750,7 @@ namespace PublicSpeakerSharing
           {
             try
             {
-              var webRequest = (HttpWebRequest)WebRequest.Create(_model.Config.bjkq);
+              var webRequest = (HttpWebRequest)WebRequest.Create(_model.Config.FIREBASE_NW_SCHEDULER_LICENSE_SERVER_GET_KEY_FUNCTION);
               webRequest.KeepAlive = false;
               webRequest.Timeout = 4000;
               using (var webResponse = (HttpWebResponse)webRequest.GetResponse())

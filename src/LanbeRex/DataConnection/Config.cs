@@ -64,7 +64,7 @@ namespace NWS_Desktop.DataConnection
         public string GOOGLE_CLIENT_SECRET { get; set; }
 
         //Google Firebase: NW Scheduler Public Speaker Sharing
-        public List<SharingRegion> SharingRegions { get; set; }
+        public List<ServerEndpoint> SharingRegions { get; set; }
         
         /// <summary>
         /// SharingRegions above is a list that stays null when absent, as opposed to empty. Test
@@ -126,5 +126,53 @@ namespace NWS_Desktop.DataConnection
         /// minimum count and no order among the entries.
         /// </summary>
         public List<string> FREE_CURRENCY_API_KEYS { get; set; }
+
+        //Names the callers use for the values above
+        public string SmtpServer => SMTP_HOST;
+        public string SmtpUserName => SMTP_USERNAME;
+        public string SmtpPassword => SMTP_PASSWORD;
+        public int SmtpPort => SMTP_PORT;
+        public string MailServer => SMTP_HOST;
+        public string MailUserName => SMTP_USERNAME;
+        public string MailPassword => SMTP_PASSWORD;
+        public int MailPort => SMTP_PORT;
+        public string mapbox_api_key => MAPBOX_API_KEY;
+        public string AutomaticBackupEncryptionPassword => ZIP_KEY;
+
+        //Further values read from the file
+        public string ACCESS_KEY { get; set; }
+        public string ARGON2_SALT { get; set; }
+        public string UUID_SALT { get; set; }
+        public string GITHUB_COMMON_2 { get; set; }
+        public string GITHUB_VERSION { get; set; }
+        public string GITHUB_LOOKUP_VERSION { get; set; }
+        public string GITHUB_FREE_TRIAL_VERSION { get; set; }
+        public string ConnectionTestUrl { get; set; }
+        public string PurchaseServiceUrl { get; set; }
+        public string EmailAddress { get; set; }
+        public string EncryptionKey { get; set; }
+        public List<string> ExchangeRateApiKeys { get; set; }
+        public string ExportKey { get; set; }
+        public string ExportPassword { get; set; }
+        public string GeneralPassword { get; set; }
+        public string WebAppKey { get; set; }
+        public string ServerKey { get; set; }
+        public string SharingKey { get; set; }
+        public string cloudDesktopSyncKey { get; set; }
+        public string ZIP_PASS_BACK_UP_FILES { get; set; }
+        public string YearReportedForMinistry { get; set; }
+        public string MonthReportedForMinistry { get; set; }
+        public string geoapifyKey { get; set; }
+        public string tomtom_api_key { get; set; }
+        public string bjjs { get; set; }
+        public string bjjw { get; set; }
+        public string bjkf { get; set; }
+        public string bjkg { get; set; }
+        public string bjkh { get; set; }
+        public string bjkj { get; set; }
+        public string bjkk { get; set; }
+        public string bjkl { get; set; }
+        public string bjkm { get; set; }
+        public string bjkq { get; set; }
     }
 }

@@ -25,7 +25,7 @@ using DataConnection = NWS_Desktop.DataConnection;
         {
             try
             {
-                PublicSpeakerSharingConnector = new PublicSpeakerSharingConnector(this);
+                PublicSpeakerSharingConnector = new FirestoreSharingService(this);
 
                 return (true, "");
             }
@@ -35,33 +35,6 @@ using DataConnection = NWS_Desktop.DataConnection;
             }
         }
 
-
-        /// <summary>
-        /// Runs on every timer tick and counts ticks until
-        /// ProgramConstants.SEND_SHARING_DATA_DELAY_SECONDS is reached. The name suggests one tick
-        /// per second, but the shown code does not set the interval. The timer then stops, and one
-        /// send is made if data is still pending.
-        /// </summary>
-        private async void SendPublicSpeakerSharingDataTimerTick(object sender, EventArgs e)
-        {
-            PageIndex++;
-            if (PageIndex >= ProgramConstants.SEND_SHARING_DATA_DELAY_SECONDS)
-            {
-                PageIndex = 0;
-                StatusTimer.Stop();
-
-                if (HasPublicSpeakerSharingDataToSend)
-                {
-                    // The flag is cleared before the send starts. If a change restarts the timer
-                    // during the send, it sets the flag again and gets its own later send.
-                    HasPublicSpeakerSharingDataToSend = false;
-                    await Task.Run(() =>
-                    {
-                        return PublicSpeakerSharingConnector.SendPublicSpeakerSharingDataToSelectedCircuit(null, false);
-                    });
-                }
-            }
-        }
 
         /// <summary>
         /// Debounces sends. Each change marks data as pending and resets the countdown, so a burst

@@ -1156,6 +1156,11 @@ namespace NWS_Desktop.Models
         /// </summary>
         public int SharingServerID => SharingServerRegion;
 
+        /// <summary>
+        /// The new sharing server's regions have IDs 11 to 15; the lower IDs are the old server's.
+        /// </summary>
+        public bool IsNewSharingServer => SharingServerRegion >= 11;
+
 
         #endregion
 

@@ -21,7 +21,7 @@ namespace NWS_Desktop.DataConnection
                 meetingAttendanceRecordLocal = new MeetingAttendanceRecord { Date = meetingAttendanceRecord.Date.Date, LanguageGroupID = meetingAttendanceRecord.LanguageGroupID };
                 // The new record is added before the counts are set. Later assignments then change
                 // the stored object itself.
-                nwsDataObject.AddUpdateMeetingAttendanceRecord(meetingAttendanceRecordLocal);
+                nwsDataObject.AddUpdateMeetingAttendanceRecord(meetingAttendanceRecordLocal, false);
             }
 
             // Only the first non-null in-person count, in this order from Week1Midweek to
@@ -102,7 +102,7 @@ namespace NWS_Desktop.DataConnection
         public static string ImportNewAddress(NWSDataObject nwsDataObject, TerritoryAddress territoryAddress)
         {
             // Add or Update Territory Address
-            nwsDataObject.AddUpdateTerritoryAddress(territoryAddress, lockObject: false, detectExistingTerritoryAddress: true);
+            nwsDataObject.AddUpdateTerritoryAddress(territoryAddress, false, true);
 
             return nwsDataObject.ProgramUI.ImportedSuccessfully;
         }
@@ -227,7 +227,7 @@ namespace NWS_Desktop.DataConnection
                     emergencyContact.Timestamp = HelperMethods.GetTimestampUtcNow;
 
                     // Add Emergency Contact
-                    nwsDataObject.AddUpdateEmergencyContact(emergencyContact);
+                    nwsDataObject.AddUpdateEmergencyContact(emergencyContact, false);
                 }
 
                 return nwsDataObject.ProgramUI.ImportedSuccessfully;
@@ -329,7 +329,7 @@ namespace NWS_Desktop.DataConnection
         public static string ImportLiteratureRequest(NWSDataObject nwsDataObject, LiteratureRequest literatureRequest)
         {
             // The request is stored as received. No person lookup or ID assignment is done here.
-            nwsDataObject.AddUpdateLiteratureRequest(literatureRequest);
+            nwsDataObject.AddUpdateLiteratureRequest(literatureRequest, false);
 
             return nwsDataObject.ProgramUI.ImportedSuccessfully;
         }
@@ -346,7 +346,7 @@ namespace NWS_Desktop.DataConnection
                 {
                     // All dates in the same week map to one Saturday, so a second request for that
                     // week replaces the first.
-                    DateTime saturdayDate = hospitalityRequest.DateReqested.Date.GetSaturdayOfWeek();
+                    DateTime saturdayDate = HelperMethods.GetSaturdayOfWeek(hospitalityRequest.DateReqested.Date);
                     var currentAssignment = nwsDataObject.AssignmentsList.FirstOrDefault(x => x.Date.Date == saturdayDate.Date && x.Type == AssignmentTypes.Hospitality && x.LanguageGroupID == hospitalityRequest.LanguageGroupID);
                     if (currentAssignment != null)
                         // Delete this existing assignment
@@ -361,7 +361,7 @@ namespace NWS_Desktop.DataConnection
                         UserID = hospitalityRequest.PersonID,
                         LanguageGroupID = hospitalityRequest.LanguageGroupID
                     };
-                    nwsDataObject.AddUpdateAssignment(assignment);
+                    nwsDataObject.AddUpdateAssignment(assignment, false);
                 }
                 else
                 {

@@ -19,6 +19,9 @@ namespace NWS_Desktop.DataConnection
     /// </summary>
     public static class AppDataReceivedProcessor
     {
+        /// <summary>True when the received record has the field with a value that is not blank.</summary>
+        private static bool HasValue(object record, string name) => HelperMethods.HasProperty(record, name) && !string.IsNullOrWhiteSpace(Convert.ToString(((System.Collections.Generic.IDictionary<string, object>)record)[name], CultureInfo.InvariantCulture));
+
         /// <summary>
         /// DataID is "&lt;monday date&gt;|&lt;language group id&gt;" and Data is
         /// "inPerson&amp;online&amp;custom", "inPerson&amp;x" or a bare in-person count. The date
@@ -262,9 +265,9 @@ namespace NWS_Desktop.DataConnection
                 double lng = 0;
 
                 // Coordinates stay 0 when absent or blank.
-                if (HelperMethods.LatitudeIsNotNullOrBlank(rawAddress, "latitude"))
+                if (HasValue(rawAddress, "latitude"))
                     double.TryParse(rawAddress.latitude.ToString(), out lat);
-                if (HelperMethods.LongitudeIsNotNullOrBlank(rawAddress, "longitude"))
+                if (HasValue(rawAddress, "longitude"))
                     double.TryParse(rawAddress.longitude.ToString(), out lng);
 
                 if (territoryID > 0 && _nwsDataObject.TerritoriesList.Any(n => n.ID == territoryID))
@@ -326,9 +329,9 @@ namespace NWS_Desktop.DataConnection
                     int? credit = null;
                     string remarks = string.Empty;
 
-                    if (HelperMethods.ReportIDNotBlank(report, "id"))
+                    if (HasValue(report, "id"))
                         int.TryParse(report.id, out personID);
-                    if (HelperMethods.ReportDateNotBlank(report, "date"))
+                    if (HasValue(report, "date"))
                     {
                         Console.WriteLine("Report date: " + report.date);
                         // The short server format is tried first and the long one only if that
@@ -339,15 +342,15 @@ namespace NWS_Desktop.DataConnection
                             DateTime.TryParseExact(report.date, Constants.ServerUniversalLongString, CultureInfo.InvariantCulture, DateTimeStyles.None, out reportDate);
                     }
 
-                    if (HelperMethods.ReportSharedInMinistryIsTrue(report, "sharedInMinistry") && (bool)report.sharedInMinistry)
+                    if (HelperMethods.HasTrueProperty(report, "sharedInMinistry") && (bool)report.sharedInMinistry)
                         sharedInMinistry = true;
-                    if (HelperMethods.ReportHoursIsNotNullOrBlank(report, "hours"))
+                    if (HasValue(report, "hours"))
                         hours = (float)report.hours;
-                    if (HelperMethods.ReportBsIsNotNullOrBlank(report, "bs"))
+                    if (HasValue(report, "bs"))
                         bibleStudies = (int)report.bs;
-                    if (HelperMethods.ReportCreditIsNotNullOrBlank(report, "credit"))
+                    if (HasValue(report, "credit"))
                         credit = (int)report.credit;
-                    if (HelperMethods.ReportRemarksIsNotNullOrBlank(report, "remarks"))
+                    if (HasValue(report, "remarks"))
                         remarks = report.remarks;
 
                     if (personID > 0)
@@ -410,7 +413,7 @@ namespace NWS_Desktop.DataConnection
                 dynamic rawData = JsonConvert.DeserializeObject<ExpandoObject>(appDataToReceive.Data);
 
                 int personID = 0;
-                if (HelperMethods.AwayPeriodIDNotBlank(rawData, "ID"))
+                if (HasValue(rawData, "ID"))
                     personID = (int)rawData.ID;
 
                 DateTime from = DateTime.MinValue;

@@ -44,6 +44,25 @@ namespace NWS_Desktop.DataConnection
             }
         }
 
+        /// <summary>Used by CreatePersonObjectForUpload(); one object per emergency contact of the person, in their order.</summary>
+        static List<ExpandoObject> CreateEmergencyContactsObject(NWSDataObject _nwsDataObject, Person person)
+        {
+            List<ExpandoObject> emergencyContacts = new List<ExpandoObject>();
+            foreach (EmergencyContact contact in _nwsDataObject.EmergencyContactsList.Where(x => x.PersonID == person.PersonID).OrderBy(x => x.Order))
+            {
+                dynamic expando = new ExpandoObject();
+                expando.pID = person.PersonID.ToString();
+                if (!string.IsNullOrWhiteSpace(contact.Name)) expando.n = contact.Name.Trim();
+                if (!string.IsNullOrWhiteSpace(contact.Relationship)) expando.r = contact.Relationship.Trim();
+                if (!string.IsNullOrWhiteSpace(contact.Phone)) expando.h = contact.Phone.Trim();
+                if (!string.IsNullOrWhiteSpace(contact.Mobile)) expando.m = contact.Mobile.Trim();
+                if (!string.IsNullOrWhiteSpace(contact.Email)) expando.e = contact.Email.Trim();
+                if (!string.IsNullOrWhiteSpace(contact.Notes)) expando.nt = contact.Notes.Trim();
+                emergencyContacts.Add(expando);
+            }
+            return emergencyContacts;
+        }
+
         /// <summary>Used by CreatePersonObjectForUpload()</summary>
         static ExpandoObject CreateDelegateObject(Person person)
         {
@@ -71,10 +90,9 @@ namespace NWS_Desktop.DataConnection
             try
             {
                 List<ExpandoObject> listOfExpando = new List<ExpandoObject>();
-                // Only periods whose PersonID matches the congregation ID, a dash and the member's
-                // ID (e.g. congregation 12 and person 345 give "12-345") and whose end date is
-                // today or later are sent, so past absences never reach the app.
-                foreach (var period in _nwsDataObject.AwayPeriodsList.Where(x => x.PersonID == _nwsDataObject.Congregation.ID + "-" + personID && x.ToDate.Date >= DateTime.Now.Date))
+                // Only the member's periods whose end date is today or later are sent, so past
+                // absences never reach the app.
+                foreach (var period in _nwsDataObject.AwayPeriodsList.Where(x => x.PersonID == personID && x.ToDate.Date >= DateTime.Now.Date))
                 {
                     dynamic expando = new ExpandoObject();
                     expando.ID = period.ID;

@@ -77,18 +77,13 @@ namespace NWS_Desktop.DataConnection
                         }
                         // A coordinate of exactly 0 counts as unset and is left out, so a real
                         // position on the equator or the prime meridian is dropped.
-                        if(t.Latitude.HasValue)
+                        if (t.Latitude != 0)
                         {
-                            if(t.Latitude.Value != 0){
-                                tAddress.lt = t.Latitude;
-                            }
+                            tAddress.lt = t.Latitude;
                         }
-                        if (t.Longitude.HasValue)
+                        if (t.Longitude != 0)
                         {
-                            if (t.Longitude.Value != 0)
-                            {
-                                tAddress.ln = t.Longitude;
-                            }
+                            tAddress.ln = t.Longitude;
                         }
                         if (t.Date1.HasValue)
                         {

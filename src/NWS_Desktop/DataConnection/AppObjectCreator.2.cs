@@ -173,7 +173,7 @@ namespace NWS_Desktop.DataConnection
                 appCongregationObject.cL = _nwsDataObject.CongregationLanguage.Code == "E" ? _nwsDataObject.CongregationLanguage.EnglishName : _nwsDataObject.CongregationLanguage.Name;
                 // Each territory language is sent as an (ID, Name) pair, in list order.
                 appCongregationObject.tLangs = _nwsDataObject.CongregationTerritory.LanguagesList
-                    .Select(x => new q<int, string>(x.ID, x.Name))
+                    .Select(x => new { x.ID, x.Name })
                     .ToList();
             }
             else
@@ -223,13 +223,13 @@ namespace NWS_Desktop.DataConnection
             // Each custom map button sends its label and colour string as stored, next to its
             // per-mode visibility flags above.
             appCongregationObject.tC1T = _nwsDataObject.CongregationTerritory.AppTerritoryMapCustom1ButtonText;
-            appCongregationObject.tC1C = _nwsDataObject.CongregationTerritory.AppTerritoryMapCustom1ButtonColorString;
+            appCongregationObject.tC1C = _nwsDataObject.CongregationTerritory.AppTerritoryMapCustom1ButtonColor;
 
             appCongregationObject.tC2T = _nwsDataObject.CongregationTerritory.AppTerritoryMapCustom2ButtonText;
-            appCongregationObject.tC2C = _nwsDataObject.CongregationTerritory.AppTerritoryMapCustom2ButtonColorString;
+            appCongregationObject.tC2C = _nwsDataObject.CongregationTerritory.AppTerritoryMapCustom2ButtonColor;
 
             appCongregationObject.tC3T = _nwsDataObject.CongregationTerritory.AppTerritoryMapCustom3ButtonText;
-            appCongregationObject.tC3C = _nwsDataObject.CongregationTerritory.AppTerritoryMapCustom3ButtonColorString;
+            appCongregationObject.tC3C = _nwsDataObject.CongregationTerritory.AppTerritoryMapCustom3ButtonColor;
 
             appCongregationObject.tASuIP = _nwsDataObject.CongregationTerritory.AppTerritoryAddressShowSuburbInPerson;
             appCongregationObject.tASuP = _nwsDataObject.CongregationTerritory.AppTerritoryAddressShowSuburbPhone;

@@ -71,7 +71,7 @@ namespace NWS_Desktop.DataConnection
                         announcementObject.t = ((DateTime)congregationAnnouncement.SendToAppDate).ToString("yyyy-MM-dd HH\':\'mm\':\'ss", CultureInfo.InvariantCulture);
                     if (congregationAnnouncement.DisplayAfterDate != null)
                         announcementObject.dAD = ((DateTime)congregationAnnouncement.DisplayAfterDate).ToString("yyyy-MM-dd HH\':\'mm\':\'ss", CultureInfo.InvariantCulture);
-                    announcementObject.eD = congregationAnnouncement.ExpiryDate.ToString("yyyy-MM-dd HH\':\'mm\':\'ss", CultureInfo.InvariantCulture);
+                    announcementObject.eD = congregationAnnouncement.ExpiryDate?.ToString("yyyy-MM-dd HH\':\'mm\':\'ss", CultureInfo.InvariantCulture);
                     announcementObject.l = NWS_Desktop.Helpers.HelperMethods.CreateLink(congregationAnnouncement.Link);
 
                     string announcementAttachmentLocalFileName = "";

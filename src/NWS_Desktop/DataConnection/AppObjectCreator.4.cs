@@ -45,8 +45,7 @@ namespace NWS_Desktop.DataConnection
                         documentObject.dAD = congregationDocument.DisplayAfterDate.Value.ToString("yyyy-MM-dd HH':'mm':'ss", CultureInfo.InvariantCulture);
                     }
 
-                    // Unlike the two dates above, the expiry date is always written.
-                    documentObject.eD = congregationDocument.ExpiryDate.ToString("yyyy-MM-dd HH':'mm':'ss", CultureInfo.InvariantCulture);
+                    documentObject.eD = congregationDocument.ExpiryDate?.ToString("yyyy-MM-dd HH':'mm':'ss", CultureInfo.InvariantCulture);
                     documentObject.l = HelperMethods.CreateLink(congregationDocument.Link);
 
                     var attachExt = "";

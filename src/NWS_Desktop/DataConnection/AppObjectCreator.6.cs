@@ -23,16 +23,16 @@ namespace NWS_Desktop.DataConnection
         {
             List<ExpandoObject> cOVisitActivities = [];
 
-            foreach (COVisitActivity cOVisitActivity in _nwsDataObject.COVisitActivitiesList.Where(x => x.CongregationEventID == congregationEventID).OrderBy(y => y.Date))
+            foreach (COVisitActivity cOVisitActivity in _nwsDataObject.COVisitActivitiesList.Where(x => x.EventID == congregationEventID).OrderBy(y => y.DateAndTime))
             {
                 dynamic obj = new ExpandoObject();
 
                 // Invariant culture and a fixed 24-hour pattern keep the text the same whatever
                 // the PC's regional settings are.
-                obj.dT = cOVisitActivity.Date.ToString("yyyy-MM-dd HH':'mm':'ss", System.Globalization.CultureInfo.InvariantCulture);
+                obj.dT = cOVisitActivity.DateAndTime.ToString("yyyy-MM-dd HH':'mm':'ss", System.Globalization.CultureInfo.InvariantCulture);
                 obj.t = cOVisitActivity.Type;
                 obj.tC = cOVisitActivity.TimeCategory;
-                obj.nA = cOVisitActivity.NoArrangements;
+                obj.nA = cOVisitActivity.Type == COVisitActivityTypes.NoArrangements;
 
                 // Shepherding entries carry no n, l, lL, pN or pID keys at all. ExpandoObject lets
                 // an entry simply leave them out rather than send them as null.
@@ -62,7 +62,7 @@ namespace NWS_Desktop.DataConnection
             return cOVisitActivities;
         }
 
-        public static (string error, string exported) CreateMidweekScheduleAssignmentsObjects(NWSDataObject _nwsDataObject, List<(DateTime startDate, int cLMScheduleID)> updatedMidweekMeetingSchedulesAssignments)
+        public static (string error, string exported) CreateMidweekScheduleAssignmentsObjects(NWSDataObject _nwsDataObject, List<(DateTime startDate, int languageGroupID)> updatedMidweekMeetingSchedulesAssignments)
         {
             string error = "";
 
@@ -86,13 +86,13 @@ namespace NWS_Desktop.DataConnection
                 while (date < DateTime.Now.AddMonths(monthsToSend))
                 {
                     // DateTime.Now carries a time of day, so only the date part is compared.
-                    // StartDate must therefore be at midnight to match.
-                    var cLMSchedule = _nwsDataObject.CLMSchedulesList.FirstOrDefault(x => x.StartDate == date.Date);
+                    // Date must therefore be at midnight to match.
+                    var cLMSchedule = _nwsDataObject.CLMSchedulesList.FirstOrDefault(x => x.Date == date.Date);
                     if (cLMSchedule != null)
                     {
                         // A week counts as updated only when both its start date and its schedule
                         // ID appear in the list.
-                        bool updated = updatedMidweekMeetingSchedulesAssignments.Any(x => x.startDate == cLMSchedule.StartDate && x.cLMScheduleID == cLMSchedule.ID);
+                        bool updated = updatedMidweekMeetingSchedulesAssignments.Any(x => x.startDate == cLMSchedule.Date && x.languageGroupID == cLMSchedule.LanguageGroupID);
                         (MidweekMeetingScheduleAssignmentsAppObject MidweekMeetingScheduleAssignmentsAppObject, string objectError) = CreateMidweekScheduleAssignmentsObject(_nwsDataObject, cLMSchedule, updated);
                         if (MidweekMeetingScheduleAssignmentsAppObject != null)
                         {
@@ -130,11 +130,25 @@ namespace NWS_Desktop.DataConnection
             }
         }
 
+        private static (MidweekMeetingScheduleDutiesAppObject data, string error) CreateMidweekScheduleDutiesObject(NWSDataObject _nwsDataObject, CLMSchedule cLMSchedule, bool updated)
+        {
+            try
+            {
+                MidweekMeetingScheduleDutiesAppObject scheduleDutiesObject = new();
+                scheduleDutiesObject.CreateSchedule(_nwsDataObject, cLMSchedule, updated);
+                return (scheduleDutiesObject, "");
+            }
+            catch (Exception ex)
+            {
+                return (null, "Error CreateMidweekScheduleDutiesObject: " + ex.ToString());
+            }
+        }
+
         /// <summary>
         /// Works like the assignments export, with the same window and error handling, but builds
         /// the duties objects.
         /// </summary>
-        public static (string error, string exported) CreateMidweekScheduleDutiesObjects(NWSDataObject _nwsDataObject, List<(DateTime startDate, int cLMScheduleID)> updatedMidweekMeetingSchedulesDuties)
+        public static (string error, string exported) CreateMidweekScheduleDutiesObjects(NWSDataObject _nwsDataObject, List<(DateTime startDate, int languageGroupID)> updatedMidweekMeetingSchedulesDuties)
         {
             string error = "";
 
@@ -152,10 +166,10 @@ namespace NWS_Desktop.DataConnection
                 DateTime date = HelperMethods.GetNextWeekday(DateTime.Now.AddDays(-6), DayOfWeek.Monday);
                 while (date < DateTime.Now.AddMonths(monthsToSend))
                 {
-                    var cLMSchedule = _nwsDataObject.CLMSchedulesList.FirstOrDefault(x => x.StartDate == date.Date);
+                    var cLMSchedule = _nwsDataObject.CLMSchedulesList.FirstOrDefault(x => x.Date == date.Date);
                     if (cLMSchedule != null)
                     {
-                        bool updated = updatedMidweekMeetingSchedulesDuties.Any(x => x.startDate == cLMSchedule.StartDate && x.cLMScheduleID == cLMSchedule.ID);
+                        bool updated = updatedMidweekMeetingSchedulesDuties.Any(x => x.startDate == cLMSchedule.Date && x.languageGroupID == cLMSchedule.LanguageGroupID);
                         (MidweekMeetingScheduleDutiesAppObject midweekMeetingScheduleDutiesAppObject, string objectError) = CreateMidweekScheduleDutiesObject(_nwsDataObject, cLMSchedule, updated);
                         if (midweekMeetingScheduleDutiesAppObject != null)
                         {

@@ -1630,7 +1630,7 @@ internal static class AutomaticDataMaintenance
             }
             else
             {
-                _activity.ExpiryDate = _activity.Date.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_CO_VISIT_ACTIVITY);
+                _activity.ExpiryDate = _activity.DateAndTime.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_CO_VISIT_ACTIVITY);
             }
 
             _log += " - Missing Expiry Date. Setting Expiry Date: " + _activity.ExpiryDate?.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;

@@ -11,5 +11,6 @@ namespace NWS_Desktop.DataConnection
         /// </summary>
         public bool? result { get; set; }
         public string errorMessage { get; set; }
+        public int? errorStatusCode { get; set; }
     }
 }

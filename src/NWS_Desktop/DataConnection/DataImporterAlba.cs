@@ -193,7 +193,7 @@ namespace NWS_Desktop.DataConnection
                                 // A missing language is created with a fresh ID, so later records
                                 // in the same import with that language find this entry instead of
                                 // creating another.
-                                var newLanguage = new LanguageInfo()
+                                var newLanguage = new NWS_Desktop.Models.Language()
                                 {
                                     ID = HelperMethods.GetNextID(_nwsDataObject.TerritoryAddressLanguages.Select(a => a.ID)),
                                     Name = "LANG CODE: " + _nwsDataObject.ProgramUI.Language + " = "
@@ -347,7 +347,7 @@ namespace NWS_Desktop.DataConnection
                                         }
                                         // Adding an apartment switches the existing address to the
                                         // apartment type even if it was a plain address before.
-                                        _existingAddress.AddressType = (int)NWS_Desktop.UI_Objects.Enums.TerritoryAddressType.Apartment;
+                                        _existingAddress.AddressType = (int)NWS_Desktop.UI_Objects.Enums.TerritoryAddressTypes.Apartment;
                                     }
                                     else
                                     {//NO APARTMENT NUMBER - DO NOT ADD NEW ADDRESS
@@ -388,7 +388,7 @@ namespace NWS_Desktop.DataConnection
                                         };
                                         _nwsDataObject.UpdateApartment(_apartment, false, false);
 
-                                        _newAddress.AddressType = (int)NWS_Desktop.UI_Objects.Enums.TerritoryAddressType.Apartment;
+                                        _newAddress.AddressType = (int)NWS_Desktop.UI_Objects.Enums.TerritoryAddressTypes.Apartment;
                                     }
 
                                     logMessages += "NEW ADDRESS " + _newAddress.LogAddress + ">TERRITORYID=" + _importTerritory.Territory.ID + Environment.NewLine;

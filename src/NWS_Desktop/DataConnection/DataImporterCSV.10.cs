@@ -245,8 +245,8 @@ namespace NWS_Desktop.DataConnection
                                 {
                                     ID = nwsDataObject.TerritoryAssignmentsNextID(),
                                     TerritoryID = territory.ID,
-                                    PublisherID = publisherID,
-                                    FieldServiceGroupID = fieldServiceGroupID,
+                                    AssignedPublisherID = publisherID,
+                                    AssignedFieldServiceGroupID = fieldServiceGroupID,
                                     CampaignID = campaignID
                                 };
 

@@ -31,7 +31,7 @@ namespace NWS_Desktop.DataConnection
             {                
                 string json = System.IO.File.ReadAllText(dataFile);
 
-                var root = JsonConvert.DeserializeObject<CongregationKHS>(json);
+                var root = JsonConvert.DeserializeObject<CongregationInfo2>(json);
 
                 message += Environment.NewLine + "=== Importing from Congregation: " + root.name + " ===" + Environment.NewLine + Environment.NewLine;
 
@@ -111,12 +111,12 @@ namespace NWS_Desktop.DataConnection
                         publicSpeakerCongegation.PTCEmail = speaker_congregation.ptc_email;
                     }
 
-                    if (!string.IsNullOrWhiteSpace(speaker_congregation.cobe))
+                    if (!string.IsNullOrWhiteSpace(speaker_congregation.CoordinatorOfBodyOfElders))
                     {
-                        publicSpeakerCongegation.COBEFirstName = speaker_congregation.cobe;
+                        publicSpeakerCongegation.COBEFirstName = speaker_congregation.CoordinatorOfBodyOfElders;
                     }
 
-                    foreach (PublicSpeakerKHS speaker in speaker_congregation.speakers)
+                    foreach (SpeakerRecord speaker in speaker_congregation.speakers)
                     {
                         Person? publicSpeaker;
 

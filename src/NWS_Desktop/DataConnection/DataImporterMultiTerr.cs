@@ -235,7 +235,7 @@ namespace NWS_Desktop.DataConnection
 
                                     // Any row with a unit number marks the matched address as a
                                     // building, even when the apartment already existed.
-                                    existingAddress.AddressType = (int)AddressTypes.ApartmentBuilding;
+                                    existingAddress.AddressType = (int)Enums.TerritoryAddressTypes.Apartment;
                                 }
                                 else
                                 {
@@ -272,7 +272,7 @@ namespace NWS_Desktop.DataConnection
 
                                     _nwsDataObject.UpdateApartment(addressApartment, false, false);
 
-                                    importAddress.AddressType = (int)AddressTypes.ApartmentBuilding;
+                                    importAddress.AddressType = (int)Enums.TerritoryAddressTypes.Apartment;
                                 }
 
                                 logText += "Added to terrtiory ## NEW ADDRESS## : " + importAddress.LogAddress + " : " + territory.ID + "." + Environment.NewLine;

@@ -248,7 +248,7 @@ namespace NWS_Desktop.DataConnection
 
         private static string CreateDataLogCongregationFieldServiceReport(CongregationFieldServiceReport congregationFieldServiceReport)
         {
-            return congregationFieldServiceReport.ID;
+            return congregationFieldServiceReport.ID.ToString();
         }
 
         private static string CreateDataLogCircuit(Circuit circuit)
@@ -454,7 +454,7 @@ namespace NWS_Desktop.DataConnection
             if (coVisitActivity.Deleted)
                 return coVisitActivity.DeleteLog;
             var culture = CultureInfo.CurrentCulture;
-            return string.Format("{0} - {1}", coVisitActivity.Date.ToString("d", culture), coVisitActivity.Type);
+            return string.Format("{0} - {1}", coVisitActivity.DateAndTime.ToString("d", culture), coVisitActivity.Type);
         }
 
         private static string CreateDataLogTerritory(NWSDataObject nwsDataObject, Territory territory)

@@ -43,8 +43,8 @@ namespace NWS_Desktop.DataConnection
             try {
                 // The sign-in payload joins the installation GUID and a config value with the
                 // token delimiter and is encrypted before it is posted.
-                string authKeysString = nwsDataObject.Settings.GUID + ProgramConstants.TOKEN_DELIMITER + nwsDataObject.Config.bjkz;
-                string enc = EncryptionHelper.EncryptV2Argon2idGcm(authKeysString, nwsDataObject.Config.bjla);
+                string authKeysString = nwsDataObject.Settings.GUID + ProgramConstants.TOKEN_DELIMITER + nwsDataObject.Config.DIAG_CODE;
+                string enc = EncryptionHelper.EncryptV2Argon2idGcm(authKeysString, nwsDataObject.Config.DIAG_TOKEN_CODE, EncryptionHelper.AadRequestToken);
                 AuthResponse response = await QueryAuth(enc);
                 // An empty token leaves db null, and SendDiagnostics and GetHelpPersons check for
                 // that.
@@ -60,7 +60,7 @@ namespace NWS_Desktop.DataConnection
 
         private FirestoreDb CreateFirestoreConnection(string authToken) {
             try {
-                FirebaseAuthProvider provider = new FirebaseAuthProvider(new FirebaseConfig(nwsDataObject.Config.bjkw));
+                FirebaseAuthProvider provider = new FirebaseAuthProvider(new FirebaseConfig(nwsDataObject.Config.FIREBASE_JWS_DIAGNOSTICS_WEB_API));
                 authLink = provider.SignInWithCustomTokenAsync(authToken).Result;
 
                 // The interceptor runs before each gRPC call. It refreshes an expired sign-in
@@ -78,7 +78,7 @@ namespace NWS_Desktop.DataConnection
 
                 ChannelCredentials creds = ChannelCredentials.Create(new SslCredentials(), credential);
 
-                return FirestoreDb.Create(nwsDataObject.Config.bjkv, new FirestoreClientBuilder {
+                return FirestoreDb.Create(nwsDataObject.Config.FIREBASE_JWS_DIAGNOSTICS_NAME, new FirestoreClientBuilder {
                     ChannelCredentials = creds
                 }.Build());
             } catch (Grpc.Core.RpcException) {
@@ -90,7 +90,7 @@ namespace NWS_Desktop.DataConnection
 
         private async Task<AuthResponse> QueryAuth(string authKeysString) {
             try {
-                string url = nwsDataObject.Config.bjkx;
+                string url = nwsDataObject.Config.FIREBASE_JWS_DIAGNOSTICS_AUTH_FUNCTION;
                 return await url
                     .WithHeader("Accept", "application/json")
                     .PostJsonAsync(new { AO4CF3942DF1ED1A2B84508401E4455C3A97FBA8A71AC556F10E9BC30E5B7A3 = authKeysString })
@@ -148,7 +148,7 @@ namespace NWS_Desktop.DataConnection
         public async Task<bool> CheckCongregationIDAsync(string congregationID) {
             string logData = "";
             try {
-                string functionURL = nwsDataObject.Config.bjky + "/Congregation_Id";
+                string functionURL = nwsDataObject.Config.FIREBASE_JWS_CHECK_ID_FUNCTION + "/Congregation_Id";
 
                 // Output data obj to logs
                 logData = functionURL + " - " + congregationID;
@@ -330,7 +330,7 @@ namespace NWS_Desktop.DataConnection
                 // The encryption key is derived from the person's ID, which is also the document
                 // id. GetHelpPersons rebuilds the key from the id, so the ID must stay stable for
                 // the stored data to remain readable.
-                newHelpDoc.data = EncryptionHelper.EncryptV2Argon2idGcm(JsonConvert.SerializeObject(helpPerson, jss), helpPerson.ID + nwsDataObject.Config.bjlb, "H");
+                newHelpDoc.data = EncryptionHelper.EncryptV2Argon2idGcm(JsonConvert.SerializeObject(helpPerson, jss), helpPerson.ID + nwsDataObject.Config.HP_CODE, "H");
                 newHelpDoc.expiryDate = helpPerson.ExpiryDate.ToUniversalTime();
                 bw.Set(docRef, newHelpDoc, SetOptions.MergeAll);
                 await bw.CommitAsync();
@@ -368,7 +368,7 @@ namespace NWS_Desktop.DataConnection
                                 // document id, which equals HelpPerson.ID, plus the same config
                                 // value and "H". A document that fails to decrypt is skipped
                                 // without an error.
-                                EncryptionHelper.CryptoResult des = EncryptionHelper.DecryptArgon2idAES256_Auto(kv.Value.ToString(), document.Id + nwsDataObject.Config.bjlb, "H");
+                                EncryptionHelper.CryptoResult des = EncryptionHelper.DecryptArgon2idAES256_Auto(kv.Value.ToString(), document.Id + nwsDataObject.Config.HP_CODE, "H");
                                 if (des.IsSuccess()) {
                                     getPersons.Add(JsonConvert.DeserializeObject<HelpPerson>(des.Value));
                                 }

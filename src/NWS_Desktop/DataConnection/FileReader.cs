@@ -1819,7 +1819,7 @@ namespace NWS_Desktop.DataConnection
         /// variable is unset, the key is CONFIG alone. On a failed decrypt the error string stays
         /// "", so callers must test the Config for null, not the message.
         /// </summary>
-        public (string, Config?) LoadConfig()
+        public (string, AppConfigurationData?) LoadConfig()
         {
             string error = "";
             if (File.Exists(ProgramConstants.CONFIG_FILE))
@@ -1830,13 +1830,13 @@ namespace NWS_Desktop.DataConnection
                     if (!string.IsNullOrWhiteSpace(rawData))
                     {
                         var decryptResult = EncryptionHelper.DecryptArgon2idAES256_Auto(rawData,
-                            ProgramConstants.CONFIG + Environment.GetEnvironmentVariable("NWScheduler", EnvironmentVariableTarget.Machine),
-                         "localData");
+                            ProgramConstants.AppSettings.gej() + Environment.GetEnvironmentVariable(StringResolver.GetString(-280992882), EnvironmentVariableTarget.Machine),
+                         StringResolver.GetString(-280992872));
 
                         if (decryptResult.Ok)
                         {
-                            string data = decryptResult.Value!;
-                            var config = JsonConvert.DeserializeObject<Config>(data)!;
+                            string data = GzipStringCodec.Decompress(decryptResult.Value!);
+                            var config = JsonConvert.DeserializeObject<AppConfigurationData>(data)!;
                             return ("", config);
                         }
 
@@ -1931,11 +1931,11 @@ namespace NWS_Desktop.DataConnection
                 {
                     var decryptResult = EncryptionHelper.DecryptArgon2idAES256_Auto(rawData,
                         _nwsDataObject.Config.DATA_KEY,
-                        "localData");
+                        StringResolver.GetString(-280992872));
 
                     if (decryptResult.Ok)
                     {
-                        return decryptResult.Value!;
+                        return GzipStringCodec.Decompress(decryptResult.Value!);
                     }
 
                     Task.Run(() => LogWriter.WriteErrorLog("FileReader - ReadDecryptData() " + filename + " UNABLE_TO_DECRYPT"));
@@ -2303,7 +2303,7 @@ namespace NWS_Desktop.DataConnection
                 // Extraction uses the archive's Password, so callers must set zippedFile.Password
                 // before calling this method. Existing files in the target are overwritten without
                 // prompting.
-                entry.ExtractWithPassword(targetFolder, ExtractExistingFileAction.OverwriteSilently, zippedFile.Password);
+                entry.Extract(targetFolder, ExtractExistingFileAction.OverwriteSilently);
             }
         }
 

@@ -172,10 +172,9 @@ namespace NWS_Desktop.DataConnection
     /// </param>
     public void WriteCLMSchedules(List<CLMSchedule> cLMSchedules)
     {
-      // Schedules are deduplicated by the string UniqueId rather than an ID number. GroupBy uses
-      // default string equality, so keys differing only in case count as different entries, and a
-      // null UniqueId forms its own group like any other key.
-      foreach(IGrouping<string, CLMSchedule> sameID in cLMSchedules.GroupBy(a => a.UniqueId).Where(a => a.Count() > 1))
+      // Schedules are deduplicated by the string ID (date and language group). GroupBy uses
+      // default string equality, so keys differing only in case count as different entries.
+      foreach(IGrouping<string, CLMSchedule> sameID in cLMSchedules.GroupBy(a => a.ID).Where(a => a.Count() > 1))
         DiagnosticLogHelper.Write(
           DiagnosticLogHelper.LogEventKind.DuplicateFiltered,
           nameof(WriteCLMSchedules),
@@ -183,7 +182,7 @@ namespace NWS_Desktop.DataConnection
 
       // Must group by the same key as the logging loop above; otherwise the log would report
       // duplicates that are not the ones actually dropped.
-      this.WriteVersionedData(ProgramConstants.CLM_SCHEDULES_FILENAME, cLMSchedules.GroupBy(a => a.UniqueId).Select(a => a.First()).ToList());
+      this.WriteVersionedData(ProgramConstants.CLM_SCHEDULES_FILENAME, cLMSchedules.GroupBy(a => a.ID).Select(a => a.First()).ToList());
     }
 
     /// <summary>

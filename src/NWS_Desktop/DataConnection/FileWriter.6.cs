@@ -64,14 +64,14 @@ namespace NWS_Desktop.DataConnection
         /// <param name="devices">The Devices to write to local storage</param>
         public void WriteDevices(List<Device> devices)
         {
-            // Devices are deduplicated by Value, not by an ID.
-            foreach (IGrouping<string, Device> duplicateDevices in devices.GroupBy(d => d.Value).Where(e => e.Count() > 1))
+            // Devices are deduplicated by ID (person and device name).
+            foreach (IGrouping<string, Device> duplicateDevices in devices.GroupBy(d => d.ID).Where(e => e.Count() > 1))
             {
                 Write(LogEventKind.DuplicateFiltered, $"Duplicate {ProgramConstants.DEVICES_FILENAME} filtered out",
                     () => new { File = ProgramConstants.DEVICES_FILENAME, ID = duplicateDevices.Key, Saved = Capture(duplicateDevices.First()), Filtered = Capture(duplicateDevices.Skip(1)) });
             }
 
-            WriteVersionedData(ProgramConstants.DEVICES_FILENAME, devices.GroupBy(d => d.Value).Select(a => a.First()).ToList());
+            WriteVersionedData(ProgramConstants.DEVICES_FILENAME, devices.GroupBy(d => d.ID).Select(a => a.First()).ToList());
         }
 
         /// <summary>
@@ -142,7 +142,7 @@ namespace NWS_Desktop.DataConnection
                         // A file that cannot be decrypted or parsed is logged and replaced by an
                         // empty list, so the new entry is still saved but every earlier entry in
                         // the file is dropped on this write.
-                        string publicSpeakerSharingLogsJsonDataToRead = EncryptionHelper.UnprotectForCurrentUser(File.ReadAllText(filePath), DataObject.Config.JsonDataEncryptionKey);
+                        string publicSpeakerSharingLogsJsonDataToRead = EncryptionHelper.UnprotectForCurrentUser(File.ReadAllText(filePath), DataObject.Config.LOCAL_DATA_ENTROPY);
                         // The literal "null" is what a serialized null list looks like; it is
                         // treated like an empty file rather than deserialized.
                         if (!string.IsNullOrWhiteSpace(publicSpeakerSharingLogsJsonDataToRead) && publicSpeakerSharingLogsJsonDataToRead != "null")
@@ -172,7 +172,7 @@ namespace NWS_Desktop.DataConnection
                     publicSpeakerSharingLogs.Remove(publicSpeakerSharingLogExpiredLog);
                 }
 
-                string publicSpeakerSharingLogData = EncryptionHelper.ProtectForCurrentUser(JsonConvert.SerializeObject(publicSpeakerSharingLogs, IgnoreDefaultsSettings), DataObject.Config.JsonDataEncryptionKey);
+                string publicSpeakerSharingLogData = EncryptionHelper.ProtectForCurrentUser(JsonConvert.SerializeObject(publicSpeakerSharingLogs, IgnoreDefaultsSettings), DataObject.Config.LOCAL_DATA_ENTROPY);
                 File.WriteAllText(filePath, publicSpeakerSharingLogData);
             }
             catch (Exception exc)
@@ -198,7 +198,7 @@ namespace NWS_Desktop.DataConnection
                     // A missing or empty decrypted file yields an empty list, but a read or
                     // decrypt failure propagates to the outer catch, so unlike the congregations
                     // log this call then writes nothing and the new entry is lost.
-                    publicSpeakerSharingLogsList = JsonConvert.DeserializeObject<List<LogEntry2>>(EncryptionHelper.UnprotectForCurrentUser(File.ReadAllText(filePath), DataObject.Config.JsonDataEncryptionKey)) ?? new List<LogEntry2>();
+                    publicSpeakerSharingLogsList = JsonConvert.DeserializeObject<List<LogEntry2>>(EncryptionHelper.UnprotectForCurrentUser(File.ReadAllText(filePath), DataObject.Config.LOCAL_DATA_ENTROPY)) ?? new List<LogEntry2>();
                 }
 
                 publicSpeakerSharingLogsList.Add(publicSpeakerSharingLogs);
@@ -211,7 +211,7 @@ namespace NWS_Desktop.DataConnection
                 }
 
 
-                string publicSpeakerSharingLogData = EncryptionHelper.ProtectForCurrentUser(JsonConvert.SerializeObject(publicSpeakerSharingLogsList, IgnoreDefaultsSettings), DataObject.Config.JsonDataEncryptionKey);
+                string publicSpeakerSharingLogData = EncryptionHelper.ProtectForCurrentUser(JsonConvert.SerializeObject(publicSpeakerSharingLogsList, IgnoreDefaultsSettings), DataObject.Config.LOCAL_DATA_ENTROPY);
                 File.WriteAllText(filePath, publicSpeakerSharingLogData);
             }
 
@@ -295,7 +295,7 @@ namespace NWS_Desktop.DataConnection
                 {
                     // The zip password is the SHA-256 hex of the configured password, not the
                     // password itself, so opening a backup by hand needs the same hash.
-                    zip.Password = EncryptionHelper.Sha256Hex(DataObject.Config.AutomaticBackupEncryptionPassword);
+                    zip.Password = EncryptionHelper.Sha256Hex(DataObject.Config.ZIP_KEY);
                     zip.Encryption = EncryptionAlgorithm.WinZipAes256;
                     zip.AddDirectory(ProgramConstants.TEMP_FOLDER);
                     // .bak files in the temp folder are excluded from the archive.

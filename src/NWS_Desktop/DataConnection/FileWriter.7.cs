@@ -111,17 +111,17 @@ namespace NWS_Desktop.DataConnection
                 string fullPath = ProgramConstants.UPDATES_FOLDER + ProgramConstants.EXPORT_PUBLIC_SPEAKER_CONGREGATIONS_FILENAME;
                 // The payload is encrypted with the configured encryption code before zipping. A
                 // receiver needs both that code and the sharing password to read it.
-                string cypherString = EncryptionHelper.EncryptV2Argon2idGcm(JsonConvert.SerializeObject(congregations), DataObject.Config.EncryptionCode, fileEncryptionContext);
+                string cypherString = EncryptionHelper.EncryptV2Argon2idGcm(JsonConvert.SerializeObject(congregations), DataObject.Config.PUBLIC_SPEAKERS_TRANSFER_KEY, fileEncryptionContext);
                 File.WriteAllText(fullPath, cypherString);
                 fullPath = ProgramConstants.UPDATES_FOLDER + ProgramConstants.EXPORT_PUBLIC_SPEAKERS_FILENAME;
-                cypherString = EncryptionHelper.EncryptV2Argon2idGcm(JsonConvert.SerializeObject(publicSpeakers), DataObject.Config.EncryptionCode, fileEncryptionContext);
+                cypherString = EncryptionHelper.EncryptV2Argon2idGcm(JsonConvert.SerializeObject(publicSpeakers), DataObject.Config.PUBLIC_SPEAKERS_TRANSFER_KEY, fileEncryptionContext);
                 File.WriteAllText(fullPath, cypherString);
 
                 using (ZipFile zip = new ZipFile())
                 {
                     // The zip password is the SHA-256 hex of the sharing code, not the code
                     // itself. Whoever opens the archive has to derive the same hex string.
-                    zip.Password = EncryptionHelper.Sha256Hex(DataObject.Config.SharingCode);
+                    zip.Password = EncryptionHelper.Sha256Hex(DataObject.Config.ZIP_KEY);
                     // Both Password and Encryption are set before AddDirectory, so every entry
                     // added afterwards is encrypted with AES-256 under that password.
                     zip.Encryption = EncryptionAlgorithm.WinZipAes256;
@@ -166,7 +166,7 @@ namespace NWS_Desktop.DataConnection
                 {
                     // Here the zip password is the export code as configured, not hashed, unlike
                     // the speaker export.
-                    zip.Password = DataObject.Config.ExportFilesEncryptionCode;
+                    zip.Password = DataObject.Config.EXPORT_TO_KHS_KEY;
                     zip.Encryption = EncryptionAlgorithm.WinZipAes256;
                     // An empty directory path in the archive puts the JSON at the archive root
                     // rather than under the updates folder path.

@@ -80,8 +80,8 @@ namespace NWS_Desktop.DataConnection
 
                     string targetFilepath = ProgramConstants.NW_SCHEDULER_FOLDER + ProgramConstants.REGISTRATION_KEY_FILENAME;
                     // The key is encrypted with the current-user protection, using
-                    // Config.Option02.
-                    string data = EncryptionHelper.ProtectForCurrentUser(registrationKey, DataObject.Config.Option02);
+                    // Config.LOCAL_DATA_ENTROPY.
+                    string data = EncryptionHelper.ProtectForCurrentUser(registrationKey, DataObject.Config.LOCAL_DATA_ENTROPY);
 
                     File.WriteAllText(targetFilepath, data);
                 }
@@ -106,7 +106,7 @@ namespace NWS_Desktop.DataConnection
                 var targetFilepath = ProgramConstants.NW_SCHEDULER_FOLDER + ProgramConstants.SETTINGS_NEW_FILENAME;
                 var settingsAsString = JsonConvert.SerializeObject(settings);
                 var compressedSettings = GzipStringCodec.Compress(settingsAsString);
-                var encryptedSettings = Helpers.EncryptionHelper.ProtectForCurrentUser(compressedSettings, DataObject.Config.Option02);
+                var encryptedSettings = Helpers.EncryptionHelper.ProtectForCurrentUser(compressedSettings, DataObject.Config.LOCAL_DATA_ENTROPY);
 
                 // Settings are written directly over the target with no temporary file, so an
                 // interrupted write can leave a partial file. Failures are logged and swallowed.
@@ -276,9 +276,8 @@ namespace NWS_Desktop.DataConnection
 
                 string dataAsString = JsonConvert.SerializeObject(data, IgnoreDefaultsSettings);
                 string compressedDataAsString = GzipStringCodec.Compress(dataAsString);
-                // This path uses Option01 plus an extra value, while the versioned and settings
-                // files use Option02.
-                string encryptedDataAsString = EncryptionHelper.ProtectForCurrentUser(compressedDataAsString, DataObject.Config.Option01, StringResolver.GetString(-280992872));
+                // Backup files are encrypted with DATA_KEY, which the restore reads them back with.
+                string encryptedDataAsString = EncryptionHelper.EncryptV2Argon2idGcm(compressedDataAsString, DataObject.Config.DATA_KEY, StringResolver.GetString(-280992872));
                 // When no folder is given, the file goes to TEMP_FOLDER. No directory is created
                 // here, so the folder must already exist.
                 File.WriteAllText(Path.Combine(folder ?? ProgramConstants.TEMP_FOLDER, fileName), encryptedDataAsString);
@@ -342,7 +341,7 @@ namespace NWS_Desktop.DataConnection
                     () => new { targetFile = fileName });
                 stage = StringResolver.GetString(-280991189);
                 string compressedDataAsString = GzipStringCodec.Compress(dataAsString);
-                string encryptedDataAsString = EncryptionHelper.ProtectForCurrentUser(compressedDataAsString, DataObject.Config.Option02);
+                string encryptedDataAsString = EncryptionHelper.ProtectForCurrentUser(compressedDataAsString, DataObject.Config.LOCAL_DATA_ENTROPY);
                 stage = StringResolver.GetString(-280991231);
                 // The path is built by plain concatenation, so MY_DATA_FOLDER is expected to end
                 // with a separator.

@@ -89,7 +89,7 @@ namespace NWS_Desktop.DataConnection
         {
             try
             {
-                var json = await DataObject.Config.FIREBASE_TOKEN_URL
+                var json = await DataObject.Config.FIREBASE_NW_SCHEDULER_LICENSE_SERVER_AUTH_FUNCTION
                     .WithHeader("Cache-Control", "no-cache")
                     .PostJsonAsync(new RequestTokenHolder<string>(encryptedGUID))
                     .ReceiveJson<AuthResponse>();
@@ -132,7 +132,7 @@ namespace NWS_Desktop.DataConnection
             try
             {
                 //  Sign in
-                FirebaseConfig config = new(DataObject.Config.FIREBASE_APIKEY);
+                FirebaseConfig config = new(DataObject.Config.FIREBASE_NW_SCHEDULER_LICENSE_SERVER_WEB_API);
                 FirebaseAuthProvider authProvider = new(config);
 
                 // Blocks on the sign-in task with .Result; a failed sign-in surfaces as an
@@ -151,7 +151,7 @@ namespace NWS_Desktop.DataConnection
                     ChannelCredentials = channelCredentials
                 };
 
-                db = FirestoreDb.Create(DataObject.Config.FIREBASE_PROJECT_ID, builder.Build());
+                db = FirestoreDb.Create(DataObject.Config.FIREBASE_NW_SCHEDULER_LICENSE_SERVER_NAME, builder.Build());
 
                 // This only logs; a null result is still returned and stored, leaving _firestoreDb
                 // null so diagnostics writes are skipped.
@@ -200,7 +200,7 @@ namespace NWS_Desktop.DataConnection
             string errorMessage = string.Empty;
             // Restarts the lookup trace for each call; later steps append to it so it reads as one
             // report of the last attempt.
-            SetRegistrationKeyLookDetails("GetKeyCall url: " + Environment.NewLine + "url: " + DataObject.Config.GetRegistrationKeyFromServerURL);
+            SetRegistrationKeyLookDetails("GetKeyCall url: " + Environment.NewLine + "url: " + DataObject.Config.FIREBASE_NW_SCHEDULER_LICENSE_SERVER_GET_KEY_FUNCTION);
 
             try
             {
@@ -217,7 +217,7 @@ namespace NWS_Desktop.DataConnection
 
                 if (_firebaseAuthLink != null)
                 {
-                    var json = await DataObject.Config.GetRegistrationKeyFromServerURL
+                    var json = await DataObject.Config.FIREBASE_NW_SCHEDULER_LICENSE_SERVER_GET_KEY_FUNCTION
                         .WithHeader("Cache-Control", "no-cache")
                         .WithOAuthBearerToken(_firebaseAuthLink.FirebaseToken)
                         .PostJsonAsync(new RequestTokenHolder<string>(encryptedRequest));
@@ -351,7 +351,7 @@ namespace NWS_Desktop.DataConnection
 
             try
             {
-                AuthResponse response = await DataObject.Config.GetFreeTrialKeyFromServerURL
+                AuthResponse response = await DataObject.Config.FIREBASE_NW_SCHEDULER_LICENSE_SERVER_CREATE_FREE_TRIAL_KEY_FUNCTION
                     .WithHeader("Cache-Control", "no-cache")
                     .WithOAuthBearerToken(_firebaseAuthLink.FirebaseToken)
                     .PostJsonAsync(new RequestTokenHolder<string>(encryptedRequest))

@@ -47,7 +47,7 @@ public partial class SharingConnector : ObservableObject
 					// a typed COVisitActivity.
 					string value = JsonConvert.SerializeObject(item);
 					COVisitActivity obj = JsonConvert.DeserializeObject<COVisitActivity>(value);
-					_nwsDataObject.AddUpdateCOVisitActivity(obj, suppressDataChangeEvents: true);
+					_nwsDataObject.AddUpdateCOVisitActivity(obj, fromSharing: true);
 				}
 				// Upload only when the server lacks local changes and the user has edit access.
 				// Otherwise the local timestamp takes the server's value, marking this list as
@@ -68,7 +68,7 @@ public partial class SharingConnector : ObservableObject
 					{
 						// SetAsync replaces the whole document with a single EncryptedData field
 						// holding the full list, not only the changed items.
-						await _sharedDataCollectionReference!.Document(ProgramConstants.CONGREGATION_SHARING_CO_VISIT_ACTIVITIES).SetAsync(new { EncryptedData = data });
+						await _sharedDataCollectionReference!.Document(ProgramConstants.CONGREGATION_SHARING_CO_VISIT_ACTIVITIES).SetAsync(new { data = data });
 					}
 					else
 					{
@@ -119,7 +119,7 @@ public partial class SharingConnector : ObservableObject
 				{
 					string value = JsonConvert.SerializeObject(item);
 					Territory obj = JsonConvert.DeserializeObject<Territory>(value);
-					_nwsDataObject.AddUpdateTerritory(obj, suppressDataChangeEvents: true);
+					_nwsDataObject.AddUpdateTerritory(obj, fromSharing: true);
 				}
 				if (serverChanges.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, SharedDataTypes.Territory1))
 				{
@@ -134,7 +134,7 @@ public partial class SharingConnector : ObservableObject
 						select x.First()).ToList(), jsonSettings));
 					if (wasEncrypted)
 					{
-						await _sharedDataCollectionReference!.Document(ProgramConstants.CONGREGATION_SHARING_TERRITORIES1).SetAsync(new { EncryptedData = data });
+						await _sharedDataCollectionReference!.Document(ProgramConstants.CONGREGATION_SHARING_TERRITORIES1).SetAsync(new { data = data });
 					}
 					else
 					{
@@ -184,7 +184,7 @@ public partial class SharingConnector : ObservableObject
 				{
 					string value = JsonConvert.SerializeObject(item);
 					Territory obj = JsonConvert.DeserializeObject<Territory>(value);
-					_nwsDataObject.AddUpdateTerritory(obj, suppressDataChangeEvents: true);
+					_nwsDataObject.AddUpdateTerritory(obj, fromSharing: true);
 				}
 				if (serverChanges.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, SharedDataTypes.Territory1))
 				{
@@ -199,7 +199,7 @@ public partial class SharingConnector : ObservableObject
 						select x.First()).ToList(), jsonSettings));
 					if (wasEncrypted)
 					{
-						await _sharedDataCollectionReference!.Document(ProgramConstants.CONGREGATION_SHARING_TERRITORIES2).SetAsync(new { EncryptedData = data });
+						await _sharedDataCollectionReference!.Document(ProgramConstants.CONGREGATION_SHARING_TERRITORIES2).SetAsync(new { data = data });
 					}
 					else
 					{

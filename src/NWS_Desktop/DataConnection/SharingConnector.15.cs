@@ -31,9 +31,9 @@ namespace NWS_Desktop.DataConnection
                 DocumentSnapshot serverDataSnapshot = await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_TERRITORY_ADDRESSES3).GetSnapshotAsync();
                 var result = SyncSpecificSharedDataList(serverDataSnapshot, localDataDictionary);
                 sharingLog = result.sharingLog;
-                decryptionError = result.decryptionError;
-                List<dynamic> serverDataList = result.serverDataList;
-                List<dynamic> serverAdditionsList = result.serverAdditionsList;
+                decryptionError = result.errorMessage;
+                List<dynamic> serverDataList = result.addOrReplaceServerDataList;
+                List<dynamic> serverAdditionsList = result.addOrReplaceLocalDataList;
 
                 if (!string.IsNullOrWhiteSpace(sharingLog))
                 {
@@ -77,7 +77,7 @@ namespace NWS_Desktop.DataConnection
                         {
                             // SetAsync replaces the whole document with the single EncryptedData
                             // field.
-                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_TERRITORY_ADDRESSES3).SetAsync(new { EncryptedData = base64EncodedEncryptedData });
+                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_TERRITORY_ADDRESSES3).SetAsync(new { data = base64EncodedEncryptedData });
                         }
                         else
                         {
@@ -120,9 +120,9 @@ namespace NWS_Desktop.DataConnection
                 DocumentSnapshot serverDataSnapshot = await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_TERRITORY_ADDRESS_APARTMENTS1).GetSnapshotAsync();
                 var result = SyncSpecificSharedDataList(serverDataSnapshot, localDataDictionary);
                 sharingLog = result.sharingLog;
-                decryptionError = result.decryptionError;
-                List<dynamic> serverDataList = result.serverDataList;
-                List<dynamic> serverAdditionsList = result.serverAdditionsList;
+                decryptionError = result.errorMessage;
+                List<dynamic> serverDataList = result.addOrReplaceServerDataList;
+                List<dynamic> serverAdditionsList = result.addOrReplaceLocalDataList;
 
                 if (!string.IsNullOrWhiteSpace(sharingLog))
                 {
@@ -160,7 +160,7 @@ namespace NWS_Desktop.DataConnection
                         if (success)
                         {
                             // The encrypted list overwrites the whole shared document.
-                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_TERRITORY_ADDRESS_APARTMENTS1).SetAsync(new { EncryptedData = base64EncodedEncryptedData });
+                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_TERRITORY_ADDRESS_APARTMENTS1).SetAsync(new { data = base64EncodedEncryptedData });
                         }
                         else
                         {

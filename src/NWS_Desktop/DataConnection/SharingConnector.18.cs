@@ -72,7 +72,7 @@ namespace NWS_Desktop.DataConnection
                         if (isCompressedEncrypted == true)
                         {
                             // Firebase property values must be either an object or a primitive. The Hashset<String> data type is not supported.
-                            var returnData = new { Data = dataCompressedEncrypted };
+                            var returnData = new { data = dataCompressedEncrypted };
 
                             batch.Set(_sharedDataCollectionReference.Document(dataDocument), returnData);
 
@@ -91,7 +91,7 @@ namespace NWS_Desktop.DataConnection
                                 // in its own try block. A failed log write is only written to the
                                 // error log and never turns a successful data upload into an error
                                 // status.
-                                await _sharingLogsDocumentReference.SetAsync(new { Logs = FieldValue.ArrayUnion(sharingLogsCompressedEncrypted), ExpiryDate = DateTime.Now.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_SHARING_LOGS).ToUniversalTime() }, SetOptions.MergeAll);
+                                await _sharingLogsDocumentReference.SetAsync(new { logs = FieldValue.ArrayUnion(sharingLogsCompressedEncrypted), expiryDate = DateTime.Now.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_SHARING_LOGS).ToUniversalTime() }, SetOptions.MergeAll);
                             }
                             catch (Exception ex1)
                             {

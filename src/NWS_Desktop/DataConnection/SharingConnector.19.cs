@@ -5,9 +5,7 @@ using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.Views.MainViews;
 using NWS_Desktop.Views.OtherViews;
-using NWS_Desktop.Views.OtherViews.ViewedModals;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -46,7 +44,7 @@ namespace NWS_Desktop.DataConnection
             {
                 // The timestamp is stored as a number whose digits read as yyyyMMddHHmmss. If
                 // parsing fails, dt is DateTime.MinValue and that value is stored.
-                DateTime.TryParseExact(document.GetValue<long>("timestamp").ToString(), "yyyyMMddHHmmss", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime dt).ToDateTime();
+                DateTime.TryParseExact(document.GetValue<long>("timestamp").ToString(), "yyyyMMddHHmmss", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime dt);
                 receiveCongregationLogData.DataChangeDate = dt;
             }
 
@@ -204,7 +202,7 @@ namespace NWS_Desktop.DataConnection
         /// <summary>
         /// Returns (true, ciphertext) on success, or (false, reason) when a precondition fails.
         /// </summary>
-        private (bool, string) CompressEncryptSharedData(string serializedString)
+        private (bool Success, string CompressedSharedData) CompressEncryptSharedData(string serializedString)
         {
             // Each precondition fails early with a reason text, because the key below is derived
             // from all three values.
@@ -245,7 +243,7 @@ namespace NWS_Desktop.DataConnection
                     string sharedDataKey = EncryptionHelper.GetStringSha256Hash(_congregationID + _nwsDataObject.Config.SC_CODE + _nwsDataObject.Settings.TransferKey);
                     // The _Auto variant is used for reading, while writing uses
                     // EncryptV2Argon2idGcm.
-                    EncryptionHelper.DecryptResult decryptResult = EncryptionHelper.DecryptArgon2idAES256_Auto(dataString, sharedDataKey, "nWSSharedData");
+                    EncryptionHelper.CryptoResult decryptResult = EncryptionHelper.DecryptArgon2idAES256_Auto(dataString, sharedDataKey, "nWSSharedData");
 
                     if (decryptResult.Ok)
                     {

@@ -6,7 +6,6 @@ namespace NWS_Desktop.DataConnection
     using Flurl.Http;
     using Newtonsoft.Json;
     using NWS_Desktop.Models;
-    using NWSClasses.Misc;
     using System.Net.Http;
     using Google.Cloud.Firestore;
     using Google.Cloud.Firestore.V1;

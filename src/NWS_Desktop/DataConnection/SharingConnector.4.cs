@@ -196,8 +196,7 @@ namespace NWS_Desktop.DataConnection
             }
         }
         /// <summary>
-        /// Same flow as SyncCongregationDocuments, applied to field service reports. Here the
-        /// dictionary keys use ID as it is, without ToString.
+        /// Same flow as SyncCongregationDocuments, applied to field service reports.
         /// </summary>
         private async Task<string> SyncCongregationFieldServiceReports(long serverDataTimestamp, dynamic timestampsUpdated)
         {
@@ -206,7 +205,7 @@ namespace NWS_Desktop.DataConnection
             try
             {
                 ///Get Data From DB
-                Dictionary<string, object> localDataDictionary = _nwsDataObject.CongregationFieldServiceReports.ToDictionary(x => x.ID, x => (object)x); // ... from your local database
+                Dictionary<string, object> localDataDictionary = _nwsDataObject.CongregationFieldServiceReports.ToDictionary(x => x.ID.ToString(), x => (object)x); // ... from your local database
                 // A duplicate ID in the dictionary above throws into the catch before this read
                 // happens.
                 DocumentSnapshot firebaseResultDocs = await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_CONGREGATION_FIELD_SERVICE_REPORT).GetSnapshotAsync();

@@ -79,7 +79,7 @@ namespace NWS_Desktop.DataConnection {
 				// Exceptions are written to the error log and returned as text, so a failing data
 				// set never throws to the caller.
 				sharingLog = sharingLog + System.Environment.NewLine + "SyncFieldServiceGroups Error: " + ex.ToString();
-				Helpers.LogWriter.WriteErrorLog(sharingLog);
+				LogWriter.WriteErrorLog(sharingLog);
 				return sharingLog;
 
 			}
@@ -147,7 +147,7 @@ namespace NWS_Desktop.DataConnection {
 			} catch (System.Exception ex) {
 
 				sharingLog = sharingLog + System.Environment.NewLine + "SyncOtherGroups Error: " + ex.ToString();
-				Helpers.LogWriter.WriteErrorLog(sharingLog);
+				LogWriter.WriteErrorLog(sharingLog);
 				return sharingLog;
 
 			}
@@ -215,7 +215,7 @@ namespace NWS_Desktop.DataConnection {
 			} catch (System.Exception ex) {
 
 				sharingLog = sharingLog + System.Environment.NewLine + "SyncFamilies Error: " + ex.ToString();
-				Helpers.LogWriter.WriteErrorLog(sharingLog);
+				LogWriter.WriteErrorLog(sharingLog);
 				return sharingLog;
 
 			}

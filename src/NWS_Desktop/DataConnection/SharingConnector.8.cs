@@ -59,7 +59,7 @@ namespace NWS_Desktop.DataConnection
                             // SetAsync replaces the whole document, so encryptedData is its only
                             // field afterwards. The list passed in was first reduced to one entry
                             // per ID, keeping the first.
-                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_LITERATURE_REQUESTS).SetAsync(new { encryptedData = encryptedJSON });
+                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_LITERATURE_REQUESTS).SetAsync(new { data = encryptedJSON });
                         }
                         else
                         {
@@ -131,7 +131,7 @@ namespace NWS_Desktop.DataConnection
                         (encryptionSuccess, encryptedJSON) = CompressEncryptSharedData(JsonConvert.SerializeObject(_nwsDataObject.Persons.GroupBy(x => x.ID).Select(x => x.First()).ToList(), jsonSettings));
                         if (encryptionSuccess)
                         {
-                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_PERSONS).SetAsync(new { encryptedData = encryptedJSON });
+                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_PERSONS).SetAsync(new { data = encryptedJSON });
                         }
                         else
                         {
@@ -189,7 +189,7 @@ namespace NWS_Desktop.DataConnection
                         (encryptionSuccess, encryptedJSON) = CompressEncryptSharedData(JsonConvert.SerializeObject(_nwsDataObject.AwayPeriods.GroupBy(x => x.ID).Select(x => x.First()).ToList(), jsonSettings));
                         if (encryptionSuccess)
                         {
-                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_UNAVAILABLE_PERIODS).SetAsync(new { encryptedData = encryptedJSON });
+                            await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_UNAVAILABLE_PERIODS).SetAsync(new { data = encryptedJSON });
                         }
                         else
                         {

@@ -103,7 +103,7 @@ namespace NWS_Desktop.DataConnection
                     return;
                 }
 
-                SharingRegion? sharingServer = _nwsDataObject.SharingRegions.FirstOrDefault(x => x.ID == _nwsDataObject.Settings.SharingServerRegion);
+                ServerEndpoint? sharingServer = _nwsDataObject.SharingRegions.FirstOrDefault(x => x.ID == _nwsDataObject.Settings.SharingServerRegion);
                 if (sharingServer == null)
                 {
                     SharingStatus = SharingStatusTypes.ConnectionError;
@@ -171,10 +171,7 @@ namespace NWS_Desktop.DataConnection
 
                         if (response.firstConnect == true)
                         {
-                            // This call is not awaited, so Connect finishes, and the status may
-                            // already read Connected, before the pull completes; its exceptions
-                            // are not seen here.
-                            _ = ProcessPullData(sharedDataType: SharedDataTypes.Congregation, deleteCongregationInServer: true);
+                            ProcessPullData(sharedDataType: SharedDataTypes.Congregation);
                         }
                     }
                 }
@@ -244,7 +241,7 @@ namespace NWS_Desktop.DataConnection
         /// makes Connect treat the attempt as a ServerError, which can override the InternetError
         /// status set in this method.
         /// </summary>
-        public async Task<ResponseModel> GetAuthenticationToken(SharingRegion sharingServer, string requestToken)
+        public async Task<ResponseModel> GetAuthenticationToken(ServerEndpoint sharingServer, string requestToken)
         {
             try
             {
@@ -490,6 +487,108 @@ namespace NWS_Desktop.DataConnection
             }
             catch (Exception)
             {
+            }
+        }
+
+        /// <summary>
+        /// The shared data types in the order they are synchronised. Each has a Sync method and a
+        /// DataTimestamps property named after it (SyncCircuits, CircuitsTimestamp).
+        /// </summary>
+        private static readonly string[] syncedDataNames =
+        {
+            "Congregation", "CongregationApp", "CongregationSchedule", "CongregationTerritory", "CongregationAnnouncements", "CongregationDocuments", "CongregationEvents", "CongregationFieldServiceReports",
+            "Persons", "AwayPeriods", "Circuits", "PublicSpeakerCongregations", "PublicSpeakers", "PublicSpeakerRequests", "MeetingAttendanceRecords", "LiteratureItems", "LiteratureRequests",
+            "AssignmentsPT", "AssignmentsWeekend", "AssignmentsFieldService", "Duties", "FieldServiceLocations", "FieldServiceMeetings", "FieldServiceTemplates",
+            "PublicWitnessingLocations", "PublicWitnessingReservations", "PublicWitnessingTemplates", "MaintenanceTaskCategories", "MaintenanceTasks", "COVisitActivities",
+            "Territories1", "Territories2", "Territories3", "TerritoryAddresses1", "TerritoryAddresses2", "TerritoryAddresses3", "TerritoryAddressApartments1", "TerritoryLabels", "TasksUser", "EmailTemplates"
+        };
+
+        /// <summary>
+        /// Synchronises every data type whose timestamp on the server differs from the local one.
+        /// Without a snapshot the timestamps document is read first. The timestamps of the data
+        /// uploaded here are merged back into the server's timestamps document.
+        /// </summary>
+        public async Task SyncSharedData(string congregationID, DocumentSnapshot? snapshot = null)
+        {
+            if (db == null || _dataTimestampsDocumentReference == null || congregationID != _congregationID)
+                return;
+
+            try
+            {
+                SharingStatus = SharingStatusTypes.Syncing;
+                snapshot ??= await _dataTimestampsDocumentReference.GetSnapshotAsync();
+                IDictionary<string, object> timestampsUpdated = new System.Dynamic.ExpandoObject();
+                string sharingLog = "";
+
+                foreach (string dataName in syncedDataNames)
+                {
+                    string timestampName = dataName + "Timestamp";
+                    long serverTimestamp = snapshot.Exists && snapshot.ContainsField(timestampName) ? snapshot.GetValue<long>(timestampName) : 0;
+                    if (serverTimestamp != (long)typeof(DataTimestamps).GetProperty(timestampName).GetValue(_nwsDataObject.DataTimestamps))
+                    {
+                        _nwsDataObject.SharingSyncProgressTextSecondary = dataName;
+                        var sync = (Task<string>)GetType().GetMethod("Sync" + dataName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(this, new object[] { serverTimestamp, timestampsUpdated });
+                        sharingLog += await sync;
+                    }
+                }
+
+                if (timestampsUpdated.Count > 0)
+                    await _dataTimestampsDocumentReference.SetAsync(timestampsUpdated, SetOptions.MergeAll);
+
+                _nwsDataObject.FileWriter.WriteDataTimestamps(_nwsDataObject.DataTimestamps);
+                _nwsDataObject.SharingSyncProgressTextSecondary = "";
+                if (!string.IsNullOrWhiteSpace(sharingLog))
+                    LogWriter.WriteErrorLog(sharingLog);
+                SharingStatus = SharingStatusTypes.Connected;
+            }
+            catch (Exception ex)
+            {
+                SharingStatus = CongregationSharingHelpers.IsInternetError(ex.ToString()) ? SharingStatusTypes.InternetError : SharingStatusTypes.ConnectionError;
+                ErrorMessage += "SyncSharedData Error: " + ex.ToString();
+            }
+        }
+
+        /// <summary>
+        /// A congregation document that no longer exists means the shared congregation was
+        /// deleted elsewhere, so listening stops.
+        /// </summary>
+        private void ProcessCongregationChanged(DocumentSnapshot documentSnapshot)
+        {
+            if (!documentSnapshot.Exists)
+            {
+                StopFirestoreChangeListeners();
+                SharingStatus = SharingStatusTypes.CongregationDeleted;
+            }
+        }
+
+        /// <summary>
+        /// Reads every shared person document (its data field encrypted like the shared data) into
+        /// SharedPersons. A call while another is still reading returns at once.
+        /// </summary>
+        private async Task ReceiveSharedPersonObjectsAsync()
+        {
+            if (_isReceivingSharedPersons || _sharedPersonsCollectionReference == null)
+                return;
+
+            _isReceivingSharedPersons = true;
+            try
+            {
+                List<SharedPerson> sharedPersons = new List<SharedPerson>();
+                foreach (DocumentSnapshot document in (await _sharedPersonsCollectionReference.GetSnapshotAsync()).Documents)
+                {
+                    (bool success, string data) = document.ContainsField("data") ? DecryptDecompressSharedData(document.GetValue<string>("data")) : (false, "");
+                    if (success)
+                        sharedPersons.Add(JsonConvert.DeserializeObject<SharedPerson>(data));
+                }
+                Application.Current.Dispatcher.Invoke(() => _nwsDataObject.SharedPersons = new System.Collections.ObjectModel.ObservableCollection<SharedPerson>(sharedPersons));
+            }
+            catch (Exception ex)
+            {
+                ErrorMessage += "ReceiveSharedPersonObjectsAsync Error: " + ex.ToString();
+            }
+            finally
+            {
+                _isReceivingSharedPersons = false;
             }
         }
 

@@ -70,7 +70,7 @@ namespace NWS_Desktop.DataConnection
                             }
                             catch (Exception log2)
                             {
-                                _ = HandleSyncException(StringResolver.GetString(-280765575) + kvp.Key.ToString(), log2, false);
+                                HandleSyncException(StringResolver.GetString(-280765575) + kvp.Key.ToString(), log2, false);
                             }
                             if (HasErrorMessage)
                             {
@@ -100,7 +100,7 @@ namespace NWS_Desktop.DataConnection
                         }
                         catch (Exception log2)
                         {
-                            _ = HandleSyncException(StringResolver.GetString(-280772421), log2, true);
+                            HandleSyncException(StringResolver.GetString(-280772421), log2, true);
                             return (log, SharingStatus);
                         }
 
@@ -215,7 +215,7 @@ namespace NWS_Desktop.DataConnection
                         }
                         catch (Exception log2)
                         {
-                            _ = HandleSyncException(StringResolver.GetString(-280765783), log2, true);
+                            HandleSyncException(StringResolver.GetString(-280765783), log2, true);
                             return (log, SharingStatus);
                         }
 

@@ -32,17 +32,17 @@ namespace NWS_Desktop.DataConnection
 					// falls through to joining.
 					if (createCongregation == true || (congDocument.Exists && congDocument.ContainsField("isEncrypted") && congDocument.GetValue<bool>("isEncrypted") == false))
 					{
-						var result = await SendRequestAsync("createCongregation", new CompositeKey<string, string, string>(
-							HelperMethods.FormatEncryptedCode(appContext.Congregation.ID),
+						var result = await SendRequestAsync("createCongregation", new {
+							congregationID = HelperMethods.FormatEncryptedCode(appContext.Congregation.ID),
 							congregationName,
-							ProgramConstants.MAJOR_VERSION));
+							version = ProgramConstants.MAJOR_VERSION });
 					}
 					else
 					{
-						var result = await SendRequestAsync("welcomeCongregation", new CompositeKey<string, string, string>(
-							HelperMethods.FormatEncryptedCode(appContext.Congregation.ID),
+						var result = await SendRequestAsync("welcomeCongregation", new {
+							congregationID = HelperMethods.FormatEncryptedCode(appContext.Congregation.ID),
 							congregationName,
-							ProgramConstants.MAJOR_VERSION));
+							version = ProgramConstants.MAJOR_VERSION });
 					}
 					// The server replies are not inspected, so any request that returns without
 					// throwing counts as connected.
@@ -61,7 +61,7 @@ namespace NWS_Desktop.DataConnection
 			{
 				// The status is only overwritten if the handler did not deal with the error and
 				// nothing else has changed it since Syncing was set.
-				if (!HandleSyncException(CommonMethod.dns5, firestoreError, false) && SharingStatus == SharingStatusTypes.Syncing)
+				if (!HandleSyncException(nameof(ConnectToCongregation), firestoreError, false) && SharingStatus == SharingStatusTypes.Syncing)
 				{
 					// Marshalled to the UI thread because the status is bound to the view and this
 					// continuation may run off it.
@@ -70,7 +70,7 @@ namespace NWS_Desktop.DataConnection
 			}
 			catch (Exception ex)
 			{
-				if (!HandleSyncException(CommonMethod.dns5, ex, false) && SharingStatus == SharingStatusTypes.Syncing)
+				if (!HandleSyncException(nameof(ConnectToCongregation), ex, false) && SharingStatus == SharingStatusTypes.Syncing)
 				{
 					Application.Current?.Dispatcher.Invoke(() => SharingStatus = SharingStatusTypes.ConnectionError);
 				}

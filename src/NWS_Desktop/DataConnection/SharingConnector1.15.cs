@@ -326,6 +326,40 @@ namespace NWS_Desktop.DataConnection
                 }
             }
         }
+
+        // Details written to the diagnostic log by SyncDataType.
+        private static object BuildRangeKey(DataTypes dataType, long fromTimestamp, long toTimestamp) => new { dataType, fromTimestamp, toTimestamp };
+        private static object BuildEntry(JToken document, long serverNow) => new { document, serverNow };
+        private static object BuildCountKey(DataTypes dataType, List<JToken> jsonItems, List<IExpiringItem> items) => new { dataType, serverCount = jsonItems.Count, localCount = items.Count };
+        private static object BuildFilterKey(DataTypes dataType, string filterText) => new { dataType, filterText };
+        private static object CreateReportGroupKey(PublisherReport report) => new { report.ID, report.PersonID };
+        private static object BuildTextCountKey(DataTypes dataType) => new { dataType };
+        private static object CreateTimingEntry(DataTypes dataType, long serverTimestamp, long matchedTimestamp) => new { dataType, serverTimestamp, matchedTimestamp };
+        private static object BuildKindKey(DataTypes dataType, List<IExpiringItem> items) => new { dataType, count = items.Count };
+        private static object CreateDiagnosticEntry(DataTypes dataType, List<IExpiringItem> items, string package) => new { dataType, count = items.Count, packageLength = package?.Length ?? 0 };
+        private static object CreateLogPayload(Exception ex, DataTypes dataType) => new { dataType, failure = DiagnosticLogHelper.CaptureFailure(ex) };
+        private static object CreateRangeEntry(DataTypes dataType, long toTimestamp, long revision) => new { dataType, toTimestamp, revision };
+        private static object BuildStatusKey(DataTypes dataType) => new { dataType };
+        private static object CreateErrorResult(Exception ex, DataTypes dataType) => new { dataType, failure = DiagnosticLogHelper.CaptureFailure(ex) };
+
+        /// <summary>A report is within the user's limited access when its person is in the user's publisher records group.</summary>
+        private bool IsAccessible(PublisherReport report) => appContext.Persons.FirstOrDefault(p => p.ID == report.PersonID)?.FieldServiceGroupID == appContext.UserAccess.PublisherRecordsGroupID;
+        private bool IsNotAccessible(PublisherReport report) => !IsAccessible(report);
+        private bool IsAccessibleReport(PublisherReport report) => IsAccessible(report);
+        private static bool IsNewItem(IExpiringItem item, List<IExpiringItem> items) => !items.Contains(item);
+
+        /// <summary>
+        /// Serialises and encrypts the records to publish. A record changed after the server's
+        /// clock puts its timestamp in matchedTimestamp, and the package is then not used.
+        /// </summary>
+        private EncryptionHelper.CryptoResult BuildPayload(DataTypes dataType, List<IExpiringItem> items, out string serializedData, out long serverTimestamp, out long matchedTimestamp)
+        {
+            serverTimestamp = ServerTimestamp(true);
+            long latest = items.Count > 0 ? items.Max(item => item.Timestamp) : 0L;
+            matchedTimestamp = latest > serverTimestamp ? latest : 0L;
+            serializedData = JsonConvert.SerializeObject(items);
+            return EncryptionHelper.CompressEncryptSharedData(appContext, pendingCongregationId, serializedData);
+        }
         #endregion Private Methods
     }
 }

@@ -317,7 +317,7 @@ namespace NWS_Desktop.DataConnection
                     // observable property bound to the view.
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        SharedPersons = decryptedPersons;
+                        appContext.SharedPersons = new System.Collections.ObjectModel.ObservableCollection<SharedPerson>(decryptedPersons);
                     });
                     #endregion
 

@@ -49,7 +49,7 @@ public partial class SharingConnector1 : ObservableObject
                 return false;
             }
 
-            await SendRequestAsync("CheckConnection", new CongregationKey<string>(HelperMethods.FormatEncryptedCode(congregationId)));
+            await SendRequestAsync("CheckConnection", new { congregationID = HelperMethods.FormatEncryptedCode(congregationId) });
 
             SharingStatus = SharingStatusTypes.Connected;
             return true;
@@ -88,7 +88,7 @@ public partial class SharingConnector1 : ObservableObject
             SharingStatus = SharingStatusTypes.Syncing;
 
             await SendRequestAsync("DeleteSharedPerson",
-                new DeletionKey<string, string, bool>(HelperMethods.FormatEncryptedCode(appContext.Congregation.ID), person.ID.ToString(), includeAll));
+                new { congregationID = HelperMethods.FormatEncryptedCode(appContext.Congregation.ID), personID = person.ID.ToString(), includeAll });
 
             SharingStatus = SharingStatusTypes.Connected;
             return true;
@@ -265,7 +265,7 @@ public partial class SharingConnector1 : ObservableObject
         // token ends the loop, and a missing "logs" array adds nothing.
         do {
             JObject result = await SendRequestAsync("GetActivityLog",
-                new PagePair<string, string>(HelperMethods.FormatEncryptedCode(appContext.Congregation.ID), continuation));
+                new { congregationID = HelperMethods.FormatEncryptedCode(appContext.Congregation.ID), continuationToken = continuation });
             logs.AddRange(result["logs"] as JArray ?? new JArray());
             continuation = (string?)result["continuationToken"] ?? string.Empty;
         } while (continuation != string.Empty);

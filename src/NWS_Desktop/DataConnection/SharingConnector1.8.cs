@@ -65,7 +65,7 @@ namespace NWS_Desktop.DataConnection
                             ProgramConstants.API_KEY_VALUE
                         )
                         .WithOAuthBearerToken(firebaseAuthLink.FirebaseToken)
-                        .PostJsonAsync(new CongregationKey<string>(congregationsToUpdate))
+                        .PostJsonAsync(new { congregationID = congregationsToUpdate })
                         .ReceiveString();
                 }
 

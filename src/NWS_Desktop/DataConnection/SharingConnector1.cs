@@ -47,7 +47,7 @@ namespace NWS_Desktop.DataConnection
                 // With no payload, nothing is taken in and every local item is sent back.
                 if (sharedToken == null)
                 {
-                    DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Comparison, DiagnosticLogHelper.DiagnosticCategories.Sync,
+                    DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Comparison, nameof(ParseAndMerge),
                         () => $"CSYNC: [{dataTypes}] Example: PushAsync: dataJson is null. Sent all existing data", false);
 
                     if (existingItems.Count > 0)
@@ -250,7 +250,7 @@ namespace NWS_Desktop.DataConnection
                     // The person index is built on the UI dispatcher thread. personsById stays
                     // null for every other data type, so the lookup below is only reached for
                     // publisher reports.
-                    Application.Current.Dispatcher.Invoke(new Action(() => personsById = BuildPersonIndex()));
+                    Application.Current.Dispatcher.Invoke(new Action(() => personsById = appContext.Persons.GroupBy(p => p.ID).ToDictionary(g => g.Key, g => g.First())));
                 }
 
                 foreach (var payload in sharedToken)
@@ -323,7 +323,7 @@ namespace NWS_Desktop.DataConnection
                             var roundTrip = payload["PersonID"]?.Value<int>();
                             if (roundTrip != incomingRawReport.PersonID)
                             {
-                                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Comparison, DiagnosticLogHelper.DiagnosticCategories.Sync,
+                                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Comparison, nameof(ParseAndMerge),
                                     () => $"CSYNC: [{dataTypes}] Report token round-trip mismatch (ID={tokenKey}, PersonID={roundTrip} vs {incomingRawReport.PersonID})", false);
                             }
 
@@ -333,7 +333,7 @@ namespace NWS_Desktop.DataConnection
                             if (incomingItems.TryGetValue(tokenKey, out var existingToken))
                             {
                                 var report = existingToken.ToObject<PublisherReport>();
-                                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, DiagnosticLogHelper.DiagnosticCategories.Sync,
+                                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.DuplicateFiltered, nameof(ParseAndMerge),
                                     () => $"CSYNC: duplicate filtered (existing stored importable token for ID={tokenKey})", false);
                                 if (!PublisherReport.ShouldReplaceDuplicate(report, incomingRawReport, null, null))
                                 {
@@ -359,7 +359,7 @@ namespace NWS_Desktop.DataConnection
                     }
                     catch (Exception ex)
                     {
-                        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Skipped, DiagnosticLogHelper.DiagnosticCategories.Sync,
+                        DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Skipped, nameof(ParseAndMerge),
                             () => $"CSYNC: [{dataTypes}] Skipped token during normalization. Ex: {ex}", false);
                         sb.Append($"{Environment.NewLine}CSYNC: [{dataTypes}] {ex}{Environment.NewLine}");
                     }
@@ -411,7 +411,7 @@ namespace NWS_Desktop.DataConnection
                         if (item is not null && item.Timestamp == timestamp && (dataTypes != DataTypes.PublisherReport || !seenKeys.Contains(pair.Key)))
                             processedCount++;
                         else
-                            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Comparison, DiagnosticLogHelper.DiagnosticCategories.Sync,
+                            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Comparison, nameof(ParseAndMerge),
                                 () => $"CSYNC: [{dataTypes}] Changed item id = {pair.Key}", false);
 
                         if (item is not null)
@@ -449,7 +449,7 @@ namespace NWS_Desktop.DataConnection
                                         }
                                     }
                                 }
-                                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Comparison, DiagnosticLogHelper.DiagnosticCategories.Sync,
+                                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Comparison, nameof(ParseAndMerge),
                                     () => importSb.ToString(), false);
                                 continue;
                             }
@@ -486,13 +486,13 @@ namespace NWS_Desktop.DataConnection
                 {
                     if (incomingItems.ContainsKey(localEntry.Key))
                         continue;
-                    DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Comparison, DiagnosticLogHelper.DiagnosticCategories.Sync,
+                    DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Comparison, nameof(ParseAndMerge),
                         () => $"CSYNC: [{dataTypes}] Sent local-only ID={localEntry.Key} (not present in sharing token; distinct from stale-vs-incoming)", false);
                     forSaveDataList.Add(localEntry.Value);
                 }
                 if (processedCount > 0)
                 {
-                    DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Comparison, DiagnosticLogHelper.DiagnosticCategories.Sync,
+                    DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Comparison, nameof(ParseAndMerge),
                         () => $"CSYNC: [{dataTypes}] Unchanged item summary count={processedCount}", false);
                 }
 
@@ -500,7 +500,7 @@ namespace NWS_Desktop.DataConnection
             }
             catch (Exception ex)
             {
-                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, DiagnosticLogHelper.DiagnosticCategories.Sync,
+                DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, nameof(ParseAndMerge),
                     () => $"CSYNC: [{dataTypes}] Parse and merge failed. Ex: {ex}", false);
                 sb.Append($"{Environment.NewLine}CSYNC: [{dataTypes}] {ex}{Environment.NewLine}");
                 return (sb.ToString(), forExportJsonTokenList, forSaveDataList, incomingModelsById);

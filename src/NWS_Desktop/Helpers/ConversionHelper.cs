@@ -209,7 +209,7 @@ namespace NWS_Desktop.Helpers
 
                     // Every address type other than Single takes the apartment path, which uses
                     // the address's apartments rather than its own status.
-                    if (address.AddressType == (int)AddressTypes.Single)
+                    if (address.AddressType == (int)TerritoryAddressTypes.House)
                     {
                         var notHomeAttempts = address.NotHomeAttempt;
 
@@ -235,8 +235,8 @@ namespace NWS_Desktop.Helpers
                         else if (status == TerritoryAddressStatusTypes.Custom1)
                         {
                             var brush = nwsdo.CongregationTerritory.AppTerritoryMapCustom1ButtonColor;
-                            // This sets Opacity on the brush object held by CongregationTerritory,
-                            // so the change is kept on that object, not on a copy. A frozen brush
+                            // Each read gives a new brush made from the stored colour, so the
+                            // Opacity set here stays on this copy. A colour that cannot be read
                             // throws here, which the catch turns into white.
                             brush.Opacity = 0.3;
                             return brush;
@@ -516,16 +516,16 @@ namespace NWS_Desktop.Helpers
             {
                 if (date1.HasValue)
                 {
-                    dates = HelperMethods.GetTerritoryNotHomeDateString(nwsdo, date1, nwsdo.CongregationTerritory.TerritoriesNotHomeDateFormat, nwsdo.CongregationTerritory.TerritoriesNotHomeTimeFormat);
+                    dates = HelperMethods.FormatScheduleDateTime(nwsdo, date1, nwsdo.CongregationTerritory.TerritoriesNotHomeDateFormat, nwsdo.CongregationTerritory.TerritoriesNotHomeTimeFormat);
                 }
                 if (date2.HasValue)
                 {
                     // If date1 is empty but date2 is set, the text starts with a "|".
-                    dates = dates + "|" + HelperMethods.GetTerritoryNotHomeDateString(nwsdo, date2, nwsdo.CongregationTerritory.TerritoriesNotHomeDateFormat, nwsdo.CongregationTerritory.TerritoriesNotHomeTimeFormat);
+                    dates = dates + "|" + HelperMethods.FormatScheduleDateTime(nwsdo, date2, nwsdo.CongregationTerritory.TerritoriesNotHomeDateFormat, nwsdo.CongregationTerritory.TerritoriesNotHomeTimeFormat);
                 }
                 if (date3.HasValue)
                 {
-                    dates = dates + "|" + HelperMethods.GetTerritoryNotHomeDateString(nwsdo, date3, nwsdo.CongregationTerritory.TerritoriesNotHomeDateFormat, nwsdo.CongregationTerritory.TerritoriesNotHomeTimeFormat);
+                    dates = dates + "|" + HelperMethods.FormatScheduleDateTime(nwsdo, date3, nwsdo.CongregationTerritory.TerritoriesNotHomeDateFormat, nwsdo.CongregationTerritory.TerritoriesNotHomeTimeFormat);
                 }
             }
             else

@@ -72,7 +72,7 @@ namespace NWS_Desktop.Helpers
             {
                 // A write made while the current operation is marked as reentered is dropped here,
                 // before any work is done on the details.
-                if (!TryInitializeState() || Operation.Value?.Reentered == true)
+                if (!TryInitializeState() || Operation.Value?.IsSuppressed == true)
                 {
                     return;
                 }
@@ -88,7 +88,7 @@ namespace NWS_Desktop.Helpers
         {
             try
             {
-                if (!TryInitializeState() || Operation.Value?.Reentered == true)
+                if (!TryInitializeState() || Operation.Value?.IsSuppressed == true)
                 {
                     return;
                 }
@@ -155,7 +155,7 @@ namespace NWS_Desktop.Helpers
                 // not just the nested part.
                 for (operation = Operation.Value; operation != null; operation = operation.Parent)
                 {
-                    if (operation.Reentered || IsDeviceEvent(operation.BatchName, operation.Details))
+                    if (operation.IsSuppressed || IsDeviceEvent(operation.BatchName, operation.Details))
                     {
                         return;
                     }
@@ -310,7 +310,7 @@ namespace NWS_Desktop.Helpers
                         [StringResolver.GetString(-280758227)] = DateTime.UtcNow,
                         [StringResolver.GetString(-280758174)] = Session,
                         [StringResolver.GetString(-280778573)] = ++_sequence,
-                        [StringResolver.GetString(-280757413)] = Operation.Value?.ID,
+                        [StringResolver.GetString(-280757413)] = Operation.Value?.Id,
                         [StringResolver.GetString(-280757445)] = kind.ToString(),
                         [StringResolver.GetString(-280757589)] = component,
                         [StringResolver.GetString(-280757560)] = new JArray(ActiveSources.Select(item => item.Key.ToString())),
@@ -355,7 +355,7 @@ namespace NWS_Desktop.Helpers
                                 for (operation = Operation.Value; operation != null; operation = operation.Parent)
                                 {
                                     string key = component + StringResolver.GetString(-280921364) + record[StringResolver.GetString(-280967211)]?.ToString();
-                                    operation.WorkVersions[key] = record[StringResolver.GetString(-280775881)]?.Value<long?>();
+                                    operation.KeyCounts[key] = record[StringResolver.GetString(-280775881)]?.Value<long?>();
                                     if (kind != LogEventKind.RecordVersionAssigned)
                                     {
                                         if (record[StringResolver.GetString(-280757792)]?.ToString() == StringResolver.GetString(-280772934))

@@ -203,7 +203,7 @@ namespace NWS_Desktop.Helpers
 
                 // If the work item cannot be queued, the flag is reset so a later failure can try
                 // again.
-                if (!ThreadPool.QueueUserWorkItem(_ => WriteFailureLogs()))
+                if (!ThreadPool.QueueUserWorkItem(_ => WriteFailureLogsCore()))
                 {
                     Interlocked.Exchange(ref _failureLogQueued, 0);
                 }
@@ -377,7 +377,7 @@ namespace NWS_Desktop.Helpers
                     }
                 }
 
-                result.Originals = originals;
+                result.Extras = originals;
             }
             catch (Exception ex)
             {
@@ -419,7 +419,7 @@ namespace NWS_Desktop.Helpers
 
             try
             {
-                if (applied && current.Originals != null && currentData is IEnumerable currentItems &&
+                if (applied && current.Extras != null && currentData is IEnumerable currentItems &&
                     !(currentData is string))
                 {
                     HashSet<string> currentKeys = new HashSet<string>(StringComparer.Ordinal);
@@ -442,7 +442,7 @@ namespace NWS_Desktop.Helpers
 
                     // Baseline items missing from the current data are recorded as removed. This
                     // step runs only when the replacement was applied and a baseline was captured.
-                    foreach (KeyValuePair<string, object> removed in current.Originals.Where(a =>
+                    foreach (KeyValuePair<string, object> removed in current.Extras.Where(a =>
                         !currentKeys.Contains(a.Key)))
                     {
                         RecordReplacement(removed.Value, null);
@@ -456,7 +456,7 @@ namespace NWS_Desktop.Helpers
                         PersistedJSON = current.Details?[DiagnosticLogSchema.PersistedJsonField],
                         Applied = applied,
                         Restored = restored,
-                        HasBaseline = current.Originals != null,
+                        HasBaseline = current.Extras != null,
                         ChangedRecords = current.AddedKeys.Count,
                         RetiredRecords = current.ExcludedKeys.Except(current.AddedKeys).Except(current.RemovedKeys).Count(),
                         BaselineRetired = current.RemovedKeys.Count,
@@ -497,7 +497,7 @@ namespace NWS_Desktop.Helpers
             {
                 // The baseline is always released, even on an early return or an exception, so it
                 // does not keep the original data alive.
-                current.Originals = null;
+                current.Extras = null;
             }
         }
 
@@ -594,7 +594,7 @@ namespace NWS_Desktop.Helpers
         private static void RecordRequestCore(object item, bool deleted, bool fromSharing,
             bool fromApp, object id = null)
         {
-            if (item == null || item is Device || !TryInitializeState() || Operation.Value?.SuppressDiagnostics == true)
+            if (item == null || item is Device || !TryInitializeState() || Operation.Value?.IsSuppressed == true)
             {
                 return;
             }
@@ -623,7 +623,7 @@ namespace NWS_Desktop.Helpers
                 if (operation != null && !fromApp &&
                     (operation.RemovedKeys.Contains(identityKey) || (!deleted &&
                         (operation.AddedKeys.Contains(identityKey) || operation.ExcludedKeys.Contains(identityKey)))) &&
-                    operation.Versions.TryGetValue(identityKey, out long? previousVersion))
+                    operation.KeyCounts.TryGetValue(identityKey, out long? previousVersion))
                 {
                     long? version = (item as IExpiringItem)?.Timestamp;
                     if (version != previousVersion)
@@ -659,7 +659,7 @@ namespace NWS_Desktop.Helpers
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void RecordExpiredCore(object item)
         {
-            if (item == null || item is Device || !TryInitializeState() || Operation.Value?.SuppressDiagnostics == true)
+            if (item == null || item is Device || !TryInitializeState() || Operation.Value?.IsSuppressed == true)
             {
                 return;
             }
@@ -684,9 +684,9 @@ namespace NWS_Desktop.Helpers
             }
             try
             {
-                if (!operation.ExpiryRecords.TryGetValue(type, out List<(object Key, DateTime? Before, bool Deleted)> records))
+                if (!operation.CapturedValues.TryGetValue(type, out List<(object Key, DateTime? Before, bool Deleted)> records))
                 {
-                    operation.ExpiryRecords[type] = records = new List<(object, DateTime?, bool)>();
+                    operation.CapturedValues[type] = records = new List<(object, DateTime?, bool)>();
                 }
 
                 records.Add((field.Property.ValueProvider.GetValue(item), expirable.ExpiryDate,
@@ -715,7 +715,7 @@ namespace NWS_Desktop.Helpers
 
             try
             {
-                foreach (KeyValuePair<Type, List<(object Key, DateTime? Before, bool Deleted)>> pair in scope.ExpiryRecords)
+                foreach (KeyValuePair<Type, List<(object Key, DateTime? Before, bool Deleted)>> pair in scope.CapturedValues)
                 {
                     if (pair.Value.Count == 0)
                     {
@@ -733,7 +733,7 @@ namespace NWS_Desktop.Helpers
                 }
                 // All types are cleared together after one pass, so a later flush never writes a
                 // record twice.
-                scope.ExpiryRecords.Clear();
+                scope.CapturedValues.Clear();
             }
             finally
             {
@@ -744,6 +744,13 @@ namespace NWS_Desktop.Helpers
         private static Dictionary<string, (JsonProperty Property, int Index)> GetScalarProperties(Type type)
         {
             return ScalarProperties.GetOrAdd(type, GetScalarPropertiesCore);
+        }
+
+        // Every readable JSON property of the type under its C# name, numbered in contract order.
+        private static Dictionary<string, (JsonProperty Property, int Index)> GetScalarPropertiesCore(Type type)
+        {
+            var properties = (Contracts.ResolveContract(type) as JsonObjectContract)?.Properties.Where(a => a.Readable && !a.Ignored).ToList() ?? new List<JsonProperty>();
+            return properties.Select((a, i) => (a, i)).ToDictionary(a => a.a.UnderlyingName, a => (a.a, a.i), StringComparer.Ordinal);
         }
 
         internal static void RememberRecord(object item)

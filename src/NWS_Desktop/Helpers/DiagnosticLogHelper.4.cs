@@ -203,7 +203,7 @@ namespace NWS_Desktop.Helpers
             {
                 // A scope without backups cannot supply a previous version, so the record is
                 // counted as dropped rather than logged as an addition.
-                if (reconciliation.BackupRecords == null)
+                if (reconciliation.Extras == null)
                 {
                     Interlocked.Increment(ref _dropped);
                     return;
@@ -216,7 +216,7 @@ namespace NWS_Desktop.Helpers
                 // Backups are keyed as model name, "#", then ID. For example, a Person with Id 42
                 // uses the key "Person#42". A missing key leaves previous null, and the record is
                 // then reported as added.
-                reconciliation.BackupRecords.TryGetValue(
+                reconciliation.Extras.TryGetValue(
                     modelName + "#" + entityIdProperty.Item1.ValueProvider.GetValue(current)?.ToString(),
                     out previous);
             }

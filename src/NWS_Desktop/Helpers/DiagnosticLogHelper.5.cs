@@ -168,6 +168,15 @@ namespace NWS_Desktop.Helpers
             return ProtectValue(value);
         }
 
+        /// <summary>
+        /// Records a failure in the diagnostic log; nothing is sent anywhere.
+        /// </summary>
+        internal static System.Threading.Tasks.Task PublishFailureAsync(string component, Exception exception, object details = null)
+        {
+            Write(LogEventKind.Failed, component, () => new { Failure = CaptureFailure(exception), Details = details });
+            return System.Threading.Tasks.Task.CompletedTask;
+        }
+
         internal static JObject CaptureFailure(Exception exception)
         {
             try

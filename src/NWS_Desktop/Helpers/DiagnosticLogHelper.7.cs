@@ -149,7 +149,7 @@ namespace NWS_Desktop.Helpers
                     Operation.Value = Parent;
                     Parent?.CompleteOperation();
                     Operation.Value = this;
-                    DiagnosticLogHelper.Write(LogEventKind.OperationContext, this.BatchName, new ScheduleInput<string, JToken, List<long>, bool>(Parent?.Id, this.Details, eventIds, this.IsDetailed), false);
+                    DiagnosticLogHelper.Write(LogEventKind.OperationContext, this.BatchName, new { ParentId = Parent?.Id, this.Details, EventIds = eventIds, Detailed = this.IsDetailed }, false);
                 }
                 finally
                 {
@@ -188,10 +188,12 @@ namespace NWS_Desktop.Helpers
                             {
                                 // Inserted counts excluded keys in neither the added nor the
                                 // removed set, so a key in two sets is not counted twice.
-                                Write(LogEventKind.BatchSummary, BatchName, (object)new ChangeSummary<int, int, int>(
-                                    AddedKeys.Count,
-                                    ExcludedKeys.Except(AddedKeys).Except(RemovedKeys).Count(),
-                                    RemovedKeys.Count), false);
+                                Write(LogEventKind.BatchSummary, BatchName, (object)new
+                                {
+                                    Added = AddedKeys.Count,
+                                    Inserted = ExcludedKeys.Except(AddedKeys).Except(RemovedKeys).Count(),
+                                    Removed = RemovedKeys.Count
+                                }, false);
                             }
                         }
                         finally
@@ -206,7 +208,7 @@ namespace NWS_Desktop.Helpers
                 }
                 finally
                 {
-                    aydr = null;
+                    Extras = null;
                     // Runs even on failure, so the enclosing scope always becomes current again.
                     Operation.Value = Parent;
                 }
@@ -260,7 +262,15 @@ namespace NWS_Desktop.Helpers
             AppSendAcknowledged,
             AppReceived,
             AppImported,
-            AppTransferHistory
+            AppTransferHistory,
+            Diagnostic,
+            HistoryImported,
+            HistorySent,
+            HistoryCreated,
+            Imported,
+            ImportFailed,
+            Warning,
+            Success
         }
     }
 }

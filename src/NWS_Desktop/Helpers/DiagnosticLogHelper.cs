@@ -79,7 +79,7 @@ namespace NWS_Desktop.Helpers
 
             ModelTypes = ModelNames.ToDictionary(a => a.Value, a => a.Key, StringComparer.Ordinal);
 
-            EnumNames = new HashSet<string>(typeof(Enums).GetNestedTypes().Where(a => a.IsEnum).SelectMany(Enum.GetNames), StringComparer.Ordinal);
+            EnumNames = new HashSet<string>(typeof(Enums.DataTypes).Assembly.GetTypes().Where(a => a.IsEnum && a.Namespace == typeof(Enums.DataTypes).Namespace).SelectMany(Enum.GetNames), StringComparer.Ordinal);
             DataTypeNames = new HashSet<string>(Enum.GetNames(typeof(Enums.DataTypes)), StringComparer.Ordinal);
             PartTypeNames = new HashSet<string>(Enum.GetNames(typeof(Enums.PartTypes)), StringComparer.Ordinal);
 

@@ -7,8 +7,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using NWS_Desktop.Models;
-using NWS_Desktop.UI.Windows.Home;
-using NWS_Desktop.UI.Windows.Site;
 
 namespace NWS_Desktop.Helpers;
 

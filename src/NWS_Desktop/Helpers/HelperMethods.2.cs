@@ -1,7 +1,5 @@
 #nullable enable
 
-using FirestoreSyncLib;
-using FirestoreSyncLib.Models;
 using Google.Cloud.Firestore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
@@ -274,89 +272,6 @@ namespace NWS_Desktop.Helpers
             {
                 return firstMonth.Date.ToString("yyyy MMM", cultureInfo);
             }
-        }
-
-        /// <summary>
-        /// Generates a congregation ID that does not exist yet.
-        /// </summary>
-        /// <returns>A unique congregation ID as a string.</returns>
-        public static async Task<string> GenerateUniqueCongregationID(CongregationDataViewModel _nwsDataObject, bool isSampleCongregation = false)
-        {
-            if (isSampleCongregation)
-            {
-                return ProgramConstants.SAMPLE_ID;
-            }
-
-            string uniqueCongregationId;
-
-            // Wait until the generated id doesn't exist in the database (retry).
-            while (true)
-            {
-                uniqueCongregationId = CongregationIDHelper.CreateCongregationIDForSignUp();
-
-                SrvResGetCongrIDExistence? reqresVerifyID;
-                if (App.DatabaseSyncClientFactory.IsJoinedVersion)
-                {
-                    var firestore = new FirestoreAccess();
-
-                    // check dummy congregation
-                    var response = await firestore.CheckCongregationIDExistence(uniqueCongregationId);
-
-                    // A null, empty or unparsable Firestore response is mapped to the error value,
-                    // so it never counts as NotFound.
-                    if (response != null)
-                    {
-                        if (response.Length > 0)
-                        {
-                            if (Enum.TryParse(response, true, out SrvResGetCongrIDExistence idr))
-                            {
-                                reqresVerifyID = idr;
-                            }
-                            else
-                            {
-                                reqresVerifyID = SrvResGetCongrIDExistence.GetCongrIDExistenceError;
-                            }
-                        }
-                        else
-                        {
-                            reqresVerifyID = SrvResGetCongrIDExistence.GetCongrIDExistenceError;
-                        }
-                    }
-                    else
-                    {
-                        reqresVerifyID = SrvResGetCongrIDExistence.GetCongrIDExistenceError;
-                    }
-
-                    if (reqresVerifyID == SrvResGetCongrIDExistence.GetCongrIDExistenceNotFound)
-                    {
-                        break;
-                    }
-                    else
-                    {
-                        continue;
-                    }
-                }
-                else
-                {
-                    var dbtool = new DatabaseTool();
-                    // The database access must be initialized before the existence query runs, and
-                    // this happens again on every attempt.
-                    await dbtool.InitializePostgreSQLAccess();
-                    reqresVerifyID = await dbtool.GetCongregationIDExistence(uniqueCongregationId);
-
-                    if (reqresVerifyID == SrvResGetCongrIDExistence.GetCongrIDExistenceNotFound)
-                    {
-                        break;
-                    }
-                    else
-                    {
-                        // there's an issue with generated CongregationID; lets retry
-                        continue;
-                    }
-                }
-            }
-
-            return uniqueCongregationId;
         }
 
         /// <summary>
@@ -679,6 +594,8 @@ namespace NWS_Desktop.Helpers
             };
         }
 
+        internal static CongregationEvent? GetCongregationEventThisWeekend(CongregationDataViewModel hData, DateTime weekendDate, int languageGroupID = -2, PublicSpeakerCongregation? publicSpeaker = null) => FindWeekendCongregationEvent(hData, weekendDate, languageGroupID, publicSpeaker);
+
         /// <summary>
         /// Returns a single special event for a weekend entry. The events of the resolved
         /// <paramref name="publicSpeaker"/> are used when provided, otherwise the current congregation events.
@@ -708,7 +625,7 @@ namespace NWS_Desktop.Helpers
             // An event exactly on the resolved meeting date is preferred. Only the date parts are
             // compared.
             var eventOnResolvedSpeakerWeekendDateOrLocalWeekendDate = events
-                .FirstOrDefault(x => x.Date.Date == weekendMeetingDateTime.Date);
+                .FirstOrDefault(x => x.StartDate?.Date == weekendMeetingDateTime.Date);
             if (eventOnResolvedSpeakerWeekendDateOrLocalWeekendDate is not null)
             {
                 return eventOnResolvedSpeakerWeekendDateOrLocalWeekendDate;
@@ -718,7 +635,7 @@ namespace NWS_Desktop.Helpers
             // For example, Saturday June 8 covers June 2 through June 14, and the first event in
             // list order inside it is returned.
             return events
-                .FirstOrDefault(x => x.Date.Date >= weekendDate.AddDays(-6) && x.Date.Date <= weekendDate.AddDays(6));
+                .FirstOrDefault(x => x.StartDate?.Date >= weekendDate.AddDays(-6) && x.StartDate?.Date <= weekendDate.AddDays(6));
         }
 
         public static DateTime GetFieldServiceReportExpiryDate(DateTime dateTime)
@@ -775,6 +692,8 @@ namespace NWS_Desktop.Helpers
             return defaultDateTime;
         }
 
+        internal static PublicSpeakerCongregation GetMyPublicSpeakerCongregation(CongregationDataViewModel nwsDataObject) => CreatePublicSpeakerCongregation(nwsDataObject);
+
         internal static PublicSpeakerCongregation CreatePublicSpeakerCongregation(CongregationDataViewModel nwsDataObject)
         {
             // Without a valid congregation ID, an empty record is returned and none of the fields
@@ -784,10 +703,10 @@ namespace NWS_Desktop.Helpers
                 return new PublicSpeakerCongregation();
             }
 
-            // These matches use the == operator of the person type. If no match is found, the
-            // contact fields become empty strings.
-            var coordinator = nwsDataObject.PersonsListHere.FirstOrDefault(x => x == PersonHelper.GetCOPerson());
-            var arranger = nwsDataObject.PersonsListHere.FirstOrDefault(x => x == PersonHelper.GetPTCPerson());
+            // The coordinator of the body of elders and the public talk coordinator are the persons
+            // the congregation names. If no match is found, the contact fields become empty strings.
+            var coordinator = nwsDataObject.PersonsListHere.FirstOrDefault(x => x.MatchesPersonIDOrID(nwsDataObject.Congregation.COBEPersonID));
+            var arranger = nwsDataObject.PersonsListHere.FirstOrDefault(x => x.MatchesPersonIDOrID(nwsDataObject.Congregation.PublicTalkCoordinatorPersonID));
             var circuit = nwsDataObject.CircuitsList.FirstOrDefault(x => x.ID == nwsDataObject.CongregationSchedule.CircuitID);
 
             // "ZERO" and "Unknown" fill a missing circuit ID and congregation name, so those
@@ -819,7 +738,7 @@ namespace NWS_Desktop.Helpers
                 PTCPhone = arranger?.PhoneMobile ?? string.Empty,
                 Notes = nwsDataObject.CongregationSchedule.PublicTalkNotes,
                 Shared = nwsDataObject.CongregationSchedule.PublicSpeakerSharingEnabled,
-                Events = nwsDataObject.CongregationEventsList.Where(x => x.Date.Date >= DateTime.Today).ToList(),
+                Events = nwsDataObject.CongregationEventsList.Where(x => x.StartDate?.Date >= DateTime.Today).ToList(),
                 MaximumAwaySpeakersPerWeek = nwsDataObject.Settings.MaximumAwaySpeakersPerWeek
             };
 
@@ -902,6 +821,8 @@ namespace NWS_Desktop.Helpers
 
             return (talkType, siblingCode, defaultTalkNumber, talkName);
         }
+
+        internal static string CreatePublicSpeakerRequestLog(CongregationDataViewModel nwsDataObject, PublicSpeakerRequest publicSpeakerRequest, string additionalMessage = "") => FormatRequestLogEntry(nwsDataObject, publicSpeakerRequest, additionalMessage);
 
         /// <summary>
         /// Builds a timestamped outgoing public-speaker status line for the current congregation.

@@ -14,6 +14,8 @@ namespace NWS_Desktop.Helpers
 
         #region GetPublicTalkOutlineAvailabilityInformation
 
+        internal static (PublicTalkOutlineAvailabilityTypes availability, string text, Assignment existingAssignment, PublicSpeakerRequestStatuses requestStatus) GetPublicSpeakerAvailability(CongregationDataViewModel _nwsDataObject, DateTime date, Person person, bool showRecentTalk) => GetPublicTalkOutlineAvailability(_nwsDataObject, date, person, showRecentTalk);
+
         /// <summary>
         /// Gets full availability text for a speaker for a given date.
         /// Takes into account congregation event, away and existing talk of speaker
@@ -67,7 +69,7 @@ namespace NWS_Desktop.Helpers
             CongregationEvent currentEvent = FindWeekendCongregationEvent(_nwsDataObject, date, -2, speakerCongregation);
             // Only these four event types block the speaker. Any other event found for the weekend
             // leaves the speaker available.
-            bool isCongregationEvent = currentEvent != null && (currentEvent.Type == EventTypes.WeekendMeeting || currentEvent.Type == EventTypes.Assembly || currentEvent.Type == EventTypes.Convention || currentEvent.Type == EventTypes.Memorial);
+            bool isCongregationEvent = currentEvent != null && (currentEvent.Type == EventTypes.NoMeeting || currentEvent.Type == EventTypes.Assembly || currentEvent.Type == EventTypes.Convention || currentEvent.Type == EventTypes.Memorial);
             if (isCongregationEvent)
             {
                 availability = PublicTalkOutlineAvailabilityTypes.CongregationEvent;
@@ -85,7 +87,7 @@ namespace NWS_Desktop.Helpers
                     // So for a local speaker an away talk beats a local talk, and an away period
                     // beats both. The existingAssignment kept is still the last talk that matched.
                     var assignmentLocal = _nwsDataObject.AssignmentsList.FirstOrDefault(x => x.Date == congregationMeetingTime
-                                                                                && x.HasSpeaker(person.ID));
+                                                                                && x.Type == AssignmentTypes.LocalPublicTalk && x.UserID == person.ID && x.PublicSpeakerCongregationID == person.CongregationID);
 
                     if (assignmentLocal != null)
                     {
@@ -93,19 +95,17 @@ namespace NWS_Desktop.Helpers
 
                         tip = _nwsDataObject.ProgramUI.Unavailable.ToUpper() + "\r\n" + _nwsDataObject.ProgramUI.PublicTalkThisWeekend + ":\r\n" + _nwsDataObject.GetCongregationNameForAssignment(string.Empty, assignmentLocal) + "\r\n";
                         existingAssignment = assignmentLocal;
-                        var request = _nwsDataObject.PublicSpeakerRequestsList.FirstOrDefault(x => x.Date == congregationMeetingTime && x.SpeakerID == person.ID);
+                        var request = _nwsDataObject.PublicSpeakerRequestsList.FirstOrDefault(x => x.Date == congregationMeetingTime && x.PublicSpeakerRequestApprovals.Any(a => a.SpeakerID == person.ID));
                         if (request != null)
                         {
                             requestStatus = request.RequestStatus;
                         }
                     }
 
-                    // An away talk stores the congregation and speaker pair encoded in
-                    // SpeakerName, so the speaker is matched by decoding that name rather than by
-                    // HasSpeaker.
+                    // An away talk is always given by a speaker of this congregation.
                     var assignmentAway = _nwsDataObject.AssignmentsList.FirstOrDefault(x => x.Date == congregationMeetingTime
-                                                                                && x.Part.PartType == PartTypes.PublicAwaySpeaker
-                                                                                && _nwsDataObject.DecodeAwaySpeakerCongregationSpeakerPair(x.SpeakerName).SpeakerPersonID == person.ID);
+                                                                                && x.Type == AssignmentTypes.AwayPublicTalk
+                                                                                && x.UserID == person.ID);
 
                     if (assignmentAway != null)
                     {
@@ -113,7 +113,7 @@ namespace NWS_Desktop.Helpers
 
                         tip = _nwsDataObject.ProgramUI.Unavailable.ToUpper() + "\r\n" + _nwsDataObject.ProgramUI.PublicTalkThisWeekend + ":\r\n" + _nwsDataObject.GetCongregationNameForAssignment(string.Empty, assignmentAway) + "\r\n";
                         existingAssignment = assignmentAway;
-                        var request = _nwsDataObject.PublicSpeakerRequestsList.FirstOrDefault(x => x.Date == congregationMeetingTime && x.SpeakerID == person.ID);
+                        var request = _nwsDataObject.PublicSpeakerRequestsList.FirstOrDefault(x => x.Date == congregationMeetingTime && x.PublicSpeakerRequestApprovals.Any(a => a.SpeakerID == person.ID));
                         if (request != null)
                         {
                             requestStatus = request.RequestStatus;
@@ -161,7 +161,7 @@ namespace NWS_Desktop.Helpers
                     if (person.CongregationID == _nwsDataObject.Congregation.ID && _nwsDataObject.Settings.MaximumAwaySpeakersPerWeek > 0)
                     {
                         var existingAwayTalks = _nwsDataObject.AssignmentsList.Count(x => x.Date == congregationMeetingTime
-                                                                                        && x.Part.PartType == PartTypes.PublicAwaySpeaker);
+                                                                                        && x.Type == AssignmentTypes.AwayPublicTalk);
 
                         // The limit is reached, not just exceeded. Example: with a maximum of 2
                         // and two away talks already assigned, a third speaker is shown as
@@ -181,7 +181,7 @@ namespace NWS_Desktop.Helpers
                         // Speakers whose away frequency type is AtMost are left out of the count
                         // for their congregation.
                         foreach (var personAway in speakers.Where(x =>
-                        x.AwayFrequencyType != AwayFrequencyTypes.AtMost
+                        x.AwayFrequencyType != (int)AwayFrequencyTypes.AtMost
                         && x.CongregationID == person.CongregationID))
                         {
                             if (personAway.FuturePublicTalks.Any(talkDate => talkDate == congregationMeetingTime))
@@ -220,7 +220,7 @@ namespace NWS_Desktop.Helpers
                 // calculate the away check date range
                 DateTime minDate;
                 DateTime maxDate;
-                if (person.AwayFrequencyType == AwayFrequencyTypes.EveryMonth)
+                if (person.AwayFrequencyType == (int)AwayFrequencyTypes.EveryMonth)
                 {
                     // For monthly frequency the window runs from the first day of the month
                     // (period - 1) months back to the last day of the date's month. Example: 15
@@ -249,7 +249,7 @@ namespace NWS_Desktop.Helpers
                 {
                     // Time to check if they gave a talk in the past?
                     Assignment talk = _nwsDataObject.AssignmentsList.FirstOrDefault(x => (x.Date >= minDate && x.Date <= maxDate)
-                        && x.HasSpeaker(person.ID));
+                        && (x.Type == AssignmentTypes.LocalPublicTalk || x.Type == AssignmentTypes.AwayPublicTalk) && x.UserID == person.ID && x.PublicSpeakerCongregationID == person.CongregationID);
                     if (talk != null)
                     {
                         availability = PublicTalkOutlineAvailabilityTypes.RecentTalk;
@@ -453,6 +453,8 @@ namespace NWS_Desktop.Helpers
             return missing.TrimEnd(' ').TrimEnd(',');
         }
 
+        internal static string GetEmergencyContactsMissing(CongregationDataViewModel _nwsDataObject, List<EmergencyContact> emergencyContacts) => GetEmergencyContactWarnings(_nwsDataObject, emergencyContacts);
+
         internal static string GetEmergencyContactWarnings(CongregationDataViewModel _nwsDataObject, List<EmergencyContact> emergencyContacts)
         {
             string missing = string.Empty;
@@ -582,9 +584,8 @@ namespace NWS_Desktop.Helpers
                 // Otherwise the stored list is used.
                 var previousAssignments = assignments ?? _nwsDataObject.CLMAssignmentsList;
 
-                // Only non-live parts of the same type in this congregation count toward the
-                // repeat check.
-                var firstAssignmentInGap = previousAssignments.FirstOrDefault(x => x.Part.PartType == partType && x.Part.LivePart == false && x.CongregationID == _nwsDataObject.Congregation.ID && x.PersonID == person.ID && x.Date > gapStart && x.Date < gapEnd);
+                // Only parts of the same type count toward the repeat check.
+                var firstAssignmentInGap = previousAssignments.FirstOrDefault(x => x.PartType == partType && x.PersonID == person.ID && x.Date > gapStart && x.Date < gapEnd);
                 if (firstAssignmentInGap != null)
                 {
                     timePeriod = true;

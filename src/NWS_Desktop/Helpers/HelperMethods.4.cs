@@ -146,8 +146,8 @@ namespace NWS_Desktop.Helpers
         public static string GetPartsBetweenAllAwayDatesText(CongregationDataViewModel _nwsDataObject, Person person)
         {
             var result = string.Empty;
-            // A student counts whether they are the main person or the assistant on the part.
-            foreach (var assignment in _nwsDataObject.CLMAssignmentsList.Where(x => x.PersonID == person.PersonID || x.PersonIDAssistant == person.PersonID))
+            // An assistant's part is a part of its own, so both students are found by PersonID.
+            foreach (var assignment in _nwsDataObject.CLMAssignmentsList.Where(x => x.PersonID == person.PersonID))
             {
                 // The stored date is moved to the actual midweek meeting day, so the printed date
                 // is the meeting day and not the stored week date.
@@ -158,7 +158,7 @@ namespace NWS_Desktop.Helpers
                 }
             }
 
-            foreach (var assignment in _nwsDataObject.AssignmentsList.Where(x => x.PersonID == person.PersonID))
+            foreach (var assignment in _nwsDataObject.AssignmentsList.Where(x => x.UserID == person.PersonID))
             {
                 // Weekend assignments are printed with their weekend meeting date.
                 var meetingTime = SaturdayDateToCongregationWeekendMeetingDateTime(assignment.Date, _nwsDataObject);
@@ -168,14 +168,14 @@ namespace NWS_Desktop.Helpers
                 }
             }
 
-            foreach (var assignment in _nwsDataObject.AssignmentsList.Where(x => x.PersonID == person.PersonID))
+            foreach (var assignment in _nwsDataObject.AssignmentsList.Where(x => x.UserID == person.PersonID))
             {
                 if (_nwsDataObject.IsAssignmentAway(null, assignment, null))
                 {
                     result += assignment.Date.ToString(_nwsDataObject.Settings.ShortDateFormat) + " - " + _nwsDataObject.GetAssignmentTypeName(assignment.Type) + Environment.NewLine;
                 }
             }
-            foreach (var duty in _nwsDataObject.DutiesList.Where(x => x.PersonID == person.PersonID))
+            foreach (var duty in _nwsDataObject.DutiesList.Where(x => x.UserID == person.PersonID))
             {
                 DateTime dutyDateTime;
                 // Duties stored on a Monday or Saturday are shown on the matching midweek or
@@ -199,7 +199,7 @@ namespace NWS_Desktop.Helpers
                 }
             }
 
-            foreach (var assignment in _nwsDataObject.DutiesList.Where(x => x.PersonID == person.PersonID))
+            foreach (var assignment in _nwsDataObject.DutiesList.Where(x => x.UserID == person.PersonID))
             {
                 if (_nwsDataObject.IsAssignmentAway(null, null, assignment))
                 {
@@ -362,20 +362,18 @@ namespace NWS_Desktop.Helpers
 
         internal static CLMAssignment FindBestAssignment(CongregationDataViewModel nwsData, int spotIndex, PartTypes partType, ApplyPartTypes applyPartType, PartOrdinal timingPart, IEnumerable<CLMAssignment> clmAssignments)
         {
-            // Finds the person whose stored spot for this part type equals spotIndex. CLMPartSpots
-            // is indexed by (int)partType - 1, so a part type with value 1 reads slot 0. Only the
-            // first matching person is used; with no match the result is null.
-            var person = nwsData.PersonsList.FirstOrDefault(x => x.PersonUI.CLMPartSpots[(int)partType - 1] == spotIndex);
+            // The caller passes the person's ID as spotIndex. With no match the result is null.
+            var person = nwsData.PersonsList.FirstOrDefault(x => x.MatchesPersonIDOrID(spotIndex));
             if (person is null)
             {
                 return null;
             }
 
-            // The query matches the person as either student or assistant and is sorted newest
-            // first. Each FirstOrDefault below therefore returns the latest assignment whose date
+            // The query matches the person's parts (an assistant's part is a part of its own) and
+            // is sorted newest first. Each FirstOrDefault below therefore returns the latest assignment whose date
             // falls on the wanted weekday. The query is deferred, so it runs again for each
             // FirstOrDefault call.
-            var assignment = (clmAssignments ?? nwsData.CLMAssignmentsList).Where(x => person.MatchesPersonIDOrID(x.PersonID) || person.MatchesPersonIDOrID(x.PersonIDAssistant)).OrderByDescending(x => x.Date);
+            var assignment = (clmAssignments ?? nwsData.CLMAssignmentsList).Where(x => person.MatchesPersonIDOrID(x.PersonID)).OrderByDescending(x => x.Date);
 
             // The day of week of a stored assignment date acts as a marker for the timing slot.
             // Which weekdays are read depends on the part kind and, for later timing parts, on the

@@ -71,8 +71,6 @@ namespace NWS_Desktop.Helpers
         /// </summary>
         internal static string DescribeAssignment(CongregationDataViewModel Report, CLMAssignment Assignment, bool IncludeSchool)
         {
-            AssignmentLookup lookup = new AssignmentLookup();
-            lookup.Assignment = Assignment;
             string description = string.Empty;
 
             if (IsApplyOrBibleReadingPart(Assignment.PartType))
@@ -89,7 +87,7 @@ namespace NWS_Desktop.Helpers
                 {
                     // When no schedule matches the assignment, the description stays empty, but a
                     // partner or hall suffix may still be appended.
-                    CLMSchedule schedule = Report.CLMSchedulesList.FirstOrDefault(lookup.Matches);
+                    CLMSchedule schedule = Report.CLMSchedulesList.FirstOrDefault(s => s.Date.Date == Assignment.Date.Date && s.LanguageGroupID == Assignment.LanguageGroupID);
                     if (schedule != null)
                     {
                         ApplyPartTypes applyPartType = GetApplyPartType(Assignment.PartType, schedule);
@@ -222,11 +220,11 @@ namespace NWS_Desktop.Helpers
             DateTime living2Start = living1Start.AddMinutes(Template.Living1Length);
             DateTime living3Start = living2Start.AddMinutes(Template.Living2Length);
 
-            // In a CBS event week, cbsEnd stays at default(DateTime). eventPartStart is then set,
+            // In a circuit overseer week, cbsEnd stays at default(DateTime). eventPartStart is then set,
             // and the CBS slot starts 3 minutes after it. In other weeks, eventPartStart stays at
             // default and cbsEnd is filled in instead. Callers must check for default before
             // showing either value.
-            if (Event != null && Event.Type == CongregationEventTypes.CBS)
+            if (Event != null && Event.Type == CongregationEventTypes.CircuitOverseer)
             {
                 eventPartStart = living1Start.AddMinutes(Template.Living1Length + Template.Living2Length + Template.Living3Length);
                 cbsStart = eventPartStart.AddMinutes(3);

@@ -535,7 +535,7 @@ namespace NWS_Desktop.Helpers
                 // line number is 0 when there are no PDB symbols.
                 showLineNumber = st.GetFrame(st.FrameCount - 1).GetFileLineNumber();
 
-                System.Windows.Application.Current.Dispatcher.Invoke(new Action(() => programUI.MessageBox_Show($"{DateTime.UtcNow} (UTC) Program Error:{Environment.NewLine}{ex.Message}{Environment.NewLine}Please message the error to the developer @{nwsDriveConstants.LinksHomePage.DeveloperRepositoryIssues} or support@mail.example{Environment.NewLine}{Environment.NewLine}EXCEPTION LINE#: {showLineNumber}", nwsDriveConstants.ProjectName + " - Program", MessageBoxButton.OK, MessageBoxImage.Warning)));
+                System.Windows.Application.Current.Dispatcher.Invoke(new Action(() => programUI.MessageBox_Show($"{DateTime.UtcNow} (UTC) Program Error:{Environment.NewLine}{ex.Message}{Environment.NewLine}Please message the error to the developer @{ProgramConstants.SEND_CRASH_REPORT_URL} or support@mail.example{Environment.NewLine}{Environment.NewLine}EXCEPTION LINE#: {showLineNumber}", Properties.Settings.Default.MessageHeader + " - Program", MessageBoxButton.OK, MessageBoxImage.Warning)));
             }
         }
 

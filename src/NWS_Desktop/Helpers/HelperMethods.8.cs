@@ -1,13 +1,8 @@
 using GongSolutions.Wpf.DragDrop.Utilities;
 using Microsoft.Identity.Client;
 using Newtonsoft.Json;
-using NWS_Desktop.EventsArgs;
 using NWS_Desktop.Models;
-using NWS_Desktop.Territory;
-using NWS_Desktop.Territory.Map;
-using NWS_Desktop.Theme;
 using NWS_Desktop.UI_Objects;
-using NWS_Desktop.UI_Objects.DatabaseClasses;
 using NWS_Desktop.UI_Objects.Enums;
 using NWS_Desktop.ViewModels;
 using System;
@@ -24,7 +19,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using ThinkGeo.Core;
-using static NWS_Desktop.UI.Controls.CustomTextBox;
 using MessageBox = System.Windows.MessageBox;
 using Point = System.Windows.Point;
 using Size = System.Windows.Size;
@@ -145,8 +139,7 @@ namespace NWS_Desktop.Helpers
         internal static bool IsTerritoryDataType(AppDataToReceiveTypes type) => type == AppDataToReceiveTypes.NewAddress ||
         type == AppDataToReceiveTypes.TerritoryAddressNote ||
         type == AppDataToReceiveTypes.WeekendMeetingAttendance ||
-        type == AppDataToReceiveTypes.CompletedTerritory ||
-        type == AppDataToReceiveTypes.AddressNotHome;
+        type == AppDataToReceiveTypes.CompletedTerritory;
 
 
         internal static bool IsPersonDataType(AppDataToReceiveTypes type) => type == AppDataToReceiveTypes.EmergencyContacts ||
@@ -157,10 +150,12 @@ namespace NWS_Desktop.Helpers
         type == AppDataToReceiveTypes.HospitalityRequest ||
         type == AppDataToReceiveTypes.AwayPeriods;
 
-        internal static async Task<(string Message, string Detail, PointShape Location)> GetAddressLocationAsync(this CongregationDataViewModel viewModel, string address)
+        internal static Task<(string Message, string Detail, PointShape Location)> GetTerritoryPointAsync(CongregationDataViewModel viewModel, string address) => viewModel.PerformForwardGeocodingQueryAsync(address);
+
+        internal static async Task<(string Message, string Detail, PointShape Location)> PerformForwardGeocodingQueryAsync(this CongregationDataViewModel viewModel, string address)
         {
             PointShape location = null;
-            string key = viewModel.GetGeocodingKey();
+            string key = viewModel.GetLocationIQNextAPIKey();
             string server = StringResolver.GetString(-280816516);
 
             // Regions 3 and 5 use a different geocoding server; every other region keeps the

@@ -136,6 +136,11 @@ namespace NWS_Desktop.Helpers
             return obj != null && ((IDictionary<string, object>)obj).ContainsKey(propertyName);
         }
 
+        public static bool ContainsKeyCaseInsensitive(object obj, string propertyName)
+        {
+            return obj != null && ((IDictionary<string, object>)obj).Keys.Any(key => string.Equals(key, propertyName, StringComparison.OrdinalIgnoreCase));
+        }
+
         public static bool HasTrueProperty(object obj, string propertyName)
         {
             var obj2 = (IDictionary<string, object>)obj;
@@ -215,7 +220,7 @@ namespace NWS_Desktop.Helpers
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            new PublicSpeakerSharing.MessageDialog(_nwsDataObject.ProgramUI.CannotOpenFile, string.Empty) { Owner = Application.Current.MainWindow }.ShowDialog();
+                            new PublicSpeakerSharing.MessageDialog(_nwsDataObject.ProgramUI.ComputerCannotOpenFile, string.Empty) { Owner = Application.Current.MainWindow }.ShowDialog();
                         });
                     }
                 }
@@ -228,6 +233,9 @@ namespace NWS_Desktop.Helpers
         /// </summary>
         /// <param name="fileName">Should be an existing CSV file with headers in the first row</param>
         /// <returns>A list with all returned records of the CSV file</returns>
+        // Headers are matched without white space and case, so "Phone Number" is read as phonenumber.
+        private static string CustomPrepareHeaderForMatch(string header) => Regex.Replace(header, @"\s", string.Empty).ToLower();
+
         public static List<dynamic> GetCSVRecords(string fileName, bool useSemicolon = false, bool useTab = false)
         {
             var csvCongregationImportConfig = new CsvConfiguration(CultureInfo.InvariantCulture)
@@ -291,7 +299,7 @@ namespace NWS_Desktop.Helpers
         /// </summary>
         public static long GetTimestampUtcNow => Int64.Parse(DateTime.UtcNow.ToString("ddMMyyyyHHmmss", CultureInfo.InvariantCulture));
 
-        public static bool HasValidExpiryDate(DateTime? dateTime)
+        public static bool HasValidExpiryDate(this DateTime? dateTime)
         {
             if (dateTime != null)
             {
@@ -387,9 +395,9 @@ namespace NWS_Desktop.Helpers
                 // During a visit week the date comes from the visit's own meeting activity, or
                 // from the Tuesday of the visit week when there is none. The time stays the
                 // regular one, and the method returns without any weekday adjustment.
-                if (tempEvent.Type == Enums.EventTypes.Visit)
+                if (tempEvent.Type == Enums.EventTypes.CircuitOverseer)
                 {
-                    COVisitActivity visitActivity = PublicSpeakerSharing.COVisitHelper.FindMeetingActivity(nwsDataObject, tempEvent, Enums.COVisitMeetingTypes.LifeAndMinistryMeeting);
+                    COVisitActivity visitActivity = PublicSpeakerSharing.COVisitScheduleViewModel.FindMeetingActivity(nwsDataObject, tempEvent, Enums.COVisitMeetingTypes.LifeAndMinistryMeeting);
 
                     if (visitActivity == null)
                     {
@@ -467,9 +475,9 @@ namespace NWS_Desktop.Helpers
                 CongregationEvent tempEvent = FindWeekendCongregationEvent(_nwsDataObject, date, languageGroup?.ID ?? -2, publicSpeakerCongregation);
 
                 // For a visit without a weekend activity, the regular day and time are kept.
-                if (tempEvent != null && tempEvent.Type == Enums.EventTypes.Visit)
+                if (tempEvent != null && tempEvent.Type == Enums.EventTypes.CircuitOverseer)
                 {
-                    COVisitActivity visitActivity = PublicSpeakerSharing.COVisitHelper.FindMeetingActivity(_nwsDataObject, tempEvent, Enums.COVisitMeetingTypes.WeekendMeeting);
+                    COVisitActivity visitActivity = PublicSpeakerSharing.COVisitScheduleViewModel.FindMeetingActivity(_nwsDataObject, tempEvent, Enums.COVisitMeetingTypes.WeekendMeeting);
 
                     if (visitActivity != null)
                     {

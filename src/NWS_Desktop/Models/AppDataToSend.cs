@@ -9,13 +9,13 @@ namespace NWS_Desktop.Models
     /// </summary>
     public class AppDataToSend : ObservableObject
     {
-        AppDataToSendTypes type;
+        DataTypes type;
         int count;
         bool isSelected;
 
         public AppDataToSend() { }
 
-        public AppDataToSendTypes Type
+        public DataTypes Type
         {
             get { return type; }
             set {

@@ -82,7 +82,7 @@ namespace NWS_Desktop.Models
         {
             if (!Deleted)
             {
-                if (Type == AssignmentTypes.MidweekPublicTalk_Local)
+                if (Type == AssignmentTypes.LocalPublicTalk)
                 {
                     ExpiryDate = Date.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_ASSIGNMENT_LOCAL_PUBLIC_TALK);
                 }

@@ -6,6 +6,7 @@ using NWS_Desktop.Helpers;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
 using Newtonsoft.Json;
+using System.Windows.Media;
 
 namespace NWS_Desktop.Models
 {
@@ -104,11 +105,17 @@ namespace NWS_Desktop.Models
         public List<TerritoryAddressSortFields> AppTerritoryAddressSortInPerson { get; set; } = new List<TerritoryAddressSortFields>();
         public List<TerritoryAddressSortFields> AppTerritoryAddressSortLetterWriting { get; set; } = new List<TerritoryAddressSortFields>();
         public List<TerritoryAddressSortFields> AppTerritoryAddressSortPhone { get; set; } = new List<TerritoryAddressSortFields>();
-        public string AppTerritoryMapCustom1ButtonColor { get; set; }
+        public string AppTerritoryMapCustom1ButtonColorString { get; set; }
+        [JsonIgnore]
+        public SolidColorBrush AppTerritoryMapCustom1ButtonColor => (SolidColorBrush)new BrushConverter().ConvertFrom(AppTerritoryMapCustom1ButtonColorString);
         public string AppTerritoryMapCustom1ButtonText { get; set; }
-        public string AppTerritoryMapCustom2ButtonColor { get; set; }
+        public string AppTerritoryMapCustom2ButtonColorString { get; set; }
+        [JsonIgnore]
+        public SolidColorBrush AppTerritoryMapCustom2ButtonColor => (SolidColorBrush)new BrushConverter().ConvertFrom(AppTerritoryMapCustom2ButtonColorString);
         public string AppTerritoryMapCustom2ButtonText { get; set; }
-        public string AppTerritoryMapCustom3ButtonColor { get; set; }
+        public string AppTerritoryMapCustom3ButtonColorString { get; set; }
+        [JsonIgnore]
+        public SolidColorBrush AppTerritoryMapCustom3ButtonColor => (SolidColorBrush)new BrushConverter().ConvertFrom(AppTerritoryMapCustom3ButtonColorString);
         public string AppTerritoryMapCustom3ButtonText { get; set; }
         public int AppTerritoryMapOverlayID { get; set; }
         public string AppTerritoryNotificationEmailMessage { get; set; }

@@ -102,7 +102,7 @@ namespace NWS_Desktop.Models
                 // The digits of the long are parsed with a fixed format and invariant culture,
                 // then converted to local time. A value that does not match the format throws a
                 // FormatException.
-                return DateTime.ParseExact(Timestamp.ToString(), CultureConstants.FIREBASE_TIMESTAMP_FORMAT, CultureInfo.InvariantCulture).ToLocalTime();
+                return DateTime.ParseExact(Timestamp.ToString(), "yyyyMMddHHmmss", CultureInfo.InvariantCulture).ToLocalTime();
             }
         }
 

@@ -101,7 +101,7 @@ namespace NWS_Desktop.Models
         public void Delete(long timestamp)
         {
             Deleted = true;
-            DeleteLog = DateAndTime.ToString(DateFormat.YEAR_MONTH_DAY_DASH);
+            DeleteLog = DateAndTime.ToString("yyyy-MM-dd");
             Timestamp = timestamp;
 
             // Resetting the date fires RefreshExpiryDate; Deleted is already true, so the

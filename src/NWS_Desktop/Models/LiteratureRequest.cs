@@ -52,7 +52,7 @@ namespace NWS_Desktop.Models
             Deleted = true;
             // The log is built from Date and PersonID before PersonID is zeroed below, so this
             // step must stay first. The result has the form "<date>|<person id>".
-            DeleteLog = Date.ToString(ProgramConstants.DateFormat) + "|" + PersonID.ToString();
+            DeleteLog = Date.ToString("yyyy-MM-dd") + "|" + PersonID.ToString();
             Timestamp = timestamp;
             // The chained assignment gives every listed property the same value: the strings
             // become empty and the ints become 0. Date is left unchanged.

@@ -170,7 +170,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     /// Both ends are inclusive and the time of day is ignored. A period from 3 to 5 March is true
     /// for the 3rd, 4th and 5th.
     /// </summary>
-    public bool IsAway(string personID, DateTime date)
+    public bool IsAway(int personID, DateTime date)
     {
         return AwayPeriodsList.Any(x => x.PersonID == personID && x.FromDate.Date <= date.Date && x.ToDate.Date >= date.Date);
     }
@@ -179,7 +179,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     /// This is an overlap test, not containment: any shared day is enough. A period from 10 to 12
     /// against a range from 12 to 20 is true, since 10 &lt;= 20 and 12 &gt;= 12.
     /// </summary>
-    public bool IsAwayDateRange(string personID, DateTime startDate, DateTime endDate)
+    public bool IsAwayDateRange(int personID, DateTime startDate, DateTime endDate)
     {
         return AwayPeriodsList.Any(x => x.PersonID == personID && x.FromDate.Date <= endDate.Date && x.ToDate.Date >= startDate.Date);
     }

@@ -18,102 +18,10 @@ using NWS_Desktop.Models;
         #region AwayPeriods
 
         /// <summary>
-        /// Returns the first away period covering the real meeting date of the given item, or null.
-        /// The arguments are checked in order (midweek assignment, then assignment, then duty) and
-        /// only the first one with a person set is used.
+        /// The same lookup as FindAwayPeriodForAssignment, which holds the one copy of it.
         /// </summary>
         public AwayPeriod GetAwayPeriodForAssignmentOrDuty(CLMAssignment cLMAssignment, Assignment assignment, Duty duty)
-        {
-			DateTime dateToCheck = new();
-			int personID = 0;
-
-			if (cLMAssignment != null && cLMAssignment.PersonID > 0)
-			{
-				// Midweek schedule items are keyed by their Monday, so the date is moved to the
-				// congregation's actual midweek meeting day before the range check.
-				dateToCheck = HelperMethods.MondayDateToCongregationMidweekMeetingDateTime(cLMAssignment.Date, this, null, cLMAssignment.LanguageGroupID);
-				personID = cLMAssignment.PersonID;
-
-			}
-			else if (assignment != null && assignment.UserID > 0)
-			{
-				// Field service assignments keep their own date, whatever weekday it falls on.
-				if (HelperMethods.IsAssignmentFieldService(assignment.Type))
-				{
-					dateToCheck = assignment.Date;
-				}
-				else if (assignment.Date.DayOfWeek == DayOfWeek.Monday)
-				{
-					dateToCheck = HelperMethods.MondayDateToCongregationMidweekMeetingDateTime(assignment.Date, this, null, assignment.LanguageGroupID);
-				}
-				else if (assignment.Date.DayOfWeek == DayOfWeek.Saturday)
-				{
-					PublicSpeakerCongregation congregation = null;
-
-					// For an away public talk, the outgoing congregation is looked up so the
-					// weekend date follows that congregation's meeting day. If the ID is missing
-					// or not in the list, the congregation stays null.
-					if (assignment.Type == AssignmentTypes.AwayPublicTalk && !string.IsNullOrWhiteSpace(assignment.OutgoingTalkCongregationID))
-					{
-						congregation = PublicSpeakerCongregationsList.FirstOrDefault(x => x.ID == assignment.OutgoingTalkCongregationID);
-					}
-
-					dateToCheck = HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(assignment.Date, this, null, congregation, assignment.LanguageGroupID);
-				}
-				else
-				{
-					dateToCheck = assignment.Date;
-				}
-
-				personID = assignment.UserID;
-
-			}
-			else if (duty != null && duty.AssignTo == DutyAssignTo.User && duty.UserID > 0)
-			{
-				if (CongregationSchedule.DutiesAssignBy == DutyAssignBy.Date)
-				{
-					var dateFrom = HelperMethods.GetNextWeekday(duty.Date, Congregation.MidweekMeetingDay);
-					var dateTo = HelperMethods.GetNextWeekday(duty.Date, Congregation.WeekendMeetingDay);
-					
-					// When duties are assigned by date, the person counts as away if any period
-					// covers either that week's midweek or weekend meeting day, not just the duty
-					// date itself. This returns early and skips the single-date check below.
-					return (AwayPeriodsList.FirstOrDefault(x => x.PersonID == Congregation.ID + "-" + duty.UserID.ToString() && ((x.FromDate.Date <= dateFrom.Date && x.ToDate.Date >= dateFrom.Date) || (x.FromDate.Date <= dateTo.Date && x.ToDate.Date >= dateTo.Date))));
-				}
-				else if (duty.Date.DayOfWeek == DayOfWeek.Monday)
-				{
-					// Duties carry no language group, so 0 is passed here.
-					dateToCheck = HelperMethods.MondayDateToCongregationMidweekMeetingDateTime(duty.Date, this, null, 0);
-				}
-				else if (duty.Date.DayOfWeek == DayOfWeek.Saturday)
-				{
-					dateToCheck = HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(duty.Date, this, null, null, 0);
-				}
-				else
-				{
-					dateToCheck = duty.Date;
-				}
-
-				personID = duty.UserID;
-
-			}
-
-			// Away periods are stored under a person ID of the form congregation ID, a hyphen,
-			// then the user ID, so a local user 42 in congregation "C1" matches "C1-42". If no
-			// argument qualified, personID stays 0 and the check uses DateTime's default date, so
-			// a match is only found if such a period exists.
-			return (AwayPeriodsList.FirstOrDefault(x =>
-			{
-				if (x.PersonID == Congregation.ID + "-" + personID.ToString())
-				{
-					// The comparison uses whole dates only, and both ends are inclusive. A period
-					// of the 3rd to the 5th covers a meeting on the 5th at any time of day.
-					return (x.FromDate.Date <= dateToCheck.Date && x.ToDate.Date >= dateToCheck.Date);
-				}
-
-				return false;
-			}));
-		}
+            => FindAwayPeriodForAssignment(cLMAssignment, assignment, duty);
 
 		public bool IsAwayForAssignmentOrDuty(CLMAssignment cLMAssignment, Assignment assignment, Duty duty)
         {
@@ -467,34 +375,6 @@ using NWS_Desktop.Models;
             FlagState20 = true;
             StartResetSaveTimer();
             DiagnosticsReport.PublisherReports = true;
-        }
-
-        public void DeletePublisherReport(string id)
-        {
-            // The search runs on a snapshot of the collection, so it works on a copy rather than
-            // the live bound collection.
-            PublisherReport publisherReport = PublisherReports.ToList().FirstOrDefault(x => x.ID == id);
-            if (publisherReport != null)
-            {
-                long timestamp = HelperMethods.GetTimestampUtcNow;
-
-                DataTimestamps.PublisherReportsTimestamp = timestamp;
-
-                if (Congregation.CongregationSharingEnabled && !Congregation.DisablePublisherReportsSharing)
-                {
-                    StartSendSharedDataTimer();
-                }
-
-                LogWriter.WriteAddUpdateDeleteDataLog(this, publisherReport, true);
-
-                publisherReport.Delete(timestamp);
-
-                FlagState20 = true;
-                StartResetSaveTimer();
-
-                RaisePropertyChanged("PublisherReports");
-                RaisePropertyChanged("PublisherReportsList");
-            }
         }
 
         /// <summary>

@@ -33,16 +33,16 @@ using NameFormats = NWS_Desktop.UI_Objects.Enums.NameFormats;
 
 			if (Congregation.CongregationSharingEnabled) StartSendSharedDataTimer();
 
-			// A change to SendToAppDate alone never queues anything for the app. Changes made
+			// A change to SendToApp alone never queues anything for the app. Changes made
 			// while schedules are loading, or to drafts or schedules without meeting data, are
 			// stamped and saved but not queued.
-			if (CongregationApp.AppEnabled && !IsLoadingCLMSchedules && cLMSchedule.HasMeetingData && !cLMSchedule.Draft && e.PropertyName != nameof(CLMSchedule.SendToAppDate))
+			if (CongregationApp.AppEnabled && !IsLoadingCLMSchedules && cLMSchedule.HasMeetingData && !cLMSchedule.Draft && e.PropertyName != nameof(CLMSchedule.SendToApp))
 			{
 				// A chairman-notes change flags only the chairman's assignment. It does not queue
 				// the whole week's date.
 				if (e.PropertyName == nameof(CLMSchedule.ChairmanNotes))
 				{
-				var cLMAssignment = CLMAssignmentsList.FirstOrDefault(x => x.Date.Date == cLMSchedule.Date.Date && x.PartType == PartTypes.MeetingChairman && x.PersonID != 0 && x.LanguageGroupID == cLMSchedule.LanguageGroupID);
+				var cLMAssignment = CLMAssignmentsList.FirstOrDefault(x => x.Date.Date == cLMSchedule.Date.Date && x.PartType == PartTypes.Chairman && x.PersonID != 0 && x.LanguageGroupID == cLMSchedule.LanguageGroupID);
 				if (cLMAssignment != null) cLMAssignment.SendToApp = true;
 				}
 				else if (cLMSchedule.Date >= DateTime.Now.AddDays(-6))
@@ -317,7 +317,7 @@ using NameFormats = NWS_Desktop.UI_Objects.Enums.NameFormats;
 			var cLMSchedule = CLMSchedulesList.FirstOrDefault(x => x.Date.Date == date.Date && x.LanguageGroupID == languageGroupID);
 			if (cLMSchedule != null)
 			{
-				if (partType == PartTypes.MeetingChairman) titleText = programUI.Chairman;
+				if (partType == PartTypes.Chairman) titleText = programUI.Chairman;
 				else if (partType == PartTypes.OpeningPrayer) titleText = programUI.OpeningPrayer;
 				else if (partType == PartTypes.ClosingPrayer) titleText = programUI.ClosingPrayer;
 				else if (partType == PartTypes.TreasuresTalk) titleText = cLMSchedule.TreasuresTalkTheme;

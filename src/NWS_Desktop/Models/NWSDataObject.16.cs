@@ -398,13 +398,7 @@ using NWS_Desktop.Models;
                     // the 10th of September qualify.
                     if (weekendScheduleMeeting.Date <= DateTime.Now.AddMonths(ProgramConstants.MONTHS_TO_SEND_WEEKEND_SCHEDULE) && e.PropertyName != "SendToAppDate")
                     {
-                        // LanguageGroupID is a string on weekend schedules; when it does not
-                        // parse, -2 is used as the group key so the entry is still queued under
-                        // one fixed value.
-                        if (!Int32.TryParse(weekendScheduleMeeting.LanguageGroupID, out var languageGroupID))
-                        {
-                            languageGroupID = -2;
-                        }
+                        var languageGroupID = weekendScheduleMeeting.LanguageGroupID;
 
                         if (!WeekendMeetingScheduleAssignmentsSendToAppDates.Contains((weekendScheduleMeeting.Date, languageGroupID)))
                         {
@@ -468,7 +462,7 @@ using NWS_Desktop.Models;
                         {
                             Date = date.Date,
                             ExpiryDate = date.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_WEEKEND_SCHEDULE),
-                            LanguageGroupID = languageGroup.ID.ToString(),
+                            LanguageGroupID = languageGroup.ID,
                             Timestamp = DataTimestamps.WeekendMeetingSchedulesTimestamp
                         };
 
@@ -572,9 +566,9 @@ using NWS_Desktop.Models;
                     // considered for the app.
                     if (assignment.Date >= DateTime.Now.AddDays(-7) && assignment.UserID > 0)
                     {
-                        // A main-hall talk goes to the app only when the speaker is from this
+                        // A local public talk goes to the app only when the speaker is from this
                         // congregation; other types are not limited by congregation.
-                        if (assignment.Type != AssignmentTypes.MainHall || assignment.PublicSpeakerCongregationID == Congregation.ID) // check if local public talk or not
+                        if (assignment.Type != AssignmentTypes.LocalPublicTalk || assignment.PublicSpeakerCongregationID == Congregation.ID) // check if local public talk or not
                         {
                             // Field service assignments are flagged only when the app is set to
                             // take them.
@@ -632,7 +626,7 @@ using NWS_Desktop.Models;
                 }
 
                 // update report
-                if (assignment.Type == AssignmentTypes.MainHall || assignment.Type == AssignmentTypes.Chairman || assignment.Type == AssignmentTypes.WatchtowerReader || assignment.Type == AssignmentTypes.CustomWeekend1 || assignment.Type == AssignmentTypes.CustomWeekend2 || assignment.Type == AssignmentTypes.Hospitality)
+                if (assignment.Type == AssignmentTypes.LocalPublicTalk || assignment.Type == AssignmentTypes.Chairman || assignment.Type == AssignmentTypes.WatchtowerReader || assignment.Type == AssignmentTypes.CustomWeekend1 || assignment.Type == AssignmentTypes.CustomWeekend2 || assignment.Type == AssignmentTypes.Hospitality)
                 {
                     DiagnosticsReport.PTLocal = true;
                 }

@@ -386,53 +386,6 @@ using NWS_Desktop.Models;
             RaisePropertyChanged(nameof(FieldServiceLocationsList));
         }
 
-        /// <summary>
-        /// Runs on every property change of a hooked location. The location and the collection both
-        /// get a fresh timestamp, and saving is queued.
-        /// </summary>
-        private void FieldServiceLocationChanged(object sender, PropertyChangedEventArgs e)
-        {
-            var fieldServiceLocation = (FieldServiceLocation)sender;
-
-            DataTimestamps.FieldServiceLocationsTimestamp = HelperMethods.GetTimestampUtcNow;
-            fieldServiceLocation.Timestamp = DataTimestamps.FieldServiceLocationsTimestamp;
-
-            if (Congregation.CongregationSharingEnabled)
-            {
-                StartSendSharedDataTimer();
-            }
-
-            if (CongregationApp.AppEnabled)
-            {
-                if (CongregationApp.AppShowFieldServiceSchedule)
-                {
-                    // Schedules could have had the area added or removed, so we don't know if there is data left or not, so we have to send them all again
-                    var fieldServiceMeetings = FieldServiceMeetingsList.Where(x => (x.Action == FieldServiceAction.Locations && x.Locations.Any(y => y.LocationID == fieldServiceLocation.ID && !y.Deleted)) || (x.Action == FieldServiceAction.FreeText && x.FreeTextLocationID == fieldServiceLocation.ID && !x.Deleted));
-                    foreach (var fieldServiceMeeting in fieldServiceMeetings)
-                    {
-                        fieldServiceMeeting.SendToApp = true;
-                        if (CongregationApp.SendFieldServiceAssignments)
-                        {
-                            var assignments = AssignmentsList.Where(x => x.Type == FieldServiceAssignmentTypes.Meeting && x.FieldServiceMeetingID == fieldServiceMeeting.ID && x.Status != AssignmentStatus.Cancelled);
-                            foreach (var assignment in assignments)
-                            {
-                                assignment.SendToApp = true;
-                            }
-                        }
-                    }
-                }
-                // Public witnessing is flagged as a whole when any of its non-deleted locations is
-                // this one.
-                if (CongregationApp.AppShowPublicWitnessing && PublicWitnessingLocationsList.Any(y => y.Locations.Any(z => z.LocationID == fieldServiceLocation.ID && !z.Deleted)))
-                {
-                    PublicWitnessingScheduleSendToApp = true;
-                }
-            }
-
-            FlagState27 = true;
-            StartResetSaveTimer();
-        }
-
         public void UpdateAllFieldServiceLocationsTimestamp()
         {
             DataTimestamps.FieldServiceLocationsTimestamp = HelperMethods.GetTimestampUtcNow;

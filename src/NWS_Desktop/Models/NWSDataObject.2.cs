@@ -11,8 +11,6 @@ using System.Globalization;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
 using System.Windows.Threading;
-using static NWS_Desktop.DataConnection.EmailServer;
-using static NWS_Desktop.MainWindow;
 using NWS_Desktop.Models;
 
     public sealed partial class CongregationDataViewModel : ObservableObject

@@ -212,19 +212,19 @@ using NWS_Desktop.Models;
                 {
                     // The false argument is passed through to each child delete; its meaning is
                     // set by those methods.
-                    DeleteTerritoryAddress(territoryAddress.ID, false);
+                    DeleteAddress(territoryAddress.ID, false);
                 }
 
                 List<TerritoryAddressApartment> delTerritoryAddressApartments = TerritoryAddressApartmentsList.Where(x => x.TerritoryID == territory.ID).ToList();
                 foreach (TerritoryAddressApartment territoryAddressApartment in delTerritoryAddressApartments)
                 {
-                    DeleteTerritoryAddressApartment(territoryAddressApartment.ID, false);
+                    DeleteApartment(territoryAddressApartment.ID, false);
                 }
 
                 List<TerritoryAssignment> delTerritoryAssignment = TerritoryAssignmentsList.Where(x => x.TerritoryID == territory.ID).ToList();
                 foreach (TerritoryAssignment territoryAssignment in delTerritoryAssignment)
                 {
-                    DeleteTerritoryAssignment(territoryAssignment.ID);
+                    DeleteAssignment2(territoryAssignment.ID);
                 }
 
                 List<TerritoryLabel> delTerritoryLabel = TerritoryLabelsList.Where(x => x.TerritoryID == territory.ID).ToList();
@@ -348,7 +348,7 @@ using NWS_Desktop.Models;
 
             if (territory != null)
             {
-                string terrBendCode = GetTerritoryCategoryCode(territory.CategoryID);
+                string terrBendCode = GetCategoryCode(territory.CategoryID);
                 // With no category code the display number stands alone; otherwise it reads
                 // code-number, such as "N-12".
                 return string.IsNullOrWhiteSpace(terrBendCode) ? territory.DisplayNumber : terrBendCode + "-" + territory.DisplayNumber;

@@ -60,83 +60,11 @@ using NWS_Desktop.Models;
         /// <summary>
         /// Must run before LoadProgramUI and LoadCongregationUI, because it sets Languages,
         /// ProgramLanguage and ProgramLanguageCultureInfo, which they read. It reports problems as
-        /// (false, message) instead of throwing, and exceptions are folded into the message.
+        /// (false, message) instead of throwing, and exceptions are folded into the message. The one
+        /// copy of this loading stands in LoadProgramLanguage.
         /// </summary>
-        public (bool success, string errorMessage) LoadLanguages()
-        {
-            try
-            {
-                string errorMessage = "";
-                // Languages is replaced even when the reader reports failure, so callers see
-                // whatever list came back with the error.
-                var (languageSuccess, langError, languages) = FileReader.LoadLanguages();
-                errorMessage = langError;
-                this.Languages = languages;
+        public (bool success, string errorMessage) LoadLanguages() => LoadProgramLanguage();
 
-                if (!languageSuccess)
-                {
-                    return (false, "LoadLanguages Error - " + errorMessage);
-                }
-                if (this.Languages == null)
-                {
-                    return (false, "LoadLanguages Error - Languages is null");
-                }
-
-                if (this.Settings != null)
-                {
-                    // A missing or unknown code falls back to English ("E"). Failure is reported
-                    // only when neither language is in the list.
-                    this.ProgramLanguage = this.Languages.FirstOrDefault(x => x.Code == this.Settings.ProgramLanguageCode);
-                    if (this.ProgramLanguage == null)
-                    {
-                        this.ProgramLanguage = this.Languages.FirstOrDefault(x => x.Code == "E");    // fallback to English
-                    }
-                    if (this.ProgramLanguage == null)
-                    {
-                        return (false, "LoadLanguages Error - ProgramLanguage is null. Language Code: " + this.Settings.ProgramLanguageCode);
-                    }
-
-                    // The CultureInfo constructor throws for an unrecognised CultureInfoCode, and
-                    // that lands in the catch.
-                    this.ProgramLanguageCultureInfo = new System.Globalization.CultureInfo(this.ProgramLanguage.CultureInfoCode);
-                    if (this.ProgramLanguageCultureInfo == null)
-                    {
-                        return (false, "LoadLanguages Error - ProgramLanguageCultureInfo is null. ProgramLanguage.CultureInfoCode: " + this.ProgramLanguage.CultureInfoCode);
-                    }
-                }
-                else
-                {
-                    return (false, "LoadLanguages Error - Settings is null");
-                }
-
-                return (true, "");
-            }
-            catch (Exception e)
-            {
-                // Lists which properties were already set when the exception hit, so the message
-                // shows how far loading got.
-                string currentStatus = "";
-                if (this.Languages != null)
-                {
-                    currentStatus += "Languages is not null - ";
-                }
-                if (this.Settings != null)
-                {
-                    currentStatus += "Settings is not null - ";
-                }
-                if (this.ProgramLanguage != null)
-                {
-                    currentStatus += "ProgramLanguage is not null: " + this.ProgramLanguage.Name + " - ";
-                }
-                if (this.ProgramLanguageCultureInfo != null)
-                {
-                    currentStatus += "ProgramLanguageCultureInfo is not null: " + this.ProgramLanguageCultureInfo.Name;
-                }
-
-                return (false, "LoadLanguages Error - currentStatus: " + currentStatus + Environment.NewLine + e?.ToString());
-
-            }
-        }
         /// <summary>
         /// Loads everything tied to the program language: UI texts, templates, day and month names,
         /// countries, regions, outlines, literature and tips. It stops at the first null result and

@@ -58,14 +58,14 @@ using NWS_Desktop.Models;
         {
             try
             {
-                RegistrationProcessor = new RegistrationProcessor(this);
+                RegistrationProcessor = new LicenseState(this);
                 // The trial expiry is set before the local key loads, so the key check can
                 // override the trial state.
-                RegistrationProcessor.SetFreeTrialExpiryDate();
-                RegistrationProcessor.LoadLocalRegistrationKey();
+                RegistrationProcessor.LoadFreeTrialExpiry();
+                RegistrationProcessor.LoadStoredLicense();
                 // The license server connection is started without waiting, so this method returns
                 // success before it finishes, and any failure in it is not reported here.
-                Task.Run(() => RegistrationProcessor.LoadLicenseServerConnectionAsync());
+                Task.Run(() => RegistrationProcessor.ConnectToLicenseServerAsync());
                 return (true, "");
             }
             catch (Exception ex)
@@ -241,59 +241,6 @@ using NWS_Desktop.Models;
             _savingMapsToDelete = true;
             StartResetSaveTimer();
         }
-
-        async void SendSharedDataTimerTick(object sender, EventArgs e)
-        {
-            // This is an async void timer handler, so any exception from the awaited sync or
-            // delete calls is not returned to a caller and is raised on the dispatcher.
-            AttemptCount += 1;
-            // The counter counts up once per tick and fires at SEND_SHARING_DATA_DELAY_SECONDS.
-            // Setting it to that value makes the next tick send at once, and setting it to 0
-            // restarts the full wait.
-            if (AttemptCount >= ProgramConstants.SEND_SHARING_DATA_DELAY_SECONDS)
-            {
-                AttemptCount = 0;
-                RefreshTimer.Stop();
-
-                // Settings.IsNewSharingServer picks which connector syncs and deletes maps, so
-                // SharingConnector and SharingConnector1 must both exist before this timer first
-                // fires.
-                if (Settings.IsNewSharingServer)
-                {
-                    // Only one tick can reach this point per countdown, because the timer was
-                    // stopped above. The flag is cleared before the await, so data queued during
-                    // the sync sets it again and starts a new countdown instead of being lost.
-                    if (HasSharedDataToSend && SharingConnector1.SharingStatus == SharingStatusTypes.Connected)
-                    {
-                        HasSharedDataToSend = false;
-
-                        // The null arguments are passed unchanged to SyncAllSharedData.
-                        await Task.Run(() => SharingConnector1.SyncAllSharedData(Congregation.ID, null, null));
-                    }
-
-                    // Delete any maps in the list
-                    if (SharingConnector1.SharingStatus == SharingStatusTypes.Connected && MapsToDelete.Count > 0)
-                    {
-                        await Task.Run(() => SharingConnector1.DeleteMaps());
-                    }
-                }
-                else
-                {
-                    if (HasSharedDataToSend && SharingConnector.SharingStatus == SharingStatusTypes.Connected)
-                    {
-                        HasSharedDataToSend = false;
-
-                        await Task.Run(() => SharingConnector.SyncSharedData(Congregation.ID, null));
-                    }
-                    
-                    // Delete any maps in the list
-                    if (SharingConnector.SharingStatus == SharingStatusTypes.Connected && MapsToDelete.Count > 0)
-                    {
-                        await Task.Run(() => SharingConnector.DeleteMaps());
-                    }
-                }
-            }
-        }        
 
         /// <summary>
         /// A call while the timer runs restarts the countdown at 0, so repeated edits keep putting

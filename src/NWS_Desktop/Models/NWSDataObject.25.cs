@@ -152,7 +152,7 @@ using NWS_Desktop.Models;
         {
             // The summary is rebuilt before any writes, so it reflects the state at the start of
             // this save.
-            this.CreateAppDataToSendSummary();
+            this.BuildDataToSend();
 
             // Congregation data
             if (IsExportEnabled) { IsExportEnabled = false; await Task.Run(() => FileWriter.WriteCongregation(Congregation)); }

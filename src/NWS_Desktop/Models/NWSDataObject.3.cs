@@ -405,7 +405,7 @@ using NWS_Desktop.Models;
 
             {
                 // ADD APT
-                var (success, innerError) = LoadTerritoryAddressApartments(restoreFromBackup);
+                var (success, innerError) = LoadApartments(restoreFromBackup);
                 if (!success)
                     return (success, startupLog, "Load Territory Address Apartments ERROR!" + Environment.NewLine + innerError);
                 else
@@ -414,7 +414,7 @@ using NWS_Desktop.Models;
 
             {
                 // TERRITORY ASSIGNMENTS
-                var (success, innerError) = LoadTerritoryAssignments(restoreFromBackup);
+                var (success, innerError) = LoadAssignments3(restoreFromBackup);
                 if (!success)
                     return (success, startupLog, "Load Territory Assignments ERROR!" + Environment.NewLine + innerError);
                 else
@@ -423,7 +423,7 @@ using NWS_Desktop.Models;
 
             {
                 // TERRITORY CAMPAIGN
-                var (success, innerError) = LoadTerritoryCampaigns(restoreFromBackup);
+                var (success, innerError) = LoadCampaigns(restoreFromBackup);
                 if (!success)
                     return (success, startupLog, "Load Territory Campaigns ERROR!" + Environment.NewLine + innerError);
                 else
@@ -432,7 +432,7 @@ using NWS_Desktop.Models;
 
             {
                 // TERRITORY CATEGORY
-                var (success, innerError) = LoadTerritoryCategories(restoreFromBackup);
+                var (success, innerError) = LoadCategories2(restoreFromBackup);
                 if (!success)
                     return (success, startupLog, "Load Territory Categories ERROR!" + Environment.NewLine + innerError);
                 else
@@ -441,7 +441,7 @@ using NWS_Desktop.Models;
 
             {
                 // TERRITORY AREAS
-                var (success, innerError) = LoadTerritoryAreas(restoreFromBackup);
+                var (success, innerError) = LoadAreas(restoreFromBackup);
                 if (!success)
                     return (success, startupLog, "Load Territory Areas ERROR!" + Environment.NewLine + innerError);
                 else
@@ -468,7 +468,7 @@ using NWS_Desktop.Models;
 
             {
                 // CUSTOM TASKS
-                var (success, innerError) = LoadTasksUser(restoreFromBackup);
+                var (success, innerError) = LoadUserTasks(restoreFromBackup);
                 if (!success)
                     return (success, startupLog, "Load Custom Tasks ERROR!" + Environment.NewLine + innerError);
                 else
@@ -477,7 +477,7 @@ using NWS_Desktop.Models;
 
             {
                 // AUTO TASKS
-                var (success, innerError) = LoadTasksAutomatic(restoreFromBackup);
+                var (success, innerError) = LoadAutomaticTasks(restoreFromBackup);
                 if (!success)
                     return (success, startupLog, "Load Tasks Automatic ERROR!" + Environment.NewLine + innerError);
                 else

@@ -4,7 +4,6 @@ using NWS_Desktop.DataConnection;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.Views.MainViews;
 using NWS_Desktop.Views.OtherViews;
 using System;
 using System.Collections.Generic;
@@ -154,7 +153,7 @@ using NWS_Desktop.Models;
                 var defaultEmailTemplates = FileReader.LoadDefaultEmailTemplates(Congregation.LanguageCode);
                 foreach (var emailTemplate in defaultEmailTemplates)
                 {
-                    AddUpdateEmailTemplate(emailTemplate, false);
+                    SaveEmailTemplate(emailTemplate, false);
                 }
             }
 
@@ -342,9 +341,9 @@ using NWS_Desktop.Models;
             DataTimestamps.CongregationAppTimestamp = HelperMethods.GetTimestampUtcNow;
             CongregationApp.Timestamp = DataTimestamps.CongregationAppTimestamp;
 
-            // Records the name of the changed property in DeleteLog, except for Timestamp and Log
+            // Records the name of the changed property in DeleteLog, except for Timestamp and DeleteLog
             // changes. The names are taken from Congregation but match here as strings.
-            if (e.PropertyName != nameof(Congregation.Timestamp) && e.PropertyName != nameof(Congregation.Log))
+            if (e.PropertyName != nameof(Congregation.Timestamp) && e.PropertyName != nameof(Congregation.DeleteLog))
             {
                 CongregationApp.DeleteLog = e.PropertyName;
             }
@@ -420,7 +419,7 @@ using NWS_Desktop.Models;
             DataTimestamps.CongregationScheduleTimestamp = HelperMethods.GetTimestampUtcNow;
             CongregationSchedule.Timestamp = DataTimestamps.CongregationScheduleTimestamp;
 
-            if (e.PropertyName != nameof(Congregation.Timestamp) && e.PropertyName != nameof(Congregation.Log))
+            if (e.PropertyName != nameof(Congregation.Timestamp) && e.PropertyName != nameof(Congregation.DeleteLog))
             {
                 CongregationSchedule.DeleteLog = e.PropertyName;
             }
@@ -506,7 +505,7 @@ using NWS_Desktop.Models;
             DataTimestamps.CongregationTerritoryTimestamp = HelperMethods.GetTimestampUtcNow;
             CongregationTerritory.Timestamp = DataTimestamps.CongregationTerritoryTimestamp;
 
-            if (e.PropertyName != nameof(Congregation.Timestamp) && e.PropertyName != nameof(Congregation.Log))
+            if (e.PropertyName != nameof(Congregation.Timestamp) && e.PropertyName != nameof(Congregation.DeleteLog))
             {
                 CongregationTerritory.DeleteLog = e.PropertyName;
             }

@@ -152,9 +152,9 @@ using DataConnection = NWS_Desktop.DataConnection;
                 {
                     DeleteCLMAssignment(cao.ID);
                 }
-                // Past upcoming-event assignments are excluded here; they are kept below as
+                // Past local public talk assignments are excluded here; they are kept below as
                 // history.
-                foreach (Assignment a in AssignmentsList.Where(x => x.UserID == person.PersonID && (x.Type != UI_Objects.Enums.AssignmentTypes.UpcomingEvent || x.Date >= DateTime.Now)).ToList())
+                foreach (Assignment a in AssignmentsList.Where(x => x.UserID == person.PersonID && (x.Type != UI_Objects.Enums.AssignmentTypes.LocalPublicTalk || x.Date >= DateTime.Now)).ToList())
                 {
                     DeleteAssignment(a.ID);
                 }
@@ -179,11 +179,11 @@ using DataConnection = NWS_Desktop.DataConnection;
                     }
                 }
 
-                // Past event assignments are kept for history but unlinked from the person. The
+                // Past local public talk assignments are kept for history but unlinked from the person. The
                 // name is frozen into VisitingSpeakerName, and the own congregation becomes the
                 // "other" congregation, so the record still reads correctly after the person is
                 // gone.
-                foreach (Assignment a in AssignmentsList.Where(x => x.UserID == person.PersonID && x.Type == UI_Objects.Enums.AssignmentTypes.UpcomingEvent && x.Date < DateTime.Now).ToList())
+                foreach (Assignment a in AssignmentsList.Where(x => x.UserID == person.PersonID && x.Type == UI_Objects.Enums.AssignmentTypes.LocalPublicTalk && x.Date < DateTime.Now).ToList())
                 {
                     a.UserID = 0;
                     a.PublicSpeakerCongregationID = "";
@@ -193,9 +193,9 @@ using DataConnection = NWS_Desktop.DataConnection;
             }
             if (e.PropertyName == "UseForPublicTalksLocal" && !person.UseForPublicTalksLocal)
             {
-                // Dropping a local speaker flag removes only that person's future events; past
+                // Dropping a local speaker flag removes only that person's future local talks; past
                 // ones stay. Strict > means an event at exactly now is kept.
-                foreach (Assignment a in AssignmentsList.Where(x => x.UserID == person.PersonID && x.Type == UI_Objects.Enums.AssignmentTypes.UpcomingEvent && x.Date > DateTime.Now).ToList())
+                foreach (Assignment a in AssignmentsList.Where(x => x.UserID == person.PersonID && x.Type == UI_Objects.Enums.AssignmentTypes.LocalPublicTalk && x.Date > DateTime.Now).ToList())
                 {
                     DeleteAssignment(a.ID);
                 }
@@ -447,7 +447,7 @@ using DataConnection = NWS_Desktop.DataConnection;
                     {
                         DeleteCLMAssignment(cao.ID);
                     }
-                    foreach (Assignment a in AssignmentsList.Where(x => x.UserID == person.PersonID && (x.Type != UI_Objects.Enums.AssignmentTypes.UpcomingEvent || x.Date >= DateTime.Now)).ToList())
+                    foreach (Assignment a in AssignmentsList.Where(x => x.UserID == person.PersonID && (x.Type != UI_Objects.Enums.AssignmentTypes.LocalPublicTalk || x.Date >= DateTime.Now)).ToList())
                     {
                         DeleteAssignment(a.ID);
                     }
@@ -456,7 +456,7 @@ using DataConnection = NWS_Desktop.DataConnection;
                         DeleteDuty(d.ID);
                     }
 
-                    foreach (Assignment a in AssignmentsList.Where(x => x.UserID == person.PersonID && x.Type == UI_Objects.Enums.AssignmentTypes.UpcomingEvent && x.Date < DateTime.Now).ToList())
+                    foreach (Assignment a in AssignmentsList.Where(x => x.UserID == person.PersonID && x.Type == UI_Objects.Enums.AssignmentTypes.LocalPublicTalk && x.Date < DateTime.Now).ToList())
                     {
                         a.UserID = 0;
                         a.PublicSpeakerCongregationID = "";

@@ -20,6 +20,8 @@ namespace NWS_Desktop.Models;
 /// </summary>
 public class Person : ObservableObject, ISyncableEntity
 {
+    // Shown by ProgramUI.ReportFileFormats and ProgramUI.PaperSizes.
+    public const string FileExtensionExcelXLS = ".xls", FileExtensionExcelXLSX = ".xlsx", A4_PaperSizeName = "A4", Letter_PaperSizeName = "Letter";
     private int _id;
     private DateTime? _expiryDate;
     private string _congregationID = string.Empty;
@@ -282,6 +284,13 @@ public class Person : ObservableObject, ISyncableEntity
     /// LegacyPersonID is still 0. A match on either the current ID or the legacy one counts.
     /// </summary>
     public bool MatchesPersonIDOrID(int? id) => id.HasValue && id != 0 && (ID == id || LegacyPersonID == id);
+
+    /// <summary>
+    /// Importers match persons by first and last name, ignoring case and surrounding spaces.
+    /// </summary>
+    public bool NameMatch(string firstName, string lastName) => string.Equals(FirstName?.Trim(), firstName?.Trim(), StringComparison.OrdinalIgnoreCase) && string.Equals(LastName?.Trim(), lastName?.Trim(), StringComparison.OrdinalIgnoreCase);
+
+    public bool IsMatch(Person person) => NameMatch(person.FirstName, person.LastName);
 
     /// <summary>
     /// UTC timestamp of record, used for order and syncing
@@ -617,6 +626,13 @@ public class Person : ObservableObject, ISyncableEntity
     /// </summary>
     [JsonIgnore]
     public bool HasAddressCoordinates => AddressLatitude is not null and not 0 && AddressLongitude is not null and not 0;
+
+    /// <summary>
+    /// "latitude,longitude" with a dot as decimal mark, as the map links write them; empty without
+    /// coordinates.
+    /// </summary>
+    [JsonIgnore]
+    public string Coordinates => HasAddressCoordinates ? AddressLatitude.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + AddressLongitude.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) : string.Empty;
 
     [DefaultValue("")]
     [JsonProperty(PropertyName = "h")]

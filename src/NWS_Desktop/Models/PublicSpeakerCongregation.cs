@@ -18,7 +18,7 @@ namespace NWS_Desktop.Models
 
         private List<Circuit> m_Memberships = new();
         private string m_Name = string.Empty;
-        private string m_CircuitID = Constants.EMPTY_CIRCUIT_NUMBER;
+        private string m_CircuitID = ProgramConstants.EMPTY_CIRCUIT_NUMBER;
         private string m_CircuitName = string.Empty;
         private DayOfWeek m_WeekendMeetingDay = System.DayOfWeek.Sunday;
         /// <summary>
@@ -47,14 +47,14 @@ namespace NWS_Desktop.Models
         private string m_PTCEmail2 = string.Empty;
 
         private string m_Notes = string.Empty;
-        private CircuitSharedCongregationStatuses m_Status = CircuitSharedCongregationStatuses.Undefined;
+        private CircuitSharedCongregationStatuses m_Status = CircuitSharedCongregationStatuses.NotRequested;
         private bool m_Shared = false;
         private List<CongregationEvent> m_Events = new();
         /// <summary>
         /// Zero is the initial value before a limit is entered.
         /// </summary>
         private int m_MaximumAwaySpeakersPerWeek = 0;
-        private CircuitSharedTypes m_Type = CircuitSharedTypes.Undefined;
+        private CircuitSharedTypes m_Type = CircuitSharedTypes.Guest;
         private string m_SyncCircuitID = string.Empty;
 
         //Non-Persistent
@@ -160,7 +160,7 @@ namespace NWS_Desktop.Models
             PTCFirstName = PTCLastName = PTCEmail = PTCEmail2 = PTCPhone = Notes = string.Empty;
 
             Status = CircuitSharedCongregationStatuses.NotRequested;
-            CircuitID = Constants.EMPTY_CIRCUIT_NUMBER;
+            CircuitID = ProgramConstants.EMPTY_CIRCUIT_NUMBER;
             // Expiry counts from today's date at midnight, not from the current time, so every
             // record deleted on the same day expires on the same day.
             ExpiryDate = DateTime.Today.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_DELETED_DATA);
@@ -185,7 +185,7 @@ namespace NWS_Desktop.Models
         /// The DefaultValue attribute makes JSON settings that skip defaults leave the property out
         /// when it still holds the empty-circuit constant.
         /// </summary>
-        [System.ComponentModel.DefaultValue(Constants.EMPTY_CIRCUIT_NUMBER)]
+        [System.ComponentModel.DefaultValue(ProgramConstants.EMPTY_CIRCUIT_NUMBER)]
         [JsonProperty(PropertyName = "b")]
         public string CircuitID
         {

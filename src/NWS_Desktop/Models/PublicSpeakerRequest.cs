@@ -25,7 +25,7 @@ namespace NWS_Desktop.Models
         private ObservableCollection<DateTime> m_RequestedDates = new();
         private ObservableCollection<SpeakerOutlines> m_RequestedSpeakersAndOutlines = new();
         private string m_Message = string.Empty;
-        private PublicSpeakerRequestStatuses m_RequestStatus = PublicSpeakerRequestStatuses.Undefined;
+        private PublicSpeakerRequestStatuses m_RequestStatus = PublicSpeakerRequestStatuses.NotRequested;
         private ObservableCollection<PublicSpeakerRequestApproval> m_PublicSpeakerRequestApprovals = new();
         private bool m_ActionRequired;
         private string m_RequestLog = string.Empty;
@@ -347,7 +347,7 @@ namespace NWS_Desktop.Models
         private int m_SpeakerID = 0;
         private int m_Outline = 0;
         private DateTime m_Date;
-        private PublicSpeakerRequestApprovalStatuses m_Status = PublicSpeakerRequestApprovalStatuses.Undefined;
+        private PublicSpeakerRequestApprovalStatuses m_Status = PublicSpeakerRequestApprovalStatuses.Waiting;
 
         public PublicSpeakerRequestApproval()
         {

@@ -25,5 +25,6 @@ namespace NWS_Desktop.Models
         public DateTime? RecentDate { get; set; }
         public string RecentDescription { get; set; }
         public string Group { get; set; }
+        public bool Selected { get; set; }
     }
 }

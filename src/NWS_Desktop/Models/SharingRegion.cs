@@ -1,14 +1,15 @@
 namespace NWS_Desktop.Models
 {
     /// <summary>
-    /// Settings that point at one sharing server region.
+    /// The sharing server region of public speaker sharing; the values are the IDs of the regions in
+    /// the configuration's sharing regions (ServerEndpoint.ID).
     /// </summary>
-    public class SharingRegion
+    public enum SharingRegion
     {
-        public int ID { get; set; }
-        public string DisplayName { get; set; }
-        public string ServerName { get; set; }
-        public string API { get; set; }
-        public string CloudFunction { get; set; }
+        NorthAmerica = 11,
+        SouthAmerica = 12,
+        Europe = 13,
+        AsiaPacific = 14,
+        Africa = 15
     }
 }

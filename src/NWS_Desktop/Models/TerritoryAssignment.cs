@@ -348,6 +348,38 @@ namespace NWS_Desktop.Models
             }
         }
 
+        // The assignee under the names the printers read.
+        [JsonIgnore]
+        public int PublisherID => AssignedPublisherID;
+        [JsonIgnore]
+        public int FieldServiceGroupID => AssignedFieldServiceGroupID;
+        [JsonIgnore]
+        public string PublicSpeakerCongregationID => AssignedPublicSpeakerCongregationID;
+
+        [JsonIgnore]
+        public string DateCompletedText => DateCompleted?.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) ?? string.Empty;
+
+        // Whole days between assignment and completion; 0 while either date is missing.
+        [JsonIgnore]
+        public int DaysOut => DateAssigned.HasValue && DateCompleted.HasValue ? (DateCompleted.Value.Date - DateAssigned.Value.Date).Days : 0;
+
+        /// <summary>
+        /// The assigned publisher's name, or an empty string when no listed person is assigned.
+        /// </summary>
+        public string GetPublisherName(IEnumerable<Person> persons)
+        {
+            var person = persons.FirstOrDefault(x => x.MatchesPersonIDOrID(AssignedPublisherID));
+            return person == null ? string.Empty : HelperMethods.GetPersonName(person, NameFormats.FirstLastName);
+        }
+
+        /// <summary>
+        /// A copy for writing the assignment out, like TerritoryAddress.CreateCopyForExport.
+        /// </summary>
+        public TerritoryAssignment CreateCopyForExport()
+        {
+            return (TerritoryAssignment)MemberwiseClone();
+        }
+
         /// <summary>
         /// CampaignID, not territory campaign
         /// </summary>

@@ -303,7 +303,7 @@ namespace NWS_Desktop.Models
             }
 
             // skip week if there is no meeting
-            WeekendMeetingSchedule? scheduleWeekend = _nwsDataObject.WeekendMeetingSchedules.FirstOrDefault(x => x.Date.Date == date.Date && languageGroup.ID > 0 && x.LanguageGroupID == languageGroup.ID.ToString());
+            WeekendMeetingSchedule? scheduleWeekend = _nwsDataObject.WeekendMeetingSchedules.FirstOrDefault(x => x.Date.Date == date.Date && languageGroup.ID > 0 && x.LanguageGroupID == languageGroup.ID);
             if (scheduleWeekend != null)
             {
                 this.NoMeeting = scheduleWeekend.NoMeeting;
@@ -322,7 +322,7 @@ namespace NWS_Desktop.Models
             // value from any earlier call; only a non-service-talk event clears it.
             if (congregationEvent != null)
             {
-                if (congregationEvent.Type == CongregationEvent.EventTypes.ServiceTalk)
+                if (congregationEvent.Type == Enums.EventTypes.CircuitOverseer)
                 {
                     COServiceTalkThemeAndSong = congregationEvent.WeekendServiceTalkTheme;
                     // Closing song 0 means no song, and then only the theme is shown. Otherwise a
@@ -380,7 +380,7 @@ namespace NWS_Desktop.Models
                 // the assignment itself.
                 if (publicTalkAssignment.PublicSpeakerCongregationID == _nwsDataObject.Congregation.ID)
                 {
-                    this.PublicSpeakerName = _nwsDataObject.GetPersonName(0, Enums.NameFormats.DisplayName, publicTalkAssignment.SpeakerID);
+                    this.PublicSpeakerName = _nwsDataObject.GetPersonName(0, Enums.NameFormats.DisplayName, publicTalkAssignment.SpeakerID.ToString());
                 }
                 else
                 {
@@ -391,9 +391,9 @@ namespace NWS_Desktop.Models
 
                 this.PublicSpeakerCongregation = _nwsDataObject.GetPublicSpeakerCongregationName(publicTalkAssignment.PublicSpeakerCongregationID, publicTalkAssignment);
 
-                // The speaker's hospitality availability comes from the public talk assignment,
-                // and is reset to false when no talk is assigned.
-                this.WeekendHospitalityAvailability = publicTalkAssignment.SpeakerAvailableHospitality;
+                // The speaker's hospitality availability comes from the weekend schedule, and is
+                // reset to false when no talk is assigned.
+                this.WeekendHospitalityAvailability = scheduleWeekend?.AvailableForHospitality ?? false;
             }
             else
             {

@@ -9,6 +9,9 @@ global using TimeCategories = NWS_Desktop.UI_Objects.Enums.DayPart;
 // Some printers name ApplyPartTypes ApplyTypes or ApplySelectionTypes.
 global using ApplyTypes = NWS_Desktop.UI_Objects.Enums.ApplyPartTypes;
 global using ApplySelectionTypes = NWS_Desktop.UI_Objects.Enums.ApplyPartTypes;
+global using CongregationEventTypes = NWS_Desktop.UI_Objects.Enums.EventTypes;
+global using MapPaperOrientation = NWS_Desktop.UI_Objects.Enums.PaperOrientationType;
+global using Genders = NWS_Desktop.UI_Objects.Enums.Gender;
 
 // Every enum here numbers its members by position unless a value is given. Each unnumbered
 // member is the previous value plus one, so inserting, removing or reordering a member shifts
@@ -198,7 +201,9 @@ namespace NWS_Desktop.UI_Objects.Enums
         public enum AwayFrequencyTypes
         {
             Weeks,
-            CalendarMonths
+            CalendarMonths,
+            AtMost,
+            EveryMonth = CalendarMonths
         }
 
         public enum COVisitActivityTypes
@@ -240,7 +245,8 @@ namespace NWS_Desktop.UI_Objects.Enums
         public enum CircuitSharedTypes
         {
             Guest,
-            Primary
+            Primary,
+            Shared = Guest
         }
 
         public enum CongregationViews
@@ -471,9 +477,13 @@ namespace NWS_Desktop.UI_Objects.Enums
             None,
             MeetingDayChange,
             ServiceOverseerVisit,
-            NextWeek,
-            MeetingCustomWeekend,
-            TheNextDay
+            // Names other pieces give the circuit overseer's visit: the midweek meeting moves to
+            // the next day and the weekend adds the service talk.
+            CircuitOverseerVisit = CircuitOverseer,
+            NextWeek = CircuitOverseer,
+            TheNextDay = CircuitOverseer,
+            MidweekMeeting = CircuitOverseer,
+            MeetingCustomWeekend = CircuitOverseer
         }
 
         public enum Gender
@@ -681,7 +691,13 @@ namespace NWS_Desktop.UI_Objects.Enums
             InternetError,
             Connected,
             Syncing,
-            PersonNotMatched
+            PersonNotMatched,
+            // Names the sharing connector uses for a failed sync and a missing connection.
+            Failed = ConnectionError,
+            Unspecified = ConnectionError,
+            NoInternet = InternetError,
+            Disabled = NotConnected,
+            ConnectionErrorWrongPassword = CongregationKeyIncorrect
         }
 
         public enum TerritoryAddressSortFields
@@ -1110,6 +1126,85 @@ namespace NWS_Desktop.UI_Objects.Enums
             FullNameFMLOrdered, ElderOrMinisterialServant, FirstLastName, FirstNameFirstLettersLastName, NoCounselor,
             FirstLastInitial, SECONDLASTNAMEFIRSTNAME, FullNameWithTelephone, FirstnameThenLastnameAndMaturityGroup,
             FirstnameThenLastname, FirstWithName, Duplicate, AssignToType, FirstnameSurname
+        }
+
+        /// <summary>
+        /// Map overlay IDs as in ProgramUI.MapOverlaysProgram.
+        /// </summary>
+        public enum MapOverlays
+        {
+            GoogleHybridMap = 7
+        }
+
+        public enum CoordinatorRole
+        {
+            CoordinatorOfBodyOfElders,
+            PublicTalkCoordinator
+        }
+
+        /// <summary>
+        /// Reasons and clients the sharing server gives as numbers in its security log, in the
+        /// order UiLabelResolver lists them.
+        /// </summary>
+        public enum SecurityReason
+        {
+            PasswordMissing,
+            PasswordIncorrect,
+            PersonNotFound,
+            VerificationCodeIncorrect,
+            PersonExpired,
+            ClientVersionTooOld,
+            MobileNotEnabled,
+            PersonAccessRemoved,
+            SharingDisabled
+        }
+
+        public enum ProgramKind
+        {
+            NWS,
+            NWSMobile,
+            NWSMobileHistory
+        }
+
+        /// <summary>
+        /// Index order of ProgramUI.LivingPartTypes.
+        /// </summary>
+        public enum PartCategory
+        {
+            LivingPart,
+            LocalNeeds,
+            None
+        }
+
+        /// <summary>
+        /// Family.FamilyType, in the index order of ProgramUI.FamilyTypes.
+        /// </summary>
+        public enum DisplayMode
+        {
+            Single,
+            Couple,
+            Family,
+            SingleParentFamily,
+            UnbelievingSpouse,
+            Widow
+        }
+
+        /// <summary>
+        /// Index order of ProgramUI.PaperOrientations (Settings.MasterMapPaperOrientation).
+        /// </summary>
+        public enum PaperOrientationType
+        {
+            Portrait,
+            Landscape
+        }
+
+        public enum TerritoriesListSortBy
+        {
+            Name,
+            Area,
+            AssignedTo,
+            Assigned,
+            Completed
         }
 
         /// <summary>

@@ -64,6 +64,7 @@ namespace NWS_Desktop.UI_Objects
         public static readonly int INACTIVITY_CLOSE_MINUTES = 17;          // How many minutes of inactivity before a warning is given on screen on how to keep the app open. If there is no interaction within this timeout the program will close.
         public static readonly int CLOSE_WARNING_SECONDS = 60;             // How many seconds the close application warning message will be displayed before the program will close on inactivity.
 
+        public const string EMPTY_CIRCUIT_NUMBER = "0000-0000";                   // Circuit ID of a congregation not in a circuit (the sharing screen tests for it).
         public const int PERSON_ID_NONE = -1;                                     // Constant for when no person is assigned or connected to a particular object or when a person is not yet known (e.g. output format isn't known.)
         public const int PERSON_ID_CIRCUIT_OVERSEER = -2;                         // Constant to denote when the circuit overseer will be conducting the meeting. This is used for speaker's and overseer's talks on the midweek meeting schedule.
         public const int PERSON_ID_JW_STREAM = -3;                                // Constant to denote JW Stream for the Weekend Meeting Speaker and Opening Song assignment slots.
@@ -127,6 +128,8 @@ namespace NWS_Desktop.UI_Objects
         public const string CONST_DOT_JSON = ".json";
         public const string CONST_DOT_CSV = ".csv";
         public const string CSV_FILE_EXTENSION = ".csv";
+        public const string BACKUP_FILE_EXTENSION = ".zip";
+        public const string EMAIL_TECH = "support@vendor-website.example";
         public const string AUTHORIZATION = "Authorization";
         public const string BEARER = "Bearer ";
         public const string CUSTOM_HEADER_CONTENT_TYPE = "Content-Type";
@@ -417,6 +420,33 @@ namespace NWS_Desktop.UI_Objects
         public static readonly string USER_ACCESS_FILENAME = "user_access";
         public static readonly string SHARED_PERSONS_FILENAME = "shared_persons";                               // For congregation sharing only
         public static readonly string DATA_TIMESTAMPS_FILENAME = "data_timestamps";                             // Only contains data_format_version
+        public static readonly string MAPS_TO_DELETE_FILENAME = "maps_to_delete";
+        public static readonly string MAPS_TO_UPLOAD_FILENAME = "maps_to_upload";
+        public static readonly string MY_DATA_VERSION_SEPARATOR = "_";                                          // Between a file name and MY_DATA_VERSION_75, as FileReader builds them
+        public static readonly string MY_DOT = ".";
+        public static readonly string GUID_EMPTY = "RESULT_WAS_EMPTY";                                         // What EncryptionHelper's Unprotect methods return when decryption fails
+
+        // Keys of the congregation's layer and marker overlays on the territory map.
+        public static readonly string MAP_OVERLAY_KEY = "ThisCongregationLayerOverlay";
+        public static readonly string MAP_OVERLAY_MARKER_KEY = "ThisCongregationMarkerOverlay";
+
+        // Component names of diagnostic log entries.
+        public static class LogEvent
+        {
+            public static readonly string APP_CONNECTION = "AppConnection";
+            public static readonly string APP_UPDATE_USERS_REGISTRATION = "AppUpdateUsersRegistration";
+            public static readonly string FIRESTORE_CLEAR = "FirestoreClear";
+            public static readonly string TERRITORY_RECEIVED_MAIN_APP = "TerritoryReceivedMainApp";
+        }
+
+        // Operation names and messages for expected data that was missing.
+        public static class MissingExpectedDataIssue
+        {
+            public static readonly string PERSON_SYNC_FAILED = "PersonSyncFailed";
+            public static readonly string SERVER_UPDATE = "ServerUpdate";
+            public static readonly string TERRITORIES_DATA_FAILED = "TerritoriesDataFailed";
+            public static readonly string USER_REMOVE_NOT_AUTHENTICATED_FIREBASE = "UserRemoveNotAuthenticatedFirebase";
+        }
         public static readonly string REGISTRATION_KEY_FILENAME = "registration_key";
         public static readonly string SETTINGS_NEW_FILENAME = "setting_new";
 

@@ -112,6 +112,7 @@ namespace NWS_Desktop.UI_Objects
         public string NorthAmericaCentral { get; set; }
         public string EuropeNorth { get; set; }
         public string EuropeSouthAfrica { get; set; }
+        public string New { get; set; }
         public string AustralianDollar { get; set; }
         public string UnitedStatesDollar { get; set; }
         public string CanadianDollar { get; set; }

@@ -1,4 +1,5 @@
-using static Globalization.AppStringResources;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace NWS_Desktop.UI_Objects;
 
@@ -7,6 +8,22 @@ namespace NWS_Desktop.UI_Objects;
 /// </summary>
 public partial class ProgramUI
 {
+    // Texts some reports read under another name.
+    public string NotApplicable => NA;
+    public string Undetermined => Unknown;
+    public string InfirmPioneer => Infirm;
+    public string BaptismDate => DateOfBaptism;
+    public string KHOperatingCommittee => KingdomHallOperatingCommittee;
+    public string Delegate => DelegateText;
+    /// <summary>
+    /// "NWS Mobile History"
+    /// </summary>
+    public string NWSMobileHistoryApp => NWSMobile + SPACECHAR + History;
+    /// <summary>
+    /// Apply part labels indexed by the ApplyPartTypes value; the unused values 1 to 4 give null.
+    /// </summary>
+    public List<string> ApplyPartTypes => Enumerable.Range(0, 14).Select(i => ApplyPartTypeOptions.FirstOrDefault(a => a.Key == i).Value).ToList();
+    public System.Windows.MessageBoxResult MessageBox_Show(string text, string caption, System.Windows.MessageBoxButton button, System.Windows.MessageBoxImage icon) => System.Windows.MessageBox.Show(text, caption, button, icon);
     /// <summary>
     /// "Data Maintenance Manual"
     /// </summary>

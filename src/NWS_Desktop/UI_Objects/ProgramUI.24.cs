@@ -251,7 +251,7 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return new List<string> { Document, PDF, Person.FileExtensionExcelXLS, Person.FileExtensionExcelXLSX };
+                return new List<string> { Document, PDF, Models.Person.FileExtensionExcelXLS, Models.Person.FileExtensionExcelXLSX };
             }
         }
         public List<string> EmailSendFromOptions
@@ -586,7 +586,7 @@ namespace NWS_Desktop.UI_Objects
             get
             {
                 // Paper size names come from Person rather than from localized labels.
-                return new List<string> { Person.A4_PaperSizeName, Person.Letter_PaperSizeName};
+                return new List<string> { Models.Person.A4_PaperSizeName, Models.Person.Letter_PaperSizeName};
             }
         }
         public List<string> RequestHelpTypes

@@ -35,7 +35,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
         /// "congregationID-personID" entry for each assigned part, so a person with two parts
         /// appears twice.
         /// </summary>
-        public (bool success, List<string> persons) SaveSchedule(OtherGroup selectedLanguageGroup, List<Week> weeks, NameFormats nameFormat, Template template, string outputFile, ReportFileFormats fileFormat)
+        public (bool success, List<string> persons) SaveSchedule(OtherGroup selectedLanguageGroup, List<Week> weeks, NameFormats nameFormat, ReportTemplate template, string outputFile, ExportFormat fileFormat)
         {
             try
             {
@@ -357,11 +357,11 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                         {
                             HelperMethods.ReplaceDocumentText(templateDocument, "<AP2W" + counter.ToString() + ">", applyPartTwoTitle);
                         }
-                        if (!string.IsNullOrWhiteSpace(applyPartThreeTitle) && schedule.Apply3Type != ApplySelectionTypes.N_A)
+                        if (!string.IsNullOrWhiteSpace(applyPartThreeTitle) && schedule.Apply3Type != (int)ApplySelectionTypes.N_A)
                         {
                             HelperMethods.ReplaceDocumentText(templateDocument, "<AP3W" + counter.ToString() + ">", applyPartThreeTitle);
                         }
-                        if (!string.IsNullOrWhiteSpace(applyPartFourTitle) && schedule.Apply4Type != ApplySelectionTypes.N_A)
+                        if (!string.IsNullOrWhiteSpace(applyPartFourTitle) && schedule.Apply4Type != (int)ApplySelectionTypes.N_A)
                         {
                             HelperMethods.ReplaceDocumentText(templateDocument, "<AP4W" + counter.ToString() + ">", applyPartFourTitle);
                         }
@@ -1265,19 +1265,19 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                 // print as empty text. The pattern is lazy, so it stops at the first ">".
                 var rgx = new System.Text.RegularExpressions.Regex("<.*?>");
                 templateDocument.Replace(rgx, "");
-                if (fileFormat == ReportFileFormats.Word)
+                if (fileFormat == ExportFormat.Word)
                 {
                     templateDocument.SaveToFile(outputFile, Spire.Doc.FileFormat.Docx);
                 }
-                else if (fileFormat == ReportFileFormats.PDF)
+                else if (fileFormat == ExportFormat.PDF)
                 {
                     templateDocument.SaveToFile(outputFile, Spire.Doc.FileFormat.PDF);
                 }
-                else if (fileFormat == ReportFileFormats.XPS)
+                else if (fileFormat == ExportFormat.XPS)
                 {
                     templateDocument.SaveToFile(outputFile, Spire.Doc.FileFormat.XPS);
                 }
-                else if (fileFormat == ReportFileFormats.Image)
+                else if (fileFormat == ExportFormat.Image)
                 {
                     // Only the first page (index 0) is saved as an image. It is written as PNG
                     // even though it is rendered as a bitmap.

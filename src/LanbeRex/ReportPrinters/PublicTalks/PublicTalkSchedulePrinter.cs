@@ -47,7 +47,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
         /// <param name="fileFormat">The file format of the output file.</param>
         /// <returns>Returns whether or not the printing actually happened.</returns>
         public bool SaveSchedule(Models.OtherGroup selectedLanguageGroup, Models.Month startMonth, Models.Month endMonth, bool showOutlineNumbers, bool includeHospitality,
-            bool includeAwaySpeakers, Enums.NameFormats nameFormat, string templateFilePath, string outputFile, Enums.ReportFileFormats fileFormat)
+            bool includeAwaySpeakers, Enums.NameFormats nameFormat, string templateFilePath, string outputFile, Enums.ExportFormat fileFormat)
         {
             try
             {
@@ -426,19 +426,19 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
                 }
 
                 //Print
-                if (fileFormat == Enums.ReportFileFormats.Word)
+                if (fileFormat == Enums.ExportFormat.Word)
                 {
                     document.SaveToFile(outputFile, Spire.Doc.FileFormat.Docx);
                 }
-                else if (fileFormat == Enums.ReportFileFormats.PDF)
+                else if (fileFormat == Enums.ExportFormat.PDF)
                 {
                     document.SaveToFile(outputFile, Spire.Doc.FileFormat.PDF);
                 }
-                else if (fileFormat == Enums.ReportFileFormats.XPS)
+                else if (fileFormat == Enums.ExportFormat.XPS)
                 {
                     document.SaveToFile(outputFile, Spire.Doc.FileFormat.XPS);
                 }
-                else if (fileFormat == Enums.ReportFileFormats.Image)
+                else if (fileFormat == Enums.ExportFormat.Image)
                 {
                     // Save the first page to PNG
                     var img = document.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);
@@ -492,7 +492,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
         /// <param name="fileFormat">The file format of the output file.</param>
         /// <returns>Returns whether or not the printing actually happened.</returns>
         public bool SaveAlternateSchedule(Models.OtherGroup selectedLanguageGroup, Models.Month startMonth, Models.Month endMonth, bool showOutlineNumbers, bool includeHospitality,
-            bool includeAwaySpeakers, Enums.NameFormats nameFormat, string templateFilePath, string outputFile, Enums.ReportFileFormats fileFormat)
+            bool includeAwaySpeakers, Enums.NameFormats nameFormat, string templateFilePath, string outputFile, Enums.ExportFormat fileFormat)
         {
             try
             {
@@ -798,19 +798,19 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
                 document.Sections[0].Tables.Remove(tableOriginal);
 
                 //Print
-                if (fileFormat == Enums.ReportFileFormats.Word)
+                if (fileFormat == Enums.ExportFormat.Word)
                 {
                     document.SaveToFile(outputFile, Spire.Doc.FileFormat.Docx);
                 }
-                else if (fileFormat == Enums.ReportFileFormats.PDF)
+                else if (fileFormat == Enums.ExportFormat.PDF)
                 {
                     document.SaveToFile(outputFile, Spire.Doc.FileFormat.PDF);
                 }
-                else if (fileFormat == Enums.ReportFileFormats.XPS)
+                else if (fileFormat == Enums.ExportFormat.XPS)
                 {
                     document.SaveToFile(outputFile, Spire.Doc.FileFormat.XPS);
                 }
-                else if (fileFormat == Enums.ReportFileFormats.Image)
+                else if (fileFormat == Enums.ExportFormat.Image)
                 {
                     // Save the first page to PNG
                     var img = document.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);

@@ -1,3 +1,5 @@
+// The report screen names this printer without its namespace.
+global using PioneerReportBuilder = NWS_Desktop.ReportPrinters.Secretary.PioneerReportBuilder;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using Spire.Doc.Fields;

@@ -1,3 +1,5 @@
+// The report screen names this printer without its namespace.
+global using FieldServiceReportExporter = NWS_Desktop.ReportPrinters.Secretary.FieldServiceReportExporter;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using Spire.Doc.Fields;

@@ -32,7 +32,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
         /// list can hold duplicates, and it also holds the entries gathered so far when saving
         /// fails.
         /// </summary>
-        public (bool, List<String>) SaveSchedule(OtherGroup selectedLanguageGroup, List<Week> weeks, bool includeFieldService, bool includeAddresses, NameFormats nameFormat, Template template, string outputFile, ReportFileFormats fileFormat)
+        public (bool, List<String>) SaveSchedule(OtherGroup selectedLanguageGroup, List<Week> weeks, bool includeFieldService, bool includeAddresses, NameFormats nameFormat, ReportTemplate template, string outputFile, ExportFormat fileFormat)
         {
             personsWithPart = new List<string>();
             // With no group selected the first midweek language group is used. An ID above 0
@@ -1718,11 +1718,11 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                         HelperMethods.ReplaceDocumentText(templateDocument, "<FRIDAY>", culture.DateTimeFormat.GetDayName(DayOfWeek.Friday));
                         HelperMethods.ReplaceDocumentText(templateDocument, "<SATURDAY>", culture.DateTimeFormat.GetDayName(DayOfWeek.Saturday));
                         HelperMethods.ReplaceDocumentText(templateDocument, "<SUNDAY>", culture.DateTimeFormat.GetDayName(DayOfWeek.Sunday));
-                        FieldServiceSchedule fieldServiceSchedule = new FieldServiceSchedule();
-                        fieldServiceSchedule.CreateSchedule(_nwsDataObject, week.Date, includeAddresses);
+                        FieldServiceMeetingSchedule fieldServiceSchedule = new FieldServiceMeetingSchedule();
+                        fieldServiceSchedule.LoadMeetings(_nwsDataObject, week.Date, includeAddresses);
                         // This pass only collects conductors and custom assignees for the whole
                         // seven days. The text for each day is built separately below.
-                        foreach (FieldServiceMeetingDisplay meeting in fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date >= week.Date.Date && x.Date.Date <= week.Date.AddDays(6).Date).OrderBy(x => x.Time))
+                        foreach (AssignmentRecord meeting in fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date >= week.Date.Date && x.Date.Date <= week.Date.AddDays(6).Date).OrderBy(x => x.Date.TimeOfDay))
                         {
                             if (!string.IsNullOrWhiteSpace(meeting.ConductorPersonID))
                             {
@@ -1766,20 +1766,20 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                 }
                 // Word, PDF and XPS save the whole document. Any other format value saves nothing,
                 // but the method still reports success.
-                if (fileFormat == ReportFileFormats.Word)
+                if (fileFormat == ExportFormat.Word)
                 {
                     templateDocument.SaveToFile(outputFile, FileFormat.Docx);
 
                 }
-                else if (fileFormat == ReportFileFormats.PDF)
+                else if (fileFormat == ExportFormat.PDF)
                 {
                     templateDocument.SaveToFile(outputFile, FileFormat.PDF);
                 }
-                else if (fileFormat == ReportFileFormats.XPS)
+                else if (fileFormat == ExportFormat.XPS)
                 {
                     templateDocument.SaveToFile(outputFile, FileFormat.XPS);
                 }
-                else if (fileFormat == ReportFileFormats.Image)
+                else if (fileFormat == ExportFormat.Image)
                 {
                     // Only page 0 is rendered, and it is written to the file in PNG format.
                     templateDocument.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap).Save(outputFile, ImageFormat.Png);

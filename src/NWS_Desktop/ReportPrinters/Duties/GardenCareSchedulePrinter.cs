@@ -27,7 +27,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
         /// personsWithPart is a field reset on each call, so the list returned on failure holds
         /// whatever was gathered before the exception.
         /// </summary>
-        public (bool saveCompleted, List<string> personsWithPart) SaveSchedule(Month startMonth, Month endMonth, NameFormats nameFormat, string templateFilePath, string outputFile, ReportFileFormats fileFormat)
+        public (bool saveCompleted, List<string> personsWithPart) SaveSchedule(Month startMonth, Month endMonth, NameFormats nameFormat, string templateFilePath, string outputFile, ExportFormat fileFormat)
         {
             try
             {
@@ -230,19 +230,19 @@ namespace NWS_Desktop.ReportPrinters.Duties
                     }
                 }
 
-                if (fileFormat == ReportFileFormats.Word)
+                if (fileFormat == ExportFormat.Word)
                 {
                     document.SaveToFile(outputFile, FileFormat.Docx);
                 }
-                else if (fileFormat == ReportFileFormats.PDF)
+                else if (fileFormat == ExportFormat.PDF)
                 {
                     document.SaveToFile(outputFile, FileFormat.PDF);
                 }
-                else if (fileFormat == ReportFileFormats.XPS)
+                else if (fileFormat == ExportFormat.XPS)
                 {
                     document.SaveToFile(outputFile, FileFormat.XPS);
                 }
-                else if (fileFormat == ReportFileFormats.Image)
+                else if (fileFormat == ExportFormat.Image)
                 {
                     // Only the first page is written as the image.
                     var images = document.SaveToImages(0, ImageType.Bitmap);

@@ -34,7 +34,7 @@ namespace NWS_Desktop.ReportPrinters.FieldService
         /// after the first, then fills that copy's placeholders, day columns and morning/afternoon
         /// rows. Returns false after showing an error dialog when anything throws.
         /// </summary>
-        public (bool success, List<string> personsWithPart) SaveScheduleWeek(List<Week> weeks, bool showReservedShiftsOnly, NameFormats nameFormat, string templateFilePath, string outputFile, ReportFileFormats fileFormat)
+        public (bool success, List<string> personsWithPart) SaveScheduleWeek(List<Week> weeks, bool showReservedShiftsOnly, NameFormats nameFormat, string templateFilePath, string outputFile, ExportFormat fileFormat)
         {
             personsWithPart = new List<string>();
             _nwsDataObject.WaitingProgressPercent = 0;
@@ -130,13 +130,13 @@ namespace NWS_Desktop.ReportPrinters.FieldService
                     templateDocument.Replace(regex, "");
                 }
 
-                if (fileFormat == ReportFileFormats.Word)
+                if (fileFormat == ExportFormat.Word)
                     templateDocument.SaveToFile(outputFile, FileFormat.Docx);
-                else if (fileFormat == ReportFileFormats.PDF)
+                else if (fileFormat == ExportFormat.PDF)
                     templateDocument.SaveToFile(outputFile, FileFormat.PDF);
-                else if (fileFormat == ReportFileFormats.XPS)
+                else if (fileFormat == ExportFormat.XPS)
                     templateDocument.SaveToFile(outputFile, FileFormat.XPS);
-                else if (fileFormat == ReportFileFormats.Image)
+                else if (fileFormat == ExportFormat.Image)
                     templateDocument.SaveToImages(0, Spire.Doc.Documents.ImageType.Metafile).Save(outputFile, ImageFormat.Png);
 
 
@@ -178,7 +178,7 @@ namespace NWS_Desktop.ReportPrinters.FieldService
         /// Each cell gets the day number and then every location with its shifts and booked names
         /// for that date.
         /// </summary>
-        public (bool success, List<string> personsWithPart) SaveScheduleWeeks(List<Week> weeks, bool showReservedShiftsOnly, NameFormats nameFormat, string templateFilePath, string outputFile, ReportFileFormats fileFormat)
+        public (bool success, List<string> personsWithPart) SaveScheduleWeeks(List<Week> weeks, bool showReservedShiftsOnly, NameFormats nameFormat, string templateFilePath, string outputFile, ExportFormat fileFormat)
         {
             personsWithPart = new List<string>();
 
@@ -373,13 +373,13 @@ namespace NWS_Desktop.ReportPrinters.FieldService
                 var regex = new Regex("<.*?>");
                 templateDocument.Replace(regex, "");
 
-                if (fileFormat == ReportFileFormats.Word)
+                if (fileFormat == ExportFormat.Word)
                     templateDocument.SaveToFile(outputFile, FileFormat.Docx);
-                else if (fileFormat == ReportFileFormats.PDF)
+                else if (fileFormat == ExportFormat.PDF)
                     templateDocument.SaveToFile(outputFile, FileFormat.PDF);
-                else if (fileFormat == ReportFileFormats.XPS)
+                else if (fileFormat == ExportFormat.XPS)
                     templateDocument.SaveToFile(outputFile, FileFormat.XPS);
-                else if (fileFormat == ReportFileFormats.Image)
+                else if (fileFormat == ExportFormat.Image)
                     templateDocument.SaveToImages(0, Spire.Doc.Documents.ImageType.Metafile).Save(outputFile, ImageFormat.Png);
 
 
@@ -416,7 +416,7 @@ namespace NWS_Desktop.ReportPrinters.FieldService
         /// Lays out a calendar month in the grid, starting in row 1 and moving to the next row
         /// after each Sunday. The template therefore needs rows for up to six Monday-based weeks.
         /// </summary>
-        public (bool success, List<string> personsWithPart) SaveScheduleMonth(Month month, bool showReservedShiftsOnly, NameFormats nameFormat, string templateFilePath, string outputFile, ReportFileFormats fileFormat)
+        public (bool success, List<string> personsWithPart) SaveScheduleMonth(Month month, bool showReservedShiftsOnly, NameFormats nameFormat, string templateFilePath, string outputFile, ExportFormat fileFormat)
         {
             personsWithPart = new List<string>();
 
@@ -576,13 +576,13 @@ namespace NWS_Desktop.ReportPrinters.FieldService
                 var regex = new Regex("<.*?>");
                 templateDocument.Replace(regex, "");
 
-                if (fileFormat == ReportFileFormats.Word)
+                if (fileFormat == ExportFormat.Word)
                     templateDocument.SaveToFile(outputFile, FileFormat.Docx);
-                else if (fileFormat == ReportFileFormats.PDF)
+                else if (fileFormat == ExportFormat.PDF)
                     templateDocument.SaveToFile(outputFile, FileFormat.PDF);
-                else if (fileFormat == ReportFileFormats.XPS)
+                else if (fileFormat == ExportFormat.XPS)
                     templateDocument.SaveToFile(outputFile, FileFormat.XPS);
-                else if (fileFormat == ReportFileFormats.Image)
+                else if (fileFormat == ExportFormat.Image)
                     templateDocument.SaveToImages(0, Spire.Doc.Documents.ImageType.Metafile).Save(outputFile, ImageFormat.Png);
 
 

@@ -22,7 +22,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
         {
             _nwsDataObject = nwsDataObject;
         }
-        public (bool, List<string>) SaveSchedule(OtherGroup selectedLanguageGroup, List<Week> weeks, bool sendIndividually, NameFormats nameFormat, string templateFilePath, string outputFile, ReportFileFormats fileFormat)
+        public (bool, List<string>) SaveSchedule(OtherGroup selectedLanguageGroup, List<Week> weeks, bool sendIndividually, NameFormats nameFormat, string templateFilePath, string outputFile, ExportFormat fileFormat)
         {
             var attachmentPersonIDs = new List<string>();
             LanguageGroup = selectedLanguageGroup ?? _nwsDataObject.LanguageGroupsMidweekMeeting.FirstOrDefault();
@@ -456,9 +456,9 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                                 lastMemorial += programUi.BibleReadingShort + ": " + bibleReadingStudentAppName + " | ";
                                 lastMemorial += _nwsDataObject.GetCLMPartTitle(nextMidweekMeeting.Date, PartTypes.Apply1, LanguageGroup.ID) + ": " + apply1 + " | ";
                                 lastMemorial += _nwsDataObject.GetCLMPartTitle(nextMidweekMeeting.Date, PartTypes.Apply2, LanguageGroup.ID) + ": " + apply2 + " | ";
-                                if (nextMidweekMeeting.Apply3Type != ApplyTypes.None)
+                                if (nextMidweekMeeting.Apply3Type != (int)ApplyTypes.None)
                                     lastMemorial += _nwsDataObject.GetCLMPartTitle(nextMidweekMeeting.Date, PartTypes.Apply3, LanguageGroup.ID) + ": " + apply3 + " | ";
-                                if (nextMidweekMeeting.Apply4Type != ApplyTypes.None)
+                                if (nextMidweekMeeting.Apply4Type != (int)ApplyTypes.None)
                                     lastMemorial += _nwsDataObject.GetCLMPartTitle(nextMidweekMeeting.Date, PartTypes.Apply4, LanguageGroup.ID) + ": " + apply4 + " | ";
                                 // This trims the trailing " | " and adds a leading space. For
                                 // example "BR: A | Start: B | " becomes " BR: A | Start: B".
@@ -499,18 +499,18 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                                 filename = HelperMethods.CleanFileName(filename) + HelperMethods.GetAttachmentExtension(fileFormat);
                                 outputFile = ProgramConstants.ATTACHMENTS_FOLDER + filename;
 
-                                if (fileFormat == ReportFileFormats.Word)
+                                if (fileFormat == ExportFormat.Word)
                                     templateDocument.SaveToFile(outputFile, FileFormat.Docx);
-                                else if (fileFormat == ReportFileFormats.PDF)
+                                else if (fileFormat == ExportFormat.PDF)
                                 {
                                     // Fonts are embedded only for individual PDF attachments. The
                                     // combined PDF save below does not set this.
                                     templateDocument.EmbedFontsInFile = true;
                                     templateDocument.SaveToFile(outputFile, FileFormat.PDF);
                                 }
-                                else if (fileFormat == ReportFileFormats.XPS)
+                                else if (fileFormat == ExportFormat.XPS)
                                     templateDocument.SaveToFile(outputFile, FileFormat.XPS);
-                                else if (fileFormat == ReportFileFormats.Image)
+                                else if (fileFormat == ExportFormat.Image)
                                 {
 
                                     // Only page 0 is rendered, so an image output holds just the
@@ -546,15 +546,15 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                 // The combined document is saved once, after all weeks have been appended.
                 if (!sendIndividually)
                 {
-                    if (fileFormat == ReportFileFormats.Word)
+                    if (fileFormat == ExportFormat.Word)
                         templateDocument.SaveToFile(outputFile, FileFormat.Docx);
-                    else if (fileFormat == ReportFileFormats.PDF)
+                    else if (fileFormat == ExportFormat.PDF)
                     {
                         templateDocument.SaveToFile(outputFile, FileFormat.PDF);
                     }
-                    else if (fileFormat == ReportFileFormats.XPS)
+                    else if (fileFormat == ExportFormat.XPS)
                         templateDocument.SaveToFile(outputFile, FileFormat.XPS);
-                    else if (fileFormat == ReportFileFormats.Image)
+                    else if (fileFormat == ExportFormat.Image)
                     {
                         var imagesLocal = templateDocument.SaveToImages(0, ImageType.Bitmap);
                         imagesLocal.Save(outputFile, ImageFormat.Png);

@@ -29,7 +29,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
             _nwsDataObject = nwsDataObject;
         }
 
-        public (bool success, List<string> personsWithPart) SaveSchedule(OtherGroup selectedLanguageGroup, List<Week> weeks, bool sendIndividually, NameFormats nameFormat, string templateFilePath, string outputFile, ReportFileFormats fileFormat)
+        public (bool success, List<string> personsWithPart) SaveSchedule(OtherGroup selectedLanguageGroup, List<Week> weeks, bool sendIndividually, NameFormats nameFormat, string templateFilePath, string outputFile, ExportFormat fileFormat)
         {
             personsWithPart = new List<string>();
             bool anInformationToPrint = false;
@@ -352,19 +352,19 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                                         // March 2024 gives "12_20240305_" followed by the name and
                                         // report title.
                                         outputFile = ProgramConstants.ATTACHMENTS_FOLDER + personForFilename.ID + "_" + scheduleDate.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "_" + personForFilename.DisplayName + " " + languageUI.SchoolWorksheets + HelperMethods.GetAttachmentExtension(fileFormat);
-                                        if (fileFormat == ReportFileFormats.Word)
+                                        if (fileFormat == ExportFormat.Word)
                                         {
                                             templateDocument.SaveToFile(outputFile, FileFormat.Docx);
                                         }
-                                        else if (fileFormat == ReportFileFormats.PDF)
+                                        else if (fileFormat == ExportFormat.PDF)
                                         {
                                             templateDocument.SaveToFile(outputFile, FileFormat.PDF);
                                         }
-                                        else if (fileFormat == ReportFileFormats.XPS)
+                                        else if (fileFormat == ExportFormat.XPS)
                                         {
                                             templateDocument.SaveToFile(outputFile, FileFormat.XPS);
                                         }
-                                        else if (fileFormat == ReportFileFormats.Image)
+                                        else if (fileFormat == ExportFormat.Image)
                                         {
                                             // Only page 0 is rendered when saving as an image, so
                                             // a document with more pages saves just its first.
@@ -408,19 +408,19 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                 // processed, and a single file holding all sections is saved here.
                 if (!sendIndividually)
                 {
-                    if (fileFormat == ReportFileFormats.Word)
+                    if (fileFormat == ExportFormat.Word)
                     {
                         templateDocument.SaveToFile(outputFile, FileFormat.Docx);
                     }
-                    else if (fileFormat == ReportFileFormats.PDF)
+                    else if (fileFormat == ExportFormat.PDF)
                     {
                         templateDocument.SaveToFile(outputFile, FileFormat.PDF);
                     }
-                    else if (fileFormat == ReportFileFormats.XPS)
+                    else if (fileFormat == ExportFormat.XPS)
                     {
                         templateDocument.SaveToFile(outputFile, FileFormat.XPS);
                     }
-                    else if (fileFormat == ReportFileFormats.Image)
+                    else if (fileFormat == ExportFormat.Image)
                     {
                         var images = templateDocument.SaveToImages(0, ImageType.Bitmap);
                         images.Save(outputFile, System.Drawing.Imaging.ImageFormat.Png);

@@ -31,7 +31,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
         /// overseer found when separating by group, even if the save later fails.
         /// </summary>
         public (bool success, List<string> updatedPersonIDList) SaveSchedule(List<Person> persons, string filterText, bool separateByGroup, bool groupByFamily, bool sendIndividually,
-            NameFormats nameFormat, string templateFilePath, string outputFile, ReportFileFormats fileFormat)
+            NameFormats nameFormat, string templateFilePath, string outputFile, ExportFormat fileFormat)
         {
             List<string> updatedPersonIDList = new List<string>();
             try
@@ -270,19 +270,19 @@ namespace NWS_Desktop.ReportPrinters.Persons
                             // written into the attachments folder.
                             outputFile = ProgramConstants.ATTACHMENTS_FOLDER + fileName;
 
-                            if (fileFormat == ReportFileFormats.Word)
+                            if (fileFormat == ExportFormat.Word)
                             {
                                 document.SaveToFile(outputFile, FileFormat.Docx);
                             }
-                            else if (fileFormat == ReportFileFormats.PDF)
+                            else if (fileFormat == ExportFormat.PDF)
                             {
                                 document.SaveToFile(outputFile, FileFormat.PDF);
                             }
-                            else if (fileFormat == ReportFileFormats.XPS)
+                            else if (fileFormat == ExportFormat.XPS)
                             {
                                 document.SaveToFile(outputFile, FileFormat.XPS);
                             }
-                            else if (fileFormat == ReportFileFormats.Image)
+                            else if (fileFormat == ExportFormat.Image)
                             {
                                 // Image output renders only the first page, saved as PNG.
                                 document.SaveToImages(0, ImageType.Bitmap).Save(outputFile, ImageFormat.Png);
@@ -300,19 +300,19 @@ namespace NWS_Desktop.ReportPrinters.Persons
                 // The combined document is saved once, holding one section per non-empty group.
                 if (!sendIndividually)
                 {
-                    if (fileFormat == ReportFileFormats.Word)
+                    if (fileFormat == ExportFormat.Word)
                     {
                         document.SaveToFile(outputFile, FileFormat.Docx);
                     }
-                    else if (fileFormat == ReportFileFormats.PDF)
+                    else if (fileFormat == ExportFormat.PDF)
                     {
                         document.SaveToFile(outputFile, FileFormat.PDF);
                     }
-                    else if (fileFormat == ReportFileFormats.XPS)
+                    else if (fileFormat == ExportFormat.XPS)
                     {
                         document.SaveToFile(outputFile, FileFormat.XPS);
                     }
-                    else if (fileFormat == ReportFileFormats.Image)
+                    else if (fileFormat == ExportFormat.Image)
                     {
                         document.SaveToImages(0, ImageType.Bitmap).Save(outputFile, ImageFormat.Png);
                     }

@@ -19,7 +19,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 			_nwsDataObject = nwsDataObject;
 		}
 
-		public (bool success, List<string> multipleAttachmentList) SaveSchedule(List<Person> persons, bool sendIndividually, NameFormats nameFormat, string templateFilePath, string outputFile, ReportFileFormats fileFormat)
+		public (bool success, List<string> multipleAttachmentList) SaveSchedule(List<Person> persons, bool sendIndividually, NameFormats nameFormat, string templateFilePath, string outputFile, ExportFormat fileFormat)
 		{
 			var multipleAttachmentList = new List<string>();
 			try
@@ -248,19 +248,19 @@ namespace NWS_Desktop.ReportPrinters.Persons
 						// with the extension chosen by format. The ID prefix keeps files distinct
 						// for members sharing a display name.
 						outputFile = ProgramConstants.ATTACHMENTS_FOLDER + person.ID + "_" + person.DisplayName + " " + _nwsDataObject.CongregationLanguageUI.PersonInformationCheck + HelperMethods.GetAttachmentExtension(fileFormat);
-						if (fileFormat == ReportFileFormats.Word)
+						if (fileFormat == ExportFormat.Word)
 						{
 							document.SaveToFile(outputFile, FileFormat.Docx);
 						}
-						else if (fileFormat == ReportFileFormats.PDF)
+						else if (fileFormat == ExportFormat.PDF)
 						{
 							document.SaveToFile(outputFile, FileFormat.PDF);
 						}
-						else if (fileFormat == ReportFileFormats.XPS)
+						else if (fileFormat == ExportFormat.XPS)
 						{
 							document.SaveToFile(outputFile, FileFormat.XPS);
 						}
-						else if (fileFormat == ReportFileFormats.Image)
+						else if (fileFormat == ExportFormat.Image)
 						{
 							// Only page index 0 is rendered. A member whose page overflows loses
 							// the rest in image output.
@@ -277,19 +277,19 @@ namespace NWS_Desktop.ReportPrinters.Persons
 				// appended.
 				if (!sendIndividually)
 				{
-					if (fileFormat == ReportFileFormats.Word)
+					if (fileFormat == ExportFormat.Word)
 					{
 						document.SaveToFile(outputFile, FileFormat.Docx);
 					}
-					else if (fileFormat == ReportFileFormats.PDF)
+					else if (fileFormat == ExportFormat.PDF)
 					{
 						document.SaveToFile(outputFile, FileFormat.PDF);
 					}
-					else if (fileFormat == ReportFileFormats.XPS)
+					else if (fileFormat == ExportFormat.XPS)
 					{
 						document.SaveToFile(outputFile, FileFormat.XPS);
 					}
-					else if (fileFormat == ReportFileFormats.Image)
+					else if (fileFormat == ExportFormat.Image)
 					{
 						var images = document.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);
 						images.Save(outputFile, System.Drawing.Imaging.ImageFormat.Png);

@@ -24,7 +24,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
             _nwsDataObject = nwsDataObject;
         }
 
-        public bool SaveSchedule(OtherGroup selectedLanguageGroup, string templateFilePath, string outputFile, ReportFileFormats fileFormat)
+        public bool SaveSchedule(OtherGroup selectedLanguageGroup, string templateFilePath, string outputFile, ExportFormat fileFormat)
         {
             try
             {
@@ -122,19 +122,19 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
                 }
 
                 //Save the document
-                if (fileFormat == ReportFileFormats.Word)
+                if (fileFormat == ExportFormat.Word)
                 {
                     templateDocument.SaveToFile(outputFile, FileFormat.Docx);
                 }
-                else if (fileFormat == ReportFileFormats.PDF)
+                else if (fileFormat == ExportFormat.PDF)
                 {
                     templateDocument.SaveToFile(outputFile, FileFormat.PDF);
                 }
-                else if (fileFormat == ReportFileFormats.XPS)
+                else if (fileFormat == ExportFormat.XPS)
                 {
                     templateDocument.SaveToFile(outputFile, FileFormat.XPS);
                 }
-                else if (fileFormat == ReportFileFormats.Image)
+                else if (fileFormat == ExportFormat.Image)
                 {
                     // Only the first page is rendered for the image format.
                     var docImage = templateDocument.SaveToImages(0, ImageType.Metafile);

@@ -111,7 +111,7 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
 
                     if (territory.CategoryID != 0)
                     {
-                        document.ReplaceDocumentText("<CATEGORY>", _nwsDataObject.GetTerritoryCategoryDisplayName(territory.CategoryID));
+                        document.ReplaceDocumentText("<CATEGORY>", _nwsDataObject.GetCategoryDisplayName(territory.CategoryID, 0));
                     }
 
                     int fontSize = 11;

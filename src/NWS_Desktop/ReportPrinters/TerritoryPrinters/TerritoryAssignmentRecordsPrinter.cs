@@ -37,7 +37,7 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
         /// must be non-empty and in ascending order, because the first entry is used as the lower
         /// bound and the last as the upper bound.
         /// </summary>
-        public bool SaveSchedule(List<Year> serviceYears, int selectedTerritoryTypeIndex, TerritoryCategory selectedTerritoryCategory, int selectedTerritoryAreaIndex, bool useActualLastCompletedDate, NameFormats nameFormat, string templateFilePath, string outputFile, ReportFileFormats fileFormat)
+        public bool SaveSchedule(List<ServiceYear> serviceYears, int selectedTerritoryTypeIndex, TerritoryCategory selectedTerritoryCategory, int selectedTerritoryAreaIndex, bool useActualLastCompletedDate, NameFormats nameFormat, string templateFilePath, string outputFile, ExportFormat fileFormat)
         {
             try
             {
@@ -195,19 +195,19 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                 }
                 // Any placeholder tags still left, on every page, are removed before saving.
                 document.Replace(regex, "");
-                if (fileFormat == ReportFileFormats.Word)
+                if (fileFormat == ExportFormat.Word)
                 {
                     document.SaveToFile(outputFile, FileFormat.Docx);
                 }
-                else if (fileFormat == ReportFileFormats.PDF)
+                else if (fileFormat == ExportFormat.PDF)
                 {
                     document.SaveToFile(outputFile, FileFormat.PDF);
                 }
-                else if (fileFormat == ReportFileFormats.XPS)
+                else if (fileFormat == ExportFormat.XPS)
                 {
                     document.SaveToFile(outputFile, FileFormat.XPS);
                 }
-                else if (fileFormat == ReportFileFormats.Image)
+                else if (fileFormat == ExportFormat.Image)
                 {
                     // The Image format saves only page 0, as a PNG.
                     System.Drawing.Image image = document.SaveToImages(0, ImageType.Bitmap);

@@ -3,11 +3,11 @@ using System.Windows;
 namespace PublicSpeakerSharing
 {
     /// <summary>
-    /// Picks the field service template to load.
+    /// Picks a person of the congregation as emergency contact.
     /// </summary>
-    public partial class LoadFSTemplate : Window
+    public partial class Dialog_Input_Person : Window
     {
-        public LoadFSTemplate()
+        public Dialog_Input_Person()
         {
             InitializeComponent();
         }
