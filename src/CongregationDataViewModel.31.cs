@@ -663,7 +663,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         /// Loads the trial and stored licence, then contacts the licence server. A failed
         /// connection returns its summary at once, before any refresh or status report.
         /// </summary>
-        private async Task<(bool Success, string Summary)> InitializeAsync() {
+        internal async Task<(bool Success, string Summary)> InitializeAsync() {
             try {
                 RegistrationProcessor = new LicenseState(this);
                 RegistrationProcessor.LoadFreeTrialExpiry();

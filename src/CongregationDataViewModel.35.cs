@@ -15,7 +15,7 @@ using Microsoft.VisualBasic;
 
 public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObject
 {
-    private async Task ApplyPushTimestampsAsync(Dictionary<DataTypes, string> pushTimestamps)
+    internal async Task ApplyPushTimestampsAsync(Dictionary<DataTypes, string> pushTimestamps)
     {
         if (pushTimestamps.Count > 0)
         {

@@ -769,7 +769,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     /// </summary>
     public string GetAddressLanguageName(int id)
     {
-        LanguageInfo language = TerritoryAddressLanguages.FirstOrDefault(item => item.ID == id);
+        Language language = TerritoryAddressLanguages.FirstOrDefault(item => item.ID == id);
         if (language != null)
         {
             return language.Name;

@@ -751,13 +751,13 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 		}
 	}
 
-	public List<LanguageInfo> TerritoryAddressLanguages
+	public List<Language> TerritoryAddressLanguages
 	{
 		get
 		{
 			// The congregation's own language always comes first, followed by the territory's
 			// extra languages.
-			return new List<LanguageInfo>() { CongregationLanguage }
+			return new List<Language>() { CongregationLanguage }
 				.Concat(CongregationTerritory.LanguagesList)
 				.ToList();
 		}

@@ -21,7 +21,7 @@ public sealed partial class DataFileLoader
 		Helpers.DiagnosticLogHelper.Write(Helpers.DiagnosticLogHelper.LogEventKind.ReadStarted, "LoadDataFilesAsync()", () => new
 		{
 			source = nameof(DatabaseType.File),
-			storagePath = UI_Objects.ProgramConstants.DOCUMENT_FOLDER,
+			storagePath = PROGRAM_DATA_FOLDERIN,
 			objectType = nameof(TaskAutomatic),
 			filePath = MyDataFilename,
 			encryptedRequested = Encrypted,
@@ -79,7 +79,7 @@ public sealed partial class DataFileLoader
 		Helpers.DiagnosticLogHelper.Write(Helpers.DiagnosticLogHelper.LogEventKind.ReadStarted, "LoadDataFilesAsync()", () => new
 		{
 			source = nameof(DatabaseType.File),
-			storagePath = UI_Objects.ProgramConstants.DOCUMENT_FOLDER,
+			storagePath = PROGRAM_DATA_FOLDERIN,
 			objectType = nameof(UserAccess),
 			filePath = MyDataFilename,
 			encryptedRequested = Encrypted,

@@ -577,7 +577,7 @@ public static class DemoDataSeeder
                 // be less than the number of category entries. The GeoJson stays as it was, while
                 // MapPolygon is converted to Web Mercator.
                 var territory = new Territory { ID = viewModel.GenerateUniqueTerritoryId(), Number = (int)territoryToken[StringResolver.GetString(-280966521)]!, Type = TerritoryTypes.InPerson, AreaID = areaIds[(int)territoryToken[StringResolver.GetString(-281009220)]!], CategoryID = categoryIds[(int)territoryToken[StringResolver.GetString(-281009220)]!], GeoJson = HelperMethods.ReserializeJson(feature.GetGeoJson()), MapPolygon = HelperMethods.ConvertFeatureToWebMercator(feature).GetWellKnownText(), CenterLatitude = feature.GetShape().GetCenterPoint().Y, CenterLongitude = feature.GetShape().GetCenterPoint().X };
-                viewModel.SaveTerritory(territory, false);
+                viewModel.AddUpdateTerritory(territory, false);
                 territories.Add(territory);
             }
 
@@ -605,7 +605,7 @@ public static class DemoDataSeeder
             for (var assignedDate = DateTime.Today.AddMonths(-12); assignedDate <= DateTime.Today.AddDays(-7); assignedDate = assignedDate.AddDays(4)) viewModel.UpdateAssignment(new() { ID = viewModel.GenerateUniqueAssignmentId2(), DateAssigned = assignedDate, DateCompleted = assignedDate.AddDays(7), AssignedPublisherID = GetRandomPersonId(viewModel), TerritoryID = viewModel.Territories[CongregationDataViewModel.RandomSource.Next(viewModel.TerritoriesList.Count)].ID }, false, false);
             // This runs after the assignment loop, so each territory's last completed date
             // reflects the assignments just saved.
-            foreach (var completedTerritory in viewModel.TerritoriesList) completedTerritory.HistoricalLastCompleted = viewModel.GetTerritoryLastCompleted(completedTerritory.ID);
+            foreach (var completedTerritory in viewModel.TerritoriesList) completedTerritory.HistoricalLastCompleted = viewModel.GetTerritoryDateLastCompleted(completedTerritory.ID);
             viewModel.WaitingProgressPercent += 3;
             var firstCategoryId = viewModel.NextCategoryId();
             var secondCategoryId = viewModel.NextCategoryId();

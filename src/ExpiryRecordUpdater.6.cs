@@ -59,7 +59,7 @@ internal static partial class ExpiryRecordUpdater {
             // exists.
             foreach (var territory in data.TerritoriesList.Where((item) => item.AllowSelfAssign)) {
                 territory.AllowSelfAssign = false;
-                if (!data.CongregationApp.AppShowTerritories || data.CongregationTerritory.AllowSelfAssignTerritoriesOption == AllowSelfTerritorySelectionOptions.Disabled) {
+                if (!data.CongregationApp.AppShowTerritories || data.CongregationTerritory.AllowSelfAssignTerritoriesOption == 0) {
                     report = report + "Removed as self-assignment does not apply for territory " + data.GetDbTerritoryDisplayNumberById(territory.ID, null) + Environment.NewLine;
                     territory.AllowSelfAssign = false;
                 } else if (data.GetLatestTerritoryAssignment(territory, territory.ID, true) is null) {
@@ -95,15 +95,15 @@ internal static partial class ExpiryRecordUpdater {
         var operation = NWS_Desktop.Helpers.DiagnosticLogHelper.BeginOperation(operationName);
         try {
             var report = string.Empty;
-            var languageIds = data.TerritoryAddressLanguages.Select((language) => language.LanguageID).ToArray();
+            var languageIds = data.TerritoryAddressLanguages.Select((language) => language.ID).ToArray();
             // Iterates a copy so the address list is not enumerated while this loop changes
             // addresses.
             foreach (var address in data.TerritoryAddressesList.ToList()) {
                 // Loaned addresses are returned to Available, and a notes entry is added through
                 // AppendNewFromPublisher before the status changes.
-                if (address.Status == TerritoryStatus.OnLoan) {
+                if (address.Status == (int)TerritoryAddressStatusTypes.NewFromPublisher) {
                     address.NotesFromPublisher = PublicSpeakerSharing.TerritoryAssignmentViewModel.AppendNewFromPublisher(address.NotesFromPublisher, data.ProgramUI);
-                    address.Status = TerritoryStatus.Available;
+                    address.Status = (int)TerritoryAddressStatusTypes.Available;
                     report = report + "Restored on loan addresses to available for address " + address.ID + Environment.NewLine;
                 }
                 // LanguageID 0 means no language and is never checked; any other ID missing from

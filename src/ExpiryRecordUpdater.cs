@@ -591,7 +591,7 @@ internal static partial class ExpiryRecordUpdater
             {
                 // An event is linked to a weekend schedule by a shared ID. Events with no matching
                 // schedule are skipped and not logged.
-                var schedule = app.WeekendMeetingSchedules.FirstOrDefault(item => item.ID == congregationEvent.ID);
+                var schedule = app.WeekendMeetingSchedules.FirstOrDefault(item => item.ID == congregationEvent.ID.ToString());
                 if (schedule != null)
                 {
                     // The theme and the song are each moved only when present. Each is cleared on

@@ -594,6 +594,128 @@ new();
     }
 
     /// <summary>
+    /// The timed send of this congregation's public speaker sharing data: the current circuit's document.
+    /// </summary>
+    public Task<(SharingRequestStates status, string error)> SendPublicSpeakerSharingDataAsync() => SubmitCircuitAsync(null, false);
+
+    /// <summary>
+    /// This congregation's document in a circuit: one per congregation, under the circuit.
+    /// </summary>
+    private DocumentReference CircuitCongregationDocument(string circuitID) =>
+        firestoreDB.Collection("circuits").Document(circuitID).Collection("congregations").Document(_app.Congregation.ID);
+
+    /// <summary>
+    /// Writes this congregation's header in the circuit (name, contact blocks and the request or approval state),
+    /// encrypted with the circuit's key.
+    /// </summary>
+    private async Task<(SharingRequestStates status, string error)> SetCircuitSharedAsync(string circuitID, bool isRequested, bool isApproved, bool isNew)
+    {
+        try
+        {
+            if (firestoreDB == null)
+            {
+                throw new InvalidOperationException(StringResolver.GetString(-281015733));
+            }
+
+            var document = BuildCongregationDocument(circuitID, isRequested, isApproved);
+            _payloadEncryptionPasswords.TryGetValue(circuitID, out string sharedKey);
+            EncryptCongregationDocument(document, sharedKey ?? string.Empty, _programSyncConnector, isNew);
+
+            await AwaitWithTimeoutAsync(CircuitCongregationDocument(circuitID).SetAsync(document, SetOptions.MergeAll), nameof(SetCircuitSharedAsync));
+
+            return (SharingRequestStates.Connected, string.Empty);
+        }
+        catch (Exception ex)
+        {
+            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, nameof(SetCircuitSharedAsync), () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(ex)), true);
+
+            return (SharingRequestStates.Error, _app.ProgramUI.PleaseTryAgain + Environment.NewLine + ex.ToString());
+        }
+    }
+
+    /// <summary>
+    /// Adds this congregation's shared details and its away speakers to its document in the circuit, both encrypted
+    /// with the circuit's key.
+    /// </summary>
+    private async Task<(SharingRequestStates status, string error)> SaveCongregationAsync(string circuitID, bool isNew)
+    {
+        try
+        {
+            if (firestoreDB == null)
+            {
+                throw new InvalidOperationException(StringResolver.GetString(-281015733));
+            }
+
+            _payloadEncryptionPasswords.TryGetValue(circuitID, out string sharedKey);
+
+            var document = new Dictionary<string, object>
+            {
+                { StringResolver.GetString(-280969035), EncryptSharedField(JsonConvert.SerializeObject(HelperMethods.CreatePublicSpeakerCongregation(_app)), sharedKey ?? string.Empty, _app.Congregation.ID) },
+                { StringResolver.GetString(-281014815), EncryptSharedField(SerializeAwaySpeakers(), sharedKey ?? string.Empty, _app.Congregation.ID) },
+                { StringResolver.GetString(-281015928), _programSyncConnector },
+                { StringResolver.GetString(-280917699), HelperMethods.GetTimestampUtcNow }
+            };
+
+            await AwaitWithTimeoutAsync(CircuitCongregationDocument(circuitID).SetAsync(document, SetOptions.MergeAll), nameof(SaveCongregationAsync));
+
+            return (SharingRequestStates.Connected, string.Empty);
+        }
+        catch (Exception ex)
+        {
+            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, nameof(SaveCongregationAsync), () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(ex)), true);
+
+            return (SharingRequestStates.Error, _app.ProgramUI.PleaseTryAgain + Environment.NewLine + ex.ToString());
+        }
+    }
+
+    /// <summary>
+    /// Reads the request documents addressed to this congregation that are newer than sinceTimestamp (by default the
+    /// last processed incoming request), merges them into the local requests and moves that mark on. Requests this
+    /// congregation sent itself are skipped unless includeOwnRequests is set; a circuit ID limits them to that circuit.
+    /// </summary>
+    public async Task<(SharingRequestStates status, string error)> LoadSpeakerRequestsAsync(bool includeOwnRequests, string? circuitID, long? sinceTimestamp)
+    {
+        try
+        {
+            if (firestoreDB == null)
+            {
+                throw new InvalidOperationException(StringResolver.GetString(-281015733));
+            }
+
+            string timestampKey = StringResolver.GetString(-280917699);
+            long latest = sinceTimestamp ?? _app.DataTimestamps.PublicSpeakerSharingIncomingRequestsTimestamp;
+
+            QuerySnapshot snapshot = await AwaitWithTimeoutAsync(firestoreDB
+                .Collection(StringResolver.GetString(-280908467))
+                .Document(_app.Congregation.ID)
+                .Collection(StringResolver.GetString(-280891624))
+                .WhereGreaterThan(timestampKey, latest)
+                .GetSnapshotAsync(), nameof(LoadSpeakerRequestsAsync));
+
+            foreach (DocumentSnapshot document in snapshot.Documents)
+            {
+                PublicSpeakerRequest request = JsonConvert.DeserializeObject<PublicSpeakerRequest>(DecryptPlainField(document.GetValue<string>(StringResolver.GetString(-281005859)), _app.Congregation.ID));
+                latest = Math.Max(latest, document.GetValue<long>(timestampKey));
+
+                if (request != null && (includeOwnRequests || IsIncomingRequest(request)) && (circuitID == null || request.CircuitID == circuitID))
+                {
+                    _app.AddUpdatePublicSpeakerRequest(request, true);
+                }
+            }
+
+            _app.DataTimestamps.PublicSpeakerSharingIncomingRequestsTimestamp = latest;
+
+            return (SharingRequestStates.Connected, string.Empty);
+        }
+        catch (Exception ex)
+        {
+            DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, nameof(LoadSpeakerRequestsAsync), () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(ex)), true);
+
+            return (SharingRequestStates.Error, _app.ProgramUI.PleaseTryAgain + Environment.NewLine + ex.ToString());
+        }
+    }
+
+    /// <summary>
     /// Contact fields are combined into multi-line blocks: the name, then the phone, then the
     /// email, with the second email appended only when present. The status field is 2 for approved,
     /// 1 for requested, and is omitted otherwise.

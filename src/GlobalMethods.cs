@@ -51,7 +51,7 @@ internal sealed class ServiceReportExporter(CongregationDataViewModel global)
             DateTime startAt = new(serviceYear.Number - 1, 9, 1);
             DateTime endAt = new(serviceYear.Number, 8, 1);
             // Only month numbers are shown, for example "09" and "08" joined by the separator.
-            string dateRange = startAt.Date.ToString("MM", Global.CongregationLanguageCultureInfo) + Settings.ValuesSeparator + endAt.Date.ToString("MM", Global.CongregationLanguageCultureInfo);
+            string dateRange = startAt.Date.ToString("MM", Global.CongregationLanguageCultureInfo) + NWS_Desktop.UI_Objects.ProgramConstants.MINUSCHAR + endAt.Date.ToString("MM", Global.CongregationLanguageCultureInfo);
 
             HelperMethods.ReplaceDocumentText(document, "congregation", Global.Congregation.Name);
             HelperMethods.ReplaceDocumentText(document, "regularPioneerHours", Global.CongregationLanguageUI.RegularPioneerHours);
@@ -63,7 +63,7 @@ internal sealed class ServiceReportExporter(CongregationDataViewModel global)
             HelperMethods.ReplaceDocumentText(document, "average", Global.CongregationLanguageUI.Average);
             HelperMethods.ReplaceDocumentText(document, "remainingHours", Global.CongregationLanguageUI.RemainingHours);
             HelperMethods.ReplaceDocumentText(document, "remainingAverage", Global.CongregationLanguageUI.RemainingAverage);
-            HelperMethods.ReplaceDocumentText(document, "printed", Global.CongregationLanguageUI.Printed + Settings.FromToSeparator + DateTime.Now.ToString(Global.Settings.DateFormat));
+            HelperMethods.ReplaceDocumentText(document, "printed", Global.CongregationLanguageUI.Printed + NWS_Desktop.UI_Objects.ProgramConstants.WHITESPACECHAR + DateTime.Now.ToString(Global.Settings.DateFormat));
 
             int counter = 1;
             // The second table of the first section holds the volunteer rows; row 0 is the header,

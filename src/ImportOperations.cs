@@ -332,7 +332,7 @@ internal static class ImportOperations
 	public static string ImportLiteratureRequest(CongregationDataViewModel viewModel, LiteratureRequest request)
 	{
 		using var logOperation = DiagnosticLogHelper.BeginOperation("Settings_PageLiteratureRequests_ImportLiteratureRequest", () => new { AppOrigin = true });
-		viewModel.SaveLiteratureRequest(request, false);
+		viewModel.AddUpdateLiteratureRequest(request, false);
 
 		return viewModel.ProgramUI.ImportedSuccessfully;
 	}

@@ -159,7 +159,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
     /// <summary>
     /// Shows the congregations of the circuit with their memberships; the list stays as it was when they cannot be read.
     /// </summary>
-    private async Task JoinCircuitAsync(Circuit circuit)
+    internal async Task JoinCircuitAsync(Circuit circuit)
     {
         if (connection?.IsConnected != true)
             return;

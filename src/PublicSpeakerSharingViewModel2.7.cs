@@ -119,10 +119,10 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
     {
         if (CanManageSharing())
         {
-            // The guards run in order: a missing, online-group or unnamed circuit; then a circuit
+            // The guards run in order: a missing, empty-number or unnamed circuit; then a circuit
             // that already exists; then the join limit. Each one stops with its own message.
             Circuit circuit = appContext.CircuitsList.FirstOrDefault(x => x.ID == appContext.CongregationSchedule.CircuitID);
-            if (circuit is null || circuit.ID == ProgramConstants.GROUPID_ONLINE_CIRCUIT
+            if (circuit is null || circuit.ID == ProgramConstants.EMPTY_CIRCUIT_NUMBER
                                 || string.IsNullOrWhiteSpace(circuit.Name))
             {
                 new MessageDialog(appContext.ProgramUI.PublicSpeakerSharingCircuitMissing1, string.Empty) {Owner = Application.Current.MainWindow, DataContext = this}.ShowDialog();
@@ -162,7 +162,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 
                 content += Environment.NewLine + Environment.NewLine + languageName;
                 new TwoLineMessageWindow(appContext.ProgramUI.PublicSpeakerSharingCircuitNameNotValid + "\r\n" + circuit.Name
-                                                                          + "\r\n\r\n" + ProgramConstants.ENTER_CORRECT_CIRCUIT_NAME,
+                                                                          + "\r\n\r\n" + appContext.ProgramUI.CircuitNameExamples,
                     content) {Owner = Application.Current.MainWindow, DataContext = this}.ShowDialog();
                 return;
             }

@@ -303,7 +303,7 @@ internal sealed class ReportExporter2
 			int lineNumber = stackTrace.GetFrame(stackTrace.FrameCount - 1).GetFileLineNumber();
 			System.Windows.Application.Current.Dispatcher.Invoke((Action)delegate
 			{
-				PublicSpeakerSharing.ErrorDialog errorDialog = new PublicSpeakerSharing.ErrorDialog(StringResolver.GetString(-280816440) + lineNumber + Environment.NewLine + ex.ToString());
+				PublicSpeakerSharing.ErrorDetailsDialog errorDialog = new PublicSpeakerSharing.ErrorDetailsDialog(StringResolver.GetString(-280816440) + lineNumber + Environment.NewLine + ex.ToString());
 				errorDialog.Owner = System.Windows.Application.Current.MainWindow;
 				errorDialog.DataContext = this;
 				errorDialog.ShowDialog();

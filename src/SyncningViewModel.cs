@@ -1,5 +1,3 @@
-// A push-notification row is the model's Notification; the second name stays for its callers.
-global using PushNotificationItem = NWS_Desktop.Models.Notification;
 using MicroMvvm;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
@@ -143,11 +141,11 @@ internal sealed class GroupDocumentExporter2
                         {
                             if (upToDate)
                             {
-                                notConnected = devicesCount.ToString() + ProgramConstants.SPERATORSEMICOLON + MainWindowVM.Settings.LatestAppVersion + ProgramConstants.CLOSEPARENTHESESCHAR;
+                                notConnected = devicesCount.ToString() + ProgramConstants.L_CHR_SEM + MainWindowVM.Settings.LatestAppVersion + ProgramConstants.CLOSEPARENTHESESCHAR;
                             }
                             else
                             {
-                                notConnected = devicesCount.ToString() + ProgramConstants.SPERATORSEMICOLON + MainWindowVM.CongregationLanguageUI.OldAppVersion + ProgramConstants.CLOSEPARENTHESESCHAR;
+                                notConnected = devicesCount.ToString() + ProgramConstants.L_CHR_SEM + MainWindowVM.CongregationLanguageUI.OldAppVersion + ProgramConstants.CLOSEPARENTHESESCHAR;
                             }
                         }
 

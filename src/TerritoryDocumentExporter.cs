@@ -77,7 +77,7 @@ internal sealed class TerritoryDocumentExporter
                     // first table.
                     table2 = (doc.Sections[sectionIndex].Tables[tableIndex] as Table);
                 }
-                var territoryDate1 = MAIN.GetCurrentAppropriateDate(0, t);
+                var territoryDate1 = MAIN.GetDbTerritoryDisplayNumberById(0, t);
                 HelperMethods.ReplaceDocumentText(doc, "d" + tableIndex + "d1", territoryDate1);
                 if (t.AreaID != 0)
                 {

@@ -57,7 +57,7 @@ internal sealed class TerritoryImporter
                 }
                 if (territoryId == 0)
                 {
-                    territoryId = viewModel.GetNewTerritoryID();
+                    territoryId = viewModel.GenerateUniqueTerritoryId();
                 }
 
                 var territory = new Territory { ID = territoryId };
@@ -155,7 +155,7 @@ internal sealed class TerritoryImporter
                 if (territoryExists == null)
                 {
                     returnResult += "Importing Territory " + categoryName + " #" + territory.Number + " " + boundaryNote + Environment.NewLine;
-                    viewModel.AddEditTerritory(territory, false);
+                    viewModel.AddUpdateTerritory(territory, false);
                 }
                 else
                 {
@@ -195,7 +195,7 @@ internal sealed class TerritoryImporter
 
         if (territory != null)
         {
-            returnResult += "Importing addresses into Territory #" + viewModel.GetTerritoryAddress_ShortName(territory.ID, null) +
+            returnResult += "Importing addresses into Territory #" + viewModel.GetTerritoryCodeAndName(territory.ID, null) +
                             Environment.NewLine + Environment.NewLine;
         }
         else
@@ -337,11 +337,11 @@ internal sealed class TerritoryImporter
                                 returnResult += "> Create New Territory #" + territoryNumber + Environment.NewLine;
                                 addressTerritory = new Territory
                                 {
-                                    ID = viewModel.GetNewTerritoryID(),
+                                    ID = viewModel.GenerateUniqueTerritoryId(),
                                     CategoryID = category.ID,
                                     Number = territoryNumber
                                 };
-                                viewModel.AddEditTerritory(addressTerritory, false);
+                                viewModel.AddUpdateTerritory(addressTerritory, false);
                             }
                         }
                         else if (!string.IsNullOrWhiteSpace(categoryName))
@@ -351,11 +351,11 @@ internal sealed class TerritoryImporter
                             viewModel.SaveCategory(newCategory, false);
                             addressTerritory = new Territory
                             {
-                                ID = viewModel.GetNewTerritoryID(),
+                                ID = viewModel.GenerateUniqueTerritoryId(),
                                 CategoryID = newCategory.ID,
                                 Number = territoryNumber
                             };
-                            viewModel.AddEditTerritory(addressTerritory, false);
+                            viewModel.AddUpdateTerritory(addressTerritory, false);
                         }
                         else
                         {
@@ -372,10 +372,10 @@ internal sealed class TerritoryImporter
                                 returnResult += "> Create New Territory #" + territoryNumber + Environment.NewLine;
                                 addressTerritory = new Territory
                                 {
-                                    ID = viewModel.GetNewTerritoryID(),
+                                    ID = viewModel.GenerateUniqueTerritoryId(),
                                     Number = territoryNumber
                                 };
-                                viewModel.AddEditTerritory(addressTerritory, false);
+                                viewModel.AddUpdateTerritory(addressTerritory, false);
                             }
                         }
                     }
@@ -432,7 +432,7 @@ internal sealed class TerritoryImporter
                                                                           a.Number == apartmentNumber);
                         if (apartmentExist == false)
                         {
-                            returnResult += "> Territory #" + viewModel.GetTerritoryAddress_ShortName(0, addressTerritory) +
+                            returnResult += "> Territory #" + viewModel.GetTerritoryCodeAndName(0, addressTerritory) +
                                             " has Apartment number #" + apartmentNumber +
                                             " added to address " + addressExists.LogAddress + Environment.NewLine;
                             var apartment = new TerritoryAddressApartment
@@ -450,13 +450,13 @@ internal sealed class TerritoryImporter
                         }
                         else
                         {
-                            returnResult += "> Territory #" + viewModel.GetTerritoryAddress_ShortName(0, addressTerritory) + " will not add Apartment #" + apartmentNumber +
+                            returnResult += "> Territory #" + viewModel.GetTerritoryCodeAndName(0, addressTerritory) + " will not add Apartment #" + apartmentNumber +
                                             " added to address " + addressExists.LogAddress + Environment.NewLine;
                         }
                     }
                     else
                     {
-                        returnResult += "> Territory #" + viewModel.GetTerritoryAddress_ShortName(0, addressTerritory) + " - ExistingDBAddress #" + addressExists.ID + Environment.NewLine;
+                        returnResult += "> Territory #" + viewModel.GetTerritoryCodeAndName(0, addressTerritory) + " - ExistingDBAddress #" + addressExists.ID + Environment.NewLine;
                         // Coordinates are applied only when both are non-zero, so a point exactly
                         // on the equator or the prime meridian is never stored.
                         if (latitude != 0 && longitude != 0)
@@ -496,7 +496,7 @@ internal sealed class TerritoryImporter
                     Notes = notes
                 };
 
-                returnResult += "> Territory #" + viewModel.GetTerritoryAddress_ShortName(0, addressTerritory) +
+                returnResult += "> Territory #" + viewModel.GetTerritoryCodeAndName(0, addressTerritory) +
                                 " has new address created with info " + address.LogAddress +
                                 Environment.NewLine;
 
@@ -514,7 +514,7 @@ internal sealed class TerritoryImporter
 
                 // Add Apartment
                 returnResult += "> Territory #" +
-                                viewModel.GetTerritoryAddress_ShortName(0, addressTerritory) +
+                                viewModel.GetTerritoryCodeAndName(0, addressTerritory) +
                                 " has Apartment number #" + apartmentNumber +
                                 " added to address " + address.LogAddress +
                                 Environment.NewLine;

@@ -52,7 +52,7 @@ internal static class TerritoryImporter2
                 string categoryName = string.Empty;
                 Territory territory = new Territory()
                 {
-                    ID = view.GetNewID()
+                    ID = view.GenerateUniqueTerritoryId()
                 };
 
                 // Territory Number
@@ -212,7 +212,7 @@ internal static class TerritoryImporter2
                 if (existingTerritory == null)
                 {
                     importResult001 += $"Added // Category {categoryCode} - {territory.Number}{StringResolver.GetString(-281000550)}{territoryBoundary}{Environment.NewLine}";
-                    view.AddTerritory(territory, false);
+                    view.AddUpdateTerritory(territory, false);
                 }
                 else
                 {
@@ -252,7 +252,7 @@ internal static class TerritoryImporter2
 
         if (territory != null)
         {
-            importResult001 += Environment.NewLine + view.GetTerritoryAsString(territory.ID, null) + Environment.NewLine + Environment.NewLine;
+            importResult001 += Environment.NewLine + view.GetTerritoryCodeAndName(territory.ID, null) + Environment.NewLine + Environment.NewLine;
         }
         else
         {
@@ -414,12 +414,12 @@ internal static class TerritoryImporter2
                             importResult001 += StringResolver.GetString(-280995515) + territoryNumber.ToString() + StringResolver.GetString(-281000252) + reference + Environment.NewLine;
                             targetTerritory = new Territory()
                             {
-                                ID = view.GetNewID(),
+                                ID = view.GenerateUniqueTerritoryId(),
                                 CategoryID = territoryCategory.ID,
                                 Number = territoryNumber,
                                 Suffix = postFix
                             };
-                            view.AddTerritory(targetTerritory, false);
+                            view.AddUpdateTerritory(targetTerritory, false);
                         }
                     }
                     else
@@ -436,11 +436,11 @@ internal static class TerritoryImporter2
                         view.SaveCategory(newCategory, false);
                         targetTerritory = new Territory()
                         {
-                            ID = view.GetNewID(),
+                            ID = view.GenerateUniqueTerritoryId(),
                             CategoryID = newCategory.ID,
                             Number = territoryNumber
                         };
-                        view.AddTerritory(targetTerritory, false);
+                        view.AddUpdateTerritory(targetTerritory, false);
                     }
                 }
 
@@ -452,19 +452,19 @@ internal static class TerritoryImporter2
                     // on.
                     if (view.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.FreeTrial && view.TerritoryAddressesList.Count >= ProgramConstants.TRIAL_PERIOD_MAX_ADDRESSES)
                     {
-                        importResult001 += StringResolver.GetString(-281000389) + view.GetTerritoryAsString(0, targetTerritory) + StringResolver.GetString(-280916088) + view.ProgramUI.TerritoryExceedBoundaryLimitFreeTrial + Environment.NewLine;
+                        importResult001 += StringResolver.GetString(-281000389) + view.GetTerritoryCodeAndName(0, targetTerritory) + StringResolver.GetString(-280916088) + view.ProgramUI.TerritoryExceedBoundaryLimitFreeTrial + Environment.NewLine;
                     }
                     else if (view.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.CongregationGold && view.TerritoryAddressesList.Count >= ProgramConstants.TRIAL_PERIOD_MAX_ADDRESSES)
                     {
-                        importResult001 += StringResolver.GetString(-281000389) + view.GetTerritoryAsString(0, targetTerritory) + StringResolver.GetString(-280916088) + view.ProgramUI.FeatureAvailableInCongregationGold + Environment.NewLine;
+                        importResult001 += StringResolver.GetString(-281000389) + view.GetTerritoryCodeAndName(0, targetTerritory) + StringResolver.GetString(-280916088) + view.ProgramUI.FeatureAvailableInCongregationGold + Environment.NewLine;
                     }
                     else if (view.TerritoryAddressesList.Count(_ => _.TerritoryID == targetTerritory.ID) > ProgramConstants.MAX_ADDRESSES_PER_TERRITORY)
                     {
-                        importResult001 += StringResolver.GetString(-281000389) + view.GetTerritoryAsString(0, targetTerritory) + StringResolver.GetString(-280916088) + view.ProgramUI.TerritoryExceedAddressLimit + Environment.NewLine;
+                        importResult001 += StringResolver.GetString(-281000389) + view.GetTerritoryCodeAndName(0, targetTerritory) + StringResolver.GetString(-280916088) + view.ProgramUI.TerritoryExceedAddressLimit + Environment.NewLine;
                     }
                     else if (view.TerritoryAddressesList.Count(_ => _.TerritoryID == targetTerritory.ID) + view.TerritoryAddressApartments.Count(_ => _.TerritoryID == targetTerritory.ID) > ProgramConstants.MAX_ADDRESSES_AND_APARTMENTS_PER_TERRITORY)
                     {
-                        importResult001 += StringResolver.GetString(-281000389) + view.GetTerritoryAsString(0, targetTerritory) + StringResolver.GetString(-280916088) + view.ProgramUI.TerritoryExceedAddressAndApartmentLimit + Environment.NewLine;
+                        importResult001 += StringResolver.GetString(-281000389) + view.GetTerritoryCodeAndName(0, targetTerritory) + StringResolver.GetString(-280916088) + view.ProgramUI.TerritoryExceedAddressAndApartmentLimit + Environment.NewLine;
                     }
                     else
                     {
@@ -495,7 +495,7 @@ internal static class TerritoryImporter2
                                         Number = apartmentNumber,
                                         Status = (int)statusTypeResult
                                     };
-                                    if (apartment.Status != (int)AddressVisitStatuses.Available && apartment.Status != (int)AddressVisitStatuses.Questionable && resultDate1.HasValue)
+                                    if (apartment.Status != (int)AddressVisitStatuses.Available && apartment.Status != (int)AddressVisitStatuses.NewFromPublisher && resultDate1.HasValue)
                                         apartment.Date1 = resultDate1.Value;
 
                                     view.UpdateApartment(apartment, false, false);
@@ -511,7 +511,7 @@ internal static class TerritoryImporter2
                                 // Coordinates are applied only to Territory-type territories and
                                 // only when both are nonzero. So a point on the equator or the
                                 // prime meridian is never stored.
-                                if (targetTerritory.Type == TerritoryTypes.Territory && latitude != 0 && longitude != 0)
+                                if (targetTerritory.Type == TerritoryTypes.InPerson && latitude != 0 && longitude != 0)
                                 {
                                     address.Latitude = latitude;
                                     address.Longitude = longitude;
@@ -524,9 +524,9 @@ internal static class TerritoryImporter2
                                 }
                                 address.Status = (int)statusTypeResult;
                                 // The date is kept only for statuses other than Available and
-                                // Questionable. In the shown parsing the status is only Available
+                                // NewFromPublisher. In the shown parsing the status is only Available
                                 // or DoNotCall, so in practice only DNC rows store it.
-                                if (address.Status != (int)AddressVisitStatuses.Available && address.Status != (int)AddressVisitStatuses.Questionable && resultDate1.HasValue)
+                                if (address.Status != (int)AddressVisitStatuses.Available && address.Status != (int)AddressVisitStatuses.NewFromPublisher && resultDate1.HasValue)
                                 {
                                     address.Date1 = resultDate1.Value;
                                 }
@@ -547,12 +547,12 @@ internal static class TerritoryImporter2
                                 PostalCode = postalCode,
                                 State = state
                             };
-                            if (targetTerritory.Type == TerritoryTypes.Territory && latitude != 0 && longitude != 0)
+                            if (targetTerritory.Type == TerritoryTypes.InPerson && latitude != 0 && longitude != 0)
                             {
                                 newAddress.Latitude = latitude;
                                 newAddress.Longitude = longitude;
                             }
-                            if (newAddress.Status != (int)AddressVisitStatuses.Available && newAddress.Status != (int)AddressVisitStatuses.Questionable && resultDate1.HasValue)
+                            if (newAddress.Status != (int)AddressVisitStatuses.Available && newAddress.Status != (int)AddressVisitStatuses.NewFromPublisher && resultDate1.HasValue)
                             {
                                 newAddress.Date1 = resultDate1.Value;
                             }
@@ -572,7 +572,7 @@ internal static class TerritoryImporter2
                                 // The apartment's date follows the parent's status. Both come from
                                 // the same row, so it gives the same result as testing the
                                 // apartment.
-                                if (newAddress.Status != (int)AddressVisitStatuses.Available && newAddress.Status != (int)AddressVisitStatuses.Questionable && resultDate1.HasValue)
+                                if (newAddress.Status != (int)AddressVisitStatuses.Available && newAddress.Status != (int)AddressVisitStatuses.NewFromPublisher && resultDate1.HasValue)
                                     apartment.Date1 = resultDate1.Value;
 
                                 view.UpdateApartment(apartment, false, false);
@@ -600,7 +600,7 @@ internal static class TerritoryImporter2
 
         if (territory != null)
         {
-            importResult001 += Environment.NewLine + view.GetTerritoryAsString(territory.ID, null) + Environment.NewLine + Environment.NewLine;
+            importResult001 += Environment.NewLine + view.GetTerritoryCodeAndName(territory.ID, null) + Environment.NewLine + Environment.NewLine;
         }
         else
         {
@@ -740,7 +740,7 @@ internal static class TerritoryImporter2
 
                         if (existingAssignment != null)
                         {
-                            importResult001 += StringResolver.GetString(-281001282) + view.GetTerritoryAsString(0, targetTerritory) + StringResolver.GetString(-281001240) + FormatDate(dateAssigned) + StringResolver.GetString(-281001280) + FormatDate(dateCompleted) + Environment.NewLine;
+                            importResult001 += StringResolver.GetString(-281001282) + view.GetTerritoryCodeAndName(0, targetTerritory) + StringResolver.GetString(-281001240) + FormatDate(dateAssigned) + StringResolver.GetString(-281001280) + FormatDate(dateCompleted) + Environment.NewLine;
                             existingAssignment.DateAssigned = dateAssigned;
                             existingAssignment.DateCompleted = dateCompleted;
                             if (publisher != null)
@@ -755,7 +755,7 @@ internal static class TerritoryImporter2
                         }
                         else
                         {
-                            importResult001 += StringResolver.GetString(-281001372) + view.GetTerritoryAsString(0, targetTerritory) + StringResolver.GetString(-281001240) + FormatDate(dateAssigned) + StringResolver.GetString(-281001280) + FormatDate(dateCompleted) + Environment.NewLine;
+                            importResult001 += StringResolver.GetString(-281001372) + view.GetTerritoryCodeAndName(0, targetTerritory) + StringResolver.GetString(-281001240) + FormatDate(dateAssigned) + StringResolver.GetString(-281001280) + FormatDate(dateCompleted) + Environment.NewLine;
                             TerritoryAssignment result = new TerritoryAssignment()
                             {
                                 ID = view.GenerateUniqueAssignmentId2(),

@@ -117,7 +117,7 @@ internal sealed class TerritoryReportExporter(CongregationDataViewModel nwsManag
             var languageText = string.Empty;
             // Lines appear in the order of TerritoryAddressLanguages. A language ID that is
             // missing from that list is never shown, even if addresses use it.
-            foreach (LanguageInfo language in _nwsManager.TerritoryAddressLanguages)
+            foreach (Language language in _nwsManager.TerritoryAddressLanguages)
             {
                 int Count = allLanguages.Count(e => e == language.ID);
 

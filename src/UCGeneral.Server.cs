@@ -1461,7 +1461,7 @@ public static class SharingLogBuilder
         {
             return territory.DeleteLog;
         }
-        return viewModel.tlf(0, territory);
+        return viewModel.GetDbTerritoryDisplayNumberById(0, territory);
     }
 
     private static string DescribeTerritoryAssignment(CongregationDataViewModel viewModel, TerritoryAssignment assignment)
@@ -1472,7 +1472,7 @@ public static class SharingLogBuilder
         }
         // The text starts with ": " after the territory so that the first added part can be
         // detected by EndsWith(": ").
-        string l_Info = viewModel.tlf(assignment.TerritoryID, null) + ": ";
+        string l_Info = viewModel.GetDbTerritoryDisplayNumberById(assignment.TerritoryID, null) + ": ";
         if (assignment.DateAssigned != null)
         {
             l_Info += ", " + viewModel.ProgramUI.DateAssigned + ": " + assignment.DateAssigned.Value.ToString("yyyy'-'MM'-'dd' 'HH':'mm", System.Globalization.CultureInfo.CurrentCulture);
@@ -1531,7 +1531,7 @@ public static class SharingLogBuilder
             l_Status = l_Status + ": " + viewModel.ProgramUI.DidNotVisit + ";";
         }
 
-        return viewModel.tlf(address.TerritoryID, null) + ", " + address.LogAddress + (l_Status != string.Empty ? ", " + l_Status : string.Empty);
+        return viewModel.GetDbTerritoryDisplayNumberById(address.TerritoryID, null) + ", " + address.LogAddress + (l_Status != string.Empty ? ", " + l_Status : string.Empty);
     }
 
     private static string DescribeTerritoryAddressApartment(CongregationDataViewModel viewModel, TerritoryAddressApartment apartment)
@@ -1547,7 +1547,7 @@ public static class SharingLogBuilder
             l_Status = apartment.Status == 2 ? viewModel.TerritoryAddressStatusTypes[apartment.Status] + ": " + apartment.NotHomeAttempt.ToString() + ";" : viewModel.TerritoryAddressStatusTypes[apartment.Status];
         }
 
-        return viewModel.tlf(apartment.TerritoryID, null) + ", " + viewModel.GetAddressLogAddress(apartment.TerritoryAddressID) + ", " + apartment.Number + (l_Status != string.Empty ? ", " + l_Status : string.Empty);
+        return viewModel.GetDbTerritoryDisplayNumberById(apartment.TerritoryID, null) + ", " + viewModel.GetAddressLogAddress(apartment.TerritoryAddressID) + ", " + apartment.Number + (l_Status != string.Empty ? ", " + l_Status : string.Empty);
     }
 
     private static string DescribeTerritoryCategory(TerritoryCategory category)

@@ -83,8 +83,8 @@ namespace PublicSpeakerSharing
                     {
                         SelectedRecentTypeIndex = 0;
 
-                        // Week data is loaded first, because the part checks below read IsCOVisit
-                        // and the schedule's part types and flags.
+                        // The chosen kinds of parts are cleared from this week on first, so the
+                        // people picked below are not held back by the parts being replaced.
                         await LoadWeekAsync(
                             selectedCLMSchedule.Date,
                             reloadDetails: autoAssignMainHall,

@@ -945,7 +945,7 @@ namespace PublicSpeakerSharing
 			{
 				return new RelayCommand(async delegate
 				{
-					if (new MessageDialog5(this.congregationData.ProgramUI.WarningChangeAppServer, this.congregationData.ProgramUI.AreYouAbsolutelySure)
+					if (new MessageDialog5(this.congregationData.ProgramUI.AppChangeAppRegionMessage, this.congregationData.ProgramUI.AreYouAbsolutelySure)
 					{
 						Owner = Application.Current.MainWindow,
 						DataContext = this

@@ -216,9 +216,9 @@ namespace PublicSpeakerSharing
 
         private bool AddNewAutomaticTask_CanExec()
         {
-            // Adding is blocked while the program state is CreateResume and for users without Edit
+            // Adding is blocked while the program is on free trial and for users without Edit
             // access to tasks.
-            return _programVM.RegistrationProcessor.ProgramStatus != ProgramCreationState.CreateResume
+            return _programVM.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.FreeTrial
                 && _programVM.UserAccess.TasksAccess == ViewAccessTypes.Edit;
         }
 
@@ -254,7 +254,7 @@ namespace PublicSpeakerSharing
         private bool DeleteAutomaticTask_CanExec()
         {
             return SelectedTask != null && SelectedTask.UserCreated == true
-                && _programVM.RegistrationProcessor.ProgramStatus != ProgramCreationState.CreateResume
+                && _programVM.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.FreeTrial
                 && _programVM.UserAccess.TasksAccess == ViewAccessTypes.Edit;
         }
 

@@ -26,7 +26,7 @@ namespace PublicSpeakerSharing
         /// <summary>
         /// Returns the path written, or an empty string when the file could not be saved.
         /// </summary>
-        public string ConvertToPdf(List<AddressVisitStatuses> types, IEnumerable<TerritoryAddress> addresses, Territory territory, string filePath, bool online, string offlineTileOptions, byte[] logo, bool showLanguage, List<LanguageInfo> languages, int languageIndex)
+        public string ConvertToPdf(List<AddressVisitStatuses> types, IEnumerable<TerritoryAddress> addresses, Territory territory, string filePath, bool online, string offlineTileOptions, byte[] logo, bool showLanguage, List<Language> languages, int languageIndex)
         {
             int languageId = languages.ElementAtOrDefault(languageIndex)?.ID ?? 0;
             Document document = new Document();

@@ -23,7 +23,7 @@ internal sealed partial class EmailViewModel : ObservableObject  {
 
       if (text.Contains("#OverseerFirstName#"))
       {
-        var personOverseer = appContext.PersonsListHere.FirstOrDefault(p => p.IsOverseerOrAssistant == true);
+        var personOverseer = appContext.PersonsListHere.FirstOrDefault(p => p.GroupResponsibility == GroupResponsibilities.Overseer || p.GroupResponsibility == GroupResponsibilities.Assistant);
         // When no overseer or assistant is found, the tag is left in the text unreplaced.
         if (personOverseer != null)
           text = text.Replace("#OverseerFirstName#", personOverseer.FirstName);
@@ -45,38 +45,38 @@ internal sealed partial class EmailViewModel : ObservableObject  {
         text = text.Replace("#UserEmail#", appContext.Settings.SenderEmail);
 
       if (text.Contains("#EARecordsPD#"))
-        text = text.Replace("#EARecordsPD#", BuildScheduleText(email.PersonID, EmailReportType.LifeAndMinistry, EmailFilterPeriods[SelectedEmailFilterPeriod]));
+        text = text.Replace("#EARecordsPD#", BuildScheduleText(email.PersonID, EmailAssignmentDutiesTypes.CLMAll, EmailFilterPeriods[SelectedEmailFilterPeriod]));
 
       if (text.Contains("#EARecordsTGW#"))
-        text = text.Replace("#EARecordsTGW#", BuildScheduleText(email.PersonID, EmailReportType.LifeAndMinistryStudents, EmailFilterPeriods[SelectedEmailFilterPeriod]));
+        text = text.Replace("#EARecordsTGW#", BuildScheduleText(email.PersonID, EmailAssignmentDutiesTypes.CLMSchool, EmailFilterPeriods[SelectedEmailFilterPeriod]));
 
       if (text.Contains("#EARecordsFM#"))
-        text = text.Replace("#EARecordsFM#", BuildScheduleText(email.PersonID, EmailReportType.LifeAndMinistryOthers, EmailFilterPeriods[SelectedEmailFilterPeriod]));
+        text = text.Replace("#EARecordsFM#", BuildScheduleText(email.PersonID, EmailAssignmentDutiesTypes.CLMNonSchool, EmailFilterPeriods[SelectedEmailFilterPeriod]));
 
       if (text.Contains("#EARecordsBR#"))
-        text = text.Replace("#EARecordsBR#", BuildScheduleText(email.PersonID, EmailReportType.MeetingAssignments, EmailFilterPeriods[SelectedEmailFilterPeriod]));
+        text = text.Replace("#EARecordsBR#", BuildScheduleText(email.PersonID, EmailAssignmentDutiesTypes.Weekend, EmailFilterPeriods[SelectedEmailFilterPeriod]));
 
       if (text.Contains("#EARecordsAYFM#"))
-        text = text.Replace("#EARecordsAYFM#", BuildScheduleText(email.PersonID, EmailReportType.Duties, EmailFilterPeriods[SelectedEmailFilterPeriod]));
+        text = text.Replace("#EARecordsAYFM#", BuildScheduleText(email.PersonID, EmailAssignmentDutiesTypes.FieldService, EmailFilterPeriods[SelectedEmailFilterPeriod]));
 
       // "#EARecordsAYFMSA#" has to be replaced before "#EARecordsAYFM#" can eat its prefix. The
       // plain AYFM tag is replaced first at line 59, so the SA, LDC and TS variants that start
       // with it are turned into AYFM output plus a leftover suffix. Keep any new tags that share a
       // prefix free of that clash.
       if (text.Contains("#EARecordsAYFMSA#"))
-        text = text.Replace("#EARecordsAYFMSA#", BuildScheduleText(email.PersonID, EmailReportType.StudentAssistants, EmailFilterPeriods[SelectedEmailFilterPeriod]));
+        text = text.Replace("#EARecordsAYFMSA#", BuildScheduleText(email.PersonID, EmailAssignmentDutiesTypes.Duties, EmailFilterPeriods[SelectedEmailFilterPeriod]));
 
       if (text.Contains("#EARecordsAYFMLDC#"))
-        text = text.Replace("#EARecordsAYFMLDC#", BuildScheduleText(email.PersonID, EmailReportType.All, EmailFilterPeriods[SelectedEmailFilterPeriod]));
+        text = text.Replace("#EARecordsAYFMLDC#", BuildScheduleText(email.PersonID, EmailAssignmentDutiesTypes.All, EmailFilterPeriods[SelectedEmailFilterPeriod]));
 
       if (text.Contains("#EARecordsAYFMTS#"))
         text = text.Replace("#EARecordsAYFMTS#", BuildTerritoryText(email.PersonID));
 
       if (text.Contains("#EARecordsLM#"))
-        text = text.Replace("#EARecordsLM#", BuildScheduleText(email.PersonID, EmailReportType.PublicTalks, EmailFilterPeriods[SelectedEmailFilterPeriod]));
+        text = text.Replace("#EARecordsLM#", BuildScheduleText(email.PersonID, EmailAssignmentDutiesTypes.LocalPublicTalk, EmailFilterPeriods[SelectedEmailFilterPeriod]));
 
       if (text.Contains("#EARecordsCLMSpeakers#"))
-        text = text.Replace("#EARecordsCLMSpeakers#", BuildScheduleText(email.PersonID, EmailReportType.OtherAssignments, EmailFilterPeriods[SelectedEmailFilterPeriod]));
+        text = text.Replace("#EARecordsCLMSpeakers#", BuildScheduleText(email.PersonID, EmailAssignmentDutiesTypes.AwayPublicTalk, EmailFilterPeriods[SelectedEmailFilterPeriod]));
 
       if (text.Contains("#EATimeAway#"))
         text = text.Replace("#EATimeAway#", BuildWeekendContactText(EmailFilterPeriods[SelectedEmailFilterPeriod]));
@@ -103,7 +103,7 @@ internal sealed partial class EmailViewModel : ObservableObject  {
 
       if (text.Contains("#EAAppCOName#"))
       {
-        var coName = appContext.AppServers.FirstOrDefault(congregation => congregation.COID == email.CongregationID)?.DisplayName ?? StringResolver.GetString(-280835614);
+        var coName = appContext.AppServers.FirstOrDefault(new EmailRecipientFilter { Email = email, ViewModel = this }.IsAppServer)?.DisplayName ?? StringResolver.GetString(-280835614);
         text = text.Replace("#EAAppCOName#", coName);
       }
 
@@ -112,7 +112,7 @@ internal sealed partial class EmailViewModel : ObservableObject  {
 
       if (text.Contains("#EAOurRegionsResidentPhoneNumberInformation#"))
       {
-        var region = appContext.SharingRegions?.FirstOrDefault(region2 => region2.ID == email.CongregationRegionID);
+        var region = appContext.SharingRegions?.FirstOrDefault(new EmailRecipientFilter { Email = email, ViewModel = this }.IsSharingRegion);
         // A region that is missing or has no display name aborts the e-mail with the select-region
         // message, instead of inserting an empty value.
         if (region == null || string.IsNullOrWhiteSpace(region.DisplayName))
@@ -217,14 +217,14 @@ internal sealed partial class EmailViewModel : ObservableObject  {
       if (personGroupResp.GroupResponsibility == GroupResponsibilities.Overseer ||
           personGroupResp.GroupResponsibility == GroupResponsibilities.Assistant)
       {
-        var groupName = appContext.FieldServiceGroupsList.FirstOrDefault(fsg => fsg.Responsibilities == personGroupResp.GroupResponsibility);
+        var groupName = appContext.FieldServiceGroupsList.FirstOrDefault(fsg => fsg.ID == personGroupResp.FieldServiceGroupID);
 
         if (groupName != null)
           assignment += $"{groupName.Name}{Environment.NewLine}";
 
         string missingInformation = string.Empty;
         // This reports on every overseer or assistant in PersonsListHere, not only the recipient.
-        foreach (var person in appContext.PersonsListHere.Where(p => p.IsOverseerOrAssistant == true))
+        foreach (var person in appContext.PersonsListHere.Where(p => p.GroupResponsibility == GroupResponsibilities.Overseer || p.GroupResponsibility == GroupResponsibilities.Assistant))
         {
           string missingInformationFields = string.Empty;
           if (appContext.Settings.MissingPersonInformationFieldsFirstName &&
@@ -271,7 +271,7 @@ internal sealed partial class EmailViewModel : ObservableObject  {
           }
 
           string emergencyContactInformation = string.Empty;
-          var emergencyContacts = appContext.EmergencyContactsList.Where(emergencyContact => emergencyContact.OwnedByPersonID == person.PersonID).ToList();
+          var emergencyContacts = appContext.EmergencyContactsList.Where(emergencyContact => emergencyContact.PersonID == person.PersonID).ToList();
           if (appContext.Settings.EmergencyContactsMissingContactDetails)
           {
             if (emergencyContacts.Count == 0)
@@ -327,7 +327,7 @@ internal sealed partial class EmailViewModel : ObservableObject  {
     /// Returns a List of <see cref="Person">Persons</see> where the filer type matches and
     /// the day <paramref name="startDay">day</paramref> matches the days of the filter.
     /// </summary>
-    private List<Person> GetPersonsForAssignments(EmailReportType reportType, DateTime startDay)
+    private List<Person> GetPersonsForAssignments(EmailAssignmentDutiesTypes reportType, DateTime startDay)
     {
       // The window covers seven calendar days, startDay through startDay+6 inclusive. Assignment
       // days are compared by date, but startDay is compared with its time part, so a startDay with
@@ -336,45 +336,45 @@ internal sealed partial class EmailViewModel : ObservableObject  {
       var lastDayOfweek = day.Date.AddDays(6);
 
       List<Person> persons = new List<Person>();
-      if (reportType == EmailReportType.LifeAndMinistry ||
-          reportType == EmailReportType.LifeAndMinistryStudents ||
-          reportType == EmailReportType.LifeAndMinistryOthers ||
-          reportType == EmailReportType.All)
+      if (reportType == EmailAssignmentDutiesTypes.CLMAll ||
+          reportType == EmailAssignmentDutiesTypes.CLMSchool ||
+          reportType == EmailAssignmentDutiesTypes.CLMNonSchool ||
+          reportType == EmailAssignmentDutiesTypes.All)
       {
         var clmAssignments = appContext.CLMAssignmentsList
-                                  .Where(assignment => assignment.Day.Date >= day && assignment.Day.Date <= lastDayOfweek);
-        // The Students type keeps only non-weekend assignments and the Others type keeps only
-        // weekend ones. These replace the unfiltered query above.
-        if (reportType == EmailReportType.LifeAndMinistryStudents)
+                                  .Where(assignment => assignment.Date.Date >= day && assignment.Date.Date <= lastDayOfweek);
+        // The school type keeps only Bible reading and apply parts and the non-school type keeps
+        // the other parts. These replace the unfiltered query above.
+        if (reportType == EmailAssignmentDutiesTypes.CLMSchool)
           clmAssignments = appContext.CLMAssignmentsList
-                                        .Where(predicate: a1 => a1.Day.Date >= day && a1.Day.Date <= lastDayOfweek && a1.Weekend == false);
-        else if (reportType == EmailReportType.LifeAndMinistryOthers)
+                                        .Where(predicate: a1 => a1.Date.Date >= day && a1.Date.Date <= lastDayOfweek && HelperMethods.IsApplyOrBibleReadingPart(a1.PartType));
+        else if (reportType == EmailAssignmentDutiesTypes.CLMNonSchool)
           clmAssignments = appContext.CLMAssignmentsList
-                                        .Where(predicate: a1 => a1.Day.Date >= day && a1.Day.Date <= lastDayOfweek && a1.Weekend == true);
+                                        .Where(predicate: a1 => a1.Date.Date >= day && a1.Date.Date <= lastDayOfweek && !HelperMethods.IsApplyOrBibleReadingPart(a1.PartType));
 
         foreach (var clmAssignment in clmAssignments)
         {
           // Get who the CLM Assignment is with.
-          if (!persons.Any(person => person.PersonIDOrID == clmAssignment.PersonIdOrID))
+          if (!persons.Any(person => person.MatchesPersonIDOrID(clmAssignment.PersonID)))
           {
-            var personOrSchool = appContext.EmailToPersonsAssignFilter.FirstOrDefault(person => person.PersonIDOrID == clmAssignment.PersonIdOrID);
+            var personOrSchool = appContext.EmailToPersonsAssignFilter.FirstOrDefault(person => person.MatchesPersonIDOrID(clmAssignment.PersonID));
             if (personOrSchool != null)
               persons.Add(personOrSchool);
           }
         }
       }
 
-      if (reportType == EmailReportType.MeetingAssignments ||
-          reportType == EmailReportType.All)
+      if (reportType == EmailAssignmentDutiesTypes.Weekend ||
+          reportType == EmailAssignmentDutiesTypes.All)
       {
-        foreach (var assignment in appContext.AssignmentsList.Where(predicate: assignment => assignment.Day.Date >= day && assignment.Day.Date <= lastDayOfweek))
+        foreach (var assignment in appContext.AssignmentsList.Where(predicate: assignment => assignment.Date.Date >= day && assignment.Date.Date <= lastDayOfweek))
         {
           if (!persons.Any(person => person.MatchesPersonIDOrID(assignment.UserID)))
           {
             Person personOrSchool = null;
             // For these two types the congregation must match as well, since the same user ID can
             // appear in more than one congregation.
-            if (assignment.Type == AssignmentTypes.OpeningPrayer ||
+            if (assignment.Type == AssignmentTypes.LocalPublicTalk ||
                 assignment.Type == AssignmentTypes.AwayPublicTalk)
             {
               personOrSchool = appContext.EmailToPersonsAssignFilter.FirstOrDefault(person => person.MatchesPersonIDOrID(assignment.UserID) && person.CongregationID == assignment.PublicSpeakerCongregationID);
@@ -390,10 +390,10 @@ internal sealed partial class EmailViewModel : ObservableObject  {
         }
       }
 
-      if (reportType == EmailReportType.Duties ||
-          reportType == EmailReportType.All)
+      if (reportType == EmailAssignmentDutiesTypes.FieldService ||
+          reportType == EmailAssignmentDutiesTypes.All)
       {
-        foreach (var assignment in appContext.AssignmentsList.Where(predicate: x => x.Day.Date >= day && x.Day.Date <= lastDayOfweek))
+        foreach (var assignment in appContext.AssignmentsList.Where(predicate: x => x.Date.Date >= day && x.Date.Date <= lastDayOfweek))
         {
           if (!persons.Any(person => person.MatchesPersonIDOrID(assignment.UserID)))
           {
@@ -404,10 +404,10 @@ internal sealed partial class EmailViewModel : ObservableObject  {
         }
       }
 
-      if (reportType == EmailReportType.PublicTalks ||
-          reportType == EmailReportType.All)
+      if (reportType == EmailAssignmentDutiesTypes.LocalPublicTalk ||
+          reportType == EmailAssignmentDutiesTypes.All)
       {
-        foreach (var assignment in appContext.AssignmentsList.Where(predicate: x => x.Day.Date >= day && x.Day.Date <= lastDayOfweek))
+        foreach (var assignment in appContext.AssignmentsList.Where(predicate: x => x.Date.Date >= day && x.Date.Date <= lastDayOfweek))
         {
           // Speakers from this congregation come from the e-mail filter list, and speakers from
           // elsewhere come from PublicSpeakersList. Assignments with no speaker congregation are

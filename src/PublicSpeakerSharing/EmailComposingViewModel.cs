@@ -14,16 +14,16 @@ namespace PublicSpeakerSharing
         private static readonly TimeSpan shortDelay = TimeSpan.FromSeconds(20);
 
         #region Sending
-        private EmailResultTypes sendingStatus = EmailResultTypes.None;
+        private EmailResultTypes sendingStatus = EmailResultTypes.Unsent;
         /// <summary>
         /// SendButtonText depends on this status, so both are raised together. While Sending, the
         /// same button acts as Cancel.
         /// </summary>
         public EmailResultTypes SendingStatus { get { return sendingStatus; } set { if (sendingStatus != value) { sendingStatus = value; RaisePropertyChanged(nameof(SendingStatus)); RaisePropertyChanged(nameof(SendButtonText)); } } }
         /// <summary>
-        /// Any result other than None, Sent or Error shows no text.
+        /// Any result other than Unsent, Sent or Error shows no text.
         /// </summary>
-        public string SendFromOtherTestingStatusText { get { if (appContext.Settings.SendFromOtherTestingStatusText == EmailResultTypes.None) { return appContext.ProgramUI.Untested; } else if (appContext.Settings.SendFromOtherTestingStatusText == EmailResultTypes.Sent) { return appContext.ProgramUI.TestedOK; } else if (appContext.Settings.SendFromOtherTestingStatusText == EmailResultTypes.Error) { return appContext.ProgramUI.Error; } else { return string.Empty; } } }
+        public string SendFromOtherTestingStatusText { get { if (appContext.Settings.SendFromOtherTestingStatusText == EmailResultTypes.Unsent) { return appContext.ProgramUI.Untested; } else if (appContext.Settings.SendFromOtherTestingStatusText == EmailResultTypes.Sent) { return appContext.ProgramUI.TestedOK; } else if (appContext.Settings.SendFromOtherTestingStatusText == EmailResultTypes.Error) { return appContext.ProgramUI.Error; } else { return string.Empty; } } }
         public string SendFromGoogleAuthenticatedStatusText { get { if (!appContext.Settings.SendFromGmailSignedIn) { return appContext.ProgramUI.NotSignedIn; } else { return appContext.ProgramUI.SignedInSuccessfully; } } }
         public string SendFromMicrosoftAuthenticatedStatusText { get { if (!appContext.Settings.SendFromMicrosoftSignedIn) { return appContext.ProgramUI.NotSignedIn; } else { return appContext.ProgramUI.SignedInSuccessfully; } } }
         public string SendButtonText { get { if (SendingStatus == EmailResultTypes.Sending) { return appContext.ProgramUI.Cancel; } else { return appContext.ProgramUI.Send; } } }
@@ -117,6 +117,7 @@ namespace PublicSpeakerSharing
         /// </summary>
         public List<DateTime> EmailFilterPeriods = Enumerable.Range(0, 78).Select(i => new DateTime(2015, 01, 05).AddMonths(i)).ToList();
         public List<string> EmailFilterPeriodsDisplay { get { return EmailFilterPeriods.Select(a => FormatWeekRange(a)).ToList(); } }
+        public string SelectedEmailFilterPeriodDisplay { get { return EmailFilterPeriodsDisplay.ElementAtOrDefault(SelectedEmailFilterPeriod); } }
         int selectedEmailFilterPeriod = 0;
         public int SelectedEmailFilterPeriod
         {
@@ -167,6 +168,8 @@ namespace PublicSpeakerSharing
         /// The list is built with ", " after each name and then trimmed of trailing commas and
         /// spaces. A name that itself ends in a comma or space loses it as well.
         /// </summary>
+        public bool ShowEmailAttachmentsControl { get { return EmailAttachments.Count > 0; } }
+        public string NumberOfAttachmentsFormatted { get { return EmailAttachments.Count.ToString(); } }
         public string AttachmentsText { get { string Attachments = string.Empty; foreach (ExportItem Attachment in EmailAttachments) { Attachments += Attachment.Name + (Attachment.MultiplePersons ? $" <{appContext.ProgramUI.SentIndividually}>" : string.Empty) + ", "; } return Attachments.Trim(new char[] { ',', ' ' }); } }
         #endregion
 
@@ -223,6 +226,15 @@ namespace PublicSpeakerSharing
         public string NewEmailTemplateName { get { return newEmailTemplateName; } set { if (newEmailTemplateName != value) { newEmailTemplateName = value; RaisePropertyChanged(nameof(NewEmailTemplateName)); } } }
 
         //Ouput
+        /// <summary>
+        /// One recipient's message as it will be sent, with its placeholders filled in.
+        /// </summary>
+        public sealed class EmailPreview
+        {
+            public string DisplayName { get; set; }
+            public string Subject { get; set; }
+            public string Message { get; set; }
+        }
         private List<EmailPreview> emailPreviews = new List<EmailPreview>();
         public List<EmailPreview> EmailPreviews { get { return emailPreviews; } set { if (emailPreviews != value) { emailPreviews = value; RaisePropertyChanged(nameof(EmailPreviews)); } } }
         private EmailPreview selectedEmailPreview;

@@ -20,7 +20,7 @@ namespace PublicSpeakerSharing
             // PersonsToEmail is shared by the To, Cc and Bcc dialogs, so it is cleared first;
             // otherwise people chosen for another mode would be carried into Cc.
             PersonsToEmail.Clear();
-            foreach (NWS_Desktop.Models.Email emailTo in Emails.Where(a => a.Type == NWS_Desktop.UI_Objects.Enums.EmailSendMode.Cc).ToList())
+            foreach (NWS_Desktop.Models.Email emailTo in Emails.Where(a => a.SendCc).ToList())
             {
                 // An email entry whose PersonID matches no one in PersonsList is dropped here, and
                 // so it is also lost from Emails when the dialog closes.
@@ -45,7 +45,7 @@ namespace PublicSpeakerSharing
 
             // ToList takes a copy so that Emails can be modified inside the loop without breaking
             // the enumeration.
-            foreach (NWS_Desktop.Models.Email email in Emails.Where(a => a.Type == NWS_Desktop.UI_Objects.Enums.EmailSendMode.Cc).ToList())
+            foreach (NWS_Desktop.Models.Email email in Emails.Where(a => a.SendCc).ToList())
             {
                 Emails.Remove(email);
             }
@@ -67,7 +67,7 @@ namespace PublicSpeakerSharing
             EmailToViewSubheading = appContext.ProgramUI.PersonsToBcc;
 
             PersonsToEmail.Clear();
-            foreach (NWS_Desktop.Models.Email emailTo in Emails.Where(a => a.Type == NWS_Desktop.UI_Objects.Enums.EmailSendMode.Bcc).ToList())
+            foreach (NWS_Desktop.Models.Email emailTo in Emails.Where(a => a.SendBcc).ToList())
             {
                 NWS_Desktop.Models.Person person = appContext.PersonsList.FirstOrDefault(a => a.MatchesPersonIDOrID(emailTo.PersonID));
 
@@ -82,7 +82,7 @@ namespace PublicSpeakerSharing
             new InfoDialog2 { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }
                 .ShowDialog();
 
-            foreach (NWS_Desktop.Models.Email email in Emails.Where(a =>a.Type == NWS_Desktop.UI_Objects.Enums.EmailSendMode.Bcc).ToList())
+            foreach (NWS_Desktop.Models.Email email in Emails.Where(a => a.SendBcc).ToList())
             {
                 Emails.Remove(email);
             }
@@ -200,7 +200,7 @@ namespace PublicSpeakerSharing
                 .ShowDialog();
 
             RaisePropertyChanged(nameof(ShowEmailAttachmentsControl));
-            RaisePropertyChanged(nameof(SelectedProgramLanguageLocalizationProgram));
+            RaisePropertyChanged(nameof(AttachmentsText));
         }
 
         #region " - Add Attachment - "
@@ -217,7 +217,7 @@ namespace PublicSpeakerSharing
                         }
                     }
 
-                    RaisePropertyChanged(nameof(SelectedProgramLanguageLocalizationProgram));
+                    RaisePropertyChanged(nameof(AttachmentsText));
                 },
                 () => EmailAttachments.Count <= 5); }
         }
@@ -240,7 +240,7 @@ namespace PublicSpeakerSharing
 
             RaisePropertyChanged(nameof(NumberOfAttachmentsFormatted));
             RaisePropertyChanged(nameof(ShowEmailAttachmentsControl));
-            RaisePropertyChanged(nameof(SelectedProgramLanguageLocalizationProgram));
+            RaisePropertyChanged(nameof(AttachmentsText));
         }
         #endregion
         #endregion
@@ -298,7 +298,7 @@ namespace PublicSpeakerSharing
             // users are never asked.
             if (SelectedDefaultEmailTemplate?.CategoryID == 7 &&
                 SelectedDefaultEmailTemplate.ID == 2 &&
-                appContext.UserAccess.CongregationAdministration == NWS_Desktop.UI_Objects.Enums.AccessLevels.None)
+                appContext.UserAccess.CongregationAdministration == NWS_Desktop.UI_Objects.Enums.ViewAccessTypes.None)
             {
                 new NoAccessDialog(appContext.ProgramUI.UserAccessSorryNoAccess) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }
                     .ShowDialog();
@@ -545,7 +545,7 @@ namespace PublicSpeakerSharing
         #region " -------------------- [Sending] --------------------"
         public System.Windows.Input.ICommand SendEmail
         {
-            get { return new MicroMvvm.RelayCommand(SendEmailAsync, CanSend); }
+            get { return new MicroMvvm.RelayCommand(SendEmails, CanSend); }
         }
 
         private Boolean CanSend()
@@ -603,7 +603,7 @@ namespace PublicSpeakerSharing
             // The displayed log text is cleared before the log list is reloaded, so text from an
             // earlier entry is not shown against the new list.
             SelectedEmailLogDisplay = String.Empty;
-            SelectedEmailLogList = appContext.DataService.GetSendLog();
+            SelectedEmailLogList = appContext.DataService.ListEmailLogNames();
 
             new SendLogWindow { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }
                 .ShowDialog();
@@ -641,7 +641,7 @@ namespace PublicSpeakerSharing
                 RaisePropertyChanged(StringResolver.GetString(-280705032));
                 RaisePropertyChanged(StringResolver.GetString(-280705073));
                 RaisePropertyChanged(nameof(ShowEmailAttachmentsControl));
-                RaisePropertyChanged(nameof(SelectedProgramLanguageLocalizationProgram));
+                RaisePropertyChanged(nameof(AttachmentsText));
                 RaisePropertyChanged(StringResolver.GetString(-280700114));
             }
         }

@@ -1,5 +1,6 @@
 using Google.Apis.Auth.OAuth2;
 using Google.Apis.Auth.OAuth2.Responses;
+using Microsoft.Identity.Client;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
 using System;
@@ -101,6 +102,87 @@ namespace PublicSpeakerSharing
         }
 
         /// <summary>
+        /// Sends the direct recipients still unsent through the chosen account: one message per
+        /// recipient when sending individually, otherwise one message to them all (as Bcc when
+        /// SendToAsBCC). Each recipient's result is set and logged; the status ends as Sent only
+        /// when every direct recipient was sent.
+        /// </summary>
+        private async Task SendEmailsAsync(CancellationToken cancellationToken)
+        {
+            List<Email> emails = Emails.Where(CachedFilters.Instance.IsPlainUnsentEmail).ToList();
+            List<string> ccAddresses = Emails.Where(CachedFilters.Instance.IsCcEmail5).Select(CachedFilters.Instance.GetEmailAddress1).ToList();
+            List<string> bccAddresses = Emails.Where(CachedFilters.Instance.IsBccEmail3).Select(CachedFilters.Instance.GetEmailAddress2).ToList();
+            UserCredential credential = appContext.Settings.SendFromGmail ? await GoogleAuthorizer.AuthorizeGoogleUserAsync(appContext, appContext.Settings.SenderEmail, cancellationToken) : null;
+            AuthenticationResult authentication = appContext.Settings.SendFromMicrosoft ? await AuthService.AcquireTokenSilentAsync(appContext.Settings.SenderEmail, cancellationToken) ?? await AuthService.AcquireTokenInteractiveAsync(appContext.Settings.SenderEmail, cancellationToken) : null;
+
+            List<Task> sendTasks = new List<Task>();
+            if (SendIndividually)
+            {
+                foreach (Email email in emails)
+                {
+                    sendTasks.Add(SendToRecipientsAsync(new List<Email> { email }, new List<string> { email.EmailAddress }, ccAddresses, bccAddresses, credential, authentication, cancellationToken));
+                }
+            }
+            else if (emails.Count > 0)
+            {
+                List<string> toAddresses = emails.Select(CachedFilters.Instance.GetEmailAddress3).ToList();
+                sendTasks.Add(SendToAsBCC
+                    ? SendToRecipientsAsync(emails, new List<string>(), ccAddresses, bccAddresses.Concat(toAddresses).ToList(), credential, authentication, cancellationToken)
+                    : SendToRecipientsAsync(emails, toAddresses, ccAddresses, bccAddresses, credential, authentication, cancellationToken));
+            }
+            await Task.WhenAll(sendTasks);
+
+            SendingStatus = Emails.Where(CachedFilters.Instance.IsPlainEmail1).All(CachedFilters.Instance.IsSentEmail1) ? EmailResultTypes.Sent : EmailResultTypes.Error;
+        }
+
+        /// <summary>
+        /// Sends one message, its placeholders filled for the first of the given recipients, and
+        /// records the result on each of them.
+        /// </summary>
+        private async Task SendToRecipientsAsync(List<Email> recipients, List<string> toAddresses, List<string> ccAddresses, List<string> bccAddresses, UserCredential credential, AuthenticationResult authentication, CancellationToken cancellationToken)
+        {
+            Email email = recipients.First();
+            recipients.ForEach(a => a.Result = EmailResultTypes.Sending);
+            List<ExportItem> attachments = GetAttachmentsForEmail(email);
+            string subject = ReplaceEmailPlaceholders(true, SubjectText, email, attachments, false);
+            string message = ReplaceEmailPlaceholders(false, MessageText, email, attachments, true);
+            EmailResult result;
+            if (appContext.Settings.SendFromGmail)
+                result = await GmailSender.SendEmailAsync(credential, appContext.Settings.SenderEmail, appContext.Settings.SenderName, toAddresses, ccAddresses, bccAddresses, subject, message, attachments, cancellationToken);
+            else if (appContext.Settings.SendFromMicrosoft)
+                result = await EmailSender.SendEmailAsync(authentication, appContext.Settings.SenderEmail, appContext.Settings.SenderName, toAddresses, ccAddresses, bccAddresses, subject, message, attachments, cancellationToken);
+            else
+                result = await EmailService.SendEmailAsync(appContext.Settings.SenderName, appContext.Settings.SenderEmail, appContext.Settings.SMTPServer, appContext.Settings.SMTPPort, appContext.Settings.SMTPUsername, appContext.Settings.SMTPPassword, toAddresses, ccAddresses, bccAddresses, subject, message, attachments, cancellationToken);
+
+            foreach (Email recipient in recipients)
+            {
+                recipient.Result = result.ResultType;
+                appContext.AppendEmailLog(DateTime.Now.ToString(appContext.Settings.ShortDateFormat + ResourceStrings.GetString(-280913476) + appContext.Settings.TimeFormat) + ResourceStrings.GetString(-280916254) + recipient.DisplayName + ResourceStrings.GetString(-280913476) + recipient.EmailAddress + ResourceStrings.GetString(-280913476) + SubjectText + ResourceStrings.GetString(-280916328) + (result.ResultType == EmailResultTypes.Sent ? appContext.ProgramUI.Sent : appContext.ProgramUI.Error + ResourceStrings.GetString(-280916254) + result.ErrorMessage), result.ResultType, recipient.PersonID, null, false, false);
+            }
+        }
+
+        /// <summary>
+        /// Fills EmailPreviews with each direct recipient's subject and message as they will be
+        /// sent. A text that cannot be sent (see ReplaceEmailPlaceholders) shows its reason instead.
+        /// </summary>
+        private void PreviewEmailMethod()
+        {
+            try
+            {
+                EmailPreviews = Emails.Where(CachedFilters.Instance.IsPlainEmail9).Select(email =>
+                {
+                    List<ExportItem> attachments = GetAttachmentsForEmail(email);
+                    return new EmailPreview { DisplayName = email.DisplayName, Subject = ReplaceEmailPlaceholders(true, SubjectText, email, attachments, false), Message = ReplaceEmailPlaceholders(true, MessageText, email, attachments, false) };
+                }).ToList();
+                SelectedEmailPreview = EmailPreviews.FirstOrDefault();
+            }
+            catch (InvalidOperationException exception)
+            {
+                new Email_Message_Window(exception.Message) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+            }
+        }
+
+        /// <summary>
         /// async void, so every exception must be caught here; an uncaught one would not reach any
         /// caller.
         /// </summary>
@@ -160,7 +242,7 @@ namespace PublicSpeakerSharing
                         {
                             appContext.Settings.SendFromGmailSignedIn = false;
                             RaisePropertyChanged(ResourceStrings.GetString(-280700869));
-                            appContext.AppendEmailLog(DateTime.Now.ToString(appContext.Settings.ShortDateFormat + ResourceStrings.GetString(-280913476) + appContext.Settings.TimeFormat) + ResourceStrings.GetString(-280700817) + appContext.ProgramUI.Error + ResourceStrings.GetString(-280916254) + errorDialog.SendResult.ResultText, EmailResultTypes.Error, null, null, false, false);
+                            appContext.AppendEmailLog(DateTime.Now.ToString(appContext.Settings.ShortDateFormat + ResourceStrings.GetString(-280913476) + appContext.Settings.TimeFormat) + ResourceStrings.GetString(-280700817) + appContext.ProgramUI.Error + ResourceStrings.GetString(-280916254) + errorDialog.SendResult.ErrorMessage, EmailResultTypes.Error, null, null, false, false);
                             Application.Current.Dispatcher.Invoke(new Action(errorDialog.ShowErrorDialog));
                         }
                     }
@@ -176,7 +258,7 @@ namespace PublicSpeakerSharing
                         {
                             appContext.Settings.SendFromOtherTestingStatusText = EmailResultTypes.Error;
                             RaisePropertyChanged(ResourceStrings.GetString(-280839500));
-                            appContext.AppendEmailLog(DateTime.Now.ToString(appContext.Settings.ShortDateFormat + ResourceStrings.GetString(-280913476) + appContext.Settings.TimeFormat) + ResourceStrings.GetString(-280700817) + appContext.ProgramUI.Error + ResourceStrings.GetString(-280916254) + errorDialog.SendResult.ResultText, EmailResultTypes.Error, null, null, false, false);
+                            appContext.AppendEmailLog(DateTime.Now.ToString(appContext.Settings.ShortDateFormat + ResourceStrings.GetString(-280913476) + appContext.Settings.TimeFormat) + ResourceStrings.GetString(-280700817) + appContext.ProgramUI.Error + ResourceStrings.GetString(-280916254) + errorDialog.SendResult.ErrorMessage, EmailResultTypes.Error, null, null, false, false);
                             Application.Current.Dispatcher.Invoke(new Action(errorDialog.ShowErrorDetailsDialog));
                         }
                     }
@@ -213,6 +295,22 @@ namespace PublicSpeakerSharing
                 // Dates are compared without the time of day, and the language group must also
                 // match, so schedules from other groups on the same day are excluded.
                 return schedule.Date.Date == Assignment.Date.Date && schedule.LanguageGroupID == Assignment.LanguageGroupID;
+            }
+        }
+
+        private sealed class ErrorReporter
+        {
+            public EmailViewModel ViewModel;
+
+            public Exception SignInException;
+
+            internal void ShowRetryError()
+            {
+                new RetryMessageWindow(ViewModel.appContext.ProgramUI.PleaseTryAgain + Environment.NewLine + Environment.NewLine + SignInException?.ToString())
+                {
+                    Owner = Application.Current.MainWindow,
+                    DataContext = ViewModel
+                }.ShowDialog();
             }
         }
 

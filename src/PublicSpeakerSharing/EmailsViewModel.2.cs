@@ -18,8 +18,36 @@ namespace PublicSpeakerSharing
 {
 	internal sealed partial class EmailViewModel : ObservableObject
 	{
+		/// <summary>
+		/// Signs in to the Microsoft account (silently when a token is cached) and sends a test
+		/// message to the sender's own address.
+		/// </summary>
+		private void AuthenticateMicrosoftAsync()
+		{
+			AuthenticateMicrosoftStateMachine stateMachine = new AuthenticateMicrosoftStateMachine { Builder = AsyncVoidMethodBuilder.Create(), Owner = this, State = -1 };
+			stateMachine.Builder.Start(ref stateMachine);
+		}
+
+		private void SendTestEmailAsync()
+		{
+			SendTestEmailStateMachine stateMachine = new SendTestEmailStateMachine { Builder = AsyncVoidMethodBuilder.Create(), Owner = this, State = -1 };
+			stateMachine.Builder.Start(ref stateMachine);
+		}
+
 		private partial struct AuthenticateMicrosoftStateMachine : IAsyncStateMachine
 		{
+			public int State;
+
+			public AsyncVoidMethodBuilder Builder;
+
+			public EmailViewModel Owner;
+
+			private TaskAwaiter<AuthenticationResult> authAwaiter;
+
+			private CancellationTokenSource timeoutSource;
+
+			private TaskAwaiter<EmailResult> sendAwaiter;
+
 			/// <summary>
 			/// Resumes the sign-in-and-send sequence. State -1 means running, 0 means waiting on
 			/// the silent token, 1 on the interactive token, 2 on the send, and -2 means finished.
@@ -1015,44 +1043,6 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		[StructLayout(LayoutKind.Auto)]
-		private partial struct SendEmailsStateMachine : IAsyncStateMachine
-		{
-			public int State;
-
-			public AsyncTaskMethodBuilder Builder;
-
-			public EmailViewModel Owner;
-
-			public CancellationToken cancellationToken;
-
-			private List<Email> emails;
-
-			private List<string> ccAddresses;
-
-			private List<string> bccAddresses;
-
-			private UserCredential credential;
-
-			private List<Task> sendTasks;
-
-			private Email currentEmail;
-
-			private TaskAwaiter<UserCredential> credentialAwaiter;
-
-			private List<Email>.Enumerator emailEnumerator;
-
-			private Email pendingEmail;
-
-			private TaskAwaiter sendAwaiter;
-
-			[DebuggerHidden]
-			void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
-			{
-				Builder.SetStateMachine(stateMachine);
-			}
-		}
-
 		private sealed class EmailRecipientFilter
 		{
 			public Email Email;
@@ -1108,6 +1098,13 @@ namespace PublicSpeakerSharing
 			}
 		}
 
+		private sealed class DateRangeState
+		{
+			public Person Person;
+
+			public DateTime StartDate;
+		}
+
 		private sealed class AssignmentScope2
 		{
 			public CLMAssignment Assignment;
@@ -1127,7 +1124,7 @@ namespace PublicSpeakerSharing
 			{
 				// A chairman part counts only if someone is assigned (PersonID above zero) and it
 				// falls on the range start date in the same language group.
-				if (a.Date.Date == DateRange.StartDate.Date && a.PartType == CLMPartTypes.Chairman && a.PersonID > 0)
+				if (a.Date.Date == DateRange.StartDate.Date && a.PartType == PartTypes.Chairman && a.PersonID > 0)
 				{
 					return a.LanguageGroupID == Assignment.LanguageGroupID;
 				}

@@ -19,7 +19,7 @@ namespace PublicSpeakerSharing
 			// The talk searched for is dated six days after the given date, e.g. a date of the 3rd
 			// matches a talk on the 9th. Time of day is dropped on both sides.
 			var endDate = date.Date.AddDays(6).Date;
-			var talk = appContext.AssignmentsList.FirstOrDefault(x => x.AssignTo == AssignToTypes.PublicTalk
+			var talk = appContext.AssignmentsList.FirstOrDefault(x => x.Type == AssignmentTypes.PublicTalk
 				&& x.Date.Date == endDate);
 			if (talk != null)
 			{
@@ -53,10 +53,10 @@ namespace PublicSpeakerSharing
 		private string BuildAssignmentText(Assignment assignment)
 		{
 			var text = string.Empty;
-			// Weekly meeting assignments use a congregation built from this congregation's own
+			// Local public talks use a congregation built from this congregation's own
 			// settings. Other types look one up by ID, and if none is found the text falls to the
 			// else branch.
-			var congregation = assignment.Type == AssignmentTypes.WeeklyMeetings ?
+			var congregation = assignment.Type == AssignmentTypes.LocalPublicTalk ?
 				HelperMethods.CreatePublicSpeakerCongregation(appContext) : appContext.PublicSpeakerCongregationsList.FirstOrDefault(c => c.ID == assignment.PublicSpeakerCongregationID);
 			if (congregation != null)
 			{
@@ -83,7 +83,7 @@ namespace PublicSpeakerSharing
 						text += congregation.Notes + Environment.NewLine;
 					}
 				}
-				if (assignment.Type == AssignmentTypes.WeeklyMeetings)
+				if (assignment.Type == AssignmentTypes.LocalPublicTalk)
 				{
 					var schedule = appContext.WeekendMeetingSchedules.FirstOrDefault(s => s.Date.Date == assignment.Date.Date);
 					if (!string.IsNullOrWhiteSpace(schedule?.PublicNotes))
@@ -156,7 +156,7 @@ namespace PublicSpeakerSharing
 			{
 				// A Saturday counts as open only if it has no public talk assignment and no
 				// weekend congregation event.
-				if (!appContext.AssignmentsList.Any(x => x.AssignTo == AssignToTypes.PublicTalk && x.Date == saturday.Date)
+				if (!appContext.AssignmentsList.Any(x => x.Type == AssignmentTypes.PublicTalk && x.Date == saturday.Date)
 					&& HelperMethods.FindWeekendCongregationEvent(appContext, saturday.Date, -2, null) == null)
 				{
 					// The listed date is the congregation's actual weekend meeting day, not the
@@ -193,15 +193,15 @@ namespace PublicSpeakerSharing
 		{
 			var targetId = congregationId;
 			var text = string.Empty;
-			// Includes only assignments from today onward, of weekly meeting type, for the given
+			// Includes only assignments from today onward, of local public talk type, for the given
 			// congregation, that have a speaker ID or a visiting speaker name, and whose weekend
 			// schedule has public notes.
-			foreach (var assignment in appContext.AssignmentsList.Where(y => y.Date.Date >= DateTime.Now.Date && y.Type == AssignmentTypes.WeeklyMeetings && y.PublicSpeakerCongregationID == targetId
+			foreach (var assignment in appContext.AssignmentsList.Where(y => y.Date.Date >= DateTime.Now.Date && y.Type == AssignmentTypes.LocalPublicTalk && y.PublicSpeakerCongregationID == targetId
 				&& (y.UserID > 0 || !string.IsNullOrWhiteSpace(y.VisitingSpeakerName))
 				&& appContext.WeekendMeetingSchedules.Any(z => z.Date.Date == y.Date.Date && !string.IsNullOrWhiteSpace(z.PublicNotes))))
 			{
 				text += HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(assignment.Date, appContext, null, null, 0, true).ToString(appContext.Settings.DateFormat) + Environment.NewLine;
-				text += appContext.GetSpeakerDisplayName(assignment.UserID, assignment.PublicSpeakerCongregationID) + Environment.NewLine;
+				text += appContext.GetSpeakerDisplayName(assignment.UserID, assignment.PublicSpeakerCongregationID, NameFormat.FullName, assignment) + Environment.NewLine;
 				// The double newline puts a blank line between entries. The final one is trimmed.
 				text += appContext.GetOutlineDisplayText(DateTime.MinValue, assignment, true, true) + Environment.NewLine + Environment.NewLine;
 			}
@@ -211,7 +211,7 @@ namespace PublicSpeakerSharing
 		{
 			var saturday = HelperMethods.GetNextWeekday(date, DayOfWeek.Saturday);
 			var text = string.Empty;
-			var assignment = appContext.AssignmentsList.FirstOrDefault(g => g.Date.Date == saturday && g.Type == AssignmentTypes.WeeklyMeetings);
+			var assignment = appContext.AssignmentsList.FirstOrDefault(g => g.Date.Date == saturday && g.Type == AssignmentTypes.Hospitality);
 			if (assignment != null)
 			{
 				if (assignment.AssignTo == AssignToTypes.Person)
@@ -230,8 +230,8 @@ namespace PublicSpeakerSharing
 					if (group != null)
 					{
 						// For a field service group assignment, the host shown is the group's
-						// elder.
-						var host = appContext.PersonsListHere.FirstOrDefault(p => p.ID == group.ElderID);
+						// overseer.
+						var host = appContext.PersonsListHere.FirstOrDefault(new FieldServiceGroupOverseerFilter { Group = group }.IsGroupOverseer);
 						if (host != null)
 						{
 							text += appContext.CongregationLanguageUI.Host + Environment.NewLine + host.DisplayName + Environment.NewLine + host.PhoneMobile + Environment.NewLine + host.Address;
@@ -242,7 +242,7 @@ namespace PublicSpeakerSharing
 			// The blank line that separates host and speaker is added even when there is no host.
 			// If nothing follows it, the final trim removes it.
 			text += Environment.NewLine + Environment.NewLine;
-			assignment = appContext.AssignmentsList.FirstOrDefault(x => x.Date.Date == saturday && x.AssignTo == AssignToTypes.PublicTalk);
+			assignment = appContext.AssignmentsList.FirstOrDefault(x => x.Date.Date == saturday && x.Type == AssignmentTypes.PublicTalk);
 			if (assignment != null)
 			{
 				// Local speakers are looked up in PersonsList, and visiting speakers in
@@ -319,7 +319,7 @@ namespace PublicSpeakerSharing
 		}
 		private void UpdateSelectedEmailDetails()
 		{
-			SelectedEmailLogDetails = appContext.DataService.gyi(SelectedEmailLogDisplay);
+			SelectedEmailLogDetails = appContext.DataService.ReadEmailLog(SelectedEmailLogDisplay);
 		}
 		public ICommand OpenFrom
 		{
@@ -447,11 +447,11 @@ namespace PublicSpeakerSharing
 			// as they are. ToList takes a snapshot before the loop.
 			foreach (var email in Emails.Where(x => !x.SendCc && !x.SendBcc).ToList())
 			{
-				// Special filter 13 matches filtered entries by IDSource against the email's
-				// AssignmentID. All other filters match persons by PersonID.
+				// Special filter 13 matches filtered entries by the congregation of the email.
+				// All other filters match persons by PersonID.
 				if (SelectedSpecialEmailFilter == 13)
 				{
-					var filteredPerson = EmailToPersonsFilteredList.FirstOrDefault(p => p.IDSource == email.AssignmentID);
+					var filteredPerson = EmailToPersonsFilteredList.FirstOrDefault(p => p.CongregationID == email.CongregationID);
 					// The Contains check keeps a person from being added twice when several emails
 					// point to them.
 					if (filteredPerson != null

@@ -19,7 +19,7 @@ public sealed partial class HelpPersonnelWindow : Window
 		// display order, so reordering columns changes which header fires it.
 		if (a is System.Windows.Controls.Primitives.DataGridColumnHeader { Column.DisplayIndex: var c } && c == 4)
 		{
-			((PublicTalkScheduleViewModel)base.DataContext).agty(true);
+			((PublicTalkScheduleViewModel)base.DataContext).LoadSpeakers(true);
 		}
 	}
 

@@ -1,13 +1,9 @@
 using NWS_Desktop.Helpers;
-using NWS_Desktop.Helpers.ComponentSelector;
-using NWS_Desktop.Helpers.FieldService;
 using System;
 using System.Linq;
 using System.Windows;
-using static NWS_Desktop.HelperMethods.Events.ProgramEvents;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.Managers;
 using MicroMvvm;
 
 namespace PublicSpeakerSharing
@@ -44,7 +40,7 @@ namespace PublicSpeakerSharing
 			for (var weekCount = monday; weekCount < monday.AddDays(context.Settings.FieldServiceNotScheduledPeriod * 7); weekCount = weekCount.AddDays(7))
 			{
 				// Select meetings scheduled for this week
-				var query = from a in context.FieldServiceMeetingsList where a.DateAndTime >= weekCount && a.DateAndTime <= weekCount.AddDays(6) && a.Status == 1 select a;
+				var query = from a in context.FieldServiceMeetingsList where a.DateAndTime >= weekCount && a.DateAndTime <= weekCount.AddDays(6) select a;
 
 				// Count weeks without a scheduled meeting
 				if (query.Count() == 0)
@@ -94,7 +90,7 @@ namespace PublicSpeakerSharing
 				{
 					// The conductor and the custom assignment person are checked separately. One
 					// meeting can add two conflicts and fill two slots.
-					if (context.IsPersonMarkedAway(item.ConductorPersonID, item.DateAndTime))
+					if (context.IsPersonAwayOn(item.ConductorPersonID, item.DateAndTime))
 					{
 						fieldServiceAwayConflictsCount++;
 
@@ -103,32 +99,32 @@ namespace PublicSpeakerSharing
 							// The slot stores the week's Monday, not the meeting time. The
 							// meeting's own date goes into the display text.
 							FieldServiceAwayConflicts1Date = weekCount;
-							FieldServiceAwayConflicts1Display = item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonDisplayName(item.ConductorPersonID, NameFormat.DisplayName, false);
+							FieldServiceAwayConflicts1Display = item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonLabel(item.ConductorPersonID, NameFormat.DisplayName, false);
 						}
 						else if (fieldServiceAwayConflictsCount == 2)
 						{
 							FieldServiceAwayConflicts2Date = weekCount;
-							FieldServiceAwayConflicts2Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonDisplayName(item.ConductorPersonID, NameFormat.DisplayName, false);
+							FieldServiceAwayConflicts2Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonLabel(item.ConductorPersonID, NameFormat.DisplayName, false);
 						}
 						else if (fieldServiceAwayConflictsCount == 3)
 						{
 							FieldServiceAwayConflicts3Date = weekCount;
-							FieldServiceAwayConflicts3Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonDisplayName(item.ConductorPersonID, NameFormat.DisplayName, false);
+							FieldServiceAwayConflicts3Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonLabel(item.ConductorPersonID, NameFormat.DisplayName, false);
 						}
 						else if (fieldServiceAwayConflictsCount == 4)
 						{
 							FieldServiceAwayConflicts4Date = weekCount;
-							FieldServiceAwayConflicts4Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonDisplayName(item.ConductorPersonID, NameFormat.DisplayName, false);
+							FieldServiceAwayConflicts4Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonLabel(item.ConductorPersonID, NameFormat.DisplayName, false);
 						}
 						else if (fieldServiceAwayConflictsCount == 5)
 						{
 							FieldServiceAwayConflicts5Date = weekCount;
-							FieldServiceAwayConflicts5Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonDisplayName(item.ConductorPersonID, NameFormat.DisplayName, false);
+							FieldServiceAwayConflicts5Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonLabel(item.ConductorPersonID, NameFormat.DisplayName, false);
 						}
 						else if (fieldServiceAwayConflictsCount == 6)
 						{
 							FieldServiceAwayConflicts6Date = weekCount;
-							FieldServiceAwayConflicts6Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonDisplayName(item.ConductorPersonID, NameFormat.DisplayName, false);
+							FieldServiceAwayConflicts6Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonLabel(item.ConductorPersonID, NameFormat.DisplayName, false);
 						}
 						else if (fieldServiceAwayConflictsCount == 7)
 							FieldServiceAwayConflicts6Display += StringResolver.GetString(-280816346);
@@ -137,39 +133,39 @@ namespace PublicSpeakerSharing
 					// Shares fieldServiceAwayConflictsCount with the conductor check above. Slot
 					// numbers continue across both kinds of person in the order the meetings are
 					// enumerated.
-					if (context.IsPersonMarkedAway(item.CustomAssignmentPersonID, item.DateAndTime))
+					if (context.IsPersonAwayOn(item.CustomAssignmentPersonID, item.DateAndTime))
 					{
 						fieldServiceAwayConflictsCount++;
 
 						if (fieldServiceAwayConflictsCount == 1)
 						{
 							FieldServiceAwayConflicts1Date = weekCount;
-							FieldServiceAwayConflicts1Display = item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonDisplayName(item.CustomAssignmentPersonID, NameFormat.DisplayName, false);
+							FieldServiceAwayConflicts1Display = item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonLabel(item.CustomAssignmentPersonID, NameFormat.DisplayName, false);
 						}
 						else if (fieldServiceAwayConflictsCount == 2)
 						{
 							FieldServiceAwayConflicts2Date = weekCount;
-							FieldServiceAwayConflicts2Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonDisplayName(item.CustomAssignmentPersonID, NameFormat.DisplayName, false);
+							FieldServiceAwayConflicts2Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonLabel(item.CustomAssignmentPersonID, NameFormat.DisplayName, false);
 						}
 						else if (fieldServiceAwayConflictsCount == 3)
 						{
 							FieldServiceAwayConflicts3Date = weekCount;
-							FieldServiceAwayConflicts3Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonDisplayName(item.CustomAssignmentPersonID, NameFormat.DisplayName, false);
+							FieldServiceAwayConflicts3Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonLabel(item.CustomAssignmentPersonID, NameFormat.DisplayName, false);
 						}
 						else if (fieldServiceAwayConflictsCount == 4)
 						{
 							FieldServiceAwayConflicts4Date = weekCount;
-							FieldServiceAwayConflicts4Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonDisplayName(item.CustomAssignmentPersonID, NameFormat.DisplayName, false);
+							FieldServiceAwayConflicts4Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonLabel(item.CustomAssignmentPersonID, NameFormat.DisplayName, false);
 						}
 						else if (fieldServiceAwayConflictsCount == 5)
 						{
 							FieldServiceAwayConflicts5Date = weekCount;
-							FieldServiceAwayConflicts5Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonDisplayName(item.CustomAssignmentPersonID, NameFormat.DisplayName, false);
+							FieldServiceAwayConflicts5Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonLabel(item.CustomAssignmentPersonID, NameFormat.DisplayName, false);
 						}
 						else if (fieldServiceAwayConflictsCount == 6)
 						{
 							FieldServiceAwayConflicts6Date = weekCount;
-							FieldServiceAwayConflicts6Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonDisplayName(item.CustomAssignmentPersonID, NameFormat.DisplayName, false);
+							FieldServiceAwayConflicts6Display = StringResolver.GetString(-280913476) + item.DateAndTime.ToString(context.Settings.ShortDateFormat) + StringResolver.GetString(-280913476) + context.GetPersonLabel(item.CustomAssignmentPersonID, NameFormat.DisplayName, false);
 						}
 						else if (fieldServiceAwayConflictsCount == 7)
 							FieldServiceAwayConflicts6Display += StringResolver.GetString(-280816346);
@@ -217,7 +213,7 @@ namespace PublicSpeakerSharing
 			{
 				// A territory with no completed date returns null and is skipped, so it never
 				// counts as overdue.
-				var territoryCompletedDate = context.GetTerritoryCompleted(item.ID, true);
+				var territoryCompletedDate = context.GetTerritoryDateCurrentlyCompleted(item.ID);
 
 				if (territoryCompletedDate != null)
 				{
@@ -231,32 +227,32 @@ namespace PublicSpeakerSharing
 						if (territoriesOverdueCount == 1)
 						{
 							TerritoriesOverdue1ID = item.ID;
-							TerritoriesOverdue1Display = context.GetTerritoryNumberAndDescription(0, item);
+							TerritoriesOverdue1Display = context.GetDbTerritoryDisplayNumberById(0, item);
 						}
 						else if (territoriesOverdueCount == 2)
 						{
 							TerritoriesOverdue2ID = item.ID;
-							TerritoriesOverdue2Display = StringResolver.GetString(-280913476) + context.GetTerritoryNumberAndDescription(0, item);
+							TerritoriesOverdue2Display = StringResolver.GetString(-280913476) + context.GetDbTerritoryDisplayNumberById(0, item);
 						}
 						else if (territoriesOverdueCount == 3)
 						{
 							TerritoriesOverdue3ID = item.ID;
-							TerritoriesOverdue3Display = StringResolver.GetString(-280913476) + context.GetTerritoryNumberAndDescription(0, item);
+							TerritoriesOverdue3Display = StringResolver.GetString(-280913476) + context.GetDbTerritoryDisplayNumberById(0, item);
 						}
 						else if (territoriesOverdueCount == 4)
 						{
 							TerritoriesOverdue4ID = item.ID;
-							TerritoriesOverdue4Display = StringResolver.GetString(-280913476) + context.GetTerritoryNumberAndDescription(0, item);
+							TerritoriesOverdue4Display = StringResolver.GetString(-280913476) + context.GetDbTerritoryDisplayNumberById(0, item);
 						}
 						else if (territoriesOverdueCount == 5)
 						{
 							TerritoriesOverdue5ID = item.ID;
-							TerritoriesOverdue5Display = StringResolver.GetString(-280913476) + context.GetTerritoryNumberAndDescription(0, item);
+							TerritoriesOverdue5Display = StringResolver.GetString(-280913476) + context.GetDbTerritoryDisplayNumberById(0, item);
 						}
 						else if (territoriesOverdueCount == 6)
 						{
 							TerritoriesOverdue6ID = item.ID;
-							TerritoriesOverdue6Display = StringResolver.GetString(-280913476) + context.GetTerritoryNumberAndDescription(0, item);
+							TerritoriesOverdue6Display = StringResolver.GetString(-280913476) + context.GetDbTerritoryDisplayNumberById(0, item);
 						}
 						else if (territoriesOverdueCount == 7)
 							TerritoriesOverdue6Display += StringResolver.GetString(-280816346);
@@ -296,32 +292,32 @@ namespace PublicSpeakerSharing
 				if (territoryHasPublisherNotesCount == 1)
 				{
 					TerritoryHasPublisherNotes1ID = item.ID;
-					TerritoryHasPublisherNotes1Display = StringResolver.GetString(-280913476) + context.GetTerritoryNumberAndDescription(0, item);
+					TerritoryHasPublisherNotes1Display = StringResolver.GetString(-280913476) + context.GetDbTerritoryDisplayNumberById(0, item);
 				}
 				else if (territoryHasPublisherNotesCount == 2)
 				{
 					TerritoryHasPublisherNotes2ID = item.ID;
-					TerritoryHasPublisherNotes2Display = StringResolver.GetString(-280913476) + context.GetTerritoryNumberAndDescription(0, item);
+					TerritoryHasPublisherNotes2Display = StringResolver.GetString(-280913476) + context.GetDbTerritoryDisplayNumberById(0, item);
 				}
 				else if (territoryHasPublisherNotesCount == 3)
 				{
 					TerritoryHasPublisherNotes3ID = item.ID;
-					TerritoryHasPublisherNotes3Display = StringResolver.GetString(-280913476) + context.GetTerritoryNumberAndDescription(0, item);
+					TerritoryHasPublisherNotes3Display = StringResolver.GetString(-280913476) + context.GetDbTerritoryDisplayNumberById(0, item);
 				}
 				else if (territoryHasPublisherNotesCount == 4)
 				{
 					TerritoryHasPublisherNotes4ID = item.ID;
-					TerritoryHasPublisherNotes4Display = StringResolver.GetString(-280913476) + context.GetTerritoryNumberAndDescription(0, item);
+					TerritoryHasPublisherNotes4Display = StringResolver.GetString(-280913476) + context.GetDbTerritoryDisplayNumberById(0, item);
 				}
 				else if (territoryHasPublisherNotesCount == 5)
 				{
 					TerritoryHasPublisherNotes5ID = item.ID;
-					TerritoryHasPublisherNotes5Display = StringResolver.GetString(-280913476) + context.GetTerritoryNumberAndDescription(0, item);
+					TerritoryHasPublisherNotes5Display = StringResolver.GetString(-280913476) + context.GetDbTerritoryDisplayNumberById(0, item);
 				}
 				else if (territoryHasPublisherNotesCount == 6)
 				{
 					TerritoryHasPublisherNotes6ID = item.ID;
-					TerritoryHasPublisherNotes6Display = StringResolver.GetString(-280913476) + context.GetTerritoryNumberAndDescription(0, item);
+					TerritoryHasPublisherNotes6Display = StringResolver.GetString(-280913476) + context.GetDbTerritoryDisplayNumberById(0, item);
 				}
 				else if (territoryHasPublisherNotesCount == 7)
 					TerritoryHasPublisherNotes6Display += StringResolver.GetString(-280816346);
@@ -357,7 +353,7 @@ namespace PublicSpeakerSharing
 			{
 				// The display text is looked up by TerritoryID alone. An address whose lookup
 				// gives empty or whitespace text is left out of both the slots and the count.
-				var display = context.GetTerritoryNumberAndDescription(item.TerritoryID, null);
+				var display = context.GetDbTerritoryDisplayNumberById(item.TerritoryID, null);
 
 				if (!string.IsNullOrWhiteSpace(display))
 				{
@@ -403,7 +399,7 @@ namespace PublicSpeakerSharing
 			// first apartment goes into slot 5.
 			foreach (var item in from a in context.TerritoryAddressApartmentsList where !string.IsNullOrWhiteSpace(a.NotesFromPublisher) select a)
 			{
-				var display = context.GetTerritoryNumberAndDescription(item.TerritoryID, null);
+				var display = context.GetDbTerritoryDisplayNumberById(item.TerritoryID, null);
 
 				if (!string.IsNullOrWhiteSpace(display))
 				{
@@ -542,49 +538,37 @@ namespace PublicSpeakerSharing
 						// The selection opens this person at their first missing report. This
 						// relies on GetMissingReports returning at least one item, which the Count
 						// check above ensures.
-						var selection = new ScheduleSelection();
-						selection.SetSelectedNumber(person.ID);
-						selection.SetSelectedDate(missingPublishers.First().Date);
+						var selection = new MissingReportPerson { ReportMissingPerson = person.ID, ReportMissingDate = missingPublishers.First().Date };
 						FieldServiceGroupMissingReportPerson1 = selection;
 						FieldServiceGroupMissingReportPerson1Display = missingPublishersList;
 					}
 					else if (missingPublishersPersonCount == 2)
 					{
-						var selection = new ScheduleSelection();
-						selection.SetSelectedNumber(person.ID);
-						selection.SetSelectedDate(missingPublishers.First().Date);
+						var selection = new MissingReportPerson { ReportMissingPerson = person.ID, ReportMissingDate = missingPublishers.First().Date };
 						FieldServiceGroupMissingReportPerson2 = selection;
 						FieldServiceGroupMissingReportPerson2Display = missingPublishersList;
 					}
 					else if (missingPublishersPersonCount == 3)
 					{
-						var selection = new ScheduleSelection();
-						selection.SetSelectedNumber(person.ID);
-						selection.SetSelectedDate(missingPublishers.First().Date);
+						var selection = new MissingReportPerson { ReportMissingPerson = person.ID, ReportMissingDate = missingPublishers.First().Date };
 						FieldServiceGroupMissingReportPerson3 = selection;
 						FieldServiceGroupMissingReportPerson3Display = missingPublishersList;
 					}
 					else if (missingPublishersPersonCount == 4)
 					{
-						var selection = new ScheduleSelection();
-						selection.SetSelectedNumber(person.ID);
-						selection.SetSelectedDate(missingPublishers.First().Date);
+						var selection = new MissingReportPerson { ReportMissingPerson = person.ID, ReportMissingDate = missingPublishers.First().Date };
 						FieldServiceGroupMissingReportPerson4 = selection;
 						FieldServiceGroupMissingReportPerson4Display = missingPublishersList;
 					}
 					else if (missingPublishersPersonCount == 5)
 					{
-						var selection = new ScheduleSelection();
-						selection.SetSelectedNumber(person.ID);
-						selection.SetSelectedDate(missingPublishers.First().Date);
+						var selection = new MissingReportPerson { ReportMissingPerson = person.ID, ReportMissingDate = missingPublishers.First().Date };
 						FieldServiceGroupMissingReportPerson5 = selection;
 						FieldServiceGroupMissingReportPerson5Display = missingPublishersList;
 					}
 					else if (missingPublishersPersonCount == 6)
 					{
-						var selection = new ScheduleSelection();
-						selection.SetSelectedNumber(person.ID);
-						selection.SetSelectedDate(missingPublishers.First().Date);
+						var selection = new MissingReportPerson { ReportMissingPerson = person.ID, ReportMissingDate = missingPublishers.First().Date };
 						FieldServiceGroupMissingReportPerson6 = selection;
 						FieldServiceGroupMissingReportPerson6Display = missingPublishersList;
 					}

@@ -23,7 +23,7 @@ public sealed partial class TerritorySelector : UserControl
 		// TerritoriesViewModel.
 		if (base.DataContext is MainViewModel { TerritoriesViewModel: { } vm } && a is ComboBoxAdv c)
 		{
-			vm.aqne(c.SelectedItems);
+			vm.SetShowToFieldServiceGroups(c.SelectedItems);
 		}
 	}
 
@@ -31,7 +31,7 @@ public sealed partial class TerritorySelector : UserControl
 	{
 		if (base.DataContext is MainViewModel { TerritoriesViewModel: { } vm } && a is ComboBoxAdv c)
 		{
-			vm.aqnd(c.SelectedItems);
+			vm.SetShowToPublishers(c.SelectedItems);
 		}
 	}
 

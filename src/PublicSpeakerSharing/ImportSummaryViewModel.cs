@@ -259,7 +259,7 @@ namespace PublicSpeakerSharing
 
 					ProcessImportedData(s_DataType, RecordList);
 
-					AccessLog = SharingLogBuilder.CreateAppLog(MainWindow_ViewModel, DataTypes.MeetingAttendance, details, false, true, null);
+					AccessLog = SharingLogBuilder.CreateAppLog(MainWindow_ViewModel, DataTypes.MeetingAttendanceRecord, details, false, true, null);
 				}
 
 				#endregion MEETING ATTENDANCE MIDWEEK
@@ -278,7 +278,7 @@ namespace PublicSpeakerSharing
 
 					ProcessImportedData(s_DataType, RecordList);
 
-					AccessLog = SharingLogBuilder.CreateAppLog(MainWindow_ViewModel, DataTypes.MeetingAttendance, details, false, true, null);
+					AccessLog = SharingLogBuilder.CreateAppLog(MainWindow_ViewModel, DataTypes.MeetingAttendanceRecord, details, false, true, null);
 				}
 
 				#endregion MEETING ATTENDANCE WEEKEND
@@ -316,7 +316,7 @@ namespace PublicSpeakerSharing
 
 					ProcessImportedData(s_DataType, RecordList);
 
-					AccessLog = SharingLogBuilder.CreateAppLog(MainWindow_ViewModel, DataTypes.PersonInformation, details, false, true, null);
+					AccessLog = SharingLogBuilder.CreateAppLog(MainWindow_ViewModel, DataTypes.Person, details, false, true, null);
 				}
 
 				#endregion PERSON INFORMATION
@@ -348,7 +348,7 @@ namespace PublicSpeakerSharing
 					List<AwayPeriod> RecordList = [];
 					foreach (AwayPeriod record in MainWindow_ViewModel.ReceivedAwayPeriods.ToList())
 					{
-						string data = ImportOperations.ImportAwayPeriod(MainWindow_ViewModel, record);
+						string data = NWS_Desktop.DataConnection.AppDataImporter.ImportAwayPeriod(MainWindow_ViewModel, record);
 						details += AddReceivedDataToHistory(record, data, DataIDs, RecordList);
 					}
 
@@ -373,7 +373,7 @@ namespace PublicSpeakerSharing
 
 					ProcessImportedData(s_DataType, RecordList);
 
-					AccessLog = SharingLogBuilder.CreateAppLog(MainWindow_ViewModel, DataTypes.RequestTerritory, details, false, true, null);
+					AccessLog = SharingLogBuilder.CreateAppLog(MainWindow_ViewModel, DataTypes.Territory, details, false, true, null);
 				}
 
 				#endregion REQUEST - TERRITORY
@@ -392,7 +392,7 @@ namespace PublicSpeakerSharing
 
 					ProcessImportedData(s_DataType, RecordList);
 
-					AccessLog = SharingLogBuilder.CreateAppLog(MainWindow_ViewModel, DataTypes.RequestLiterature, details, false, true, null);
+					AccessLog = SharingLogBuilder.CreateAppLog(MainWindow_ViewModel, DataTypes.LiteratureRequest, details, false, true, null);
 				}
 
 				#endregion REQUEST - LITERATURE
@@ -432,7 +432,7 @@ namespace PublicSpeakerSharing
 
 					ProcessImportedData(s_DataType, RecordList);
 
-					AccessLog = SharingLogBuilder.CreateAppLog(MainWindow_ViewModel, DataTypes.RequestHospitality, details, false, true, null);
+					AccessLog = SharingLogBuilder.CreateAppLog(MainWindow_ViewModel, DataTypes.WeekendMeetingSchedule, details, false, true, null);
 				}
 
 				#endregion REQUEST - HOSPITALITY
@@ -445,13 +445,13 @@ namespace PublicSpeakerSharing
 					List<TerritoryAddress> RecordList = [];
 					foreach (TerritoryAddress record in MainWindow_ViewModel.ReceivedNewAddresses.ToList())
 					{
-						string data = ImportOperations.ImportTerritoryAddress(MainWindow_ViewModel, record);
+						string data = NWS_Desktop.DataConnection.AppDataImporter.ImportNewAddress(MainWindow_ViewModel, record);
 						details += AddReceivedDataToHistory(record, data, DataIDs, RecordList);
 					}
 
 					ProcessImportedData(s_DataType, RecordList);
 
-					AccessLog = SharingLogBuilder.CreateAppLog(MainWindow_ViewModel, DataTypes.AddressAdded, details, false, true, null);
+					AccessLog = SharingLogBuilder.CreateAppLog(MainWindow_ViewModel, DataTypes.TerritoryAddress, details, false, true, null);
 				}
 
 				#endregion NEW TERRITORY ADDRESSES

@@ -78,9 +78,9 @@ namespace PublicSpeakerSharing {
 
                 _overseerContext.SaveLocalNeed(SelectedLocalNeed, false);
             }, () => {
-                // Adding is blocked while the program is in registration and needs edit rights; a
+                // Adding is blocked while the program has expired and needs edit rights; a
                 // null UserAccess disables the command.
-                return _overseerContext.RegistrationProcessor.ProgramStatus != ProgramStatuses.Registration &&
+                return _overseerContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired &&
                 _overseerContext.UserAccess != null &&
                 _overseerContext.UserAccess.ScheduleLocalNeedsAccess == ViewAccessTypes.Edit;
             });
@@ -94,7 +94,7 @@ namespace PublicSpeakerSharing {
             return SelectedLocalNeed != null &&
                 _overseerContext.UserAccess != null &&
                 _overseerContext.UserAccess.ScheduleLocalNeedsAccess == ViewAccessTypes.Edit &&
-                _overseerContext.RegistrationProcessor.ProgramStatus != ProgramStatuses.Registration;
+                _overseerContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired;
         }
 
         /// <summary>
@@ -233,7 +233,7 @@ namespace PublicSpeakerSharing {
 
                 var agenda_datetime = HelperMethods.MondayDateToCongregationMidweekMeetingDateTime(
                     clmSchedule.Date,
-                    Context: _overseerContext);
+                    _overseerContext);
 
                 if (clmSchedule.Living1Type == 1) {
 

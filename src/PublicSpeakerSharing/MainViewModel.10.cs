@@ -329,6 +329,8 @@ namespace PublicSpeakerSharing {
 
             // Public talk sharing.
             PublicSpeakerSharingViewModel = new PublicSpeakerSharingViewModel2(NWSDataObject);
+            // The sharing page and its view read the same screen under this name.
+            PublicSpeakerSharingViewModel1 = PublicSpeakerSharingViewModel;
 
             LoadingErrorOperation = StringResolver.GetString(-280672007);
 

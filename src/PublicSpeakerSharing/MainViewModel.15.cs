@@ -135,7 +135,7 @@ namespace PublicSpeakerSharing
 
                 try
                 {
-                    tempCongregationID = await HelperMethods.GenerateUniqueCongregationID(NWSDataObject, true);
+                    tempCongregationID = await HelperMethods.CreateCongregationIdAsync(false, NWSDataObject);
                 }
                 catch (Exception ex)
                 {

@@ -139,7 +139,7 @@ namespace PublicSpeakerSharing
             {
                 // If ID generation fails, the loading flag is cleared and the error is shown
                 // before leaving, so nothing already loaded is cleared.
-                generatedCongregationID = await HelperMethods.GenerateUniqueCongregationID(NWSDataObject, false);
+                generatedCongregationID = await HelperMethods.CreateCongregationIdAsync(false, NWSDataObject);
             }
             catch (Exception ex)
             {

@@ -286,9 +286,8 @@ namespace PublicSpeakerSharing
 
         /// <summary>
         /// The property is named PublicSpeakerSharingViewModel1 but holds a
-        /// PublicSpeakerSharingViewModel2. A separate property, PublicSpeakerSharingViewModel,
-        /// holds another PublicSpeakerSharingViewModel2. Bindings must use the exact property name, so keep the
-        /// two apart.
+        /// PublicSpeakerSharingViewModel2: the same screen as PublicSpeakerSharingViewModel, under
+        /// the name the sharing page and its view bind to.
         /// </summary>
         public PublicSpeakerSharingViewModel2 PublicSpeakerSharingViewModel1
         {

@@ -125,7 +125,7 @@ namespace PublicSpeakerSharing
 
         private void Pair_PropertyChanged(object n, PropertyChangedEventArgs m)
         {
-            if (m.PropertyName == nameof(PublicSpeakerRequestItem.SpeakerID) || m.PropertyName == nameof(PublicSpeakerRequestItem.OutlineNumber)) UpdateButtonStates();
+            if (m.PropertyName == nameof(SpeakerOutlines.SpeakerID) || m.PropertyName == nameof(SpeakerOutlines.Outlines)) UpdateButtonStates();
         }
 
         private void OnButtonLoaded(object n, RoutedEventArgs m)

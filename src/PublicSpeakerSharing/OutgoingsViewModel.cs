@@ -16,7 +16,7 @@ namespace PublicSpeakerSharing
         /// Returns a localized message instead of a schedule when the person id is 0, the start
         /// date is unset or no person is found.
         /// </summary>
-        private string BuildScheduleText(int personId, EmailReportType type, DateTime startDate)
+        private string BuildScheduleText(int personId, EmailAssignmentDutiesTypes type, DateTime startDate)
         {
             // endDate is inclusive. A Monday start gives Monday to Sunday, compared by date only.
             DateTime endDate = startDate.Date.AddDays(6);
@@ -34,17 +34,17 @@ namespace PublicSpeakerSharing
 
             if (person == null)
             {
-                // When no local person matches, the id is tried as a guardian id among public
+                // When no local person matches, the id is tried among public
                 // speakers. A speaker found this way is still used later for the per-person
                 // weekend duties.
-                person = appContext.PublicSpeakersList.FirstOrDefault(p => p.PersonIDGuardian == personId);
+                person = appContext.PublicSpeakersList.FirstOrDefault(p => p.MatchesPersonIDOrID(personId));
                 if (person == null)
                 {
                     return StringResolver.GetString(-280705205);
                 }
             }
 
-            if (type is EmailReportType.LifeAndMinistry or EmailReportType.LifeAndMinistryApplyParts or EmailReportType.LifeAndMinistryOtherParts or EmailReportType.All)
+            if (type is EmailAssignmentDutiesTypes.CLMAll or EmailAssignmentDutiesTypes.CLMSchool or EmailAssignmentDutiesTypes.CLMNonSchool or EmailAssignmentDutiesTypes.All)
             {
                 // Both bounds compare dates only, so any time of day in the stored dates is
                 // ignored.
@@ -52,11 +52,11 @@ namespace PublicSpeakerSharing
 
                 switch (type)
                 {
-                    case EmailReportType.LifeAndMinistryApplyParts:
-                        clmAssignments = clmAssignments.Where(a => a.PartType.IsApplyOrBibleReadingPart());
+                    case EmailAssignmentDutiesTypes.CLMSchool:
+                        clmAssignments = clmAssignments.Where(a => HelperMethods.IsApplyOrBibleReadingPart(a.PartType));
                         break;
-                    case EmailReportType.LifeAndMinistryOtherParts:
-                        clmAssignments = clmAssignments.Where(a => !a.PartType.IsApplyOrBibleReadingPart());
+                    case EmailAssignmentDutiesTypes.CLMNonSchool:
+                        clmAssignments = clmAssignments.Where(a => !HelperMethods.IsApplyOrBibleReadingPart(a.PartType));
                         break;
                     default:
                         break;
@@ -69,7 +69,7 @@ namespace PublicSpeakerSharing
 
                     // The stored date is the Monday of the week. It is converted to the actual
                     // meeting day and time, which can depend on the language group.
-                    DateTime dateTime = clmAssignment.Date.MondayDateToCongregationMidweekMeetingDateTime(appContext, otherGroup);
+                    DateTime dateTime = HelperMethods.MondayDateToCongregationMidweekMeetingDateTime(clmAssignment.Date, appContext, otherGroup);
 
                     text += dateTime.ToString(appContext.Settings.DateFormat) + Environment.NewLine;
                     if (!string.IsNullOrWhiteSpace(otherGroupName))
@@ -101,24 +101,24 @@ namespace PublicSpeakerSharing
                         // For an assistant part the contact is the main participant. For a
                         // demonstration part the assistant is listed instead. Both are found
                         // through the counterpart part type.
-                        if (clmAssignment.PartType.IsAssistantPart())
+                        if (HelperMethods.IsAssistantPart(clmAssignment.PartType))
                         {
-                            text += appContext.CongregationLanguageUI.Contact + ": " + appContext.GetAssignedPersonLabel(clmAssignment.Date, clmAssignment.PartType.GetPartTypeCounterpart(), clmAssignment.School, clmAssignment.LanguageGroupID, NameFormat.FullNameWithTelephone, true);
+                            text += appContext.CongregationLanguageUI.Contact + ": " + appContext.GetAssignedPersonLabel(clmAssignment.Date, HelperMethods.GetPartTypeCounterpart(clmAssignment.PartType), clmAssignment.School, clmAssignment.LanguageGroupID, NameFormat.FullNameWithTelephone, true);
                         }
-                        else if (HelperMethods.IsDemonstrationPart(clmAssignment.PartType.GetApplyPartType(clmAssignment.Date, appContext.CLMSchedulesList.ToList())))
+                        else if (HelperMethods.IsDemonstrationPart(HelperMethods.GetApplyPartType(clmAssignment.PartType, clmAssignment.Date, appContext.CLMSchedulesList.ToList())))
                         {
-                            text += appContext.CongregationLanguageUI.AssistantCLM + ": " + appContext.GetAssignedPersonLabel(clmAssignment.Date, clmAssignment.PartType.GetPartTypeCounterpart(), clmAssignment.School, clmAssignment.LanguageGroupID, NameFormat.FullNameWithTelephone, true);
+                            text += appContext.CongregationLanguageUI.AssistantCLM + ": " + appContext.GetAssignedPersonLabel(clmAssignment.Date, HelperMethods.GetPartTypeCounterpart(clmAssignment.PartType), clmAssignment.School, clmAssignment.LanguageGroupID, NameFormat.FullNameWithTelephone, true);
                         }
                     }
                     text += Environment.NewLine;
 
                     if (ShowContactDetails)
                     {
-                        // The chairman lookup is keyed to the weekend of startDate, not to the
+                        // The chairman lookup is keyed to the week of startDate, not to the
                         // assignment's own date. It runs once per listed assignment, so the
                         // chairman line can appear more than once. It is also appended without a
                         // trailing newline.
-                        CLMAssignment clmChairmanPerson = appContext.CLMAssignmentsList.FirstOrDefault(c => c.Date.MatchesWeekendDate(startDate) && c.PartType == PartTypes.Chairman);
+                        CLMAssignment clmChairmanPerson = appContext.CLMAssignmentsList.FirstOrDefault(c => c.Date.Date >= startDate.Date && c.Date.Date <= endDate && c.PartType == PartTypes.Chairman);
                         if (clmChairmanPerson is not null)
                         {
                             text += appContext.CongregationLanguageUI.Chairman + ": " + appContext.GetPersonLabel(clmChairmanPerson.PersonID, NameFormat.FullNameWithTelephone, true);
@@ -127,7 +127,7 @@ namespace PublicSpeakerSharing
                 }
             }
 
-            if (type is EmailReportType.LocalPublicTalks or EmailReportType.All)
+            if (type is EmailAssignmentDutiesTypes.LocalPublicTalk or EmailAssignmentDutiesTypes.All)
             {
                 List<Assignment> assWeekendMeetingAssignments = appContext.AssignmentsList;
                 var assWeekendMeetingAssignmentQuery = assWeekendMeetingAssignments.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate);
@@ -138,7 +138,7 @@ namespace PublicSpeakerSharing
                 }
             }
 
-            if (type is EmailReportType.AwayPublicTalks or EmailReportType.All)
+            if (type is EmailAssignmentDutiesTypes.AwayPublicTalk or EmailAssignmentDutiesTypes.All)
             {
                 List<Assignment> assWeekendMeetingAssignments = appContext.AssignmentsList;
                 var assWeekendMeetingAssignmentQuery = assWeekendMeetingAssignments.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate);
@@ -149,7 +149,7 @@ namespace PublicSpeakerSharing
                 }
             }
 
-            if (type is EmailReportType.WeekendMeeting or EmailReportType.All)
+            if (type is EmailAssignmentDutiesTypes.Weekend or EmailAssignmentDutiesTypes.All)
             {
                 List<Assignment> assWeekendMeetingAssignments = appContext.AssignmentsList;
                 // Weekend meeting items are taken only from the last two days of the week. For a
@@ -164,7 +164,7 @@ namespace PublicSpeakerSharing
                     OtherGroup otherGroup = assignment.LanguageGroupID > 0 ? appContext.OtherGroupsList.FirstOrDefault(og => og.ID == assignment.LanguageGroupID) : null;
                     string otherGroupName = otherGroup?.Name ?? string.Empty;
 
-                    DateTime date = assignment.Date.SaturdayDateToCongregationWeekendMeetingDateTime(appContext, otherGroup);
+                    DateTime date = HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(assignment.Date, appContext, otherGroup);
 
                     // Type 0 items print through BuildAssignmentText, so the group name is only
                     // printed here for other types.
@@ -200,7 +200,7 @@ namespace PublicSpeakerSharing
                             }
                             text += appContext.GetOutlineDisplayText(localPublicTalk.Date, localPublicTalk, true, true) + Environment.NewLine;
 
-                            WeekendMeetingSchedule weekendMeeting = appContext.WeekendMeetingSchedules.FirstOrDefault(w => w.PublicTalkScheduleID == localPublicTalk.ID);
+                            WeekendMeetingSchedule weekendMeeting = appContext.WeekendMeetingSchedules.FirstOrDefault(w => w.Date.Date == localPublicTalk.Date.Date && w.LanguageGroupID == localPublicTalk.LanguageGroupID);
 
                             if (weekendMeeting is not null)
                             {
@@ -216,14 +216,14 @@ namespace PublicSpeakerSharing
                     }
                     else if (assignment.AssignTo == 0 && person.MatchesPersonIDOrID(assignment.UserID))
                     {
-                        date = assignment.Date.SaturdayDateToCongregationWeekendMeetingDateTime(appContext);
+                        date = HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(assignment.Date, appContext);
                         text += date.ToString(appContext.Settings.DateFormat) + Environment.NewLine;
                         text += appContext.GetGroupAssignmentTypeName(assignment.Type, otherGroup, 0) + Environment.NewLine;
                     }
                 }
             }
 
-            if (type is EmailReportType.FieldServiceMeetings or EmailReportType.All)
+            if (type is EmailAssignmentDutiesTypes.FieldService or EmailAssignmentDutiesTypes.All)
             {
                 List<Assignment> assWeekendMeetingAssignments = appContext.AssignmentsList;
                 var assWeekendMeetingAssignmentQuery = assWeekendMeetingAssignments.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate);
@@ -233,9 +233,7 @@ namespace PublicSpeakerSharing
                     text += assignment.Date.ToString(appContext.Settings.DateFormat) + Environment.NewLine;
                     text += appContext.GetGroupAssignmentTypeName(assignment.Type, null, 0) + Environment.NewLine;
 
-                    // A field service meeting is matched by calendar date and by the same type
-                    // value as the assignment.
-                    FieldServiceMeeting fieldServiceMeeting = appContext.FieldServiceMeetingsList.FirstOrDefault(fs => fs.Date.Date == assignment.Date.Date && fs.Type == assignment.Type);
+                    FieldServiceMeeting fieldServiceMeeting = appContext.FieldServiceMeetingsList.FirstOrDefault(fs => fs.ID == assignment.FieldServiceMeetingID);
 
                     if (fieldServiceMeeting is not null)
                     {
@@ -251,7 +249,7 @@ namespace PublicSpeakerSharing
 
             }
 
-            if (type is EmailReportType.Duties or EmailReportType.All)
+            if (type is EmailAssignmentDutiesTypes.Duties or EmailAssignmentDutiesTypes.All)
             {
                 List<Duty> dutiesList = appContext.DutiesList;
                 var dutiesQuery = dutiesList.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate);
@@ -260,7 +258,7 @@ namespace PublicSpeakerSharing
                 {
                     // Duties dated on a Monday belong to the midweek meeting. All others are
                     // converted as weekend dates.
-                    DateTime date = dt.Date.DayOfWeek == DayOfWeek.Monday ? dt.Date.MondayDateToCongregationMidweekMeetingDateTime(appContext) : dt.Date.SaturdayDateToCongregationWeekendMeetingDateTime(appContext);
+                    DateTime date = dt.Date.DayOfWeek == DayOfWeek.Monday ? HelperMethods.MondayDateToCongregationMidweekMeetingDateTime(dt.Date, appContext) : HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(dt.Date, appContext);
                     // When duties are assigned by period, value 0, a Monday duty shows the whole
                     // week range, Monday to Sunday, instead of a meeting date.
                     if (dt.Date.DayOfWeek == DayOfWeek.Monday && appContext.CongregationSchedule.DutiesAssignByPeriod == 0)
@@ -291,9 +289,8 @@ namespace PublicSpeakerSharing
             if (person is not null)
             {
                 List<TerritoryAssignment> sortable = appContext.TerritoryAssignmentsList;
-                // Only open assignments, those with no CompletedDate, are listed, oldest first.
-                // The match uses person.ID, while the person was looked up by PersonID.
-                var sortableQuery = sortable.Where(t => t.PersonID == person.ID && t.CompletedDate == null);
+                // Only open assignments, those with no DateCompleted, are listed, oldest first.
+                var sortableQuery = sortable.Where(t => t.AssignedPublisherID == person.ID && t.DateCompleted == null);
 
                 foreach (TerritoryAssignment ta in sortableQuery.OrderBy(na => na.DateAssigned))
                 {
@@ -301,7 +298,7 @@ namespace PublicSpeakerSharing
                     // in months. For example, a territory assigned on 15 January with a period of
                     // 4 is due on 15 May. Value is read without a check, so an open assignment
                     // with no DateAssigned would throw.
-                    text += appContext.CongregationLanguageUI.Territory + ": " + appContext.MonthBlockObjectGetTerritoryNumber(ta.TerritoryID, null) + ", " +
+                    text += appContext.CongregationLanguageUI.Territory + ": " + appContext.GetDbTerritoryDisplayNumberById(ta.TerritoryID, null) + ", " +
                         appContext.CongregationLanguageUI.DueDate + ": " + ta.DateAssigned.Value.AddMonths(appContext.CongregationTerritory.TerritoriesOverduePeriod).ToString(appContext.Settings.DateFormat) + Environment.NewLine;
                 }
             }
@@ -311,11 +308,11 @@ namespace PublicSpeakerSharing
             if (person is not null && person.GroupResponsibility == GroupResponsibilities.Overseer)
             {
                 List<TerritoryAssignment> ages = appContext.TerritoryAssignmentsList;
-                var agesQuery = ages.Where(ta => ta.CompletedDate == null);
+                var agesQuery = ages.Where(ta => ta.DateCompleted == null);
 
                 foreach (TerritoryAssignment ta in agesQuery.OrderBy(na => na.DateAssigned))
                 {
-                    text += appContext.CongregationLanguageUI.Territory + ": " + appContext.MonthBlockObjectGetTerritoryNumber(ta.TerritoryID, null) + ", " +
+                    text += appContext.CongregationLanguageUI.Territory + ": " + appContext.GetDbTerritoryDisplayNumberById(ta.TerritoryID, null) + ", " +
                         appContext.CongregationLanguageUI.DueDate + ": " + ta.DateAssigned.Value.AddMonths(appContext.CongregationTerritory.TerritoriesOverduePeriod).ToString(appContext.Settings.DateFormat) + Environment.NewLine;
                 }
             }
@@ -333,7 +330,7 @@ namespace PublicSpeakerSharing
         {
             DateTime dateTimeTo = dateTime.Date.AddDays(6);
 
-            Assignment assSchedule = appContext.AssignmentsList.FirstOrDefault(a => a.Date.MatchesWeekendDate(dateTime) && a.Type is AssignmentTypes.LocalPublicTalk);
+            Assignment assSchedule = appContext.AssignmentsList.FirstOrDefault(a => a.Date.Date >= dateTime.Date && a.Date.Date <= dateTimeTo && a.Type is AssignmentTypes.LocalPublicTalk);
 
             if (assSchedule is not null)
             {
@@ -344,7 +341,7 @@ namespace PublicSpeakerSharing
                 }
                 else
                 {
-                    PublicSpeakerCongregation publicSpeakerCongregation = appContext.PublicSpeakerCongregationsList.FirstOrDefault(p => p.CongregationID == assSchedule.PublicSpeakerCongregationID);
+                    PublicSpeakerCongregation publicSpeakerCongregation = appContext.PublicSpeakerCongregationsList.FirstOrDefault(p => p.ID == assSchedule.PublicSpeakerCongregationID);
 
                     if (publicSpeakerCongregation is not null)
                     {

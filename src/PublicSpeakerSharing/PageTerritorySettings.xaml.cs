@@ -24,7 +24,7 @@ public sealed partial class TerritorySettingsViewModel : ObservableObject
 
     private List<IdNameItem> mapOverlays;
 
-    private LanguageInfo selectedAddressLanguage;
+    private Language selectedAddressLanguage;
 
     private IdNameItem selectedAppDefaultMapOverlay;
 
@@ -95,7 +95,7 @@ public sealed partial class TerritorySettingsViewModel : ObservableObject
     /// Each newly selected language gets the shared handler, so editing its fields tells the
     /// territory data that the languages changed.
     /// </summary>
-    public LanguageInfo SelectedAddressLanguage
+    public Language SelectedAddressLanguage
     {
         get
         {
@@ -284,6 +284,8 @@ public sealed partial class TerritorySettingsViewModel : ObservableObject
             }
         }
     }
+
+    public TerritoryTypes TerritorSettingsSelectedTerritoryType => (TerritoryTypes)this.TerritorSettingsSelectedTerritoryTypeIndex;
 
     /// <summary>
     /// Each per-type flag is stored once for each territory type. Any type other than in-person,
@@ -924,7 +926,7 @@ public sealed partial class TerritorySettingsViewModel : ObservableObject
     /// </summary>
     private void AddLanguage()
     {
-        LanguageInfo language = new LanguageInfo();
+        Language language = new Language();
         language.ID = HelperMethods.GetNextID(from a in this.congregationData.TerritoryAddressLanguages
                                               select a.ID);
         language.Name = StringResolver.GetString(-280926410) + this.congregationData.ProgramUI.Language + StringResolver.GetString(-280926402);

@@ -56,12 +56,12 @@ namespace PublicSpeakerSharing
             // so a cleared or changed selection is not fetched here.
             if ((selectedCircuit != null) && (selectedCircuit == viewModel.PublicSpeakerSharingViewModel1.SelectedCircuit))
             {
-                await viewModel.PublicSpeakerSharingViewModel1.lxe(selectedCircuit);
+                await viewModel.PublicSpeakerSharingViewModel1.JoinCircuitAsync(selectedCircuit);
             }
 
             // viewModel is checked again because Unloaded may have cleared it during the await
             // above.
-            if (viewModel != null) await viewModel.PublicSpeakerSharingViewModel1.lue();
+            if (viewModel != null) await viewModel.PublicSpeakerSharingViewModel1.UpdateContactInformation();
         }
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
@@ -80,9 +80,9 @@ namespace PublicSpeakerSharing
         {
             if (viewModel == null) return;
 
-            // Recomputes the congregation list first; the selection is read afterwards and
+            // Refreshes the circuit actions first; the selection is read afterwards and
             // reapplied by identity after the ItemsSource refresh, which would otherwise drop it.
-            viewModel.PublicSpeakerSharingViewModel1.luc();
+            viewModel.PublicSpeakerSharingViewModel1.NotifyAdministrationChanged();
 
             var selectedCongregation = viewModel.PublicSpeakerSharingViewModel1.SelectedPublicSpeakerCongregation;
 
@@ -222,7 +222,7 @@ namespace PublicSpeakerSharing
         private void SaveButton_Click(object sender, RoutedEventArgs e)
         {
             // Uses the congregation and field captured when the popup opened.
-            if (viewModel != null) viewModel.PublicSpeakerSharingViewModel1.lud(editedCongregation!, isEditingAddress, EditTextBox.Text);
+            if (viewModel != null) viewModel.PublicSpeakerSharingViewModel1.TrySaveCongregationDetail(editedCongregation!, isEditingAddress, EditTextBox.Text);
             EditPopup.IsOpen = false;
             (isEditingAddress ? EditAddressButton : EditNotesButton).Focus();
         }
@@ -277,7 +277,7 @@ namespace PublicSpeakerSharing
             if ((e.PropertyName == nameof(viewModel.PublicSpeakerSharingViewModel1.MyCircuitsSelected))
                 || (e.PropertyName == nameof(viewModel.PublicSpeakerSharingViewModel1.SelectedCircuit)))
             {
-                viewModel.PublicSpeakerSharingViewModel1.luc();
+                viewModel.PublicSpeakerSharingViewModel1.NotifyAdministrationChanged();
             }
 
             // Sharing data is fetched on circuit change only while connected and with a circuit
@@ -286,12 +286,12 @@ namespace PublicSpeakerSharing
                 && (viewModel.PublicSpeakerSharingViewModel1.SharingStatus == SharingRequestStates.Connected)
                 && (viewModel.PublicSpeakerSharingViewModel1.SelectedCircuit != null))
             {
-                await viewModel.PublicSpeakerSharingViewModel1.lxe(viewModel.PublicSpeakerSharingViewModel1.SelectedCircuit);
+                await viewModel.PublicSpeakerSharingViewModel1.JoinCircuitAsync(viewModel.PublicSpeakerSharingViewModel1.SelectedCircuit);
             }
 
             if ((e.PropertyName == nameof(viewModel.PublicSpeakerSharingViewModel1.SelectedPublicSpeakerCongregation))
-                || (e.PropertyName == nameof(viewModel.PublicSpeakerSharingViewModel1.ShowOnlyUpdatedPublicSpeakerCongregations))
-                || (e.PropertyName == nameof(viewModel.PublicSpeakerSharingViewModel1.ShowOnlyUpdatedPublicSpeakerCongregationDetails)))
+                || (e.PropertyName == nameof(viewModel.PublicSpeakerSharingViewModel1.SelectedPublicSpeakerCongregationPTCInformation))
+                || (e.PropertyName == nameof(viewModel.PublicSpeakerSharingViewModel1.SelectedPublicSpeakerCongregationCOBEInformation)))
             {
                 UpdateDetails();
             }
@@ -304,7 +304,7 @@ namespace PublicSpeakerSharing
                 EditPopup.IsOpen = false;
             }
 
-            if ((e.PropertyName == nameof(viewModel.PublicSpeakerSharingViewModel1.PublicSpeakerCongregationsDynamicList)))
+            if ((e.PropertyName == nameof(viewModel.PublicSpeakerSharingViewModel1.PublicSpeakerCongregationsWithRequestCounts)))
             {
                 RefreshSelection();
             }
@@ -312,23 +312,23 @@ namespace PublicSpeakerSharing
             if ((e.PropertyName == nameof(viewModel.PublicSpeakerSharingViewModel1.MyCircuitsList))
                 || (e.PropertyName == nameof(viewModel.PublicSpeakerSharingViewModel1.MyCircuitsSelected)))
             {
-                await viewModel.PublicSpeakerSharingViewModel1.lue();
+                await viewModel.PublicSpeakerSharingViewModel1.UpdateContactInformation();
             }
         }
 
         private void DataObject_PropertyChanged(object? sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             // Language changes alter displayed circuit texts, so the circuit list is rebound.
-            if (e.PropertyName == nameof(Storage.ProgramLanguage))
+            if (e.PropertyName == nameof(CongregationDataViewModel.ProgramLanguage))
             {
                 CircuitsGrid.GetBindingExpression(ItemsControl.ItemsSourceProperty)?.UpdateTarget();
             }
 
-            // These settings change names, order or eligibility of congregations, so the list and
+            // These lists change the congregations, circuits and request counts shown, so the list and
             // selection are rebuilt.
-            if ((e.PropertyName == nameof(Storage.OtherCircuitName))
-                || (e.PropertyName == nameof(Storage.OtherCircuitSortOrder))
-                || (e.PropertyName == nameof(Storage.PersonPublicSpeakerProhibitedCircuit)))
+            if ((e.PropertyName == nameof(CongregationDataViewModel.CircuitsList))
+                || (e.PropertyName == nameof(CongregationDataViewModel.PublicSpeakerCongregationsList))
+                || (e.PropertyName == nameof(CongregationDataViewModel.PublicSpeakerRequestsList)))
             {
                 RefreshSelection();
             }

@@ -1945,7 +1945,7 @@ namespace PublicSpeakerSharing
         /// or away talks are offered; for another, its listed public speakers. The list is then
         /// narrowed by the outline filter and the search text.
         /// </summary>
-        private void LoadSpeakers(bool sortByRecent)
+        internal void LoadSpeakers(bool sortByRecent)
         {
             var speakers = new List<Person>();
 

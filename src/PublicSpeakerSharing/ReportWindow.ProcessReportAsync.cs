@@ -192,7 +192,7 @@ namespace PublicSpeakerSharing
 					{
 						// Cards are ordered by reversed full name so multi-person output comes out in a stable
 						// alphabetical order, whatever order the people were selected in.
-						result = new FieldServiceReportExporter(appContext).GeneratePersonDocuments(SelectedPersonsToPrint.OrderBy((NWS_Desktop.Models.Person person) => person.FullNameReverse).ToList(), YearsList.Where((ServiceYear year) => year.IsSelected).ToList(), (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, CombineInto1File, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
+						result = new FieldServiceReportExporter(appContext).GeneratePersonDocuments(SelectedPersonsToPrint.OrderBy((NWS_Desktop.Models.Person person) => person.FullNameReverse).ToList(), YearsList.Where((ServiceYear year) => year.IsSelected).Select((ServiceYear year) => new NWS_Desktop.Models.Year { Number = year.Number, IsSelected = year.IsSelected }).ToList(), (NWS_Desktop.UI_Objects.Enums.NameFormat)appContext.Settings.SelectedNameFormatIndex, CombineInto1File, SelectedTemplate.FilePath, generator.OutputPath, generator.Format);
 						generator.Succeeded = result.Item1;
 						appContext.pendingIds = result.Item2;
 						// This records a card export failure separately from Succeeded so callers

@@ -15,16 +15,16 @@ public partial class SaveAndPrintPanel : UserControl
     /// </summary>
     private void CheckListBox_ItemChecked(object sender, ItemCheckedEventArgs e)
     {
-        // Update view mode counters after checking/unchecking individual congregations
-        ((MainViewModel)DataContext).SaveAndPrintViewModel.UpdatePersonViewModeCounters();
+        // Announce the person selection after checking/unchecking an item
+        ((MainViewModel)DataContext).SaveAndPrintViewModel.NotifyPersonObjectsChanged();
     }
 
     /// <summary>
-    /// Only the operations counters are refreshed here; the person counters are left as they were.
+    /// Only the territory selection is announced here; the person selection is left as it was.
     /// </summary>
     private void OperationsBasedCongregations_ItemChecked(object sender, ItemCheckedEventArgs e)
     {
-        // Update view mode counters after checking/unchecking operations-based congregations
-        ((MainViewModel)DataContext).SaveAndPrintViewModel.UpdateOperationsViewModeCounters();
+        // Announce the territory selection after checking/unchecking an item
+        ((MainViewModel)DataContext).SaveAndPrintViewModel.NotifyTerritoryObjectsChanged();
     }
 }

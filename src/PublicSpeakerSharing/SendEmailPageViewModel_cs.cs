@@ -30,23 +30,23 @@ namespace PublicSpeakerSharing
             }
             else if (SelectedSpecialEmailFilter == 2)
             {
-                EmailToPersonsFilteredList = GetPersonsForAssignments(EmailReportType.Active, EmailFilterPeriods.ElementAtOrDefault(SelectedEmailFilterPeriod)).Where(a => CanAddPersonFilter(a)).ToList();
+                EmailToPersonsFilteredList = GetPersonsForAssignments(EmailAssignmentDutiesTypes.CLMAll, EmailFilterPeriods.ElementAtOrDefault(SelectedEmailFilterPeriod)).Where(a => CanAddPersonFilter(a)).ToList();
             }
             else if (SelectedSpecialEmailFilter == 3)
             {
-                EmailToPersonsFilteredList = GetPersonsForAssignments(EmailReportType.ActiveNoEmail, EmailFilterPeriods.ElementAtOrDefault(SelectedEmailFilterPeriod)).Where(a => !IsAlreadyAdded(a)).ToList();
+                EmailToPersonsFilteredList = GetPersonsForAssignments(EmailAssignmentDutiesTypes.CLMSchool, EmailFilterPeriods.ElementAtOrDefault(SelectedEmailFilterPeriod)).Where(a => !IsAlreadyAdded(a)).ToList();
             }
             else if (SelectedSpecialEmailFilter == 4)
             {
-                EmailToPersonsFilteredList = GetPersonsForAssignments(EmailReportType.ActiveWithEmail, EmailFilterPeriods.ElementAtOrDefault(SelectedEmailFilterPeriod)).Where(a => CanAddSpeaker(a)).ToList();
+                EmailToPersonsFilteredList = GetPersonsForAssignments(EmailAssignmentDutiesTypes.CLMNonSchool, EmailFilterPeriods.ElementAtOrDefault(SelectedEmailFilterPeriod)).Where(a => CanAddSpeaker(a)).ToList();
             }
             else if (SelectedSpecialEmailFilter == 5)
             {
-                EmailToPersonsFilteredList = GetPersonsForAssignments(EmailReportType.InactiveWithEmail, EmailFilterPeriods.ElementAtOrDefault(SelectedEmailFilterPeriod)).Where(a => CanAddGroupMember(a)).ToList();
+                EmailToPersonsFilteredList = GetPersonsForAssignments(EmailAssignmentDutiesTypes.Weekend, EmailFilterPeriods.ElementAtOrDefault(SelectedEmailFilterPeriod)).Where(a => CanAddGroupMember(a)).ToList();
             }
             else if (SelectedSpecialEmailFilter == 6)
             {
-                EmailToPersonsFilteredList = GetPersonsForAssignments(EmailReportType.Inactive, EmailFilterPeriods.ElementAtOrDefault(SelectedEmailFilterPeriod)).Where(a => !IsAlreadyAdded(a)).ToList();
+                EmailToPersonsFilteredList = GetPersonsForAssignments(EmailAssignmentDutiesTypes.FieldService, EmailFilterPeriods.ElementAtOrDefault(SelectedEmailFilterPeriod)).Where(a => !IsAlreadyAdded(a)).ToList();
             }
             else if (SelectedSpecialEmailFilter == 7)
             {
@@ -54,7 +54,7 @@ namespace PublicSpeakerSharing
             }
             else if (SelectedSpecialEmailFilter == 8)
             {
-                EmailToPersonsFilteredList = GetCombinedPersonsForWeek(EmailReportType.Sisters, EmailFilterPeriods.ElementAtOrDefault(SelectedEmailFilterPeriod)).Where(a => !IsAlreadyAdded(a)).ToList();
+                EmailToPersonsFilteredList = GetCombinedPersonsForWeek(EmailAssignmentDutiesTypes.All, EmailFilterPeriods.ElementAtOrDefault(SelectedEmailFilterPeriod)).Where(a => !IsAlreadyAdded(a)).ToList();
             }
             else if (SelectedSpecialEmailFilter == 9)
             {
@@ -62,7 +62,7 @@ namespace PublicSpeakerSharing
             }
             else if (SelectedSpecialEmailFilter == 10)
             {
-                EmailToPersonsFilteredList = GetPersonsForAssignments(EmailReportType.RegularPublishers, EmailFilterPeriods.ElementAtOrDefault(SelectedEmailFilterPeriod)).Where(a => CanAddFieldGroupMember(a)).ToList();
+                EmailToPersonsFilteredList = GetPersonsForAssignments(EmailAssignmentDutiesTypes.LocalPublicTalk, EmailFilterPeriods.ElementAtOrDefault(SelectedEmailFilterPeriod)).Where(a => CanAddFieldGroupMember(a)).ToList();
             }
             else if (SelectedSpecialEmailFilter == 11)
             {
@@ -154,8 +154,8 @@ namespace PublicSpeakerSharing
                 var otherEmailToPersonsFilteredList = new List<Person>();
                 foreach (var type in appContext.OtherGroupsList)
                 {
-                    // Other-group entries whose id matches no person are dropped.
-                    var personToAdd = appContext.PersonsListHere.FirstOrDefault(p => p.MatchesPersonIDOrID(type.OtherID));
+                    // Groups whose captain matches no person are dropped.
+                    var personToAdd = appContext.PersonsListHere.FirstOrDefault(p => p.MatchesPersonIDOrID(type.CaptainID));
                     if (personToAdd != null && !IsAlreadyAdded(personToAdd))
                     {
                         otherEmailToPersonsFilteredList.Add(personToAdd);
@@ -168,6 +168,59 @@ namespace PublicSpeakerSharing
             {
                 EmailToPersonsFilteredList = new List<Person>();
             }
+        }
+
+        public bool HasEmails => Emails.Count > 0;
+        public bool HasUnsentEmails => Emails.Any(a => a.Result == EmailResultTypes.Unsent);
+        public bool HasUnsentOrFailedEmails => Emails.Any(a => a.Result == EmailResultTypes.Unsent || a.Result == EmailResultTypes.Error);
+        public bool HasFailedEmails => Emails.Any(a => a.Result == EmailResultTypes.Error);
+
+        /// <summary>
+        /// Persons with a duty in the seven days from startDate, limited to EmailToPersonsAssignFilter.
+        /// </summary>
+        private List<Person> GetDutyPersonsForWeek(DateTime startDate)
+        {
+            DateTime endDate = startDate.Date.AddDays(6);
+            List<Person> persons = new List<Person>();
+            foreach (Duty duty in appContext.DutiesList.Where(a => a.Date >= startDate && a.Date <= endDate && a.AssignTo == AssignToTypes.Person))
+            {
+                DutyMatch dutyMatch = new DutyMatch { Duty = duty };
+                Person person = appContext.EmailToPersonsAssignFilter.FirstOrDefault(dutyMatch.IsDutyUser);
+                if (person != null && !persons.Any(dutyMatch.IsDutyUserCopy))
+                {
+                    persons.Add(person);
+                }
+            }
+            return persons;
+        }
+
+        /// <summary>
+        /// Persons with assignments of the type or duties in the week, each once; assignment
+        /// holders come first.
+        /// </summary>
+        private List<Person> GetCombinedPersonsForWeek(EmailAssignmentDutiesTypes type, DateTime startDate)
+        {
+            return GetPersonsForAssignments(type, startDate).Concat(GetDutyPersonsForWeek(startDate)).GroupBy(a => a.ID).Select(a => a.First()).ToList();
+        }
+
+        /// <summary>
+        /// Persons holding a territory longer than the overdue period; a territory assigned to a
+        /// group is reported to the group's overseer.
+        /// </summary>
+        private List<Person> GetOverduePersons()
+        {
+            List<Person> persons = new List<Person>();
+            foreach (TerritoryAssignment territoryAssignment in appContext.TerritoryAssignmentsList.Where(a => a.DateAssigned != null && a.DateCompleted == null && a.DateAssigned < DateTime.Now.AddMonths(-appContext.CongregationTerritory.TerritoriesOverduePeriod)))
+            {
+                Person person = territoryAssignment.AssignedPublisherID > 0
+                    ? appContext.PersonsListHere.FirstOrDefault(a => a.MatchesPersonIDOrID(territoryAssignment.AssignedPublisherID))
+                    : appContext.PersonsListHere.FirstOrDefault(a => territoryAssignment.AssignedFieldServiceGroupID > 0 && a.FieldServiceGroupID == territoryAssignment.AssignedFieldServiceGroupID && a.GroupResponsibility == GroupResponsibilities.Overseer);
+                if (person != null && !persons.Contains(person))
+                {
+                    persons.Add(person);
+                }
+            }
+            return persons;
         }
 
         /// <summary>

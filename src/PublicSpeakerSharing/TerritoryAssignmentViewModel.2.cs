@@ -73,12 +73,12 @@ namespace PublicSpeakerSharing
         {
             get
             {
-                List<Person> persons = appContext.PersonListAssignTerritory.Where(p => p.TerritoryAccess == 1 || p.TerritoryAccess == 2).ToList();
+                List<Person> persons = appContext.PersonListAssignTerritory.Where(p => appContext.SharedPersonsList.Any(s => s.ID == p.ID && (s.UserAccess.TerritoriesAccess == ViewAccessTypes.View || s.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit))).ToList();
                 // For an address with apartments the assignee comes from the selected apartment,
                 // otherwise from the address; either may be null.
                 int? personId = ((SelectedTerritoryAddress?.HasApartments ?? false) ? SelectedTerritoryAddressApartment?.PersonID : SelectedTerritoryAddress?.PersonID);
                 Person person = appContext.PersonsList.FirstOrDefault(p => p.ID == personId);
-                // The current assignee is added even without territory access 1 or 2, so the
+                // The current assignee is added even without view or edit access to territories, so the
                 // selector can still show the person already stored.
                 if (person != null && !persons.Any(p => p.ID == person.ID))
                 {

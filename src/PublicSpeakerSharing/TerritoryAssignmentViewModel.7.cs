@@ -418,7 +418,7 @@ namespace PublicSpeakerSharing
         private bool IsApartmentOfSelectedAddress(TerritoryAddressApartment a) { return a.TerritoryAddressID == this.SelectedTerritoryAddress.ID; }
 
         //Determines which of the fetched Language objects should be shown
-        private bool IsSelectedApartmentLanguage(LanguageInfo a) { return a.ID == this.SelectedTerritoryAddressApartment.LanguageID; }
+        private bool IsSelectedApartmentLanguage(Language a) { return a.ID == this.SelectedTerritoryAddressApartment.LanguageID; }
 
         //Determines which of the fetched Publisher objects should be shown
         private bool MatchesAssignedPublisher(Person a) { return a.MatchesPersonIDOrID(this.DefaultTerritoryAssignment.AssignedPublisherID); }

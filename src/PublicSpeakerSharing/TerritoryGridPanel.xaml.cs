@@ -25,23 +25,23 @@ namespace PublicSpeakerSharing
         // changes which sort mode a header picks. Indexes above four change nothing.
         if (header.Column.DisplayIndex == 0)
         {
-          ((MainViewModel)DataContext).TerritoriesViewModel.SetSortMode(MapMode.Number);
+          ((MainViewModel)DataContext).TerritoriesViewModel.SetTerritoryListFilter(MapMode.Number);
         }
         else if (header.Column.DisplayIndex == 1)
         {
-          ((MainViewModel)DataContext).TerritoriesViewModel.SetSortMode(MapMode.Name);
+          ((MainViewModel)DataContext).TerritoriesViewModel.SetTerritoryListFilter(MapMode.Name);
         }
         else if (header.Column.DisplayIndex == 2)
         {
-          ((MainViewModel)DataContext).TerritoriesViewModel.SetSortMode(MapMode.Type);
+          ((MainViewModel)DataContext).TerritoriesViewModel.SetTerritoryListFilter(MapMode.Type);
         }
         else if (header.Column.DisplayIndex == 3)
         {
-          ((MainViewModel)DataContext).TerritoriesViewModel.SetSortMode(MapMode.LastWorked);
+          ((MainViewModel)DataContext).TerritoriesViewModel.SetTerritoryListFilter(MapMode.LastWorked);
         }
         else if (header.Column.DisplayIndex == 4)
         {
-          ((MainViewModel)DataContext).TerritoriesViewModel.SetSortMode(MapMode.Assignee);
+          ((MainViewModel)DataContext).TerritoriesViewModel.SetTerritoryListFilter(MapMode.Assignee);
         }
       }
     }

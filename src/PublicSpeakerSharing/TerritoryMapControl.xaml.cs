@@ -124,11 +124,11 @@ namespace PublicSpeakerSharing
             this.tvm = ((MainViewModel)this.DataContext).TerritoriesViewModel;
             this.tmmvm = ((MainViewModel)this.DataContext).TerritoriesMasterMapViewModel;
             // The view model calls back into this control through these parameterless delegates.
-            this.tmmvm.RefreshPaperBoundary = new Action(this.Call_RefreshPaperBoundary_NonParam);
+            this.tmmvm.MapLayoutChanged = new Action(this.Call_RefreshPaperBoundary_NonParam);
             this.tmmvm.TerritoryBoundaryChanged = new Action(this.Call_RefreshTerritoriesLayer_NonParam);
-            this.tmmvm.RefreshOverallBoundary = new Action(this.Call_RefreshOverallBoundary_NonParam);
-            this.tmmvm.RefreshOverallBoundaryStyle = new Action(this.Call_RefreshOverallBoundaryStyle_NonParam);
-            this.tmmvm.ClearOverallBoundary = new Action(this.Call_ClearOverallBoundary_NonParam);
+            this.tmmvm.BoundaryImported = new Action(this.Call_RefreshOverallBoundary_NonParam);
+            this.tmmvm.OverallBoundaryChanged = new Action(this.Call_RefreshOverallBoundaryStyle_NonParam);
+            this.tmmvm.BoundaryDeleted = new Action(this.Call_ClearOverallBoundary_NonParam);
             this.tmmvm.CreateLabelsLayer = new Action(this.Call_CreateLabelsLayer_NonParam);
             this.tmmvm.UpdateShowKingdomHall = new Action(this.Call_UpdateShowKingdomHall_NonParam);
             this.tmmvm.UpdateShowPublisherAddresses = new Action(this.Call_UpdateShowPublisherAddresses_NonParam);
@@ -327,10 +327,10 @@ namespace PublicSpeakerSharing
 
                 try
                 {
-                    // RefreshTerritoryCategoriesSelection changes SelectedTerritoryCategories. The
+                    // UpdateSelectedCategories changes SelectedTerritoryCategories. The
                     // flag keeps the re-entrant SelectionChanged from queuing another round.
                     this.updatingTerritoryCategories = true;
-                    this.tmmvm.RefreshTerritoryCategoriesSelection(this.tmmvm.SelectedTerritoryCategories, comboBoxAdv.Items, userChangedAll, allWasRemoved, resetWasRemoved);
+                    this.tmmvm.UpdateSelectedCategories(this.tmmvm.SelectedTerritoryCategories, comboBoxAdv.Items, userChangedAll, allWasRemoved, resetWasRemoved);
                 }
                 finally
                 {
@@ -378,8 +378,8 @@ namespace PublicSpeakerSharing
         }
 
         /// <summary>
-        /// Right-click while in label mode picks the label nearest the click, within 500 m and at
-        /// most one result, for editing.
+        /// Right-click while in label mode finds the label nearest the click, within 500 m and at
+        /// most one result, and removes it.
         /// </summary>
         private void MapView_Main_MapRightClick_Main(MapClickMapViewEventArgs e)
         {
@@ -403,7 +403,7 @@ namespace PublicSpeakerSharing
                     Feature nearestLabel = nearestLabels.FirstOrDefault();
 
                     if (nearestLabel != null)
-                        this.tmmvm.SwapEditingLabel(nearestLabel.Id);
+                        this.tmmvm.RemoveLabel(nearestLabel.Id);
                 }
             }
         }
@@ -415,7 +415,7 @@ namespace PublicSpeakerSharing
         private void MapView_Main_MapMiddleClick_Main(MapClickMapViewEventArgs e)
         {
             if (this.tmmvm.CanEditMap && this.tmmvm.IsAddingEditingLabels)
-                this.tmmvm.AddEditingLabel(e.WorldX, e.WorldY);
+                this.tmmvm.AddLabel(e.WorldX, e.WorldY);
         }
 
         /// <summary>
@@ -743,7 +743,7 @@ namespace PublicSpeakerSharing
                         {
                             // Each polygon's label text goes into the "Text" column read by
                             // territoryTextStyle.
-                            string territoryLabel = this.ndo.GetTerritoryLabel(0, territory);
+                            string territoryLabel = this.ndo.GetTerritoryCodeAndName(0, territory);
                             Feature territoryFeature = new Feature(territory.MapPolygon, territory.ID.ToString());
                             territoryFeature.ColumnValues["Text"] = territoryLabel;
                             // A territory ID that appears twice is added only once, because the
@@ -1211,7 +1211,7 @@ namespace PublicSpeakerSharing
 
         /// <summary>
         /// Geocodes the congregation's stored kingdom hall address, saves the point and zooms to
-        /// it. With no address, the view model is asked to check the address instead.
+        /// it. With no address, the view model shows its message instead.
         /// </summary>
         private async void MasterMapLocate_Click(object sender, RoutedEventArgs e)
         {
@@ -1219,7 +1219,7 @@ namespace PublicSpeakerSharing
             {
                 if (string.IsNullOrWhiteSpace(this.ndo.Congregation.KingdomHallAddress))
                 {
-                    this.tmmvm.CheckAddress();
+                    this.tmmvm.ShowMessageOnUiThread();
                     return;
                 }
 

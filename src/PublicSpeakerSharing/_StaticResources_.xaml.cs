@@ -26,7 +26,7 @@ namespace PublicSpeakerSharing
 
                 // A null date also yields empty text, so unscheduled slots show blank rather than
                 // a placeholder.
-                DateTime? date = viewModel.GetDate(index, true);
+                DateTime? date = viewModel.GetCurrentTerritoryCheckoutDate(index, true);
                 if (date.HasValue)
                 {
                     // The date is formatted with the view model's settings pattern, not the

@@ -88,7 +88,7 @@ namespace NWS_Desktop.DataConnection
                 DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "Bulk SendPublicWitnessingReservations failed", () => new { failure = DiagnosticLogHelper.CaptureFailure(ex) });
                 AppStatus = AppStatus.Error;
                 AppStatusTextMain = AppStatusTextSecondary = string.Empty;
-                ErrorMessage += ProgramUI.ErrorMessageAppPublicWitnessingReservationUpdate + Environment.NewLine + ex?.ToString();
+                ErrorMessage += congregationData.ProgramUI.ErrorMessageAppPublicWitnessingReservationUpdate + Environment.NewLine + ex?.ToString();
                 return false;
             }
         }
@@ -109,7 +109,7 @@ namespace NWS_Desktop.DataConnection
                 {
                     AppStatus = AppStatus.Error;
                     AppStatusTextSecondary = AppStatusTextMain = string.Empty;
-                    ErrorMessage += ProgramUI.ErrorMessageAppServerConnection + Environment.NewLine;
+                    ErrorMessage += congregationData.ProgramUI.ErrorMessageAppServerConnection + Environment.NewLine;
                     return;
                 }
 
@@ -160,7 +160,7 @@ namespace NWS_Desktop.DataConnection
                 DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "DeleteNWPAppInterchangeDataFields failed", () => new { failure = DiagnosticLogHelper.CaptureFailure(ex) });
                 AppStatus = AppStatus.Error;
                 AppStatusTextSecondary = AppStatusTextMain = string.Empty;
-                ErrorMessage += ProgramUI.ErrorMessageAppImportingData + ex?.ToString() + Environment.NewLine;
+                ErrorMessage += congregationData.ProgramUI.ErrorMessageAppImportingData + ex?.ToString() + Environment.NewLine;
                 return;
             }
         }
@@ -194,9 +194,9 @@ namespace NWS_Desktop.DataConnection
                     else
                     {
                         var emails = string.Empty;
-                        // Only editable, not removed shared persons are sent, ordered by reversed
+                        // Shared persons other than this user, not removed, are sent, ordered by reversed
                         // full name and joined by commas with no trailing comma.
-                        foreach (var sharedPerson in congregationData.SharedPersons.Where(a => a.IsEditable && !a.IsRemoved).OrderBy(a => a.FullNameReverse))
+                        foreach (var sharedPerson in congregationData.SharedPersons.Where(a => a.Email != congregationData.Settings.Email && !a.RemotelyDeleteData).OrderBy(a => a.FullNameReverse))
                             emails += sharedPerson.Email + ",";
                         emails = emails.TrimEnd(',');
 
@@ -207,7 +207,7 @@ namespace NWS_Desktop.DataConnection
                                  {
                                      congregation = congregationCode,
                                      emails = removeCurrentRegion ? "*" : emails,
-                                     requestedBy = congregationData.GetUserFullName() + " - " + congregationData.Settings.Email
+                                     requestedBy = congregationData.MyPerson?.FullName + " - " + congregationData.Settings.Email
                                  })
                                  .ReceiveString();
 

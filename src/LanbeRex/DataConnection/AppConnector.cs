@@ -261,7 +261,7 @@ namespace NWS_Desktop.DataConnection
                         await appDataBatch.CommitAsync();
 
                     // Update the publisher list
-                    System.Windows.Application.Current.Dispatcher.Invoke(congregationData.PublishersList.Save);
+                    System.Windows.Application.Current.Dispatcher.Invoke(() => congregationData.RaisePropertyChanged(nameof(CongregationDataViewModel.PersonsList)));
 
 
                     await ServerLogSync.SaveAppLogs(congregationData, db, appLogs);

@@ -1,6 +1,7 @@
 using NWS_Desktop.Models;
 using System;
 using System.Dynamic;
+using System.Linq;
 
 namespace NWS_Desktop.DataConnection
 {
@@ -75,8 +76,9 @@ namespace NWS_Desktop.DataConnection
                     obj.fH = person.FamilyHead;
 
                 //Family Name
-                if (!String.IsNullOrEmpty(person.FamilyName))
-                    obj.faN = person.FamilyName.Trim();
+                string familyName = _brilevioDataObject.FamiliesList.FirstOrDefault(a => a.ID == person.FamilyID)?.Name;
+                if (!String.IsNullOrEmpty(familyName))
+                    obj.faN = familyName.Trim();
 
                 return obj;
             }

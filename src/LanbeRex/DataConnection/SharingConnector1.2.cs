@@ -74,7 +74,7 @@ namespace NWS_Desktop.DataConnection
             // MergeAll writes only the expiry field and leaves the rest of the shared document as
             // it is. The local time plus the configured days is turned into UTC, so the stored
             // expiry is the same instant on every machine.
-            await congregationDocument.SetAsync(new Dictionary<string, object> { { ProgramConstants.COLLECTION_FIELD_EXPIRY_DATE, DateTime.Now.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_SHARED_CONGREGATION).ToUniversalTime() } }, SetOptions.MergeAll).ConfigureAwait(false);
+            await congregationDocument.SetAsync(new Dictionary<string, object> { { FirestoreDatabaseVariables.Field_ExpiryDate, DateTime.Now.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_SHARED_CONGREGATION).ToUniversalTime() } }, SetOptions.MergeAll).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -114,7 +114,7 @@ namespace NWS_Desktop.DataConnection
                     }
                 }
             }
-            catch (Exception ex) { HandleSyncException(ProgramConstants.CONGREGATION_SHARING_FIRESTORE_CONECTION_FAILURE, ex, false); }
+            catch (Exception ex) { HandleSyncException(nameof(RunSharingService), ex, false); }
         }
         #endregion
         #region Firebase Helper Methods
@@ -200,8 +200,8 @@ namespace NWS_Desktop.DataConnection
                     AdmConn = await m_Url.WithHeader(ProgramConstants.MARKER_USER_AGENT, ProgramConstants.MARKER_COMBO1).WithOAuthBearerToken(firebaseAuthLink.FirebaseToken).PostJsonAsync(new { data = m_Encrypted }).ReceiveJson<AuthResponse>();
                 }
             }
-            catch (RpcException m_RpcException) { DiagnosticLogger.WriteErrorLog(ProgramConstants.CONGREGATION_SHARING_SERVER_LOG_WRITING_FAILURE + m_RpcException, m_RpcException, ProgramConstants.TOKEN_DISCONNECTED_USER, false); }
-            catch (Exception m_Exception) { DiagnosticLogger.WriteErrorLog(ProgramConstants.CONGREGATION_SHARING_SERVER_LOG_WRITING_FAILURE + m_Exception, m_Exception, ProgramConstants.TOKEN_DISCONNECTED_USER, false); }
+            catch (RpcException m_RpcException) { DiagnosticLogger.WriteErrorLog(ProgramConstants.CONGREGATION_SHARING_SERVER_LOG_WRITING_FAILURE + m_RpcException, m_RpcException, nameof(WriteServerLogDB), false); }
+            catch (Exception m_Exception) { DiagnosticLogger.WriteErrorLog(ProgramConstants.CONGREGATION_SHARING_SERVER_LOG_WRITING_FAILURE + m_Exception, m_Exception, nameof(WriteServerLogDB), false); }
             // Failures are only logged, never thrown, so writing an administration log can't break
             // the caller's flow.
             return AdmConn;
@@ -210,7 +210,7 @@ namespace NWS_Desktop.DataConnection
         /// <summary>
         /// Sends a request for the given shared data set to its cloud function.
         /// </summary>
-        async Task RequestSharedDataSet(SharedDataSet dataSet)
+        public async Task ShareDataAsync(SharedDataSet dataSet)
         {
             try
             {

@@ -237,7 +237,7 @@ namespace NWS_Desktop.DataConnection
                         // one snapshot is logged without escaping the listener callback.
                         try
                         {
-                            HandleCongregationSnapshot(snapshot);
+                            _ = RunSharingService(snapshot);
                         }
                         catch (Exception e)
                         {
@@ -304,6 +304,42 @@ namespace NWS_Desktop.DataConnection
                 DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Failed, "CreateFirestoreChangeListeners failed", () => new FailureResult2<JObject>(DiagnosticLogHelper.CaptureFailure(exception)), true);
                 ErrorMessage = ErrorMessage + "\nCongregation Listener cannot be created " + exception?.ToString();
                 return null;
+            }
+        }
+
+        /// <summary>A failure HandleSyncException reports: AppendError adds it to ErrorMessage.</summary>
+        private sealed class ErrorReportContext
+        {
+            public SharingConnector1 Connector;
+            public string Context;
+            public Exception Error;
+
+            internal void AppendError()
+            {
+                Connector.ErrorMessage += Context + ": " + Error + Environment.NewLine;
+            }
+        }
+
+        /// <summary>
+        /// The listeners of CreateFirestoreChangeListeners. Once the initial sync is done, new server
+        /// timestamps start a sync (unless this program is writing them itself) and a change of the
+        /// shared persons downloads them again.
+        /// </summary>
+        private sealed class ListenerClosure
+        {
+            public SharingConnector1 Connector;
+            public string sharedDataKey;
+
+            internal void OnDocumentSnapshot(DocumentSnapshot snapshot)
+            {
+                if (Connector.appContext.SharingConnectedInitialSyncCompleted && !Connector.publishInProgress)
+                    _ = Connector.SyncAllSharedData(sharedDataKey, null, snapshot);
+            }
+
+            internal void OnSnapshotReceived(QuerySnapshot snapshot)
+            {
+                if (Connector.appContext.SharingConnectedInitialSyncCompleted)
+                    _ = Connector.ReceiveSharedPersonObjectsAsync(null);
             }
         }
     }

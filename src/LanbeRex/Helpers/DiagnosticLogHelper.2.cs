@@ -34,7 +34,7 @@ namespace NWS_Desktop.Helpers
                 return result;
             }
 
-            using FileStream fileStream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete);
+            using FileStream fileStream = new FileStream(Path.Combine(ProgramConstants.DIAGNOSTIC_LOGS_FOLDER, file), FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete);
             // The file changed size since it was listed, so a gap is recorded at the starting
             // offset and the indexed offsets may no longer match.
             if (fileStream.Length != length) gaps.Add(ProgramConstants.DIAGNOSTIC_GAP(Convert.ToString(start)));
@@ -79,7 +79,7 @@ namespace NWS_Desktop.Helpers
                 }
                 // Dropped leading lines are reported with the frame's server start time. If that
                 // time is missing or cannot be parsed, DateTime.MinValue is used.
-                if (removed != 0 && frame != null) gaps.Add(ProgramConstants.DIAGNOSTIC_GAP(string.Format(ProgramConstants.INCOMPLETE_FILE_REMOVED, removed), Utc(((JObject)frame[nameof(ServerInfo)])?[nameof(ServerInfo.WindowsStartTime)]?.ToString())));
+                if (removed != 0 && frame != null) gaps.Add(ProgramConstants.DIAGNOSTIC_GAP(string.Format(ProgramConstants.INCOMPLETE_FILE_REMOVED, removed), Utc(((JObject)frame["ServerInfo"])?["WindowsStartTime"]?.ToString())));
                 frameRead?.Invoke(consumed - bytes, bytes, frame);
                 return (frame, bytes);
             }
@@ -161,7 +161,7 @@ namespace NWS_Desktop.Helpers
             WriteDiagnosticLog(stream);
         }
 
-        // Returns a JSON array string for a specific day in a gzipped diagnostic log file
+        // Returns the readable text of a specific day's diagnostic log
         internal static string ReadDiagnosticLog(DateTime day, IProgress<int> progress = null, CancellationToken cancellationToken = default)
         {
             try
@@ -263,8 +263,7 @@ namespace NWS_Desktop.Helpers
                             // Keys are matched by containment, not equality, so any entry whose
                             // key includes the name qualifies. Its value must be a JObject for the
                             // cast.
-                            var stamp = entry.Key.Contains(nameof(ServerLog.LocalTime)) ? ((JObject)entry.Value)?[nameof(ServerLog.LocalTime)]?.ToString() :
-                                entry.Key.Contains(nameof(ClientReportLogEntry.LocalTime)) ? ((JObject)entry.Value)?[nameof(ClientReportLogEntry.LocalTime)]?.ToString() : null;
+                            var stamp = entry.Key.Contains("LocalTime") ? ((JObject)entry.Value)?["LocalTime"]?.ToString() : null;
                             if (stamp == null) continue;
 
                             days ??= new HashSet<DateTime>();

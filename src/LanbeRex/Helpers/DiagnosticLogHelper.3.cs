@@ -544,5 +544,39 @@ namespace NWS_Desktop.Helpers
             else if (value != null)
                 writer.WriteLine(indent + value.ToString(Formatting.None));
         }
+
+        // Writes the events of one day as readable text followed by the gaps met while reading,
+        // or, without a day (the export), every event as one JSON array.
+        private static void WriteDiagnosticLog(TextWriter writer, DateTime? day = null, IProgress<int> progress = null, System.Threading.CancellationToken cancellationToken = default)
+        {
+            var gaps = new List<string>();
+            var events = ReadGroupedDiagnosticEvents(gaps, GetDiagnosticFrames(gaps, progress, cancellationToken), day, progress, cancellationToken);
+            if (!day.HasValue)
+            {
+                using var json = new JsonTextWriter(writer) { CloseOutput = false };
+                json.WriteStartArray();
+                foreach (JObject record in events) record.WriteTo(json);
+                json.WriteEndArray();
+                return;
+            }
+            var contents = new Dictionary<string, string>();
+            int number = 0;
+            foreach (JObject record in events) WriteReadable(writer, record, string.Empty, contents, Convert.ToString(++number));
+            foreach (string gap in gaps) writer.WriteLine(gap);
+        }
+
+        /// <summary>
+        /// The selectors WriteReadable hands to LINQ.
+        /// </summary>
+        private sealed class DelegateCache
+        {
+            public static readonly DelegateCache Instance = new DelegateCache();
+
+            internal string ToTokenText(JToken token) => token?.ToString();
+
+            internal string BuildRecordSignature(JObject record) => string.Join(StringResolver.GetString(-280916254), record.PropertyValues());
+
+            internal string RenderProperty(JProperty property) => property.Name + StringResolver.GetString(-280916254) + (property.Value is JValue ? property.Value.ToString() : property.Value.ToString(Formatting.None));
+        }
     }
 }

@@ -1,7 +1,9 @@
 using MicroMvvm;
 using NWS_Desktop.UI_Objects.Enums;
 using Newtonsoft.Json;
+using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 
 namespace NWS_Desktop.Models
@@ -19,6 +21,93 @@ namespace NWS_Desktop.Models
         /// may be null here without any shown member failing.
         /// </summary>
         public LifeAndMinistryMeetingSchedule(CongregationDataViewModel brilevioDataObject) { m_brilevioDataObject = brilevioDataObject; }
+
+        /// <summary>
+        /// Fills the week's programme from the midweek schedule and the part assignments stored
+        /// for that Monday and language group: texts and lengths from the schedule, each part's
+        /// person name and ID (as text) by part and school (1 main hall, 2 and 3 the auxiliary
+        /// classrooms). With no schedule for the week only the group and event are set.
+        /// </summary>
+        public void CreateSchedule(DateTime weekStartDate, int languageGroupID)
+        {
+            var data = m_brilevioDataObject;
+            LanguageGroupID = languageGroupID.ToString();
+            LanguageGroupName = data.LanguageGroupsAll.FirstOrDefault(a => a.ID == languageGroupID)?.Name ?? string.Empty;
+            EventType = data.GetEventThisMidweek(weekStartDate, languageGroupID)?.Type ?? EventTypes.None;
+            IsCOVisit = EventType == EventTypes.CircuitOverseer;
+
+            var schedule = data.CLMSchedulesList.FirstOrDefault(a => a.Date.Date == weekStartDate.Date && a.LanguageGroupID == languageGroupID);
+            if (schedule == null) return;
+
+            Schools = schedule.SchoolsThisWeek;
+            Song1 = schedule.Song1?.ToString() ?? string.Empty;
+            Song2 = schedule.Song2?.ToString() ?? string.Empty;
+            Song3 = schedule.Song3?.ToString() ?? string.Empty;
+            TreasuresTheme = schedule.TreasuresTalkTheme;
+            TreasuresTalkLength = schedule.TreasuresTalkLength;
+            SpiritualGemsLength = schedule.SpiritualGemsLength;
+            Apply1Label = schedule.Apply1Title;
+            Apply2Label = schedule.Apply2Title;
+            Apply3Label = schedule.Apply3Title;
+            Apply4Label = schedule.Apply4Title;
+            Apply3Visibilty = string.IsNullOrWhiteSpace(schedule.Apply3Title) ? Visibility.Collapsed : Visibility.Visible;
+            Apply4Visibilty = string.IsNullOrWhiteSpace(schedule.Apply4Title) ? Visibility.Collapsed : Visibility.Visible;
+            Living1Theme = schedule.Living1Theme;
+            Living2Theme = schedule.Living2Theme;
+            Living3Theme = schedule.Living3Theme;
+            Living1Length = schedule.Living1Length;
+            Living2Length = schedule.Living2Length;
+            Living3Length = schedule.Living3Length;
+            CBSPartNumber = schedule.CBSPartNumber.ToString();
+            CBSLength = schedule.CBSLength;
+            COName = schedule.COName;
+
+            (string, string) Part(PartTypes part, int school)
+            {
+                var assignment = data.CLMAssignmentsList.FirstOrDefault(a => a.Date.Date == weekStartDate.Date && a.LanguageGroupID == languageGroupID && a.PartType == part && a.School == school);
+                return assignment == null ? (string.Empty, string.Empty) : (data.GetPersonLabel(assignment.PersonID, NameFormat.DisplayName, false), assignment.PersonID.ToString());
+            }
+
+            (CLMChairmanName, CLMChairmanPersonID) = Part(PartTypes.Chairman, 1);
+            (AuxCounselorName, AuxCounselorPersonID) = Part(PartTypes.AuxiliaryClassroomCounselor, 2);
+            (Aux2CounselorName, Aux2CounselorPersonID) = Part(PartTypes.AuxiliaryClassroomCounselor, 3);
+            (OpeningPrayerName, OpeningPrayerPersonID) = Part(PartTypes.OpeningPrayer, 1);
+            (ClosingPrayerName, ClosingPrayerPersonID) = Part(PartTypes.ClosingPrayer, 1);
+            (TreasuresName, TreasuresPersonID) = Part(PartTypes.TreasuresTalk, 1);
+            (GemsName, GemsPersonID) = Part(PartTypes.SpiritualGems, 1);
+            (BibleReadingMainName, BibleReadingMainPersonID) = Part(PartTypes.BibleReading, 1);
+            (BibleReadingAuxName, BibleReadingAuxPersonID) = Part(PartTypes.BibleReading, 2);
+            (BibleReadingAux2Name, BibleReadingAux2PersonID) = Part(PartTypes.BibleReading, 3);
+            (Apply1MainName, Apply1MainPersonID) = Part(PartTypes.Apply1, 1);
+            (Apply1MainAssistName, Apply1MainAssistPersonID) = Part(PartTypes.Apply1Assistant, 1);
+            (Apply1AuxName, Apply1AuxPersonID) = Part(PartTypes.Apply1, 2);
+            (Apply1AuxAssistName, Apply1AuxAssistPersonID) = Part(PartTypes.Apply1Assistant, 2);
+            (Apply1Aux2Name, Apply1Aux2PersonID) = Part(PartTypes.Apply1, 3);
+            (Apply1Aux2AssistName, Apply1Aux2AssistPersonID) = Part(PartTypes.Apply1Assistant, 3);
+            (Apply2MainName, Apply2MainPersonID) = Part(PartTypes.Apply2, 1);
+            (Apply2MainAssistName, Apply2MainAssistPersonID) = Part(PartTypes.Apply2Assistant, 1);
+            (Apply2AuxName, Apply2AuxPersonID) = Part(PartTypes.Apply2, 2);
+            (Apply2AuxAssistName, Apply2AuxAssistPersonID) = Part(PartTypes.Apply2Assistant, 2);
+            (Apply2Aux2Name, Apply2Aux2PersonID) = Part(PartTypes.Apply2, 3);
+            (Apply2Aux2AssistName, Apply2Aux2AssistPersonID) = Part(PartTypes.Apply2Assistant, 3);
+            (Apply3MainName, Apply3MainPersonID) = Part(PartTypes.Apply3, 1);
+            (Apply3MainAssistName, Apply3MainAssistPersonID) = Part(PartTypes.Apply3Assistant, 1);
+            (Apply3AuxName, Apply3AuxPersonID) = Part(PartTypes.Apply3, 2);
+            (Apply3AuxAssistName, Apply3AuxAssistPersonID) = Part(PartTypes.Apply3Assistant, 2);
+            (Apply3Aux2Name, Apply3Aux2PersonID) = Part(PartTypes.Apply3, 3);
+            (Apply3Aux2AssistName, Apply3Aux2AssistPersonID) = Part(PartTypes.Apply3Assistant, 3);
+            (Apply4MainName, Apply4MainPersonID) = Part(PartTypes.Apply4, 1);
+            (Apply4MainAssistName, Apply4MainAssistPersonID) = Part(PartTypes.Apply4Assistant, 1);
+            (Apply4AuxName, Apply4AuxPersonID) = Part(PartTypes.Apply4, 2);
+            (Apply4AuxAssistName, Apply4AuxAssistPersonID) = Part(PartTypes.Apply4Assistant, 2);
+            (Apply4Aux2Name, Apply4Aux2PersonID) = Part(PartTypes.Apply4, 3);
+            (Apply4Aux2AssistName, Apply4Aux2AssistPersonID) = Part(PartTypes.Apply4Assistant, 3);
+            (Living1Name, Living1PersonID) = Part(PartTypes.Living1, 1);
+            (Living2Name, Living2PersonID) = Part(PartTypes.Living2, 1);
+            (Living3Name, Living3PersonID) = Part(PartTypes.Living3, 1);
+            (CBSName, CBSPersonID) = Part(PartTypes.CBS, 1);
+            (CBSReaderName, CBSReaderPersonID) = Part(PartTypes.CBSReader, 1);
+        }
 
         /// <summary>
         /// The JsonProperty names are the keys in saved files. Renaming one means values already

@@ -1159,6 +1159,7 @@ namespace NWS_Desktop.Models
         /// <summary>
         /// The new sharing server's regions have IDs 11 to 15; the lower IDs are the old server's.
         /// </summary>
+        [JsonIgnore]
         public bool IsNewSharingServer => SharingServerRegion >= 11;
 
 

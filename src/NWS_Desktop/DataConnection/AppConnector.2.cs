@@ -80,7 +80,7 @@ namespace NWS_Desktop.DataConnection
                     // A territory missing locally, marked deleted or no longer shared has its
                     // record and its address record removed from the server instead of being
                     // written.
-                    if (obj == null || obj.Deleted || !congregationData.ObjectShouldBeShared(obj, 0))
+                    if (obj == null || obj.Deleted || !congregationData.IsTerritoryAssignedOrAvailableSelfAssign(obj, 0))
                     {
                         batch.Delete(dbObjRef);
                         batch.Delete(dbAssignmentRef);

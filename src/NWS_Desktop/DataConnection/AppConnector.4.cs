@@ -18,7 +18,7 @@ namespace NWS_Desktop.DataConnection {
         public async Task AutomaticallyImportAppData(bool skipNWPImportEventReset = false, bool skipDevices = false) {
             // Opening the sharing-change scope is skipped together with the imports. The finally
             // block closes it under the same flag, so begin and end stay paired.
-            if (!skipNWPImportEventReset) congregationData.BeginSharingDataChange(SharingDataChangeSource.NWPAppAutomaticImport);
+            if (!skipNWPImportEventReset) congregationData.BeginSourceChange(SharingDataChangeSource.NWPAppAutomaticImport);
             try {
                 AppStatus = AppStatus.Connecting;
                 // Each import runs only while status is still Connected, so the first error skips
@@ -65,12 +65,12 @@ namespace NWS_Desktop.DataConnection {
                 if (status == AppStatus.Error) AppStatus = AppStatus.Error;
                 else AppStatus = AppStatus.Connected;
             } finally {
-                if (!skipNWPImportEventReset) congregationData.EndSharingDataChange(SharingDataChangeSource.NWPAppAutomaticImport);
+                if (!skipNWPImportEventReset) congregationData.EndSourceChange(SharingDataChangeSource.NWPAppAutomaticImport);
             }
 
             // This runs only when no import threw, because an exception leaves the method at the
             // finally block.
-            congregationData.ProcessSharingDataChanges();
+            congregationData.RefreshOnUiThread();
         }
 
         /// <summary>

@@ -179,7 +179,7 @@ namespace NWS_Desktop.DataConnection
                                         // Add the linked family address to the minimal person data so that the
                                         // privileged family member shows the correct address in shared data...
                                         var addressPropName = DataExportHelper.GetJsonPropertyName(typeof(Person).GetProperty(nameof(Person.Address)));
-                                        ((IDictionary<string, object>)minimalPersonList[i])[addressPropName] = congregationData.GetFullAddress(originalPerson);
+                                        ((IDictionary<string, object>)minimalPersonList[i])[addressPropName] = congregationData.GetPersonAddress(originalPerson);
                                     }
                                 }
                             }

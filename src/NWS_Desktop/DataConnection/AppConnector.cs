@@ -267,7 +267,7 @@ namespace NWS_Desktop.DataConnection
                 // encryption, so none of them may contain that delimiter or the receiver will
                 // split them wrongly.
                 var sendString = progMessage.Title + ProgramConstants.TOKEN_DELIMITER + progMessage.Description + ProgramConstants.TOKEN_DELIMITER + deviceTokens;
-                sendString = EncryptionHelper.EncryptV2Argon2idGcm(sendString, congregationData.Config.NWP_MESSAGING_KEY, ProgramConstants.NOTIFICATION_ENCRYPT_CONTEXT);
+                sendString = EncryptionHelper.EncryptV2Argon2idGcm(sendString, congregationData.Config.NWP_MESSAGING_KEY, EncryptionHelper.AadNwpClientMessaging);
 
                 // The base address comes from the chosen server entry, so each server can point to
                 // its own function host.

@@ -315,8 +315,8 @@ namespace NWS_Desktop.DataConnection
 
                 // The task is assigned to the territory servant and both assistants, and it is due
                 // seven days from now in local time.
-                UserTask newTask = new UserTask { ID = nwsDataObject.TasksUserNextID(), PersonIDs = new System.Collections.Generic.List<int> { nwsDataObject.Congregation.TerritoryServantPersonID, nwsDataObject.Congregation.TerritoryServantAssistant1PersonID, nwsDataObject.Congregation.TerritoryServantAssistant2PersonID }, Name = name, Description = description, UserCreated = true, DueDate = DateTime.Now.AddDays(7) };
-                nwsDataObject.AddUpdateUserTask(newTask);
+                UserTask newTask = new UserTask { ID = nwsDataObject.GenerateUniqueTaskId(), PersonIDs = new System.Collections.Generic.List<int> { nwsDataObject.Congregation.TerritoryServantPersonID, nwsDataObject.Congregation.TerritoryServantAssistant1PersonID, nwsDataObject.Congregation.TerritoryServantAssistant2PersonID }, Name = name, Description = description, UserCreated = true, DueDate = DateTime.Now.AddDays(7) };
+                nwsDataObject.SaveUserTask(newTask);
 
                 return nwsDataObject.ProgramUI.ImportedSuccessfully;
             }
@@ -371,8 +371,8 @@ namespace NWS_Desktop.DataConnection
                     string description = nwsDataObject.ProgramUI.HospitalityRequest + Environment.NewLine + hospitalityRequest.DateReqested.ToString(nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine + person.DisplayName + Environment.NewLine + nwsDataObject.GetOtherGroupName(hospitalityRequest.LanguageGroupID) + Environment.NewLine + nwsDataObject.ProgramUI.DateOfRequest + ": " + hospitalityRequest.DateOfRequest.ToString(nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;
 
                     // The task is due seven days from now in local time.
-                    UserTask newTask = new(){ID = nwsDataObject.TasksUserNextID(), PersonIDs = new System.Collections.Generic.List<int> { nwsDataObject.Congregation.PublicTalkCoordinatorPersonID, nwsDataObject.Congregation.PublicTalkCoordinatorAssistant1PersonID, nwsDataObject.Congregation.PublicTalkCoordinatorAssistant2PersonID }, Name = name, Description = description, UserCreated = true, DueDate = DateTime.Now.AddDays(7)};
-                    nwsDataObject.AddUpdateUserTask(newTask);
+                    UserTask newTask = new(){ID = nwsDataObject.GenerateUniqueTaskId(), PersonIDs = new System.Collections.Generic.List<int> { nwsDataObject.Congregation.PublicTalkCoordinatorPersonID, nwsDataObject.Congregation.PublicTalkCoordinatorAssistant1PersonID, nwsDataObject.Congregation.PublicTalkCoordinatorAssistant2PersonID }, Name = name, Description = description, UserCreated = true, DueDate = DateTime.Now.AddDays(7)};
+                    nwsDataObject.SaveUserTask(newTask);
                 }
                 return nwsDataObject.ProgramUI.ImportedSuccessfully;
             }

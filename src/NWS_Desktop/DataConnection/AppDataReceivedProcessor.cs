@@ -295,8 +295,8 @@ namespace NWS_Desktop.DataConnection
 
                     _nwsDataObject.AddReceivedRecord(DataChangeTypes.TerritoryNewAddress, newAd);
 
-                    // The reply is the territory's clipboard summary, not a plain confirmation.
-                    retMsg = _nwsDataObject.CreateTerritoryAddressClipboardMessage(newAd.TerritoryID, null);
+                    // The reply names the territory (code and number), not a plain confirmation.
+                    retMsg = _nwsDataObject.GetTerritoryCodeAndName(newAd.TerritoryID, null);
                 }
                 else
                     retMsg = _nwsDataObject.ProgramUI.Error + ": " + ((int)ErrorsEnum.ReceivedmessageDataIDIncorrect).ToString();

@@ -26,7 +26,7 @@ namespace NWS_Desktop.DataConnection
 
       // Each category runs only when its summary entry is selected and has a count above zero.
       // Otherwise its lists are not even read.
-      if (_nwsDataObject.AppDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == UI_Objects.Enums.AppDataToSendTypes.CongregationEvent))
+      if (_nwsDataObject.AppDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == UI_Objects.Enums.DataTypes.CongregationEvent))
       {
         int notificationID;
 
@@ -206,7 +206,7 @@ namespace NWS_Desktop.DataConnection
 
       #region Create Congregation Announcements Notification
 
-      if (_nwsDataObject.AppDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == UI_Objects.Enums.AppDataToSendTypes.InformationBoard))
+      if (_nwsDataObject.AppDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == UI_Objects.Enums.DataTypes.CongregationAnnouncement))
       {
         #region General Announcements
 
@@ -304,7 +304,7 @@ namespace NWS_Desktop.DataConnection
 
       #region Create Duty Notification
 
-      if (_nwsDataObject.AppDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == UI_Objects.Enums.AppDataToSendTypes.CongregationDuty))
+      if (_nwsDataObject.AppDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == UI_Objects.Enums.DataTypes.Duty))
       {
         #region General
 
@@ -391,7 +391,7 @@ namespace NWS_Desktop.DataConnection
 
       #region Create CLM Assignment Notification
 
-      if (_nwsDataObject.AppDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == UI_Objects.Enums.AppDataToSendTypes.CLMAssignment))
+      if (_nwsDataObject.AppDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == UI_Objects.Enums.DataTypes.CLMAssignment))
       {
 
         #region Persons
@@ -476,7 +476,7 @@ namespace NWS_Desktop.DataConnection
 
       #region Create Assignment Notification
 
-      if (_nwsDataObject.AppDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == UI_Objects.Enums.AppDataToSendTypes.Assignment))
+      if (_nwsDataObject.AppDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && (x.Type == UI_Objects.Enums.DataTypes.AssignmentWeekend || x.Type == UI_Objects.Enums.DataTypes.AssignmentFieldService)))
       {
         #region Persons
 
@@ -565,7 +565,7 @@ namespace NWS_Desktop.DataConnection
 
       #region Create Duty Notification
 
-      if (_nwsDataObject.AppDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == UI_Objects.Enums.AppDataToSendTypes.Duty))
+      if (_nwsDataObject.AppDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == UI_Objects.Enums.DataTypes.Duty))
       {
         #region Persons
 
@@ -843,7 +843,7 @@ namespace NWS_Desktop.DataConnection
 
       #region Create Congregation Reservation Notification
 
-      if (_nwsDataObject.AppDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == UI_Objects.Enums.AppDataToSendTypes.PublicWitnessingReservation))
+      if (_nwsDataObject.AppDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == UI_Objects.Enums.DataTypes.PublicWitnessingReservation))
       {
         // Keyed by PersonID, so one notification per person collects all of their reservations.
         var personDict = new Dictionary<int, string>();
@@ -910,7 +910,7 @@ namespace NWS_Desktop.DataConnection
 
       #region Create Territory Notification
 
-      if (_nwsDataObject.AppDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == UI_Objects.Enums.AppDataToSendTypes.Territory))
+      if (_nwsDataObject.AppDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == UI_Objects.Enums.DataTypes.Territory))
       {
         var personDict = new Dictionary<int, string>();
 

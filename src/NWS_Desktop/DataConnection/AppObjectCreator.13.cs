@@ -129,11 +129,10 @@ namespace NWS_Desktop.DataConnection
                         {
                             FieldServiceMeeting fsObj = _nwsDataObject.FieldServiceMeetingsList.FirstOrDefault(x => x.ID == assignment.FieldServiceMeetingID);
 
-                            // Non-recurring meetings are always sent; recurring ones only when
-                            // SendFieldServiceAssignmentsToAppIndex is 0. If the meeting is
-                            // filtered out or not found, the entry carries no date, notes or
+                            // Each field service meeting is a dated record, so it is always sent.
+                            // If the meeting is not found, the entry carries no date, notes or
                             // location.
-                            if (fsObj != null && (!fsObj.Recurring || (fsObj.Recurring && _nwsDataObject.CongregationApp.SendFieldServiceAssignmentsToAppIndex == 0)))
+                            if (fsObj != null)
                             {
                                 assignmentObject.d = fsObj.DateAndTime.ToString("yyyy-MM-dd HH':'mm':'ss", CultureInfo.InvariantCulture);
                                 assignmentObject.o = fsObj.Notes;

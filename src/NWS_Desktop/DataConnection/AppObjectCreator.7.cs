@@ -30,7 +30,7 @@ namespace NWS_Desktop.DataConnection
                 {
                     mapObj.ID = territory.ID.ToString();
                     mapObj.num = territory.Number;
-                    mapObj.c = _nwsDataObject.GetTerritoryCategoryCode(territory.CategoryID);
+                    mapObj.c = _nwsDataObject.GetCategoryCode(territory.CategoryID);
                     mapObj.s = territory.Suffix;
                     mapObj.n = _nwsDataObject.GetTerritoryCodeAndName(territory.ID);
                     mapObj.a = _nwsDataObject.GetTerritoryAreaName(territory.AreaID);
@@ -39,7 +39,7 @@ namespace NWS_Desktop.DataConnection
 
                     if (territoryAssignment != null)
                     {
-                        mapObj.dT = (int)territoryAssignment.AppDisplayType;
+                        mapObj.dT = (int)territoryAssignment.NWPAppShowTo;
 
                         // A publisher takes precedence over a field service group, so aTN comes
                         // from only one of them. With neither set, only dT and the dates are sent.
@@ -47,11 +47,10 @@ namespace NWS_Desktop.DataConnection
                         {
                             mapObj.pID = territoryAssignment.PublisherID.ToString();
                             mapObj.aTN = _nwsDataObject.GetPersonName(territoryAssignment.PublisherID);
-                            if (territoryAssignment.AppDisplayType == UI_Objects.Enums.TerritoryAppDisplayTypes.Family)
+                            if (territoryAssignment.NWPAppShowTo == UI_Objects.Enums.TerritoryNWPAppShowToOptions.Family)
                             {
-                                // The family lookup matches on PublisherCartGuid, not on
-                                // PublisherID, and fID is sent only for a positive FamilyID.
-                                var person = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonGuid == territoryAssignment.PublisherCartGuid);
+                                // fID is sent only for a positive FamilyID.
+                                var person = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.PersonID == territoryAssignment.PublisherID);
                                 if (person != null && person.FamilyID > 0)
                                     mapObj.fID = person.FamilyID;
                             }
@@ -63,7 +62,7 @@ namespace NWS_Desktop.DataConnection
                         }
 
                         if (territoryAssignment.CampaignID > 0)
-                            mapObj.cam = _nwsDataObject.GetTerritoryCampaignName(territoryAssignment.CampaignID);
+                            mapObj.cam = _nwsDataObject.GetCampaignName(territoryAssignment.CampaignID);
 
                         // Dates are written as invariant yyyy-MM-dd strings so that the output
                         // does not depend on the desktop culture.
@@ -80,8 +79,8 @@ namespace NWS_Desktop.DataConnection
                     if (!string.IsNullOrWhiteSpace(territory.CustomNotes2))
                         mapObj.cN2 = territory.CustomNotes2;
 
-                    if (!string.IsNullOrWhiteSpace(territory.WorkingNotes))
-                        mapObj.wN = territory.WorkingNotes;
+                    if (!string.IsNullOrWhiteSpace(territory.NotesFromPublisher))
+                        mapObj.wN = territory.NotesFromPublisher;
 
                     if (!string.IsNullOrWhiteSpace(territory.MapDownloadURL))
                     {
@@ -106,7 +105,7 @@ namespace NWS_Desktop.DataConnection
                         mapObj.gJ = territory.GeoJson;
                         mapObj.lat = territory.CenterLatitude;
                         mapObj.lon = territory.CenterLongitude;
-                        mapObj.col = _nwsDataObject.GetTerritoryCategoryColorString(territory.CategoryID);
+                        mapObj.col = _nwsDataObject.GetCategoryColor(territory.CategoryID);
 
                         List<ExpandoObject> labelColl = new List<ExpandoObject>();
                         foreach (var tLabel in _nwsDataObject.TerritoryLabelsList.Where(x => x.TerritoryID == territory.ID))

@@ -99,10 +99,8 @@ namespace NWS_Desktop.DataConnection
                 }
 
                 List<ExpandoObject> pastWitnessingPeriods = new List<ExpandoObject>();
-                // Selects every person in the list with a witnessing period whose end date falls
-                // before tomorrow, that is, today or earlier. The filter does not depend on this
-                // member.
-                foreach (var wp in _nwsDataObject.PersonsListHere.Where(x => x.WitnessingPeriodPairs.Any(y => y.End.Date < DateTime.Now.AddDays(1).Date && y.End.Date < DateTime.Now.AddDays(1).Date)).ToList())
+                // Selects every person whose publisher's record delegate is this member.
+                foreach (var wp in _nwsDataObject.PersonsListHere.Where(x => x.DelegateID == person.PersonID).ToList())
                 {
                     pastWitnessingPeriods.Add(CreateDelegateObject(wp));
                 }
@@ -160,7 +158,7 @@ namespace NWS_Desktop.DataConnection
                 // sign for them. These can sit in the same list as the member's own reports.
                 if (_nwsDataObject.CongregationApp.AppAllowSubmitReport)
                 {
-                    foreach (var delegatedPerson in _nwsDataObject.PersonsListHere.Where(x => x.SignReportsForDelegateIDs.Contains(person.PersonID)).ToList())
+                    foreach (var delegatedPerson in _nwsDataObject.PersonsListHere.Where(x => x.DelegateID == person.PersonID).ToList())
                     {
                         var report = _nwsDataObject.PublisherReportsList.OrderByDescending(x => x.Date).FirstOrDefault(x => x.PersonID == delegatedPerson.PersonID);
                         if (report != null)

@@ -1296,7 +1296,7 @@ internal static class AutomaticDataMaintenance
 
         // Takes the first upcoming circuit overseer visit in list order that has StartDate at or
         // after now. A null StartDate fails this comparison.
-        CongregationEvent? upcomingCOVisitEvent = _nwsDataObject.CongregationEventsList.FirstOrDefault(x => x.Type == CongregationEvent.CongregationEventTypes.CircuitOverseerVisit && x.StartDate >= DateTime.Now);
+        CongregationEvent? upcomingCOVisitEvent = _nwsDataObject.CongregationEventsList.FirstOrDefault(x => x.Type == CongregationEventTypes.CircuitOverseerVisit && x.StartDate >= DateTime.Now);
         if(upcomingCOVisitEvent != null)
         {
             // The week's Monday is looked up from two days before the visit start.
@@ -1347,7 +1347,7 @@ internal static class AutomaticDataMaintenance
         }
 
         // Circuit Overseer
-        CongregationEvent? upcomingCOVisitEvent = _nwsDataObject.CongregationEventsList.FirstOrDefault(x => x.Type == CongregationEvent.CongregationEventTypes.CircuitOverseerVisit && x.StartDate >= DateTime.Now);
+        CongregationEvent? upcomingCOVisitEvent = _nwsDataObject.CongregationEventsList.FirstOrDefault(x => x.Type == CongregationEventTypes.CircuitOverseerVisit && x.StartDate >= DateTime.Now);
         if(upcomingCOVisitEvent != null)
         {
             DateTime mondayDate = HelperMethods.GetNextWeekday(upcomingCOVisitEvent.StartDate.Value.AddDays(-2), DayOfWeek.Monday);
@@ -1463,7 +1463,7 @@ internal static class AutomaticDataMaintenance
         // Circuit Overseer
         if(CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, SharedDataTypes.AssignmentWeekend))
         {
-            CongregationEvent? upcomingCOVisitEvent = _nwsDataObject.CongregationEventsList.FirstOrDefault(x => x.Type == CongregationEvent.CongregationEventTypes.CircuitOverseerVisit && x.StartDate >= DateTime.Now);
+            CongregationEvent? upcomingCOVisitEvent = _nwsDataObject.CongregationEventsList.FirstOrDefault(x => x.Type == CongregationEventTypes.CircuitOverseerVisit && x.StartDate >= DateTime.Now);
             if(upcomingCOVisitEvent != null)
             {
                 // The Watchtower reader assignment is removed on the Saturday found from the
@@ -1537,7 +1537,7 @@ internal static class AutomaticDataMaintenance
             }
             else
             {
-                _meeting.SetExpiryDate();
+                _meeting.RefreshExpiryDate();
             }
 
             _log += " - Missing Expiry Date. Setting Expiry Date: " + _meeting.ExpiryDate?.ToString(_nwsDataObject.Settings.ShortDateFormat) + Environment.NewLine;

@@ -17,7 +17,7 @@ namespace NWS_Desktop.DataConnection
 
             if (selectedTerritory != null)
             {
-                logMessages += "New addresses to territory: " + _nwsDataObject.GetText_TerritoryDescriptionNumberLocality(selectedTerritory.ID) + Environment.NewLine + Environment.NewLine;
+                logMessages += "New addresses to territory: " + _nwsDataObject.GetTerritoryCodeAndName(selectedTerritory.ID) + Environment.NewLine + Environment.NewLine;
             }
             else
             {
@@ -271,7 +271,7 @@ namespace NWS_Desktop.DataConnection
                             _importTerritory.Territory = _nwsDataObject.TerritoriesList.FirstOrDefault(a => (a.ID == _importTerritory.field14_territory_id) || (a.Number == _importTerritory.field9_territory_number && a.Suffix == _importTerritory.Suffix && a.CategoryID == cat_id));
                             if (_importTerritory.Territory != null)
                             {
-                                logMessages += "Found territory " + _nwsDataObject.GetText_TerritoryDescriptionNumberLocality(_importTerritory.Territory.ID) + Environment.NewLine;
+                                logMessages += "Found territory " + _nwsDataObject.GetTerritoryCodeAndName(_importTerritory.Territory.ID) + Environment.NewLine;
                             }
                             else
                             {
@@ -284,7 +284,7 @@ namespace NWS_Desktop.DataConnection
 
                                 _importTerritory.Territory = new Territory()
                                 {
-                                    ID = _nwsDataObject.GetNextID_Territory(),
+                                    ID = _nwsDataObject.GenerateUniqueTerritoryId(),
                                     Number = _importTerritory.field9_territory_number,
                                     Suffix = _importTerritory.Suffix,
                                     CategoryID = cat_id
@@ -292,7 +292,7 @@ namespace NWS_Desktop.DataConnection
                                 // The new territory is stored right away so later records with the
                                 // same number, suffix and category find it instead of adding a
                                 // duplicate.
-                                _nwsDataObject.AddTerritory(_importTerritory.Territory, false);
+                                _nwsDataObject.AddUpdateTerritory(_importTerritory.Territory, false);
                             }
                         }
 

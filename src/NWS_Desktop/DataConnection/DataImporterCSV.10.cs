@@ -243,7 +243,7 @@ namespace NWS_Desktop.DataConnection
                                 // duplicate check for later rows in the same file.
                                 var newTerritoryAssignment = new TerritoryAssignment
                                 {
-                                    ID = nwsDataObject.TerritoryAssignmentsNextID(),
+                                    ID = nwsDataObject.GenerateUniqueAssignmentId2(),
                                     TerritoryID = territory.ID,
                                     AssignedPublisherID = publisherID,
                                     AssignedFieldServiceGroupID = fieldServiceGroupID,
@@ -262,7 +262,7 @@ namespace NWS_Desktop.DataConnection
                                     newTerritoryAssignment.DateCompleted = dateCompleted;
                                 }
 
-                                nwsDataObject.AddUpdateTerritoryAssignment(newTerritoryAssignment, false, false);
+                                nwsDataObject.UpdateAssignment(newTerritoryAssignment, false, false);
                             }
                         }
                     } else

@@ -99,14 +99,14 @@ namespace NWS_Desktop.DataConnection
                                 // No match creates a category. Its Name comes from the "category"
                                 // column only, so a row with just a code gives a category with an
                                 // empty Name.
-                                territoryCategoryID = _nwsDataObject.TerritoryCategoriesNextID();
+                                territoryCategoryID = _nwsDataObject.GenerateCategoryId();
                                 TerritoryCategory newCategory = new TerritoryCategory()
                                 {
                                     ID = territoryCategoryID,
                                     Name = territoryCategory,
                                     Code = territoryCategoryCode
                                 };
-                                _nwsDataObject.AddUpdateTerritoryCategory(newCategory, false);
+                                _nwsDataObject.SaveCategory(newCategory, false);
                                 sResults += "  + Adding new Territory Category: " + territoryCategory + Environment.NewLine;
                             }
                         }
@@ -161,8 +161,8 @@ namespace NWS_Desktop.DataConnection
                         }
                         else
                         {
-                            int tnID = _nwsDataObject.TerritoryAreasNextID();
-                            _nwsDataObject.AddUpdateTerritoryArea(new TerritoryArea()
+                            int tnID = _nwsDataObject.GenerateUniqueAreaId();
+                            _nwsDataObject.SaveArea(new TerritoryArea()
                             {
                                 ID = tnID,
                                 Name = area

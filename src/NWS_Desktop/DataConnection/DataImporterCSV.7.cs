@@ -353,7 +353,7 @@ namespace NWS_Desktop.DataConnection
                 // into an existing address.
                 TerritoryAddress newTerritoryAddress = new TerritoryAddress()
                 {
-                    ID = _nwsDataObject.TerritoryAddressesNextID(),
+                    ID = _nwsDataObject.GenerateUniqueAddressId(),
 
                     Status = (int)addressStatus,
                     AddressType = (int)addressType,
@@ -468,7 +468,7 @@ namespace NWS_Desktop.DataConnection
                             newTerritory.CategoryID = existingCategory.ID;
                         }
 
-                        result += " + Creating New Territory: " + _nwsDataObject.GetTerritoryCategoryCode(newTerritory.CategoryID) + "-" + newTerritory.DisplayNumber + Environment.NewLine;
+                        result += " + Creating New Territory: " + _nwsDataObject.GetCategoryCode(newTerritory.CategoryID) + "-" + newTerritory.DisplayNumber + Environment.NewLine;
 
                         territory = newTerritory;
                         // The new territory goes into TerritoriesList at once, so later rows with
@@ -580,7 +580,7 @@ namespace NWS_Desktop.DataConnection
                                     // same counter used for addresses.
                                     TerritoryAddressApartment newApartment = new TerritoryAddressApartment()
                                     {
-                                        ID = _nwsDataObject.TerritoryAddressesNextID(),
+                                        ID = _nwsDataObject.GenerateUniqueAddressId(),
                                         TerritoryID = (int)territory.ID,
                                         TerritoryAddressID = (int)existingAddress.ID,
 
@@ -594,7 +594,7 @@ namespace NWS_Desktop.DataConnection
                                         LanguageID = languageID
                                     };
 
-                                    _nwsDataObject.AddUpdateTerritoryAddressApartment(newApartment, false, false);
+                                    _nwsDataObject.UpdateApartment(newApartment, false, false);
                                 }
                             }
                             else
@@ -666,7 +666,7 @@ namespace NWS_Desktop.DataConnection
 
                                 TerritoryAddressApartment newApartment = new TerritoryAddressApartment()
                                 {
-                                    ID = _nwsDataObject.TerritoryAddressesNextID(),
+                                    ID = _nwsDataObject.GenerateUniqueAddressId(),
                                     TerritoryID = (int)territory.ID,
                                     TerritoryAddressID = (int)newTerritoryAddress.ID,
 
@@ -681,7 +681,7 @@ namespace NWS_Desktop.DataConnection
                                     LanguageID = languageID
                                 };
 
-                                _nwsDataObject.AddUpdateTerritoryAddressApartment(newApartment, false, false);
+                                _nwsDataObject.UpdateApartment(newApartment, false, false);
 
                                 // Setting the type before saving makes the stored parent an
                                 // Apartment whatever the type column said.

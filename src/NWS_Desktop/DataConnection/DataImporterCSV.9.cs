@@ -153,7 +153,7 @@ namespace NWS_Desktop.DataConnection
                                 t = _nwsDataObject.TerritoriesList.FirstOrDefault(x => x.ID == territoryID);
                                 if (t != null && t.Type == TerritoryTypes.Phone)
                                 {
-                                    logOutput += " - Territory found by Territory ID. Territory: " + _nwsDataObject.GetTerritoryCategoryName(t.ID) + System.Environment.NewLine;
+                                    logOutput += " - Territory found by Territory ID. Territory: " + _nwsDataObject.GetTerritoryCodeAndName(t.ID) + System.Environment.NewLine;
                                 }
                                 else
                                 {
@@ -253,7 +253,7 @@ namespace NWS_Desktop.DataConnection
                         {
                             TerritoryAddress a = new TerritoryAddress()
                             {
-                                ID = _nwsDataObject.TerritoryAddressesNextID(),
+                                ID = _nwsDataObject.GenerateUniqueAddressId(),
                                 TerritoryID = t.ID,
                                 Phone = phoneNumber,
                                 Name = name,

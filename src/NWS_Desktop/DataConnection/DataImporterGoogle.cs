@@ -325,7 +325,7 @@ namespace NWS_Desktop.DataConnection
 
                     TerritoryAddress newAddress = new TerritoryAddress()
                     {
-                        ID = _nwsDataObject.TerritoryAddressesNextID(),
+                        ID = _nwsDataObject.GenerateUniqueAddressId(),
                         TerritoryID = selectedTerritory.ID,
                         Number = number,
                         Street = street,

@@ -26,7 +26,7 @@ namespace NWS_Desktop.DataConnection
         {
             string logText = DateTime.Now.ToString("yyyy-MM-dd, HH:mm") + ": Program version: " + ProgramConstants.MAJOR_VERSION + "." + ProgramConstants.MINOR_VERSION + Environment.NewLine;
             if (selectedTerritory != null)
-                logText += "Importing addresses into territory number: " + _nwsDataObject.GetNextTerritoryNumber(selectedTerritory.ID) + Environment.NewLine + Environment.NewLine;
+                logText += "Importing addresses into territory number: " + _nwsDataObject.GetTerritoryName(selectedTerritory.ID) + Environment.NewLine + Environment.NewLine;
             else
                 logText += "Importing addresses for new territories" + Environment.NewLine + Environment.NewLine;
 
@@ -147,7 +147,7 @@ namespace NWS_Desktop.DataConnection
                         territory = _nwsDataObject.TerritoriesList.FirstOrDefault(a => a.Number == territoryNumber);
 
                         if (territory != null)
-                            logText += "Added addresses to existing territory number:" + "T-" + _nwsDataObject.GetNextTerritoryNumber(territory.ID) + Environment.NewLine;
+                            logText += "Added addresses to existing territory number:" + "T-" + _nwsDataObject.GetTerritoryName(territory.ID) + Environment.NewLine;
                         else
                             logText += "Created new territory number: " + territoryNumber.ToString() + Environment.NewLine;
 
@@ -156,7 +156,7 @@ namespace NWS_Desktop.DataConnection
                             logText += "Added new territory number: " + territoryNumber.ToString() + Environment.NewLine;
                             territory = new Territory
                             {
-                                ID = _nwsDataObject.GetNewHashID(),
+                                ID = _nwsDataObject.GenerateUniqueTerritoryId(),
                                 Number = territoryNumber
                             };
                             // The territory is added right away so the lookup above finds it for

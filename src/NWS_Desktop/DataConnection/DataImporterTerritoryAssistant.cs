@@ -72,12 +72,12 @@ namespace NWS_Desktop.DataConnection
                             importLog += $"-> Add new Territory record for #" + recTerritoryNo.ToString() + Environment.NewLine;
                             territoryDTO = new Territory()
                             {
-                                ID = _nwsDataObject.GetNextUniqueTerritoryID(),
+                                ID = _nwsDataObject.GenerateUniqueTerritoryId(),
                                 CategoryID = recTerritoryCategory.ID,
                                 Number = recTerritoryNo,
                                 Suffix = recTerritorySuffix,
                             };
-                            _nwsDataObject.Territory_AddRecord(territoryDTO, false);
+                            _nwsDataObject.AddUpdateTerritory(territoryDTO, false);
                         }
                     }
                     else if (!string.IsNullOrWhiteSpace(recTerritoryCategoryName))
@@ -100,13 +100,13 @@ namespace NWS_Desktop.DataConnection
 
                         territoryDTO = new Territory()
                         {
-                            ID = _nwsDataObject.GetNextUniqueTerritoryID(),
+                            ID = _nwsDataObject.GenerateUniqueTerritoryId(),
                             CategoryID = recTerritoryCategory.ID,
                             Number = recTerritoryNo,
                             Suffix = recTerritorySuffix,
                         };
 
-                        _nwsDataObject.Territory_AddRecord(territoryDTO, false);
+                        _nwsDataObject.AddUpdateTerritory(territoryDTO, false);
 
                     }
                     else
@@ -121,10 +121,10 @@ namespace NWS_Desktop.DataConnection
 
                             territoryDTO = new Territory()
                             {
-                                ID = _nwsDataObject.GetNextUniqueTerritoryID(),
+                                ID = _nwsDataObject.GenerateUniqueTerritoryId(),
                                 Number = recTerritoryNo,
                             };
-                            _nwsDataObject.Territory_AddRecord(territoryDTO, false);
+                            _nwsDataObject.AddUpdateTerritory(territoryDTO, false);
                         }
                     }
 

@@ -52,7 +52,7 @@ namespace NWS_Desktop.DataConnection
             // ElementAtOrDefault returns null for an enum value outside the localized label list,
             // including negative values. That null becomes "", so a label list shorter than the
             // enum still yields a line, just without a type label.
-            string sharedDataTypeStr = _nwsDataObject.ProgramUI.SharedDataTypes.ElementAtOrDefault((int)sharingLog.SharedDataType) ?? "";
+            string sharedDataTypeStr = _nwsDataObject.ProgramUI.DataTypes.ElementAtOrDefault((int)sharingLog.SharedDataType) ?? "";
 
             string result;
             // This chooses between the "not found, synced by" and "changed by" phrasing. The
@@ -84,9 +84,9 @@ namespace NWS_Desktop.DataConnection
             if (appDataLog.ReceivedLogCategory.HasValue)
             {
                 // Labels are looked up by the enum's numeric value, so the order of
-                // ProgramUI.AppDataReceivedLogCategories must match the enum order. A missing
+                // ProgramUI.NWPAppInterchangeDataTypes must match the enum order. A missing
                 // entry gives "" instead of throwing.
-                string logCategory = _nwsDataObject.ProgramUI.AppDataReceivedLogCategories.ElementAtOrDefault((int)appDataLog.ReceivedLogCategory.Value) ?? "";
+                string logCategory = _nwsDataObject.ProgramUI.NWPAppInterchangeDataTypes.ElementAtOrDefault((int)appDataLog.ReceivedLogCategory.Value) ?? "";
                 if (appDataLog.Imported)
                     result = sharedLocalTimeStr + ": " + logCategory + " " + _nwsDataObject.ProgramUI.ImportedBy + " " + appDataLog.PersonAndVersion;
                 else
@@ -488,7 +488,7 @@ namespace NWS_Desktop.DataConnection
                 return territoryAddressApartment.DeleteLog;
             // Combines the territory, the parent address's log text and the apartment number, for
             // example "<territory> - <address> - 4B".
-            return nwsDataObject.GetTerritoryCodeAndName(territoryAddressApartment.TerritoryID) + " - " + nwsDataObject.GetTerritoryAddressLogDisplay(territoryAddressApartment.TerritoryAddressID) + " - " + territoryAddressApartment.Number;
+            return nwsDataObject.GetTerritoryCodeAndName(territoryAddressApartment.TerritoryID) + " - " + nwsDataObject.GetAddressLogAddress(territoryAddressApartment.TerritoryAddressID) + " - " + territoryAddressApartment.Number;
         }
 
         private static string CreateDataLogTerritoryCategory(TerritoryCategory territoryCategory)

@@ -202,9 +202,9 @@ namespace NWS_Desktop.DataConnection
             }
         }
 
-        public List<Template> LoadTemplates()
+        public List<TemplateFile> LoadTemplates()
         {
-            List<Template> templateList = new();
+            List<TemplateFile> templateList = new();
             try
             {
                 if (Directory.Exists(ProgramConstants.TEMPLATES_FOLDER))
@@ -224,7 +224,7 @@ namespace NWS_Desktop.DataConnection
                                     // the name and the last part is the copy count. For
                                     // "Schedule_4", Multiple is 4. A non-numeric suffix makes
                                     // TryParse write 0, overwriting the initial 1.
-                                    Template newTemplate = new() { Type = type, Name = Path.GetFileNameWithoutExtension(file).Split('_').FirstOrDefault(), FilePath = file };
+                                    TemplateFile newTemplate = new() { Type = type, Name = Path.GetFileNameWithoutExtension(file).Split('_').FirstOrDefault(), FilePath = file };
                                     if (Path.GetFileNameWithoutExtension(file).Split('_').Count() > 1)
                                     {
                                         int multiple = 1;
@@ -252,7 +252,7 @@ namespace NWS_Desktop.DataConnection
                                 {
                                     // User templates are prefixed "* " and flagged Custom so they
                                     // stand apart from the built-in ones of the same name.
-                                    Template newTemplate = new() { Type = type, Name = "* " + Path.GetFileNameWithoutExtension(file).Split('_').FirstOrDefault(), FilePath = file, Custom = true };
+                                    TemplateFile newTemplate = new() { Type = type, Name = "* " + Path.GetFileNameWithoutExtension(file).Split('_').FirstOrDefault(), FilePath = file, Custom = true };
                                     if (Path.GetFileNameWithoutExtension(file).Split('_').Count() > 1)
                                     {
                                         int multiple = 1;
@@ -491,9 +491,9 @@ namespace NWS_Desktop.DataConnection
             return (countriesPSSDisplayName, countriesPSSEnglishName);
         }
 
-        public List<Region> LoadRegions()
+        public List<RegionInfo2> LoadRegions()
         {
-            List<Region> regions = new();
+            List<RegionInfo2> regions = new();
             if (File.Exists(ProgramConstants.PROGRAM_DATA_FOLDER + ProgramConstants.REGIONS_FILENAME))
             {
                 try
@@ -509,7 +509,9 @@ namespace NWS_Desktop.DataConnection
                             string regionCode = temp[0];
                             string countryCode = temp[0].Split('.').FirstOrDefault();
                             string name = temp[1];
-                            regions.Add(new Region() { RegionCode = regionCode, CountryCode = countryCode, Name = name });
+                            RegionInfo2 region = new RegionInfo2() { RegionCode = regionCode, Name = name };
+                            region.SetAltName(countryCode);
+                            regions.Add(region);
                         }
                     }
                 }

@@ -29,5 +29,6 @@ namespace NWS_Desktop
         public const string Field_Data = "Data";
         public const string Field_Timestamp = "Timestamp";
         public const string Field_LastModified = "LastModified";
+        public const string Field_DocumentCount = "DocumentCount";               // On the first of a data type's documents: how many documents hold its data
     }
 }

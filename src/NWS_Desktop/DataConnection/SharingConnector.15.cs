@@ -141,7 +141,7 @@ namespace NWS_Desktop.DataConnection
                     {
                         string serverDataString = JsonConvert.SerializeObject(serverDataItem);
                         TerritoryAddressApartment serverData = JsonConvert.DeserializeObject<TerritoryAddressApartment>(serverDataString);
-                        _nwsDataObject.AddUpdateTerritoryAddressApartment(serverData, true, false);
+                        _nwsDataObject.UpdateApartments([serverData]);
                     }
 
                     if (serverAdditionsList.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, SharedDataTypes.TerritoryAddressApartment1))

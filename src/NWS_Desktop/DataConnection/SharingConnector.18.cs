@@ -449,7 +449,7 @@ namespace NWS_Desktop.DataConnection
                 )
             {
                 // Delete ALL Data
-                _nwsDataObject.ClearAllTerritoryAddresses(true);
+                _nwsDataObject.ResetAddresses(true);
             }
 
             // The three numbered apartment types also share one local collection.
@@ -461,37 +461,37 @@ namespace NWS_Desktop.DataConnection
                 )
             {
                 // Delete ALL Data
-                _nwsDataObject.ClearAllTerritoryAddressApartments(true);
+                _nwsDataObject.ResetApartments(true);
             }
 
             if (sharedDataType == SharedDataTypes.TerritoryAssignment || pullAllData)
             {
                 // Delete ALL Data
-                _nwsDataObject.ClearAllTerritoryAssignments(true);
+                _nwsDataObject.ResetAssignments(true);
             }
 
             if (sharedDataType == SharedDataTypes.TerritoryCampaign || pullAllData)
             {
                 // Delete ALL Data
-                _nwsDataObject.ClearAllTerritoryCampaigns(true);
+                _nwsDataObject.ClearCampaigns(true);
             }
 
             if (sharedDataType == SharedDataTypes.TerritoryCategory || pullAllData)
             {
                 // Delete ALL Data
-                _nwsDataObject.ClearAllTerritoryCategories(true);
+                _nwsDataObject.ClearCategories(true);
             }
 
             if (sharedDataType == SharedDataTypes.TerritoryArea || pullAllData)
             {
                 // Delete ALL Data
-                _nwsDataObject.ClearAllTerritoryAreas(true);
+                _nwsDataObject.ResetTerritoryAreas(true);
             }
 
             if (sharedDataType == SharedDataTypes.TerritoryLabel || pullAllData)
             {
                 // Delete ALL Data
-                _nwsDataObject.ClearAllTerritoryLabels(true);
+                _nwsDataObject.ResetTerritoryLabels(true);
             }
 
             // ---------------
@@ -499,7 +499,7 @@ namespace NWS_Desktop.DataConnection
             if (sharedDataType == SharedDataTypes.UserTask || pullAllData)
             {
                 // Delete ALL Data
-                _nwsDataObject.ClearAllTasksUser(true);
+                _nwsDataObject.ResetUserTasks(true);
             }
 
             // ---------------
@@ -507,7 +507,7 @@ namespace NWS_Desktop.DataConnection
             if (sharedDataType == SharedDataTypes.EmailTemplate || pullAllData)
             {
                 // Delete ALL Data
-                _nwsDataObject.ClearAllEmailTemplates(true);
+                _nwsDataObject.ResetEmailTemplates(true);
             }
         }
 

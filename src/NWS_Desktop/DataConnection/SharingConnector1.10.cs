@@ -128,6 +128,33 @@ namespace NWS_Desktop.DataConnection
 
         }
 
+        /// <summary>
+        /// Uploads the announcement's attachment under its server file name and stores the download
+        /// link on the announcement. The message is empty on success.
+        /// </summary>
+        public async Task<(bool Success, string Message)> UploadAnnouncementAttachment(CongregationAnnouncement congregationAnnouncement)
+        {
+            (string error, string downloadUrl) = await UploadFile(DataTypes.CongregationAnnouncement, congregationAnnouncement.AttachmentLocalPath, congregationAnnouncement.ServerFileName);
+            if (error == string.Empty)
+                congregationAnnouncement.AttachmentDownloadURL = downloadUrl;
+            return (error == string.Empty, error);
+        }
+
+        /// <summary>As UploadAnnouncementAttachment, for a document.</summary>
+        public async Task<(bool Success, string Message)> UploadDocumentAttachment(CongregationDocument congregationDocument)
+        {
+            (string error, string downloadUrl) = await UploadFile(DataTypes.CongregationDocument, congregationDocument.AttachmentLocalPath, congregationDocument.ServerFileName);
+            if (error == string.Empty)
+                congregationDocument.AttachmentDownloadURL = downloadUrl;
+            return (error == string.Empty, error);
+        }
+
+        /// <summary>Downloads the territory's map from its stored link into the maps folder.</summary>
+        public Task<(bool, string)> DownloadMap(Territory territory)
+        {
+            return DownloadFile(DataTypes.Territory, territory.MapDownloadURL, ProgramConstants.MAPS_FOLDER, territory.MapFileName);
+        }
+
         #endregion
 
 
@@ -162,8 +189,8 @@ namespace NWS_Desktop.DataConnection
             pageBuilder.Append(snapshot.GetValue<string>("DataBytes"));
 
             int documentCount = 1;
-            if(snapshot.ContainsField(Models.ServerTimestamps.FirestoreDocCountFieldName))
-                documentCount = Math.Max(1, snapshot.GetValue<int>(Models.ServerTimestamps.FirestoreDocCountFieldName));
+            if(snapshot.ContainsField(FirestoreDatabaseVariables.Field_DocumentCount))
+                documentCount = Math.Max(1, snapshot.GetValue<int>(FirestoreDatabaseVariables.Field_DocumentCount));
 
             for (int i = 2; i <= documentCount; i++)
             {
@@ -237,7 +264,7 @@ namespace NWS_Desktop.DataConnection
             // Read the local timestamp again, because the expiry check above may have updated it.
             appLastTimestamp = AccessRules.GetDataTimestamp(dataType, appContext);
 
-            string PushIDFieldName = string.Concat(timestampKey, ProgramConstants.FIREBASE_TIMESTAMP_PUSH_KEY_SUFFIX);
+            string PushIDFieldName = string.Concat(timestampKey, StringResolver.GetString(-281006423));
             string pushId = snapshot.ContainsField(PushIDFieldName) ? snapshot.GetValue<string>(PushIDFieldName) : null;
             // With no push ID on the server this is always false. An empty ID never counts as a
             // change.
@@ -324,7 +351,7 @@ namespace NWS_Desktop.DataConnection
             appContext.DataTimestamps.PendingEnableNWSMobile = enableNwsMobile;
             try
             {
-                var ccs = await appContext.IsOnlineStatus(DataTypes.Congregation, true).ConfigureAwait(false);
+                var ccs = await appContext.SaveAsync(DataTypes.Congregation, true).ConfigureAwait(false);
                 if(!ccs)
                 {
                     if (showErrors)

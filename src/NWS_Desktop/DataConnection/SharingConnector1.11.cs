@@ -88,5 +88,25 @@ namespace NWS_Desktop.DataConnection
 
             return parsedResult;
         }
+
+        /// <summary>
+        /// Sets the congregation's sharing password on the server: the setup function for a new
+        /// sharing, the password function for a change. Returns false on any failure, which
+        /// HandleSyncException reports.
+        /// </summary>
+        public async Task<bool> SendCongregation(string authenticationKey, bool isChangingPassword)
+        {
+            try
+            {
+                await CallCloudFunctionAsync(isChangingPassword ? ProgramConstants.SHARING_PASSWORD_FUNCTION : ProgramConstants.SHARING_SETUP_FUNCTION,
+                    new { congregationID = HelperMethods.FormatEncryptedCode(appContext.Congregation.ID), authenticationKey });
+                return true;
+            }
+            catch (Exception ex)
+            {
+                HandleSyncException(nameof(SendCongregation), ex, false);
+                return false;
+            }
+        }
     }
 }

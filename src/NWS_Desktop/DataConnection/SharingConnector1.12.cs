@@ -24,14 +24,13 @@ namespace NWS_Desktop.DataConnection
         {
             using var pushOperation = DiagnosticLogHelper.BeginOperation(nameof(PushSharedData), () => new
             {
-                CongregationID,
-                ConnectionStatus,
+                CongregationID = pendingCongregationId,
+                ConnectionStatus = SharingStatus,
                 DataTypes = string.Join(",", dataTypes ?? []),
                 includeAll,
                 skipLocking,
-                HandGens = handouts.Count,
-                Persons = CongregationPersons.Count,
-                Reports = PublisherReports.Count
+                Persons = appContext.Persons.Count,
+                Reports = appContext.PublisherReports.Count
             });
             var serverLogs = new List<ServerLog>();
             // Callers that already hold connectLock pass skipLocking, since waiting on it again
@@ -82,8 +81,8 @@ namespace NWS_Desktop.DataConnection
                         var recordsToPush =
                             usePreparedPersonRecords ?
                                 new Dictionary<string, IExpiringItem>() :
-                                AccessRules.ToSharedRecord(type, appContext);
-                        RunOnUiThread(() => SecondaryProgressText = secondaryProgressText);
+                                AccessRules.GetItemsByKey(type, appContext);
+                        RunOnUiThread(() => appContext.SharingSyncProgressTextSecondary = secondaryProgressText);
                         var items = recordsToPush.Values.ToList();
 
                         _ = await ExpiryRecordUpdater.HasChangesAsync(appContext, type, 0L, null).ConfigureAwait(false);
@@ -107,7 +106,7 @@ namespace NWS_Desktop.DataConnection
                             continue;
                         }
 
-                        var encryptResult = await Task.Run(() => EncryptionHelper.EncryptDataToString(label)).ConfigureAwait(false);
+                        var encryptResult = await Task.Run(() => EncryptionHelper.CompressEncryptSharedData(appContext, pendingCongregationId, label)).ConfigureAwait(false);
                         if (!encryptResult.IsSuccess())
                         {
                             // An encryption failure affects only this type; the loop goes on with
@@ -138,12 +137,12 @@ namespace NWS_Desktop.DataConnection
                         {
                             var serverLog = SharingLogBuilder.CreateSharingLog(appContext, type,
                                 appContext.CongregationLanguageUI.PushDataLogMessage + Environment.NewLine + appContext.ProgramUI.TotalRecords + StringResolver.GetString(-280916254) + items.Count + Environment.NewLine,
-                                false, appContext.GetSharingDataChangeDetails(type, SharingDataChangeSource.ManualPush));
+                                false, appContext.GetPendingChangeSources(type, SharingDataChangeSource.ManualPush));
                             // Relies on StoreSyncValues or HasDataChanged having put the
                             // normalized key into typeFingerprints. A missing key throws and falls
                             // to the outer per-type catch.
                             serverLog.ReplacementTimestamp = Convert.ToInt64(typeFingerprints[AccessRules.GetNormalizedKey(type)]);
-                            serverLog.RecordVersions = recordsToPush.ToDictionary(a => a.Key, a => a.Value.LastSharingUpdatedTimestamp);
+                            serverLog.RecordVersions = recordsToPush.ToDictionary(a => a.Key, a => a.Value.Timestamp);
                             serverLog.RecordFingerprints = recordsToPush.ToDictionary(a => a.Key, a => DiagnosticLogHelper.SharedRecordFingerprint(a.Value));
                             serverLogs.Add(serverLog);
                         }
@@ -172,7 +171,7 @@ namespace NWS_Desktop.DataConnection
                 // loop.
                 foreach (var type in pushIDLogs.Keys.ToList())
                 {
-                    if (!await appContext.SharingMapModels(type, true).ConfigureAwait(false))
+                    if (!await appContext.SaveAsync(type, true).ConfigureAwait(false))
                     {
                         allSucceeded = false;
                         pushIDLogs.Remove(type);
@@ -193,12 +192,12 @@ namespace NWS_Desktop.DataConnection
 
                 // Refreshes all models once more before the logs are sent, and again after, so the
                 // saved state matches what was pushed.
-                if (!await appContext.SharingMapModels(null, true).ConfigureAwait(false))
+                if (!await appContext.SaveAsync(null, true).ConfigureAwait(false))
                 {
                     return false;
                 }
 
-                allSucceeded &= await SendLogsAsync(pushIDLogs, commonFingerprints, serverLogs, null).ConfigureAwait(false);
+                allSucceeded &= await UpdateDirtySectionsAsync(pushIDLogs, commonFingerprints, serverLogs, null).ConfigureAwait(false);
                 // Clears the pending flag only for types that reached the send step; skipped or
                 // failed types stay pending.
                 foreach (var type in pushIDLogs.Keys)
@@ -206,7 +205,7 @@ namespace NWS_Desktop.DataConnection
                     appContext.DataTimestamps.PendingPushes.Remove(type);
                 }
 
-                if (!await appContext.SharingMapModels(null, true).ConfigureAwait(false))
+                if (!await appContext.SaveAsync(null, true).ConfigureAwait(false))
                 {
                     return false;
                 }
@@ -220,7 +219,7 @@ namespace NWS_Desktop.DataConnection
 
                 try
                 {
-                    await appContext.SaveSharedPlatformDataAsync(legacyPushIDLogs).ConfigureAwait(false);
+                    await appContext.ApplyPushTimestampsAsync(legacyPushIDLogs).ConfigureAwait(false);
                     if (HasErrorMessage)
                     {
                         return false;
@@ -237,7 +236,7 @@ namespace NWS_Desktop.DataConnection
                 // sync has finished.
                 if (appContext.DataTimestamps.PendingPushes.Count > 0 && appContext.SharingConnectedInitialSyncCompleted)
                 {
-                    appContext.PushDataToPlatform();
+                    appContext.ScheduleSync();
                 }
 
                 return allSucceeded;
@@ -266,6 +265,19 @@ namespace NWS_Desktop.DataConnection
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Names the type for the progress line and fills its timestamp fields for the server
+        /// timestamps document. A type without local records is pushed only with includeAll.
+        /// </summary>
+        private bool HasDataChanged(DataTypes dataType, Dictionary<string, object> fingerprints, out string progressText, bool includeAll)
+        {
+            progressText = dataType.ToString();
+            if (!includeAll && AccessRules.GetItemsByKey(dataType, appContext).Count == 0)
+                return false;
+            AccessRules.StoreSyncValues(fingerprints, dataType, AccessRules.GetDataTimestamp(dataType, appContext), appContext.Settings.SharedPersonID);
+            return true;
         }
     }
 }

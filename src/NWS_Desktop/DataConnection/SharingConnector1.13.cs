@@ -23,6 +23,9 @@ namespace NWS_Desktop.DataConnection
 {
     public partial class SharingConnector1 : ObservableObject
     {
+        public Visibility SharingRevokedDialogVisibility { get; set; } = Visibility.Collapsed;
+        public string SharingRevokedDialogMessage { get; set; } = string.Empty;
+
         public async Task<(string, SharingStatusTypes)> SyncAllSharedData(string congregationId, Stopwatch stopwatch = null, DocumentSnapshot serverSnapshot = null)
         {
             using var _diag = DiagnosticLogHelper.BeginOperation(StringResolver.GetString(-280772421), () => congregationId, DiagnosticLogHelper.LogEventKind.SyncScheduled, false, false); // Since sync operations can be called frequently, log it as scheduled rather than user initiated.
@@ -153,7 +156,7 @@ namespace NWS_Desktop.DataConnection
                         }
 
                         if (appContext.SharedPersonsWaitingToSend.Count > 0)
-                            RunOnUiThread(() => SharingSyncProgressTextPrimary = axaxv.axb + appContext.SharedPersonsWaitingToSend.Count + StringResolver.GetString(-280689062)); // At the end of synchronize, we display how many persons still need to be sent
+                            RunOnUiThread(() => appContext.SharingSyncProgressTextMain = OnlineConstants.axb + appContext.SharedPersonsWaitingToSend.Count + StringResolver.GetString(-280689062)); // At the end of synchronize, we display how many persons still need to be sent
                         // Iterate over a copy; removal from the shared collection is done on the
                         // UI thread, one person at a time, and only after that person was sent
                         // successfully.
@@ -171,7 +174,7 @@ namespace NWS_Desktop.DataConnection
                             }
                         }
 
-                        await axas(dataTypesWaitingForAssignmentUpdate, temporaryIdList.ToDictionary(k => k.Key, v => (object)v.Value), serverLogs, localTimestamps).ConfigureAwait(false);
+                        await UpdateDirtySectionsAsync(dataTypesWaitingForAssignmentUpdate, temporaryIdList.ToDictionary(k => k.Key, v => (object)v.Value), serverLogs, localTimestamps).ConfigureAwait(false);
 
                         // Timestamps are not written for types that became pending during this
                         // pass, so their local changes still count as unsent.
@@ -188,11 +191,11 @@ namespace NWS_Desktop.DataConnection
                             else
                             {
                                 AccessRules.SetDataTimestamp(kvp.Key, appContext, kvp.Value);
-                                // A zero timestamp means nothing was pulled for that type, so tqe
-                                // is not called.
+                                // A zero timestamp means nothing was pulled for that type, so its
+                                // pending changes are not cleared.
                                 if (kvp.Value > 0)
                                 {
-                                    appContext.tqe(kvp.Key);
+                                    appContext.ClearPendingChanges(kvp.Key);
                                 }
                             }
                         }
@@ -206,7 +209,7 @@ namespace NWS_Desktop.DataConnection
                         }
                         try
                         {
-                            await appContext.trc(dataTypesWaitingForAssignmentDeletionUpdate).ConfigureAwait(false);
+                            await appContext.ApplyPushTimestampsAsync(dataTypesWaitingForAssignmentDeletionUpdate).ConfigureAwait(false);
 
                             if (HasErrorMessage)
                             {
@@ -231,7 +234,7 @@ namespace NWS_Desktop.DataConnection
                         // instead of reusing this one.
                         serverSnapshot = null;
                         status = SharingStatusTypes.Connected;
-                        Application.Current?.Dispatcher.Invoke(() => { SharingSyncProgressTextPrimary = axaxv.axb + appContext.SharingPersonsWaitingToSync; });
+                        Application.Current?.Dispatcher.Invoke(() => { appContext.SharingSyncProgressTextMain = OnlineConstants.axb + appContext.SharedPersonsWaitingToSend.Count; });
                     }
                     catch (Exception log2)
                     {
@@ -248,7 +251,7 @@ namespace NWS_Desktop.DataConnection
                             RunOnUiThread(() =>
                             {
                                 SharingStatus = status;
-                                SharingRevokedDialogVisibility = HelperMethods.bgb.drk;
+                                SharingRevokedDialogVisibility = Visibility.Collapsed;
                             });
                             log += StringResolver.GetString(-280772522) + log2?.ToString() + Environment.NewLine;
                         }
@@ -258,22 +261,22 @@ namespace NWS_Desktop.DataConnection
             }
             finally
             {
-                // The lock is released and tps runs on every way out of the loop, including the
-                // early returns above.
+                // The lock is released and the shared persons are refreshed on every way out of the
+                // loop, including the early returns above.
                 connectLock.Release();
-                appContext.tps();
+                appContext.InvokeRefreshOnDispatcher();
             }
             // The final status depends only on ErrorMessage, which can hold text from this run or
             // from an earlier one, since it is appended to and not cleared here.
             if (!string.IsNullOrWhiteSpace(ErrorMessage))
             {
-                // An error message containing a restricted term is shown as an expired
-                // subscription rather than a connection error.
-                status = AccessRules.ContainsRestrictedTerm(ErrorMessage) ? SharingStatusTypes.SubscriptionExpired : SharingStatusTypes.ConnectionError;
+                // An error message containing a restricted term is shown as an internet error
+                // rather than a connection error.
+                status = AccessRules.ContainsRestrictedTerm(ErrorMessage) ? SharingStatusTypes.InternetError : SharingStatusTypes.ConnectionError;
                 RunOnUiThread(() =>
                 {
                     SharingStatus = status;
-                    SharingRevokedDialogVisibility = HelperMethods.bgb.drh;
+                    SharingRevokedDialogVisibility = Visibility.Visible;
                     SharingRevokedDialogMessage = ErrorMessage;
                 });
                 if (stopwatch != null)
@@ -282,14 +285,14 @@ namespace NWS_Desktop.DataConnection
             else
             {
                 status = SharingStatusTypes.Connected;
-                // The first run that ends without an error also calls jww(true) once, while the
-                // initial sync has not yet been marked complete.
+                // The first run that ends without an error also refreshes the licence once, while
+                // the initial sync has not yet been marked complete.
                 if (!appContext.SharingConnectedInitialSyncCompleted)
-                    appContext.RegistrationProcessor.jww(true);
+                    _ = appContext.RegistrationProcessor.RefreshLicenseAsync(true);
                 RunOnUiThread(() =>
                 {
                     SharingStatus = status;
-                    SharingRevokedDialogVisibility = HelperMethods.bgb.drk;
+                    SharingRevokedDialogVisibility = Visibility.Collapsed;
                 });
                 if (stopwatch != null)
                     log += stopwatch.Elapsed.ToString(STARTUP_LOG_TIME_FORMAT) + StringResolver.GetString(-280771696) + Environment.NewLine;

@@ -53,7 +53,7 @@ namespace NWS_Desktop.DataConnection
 				else
 				{
 					SharingStatus = SharingStatusTypes.ConnectionError;
-					ErrorMessage += appContext.ProgramUI.ErrorCannotDeleteCongregation;
+					ErrorMessage += appContext.ProgramUI.CongregationSharingDidNotConnect;
 					return false;
 				}
 			}

@@ -127,7 +127,7 @@ namespace NWS_Desktop.DataConnection
                     // below instead.
                     if (replaceExisting && string.IsNullOrWhiteSpace(filterText))
                     {
-                        filterText = filterText + await appContext.ReplaceSharedItemsAsync(dataType, jsonItems).ConfigureAwait(false);
+                        filterText = filterText + AccessRules.ImportRecords(dataType, appContext, jsonItems, true, false);
 
                         if (!string.IsNullOrWhiteSpace(filterText))
                             DiagnosticLogger.WriteErrorLog(StringResolver.GetString(-280771768) + filterText, null, StringResolver.GetString(-280771592), false);
@@ -192,11 +192,11 @@ namespace NWS_Desktop.DataConnection
                     if (!string.IsNullOrWhiteSpace(filterText))
                     {
                         // After an error the stored timestamp drops to 0, or stays -1 if it was
-                        // -1, so the next run starts over from the beginning. If the reload fails,
-                        // nothing is published.
+                        // -1, so the next run starts over from the beginning. The reset is saved; if
+                        // saving fails, nothing is published.
                         AccessRules.SetDataTimestamp(dataType, appContext, lastRevision == -1L ? -1 : 0);
 
-                        if (!await appContext.ReloadDataAsync(dataType, true).ConfigureAwait(false))
+                        if (!await appContext.SaveAsync(dataType, true).ConfigureAwait(false))
                             return (log, serverLogs);
                     }
 
@@ -255,7 +255,7 @@ namespace NWS_Desktop.DataConnection
 
                                 if (!string.IsNullOrWhiteSpace(changeLog))
                                 {
-                                    ServerLog serverLog = SharingLogBuilder.CreateSharingLog(appContext, dataType, changeLog, string.IsNullOrWhiteSpace(encryptedData), appContext.GetChangeSources(dataType, SharingDataChangeSource.ManualUserEdit));
+                                    ServerLog serverLog = SharingLogBuilder.CreateSharingLog(appContext, dataType, changeLog, string.IsNullOrWhiteSpace(encryptedData), appContext.GetPendingChangeSources(dataType, SharingDataChangeSource.ManualUserEdit));
                                     serverLog.RecordVersions = recordVersions;
                                     serverLog.RecordFingerprints = recordFingerprints;
                                     serverLogs.Add(serverLog);

@@ -433,7 +433,7 @@ namespace NWS_Desktop.DataConnection
                     // The code goes into the email as plain digits; it must match the value just
                     // written to the settings document.
                     stringBuilderHTML.Append("<p>Your verification code is: " + verificationCode.ToString() + "</p>" + Environment.NewLine);
-                    stringBuilderHTML.Append($"<p>With max respect, The {ProgramConstants.PROGRAM_NAME} Program.</p>" + Environment.NewLine);
+                    stringBuilderHTML.Append($"<p>With max respect, The {this.appContext.ProgramUI.ProgramName} Program.</p>" + Environment.NewLine);
                     // Sent to the address in local settings, not to an address read from the
                     // settings document.
                     MimeMessage mimeMessage = emailHelper.GenerateMimeMessage("", EmailHelper.GetFromNameAndAddress(this.appContext), new string[] { this.appContext.Settings.Email }, Array.Empty<string>(),
@@ -453,7 +453,7 @@ namespace NWS_Desktop.DataConnection
         {
             // Sends only when sharing is available and the user is the sharing administrator;
             // otherwise the call does nothing and reports nothing.
-            if (this.appContext.Settings.IsSharingAvailable && this.appContext.Settings.IsUserSharingAdministrator)
+            if (this.appContext.Congregation.CongregationSharingEnabled && this.appContext.UserAccess.IsCongregationAdministrator)
             {
                 try
                 {
@@ -464,10 +464,10 @@ namespace NWS_Desktop.DataConnection
                     // The user name and message are HTML-encoded before newlines are turned into
                     // <br>, so the inserted tags survive and user text cannot add markup.
                     stringBuilderHTML.Append("<p>" + System.Net.WebUtility.HtmlEncode(user) + " has communicated to you:" + Environment.NewLine + System.Net.WebUtility.HtmlEncode(message).Replace(Environment.NewLine, "<br>") + "</p>" + Environment.NewLine);
-                    stringBuilderHTML.Append($"<p>With max respect, The {ProgramConstants.PROGRAM_NAME} Program.</p>" + Environment.NewLine);
+                    stringBuilderHTML.Append($"<p>With max respect, The {this.appContext.ProgramUI.ProgramName} Program.</p>" + Environment.NewLine);
                     // Recipients are all approved shared person addresses; the sender name
                     // includes the user.
-                    MimeMessage mimeMessage = emailHelper.GenerateMimeMessage("", EmailHelper.GetFromNameAndAddress(this.appContext, user), this.appContext.PersonUI.AllApprovedSharedPersonEmailAddresses.ToArray(), Array.Empty<string>(),
+                    MimeMessage mimeMessage = emailHelper.GenerateMimeMessage("", EmailHelper.GetFromNameAndAddress(this.appContext, user), this.appContext.SharedPersons.Where(person => !person.RemotelyDeleteData && !string.IsNullOrWhiteSpace(person.Email)).Select(person => person.Email).ToArray(), Array.Empty<string>(),
                         $"NWS-O5E Administrators Message from {region} Region {user}", stringBuilderHTML.ToString(), Array.Empty<string>(), MessagePriority.Urgent);
                     emailHelper.SendMessage(EmailHelper.GetFromNameAndAddress(this.appContext, user), mimeMessage);
                 }
@@ -475,7 +475,7 @@ namespace NWS_Desktop.DataConnection
                 {
                     // A failure is written to the administration log rather than shown. The
                     // returned task is not awaited here.
-                    AddCongregationAdministrationLog(ex.ToString());
+                    WriteServerLogDB(ex.ToString());
                 }
             }
         }
@@ -544,76 +544,26 @@ namespace NWS_Desktop.DataConnection
         }
 
         /// <summary>
-        /// Moves the congregation to another cloud region. The region fields are updated in the
-        /// current database first, then the congregation and setting documents are written to
-        /// SharedDB, publisher reports are uploaded again, local lists are cleared and timestamps
-        /// are reset so all data is pulled again. Returns false and changes nothing when firestoreDb is
-        /// null.
+        /// Moves the congregation to another cloud region: the connection moves to the destination
+        /// (LoginToFirestore also stores the region in the settings), the congregation's shared data
+        /// is deleted from the source region and all timestamps are reset, so the next sync writes
+        /// all data to the destination. Returns false and changes nothing when firestoreDb is null,
+        /// and false when the destination cannot be reached.
         /// </summary>
         public async Task<bool> ChangeCongregationSharingRegion(ServerEndpoint destination)
         {
             if (firestoreDb != null)
             {
-                // The new region is set on the in-memory congregation before anything is written,
-                // so the documents updated and recreated below carry the destination values.
-                this.appContext.Congregation.CloudRegionID = destination.ID;
-                this.appContext.Congregation.CloudRegionDescription = destination.Description;
-                CollectionReference sourceCollectionReference = firestoreDb.Collection(CollectionNames.Congregation.ToString());
-                QuerySnapshot querySnapshot = await sourceCollectionReference.Document(this.appContext.Congregation.CongregationID).Collection(CollectionNames.Congregation.ToString()).GetSnapshotAsync();
-                foreach (DocumentSnapshot document in querySnapshot.Documents)
+                FirestoreDb sourceDb = firestoreDb;
+                if (!await LoginToFirestore(destination))
                 {
-                    // Both region fields are written to every document in the congregation's
-                    // subcollection in the source database.
-                    await this.appContext.Congregation.UpdateDocument(document.Reference, PropertyNames.CloudRegionDescription, this.appContext.Congregation.CloudRegionDescription);
-                    await this.appContext.Congregation.UpdateDocument(document.Reference, PropertyNames.CloudRegionID, this.appContext.Congregation.CloudRegionID);
+                    return false;
                 }
-                // The old Congregation and Setting subcollections are deleted before new copies
-                // are written under the destination.
-                await DeleteCollection(firestoreDb, $"{CollectionNames.CongregationSettings.ToString()}/{this.appContext.Settings.CongregationID}/{CollectionNames.Congregation.ToString()}", 500, this.appContext.Settings.CongregationID);
-                await DeleteCollection(firestoreDb, $"{CollectionNames.CongregationSettings.ToString()}/{this.appContext.Settings.CongregationID}/{CollectionNames.Setting.ToString()}", 500, this.appContext.Settings.CongregationID);
-                CollectionReference destinationCollectionReference = this.appContext.Connector.SharedDB.Collection(CollectionNames.Congregation.ToString());
-                // New documents are written through SharedDB, not through firestoreDb, so the copies go to
-                // the destination connection.
-                await destinationCollectionReference.Document(this.appContext.Congregation.CongregationID).Collection(CollectionNames.Congregation.ToString()).NewDocument(this.appContext.Congregation);
-                await destinationCollectionReference.Document(this.appContext.Congregation.CongregationID).Collection(CollectionNames.Setting.ToString()).NewDocument(await this.appContext.Congregation.CreateCongregationSetting());
-                // The reports are copied before their collection is deleted so they can be
-                // uploaded again afterward. The loop below then nulls the entries in the live
-                // list.
-                List<PublisherReport> publisherReports = new List<PublisherReport>(this.appContext.Congregation.PublisherReports);
-                await DeleteCollection(firestoreDb, $"{CollectionNames.CongregationSettings.ToString()}/{this.appContext.Settings.CongregationID}/{CollectionNames.PublisherReport.ToString()}", 500, this.appContext.Settings.CongregationID);
-                foreach (PublisherReport publisherReport in publisherReports)
-                {
-                    await publisherReport.UploadToFirestore(this.appContext);
-                }
-                // Entries are set to null in place rather than removed, so each list keeps its
-                // count.
-                for (int i = 0; i < this.appContext.Congregation.Events.Count; i++)
-                {
-                    this.appContext.Congregation.Events[i] = null;
-
-                }
-                for (int i = 0; i < this.appContext.Congregation.Announcements.Count; i++)
-                {
-                    this.appContext.Congregation.Announcements[i] = null;
-                }
-                for (int i = 0; i < this.appContext.Congregation.Documents.Count; i++)
-                {
-                    this.appContext.Congregation.Documents[i] = null;
-                }
-                for (int i = 0; i < this.appContext.Congregation.PublisherReports.Count; i++)
-                {
-                    this.appContext.Congregation.PublisherReports[i] = null;
-                }
-                // These four congregation timestamps are on Congregation.DataTimestamps.
-                // ProcessPullData resets the ones on appContext.DataTimestamps, so both are
-                // cleared.
-                this.appContext.Congregation.DataTimestamps.CongregationTimestamp = -1;
-                this.appContext.Congregation.DataTimestamps.CongregationAppTimestamp = -1;
-                this.appContext.Congregation.DataTimestamps.CongregationScheduleTimestamp = -1;
-                this.appContext.Congregation.DataTimestamps.CongregationTerritoryTimestamp = -1;
+                await DeleteCollection(sourceDb, $"{FirestoreDatabaseVariables.CollectionRoot}/{HelperMethods.FormatEncryptedCode(this.appContext.Congregation.ID)}/{FirestoreDatabaseVariables.Collection_SharedData}", 500);
                 // The first seven calls reset only their own kind. The calls with pullAllData true
                 // each reset every kind, so everything listed in ProcessPullData is reset after
-                // the first of them.
+                // the first of them; each kind is then synced again and, finding no data in the
+                // destination, sends the local data there.
                 ProcessPullData(DataTypes.Congregation);
                 ProcessPullData(DataTypes.CongregationApp);
                 ProcessPullData(DataTypes.CongregationSchedule);
@@ -657,36 +607,6 @@ namespace NWS_Desktop.DataConnection
             }
 
             return logItems;
-        }
-        /// <summary>
-        /// Appends each returned row to CongregationAdministrationLogs. The value returned comes
-        /// from the view model, not from the response.
-        /// </summary>
-        public async Task<AuthResponse> AddCongregationAdministrationLog(string logText)
-        {
-            var jObject = await SendRequestAsync(AppendSharedDataActions.kgji, logText);
-
-            foreach (var row in jObject[SharedConstants.Value] as JArray)
-            {
-                this.CongregationAdministrationLogs.Add(row.ToString());
-            }
-
-            return this.appContext.AdministrationLogsVM.AdministrationLogsGroupingViewModel;
-        }
-        /// <summary>
-        /// Rows go to appContext.LogItems, but the returned list is CongregationAdministrationLogs,
-        /// which this method never fills.
-        /// </summary>
-        public async Task<List<string>> DownloadCongregationAdministrationLogs()
-        {
-            var jObject = await SendRequestAsync(AppendSharedDataActions.mtyx, Array.Empty<string>());
-
-            foreach (var row in jObject[SharedConstants.Value] as JArray)
-            {
-                this.appContext.LogItems.Add((string)row);
-            }
-
-            return this.CongregationAdministrationLogs;
         }
         public void UpdateSharingStatus()
         {

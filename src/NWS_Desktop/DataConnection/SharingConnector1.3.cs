@@ -181,7 +181,7 @@ namespace NWS_Desktop.DataConnection
                                         UserAccess userAccess = dataObj[nameof(appContext.UserAccess)]?.ToObject<UserAccess>();
                                         if (userAccess == null) throw;
 
-                                        DiagnosticLogger.WriteErrorLog("Deserializing self person custom :-" + jex, jex, ProgramConstants.SHARING_ERROR_TITLE_DOWNLOAD_SHARED_PERSONS, false);
+                                        DiagnosticLogger.WriteErrorLog("Deserializing self person custom :-" + jex, jex, nameof(ReceiveSharedPersonObjectsAsync), false);
                                         person = new SharedPerson
                                         {
                                             ID = parsedID,
@@ -217,7 +217,7 @@ namespace NWS_Desktop.DataConnection
                                         }
                                         catch (Exception ex)
                                         {
-                                            DiagnosticLogger.WriteErrorLog(ProgramConstants.STARTUP_LOG_ENTRY_EXCEPTION_GETTING_REGION + ex, ex, ProgramConstants.SHARING_ERROR_TITLE_DOWNLOAD_SHARED_PERSONS, false);
+                                            DiagnosticLogger.WriteErrorLog(ProgramConstants.STARTUP_LOG_ENTRY_EXCEPTION_GETTING_REGION + ex, ex, nameof(ReceiveSharedPersonObjectsAsync), false);
                                         }
                                         #endregion
 
@@ -256,7 +256,7 @@ namespace NWS_Desktop.DataConnection
                                 }
                                 catch (Exception ex)
                                 {
-                                    DiagnosticLogger.WriteErrorLog(ProgramConstants.STARTUP_LOG_ENTRY_EXCEPTION_GETTING_REGION + ex, ex, ProgramConstants.SHARING_ERROR_TITLE_DOWNLOAD_SHARED_PERSONS, false);
+                                    DiagnosticLogger.WriteErrorLog(ProgramConstants.STARTUP_LOG_ENTRY_EXCEPTION_GETTING_REGION + ex, ex, nameof(ReceiveSharedPersonObjectsAsync), false);
                                 }
 
                                 person.RemotelyDeleteData = row.remotelyDeleteData;
@@ -280,13 +280,13 @@ namespace NWS_Desktop.DataConnection
                             {
                                 #region Log Exception
 
-                                HandleSyncException(ProgramConstants.SHARING_ERROR_TITLE_DOWNLOAD_SHARED_PERSONS, ex, true);
+                                HandleSyncException(nameof(ReceiveSharedPersonObjectsAsync), ex, true);
                                 return errors;
                                 #endregion
                             }
 
                             #region Log Person Exception
-                            DiagnosticLogger.WriteErrorLog(ProgramConstants.SHARING_ERROR_EXCEPTION_DECRYPT_PERSON_DATA + row.personID + ProgramConstants.SHARING_ERROR_EXCEPTION_ORIGINAL_MESSAGE + ex, ex, ProgramConstants.SHARING_ERROR_TITLE_DOWNLOAD_SHARED_PERSONS, false);
+                            DiagnosticLogger.WriteErrorLog(ProgramConstants.SHARING_ERROR_EXCEPTION_DECRYPT_PERSON_DATA + row.personID + ProgramConstants.SHARING_ERROR_EXCEPTION_ORIGINAL_MESSAGE + ex, ex, nameof(ReceiveSharedPersonObjectsAsync), false);
                             #endregion
                             // Fall back to the locally known version of the person
                             SharedPerson personToAdd = appContext.SharedPersons.FirstOrDefault(a => row.personID == a.ID.ToString());
@@ -304,7 +304,7 @@ namespace NWS_Desktop.DataConnection
                     // Validate we got the user information we need, as this section dealing with the sharing user's Self SharedPerson,
                     if (selfPerson == null)
                     {
-                        HandleSyncException(ProgramConstants.SHARING_ERROR_TITLE_DOWNLOAD_SHARED_PERSONS,
+                        HandleSyncException(nameof(ReceiveSharedPersonObjectsAsync),
                             new InvalidOperationException(ProgramConstants.SHARING_EXCEPTION_CANNOT_LOAD_CONGRESULT),
                             true);
                         return errors;
@@ -329,14 +329,14 @@ namespace NWS_Desktop.DataConnection
 
                     // Both handlers report with the dialog flag captured at entry. No exception
                     // escapes this method; the caller only gets the log text.
-                    HandleSyncException(ProgramConstants.SHARING_ERROR_TITLE_DOWNLOAD_SHARED_PERSONS, ex, showStartupDialog);
+                    HandleSyncException(nameof(ReceiveSharedPersonObjectsAsync), ex, showStartupDialog);
                     #endregion
                 }
                 catch (Exception ex)
                 {
                     #region Log General Exception
 
-                    HandleSyncException(ProgramConstants.SHARING_ERROR_TITLE_DOWNLOAD_SHARED_PERSONS, ex, showStartupDialog);
+                    HandleSyncException(nameof(ReceiveSharedPersonObjectsAsync), ex, showStartupDialog);
                     #endregion
                 }
             }
@@ -347,6 +347,19 @@ namespace NWS_Desktop.DataConnection
 
             // On failure this still returns the startup log entries gathered before the error.
             return errors;
+        }
+
+        /// <summary>
+        /// The user's own shared person must be present, not flagged for remote deletion and carry
+        /// access data; its access then becomes the user's. Otherwise the failure is reported.
+        /// </summary>
+        public void ValidateCurrentSharedPerson()
+        {
+            SharedPerson selfPerson = appContext.SharedPersons.FirstOrDefault(IsActiveSharedPerson);
+            if (selfPerson == null)
+                HandleSyncException(nameof(ValidateCurrentSharedPerson), new InvalidOperationException(ProgramConstants.SHARING_EXCEPTION_CANNOT_LOAD_CONGRESULT), true);
+            else
+                appContext.SetUserAccess(selfPerson.UserAccess);
         }
 
         /// <summary>
@@ -374,23 +387,23 @@ namespace NWS_Desktop.DataConnection
             }
             catch (RpcException ex)
             {
-                // The status moves to Conflict only when HandleSyncException returns false and a
+                // The status moves to Failed only when HandleSyncException returns false and a
                 // sync is in progress. The method returns false either way.
-                if (!HandleSyncException(ProgramConstants.GRPC_EXCEPTION_TITLE,
+                if (!HandleSyncException(nameof(VerifyClient),
                     ex,
                     false) && SharingStatus == SharingStatusTypes.Syncing)
                 {
-                    Application.Current?.Dispatcher.Invoke(() => { return SharingStatus = SharingStatusTypes.Conflict; });
+                    Application.Current?.Dispatcher.Invoke(() => { return SharingStatus = SharingStatusTypes.Failed; });
                 }
                 return false;
             }
             catch (Exception ex)
             {
-                if (!HandleSyncException(ProgramConstants.GRPC_EXCEPTION_TITLE,
+                if (!HandleSyncException(nameof(VerifyClient),
                     ex,
                     false) && SharingStatus == SharingStatusTypes.Syncing)
                 {
-                    Application.Current?.Dispatcher.Invoke(() => { return SharingStatus = SharingStatusTypes.Conflict; });
+                    Application.Current?.Dispatcher.Invoke(() => { return SharingStatus = SharingStatusTypes.Failed; });
                 }
                 return false;
             }

@@ -77,15 +77,15 @@ namespace NWS_Desktop.DataConnection
             }
             catch (RpcException ex)
             {
-                // Caution is set only if the handler did not deal with the error and no other step
+                // Failed is set only if the handler did not deal with the error and no other step
                 // has already moved the status off Syncing.
-                if(!HandleSyncException(ProgramConstants.REMOVE_SHARED_DATA_CLOUD_FUNCTION, ex, false) && SharingStatus == SharingStatusTypes.Syncing)
-                    Application.Current?.Dispatcher.Invoke(() => SharingStatus = SharingStatusTypes.Caution);
+                if(!HandleSyncException(ProgramConstants.CONGREGATION_SHARING_CLOUD_FUNCTION_REMOVE_ALL_SHARED_DATA1, ex, false) && SharingStatus == SharingStatusTypes.Syncing)
+                    Application.Current?.Dispatcher.Invoke(() => SharingStatus = SharingStatusTypes.Failed);
             }
             catch (Exception ex)
             {
-                if (!HandleSyncException(ProgramConstants.REMOVE_SHARED_DATA_CLOUD_FUNCTION, ex, false) && SharingStatus == SharingStatusTypes.Syncing)
-                    Application.Current?.Dispatcher.Invoke(() => SharingStatus = SharingStatusTypes.Caution);
+                if (!HandleSyncException(ProgramConstants.CONGREGATION_SHARING_CLOUD_FUNCTION_REMOVE_ALL_SHARED_DATA1, ex, false) && SharingStatus == SharingStatusTypes.Syncing)
+                    Application.Current?.Dispatcher.Invoke(() => SharingStatus = SharingStatusTypes.Failed);
             }
         }
 

@@ -13,6 +13,14 @@ namespace NWS_Desktop.DataConnection
 {
     public partial class SharingConnector1 : ObservableObject
     {
+        // Set while UpdateDirtySectionsAsync writes, so the server timestamps listener passes over
+        // the change this program made itself.
+        private bool publishInProgress;
+
+        // A Firestore document holds at most 1 MiB, so a data type's text is stored in pieces of
+        // this many characters.
+        private const int ShardLength = 1000000;
+
         /// <summary>
         /// Writes the given data sections and fields as one Firestore batch. Sections whose
         /// stored value is newer than the server time are skipped, a large batch is split in
@@ -174,7 +182,7 @@ namespace NWS_Desktop.DataConnection
                         // notification.
                         if (dataTimestamps == null || !dataTimestamps.TryGetValue(dataType, out var publishedTimestamp) || publishedTimestamp > 0)
                         {
-                            appContext.NotifyDataPublished(dataType);
+                            appContext.ClearPendingChanges(dataType);
                         }
                     }
                 }
@@ -185,7 +193,7 @@ namespace NWS_Desktop.DataConnection
                         // Logs upload without being awaited, so an upload failure never turns a
                         // committed batch into a failure. The catch only covers exceptions thrown
                         // while starting the task.
-                        _ = Task.Run(() => UploadActionLogsToCloudAsync(pendingServerLogs));
+                        _ = Task.Run(() => ServerLogSync.SaveSharedLogs(appContext, firestoreDb, pendingServerLogs));
                     }
                 }
                 catch (Exception uploadException)
@@ -256,6 +264,37 @@ namespace NWS_Desktop.DataConnection
                 publishInProgress = false;
             }
             }
+        }
+
+        /// <summary>
+        /// The writes one data section takes: one for each piece of its text, and a delete for each
+        /// earlier document that the text no longer fills.
+        /// </summary>
+        private int GetShardWriteCount(DataTypes dataType, string data)
+        {
+            return Math.Max(AccessRules.SplitIntoChunks(data, ShardLength).Count, AccessRules.GetShardCount(dataType, appContext));
+        }
+
+        /// <summary>
+        /// Adds a data type's text to the batch in the documents FetchAndCombineJsonAsync reads: the
+        /// pieces in order, the first one also holding the document count. Earlier documents beyond
+        /// the new count are deleted. Returns the new document count.
+        /// </summary>
+        private int AddDataToBatch(WriteBatch batch, DataTypes dataType, string data)
+        {
+            List<string> shards = AccessRules.SplitIntoChunks(data, ShardLength);
+            int writeCount = GetShardWriteCount(dataType, data);
+            for (int i = 1; i <= writeCount; i++)
+            {
+                DocumentReference document = dataCollection.Document(AccessRules.FormatDataTypeWithCount(dataType, i));
+                if (i > shards.Count)
+                    batch.Delete(document);
+                else if (i == 1)
+                    batch.Set(document, new Dictionary<string, object> { ["DataBytes"] = shards[0], [FirestoreDatabaseVariables.Field_DocumentCount] = shards.Count });
+                else
+                    batch.Set(document, new Dictionary<string, object> { ["DataBytes"] = shards[i - 1] });
+            }
+            return shards.Count;
         }
     }
 }

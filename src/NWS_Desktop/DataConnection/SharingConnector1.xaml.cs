@@ -256,13 +256,13 @@ namespace NWS_Desktop.DataConnection
 								/////////////////////////
 								//  Do Query References
 								/////////////////////////
-								this.congregationDocument = this.firestoreDb.Collection(ProgramConstants.FIREBASE_CONGREGATION_COLLECTION).Document(resolvedId);
+								this.congregationDocument = this.firestoreDb.Collection(FirestoreDatabaseVariables.CollectionRoot).Document(resolvedId);
 								// Each reference re-resolves the congregation document from the
 								// root instead of reusing congregationDocument. The resulting
 								// paths are the same.
-								this.congregationQuery = this.firestoreDb.Collection(ProgramConstants.FIREBASE_CONGREGATION_COLLECTION).Document(resolvedId).Collection(ProgramConstants.FIREBASE_SHARED_COLLECTION);
-								this.dataCollection = this.firestoreDb.Collection(ProgramConstants.FIREBASE_CONGREGATION_COLLECTION).Document(resolvedId).Collection(ProgramConstants.FIREBASE_LOG_COLLECTION);
-								this.serverTimestampsDocument = this.dataCollection.Document(ProgramConstants.FIREBASE_FILECENTRAL_DOC);
+								this.congregationQuery = this.firestoreDb.Collection(FirestoreDatabaseVariables.CollectionRoot).Document(resolvedId).Collection(ProgramConstants.FIREBASE_SHARED_COLLECTION);
+								this.dataCollection = this.firestoreDb.Collection(FirestoreDatabaseVariables.CollectionRoot).Document(resolvedId).Collection(FirestoreDatabaseVariables.Collection_SharedData);
+								this.serverTimestampsDocument = this.dataCollection.Document(FirestoreDatabaseVariables.Document_DataTimestamps);
 								log += StringResolver.GetString(-280767183) + Timer.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + ": Setting FirestoreDb Congregation References Complete." + Environment.NewLine;
 
 								try

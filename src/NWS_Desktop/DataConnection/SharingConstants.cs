@@ -28,23 +28,22 @@ namespace NWS_Desktop.DataConnection
         CongregationSettings,
         NWSVersions,
         Setting,
-        RemoteSetting,
-        PublisherReport
+        RemoteSetting
     }
 
     /// <summary>
-    /// Hidden values of the sharing requests. Like StringResolver, each stands for its own name and
+    /// Hidden values of the sharing requests and texts. Like StringResolver, each stands for its own name and
     /// nothing is decoded.
     /// </summary>
     internal static class OnlineConstants
     {
-        public const string bjfv = nameof(bjfv), heiy = nameof(heiy), heej = nameof(heej), hein = nameof(hein), bjjx = nameof(bjjx), biel = nameof(biel), aosz = nameof(aosz), VzkI = nameof(VzkI);
+        public const string bjfv = nameof(bjfv), heiy = nameof(heiy), heej = nameof(heej), hein = nameof(hein), bjjx = nameof(bjjx), biel = nameof(biel), aosz = nameof(aosz), VzkI = nameof(VzkI), axb = nameof(axb);
     }
 
     /// <summary>Hidden names of the sharing request actions; each stands for its own name.</summary>
     internal static class AppendSharedDataActions
     {
-        public const string Z0WJ = nameof(Z0WJ), kgji = nameof(kgji), mtyx = nameof(mtyx);
+        public const string Z0WJ = nameof(Z0WJ);
     }
 
     internal static class DataTimestampHelper
@@ -58,16 +57,8 @@ namespace NWS_Desktop.DataConnection
         }
     }
 
-    internal static class FirestoreExtensions
-    {
-        /// <summary>Writes the object as a new document with a generated ID.</summary>
-        internal static Task<WriteResult> NewDocument(this CollectionReference collection, object documentData) => collection.Document().SetAsync(documentData);
-    }
-
     public partial class SharingConnector1
     {
-        public List<string> CongregationAdministrationLogs { get; } = new List<string>();
-
         /// <summary>
         /// Deletes the documents of a collection in batches of batchSize; with a congregation ID only
         /// the documents whose CongregationID field holds it.

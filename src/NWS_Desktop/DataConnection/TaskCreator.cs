@@ -49,7 +49,7 @@ namespace NWS_Desktop.DataConnection
                     {
                         UserTask newUserTask = new UserTask
                         {
-                            ID = _nwsDataObject.TasksAutomaticNextID(),
+                            ID = _nwsDataObject.GenerateUniqueAutomaticTaskId(),
                             AutomaticTaskID = automaticTask.ID,
                             UserCreated = false,
                             PersonIDs = new List<int>() { _nwsDataObject.Settings.SharedPersonID },
@@ -58,7 +58,7 @@ namespace NWS_Desktop.DataConnection
                             Description = automaticTask.Description,
                             AssignedByPersonID = -4
                         };
-                        _nwsDataObject.AddUpdateUserTask(newUserTask, false);
+                        _nwsDataObject.SaveUserTask(newUserTask, false);
                     }
                 }
                 else
@@ -75,7 +75,7 @@ namespace NWS_Desktop.DataConnection
                             {
                                 UserTask newUserTask = new UserTask
                                 {
-                                    ID = _nwsDataObject.TasksAutomaticNextID(),
+                                    ID = _nwsDataObject.GenerateUniqueAutomaticTaskId(),
                                     AutomaticTaskID = automaticTask.ID,
                                     UserCreated = false,
                                     PersonIDs = GetRoleIDs(_nwsDataObject, automaticTask.TargetRoles),
@@ -84,7 +84,7 @@ namespace NWS_Desktop.DataConnection
                                     Description = automaticTask.Description,
                                     AssignedByPersonID = -4
                                 };
-                                _nwsDataObject.AddUpdateUserTask(newUserTask, false);
+                                _nwsDataObject.SaveUserTask(newUserTask, false);
                             }
                         }
                         else // Per person tasks
@@ -104,7 +104,7 @@ namespace NWS_Desktop.DataConnection
                                     {
                                         UserTask newUserTask = new UserTask
                                         {
-                                            ID = _nwsDataObject.TasksAutomaticNextID(),
+                                            ID = _nwsDataObject.GenerateUniqueAutomaticTaskId(),
                                             AutomaticTaskID = automaticTask.ID,
                                             UserCreated = false,
                                             PersonIDs = GetRoleIDs(_nwsDataObject, automaticTask.TargetRoles),
@@ -114,7 +114,7 @@ namespace NWS_Desktop.DataConnection
                                             Description = automaticTask.Description + Environment.NewLine + person.DisplayName + " " + _nwsDataObject.ProgramUI.Baptized + ": " + person.DateOfBaptism.GetValueOrDefault().ToString(_nwsDataObject.Settings.ShortDateFormat),
                                             AssignedByPersonID = -4
                                         };
-                                        _nwsDataObject.AddUpdateUserTask(newUserTask, false);
+                                        _nwsDataObject.SaveUserTask(newUserTask, false);
                                     }
                                 }
                             }
@@ -129,7 +129,7 @@ namespace NWS_Desktop.DataConnection
                                     {
                                         UserTask newUserTask = new UserTask
                                         {
-                                            ID = _nwsDataObject.TasksAutomaticNextID(),
+                                            ID = _nwsDataObject.GenerateUniqueAutomaticTaskId(),
                                             AutomaticTaskID = automaticTask.ID,
                                             UserCreated = false,
                                             PersonIDs = GetRoleIDs(_nwsDataObject, automaticTask.TargetRoles),
@@ -139,7 +139,7 @@ namespace NWS_Desktop.DataConnection
                                             Description = automaticTask.Description + Environment.NewLine + person.DisplayName + " " + _nwsDataObject.ProgramUI.Baptized + ": " + person.DateOfBaptism.GetValueOrDefault().ToString(_nwsDataObject.Settings.ShortDateFormat),
                                             AssignedByPersonID = -4
                                         };
-                                        _nwsDataObject.AddUpdateUserTask(newUserTask, false);
+                                        _nwsDataObject.SaveUserTask(newUserTask, false);
                                     }
                                 }
                             }
@@ -159,8 +159,8 @@ namespace NWS_Desktop.DataConnection
             TaskAutomatic taskAutomatic = new TaskAutomatic
             {
                 ID = 100001,
-                Name = _nwsDataObject.ProgramUI.TaskCOBEOneYearAfterBaptismName,
-                Description = _nwsDataObject.ProgramUI.TaskCOBEOneYearAfterBaptismDescription,
+                Name = _nwsDataObject.ProgramUI.TaskOneYearAfterBaptismName,
+                Description = _nwsDataObject.ProgramUI.TaskOneYearAfterBaptismDescription,
                 TargetRoles = new List<UI_Objects.Enums.Roles>() { UI_Objects.Enums.Roles.COBE },
                 Enabled = true
             };
@@ -177,7 +177,7 @@ namespace NWS_Desktop.DataConnection
             // This check keeps a second call from adding 100002 again; the returned templates get
             // no such check here.
             if (_nwsDataObject.TasksAutomatic.Any(x => x.ID == taskAutomatic.ID) == false)
-                _nwsDataObject.AddUpdateTaskAutomatic(taskAutomatic);
+                _nwsDataObject.AddAutomaticTask(taskAutomatic);
 
             taskAutomatic = new TaskAutomatic
             {
@@ -228,8 +228,8 @@ namespace NWS_Desktop.DataConnection
             taskAutomatic = new TaskAutomatic
             {
                 ID = 100007,
-                Name = _nwsDataObject.ProgramUI.TaskServiceOverseerVisitFSGroupName,
-                Description = _nwsDataObject.ProgramUI.TaskServiceOverseerVisitFSGroupDescription,
+                Name = _nwsDataObject.ProgramUI.TaskServiceOverseerVisitFieldServiceGroupName,
+                Description = _nwsDataObject.ProgramUI.TaskServiceOverseerVisitFieldServiceGroupDescription,
                 StartMonth = 1,
                 RepeatMonths = 1,
                 TargetRoles = new List<UI_Objects.Enums.Roles>() { UI_Objects.Enums.Roles.ServiceOverseer },

@@ -13,7 +13,7 @@ namespace NWS_Desktop.Models
     /// read. A new property needs a key that no other property here uses; the keys are not in order
     /// ("ci", "az", "cm" sit among single letters), so check the whole class before picking one.
     /// </summary>
-    public class CongregationApp : ObservableObject, ISyncableEntity
+    public partial class CongregationApp : ObservableObject, ISyncableEntity
     {
         #region Constructor
         /// <summary>

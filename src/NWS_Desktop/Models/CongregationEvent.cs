@@ -320,6 +320,9 @@ namespace NWS_Desktop.Models
             }
         }
 
+        /// <summary>Date text older data may carry; ExpiryRecordUpdater moves the weekend data of events whose text is LOREM_IPSUM to their schedule.</summary>
+        public string DateString { get; set; }
+
         [DefaultValue("")]
         [JsonProperty(PropertyName = "l")]
         public string Link

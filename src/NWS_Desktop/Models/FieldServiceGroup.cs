@@ -40,5 +40,9 @@ namespace NWS_Desktop.Models
         public DateTime? LastVisited { get; set; }
         public string Name { get; set; }
         public bool SendToApp { get; set; }
+        /// <summary>
+        /// IDs of the persons who oversee the group's service.
+        /// </summary>
+        public System.Collections.Generic.List<int> ServiceOverseers { get; set; } = new System.Collections.Generic.List<int>();
     }
 }

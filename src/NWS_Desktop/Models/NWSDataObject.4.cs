@@ -153,7 +153,7 @@ using NWS_Desktop.Models;
                 var defaultEmailTemplates = FileReader.LoadDefaultEmailTemplates(Congregation.LanguageCode);
                 foreach (var emailTemplate in defaultEmailTemplates)
                 {
-                    SaveEmailTemplate(emailTemplate, false);
+                    AddUpdateEmailTemplate(emailTemplate, false);
                 }
             }
 

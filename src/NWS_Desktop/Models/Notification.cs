@@ -1,3 +1,5 @@
+// A push-notification row; the app connector and the send screen call it PushNotificationItem.
+global using PushNotificationItem = NWS_Desktop.Models.Notification;
 using MicroMvvm;
 using System.ComponentModel;
 

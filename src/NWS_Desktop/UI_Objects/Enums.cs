@@ -1334,4 +1334,9 @@ namespace NWS_Desktop.UI_Objects.Enums
             None, Processing, Completed, Information, Timeout, Registration, NotRegistered, Unregistered, Trial, Free,
             Inactive, EmptyProgram, CongregationFileMissing, UpdateDownloadingRestartRequired
         }
+
+        /// <summary>
+        /// Indexes ProgramUI.SlipOptions.
+        /// </summary>
+        public enum AssignmentSlipOption { StudentSlips, AssistantSlips, StudentAndAssistantSlips, NonStudentSlips, AllSlips }
 }

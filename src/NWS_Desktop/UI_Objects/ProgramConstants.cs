@@ -134,6 +134,8 @@ namespace NWS_Desktop.UI_Objects
         public const string BEARER = "Bearer ";
         public const string CUSTOM_HEADER_CONTENT_TYPE = "Content-Type";
         public const string CUSTOM_HEADER_CONTENT_TYPE_JSONENCODED = "application/json";
+        public const string ORIGIN = "Origin";
+        public static readonly string ORIGIN_URL = "https://appvendor.example";
 
         public static readonly string TOKEN_DELIMITER = "&";                    // A token of data consists of this symbol at the end, then the IV, then more delimiters at the start e.g. data&IV
         public static readonly string CONGREGATION_ADMINISTRATION_LOG_DELIMITER = "~";  // New line delimiter in the congregation administration log to separate admin log messages.
@@ -205,12 +207,68 @@ namespace NWS_Desktop.UI_Objects
         public const string SHARING_REGION_FUNCTION = "changeCongregationSharingRegionByNWSDesktopClient2";
         public const string SHARING_SECURITY_LOG_FUNCTION = "downloadSharingSecurityLogsByNWSDesktopClient2";
 
+        // Licence key codes. The maker's codes are not in the sources: each placeholder holds the
+        // separator its part of a key is split on ('_' for the key type, '|' for the registration
+        // type), so it can never equal that part and no key unlocks the program.
+        public const string LICENSE_TYPE_INDIVIDUAL_OLD = "<LICENSE_TYPE_INDIVIDUAL_OLD>";
+        public const string LICENSE_TYPE_CONGREGATION_OLD = "<LICENSE_TYPE_CONGREGATION_OLD>";
+        public const string LICENSE_TYPE_ARGON2ID = "<LICENSE_TYPE_ARGON2ID>";
+        public const string LICENSE_STATUS_FREETRIAL = "|LICENSE_STATUS_FREETRIAL|";
+        public const string LICENSE_ENCODE_INDIVIDUAL_MONTHLYFEE = "|LICENSE_ENCODE_INDIVIDUAL_MONTHLYFEE|";
+        public const string LICENSE_ENCODE_INDIVIDUAL = "|LICENSE_ENCODE_INDIVIDUAL|";
+        public const string LICENSE_ENCODE_CONGREGATION_MONTHLYFEE_OLD = "|LICENSE_ENCODE_CONGREGATION_MONTHLYFEE_OLD|";
+        public const string LICENSE_ENCODE_CONGREGATION_YEARLYFEE_OLD = "|LICENSE_ENCODE_CONGREGATION_YEARLYFEE_OLD|";
+        public const string LICENSE_ENCODE_CONGREGATION_MONTHLYFEE = "|LICENSE_ENCODE_CONGREGATION_MONTHLYFEE|";
+        public const string LICENSE_ENCODE_CONGREGATION_YEARLYFEE = "|LICENSE_ENCODE_CONGREGATION_YEARLYFEE|";
+        public const string LICENSE_ENCODE_CONGREGATION_GOLD_MONTHLYFEE = "|LICENSE_ENCODE_CONGREGATION_GOLD_MONTHLYFEE|";
+        public const string LICENSE_ENCODE_CONGREGATION_GOLD_YEARLYFEE = "|LICENSE_ENCODE_CONGREGATION_GOLD_YEARLYFEE|";
+        public const string XOR_1 = "<XOR_1>";
+
+        // Congregation sharing: request headers, results of the cloud functions, field names and messages
+        public const string API_KEY = "x-api-key";
+        public const string API_KEY_VALUE = "<API_KEY>";
+        public const string MARKER_USER_AGENT = "User-Agent";
+        public const string MARKER_COMBO1 = "<MARKER_COMBO1>";
+        public const string CONFIG_SALT = "<CONFIG_SALT>";
+        public const string CONGREGATION_SHARING_SERVER_LOG_ENCRYPTED_PACKAGE_MESSAGE = "ServerLogEncryptedPackage";
+        public const string CUSTOM_CLOUD_FUNCTION_MESSAGE_OK = "OK";
+        public const string CUSTOM_CLOUD_FUNCTION_MESSAGE_GENERIC_ERROR = "ERROR";
+        public const string CUSTOM_CLOUD_FUNCTION_MESSAGE_PERMISSION_DENIED = "PERMISSION_DENIED";
+        public const string RESULT_SUCCESS = "AUTHENTICATED";
+        public const string RESULT_ERROR = "ERROR";
+        public const string RESULT_VERSION_INCORRECT = "VERSION_INCORRECT";
+        public const string RESULT_VERSION_INCORRECT_SERVER_OUT_OF_DATE = "VERSION_TOO_OLD";
+        public const string RESULT_AUTHENTICATION_INCORRECT = "AUTHENTICATION_INCORRECT";
+        public const string RESULT_SECURITY_INCORRECT = "SECURITY_INCORRECT";
+        public const string RESULT_PERSON_REMOTELY_DELETED = "PERSON_REMOTELY_DELETE_DATA";
+        public const string RESULT_PERSONID_NOT_EXIST = "PERSON_NOT_EXIST";
+        public const string RESULT_PERSONID_DEVICE_NOT_EXIST = "COMPUTER_NOT_VERIFIED";
+        public const string RESULT_PERSONID_DEVICE_CODE_INCORRECT = "VERIFICATION_CODE_INCORRECT";
+        public const string RESULT_CONGREGATION_KEY_INCORRECT = "PASSWORD_INCORRECT";
+        public const string RESULT_CONGREGATION_REMOTELY_DELETED = "CONG_RECENTLY_DELETED";
+        public const string RESULT_CONGREGATION_NOT_EXIST = "CONG_NOT_EXIST";
+        public const string FIREBASE_SHARED_COLLECTION = "SC_Users";                    // The shared persons of a congregation
+        public const string FIREBASE_NWSMOBILEVERSION_COLLECTION_NAME = "NWSMobileVersion";
+        public const string FIREBASE_STORAGE_ROOT_FOLDER_NAME = "Congregations";
+        public const string COLLECTION_FIELD_INTERNAL_CODE_ID = "InternalCodeID";
+        public const string COLLECTION_FIELD_ACCESS_UNIVERSAL = "AccessUniversal";
+        public const string DATA_TYPE_MAJOR_VERSION = "DataTypeMajorVersion";
+        public const string CONGREGATION_SHARING_NOT_SETUP_PROPERLY = "Congregation sharing is not set up properly.";
+        public const string CONGREGATION_SHARING_SERVER_LOG_WRITING_FAILURE = "Congregation sharing - server log writing failure: ";
+        public const string CLOUD_FUNCTION_DECRYPTION_ERROR_PREFIX_INNER = "Cloud function decryption error: ";
+        public const string SHARING_PERSON_DATA_INVALID_ID = "Shared person data has an invalid ID.";
+        public const string SHARING_EXCEPTION_CANNOT_LOAD_CONGRESULT = "Cannot load the congregation result.";
+        public const string SHARING_ERROR_EXCEPTION_DECRYPT_PERSON_DATA = "Could not decrypt the data of shared person ";
+        public const string SHARING_ERROR_EXCEPTION_ORIGINAL_MESSAGE = ". Original message: ";
+        public const string STARTUP_LOG_ENTRY_EXCEPTION_GETTING_REGION = "Exception getting region: ";
+
         // Cloud function defaults for NW Publisher
         public static readonly string NW_PUBLISHER_CLOUD_FUNCTION_AUTHENTICATE_CLIENT = "authenticateNWPClientByNWSClient";
         public static readonly string NW_PUBLISHER_CLOUD_FUNCTION_APP_PERSONS_STATUS = "getNWPublisherAppPersonsStatus";
         public static readonly string NW_PUBLISHER_CLOUD_FUNCTION_SEND_NOTIFICATION = "sendNWPublisherPersonNotification";
         public static readonly string NW_PUBLISHER_CLOUD_FUNCTION_DELETE_USERS = "deleteNWPublisherUsers";
         public static readonly string NW_PUBLISHER_CLOUD_FUNCTION_DELETE_CONGREGATION = "deleteNWPublisherUsersAndCongregation";
+        public const string FIREBASE_CLOUD_FUNCTION_RESULT_SUCCESS = "success";
 
         // Firestore cloud collections, documents and subcollections
         public static readonly string CONGREGATION_SHARING_CONGREGATION = "congregation";
@@ -234,6 +292,8 @@ namespace NWS_Desktop.UI_Objects
 
         public static readonly string CONGREGATION_SHARING_LITERATURE_REQUESTS = "literature_requests";
         public static readonly string CONGREGATION_SHARING_PERSONS = "persons";
+        public static readonly string CONGREGATION_SHARING_CLASSIFICATION_PERSONS_BASIC_INFO = "_basic_info";
+        public static readonly string CONGREGATION_SHARING_CLASSIFICATION_PERSONS_CONTACT_INFO = "_contact_info";
         public static readonly string CONGREGATION_SHARING_UNAVAILABLE_PERIODS = "unavailable_periods";
         public static readonly string CONGREGATION_SHARING_EMERGENCY_CONTACTS = "emergency_contacts";
         public static readonly string CONGREGATION_SHARING_PUBLISHER_REPORTS = "publisher_reports";
@@ -298,6 +358,8 @@ namespace NWS_Desktop.UI_Objects
         public static readonly string ONLINE_MAPS_FOLDER_OLD = "Maps/";
 
         // File paths
+        public static readonly string APPLICATION_NAME = "NW Scheduler";
+        public const string LOREM_IPSUM = "Lorem ipsum";
         public static readonly string NW_SCHEDULER_FOLDER = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\NW Scheduler";
         public static readonly string PROGRAM_DATA_FOLDER = AppDomain.CurrentDomain.BaseDirectory + @"ProgramData\";
         public static readonly string CONFIG_FILE = AppDomain.CurrentDomain.BaseDirectory + @"NWSConfigOnline.json";
@@ -319,6 +381,8 @@ namespace NWS_Desktop.UI_Objects
         public static readonly string AUTOMATIC_BACKUP_FOLDER = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\NW Scheduler\Automatic Backup";
         public static readonly string TEMP_FOLDER = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\NW Scheduler\Temp";
         public static readonly string DIAGNOSTIC_LOGS_FOLDER = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"NW Scheduler", @"Logs", @"DeletedDiagnostic\");
+        public const string INCOMPLETE_FILE_REMOVED = "{0} incomplete line(s) of an unfinished frame removed";
+        public static string DIAGNOSTIC_GAP(string detail, DateTime time = default) => "Gap in the diagnostic log: " + detail + (time == default ? string.Empty : " (" + time.ToString("u") + ")");
         public static readonly string LOGS_FOLDER = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\NW Scheduler\Logs";
         public static readonly string ERROR_LOGS_FOLDER = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\NW Scheduler\Logs\ErrorLogs";
         public static readonly string DATA_ADD_UPDATE_DELETE_LOGS_FOLDER = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\NW Scheduler\Logs\DataLogs";

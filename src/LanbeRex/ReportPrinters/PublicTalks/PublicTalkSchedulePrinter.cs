@@ -238,7 +238,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
                         }
 
                         //Speaker not available for hospitality
-                        if (publicTalkAssignment.SpeakerAvailableHospitality == false)
+                        if (_brilevioDataObject.WeekendMeetingSchedules.FirstOrDefault(x => x.Date.Date == date.Date && x.LanguageGroupID == LanguageGroup.ID)?.HospitalityStatus == (int)Enums.ConfirmationStatuses.NotAvailable)
                         {
                             cellHospitality = _brilevioDataObject.CongregationLanguageUI.NotAvailable;
                         }
@@ -678,7 +678,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
                         }
 
                         //Speaker not available for hospitality
-                        if (publicTalkAssignment.SpeakerAvailableHospitality == false)
+                        if (_brilevioDataObject.WeekendMeetingSchedules.FirstOrDefault(x => x.Date.Date == date.Date && x.LanguageGroupID == LanguageGroup.ID)?.HospitalityStatus == (int)Enums.ConfirmationStatuses.NotAvailable)
                         {
                             cellHospitality = _brilevioDataObject.CongregationLanguageUI.NotAvailable;
                         }

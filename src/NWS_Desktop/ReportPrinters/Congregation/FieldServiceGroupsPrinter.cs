@@ -516,7 +516,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
         /// </summary>
         private string GetFamilyString(Person person)
         {
-            var personString = person.FamilyName;
+            var personString = _nwsDataObject.GetFamilyName(person.FamilyID);
 
             if (person.GroupResponsibility == GroupResponsibilities.Overseer)
             {

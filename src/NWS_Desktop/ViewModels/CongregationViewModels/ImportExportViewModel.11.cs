@@ -17,6 +17,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 {
     public partial class ImportExportViewModel : MicroMvvm.ObservableObject
     {
+        /// <summary>
+        /// The tooltip of the button that opens the import log: the log of the last run.
+        /// </summary>
+        public string OpenImportLogToolTip => ImportLog;
+
         async void BtnImportTerritory_Click(object sender, RoutedEventArgs e)
         {
             // The scope wraps the whole handler, so the diagnostic operation also ends on the
@@ -30,7 +35,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 if (selectedTerritory != null)
                 {
-                    bool? UserSaysOpen = new MessageDialog4(bhde.ProgramUI.ImportTerritoryAddressesMessage1 + Environment.NewLine + bhde.ProgramUI.Territory + ": " + bhde.GetTerritoryDisplayName(0, SelectedTerritory) + Environment.NewLine + Environment.NewLine + bhde.ProgramUI.ImportTerritoryAddressesMessage2, bhde.ProgramUI.AreYouSure, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    bool? UserSaysOpen = new MessageDialog4(bhde.ProgramUI.ImportTerritoryAddressesMessage1 + Environment.NewLine + bhde.ProgramUI.Territory + ": " + bhde.GetTerritoryCodeAndName(0, SelectedTerritory) + Environment.NewLine + Environment.NewLine + bhde.ProgramUI.ImportTerritoryAddressesMessage2, bhde.ProgramUI.AreYouSure, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
 
                     if (UserSaysOpen != true)
                         return;
@@ -127,7 +132,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 else if (olc.ID != bhde.Congregation.ID)
                 {
                     selectedCongregations = new List<PublicSpeakerCongregation>() { olc };
-                    publicSpeakers = bhde.PublicSpeakersList.Where(a => a.PublicSpeakerCongregationID == olc.ID).OrderBy(a => a.LastName).ToList();
+                    publicSpeakers = bhde.PublicSpeakersList.Where(a => a.CongregationID == olc.ID).OrderBy(a => a.LastName).ToList();
                     selectedCongregation = olc.Name;
                 }
                 else
@@ -160,7 +165,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 ProcessingImportExport = true;
                 
-                string result = await Task.Run( () => DataExporter.ExportPublicSpeakers(saveFileDialog.FileName, selectedCongregations, publicSpeakers, bhde) );
+                string result = await Task.Run( () => { try { fileWriter.ExportPublicSpeakers(selectedCongregations, publicSpeakers, saveFileDialog.FileName); return string.Empty; } catch (Exception ex) { return ex.Message; } });
 
                 ImportLog = result;
 
@@ -321,7 +326,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     ProcessingImportExport = true;
 
-                    string result = await Task.Run( () => ParseCsvFile(openDialog.FileName) );
+                    string result = await Task.Run( () => DataImporterCSV.ImportTerritoryAddressesFromCSV(NWS_Desktop.Helpers.HelperMethods.GetCSVRecords(openDialog.FileName), bhde, SelectedTerritory) );
 
                     ImportLog = result;
 

@@ -45,11 +45,11 @@ namespace NWS_Desktop.Views.CongregationViews
             // a MainViewModel, or the cast throws.
             if (GetWeekRows(Calendar.CurrentDate.Year, Calendar.CurrentDate.Month) <= 5)
             {
-                ((ViewModels.MainViewModel)DataContext).CongregationCalendarViewModel.CalendarHeight = (int)(ActualHeight * 1.154);
+                ((PublicSpeakerSharing.MainViewModel)DataContext).CongregationCalendarViewModel.CalendarHeight = (int)(ActualHeight * 1.154);
             }
             else
             {
-                ((ViewModels.MainViewModel)DataContext).CongregationCalendarViewModel.CalendarHeight = (int)ActualHeight - 10;
+                ((PublicSpeakerSharing.MainViewModel)DataContext).CongregationCalendarViewModel.CalendarHeight = (int)ActualHeight - 10;
             }
         }
 

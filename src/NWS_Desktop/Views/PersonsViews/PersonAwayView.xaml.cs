@@ -1,7 +1,7 @@
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.ViewModels;
-using NWS_Desktop.ViewModels.PersonsViewModels;
+using PublicSpeakerSharing;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -23,7 +23,7 @@ namespace NWS_Desktop.Views.PersonsViews
 
         private void NewAwayPeriodButton_Click(object sender, RoutedEventArgs e)
         {
-            var viewModel = (DataContext as PersonsViewModel);
+            var viewModel = (DataContext as PersonEditorViewModel);
             if (viewModel != null)
             {
                 viewModel.NewAwayPeriod.Execute(null);

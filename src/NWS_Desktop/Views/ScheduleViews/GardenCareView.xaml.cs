@@ -1,5 +1,5 @@
 using NWS_Desktop.Helpers;
-using NWS_Desktop.ViewModels.ScheduleViewModels;
+using PublicSpeakerSharing;
 using System.Windows;
 using System.Windows.Controls;
 using GridSplitter = NWS_Desktop.Helpers.GridSplitter;
@@ -24,9 +24,9 @@ namespace NWS_Desktop.Views.ScheduleViews
         private void GardenCare_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Each resize rebuilds the schedule list.
-            if (this.DataContext is GardenCareViewModel vm)
+            if (this.DataContext is GardenCareScheduleViewModel vm)
             {
-                vm.SetGardenCareSchedule();
+                vm.RebuildSchedule();
             }
 
             // The current proportion is copied into CalendarEditPanelColumnProportion first, so

@@ -1,5 +1,5 @@
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.ViewModels;
+using PublicSpeakerSharing;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -38,15 +38,15 @@ namespace NWS_Desktop.Views.TerritoriesViews
                 // DisplayIndex is the column's on-screen position, not its declaration order, so
                 // reordering columns in the grid changes which sort a header click picks.
                 int columnIndex = column.Column.DisplayIndex;
-                // The small grid has only two sortable positions: 0 sorts by name, 1 by
+                // The small grid has only two sortable positions: 0 sorts by number, 1 by
                 // completion.
                 switch (columnIndex)
                 {
                     case 0:
-                        (DataContext as MainViewModel).TerritoriesViewModel.SortTerritoriesListFiltered(TerritoriesListSortBy.Name);
+                        (DataContext as MainViewModel).TerritoriesViewModel.SetTerritoryListFilter(MapMode.Number);
                         break;
                     case 1:
-                        (DataContext as MainViewModel).TerritoriesViewModel.SortTerritoriesListFiltered(TerritoriesListSortBy.Completed);
+                        (DataContext as MainViewModel).TerritoriesViewModel.SetTerritoryListFilter(MapMode.LastWorked);
                         break;
                     default:
                         //do nothing
@@ -68,19 +68,19 @@ namespace NWS_Desktop.Views.TerritoriesViews
                 switch (columnIndex)
                 {
                     case 0:
-                        (DataContext as MainViewModel).TerritoriesViewModel.SortTerritoriesListFiltered(TerritoriesListSortBy.Name);
+                        (DataContext as MainViewModel).TerritoriesViewModel.SetTerritoryListFilter(MapMode.Number);
                         break;
                     case 1:
-                        (DataContext as MainViewModel).TerritoriesViewModel.SortTerritoriesListFiltered(TerritoriesListSortBy.Area);
+                        (DataContext as MainViewModel).TerritoriesViewModel.SetTerritoryListFilter(MapMode.Name);
                         break;
                     case 2:
-                        (DataContext as MainViewModel).TerritoriesViewModel.SortTerritoriesListFiltered(TerritoriesListSortBy.AssignedTo);
+                        (DataContext as MainViewModel).TerritoriesViewModel.SetTerritoryListFilter(MapMode.Publisher);
                         break;
                     case 3:
-                        (DataContext as MainViewModel).TerritoriesViewModel.SortTerritoriesListFiltered(TerritoriesListSortBy.Assigned);
+                        (DataContext as MainViewModel).TerritoriesViewModel.SetTerritoryListFilter(MapMode.LastWorked);
                         break;
                     case 4:
-                        (DataContext as MainViewModel).TerritoriesViewModel.SortTerritoriesListFiltered(TerritoriesListSortBy.Completed);
+                        (DataContext as MainViewModel).TerritoriesViewModel.SetTerritoryListFilter(MapMode.LastWorked);
                         break;
                     default:
                         //do nothing

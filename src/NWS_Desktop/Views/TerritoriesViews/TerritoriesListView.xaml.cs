@@ -1,5 +1,5 @@
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.ViewModels;
+using PublicSpeakerSharing;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -31,19 +31,19 @@ namespace NWS_Desktop.Views.TerritoriesViews
                 switch (columnIndex)
                 {
                     case 0:
-                        (DataContext as MainViewModel).TerritoriesViewModel.SortTerritoriesListFiltered(TerritoriesListSortBy.Name);
+                        (DataContext as MainViewModel).TerritoriesViewModel.SetTerritoryListFilter(MapMode.Number);
                         break;
                     case 1:
-                        (DataContext as MainViewModel).TerritoriesViewModel.SortTerritoriesListFiltered(TerritoriesListSortBy.Area);
+                        (DataContext as MainViewModel).TerritoriesViewModel.SetTerritoryListFilter(MapMode.Name);
                         break;
                     case 2:
-                        (DataContext as MainViewModel).TerritoriesViewModel.SortTerritoriesListFiltered(TerritoriesListSortBy.AssignedTo);
+                        (DataContext as MainViewModel).TerritoriesViewModel.SetTerritoryListFilter(MapMode.Publisher);
                         break;
                     case 3:
-                        (DataContext as MainViewModel).TerritoriesViewModel.SortTerritoriesListFiltered(TerritoriesListSortBy.Assigned);
+                        (DataContext as MainViewModel).TerritoriesViewModel.SetTerritoryListFilter(MapMode.LastWorked);
                         break;
                     case 4:
-                        (DataContext as MainViewModel).TerritoriesViewModel.SortTerritoriesListFiltered(TerritoriesListSortBy.Completed);
+                        (DataContext as MainViewModel).TerritoriesViewModel.SetTerritoryListFilter(MapMode.LastWorked);
                         break;
                     default:
                         //do nothing

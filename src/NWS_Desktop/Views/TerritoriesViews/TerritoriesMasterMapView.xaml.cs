@@ -5,6 +5,7 @@ using NWS_Desktop.UI_Objects;
 using NWS_Desktop.ViewModels;
 using NWS_Desktop.ViewModels.TerritoriesViewModels;
 using NWS_Desktop.Views.OtherViews;
+using PublicSpeakerSharing;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -26,8 +27,8 @@ namespace NWS_Desktop.Views.TerritoriesViews
     public partial class TerritoriesMasterMapView : UserControl
     {
         private NWSDataObject _nwsDataObject;
-        private TerritoriesViewModel _territoriesViewModel;
-        private TerritoriesMasterMapViewModel _territoriesMasterMapViewModel;
+        private TerritoryAssignmentViewModel _territoriesViewModel;
+        private TerritoryMasterMapViewModel _territoriesMasterMapViewModel;
 
         private readonly FilterStyle _kingdomHallFilterStyleLarge;
         private readonly FilterStyle _kingdomHallFilterStyleMedium;
@@ -117,31 +118,31 @@ namespace NWS_Desktop.Views.TerritoriesViews
             _territoriesMasterMapViewModel = ((MainViewModel)DataContext).TerritoriesMasterMapViewModel;
 
             // Add Action for creating page size box
-            _territoriesMasterMapViewModel.CreatePageSizeBox = () =>
+            _territoriesMasterMapViewModel.MapLayoutChanged = () =>
             {
                 CreatePageSizeBox(null, true, false);
             };
 
             // Add Action for adding/updating territory category layers
-            _territoriesMasterMapViewModel.AddUpdateTerritoryCategoryLayers = () =>
+            _territoriesMasterMapViewModel.TerritoryBoundaryChanged = () =>
             {
                 CreateTerritoryCategoryLayers(null, true, false);
             };
 
             // Add Action for importing shape file Overall Boundary (non-GIS) and setting the Completed Action
-            _territoriesMasterMapViewModel.ImportedOverallBoundary = () =>
+            _territoriesMasterMapViewModel.BoundaryImported = () =>
             {
                 CreateOverallBoundaryLayer(null, true, false);
             };
 
             // Add Action for updating Overall Boundary Thickness
-            _territoriesMasterMapViewModel.UpdateOverallBoundaryThickness = () =>
+            _territoriesMasterMapViewModel.OverallBoundaryChanged = () =>
             {
                 SetOverallBoundaryThickness(null, true, false);
             };
 
             // Add Action for deleting Congregation Boundary
-            _territoriesMasterMapViewModel.DeleteCongregationBoundary = () =>
+            _territoriesMasterMapViewModel.BoundaryDeleted = () =>
             {
                 DeleteCongregationBoundary();
             };
@@ -165,7 +166,7 @@ namespace NWS_Desktop.Views.TerritoriesViews
             };
 
             // Add Action for saving Master Map
-            _territoriesMasterMapViewModel.SaveMasterMapAction = (fileName) =>
+            _territoriesMasterMapViewModel.SaveFileSelected = (fileName) =>
             {
                 ProcessSaveMasterMapAsync(fileName);
             };
@@ -360,7 +361,7 @@ namespace NWS_Desktop.Views.TerritoriesViews
                     Feature selectedFeature = features.FirstOrDefault();
                     if (selectedFeature != null)
                     {
-                        _territoriesMasterMapViewModel.DeleteLabel(selectedFeature.Id);
+                        _territoriesMasterMapViewModel.RemoveLabel(selectedFeature.Id);
                     }
                 }
             }
@@ -373,7 +374,7 @@ namespace NWS_Desktop.Views.TerritoriesViews
         {
             if (_territoriesMasterMapViewModel.IsAddingEditingLabels)
             {
-                _territoriesMasterMapViewModel.CreateLabel(e.WorldX, e.WorldY);
+                _territoriesMasterMapViewModel.AddLabel(e.WorldX, e.WorldY);
             }
         }
 
@@ -432,7 +433,7 @@ namespace NWS_Desktop.Views.TerritoriesViews
 
             if (!string.IsNullOrWhiteSpace(errorTitle))
             {
-                _territoriesViewModel.ShowLocateAddressErrorMessage(errorTitle, errorMessage);
+                _territoriesViewModel.ShowLocateAddressDialog(errorTitle, errorMessage);
             }
             else
             {
@@ -619,7 +620,7 @@ namespace NWS_Desktop.Views.TerritoriesViews
         {
             if (string.IsNullOrWhiteSpace(_nwsDataObject.Congregation.KingdomHallAddress))
             {
-                _territoriesMasterMapViewModel.ShowNoKingdomHallAddressErrorMessage();
+                _territoriesMasterMapViewModel.ShowMessageOnUiThread();
             }
             else
             {
@@ -643,7 +644,7 @@ namespace NWS_Desktop.Views.TerritoriesViews
 
                 if (!string.IsNullOrWhiteSpace(errorTitle))
                 {
-                    _territoriesViewModel.ShowLocateAddressErrorMessage(errorTitle, errorMessage);
+                    _territoriesViewModel.ShowLocateAddressDialog(errorTitle, errorMessage);
                 }
                 else
                 {
@@ -853,7 +854,7 @@ namespace NWS_Desktop.Views.TerritoriesViews
                     double pageRatio = (double)widthPixels / (double)heightPixels;
                     double boundaryRatio = width / height;
 
-                    if (_territoriesMasterMapViewModel.SelectedTerritoryMasterMapPaperOrientation == PageOrientation.Portrait)
+                    if (_territoriesMasterMapViewModel.SelectedTerritoryMasterMapPaperOrientation == Enums.PaperOrientationType.Portrait)
                     {
                         // Boundary is narrower than the page: the width is grown equally on both
                         // sides until width/height equals pageRatio. When the ratios are equal,
@@ -916,7 +917,7 @@ namespace NWS_Desktop.Views.TerritoriesViews
             int paperSizeHeightPixels = 0;
             if (_territoriesMasterMapViewModel.SelectedTerritoryMasterMapPaperSize != null)
             {
-                if (_territoriesMasterMapViewModel.SelectedTerritoryMasterMapPaperOrientation == PageOrientation.Portrait)
+                if (_territoriesMasterMapViewModel.SelectedTerritoryMasterMapPaperOrientation == Enums.PaperOrientationType.Portrait)
                 {
                     paperSizeWidthPixels = _territoriesMasterMapViewModel.SelectedTerritoryMasterMapPaperSize.WidthPixels;
                     paperSizeHeightPixels = _territoriesMasterMapViewModel.SelectedTerritoryMasterMapPaperSize.HeightPixels;
@@ -1412,7 +1413,7 @@ namespace NWS_Desktop.Views.TerritoriesViews
         {
             // 2 FOR 11x17
             // 3 FOR 24x36
-            return (int)Math.Round((double)_territoriesMasterMapViewModel.SelectedPaperSizePixels / (double)UserInterface.BASE_PAPER_SIZE_PIXELS / 2 + 2.5);
+            return (int)Math.Round((double)_territoriesMasterMapViewModel.SelectedPaperSizePixels / (double)LookupViewModel.FixedKey / 2 + 2.5);
         }
 
         private void QueueMapRefresh()
