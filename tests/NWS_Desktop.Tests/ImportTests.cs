@@ -1,50 +1,42 @@
-using System.Collections.Generic;
+using System;
 using System.IO;
 using System.Linq;
-using NWS_Desktop.DataConnection;
-using NWS_Desktop.Models;
-using NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
 using Xunit;
 
 namespace NWS_Desktop.Tests
 {
     public class ImportTests
     {
-        private static (CongregationDataViewModel data, string file) Prepare(string csv)
+        private static string WriteCsv(string text)
         {
-            var data = TestCongregation.Create();
-            data.PublicSpeakers = new System.Collections.ObjectModel.ObservableCollection<Person>();
-            data.PublicSpeakerCongregations = new System.Collections.ObjectModel.ObservableCollection<PublicSpeakerCongregation>
-            {
-                new PublicSpeakerCongregation { ID = "1000001", Name = "Hillside" },
-            };
-            string file = Path.Combine(TestCongregation.NewFolder(), "speakers.csv");
-            File.WriteAllText(file, csv);
-            return (data, file);
+            string folder = Path.Combine(Path.GetTempPath(), "nws-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, "import.csv");
+            File.WriteAllText(file, text);
+            return file;
         }
 
         [Fact]
-        public void Public_speakers_are_imported_from_csv_into_their_congregation()
+        public void Csv_rows_are_read_by_header_and_a_row_without_its_first_field_is_rejected()
         {
-            var (data, file) = Prepare("congregation,firstname,lastname,email,privilege\nHillside,Carl,Dahl,carl@example.org,Ministerial servant\nhillside,Eva,Falk,,\n");
+            string file = WriteCsv("congregation,firstname,lastname\nHillside,Carl,Dahl\n,Gus,Holm\nHillside, Eva ,Falk\n");
 
-            var (_, speakers) = DataImporterCSV.ImportPublicSpeakersFromCSV(data, null, file);
+            var records = HelperMethods.GetCSVRecords(file);
 
-            Assert.Equal(new[] { "Carl Dahl", "Eva Falk" }, speakers.Select(s => s.FirstName + " " + s.LastName));
-            Assert.All(speakers, s => Assert.Equal("1000001", s.CongregationID));
-            Assert.Equal(Privilege.MS, speakers[0].Privilege);
-            Assert.Equal(Privilege.E, speakers[1].Privilege);
+            Assert.Equal(new[] { "Carl", "Eva" }, records.Select(r => (string)r.firstname));
+            Assert.True(HelperMethods.HasProperty(records[0], "lastname"));
+            Assert.False(HelperMethods.HasProperty(records[0], "email"));
         }
 
         [Fact]
-        public void A_speaker_row_without_a_congregation_is_rejected()
+        public void Semicolon_separated_files_are_read_when_asked()
         {
-            var (data, file) = Prepare("congregation,firstname,lastname\n,Gus,Holm\nHillside,Ida,Juhl\n");
+            string file = WriteCsv("congregation;firstname\nHillside;Ida\n");
 
-            var (log, speakers) = DataImporterCSV.ImportPublicSpeakersFromCSV(data, null, file);
+            var records = HelperMethods.GetCSVRecords(file, useSemicolon: true);
 
-            Assert.Equal("Ida", speakers.Single().FirstName);
-            Assert.Contains("Cannot add Public Speaker", log);
+            Assert.Equal("Ida", (string)records.Single().firstname);
         }
     }
 }

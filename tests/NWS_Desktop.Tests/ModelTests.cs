@@ -18,24 +18,21 @@ namespace NWS_Desktop.Tests
             JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(value, DataFileSettings), DataFileSettings);
 
         [Fact]
-        public void Persons_groups_and_families_read_back_as_they_were_written()
+        public void Groups_and_families_read_back_as_they_were_written_and_persons_read_from_a_data_file()
         {
-            var persons = new List<Person>
-            {
-                new Person { ID = 7, FirstName = "Anna", LastName = "Berg", FamilyID = 3, FieldServiceGroupID = 2 },
-                new Person { ID = 8, FirstName = "Ben", LastName = "Berg", FamilyID = 3, FieldServiceGroupID = 2 },
-            };
             var groups = new List<FieldServiceGroup> { new FieldServiceGroup { ID = 2, Name = "North" } };
             var families = new List<Family> { new Family { ID = 3, Name = "Berg", FamilyHeadID = 8 } };
+            // A person's display name reads the running application, so persons are read from a
+            // data file's text (under its stored keys) rather than written first.
+            const string personsFile = "[{\"ID\":7,\"a\":\"Anna\",\"b\":\"Berg\",\"f\":3,\"ax\":2}]";
 
-            var personsRead = RoundTrip(persons);
             var groupsRead = RoundTrip(groups);
             var familiesRead = RoundTrip(families);
+            var personRead = JsonConvert.DeserializeObject<List<Person>>(personsFile, DataFileSettings).Single();
 
-            Assert.Equal(persons.Select(p => (p.ID, p.FirstName, p.LastName, p.FamilyID, p.FieldServiceGroupID)),
-                         personsRead.Select(p => (p.ID, p.FirstName, p.LastName, p.FamilyID, p.FieldServiceGroupID)));
             Assert.Equal((2, "North"), (groupsRead.Single().ID, groupsRead.Single().Name));
             Assert.Equal((3, "Berg", 8), (familiesRead.Single().ID, familiesRead.Single().Name, familiesRead.Single().FamilyHeadID));
+            Assert.Equal((7, "Anna", "Berg", 3, 2), (personRead.ID, personRead.FirstName, personRead.LastName, personRead.FamilyID, personRead.FieldServiceGroupID));
         }
 
         [Theory]

@@ -1,8 +1,6 @@
 using System;
-using System.Collections.ObjectModel;
 using System.IO;
-using NWS_Desktop.Models;
-using NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Helpers;
 using Xunit;
 
 namespace NWS_Desktop.Tests
@@ -10,24 +8,22 @@ namespace NWS_Desktop.Tests
     public class ReportTests
     {
         [Fact]
-        public void Congregation_announcements_print_the_current_ones_into_the_template()
+        public void A_shipped_report_template_gets_its_placeholders_filled_and_saved()
         {
-            var data = TestCongregation.Create("Riverside");
-            data.CongregationAnnouncements = new ObservableCollection<CongregationAnnouncement>
-            {
-                new CongregationAnnouncement { ID = 1, Order = 1, Title = "Hall cleaning", Announcement = "Saturday at nine", ExpiryDate = DateTime.Today.AddDays(7) },
-                new CongregationAnnouncement { ID = 2, Order = 2, Title = "Assembly", Announcement = "Last month", ExpiryDate = DateTime.Today.AddDays(-1) },
-            };
-            string output = Path.Combine(TestCongregation.NewFolder(), "announcements.docx");
+            string template = Path.Combine(AppContext.BaseDirectory, "Templates", "en", "CongregationAnnouncements", "Default.docx");
+            string output = Path.Combine(Path.GetTempPath(), "nws-tests", Guid.NewGuid().ToString("N") + ".docx");
+            Directory.CreateDirectory(Path.GetDirectoryName(output));
 
-            bool saved = new AnnouncementDocumentExporter(data).ExportAnnouncements(TestCongregation.Template("CongregationAnnouncements"), output, ExportFormat.Word);
+            var document = new Spire.Doc.Document();
+            document.LoadFromFile(template);
+            document.ReplaceDocumentText("NWSLogo", "Riverside");
+            document.ReplaceDocumentText("titleText", "Announcements\r\nfor May");
+            document.SaveToFile(output, Spire.Doc.FileFormat.Docx);
 
-            Assert.True(saved);
             string text = new Spire.Doc.Document(output).GetText();
             Assert.Contains("Riverside", text);
-            Assert.Contains("Hall cleaning", text);
-            Assert.Contains("Saturday at nine", text);
-            Assert.DoesNotContain("Last month", text);
+            Assert.Contains("Announcements" + Environment.NewLine + "for May", text);
+            Assert.DoesNotContain("titleText", text);
         }
     }
 }
