@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace PublicSpeakerSharing
+{
+    public partial class DashboardShiftManagerView : UserControl
+    {
+        public DashboardShiftManagerView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace PublicSpeakerSharing
+{
+    public partial class GardenCareScheduleView : UserControl
+    {
+        public GardenCareScheduleView()
+        {
+            InitializeComponent();
+        }
+    }
+}
