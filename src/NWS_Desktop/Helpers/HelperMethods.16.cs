@@ -15,7 +15,6 @@ namespace NWS_Desktop.Helpers
     {
         #region Names the callers use for the methods above
 
-        internal static void HandlePrintingException(this Exception ex, ProgramUI programUI) => ReportException(ex, programUI);
         internal static bool IsCongregationIDValid(this string id) => IsValidCongregationId(id);
         internal static string GetCongregationIDHash(this string congregationId) => FormatEncryptedCode(congregationId);
         internal static bool IsIDInGroup(int id, int group) => IsInSongGroup(id, group);
@@ -25,7 +24,6 @@ namespace NWS_Desktop.Helpers
         internal static bool IsAssignmentPublicTalkOrWeekend(AssignmentTypes assignmentType) => IsPublicOrWeekendAssignment(assignmentType);
         internal static bool IsStandardDuty(DutyTypes dutyType) => IsPlatformDuty(dutyType);
         internal static bool IsWeekendDate(DateTime date) => IsWeekend(date);
-        internal static bool EmailAddressValid(string emailAddress) => IsValidEmailAddress(emailAddress);
         internal static bool NeedsSchoolAssistant(this ApplyPartTypes applyPartType) => IsDemonstrationPart(applyPartType);
         internal static bool IsSchoolPart(PartTypes partType) => IsApplyOrBibleReadingPart(partType);
         internal static bool IsSchoolAssistant(this PartTypes partType) => IsAssistantPart(partType);
@@ -38,8 +36,6 @@ namespace NWS_Desktop.Helpers
         internal static (string, string, int?, string) ParseCircuitName(string name) => SplitCodeIntoParts(name);
         internal static DayOfWeek StringToDayOfWeek(string value) => ParseDayOfWeek(value);
         internal static string AddBoundaryfromCoordinates(Territory territory, string coordinates) => ImportTerritoryFromGeoJson(territory, coordinates);
-        internal static string GenerateCongregationPIN() => GenerateUniqueCode();
-        internal static int GenerateAppPersonPIN() => GenerateRandomNumber();
         internal static bool HasMalformedMarkers(string emailAddress) => EmailAddressLooksWrong(emailAddress);
         internal static int GetAddressNumberAsInt(string number, bool returnFirstNumberOnly) => GetNumbersFromString(number, returnFirstNumberOnly);
         internal static string ConstructExceptionString(Exception exception) => exception.ToDetailedString();
@@ -93,23 +89,6 @@ namespace NWS_Desktop.Helpers
             string topLevel = domain.Substring(domain.LastIndexOf('.') + 1);
             return !domain.Contains('.') || topLevel.Length < 2 || !topLevel.All(char.IsLetter);
         }
-
-        internal static DateTime GetMondayDate() => GetMondayOfWeek(DateTime.Today);
-
-        internal static int GetRandomIndex(int length) => Random.Next(length);
-
-        /// <summary>
-        /// Congregation-wide objects the app receives in one congregation record.
-        /// </summary>
-        internal static bool IsCongregationObjectAppDataType(AppDataToSendTypes type) => type == AppDataToSendTypes.Congregation ||
-        type == AppDataToSendTypes.InformationBoard ||
-        type == AppDataToSendTypes.CongregationEvent ||
-        type == AppDataToSendTypes.MidweekMeetingScheduleAssignments ||
-        type == AppDataToSendTypes.MidweekMeetingScheduleDuties ||
-        type == AppDataToSendTypes.WeekendMeetingScheduleAssignments ||
-        type == AppDataToSendTypes.WeekendMeetingScheduleDuties ||
-        type == AppDataToSendTypes.FieldServiceSchedule ||
-        type == AppDataToSendTypes.CongregationDuty;
 
         /// <summary>
         /// Writes the records as a CSV file with a header row of their property names. Returns an
