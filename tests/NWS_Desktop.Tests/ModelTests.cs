@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using NWS_Desktop.DataConnection;
 using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
 using Xunit;
 
 namespace NWS_Desktop.Tests
@@ -14,25 +16,24 @@ namespace NWS_Desktop.Tests
         private static readonly JsonSerializerSettings DataFileSettings =
             (JsonSerializerSettings)typeof(FileWriter).GetField("IgnoreDefaultsSettings", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
-        private static T RoundTrip<T>(T value) =>
-            JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(value, DataFileSettings), DataFileSettings);
-
         [Fact]
-        public void Groups_and_families_read_back_as_they_were_written_and_persons_read_from_a_data_file()
+        public void Persons_groups_and_families_are_written_by_the_data_writer_and_read_back_equal()
         {
-            var groups = new List<FieldServiceGroup> { new FieldServiceGroup { ID = 2, Name = "North" } };
-            var families = new List<Family> { new Family { ID = 3, Name = "Berg", FamilyHeadID = 8 } };
-            // A person's display name reads the running application, so persons are read from a
-            // data file's text (under its stored keys) rather than written first.
-            const string personsFile = "[{\"ID\":7,\"a\":\"Anna\",\"b\":\"Berg\",\"f\":3,\"ax\":2}]";
+            var data = (CongregationDataViewModel)RuntimeHelpers.GetUninitializedObject(typeof(CongregationDataViewModel));
+            data.Config = new AppConfigurationData { LOCAL_DATA_ENTROPY = "entropy" };
+            var writer = new FileWriter(data);
+            var reader = new FileReader(data);
 
-            var groupsRead = RoundTrip(groups);
-            var familiesRead = RoundTrip(families);
-            var personRead = JsonConvert.DeserializeObject<List<Person>>(personsFile, DataFileSettings).Single();
+            writer.WritePersons(new List<Person> { new Person { ID = 7, FirstName = "Anna", LastName = "Berg", FamilyID = 3, FieldServiceGroupID = 2 } });
+            writer.WriteFieldServiceGroups(new List<FieldServiceGroup> { new FieldServiceGroup { ID = 2, Name = "North" } });
+            writer.WriteFamilies(new List<Family> { new Family { ID = 3, Name = "Berg", FamilyHeadID = 7 } });
 
-            Assert.Equal((2, "North"), (groupsRead.Single().ID, groupsRead.Single().Name));
-            Assert.Equal((3, "Berg", 8), (familiesRead.Single().ID, familiesRead.Single().Name, familiesRead.Single().FamilyHeadID));
-            Assert.Equal((7, "Anna", "Berg", 3, 2), (personRead.ID, personRead.FirstName, personRead.LastName, personRead.FamilyID, personRead.FieldServiceGroupID));
+            var person = reader.LoadPersons(ProgramConstants.MY_DATA_FOLDER, false).Single();
+            var group = reader.LoadFieldServiceGroups(ProgramConstants.MY_DATA_FOLDER, false).Single();
+            var family = reader.LoadFamilies(ProgramConstants.MY_DATA_FOLDER, false).Single();
+            Assert.Equal((7, "Anna", "Berg", 3, 2), (person.ID, person.FirstName, person.LastName, person.FamilyID, person.FieldServiceGroupID));
+            Assert.Equal((2, "North"), (group.ID, group.Name));
+            Assert.Equal((3, "Berg", 7), (family.ID, family.Name, family.FamilyHeadID));
         }
 
         [Theory]

@@ -757,7 +757,19 @@ public static class EncryptionHelper
 		return encryptedString;
 	}
 
-	internal static string Unprotect(string string1, string string2) => UnprotectForCurrentUser(string1, string2);
+	/// <summary>
+	/// The readers of local files: the data files and settings were gzip-compressed before they were
+	/// protected (their text then starts with gzip's base64 "H4sI") and come back decompressed; the
+	/// registration key and logs come back as they were. A failure gives "UNABLE_TO_DECRYPT", which
+	/// the readers check for.
+	/// </summary>
+	internal static string Unprotect(string string1, string string2)
+	{
+		string data = UnprotectForCurrentUser(string1, string2);
+		if (data == "RESULT_WAS_EMPTY")
+			return "UNABLE_TO_DECRYPT";
+		return data.StartsWith("H4sI", StringComparison.Ordinal) ? GzipStringCodec.Decompress(data) : data;
+	}
 
 	internal static string UnprotectForCurrentUser(string string1, string string2)
 	{
