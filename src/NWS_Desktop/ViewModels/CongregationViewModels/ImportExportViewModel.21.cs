@@ -45,13 +45,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 // Confirmation is only asked when a territory is selected, because that import
                 // targets an existing territory. The description shown comes from
-                // GetTerritoryDescription with 0 as its first argument.
+                // GetTerritoryCodeAndName with 0 as its first argument.
                 if (SelectedTerritory != null)
                 {
-                    if (new MessageDialog4(Congregation.ProgramUI.ImportTerritoryAddressesMessage1 +
-                            Environment.NewLine + Congregation.ProgramUI.Territory + ": " +
-                            Congregation.GetTerritoryDescription(0, SelectedTerritory) + Environment.NewLine + Environment.NewLine +
-                            Congregation.ProgramUI.ImportTerritoryAddressesMessage2, Congregation.ProgramUI.AreYouSure, string.Empty)
+                    if (new MessageDialog4(bhde.ProgramUI.ImportTerritoryAddressesMessage1 +
+                            Environment.NewLine + bhde.ProgramUI.Territory + ": " +
+                            bhde.GetTerritoryCodeAndName(0, SelectedTerritory) + Environment.NewLine + Environment.NewLine +
+                            bhde.ProgramUI.ImportTerritoryAddressesMessage2, bhde.ProgramUI.AreYouSure, string.Empty)
                         { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() != true)
                     {
                         return;
@@ -69,9 +69,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     if (records.Count > 5000)
                     {
                         var message = new MessageDialog7(
-                            Congregation.ProgramUI.ImportTerritoryAddressesTooManyMessage1,
-                            Congregation.ProgramUI.ImportTerritoryAddressesTooManyMessage2,
-                            Congregation.ProgramUI.AreYouAbsolutelySure, string.Empty, string.Empty, true)
+                            bhde.ProgramUI.ImportTerritoryAddressesTooManyMessage1,
+                            bhde.ProgramUI.ImportTerritoryAddressesTooManyMessage2,
+                            bhde.ProgramUI.AreYouAbsolutelySure, string.Empty, string.Empty, true)
                         {
                             Owner = Application.Current.MainWindow,
                             DataContext = this
@@ -84,14 +84,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     }
                     // The import runs on a worker thread so the UI stays responsive. The busy flag
                     // is set before and cleared after the await, on the UI thread.
-                    ImportLog = await Task.Run(() => TerritoryImporter.ImportTerritoryAddresses(records, Congregation, SelectedTerritory));
+                    ImportLog = await Task.Run(() => TerritoryImporter.ImportTerritoryAddresses(records, bhde, SelectedTerritory));
                     ProcessingImportExport = false;
                     // The notifications are raised after the import so bindings that depend on
                     // imported data, such as BackstageVisibility and DataEntry, re-read their
                     // values.
                     RaisePropertyChanged("BackstageVisibility");
                     RaisePropertyChanged("DataEntry");
-                    HelperMethods.SaveOpenImportLog(Congregation, ImportLog, Congregation.ProgramUI.TerritoryAddresses + ": " + Congregation.ProgramUI.FromOnlineTerritoryManager);
+                    HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.TerritoryAddresses + ": " + bhde.ProgramUI.FromOnlineTerritoryManager);
 
                 }
             }
@@ -101,7 +101,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // the UI thread whichever thread reaches the handler.
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
-                        TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(Congregation.ProgramUI.Error,
+                        TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.Error,
                             ex.ToString())
                         {
                             Owner = Application.Current.MainWindow,
@@ -133,10 +133,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     ProcessingImportExport = true;
                     // The import reads the file on a worker thread. The returned log is then saved
-                    // and offered to the user with the ImportEquipedPersons caption.
-                    ImportLog = await (Task.Run(() => HelperMethods.ImportPersonsFromCPE(dlg.FileName, Congregation)));
+                    // and offered to the user with the ImportPersons caption.
+                    ImportLog = await (Task.Run(() => HelperMethods.ImportPersonsFromCPE(dlg.FileName, bhde)));
                     ProcessingImportExport = false;
-                    HelperMethods.SaveOpenImportLog(Congregation, ImportLog, Congregation.ProgramUI.ImportEquipedPersons);
+                    HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.ImportPersons);
                 }
             }
         }
@@ -150,7 +150,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             SaveFileDialog dlg = new SaveFileDialog()
             {
-                FileName = Congregation.Congregation.Name + Congregation.ProgramUI.SPACECHAR + Congregation.ProgramUI.Maintenance + Congregation.ProgramUI.SPACECHAR + Congregation.ProgramUI.Assignments
+                FileName = bhde.Congregation.Name + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Assignments
             };
             dlg.DefaultExt = ".csv";
             dlg.Filter = ".csv|*.csv";
@@ -158,14 +158,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             if (dlg.ShowDialog() == true)
             {
                 ProcessingImportExport = true;
-                ImportLog = await (Task.Run(() => HelperMethods.ExportData(dlg.FileName, Congregation)));
+                ImportLog = await (Task.Run(() => HelperMethods.ExportData(dlg.FileName, bhde)));
                 ProcessingImportExport = false;
 
                 if (!string.IsNullOrWhiteSpace(ImportLog))
                 {
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                          {
-                             TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(Congregation.ProgramUI.Error,
+                             TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.Error,
                                  ImportLog)
                              {
                                  Owner = Application.Current.MainWindow,
@@ -176,8 +176,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 else
                 {
-                    MessageDialog4 successMessageBox = new MessageDialog4(Congregation.ProgramUI.SavedSuccessfully,
-                        Congregation.ProgramUI.OpenNow, string.Empty)
+                    MessageDialog4 successMessageBox = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully,
+                        bhde.ProgramUI.OpenNow, string.Empty)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this
@@ -216,20 +216,20 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // Starts from a copy of the person list, so the filtering below does not change the
             // congregation's collection.
-            List<Person> PersonsList = PersonsList = Congregation.PersonsList.ToList();
+            List<Person> PersonsList = PersonsList = bhde.PersonsList.ToList();
 
 
-            // With the family-heads option set, only persons whose Family_Head is exactly true are
+            // With the family-heads option set, only persons whose FamilyHead is exactly true are
             // kept. A null value counts as not a head.
             if (PersonsExportFamilyHeadsOnly)
             {
-                PersonsList = PersonsList.Where(a => a.Family_Head == true).ToList();
+                PersonsList = PersonsList.Where(a => a.FamilyHead == true).ToList();
             }
 
             // The suggested name includes the person count and today's date. Slashes in the short
             // date format are replaced with dashes because '/' is not allowed in Windows file
             // names. For example, a date format giving 03/14/2024 yields 03-14-2024.
-            string filename = Congregation.Congregation.Name + Congregation.ProgramUI.SPACECHAR + Congregation.ProgramUI.PersonLocationData + Congregation.ProgramUI.SPACECHAR + PersonsList.Count.ToString() + Congregation.ProgramUI.SPACECHAR + DateTime.Now.ToString(Congregation.Settings.ShortDateFormat).Replace('/', '-');
+            string filename = bhde.Congregation.Name + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.PersonLocationData + bhde.ProgramUI.SPACECHAR + PersonsList.Count.ToString() + bhde.ProgramUI.SPACECHAR + DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-');
 
             SaveFileDialog dlg = new SaveFileDialog()
             {
@@ -243,14 +243,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 ProcessingImportExport = true;
                 // The export helper receives only the file name and the congregation.
-                ImportLog = await (Task.Run(() => HelperMethods.ExportPersonAddressCSVData(dlg.FileName, Congregation)));
+                ImportLog = await (Task.Run(() => HelperMethods.ExportPersonAddressCSVData(dlg.FileName, bhde)));
                 ProcessingImportExport = false;
 
                 if (!string.IsNullOrWhiteSpace(ImportLog))
                 {
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
-                            TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(Congregation.ProgramUI.Error,
+                            TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.Error,
                                 ImportLog)
                             {
                                 Owner = Application.Current.MainWindow,
@@ -261,8 +261,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 else
                 {
-                    MessageDialog4 successMessageBox = new MessageDialog4(Congregation.ProgramUI.SavedSuccessfully,
-                        Congregation.ProgramUI.OpenNow, string.Empty)
+                    MessageDialog4 successMessageBox = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully,
+                        bhde.ProgramUI.OpenNow, string.Empty)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this
@@ -303,7 +303,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             SaveFileDialog dlg = new SaveFileDialog()
             {
-                FileName = Congregation.Congregation.Name + Congregation.ProgramUI.SPACECHAR + Congregation.CongregationLanguageUI.TerritoryAssignments
+                FileName = bhde.Congregation.Name + bhde.ProgramUI.SPACECHAR + bhde.CongregationLanguageUI.TerritoryAssignments
             };
             dlg.DefaultExt = ".csv";
             dlg.Filter = ".csv|*.csv";
@@ -311,14 +311,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             if (dlg.ShowDialog() == true)
             {
                 ProcessingImportExport = true;
-                ImportLog = await (Task.Run(() => HelperMethods.ExportTerritoryAssignments(dlg.FileName, Congregation)));
+                ImportLog = await (Task.Run(() => HelperMethods.ExportTerritoryAssignments(dlg.FileName, bhde)));
                 ProcessingImportExport = false;
 
                 if (!string.IsNullOrWhiteSpace(ImportLog))
                 {
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
-                            TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(Congregation.ProgramUI.Error,
+                            TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.Error,
                                 ImportLog)
                             {
                                 Owner = Application.Current.MainWindow,
@@ -329,8 +329,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 else
                 {
-                    MessageDialog4 successMessageBox = new MessageDialog4(Congregation.ProgramUI.SavedSuccessfully,
-                        Congregation.ProgramUI.OpenNow, string.Empty)
+                    MessageDialog4 successMessageBox = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully,
+                        bhde.ProgramUI.OpenNow, string.Empty)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this
@@ -377,10 +377,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // choice and is checked before the own-congregation comparison.
                 if (publicSpeakerCongregation.ID == StringResolver.GetString(-280824177))
                 {
-                    publicSpeakerCongregations = Congregation.PublicSpeakerCongregationsWithSelf;
-                    mode = Congregation.ProgramUI.All + Congregation.ProgramUI.SPACECHAR + Congregation.ProgramUI.NeighborCongregations;
+                    publicSpeakerCongregations = bhde.PublicSpeakerCongregationsWithSelf;
+                    mode = bhde.ProgramUI.All + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.NeighborCongregations;
                 }
-                else if (publicSpeakerCongregation.ID != Congregation.Congregation.ID)
+                else if (publicSpeakerCongregation.ID != bhde.Congregation.ID)
                 {
                     publicSpeakerCongregations = new List<PublicSpeakerCongregation>() { publicSpeakerCongregation };
                     mode = publicSpeakerCongregation.Name;
@@ -393,8 +393,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             else
             {
-                publicSpeakerCongregations = Congregation.PublicSpeakerCongregationsWithSelf;
-                mode = Congregation.ProgramUI.All + Congregation.ProgramUI.SPACECHAR + Congregation.ProgramUI.NeighborCongregations;
+                publicSpeakerCongregations = bhde.PublicSpeakerCongregationsWithSelf;
+                mode = bhde.ProgramUI.All + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.NeighborCongregations;
             }
 
             // The date comes first in the suggested name, so saved speaker PDFs sort
@@ -402,7 +402,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // person export.
             SaveFileDialog dlg = new SaveFileDialog()
             {
-                FileName = DateTime.Now.ToString(Congregation.Settings.ShortDateFormat).Replace('/', '-') + Congregation.ProgramUI.SPACECHAR + mode + Congregation.ProgramUI.SPACECHAR + Congregation.ProgramUI.PublicSpeakers
+                FileName = DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-') + bhde.ProgramUI.SPACECHAR + mode + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.PublicSpeakers
             };
             dlg.DefaultExt = ".pdf";
             dlg.Filter = ".pdf|*.pdf";
@@ -414,7 +414,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // The export only runs when a template of the resolved type is found whose
                     // name contains the resolved fragment. Without one, the user sees a
                     // template-not-found message and no file is written.
-                    var templates = Congregation.Templates.FirstOrDefault(a => a.Type == StringResolver.GetString(-280825593) && a.Name.Contains(StringResolver.GetString(-280885445)));
+                    var templates = bhde.Templates.FirstOrDefault(a => a.Type == StringResolver.GetString(-280825593) && a.Name.Contains(StringResolver.GetString(-280885445)));
 
                     if (templates != null)
                     {
@@ -425,14 +425,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // The helper returns a bool instead of a log. False means the export
                         // failed but raised no exception, so it gets the generic Failed message
                         // rather than exception text.
-                        var result = await (Task.Run(() => HelperMethods.AttachPSOArrangements(Congregation, dlg.FileName)));
+                        var result = await (Task.Run(() => HelperMethods.AttachPSOArrangements(bhde, dlg.FileName)));
 
                         ProcessingImportExport = false;
 
                         if (result)
                         {
-                            MessageDialog4 successMessageBox = new MessageDialog4(Congregation.ProgramUI.SavedSuccessfully,
-                                Congregation.ProgramUI.OpenNow, string.Empty)
+                            MessageDialog4 successMessageBox = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully,
+                                bhde.ProgramUI.OpenNow, string.Empty)
                             {
                                 Owner = Application.Current.MainWindow,
                                 DataContext = this
@@ -464,8 +464,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         {
                             Application.Current.Dispatcher.Invoke(new Action(() =>
                             {
-                                TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(Congregation.ProgramUI.Error,
-                                    Congregation.ProgramUI.Failed)
+                                TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.Error,
+                                    bhde.ProgramUI.ExportFailed)
                                 {
                                     Owner = Application.Current.MainWindow,
                                     DataContext = this
@@ -478,8 +478,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
-                            TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(Congregation.ProgramUI.TemplateNotFound,
-                                Congregation.ProgramUI.SpeakersTerritoryMapTemplateNotProvided)
+                            TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.TemplateNotExist,
+                                bhde.ProgramUI.SpeakersTerritoryMapTemplateNotProvided)
                             {
                                 Owner = Application.Current.MainWindow,
                                 DataContext = this
@@ -492,7 +492,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
-                        new TwoLineMessageWindow(Congregation.ProgramUI.Error, Congregation.ProgramUI.ErrorFileInUse)
+                        new TwoLineMessageWindow(bhde.ProgramUI.Error, bhde.ProgramUI.FileCurrentlyOpenPleaseClose)
                         {
                             Owner = Application.Current.MainWindow,
                             DataContext = this
@@ -503,7 +503,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
-                            TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(Congregation.ProgramUI.Error,
+                            TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.Error,
                                 ex.ToString())
                             {
                                 Owner = Application.Current.MainWindow,
