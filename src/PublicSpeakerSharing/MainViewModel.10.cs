@@ -96,7 +96,7 @@ namespace PublicSpeakerSharing {
                 // ToList passes a snapshot of the attachments, so later edits to the collection do
                 // not affect the list handed to the sender. This call blocks until it returns, and
                 // any exception it throws reaches the command caller.
-                EmailService.SendEmailWithAttachments(NWSDataObject.Settings.SMTPServer, NWSDataObject.Settings.SMTPUsername, NWSDataObject.Settings.SMTPPassword, NWSDataObject.Settings.SMTPPort, NWSDataObject.Settings.FirstName, NWSDataObject.Settings.Email, BetaProblemsFoundText, BetaCommentsText, EmailAttachments.ToList());
+                NWS_Desktop.DataConnection.SMTPEmailer.SendBetaReportEmail(NWSDataObject.Settings.SMTPServer, NWSDataObject.Settings.SMTPUsername, NWSDataObject.Settings.SMTPPassword, NWSDataObject.Settings.SMTPPort, NWSDataObject.Settings.FirstName, NWSDataObject.Settings.Email, BetaProblemsFoundText, BetaCommentsText, EmailAttachments.ToList());
                 
                 // The success dialog is marshalled to the UI thread, because a window can only be
                 // created and shown on the dispatcher thread.

@@ -120,7 +120,7 @@ namespace NWS_Desktop.Models
 
 		private DateTime _dateTime;
 		[JsonProperty(PropertyName = "b")]
-		[JsonConverter(typeof(DateTimeConverter))]
+		[JsonConverter(typeof(DateTimeJsonConverter))]
 		public DateTime DateAndTime
 		{
 			get { return _dateTime; }

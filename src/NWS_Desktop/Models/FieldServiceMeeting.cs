@@ -142,7 +142,7 @@ namespace NWS_Desktop.Models
         /// The setter recomputes the expiry date every time the date changes, so callers never set
         /// the expiry separately for live meetings.
         /// </summary>
-        [JsonProperty(PropertyName = "a"), JsonConverter(typeof(DateTimeConverter))]
+        [JsonProperty(PropertyName = "a"), JsonConverter(typeof(DateTimeJsonConverter))]
         public DateTime DateAndTime
         {
             get { return _dateAndTime; }

@@ -271,7 +271,7 @@ namespace NWS_Desktop.Models
     [JsonProperty(PropertyName = "h")]
     public int WeekendMeetingDay { get => weekendMeetingDay; set { if (weekendMeetingDay != value) { weekendMeetingDay = value; RaisePropertyChanged("WeekendMeetingDay"); } } }
 
-    [JsonProperty(PropertyName = "i"), JsonConverter(typeof(DateTimeConverter))]
+    [JsonProperty(PropertyName = "i"), JsonConverter(typeof(DateTimeJsonConverter))]
     public DateTime WeekendMeetingTime { get => weekendMeetingTime; set { if (weekendMeetingTime != value) { weekendMeetingTime = value; RaisePropertyChanged("WeekendMeetingTime"); } } }
 
     /// <summary>
@@ -282,7 +282,7 @@ namespace NWS_Desktop.Models
     [JsonProperty(PropertyName = "j")]
     public int MidweekMeetingDay { get => midweekMeetingDay; set { if (midweekMeetingDay != value) { midweekMeetingDay = value; RaisePropertyChanged("MidweekMeetingDay"); } } }
 
-    [JsonProperty(PropertyName = "k"), JsonConverter(typeof(DateTimeConverter))]
+    [JsonProperty(PropertyName = "k"), JsonConverter(typeof(DateTimeJsonConverter))]
     public DateTime MidweekMeetingTime { get => midweekMeetingTime; set { if (midweekMeetingTime != value) { midweekMeetingTime = value; RaisePropertyChanged("MidweekMeetingTime"); } } }
 
     [DefaultValue("")]

@@ -1118,14 +1118,26 @@ namespace NWS_Desktop.UI_Objects.Enums
             DisplayNameLastFirstName
         }
 
+        /// <summary>
+        /// The name formats GetPersonDisplayName builds, in the order of the user's name format choice
+        /// (Settings.SelectedNameFormatIndex is cast to this enum). The other names are the ones the
+        /// callers use for these formats; a name that says no format shows the display name.
+        /// </summary>
         public enum NameFormat
         {
-            FullName, FullNameComma, LastNameFirst, LastNameFirstName, Default, LastNameSpaceFirst, FamilyHeadAssistant,
             FirstLast, FirstMiddleLast, LastFirst, LastCommaFirst, LastCommaFirstMiddle, DisplayName,
-            DisplayNameAndLastCommaFirst, Person, Name, Mobile, ChangesMany, FirstNameLastName, Id, DateSplit,
-            FullNameFMLOrdered, ElderOrMinisterialServant, FirstLastName, FirstNameFirstLettersLastName, NoCounselor,
-            FirstLastInitial, SECONDLASTNAMEFIRSTNAME, FullNameWithTelephone, FirstnameThenLastnameAndMaturityGroup,
-            FirstnameThenLastname, FirstWithName, Duplicate, AssignToType, FirstnameSurname
+            DisplayNameAndLastCommaFirst,
+            FirstNameLastName = FirstLast, FirstLastName = FirstLast, FirstnameThenLastname = FirstLast,
+            FirstnameSurname = FirstLast,
+            FullName = FirstMiddleLast, FullNameFMLOrdered = FirstMiddleLast,
+            LastNameFirst = LastFirst, LastNameFirstName = LastFirst, LastNameSpaceFirst = LastFirst,
+            FullNameComma = LastCommaFirstMiddle,
+            Default = DisplayName, Person = DisplayName, Name = DisplayName, Duplicate = DisplayName,
+            ChangesMany = DisplayName, AssignToType = DisplayName, FamilyHeadAssistant = DisplayName,
+            Mobile = DisplayName, Id = DisplayName, DateSplit = DisplayName, ElderOrMinisterialServant = DisplayName,
+            FirstNameFirstLettersLastName = DisplayName, NoCounselor = DisplayName, FirstLastInitial = DisplayName,
+            SECONDLASTNAMEFIRSTNAME = DisplayName, FullNameWithTelephone = DisplayName,
+            FirstnameThenLastnameAndMaturityGroup = DisplayName, FirstWithName = DisplayName
         }
 
         /// <summary>

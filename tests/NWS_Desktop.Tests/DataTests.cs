@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using NWS_Desktop.DataConnection;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using Xunit;
+
+namespace NWS_Desktop.Tests
+{
+    public class DataTests
+    {
+        // CongregationDataViewModel's constructor starts WPF dispatcher timers, which Linux lacks, so
+        // the data object is made without it and given only what the job reads; its FileWriter and
+        // DataService, set by that constructor, are set here the same way.
+        private static (CongregationDataViewModel data, FileWriter writer, FileReader reader) NewData()
+        {
+            var data = (CongregationDataViewModel)RuntimeHelpers.GetUninitializedObject(typeof(CongregationDataViewModel));
+            data.Config = new AppConfigurationData { LOCAL_DATA_ENTROPY = "entropy" };
+            data.Settings = new Settings();
+            var writer = new FileWriter(data);
+            typeof(CongregationDataViewModel).GetField(nameof(CongregationDataViewModel.FileWriter)).SetValue(data, writer);
+            typeof(CongregationDataViewModel).GetField(nameof(CongregationDataViewModel.DataService)).SetValue(data, new DataFileLoader(data));
+            return (data, writer, new FileReader(data));
+        }
+
+        [Fact]
+        public void A_changed_person_is_saved_by_the_data_object_and_read_back()
+        {
+            var (data, writer, reader) = NewData();
+            data.Persons = new ObservableCollection<Person>();
+            writer.WriteCongregation(new Congregation { Name = "Lakeside" });
+            writer.WritePersons(new List<Person> { new Person { ID = 7, FirstName = "Anna", LastName = "Berg" } });
+
+            data.LoadCongregation(false);
+            // The data object's own person loader cannot run here (see the report), so the persons
+            // are read by the program's reader.
+            foreach (Person person in reader.LoadPersons(ProgramConstants.MY_DATA_FOLDER, false))
+            {
+                data.Persons.Add(person);
+            }
+            data.Persons.Single().LastName = "Dahl";
+            data.SavePersons();
+
+            Assert.Equal("Lakeside", data.Congregation.Name);
+            Assert.Equal("Dahl", reader.LoadPersons(ProgramConstants.MY_DATA_FOLDER, false).Single().LastName);
+        }
+
+        [Fact]
+        public void The_meeting_times_of_an_other_group_survive_its_data_file()
+        {
+            var (data, _, reader) = NewData();
+            data.OtherGroups = new ObservableCollection<OtherGroup>
+            {
+                new OtherGroup { ID = 3, Name = "Sign language", WeekendMeetingTime = new DateTime(2024, 1, 7, 10, 30, 0), MidweekMeetingTime = new DateTime(2024, 1, 3, 19, 15, 0) },
+            };
+
+            data.SaveOtherGroups();
+
+            var group = reader.LoadOtherGroups(ProgramConstants.MY_DATA_FOLDER, false).Single();
+            Assert.Equal((3, new TimeSpan(10, 30, 0), new TimeSpan(19, 15, 0)), (group.ID, group.WeekendMeetingTime.TimeOfDay, group.MidweekMeetingTime.TimeOfDay));
+        }
+    }
+}
