@@ -131,7 +131,11 @@ internal sealed class BaptismListExporter
                 rowIndex++;
             }
 
-            if (targetFormat == NWS_Desktop.UI_Objects.Enums.ExportFormat.PDF)
+            if (targetFormat == NWS_Desktop.UI_Objects.Enums.ExportFormat.Word)
+            {
+                document.SaveToFile(newFilename, Spire.Doc.FileFormat.Docx);
+            }
+            else if (targetFormat == NWS_Desktop.UI_Objects.Enums.ExportFormat.PDF)
             {
                 document.SaveToFile(newFilename, Spire.Doc.FileFormat.PDF);
             }

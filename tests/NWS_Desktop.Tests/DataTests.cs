@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using NWS_Desktop.DataConnection;
@@ -61,6 +62,31 @@ namespace NWS_Desktop.Tests
 
             var group = reader.LoadOtherGroups(ProgramConstants.MY_DATA_FOLDER, false).Single();
             Assert.Equal((3, new TimeSpan(10, 30, 0), new TimeSpan(19, 15, 0)), (group.ID, group.WeekendMeetingTime.TimeOfDay, group.MidweekMeetingTime.TimeOfDay));
+        }
+
+        [Fact]
+        public void An_automatic_backup_is_written_offered_for_restore_and_read_back()
+        {
+            var (data, writer, reader) = NewData();
+            data.Config.DATA_KEY = "data key";
+            data.Config.ZIP_KEY = "zip key";
+            // Every data set the backup writes starts empty, as in a new congregation.
+            foreach (var property in typeof(CongregationDataViewModel).GetProperties())
+            {
+                if (property.CanWrite && property.PropertyType.IsGenericType && property.PropertyType.GetGenericTypeDefinition() == typeof(ObservableCollection<>) && property.GetValue(data) == null)
+                    property.SetValue(data, Activator.CreateInstance(property.PropertyType));
+            }
+            data.Congregation = new Congregation { Name = "Lakeside" };
+            data.Persons.Add(new Person { ID = 7, FirstName = "Anna", LastName = "Berg" });
+
+            writer.WriteAutomaticBackup(false, throwOnError: true);
+            var backup = data.DataService.LoadAutomaticBackups().Single();
+            data.DataService.RestoreBackup(backup.FilePath, false, true);
+
+            string restored = ProgramConstants.TEMP_FOLDER + Path.DirectorySeparatorChar;
+            Assert.EndsWith("_Lakeside_" + ProgramConstants.MAJOR_VERSION + "." + ProgramConstants.MINOR_VERSION, backup.FileName);
+            Assert.Equal("Lakeside", reader.LoadCongregation(restored, true).Name);
+            Assert.Equal("Anna", reader.LoadPersons(restored, true).Single().FirstName);
         }
     }
 }

@@ -300,7 +300,7 @@ namespace NWS_Desktop.DataConnection
                     zip.AddDirectory(ProgramConstants.TEMP_FOLDER);
                     // .bak files in the temp folder are excluded from the archive.
                     zip.RemoveSelectedEntries("*.bak");
-                    zip.Save(ProgramConstants.AUTOMATIC_BACKUP_FOLDER + zipFileName);
+                    zip.Save(Path.Combine(ProgramConstants.AUTOMATIC_BACKUP_FOLDER, zipFileName));
                 }
             }
             catch (Exception exc)

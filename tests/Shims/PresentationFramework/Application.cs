@@ -7,8 +7,24 @@ namespace System.Windows
 
     public class ExitEventArgs : EventArgs { }
 
+    public enum MessageBoxButton { OK, OKCancel, YesNoCancel = 3, YesNo }
+
+    public enum MessageBoxImage { None, Error = 16, Question = 32, Warning = 48, Information = 64 }
+
+    public enum MessageBoxResult { None, OK, Cancel, Yes = 6, No }
+
+    [Flags]
+    public enum MessageBoxOptions { None, DefaultDesktopOnly = 0x20000 }
+
+    /// <summary>No one is there to answer: a message shown in a test fails it.</summary>
+    public static class MessageBox
+    {
+        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon, MessageBoxResult defaultResult, MessageBoxOptions options) =>
+            throw new InvalidOperationException(messageBoxText);
+    }
+
     /// <summary>No WPF application runs in the tests: Current is always null.</summary>
-    public class Application
+    public class Application : Threading.DispatcherObject
     {
         public static Application Current => null;
 

@@ -1,0 +1,12 @@
+// Test-only shim of the WPF types the program's data classes load (see the project file).
+namespace System.Windows
+{
+    public enum Visibility { Visible, Hidden, Collapsed }
+}
+
+namespace System.Windows.Media
+{
+    public abstract class Brush { }
+
+    public class BrushConverter { }
+}
