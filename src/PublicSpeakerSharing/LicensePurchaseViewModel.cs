@@ -1558,7 +1558,7 @@ namespace PublicSpeakerSharing
                     // The dialog is shown through the dispatcher so it runs on the UI thread.
                     Application.Current.Dispatcher.Invoke((Action)(() =>
                     {
-                        PlainWindow registrationTypesWindow = new PlainWindow();
+                        var registrationTypesWindow = new NWS_Desktop.Views.MeViews.RegistrationFeaturesView();
                         registrationTypesWindow.Owner = System.Windows.Application.Current.MainWindow;
                         registrationTypesWindow.DataContext = this;
                         registrationTypesWindow.ShowDialog();

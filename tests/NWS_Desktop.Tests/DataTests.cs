@@ -14,8 +14,8 @@ namespace NWS_Desktop.Tests
     public class DataTests
     {
         // CongregationDataViewModel's constructor starts WPF dispatcher timers, which Linux lacks, so
-        // the data object is made without it and given only what the job reads; its FileWriter and
-        // DataService, set by that constructor, are set here the same way.
+        // the data object is made without it and given only what the job reads; its FileWriter,
+        // FileReader and DataService, set by that constructor, are set here the same way.
         private static (CongregationDataViewModel data, FileWriter writer, FileReader reader) NewData()
         {
             var data = (CongregationDataViewModel)RuntimeHelpers.GetUninitializedObject(typeof(CongregationDataViewModel));
@@ -24,7 +24,9 @@ namespace NWS_Desktop.Tests
             var writer = new FileWriter(data);
             typeof(CongregationDataViewModel).GetField(nameof(CongregationDataViewModel.FileWriter)).SetValue(data, writer);
             typeof(CongregationDataViewModel).GetField(nameof(CongregationDataViewModel.DataService)).SetValue(data, new DataFileLoader(data));
-            return (data, writer, new FileReader(data));
+            var reader = new FileReader(data);
+            typeof(CongregationDataViewModel).GetField(nameof(CongregationDataViewModel.FileReader)).SetValue(data, reader);
+            return (data, writer, reader);
         }
 
         [Fact]
@@ -36,12 +38,7 @@ namespace NWS_Desktop.Tests
             writer.WritePersons(new List<Person> { new Person { ID = 7, FirstName = "Anna", LastName = "Berg" } });
 
             data.LoadCongregation(false);
-            // The data object's own person loader cannot run here (see the report), so the persons
-            // are read by the program's reader.
-            foreach (Person person in reader.LoadPersons(ProgramConstants.MY_DATA_FOLDER, false))
-            {
-                data.Persons.Add(person);
-            }
+            Assert.True(data.LoadPersons(false).Item1);
             data.Persons.Single().LastName = "Dahl";
             data.SavePersons();
 

@@ -23,10 +23,10 @@ namespace System.Windows
             throw new InvalidOperationException(messageBoxText);
     }
 
-    /// <summary>No WPF application runs in the tests: Current is always null.</summary>
+    /// <summary>The tests' application: no window, and its dispatcher runs work at once.</summary>
     public class Application : Threading.DispatcherObject
     {
-        public static Application Current => null;
+        public static Application Current { get; } = new Application();
 
         protected virtual void OnStartup(StartupEventArgs e) { }
 

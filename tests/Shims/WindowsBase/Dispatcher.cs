@@ -10,5 +10,21 @@ namespace System.Windows.Threading
     public class Dispatcher
     {
         public void Invoke(Action callback) => callback();
+
+        public TResult Invoke<TResult>(Func<TResult> callback) => callback();
+    }
+
+    /// <summary>No dispatcher loop runs in the tests, so a timer is started and stopped but never ticks.</summary>
+    public class DispatcherTimer
+    {
+        public TimeSpan Interval { get; set; }
+
+        public bool IsEnabled { get; set; }
+
+        public event EventHandler Tick;
+
+        public void Start() => IsEnabled = true;
+
+        public void Stop() => IsEnabled = false;
     }
 }

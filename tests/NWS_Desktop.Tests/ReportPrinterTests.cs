@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using DocumentFormat.OpenXml.Packaging;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
+using Xunit;
+using W = DocumentFormat.OpenXml.Wordprocessing;
+
+namespace NWS_Desktop.Tests
+{
+    /// <summary>
+    /// For each report family, the printer the print screen calls (ReportWindow.ProcessReportAsync.cs,
+    /// GenerateReport) fills the shipped template in Word format from data made here; the docx is
+    /// read back through DocumentFormat.OpenXml.
+    /// </summary>
+    public class ReportPrinterTests
+    {
+        // The constructor starts WPF timers, so the data object is made without it and given what
+        // the printers read.
+        private static CongregationDataViewModel Data(params Person[] persons)
+        {
+            var data = (CongregationDataViewModel)RuntimeHelpers.GetUninitializedObject(typeof(CongregationDataViewModel));
+            data.Settings = new Settings();
+            data.ProgramUI = new ProgramUI();
+            data.CongregationLanguageUI = data.ProgramUI;
+            data.CongregationLanguageCultureInfo = CultureInfo.GetCultureInfo("en-US");
+            data.Congregation = new Congregation { Name = "Riverside" };
+            data.Persons = new ObservableCollection<Person>(persons);
+            return data;
+        }
+
+        private static Person Person(int id, string first, string last) =>
+            new Person { ID = id, FirstName = first, LastName = last, Privilege = Privilege.PUB, Active = true };
+
+        private static string Template(string reportType) => Path.Combine(AppContext.BaseDirectory, "Templates", "en", reportType, "Default.docx");
+
+        // Runs the printer on a new output file and returns the docx's text: a line for each
+        // paragraph and for each table row, whose cells are joined by " | "; a line break is "\n".
+        private static string Print(Func<string, bool> print)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "nws-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string output = Path.Combine(folder, "report.docx");
+            Assert.True(print(output));
+            using var word = WordprocessingDocument.Open(output, false);
+            static string Text(W.Paragraph paragraph) => string.Concat(paragraph.Descendants().Select(e => e is W.Text t ? t.Text : e is W.Break ? "\n" : ""));
+            return string.Join("\n", word.MainDocumentPart.Document.Body.Elements().Select(element => element is W.Table table
+                ? string.Join("\n", table.Elements<W.TableRow>().Select(row => string.Join(" | ", row.Elements<W.TableCell>().Select(cell =>
+                    string.Join(" ", cell.Elements<W.Paragraph>().Select(Text).Where(t => t.Length > 0))))))
+                : element is W.Paragraph paragraph ? Text(paragraph) : element.InnerText));
+        }
+
+        [Fact]
+        public void Congregation_announcements_print_the_current_ones_with_title_and_text()
+        {
+            var data = Data();
+            data.CongregationAnnouncements = new ObservableCollection<CongregationAnnouncement>
+            {
+                new CongregationAnnouncement { Title = "Hall cleaning", Announcement = "Bring gloves", ExpiryDate = DateTime.Now.AddDays(3) },
+                new CongregationAnnouncement { Title = "Old notice", Announcement = "Gone", ExpiryDate = DateTime.Now.AddDays(-3) },
+            };
+
+            string text = Print(output => new AnnouncementDocumentExporter(data).ExportAnnouncements(Template("CongregationAnnouncements"), output, ExportFormat.Word));
+
+            Assert.Contains("Riverside", text);
+            Assert.Contains(DateTime.Now.ToString(data.Settings.DateFormat), text);
+            Assert.Contains("Hall cleaning", text);
+            Assert.Contains("Bring gloves", text);
+            Assert.DoesNotContain("Old notice", text);
+        }
+
+        [Fact]
+        public void Duties_person_list_names_and_counts_the_persons_of_each_duty()
+        {
+            var ann = Person(1, "Ann", "Berg");
+            var carl = Person(2, "Carl", "Dahl");
+            var eva = Person(3, "Eva", "Falk");
+            ann.UseForDuty1 = carl.UseForDuty1 = eva.UseForDuty2 = true;
+            var data = Data(ann, carl, eva);
+            data.CongregationSchedule = new CongregationSchedule { Duty1Name = "Microphones", Duty2Name = "Attendants" };
+
+            string text = Print(output => new ScheduleExporter3(data).ExportSchedule(NameFormat.FirstLast, Template("DutiesPersonList"), output, ExportFormat.Word));
+
+            Assert.Contains("Microphones\nAttendants", text);
+            Assert.Contains("Ann Berg\nCarl Dahl\n2\nEva Falk\n1", text);
+        }
+
+        [Fact]
+        public void Field_service_assignments_list_names_and_counts_the_persons_of_each_assignment()
+        {
+            var ann = Person(1, "Ann", "Berg");
+            var carl = Person(2, "Carl", "Dahl");
+            var eva = Person(3, "Eva", "Falk");
+            ann.UseForPublicWitnessing = eva.UseForPublicWitnessing = carl.UseForConductFSGroups = true;
+            var data = Data(ann, carl, eva);
+            data.CongregationSchedule = new CongregationSchedule();
+
+            string text = Print(output => new DocumentExporter(data).ExportFieldServiceDocument(NameFormat.FirstLast, Template("FieldServiceAssignmentsPersonList"), output, ExportFormat.Word));
+
+            Assert.Contains("Riverside", text);
+            Assert.Contains("Ann Berg\nEva Falk\n2\nCarl Dahl\n1", text);
+        }
+
+        [Fact]
+        public void Non_school_usage_history_dates_and_counts_each_brothers_parts()
+        {
+            var carl = Person(7, "Carl", "Dahl");
+            carl.Privilege = Privilege.E;
+            var data = Data(carl);
+            data.CLMAssignments = new ObservableCollection<CLMAssignment>
+            {
+                new CLMAssignment { PersonID = 7, Date = new DateTime(2026, 3, 9), PartType = PartTypes.Chairman },
+                new CLMAssignment { PersonID = 7, Date = new DateTime(2026, 3, 23), PartType = PartTypes.Chairman },
+            };
+
+            string text = Print(output => new ScheduleExporter4(data).ExportScheduleDocument(new Month { Date = new DateTime(2026, 3, 1) }, new Month { Date = new DateTime(2026, 4, 1) },
+                NameFormat.FirstLast, Template("NonSchoolUsageHistory"), output, ExportFormat.Word));
+
+            Assert.Contains("Riverside", text);
+            Assert.Contains("Carl Dahl |  | March 09, 2026\nMarch 23, 2026 | : 2", text);
+        }
+
+        [Fact]
+        public void Yearly_maintenance_schedule_puts_each_task_and_its_assignee_under_the_month()
+        {
+            var data = Data(Person(4, "Ida", "Juhl"));
+            data.MaintenanceTaskCategories = new ObservableCollection<MaintenanceTaskCategory> { new MaintenanceTaskCategory { ID = 1, Name = "Roof" } };
+            data.MaintenanceTasks = new ObservableCollection<MaintenanceTask> { new MaintenanceTask { ID = 2, CategoryID = 1, Name = "Clean gutters" } };
+            data.Duties = new ObservableCollection<Duty> { new Duty { MaintenanceTaskID = 2, AssignTo = AssignToTypes.Person, UserID = 4, Date = new DateTime(2026, 10, 1) } };
+
+            string text = Print(output => new MaintenanceScheduleExporter(data).ExportSchedule(2026, NameFormat.FirstLast, Template("MaintenanceScheduleYearly"), output, ExportFormat.Word));
+
+            string[] lines = text.Split('\n');
+            int months = Array.FindIndex(lines, line => line.StartsWith("January | "));
+            Assert.Contains("Riverside |  | 2026", text);
+            Assert.Equal("Roof | Clean gutters", lines[months - 1].Split(" |  | ")[0]);
+            Assert.Equal("October", lines[months].Split(" | ")[9]);
+            Assert.Equal("Ida Juhl", lines[months + 1].Split(" | ")[9]);
+        }
+
+        [Fact]
+        public void Kingdom_hall_key_list_names_every_key_holder_with_the_key_number()
+        {
+            var ann = Person(1, "Ann", "Berg");
+            var carl = Person(2, "Carl", "Dahl");
+            var eva = Person(3, "Eva", "Falk");
+            ann.KingdomHallKey = carl.KingdomHallKey = true;
+            ann.KHKeyNumber = "K-17";
+            carl.KHKeyNumber = "K-23";
+            var data = Data(ann, carl, eva);
+
+            string text = Print(output => new KingdomHallKeyReportExporter(data).ExportKingdomHallKeys(NameFormat.FirstLast, Template("PersonsWithKingdomHallKey"), output, ExportFormat.Word));
+
+            Assert.Contains("Riverside", text);
+            Assert.Contains("Ann Berg | K-17\nCarl Dahl | K-23", text);
+            Assert.DoesNotContain("Eva", text);
+        }
+
+        [Fact]
+        public void Public_talk_history_dates_each_outline_under_the_year_it_was_given()
+        {
+            var data = Data();
+            data.CongregationLanguageOutlines = new List<Outline> { new Outline { Number = 1, Title = "How well do you know God?", Updated = "3/23" } };
+            var given = new DateTime(DateTime.Now.Year - 1, 2, 11);
+            data.Assignments = new ObservableCollection<Assignment> { new Assignment { Type = AssignmentTypes.LocalPublicTalk, LanguageGroupID = 0, OutlineNumber = 1, Date = given } };
+
+            string text = Print(output => new AssignmentFilter(data).ExportPublicTalkHistory(new OtherGroup { ID = 0 }, Template("PublicTalkHistory"), output, ExportFormat.Word));
+
+            int year = DateTime.Now.Year;
+            Assert.Contains("Riverside", text);
+            Assert.Contains($" |  | {year - 3} | {year - 2} | {year - 1} | {year} | {year + 1}", text);
+            Assert.Contains("1 - How well do you know God? | 3/23 |  |  | " + given.ToString(data.Settings.DayMonthFormat) + " |  | ", text);
+        }
+
+        [Fact]
+        public void Baptized_a_year_ago_list_gives_name_phone_baptism_date_and_years()
+        {
+            var ann = Person(1, "Ann", "Berg");
+            var carl = Person(2, "Carl", "Dahl");
+            ann.PhoneMobile = "555-0101";
+            ann.PhoneHome = "";
+            ann.DateOfBaptism = DateTime.Now.Date.AddDays(-365);
+            carl.DateOfBaptism = DateTime.Now.Date.AddYears(-3);
+            var data = Data(ann, carl);
+
+            string text = Print(output => new BaptismListExporter(data).ExportBaptismList(NameFormat.FirstLast, Template("Baptized1Year"), output, ExportFormat.Word));
+
+            // The years column is formatted by a hidden format string, so only name, phone and date are checked.
+            Assert.Contains("Riverside", text);
+            Assert.Contains("Ann Berg | 555-0101 | " + ann.DateOfBaptism.Value.ToString(data.Settings.ShortDateFormat) + " | ", text);
+            Assert.DoesNotContain("Carl", text);
+        }
+
+        [Fact]
+        public void Territory_campaigns_report_gives_each_campaigns_dates_and_its_share_of_territories()
+        {
+            var data = Data();
+            data.Territories = new ObservableCollection<Territory> { new Territory { ID = 1, Number = 12 }, new Territory { ID = 2, Number = 13 }, new Territory { ID = 3, Number = 14 }, new Territory { ID = 4, Number = 15 } };
+            data.TerritoryCampaigns = new ObservableCollection<TerritoryCampaign> { new TerritoryCampaign { ID = 9, Name = "Memorial invitations", StartDate = new DateTime(2026, 3, 2), EndDate = new DateTime(2026, 3, 24) } };
+            data.TerritoryAssignments = new ObservableCollection<TerritoryAssignment>
+            {
+                new TerritoryAssignment { TerritoryID = 1, CampaignID = 9, DateAssigned = new DateTime(2026, 3, 2), DateCompleted = new DateTime(2026, 3, 20) },
+                new TerritoryAssignment { TerritoryID = 2, CampaignID = 9, DateAssigned = new DateTime(2026, 3, 2) },
+                new TerritoryAssignment { TerritoryID = 3, DateAssigned = new DateTime(2026, 3, 2) },
+            };
+
+            string text = Print(output => new TerritoryCampaignReport(data).ExportCampaignReport(Template("Campaigns"), output, ExportFormat.Word));
+
+            Assert.Contains("Riverside", text);
+            Assert.Contains("Memorial invitations | March 02, 2026 | March 24, 2026 | 2 (50%) | 1 (25%)", text);
+        }
+    }
+}
