@@ -249,6 +249,7 @@ namespace PublicSpeakerSharing
                 // nothing here.
                 if(SaveAndPrintViewModel.CreateNewEmail) 
                 {
+                    EmailViewModel.SelectedSpecialEmailFilter = (int)SaveAndPrintViewModel.EmailSpecialFilter;
                     EmailViewModel.AddAttachmentOnUiThread(SaveAndPrintViewModel.Attachment);
                     ShowEmail(false);
                 }

@@ -268,7 +268,7 @@ namespace PublicSpeakerSharing
         {
             get
             {
-                return new RelayCommand(async () => { await appContext.AppConnector.ReceiveNWPAppData(); }, () =>
+                return new RelayCommand(async () => { await appContext.AppConnector.AutomaticallyImportAppData(); }, () =>
                 {
                     // Fetching updates only makes sense for a territory that is currently
                     // assigned, and it needs the congregation app enabled plus edit rights.

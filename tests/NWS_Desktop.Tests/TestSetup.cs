@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using Xunit;
+
+// The program keeps one data folder, which several tests write: they run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace NWS_Desktop.Tests
 {
