@@ -19,10 +19,8 @@ namespace PublicSpeakerSharing
         {
             InitializeComponent();
             // The public speaker sharing screen's view model stands in the global namespace, which
-            // XAML cannot name, so its view's template is made here; the view reads the main view model.
-            FrameworkElementFactory sharingPage = new FrameworkElementFactory(typeof(PublicSpeakerSharingPage));
-            sharingPage.SetBinding(DataContextProperty, new System.Windows.Data.Binding(nameof(DataContext)) { Source = this });
-            Resources.Add(new DataTemplateKey(typeof(PublicSpeakerSharingViewModel2)), new DataTemplate(typeof(PublicSpeakerSharingViewModel2)) { VisualTree = sharingPage });
+            // XAML cannot name, so its template is keyed by the type here.
+            Resources.Add(new DataTemplateKey(typeof(PublicSpeakerSharingViewModel2)), Resources["PublicSpeakerSharingScreen"]);
             Application.Current.MainWindow = this;
             MainViewModel mainViewModel = new MainViewModel();
             DataContext = mainViewModel;
