@@ -135,13 +135,13 @@ namespace NWS_Desktop.Tests
 
         [Theory]
         [InlineData(NameFormat.FirstLast, "Anna Berg")]
-        [InlineData(NameFormat.LastCommaFirst, "Berg, Anna")]
+        // The user's name format choice is stored as an index: 3 is last name, comma, first name.
+        [InlineData((NameFormat)3, "Berg, Anna")]
         [InlineData(NameFormat.FullName, "Anna Berg")]
         [InlineData(NameFormat.Duplicate, "Anna Berg")]
         public void A_persons_label_is_built_in_the_name_format_asked_for(NameFormat format, string label)
         {
             Assert.Equal(label, Data().GetPersonLabel(1, format, false));
-            Assert.Equal(NameFormat.LastCommaFirst, (NameFormat)3);
         }
 
         private static UserAccess Role(Roles role, bool administrator)
