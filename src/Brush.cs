@@ -28,6 +28,9 @@ public sealed class TemplateFile : ObservableObject
         }
     }
 
+    // Type as a template kind; null when Type names none.
+    public Enums.TemplateTypes? TemplateType => System.Enum.TryParse(Type, out Enums.TemplateTypes t) ? t : null;
+
     public string LanguageCode
     {
         get => languageCode;

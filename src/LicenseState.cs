@@ -435,6 +435,14 @@ public sealed class LicenseState : ObservableObject
     /// 
     /// Returns the error details, or an empty string on success.
     /// </summary>
+    /// <summary>
+    /// Runs the registration check again after data was imported or restored (the same refresh as
+    /// RefreshLicenseAsync, so without the licence server it fails and the licence stays as it was).
+    /// </summary>
+    public void RunRegistrationJobs(bool forceRefresh) => _ = RefreshLicenseAsync(forceRefresh);
+
+    public void StartWatcher(bool forceRefresh) => RunRegistrationJobs(forceRefresh);
+
     public async Task<string> RefreshLicenseAsync(bool forceRefresh)
     {
         // Clear the outcome flags so they describe only this call.

@@ -32,6 +32,7 @@ public sealed class LookupViewModel : MicroMvvm.ObservableObject
     public static List<int> TwelveMonthNumbers => Enumerable.Range(1, 12).ToList();
     public static List<int> EighteenNumbers => Enumerable.Range(1, 18).ToList();
     public static List<int> RecordKeepYears => Enumerable.Range((global::NWS_Desktop.UI_Objects.ProgramConstants.PUBLISHER_RECORD_KEEP_START_DATE).Year + 1, (global::NWS_Desktop.UI_Objects.ProgramConstants.PUBLISHER_RECORD_KEEP_END_DATE).Year - global::NWS_Desktop.UI_Objects.ProgramConstants.PUBLISHER_RECORD_KEEP_START_DATE.Year).ToList();
+    public static List<int> ReportYears => RecordKeepYears;
     public static List<int> RecentFiveYears => Enumerable.Range(DateTime.Now.Year - 4, 5).ToList();
     public static List<int> OneToSixNumbers => Enumerable.Range(1, 6).ToList();
     public static List<int> OneToSixNumbersSecond => Enumerable.Range(1, 6).ToList();

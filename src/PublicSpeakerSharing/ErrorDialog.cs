@@ -18,6 +18,14 @@ namespace PublicSpeakerSharing
 			InitializeComponent();
 		}
 
+		/// <summary>
+		/// The dialog with the given text as its title.
+		/// </summary>
+		public ErrorDialog(string message) : this()
+		{
+			Title = message;
+		}
+
 		protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
 		{
 			base.OnMouseLeftButtonDown(e);

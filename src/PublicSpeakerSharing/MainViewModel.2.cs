@@ -25,7 +25,7 @@ namespace PublicSpeakerSharing
         private string restartOperation = string.Empty;
         private string restartMessage = string.Empty;
         private string LoadingLog = string.Empty;
-        private CongregationDataViewModel nwsDataObject = new CongregationDataViewModel();
+        private CongregationDataViewModel nwsDataObject = NWS_Desktop.ViewModels.CurrentAppViewModel.Instance.CurrentUser = new CongregationDataViewModel();
         private string mainHeading = string.Empty;
         private bool loadedSuccesfully = true;
         private string loadingErrorMessage = string.Empty;

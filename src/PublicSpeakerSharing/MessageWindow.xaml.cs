@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -13,6 +14,14 @@ namespace PublicSpeakerSharing
             InitializeComponent();
             MessageLabel.Content = message;
 
+        }
+
+        /// <summary>
+        /// The message with up to two further lines below it; empty lines are left out.
+        /// </summary>
+        public MessageWindow(string message, string detail, string note)
+            : this(string.Join(System.Environment.NewLine, new[] { message, detail, note }.Where(a => !string.IsNullOrEmpty(a))))
+        {
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -16,6 +17,14 @@ namespace PublicSpeakerSharing
 		public NoticeDialog()
 		{
 			InitializeComponent();
+		}
+
+		/// <summary>
+		/// The dialog with the given text as its title.
+		/// </summary>
+		public NoticeDialog(string message, string detail, string note) : this()
+		{
+			Title = string.Join(Environment.NewLine, new[] { message, detail, note }.Where(a => !string.IsNullOrEmpty(a)));
 		}
 
 		private void OkButton_Click(object sender, RoutedEventArgs e)

@@ -18,6 +18,8 @@ namespace NWS_Desktop.Models
     /// </summary>
     public class Settings : ObservableObject
     {
+        // Fixed parts of the file names and pickers of the import/export screen.
+        public const string BackSlash = "\\", SPACECHAR = " ", ExcelXLSXDefaultExtension = Person.FileExtensionExcelXLSX, ExcelXLSXFileFilter = "Excel (*.xlsx)|*.xlsx", JsonFileFilter = "JSON (*.json)|*.json";
         private string _GUID = string.Empty;
         private string _ProgramLanguageCode = "en";
         private string _FirstName = string.Empty;

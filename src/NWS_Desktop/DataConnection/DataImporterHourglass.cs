@@ -1,11 +1,95 @@
 using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
 using Newtonsoft.Json.Linq;
+using System;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using NWS_Desktop.UI_Objects.Enums;
 
 namespace NWS_Desktop.DataConnection
 {
     public static class DataImporterHourglass
     {
+        /// <summary>
+        /// Reads a Hourglass export (a JSON object: "users" with their "id", the "privileges" lists
+        /// of user ids, and "territories") into the congregation. The scope picks persons,
+        /// territories or both. Errors end the import and are written into the returned log.
+        /// </summary>
+        public static string ImportFromHourglass(DataScopes scope, CongregationDataViewModel _nwsDataObject, string fileName)
+        {
+            string importLog = $"{DateTime.Now.ToString("yyyy-MM-dd, HH:mm:ss")} Import log {ProgramConstants.MAJOR_VERSION};{ProgramConstants.MINOR_VERSION.ToString()}{Environment.NewLine}";
+            try
+            {
+                JObject data = JObject.Parse(File.ReadAllText(fileName));
+
+                if (scope != DataScopes.Territories)
+                {
+                    foreach (JObject user in data["users"]?.Children<JObject>() ?? Enumerable.Empty<JObject>())
+                    {
+                        string firstName = ((string)user["firstname"] ?? string.Empty).Trim();
+                        string lastName = ((string)user["lastname"] ?? string.Empty).Trim();
+
+                        // A person of this congregation with the same names is updated, otherwise one is added.
+                        Person person = _nwsDataObject.PersonsList.FirstOrDefault(a => a.CongregationID == _nwsDataObject.Congregation.ID && (a.FirstName ?? string.Empty).Trim().ToUpper() == firstName.ToUpper() && (a.LastName ?? string.Empty).Trim().ToUpper() == lastName.ToUpper());
+                        bool isAdding = person == null;
+                        if (isAdding)
+                        {
+                            person = new Person()
+                            {
+                                CongregationID = _nwsDataObject.Congregation.ID,
+                                ID = _nwsDataObject.GenerateUniquePersonId(),
+                                AppPIN = Helpers.HelperMethods.GenerateRandomNumber(),
+                                FirstName = firstName,
+                                LastName = lastName
+                            };
+                        }
+                        person.Email = (string)user["email"] ?? person.Email;
+                        person.PhoneMobile = (string)user["cellphone"] ?? person.PhoneMobile;
+                        SetPrivileges(data["privileges"] as JObject, person, (int?)user["id"] ?? 0);
+
+                        _nwsDataObject.SavePerson(person, isAdding, false);
+                        importLog += $"-> {(isAdding ? "Add new" : "Update")} person {firstName} {lastName}{Environment.NewLine}";
+                    }
+                }
+
+                if (scope != DataScopes.Persons)
+                {
+                    foreach (JObject territory in data["territories"]?.Children<JObject>() ?? Enumerable.Empty<JObject>())
+                    {
+                        // The first digits are the number (leading zeroes dropped), the letters after them the suffix.
+                        string numberText = (string)territory["number"] ?? string.Empty;
+                        int.TryParse(Regex.Match(numberText, @"\d+").Value, out int number);
+                        string suffix = new string(numberText.SkipWhile(c => !char.IsDigit(c)).SkipWhile(char.IsDigit).Where(char.IsLetter).ToArray());
+                        if (number == 0)
+                        {
+                            importLog += $"-> Skipping territory without a number.{Environment.NewLine}";
+                            continue;
+                        }
+                        if (_nwsDataObject.TerritoriesList.Any(a => a.Number == number && a.Suffix == suffix))
+                        {
+                            importLog += $"-> Territory #{numberText} already exists.{Environment.NewLine}";
+                            continue;
+                        }
+
+                        _nwsDataObject.AddUpdateTerritory(new Territory()
+                        {
+                            ID = _nwsDataObject.GenerateUniqueTerritoryId(),
+                            Number = number,
+                            Suffix = suffix,
+                            CustomNotes1 = (string)territory["description"]
+                        }, false);
+                        importLog += $"-> Add new Territory record for #{numberText}{Environment.NewLine}";
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                importLog += Environment.NewLine + ex.ToString();
+            }
+            return importLog;
+        }
+
         #region Private Methods
 
         /// <summary>

@@ -481,6 +481,21 @@ namespace NWS_Desktop.Models
         #endregion
 
         /// <summary>
+        /// The weekend part this assignment fills, in the terms of the scheduling history export;
+        /// null for the types that export has no column for. The program keeps no weekend
+        /// prayers, so the prayer parts never match.
+        /// </summary>
+        [JsonIgnore]
+        public AssignmentType? AssignmentType => Type switch
+        {
+            AssignmentTypes.LocalPublicTalk => UI_Objects.Enums.AssignmentType.PublicSpeaker,
+            AssignmentTypes.Chairman => UI_Objects.Enums.AssignmentType.Chairman,
+            AssignmentTypes.WatchtowerReader => UI_Objects.Enums.AssignmentType.WEBibleReader,
+            AssignmentTypes.Hospitality => UI_Objects.Enums.AssignmentType.Hospitality,
+            _ => null
+        };
+
+        /// <summary>
         /// Local flag only, never serialized.
         /// </summary>
         private bool sendToApp = false;

@@ -86,10 +86,20 @@ namespace NWS_Desktop.Models
         public bool ExportedForCO { get; set; }
         public DateTime? ImportedDate { get; set; }
         public bool ImportedFromCLMExplorer { get; set; }
+        public bool ImportedFromDeckhand { get; set; }
         public bool ImportedFromHourglass { get; set; }
         public bool ImportedFromKHS { get; set; }
         public bool ImportedFromTSWin { get; set; }
         public string KingdomHallAddress { get; set; }
+        // The territory service's key for this congregation, checked with its ID before an import from the service.
+        public string Key { get; set; }
+        public bool IsImportingTerritoryAssignmentsFromTerritoryHelperAPI { get; set; }
+        // First date (yyyy-M-d) of territory history taken from the territory service; empty for all.
+        public string StartTerrReportDate { get; set; } = string.Empty;
+        public int SharingServerRegion { get; set; }
+        // The service year starts in September (see HelperMethods' service-year dates).
+        [JsonIgnore]
+        public int ServiceYearStartMonth => 9;
         public int KingdomHallOperatingCommittee1PersonID { get; set; }
         public int KingdomHallOperatingCommittee2PersonID { get; set; }
         public int KingdomHallOperatingCommittee3PersonID { get; set; }

@@ -292,5 +292,19 @@ namespace NWS_Desktop.Models
 
         [JsonIgnore]
         public bool IsCustomScheduleDuty => Type == DutyTypes.CustomSchedule;
+        [JsonIgnore]
+        public DateTime? DateAssigned => Date;
+        [JsonIgnore]
+        public AssignToTypes AssignToType => AssignTo;
+        [JsonIgnore]
+        public DutyTypes DutyType => Type;
+        [JsonIgnore]
+        public int assignToID => UserID;
+        // Columns of the maintenance assignments CSV export; the program keeps no such values, so
+        // they stay local and at their defaults.
+        [JsonIgnore]
+        public DateTime? DateCompleted { get; set; }
+        [JsonIgnore]
+        public bool NotificationSent { get; set; }
     }
 }

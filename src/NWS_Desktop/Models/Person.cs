@@ -2783,6 +2783,24 @@ public class Person : ObservableObject, ISyncableEntity
     [JsonIgnore]
     public int ImportSpeakerID { get; set; }
 
+    /// <summary>
+    /// Circuit of the person's congregation (a public speaker's neighbor congregation).
+    /// </summary>
+    [JsonIgnore]
+    public string CircuitID => (Application.Current as NwsApplication)?.NWSDataObject?.PublicSpeakerCongregationsList.FirstOrDefault(c => c.ID == CongregationID)?.CircuitID;
+
+    /// <summary>
+    /// The away periods as "from - to" dates joined by ';' (what the person is unavailable for).
+    /// </summary>
+    [JsonIgnore]
+    public string Commitments => string.Join(ProgramConstants.L_CHR_SEM, (AwayPeriods ?? new()).Select(a => a.FromDate.ToShortDateString() + " - " + a.ToDate.ToShortDateString()));
+
+    /// <summary>
+    /// Names of the assignments the person is used for (the UseFor... flags that are set), joined by ';'.
+    /// </summary>
+    [JsonIgnore]
+    public string Privileges => string.Join(ProgramConstants.L_CHR_SEM, GetType().GetProperties().Where(p => p.PropertyType == typeof(bool) && p.Name.StartsWith("UseFor") && (bool)p.GetValue(this)).Select(p => p.Name.Substring(6)));
+
     [JsonIgnore]
     public bool SendToAppAuthentication { get; set; }
 

@@ -657,5 +657,19 @@ namespace NWS_Desktop.Models
                 m_ImportID = value;
             }
         }
+
+        [JsonIgnore]
+        public bool IsSelected { get; set; }
+
+        /// <summary>
+        /// Makes the person a new public speaker of this congregation and saves the speaker.
+        /// </summary>
+        public void AddSpeaker(Person person)
+        {
+            var data = (System.Windows.Application.Current as PublicSpeakerSharing.NwsApplication)?.NWSDataObject;
+            person.CongregationID = ID;
+            person.ID = data.GenerateSpeakerId();
+            data.SavePublicSpeaker(person, false);
+        }
     }
 }

@@ -233,6 +233,13 @@ namespace NWS_Desktop.Models
         public int? Credit { get => credit; set { if (credit != value) { credit = value; RaisePropertyChanged("Credit"); } } } int? credit;
         [JsonProperty(PropertyName = "j")]
         public bool AP { get => aux; set { if (aux != value) { aux = value; RaisePropertyChanged("AP"); } } } bool aux;
+        // Counts of the report as numbers (0 when not reported), for file exports.
+        [JsonIgnore]
+        public int TimeInMinutes => (int)Math.Round((Hours ?? 0) * 60);
+        [JsonIgnore]
+        public int IWT_Studies => BibleStudies ?? 0;
+        [JsonIgnore]
+        public int HoursCredited => Credit ?? 0;
         #endregion
         #region Local settings
         [JsonProperty(PropertyName = "k")]

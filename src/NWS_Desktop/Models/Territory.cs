@@ -2,8 +2,11 @@ using MicroMvvm;
 using Newtonsoft.Json;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.UI_Objects;
+using NWS_Desktop.ViewModels;
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 
 namespace NWS_Desktop.Models
 {
@@ -473,6 +476,17 @@ namespace NWS_Desktop.Models
         {
             get { return sendToApp; }
             set { sendToApp = value; }
+        }
+
+        /// <summary>
+        /// The territory's assignments, most recent first: each with its notes and the date it was
+        /// completed (or, while still out, assigned).
+        /// </summary>
+        public List<(string Description, DateTime Real)> GetHistory()
+        {
+            return CurrentAppViewModel.Instance.CurrentUser.TerritoryAssignmentsList.Where(a => a.TerritoryID == ID)
+                .Select(a => (a.NotesForTerritoryServant ?? string.Empty, a.DateCompleted ?? a.DateAssigned ?? DateTime.MinValue))
+                .OrderByDescending(h => h.Item2).ToList();
         }
     }
 }

@@ -433,5 +433,20 @@ namespace NWS_Desktop.Models
                 sendToApp = value;
             }
         }
+
+        // Columns of the territory assignments CSV export; the program keeps no such values, so
+        // they stay local and at their defaults.
+        [JsonIgnore]
+        public bool NoCoverage { get; set; }
+        [JsonIgnore]
+        public bool PrintPhysicalCard { get; set; }
+        [JsonIgnore]
+        public bool ShowOutForServiceReport { get; set; }
+        [JsonIgnore]
+        public bool HasOtherDate { get; set; }
+        [JsonIgnore]
+        public bool NotificationSent { get; set; }
+        [JsonIgnore]
+        public bool HighlightOnDevice { get; set; }
     }
 }

@@ -180,7 +180,8 @@ namespace NWS_Desktop.UI_Objects.Enums
             MyCongregation,
             Family,
             FreeText,
-            Publisher = Person
+            Publisher = Person,
+            Group = FieldServiceGroup
         }
 
         public enum AssignmentTypes
@@ -756,7 +757,9 @@ namespace NWS_Desktop.UI_Objects.Enums
             InPerson,
             LetterWriting,
             Phone,
-            Business
+            Business,
+            Unknown,
+            Postal
         }
 
         public enum ViewAccessTypes

@@ -65,6 +65,8 @@ namespace NWS_Desktop.UI_Objects
         public static readonly int CLOSE_WARNING_SECONDS = 60;             // How many seconds the close application warning message will be displayed before the program will close on inactivity.
 
         public const string EMPTY_CIRCUIT_NUMBER = "0000-0000";                   // Circuit ID of a congregation not in a circuit (the sharing screen tests for it).
+        public const string PUBLIC_TALK_YOUR_CIRCUIT = EMPTY_CIRCUIT_NUMBER;     // Circuit ID given to an imported neighbor congregation whose circuit is not found.
+        public const string PUBLIC_TALK_ADMIN_CIRCUIT = "0001-0001";              // The default circuit ID that the public talk screens treat as all circuits.
         public const int PERSON_ID_NONE = -1;                                     // Constant for when no person is assigned or connected to a particular object or when a person is not yet known (e.g. output format isn't known.)
         public const int PERSON_ID_CIRCUIT_OVERSEER = -2;                         // Constant to denote when the circuit overseer will be conducting the meeting. This is used for speaker's and overseer's talks on the midweek meeting schedule.
         public const int PERSON_ID_JW_STREAM = -3;                                // Constant to denote JW Stream for the Weekend Meeting Speaker and Opening Song assignment slots.
@@ -127,6 +129,15 @@ namespace NWS_Desktop.UI_Objects
         public const string CONST_DOT_PDF = ".pdf";
         public const string CONST_DOT_JSON = ".json";
         public const string CONST_DOT_CSV = ".csv";
+        public const string CONST_DOT_NWSBACKUP = ".NWSchedulerBackup";          // The program's backup file (the restore picker opens *.NWSchedulerBackup).
+        public const string CONST_DOT_NWSCHEDULER = ".nwscheduler";
+        public const string CONST_DOT_NWSCONGREGATION = ".nwscongregation";
+        public const string CELL_DATEFORMAT_YYYYMMDD = "yyyy-MM-dd";              // Date cells of exported files.
+        public const string KHS_ON_DESK_NAME = "KHS";                             // The desktop program whose files the KHS importers read.
+        public const int TERRITORY_HELPER_IMPORT_DEFAULT_PORT = 8080;             // Local port of the territory service import client.
+        public const string TERRITORY_HELPER_AVAILABLE_DATE_TAG = "Available";    // Tag of the last synced date in a territory's history description.
+        public const string TERRITORY_HELPER_IMPORT_BUILDINGS = "buildings";      // Import "preference" parameter: buildings.
+        public const string TERRITORY_HELPER_IMPORT_SINGLE_BUILDINGS = "single";  // Import "format" parameter: single buildings.
         public const string CSV_FILE_EXTENSION = ".csv";
         public const string BACKUP_FILE_EXTENSION = ".zip";
         public const string EMAIL_TECH = "support@vendor-website.example";

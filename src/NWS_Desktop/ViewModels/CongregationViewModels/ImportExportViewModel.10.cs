@@ -113,8 +113,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             var strResult = await Task.Run(() =>
             {
-                ExportImportCsvFile importExportData = new ExportImportCsvFile(bhde);
-                return importExportData.ExportCongregationTerritoryAssignmentsToCSV(saveFileDialog.FileName);
+                return ExportTerritoryAssignmentsToCSVExecute(saveFileDialog.FileName);
             });
 
             ProcessingImportExport = false;

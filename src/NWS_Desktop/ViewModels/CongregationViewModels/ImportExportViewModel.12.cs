@@ -125,10 +125,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // The busy flag is set only after a file has been chosen, so cancelling the dialog
                 // leaves it unchanged.
                 ProcessingImportExport = true;
-                string importLog = await Task.Run(() => ResolveImportPath(dlg.FileName));
+                string importLog = await Task.Run(() => ImportKhsFile(dlg.FileName));
                 ImportLog = importLog;
                 ProcessingImportExport = false;
-                HelperMethods.SaveOpenImportLog(MyData, ImportLog, StringResolver.GetString(-280644724));
+                HelperMethods.SaveOpenImportLog(bhde, ImportLog, StringResolver.GetString(-280644724));
                 new MessageDialog2(StringResolver.GetString(-280644632));
             }
         }
@@ -164,7 +164,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             ProcessingImportExport = true;
             // An empty or whitespace return value means success. Any other text is shown as the
             // error.
-            string errorMessage = await Task.Run(() => ExportReports(dlg.FileName, reports));
+            string errorMessage = await Task.Run(() => WritePublisherReportsCsv(dlg.FileName, reports));
             ProcessingImportExport = false;
             if (!string.IsNullOrWhiteSpace(errorMessage))
             {
@@ -208,7 +208,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             string sourceName = dlg.FileName + StringResolver.GetString(-280990233);
             string targetPath = bhde.Congregation.Name + StringResolver.GetString(-281013130) + bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Assignments + StringResolver.GetString(-280654308);
             ProcessingImportExport = true;
-            string importLog = await Task.Run(() => ExecuteExport(sourceName, targetPath));
+            string importLog = await Task.Run(() => WriteMaintenanceAssignmentsToCSV(sourceName, targetPath));
             ImportLog = importLog;
             ProcessingImportExport = false;
             // Any non-empty log returned by the export is treated as an error, so a successful

@@ -54,7 +54,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // dialogs after the await rely on being back on the UI thread.
                         string newLog = await Task.Run(() =>
                         {
-                            return TerritoryImporter2.ImportAddressesFromCsv(objectList, NWSDataManager, null);
+                            return TerritoryImporter2.ImportAddressesFromCsv(objectList, bhde, null);
                         });
 
                         ImportLog = newLog;
@@ -65,7 +65,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // refresh.
                         RaisePropertyChanged("ImportLog");
 
-                        HelperMethods.SaveOpenImportLog(NWSDataManager, ImportLog, bhde.ProgramUI.Locations + " - " + bhde.ProgramUI.FromTerritoryHelper);
+                        HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Locations + " - " + bhde.ProgramUI.FromTerritoryHelper);
                     }
                 }
                 catch (Exception e)
@@ -97,13 +97,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 ProcessingImportExport = true;
                 // A non-empty log from the export means it failed. An empty or whitespace-only log
                 // is the only path to the success dialog and the offer to open the file.
-                string newLog = await Task.Run(() => ExportSaveFile(fileDialog.FileName));
+                string newLog = await Task.Run(() => ExportSchedulingAndAssignmentHistory(fileDialog.FileName));
 
                 ImportLog = newLog;
                 ProcessingImportExport = false;
 
                 if (!String.IsNullOrWhiteSpace(ImportLog))
-                    Application.Current.Dispatcher.Invoke(() => { WPFMessageBox.Show(bhde.ProgramUI.PleaseLetPublisherKnow, bhde.ProgramUI.PleaseLetPublisherKnow, MessageBoxButton.OK, MessageBoxImage.Error); });
+                    Application.Current.Dispatcher.Invoke(() => { MessageBox.Show(bhde.ProgramUI.PleaseLetPublisherKnow, bhde.ProgramUI.PleaseLetPublisherKnow, MessageBoxButton.OK, MessageBoxImage.Error); });
                 else if (new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
                 {
                     Owner = Application.Current.MainWindow,
@@ -158,13 +158,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     string newLog = await Task.Run(() =>
                     {
                         List<object> objectList = HelperMethods.GetCSVRecords(fileDialog.FileName, true);
-                        return HelperMethods.ProcessPublicSpeakerSchedulesCSVRecord(objectList, NWSDataManager);
+                        return HelperMethods.ProcessPublicSpeakerSchedulesCSVRecord(objectList, bhde);
                     });
 
                     ImportLog = newLog;
                     ProcessingImportExport = false;
 
-                    HelperMethods.SaveOpenImportLog(NWSDataManager, ImportLog, "Public Speaker Schedules");
+                    HelperMethods.SaveOpenImportLog(bhde, ImportLog, "Public Speaker Schedules");
                 }
 
                 // The selection is cleared even when the user cancels the file dialog.
@@ -210,7 +210,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                         string newLog = await Task.Run(() =>
                         {
-                            return TerritoryImporter.ImportTerritories(objectList, NWSDataManager);
+                            return TerritoryImporter.ImportTerritories(objectList, bhde);
                         });
 
                         ImportLog = newLog;
@@ -218,7 +218,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                         RaisePropertyChanged("ImportLog");
 
-                        HelperMethods.SaveOpenImportLog(NWSDataManager, ImportLog, bhde.ProgramUI.Territories + " - " + bhde.ProgramUI.OnlineTerritoryManager);
+                        HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Territories + " - " + bhde.ProgramUI.OnlineTerritoryManager);
 
                         // After a territory import the user is told to refresh the master map; the
                         // import itself does not do it.
@@ -254,7 +254,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // default file name needs its DisplayNumber.
             if (territory == null)
             {
-                Application.Current.Dispatcher.Invoke(() => ShowFileError());
+                Application.Current.Dispatcher.Invoke(() => ShowCannotOpenFileWarning());
                 return;
             }
 
@@ -280,7 +280,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // Here a failed export shows the log itself, while Export shows only a generic
             // message.
             if (!string.IsNullOrWhiteSpace(ImportLog))
-                Application.Current.Dispatcher.Invoke(() => ShowImportLog());
+                Application.Current.Dispatcher.Invoke(() => ShowImportLogErrorFromImport());
             else if (new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
             {
                 Owner = Application.Current.MainWindow,
@@ -296,7 +296,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 catch (Exception)
                 {
-                    Application.Current.Dispatcher.Invoke(() => ShowCannotOpenError());
+                    Application.Current.Dispatcher.Invoke(() => ShowCannotOpenFileWarningForExport());
                 }
             }
         }
@@ -336,7 +336,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 ProcessingImportExport = false;
 
                 // The log is always saved and opened, even when it is empty.
-                HelperMethods.SaveOpenImportLog(NWSDataManager, ImportLog, "TsWin");
+                HelperMethods.SaveOpenImportLog(bhde, ImportLog, "TsWin");
             }
         }
         #endregion

@@ -25,7 +25,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // When reports are requested but the user has no access to publisher records, the
             // whole export stops here, including the person list, and only the access dialog is
             // shown.
-            if (PersonsIncludePublisherReports && bhde.UserAccess.PersonPublisherRecordsAccess == PersonPublisherRecordsAccessLevel.None)
+            if (PersonsIncludePublisherReports && bhde.UserAccess.PersonPublisherRecordsAccess == Enums.ViewAccessTypes.None)
             {
                 Application.Current.Dispatcher.Invoke((Action)(() =>
                 {
@@ -55,7 +55,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // explicitly passed list.
             if (PersonsExportFamilyHeadsOnly)
             {
-                personsExportList = personsExportList.Where(p => p.IsFamilyHead == true).ToList();
+                personsExportList = personsExportList.Where(p => p.FamilyHead == true).ToList();
             }
 
             // "(0)" in the localized message is replaced with the final count. For example, 42
@@ -84,7 +84,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // first one. An exception thrown inside the try skips the reset below.
                         ProcessingImportExport = true;
 
-                        ImportLog = await Task.Run(() => HelperMethods.ExportPersonsXLSX(MainViewModel, personsExportList, saveFileDialog, bhde.ProgramUI.Persons));
+                        ImportLog = await Task.Run(() => HelperMethods.ExportPersonsXLSX(bhde, personsExportList, saveFileDialog, bhde.ProgramUI.Persons));
 
                         if (PersonsIncludePublisherReports)
                         {
@@ -92,16 +92,16 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             // fixed name made of the congregation name and the reports label. It
                             // is not named in the save dialog, so each export targets the same
                             // path in that folder.
-                            var personIds = personsExportList.Select(w => w.Id).ToList();
+                            var personIds = personsExportList.Select(w => w.ID).ToList();
                             var directoryName = Path.GetDirectoryName(saveFileDialog.FileName);
                             var filePath = directoryName + Settings.BackSlash + bhde.Congregation.Name + " " + bhde.ProgramUI.PublisherReports + Settings.ExcelXLSXDefaultExtension;
-                            var reportsList = bhde.PublisherReportsList.Where(w => personIds.Contains(w.PersonId)).ToList();
+                            var reportsList = bhde.PublisherReportsList.Where(w => personIds.Contains(w.PersonID)).ToList();
 
                             // Take a copy of the person export log before the await so the reports
                             // export adds its messages to it instead of replacing it.
                             var currentUserImportLog = ImportLog;
 
-                            var result2 = await Task.Run(() => HelperMethods.ExportPersonReportsXLSX(MainViewModel, reportsList, filePath));
+                            var result2 = await Task.Run(() => HelperMethods.ExportPersonReportsXLSX(bhde, reportsList, filePath));
                             
                             // A non-empty combined log later counts as "completed with errors", so
                             // messages from either file land in the same report.
@@ -115,13 +115,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             // Only contacts whose PersonId belongs to someone in the exported list
                             // are kept. This honours both the explicit person list and the
                             // family-head filter.
-                            var emergencyContactsList = bhde.EmergencyContactsList.Where(w => personsExportList.Any(p => p.Id == w.PersonId)).ToList();
+                            var emergencyContactsList = bhde.EmergencyContactsList.Where(w => personsExportList.Any(p => p.ID == w.PersonID)).ToList();
 
                             // The same rule as for reports applies: keep the earlier log text and
                             // append this export's messages to it.
                             var currentUserImportLog = ImportLog;
 
-                            var result2 = await Task.Run(() => HelperMethods.ExportEmergencyContactsXLSX(MainViewModel, emergencyContactsList, filePath));
+                            var result2 = await Task.Run(() => HelperMethods.ExportEmergencyContactsXLSX(bhde, emergencyContactsList, filePath));
 
                             ImportLog = currentUserImportLog + result2;
                         }
@@ -216,13 +216,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // Choosing a file in the dialog is required. Cancelling leaves ImportLog and the
                 // busy flag untouched.
-                ImportLog = await Task.Run(() => HelperMethods.ImportCongregations(MainViewModel, openFileDialog));
+                ImportLog = await Task.Run(() => CongregationImporter.ImportCongregationJson(bhde, openFileDialog.FileName));
 
                 ProcessingImportExport = false;
 
                 // The log is saved and opened for every import that ran, whether or not it
                 // contains messages. Its name is built from the maintenance and categories labels.
-                HelperMethods.SaveOpenImportLog(MainViewModel, ImportLog, bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.CategoriesAndTasks);
+                HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.CategoriesAndTasks);
             }
         }
 
@@ -246,7 +246,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // A non-empty returned log decides between the error dialog and the success dialog
                 // below.
-                ImportLog = await Task.Run(() => HelperMethods.ExportAddressesXLSX(MainViewModel, saveFileDialog, bhde.CongregationLanguageUI.TerritoryAddresses, addressLanguageID));
+                ImportLog = await Task.Run(() => HelperMethods.ExportAddressesXLSX(bhde, saveFileDialog, bhde.CongregationLanguageUI.TerritoryAddresses, addressLanguageID));
 
                 ProcessingImportExport = false;
 
@@ -312,7 +312,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 ProcessingImportExport = true;
 
-                ImportLog = await Task.Run(() => HelperMethods.ExportTerritoriesXLSX(MainViewModel, saveFileDialog));
+                ImportLog = await Task.Run(() => HelperMethods.ExportTerritoriesXLSX(bhde, saveFileDialog));
 
                 ProcessingImportExport = false;
 
@@ -377,7 +377,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 ProcessingImportExport = true;
 
-                ImportLog = await Task.Run(() => HelperMethods.ExportNeighborCongregationsXLSX(MainViewModel, saveFileDialog));
+                ImportLog = await Task.Run(() => HelperMethods.ExportNeighborCongregationsXLSX(bhde, saveFileDialog));
 
                 ProcessingImportExport = false;
 
@@ -442,11 +442,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // The chosen spreadsheet is passed to HelperMethods.ExportStudents. Its log is
                 // saved under the maintenance and assignments labels.
-                ImportLog = await Task.Run(() => HelperMethods.ExportStudents(MainViewModel, openFileDialog));
+                ImportLog = await Task.Run(() => HelperMethods.ExportStudents(bhde, openFileDialog));
 
                 ProcessingImportExport = false;
 
-                HelperMethods.SaveOpenImportLog(MainViewModel, ImportLog, bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Assignments);
+                HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Assignments);
             }
         }
 
@@ -466,13 +466,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 ProcessingImportExport = true;
 
-                ImportLog = await Task.Run(() => HelperMethods.ImportStudentsPhotos(MainViewModel, openFileDialog));
+                ImportLog = await Task.Run(() => HelperMethods.ImportStudentsPhotos(bhde, openFileDialog));
 
                 ProcessingImportExport = false;
 
                 // This log is saved under the reports label, unlike the other imports, which use
                 // maintenance labels.
-                HelperMethods.SaveOpenImportLog(MainViewModel, ImportLog, bhde.ProgramUI.Reports);
+                HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Reports);
             }
         }
     }

@@ -61,7 +61,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // import throws, the flag stays set.
                     ProcessingImportExport = true;
 
-                    string result = await Task.Run(() => HelperMethods.ImportFromNWS(op.FileName, bhde));
+                    string result = await Task.Run(() => ImportMaintenanceAssignments(op.FileName));
 
                     ImportLog = result;
                     ProcessingImportExport = false;
@@ -89,9 +89,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 ProcessingImportExport = true;
 
-                // The chosen path is not passed in; the export decides where to write, while the
-                // same path is used below to open the file.
-                string result = await Task.Run(() => ExportEmergencyContacts2());
+                // The contacts are written to the chosen path, which is also the file opened below.
+                string result = await Task.Run(() => WriteEmergencyContactsCsv(bhde.EmergencyContactsList, sfd.FileName));
 
                 ProcessingImportExport = false;
 
@@ -126,7 +125,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            new dynamicOkOnly(bhde.ProgramUI.ComputerCannotOpenFile, "", "") { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                            new MessageWindow(bhde.ProgramUI.ComputerCannotOpenFile, "", "") { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
 
                         });
                         return;
@@ -175,7 +174,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // import goes ahead with a null territory.
                 if (SelectedTerritory != null)
                 {
-                    if (new MessageDialog4(bhde.ProgramUI.ImportTerritoryAddressesMessage1 + Environment.NewLine + bhde.ProgramUI.Territory + bhde.ProgramUI.SPACECHAR + bhde.tlf(0, SelectedTerritory) + Environment.NewLine + Environment.NewLine + bhde.ProgramUI.ImportTerritoryAddressesMessage2, bhde.ProgramUI.AreYouSure, "") { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() != true) return;
+                    if (new MessageDialog4(bhde.ProgramUI.ImportTerritoryAddressesMessage1 + Environment.NewLine + bhde.ProgramUI.Territory + bhde.ProgramUI.SPACECHAR + bhde.GetTerritoryCodeAndName(0, SelectedTerritory) + Environment.NewLine + Environment.NewLine + bhde.ProgramUI.ImportTerritoryAddressesMessage2, bhde.ProgramUI.AreYouSure, "") { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() != true) return;
                 }
 
                 try

@@ -62,7 +62,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 		{
 			// The diagnostic operation is disposed when the method ends, including on early
 			// return.
-			using var _diagOp = Helpers.DiagnosticLogHelper.BeginOperation();
+			using var _diagOp = Helpers.DiagnosticLogHelper.BeginOperation("ImportExport");
 			/*
 			If data will be overwritten, gain confirmation first. 
 			*/
@@ -136,12 +136,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						// time, each on a worker thread.
 						if (bhde.PublisherReportsList.Count > 20)
 						{
-							IEnumerable<CongregationFieldServiceReport> reports = bhde.CongregationFieldServiceReports.Where(x => x.ReportDate < bhde.ActivitiesImportRecordReminderCutOffDate);
+							IEnumerable<CongregationFieldServiceReport> reports = bhde.CongregationFieldServiceReports.Where(x => x.Date < bhde.ActivitiesImportRecordReminderCutOffDate);
 							foreach (CongregationFieldServiceReport report in reports)
 							{
 								await Task.Run(() =>
 								{
-									report.Delete(bhde.DatabaseProvider);
+									report.Delete(HelperMethods.GetTimestampUtcNow);
 								});
 							}
 						}
@@ -210,7 +210,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 			if (messageBoxResult == true)
 			{
 				ProcessingImportExport = true;
-				string result = await Task.Run(() => HelperMethods.CreateCSVPersonFileV2(bhde, saveFileDialog.FileName, selectedPersons));
+				string result = await Task.Run(() => WritePersonsCsvFile(saveFileDialog.FileName, selectedPersons));
 				ImportLog = result;
 				ProcessingImportExport = false;
 
@@ -248,7 +248,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 		#region IMPORT MAINTENANCE AND DUTIES
 		private async void Import_MaintenanceTasks(object value)
 		{
-			using var _diagOp = Helpers.DiagnosticLogHelper.BeginOperation();
+			using var _diagOp = Helpers.DiagnosticLogHelper.BeginOperation("ImportExport");
 			OpenFileDialog openFileDialog = new()
 			{
 				Filter = "All Files (*.*)|*.*"
@@ -260,7 +260,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				ProcessingImportExport = true;
 				// Parsing runs off the UI thread; the resulting log is always saved, whatever it
 				// holds.
-				string result = await Task.Run(() => ParseFile(openFileDialog.FileName));
+				string result = await Task.Run(() => ImportMaintenanceTasks(openFileDialog.FileName));
 
 				// Display our results.
 				ImportLog = result;
@@ -271,7 +271,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
 		private async void Import_Duties(object value)
 		{
-			using var _diagOp = Helpers.DiagnosticLogHelper.BeginOperation();
+			using var _diagOp = Helpers.DiagnosticLogHelper.BeginOperation("ImportExport");
 			OpenFileDialog openFileDialog = new()
 			{
 				Filter = "All Files (*.*)|*.*"
@@ -282,7 +282,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 			{
 				ProcessingImportExport = true;
 				// As with maintenance tasks, the log is saved whether the read succeeded or not.
-				string result = await Task.Run(() => ReadImportFile(openFileDialog.FileName));
+				string result = await Task.Run(() => ImportDuties2(openFileDialog.FileName));
 
 				// Display our results.
 				ImportLog = result;

@@ -69,7 +69,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // confirmation names it before continuing.
                 if (SelectedTerritory is not null)
                 {
-                    result = new MessageDialog4($"{bhde.ProgramUI.ImportTerritoryAddressesMessage1}{Environment.NewLine}{bhde.ProgramUI.Territory}: {bhde.GetTerritoryByID(0, SelectedTerritory)}{Environment.NewLine}{Environment.NewLine}{bhde.ProgramUI.ImportTerritoryAddressesMessage2}", bhde.ProgramUI.AreYouSure, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true;
+                    result = new MessageDialog4($"{bhde.ProgramUI.ImportTerritoryAddressesMessage1}{Environment.NewLine}{bhde.ProgramUI.Territory}: {bhde.GetTerritoryCodeAndName(0, SelectedTerritory)}{Environment.NewLine}{Environment.NewLine}{bhde.ProgramUI.ImportTerritoryAddressesMessage2}", bhde.ProgramUI.AreYouSure, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true;
                     if (!result) return;
                 }
 
@@ -146,7 +146,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 ProcessingImportExport = true;
                 // No try/catch surrounds this call, so an exception propagates out of the async
                 // void method and the busy flag stays set.
-                ImportLog = await Task.Run(() => ImportFileFromPath(openFileDialog.FileName));
+                ImportLog = await Task.Run(() => ImportKhsFile(openFileDialog.FileName));
                 ProcessingImportExport = false;
                 HelperMethods.SaveOpenImportLog(bhde, ImportLog, "Import");
                 // This dialog is created but never shown.
@@ -168,7 +168,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // The family-head filter applies to either source list, and the confirmation count
             // below reflects the filtered list.
-            if (PersonsExportFamilyHeadsOnly) exportPersons = exportPersons.Where(a => a.IsFamilyHead).ToList();
+            if (PersonsExportFamilyHeadsOnly) exportPersons = exportPersons.Where(a => a.FamilyHead).ToList();
 
             // The placeholder "xxx" in the localized message is replaced with the number of
             // persons to be exported.
@@ -268,7 +268,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     if (openFileDialog.ShowDialog() == true)
                     {
                         ProcessingImportExport = true;
-                        ImportLog = await Task.Run(() => ImportFromCSVByDate(openFileDialog.FileName));
+                        ImportLog = await Task.Run(() => ImportCsvPersons(openFileDialog.FileName));
                         ProcessingImportExport = false;
                         HelperMethods.SaveOpenImportLog(bhde, ImportLog, "Import");
                     }

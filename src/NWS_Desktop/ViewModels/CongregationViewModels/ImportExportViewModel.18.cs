@@ -26,9 +26,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private async void ImportPublicTalks()
         {
-            var persons = bhde.PersonsListHere.Where(a => a.Active && !a.Disqualified && !a.Deceased).ToList();
+            var persons = bhde.PersonsListHere.Where(a => a.Active && !a.Removed && !a.Moved).ToList();
             if (SelectedPublicSpeakerCongregation != null && SelectedPublicSpeakerCongregation.ID != bhde.Congregation.ID)
-                persons = bhde.PublicSpeakersList.Where(a => a.CongregationAppID == SelectedPublicSpeakerCongregation.ID).OrderBy(a => a.LastName).ToList();
+                persons = bhde.PublicSpeakersList.Where(a => a.CongregationID == SelectedPublicSpeakerCongregation.ID).OrderBy(a => a.LastName).ToList();
             else
                 SelectedPublicSpeakerCongregation = HelperMethods.CreatePublicSpeakerCongregation(bhde);
 
@@ -75,7 +75,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // The returned task is awaited. Being async void, exceptions from it reach the
             // dispatcher rather than a caller.
-            await ImportTerritories(bhde.TerritoriesList, bhde.Congregation.Name + "-" + bhde.CongregationLanguageUI.Territories);
+            await ExportTerritoryAssignmentsAsJWPUB(bhde.TerritoriesList, bhde.Congregation.Name + "-" + bhde.CongregationLanguageUI.Territories);
         }
 
         private async void ImportMaintenanceAsync()
@@ -93,12 +93,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 ProcessingImportExport = true;
                 // Categories and tasks are written to the same file name one after the other. The
                 // second log is appended to the first, so the window shows problems from both.
-                ImportLog = await Task.Run(() => HelperMethods.ExportToCsv(bhde.CategoriesKeepingList.OrderBy(a => a.CategoryName).ToList(), sfd.FileName));
+                ImportLog = await Task.Run(() => HelperMethods.ExportToCsv(bhde.CategoriesKeepingList.OrderBy(a => a.Name).ToList(), sfd.FileName));
 
                 // Saved because ImportLog is overwritten only after the tasks export finishes.
                 var log = ImportLog;
 
-                var tasksLog = await Task.Run(() => HelperMethods.ExportToCsv(bhde.TasksKeepingList.OrderBy(a => a.Title).ToList(), sfd.FileName));
+                var tasksLog = await Task.Run(() => HelperMethods.ExportToCsv(bhde.TasksKeepingList.OrderBy(a => a.Name).ToList(), sfd.FileName));
 
                 ImportLog = log + tasksLog;
                 ProcessingImportExport = false;
@@ -198,7 +198,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     while (reportDate.ReportDate < DateTime.Now.AddMonths(1))
                     {
                         if (!bhde.CongregationFieldServiceReports.Any(reportDate.MatchesReportDate))
-                            bhde.AddCongregationFieldServiceReport(new CongregationFieldServiceReport() { Date = reportDate.ReportDate, ExpiryDate = HelperMethods.GetFieldServiceReportExpiryDate(reportDate.ReportDate) }, true);
+                            bhde.SaveFieldServiceReport(new CongregationFieldServiceReport() { Date = reportDate.ReportDate, ExpiryDate = HelperMethods.GetFieldServiceReportExpiryDate(reportDate.ReportDate) }, true);
                         reportDate.ReportDate = reportDate.ReportDate.AddMonths(1);
                     }
 

@@ -33,7 +33,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 			if (sfd.ShowDialog() == true)
 			{
 				ProcessingImportExport = true;
-				string result = await Task.Run(new Func<string>(HelperMethods.ExportCongregation));
+				string result = await Task.Run(() => HelperMethods.ExportCongregation(CurrentAppViewModel.Instance.CurrentUser, sfd.FileName));
 				ImportLog = result;
 				ProcessingImportExport = false;
 				// A non-empty result from the export is read as an error message; an empty one
@@ -126,7 +126,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						}
 						// These steps run before the ID, import flags and access are replaced, so
 						// they still see the current user state.
-						await CurrentAppViewModel.Instance.CurrentUser.UserAccess(false);
+						await CurrentAppViewModel.Instance.CurrentUser.LoadTokenAsync(false);
 						await Task.Run(() => ExpiryRecordUpdater.WriteSharingChangeLog(CurrentAppViewModel.Instance.CurrentUser));
 						CurrentAppViewModel.Instance.CurrentUser.Congregation.ID = id;
 						CurrentAppViewModel.Instance.CurrentUser.Congregation.ImportedFromCLMExplorer = true;
@@ -135,7 +135,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						// access data before the import runs.
 						UserAccess access = new UserAccess();
 						access.UnlockAll();
-						CurrentAppViewModel.Instance.CurrentUser.SetNewAccessData(access);
+						CurrentAppViewModel.Instance.CurrentUser.SetUserAccess(access);
 						// The chosen folder and the resolved ID are passed in; the import runs off
 						// the UI thread while the busy flag is set.
 						string result2 = await Task.Run(() => ImportExportHelperMethods.ImportCongregation(dialog.FileName, id));
@@ -157,7 +157,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				// one the import goes straight to the file picker.
 				if (SelectedTerritory != null)
 				{
-					var result = new MessageDialog4(CurrentAppViewModel.Instance.CurrentUser.ProgramUI.ImportTerritoryAddressesMessage1 + Environment.NewLine + CurrentAppViewModel.Instance.CurrentUser.ProgramUI.Territory + ": " + CurrentAppViewModel.Instance.CurrentUser.GetTerritoryString(0, SelectedTerritory) + Environment.NewLine + Environment.NewLine + CurrentAppViewModel.Instance.CurrentUser.ProgramUI.ImportTerritoryAddressesMessage2, CurrentAppViewModel.Instance.CurrentUser.ProgramUI.AreYouSure, string.Empty)
+					var result = new MessageDialog4(CurrentAppViewModel.Instance.CurrentUser.ProgramUI.ImportTerritoryAddressesMessage1 + Environment.NewLine + CurrentAppViewModel.Instance.CurrentUser.ProgramUI.Territory + ": " + CurrentAppViewModel.Instance.CurrentUser.GetTerritoryCodeAndName(0, SelectedTerritory) + Environment.NewLine + Environment.NewLine + CurrentAppViewModel.Instance.CurrentUser.ProgramUI.ImportTerritoryAddressesMessage2, CurrentAppViewModel.Instance.CurrentUser.ProgramUI.AreYouSure, string.Empty)
 					{
 						Owner = Application.Current.MainWindow,
 						DataContext = this

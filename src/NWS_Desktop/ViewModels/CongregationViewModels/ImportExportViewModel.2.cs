@@ -12,6 +12,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows;
 using System.Windows.Input;
 
 namespace NWS_Desktop.ViewModels.CongregationViewModels
@@ -57,7 +58,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // The KHS person ID is tried first because it is the most exact key. Zero
                         // or negative IDs are treated as absent. When several persons share an ID
                         // or a name, the first one in the list wins.
-                        person = bhde.PersonsListHere.FirstOrDefault(x => x.KHSPersonID == item.PersonID);
+                        person = bhde.PersonsListHere.FirstOrDefault(x => x.ImportID == item.PersonID);
                     }
 
                     // if not found yet try to match by publisher name if available directly in khs file
@@ -81,7 +82,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // The report month is the month before the record's date, at midnight. For
                         // example, a record dated in March updates the stored report for February
                         // of the same year.
-                        var report = bhde.PublisherReportsList.FirstOrDefault(x => x.PersonID == person.ID && x.ReportMonth == processDate.AddMonths(-1).Date);
+                        var report = bhde.PublisherReportsList.FirstOrDefault(x => x.PersonID == person.ID && x.Date == processDate.AddMonths(-1).Date);
                         // The access check comes before any change. A person in a group the user
                         // may not edit is only logged and left unchanged. When access is allowed
                         // but no stored report matches, nothing is added and no line is written.
@@ -147,7 +148,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             using var _ = DiagnosticLogHelper.BeginOperation("Importing congregation emergency contacts...");
             ImportCongregationEmergencyContacts window = new()
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             };
             window.ShowDialog();
@@ -172,7 +173,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             ImportDataTypesDialog windowFrom = new()
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             };
 
@@ -233,10 +234,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // The log is shown in a modal window sized for short contact lines.
                 var dataResultViewModel = new DataResultViewModel(output);
-                var window = new NWS_Desktop.Windows.ImportExport.DataResult
+                var window = new file_import_popup_window
                 {
                     DataContext = dataResultViewModel,
-                    Owner = App.Current.MainWindow,
+                    Owner = Application.Current.MainWindow,
                     Width = 400,
                     Height = 550
                 };
@@ -317,7 +318,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             // found, the names are not tried.
                             if (item.PublisherID > 0)
                             {
-                                person = bhde.PersonsListHere.FirstOrDefault(x => x.KHSPersonID == item.PublisherID);
+                                person = bhde.PersonsListHere.FirstOrDefault(x => x.ImportID == item.PublisherID);
                             }
                             else if (string.IsNullOrWhiteSpace(item.PublisherFirstName) == false &&
                                 string.IsNullOrWhiteSpace(item.PublisherLastName) == false)
@@ -373,7 +374,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             using var _ = DiagnosticLogHelper.BeginOperation("Importing neighbor congregations...");
             DismissableDialog window = new()
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             };
             window.ShowDialog();
@@ -400,7 +401,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                         ImportDataTypesDialog windowFrom = new()
                         {
-                            Owner = App.Current.MainWindow,
+                            Owner = Application.Current.MainWindow,
                             DataContext = this
                         };
                         if (windowFrom.ShowDialog() == true)
@@ -422,7 +423,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         PromptDialog2 selectFileOnly = new()
                         {
-                            Owner = App.Current.MainWindow,
+                            Owner = Application.Current.MainWindow,
                             DataContext = this
                         };
 
@@ -467,10 +468,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // This window is larger because the speaker logs are longer.
                 var dataResultViewModel = new DataResultViewModel(output);
-                var window = new NWS_Desktop.Windows.ImportExport.DataResult
+                var window = new file_import_popup_window
                 {
                     DataContext = dataResultViewModel,
-                    Owner = App.Current.MainWindow,
+                    Owner = Application.Current.MainWindow,
                     Width = 600,
                     Height = 650
                 };
@@ -589,10 +590,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 bhde.LogoProgressShown = false;
 
                 var dataResultViewModel = new DataResultViewModel(output);
-                var window = new NWS_Desktop.Windows.ImportExport.DataResult
+                var window = new file_import_popup_window
                 {
                     DataContext = dataResultViewModel,
-                    Owner = App.Current.MainWindow,
+                    Owner = Application.Current.MainWindow,
                     Width = 600,
                     Height = 650
                 };
@@ -699,7 +700,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                     ConfirmDialog8 window = new()
                     {
-                        Owner = App.Current.MainWindow,
+                        Owner = Application.Current.MainWindow,
                         DataContext = this
                     };
                     window.ShowDialog();

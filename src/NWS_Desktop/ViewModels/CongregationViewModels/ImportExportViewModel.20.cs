@@ -21,7 +21,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 		//open programs data file
 		public async void OpenDataFile()
 		{
-            DiagnosticLogHelper.OperationScope operationScope13 = DiagnosticLogHelper.BeginOperation(nameof(OpenDataFile), null);
+            IDisposable operationScope13 = DiagnosticLogHelper.BeginOperation(nameof(OpenDataFile), null);
             try
 			{
 				// Require explicit confirmation before importing data.
@@ -48,7 +48,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						// The helper runs on a worker thread, so the file read and merge do not
 						// block the UI; ProcessingImportExport brackets it to drive the busy
 						// indicator.
-						this.ImportLog = await Task.Run(() => ImportExportHelper.OpenProgramDataFile(fileOpenDialog.FileName, bhde));
+						this.ImportLog = await Task.Run(() => BuildPublicSpeakersImportLog(fileOpenDialog.FileName));
 						this.ProcessingImportExport = false;
 					}
 
@@ -78,7 +78,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				// For another congregation, keeps only public speakers who are also away speakers,
 				// ordered by name; comparison is by reference, so only the same Person instances
 				// match.
-				ABSpeakersList = bhde.PublicSpeakersList.Where(a => ABSpeakersList.Any(mp => mp == a)).OrderBy(speaker => speaker.Name).ToList();
+				ABSpeakersList = bhde.PublicSpeakersList.Where(a => ABSpeakersList.Any(mp => mp == a)).OrderBy(speaker => speaker.FullName).ToList();
 			}
 			else
 			{
@@ -105,7 +105,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				this.ProcessingImportExport = true;
 				// A non-empty log returned here means some speakers failed to save; an empty or
 				// whitespace log is treated as full success.
-				ImportLog = await Task.Run(() => ImportExportHelper.SaveProgramDataFile(fileSaveDialog.FileName, bhde, this.SelectedPublicSpeakerCongregation, ABSpeakersList));
+				ImportLog = await Task.Run(() => SavePublicSpeakersCopy(fileSaveDialog.FileName, ABSpeakersList, this.SelectedPublicSpeakerCongregation));
 				this.ProcessingImportExport = false;
 
 				//if there are speakers that failed to save, let admin know.  Otherwise, it saved successfully
@@ -266,7 +266,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 		//import territories from CSV file
 		public async void OpenTerritoriesCSVFile()
 		{
-            DiagnosticLogHelper.OperationScope operationScope15 = DiagnosticLogHelper.BeginOperation(nameof(OpenTerritoriesCSVFile), null);
+            IDisposable operationScope15 = DiagnosticLogHelper.BeginOperation(nameof(OpenTerritoriesCSVFile), null);
             try
 			{
 				//ask if admin is sure to import
@@ -347,7 +347,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 		//import congregation
 		public async void OpenDeckhandFileSet()
 		{
-            DiagnosticLogHelper.OperationScope operationScope16 = DiagnosticLogHelper.BeginOperation(nameof(OpenDeckhandFileSet), null);
+            IDisposable operationScope16 = DiagnosticLogHelper.BeginOperation(nameof(OpenDeckhandFileSet), null);
             try
 			{
 				// This import overwrites the existing congregation, so an explicit confirmation is
@@ -404,7 +404,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						await bhde.BackupCurrentData(false);
 
 						//delete all congregation data
-						await Task.Run(this.DeleteDeckhandCongregationData);
+						await Task.Run(ClearAllTables);
 
 						//assign congregation id
 						bhde.Congregation.ID = CongregationID;
@@ -446,7 +446,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 		//import person photos
 		public async void OpenPersonPhotoZipFile()
 		{
-            DiagnosticLogHelper.OperationScope operationScope17 = DiagnosticLogHelper.BeginOperation(nameof(OpenPersonPhotoZipFile), null);
+            IDisposable operationScope17 = DiagnosticLogHelper.BeginOperation(nameof(OpenPersonPhotoZipFile), null);
             try
 			{
 				// Confirmation is required because applying photos from the zip changes person

@@ -134,7 +134,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     ProcessingImportExport = true;
                     // The import reads the file on a worker thread. The returned log is then saved
                     // and offered to the user with the ImportPersons caption.
-                    ImportLog = await (Task.Run(() => HelperMethods.ImportPersonsFromCPE(dlg.FileName, bhde)));
+                    ImportLog = await (Task.Run(() => ImportCsvPersons(dlg.FileName)));
                     ProcessingImportExport = false;
                     HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.ImportPersons);
                 }
@@ -158,7 +158,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             if (dlg.ShowDialog() == true)
             {
                 ProcessingImportExport = true;
-                ImportLog = await (Task.Run(() => HelperMethods.ExportData(dlg.FileName, bhde)));
+                ImportLog = await (Task.Run(() => WriteMaintenanceAssignmentsToCSV(dlg.FileName, string.Empty)));
                 ProcessingImportExport = false;
 
                 if (!string.IsNullOrWhiteSpace(ImportLog))
@@ -242,8 +242,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             if (dlg.ShowDialog() == true)
             {
                 ProcessingImportExport = true;
-                // The export helper receives only the file name and the congregation.
-                ImportLog = await (Task.Run(() => HelperMethods.ExportPersonAddressCSVData(dlg.FileName, bhde)));
+                // The export writes the persons kept above to the chosen file.
+                ImportLog = await (Task.Run(() => WriteAddressListCsv(dlg.FileName, PersonsList)));
                 ProcessingImportExport = false;
 
                 if (!string.IsNullOrWhiteSpace(ImportLog))
@@ -311,7 +311,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             if (dlg.ShowDialog() == true)
             {
                 ProcessingImportExport = true;
-                ImportLog = await (Task.Run(() => HelperMethods.ExportTerritoryAssignments(dlg.FileName, bhde)));
+                ImportLog = await (Task.Run(() => ExportTerritoryAssignmentsToCSVExecute(dlg.FileName)));
                 ProcessingImportExport = false;
 
                 if (!string.IsNullOrWhiteSpace(ImportLog))
@@ -425,7 +425,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // The helper returns a bool instead of a log. False means the export
                         // failed but raised no exception, so it gets the generic Failed message
                         // rather than exception text.
-                        var result = await (Task.Run(() => HelperMethods.AttachPSOArrangements(bhde, dlg.FileName)));
+                        var result = await (Task.Run(() => HelperMethods.AttachPSOArrangements(bhde, dlg.FileName, publicSpeakerCongregations, templates)));
 
                         ProcessingImportExport = false;
 

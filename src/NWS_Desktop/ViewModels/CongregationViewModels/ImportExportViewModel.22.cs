@@ -283,7 +283,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 // The items are passed on together with the territory selected at the moment of
                 // the call, not when the builder was created.
-                return TerritoryImporter2.ImportAddressesFromCsv(Items, ViewModel.AppData, ViewModel.SelectedTerritory);
+                return TerritoryImporter2.ImportAddressesFromCsv(Items, ViewModel.bhde, ViewModel.SelectedTerritory);
             }
         }
 

@@ -100,7 +100,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         ProcessingImportExport = true;
                         // The final argument is passed as false to the source-material import; the
                         // log is saved under the territory-assignments name.
-                        ImportLog = await Task.Run(() => { return ImportExportMethods.ImportSourceMaterial(openFileDialog.FileName, bhde, false); });
+                        ImportLog = await Task.Run(() => { return DataConnection.DataImporterCSV.ImportTerritoryAssignmentsFromCSV(openFileDialog.FileName, bhde); });
                         ProcessingImportExport = false;
                         // Notifies bindings that depend on whether source material has been
                         // imported.
@@ -161,7 +161,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     { Owner = Application.Current.MainWindow, DataContext = this };
                     if (alert.ShowDialog() == true)
                     {
-                        OpenLink(saveFileDialog.FileName);
+                        OpenImportExportFile(saveFileDialog.FileName);
                     }
                 }
             }
@@ -206,7 +206,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // From here the existing local data and congregation data are discarded before the
                 // file is read.
                 await bhde.ClearLocalDataAsync(false);
-                await Task.Run(() => { return ResetCongregationData(); });
+                await Task.Run(() => { return ClearAllTables(); });
 
                 Congregation congregation = new Congregation();
                 congregation.ID = congregationID;

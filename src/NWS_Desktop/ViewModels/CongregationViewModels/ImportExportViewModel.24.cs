@@ -22,7 +22,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 		/// </summary>
 		public async void ImportTSWinKeysAction()
 		{
-			var lo = DiagnosticLogHelper.BeginOperation("ImportingTSWin", showCompletionToast: false);
+			var lo = DiagnosticLogHelper.BeginOperation("ImportingTSWin");
 			try
 			{
 				// Overwriting needs two confirmations, first this dialog and then
@@ -92,7 +92,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						// Access is unlocked and loaded before the importer runs, so the import
 						// starts with every field unlocked.
 						v.UnlockAll();
-						bhde.LoadUserAccess(v);
+						bhde.SetUserAccess(v);
 
 						ImportLog = await Task.Run(() => DataImporterTSWin.ImportFromTSWin(bhde, openFilesDlg.FileName));
 
@@ -119,7 +119,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
 		public async void ImportAction()
 		{
-			var lo = DiagnosticLogHelper.BeginOperation("ImportCongregationFromFile", showCompletionToast: false);
+			var lo = DiagnosticLogHelper.BeginOperation("ImportCongregationFromFile");
 			try
 			{
 				Microsoft.Win32.OpenFileDialog openFileDlg = new Microsoft.Win32.OpenFileDialog()
@@ -231,7 +231,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				string csvCategoryFile = bhde.Congregation.Name + " - " + bhde.ProgramUI.MaintenanceTasks + ".csv";
 
 				ProcessingImportExport = true;
-				ImportLog = await Task.Run(() => HelperMethods.ExportForZoomDecksMaintenance(zoomDecks_CongregationFolder, csvTaskFile, csvCategoryFile, bhde));
+				ImportLog = await Task.Run(() => ExportForZoomDecksMaintenance(zoomDecks_CongregationFolder, csvTaskFile, csvCategoryFile));
 
 				ProcessingImportExport = false;
 
@@ -295,7 +295,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 			if (saveFileDialog1.ShowDialog() == true)
 			{
 				ProcessingImportExport = true;
-				ImportLog = await Task.Run(() => HelperMethods.ExportCSVForZoomDecksSpeakers(saveFileDialog1.FileName, SelectedPublicSpeakerCongregation));
+				ImportLog = await Task.Run(() => ExportCSVForZoomDecksSpeakers(saveFileDialog1.FileName, SelectedPublicSpeakerCongregation));
 
 				ProcessingImportExport = false;
 

@@ -57,7 +57,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             await bhde.ClearCurrentDataAsync(false);
             bool ImportSuccessful = false;
-            (bool Success, string ImportResult) Results = await ExtractCongregationFromZipFileAsync(BackupToImport);
+            (bool Success, string ImportResult) Results = await ImportMyDataBackup(BackupToImport);
             ImportSuccessful = Results.Success;
 
             if (ImportSuccessful)
@@ -126,8 +126,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                                 bhde.UpdateCategoryTimestamps();
                                 bhde.TouchAssignmentTimestamps();
                                 bhde.UpdateTerritoryTimestamps();
-                                bhde.TouchAttendanceCountTimestamps();
-                                bhde.TouchAttendanceNoteTimestamps();
+                                bhde.TouchAttendanceTimestamps();
+                                bhde.TouchAttendanceTimestamps();
                                 bhde.UpdateCircuitTimestamps();
                                 bhde.UpdateCongregationTimestamps();
                                 bhde.TouchSpeakerTimestamps();
@@ -218,7 +218,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     ProcessingImportExport = true;
 
-                    string Result = await Task.Run(() => DataExporter.ExportPersonList(CongregationData, dialog.FileName, PersonsListToExport));
+                    string Result = await Task.Run(() => DataExporter.ExportPersonList(bhde, dialog.FileName, PersonsListToExport));
 
                     ImportLog = Result;
                     ProcessingImportExport = false;
@@ -274,11 +274,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                     // Any exception thrown here is not caught inside this method, which leaves
                     // ProcessingImportExport true.
-                    string Result = await Task.Run(() => ImportTerritoriesFromFile(openFileDialog.FileName));
+                    string Result = await Task.Run(() => DataImporterCSV.ImportTerritoriesFromCSV(openFileDialog.FileName, bhde));
 
                     ImportLog = Result;
                     ProcessingImportExport = false;
-                    HelperMethods.SaveOpenImportLog(CongregationData, ImportLog, StringResolver.GetString(-280645155));
+                    HelperMethods.SaveOpenImportLog(bhde, ImportLog, StringResolver.GetString(-280645155));
                 }
             }
         }

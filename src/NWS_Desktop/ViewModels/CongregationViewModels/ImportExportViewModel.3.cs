@@ -115,10 +115,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             switch (row.Value[3].ToLower())
                             {
                                 case "bas":
-                                    person.Privilege = PrivilegeOfService.BranchOverseer;
+                                    person.Privilege = Privilege.E;
                                     break;
                                 default:
-                                    person.Privilege = PrivilegeOfService.CircuitOverseer;
+                                    person.Privilege = Privilege.E;
                                     break;
                             }
 
@@ -134,43 +134,43 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             if (int.TryParse(row.Value[12], out int val))
                             {
                                 if (val >= 1 && val <= 4)
-                                    person.PublicTalksCanGive.Add("Talk 01");
+                                    person.PublicTalksCanGive += ",Talk 01";
 
                                 if (val >= 3 && val <= 6)
-                                    person.PublicTalksCanGive.Add("Talk 02");
+                                    person.PublicTalksCanGive += ",Talk 02";
 
                                 if (val >= 5 && val <= 8)
-                                    person.PublicTalksCanGive.Add("Talk 03");
+                                    person.PublicTalksCanGive += ",Talk 03";
 
                                 if (val >= 7 && val <= 10)
-                                    person.PublicTalksCanGive.Add("Talk 04");
+                                    person.PublicTalksCanGive += ",Talk 04";
 
                                 if (val >= 9 && val <= 12)
-                                    person.PublicTalksCanGive.Add("Talk 05");
+                                    person.PublicTalksCanGive += ",Talk 05";
 
                                 if (val >= 11 && val <= 14)
-                                    person.PublicTalksCanGive.Add("Talk 06");
+                                    person.PublicTalksCanGive += ",Talk 06";
 
                                 if (val >= 13 && val <= 16)
-                                    person.PublicTalksCanGive.Add("Talk 07");
+                                    person.PublicTalksCanGive += ",Talk 07";
 
                                 if (val >= 15 && val <= 18)
-                                    person.PublicTalksCanGive.Add("Talk 08");
+                                    person.PublicTalksCanGive += ",Talk 08";
 
                                 if (val >= 17 && val <= 20)
-                                    person.PublicTalksCanGive.Add("Talk 09");
+                                    person.PublicTalksCanGive += ",Talk 09";
 
                                 if (val >= 19 && val <= 22)
-                                    person.PublicTalksCanGive.Add("Talk 10");
+                                    person.PublicTalksCanGive += ",Talk 10";
 
                                 if (val >= 21 && val <= 24)
-                                    person.PublicTalksCanGive.Add("Talk 11");
+                                    person.PublicTalksCanGive += ",Talk 11";
 
                                 if (val >= 23 && val <= 25)
-                                    person.PublicTalksCanGive.Add("Talk 12");
+                                    person.PublicTalksCanGive += ",Talk 12";
 
                                 if (val >= 24 && val <= 25)
-                                    person.PublicTalksCanGive.Add("Talk 13");
+                                    person.PublicTalksCanGive += ",Talk 13";
                             }
 
                             // Only the three listed availability texts add a note; any other text
@@ -195,7 +195,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                         PublicSpeakerCongregation selectedPublicSpeakerCongregation = new()
                         {
-                            ID = Guid.NewGuid(),
+                            ID = Guid.NewGuid().ToString(),
                             Name = "Public Speakers",
                         };
 
@@ -300,8 +300,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // A group is looked up only when no person matched, and an other group only when
             // neither a person nor a field service group matched, so a person always wins over a
             // group with the same name.
-            FieldServiceGroup fieldServiceGroup = publicSpeaker == null ? bhde.FieldServiceGroupsList.FirstOrDefault(dt => dt.GroupName == speakerFirstNameAndLastName) : null;
-            OtherGroup otherGroup = publicSpeaker == null && fieldServiceGroup == null ? bhde.OtherGroupsList.FirstOrDefault(dt => dt.GroupName == speakerFirstNameAndLastName) : null;
+            FieldServiceGroup fieldServiceGroup = publicSpeaker == null ? bhde.FieldServiceGroupsList.FirstOrDefault(dt => dt.Name == speakerFirstNameAndLastName) : null;
+            OtherGroup otherGroup = publicSpeaker == null && fieldServiceGroup == null ? bhde.OtherGroupsList.FirstOrDefault(dt => dt.Name == speakerFirstNameAndLastName) : null;
             AssignToTypes assignedTo = AssignToTypes.FreeText;
             int assignedID = 0;
             // With no match the trimmed text is kept as free text; every successful match clears
@@ -754,7 +754,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // People are matched only by ShortFirstName, and the first match wins when several
                 // people share it.
-                Person person = bhde.PersonsListHere.FirstOrDefault(dt => dt.ShortFirstName == record.PersonName);
+                Person person = bhde.PersonsListHere.FirstOrDefault(dt => dt.DisplayName == record.PersonName);
                 if (person == null)
                 {
                     resultText += "Person: " + record.PersonName + Environment.NewLine;

@@ -96,7 +96,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         if (dutyType != DutyTypes.Unknown)
                         {
                             // Attempt to find existing Person
-                            person = bhde.PersonsListHere.FirstOrDefault(id => id.GetFullName() == dutyRecord.PersonName);
+                            person = bhde.PersonsListHere.FirstOrDefault(id => id.FullName == dutyRecord.PersonName);
                             if (person != null)
                             {
                                 string oldDutyType = bhde.GetDutyName(dutyType);
@@ -521,7 +521,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         int importedTerritoryAssignments = await TerritoryHelperAPIClientHelper.ImportTerritoriesAndAssignmentsFromTerritoryHelperAsync(bhde, 
                             NotifyParent: (status) => AppState.IsBusyTextContent = status);
 
-                        FlexibleMessageBox.Show(LanguageProcessor.Translate("app_main_ui_imported_x_territory_assignments").Replace("[COUNT]", importedTerritoryAssignments.ToString()));
+                        MessageBox.Show(LanguageProcessor.Translate("app_main_ui_imported_x_territory_assignments").Replace("[COUNT]", importedTerritoryAssignments.ToString()));
                     }
                     else
                     {
@@ -675,7 +675,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         int importedTerritoryAssignments = await TerritoryHelperAPIClientHelper.ImportTerritoriesAndAssignmentsFromTerritoryHelperAsync(bhde,
                          NotifyParent: (status) => AppState.IsBusyTextContent = status);
 
-                        FlexibleMessageBox.Show(LanguageProcessor.Translate("app_main_ui_imported_x_territory_assignments").Replace("[COUNT]", importedTerritoryAssignments.ToString()));
+                        MessageBox.Show(LanguageProcessor.Translate("app_main_ui_imported_x_territory_assignments").Replace("[COUNT]", importedTerritoryAssignments.ToString()));
                     }
                     else
                     {
@@ -830,7 +830,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         int importedTerritoryAssignments = await TerritoryHelperAPIClientHelper.ImportTerritoryAssignmentsIntoSelectedTerritory(bhde, SelectedTerritory,
                             NotifyParent: (status) => AppState.IsBusyTextContent = status);
 
-                        FlexibleMessageBox.Show(LanguageProcessor.Translate("app_main_ui_imported_x_territory_assignments").Replace("[COUNT]", importedTerritoryAssignments.ToString()));
+                        MessageBox.Show(LanguageProcessor.Translate("app_main_ui_imported_x_territory_assignments").Replace("[COUNT]", importedTerritoryAssignments.ToString()));
                     }
                     else
                     {
@@ -859,7 +859,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             SelectedTerritory = param;
 
-            await ImportTerritoriesFromKMLString.RunImportProcess();
+            await ImportTerritoriesFromKMLString.RunImportProcess(bhde, param);
         }
         #endregion
 
@@ -1498,7 +1498,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 return;
             }
 
-            if (bhde.UserAccess.FinancialAccess != ViewAccessTypes.Edit)
+            if (bhde.UserAccess.ScheduleMaintenanceAccess != ViewAccessTypes.Edit)
             {
                 CSharpHelpers.ForceClearPressedKeyStates();
                 MessageBox.Show(bhde.Language.Lbl_NoPermission, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);

@@ -596,12 +596,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         private string GeneratePersonPdfs(string filePath, List<Person> persons)
         {
             string xErrorLog = string.Empty;
-            List<NumberedSelection> xyears = new List<NumberedSelection>();
+            List<Year> xyears = new List<Year>();
             // The report years are turned into numbered selections so the field service exporter
             // gets every available report year.
             foreach (int year in LookupViewModel.ReportYears)
             {
-                xyears.Add(new NumberedSelection { Number = year });
+                xyears.Add(new Year { Number = year });
             }
 
             foreach (var xPerson in persons)
@@ -729,8 +729,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 xRow[bhde.ProgramUI.Miscellaneous_Name_First] = xPerson.FirstName;
                 xRow[bhde.ProgramUI.Miscellaneous_Name_Last] = xPerson.LastName;
                 xRow[bhde.ProgramUI.Miscellaneous_Name_Middle] = xPerson.MiddleName;
-                xRow[bhde.ProgramUI.Miscellaneous_Name_Nickname] = xPerson.Nickname;
-                xRow[bhde.ProgramUI.Miscellaneous_Section] = xPerson.Section;
+                xRow[bhde.ProgramUI.Miscellaneous_Name_Nickname] = xPerson.DisplayName;
+                xRow[bhde.ProgramUI.Miscellaneous_Section] = bhde.GetFieldServiceGroupName(xPerson.FieldServiceGroupID);
                 xRow[bhde.ProgramUI.Miscellaneous_Phone_Home] = xPerson.PhoneHome;
                 xRow[bhde.ProgramUI.Miscellaneous_Phone_Mobile] = xPerson.PhoneMobile;
                 xRow[bhde.ProgramUI.Miscellaneous_Email] = xPerson.Email;
@@ -760,10 +760,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 if (xECItem != default)
                 {
                     xRow[bhde.ProgramUI.EmergencyContact_Name] = xECItem.Name;
-                    xRow[bhde.ProgramUI.EmergencyContact_Phone1] = xECItem.EmergencyPhone1;
-                    xRow[bhde.ProgramUI.EmergencyContact_Phone2] = xECItem.EmergencyPhone2;
-                    xRow[bhde.ProgramUI.EmergencyContact_Email] = xECItem.EmergencyEmail;
-                    xRow[bhde.ProgramUI.EmergencyContact_Other] = xECItem.OtherInformation;
+                    xRow[bhde.ProgramUI.EmergencyContact_Phone1] = xECItem.Mobile;
+                    xRow[bhde.ProgramUI.EmergencyContact_Phone2] = xECItem.Phone;
+                    xRow[bhde.ProgramUI.EmergencyContact_Email] = xECItem.Email;
+                    xRow[bhde.ProgramUI.EmergencyContact_Other] = xECItem.Notes;
                 }
 
                 // Report rows carry no person column, so in the CSV they can be tied to a person
@@ -775,15 +775,15 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         var xNew = xDetail.NewRow();
                         // Report dates use the invariant format so they sort and parse the same on
                         // any machine.
-                        xNew[bhde.ProgramUI.Miscellaneous_DivFooReportStartMonthDateYear] = xItem.ReportDate.ToString(ProgramConstants.CELL_DATEFORMAT_YYYYMMDD, CultureInfo.InvariantCulture);
+                        xNew[bhde.ProgramUI.Miscellaneous_DivFooReportStartMonthDateYear] = xItem.Date.ToString(ProgramConstants.CELL_DATEFORMAT_YYYYMMDD, CultureInfo.InvariantCulture);
                         xNew[bhde.ProgramUI.PublisherReport_FieldServiceMinutesComplete] = xItem.TimeInMinutes;
-                        xNew[bhde.ProgramUI.PublisherReport_ReturnVisits] = xItem.IWT_ReturnVisits;
-                        xNew[bhde.ProgramUI.PublisherReport_VideoStudy] = xItem.IWT_VideoCourses;
+                        xNew[bhde.ProgramUI.PublisherReport_ReturnVisits] = DBNull.Value;
+                        xNew[bhde.ProgramUI.PublisherReport_VideoStudy] = DBNull.Value;
                         xNew[bhde.ProgramUI.PublisherReport_Studies] = xItem.IWT_Studies;
-                        xNew[bhde.ProgramUI.PublisherReport_AuxiliaryPrivilegeRP] = xItem.AuxiliaryPrivilegeRP;
-                        xNew[bhde.ProgramUI.PublisherReport_RegularPrivilegePioneer] = xItem.RegularPrivilegePioneer;
-                        xNew[bhde.ProgramUI.PublisherReport_SpecialPrivilegePioneer] = xItem.SpecialPrivilegePioneer;
-                        xNew[bhde.ProgramUI.PublisherReport_FieldMissionary] = xItem.FieldMissionary;
+                        xNew[bhde.ProgramUI.PublisherReport_AuxiliaryPrivilegeRP] = xItem.AP;
+                        xNew[bhde.ProgramUI.PublisherReport_RegularPrivilegePioneer] = xPerson.PioneerStatus == PioneerStatusTypes.RegularPioneer;
+                        xNew[bhde.ProgramUI.PublisherReport_SpecialPrivilegePioneer] = xPerson.PioneerStatus == PioneerStatusTypes.SpecialPioneer;
+                        xNew[bhde.ProgramUI.PublisherReport_FieldMissionary] = xPerson.PioneerStatus == PioneerStatusTypes.FieldMissionary;
                         xNew[bhde.ProgramUI.PublisherReport_HoursCredited] = xItem.HoursCredited;
                         xDetail.Rows.Add(xNew);
                     }

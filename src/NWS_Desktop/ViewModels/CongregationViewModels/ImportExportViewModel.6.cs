@@ -287,7 +287,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         new ExportPersonLocationDataDialog() { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                     },
-                    () => bhde.UserAccess.PersonInformationAccess != AccessEnum.Disabled);
+                    () => bhde.UserAccess.PersonInformationAccess != ViewAccessTypes.None);
             }
         }
 
@@ -409,7 +409,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 // The exportDate parameter is ignored by the predicate; enablement depends only on
                 // service-report access.
-                return new RelayCommand<DateTime?>(ExportFieldServiceReportsExecute, (exportDate) => bhde.UserAccess.CongregationFieldServiceReportAccess != AccessEnum.Disabled);
+                return new RelayCommand<DateTime?>(ExportFieldServiceReportsExecute, (exportDate) => bhde.UserAccess.CongregationFieldServiceReportAccess != ViewAccessTypes.None);
             }
         }
 
@@ -464,7 +464,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         if (message == bhde.ProgramUI.ExportCanceled)
                         {
                             Mouse.OverrideCursor = null;
-                            MessageBox.Show(bhde.ProgramUI.ExportCanceled + Environment.NewLine + bhde.ProgramUI.IfYouExportAgainYouMayChooseHardCopyOrMonthlyFormatWhichMakesAHARDCOPYThatAFamilyMemberCanPlaceUnderTheDoorOrAMONTHLYreportWhichHasAMonthlyFormatWhereFamilyMembersAreMeantToSaveTheirData, bhde.ProgramUI.ExportCancelled, MessageBoxButton.OK, MessageBoxImage.Information);
+                            MessageBox.Show(bhde.ProgramUI.ExportCanceled + Environment.NewLine + bhde.ProgramUI.IfYouExportAgainYouMayChooseHardCopyOrMonthlyFormatWhichMakesAHARDCOPYThatAFamilyMemberCanPlaceUnderTheDoorOrAMONTHLYreportWhichHasAMonthlyFormatWhereFamilyMembersAreMeantToSaveTheirData, bhde.ProgramUI.ExportCanceled, MessageBoxButton.OK, MessageBoxImage.Information);
                             return;
                         }
 
@@ -541,7 +541,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             get
             {
-                return new RelayCommand(ExportEmergencyContactsExecute, () => bhde.UserAccess.PersonInformationAccess != AccessEnum.Disabled);
+                return new RelayCommand(ExportEmergencyContactsExecute, () => bhde.UserAccess.PersonInformationAccess != ViewAccessTypes.None);
             }
         }
 
@@ -629,7 +629,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             get
             {
-                return new RelayCommand(ShowNeighborCongregationsDialog2, () => bhde.UserAccess.SchedulePublicTalksAccess != AccessEnum.Disabled);
+                return new RelayCommand(ShowNeighborCongregationsDialog2, () => bhde.UserAccess.SchedulePublicTalksAccess != ViewAccessTypes.None);
             }
         }
 
@@ -796,12 +796,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                     var congregation = await fileWriter.GetCongregation(LoadCongregationTypes.LoadCongregationPersons);
 
-                    // Only these four talk values count as able to speak away; any other
-                    // PublicTalksCanGive value is left out.
+                    // These four talk values count as able to speak away; the program keeps the
+                    // talks a person can give as their numbers, so a person with at least one counts.
                     var publicTalkCanGiveValuesToExport = new List<PublicTalkType>() { PublicTalkType.Yes, PublicTalkType.IfAsked, PublicTalkType.YesInCongregationServiceTalks, PublicTalkType.IfAskedInCongregationServiceTalks, };
                     // Persons must also have UseForPublicTalksAway set to true; a null or false
                     // value excludes them.
-                    var congregationSpeakersThatCanSpeakOutTalks = congregation.Persons.Where(p => p.UseForPublicTalksAway == true && publicTalkCanGiveValuesToExport.Contains(p.PublicTalksCanGive)).ToList();
+                    var congregationSpeakersThatCanSpeakOutTalks = congregation.Persons.Where(p => p.UseForPublicTalksAway == true && p.PublicTalkNumbersCanGive.Any()).ToList();
 
                     // The guard tests publicContacts.SpeakersInCongregation, not the filtered list
                     // passed below. An empty filtered list can therefore still be exported.

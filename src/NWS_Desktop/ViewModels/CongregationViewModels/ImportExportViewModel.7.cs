@@ -90,15 +90,15 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // LastName ordering done when the persons list was built does not survive into the
                 // file.
                 List<PersonRecord2<string, string, string, Privilege, string, string, string, string, string, int, int>> listPublicSpeakers = persons.OrderBy(a => a.CongregationID).ThenBy(key => key.FullNameReverse).Select(add => new PersonRecord2<string, string, string, Privilege, string, string, string, string, string, int, int>(
-                         add.LastFirst
+                         add.FullNameReverseComma
                         , bhde.GetCircuitName(add.CircuitID)
-                        , bhde.tCongregationNum(add.CongregationName)
+                        , bhde.GetCongregationNameForAssignment(add.CongregationID)
                         , add.Privilege
                         , add.PhoneHome
                         , add.PhoneMobile
                         , add.Email
                         , add.PublicTalksCanGive.ToString(CultureInfo.InvariantCulture)
-                        , add.SpeakerAvailabilityText
+                        , add.PublicNotes
                         , add.AwayFrequencyPeriod
                         , add.AwayFrequencyType)
                 ).ToList();
@@ -245,7 +245,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // not from each person's own data. The circuit column holds the raw CircuitID
                 // rather than a looked-up circuit name.
                 List<PersonRecord2<string, string, string, Privilege, string, string, string, string, string, int, int>> listPublicSpeakers = persons.Select(add => new PersonRecord2<string, string, string, Privilege, string, string, string, string, string, int, int>(
-                             add.LastFirst
+                             add.FullNameReverseComma
                             , outCongregation.CircuitID
                             , outCongregation.Name
                             , add.Privilege
@@ -253,7 +253,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             , add.PhoneMobile
                             , add.Email
                             , add.PublicTalksCanGive.ToString(CultureInfo.InvariantCulture)
-                            , add.SpeakerAvailabilityText
+                            , add.PublicNotes
                             , add.AwayFrequencyPeriod
                             , add.AwayFrequencyType)
                     ).ToList();
@@ -334,10 +334,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 DataContext = this
             };
             window.ShowDialog();
-        }, () => bhde.UserAccess.SchedulePublicTalksAccess != Privilege.NotAvailable);
+        }, () => bhde.UserAccess.SchedulePublicTalksAccess != ViewAccessTypes.None);
         public ICommand ExportPublicSpeakersSelected => new RelayCommand<PublicSpeakerCongregation>(EditSelectedCongregation, a =>
         {
-            return bhde.UserAccess.SchedulePublicTalksAccess != Privilege.NotAvailable;
+            return bhde.UserAccess.SchedulePublicTalksAccess != ViewAccessTypes.None;
         });
 
         /// <summary>
@@ -382,7 +382,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         public ICommand ExportPublicTalkSchedule => new RelayCommand(ExportPublicTalkScheduleAsync
          , () =>
         {
-            return bhde.UserAccess.SchedulePublicTalksAccess != Privilege.NotAvailable;
+            return bhde.UserAccess.SchedulePublicTalksAccess != ViewAccessTypes.None;
         });
         #endregion
     }

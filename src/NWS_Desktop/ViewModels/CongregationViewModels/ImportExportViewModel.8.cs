@@ -29,7 +29,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
       
       try
       {
-        CongregationWrapper congregation = CongregationsWrapper;
+        var congregation = CongregationsWrapper;
         // -2 marks the congregation's own group. The OtherGroup column is added only when some
         // other group exists, so a single-group export has no group column at all.
         bool thereAreLanguageGroups = congregation.OtherGroupsList.Any(x => x.ID != -2);
@@ -49,11 +49,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             dynamicObject.Date = HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(saturdayDate, congregation, languageGroup, null, 0, true).ToString(congregation.Settings.ShortDateFormat);
             // The comparisons run start >= Saturday >= end after SaturdayDateToIncludeCalculation.
             // FirstOrDefault keeps the first match if assignments overlap.
-            Assignment publicSpeakerAssignment = congregation.AssignmentsList.FirstOrDefault(x => x.OtherGroupID == languageGroup.ID && x.AssignmentType == AssignmentType.PublicSpeaker && saturdayDate <= SaturdayDateToIncludeCalculation(x.StartDate) && saturdayDate >= SaturdayDateToIncludeCalculation(x.EndDate));
-            WeekendMeetingSchedule weekendMeetingSchedule = congregation.WeekendMeetingSchedules.FirstOrDefault(x => x.OtherGroupID == languageGroup.ID && x.MeetingDate.Date == saturdayDate.Date);
+            Assignment publicSpeakerAssignment = congregation.AssignmentsList.FirstOrDefault(x => x.LanguageGroupID == languageGroup.ID && x.AssignmentType == AssignmentType.PublicSpeaker && saturdayDate <= SaturdayDateToIncludeCalculation(x.Date) && saturdayDate >= SaturdayDateToIncludeCalculation(x.Date));
+            WeekendMeetingSchedule weekendMeetingSchedule = congregation.WeekendMeetingSchedules.FirstOrDefault(x => x.LanguageGroupID == languageGroup.ID && x.Date.Date == saturdayDate.Date);
             
             // Language Group
-            if (thereAreLanguageGroups) dynamicObject.OtherGroup = languageGroup.ID == -2 ? congregation.CongregationLanguageUI.Congregation : congregation.OtherGroupName(languageGroup.ID);
+            if (thereAreLanguageGroups) dynamicObject.OtherGroup = languageGroup.ID == -2 ? congregation.CongregationLanguageUI.Congregation : congregation.GetOtherGroupName(languageGroup.ID);
 
             // Speaker Congregation
             dynamicObject.SpeakerCongregation = string.Empty;
@@ -74,7 +74,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // groups always report NotRequested.
             if (languageGroup.ID == -2)
             {
-              PublicSpeakerRequest publicSpeakerRequest = congregation.PublicSpeakerRequestsList.FirstOrDefault(x => x.ForWeekendDate.Date == saturdayDate.Date);
+              PublicSpeakerRequest publicSpeakerRequest = congregation.PublicSpeakerRequestsList.FirstOrDefault(x => x.RequestedDates.Contains(saturdayDate));
               if (publicSpeakerRequest is not null)
               {
                 requestStatus = publicSpeakerRequest.RequestStatus;
@@ -82,7 +82,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // set RequestStatus but leave the columns empty.
                 if (requestStatus == PublicSpeakerRequestStatuses.NewRequest || requestStatus == PublicSpeakerRequestStatuses.Edited || requestStatus == PublicSpeakerRequestStatuses.RepliedApprovals)
                 {
-                  dynamicObject.SpeakerCongregation = congregation.CongregationGetName(publicSpeakerRequest.RequestedCongregationID, null);
+                  dynamicObject.SpeakerCongregation = congregation.GetCongregationNameForAssignment(publicSpeakerRequest.RequestedCongregationID, null);
                   // OutlineName first holds the status text. The branches below prefix it with the
                   // outline number, for example "45 " + status.
                   dynamicObject.OutlineName = HelperMethods.GetPublicSpeakerRequestStatusText(congregation, publicSpeakerRequest, false);
@@ -92,14 +92,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                   if (publicSpeakerRequest.PublicSpeakerRequestApprovals.Count() == 1)
                   {
                     PublicSpeakerRequestApproval publicSpeakerRequestApproval = publicSpeakerRequest.PublicSpeakerRequestApprovals.First();
-                    dynamicObject.Speaker = congregation.SpeakerGetName(publicSpeakerRequestApproval.SpeakerID, publicSpeakerRequest.RequestedCongregationID, NameFormat.FullName, null);
+                    dynamicObject.Speaker = congregation.GetSpeakerDisplayName(publicSpeakerRequestApproval.SpeakerID, publicSpeakerRequest.RequestedCongregationID, NameFormat.FullName, null);
                     dynamicObject.OutlineNumber = publicSpeakerRequestApproval.Outline;
                     dynamicObject.OutlineName = publicSpeakerRequestApproval.Outline.ToString() + " " + dynamicObject.OutlineName;
                   }
                   else if (publicSpeakerRequest.RequestedSpeakersAndOutlines.Count() == 1)
                   {
-                    Speaker requestedSpeaker = publicSpeakerRequest.RequestedSpeakersAndOutlines.First();
-                    dynamicObject.Speaker = congregation.SpeakerGetName(requestedSpeaker.SpeakerID, publicSpeakerRequest.RequestedCongregationID, NameFormat.FullName, null);
+                    SpeakerOutlines requestedSpeaker = publicSpeakerRequest.RequestedSpeakersAndOutlines.First();
+                    dynamicObject.Speaker = congregation.GetSpeakerDisplayName(requestedSpeaker.SpeakerID, publicSpeakerRequest.RequestedCongregationID, NameFormat.FullName, null);
                     // OutlineNumber may stay null when the requested speaker has no outlines,
                     // which leaves OutlineName starting with a space.
                     dynamicObject.OutlineNumber = requestedSpeaker.Outlines.FirstOrDefault();
@@ -116,21 +116,21 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // OutlineNumber and OutlineName
             if (publicSpeakerAssignment is not null)
             {
-              dynamicObject.SpeakerCongregation = !string.IsNullOrWhiteSpace(publicSpeakerAssignment.OtherCongregationName) ? publicSpeakerAssignment.OtherCongregationName : congregation.CongregationGetName(publicSpeakerAssignment.PublicSpeakerCongregationID, publicSpeakerAssignment);
+              dynamicObject.SpeakerCongregation = !string.IsNullOrWhiteSpace(publicSpeakerAssignment.OtherCongregationName) ? publicSpeakerAssignment.OtherCongregationName : congregation.GetCongregationNameForAssignment(publicSpeakerAssignment.PublicSpeakerCongregationID, publicSpeakerAssignment);
               // A speaker from this congregation is named from its own members. A visiting speaker
               // is looked up in their congregation's speaker list.
               dynamicObject.Speaker =
                 publicSpeakerAssignment.PublicSpeakerCongregationID == congregation.Congregation.ID
-                ? congregation.CongregationGetYourName(publicSpeakerAssignment.UserID, NameFormat.FullName, false)
-                : congregation.SpeakerGetName(publicSpeakerAssignment.UserID, publicSpeakerAssignment.PublicSpeakerCongregationID, NameFormat.FullName, publicSpeakerAssignment);
+                ? congregation.GetPersonLabel(publicSpeakerAssignment.UserID, NameFormat.FullName, false)
+                : congregation.GetSpeakerDisplayName(publicSpeakerAssignment.UserID, publicSpeakerAssignment.PublicSpeakerCongregationID, NameFormat.FullName, publicSpeakerAssignment);
               dynamicObject.OutlineNumber = publicSpeakerAssignment.OutlineNumber;
               dynamicObject.OutlineName = !string.IsNullOrWhiteSpace(publicSpeakerAssignment.OutlineName) ? publicSpeakerAssignment.OutlineName :
-                congregation.OutlineTitle(DateTime.MinValue, publicSpeakerAssignment, true, false);
+                congregation.GetOutlineDisplayText(DateTime.MinValue, publicSpeakerAssignment, true, false);
               // Local speakers get their talk status, and visiting speakers get their hospitality
               // status.
               defaultRequestStatus = publicSpeakerAssignment.PublicSpeakerCongregationID == congregation.Congregation.ID 
-                ? congregation.GetSpeakerTalkStatus(publicSpeakerAssignment.UserID) 
-                : congregation.SpeakerGetHospitalityStatus(publicSpeakerAssignment.UserID);
+                ? congregation.GetSpeakerTalkStatus(publicSpeakerAssignment) 
+                : congregation.SpeakerGetHospitalityStatus(publicSpeakerAssignment);
             }
 
             dynamicObject.OpeningSong = weekendMeetingSchedule?.OpeningSong;
@@ -140,39 +140,39 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             dynamicObject.OtherGroupID = languageGroup.ID != -2 ? languageGroup.ID : 0;
             
             // Chairman
-            Assignment assignment1 = congregation.AssignmentsList.FirstOrDefault(x => x.OtherGroupID == languageGroup.ID && 
+            Assignment assignment1 = congregation.AssignmentsList.FirstOrDefault(x => x.LanguageGroupID == languageGroup.ID && 
             x.AssignmentType == AssignmentType.Chairman && 
-            saturdayDate <= SaturdayDateToIncludeCalculation(x.StartDate) && 
-            saturdayDate >= SaturdayDateToIncludeCalculation(x.EndDate));
-            dynamicObject.Chairman = congregation.UserGetName(assignment1);
+            saturdayDate <= SaturdayDateToIncludeCalculation(x.Date) && 
+            saturdayDate >= SaturdayDateToIncludeCalculation(x.Date));
+            dynamicObject.Chairman = congregation.GetAssignmentAssigneeName(assignment1);
 
             // Opening Prayer
-            Assignment assignment2 = congregation.AssignmentsList.FirstOrDefault(x => x.OtherGroupID == languageGroup.ID && 
+            Assignment assignment2 = congregation.AssignmentsList.FirstOrDefault(x => x.LanguageGroupID == languageGroup.ID && 
             x.AssignmentType == AssignmentType.OpeningPrayer && 
-            saturdayDate <= SaturdayDateToIncludeCalculation(x.StartDate) && 
-            saturdayDate >= SaturdayDateToIncludeCalculation(x.EndDate));
-            dynamicObject.OpeningPrayer = congregation.UserGetName(assignment2);
+            saturdayDate <= SaturdayDateToIncludeCalculation(x.Date) && 
+            saturdayDate >= SaturdayDateToIncludeCalculation(x.Date));
+            dynamicObject.OpeningPrayer = congregation.GetAssignmentAssigneeName(assignment2);
 
             // Concluding Prayer
-            Assignment assignment3 = congregation.AssignmentsList.FirstOrDefault(x => x.OtherGroupID == languageGroup.ID && 
+            Assignment assignment3 = congregation.AssignmentsList.FirstOrDefault(x => x.LanguageGroupID == languageGroup.ID && 
             x.AssignmentType == AssignmentType.ConcludingPrayer && 
-            saturdayDate <= SaturdayDateToIncludeCalculation(x.StartDate) && 
-            saturdayDate >= SaturdayDateToIncludeCalculation(x.EndDate));
-            dynamicObject.ConcludingPrayer = congregation.UserGetName(assignment3);
+            saturdayDate <= SaturdayDateToIncludeCalculation(x.Date) && 
+            saturdayDate >= SaturdayDateToIncludeCalculation(x.Date));
+            dynamicObject.ConcludingPrayer = congregation.GetAssignmentAssigneeName(assignment3);
 
             // WE Bible Reader
-            Assignment assignment4 = congregation.AssignmentsList.FirstOrDefault(x => x.OtherGroupID == languageGroup.ID && 
+            Assignment assignment4 = congregation.AssignmentsList.FirstOrDefault(x => x.LanguageGroupID == languageGroup.ID && 
             x.AssignmentType == AssignmentType.WEBibleReader && 
-            saturdayDate <= SaturdayDateToIncludeCalculation(x.StartDate) && 
-            saturdayDate >= SaturdayDateToIncludeCalculation(x.EndDate));
-            dynamicObject.WEBibleReader = congregation.UserGetName(assignment4);
+            saturdayDate <= SaturdayDateToIncludeCalculation(x.Date) && 
+            saturdayDate >= SaturdayDateToIncludeCalculation(x.Date));
+            dynamicObject.WEBibleReader = congregation.GetAssignmentAssigneeName(assignment4);
 
             // Hospitality
-            Assignment assignment5 = congregation.AssignmentsList.FirstOrDefault(x => x.OtherGroupID == languageGroup.ID && 
+            Assignment assignment5 = congregation.AssignmentsList.FirstOrDefault(x => x.LanguageGroupID == languageGroup.ID && 
             x.AssignmentType == AssignmentType.Hospitality && 
-            saturdayDate <= SaturdayDateToIncludeCalculation(x.StartDate) && 
-            saturdayDate >= SaturdayDateToIncludeCalculation(x.EndDate));
-            dynamicObject.Hospitality = congregation.UserGetName(assignment5);
+            saturdayDate <= SaturdayDateToIncludeCalculation(x.Date) && 
+            saturdayDate >= SaturdayDateToIncludeCalculation(x.Date));
+            dynamicObject.Hospitality = congregation.GetAssignmentAssigneeName(assignment5);
             dynamicObject.PublicNotes = weekendMeetingSchedule?.PublicNotes ?? string.Empty;
             // A missing schedule gives status 0 cast to ConfirmationStatuses.
             dynamicObject.HospitalityStatus = ((ConfirmationStatuses)(weekendMeetingSchedule?.HospitalityStatus ?? 0)).ToString();

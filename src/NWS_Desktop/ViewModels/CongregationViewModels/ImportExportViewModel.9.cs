@@ -35,7 +35,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // Only active territories are exported when no single territory is given, ordered
                 // by suffix and then number, so the file groups territories the same way on every
                 // export.
-                territoriesList = bhde.TerritoriesList.Where(x => x.IsInactive == false).OrderBy(x => x.Suffix).ThenBy(x => x.Number).ToList();
+                territoriesList = bhde.TerritoriesList.Where(x => x.Deleted == false).OrderBy(x => x.Suffix).ThenBy(x => x.Number).ToList();
             }            
 
             var territoryAddressesList = new List<dynamic>();
@@ -70,7 +70,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         territoryAddressesList.Add(new
                         {
                             TerritoryID = territoryAddress.TerritoryID,
-                            TerritoryNumber = bhde.GetTerritoryNumberLine(0, congregationTerritory),
+                            TerritoryNumber = bhde.GetTerritoryCodeAndName(0, congregationTerritory),
                             Suffix = congregationTerritory.Suffix,
                             TerritoryCategoryCode = bhde.GetCategoryCode(congregationTerritory.CategoryID),
                             TerritoryCategory = bhde.GetCategoryName(congregationTerritory.CategoryID),
@@ -109,7 +109,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         territoryAddressesList.Add(new
                         {
                             TerritoryID = territoryAddressApartment.TerritoryID,
-                            TerritoryNumber = bhde.GetTerritoryNumberLine(0, congregationTerritory),
+                            TerritoryNumber = bhde.GetTerritoryCodeAndName(0, congregationTerritory),
                             Suffix = congregationTerritory.Suffix,
                             TerritoryCategoryCode = bhde.GetCategoryCode(congregationTerritory.CategoryID),
                             TerritoryCategory = bhde.GetCategoryName(congregationTerritory.CategoryID),
@@ -204,19 +204,19 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 // Assignments within each territory are ordered by start date, so each territory's
                 // history reads oldest first.
-                assignments.AddRange(bhde.TerritoryAssignmentsList.Where(x => x.TerritoryID == congregationTerritory.ID).OrderBy(x => x.StartDate).Select(territoryAssignment => new
+                assignments.AddRange(bhde.TerritoryAssignmentsList.Where(x => x.TerritoryID == congregationTerritory.ID).OrderBy(x => x.DateAssigned).Select(territoryAssignment => new
                 {
                     TerritoryID = congregationTerritory.ID,
-                    TerritoryNumber = bhde.GetTerritoryNumberLine(0, congregationTerritory),
+                    TerritoryNumber = bhde.GetTerritoryCodeAndName(0, congregationTerritory),
                     TerritoryCategory = bhde.GetCategoryCode(congregationTerritory.CategoryID),
-                    PersonID = territoryAssignment.PersonID == 0 ? territoryAssignment.GroupID : territoryAssignment.PersonID,
-                    AssignmentType = territoryAssignment.PersonID == 0 ?  1 : 0,
-                    PersonName = territoryAssignment.PersonID == 0 ? bhde.GetGroupName(territoryAssignment.GroupID) : bhde.GetPersonLabel(territoryAssignment.PersonID, NameFormat.FullNameComma, false),
-                    StartDate = territoryAssignment.StartDate.ToString(bhde.Settings.ShortDateFormat),
-                    EndDate = territoryAssignment.EndDate == null ? string.Empty : territoryAssignment.EndDate.Value.ToString(bhde.Settings.ShortDateFormat),
+                    PersonID = territoryAssignment.PublisherID == 0 ? territoryAssignment.FieldServiceGroupID : territoryAssignment.PublisherID,
+                    AssignmentType = territoryAssignment.PublisherID == 0 ?  1 : 0,
+                    PersonName = territoryAssignment.PublisherID == 0 ? bhde.GetFieldServiceGroupName(territoryAssignment.FieldServiceGroupID) : bhde.GetPersonLabel(territoryAssignment.PublisherID, NameFormat.FullNameComma, false),
+                    StartDate = territoryAssignment.DateAssigned?.ToString(bhde.Settings.ShortDateFormat),
+                    EndDate = territoryAssignment.DateCompleted == null ? string.Empty : territoryAssignment.DateCompleted.Value.ToString(bhde.Settings.ShortDateFormat),
                     NoCoverage = territoryAssignment.NoCoverage,
                     PrintCard = territoryAssignment.PrintPhysicalCard,
-                    Notes = territoryAssignment.Notes,
+                    Notes = territoryAssignment.NotesForTerritoryServant,
                     ShowOutForServiceReport = territoryAssignment.ShowOutForServiceReport,
                     HasOtherDate = territoryAssignment.HasOtherDate,
                     NotificationSent = territoryAssignment.NotificationSent,
@@ -273,7 +273,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // The file name includes the congregation ID and uses the "nwp" extension, unlike the
             // CSV exports.
-            string message = ExportMaintenanceCategoriesAndTasksToNWSchedulerFile(bhde.GetFilePathToExportTo("CongregationID_" + bhde.User.CongregationID + "_MaintenanceCategoriesAndTasks", "nwp"));
+            string message = ExportMaintenanceCategoriesAndTasksToNWSchedulerFile(bhde.GetFilePathToExportTo("CongregationID_" + bhde.Congregation.ID + "_MaintenanceCategoriesAndTasks", "nwp"));
             if (string.IsNullOrWhiteSpace(message))
             {
                 await Task.Run(() => bhde.AdministrationViewModel.CreateAdministrationLog(bhde.AdministrationViewModel.Administration_Log_TerritoryText, AdministrationViewModel.LogMessage_UserExportedData(bhde, bhde.User, "Maintenance Categories And Tasks to NWScheduler")));
@@ -289,7 +289,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         public async void ExportMaintenanceAssignmentsToNWSchedulerExecute()
         {
-            string message = ExportMaintenanceAssignmentsToNWSchedulerFile(bhde.GetFilePathToExportTo("CongregationID_" + bhde.User.CongregationID + "_MaintenanceAssignments", "csv"));
+            string message = ExportMaintenanceAssignmentsToNWSchedulerFile(bhde.GetFilePathToExportTo("CongregationID_" + bhde.Congregation.ID + "_MaintenanceAssignments", "csv"));
             if (string.IsNullOrWhiteSpace(message))
             {
                 await Task.Run(() => bhde.AdministrationViewModel.CreateAdministrationLog(bhde.AdministrationViewModel.Administration_Log_TerritoryText, AdministrationViewModel.LogMessage_UserExportedData(bhde, bhde.User, "Maintenance Assignments to NWScheduler")));
@@ -392,7 +392,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // out.
             var maintenanceAssignmentsList = bhde.DutiesList.Where(x => x.DateAssigned != null && x.DateAssigned.Value.Date > DateTime.Now.Date).Select(id => new
             {
-                TaskName = id.TaskName,
+                TaskName = bhde.GetTaskName(id.MaintenanceTaskID),
                 AssignToType = id.AssignToType,
                 AssignToTypePublisherEmailString = id.AssignToType == AssignToTypes.Publisher ? bhde.GetPersonDetail(id.assignToID, PersonDetailTypes.Email) : string.Empty,
                 AssignToTypeGroupsEmailsString = id.AssignToType == AssignToTypes.Group ? bhde.GetNWDMGroupEmailsString(id.assignToID, true) : string.Empty,

@@ -1,0 +1,7 @@
+namespace NWS_Desktop.Helpers
+{
+    public static class Consts
+    {
+        public const string CSVFilter = "CSV files (*.csv)|*.csv";
+    }
+}

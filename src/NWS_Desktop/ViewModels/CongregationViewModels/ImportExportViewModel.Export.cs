@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using MicroMvvm;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
+
+namespace NWS_Desktop.ViewModels.CongregationViewModels
+{
+    /// <summary>
+    /// The members the export commands of the other pieces call: the circuit overseer and
+    /// congregation file exports, the cells of the persons CSV and the Zoom Decks files.
+    /// </summary>
+    public partial class ImportExportViewModel : ObservableObject
+    {
+        /// <summary>
+        /// Import and export are shown to a user who may edit the congregation's administration,
+        /// so an import that unlocks all access shows them.
+        /// </summary>
+        public Visibility ImportExportVisibility => bhde.UserAccess?.CongregationAdministration == ViewAccessTypes.Edit ? Visibility.Visible : Visibility.Collapsed;
+
+        private void ExportForCircuitOverseerCircuitAssistantCommandAction() => RunExportWithFlag(false);
+
+        private void ExportForCircuitOverseerCircuitManagerCommandAction() => RunExportWithFlag(true);
+
+        /// <summary>
+        /// The circuit overseer's file is the congregation's encrypted backup marked as exported
+        /// for the CO. The flag only chose the folder the picker started in.
+        /// </summary>
+        private string ExportForCircuitOverseerGeneral(string filePath, bool exportWithPin) => ExportEncryptedBackup(filePath);
+
+        /// <summary>
+        /// The congregation file for the Kingdom Hall committee is the persons transfer file of every
+        /// person, with the reports and emergency contacts the options include.
+        /// </summary>
+        private string ExportCongregationToNWSConCommand(string filePath) => WriteNWSchedulerFile(filePath, bhde.PersonsList.ToList());
+
+        /// <summary>
+        /// Gives every person a publisher report for each month of the record-keeping range that
+        /// lacks one, so the exported data holds a cell for every month.
+        /// </summary>
+        private void LoadMonthDynamicCELLS(IEnumerable<Person> persons, int serviceYearStartMonth)
+        {
+            foreach (var xPerson in persons.ToList())
+            {
+                bhde.AddMissingPublisherReportMonths(xPerson);
+            }
+        }
+
+        private string ExportPersonsMiscToCsvReturnDataGender(Gender gender) => ExportPersonsMiscToCsvReturnDataOnlyTrueValue(gender == Gender.Male, bhde.ProgramUI.Miscellaneous_Male);
+
+        private static string ExportPersonsMiscToCsvReturnDataOnlyTrueValue(bool value, string caption) => value ? caption : string.Empty;
+
+        /// <summary>
+        /// Adds the trimmed entries of a list kept as one text, separated by semicolons, to the
+        /// values; true when there is any.
+        /// </summary>
+        private static bool CSVExportFromList(string list, List<string> values)
+        {
+            values.AddRange(list.Split(ProgramConstants.L_CHR_SEM).Select(a => a.Trim()).Where(a => a.Length > 0));
+            return values.Count > 0;
+        }
+
+        /// <summary>
+        /// Writes the maintenance categories and tasks files into the folder, creating it.
+        /// </summary>
+        private string ExportForZoomDecksMaintenance(string folder, string categoriesFile, string tasksFile)
+        {
+            Directory.CreateDirectory(folder);
+            return ExportMaintenanceCategoriesAndTasksToCSVExecute(folder + Path.DirectorySeparatorChar, categoriesFile, tasksFile);
+        }
+
+        /// <summary>
+        /// Writes the congregation's public speakers: for the own congregation its persons who give
+        /// talks away, for a neighbour congregation the public speakers filed under it.
+        /// </summary>
+        private string ExportCSVForZoomDecksSpeakers(string fileName, PublicSpeakerCongregation congregation)
+        {
+            var xSpeakers = congregation.ID == bhde.Congregation.ID ? bhde.PersonsListHere.Where(a => a.UseForPublicTalksAway) : bhde.PublicSpeakersList.Where(a => a.CongregationID == congregation.ID);
+            return WritePublicSpeakersCsv(fileName, xSpeakers.OrderBy(a => a.LastName).ToList(), congregation);
+        }
+    }
+}

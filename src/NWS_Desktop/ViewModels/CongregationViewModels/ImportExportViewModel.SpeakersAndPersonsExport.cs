@@ -1,0 +1,94 @@
+using MicroMvvm;
+using Newtonsoft.Json;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace NWS_Desktop.ViewModels.CongregationViewModels
+{
+    /// <summary>
+    /// The members the person, public speaker, schedule, maintenance and workbook export commands
+    /// call.
+    /// </summary>
+    public partial class ImportExportViewModel : ObservableObject
+    {
+        /// <summary>
+        /// The layout of the person address export: index 0 writes names and addresses, index 1
+        /// names and coordinates.
+        /// </summary>
+        public bool[] ExportAddressType { get; } = { true, false };
+
+        /// <summary>
+        /// The address language can be chosen when the congregation keeps a language on its
+        /// addresses.
+        /// </summary>
+        public bool ShowExportAddressLanguage => bhde.CongregationTerritory.EnableAddressLanguageNWScheduler;
+
+        /// <summary>
+        /// The language of the addresses to export; -1 exports every language.
+        /// </summary>
+        public int SelectedExportAddressLanguageID { get; set; } = -1;
+
+        /// <summary>
+        /// The data the weekend schedule export reads.
+        /// </summary>
+        private CongregationDataViewModel CongregationsWrapper => bhde;
+
+        /// <summary>
+        /// Weekend assignments are kept by the Saturday of their week.
+        /// </summary>
+        private static DateTime SaturdayDateToIncludeCalculation(DateTime date) => HelperMethods.GetSaturdayOfWeek(date);
+
+        /// <summary>
+        /// Writes the persons for the Kingdom Hall Scheduler into the export folder.
+        /// </summary>
+        private string WritePersonsToFolder(object congregation, List<Person> persons, string folderPath) => ExportPersonsToPath(folderPath, persons);
+
+        /// <summary>
+        /// Writes the given persons, speakers or not, as this congregation's away speakers in the
+        /// public speaker file that NW Scheduler reads.
+        /// </summary>
+        private async void sPublicSpeakerswithNonSpeakers(List<Person> persons)
+        {
+            PublicSpeakerCongregation congregation = bhde.PublicSpeakerCongregationsWithSelf.FirstOrDefault(a => a.ID == bhde.Congregation.ID);
+            string fileName = Path.ChangeExtension(bhde.PublicSpeakerFileDestination(bhde.PublicSpeakersFilepathReport, bhde.PublicSpeakersFilenameReport, bhde.Congregation.Name), ".nws");
+            if (await bhde.HasOverwrittenFile(a => SavePublicSpeakersCopy(a, persons, congregation), fileName, ".nws", bhde.ProgramUI.ExportPublicSpeakers, 43))
+                bhde.PublicSpeakersFilepathReport = Path.GetDirectoryName(fileName);
+        }
+
+        /// <summary>
+        /// Writes the weekend schedule with its public talks and assignments as CSV, named after the
+        /// chosen congregation.
+        /// </summary>
+        private async void sPublicTalkSchedule(PublicSpeakerCongregation congregation)
+        {
+            string fileName = bhde.PublicSpeakerFileDestination(bhde.PublicSpeakersFilepathReport, string.Empty, (congregation?.Name ?? bhde.Congregation.Name) + " " + bhde.ProgramUI.PublicTalkSchedule);
+            await bhde.HasOverwrittenFile(ExportSchedulingAndAssignmentHistory, fileName, ".csv", bhde.ProgramUI.ExportCSV, 43);
+        }
+
+        /// <summary>
+        /// Writes the maintenance categories and tasks as one JSON file for NW Scheduler.
+        /// </summary>
+        private string ExportMaintenanceCategoriesAndTasksToNWSchedulerFile(string filePath)
+        {
+            try
+            {
+                File.WriteAllText(filePath, JsonConvert.SerializeObject(new { Categories = bhde.MaintenanceTaskCategoriesList, Tasks = bhde.MaintenanceTasksList }));
+                return string.Empty;
+            }
+            catch (IOException)
+            {
+                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose + Environment.NewLine + Environment.NewLine;
+            }
+            catch (Exception ex)
+            {
+                return ex + Environment.NewLine + Environment.NewLine;
+            }
+        }
+
+        private string ExportMaintenanceAssignmentsToNWSchedulerFile(string filePath) => WriteMaintenanceAssignmentsToCSV(filePath, string.Empty);
+    }
+}
