@@ -8,5 +8,12 @@ namespace System.Windows.Media
 {
     public abstract class Brush { }
 
-    public class BrushConverter { }
+    public class BrushConverter : System.ComponentModel.TypeConverter { }
+
+    public sealed class SolidColorBrush : Brush { }
+
+    public static class Brushes
+    {
+        public static SolidColorBrush Black { get; } = new SolidColorBrush();
+    }
 }

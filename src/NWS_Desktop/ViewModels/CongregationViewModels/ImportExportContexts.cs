@@ -44,22 +44,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             internal Task RefreshProgram() => ViewModel.ClearAllTables();
 
             /// <summary>Imports the chosen data types from the KHS data file, as the KHS import does, into one log.</summary>
-            internal string BuildAssignmentsExport()
-            {
-                string log = string.Empty;
-                if (DataTypes.Contains(ImportDataType.Persons))
-                    log += ViewModel.ImportCsvPersons(LookupKey);
-                // The fourth entry of KHSDataToImportTypes is circuits, congregations and speakers.
-                if (DataTypes.Exists(dataType => (int)dataType == 3 || dataType == ImportDataType.Weekend))
-                    log += ViewModel.ImportPublicSpeakerList(LookupKey, ViewModel.SelectedPublicSpeakerCongregation);
-                if (DataTypes.Contains(ImportDataType.PublisherRecords))
-                    log += ViewModel.BuildKhsImportReport(File.ReadAllText(LookupKey), ViewModel.SelectedDateTime);
-                if (DataTypes.Contains(ImportDataType.EmergencyContacts))
-                    log += ViewModel.BuildEmergencyContactsImportLog(File.ReadAllText(LookupKey));
-                if (DataTypes.Contains(ImportDataType.Students))
-                    log += ViewModel.ImportCLMScheduleFromText(LookupKey);
-                return log;
-            }
+            internal string BuildAssignmentsExport() => ViewModel.ImportKhsDataTypes(LookupKey, DataTypes);
 
             /// <summary>The KHS data file could not be read.</summary>
             internal void ShowError() => ViewModel.ShowCannotOpenFile(LookupKey);

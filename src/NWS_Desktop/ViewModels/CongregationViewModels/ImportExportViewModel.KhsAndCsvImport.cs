@@ -39,24 +39,29 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private async void ImportKhsDataAsync(string fileName, List<ImportDataType> dataTypes)
         {
-            await RunImportAsync(() =>
-            {
-                string log = string.Empty;
-                if (dataTypes.Contains(ImportDataType.Persons))
-                    log += ImportCsvPersons(fileName);
-                // The fourth entry of KHSDataToImportTypes is circuits, congregations and speakers;
-                // the weekend entry needs the speakers too.
-                if (dataTypes.Any(dataType => (int)dataType == 3 || dataType == ImportDataType.Weekend))
-                    log += ImportPublicSpeakerList(fileName, SelectedPublicSpeakerCongregation);
-                if (dataTypes.Contains(ImportDataType.PublisherRecords))
-                    log += BuildKhsImportReport(File.ReadAllText(fileName), SelectedDateTime);
-                if (dataTypes.Contains(ImportDataType.EmergencyContacts))
-                    log += BuildEmergencyContactsImportLog(File.ReadAllText(fileName));
-                // The student entry is the Life and Ministry Meeting schedule.
-                if (dataTypes.Contains(ImportDataType.Students))
-                    log += ImportCLMScheduleFromText(fileName);
-                return log;
-            }, nameof(ImportKhsDataAsync));
+            await RunImportAsync(() => ImportKhsDataTypes(fileName, dataTypes), nameof(ImportKhsDataAsync));
+        }
+
+        /// <summary>
+        /// The import of each chosen data type from the KHS data file, one after another; returns the log.
+        /// </summary>
+        private string ImportKhsDataTypes(string fileName, List<ImportDataType> dataTypes)
+        {
+            string log = string.Empty;
+            if (dataTypes.Contains(ImportDataType.Persons))
+                log += ImportCsvPersons(fileName);
+            // The fourth entry of KHSDataToImportTypes is circuits, congregations and speakers;
+            // the weekend entry needs the speakers too.
+            if (dataTypes.Any(dataType => (int)dataType == 3 || dataType == ImportDataType.Weekend))
+                log += ImportPublicSpeakerList(fileName, SelectedPublicSpeakerCongregation);
+            if (dataTypes.Contains(ImportDataType.PublisherRecords))
+                log += BuildKhsImportReport(File.ReadAllText(fileName), SelectedDateTime);
+            if (dataTypes.Contains(ImportDataType.EmergencyContacts))
+                log += BuildEmergencyContactsImportLog(File.ReadAllText(fileName));
+            // The student entry is the Life and Ministry Meeting schedule.
+            if (dataTypes.Contains(ImportDataType.Students))
+                log += ImportCLMScheduleFromText(fileName);
+            return log;
         }
 
         /// <summary>

@@ -103,26 +103,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private string bhok(string fileName)
         {
-            (string log, List<PublisherRecordCSV> records) = DataImporterCSV.ImportFieldServiceFromCSV(fileName);
-            foreach (PublisherRecordCSV record in records)
-            {
-                int personID = record.PersonID ?? 0;
-                if (personID <= 0)
-                {
-                    personID = bhde.PersonsListHere.FirstOrDefault(p => p.FirstName == record.FirstName && p.LastName == record.LastName)?.ID ?? 0;
-                }
-                log += Environment.NewLine + ImportOperations.ImportPublisherReport(bhde, new PublisherReport
-                {
-                    PersonID = personID,
-                    Date = record.Date,
-                    SharedInMinistry = record.SharedInMinistry,
-                    Hours = record.Hours,
-                    BibleStudies = record.BibleStudies,
-                    Credit = record.Credit,
-                    Remarks = record.Remarks
-                });
-            }
-            return log;
+            ImportExportCSV.ReadCSV_LocalReports(fileName, bhde, out ImportCSVResult result);
+            return result.ImportStatus;
         }
     }
 }
