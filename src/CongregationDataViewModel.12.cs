@@ -21,6 +21,9 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             bool personUpdated = false;
             bool completedSuccessfully = Application.Current.Dispatcher.Invoke(() =>
             {
+                // Callers save a new person with isAdding false too (the persons editor, the
+                // importers, restore, the sample congregation): one whose ID is not yet held is added.
+                isAdding |= !Persons.Any(a => a.ID == p.ID);
                 if (isAdding)
                 {
                     // New persons are subscribed here, and the subscription is what drives

@@ -486,7 +486,7 @@ public static class EncryptionHelper
 
 			// Read decrypted data
 			var decryptedBytes = new byte[encryptedBytes.Length];
-			var decryptedByteCount = cryptoStream.Read(decryptedBytes, 0, decryptedBytes.Length);
+			var decryptedByteCount = cryptoStream.ReadAtLeast(decryptedBytes, decryptedBytes.Length, false);
 
 			memoryStream.Close();
 			cryptoStream.Close();
@@ -532,7 +532,7 @@ public static class EncryptionHelper
 
 			// Read decrypted data
 			var decryptedBytes = new byte[encryptedBytes.Length];
-			var decryptedByteCount = cryptoStream.Read(decryptedBytes, 0, decryptedBytes.Length);
+			var decryptedByteCount = cryptoStream.ReadAtLeast(decryptedBytes, decryptedBytes.Length, false);
 
 			memoryStream.Close();
 			cryptoStream.Close();
@@ -578,7 +578,7 @@ public static class EncryptionHelper
 
 			// Read decrypted data
 			var decryptedBytes = new byte[encryptedBytes.Length];
-			var decryptedByteCount = cryptoStream.Read(decryptedBytes, 0, decryptedBytes.Length);
+			var decryptedByteCount = cryptoStream.ReadAtLeast(decryptedBytes, decryptedBytes.Length, false);
 
 			memoryStream.Close();
 			cryptoStream.Close();

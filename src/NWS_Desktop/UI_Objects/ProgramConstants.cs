@@ -390,7 +390,7 @@ namespace NWS_Desktop.UI_Objects
         public static readonly string UPDATES_FOLDER = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\NW Scheduler\Updates";
         public static readonly string MINOR_UPDATES_FOLDER = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\NW Scheduler\Updates\Minor";
         public static readonly string AUTOMATIC_BACKUP_FOLDER = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\NW Scheduler\Automatic Backup";
-        public static readonly string TEMP_FOLDER = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\NW Scheduler\Temp";
+        public static readonly string TEMP_FOLDER = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"NW Scheduler", @"Temp") + Path.DirectorySeparatorChar; // ends with the separator: files in it are named TEMP_FOLDER + file name
         public static readonly string DIAGNOSTIC_LOGS_FOLDER = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"NW Scheduler", @"Logs", @"DeletedDiagnostic\");
         public const string INCOMPLETE_FILE_REMOVED = "{0} incomplete line(s) of an unfinished frame removed";
         public static string DIAGNOSTIC_GAP(string detail, DateTime time = default) => "Gap in the diagnostic log: " + detail + (time == default ? string.Empty : " (" + time.ToString("u") + ")");

@@ -12,6 +12,10 @@ namespace System.Windows.Threading
         public void Invoke(Action callback) => callback();
 
         public TResult Invoke<TResult>(Func<TResult> callback) => callback();
+
+        public bool HasShutdownStarted => false;
+
+        public bool HasShutdownFinished => false;
     }
 
     /// <summary>No dispatcher loop runs in the tests, so a timer is started and stopped but never ticks.</summary>
