@@ -368,7 +368,7 @@ public sealed partial class DataFileLoader
 						string data = System.IO.File.ReadAllText(UI_Objects.ProgramConstants.UPDATES_FOLDER + UI_Objects.ProgramConstants.EXPORT_PUBLIC_SPEAKER_CONGREGATIONS_FILENAME);
 						// A failed decryption leaves the list empty rather than null. The package
 						// is still reported as successful with an empty error string.
-						var decryptedSpeakerCongregations = EncryptionHelper.DecryptArgon2idAES256_Auto(data, appContext.Config.PUBLIC_SPEAKERS_TRANSFER_KEY, string.Empty);
+						var decryptedSpeakerCongregations = EncryptionHelper.DecryptArgon2idAES256_Auto(data, appContext.Config.PUBLIC_SPEAKERS_TRANSFER_KEY, "localData");
 						if (decryptedSpeakerCongregations.IsSuccess())
 						{
 							PublicSpeakersCongregations = JsonConvert.DeserializeObject<List<PublicSpeakerCongregation>>(decryptedSpeakerCongregations.Value)!;
@@ -378,7 +378,7 @@ public sealed partial class DataFileLoader
 						// file is. If it is absent, ReadAllText throws and the catch returns the
 						// exception text.
 						data = System.IO.File.ReadAllText(UI_Objects.ProgramConstants.UPDATES_FOLDER + UI_Objects.ProgramConstants.EXPORT_PUBLIC_SPEAKERS_FILENAME);
-						var decryptedSpeakers = EncryptionHelper.DecryptArgon2idAES256_Auto(data, appContext.Config.PUBLIC_SPEAKERS_TRANSFER_KEY, string.Empty);
+						var decryptedSpeakers = EncryptionHelper.DecryptArgon2idAES256_Auto(data, appContext.Config.PUBLIC_SPEAKERS_TRANSFER_KEY, "localData");
 						if (decryptedSpeakers.IsSuccess())
 						{
 							PublicSpeakers = JsonConvert.DeserializeObject<List<Person>>(decryptedSpeakers.Value, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore })!;

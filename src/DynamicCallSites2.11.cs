@@ -19,11 +19,11 @@ internal static partial class DynamicCallSites2 {
         try {
             List<dynamic> records = HelperMethods.GetCSVRecords(csvFilePath);
             foreach ( dynamic record in records ) {
-                // Reset per row so a row without a Category column is skipped instead of reusing
+                // Reset per row so a row without a CategoryName column is skipped instead of reusing
                 // the previous row's name.
                 tmpValue = string.Empty;
-                if ( HelperMethods.HasProperty(record, "Category") ) {
-                    tmpValue = record.Category;
+                if ( HelperMethods.HasProperty(record, "categoryname") ) {
+                    tmpValue = record.categoryname;
                 }
                 // Blank or whitespace-only names are skipped and consume no ID, so numbering stays
                 // contiguous.

@@ -387,7 +387,7 @@ namespace NWS_Desktop.UI_Objects
         public static readonly string MY_DATA_FOLDER = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\NW Scheduler\MyData";                             // this is the main folder containing the sqlite3 .data files
         public static readonly string MY_TEMPLATES_FOLDER = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\NW Scheduler\MyTemplates";
         public static readonly string IB_ATTACHMENTS_FOLDER = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\NW Scheduler\MyAttachments";
-        public static readonly string UPDATES_FOLDER = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\NW Scheduler\Updates";
+        public static readonly string UPDATES_FOLDER = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"NW Scheduler", @"Updates") + Path.DirectorySeparatorChar; // ends with the separator: files in it are named UPDATES_FOLDER + file name
         public static readonly string MINOR_UPDATES_FOLDER = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\NW Scheduler\Updates\Minor";
         public static readonly string AUTOMATIC_BACKUP_FOLDER = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\NW Scheduler\Automatic Backup";
         public static readonly string TEMP_FOLDER = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"NW Scheduler", @"Temp") + Path.DirectorySeparatorChar; // ends with the separator: files in it are named TEMP_FOLDER + file name

@@ -215,9 +215,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             if (openFileDialog.ShowDialog() == true)
             {
-                // The file is read on the calling thread. Only the import and the log building run
-                // on a worker thread.
-                string content = File.ReadAllText(openFileDialog.FileName);
+                // The import and the log building run on a worker thread.
+                string content = openFileDialog.FileName;
 
                 // The progress indicator is shown while the import runs and is hidden once the log
                 // is ready.
@@ -461,7 +460,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 var output = await Task.Run(() =>
                 {
-                    return BuildPublicSpeakersImportLog(content);
+                    return BuildPublicSpeakersImportLog(openFileDialog.FileName);
                 });
 
                 bhde.LogoProgressShown = false;
@@ -584,7 +583,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 var output = await Task.Run(() =>
                 {
-                    return BuildNeighborCongregationsCsvLog(content, obj);
+                    return BuildNeighborCongregationsCsvLog(openFileDialog.FileName, obj);
                 });
 
                 bhde.LogoProgressShown = false;

@@ -55,9 +55,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             if (dataTypes.Any(dataType => (int)dataType == 3 || dataType == ImportDataType.Weekend))
                 log += ImportPublicSpeakerList(fileName, SelectedPublicSpeakerCongregation);
             if (dataTypes.Contains(ImportDataType.PublisherRecords))
-                log += BuildKhsImportReport(File.ReadAllText(fileName), SelectedDateTime);
+                log += BuildKhsImportReport(fileName, SelectedDateTime);
             if (dataTypes.Contains(ImportDataType.EmergencyContacts))
-                log += BuildEmergencyContactsImportLog(File.ReadAllText(fileName));
+                log += BuildEmergencyContactsImportLog(fileName);
             // The student entry is the Life and Ministry Meeting schedule.
             if (dataTypes.Contains(ImportDataType.Students))
                 log += ImportCLMScheduleFromText(fileName);

@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Linq;
+using NWS_Desktop.DataConnection;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.ViewModels.CongregationViewModels;
+using Xunit;
+using static NWS_Desktop.Tests.ImportExportScreen;
+
+namespace NWS_Desktop.Tests
+{
+    public class ImportExportTerritoriesTests
+    {
+        // A territory's addresses exported by one congregation's import/export screen (ExportTerritory,
+        // which its export commands hand the chosen file to) are imported by another's CSV address
+        // import (TerritoryProcessor) into its territory of the same category and number.
+        [Fact]
+        public void Territory_addresses_exported_to_csv_are_imported_into_the_matching_territory_of_another_congregation()
+        {
+            var territory = new Territory { ID = 7, CategoryID = 1, Number = 4, Suffix = "A" };
+            var source = Data("C1");
+            source.TerritoryCategories.Add(new TerritoryCategory { ID = 1, Name = "Town", Code = "T" });
+            source.Territories.Add(territory);
+            source.TerritoryAddresses.Add(new TerritoryAddress
+            {
+                ID = 101, TerritoryID = 7, Number = "12", Street = "Main St", Suburb = "Riverside", PostalCode = "4000", State = "QLD",
+                Name = "Smith", Phone = "555 0101", Notes = "Dog", AddressType = (int)TerritoryAddressTypes.Business,
+                Status = (int)AddressVisitStatuses.NotHome, NotHomeAttempt = 2, Date1 = new DateTime(2024, 5, 2), Date2 = new DateTime(2024, 6, 1),
+            });
+            source.TerritoryAddresses.Add(new TerritoryAddress { ID = 102, TerritoryID = 7, Number = "5", Street = "High St", Suburb = "Riverside", AddressType = (int)TerritoryAddressTypes.Apartment });
+            source.TerritoryAddressApartments.Add(new TerritoryAddressApartment { ID = 103, TerritoryID = 7, TerritoryAddressID = 102, Number = "2B", Name = "Lee", Status = (int)AddressVisitStatuses.DoNotCall, Date1 = new DateTime(2024, 4, 3) });
+            var target = Data("C2");
+            target.TerritoryCategories.Add(new TerritoryCategory { ID = 5, Name = "Town", Code = "T" });
+            target.Territories.Add(new Territory { ID = 9, CategoryID = 5, Number = 4, Suffix = "A" });
+            string file = TempFile(".csv");
+
+            Assert.Equal(string.Empty, Call(new ImportExportViewModel(source, null), "ExportTerritory", territory, file));
+            new TerritoryProcessor(target).ImportTerritoryAddressesByExcelFile(file, string.Empty);
+
+            Assert.Single(target.Territories);
+            var house = target.TerritoryAddresses.Single(a => a.Street == "Main St");
+            Assert.Equal((9, "12", "Riverside", "4000", "QLD"), (house.TerritoryID, house.Number, house.Suburb, house.PostalCode, house.State));
+            Assert.Equal(("Smith", "555 0101", "Dog"), (house.Name, house.Phone, house.Notes));
+            Assert.Equal((int)TerritoryAddressTypes.Business, house.AddressType);
+            Assert.Equal((int)AddressVisitStatuses.NotHome, house.Status);
+            Assert.Equal((new DateTime(2024, 5, 2), new DateTime(2024, 6, 1)), (house.Date1, house.Date2));
+            var building = target.TerritoryAddresses.Single(a => a.Street == "High St");
+            Assert.Equal(("5", (int)TerritoryAddressTypes.Apartment), (building.Number, building.AddressType));
+            var apartment = target.TerritoryAddressApartments.Single();
+            Assert.Equal((building.ID, 9, "2B", "Lee"), (apartment.TerritoryAddressID, apartment.TerritoryID, apartment.Number, apartment.Name));
+            Assert.Equal((int)AddressVisitStatuses.DoNotCall, apartment.Status);
+            Assert.Equal(new DateTime(2024, 4, 3), apartment.Date1);
+        }
+    }
+}
