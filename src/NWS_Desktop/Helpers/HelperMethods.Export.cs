@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Ionic.Zip;
-using NWS_Desktop.DataConnection;
 using NWS_Desktop.UI_Objects;
 
 namespace NWS_Desktop.Helpers
@@ -18,7 +17,7 @@ namespace NWS_Desktop.Helpers
         {
             try
             {
-                new FileWriter(data).EncryptWriteAllBackupData(true);
+                data.FileWriter.EncryptWriteAllBackupData(true);
                 using (var xZip = new ZipFile())
                 {
                     xZip.Password = EncryptionHelper.Sha256Hex(data.Config.ZIP_KEY);

@@ -58,35 +58,19 @@ namespace NWS_Desktop.Helpers
         }
 
         /// <summary>
-        /// Each JPG in the chosen folder whose name (without extension) is a CLM student's ID or
-        /// "FirstName LastName" is saved as "ID.jpg" in the Photos folder of the program data, where
-        /// PersonPhotoImportHelper keeps person photos. The log has a line for each photo.
+        /// The JPGs in the chosen folder named after a CLM student are saved as that student's photo,
+        /// where PersonPhotoImportHelper keeps person photos. The log has a line for each photo.
         /// </summary>
         public static string ImportStudentsPhotos(CongregationDataViewModel data, CommonOpenFileDialog openFileDialog)
         {
-            string log = string.Empty;
-            string photosFolder = Path.Combine(ProgramConstants.MY_DATA_FOLDER, "Photos");
             try
             {
-                Directory.CreateDirectory(photosFolder);
-                foreach (string file in Directory.GetFiles(openFileDialog.FileName).Where(f => f.EndsWith(".jpg", StringComparison.OrdinalIgnoreCase) || f.EndsWith(".jpeg", StringComparison.OrdinalIgnoreCase)))
-                {
-                    string name = Path.GetFileNameWithoutExtension(file).Trim();
-                    Person student = data.PersonsList.FirstOrDefault(p => p.CLMStudent && (p.ID.ToString() == name || string.Equals($"{p.FirstName} {p.LastName}".Trim(), name, StringComparison.OrdinalIgnoreCase)));
-                    if (student == null)
-                    {
-                        log += $"{Path.GetFileName(file)}: {data.ProgramUI.Error}" + Environment.NewLine;
-                        continue;
-                    }
-                    File.Copy(file, Path.Combine(photosFolder, student.ID + ".jpg"), true);
-                    log += $"{Path.GetFileName(file)}: {student.DisplayName}" + Environment.NewLine;
-                }
+                return PersonPhotoImportHelper.SavePhotos(data, data.PersonsList.Where(p => p.CLMStudent), Directory.GetFiles(openFileDialog.FileName).Select(f => (Path.GetFileName(f), (Action<string>)(path => File.Copy(f, path, true)))));
             }
             catch (Exception ex)
             {
-                log += ex.ToString();
+                return ex.ToString();
             }
-            return log;
         }
 
         /// <summary>
