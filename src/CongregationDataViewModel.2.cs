@@ -172,11 +172,11 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     /// The primary culture and the congregation-language culture below start from the same culture
     /// name until real language data replaces them.
     /// </summary>
-    CultureInfo primaryCulture = new CultureInfo(StringResolver.GetString(-280833851));
+    CultureInfo primaryCulture = CultureInfo.InvariantCulture;
 
     LanguageInfo congregationLanguage = new LanguageInfo();
 
-    CultureInfo congregationLanguageCultureInfo = new CultureInfo(StringResolver.GetString(-280833851));
+    CultureInfo congregationLanguageCultureInfo = CultureInfo.InvariantCulture;
 
     List<Outline> outlines = new List<Outline>();
 

@@ -543,7 +543,7 @@ namespace NWS_Desktop.UI_Objects
         public static readonly string TRANSFER_PUBLISHER_REPORTS_FILENAME = "transfer_publisher_report_records.nws";
         public static readonly string TRANSFER_EMERGENCY_CONTACTS_FILENAME = "transfer_emergency_contacts.nws";
 
-        public static readonly string STARTUP_LOG_TIME_FORMAT = "hh:mm:ss.fff tt";
+        public static readonly string STARTUP_LOG_TIME_FORMAT = @"hh\:mm\:ss\.fff";
 
         public static readonly string OLD_LOCAL_SHARING_LOGS_FILENAME = "sharing_logs";
         public static readonly string PUBLIC_SPEAKER_SHARING_CONGREGATIONS_AND_SPEAKERS_LOGS_FILENAME = "public_speaker_sharing_congregations_speakers_logs";
