@@ -44,77 +44,77 @@ static partial class DynamicCallSites2
 				// leaves 0 when the text is blank or not a whole number, so a bad ID is
 				// indistinguishable from a missing one.
 				int id = 0;
-				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280967211)))
+				if (HelperMethods.HasProperty(record, nameof(EmergencyContact.ID)))
 				{
-					_ = int.TryParse(GetColumnText(record, StringResolver.GetString(-280967211)), out id);						
+					_ = int.TryParse(GetColumnText(record, nameof(EmergencyContact.ID)), out id);						
 				}
 
 				int publisherID = 0;
-				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280967391)))
+				if (HelperMethods.HasProperty(record, nameof(EmergencyContact.PublisherID)))
 				{
-					_ = int.TryParse(GetColumnText(record, StringResolver.GetString(-280967391)), out publisherID);
+					_ = int.TryParse(GetColumnText(record, nameof(EmergencyContact.PublisherID)), out publisherID);
 				}
 
 				int congregationPersonID = 0;
-				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280967420)))
+				if (HelperMethods.HasProperty(record, nameof(EmergencyContact.CongregationPersonID)))
 				{
-					_ = int.TryParse(GetColumnText(record, StringResolver.GetString(-280967420)), out congregationPersonID);
+					_ = int.TryParse(GetColumnText(record, nameof(EmergencyContact.CongregationPersonID)), out congregationPersonID);
 				}
 
 				int order = 0;
-				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280967326)))
+				if (HelperMethods.HasProperty(record, nameof(EmergencyContact.Order)))
 				{
-					_ = int.TryParse(GetColumnText(record, StringResolver.GetString(-280967326)), out order);
+					_ = int.TryParse(GetColumnText(record, nameof(EmergencyContact.Order)), out order);
 				}
 
 				// Text fields default to an empty string when the column is absent, so the contact
 				// never gets a null from a missing column.
 				string publisherFirstName = string.Empty;
-				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280967301)))
+				if (HelperMethods.HasProperty(record, nameof(EmergencyContact.PublisherFirstName)))
 				{
-					publisherFirstName = GetColumnText(record, StringResolver.GetString(-280967301));
+					publisherFirstName = GetColumnText(record, nameof(EmergencyContact.PublisherFirstName));
 				}
 
 				string publisherLastName = string.Empty;
-				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280967513)))
+				if (HelperMethods.HasProperty(record, nameof(EmergencyContact.PublisherLastName)))
 				{
-					publisherLastName = GetColumnText(record, StringResolver.GetString(-280967513));
+					publisherLastName = GetColumnText(record, nameof(EmergencyContact.PublisherLastName));
 				}
 
 				string name = string.Empty;
-				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280940588)))
+				if (HelperMethods.HasProperty(record, nameof(EmergencyContact.Name)))
 				{
-					name = GetColumnText(record, StringResolver.GetString(-280940588));
+					name = GetColumnText(record, nameof(EmergencyContact.Name));
 				}
 
 				string email = string.Empty;
-				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280964561)))
+				if (HelperMethods.HasProperty(record, nameof(EmergencyContact.Email)))
 				{
-					email = GetColumnText(record, StringResolver.GetString(-280964561));
+					email = GetColumnText(record, nameof(EmergencyContact.Email));
 				}
 
 				string mobile = string.Empty;
-				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280967522)))
+				if (HelperMethods.HasProperty(record, nameof(EmergencyContact.Mobile)))
 				{
-					mobile = GetColumnText(record, StringResolver.GetString(-280967522));
+					mobile = GetColumnText(record, nameof(EmergencyContact.Mobile));
 				}
 
 				string phone = string.Empty;
-				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280967434)))
+				if (HelperMethods.HasProperty(record, nameof(EmergencyContact.Phone)))
 				{
-					phone = GetColumnText(record, StringResolver.GetString(-280967434));
+					phone = GetColumnText(record, nameof(EmergencyContact.Phone));
 				}
 
 				string relationship = string.Empty;
-				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280967473)))
+				if (HelperMethods.HasProperty(record, nameof(EmergencyContact.Relationship)))
 				{
-					relationship = GetColumnText(record, StringResolver.GetString(-280967473));
+					relationship = GetColumnText(record, nameof(EmergencyContact.Relationship));
 				}
 
 				string notes = string.Empty;
-				if (HelperMethods.HasProperty(record, StringResolver.GetString(-280940545)))
+				if (HelperMethods.HasProperty(record, nameof(EmergencyContact.Notes)))
 				{
-					notes = GetColumnText(record, StringResolver.GetString(-280940545));
+					notes = GetColumnText(record, nameof(EmergencyContact.Notes));
 				}
 
 				EmergencyContact emergencyContact = new EmergencyContact()

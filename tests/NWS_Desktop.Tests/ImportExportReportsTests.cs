@@ -48,11 +48,11 @@ namespace NWS_Desktop.Tests
         }
 
         // The screen's emergency contacts CSV export (WriteEmergencyContactsCsv) handed to the
-        // screen's import of emergency contacts (ImportKhsDataTypes -> BuildEmergencyContactsImportLog)
-        // is read row by row. The reader looks its columns up under hidden names, which here are
-        // number text and so match no exported header: only the rows come back, no values.
+        // screen's import of emergency contacts (ImportKhsDataTypes -> BuildEmergencyContactsImportLog):
+        // the reader looks its columns up under the names the export writes, so each contact comes
+        // back with its fields onto the person whose import ID is the exported person's ID.
         [Fact]
-        public void Emergency_contacts_exported_to_csv_are_read_back_by_the_screens_import()
+        public void Emergency_contacts_exported_to_csv_are_imported_with_their_fields_by_another_congregation()
         {
             var source = Data("C1", new Person { ID = 5, FirstName = "Anna", LastName = "Berg" });
             var contacts = new List<EmergencyContact>
@@ -60,14 +60,38 @@ namespace NWS_Desktop.Tests
                 new EmergencyContact { ID = 1, PersonID = 5, Order = 1, Name = "Ola Berg", Phone = "555 0101", Relationship = "Father" },
                 new EmergencyContact { ID = 2, PersonID = 5, Order = 2, Name = "Kari Berg", Email = "kari@example.org" },
             };
-            var target = Data("C2", new Person { ID = 21, FirstName = "Anna", LastName = "Berg" });
+            var target = Data("C2", new Person { ID = 21, ImportID = 5, FirstName = "Anna", LastName = "Berg" });
             string file = TempFile(".csv");
 
             Assert.Equal(string.Empty, Call(new ImportExportViewModel(source, null), "WriteEmergencyContactsCsv", contacts, file));
             string log = Call(new ImportExportViewModel(target, null), "ImportKhsDataTypes", file, new List<ImportDataType> { ImportDataType.EmergencyContacts });
 
-            Assert.Contains("Contacts in imported file 2" + Environment.NewLine, log);
-            Assert.DoesNotContain("Exception", log);
+            Assert.DoesNotContain("Contact name is empty", log);
+            var ola = target.EmergencyContacts.Single(c => c.Name == "Ola Berg");
+            Assert.Equal((21, 1, "555 0101", "Father"), (ola.PersonID, ola.Order, ola.Phone, ola.Relationship));
+            Assert.Equal("kari@example.org", target.EmergencyContacts.Single(c => c.Name == "Kari Berg").Email);
+        }
+
+        // The neighbour congregations CSV import (BuildNeighborCongregationsCsvLog) and the
+        // maintenance tasks CSV import (ImportMaintenanceTasks) read files whose headers are laid out
+        // as their readers name them; the program's CSV reader keeps headers lowercased, so the
+        // columns are found without regard to case.
+        [Fact]
+        public void Neighbour_congregations_and_maintenance_tasks_are_read_from_csv_by_their_column_names()
+        {
+            var data = Data("C1");
+            data.Circuits = new System.Collections.ObjectModel.ObservableCollection<Circuit>();
+            string congregations = TempFile(".csv");
+            File.WriteAllLines(congregations, new[] { "Congregation_Name,Circuit_Name,Address,COBE_First_Name,PTC_Email_Address", "North,CA-1,1 Hall Road,Per,ptc@example.org" });
+            Call(new ImportExportViewModel(data, null), "BuildNeighborCongregationsCsvLog", congregations, new Circuit { ID = "1", Name = "CA-1" });
+            var north = Assert.Single(data.PublicSpeakerCongregations);
+            Assert.Equal(("North", "1 Hall Road", "Per", "ptc@example.org"), (north.Name, north.KingdomHallAddress, north.COBEFirstName, north.PTCEmail));
+
+            string tasks = TempFile(".csv");
+            File.WriteAllLines(tasks, new[] { "Title,Category,Notes,Link", "Check roof,Building,Look for leaks,https://example.org/roof" });
+            Call(new ImportExportViewModel(data, null), "ImportMaintenanceTasks", tasks);
+            var roof = Assert.Single(data.MaintenanceTasks);
+            Assert.Equal(("Check roof", "Look for leaks", "Building"), (roof.Name, roof.Description, data.MaintenanceTaskCategories.Single(c => c.ID == roof.CategoryID).Name));
         }
     }
 }

@@ -284,7 +284,7 @@ namespace NWS_Desktop.Helpers
                 {
                     // ToList reads every record while the reader is still open. Deferred
                     // enumeration after the using block would fail.
-                    return csv.GetRecords<dynamic>().ToList();
+                    return csv.GetRecords<dynamic>().Select(record => (dynamic)new CsvRecord((IDictionary<string, object>)record)).ToList();
                 }
             }
             else
