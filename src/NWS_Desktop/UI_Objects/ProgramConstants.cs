@@ -551,6 +551,7 @@ namespace NWS_Desktop.UI_Objects
 
         public static readonly string NEW_UPDATE_FILENAME_PREFIX = "NWSetup-";
         public static readonly string MINOR_UPDATE_FILENAME_PREFIX = "updates-";
+        public static readonly string NEW_UPDATE_FILENAME = NEW_UPDATE_FILENAME_PREFIX + MAJOR_VERSION + "-" + MINOR_VERSION + ".exe"; // the installer UPDATE_FILE_URL serves, saved in UPDATES_FOLDER
         public static readonly string MINOR_UPDATE_INSTALL_ARGUMENTS = "-m \"NW Scheduler/UpdateConfig.xml\" -y -p";
 
         // Online version info keys

@@ -1,9 +1,9 @@
 using System.Linq;
 using MicroMvvm;
-using LanbeRex.Models;
+using NWS_Desktop.Models;
 using System.Windows;
 using System.Windows.Input;
-using LanbeRex.Views.OtherViews;
+using NWS_Desktop.Views.OtherViews;
 
 namespace LanbeRex.ViewModels.MeViewModels
 {
@@ -56,28 +56,28 @@ namespace LanbeRex.ViewModels.MeViewModels
 
         private bool CanNewAutomaticTaskExecute()
         {
-            return _brilevioDataObject.RegistrationProcessor.ProgramStatus != Enums.AuthorizationType.SignedOut;
+            return _brilevioDataObject.RegistrationProcessor.ProgramStatus != Enums.ProgramStatusTypes.Expired;
         }
 
         public void NewAutomaticTaskExecute()
         {
             SelectedTask = new TaskAutomatic
             {
-                ID = _brilevioDataObject.TasksAutomaticNextID(),
+                ID = _brilevioDataObject.GenerateUniqueAutomaticTaskId(),
                 Name = $"<{_brilevioDataObject.ProgramUI.Task}>",
                 UserCreated = true,
                 Enabled = true,
                 StartMonth = 1,
                 RepeatMonths = 1
             };
-            _brilevioDataObject.AddUpdateTaskAutomatic(SelectedTask);
+            _brilevioDataObject.AddAutomaticTask(SelectedTask);
         }
 
         public ICommand DeleteAutomaticTask => new RelayCommand(DeleteAutomaticTaskExecute, CanDeleteAutomaticTaskExecute);
 
         private bool CanDeleteAutomaticTaskExecute()
         {
-            return SelectedTask != null && SelectedTask.UserCreated && _brilevioDataObject.RegistrationProcessor.ProgramStatus != Enums.AuthorizationType.SignedOut;
+            return SelectedTask != null && SelectedTask.UserCreated && _brilevioDataObject.RegistrationProcessor.ProgramStatus != Enums.ProgramStatusTypes.Expired;
         }
 
         private void DeleteAutomaticTaskExecute()
@@ -89,7 +89,7 @@ namespace LanbeRex.ViewModels.MeViewModels
             { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
             if (yes == true)
             {
-                _brilevioDataObject.DeleteTaskAutomatic(SelectedTask.ID);
+                _brilevioDataObject.RemoveAutomaticTask(SelectedTask.ID);
             }
         }
     }

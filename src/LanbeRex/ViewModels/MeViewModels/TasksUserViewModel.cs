@@ -6,10 +6,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using MicroMvvm;
-using LanbeRex.Helpers;
-using LanbeRex.Models;
-using LanbeRex.UI_Objects.Enums;
-using LanbeRex.Views.OtherViews;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Views.OtherViews;
 using System.Windows.Input;
 using System.Windows.Media;
 
@@ -131,14 +131,14 @@ namespace LanbeRex.ViewModels.MeViewModels
 
         private bool CanNewTaskExecute()
         {
-            return _brilevioDataObject.RegistrationProcessor.ProgramStatus != Enums.AuthorizationType.SignedOut &&
+            return _brilevioDataObject.RegistrationProcessor.ProgramStatus != Enums.ProgramStatusTypes.Expired &&
                 _brilevioDataObject.UserAccess.TasksAccess == ViewAccessTypes.Edit;
         }
         public void NewTaskExecute()
         {
             SelectedTask = new UserTask
             {
-                ID = _brilevioDataObject.TasksUserNextID(),
+                ID = _brilevioDataObject.GenerateUniqueTaskId(),
                 Name = $"<{_brilevioDataObject.ProgramUI.Task}>",
                 DueDate = DateTime.Now.AddMonths(1),
                 PersonIDs = new List<int> { _brilevioDataObject.Settings.SharedPersonID },
@@ -154,7 +154,7 @@ namespace LanbeRex.ViewModels.MeViewModels
         {
             // Task selected, can edit program and access is edit
             return SelectedTask != null &&
-                _brilevioDataObject.RegistrationProcessor.ProgramStatus != Enums.AuthorizationType.SignedOut &&
+                _brilevioDataObject.RegistrationProcessor.ProgramStatus != Enums.ProgramStatusTypes.Expired &&
                 _brilevioDataObject.UserAccess.TasksAccess == ViewAccessTypes.Edit;
         }
 

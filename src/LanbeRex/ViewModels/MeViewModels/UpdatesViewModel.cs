@@ -6,10 +6,10 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
 using MicroMvvm;
-using LanbeRex.DataConnection;
-using LanbeRex.Models;
-using LanbeRex.UI_Objects;
-using LanbeRex.Views.OtherViews;
+using NWS_Desktop.DataConnection;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.Views.OtherViews;
 using Application = System.Windows.Application;
 
 namespace LanbeRex.ViewModels.MeViewModels

@@ -4,7 +4,6 @@ using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.Validators;
 using NWS_Desktop.Views.AppViews;
 using NWS_Desktop.Views.OtherViews;
 using System;

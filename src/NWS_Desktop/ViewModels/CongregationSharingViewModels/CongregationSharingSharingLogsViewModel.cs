@@ -121,7 +121,7 @@ namespace NWS_Desktop.ViewModels.CongregationSharingViewModels
         /// Requires an active subscription and at least view access to the selected type.
         /// </summary>
         private bool CanDownloadSharingLogsExecute() =>
-            _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.AccountStatus.Unsubscribed
+            _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
             && CongregationSharingHelpers.HasEditOrViewUserAccessToThisSharedData(_nwsDataObject, SelectedSharedDataType);
 
         private void DownloadSharingLogsExecute()
@@ -133,7 +133,7 @@ namespace NWS_Desktop.ViewModels.CongregationSharingViewModels
             new RelayCommand(OpenFullLogsExecute, CanOpenFullLogsExecute);
 
         private bool CanOpenFullLogsExecute() =>
-            _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.AccountStatus.Unsubscribed
+            _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
             && HasDownloadedSharingLogsThisType
             && HasSharingLogsThisType;
 
@@ -187,7 +187,7 @@ namespace NWS_Desktop.ViewModels.CongregationSharingViewModels
                     return;
                 }
 
-                List<SharingLog1> result = await _nwsDataObject.SharingConnector1.DownloadSharingLogs(typeToDownload);
+                List<SharingLog1> result = (await _nwsDataObject.SharingConnector1.DownloadSharingLogs(typeToDownload))?.Select(x => new SharingLog1 { SharedDataType = x.DataType, Date = x.DateAndTime, SharingLogText = x.LogText, PersonAndVersion = x.PersonAndVersion, ServerDataNotExist = x.ServerDataNotExist }).ToList();
 
                 // A null result is treated as an empty list, so the type still counts as
                 // downloaded and shows None.

@@ -163,21 +163,21 @@ namespace NWS_Desktop.ViewModels.CongregationSharingViewModels
                         if (SelectedSharedDataType == SharedDataTypes.Territory1)
                         {
                             var allSharingTypes = new List<SharedDataTypes> { SharedDataTypes.Territory1, SharedDataTypes.Territory2, SharedDataTypes.Territory3 };
-                            await _nwsDataObject.SharingConnector.ProcessPushData(allSharingTypes);
+                            await _nwsDataObject.SharingConnector1.PushSharedData(allSharingTypes);
                         }
                         else if (SelectedSharedDataType == SharedDataTypes.TerritoryAddress1)
                         {
                             var allSharingTypes = new List<SharedDataTypes> { SharedDataTypes.TerritoryAddress1, SharedDataTypes.TerritoryAddress2, SharedDataTypes.TerritoryAddress3 };
-                            await _nwsDataObject.SharingConnector.ProcessPushData(allSharingTypes);
+                            await _nwsDataObject.SharingConnector1.PushSharedData(allSharingTypes);
                         }
                         else if (SelectedSharedDataType == SharedDataTypes.TerritoryAddressApartment1)
                         {
                             var allSharingTypes = new List<SharedDataTypes> { SharedDataTypes.TerritoryAddressApartment1, SharedDataTypes.TerritoryAddressApartment2, SharedDataTypes.TerritoryAddressApartment3 };
-                            await _nwsDataObject.SharingConnector.ProcessPushData(allSharingTypes);
+                            await _nwsDataObject.SharingConnector1.PushSharedData(allSharingTypes);
                         }
                         else
                         {
-                            await _nwsDataObject.SharingConnector.ProcessPushData(new List<SharedDataTypes> { SelectedSharedDataType });
+                            await _nwsDataObject.SharingConnector1.PushSharedData(new List<SharedDataTypes> { SelectedSharedDataType });
                         }
                     }
                 }

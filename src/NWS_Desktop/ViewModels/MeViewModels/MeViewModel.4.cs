@@ -4,7 +4,6 @@ using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.Views.TheologyViews;
 using Spire.Doc.Documents;
 using System;
 using System.Collections.Generic;
@@ -137,7 +136,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                                     DateTime date = HelperMethods.MondayDateToCongregationMidweekMeetingDateTime(clmSchedule.Date, _nwsDataObject);
                                     // Time away is looked up by congregation ID + "-" + person ID,
                                     // for example "12-345".
-                                    if (_nwsDataObject.IsAway(_nwsDataObject.Congregation.ID + "-" + clmAssignment.PersonID, date))
+                                    if (_nwsDataObject.IsAway(clmAssignment.PersonID, date))
                                     {
                                         count2++;
                                         if (count2 == 1)

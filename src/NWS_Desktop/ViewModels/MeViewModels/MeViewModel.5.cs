@@ -97,7 +97,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                     {
                         // Away periods are looked up by a key made of the congregation ID, "-" and
                         // the person ID.
-                        if (_nwsDataObject.IsAway(_nwsDataObject.Congregation.ID + "-" + fieldServiceMeeting.ConductorID, fieldServiceMeeting.DateAndTime))
+                        if (_nwsDataObject.IsAway(fieldServiceMeeting.ConductorID, fieldServiceMeeting.DateAndTime))
                         {
                             c++;
                             // The Date slots hold the week start n1, not the meeting date. Code
@@ -144,7 +144,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                         // This check runs on its own, not as an else. It shares the counter c with
                         // the conductor check, so conductor and assigned-person conflicts fill one
                         // list in the order they are found.
-                        if (_nwsDataObject.IsAway(_nwsDataObject.Congregation.ID + "-" + fieldServiceMeeting.CustomAssignmentPersonID, fieldServiceMeeting.DateAndTime))
+                        if (_nwsDataObject.IsAway(fieldServiceMeeting.CustomAssignmentPersonID, fieldServiceMeeting.DateAndTime))
                         {
                             c++;
                             if (c == 1)

@@ -167,7 +167,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                     // Handle Outgoing Talks
                     var outgoingTalksThisWeek =
                         _nwsDataObject.AssignmentsList.Where(
-                            x => x.Date.Date == weekend.Date && x.Type == AssignmentTypes.AwayPublicTalk && (!string.IsNullOrWhiteSpace(x.SpeakerID)));
+                            x => x.Date.Date == weekend.Date && x.Type == AssignmentTypes.AwayPublicTalk && x.SpeakerID != 0);
                     // Outgoing talks are checked whether or not the local talk is scheduled. They
                     // share the away-conflict counter and slots with local talks, so in each week
                     // the local conflict takes a slot before any outgoing ones. The label in
@@ -299,7 +299,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                                 // hyphen, so congregation 12 and user 34 give "12-34". Unlike the
                                 // public talk checks, this passes the full meeting date-time
                                 // rather than only its date part.
-                                if (_nwsDataObject.IsAway(_nwsDataObject.Congregation.ID + "-" + assignment.UserID, congregationWeekendMeetingDateTime))
+                                if (_nwsDataObject.IsAway(assignment.UserID, congregationWeekendMeetingDateTime))
                                 {
                                     // This person is away
                                     weekendAssignmentsAwayConflicts++;

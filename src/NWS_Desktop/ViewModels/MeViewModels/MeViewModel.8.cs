@@ -1,16 +1,11 @@
 using MicroMvvm;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
-using NWS_Desktop.Printouts;
 using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using NWS_Desktop.ViewModels.CongregationViewModels;
-using NWS_Desktop.Classes.Meetings;
-using NWS_Desktop.Windows;
-using NWS_Desktop.Windows.ZoomProAuthentication;
-using NWS_Desktop.Models.Report;
 
 namespace NWS_Desktop.ViewModels.MeViewModels
 {
@@ -111,7 +106,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                         {
                             // The person key is the congregation ID, a hyphen and the user ID.
                             // IsAway is looked up with exactly this format.
-                            string personUniqueID = _nwsDataObject.Congregation.ID + "-" + duty.UserID.ToString();
+                            int personUniqueID = duty.UserID;
                             // Absence is tested on the actual meeting date, not the Monday, so an
                             // away period that covers only the Monday does not count.
                             if (_nwsDataObject.IsAway(personUniqueID, midweekCongregationDisplayDate) && DutyNeedsCheckingAway(dutyType))
@@ -203,7 +198,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                         }
                         else if (saturdayDuty is not null)
                         {
-                            string personUniqueID = _nwsDataObject.Congregation.ID + "-" + saturdayDuty.UserID.ToString();
+                            int personUniqueID = saturdayDuty.UserID;
                             if (_nwsDataObject.IsAway(personUniqueID, weekendCongregationDisplayDate) && DutyNeedsCheckingAway(dutyType))
                             {
                                 awayConflictCount++;
@@ -391,11 +386,12 @@ namespace NWS_Desktop.ViewModels.MeViewModels
             string namesString = "";
 
             int count = 0;
-            // A person is listed only when both the desktop and the mobile connection are older
-            // than the period in months. For example, with a period of 3, someone whose desktop
-            // last connected 4 months ago but whose mobile connected 1 month ago is not listed.
+            // A person is listed only when the latest connection of any of their devices is older
+            // than the period in months (or none ever connected). For example, with a period of 3,
+            // someone whose desktop last connected 4 months ago but whose mobile connected 1 month
+            // ago is not listed.
             // People marked for remote data deletion are skipped.
-            foreach (SharedPerson item in _nwsDataObject.SharedPersons.Where(x => x.RemotelyDeleteData == false && x.LastConnectedDesktop < DateTime.Now.AddMonths(-_nwsDataObject.Settings.SharedPersonsNotRecentlyConnectedPeriod) && x.LastConnectedMobile < DateTime.Now.AddMonths(-_nwsDataObject.Settings.SharedPersonsNotRecentlyConnectedPeriod)))
+            foreach (SharedPerson item in _nwsDataObject.SharedPersons.Where(x => x.RemotelyDeleteData == false && (x.LastConnected ?? DateTime.MinValue) < DateTime.Now.AddMonths(-_nwsDataObject.Settings.SharedPersonsNotRecentlyConnectedPeriod)))
             {
                 namesString = namesString + _nwsDataObject.GetPersonName(item.ID, NameFormats.DisplayName) + " ";
                 count++;
@@ -469,7 +465,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
 
             // When the meeting is cancelled, only school 1 parts still count, and congregation
             // Bible study parts are left out.
-            if (midweekCongregationEvent is not null && midweekCongregationEvent.Type == EventTypes.CongregationSchoolOrLifeAndMinistryMeetingCancelled)
+            if (midweekCongregationEvent is not null && midweekCongregationEvent.Type == EventTypes.NoMeeting)
             {
                 if (partType == PartTypes.CBS || partType == PartTypes.CBSReader)
                     return false;
@@ -492,18 +488,18 @@ namespace NWS_Desktop.ViewModels.MeViewModels
             if (partType == PartTypes.AuxiliaryClassroomCounselor && school == 1)
                 return false;
 
-            // Apply parts count only when their week type is set to something other than Unknown.
+            // Apply parts count only when their week type is set to something other than None.
             if (partType == PartTypes.Apply1)
-                return ((ApplyPartTypes)cLMSchedule.Apply1Type) != ApplyPartTypes.Unknown;
+                return ((ApplyPartTypes)cLMSchedule.Apply1Type) != ApplyPartTypes.None;
 
             if (partType == PartTypes.Apply2)
-                return ((ApplyPartTypes)cLMSchedule.Apply2Type) != ApplyPartTypes.Unknown;
+                return ((ApplyPartTypes)cLMSchedule.Apply2Type) != ApplyPartTypes.None;
 
             if (partType == PartTypes.Apply3)
-                return ((ApplyPartTypes)cLMSchedule.Apply3Type) != ApplyPartTypes.Unknown;
+                return ((ApplyPartTypes)cLMSchedule.Apply3Type) != ApplyPartTypes.None;
 
             if (partType == PartTypes.Apply4)
-                return ((ApplyPartTypes)cLMSchedule.Apply4Type) != ApplyPartTypes.Unknown;
+                return ((ApplyPartTypes)cLMSchedule.Apply4Type) != ApplyPartTypes.None;
 
             // An assistant counts only when NeedsSchoolAssistant returns true for the matching
             // apply part's type.

@@ -1,8 +1,6 @@
 using MicroMvvm;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.Tasks;
-using NWS_Desktop.ViewModels.LandingPagesViewModels;
 using System;
 
 namespace NWS_Desktop.ViewModels.MeViewModels
@@ -197,6 +195,15 @@ namespace NWS_Desktop.ViewModels.MeViewModels
             RaisePropertyChanged("HasNearlyDueTasks");
             RaisePropertyChanged("MeDisplayName");
             RaisePropertyChanged("MeDisplayInitials");
+        }
+
+        /// <summary>
+        /// The Set...Status methods fill plain properties that raise nothing, so once they have
+        /// run every binding of the screen is told to read again (an empty name means all).
+        /// </summary>
+        private void RefreshStatusDisplay()
+        {
+            RaisePropertyChanged(string.Empty);
         }
     }
 }

@@ -56,9 +56,9 @@ namespace NWS_Desktop.ViewModels.MeViewModels
         {
             get
             {
-                return _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.IndividualLFM ||
-                       _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.CongregationSilverLFM ||
-                       _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.CongregationGoldLFM;
+                return _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.IndividualLimitedFinance ||
+                       _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.CongregationSilverLimitedFinance ||
+                       _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.CongregationGoldLimitedFinance;
             }
         }
 
@@ -197,11 +197,11 @@ namespace NWS_Desktop.ViewModels.MeViewModels
             {
                 if (LimitedFinancialMeansEnabled == false)
                     return "";
-                else if (PricingCategory.Category2.Contains(_nwsDataObject.Congregation.CountryCode) == true)
+                else if (StringTable.SecondStringList.Contains(_nwsDataObject.Congregation.CountryCode) == true)
                     return "(25% " + _nwsDataObject.ProgramUI.Discount + ")";
-                else if (PricingCategory.Category3.Contains(_nwsDataObject.Congregation.CountryCode) == true)
+                else if (StringTable.ThirdStringList.Contains(_nwsDataObject.Congregation.CountryCode) == true)
                     return "(75% " + _nwsDataObject.ProgramUI.Discount + ")";
-                else if (PricingCategory.Category4.Contains(_nwsDataObject.Congregation.CountryCode) == true)
+                else if (StringTable.FourthStringList.Contains(_nwsDataObject.Congregation.CountryCode) == true)
                 {
                     if (YearsList.Count > 1)
                         return "(80% " + _nwsDataObject.ProgramUI.Discount + " + " + _nwsDataObject.ProgramUI.OneYearFree + ")";
@@ -350,7 +350,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
         {
             get
             {
-                if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.None || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.FreeTrial || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.Error)
+                if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.None || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.FreeTrial || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.Expired)
                     return true;
                 else if ((_nwsDataObject.RegistrationProcessor.RegistrationExpiryDate - DateTime.Now).Days <= ProgramConstants.RENEW_WITHIN_DAYS)
                     return true;
@@ -362,12 +362,12 @@ namespace NWS_Desktop.ViewModels.MeViewModels
         {
             get
             {
-                if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.None
-                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.FreeTrial
-                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.Error
-                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.Individual
-                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.IndividualLFM
-                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.IndividualLFM)
+                if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.None
+                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.FreeTrial
+                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.Expired
+                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.Individual
+                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.IndividualLimitedFinance
+                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.IndividualLimitedFinance)
                     return true;
                 else if ((_nwsDataObject.RegistrationProcessor.RegistrationExpiryDate - DateTime.Now).Days <= ProgramConstants.RENEW_WITHIN_DAYS)
                     return true;
@@ -379,14 +379,14 @@ namespace NWS_Desktop.ViewModels.MeViewModels
         {
             get
             {
-                if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.None
-                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.FreeTrial
-                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.Error
-                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.Individual
-                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.IndividualLFM
-                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.IndividualLFM
-                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.CongregationSilver
-                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.CongregationSilverLFM)
+                if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.None
+                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.FreeTrial
+                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.Expired
+                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.Individual
+                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.IndividualLimitedFinance
+                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.IndividualLimitedFinance
+                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.CongregationSilver
+                    || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.CongregationSilverLimitedFinance)
                     return true;
                 else if ((_nwsDataObject.RegistrationProcessor.RegistrationExpiryDate - DateTime.Now).Days <= ProgramConstants.RENEW_WITHIN_DAYS)
                     return true;
@@ -400,7 +400,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
             get
             {
                 if (YearsList.Count() <= 1) return false;
-                if (LimitedFinancialMeansEnabled == true && PricingCategory.Category4.Contains(_nwsDataObject.Congregation.CountryCode)) return false;
+                if (LimitedFinancialMeansEnabled == true && StringTable.FourthStringList.Contains(_nwsDataObject.Congregation.CountryCode)) return false;
                 return true;
             }
         }
@@ -440,8 +440,8 @@ namespace NWS_Desktop.ViewModels.MeViewModels
         }
 
 
-        private TipTypes _selectedTipType = TipTypes.None;
-        public TipTypes SelectedTipType
+        private PercentageOptions _selectedTipType = PercentageOptions.None;
+        public PercentageOptions SelectedTipType
         {
             get { return _selectedTipType; }
             set
@@ -451,7 +451,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                     _selectedTipType = value;
                     RaisePropertyChanged("SelectedTipType");
                     RaisePropertyChanged("TipTypeOtherSelected");
-                    if(value != TipTypes.Other)
+                    if(value != PercentageOptions.Other)
                         TipOtherAmount = null;
                     SetConfirmationAmountText();
                 }
@@ -459,7 +459,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
         }
         public bool TipTypeOtherSelected
         {
-            get { return SelectedTipType == TipTypes.Other; }
+            get { return SelectedTipType == PercentageOptions.Other; }
         }
 
         private int? _tipOtherAmount;
@@ -492,7 +492,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                     RaisePropertyChanged("CanSelectOtherCurrency");
 
                     // always reset currency
-                    SelectedCurrency = Currencies.None;
+                    SelectedCurrency = CurrencyCodes.None;
                 }
             }
         }
@@ -506,8 +506,8 @@ namespace NWS_Desktop.ViewModels.MeViewModels
         }
 
 
-        private Currencies _selectedCurrency = Currencies.None;
-        public Currencies SelectedCurrency
+        private CurrencyCodes _selectedCurrency = CurrencyCodes.None;
+        public CurrencyCodes SelectedCurrency
         {
             get { return _selectedCurrency; }
             set
@@ -522,7 +522,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
         }
         public bool IsCurrencySelected
         {
-            get { return SelectedCurrency != Currencies.None; }
+            get { return SelectedCurrency != CurrencyCodes.None; }
         }
 
         
@@ -571,18 +571,18 @@ namespace NWS_Desktop.ViewModels.MeViewModels
         private void SetPaymentTypes()
         {
             // congregation silver
-            if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.None
-                || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.FreeTrial
-                || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.Error)
+            if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.None
+                || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.FreeTrial
+                || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.Expired)
             {
                 CongregationSilverPaymentType = PaymentTypes.CongregationSilver;
             }
-            else if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.Individual || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.IndividualLFM)
+            else if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.Individual || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.IndividualLimitedFinance)
             {
                 CongregationSilverPaymentType = PaymentTypes.IndividualToCongregationSilver;
             }
-            else if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.CongregationSilver || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.CongregationSilverLFM
-                  || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.CongregationGold || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.CongregationGoldLFM)
+            else if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.CongregationSilver || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.CongregationSilverLimitedFinance
+                  || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.CongregationGold || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.CongregationGoldLimitedFinance)
             {
                 CongregationSilverPaymentType = PaymentTypes.CongregationSilver;
             }
@@ -593,21 +593,21 @@ namespace NWS_Desktop.ViewModels.MeViewModels
 
 
             // congregation gold
-            if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.None
-                || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.FreeTrial
-                || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.Error)
+            if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.None
+                || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.FreeTrial
+                || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.Expired)
             {
                 CongregationGoldPaymentType = PaymentTypes.CongregationGold;
             }
-            else if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.Individual || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.IndividualLFM)
+            else if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.Individual || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.IndividualLimitedFinance)
             {
                 CongregationGoldPaymentType = PaymentTypes.IndividualToCongregationGold;
             }
-            else if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.CongregationSilver || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.CongregationSilverLFM)
+            else if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.CongregationSilver || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.CongregationSilverLimitedFinance)
             {
                 CongregationGoldPaymentType = PaymentTypes.CongregationSilverToGold;
             }
-            else if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.CongregationGold || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.CongregationGoldLFM)
+            else if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.CongregationGold || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.CongregationGoldLimitedFinance)
             {
                 CongregationGoldPaymentType = PaymentTypes.CongregationGold;
             }
@@ -629,9 +629,9 @@ namespace NWS_Desktop.ViewModels.MeViewModels
             }
             // license free trial
             else if (_nwsDataObject.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.FreeTrial
-                     || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.None
-                     || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.FreeTrial
-                     || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.Error)
+                     || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.None
+                     || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.FreeTrial
+                     || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.Expired)
             {
                 NewExpiryDate = DateTime.Now.AddYears(1);
                 IndividualPurchaseDescription = _nwsDataObject.ProgramUI.LicenseFor + _nwsDataObject.ProgramUI.SPACECHAR + NewExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat);
@@ -643,7 +643,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
 
                 // For Category 4 with limited financial means, the licence runs two years from
                 // today. The two-year choice is then turned off through CanRenew2Years.
-                if (LimitedFinancialMeansEnabled == true && PricingCategory.Category4.Contains(_nwsDataObject.Congregation.CountryCode))
+                if (LimitedFinancialMeansEnabled == true && StringTable.FourthStringList.Contains(_nwsDataObject.Congregation.CountryCode))
                 {
                     NewExpiryDate = DateTime.Now.AddYears(2);
                     CongregationSilverPurchaseDescription = CongregationGoldPurchaseDescription = _nwsDataObject.ProgramUI.LicenseFor + _nwsDataObject.ProgramUI.SPACECHAR + NewExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat);
@@ -653,7 +653,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                 IndividualPurchaseButtonText = CongregationSilverPurchaseButtonText = CongregationGoldPurchaseButtonText = _nwsDataObject.ProgramUI.Purchase;
             }
             // individual
-            else if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.Individual || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.IndividualLFM)
+            else if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.Individual || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.IndividualLimitedFinance)
             {
                 IndividualPurchaseButtonText = _nwsDataObject.ProgramUI.Renew;
 
@@ -669,7 +669,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
 
                     YearsList = new List<DateTime>() { _nwsDataObject.RegistrationProcessor.RegistrationExpiryDate.AddYears(1), _nwsDataObject.RegistrationProcessor.RegistrationExpiryDate.AddYears(2) };
 
-                    if (LimitedFinancialMeansEnabled == true && PricingCategory.Category4.Contains(_nwsDataObject.Congregation.CountryCode))
+                    if (LimitedFinancialMeansEnabled == true && StringTable.FourthStringList.Contains(_nwsDataObject.Congregation.CountryCode))
                     {
                         // This date counts from today, not from the current expiry, unlike the
                         // silver and gold branches below.
@@ -692,7 +692,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                 }
             }
             // congregation silver
-            else if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.CongregationSilver || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.CongregationSilverLFM)
+            else if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.CongregationSilver || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.CongregationSilverLimitedFinance)
             {
                 IndividualPurchaseButtonText = _nwsDataObject.ProgramUI.DowngradeRenew;
                 CongregationSilverPurchaseButtonText = _nwsDataObject.ProgramUI.Renew;
@@ -707,7 +707,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
 
                     YearsList = new List<DateTime>() { _nwsDataObject.RegistrationProcessor.RegistrationExpiryDate.AddYears(1), _nwsDataObject.RegistrationProcessor.RegistrationExpiryDate.AddYears(2) };
 
-                    if (LimitedFinancialMeansEnabled == true && PricingCategory.Category4.Contains(_nwsDataObject.Congregation.CountryCode))
+                    if (LimitedFinancialMeansEnabled == true && StringTable.FourthStringList.Contains(_nwsDataObject.Congregation.CountryCode))
                     {
                         NewExpiryDate = _nwsDataObject.RegistrationProcessor.RegistrationExpiryDate.AddYears(2);
                         IndividualPurchaseDescription = _nwsDataObject.ProgramUI.DowngradeRenewUntil + _nwsDataObject.ProgramUI.SPACECHAR + NewExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat);
@@ -724,7 +724,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                 }
             }
             // congregation gold
-            else if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.CongregationGold || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.CongregationGoldLFM)
+            else if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.CongregationGold || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.CongregationGoldLimitedFinance)
             {
                 IndividualPurchaseButtonText = CongregationSilverPurchaseButtonText = _nwsDataObject.ProgramUI.DowngradeRenew;
                 CongregationGoldPurchaseButtonText = _nwsDataObject.ProgramUI.Renew;
@@ -738,7 +738,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
 
                     YearsList = new List<DateTime>() { _nwsDataObject.RegistrationProcessor.RegistrationExpiryDate.AddYears(1), _nwsDataObject.RegistrationProcessor.RegistrationExpiryDate.AddYears(2) };
 
-                    if (LimitedFinancialMeansEnabled == true && PricingCategory.Category4.Contains(_nwsDataObject.Congregation.CountryCode))
+                    if (LimitedFinancialMeansEnabled == true && StringTable.FourthStringList.Contains(_nwsDataObject.Congregation.CountryCode))
                     {
                         NewExpiryDate = _nwsDataObject.RegistrationProcessor.RegistrationExpiryDate.AddYears(2);
                         IndividualPurchaseDescription = _nwsDataObject.ProgramUI.DowngradeRenewUntil + _nwsDataObject.ProgramUI.SPACECHAR + NewExpiryDate.ToString(_nwsDataObject.Settings.ShortDateFormat);
@@ -776,7 +776,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
             CongregationGoldPurchaseCostText = "$" + GetCongregationGoldPrice().ToString() + " USD";
 
             // individual
-            if (LimitedFinancialMeansEnabled == true && PricingCategory.Category4.Contains(_nwsDataObject.Congregation.CountryCode))
+            if (LimitedFinancialMeansEnabled == true && StringTable.FourthStringList.Contains(_nwsDataObject.Congregation.CountryCode))
                 IndividualPurchaseCostText = IndividualPurchaseCostText + Environment.NewLine + "(" + _nwsDataObject.ProgramUI.TwoYears + ")";
             else
                 IndividualPurchaseCostText = IndividualPurchaseCostText + Environment.NewLine + "(" + _nwsDataObject.ProgramUI.OneYear + ")";
@@ -786,7 +786,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                 CongregationSilverPurchaseCostText = CongregationSilverPurchaseCostText + Environment.NewLine + "(" + _nwsDataObject.ProgramUI.TwoYears + " " + _nwsDataObject.ProgramUI.Save10Percent + ")";
             else if (CongregationSilverPaymentType == PaymentTypes.CongregationSilver)
             {
-                if (LimitedFinancialMeansEnabled == true && PricingCategory.Category4.Contains(_nwsDataObject.Congregation.CountryCode))
+                if (LimitedFinancialMeansEnabled == true && StringTable.FourthStringList.Contains(_nwsDataObject.Congregation.CountryCode))
                     CongregationSilverPurchaseCostText = CongregationSilverPurchaseCostText + Environment.NewLine + "(" + _nwsDataObject.ProgramUI.TwoYears + ")";
                 else
                     CongregationSilverPurchaseCostText = CongregationSilverPurchaseCostText + Environment.NewLine + "(" + _nwsDataObject.ProgramUI.OneYear + ")";
@@ -797,7 +797,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                 CongregationGoldPurchaseCostText = CongregationGoldPurchaseCostText + Environment.NewLine + "(" + _nwsDataObject.ProgramUI.TwoYears + " " + _nwsDataObject.ProgramUI.Save10Percent + ")";
             else if (CongregationGoldPaymentType == PaymentTypes.CongregationGold)
             {
-                if (LimitedFinancialMeansEnabled == true && PricingCategory.Category4.Contains(_nwsDataObject.Congregation.CountryCode))
+                if (LimitedFinancialMeansEnabled == true && StringTable.FourthStringList.Contains(_nwsDataObject.Congregation.CountryCode))
                     CongregationGoldPurchaseCostText = CongregationGoldPurchaseCostText + Environment.NewLine + "(" + _nwsDataObject.ProgramUI.TwoYears + ")";
                 else
                     CongregationGoldPurchaseCostText = CongregationGoldPurchaseCostText + Environment.NewLine + "(" + _nwsDataObject.ProgramUI.OneYear + ")";
@@ -812,15 +812,15 @@ namespace NWS_Desktop.ViewModels.MeViewModels
         {
             double price = 0.0;
 
-            if (PricingCategory.Category2.Contains(_nwsDataObject.Congregation.CountryCode))
+            if (StringTable.SecondStringList.Contains(_nwsDataObject.Congregation.CountryCode))
             {
                 price = originalPrice * (1.0 - ProgramConstants.LFM_CATEGORY2_DISCOUNT);
             }
-            else if (PricingCategory.Category3.Contains(_nwsDataObject.Congregation.CountryCode))
+            else if (StringTable.ThirdStringList.Contains(_nwsDataObject.Congregation.CountryCode))
             {
                 price = originalPrice * (1.0 - ProgramConstants.LFM_CATEGORY3_DISCOUNT);
             }
-            else if (PricingCategory.Category4.Contains(_nwsDataObject.Congregation.CountryCode))
+            else if (StringTable.FourthStringList.Contains(_nwsDataObject.Congregation.CountryCode))
             {
                 price = originalPrice * (1.0 - ProgramConstants.LFM_CATEGORY4_DISCOUNT);
             }
@@ -1030,7 +1030,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
         }
 
 
-        private async Task<string> GetPaymentLinkAsync(RegistrationKeyTypes registrationTypeToPurchase)
+        private async Task<string> GetPaymentLinkAsync(RegistrationKind registrationTypeToPurchase)
         {
             string strLink = await CreatePinPaymentsPaymentLinkAsync(SelectedCurrency, registrationTypeToPurchase);
             return strLink;
@@ -1041,7 +1041,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
         /// is converted at the same rate, and both are rounded to one decimal place. For example, a
         /// price of 40 at a rate of 1.5 is 60, and a 10% tip is 6.0.
         /// </summary>
-        private async Task<(double amount, double tipAmount)> GetAmountAndTipAsync(RegistrationKeyTypes registrationTypeToPurchase, Currencies currency)
+        private async Task<(double amount, double tipAmount)> GetAmountAndTipAsync(RegistrationKind registrationTypeToPurchase, CurrencyCodes currency)
         {
             double amount = GetPurchaseLinkAmount(registrationTypeToPurchase);
             double tipAmount = 0;
@@ -1049,7 +1049,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
             double exchangeRate = await GetUSDtoCurrencyExchangeRateAsync(currency);
             amount = amount * exchangeRate;
 
-            if (SelectedTipType == TipTypes.Other)
+            if (SelectedTipType == PercentageOptions.Other)
             {
                 // Only the Other tip with an amount set rounds the converted amount here. For
                 // every other tip type the amount keeps full precision.
@@ -1057,17 +1057,17 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                     amount = Math.Round(amount, 1, MidpointRounding.AwayFromZero);
             }
 
-            if(SelectedTipType == TipTypes.Percent10)
+            if(SelectedTipType == PercentageOptions.Percent10)
             {
                 // Percentage tips are worked out on the converted amount, so they are already in
                 // the target currency.
                 tipAmount = amount * 0.1;
             }
-            else if (SelectedTipType == TipTypes.Percent20)
+            else if (SelectedTipType == PercentageOptions.Percent20)
             {
                 tipAmount = amount * 0.2;
             }
-            else if (SelectedTipType == TipTypes.Other)
+            else if (SelectedTipType == PercentageOptions.Other)
             {
                 if (TipOtherAmount != null)
                     tipAmount = (double)TipOtherAmount * exchangeRate;
@@ -1085,7 +1085,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
         /// returned. Any exception comes back as a string starting with "_", which the caller
         /// checks for.
         /// </summary>
-        private async Task<string> CreatePinPaymentsPaymentLinkAsync(Currencies currency, RegistrationKeyTypes registrationTypeToPurchase)
+        private async Task<string> CreatePinPaymentsPaymentLinkAsync(CurrencyCodes currency, RegistrationKind registrationTypeToPurchase)
         {
             try
             {
@@ -1097,13 +1097,13 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                 // USD is the default. Each supported currency maps to its own account, and the
                 // account ID must match the currency sent to the server.
                 string pinPaymentsAccountID = ProgramConstants.PIN_PAYMENTS_USD_ID;
-                if (currency == Currencies.AUD)
+                if (currency == CurrencyCodes.AUD)
                     pinPaymentsAccountID = ProgramConstants.PIN_PAYMENTS_AUD_ID;
-                if (currency == Currencies.GBP)
+                if (currency == CurrencyCodes.GBP)
                     pinPaymentsAccountID = ProgramConstants.PIN_PAYMENTS_GBP_ID;
-                if (currency == Currencies.EUR)
+                if (currency == CurrencyCodes.EUR)
                     pinPaymentsAccountID = ProgramConstants.PIN_PAYMENTS_EUR_ID;
-                if (currency == Currencies.CAD)
+                if (currency == CurrencyCodes.CAD)
                     pinPaymentsAccountID = ProgramConstants.PIN_PAYMENTS_CAD_ID;
 
                 var (amount, tipAmount) = await GetAmountAndTipAsync(registrationTypeToPurchase, currency);
@@ -1169,19 +1169,19 @@ namespace NWS_Desktop.ViewModels.MeViewModels
         /// Only the Individual, CongregationSilver and CongregationGold purchase types are priced.
         /// Any other type gives 0.
         /// </summary>
-        private double GetPurchaseLinkAmount(RegistrationKeyTypes registrationTypeToPurchase)
+        private double GetPurchaseLinkAmount(RegistrationKind registrationTypeToPurchase)
         {
             double amount = 0.0;
 
-            if (registrationTypeToPurchase == RegistrationKeyTypes.Individual)
+            if (registrationTypeToPurchase == RegistrationKind.Individual)
             {
                 amount = IndividualPurchaseCost;
             }
-            else if (registrationTypeToPurchase == RegistrationKeyTypes.CongregationSilver)
+            else if (registrationTypeToPurchase == RegistrationKind.CongregationSilver)
             {
                 amount = CongregationSilverPurchaseCost;
             }
-            else if (registrationTypeToPurchase == RegistrationKeyTypes.CongregationGold)
+            else if (registrationTypeToPurchase == RegistrationKind.CongregationGold)
             {
                 amount = CongregationGoldPurchaseCost;
             }
@@ -1193,19 +1193,19 @@ namespace NWS_Desktop.ViewModels.MeViewModels
         /// The server form includes the product header and the country. The user form leaves both
         /// out, and it is later put into the payment URL.
         /// </summary>
-        private string GetPurchaseLinkDescription(RegistrationKeyTypes registrationTypeToPurchase, bool includeHeader, bool includeCountry)
+        private string GetPurchaseLinkDescription(RegistrationKind registrationTypeToPurchase, bool includeHeader, bool includeCountry)
         {
             string descriptionServer = "";
             if (includeHeader)
                 descriptionServer = "New World Scheduler - ";
 
-            if (registrationTypeToPurchase == RegistrationKeyTypes.Individual)
+            if (registrationTypeToPurchase == RegistrationKind.Individual)
             {
                 descriptionServer = descriptionServer + "Individual";
             }
-            else if (registrationTypeToPurchase == RegistrationKeyTypes.CongregationSilver)
+            else if (registrationTypeToPurchase == RegistrationKind.CongregationSilver)
             {
-                if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.Individual || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.IndividualLFM)
+                if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.Individual || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.IndividualLimitedFinance)
                 {
                     descriptionServer = descriptionServer + "Upgrade Individual to Congregation Silver";
                 }
@@ -1222,13 +1222,13 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                         descriptionServer = descriptionServer + " (2 Years)";
                 }
             }
-            else if (registrationTypeToPurchase == RegistrationKeyTypes.CongregationGold)
+            else if (registrationTypeToPurchase == RegistrationKind.CongregationGold)
             {
-                if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.Individual || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.IndividualLFM)
+                if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.Individual || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.IndividualLimitedFinance)
                 {
                     descriptionServer = descriptionServer + "Upgrade Individual to Congregation Gold";
                 }
-                else if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.CongregationSilver || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKeyTypes.CongregationSilverLFM)
+                else if (_nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.CongregationSilver || _nwsDataObject.RegistrationProcessor.RegistrationType == RegistrationKind.CongregationSilverLimitedFinance)
                 {
                     descriptionServer = descriptionServer + "Upgrade Congregation Silver to Gold";
                 }
@@ -1280,15 +1280,15 @@ namespace NWS_Desktop.ViewModels.MeViewModels
             }
 
             // add tip amount
-            if (SelectedTipType == TipTypes.Percent10)
+            if (SelectedTipType == PercentageOptions.Percent10)
             {
                 amount = amount + (amount * 0.1);
             }
-            else if (SelectedTipType == TipTypes.Percent20)
+            else if (SelectedTipType == PercentageOptions.Percent20)
             {
                 amount = amount + (amount * 0.2);
             }
-            else if (SelectedTipType == TipTypes.Other)
+            else if (SelectedTipType == PercentageOptions.Other)
             {
                 if(TipOtherAmount != null)
                     amount = amount + (double)TipOtherAmount;
@@ -1311,13 +1311,13 @@ namespace NWS_Desktop.ViewModels.MeViewModels
             if (string.IsNullOrWhiteSpace(_nwsDataObject.Congregation.CountryCode) == false)
             {
                 // either category 2,3,4
-                if (PricingCategory.Category1.Contains(_nwsDataObject.Congregation.CountryCode) == false)
+                if (StringTable.FirstStringList.Contains(_nwsDataObject.Congregation.CountryCode) == false)
                 {
                     MightQualifyForLimitedFinancialMeans = true;
                 }
 
                 // category 4
-                if (PricingCategory.Category4.Contains(_nwsDataObject.Congregation.CountryCode) == true)
+                if (StringTable.FourthStringList.Contains(_nwsDataObject.Congregation.CountryCode) == true)
                 {
                     LimitedFinancialMeansEnabled = true;
                 }
@@ -1346,7 +1346,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
         private async void RefreshRegisterationKeyExecute()
         {
             IsRefreshing = true;
-            await _nwsDataObject.RegistrationProcessor.RefreshRegistrationKeyAsync();
+            await _nwsDataObject.RegistrationProcessor.RefreshLicenseAsync(false);
             
             UpdatePaymentData();
             IsRefreshing = false;
@@ -1400,7 +1400,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
             }));
         }
 
-        private async Task ShowRegistrationPurchaseConfirmView(RegistrationKeyTypes registrationKeyType)
+        private async Task ShowRegistrationPurchaseConfirmView(RegistrationKind registrationKeyType)
         {
             // The policy agreement is reset every time, so each purchase needs a new agreement.
             PurchaseConfirmationAgreePolicies = false;
@@ -1467,7 +1467,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
 
             // The returned task is not awaited, so this command returns before the dialog and the
             // payment flow finish.
-            ShowRegistrationPurchaseConfirmView(RegistrationKeyTypes.Individual);
+            ShowRegistrationPurchaseConfirmView(RegistrationKind.Individual);
         }
 
 
@@ -1486,7 +1486,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
             ConfirmationDescription = CongregationSilverPurchaseDescription;
             // For Category 4 with the discount on, the description already holds the two-year
             // date, so no year is appended.
-            if (LimitedFinancialMeansEnabled == false || PricingCategory.Category4.Contains(_nwsDataObject.Congregation.CountryCode) == false)
+            if (LimitedFinancialMeansEnabled == false || StringTable.FourthStringList.Contains(_nwsDataObject.Congregation.CountryCode) == false)
             {
                 if(YearsList.Count > 0)
                 {
@@ -1501,7 +1501,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
             ConfirmationLicensedTo = _nwsDataObject.Congregation.ID;
             SetConfirmationAmountText();
 
-            ShowRegistrationPurchaseConfirmView(RegistrationKeyTypes.CongregationSilver);
+            ShowRegistrationPurchaseConfirmView(RegistrationKind.CongregationSilver);
         }
 
 
@@ -1518,7 +1518,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
             SelectedPurchaseType = PurchaseTypes.CongregationGold;
             ConfirmationType = _nwsDataObject.ProgramUI.CongregationGold;
             ConfirmationDescription = CongregationGoldPurchaseDescription;
-            if (LimitedFinancialMeansEnabled == false || PricingCategory.Category4.Contains(_nwsDataObject.Congregation.CountryCode) == false)
+            if (LimitedFinancialMeansEnabled == false || StringTable.FourthStringList.Contains(_nwsDataObject.Congregation.CountryCode) == false)
             {
                 if (YearsList.Count > 0)
                 {
@@ -1529,7 +1529,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
             ConfirmationLicensedTo = _nwsDataObject.Congregation.ID;
             SetConfirmationAmountText();
 
-            ShowRegistrationPurchaseConfirmView(RegistrationKeyTypes.CongregationGold);
+            ShowRegistrationPurchaseConfirmView(RegistrationKind.CongregationGold);
         }
 
         public ICommand ShowRefundPolicy
@@ -1618,23 +1618,23 @@ namespace NWS_Desktop.ViewModels.MeViewModels
         /// back to the default. For example, with a default of 1.50 the accepted range is 1.275 to
         /// 1.725. An unsupported currency has a default of 0, which makes the converted amount 0.
         /// </summary>
-        private async Task<double> GetUSDtoCurrencyExchangeRateAsync(Currencies currency)
+        private async Task<double> GetUSDtoCurrencyExchangeRateAsync(CurrencyCodes currency)
         {
             double defaultExchangeRate = 0;
 
-            if (currency == Currencies.USD)
+            if (currency == CurrencyCodes.USD)
                 return 1.0;
             
-            if (currency == Currencies.AUD)
+            if (currency == CurrencyCodes.AUD)
                 defaultExchangeRate = ProgramConstants.USD_TO_AUD_RATE;
 
-            if (currency == Currencies.GBP)
+            if (currency == CurrencyCodes.GBP)
                 defaultExchangeRate = ProgramConstants.USD_TO_GBP_RATE;
 
-            if (currency == Currencies.EUR)
+            if (currency == CurrencyCodes.EUR)
                 defaultExchangeRate = ProgramConstants.USD_TO_EUR_RATE;
 
-            if (currency == Currencies.CAD)
+            if (currency == CurrencyCodes.CAD)
                 defaultExchangeRate = ProgramConstants.USD_TO_CAD_RATE;
 
 
@@ -1649,7 +1649,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                 var jsonData = await webClient.DownloadStringTaskAsync(url);
                 dynamic jsonObject = JsonConvert.DeserializeObject(jsonData);
 
-                if (currency == Currencies.AUD)
+                if (currency == CurrencyCodes.AUD)
                 {
                     double rawAUDtoUSD = (double)jsonObject["data"]["AUD"];
                     double rate = rawAUDtoUSD;
@@ -1659,7 +1659,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                     else
                         return rate;
                 }
-                else if (currency == Currencies.GBP)
+                else if (currency == CurrencyCodes.GBP)
                 {
                     double rawGBPtoUSD = (double)jsonObject["data"]["GBP"];
                     double rate = rawGBPtoUSD;
@@ -1668,7 +1668,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                     else
                         return rate;
                 }
-                else if (currency == Currencies.EUR)
+                else if (currency == CurrencyCodes.EUR)
                 {
                     double rawEURtoUSD = (double)jsonObject["data"]["EUR"];
                     double rate = rawEURtoUSD;
@@ -1677,7 +1677,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                     else
                         return rate;
                 }
-                else if (currency == Currencies.CAD)
+                else if (currency == CurrencyCodes.CAD)
                 {
                     double rawCADtoUSD = (double)jsonObject["data"]["CAD"];
                     double rate = rawCADtoUSD;

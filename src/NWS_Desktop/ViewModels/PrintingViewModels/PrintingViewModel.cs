@@ -1,6 +1,7 @@
 using MicroMvvm;
 using NWS_Desktop.Models;
 using NWS_Desktop.ViewModels.CongregationViewModels;
+using LanbeRex.ViewModels.CongregationViewModels;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
