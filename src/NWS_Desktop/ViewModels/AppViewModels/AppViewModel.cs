@@ -12,6 +12,7 @@ using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using App = System.Windows.Application;
 
 namespace NWS_Desktop.ViewModels.AppViewModels
 {
@@ -252,7 +253,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
         {
             // An app administrator is any registered program whose user has Edit access to
             // congregation sharing.
-            get { return _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.NotRegistered && _nwsDataObject.UserAccess.CongregationSharingAccess == ViewAccessTypes.Edit; }
+            get { return _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.CongregationSharingAccess == ViewAccessTypes.Edit; }
         }
 
         public string ReceiveFieldServiceGroup
@@ -578,9 +579,9 @@ namespace NWS_Desktop.ViewModels.AppViewModels
                     x.Date >= DateTime.Now.AddDays(-7) &&
                     x.UserID > 0))
             {
-                // An assignment of type None with a different speaker congregation ID is skipped;
+                // A local public talk with a different speaker congregation ID is skipped;
                 // only those with this congregation's own ID go through.
-                if (assignment.Type == AssignmentTypes.None && assignment.PublicSpeakerCongregationID != _nwsDataObject.Congregation.ID)
+                if (assignment.Type == AssignmentTypes.LocalPublicTalk && assignment.PublicSpeakerCongregationID != _nwsDataObject.Congregation.ID)
                 {
                     continue;
                 }
@@ -621,7 +622,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
 
             // The summary is built once, after all flags have been set, so it reflects the
             // complete batch.
-            _nwsDataObject.CreateAppDataToSendSummary();
+            _nwsDataObject.BuildDataToSend();
         }
 
         /// <summary>
@@ -690,7 +691,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
 
         private bool CanEnableAppExecute()
         {
-            return HelperMethods.IsCongregationIDValid(_nwsDataObject.Congregation.ID) && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.NotRegistered && _nwsDataObject.UserAccess.CongregationSharingAccess == ViewAccessTypes.Edit;
+            return HelperMethods.IsCongregationIDValid(_nwsDataObject.Congregation.ID) && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.CongregationSharingAccess == ViewAccessTypes.Edit;
         }
 
         /// <summary>
@@ -715,8 +716,8 @@ namespace NWS_Desktop.ViewModels.AppViewModels
                 _initialEnableOrUpdate = true;
 
                 // New PINs are saved before the probe so that CreateUpdateCongregation sends them.
-                _nwsDataObject.Settings.CongregationPIN = HelperMethods.GenerateCongregationPIN();
-                _nwsDataObject.CongregationApp.AppCOPIN = HelperMethods.GenerateAppPersonPIN();
+                _nwsDataObject.Settings.CongregationPIN = HelperMethods.GenerateUniqueCode();
+                _nwsDataObject.CongregationApp.AppCOPIN = HelperMethods.GenerateRandomNumber();
                 // "CREATE" is passed as the PIN. It is not blank, so it goes through Connect like
                 // any other code, and the flow continues only if the status comes back as NoData.
                 await ProcessConnect("CREATE");
@@ -831,7 +832,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
 
         private bool CanChangeAppServerExecute()
         {
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.NotRegistered && _nwsDataObject.UserAccess.CongregationSharingAccess == ViewAccessTypes.Edit;
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.CongregationSharingAccess == ViewAccessTypes.Edit;
         }
 
         private void ChangeAppServerExecute()
@@ -907,7 +908,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
 
             if (result == true)
             {
-                AppServer appServer = _nwsDataObject.AppServers.ElementAtOrDefault(SelectedNewAppServerIndex);
+                ServerEnvironment appServer = _nwsDataObject.AppServers.ElementAtOrDefault(SelectedNewAppServerIndex);
                 // A missing entry, or choosing the server already in use, changes nothing.
                 if (appServer != null && appServer.ID != _nwsDataObject.Settings.AppServerID)
                 {
@@ -1007,13 +1008,13 @@ namespace NWS_Desktop.ViewModels.AppViewModels
 
         private bool CanRefreshAllPersonsExecute()
         {
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.NotRegistered && _nwsDataObject.UserAccess.CongregationSharingAccess == ViewAccessTypes.Edit;
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.CongregationSharingAccess == ViewAccessTypes.Edit;
         }
 
         private void RefreshAllPersonsExecute()
         {
             CustomQuestionMediumView custom = new CustomQuestionMediumView(_nwsDataObject.ProgramUI.AreYouSure,
-                _nwsDataObject.ProgramUI.NWPAppRefreshAllPersonsMessage +
+                _nwsDataObject.ProgramUI.AppRefreshDataMessage +
                 Environment.NewLine +
                 Environment.NewLine +
                 _nwsDataObject.ProgramUI.AppNotDoneOftenMessage, "")
@@ -1030,12 +1031,12 @@ namespace NWS_Desktop.ViewModels.AppViewModels
                 foreach (Person person in _nwsDataObject.PersonsListApp.ToList())
                 {
                     person.SendToApp = true;
-                    // AppRefreshPerson marks this as a full refresh for each person, not only a
-                    // change.
-                    person.AppRefreshPerson = true;
+                    // A full refresh for each person, not only a change: SendToApp flags every
+                    // app section, the authentication one included.
+                    person.SendToAppAuthentication = true;
                 }
 
-                _nwsDataObject.CreateAppDataToSendSummary();
+                _nwsDataObject.BuildDataToSend();
                 App.Current.Dispatcher.Invoke(delegate
                 {
                     AppSendAppDataMessageView sendAppDataMessageView = new AppSendAppDataMessageView
@@ -1058,7 +1059,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
 
         private bool CanChangePINExecute()
         {
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.NotRegistered && _nwsDataObject.UserAccess.CongregationSharingAccess == ViewAccessTypes.Edit;
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.CongregationSharingAccess == ViewAccessTypes.Edit;
         }
 
         private void ChangePINExecute()
@@ -1180,7 +1181,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
             // updated with an empty PIN.
             if (string.IsNullOrWhiteSpace(_nwsDataObject.Settings.CongregationPIN))
             {
-                _nwsDataObject.Settings.CongregationPIN = HelperMethods.GenerateCongregationPIN();
+                _nwsDataObject.Settings.CongregationPIN = HelperMethods.GenerateUniqueCode();
             }
 
             await _nwsDataObject.AppConnector.CreateUpdateCongregation();
