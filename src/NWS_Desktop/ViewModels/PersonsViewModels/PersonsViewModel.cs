@@ -10,11 +10,9 @@ using System.Windows;
 using NWS_Desktop.Helpers;
 using System.Diagnostics;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.Views.MembersViews;
 using NWS_Desktop.Views.OtherViews;
 using NWS_Desktop.ViewModels.PersonsViewModels;
 using System.Windows.Media;
-using NWS_Desktop.ViewModels.SchedulesViewModels;
 using System.Windows.Controls;
 using NWS_Desktop.DataConnection;
 using System.Net.Mail;
@@ -27,7 +25,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
     {
         private readonly NWSDataObject _nwsDataObject;
 
-        private PersonsViews _selectedPersonView;
+        private PersonPrintSections _selectedPersonView;
         private Person _selectedPerson;
         private int _selectedFieldServiceGroupIndex;
         private Family _selectedFamily;
@@ -74,7 +72,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
             }
         }
 
-        public PersonsViews SelectedPersonView
+        public PersonPrintSections SelectedPersonView
         {
             get { return _selectedPersonView; }
             set
@@ -471,7 +469,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
                     {
                         new CustomWarningInformationView(_nwsDataObject.ProgramUI.WarningDateFirstStartedPreachingBeforeDateImmersed)
                         {
-                            Owner = App.Current.MainWindow,
+                            Owner = Application.Current.MainWindow,
                             DataContext = this
                         }.ShowDialog();
                     }
@@ -614,7 +612,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
                     {
                         new CustomWarningInformationView(_nwsDataObject.ProgramUI.WarningPersonHasFuturePublicTalks)
                         {
-                            Owner = App.Current.MainWindow,
+                            Owner = Application.Current.MainWindow,
                             DataContext = this
                         }.ShowDialog();
                         return;
@@ -636,7 +634,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
                     {
                         new CustomWarningInformationView(_nwsDataObject.ProgramUI.WarningPersonHasFuturePublicTalks)
                         {
-                            Owner = App.Current.MainWindow,
+                            Owner = Application.Current.MainWindow,
                             DataContext = this
                         }.ShowDialog();
                         return;
@@ -844,7 +842,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
         public bool CanAddPerson
         {
-            get { return _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.TimedOut && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit; }
+            get { return _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit; }
         }
 
         public bool IsPersonSelected
@@ -977,7 +975,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
             {
                 CongregationID = _nwsDataObject.Congregation.ID,
                 PersonID = _nwsDataObject.PersonsNextID(),
-                AppPIN = HelperMethods.GenerateAppPersonPIN(),
+                AppPIN = HelperMethods.GenerateRandomNumber(),
                 Gender = Gender.Female,
             };
             _nwsDataObject.AddUpdatePerson(newCongregationPerson, false);
@@ -994,7 +992,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
         private bool CanDeletePersonExecute()
         {
-            return SelectedPerson != null && SelectedPerson.PersonID != _nwsDataObject.Settings.SharedPersonID && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.TimedOut && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
+            return SelectedPerson != null && SelectedPerson.PersonID != _nwsDataObject.Settings.SharedPersonID && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
         }
 
         private void DeletePersonExecute()
@@ -1016,7 +1014,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
                     new CustomWarningInformationView(_nwsDataObject.ProgramUI.WarningPersonHasFuturePublicTalks + Environment.NewLine + Environment.NewLine + dates)
                     {
-                        Owner = App.Current.MainWindow,
+                        Owner = Application.Current.MainWindow,
                         DataContext = this
                     }.ShowDialog();
                     return;
@@ -1031,7 +1029,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
                     new CustomWarningInformationView(_nwsDataObject.ProgramUI.WarningPersonHasFuturePublicTalks + Environment.NewLine + Environment.NewLine + dates)
                     {
-                        Owner = App.Current.MainWindow,
+                        Owner = Application.Current.MainWindow,
                         DataContext = this
                     }.ShowDialog();
                     return;
@@ -1064,7 +1062,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
                     var res = new CustomWarningMediumView(_nwsDataObject.ProgramUI.WarningPersonHasCurrentTerritoryAssignments, territories, _nwsDataObject.ProgramUI.AreYouSure)
                     {
-                        Owner = App.Current.MainWindow,
+                        Owner = Application.Current.MainWindow,
                         DataContext = this
                     }.ShowDialog();
                     if (res != true)
@@ -1077,7 +1075,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
             //Let them know the data will be deleted...
             bool? result2 = new CustomWarningSmallView(_nwsDataObject.ProgramUI.WarningPermanentlyDeleteData, _nwsDataObject.ProgramUI.AreYouAbsolutelySure)
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             }.ShowDialog();
             if (result2 == true)
@@ -1124,11 +1122,11 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
                 }
                 catch (Exception)
                 {
-                    App.Current.Dispatcher.Invoke(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         new CustomErrorSmallView(_nwsDataObject.ProgramUI.ComputerCannotOpenLink + Environment.NewLine + "1) Click Start > Settings > Apps > Default apps" + Environment.NewLine + "2) Under Web browser, change to Google Chrome or Microsoft Edge", "")
                         {
-                            Owner = App.Current.MainWindow,
+                            Owner = Application.Current.MainWindow,
                             DataContext = this
                         }.ShowDialog();
                     });
@@ -1153,7 +1151,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
             {
                 new CustomMessageInformationSmallView(_nwsDataObject.ProgramUI.FeatureAvailableInCongregationGold)
                 {
-                    Owner = App.Current.MainWindow,
+                    Owner = Application.Current.MainWindow,
                     DataContext = this
                 }.ShowDialog();
                 return;
@@ -1194,7 +1192,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
             {
                 new CustomErrorMediumView(jsonResults, error)
                 {
-                    Owner = App.Current.MainWindow,
+                    Owner = Application.Current.MainWindow,
                     DataContext = this
                 }.ShowDialog();
             }
@@ -1225,7 +1223,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
         {
             var result = new CustomQuestionMediumView(_nwsDataObject.ProgramUI.WarningSharedPersonEditEmailMessage, _nwsDataObject.ProgramUI.AreYouSure)
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             }.ShowDialog();
             if (result == true)
@@ -1268,7 +1266,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
                 SelectedPerson.FamilyHead = false;
                 new CustomWarningInformationView(_nwsDataObject.ProgramUI.WarningPersonAlreadyPartOfFamily)
                 {
-                    Owner = App.Current.MainWindow,
+                    Owner = Application.Current.MainWindow,
                     DataContext = this
                 }.ShowDialog();
             }
@@ -1287,7 +1285,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
                     FamilyHeadID = SelectedPerson.PersonID,
                     Name = SelectedPerson.LastName + " (" + SelectedPerson.FirstName + ")",
                 };
-                _nwsDataObject.AddUpdateFamily(SelectedFamily);
+                _nwsDataObject.AddUpdateFamily(SelectedFamily, false);
                 // The new family is assigned to the selected family first, and its setter already
                 // writes FamilyID; these lines repeat it and force address linking on.
                 SelectedPerson.FamilyID = SelectedFamily.ID;
@@ -1297,7 +1295,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
             {
                 var result = new CustomQuestionMediumView(_nwsDataObject.ProgramUI.AlsoRemoveFamily,"","")
                 {
-                    Owner = App.Current.MainWindow,
+                    Owner = Application.Current.MainWindow,
                     DataContext = this
                 }.ShowDialog();
                 if (result == true)
@@ -1348,7 +1346,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
             var dialog = new PersonHistoryView()
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             };
             dialog.ShowDialog();
@@ -1361,14 +1359,14 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
         private bool CanDeleteSelectedCLMHistoryExecute()
         {
-            return SelectedCLMHistory != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.TimedOut && _nwsDataObject.UserAccess.ScheduleLifeAndMinistryMeetingAccess == ViewAccessTypes.Edit;
+            return SelectedCLMHistory != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.ScheduleLifeAndMinistryMeetingAccess == ViewAccessTypes.Edit;
         }
 
         private void DeleteSelectedCLMHistoryExecute()
         {
             bool? result = new CustomWarningSmallView(_nwsDataObject.ProgramUI.WarningPermanentlyDeleteData, _nwsDataObject.ProgramUI.AreYouAbsolutelySure)
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             }.ShowDialog();
             if (result == true)
@@ -1386,14 +1384,14 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
         private bool CanDeleteSelectedPublicTalksHistoryExecute()
         {
-            return SelectedPublicTalksHistory != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.TimedOut && _nwsDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+            return SelectedPublicTalksHistory != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
         }
 
         private void DeleteSelectedPublicTalksHistoryExecute()
         {
             bool? result = new CustomWarningSmallView(_nwsDataObject.ProgramUI.WarningPermanentlyDeleteData, _nwsDataObject.ProgramUI.AreYouAbsolutelySure)
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             }.ShowDialog();
             if (result == true)
@@ -1413,14 +1411,14 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
         {
             // Deleting from general assignment history is gated by public-talk scheduling access,
             // not a separate right.
-            return SelectedAssignmentHistory != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.TimedOut && _nwsDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+            return SelectedAssignmentHistory != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
         }
 
         private void DeleteSelectedAssignmentHistoryExecute()
         {
             bool? result = new CustomWarningSmallView(_nwsDataObject.ProgramUI.WarningPermanentlyDeleteData, _nwsDataObject.ProgramUI.AreYouAbsolutelySure)
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             }.ShowDialog();
             if (result == true)
@@ -1438,14 +1436,14 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
         private bool CanDeleteSelectedDutyHistoryExecute()
         {
-            return SelectedDutyHistory != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.TimedOut && _nwsDataObject.UserAccess.ScheduleDutiesAccess == ViewAccessTypes.Edit;
+            return SelectedDutyHistory != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.ScheduleDutiesAccess == ViewAccessTypes.Edit;
         }
 
         private void DeleteSelectedDutyHistoryExecute()
         {
             bool? result = new CustomWarningSmallView(_nwsDataObject.ProgramUI.WarningPermanentlyDeleteData, _nwsDataObject.ProgramUI.AreYouAbsolutelySure)
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             }.ShowDialog();
             if (result == true)
@@ -1472,7 +1470,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
             RaisePropertyChanged("SelectedPersonAwayPeriods");
             var dialog = new PersonAwayView()
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             };
             dialog.ShowDialog();
@@ -1493,7 +1491,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
                 {
                     new CustomWarningInformationMediumView(_nwsDataObject.ProgramUI.WarningPersonHasPartsWhileAway + Environment.NewLine + Environment.NewLine + SelectedPerson.DisplayName + Environment.NewLine + awayDateParts, "", "")
                     {
-                        Owner = App.Current.MainWindow,
+                        Owner = Application.Current.MainWindow,
                         DataContext = this
                     }.ShowDialog();
                 }
@@ -1504,7 +1502,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
                 {
                     var result = new CustomQuestionMediumView(_nwsDataObject.ProgramUI.AwayPeriodsApplyToAllFamilyMembers, "", "")
                     {
-                        Owner = App.Current.MainWindow,
+                        Owner = Application.Current.MainWindow,
                         DataContext = this
                     }.ShowDialog();
                     if (result == true)
@@ -1521,7 +1519,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
                             }
                             result = new CustomWarningSmallView("There are many people with the same Family ID as this person! (" + familyMembers.Count() + " Persons with Family ID #" + SelectedPerson.FamilyID + ")" + Environment.NewLine + new string(allNames.Take(50).ToArray()), _nwsDataObject.ProgramUI.AreYouAbsolutelySure)
                             {
-                                Owner = App.Current.MainWindow,
+                                Owner = Application.Current.MainWindow,
                                 DataContext = this
                             }.ShowDialog();
                             if (result != true)
@@ -1547,7 +1545,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
                                     FromDate = myAwayPeriod.FromDate,
                                     ToDate = myAwayPeriod.ToDate
                                 };
-                                _nwsDataObject.AddUpdateAwayPeriod(newAwayPeriod);
+                                _nwsDataObject.AddUpdateAwayPeriod(newAwayPeriod, false);
                             }
                         }
                     }
@@ -1562,7 +1560,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
         private bool CanNewAwayPeriodExecute()
         {
-            return SelectedPerson != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.TimedOut && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
+            return SelectedPerson != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
         }
 
         private void NewAwayPeriodExecute()
@@ -1576,7 +1574,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
                 FromDate = DateTime.Now,
                 ToDate = DateTime.Now.AddDays(7),
             };
-            _nwsDataObject.AddUpdateAwayPeriod(SelectedAwayPeriod);
+            _nwsDataObject.AddUpdateAwayPeriod(SelectedAwayPeriod, false);
             RaisePropertyChanged("SelectedPersonAwayPeriods");
         }
 
@@ -1587,14 +1585,14 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
         private bool CanDeleteAwayPeriodExecute()
         {
-            return SelectedAwayPeriod != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.TimedOut && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
+            return SelectedAwayPeriod != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
         }
 
         private void DeleteAwayPeriodExecute()
         {
             bool? result = new CustomWarningSmallView(_nwsDataObject.ProgramUI.WarningPermanentlyDeleteData, _nwsDataObject.ProgramUI.AreYouAbsolutelySure)
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             }.ShowDialog();
             if (result == true)
@@ -1612,7 +1610,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
         private bool CanNewEmergencyContactFromCongregationExecute()
         {
-            return SelectedPerson != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.TimedOut && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
+            return SelectedPerson != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
         }
 
         private void NewEmergencyContactFromCongregationExecute()
@@ -1620,7 +1618,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
             PersonSearchText = "";
             var result = new PersonSelectEmergencyContactView()
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             }.ShowDialog();
             if (result == true && SelectedEmergencyContactPerson != null)
@@ -1634,7 +1632,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
                     Name = SelectedEmergencyContactPerson.DisplayName,
                     CongregationPerson = true,
                 };
-                _nwsDataObject.AddUpdateEmergencyContact(SelectedEmergencyContact);
+                _nwsDataObject.AddUpdateEmergencyContact(SelectedEmergencyContact, false);
                 RaisePropertyChanged("EmergencyContacts");
             }
         }
@@ -1646,7 +1644,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
         private bool CanNewEmergencyContactFromOtherExecute()
         {
-            return SelectedPerson != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.TimedOut && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
+            return SelectedPerson != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
         }
 
         private void NewEmergencyContactFromOtherExecute()
@@ -1658,7 +1656,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
                 Name = "<" + _nwsDataObject.ProgramUI.Name + ">",
                 Order = EmergencyContacts.Count() + 1,
             };
-            _nwsDataObject.AddUpdateEmergencyContact(SelectedEmergencyContact);
+            _nwsDataObject.AddUpdateEmergencyContact(SelectedEmergencyContact, false);
             RaisePropertyChanged("EmergencyContacts");
         }
 
@@ -1669,14 +1667,14 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
         private bool CanCopyEmergencyContactsFromFamilyHeadExecute()
         {
-            return SelectedPerson != null && !SelectedPerson.FamilyHead && SelectedPerson.FamilyID > 0 && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.TimedOut && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
+            return SelectedPerson != null && !SelectedPerson.FamilyHead && SelectedPerson.FamilyID > 0 && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
         }
 
         private void CopyEmergencyContactsFromFamilyHeadExecute()
         {
             bool? result2 = new CustomWarningSmallView(_nwsDataObject.ProgramUI.WarningPermanentlyDeleteData, _nwsDataObject.ProgramUI.AreYouAbsolutelySure)
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             }.ShowDialog();
             if (result2 == true)
@@ -1697,14 +1695,14 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
                             ID = _nwsDataObject.EmergencyContactsNextID(),
                             PersonID = SelectedPerson.PersonID,
                         };
-                        _nwsDataObject.AddUpdateEmergencyContact(newContact);
+                        _nwsDataObject.AddUpdateEmergencyContact(newContact, false);
                     }
                 }
                 else
                 {
                     new CustomWarningInformationView("Error: Family Head not found.")
                     {
-                        Owner = App.Current.MainWindow,
+                        Owner = Application.Current.MainWindow,
                         DataContext = this
                     }.ShowDialog();
                 }
@@ -1720,7 +1718,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
         private bool CanLinkEmergencyContactExecute()
         {
-            return SelectedPerson != null && SelectedEmergencyContact != null && !LinkedPersonSelected && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.TimedOut && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
+            return SelectedPerson != null && SelectedEmergencyContact != null && !LinkedPersonSelected && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
         }
 
         private void LinkEmergencyContactExecute()
@@ -1735,7 +1733,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
             }
             var result = new PersonSelectEmergencyContactView()
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             }.ShowDialog();
             if (result == true && SelectedEmergencyContactPerson != null)
@@ -1754,14 +1752,14 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
         private bool CanUnlinkEmergencyContactExecute()
         {
-            return SelectedPerson != null && LinkedPersonSelected && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.TimedOut && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
+            return SelectedPerson != null && LinkedPersonSelected && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
         }
 
         private void UnlinkEmergencyContactExecute()
         {
             var result = new CustomAreYouSure()
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             }.ShowDialog();
             if (result == true)
@@ -1789,14 +1787,14 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
         private bool CanDeleteEmergencyContactExecute()
         {
-            return SelectedEmergencyContact != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.TimedOut && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
+            return SelectedEmergencyContact != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
         }
 
         private void DeleteEmergencyContactExecute()
         {
             bool? result = new CustomWarningSmallView(_nwsDataObject.ProgramUI.WarningPermanentlyDeleteData, _nwsDataObject.ProgramUI.AreYouAbsolutelySure)
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             }.ShowDialog();
             if (result == true)
@@ -1814,7 +1812,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
         private bool CanEmergencyContactOrderUpExecute()
         {
-            return SelectedEmergencyContact != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.TimedOut && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
+            return SelectedEmergencyContact != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
         }
 
         private void EmergencyContactOrderUpExecute()
@@ -1840,7 +1838,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
         private bool CanEmergencyContactOrderDownExecute()
         {
-            return SelectedEmergencyContact != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.TimedOut && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
+            return SelectedEmergencyContact != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
         }
 
         private void EmergencyContactOrderDownExecute()
@@ -1888,7 +1886,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
             var dialog = new PersonLastPublisherReportView()
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             };
             dialog.ShowDialog();
@@ -1910,7 +1908,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
         {
             var result = new CustomAreYouSure()
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             }.ShowDialog();
             if (result == true)
@@ -1947,7 +1945,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
         {
             var result = new CustomAreYouSure()
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             }.ShowDialog();
             if (result == true)
@@ -1989,7 +1987,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
             {
                 new CustomWarningInformationView(_nwsDataObject.ProgramUI.WarningGroupAlreadyHasOverseer + " (" + overseer.DisplayName + ")")
                 {
-                    Owner = App.Current.MainWindow,
+                    Owner = Application.Current.MainWindow,
                     DataContext = this
                 }.ShowDialog();
             }
@@ -2016,7 +2014,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
             {
                 new CustomWarningInformationView(_nwsDataObject.ProgramUI.WarningGroupAlreadyHasAssistant + " (" + assistant.DisplayName + ")")
                 {
-                    Owner = App.Current.MainWindow,
+                    Owner = Application.Current.MainWindow,
                     DataContext = this
                 }.ShowDialog();
             }
@@ -2183,14 +2181,14 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
         private bool CanClearPublisherRecordMonthExecute()
         {
-            return SelectedPerson != null && SelectedPublisherReport != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.TimedOut && CongregationSharingHelpers.HasPublisherReportsEditAccess(_nwsDataObject, SelectedPerson.FieldServiceGroupID);
+            return SelectedPerson != null && SelectedPublisherReport != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && CongregationSharingHelpers.HasPublisherReportsEditAccess(_nwsDataObject, SelectedPerson.FieldServiceGroupID);
         }
 
         private void ClearPublisherRecordMonthExecute()
         {
             var result = new CustomAreYouSure()
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             }.ShowDialog();
             if (result == true)
@@ -2215,14 +2213,14 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
         private bool CanClearNonPioneerHoursExecute()
         {
-            return SelectedPerson != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.TimedOut && CongregationSharingHelpers.HasPublisherReportsEditAccess(_nwsDataObject, SelectedPerson.FieldServiceGroupID);
+            return SelectedPerson != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && CongregationSharingHelpers.HasPublisherReportsEditAccess(_nwsDataObject, SelectedPerson.FieldServiceGroupID);
         }
 
         private void ClearNonPioneerHoursExecute()
         {
             var result = new CustomQuestionMediumView(_nwsDataObject.ProgramUI.ClearNonPioneerHoursExplanation, _nwsDataObject.ProgramUI.AreYouAbsolutelySure, "")
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             }.ShowDialog();
             if (result == true)
@@ -2290,7 +2288,6 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
             if (SelectedPerson != null && SelectedFamily != null && SelectedPerson.FamilyID != SelectedFamily.ID)
             {
                 SelectedPerson.FamilyID = SelectedFamily.ID;
-                SelectedPerson.FamilyName = SelectedFamily.Name;
                 // -1 marks no family, and an address cannot be linked without one.
                 if (SelectedPerson.FamilyID == -1)
                 {
@@ -2409,7 +2406,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
         {
             var result = new CustomWarningSmallView(_nwsDataObject.ProgramUI.WarningPersonSetRemoved, _nwsDataObject.ProgramUI.AreYouAbsolutelySure)
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             }.ShowDialog();
             if (result == true)
@@ -2518,7 +2515,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
             var result = new CustomAreYouSure()
             {
-                Owner = App.Current.MainWindow,
+                Owner = Application.Current.MainWindow,
                 DataContext = this
             }.ShowDialog();
 
@@ -2559,7 +2556,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
         {
                 var result = new CustomQuestionMediumView(_nwsDataObject.ProgramUI.AppDisableAppAccessMessage1, _nwsDataObject.ProgramUI.AreYouSure, "")
                 {
-                    Owner = App.Current.MainWindow,
+                    Owner = Application.Current.MainWindow,
                     DataContext = this
                 }.ShowDialog();
                 if (result == true)
@@ -2582,7 +2579,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
         {
                 var result = new CustomQuestionMediumView(_nwsDataObject.ProgramUI.AppRemovePersonInformationMessage, _nwsDataObject.ProgramUI.AreYouSure, "")
                 {
-                    Owner = App.Current.MainWindow,
+                    Owner = Application.Current.MainWindow,
                     DataContext = this
                 }.ShowDialog();
                 if (result == true)
