@@ -26,7 +26,7 @@ public sealed partial class DataFileLoader
         // directory separator. The name is the collection file name, then a resolved separator
         // string, then the data version, then the extension. Every loader in this class uses this
         // same pattern and differs only in the file-name constant.
-        var fileName = bundlePath + ProgramConstants.CONGREGATION_ANNOUNCEMENTS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        var fileName = bundlePath + ProgramConstants.CONGREGATION_ANNOUNCEMENTS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
 
         // This is logged before the existence check, so a missing file still leaves a read entry
         // in the diagnostic log. The details are passed as a delegate rather than a prebuilt
@@ -82,7 +82,7 @@ public sealed partial class DataFileLoader
     // Documents
     public List<CongregationDocument> LoadDocuments(string bundlePath, bool useZipEntry)
     {
-        var fileName = bundlePath + ProgramConstants.CONGREGATION_DOCUMENTS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        var fileName = bundlePath + ProgramConstants.CONGREGATION_DOCUMENTS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
 
         DiagnosticLogHelper.Write(
             DiagnosticLogHelper.LogEventKind.ReadStarted,
@@ -119,7 +119,7 @@ public sealed partial class DataFileLoader
     // Events
     public List<CongregationEvent> LoadEvents(string bundlePath, bool useZipEntry)
     {
-        var fileName = bundlePath + ProgramConstants.CONGREGATION_EVENTS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        var fileName = bundlePath + ProgramConstants.CONGREGATION_EVENTS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
 
         DiagnosticLogHelper.Write(
             DiagnosticLogHelper.LogEventKind.ReadStarted,
@@ -158,7 +158,7 @@ public sealed partial class DataFileLoader
     {
         // This loader shares the path pattern of the others, with only the file-name constant
         // changed.
-        var fileName = bundlePath + ProgramConstants.CONGREGATION_FIELD_SERVICE_REPORTS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        var fileName = bundlePath + ProgramConstants.CONGREGATION_FIELD_SERVICE_REPORTS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
 
         // Unlike the text form used by most loaders, this entry records whether the file exists
         // and which read path was chosen ("zip" for DecryptFileContent, "file" for
@@ -207,7 +207,7 @@ public sealed partial class DataFileLoader
     {
         // This loader shares the path pattern of the others, with only the file-name constant
         // changed.
-        var fileName = bundlePath + ProgramConstants.FIELD_SERVICE_GROUPS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        var fileName = bundlePath + ProgramConstants.FIELD_SERVICE_GROUPS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
 
         // This entry also records file existence and the chosen read path, as the field service
         // reports loader does.
@@ -251,7 +251,7 @@ public sealed partial class DataFileLoader
     // Groups
     public List<OtherGroup> LoadOtherGroups(string bundlePath, bool useZipEntry)
     {
-        var fileName = bundlePath + ProgramConstants.OTHER_GROUPS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        var fileName = bundlePath + ProgramConstants.OTHER_GROUPS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
 
         DiagnosticLogHelper.Write(
             DiagnosticLogHelper.LogEventKind.ReadStarted,
@@ -288,7 +288,7 @@ public sealed partial class DataFileLoader
     // Families
     public List<Family> LoadFamilies(string bundlePath, bool useZipEntry)
     {
-        var fileName = bundlePath + ProgramConstants.FAMILIES_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        var fileName = bundlePath + ProgramConstants.FAMILIES_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
 
         DiagnosticLogHelper.Write(
             DiagnosticLogHelper.LogEventKind.ReadStarted,
@@ -324,7 +324,7 @@ public sealed partial class DataFileLoader
     // Circuits
     public List<Circuit> LoadCircuits(string bundlePath, bool useZipEntry)
     {
-        var fileName = bundlePath + ProgramConstants.CIRCUITS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        var fileName = bundlePath + ProgramConstants.CIRCUITS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
 
         DiagnosticLogHelper.Write(
             DiagnosticLogHelper.LogEventKind.ReadStarted,
@@ -361,7 +361,7 @@ public sealed partial class DataFileLoader
     // Public Speaker Congregations
     public List<PublicSpeakerCongregation> LoadSpeakerCongregations(string bundlePath, bool useZipEntry)
     {
-        var fileName = bundlePath + ProgramConstants.PUBLIC_SPEAKER_CONGREGATIONS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        var fileName = bundlePath + ProgramConstants.PUBLIC_SPEAKER_CONGREGATIONS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
 
         DiagnosticLogHelper.Write(
             DiagnosticLogHelper.LogEventKind.ReadStarted,
@@ -400,7 +400,7 @@ public sealed partial class DataFileLoader
     {
         // Public speakers are stored as Person records in their own file, separate from the file
         // read by LoadPersonsReportingSuccess.
-        var fileName = bundlePath + ProgramConstants.PUBLIC_SPEAKERS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        var fileName = bundlePath + ProgramConstants.PUBLIC_SPEAKERS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
 
         // This entry records existence and source because this loader also uses the structured
         // form.
@@ -450,7 +450,7 @@ public sealed partial class DataFileLoader
     {
         // This loader follows the same path pattern and the same empty-on-failure rule as the
         // other loaders.
-        var fileName = bundlePath + ProgramConstants.PUBLIC_SPEAKER_REQUESTS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        var fileName = bundlePath + ProgramConstants.PUBLIC_SPEAKER_REQUESTS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
 
         DiagnosticLogHelper.Write(
             DiagnosticLogHelper.LogEventKind.ReadStarted,
@@ -488,7 +488,7 @@ public sealed partial class DataFileLoader
     {
         // This loader follows the same path pattern and the same empty-on-failure rule as the
         // other loaders.
-        var fileName = bundlePath + ProgramConstants.MEETING_ATTENDANCE_RECORDS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        var fileName = bundlePath + ProgramConstants.MEETING_ATTENDANCE_RECORDS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
 
         DiagnosticLogHelper.Write(
             DiagnosticLogHelper.LogEventKind.ReadStarted,
@@ -526,7 +526,7 @@ public sealed partial class DataFileLoader
     {
         // This loader follows the same path pattern, but unlike the others it filters its result
         // before returning it.
-        var fileName = bundlePath + ProgramConstants.LITERATURE_ITEMS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        var fileName = bundlePath + ProgramConstants.LITERATURE_ITEMS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
 
         DiagnosticLogHelper.Write(
             DiagnosticLogHelper.LogEventKind.ReadStarted,
@@ -569,7 +569,7 @@ public sealed partial class DataFileLoader
     {
         // This loader follows the same path pattern and the same empty-on-failure rule as the
         // other loaders.
-        var fileName = bundlePath + ProgramConstants.LITERATURE_REQUESTS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        var fileName = bundlePath + ProgramConstants.LITERATURE_REQUESTS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
 
         DiagnosticLogHelper.Write(
             DiagnosticLogHelper.LogEventKind.ReadStarted,
@@ -615,7 +615,7 @@ public sealed partial class DataFileLoader
         var result = new List<Person>();
 
         // The path follows the shared pattern, with the persons file-name constant.
-        var fileName = bundlePath + ProgramConstants.PERSONS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        var fileName = bundlePath + ProgramConstants.PERSONS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
 
         DiagnosticLogHelper.Write(
             DiagnosticLogHelper.LogEventKind.ReadStarted,

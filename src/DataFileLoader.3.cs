@@ -24,7 +24,7 @@ public sealed partial class DataFileLoader
         // therefore already end with a directory separator, or the name is glued onto the folder's
         // last segment. Every loader in this class builds its path the same way, so changing the
         // version constant moves all of them to new files together.
-        string theFilePathString = webRootPath + ProgramConstants.UNAVAILABLE_PERIODS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        string theFilePathString = webRootPath + ProgramConstants.UNAVAILABLE_PERIODS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
         // The details are passed as a lambda so the anonymous object is only built if the helper
         // decides to use it. detailed: false marks this as a routine event rather than a verbose
         // one.
@@ -74,7 +74,7 @@ public sealed partial class DataFileLoader
     /// </summary>
     public List<PublicSpeakerRequestItem> LoadPublicSpeakerRequests(string inputWebRootPath, bool decrypt)
     {
-        string theFilePathString = inputWebRootPath + ProgramConstants.PUBLIC_SPEAKER_REQUESTS_FILENAME1 + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        string theFilePathString = inputWebRootPath + ProgramConstants.PUBLIC_SPEAKER_REQUESTS_FILENAME1 + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
 
         if (!File.Exists(theFilePathString))
             return new List<PublicSpeakerRequestItem>();
@@ -97,7 +97,7 @@ public sealed partial class DataFileLoader
     {
         List<EmergencyContact> itemsToReturn = new List<EmergencyContact>();
 
-        string theFilePathString = webRootPath + ProgramConstants.EMERGENCY_CONTACTS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        string theFilePathString = webRootPath + ProgramConstants.EMERGENCY_CONTACTS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
         DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Emergency contacts load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
@@ -131,7 +131,7 @@ public sealed partial class DataFileLoader
     {
         List<PublisherReport> itemsToReturn = [];
 
-        string theFilePathString = webRootPath + ProgramConstants.PUBLISHER_REPORTS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        string theFilePathString = webRootPath + ProgramConstants.PUBLISHER_REPORTS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
         DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Publisher reports load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
@@ -166,7 +166,7 @@ public sealed partial class DataFileLoader
     {
         List<CLMSchedule> itemsToReturn = new List<CLMSchedule>();
 
-        string theFilePathString = webRootPath + ProgramConstants.CLM_SCHEDULES_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        string theFilePathString = webRootPath + ProgramConstants.CLM_SCHEDULES_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
         DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Class schedules load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
@@ -198,7 +198,7 @@ public sealed partial class DataFileLoader
     {
         List<CLMAssignment> itemsToReturn = new List<CLMAssignment>();
 
-        string theFilePathString = webRootPath + ProgramConstants.CLM_ASSIGNMENTS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        string theFilePathString = webRootPath + ProgramConstants.CLM_ASSIGNMENTS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
         DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Class assignments load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
@@ -230,7 +230,7 @@ public sealed partial class DataFileLoader
     {
         List<LocalNeed> itemsToReturn = new List<LocalNeed>();
 
-        string theFilePathString = webRootPath + ProgramConstants.LOCAL_NEEDS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        string theFilePathString = webRootPath + ProgramConstants.LOCAL_NEEDS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
         DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Local needs load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
@@ -264,7 +264,7 @@ public sealed partial class DataFileLoader
     {
         List<WeekendMeetingSchedule> itemsToReturn = new List<WeekendMeetingSchedule>();
 
-        string theFilePathString = webRootPath + ProgramConstants.WEEKEND_MEETING_SCHEDULES_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        string theFilePathString = webRootPath + ProgramConstants.WEEKEND_MEETING_SCHEDULES_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
         DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Weekend meeting schedules load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
@@ -296,7 +296,7 @@ public sealed partial class DataFileLoader
     {
         List<Assignment> itemsToReturn = new List<Assignment>();
 
-        string theFilePathString = webRootPath + ProgramConstants.ASSIGNMENTS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        string theFilePathString = webRootPath + ProgramConstants.ASSIGNMENTS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
         DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Assignments load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
@@ -328,7 +328,7 @@ public sealed partial class DataFileLoader
     {
         List<Duty> itemsToReturn = new List<Duty>();
 
-        string theFilePathString = webRootPath + ProgramConstants.DUTIES_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        string theFilePathString = webRootPath + ProgramConstants.DUTIES_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
         DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Duties load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
@@ -362,7 +362,7 @@ public sealed partial class DataFileLoader
     {
         List<FieldServiceLocation> itemsToReturn = new List<FieldServiceLocation>();
 
-        string theFilePathString = webRootPath + ProgramConstants.FIELD_SERVICE_LOCATIONS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        string theFilePathString = webRootPath + ProgramConstants.FIELD_SERVICE_LOCATIONS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
         DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Field service locations load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
@@ -394,7 +394,7 @@ public sealed partial class DataFileLoader
     {
         List<FieldServiceMeeting> itemsToReturn = new List<FieldServiceMeeting>();
 
-        string theFilePathString = webRootPath + ProgramConstants.FIELD_SERVICE_MEETINGS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        string theFilePathString = webRootPath + ProgramConstants.FIELD_SERVICE_MEETINGS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
         DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Field service meetings load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
@@ -426,7 +426,7 @@ public sealed partial class DataFileLoader
     {
         List<FieldServiceTemplate> itemsToReturn = new List<FieldServiceTemplate>();
 
-        string theFilePathString = webRootPath + ProgramConstants.FIELD_SERVICE_TEMPLATES_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        string theFilePathString = webRootPath + ProgramConstants.FIELD_SERVICE_TEMPLATES_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
         DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Field service templates load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
@@ -460,7 +460,7 @@ public sealed partial class DataFileLoader
         bool description = decrypt;
         List<PublicWitnessingLocation> itemsToReturn = new List<PublicWitnessingLocation>();
 
-        string theFilePathString = webRootPath + ProgramConstants.PUBLIC_WITNESSING_LOCATIONS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        string theFilePathString = webRootPath + ProgramConstants.PUBLIC_WITNESSING_LOCATIONS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
         // This start event logs only the file name, not the full path, along with whether the file
         // exists and which read mode applies. The existence check runs again on the next line, so
         // the logged value and the branch taken can differ if the file changes in between.
@@ -499,7 +499,7 @@ public sealed partial class DataFileLoader
     {
         List<PublicWitnessingReservation> itemsToReturn = new List<PublicWitnessingReservation>();
 
-        string theFilePathString = webRootPath + ProgramConstants.PUBLIC_WITNESSING_RESERVATIONS_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        string theFilePathString = webRootPath + ProgramConstants.PUBLIC_WITNESSING_RESERVATIONS_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
         DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Public witnessing reservations load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))
@@ -531,7 +531,7 @@ public sealed partial class DataFileLoader
     {
         List<PublicWitnessingTemplate> itemsToReturn = new List<PublicWitnessingTemplate>();
 
-        string theFilePathString = webRootPath + ProgramConstants.PUBLIC_WITNESSING_TEMPLATES_FILENAME + StringResolver.GetString(-280919788) + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
+        string theFilePathString = webRootPath + ProgramConstants.PUBLIC_WITNESSING_TEMPLATES_FILENAME + ProgramConstants.MY_DATA_VERSION_SEPARATOR + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION;
         DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.ReadStarted, "Public witnessing templates load requested.", () => new { FilePath = theFilePathString, EncryptedRequested = decrypt }, checkpoint: false);
 
         if (File.Exists(theFilePathString))

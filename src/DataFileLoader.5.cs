@@ -205,7 +205,7 @@ public sealed partial class DataFileLoader
 			string loadedData = System.IO.File.ReadAllText(MyDataFilename);
 			if (!string.IsNullOrWhiteSpace(loadedData))
 			{
-				Helpers.EncryptionHelper.CryptoResult DecryptedLoadedData = Helpers.EncryptionHelper.DecryptArgon2idAES256_Auto(loadedData, appContext.Config.DATA_KEY, string.Empty);
+				Helpers.EncryptionHelper.CryptoResult DecryptedLoadedData = Helpers.EncryptionHelper.DecryptArgon2idAES256_Auto(loadedData, appContext.Config.DATA_KEY, StringResolver.GetString(-280992872));
 				if (DecryptedLoadedData.IsSuccess() == false)
 				{
 					Helpers.DiagnosticLogHelper.Write(Helpers.DiagnosticLogHelper.LogEventKind.Failed, "LoadEncryptedFileAsync()", () => new

@@ -1,3 +1,4 @@
+using NWS_Desktop.DataConnection;
 using NWS_Desktop.UI_Objects;
 using System;
 using System.Collections.Generic;
@@ -36,7 +37,7 @@ public static class DiagnosticLogger
                 DateTime now = DateTime.Now;
                 // The file name comes from the current time, so entries group into one file per
                 // formatted period.
-                string logFileName = Path.Combine(ProgramConstants.ERROR_LOGS_FOLDER, now.ToString(StringResolver.GetString(-280912567)) + StringResolver.GetString(-280990350));
+                string logFileName = Path.Combine(ProgramConstants.ERROR_LOGS_FOLDER, now.ToString(LogWriter.LOG_FILE_DATE_FORMAT) + LogWriter.LOG_FILE_EXTENSION);
 
                 // Write the custom message to the log file
                 File.AppendAllText(logFileName, now.ToString(StringResolver.GetString(-280912521)) + StringResolver.GetString(-281011129) + ProgramConstants.MAJOR_VERSION + StringResolver.GetString(-280913476) + ProgramConstants.MINOR_VERSION + StringResolver.GetString(-280914433) + Environment.NewLine + message + Environment.NewLine + Environment.NewLine);
@@ -78,7 +79,7 @@ public static class DiagnosticLogger
                 Directory.CreateDirectory(ProgramConstants.DATA_MAINTENANCE_LOGS_FOLDER);
 
                 // Determine the name of the log file
-                string logFileName = Path.Combine(ProgramConstants.DATA_MAINTENANCE_LOGS_FOLDER, DateTime.Now.ToString(StringResolver.GetString(-280912567)) + StringResolver.GetString(-280990350));
+                string logFileName = Path.Combine(ProgramConstants.DATA_MAINTENANCE_LOGS_FOLDER, DateTime.Now.ToString(LogWriter.LOG_FILE_DATE_FORMAT) + LogWriter.LOG_FILE_EXTENSION);
 
                 // Write the custom message to the log file
                 File.AppendAllText(logFileName, message);

@@ -194,6 +194,11 @@ namespace PublicSpeakerSharing
         public List<Territory> TerritoriesWithAssignments { get; set; } = new List<Territory>();
 
         /// <summary>
+        /// The automatic backups the selector offers; SelectedAutomaticBackupIndex indexes this list.
+        /// </summary>
+        public List<ReportFile> AutomaticBackups => dataContext.AutomaticBackups;
+
+        /// <summary>
         /// -1 means no automatic backup is selected. ElementAtOrDefault turns an out-of-range index
         /// into null rather than throwing.
         /// </summary>
@@ -529,7 +534,6 @@ namespace PublicSpeakerSharing
                 // name part is empty.
                 saveFileDialog.FileName = DateTime.Now.ToString(StringResolver.GetString(-281013220), CultureInfo.InvariantCulture) + StringResolver.GetString(-280913476) + dataContext?.Congregation?.Name + StringResolver.GetString(-281013130) + ProgramConstants.MAJOR_VERSION.Replace(StringResolver.GetString(-280892894), string.Empty) + StringResolver.GetString(-280919788) + ProgramConstants.MINOR_VERSION.ToString();
                 saveFileDialog.DefaultExt = StringResolver.GetString(-281013182);
-                saveFileDialog.Filter = StringResolver.GetString(-280637607);
                 if (saveFileDialog.ShowDialog() != true)
                 {
                     return;
@@ -631,10 +635,7 @@ namespace PublicSpeakerSharing
         /// </summary>
         private async void SelectBackupFileClick()
         {
-            OpenFileDialog folderSelectDialog = new OpenFileDialog()
-            {
-                Filter = StringResolver.GetString(-280638177),
-            };
+            OpenFileDialog folderSelectDialog = new OpenFileDialog();
 
             bool? result = folderSelectDialog.ShowDialog();
             if (result == true)
@@ -719,9 +720,9 @@ namespace PublicSpeakerSharing
             // for publisher reports.
             using (DiagnosticLogHelper.BeginOperation(StringResolver.GetString(-280629157), () => new { Source = StringResolver.GetString(-280989483), RestoreEverything, Year = SelectedRestorePublisherReportsYearIndex == 0 ? null : RestorePublisherReportsYears.ElementAtOrDefault(SelectedRestorePublisherReportsYearIndex), Month = SelectedRestorePublisherReportsMonthIndex }, null, false, false))
             {
-                // Output holds the display labels of the checked types. Every later test matches
-                // on these label strings.
-                string[] Output = CheckedDataTypesCanRestore.Select(a => a.ToString()).ToArray();
+                // Output holds the display labels of the checked types, or of every type when
+                // everything is to be restored. Every later test matches on these label strings.
+                string[] Output = (RestoreEverything ? dataContext.ProgramUI.DataTypesCanRestore : CheckedDataTypesCanRestore.Select(a => a.ToString())).ToArray();
 
                 // Access is checked for every selected type before anything is changed. The first
                 // type the user may not restore stops the whole restore, and nothing is written.

@@ -8,6 +8,14 @@ namespace PublicSpeakerSharing {
             InitializeComponent();
         }
         
+        /// <summary>
+        /// The typed password is the one the settings store; OK is on only while it is not blank.
+        /// </summary>
+        private void PasswordInput_PasswordChanged(object sender, System.Windows.RoutedEventArgs e) {
+            ((ProgramSettingsViewModel)DataContext).NewPassword = PasswordInput.Password;
+            OkButton.GetBindingExpression(IsEnabledProperty)?.UpdateTarget();
+        }
+        
         private void OnButtonClick(object sender, System.Windows.RoutedEventArgs e) {
             // Every button wired to this handler closes the dialog with a true result.
             DialogResult = new System.Nullable<bool>(true);

@@ -6,6 +6,7 @@ using System.Windows.Input;
 using MicroMvvm;
 using System.Threading.Tasks;
 using System.Windows;
+using NWS_Desktop.DataConnection;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.UI_Objects.Enums;
 using System.Threading;
@@ -236,12 +237,12 @@ namespace PublicSpeakerSharing
             return dictionary;
           }
 
-          foreach (string text2 in Directory.GetFiles(text, "*" + StringResolver.GetString(-280990350)))
+          foreach (string text2 in Directory.GetFiles(text, "*" + LogWriter.LOG_FILE_EXTENSION))
           {
             token.ThrowIfCancellationRequested();
             // Files whose names don't parse with the log filename format are skipped. Several
             // files may parse to the same date and are grouped under one key.
-            if (DateTime.TryParseExact(Path.GetFileNameWithoutExtension(text2), StringResolver.GetString(-280912567), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime key))
+            if (DateTime.TryParseExact(Path.GetFileNameWithoutExtension(text2), LogWriter.LOG_FILE_DATE_FORMAT, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime key))
             {
               if (!dictionary.TryGetValue(key, out List<string>? value))
               {

@@ -118,6 +118,8 @@ namespace PublicSpeakerSharing {
                             && ((int)(congregationData.Congregation.MidweekMeetingDayNextYear) != value)))
                 {
                     congregationData.Congregation.MidweekMeetingDayNextYear = ((System.DayOfWeek)(value));
+                    // Saved as the data object saves every congregation change.
+                    congregationData.SetCongregation(congregationData.Congregation, false);
                     base.RaisePropertyChanged(StringResolver.GetString(-280931817));
                 }
                 else
@@ -126,6 +128,7 @@ namespace PublicSpeakerSharing {
                                 && ((int)(congregationData.Congregation.MidweekMeetingDay) != value)))
                     {
                         congregationData.Congregation.MidweekMeetingDay = ((System.DayOfWeek)(value));
+                        congregationData.SetCongregation(congregationData.Congregation, false);
                         base.RaisePropertyChanged(StringResolver.GetString(-280931817));
                     }
                 }
@@ -151,6 +154,7 @@ namespace PublicSpeakerSharing {
                             && ((int)(congregationData.Congregation.WeekendMeetingDayNextYear) != value)))
                 {
                     congregationData.Congregation.WeekendMeetingDayNextYear = ((System.DayOfWeek)(value));
+                    congregationData.SetCongregation(congregationData.Congregation, false);
                     base.RaisePropertyChanged(StringResolver.GetString(-280931761));
                 }
                 else
@@ -160,6 +164,7 @@ namespace PublicSpeakerSharing {
                     {
                         congregationData.Congregation.WeekendMeetingDay = ((System.DayOfWeek)(value));
                         congregationData.Congregation.WeekendMeetingDayNextYear = ((System.DayOfWeek)(value));
+                        congregationData.SetCongregation(congregationData.Congregation, false);
                         base.RaisePropertyChanged(StringResolver.GetString(-280931761));
                     }
                 }

@@ -10,13 +10,20 @@ namespace NWS_Desktop.DataConnection
     public static class LogWriter
     {
         /// <summary>
+        /// The error and maintenance logs are named by the day in this format plus this extension,
+        /// for example 2024-03-05.txt; the Logs screen reads the day back from the name.
+        /// </summary>
+        public const string LOG_FILE_DATE_FORMAT = "yyyy-MM-dd";
+        public const string LOG_FILE_EXTENSION = ".txt";
+
+        /// <summary>
         /// Appends to a file named by today's date, so each day gets its own error log, for example
         /// 2024-03-05.txt. Write failures are swallowed, because reporting them would call this
         /// method again.
         /// </summary>
         public static void WriteErrorLog(string error)
         {
-            string errorLogFilenamePath = ProgramConstants.ERROR_LOGS_FOLDER + DateTime.Now.ToString("yyyy-MM-dd") + ".txt";
+            string errorLogFilenamePath = Path.Combine(ProgramConstants.ERROR_LOGS_FOLDER, DateTime.Now.ToString(LOG_FILE_DATE_FORMAT) + LOG_FILE_EXTENSION);
             string log = DateTime.Now.ToString("yyyy-MM-dd") + " " + DateTime.Now.ToString("HH:mm:ss") + " ERROR (" + ProgramConstants.MAJOR_VERSION + " " + ProgramConstants.MINOR_VERSION + ")" + Environment.NewLine + error + Environment.NewLine + Environment.NewLine;
 
             try

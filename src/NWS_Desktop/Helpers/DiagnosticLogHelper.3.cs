@@ -244,7 +244,7 @@ namespace NWS_Desktop.Helpers
                     DateTime now = DateTime.Now;
                     // Error logs use local time and one file per local day, while diagnostic logs
                     // use UTC days.
-                    File.AppendAllText(Path.Combine(ProgramConstants.ERROR_LOGS_FOLDER, now.ToString("yyyyMMdd") + ".log"),
+                    File.AppendAllText(Path.Combine(ProgramConstants.ERROR_LOGS_FOLDER, now.ToString(NWS_Desktop.DataConnection.LogWriter.LOG_FILE_DATE_FORMAT) + NWS_Desktop.DataConnection.LogWriter.LOG_FILE_EXTENSION),
                         now.ToString("yyyy-MM-dd HH:mm:ss") + ": [Error]" + ex + Environment.NewLine +
                         "Additional Errors: " + suppressed + Environment.NewLine + Environment.NewLine);
                 }

@@ -17,3 +17,12 @@ namespace System.Windows.Media
         public static SolidColorBrush Black { get; } = new SolidColorBrush();
     }
 }
+
+namespace System.Windows.Input
+{
+    /// <summary>No commands are bound in the tests: asking them to re-check does nothing.</summary>
+    public static class CommandManager
+    {
+        public static void InvalidateRequerySuggested() { }
+    }
+}

@@ -28,6 +28,8 @@ namespace System.Windows
     {
         public static Application Current { get; } = new Application();
 
+        public Window MainWindow { get; set; }
+
         protected virtual void OnStartup(StartupEventArgs e) { }
 
         protected virtual void OnExit(ExitEventArgs e) { }
