@@ -35,8 +35,8 @@ public static class DiagnosticLogger
 
                 // Determine the name of the log file
                 DateTime now = DateTime.Now;
-                // The file name comes from the current time, so entries group into one file per
-                // formatted period.
+                // The file name comes from the current day, so entries group into one file a day,
+                // named as LogWriter names the error logs.
                 string logFileName = Path.Combine(ProgramConstants.ERROR_LOGS_FOLDER, now.ToString(LogWriter.LOG_FILE_DATE_FORMAT) + LogWriter.LOG_FILE_EXTENSION);
 
                 // Write the custom message to the log file
