@@ -328,6 +328,12 @@ namespace PublicSpeakerSharing
 				return new RelayCommand(ShowSenderSettings);
 			}
 		}
+		/// <summary>
+		/// The sender the settings dialog edits (SenderSettingsDialog); kept in the settings that
+		/// sending reads.
+		/// </summary>
+		public string SenderName { get => appContext.Settings.SenderName; set { appContext.Settings.SenderName = value; RaisePropertyChanged(nameof(SenderName)); RaisePropertyChanged(nameof(FromText)); } }
+		public string SenderEmail { get => appContext.Settings.SenderEmail; set { appContext.Settings.SenderEmail = value; RaisePropertyChanged(nameof(SenderEmail)); RaisePropertyChanged(nameof(FromText)); } }
 		private void ShowSenderSettings()
 		{
 			// These properties are raised before the dialog opens so that its bindings show the

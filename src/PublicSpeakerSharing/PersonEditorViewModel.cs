@@ -179,6 +179,7 @@ namespace PublicSpeakerSharing
                 {
                     selectedAwayPeriod = value;
                     RaisePropertyChanged(nameof(SelectedAwayPeriod));
+                    RaisePropertyChanged(nameof(IsAwayPeriodSelected));
                     RaisePropertyChanged("SelectedAwayPeriodFromDate");
                 }
             }
@@ -763,6 +764,8 @@ namespace PublicSpeakerSharing
                 Gender = Gender.Female
             };
             Model.SavePerson(person, false, false);
+            // A new person gets his publisher-record months now, as an edited one does when saved.
+            Model.AddMissingPublisherReportMonths(person);
             Model.SelectedGroupIndex = 0;
             // The group filter is reset to the first entry so the new person is visible before it
             // is selected.

@@ -194,7 +194,9 @@ namespace PublicSpeakerSharing
                 {
                     Process process = new Process();
                     process.StartInfo.FileName = outputPath;
-                    // An empty verb opens the file with its default associated program.
+                    // Through the shell, an empty verb opens the file with its default associated
+                    // program.
+                    process.StartInfo.UseShellExecute = true;
                     process.StartInfo.Verb = string.Empty;
                     try
                     {

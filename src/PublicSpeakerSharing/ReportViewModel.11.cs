@@ -352,7 +352,7 @@ namespace PublicSpeakerSharing
                 this.GetReportFileName(),
                 StringResolver.GetString(-280913405),
                 CongregationDataViewModel.RandomSource.Next(999).ToString(),
-                StringResolver.GetString(-280814891)
+                NWS_Desktop.Helpers.HelperMethods.GetAttachmentExtension(ExportFormat.PDF)
             };
             string fileName = string.Concat(strArray);
             // A null result means the request was cancelled and ends the preview with no message;
@@ -364,8 +364,9 @@ namespace PublicSpeakerSharing
             {
                 Process process = new Process();
                 process.StartInfo.FileName = fileName;
-                // With an empty verb, the shell opens the file with the default handler for PDF
-                // files.
+                // Through the shell, with an empty verb, the file opens in the default handler for
+                // PDF files.
+                process.StartInfo.UseShellExecute = true;
                 process.StartInfo.Verb = string.Empty;
                 try
                 {

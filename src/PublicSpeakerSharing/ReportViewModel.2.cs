@@ -131,10 +131,10 @@ namespace PublicSpeakerSharing
 		public int SelectedReportCategoryIndex { get => aksg; set { if (aksg != value) { aksg = value; appContext.Settings.LastReportCategory = value; SelectedReportType = ReportTypes.NotSelected; RaisePropertyChanged(ResourceStrings.GetString(-280706938)); RaisePropertyChanged(ResourceStrings.GetString(-280706848)); RaiseAllPropertiesChanged(); if (value == 9) LoadNextVisit(); } } }
 		public ReportCategories SelectedReportCategory => (ReportCategories)SelectedReportCategoryIndex;
 		/// <summary>
-		/// Setting the report type raises no change notification, so the dependent flags refresh
-		/// only through a later RaiseAllPropertiesChanged.
+		/// Setting the report type offers its templates and preselects the one GetDefaultTemplate
+		/// picks, then refreshes the dependent flags.
 		/// </summary>
-		public ReportTypes SelectedReportType { get => aksh; set => aksh = value; }
+		public ReportTypes SelectedReportType { get => aksh; set { if (aksh != value) { aksh = value; RaisePropertyChanged(nameof(SelectedReportType)); RaisePropertyChanged(nameof(TemplatesAvailable)); SelectedTemplate = GetDefaultTemplate(); RaiseAllPropertiesChanged(); } } }
 
 		//General
 		public bool IncludeGraphs { get => aksi; set { if (aksi != value) { aksi = value; RaisePropertyChanged(ResourceStrings.GetString(-280707041)); RaisePropertyChanged(ResourceStrings.GetString(-280707017)); } } }

@@ -19,7 +19,7 @@ namespace PublicSpeakerSharing
 		private ServiceYear akur;
 		private ObservableCollection<ReportMonth> akus;
 		private ObservableCollection<ServiceWeek> akut;
-		private List<Person> akuy;
+		private List<Person> akuy = new List<Person>();
 
 		private int akve;
 

@@ -32,16 +32,17 @@ namespace PublicSpeakerSharing {
                     SaveFileDialog saveFileDialog = new SaveFileDialog {
                         FileName = outputPath
                     };
-                    // FileOutputFormatIndex picks the format: 0 is PDF, 1 is Word, 2 is Excel and
-                    // 3 is HTML. Any other value leaves DefaultExt and Filter unset, and the
-                    // dialog then offers no type filter.
+                    // FileOutputFormatIndex picks the format as the export reads it (ExportFormat,
+                    // ProgramUI.ReportFileFormats): 0 is Word, 1 is PDF, 2 is Excel and 3 is HTML.
+                    // Any other value leaves DefaultExt and Filter unset, and the dialog then
+                    // offers no type filter.
                     if (appContext.Settings.FileOutputFormatIndex == 0) {
-                        saveFileDialog.DefaultExt = ".pdf";
-                        saveFileDialog.Filter = "PDF files|*.pdf";
-                    }
-                    else if (appContext.Settings.FileOutputFormatIndex == 1) {
                         saveFileDialog.DefaultExt = ".docx";
                         saveFileDialog.Filter = "Word files|*.docx";
+                    }
+                    else if (appContext.Settings.FileOutputFormatIndex == 1) {
+                        saveFileDialog.DefaultExt = ".pdf";
+                        saveFileDialog.Filter = "PDF files|*.pdf";
                     }
                     else if (appContext.Settings.FileOutputFormatIndex == 2) {
                         saveFileDialog.DefaultExt = ".xlsx";

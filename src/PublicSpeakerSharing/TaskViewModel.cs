@@ -50,6 +50,7 @@ namespace PublicSpeakerSharing
                 if (_SelectedTask != value)
                 {
                     _SelectedTask = value;
+                    RaisePropertyChanged(nameof(SelectedTask));
                     // The dependent properties are computed from SelectedTask, so each one must be
                     // raised here for the bindings to refresh.
                     RaisePropertyChanged(nameof(IsTaskSelected));

@@ -35,14 +35,29 @@ namespace Syncfusion.Windows.Tools.Controls
     {
         public event EventHandler<ItemCheckedEventArgs> ItemChecked;
 
+        public static readonly DependencyProperty SelectedItemsProperty =
+            DependencyProperty.Register(nameof(SelectedItems), typeof(IList), typeof(CheckListBox));
+
         public CheckListBox()
         {
             SelectionMode = SelectionMode.Multiple;
         }
 
+        /// <summary>The list the view binds; the checked items are kept in it.</summary>
+        public new IList SelectedItems
+        {
+            get => (IList)GetValue(SelectedItemsProperty);
+            set => SetValue(SelectedItemsProperty, value);
+        }
+
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)
         {
             base.OnSelectionChanged(e);
+            if (SelectedItems is IList checkedItems)
+            {
+                foreach (object item in e.RemovedItems) checkedItems.Remove(item);
+                foreach (object item in e.AddedItems) if (!checkedItems.Contains(item)) checkedItems.Add(item);
+            }
             ItemChecked?.Invoke(this, new ItemCheckedEventArgs());
         }
     }

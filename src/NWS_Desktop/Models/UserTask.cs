@@ -76,11 +76,14 @@ namespace NWS_Desktop.Models
         public int AssignedByPersonID { get; set; }
         public int AutomaticTaskID { get; set; }
         public List<DateTime> AuxiliaryPioneerMonthsRequested { get; set; } = new List<DateTime>();
-        public bool Completed { get; set; }
+        private bool completed;
+        // A change is raised so the data object saves it (OnUserTaskPropertyChanged).
+        public bool Completed { get => completed; set { if (completed != value) { completed = value; RaisePropertyChanged(nameof(Completed)); } } }
         public DateTime? CompletedDate { get; set; }
         public string Description { get; set; }
         public DateTime DueDate { get; set; }
-        public string Name { get; set; }
+        private string name;
+        public string Name { get => name; set { if (name != value) { name = value; RaisePropertyChanged(nameof(Name)); } } }
         public List<int> PersonIDs { get; set; } = new List<int>();
         public int TargetFieldServiceGroupID { get; set; }
         public int TargetPersonID { get; set; }

@@ -21,12 +21,17 @@ namespace System.Windows
     {
         public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon, MessageBoxResult defaultResult, MessageBoxOptions options) =>
             throw new InvalidOperationException(messageBoxText);
+
+        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon) =>
+            throw new InvalidOperationException(messageBoxText);
     }
 
     /// <summary>The tests' application: no window, and its dispatcher runs work at once.</summary>
     public class Application : Threading.DispatcherObject
     {
         public static Application Current { get; } = new Application();
+
+        public Window MainWindow { get; set; }
 
         protected virtual void OnStartup(StartupEventArgs e) { }
 

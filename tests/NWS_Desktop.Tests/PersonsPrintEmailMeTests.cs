@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
+using PublicSpeakerSharing;
+using Xunit;
+
+namespace NWS_Desktop.Tests
+{
+    /// <summary>
+    /// The persons, print, e-mail and Me screens' jobs, followed from what their controls set to
+    /// the file written: each test sets what the view binds and runs the command it calls.
+    /// </summary>
+    public class PersonsPrintEmailMeTests
+    {
+        private static CongregationDataViewModel Data()
+        {
+            var data = new CongregationDataViewModel();
+            data.Congregation = new Congregation { ID = "C1", Name = "Riverside" };
+            // The data files' key, which the program's start reads from its configuration.
+            data.Config.LOCAL_DATA_ENTROPY = "entropy";
+            // The licence as the program reads it at its start: unregistered, so Expired.
+            typeof(CongregationDataViewModel).GetField("ViewState", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(data, new LicenseState(data));
+            return data;
+        }
+
+        private static string NewFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "nws-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        [Fact]
+        public async Task A_person_added_on_the_persons_screen_is_edited_saved_and_read_back()
+        {
+            var data = Data();
+            data.FieldServiceGroups.Add(new FieldServiceGroup { ID = 4, Name = "North" });
+            // The user may edit persons and every group's publisher records.
+            data.UserAccess = new UserAccess { PersonInformationAccess = ViewAccessTypes.Edit, PersonPublisherRecordsAccess = ViewAccessTypes.Edit, PublisherRecordsGroupID = -1 };
+            var screen = new PersonEditorViewModel(data);
+
+            screen.AddPerson.Execute(null);
+            Person person = screen.SelectedPerson;
+            person.FirstName = "Anna";
+            person.LastName = "Berg";
+            person.PhoneMobile = "555 0101";
+            person.Privilege = Privilege.MS;
+            screen.SelectedFieldServiceGroupIndex = data.FieldServiceGroupsListWithUnassigned.FindIndex(g => g.ID == 4);
+            Assert.True(await data.SaveAsync());
+
+            Person saved = data.FileReader.LoadPersons(ProgramConstants.MY_DATA_FOLDER, false).Single(p => p.ID == person.ID);
+            Assert.Equal(("Anna", "Berg", "555 0101", Privilege.MS, 4), (saved.FirstName, saved.LastName, saved.PhoneMobile, saved.Privilege, saved.FieldServiceGroupID));
+            // The new person's publisher record has its months at once.
+            Assert.Contains(data.PublisherReportsList, r => r.PersonID == person.ID);
+        }
+
+        [Theory]
+        [InlineData(0, "PK")]
+        [InlineData(1, "%PDF")]
+        public async Task A_report_chosen_on_the_print_screen_is_saved_in_the_chosen_format(int formatIndex, string fileStart)
+        {
+            var data = Data();
+            data.Persons.Add(new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Privilege = Privilege.PUB, Active = true });
+            data.Templates = new List<TemplateFile> { new TemplateFile { Type = nameof(ReportTypes.PersonList), Name = "Default", FilePath = Path.Combine(AppContext.BaseDirectory, "Templates", "en", "PersonList", "Default.docx") } };
+            var screen = new ReportViewModel(data);
+
+            screen.SelectedReportCategoryIndex = (int)ReportCategories.Persons;
+            screen.SelectedReportType = ReportTypes.PersonList;
+            screen.SelectedPersonObjects.Add(data.Persons[0]);
+            data.Settings.FileOutputFormatIndex = formatIndex;
+
+            // The template list offers the type's templates; the user picks one.
+            screen.SelectedTemplate = screen.TemplatesAvailable.Single();
+            Assert.True(screen.Save.CanExecute(null));
+            // Save, once its dialog has given the path: the export in the format the setting names.
+            string output = Path.Combine(NewFolder(), "report");
+            var export = typeof(ReportViewModel).GetMethod("RequestConfirmationAsync", BindingFlags.Instance | BindingFlags.NonPublic);
+            Assert.True(await (Task<bool?>)export.Invoke(screen, new object[] { output, (ExportFormat)data.Settings.FileOutputFormatIndex }));
+
+            Assert.StartsWith(fileStart, System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(output).Take(4).ToArray()));
+        }
+
+        [Fact]
+        public async Task A_message_to_a_person_chosen_in_the_to_dialog_is_sent_to_the_outbox()
+        {
+            string outbox = NewFolder();
+            Google.Apis.Gmail.v1.GmailService.OutboxFolder = outbox;
+            var data = Data();
+            data.Persons.Add(new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Email = "anna@example.org", Privilege = Privilege.PUB, Active = true });
+            data.Settings.EmailSendFromSelectedOption = 0; // Gmail
+            data.Settings.SendFromGmailSignedIn = true;
+            // The Google sign-in done before: its token, kept where the program keeps it.
+            Directory.CreateDirectory(ProgramConstants.NW_SCHEDULER_FOLDER);
+            File.WriteAllText(Path.Combine(ProgramConstants.NW_SCHEDULER_FOLDER, "Google.Apis.Auth.OAuth2.Responses.TokenResponse-secretary@example.org"),
+                "{\"access_token\":\"token\",\"token_type\":\"Bearer\",\"expires_in\":3600,\"refresh_token\":\"refresh\",\"IssuedUtc\":\"" + DateTime.UtcNow.ToString("o") + "\"}");
+            var screen = new EmailViewModel(data);
+
+            // The sender dialog, then the To dialog's picker; the dialog's close hands its persons on.
+            screen.SenderName = "Riverside";
+            screen.SenderEmail = "secretary@example.org";
+            screen.EmailToFiltersChanged.Execute(null);
+            screen.SelectedEmailToPerson = screen.EmailToPersonsFilteredList.Single(p => p.ID == 1);
+            screen.AddPersonToEmail.Execute(null);
+            screen.AddRecipientEmails(screen.PersonsToEmail.ToList(), EmailSendMode.To);
+            screen.SubjectText = "Meeting";
+            screen.MessageText = "See you on Sunday";
+            screen.SendEmail.Execute(null);
+            for (int i = 0; i < 100 && screen.SendingStatus != EmailResultTypes.Sent && screen.SendingStatus != EmailResultTypes.Error; i++)
+                await Task.Delay(100);
+
+            Assert.Equal(EmailResultTypes.Sent, screen.SendingStatus);
+            string message = File.ReadAllText(Directory.GetFiles(outbox, "*.eml", SearchOption.AllDirectories).Single());
+            Assert.Contains("anna@example.org", message);
+        }
+
+        [Fact]
+        public async Task A_task_ticked_on_the_me_screen_is_saved_done_and_read_back()
+        {
+            var data = Data();
+            data.Persons.Add(new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Privilege = Privilege.E, Active = true });
+            data.Settings.SharedPersonID = 1;
+            data.MyPerson = data.Persons[0];
+            var task = new UserTask { ID = 5, Name = "Visit the group", PersonIDs = new List<int> { 1 }, DueDate = DateTime.Today.AddDays(3), UserCreated = true };
+            data.SaveUserTask(task);
+            Assert.True(await data.SaveAsync());
+            var me = new AssignmentViewModel(data);
+
+            // The Me screen's check list shows the data object's open tasks for this person.
+            Assert.Contains(task, data.TasksAssignedToMe);
+            me.CompleteTask(task);
+            Assert.True(await data.SaveAsync());
+
+            Assert.True(data.DataService.LoadUserTasks(ProgramConstants.MY_DATA_FOLDER, false).Single(t => t.ID == 5).Completed);
+            Assert.DoesNotContain(data.TasksAssignedToMe, t => t.ID == 5);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Test-only shim of the command manager the program's commands notify: nothing listens here.
+namespace System.Windows.Input
+{
+    public static class CommandManager
+    {
+        public static event EventHandler RequerySuggested { add { } remove { } }
+
+        public static void InvalidateRequerySuggested() { }
+    }
+}
