@@ -275,6 +275,10 @@ namespace PublicSpeakerSharing
 
             // Notifies every derived flag, because adding entries can change all of them.
             RaisePropertyChanged(nameof(Emails));
+            // The screen's To, Cc and Bcc lines.
+            RaisePropertyChanged(nameof(ToText));
+            RaisePropertyChanged(nameof(CcText));
+            RaisePropertyChanged(nameof(BccText));
             RaisePropertyChanged(nameof(HasEmails));
             RaisePropertyChanged(nameof(HasUnsentEmails));
             RaisePropertyChanged(nameof(HasUnsentOrFailedEmails));
