@@ -739,17 +739,17 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 return (false, StringResolver.GetString(-280847270));
             }
 
-            // An empty congregation code falls back to the same fixed language code that is used
-            // for the program language.
-            string languageCode = Congregation.LanguageCode != string.Empty ? Congregation.LanguageCode : StringResolver.GetString(-280940379);
+            // A congregation without a code (a new one has none) falls back to the program
+            // language already loaded, as does every fallback below.
+            string languageCode = !string.IsNullOrEmpty(Congregation.LanguageCode) ? Congregation.LanguageCode : ProgramLanguage.Code;
             // This depends on LoadProgramLanguage having filled Languages first; with a null list
             // this throws and lands in the catch block.
             CongregationLanguage = Languages.FirstOrDefault(a => a.Code == languageCode);
             if (CongregationLanguage is null)
             {
                 DiagnosticLogger.WriteErrorLog(StringResolver.GetString(-280849907) + languageCode, null, StringResolver.GetString(-280846937), false);
-                CongregationLanguage = Languages.FirstOrDefault(a => a.Code == StringResolver.GetString(-280940379));
-                languageCode = StringResolver.GetString(-280940379);
+                CongregationLanguage = Languages.FirstOrDefault(a => a.Code == ProgramLanguage.Code);
+                languageCode = ProgramLanguage.Code;
             }
 
             if (CongregationLanguage is null)
@@ -771,8 +771,8 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             if (!success || CongregationLanguageUI is null)
             {
                 DiagnosticLogger.WriteErrorLog(StringResolver.GetString(-280847063) + languageCode + StringResolver.GetString(-280916254) + error, null, StringResolver.GetString(-280846937), false);
-                languageCode = StringResolver.GetString(-280940379);
-                CongregationLanguage = Languages.FirstOrDefault(a => a.Code == StringResolver.GetString(-280940379));
+                languageCode = ProgramLanguage.Code;
+                CongregationLanguage = Languages.FirstOrDefault(a => a.Code == ProgramLanguage.Code);
                 if (CongregationLanguage is null)
                 {
                     return (false, StringResolver.GetString(-280849907) + languageCode);

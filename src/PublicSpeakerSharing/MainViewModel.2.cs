@@ -118,6 +118,10 @@ namespace PublicSpeakerSharing
                 // The Diagnostics folder is built by string concatenation. This assumes
                 // LOGS_FOLDER does not already end in a backslash.
                 _ = Directory.CreateDirectory(ProgramConstants.LOGS_FOLDER + @"\Diagnostics\");
+                // Meeting data comes with the updates; until one has come, the weeks shipped with the program are used.
+                if (!Directory.Exists(ProgramConstants.MEETING_DATA_FOLDER))
+                    foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + "MeetingData", "*.json", SearchOption.AllDirectories))
+                        File.Copy(file, Path.Combine(Directory.CreateDirectory(Path.Combine(ProgramConstants.MEETING_DATA_FOLDER, Path.GetFileName(Path.GetDirectoryName(file)))).FullName, Path.GetFileName(file)));
             }
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {

@@ -1818,8 +1818,8 @@ namespace NWS_Desktop.DataConnection
 
         /// <summary>
         /// The key is CONFIG plus the machine-level "NWScheduler" environment variable. If that
-        /// variable is unset, the key is CONFIG alone. On a failed decrypt the error string stays
-        /// "", so callers must test the Config for null, not the message.
+        /// variable is unset, the key is CONFIG alone. A file that can't be decrypted is read as plain
+        /// JSON, as the config ships; callers test the Config for null, not the message.
         /// </summary>
         public (string, AppConfigurationData?) LoadConfig()
         {
@@ -1842,7 +1842,8 @@ namespace NWS_Desktop.DataConnection
                             return ("", config);
                         }
 
-                        Task.Run(() => LogWriter.WriteErrorLog("FileReader - LoadConfig() - UNABLE_TO_DECRYPT. Error: " + decryptResult.Error + Environment.NewLine));
+                        // The config shipped with the program is plain JSON: where it can't be decrypted, it is read as it stands.
+                        return ("", JsonConvert.DeserializeObject<AppConfigurationData>(rawData));
                     }
                     else
                     {

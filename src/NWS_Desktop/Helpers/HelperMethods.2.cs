@@ -275,14 +275,18 @@ namespace NWS_Desktop.Helpers
         }
 
         /// <summary>
-        /// Determines whether the provided congregation ID is not empty and matches the congregation ID pattern.
+        /// Determines whether the provided congregation ID is not empty and matches the congregation ID pattern,
+        /// or the form CreateCongregationIdAsync gives the program's own IDs.
         /// </summary>
         /// <param name="id">The congregation ID to check.</param>
         internal static bool IsValidCongregationId(string? id)
         {
             // Null and whitespace are rejected before the regex runs, so IsMatch never sees null.
-            return !string.IsNullOrWhiteSpace(id) && ProgramConstants.CONGREGATION_ID_REGEX.IsMatch(id);
+            return !string.IsNullOrWhiteSpace(id) && (ProgramConstants.CONGREGATION_ID_REGEX.IsMatch(id) || CreatedCongregationIdRegex.IsMatch(id));
         }
+
+        // Three groups of 100-999 (the first may be the extended prefix and one digit), joined by the separator CreateCongregationIdAsync uses.
+        private static readonly System.Text.RegularExpressions.Regex CreatedCongregationIdRegex = new("^(" + System.Text.RegularExpressions.Regex.Escape(StringResolver.GetString(-280816594)) + "[1-9]|[1-9][0-9]{2})(" + System.Text.RegularExpressions.Regex.Escape(StringResolver.GetString(-280913405)) + "[1-9][0-9]{2}){2}$");
 
         /// <summary>
         /// Hashes a congregation ID and inserts a separator after the third character.
