@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Channels;
 using System.Threading.Tasks;
@@ -24,7 +23,7 @@ namespace NWS_Desktop.Tests
         /// </summary>
         private static async Task<PublicSpeakerSharingService> SignIn(string congregationID, string name)
         {
-            var data = (CongregationDataViewModel)RuntimeHelpers.GetUninitializedObject(typeof(CongregationDataViewModel));
+            var data = new CongregationDataViewModel();
             data.Congregation = new Congregation { ID = congregationID, Name = name };
             var sharing = new PublicSpeakerSharingService(data, Region);
             string verificationID = await sharing.RequestVerificationCodeAsync("Anna Berg", "anna@example.org", default);

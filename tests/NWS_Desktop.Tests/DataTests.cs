@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using NWS_Desktop.DataConnection;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
@@ -13,19 +12,15 @@ namespace NWS_Desktop.Tests
 {
     public class DataTests
     {
-        // CongregationDataViewModel's constructor starts WPF dispatcher timers, which Linux lacks, so
-        // the data object is made without it and given only what the job reads; its FileWriter,
-        // FileReader and DataService, set by that constructor, are set here the same way.
+        // The data object as its constructor makes it (with its FileWriter, FileReader and
+        // DataService), given the config and settings the start loads.
         private static (CongregationDataViewModel data, FileWriter writer, FileReader reader) NewData()
         {
-            var data = (CongregationDataViewModel)RuntimeHelpers.GetUninitializedObject(typeof(CongregationDataViewModel));
+            var data = new CongregationDataViewModel();
             data.Config = new AppConfigurationData { LOCAL_DATA_ENTROPY = "entropy" };
             data.Settings = new Settings();
-            var writer = new FileWriter(data);
-            typeof(CongregationDataViewModel).GetField(nameof(CongregationDataViewModel.FileWriter)).SetValue(data, writer);
-            typeof(CongregationDataViewModel).GetField(nameof(CongregationDataViewModel.DataService)).SetValue(data, new DataFileLoader(data));
-            var reader = new FileReader(data);
-            typeof(CongregationDataViewModel).GetField(nameof(CongregationDataViewModel.FileReader)).SetValue(data, reader);
+            var writer = data.FileWriter;
+            var reader = data.FileReader;
             return (data, writer, reader);
         }
 

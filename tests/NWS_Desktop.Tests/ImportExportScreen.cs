@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using NWS_Desktop.DataConnection;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
@@ -16,11 +15,11 @@ namespace NWS_Desktop.Tests
     // it to a worker method, which the tests call with a file of their own.
     internal static class ImportExportScreen
     {
-        // A congregation's data object as the screen reads it; its constructor can't run here (see
-        // DataTests), so its writer, reader, licence state and save timer are set as it sets them.
+        // A congregation's data object as the screen reads it, made by its constructor; the licence
+        // state, which the start's InitializeAsync makes, is set as it sets it.
         internal static CongregationDataViewModel Data(string id, params Person[] persons)
         {
-            var data = (CongregationDataViewModel)RuntimeHelpers.GetUninitializedObject(typeof(CongregationDataViewModel));
+            var data = new CongregationDataViewModel();
             data.Config = new AppConfigurationData { LOCAL_DATA_ENTROPY = "entropy", ZIP_KEY = "zip key", PERSONS_TRANSFER_KEY = "transfer key", PUBLIC_SPEAKERS_TRANSFER_KEY = "speakers key" };
             data.Settings = new Settings { ShortDateFormat = "yyyy-MM-dd" };
             // Names the language file gives: the "no category" entry, the data log's add/update word.
@@ -48,10 +47,7 @@ namespace NWS_Desktop.Tests
             data.FieldServiceGroups = new ObservableCollection<FieldServiceGroup>();
             data.DataTimestamps = new DataTimestamps();
             data.UserAccess = new UserAccess { PersonPublisherRecordsAccess = ViewAccessTypes.Edit, PublisherRecordsGroupID = -1, ScheduleMaintenanceAccess = ViewAccessTypes.Edit };
-            typeof(CongregationDataViewModel).GetField(nameof(CongregationDataViewModel.FileWriter)).SetValue(data, new FileWriter(data));
-            typeof(CongregationDataViewModel).GetField(nameof(CongregationDataViewModel.DataService)).SetValue(data, new DataFileLoader(data));
             typeof(CongregationDataViewModel).GetField("ViewState", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(data, new LicenseState(data));
-            typeof(CongregationDataViewModel).GetField("ConnectionTimer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(data, new System.Windows.Threading.DispatcherTimer());
             return data;
         }
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using NWS_Desktop.DataConnection;
 using NWS_Desktop.Models;
@@ -19,7 +18,7 @@ namespace NWS_Desktop.Tests
         [Fact]
         public void Persons_groups_and_families_are_written_by_the_data_writer_and_read_back_equal()
         {
-            var data = (CongregationDataViewModel)RuntimeHelpers.GetUninitializedObject(typeof(CongregationDataViewModel));
+            var data = new CongregationDataViewModel();
             data.Config = new AppConfigurationData { LOCAL_DATA_ENTROPY = "entropy" };
             var writer = new FileWriter(data);
             var reader = new FileReader(data);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
 using Xunit;
@@ -17,7 +16,7 @@ namespace NWS_Desktop.Tests
 
         private static (string log, List<FieldServiceGroup> groups, List<Person> persons) Import(string rows)
         {
-            var data = (CongregationDataViewModel)RuntimeHelpers.GetUninitializedObject(typeof(CongregationDataViewModel));
+            var data = new CongregationDataViewModel();
             data.Congregation = new Congregation { ID = "500" };
             string folder = Path.Combine(Path.GetTempPath(), "nws-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using DocumentFormat.OpenXml.Packaging;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
@@ -21,11 +20,10 @@ namespace NWS_Desktop.Tests
     /// </summary>
     public class ReportPrinterTests
     {
-        // The constructor starts WPF timers, so the data object is made without it and given what
-        // the printers read.
+        // The data object, given what the printers read.
         private static CongregationDataViewModel Data(params Person[] persons)
         {
-            var data = (CongregationDataViewModel)RuntimeHelpers.GetUninitializedObject(typeof(CongregationDataViewModel));
+            var data = new CongregationDataViewModel();
             data.Settings = new Settings();
             data.ProgramUI = new ProgramUI();
             data.CongregationLanguageUI = data.ProgramUI;

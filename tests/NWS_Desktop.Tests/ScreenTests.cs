@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
@@ -13,11 +12,11 @@ namespace NWS_Desktop.Tests
 {
     public class ScreenTests
     {
-        // The program's data object, as the screens' view models read it (its constructor starts
-        // WPF timers): settings, labels, the congregation and two persons; each test adds the rest.
+        // The program's data object, as the screens' view models read it: settings, labels, the
+        // congregation and two persons; each test adds the rest.
         private static CongregationDataViewModel Data()
         {
-            var data = (CongregationDataViewModel)RuntimeHelpers.GetUninitializedObject(typeof(CongregationDataViewModel));
+            var data = new CongregationDataViewModel();
             data.Settings = new Settings();
             data.ProgramUI = new ProgramUI();
             data.CongregationLanguageUI = new ProgramUI();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using NWS_Desktop.DataConnection;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
@@ -12,11 +11,10 @@ namespace NWS_Desktop.Tests
 {
     public class SpeakerImportTests
     {
-        // CongregationDataViewModel's constructor starts WPF dispatcher timers, which Linux lacks, so
-        // the data object is made without it and given only what the importer reads.
+        // The data object, given what the importer reads.
         private static (CongregationDataViewModel data, string file) Prepare(string csv)
         {
-            var data = (CongregationDataViewModel)RuntimeHelpers.GetUninitializedObject(typeof(CongregationDataViewModel));
+            var data = new CongregationDataViewModel();
             data.PublicSpeakers = new ObservableCollection<Person>();
             data.PublicSpeakerCongregations = new ObservableCollection<PublicSpeakerCongregation>
             {
