@@ -522,15 +522,16 @@ namespace NWS_Desktop.DataConnection
         /// </summary>
         private async Task<JObject> SendRequestAsync(string functionString, object request)
         {
+            // The host is the selected sharing region's cloud function address from the config; the hidden
+            // timeout and media type are left to the framework's defaults.
             HttpClient httpClient = new HttpClient(new HttpClientHandler() { UseDefaultCredentials = true, })
             {
-                BaseAddress = new Uri(DataTimestampHelper.Base4Helper.Decode(OnlineConstants.bjfv)),
-                Timeout = TimeSpan.FromSeconds(DataTimestampHelper.Base4Helper.DecodeToInt(OnlineConstants.heiy)),
+                BaseAddress = new Uri(appContext.SharingRegions.First(MatchesSharingRegion).CloudFunction),
                 DefaultRequestHeaders = { { OnlineConstants.heej, Environment.UserName }, { OnlineConstants.hein, "gzip, deflate, br" } }
             };
 
             string serializedRequest = Newtonsoft.Json.JsonConvert.SerializeObject(request);
-            StringContent httpContent = new StringContent(serializedRequest, Encoding.UTF8, DataTimestampHelper.Base4Helper.Decode(OnlineConstants.bjjx));
+            StringContent httpContent = new StringContent(serializedRequest, Encoding.UTF8);
             HttpResponseMessage response = await httpClient.PostAsync(functionString, httpContent);
             if (response.IsSuccessStatusCode)
             {

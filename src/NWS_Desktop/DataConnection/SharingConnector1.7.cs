@@ -102,7 +102,7 @@ namespace NWS_Desktop.DataConnection
             try
             {
                 string congregationId = HelperMethods.FormatEncryptedCode(appContext.Congregation.ID);
-                congregationQuery = firestoreDb.Collection("v2setaRi").Document(congregationId).Collection("SC_Users");
+                congregationQuery = firestoreDb.Collection(FirestoreDatabaseVariables.CollectionRoot).Document(congregationId).Collection(NWS_Desktop.UI_Objects.ProgramConstants.FIREBASE_SHARED_COLLECTION);
 
                 SharingStatus = SharingStatusTypes.Syncing;
                 appContext.SharingSyncProgressTextMain = appContext.ProgramUI.Syncing;
