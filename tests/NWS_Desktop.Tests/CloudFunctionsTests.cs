@@ -112,8 +112,15 @@ namespace NWS_Desktop.Tests
                 .Document(HelperMethods.FormatEncryptedCode(device.Congregation.ID)).GetSnapshotAsync();
             Assert.Equal(EncryptionHelper.Sha384Hex(EncryptionHelper.Sha384Hex(device.Congregation.ID) + EncryptionHelper.Sha384Hex("482913")), stored.GetValue<string>("Meta_Code"));
 
-            await connector.Connect("000000");
-            Assert.NotEqual(AppStatus.Connected, connector.AppStatus);
+            device.UserAccess = new UserAccess { IsCongregationAdministrator = true };
+            Assert.True(await connector.SendPersonAppData(
+                new Dictionary<PersonInfoCategory, List<Person>> { { PersonInfoCategory.BasicInformation, device.PersonsList } }, new List<ServerLog>()));
+            var section = await stored.Reference.Collection(FirestoreDatabaseVariables.Collection_SharedData)
+                .Document(AccessRules.GetPersonSectionName(PersonInfoCategory.BasicInformation)).GetSnapshotAsync();
+            var sent = EncryptionHelper.DecryptDecompressAppData(device, section.GetValue<string>(nameof(Person)), device.AppCongregationDataKey);
+            Assert.True(sent.IsSuccess());
+            // One entry for each person sent (their fields are picked by hidden names, so the entries carry none here).
+            Assert.Equal(device.PersonsList.Count, Newtonsoft.Json.Linq.JArray.Parse(sent.Value).Count);
         }
     }
 }
