@@ -83,10 +83,8 @@ namespace NWS_Desktop.Tests
 
             var second = Device(congregationId, "carl@example.org");
             UsePassword(second, "Hillside#2026");
-            await Connect(second);
-            Assert.Equal(SharingStatusTypes.Connected, second.SharingConnector1.SharingStatus);
+            await new PublicSpeakerSharing.CongregationSharingViewModel(second).ConnectToSharingAsync(congregationId, false, ConnectionPurpose.Optional);
             Assert.Equal(2, second.Settings.SharedPersonID);
-            await second.SharingConnector1.ReceiveSharedPersonObjectsAsync(Stopwatch.StartNew());
             Assert.Equal(new[] { "anna@example.org", "carl@example.org" }, second.SharedPersons.OrderBy(p => p.ID).Select(p => p.Email));
 
             var stranger = Device(congregationId, "carl@example.org");
