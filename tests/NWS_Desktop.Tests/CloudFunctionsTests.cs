@@ -67,7 +67,8 @@ namespace NWS_Desktop.Tests
             string congregationId = "HILLSIDE" + Guid.NewGuid().ToString("N").Substring(0, 9);
             var first = Device(congregationId, "anna@example.org");
 
-            await Connect(first);
+            // What EnableSharing starts once its dialogs are answered.
+            await new PublicSpeakerSharing.CongregationSharingViewModel(first).ConnectToSharingAsync(congregationId, false, ConnectionPurpose.CheckIsNotCongregationAdminAndConnect);
             Assert.Equal(SharingStatusTypes.CongregationNotExist, first.SharingConnector1.SharingStatus);
             Assert.True(await first.SharingConnector1.SendCongregation(EncryptionHelper.Sha256Hex("Hillside#2026"), false));
             UsePassword(first, "Hillside#2026");
@@ -89,7 +90,7 @@ namespace NWS_Desktop.Tests
 
             var stranger = Device(congregationId, "carl@example.org");
             UsePassword(stranger, "wrong password");
-            await Connect(stranger);
+            await new PublicSpeakerSharing.CongregationSharingViewModel(stranger).ConnectToSharingAsync(congregationId, false, ConnectionPurpose.Optional);
             Assert.Equal(SharingStatusTypes.CongregationKeyIncorrect, stranger.SharingConnector1.SharingStatus);
         }
 
