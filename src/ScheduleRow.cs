@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// One schedule entry for display; the string fields start empty rather than null.
 /// </summary>
-internal sealed class ScheduleRow
+public sealed class ScheduleRow
 {
     private DateTime date;
     private string displayDate = string.Empty;

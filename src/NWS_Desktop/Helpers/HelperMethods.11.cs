@@ -1,4 +1,3 @@
-using NWS_Desktop.Classes;
 using NWS_Desktop.Views;
 using Newtonsoft.Json;
 using System;
@@ -15,7 +14,7 @@ namespace NWS_Desktop.Helpers
         /// Returns a caption/details pair plus the point. Both strings are empty on success;
         /// coordinates stay null when no lat/lon was found.
         /// </summary>
-        public static async Task<(string name, string phoneNumber, PointShape? coordinates)> getLocationAndPhoneNumberFromAddress(Programs program, string address)
+        public static async Task<(string name, string phoneNumber, PointShape? coordinates)> getLocationAndPhoneNumberFromAddress(CongregationDataViewModel program, string address)
         {
             PointShape? coordinates = null;
             // The address is escaped so spaces and symbols can't break the query; a null address

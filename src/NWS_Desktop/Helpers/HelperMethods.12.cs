@@ -1,8 +1,3 @@
-using RensaRia.convo;
-using NWS_Desktop.Congregation.Helpers;
-using NWS_Desktop.Congregation.UserControls;
-using NWS_Desktop.JaltaZo.Models;
-using NWS_Desktop.JaltaZo.Srvices;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Interop;
@@ -16,7 +11,7 @@ namespace NWS_Desktop.Helpers
         /// first two tuple items are both empty on success and hold the error prefix and exception
         /// text on failure. The point is null on failure.
         /// </summary>
-        public async static Task<(string senderName, string sendMsg, ThinkGeo.Core.PointShape userLocation)> Askdassisant(Settings Query, string Name)
+        public async static Task<(string senderName, string sendMsg, ThinkGeo.Core.PointShape userLocation)> Askdassisant(CongregationDataViewModel Query, string Name)
         {
             ThinkGeo.Core.PointShape pointShape = null;
             string address = Query.GetStreetAddress();

@@ -9,7 +9,6 @@ using NWS_Desktop.Models;
 using System.Runtime.CompilerServices;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using NWS_Desktop.Pages;
 using Application = System.Windows.Application;
 using System.IO.Compression;
 using System.Net;
@@ -27,7 +26,7 @@ namespace NWS_Desktop.Helpers
         /// Returns (user-facing error text, exception details, address); both strings are empty on
         /// success, and the address may be null or partly filled on failure.
         /// </summary>
-        public static async Task<(string, string, TerritoryAddress)> GetLocation(double latitude, double longitude, AppSecurity appSecurity)
+        public static async Task<(string, string, TerritoryAddress)> GetLocation(double latitude, double longitude, CongregationDataViewModel appSecurity)
         {
             TerritoryAddress address = null;
 
@@ -48,7 +47,7 @@ namespace NWS_Desktop.Helpers
                 // properties still returns an ID and coordinates.
                 address = new TerritoryAddress
                 {
-                    ID = appSecurity.GenerateUniqueID(),
+                    ID = appSecurity.GenerateUniqueAddressId(),
                     Latitude = latitude,
                     Longitude = longitude,
                     

@@ -14,15 +14,11 @@ using System.Globalization;
 using System.Windows.Media.Animation;
 using System.Xml.Serialization;
 using Path = System.IO.Path;
-using static NWS_Desktop.CustomMessagebox;
-using static NWS_Desktop.MainWindow;
 using NWS_Desktop.Models;
-using NWS_Desktop.Services;
 using NWS_Desktop.Properties;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.NetworkInformation;
 using System.Windows.Shapes;
-using NWS_Desktop.Usercontrols.Options;
 
 namespace NWS_Desktop.Helpers
 {

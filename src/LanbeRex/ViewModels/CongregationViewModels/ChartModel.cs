@@ -1,6 +1,6 @@
 using System.Windows.Media;
 
-namespace LanbeRex.ViewModels.CongregationViewModels;
+namespace NWS_Desktop.ViewModels.CongregationViewModels;
 
 /// <summary>
 /// Holds one chart slice: a label, a whole-number value and its drawing brush.

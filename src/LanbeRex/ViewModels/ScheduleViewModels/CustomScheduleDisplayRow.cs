@@ -2,7 +2,7 @@ using MicroMvvm;
 using System;
 using System.Collections.Generic;
 
-namespace LanbeRex.ViewModels.ScheduleViewModels
+namespace NWS_Desktop.ViewModels.ScheduleViewModels
 {
     // Represents a single row for a given Date in the DataGrid display of roles/positions
     internal class CustomScheduleDisplayRow : ObservableObject

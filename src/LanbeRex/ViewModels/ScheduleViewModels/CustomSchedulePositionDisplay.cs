@@ -1,8 +1,8 @@
 using MicroMvvm;
-using LanbeRex.Models;
+using NWS_Desktop.Models;
 using System;
 
-namespace LanbeRex.ViewModels.ScheduleViewModels
+namespace NWS_Desktop.ViewModels.ScheduleViewModels
 {
     // Represents the content of a single DataGrid cell - this allows for each cell to have its own Binding/Position chosen
     internal class CustomSchedulePositionDisplay : ObservableObject

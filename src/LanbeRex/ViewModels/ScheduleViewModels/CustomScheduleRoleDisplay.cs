@@ -2,7 +2,7 @@ using MicroMvvm;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace LanbeRex.ViewModels.ScheduleViewModels
+namespace NWS_Desktop.ViewModels.ScheduleViewModels
 {
     // Represents a column for a duty in the DataGrid, but it can represent any given row/column when the Position ComboBox's are added
     internal class CustomScheduleRoleDisplay : ObservableObject

@@ -1,11 +1,11 @@
 #pragma warning disable IDE0028
 
 using MicroMvvm;
-using LanbeRex.Helpers;
-using LanbeRex.Models;
-using LanbeRex.UI_Objects.Enums;
-using LanbeRex.Views.OtherViews;
-using LanbeRex.Views.ScheduleViews;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.Views.OtherViews;
+using NWS_Desktop.Views.ScheduleViews;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -15,7 +15,7 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
 
-namespace LanbeRex.ViewModels.ScheduleViewModels
+namespace NWS_Desktop.ViewModels.ScheduleViewModels
 {
     /// <summary>
     /// Drives the local public talk schedule and its dialogs for the selected language group. All
@@ -1146,7 +1146,7 @@ namespace LanbeRex.ViewModels.ScheduleViewModels
 
         private bool CanAutoAssignExecute()
         {
-            return SelectedDisplayWeekendSchedule != null && _brilevioDataObject.RegistrationProcessor.ProgramStatus != ProgramStatuses.Timeout && _brilevioDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+            return SelectedDisplayWeekendSchedule != null && _brilevioDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _brilevioDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
         }
         private void AutoAssignExecute()
         {
@@ -1174,7 +1174,7 @@ namespace LanbeRex.ViewModels.ScheduleViewModels
 
         private bool CanSwapExecute()
         {
-            return SelectedDisplayWeekendSchedule != null && _brilevioDataObject.RegistrationProcessor.ProgramStatus != ProgramStatuses.Timeout && _brilevioDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+            return SelectedDisplayWeekendSchedule != null && _brilevioDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _brilevioDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
         }
         private void SwapExecute()
         {
@@ -1248,7 +1248,7 @@ namespace LanbeRex.ViewModels.ScheduleViewModels
 
         private bool CanEditPastHistoryExecute()
         {
-            return _brilevioDataObject.RegistrationProcessor.ProgramStatus != ProgramStatuses.Timeout && _brilevioDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+            return _brilevioDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _brilevioDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
         }
         private void EditPastHistoryExecute()
         {

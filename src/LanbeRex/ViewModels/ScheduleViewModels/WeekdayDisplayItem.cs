@@ -1,7 +1,7 @@
 using MicroMvvm;
 using System;
 
-namespace LanbeRex.ViewModels.ScheduleViewModels
+namespace NWS_Desktop.ViewModels.ScheduleViewModels
 {
     /// <summary>
     /// Pairs a weekday with the text shown for it. The setters raise PropertyChanged only when the

@@ -76,7 +76,7 @@ internal class CongregationEventsViewModel (NWSDataObject nwsDataObject) : Obser
                     // These setters fire their own side effects against the event just selected.
                     // For example, OneDayOnly being true would clear its EndDate, but here it is
                     // derived from a missing EndDate, so nothing is lost.
-                    CongregationEventTypeIndex = SelectedCongregationEvent.Type.EventTypeToIndex();
+                    CongregationEventTypeIndex = HelperMethods.EventTypeToIndex(SelectedCongregationEvent.Type);
                     OneDayOnly = !SelectedCongregationEvent.EndDate.HasValue;
                     ShowStartTime = SelectedCongregationEvent.StartTime.HasValue;
                     ShowEndTime = SelectedCongregationEvent.EndTime.HasValue;
@@ -99,10 +99,10 @@ internal class CongregationEventsViewModel (NWSDataObject nwsDataObject) : Obser
 
                 if (SelectedCongregationEvent is not null)
                 {
-                    SelectedCongregationEvent.Type = CongregationEventTypeIndex.IndexToEventType();
+                    SelectedCongregationEvent.Type = HelperMethods.IndexToEventType(CongregationEventTypeIndex);
 
                     // A meeting day change is always a single day, so any end date is dropped.
-                    if (CongregationEventTypeIndex.IndexToEventType() is EventTypes.MeetingDayChange)
+                    if (HelperMethods.IndexToEventType(CongregationEventTypeIndex) is EventTypes.MeetingDayChange)
                     {
                         SelectedCongregationEvent.EndDate = null;
                     }
@@ -112,7 +112,7 @@ internal class CongregationEventsViewModel (NWSDataObject nwsDataObject) : Obser
                     // to run before the new default is written.
                     if (string.IsNullOrWhiteSpace(SelectedCongregationEvent.Name) || SelectedCongregationEvent.Name == GetDefaultEventName(SelectedCongregationEvent.Type))
                     {
-                        SelectedCongregationEvent.Name = GetDefaultEventName(CongregationEventTypeIndex.IndexToEventType());
+                        SelectedCongregationEvent.Name = GetDefaultEventName(HelperMethods.IndexToEventType(CongregationEventTypeIndex));
                     }
 
                     // Only overseer visits and the Other type can be tied to a group. For every
@@ -128,7 +128,7 @@ internal class CongregationEventsViewModel (NWSDataObject nwsDataObject) : Obser
         }
     }
 
-    public bool CanSelectGroup => CongregationEventTypeIndex.IndexToEventType() is EventTypes.Other or EventTypes.ServiceOverseerVisit;
+    public bool CanSelectGroup => HelperMethods.IndexToEventType(CongregationEventTypeIndex) is EventTypes.Other or EventTypes.ServiceOverseerVisit;
 
     private bool _fieldServiceGroupSelected;
     public bool FieldServiceGroupSelected
@@ -391,34 +391,34 @@ internal class CongregationEventsViewModel (NWSDataObject nwsDataObject) : Obser
         // Friday activity to the 6th. Activities are matched by their current weekday, so this
         // relies on the start date being a Tuesday, which CheckCODates ensures before calling
         // here.
-        foreach (COVisitActivity item in _nwsDataObject.COVisitActivitiesList.Where(x => x.EventID == SelectedCongregationEvent.ID && x.Date.DayOfWeek == DayOfWeek.Tuesday && x.Date.Date != startDate.Date))
+        foreach (COVisitActivity item in _nwsDataObject.COVisitActivitiesList.Where(x => x.EventID == SelectedCongregationEvent.ID && x.DateAndTime.DayOfWeek == DayOfWeek.Tuesday && x.DateAndTime.Date != startDate.Date))
         {
-            item.Date = startDate;
+            item.DateAndTime = startDate;
         }
 
-        foreach (COVisitActivity item in _nwsDataObject.COVisitActivitiesList.Where(x => x.EventID == SelectedCongregationEvent.ID && x.Date.DayOfWeek == DayOfWeek.Wednesday && x.Date.Date != startDate.AddDays(1).Date))
+        foreach (COVisitActivity item in _nwsDataObject.COVisitActivitiesList.Where(x => x.EventID == SelectedCongregationEvent.ID && x.DateAndTime.DayOfWeek == DayOfWeek.Wednesday && x.DateAndTime.Date != startDate.AddDays(1).Date))
         {
-            item.Date = startDate.AddDays(1);
+            item.DateAndTime = startDate.AddDays(1);
         }
 
-        foreach (COVisitActivity item in _nwsDataObject.COVisitActivitiesList.Where(x => x.EventID == SelectedCongregationEvent.ID && x.Date.DayOfWeek == DayOfWeek.Thursday && x.Date.Date != startDate.AddDays(2).Date))
+        foreach (COVisitActivity item in _nwsDataObject.COVisitActivitiesList.Where(x => x.EventID == SelectedCongregationEvent.ID && x.DateAndTime.DayOfWeek == DayOfWeek.Thursday && x.DateAndTime.Date != startDate.AddDays(2).Date))
         {
-            item.Date = startDate.AddDays(2);
+            item.DateAndTime = startDate.AddDays(2);
         }
 
-        foreach (COVisitActivity item in _nwsDataObject.COVisitActivitiesList.Where(x => x.EventID == SelectedCongregationEvent.ID && x.Date.DayOfWeek == DayOfWeek.Friday && x.Date.Date != startDate.AddDays(3).Date))
+        foreach (COVisitActivity item in _nwsDataObject.COVisitActivitiesList.Where(x => x.EventID == SelectedCongregationEvent.ID && x.DateAndTime.DayOfWeek == DayOfWeek.Friday && x.DateAndTime.Date != startDate.AddDays(3).Date))
         {
-            item.Date = startDate.AddDays(3);
+            item.DateAndTime = startDate.AddDays(3);
         }
 
-        foreach (COVisitActivity item in _nwsDataObject.COVisitActivitiesList.Where(x => x.EventID == SelectedCongregationEvent.ID && x.Date.DayOfWeek == DayOfWeek.Saturday && x.Date.Date != startDate.AddDays(4).Date))
+        foreach (COVisitActivity item in _nwsDataObject.COVisitActivitiesList.Where(x => x.EventID == SelectedCongregationEvent.ID && x.DateAndTime.DayOfWeek == DayOfWeek.Saturday && x.DateAndTime.Date != startDate.AddDays(4).Date))
         {
-            item.Date = startDate.AddDays(4);
+            item.DateAndTime = startDate.AddDays(4);
         }
 
-        foreach (COVisitActivity item in _nwsDataObject.COVisitActivitiesList.Where(x => x.EventID == SelectedCongregationEvent.ID && x.Date.DayOfWeek == DayOfWeek.Sunday && x.Date.Date != startDate.AddDays(5).Date))
+        foreach (COVisitActivity item in _nwsDataObject.COVisitActivitiesList.Where(x => x.EventID == SelectedCongregationEvent.ID && x.DateAndTime.DayOfWeek == DayOfWeek.Sunday && x.DateAndTime.Date != startDate.AddDays(5).Date))
         {
-            item.Date = startDate.AddDays(5);
+            item.DateAndTime = startDate.AddDays(5);
         }
     }
 
@@ -446,7 +446,7 @@ internal class CongregationEventsViewModel (NWSDataObject nwsDataObject) : Obser
         // Creating an event requires a congregation ID, a program status other than Configuration,
         // and edit rights to events.
         return _nwsDataObject.Congregation.ID != string.Empty
-            && _nwsDataObject.RegistrationProcessor.ProgramStatus != Program_Status.Configuration
+            && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
             && _nwsDataObject.UserAccess.CongregationEventsAccess == ViewAccessTypes.Edit;
     }
     public void NewCongregationEventExecute()
@@ -462,7 +462,7 @@ internal class CongregationEventsViewModel (NWSDataObject nwsDataObject) : Obser
         SelectedCongregationEvent.Name = GetDefaultEventName(SelectedCongregationEvent.Type);
         SelectedCongregationEvent.StartDate = new(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 12, 00, 00);
 
-        _ = _nwsDataObject.AddUpdateCongregationEvent(SelectedCongregationEvent, false);
+        _nwsDataObject.AddUpdateCongregationEvent(SelectedCongregationEvent, false);
 
         RaisePropertyChanged(nameof(CongregationEventsOrdered));
     }
@@ -471,7 +471,7 @@ internal class CongregationEventsViewModel (NWSDataObject nwsDataObject) : Obser
     private bool DeleteCongregationEventCanExecute()
     {
         return SelectedCongregationEvent is not null
-            && _nwsDataObject.RegistrationProcessor.ProgramStatus != Program_Status.Configuration
+            && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
             && _nwsDataObject.UserAccess.CongregationEventsAccess == ViewAccessTypes.Edit;
     }
     private void DeleteCongregationEventExecute()
@@ -493,11 +493,11 @@ internal class CongregationEventsViewModel (NWSDataObject nwsDataObject) : Obser
             {
                 foreach (COVisitActivity coVisitActivity in _nwsDataObject.COVisitActivitiesList.Where(x => x.EventID == SelectedCongregationEvent.ID).ToList())
                 {
-                    _ = _nwsDataObject.DeleteCOVisitActivity(coVisitActivity.ID);
+                    _nwsDataObject.DeleteCOVisitActivity(coVisitActivity.ID);
                 }
             }
 
-            _ = _nwsDataObject.DeleteCongregationEvent(SelectedCongregationEvent.ID);
+            _nwsDataObject.DeleteCongregationEvent(SelectedCongregationEvent.ID);
 
             RaisePropertyChanged(nameof(CongregationEventsOrdered));
         }

@@ -50,7 +50,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// Families with an ID of 0 or below can't be edited. A FamilyID of 0 is what marks a
         /// person as belonging to no family.
         /// </summary>
-        public bool CanEditSelectedFamily => SelectedFamily != null && SelectedFamily.ID > 0 && _nwsDataObject.RegistrationProcessor.ProgramStatus != Status.None &&
+        public bool CanEditSelectedFamily => SelectedFamily != null && SelectedFamily.ID > 0 && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
                                            _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
 
         private Person _selectedPerson;
@@ -123,7 +123,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         }
         private bool CanNewFamilyExecute()
         {
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != Status.None &&
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
                    _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
         }
         private void NewFamilyExecute()
@@ -150,7 +150,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         }
         private bool CanDeleteFamilyExecute()
         {
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != Status.None &&
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
                    _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit
                    && (CanEditSelectedFamily == true);
         }
@@ -182,7 +182,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         }
         private bool CanAddPersonToFamilyExecute()
         {
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != Status.None &&
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
                    _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit
                    && SelectedFamily != null
                    && SelectedPerson != null
@@ -204,7 +204,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         }
         private bool CanAddAllPersonsToFamilyExecute()
         {
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != Status.None &&
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
                    _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit
                    && SelectedFamily != null
                    && _nwsDataObject.PersonsAssignFilteredBySearch.Count > 0;
@@ -239,7 +239,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         }
         private bool CanRemovePersonFromFamilyExecute()
         {
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != Status.None &&
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
                    _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit
                    && SelectedPersonInFamily != null
                    && SelectedFamily != null;
@@ -271,7 +271,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         }
         private bool CanRemoveAllPersonsFromFamilyExecute()
         {
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != Status.None &&
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
                    _nwsDataObject.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit
                    && PersonsInFamily.Count > 0
                    && SelectedFamily != null;

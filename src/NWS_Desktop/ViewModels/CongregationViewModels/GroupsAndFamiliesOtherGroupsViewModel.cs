@@ -70,7 +70,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// All three conditions must hold: a group is selected, records are not frozen, and the
         /// user has edit access to other groups.
         /// </summary>
-        public bool CanEditSelectedOtherGroup => SelectedOtherGroup != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusType.FreezeRecords && _nwsDataObject.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
+        public bool CanEditSelectedOtherGroup => SelectedOtherGroup != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
 
         public Person SelectedPerson
         {
@@ -117,7 +117,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         // An empty string means the group has no captain. Unchecking always clears
                         // the captain, even when the selected member was not the captain.
-                        SelectedOtherGroup.CaptainID = "";
+                        SelectedOtherGroup.CaptainID = 0;
                         RaisePropertyChanged(nameof(IsCaptain));
                     }
 
@@ -280,7 +280,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         private bool CanNewOtherGroupExecute()
         {
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusType.FreezeRecords && _nwsDataObject.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
         }
 
         private void NewOtherGroupExecute()
@@ -305,7 +305,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         private bool CanDeleteOtherGroupExecute()
         {
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusType.FreezeRecords && _nwsDataObject.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit && SelectedOtherGroup != null;
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit && SelectedOtherGroup != null;
         }
 
         private void DeleteOtherGroupExecute()
@@ -407,7 +407,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // Not gated by edit access, so users without edit rights can still open the
             // information window.
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusType.FreezeRecords && SelectedOtherGroup != null && SelectedOtherGroup.IsLanguageGroup;
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && SelectedOtherGroup != null && SelectedOtherGroup.IsLanguageGroup;
         }
 
         private void OpenLanguageGroupInformationExecute()
@@ -430,7 +430,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // Disabled when the person is already a member, so AddPerson never gets a duplicate ID
             // from this command.
-            return SelectedOtherGroup != null && SelectedPerson != null && !SelectedOtherGroup.PersonsInGroup.Any(x => x == SelectedPerson.ID) && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusType.FreezeRecords && _nwsDataObject.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
+            return SelectedOtherGroup != null && SelectedPerson != null && !SelectedOtherGroup.PersonsInGroup.Any(x => x == SelectedPerson.ID) && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
         }
 
         private void AddPersonToGroupExecute()
@@ -448,7 +448,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         private bool CanAddAllPersonsToGroupExecute()
         {
-            return SelectedOtherGroup != null && _nwsDataObject.PersonsAssignFilteredBySearch.Count > 0 && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusType.FreezeRecords && _nwsDataObject.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
+            return SelectedOtherGroup != null && _nwsDataObject.PersonsAssignFilteredBySearch.Count > 0 && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
         }
 
         private void AddAllPersonsToGroupExecute()
@@ -482,7 +482,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         private bool CanRemovePersonFromGroupExecute()
         {
-            return SelectedPersonInGroup != null && SelectedOtherGroup != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusType.FreezeRecords && _nwsDataObject.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
+            return SelectedPersonInGroup != null && SelectedOtherGroup != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
         }
 
         private void RemovePersonFromGroupExecute()
@@ -499,7 +499,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // If the removed person is the captain, the captain is cleared as well, so
                 // CaptainID never points to someone outside the group.
                 if (SelectedOtherGroup.CaptainID == SelectedPersonInGroup.ID)
-                    SelectedOtherGroup.CaptainID = "";
+                    SelectedOtherGroup.CaptainID = 0;
 
                 SelectedOtherGroup.RemovePerson(SelectedPersonInGroup.ID);
                 SelectedPersonInGroup.SendToApp = true;
@@ -515,7 +515,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         private bool CanRemoveAllPersonsFromGroupExecute()
         {
-            return PersonsInOtherGroup.Count > 0 && SelectedOtherGroup != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusType.FreezeRecords && _nwsDataObject.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
+            return PersonsInOtherGroup.Count > 0 && SelectedOtherGroup != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.CongregationOtherGroupsAccess == ViewAccessTypes.Edit;
         }
 
         private void RemoveAllPersonsFromGroupExecute()
@@ -530,7 +530,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             if (result == true)
             {
                 // With every member gone there can be no captain, so CaptainID is cleared first.
-                SelectedOtherGroup.CaptainID = "";
+                SelectedOtherGroup.CaptainID = 0;
                 // Loops over a copy of the member IDs because RemovePerson changes PersonsInGroup
                 // while the loop runs.
                 foreach (var personID in SelectedOtherGroup.PersonsInGroup.ToList())

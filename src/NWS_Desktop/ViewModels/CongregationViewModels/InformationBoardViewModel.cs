@@ -215,7 +215,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         public DateTime SelectedExpiryDate
         {
             // Without a selection this returns DateTime.MinValue.
-            get => SelectedCongregationAnnouncement is not null ? SelectedCongregationAnnouncement.ExpiryDate : SelectedCongregationDocument is not null ? SelectedCongregationDocument.ExpiryDate : default;
+            get => (SelectedCongregationAnnouncement is not null ? SelectedCongregationAnnouncement.ExpiryDate : SelectedCongregationDocument is not null ? SelectedCongregationDocument.ExpiryDate : default) ?? default;
 
             set
             {
@@ -290,7 +290,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // A new item also needs a congregation ID; an empty ID means no congregation is
             // loaded.
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatus.Offline && _nwsDataObject.Congregation.ID != "" &&
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.Congregation.ID != "" &&
                    _nwsDataObject.UserAccess.InformationBoardAccess == ViewAccessTypes.Edit;
         }
 
@@ -340,7 +340,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         private bool CanDeleteObjectExecute()
         {
-            return IsObjectSelected && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatus.Offline && _nwsDataObject.UserAccess.InformationBoardAccess == ViewAccessTypes.Edit;
+            return IsObjectSelected && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.InformationBoardAccess == ViewAccessTypes.Edit;
         }
 
         private void DeleteObjectExecute()
@@ -365,7 +365,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // Only one attachment per item: this is allowed only while the local path is empty,
             // and RemoveAttachment is its reverse.
-            return IsObjectSelected && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatus.Offline && _nwsDataObject.UserAccess.InformationBoardAccess == ViewAccessTypes.Edit &&
+            return IsObjectSelected && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.InformationBoardAccess == ViewAccessTypes.Edit &&
                   (IsAnnouncementSelected && string.IsNullOrWhiteSpace(SelectedCongregationAnnouncement!.AttachmentLocalPath) ||
                    IsDocumentSelected && string.IsNullOrWhiteSpace(SelectedCongregationDocument!.AttachmentLocalPath));
         }
@@ -424,7 +424,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         private bool CanRemoveAttachmentExecute()
         {
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatus.Offline && _nwsDataObject.UserAccess.InformationBoardAccess == ViewAccessTypes.Edit &&
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.InformationBoardAccess == ViewAccessTypes.Edit &&
                   (IsAnnouncementSelected && !string.IsNullOrWhiteSpace(SelectedCongregationAnnouncement!.AttachmentLocalPath) ||
                    IsDocumentSelected && !string.IsNullOrWhiteSpace(SelectedCongregationDocument!.AttachmentLocalPath));
         }
@@ -453,7 +453,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         private bool CanOrderUpExecute()
         {
-            return IsObjectSelected && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatus.Offline && _nwsDataObject.UserAccess.InformationBoardAccess == ViewAccessTypes.Edit;
+            return IsObjectSelected && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.InformationBoardAccess == ViewAccessTypes.Edit;
         }
 
         /// <summary>
@@ -501,7 +501,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         private bool CanOrderDownExecute()
         {
-            return IsObjectSelected && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatus.Offline && _nwsDataObject.UserAccess.InformationBoardAccess == ViewAccessTypes.Edit;
+            return IsObjectSelected && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.InformationBoardAccess == ViewAccessTypes.Edit;
         }
 
         /// <summary>

@@ -427,7 +427,7 @@ class CustomSchedulesViewModel : ObservableObject {
     /// Every edit command requires full registration and edit access to custom schedules.
     /// </summary>
     private bool CanEditCustomSchedulesExecute() =>
-        this._nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatus.DemoMode &&
+        this._nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
         this._nwsDataObject.UserAccess.ScheduleCustomSchedulesAccess == ViewAccessTypes.Edit;
 
     public ICommand AddSchedule => new RelayCommand(AddScheduleExecute, CanAddScheduleExecute);

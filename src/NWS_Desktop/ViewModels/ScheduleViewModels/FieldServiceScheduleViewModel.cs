@@ -31,7 +31,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             // must therefore stay ahead of the SelectedMonth assignment below.
             for (int i = 1; i <= 42; i++)
             {
-                FieldServiceScheduleByMonthDays.Add(new FieldServiceScheduleByMonthDay());
+                FieldServiceScheduleByMonthDays.Add(new DayViewModel());
             }
 
             System.DateTime firstMonth = System.DateTime.Now.Date.AddMonths(-1);
@@ -81,8 +81,8 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                 }
             }
         }
-        List<FieldServiceScheduleByMonthDay> _fieldServiceScheduleByMonthDays = new List<FieldServiceScheduleByMonthDay>();
-        public List<FieldServiceScheduleByMonthDay> FieldServiceScheduleByMonthDays
+        List<DayViewModel> _fieldServiceScheduleByMonthDays = new List<DayViewModel>();
+        public List<DayViewModel> FieldServiceScheduleByMonthDays
         {
             get { return _fieldServiceScheduleByMonthDays; }
             set
@@ -542,9 +542,9 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         }
 
         //Schedule Select Person View (that opens when selecting the Conductor or Custom assignment
-        List<PersonDisplay> _personDisplayList = new List<PersonDisplay>();
+        List<SelectUserAssignment> _personDisplayList = new List<SelectUserAssignment>();
         public string ScheduleSelectPersonTitle { get; set; }
-        public List<PersonDisplay> PersonDisplayList
+        public List<SelectUserAssignment> PersonDisplayList
         {
             get { return _personDisplayList; }
             set
@@ -556,8 +556,8 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                 }
             }
         }
-        PersonDisplay _selectedPersonDisplay;
-        public PersonDisplay SelectedPersonDisplay
+        SelectUserAssignment _selectedPersonDisplay;
+        public SelectUserAssignment SelectedPersonDisplay
         {
             get { return _selectedPersonDisplay; }
             set
@@ -1037,13 +1037,13 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                         {
                             ID = _nwsDataObject.COVisitActivitiesNextID(),
                             EventID = coVisitEvent.ID,
-                            Date = fieldServiceMeeting.DateAndTime,
+                            DateAndTime = fieldServiceMeeting.DateAndTime,
                             Type = COVisitActivityTypes.FieldService,
                             TimeCategory = fieldServiceMeeting.DateAndTime.Hour < 12 ? COVisitTimeCategories.Morning : COVisitTimeCategories.Afternoon,
                             LocationID = fieldServiceMeeting.LocationID,
                             Notes = fieldServiceMeeting.Notes
                         };
-                        _nwsDataObject.AddUpdateCOVisitActivity(coVisitActivity);
+                        _nwsDataObject.AddUpdateCOVisitActivity(coVisitActivity, false);
                     }
                 }
 
@@ -1117,7 +1117,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                         // otherwise throw for an invalid day.
                         if (fieldServiceMeeting.DateAndTime.Day <= System.DateTime.DaysInMonth(SelectedMonth.Year, SelectedMonth.Month))
                         {
-                            var newFieldServiceMeeting = new FieldServiceMeeting(fieldServiceMeeting)
+                            var newFieldServiceMeeting = new FieldServiceMeeting(fieldServiceMeeting, false)
                             {
                                 ID = _nwsDataObject.FieldServiceMeetingsNextID()
                             };
@@ -1146,7 +1146,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
 
                         foreach (var fieldServiceMeeting in SelectedTemplate.FieldServiceMeetings)
                         {
-                            var newFieldServiceMeeting = new FieldServiceMeeting(fieldServiceMeeting);
+                            var newFieldServiceMeeting = new FieldServiceMeeting(fieldServiceMeeting, false);
 
                             int moveDaysCount = 0;
                             // Maps a template meeting's weekday to its offset from Monday, the
@@ -1221,17 +1221,17 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                 // later reads only the day of the month, time and weekday from these dates.
                 foreach (var fieldServiceMeeting in _nwsDataObject.FieldServiceMeetingsList.Where(x => x.DateAndTime.Year == SelectedMonth.Year && x.DateAndTime.Month == SelectedMonth.Month))
                 {
-                    newTemplate.FieldServiceMeetings.Add(new FieldServiceMeeting(fieldServiceMeeting));
+                    newTemplate.FieldServiceMeetings.Add(new FieldServiceMeeting(fieldServiceMeeting, false));
                 }
             }
             else
             {
                 foreach (var fieldServiceMeeting in _nwsDataObject.FieldServiceMeetingsList.Where(x => x.DateAndTime.Date >= SelectedWeek.Date && x.DateAndTime.Date < SelectedWeek.Date.AddDays(7)))
                 {
-                    newTemplate.FieldServiceMeetings.Add(new FieldServiceMeeting(fieldServiceMeeting));
+                    newTemplate.FieldServiceMeetings.Add(new FieldServiceMeeting(fieldServiceMeeting, false));
                 }
             }
-            _nwsDataObject.AddUpdateFieldServiceTemplate(newTemplate);
+            _nwsDataObject.AddUpdateFieldServiceTemplate(newTemplate, false);
 
             var customMessageView = new CustomMessageInformationSmallView(NewTemplateName + _nwsDataObject.ProgramUI.SPACECHAR + _nwsDataObject.ProgramUI.Saved)
             {
@@ -1688,7 +1688,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         }
         bool CanOpenLocationsExecute()
         {
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != RegistrationProcessor.ProgramStatuses.Unregistered && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, SharedDataTypes.FieldServiceMeeting);
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, SharedDataTypes.FieldServiceMeeting);
         }
         void OpenLocationsExecute()
         {
@@ -1705,7 +1705,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         }
         bool CanNewLocationExecute()
         {
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != RegistrationProcessor.ProgramStatuses.Unregistered && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, SharedDataTypes.FieldServiceMeeting);
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, SharedDataTypes.FieldServiceMeeting);
         }
         void NewLocationExecute()
         {
@@ -1724,7 +1724,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         }
         bool CanDeleteLocationExecute()
         {
-            return IsEditableLocationSelected && _nwsDataObject.RegistrationProcessor.ProgramStatus != RegistrationProcessor.ProgramStatuses.Unregistered && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, SharedDataTypes.FieldServiceMeeting);
+            return IsEditableLocationSelected && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, SharedDataTypes.FieldServiceMeeting);
         }
         void DeleteLocationExecute()
         {
@@ -1748,7 +1748,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         }
         bool CanSelectConductorExecute()
         {
-            return SelectedFieldServiceMeeting != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != RegistrationProcessor.ProgramStatuses.Unregistered && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, SharedDataTypes.FieldServiceMeeting);
+            return SelectedFieldServiceMeeting != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, SharedDataTypes.FieldServiceMeeting);
         }
         void SelectConductorExecute()
         {
@@ -1773,7 +1773,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         }
         bool CanSelectCustomExecute()
         {
-            return SelectedFieldServiceMeeting != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != RegistrationProcessor.ProgramStatuses.Unregistered && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, SharedDataTypes.FieldServiceMeeting);
+            return SelectedFieldServiceMeeting != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, SharedDataTypes.FieldServiceMeeting);
         }
         void SelectCustomExecute()
         {
@@ -2095,27 +2095,27 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                     string warningText = HelperMethods.GetAwayWarningText(_nwsDataObject, person, SelectedFieldServiceMeeting.DateAndTime);
                     System.DateTime? tempDate = null;
                     // Finds the person's latest assignment of the same type on the same weekday as
-                    // the selected meeting. Only assignments linked to non-recurring meetings are
+                    // the selected meeting. Only assignments linked to a field service meeting are
                     // counted.
-                    var mostRecentAssignment = _nwsDataObject.AssignmentsList.Where(x => x.UserID == person.PersonID && x.Type == selectedAssignmentType && x.Date.DayOfWeek == SelectedFieldServiceMeeting.DateAndTime.DayOfWeek && _nwsDataObject.FieldServiceMeetings.Any(y => y.ID == x.FieldServiceMeetingID && !y.Recurring)).OrderByDescending(x => x.Date).FirstOrDefault();
+                    var mostRecentAssignment = _nwsDataObject.AssignmentsList.Where(x => x.UserID == person.PersonID && x.Type == selectedAssignmentType && x.Date.DayOfWeek == SelectedFieldServiceMeeting.DateAndTime.DayOfWeek && _nwsDataObject.FieldServiceMeetings.Any(y => y.ID == x.FieldServiceMeetingID)).OrderByDescending(x => x.Date).FirstOrDefault();
                     if (mostRecentAssignment != null)
                     {
                         tempDate = mostRecentAssignment.Date;
                     }
-                    PersonDisplay personDisplay = new PersonDisplay()
+                    SelectUserAssignment personDisplay = new SelectUserAssignment()
                     {
                         PersonID = person.PersonID,
                         FirstName = person.FirstName,
                         LastName = person.LastName,
                         WarningText = warningText,
-                        IsAway = !string.IsNullOrWhiteSpace(warningText),
-                        RecentAssignmentDate = tempDate
+                        Away = !string.IsNullOrWhiteSpace(warningText),
+                        RecentThisAssignment = tempDate
                     };
                     PersonDisplayList.Add(personDisplay);
                 }
             }
             //Sort people by date of the most recent assignment, people without assignments first.
-            PersonDisplayList = PersonDisplayList.OrderBy(x => x.PersonID == -2).ThenBy(x => x.RecentAssignmentDate).ToList();
+            PersonDisplayList = PersonDisplayList.OrderBy(x => x.PersonID == -2).ThenBy(x => x.RecentThisAssignment).ToList();
         }
     }
 }

@@ -24,8 +24,8 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
 
         private DateTime _selectedDate = DateTime.Now;
 
-        private ObservableCollection<DisplayGardenCareSchedule> _gardenCareSchedule = new ObservableCollection<DisplayGardenCareSchedule>();
-        private DisplayGardenCareSchedule _selectedDisplayGardenCareSchedule;
+        private ObservableCollection<ScheduleRow> _gardenCareSchedule = new ObservableCollection<ScheduleRow>();
+        private ScheduleRow _selectedDisplayGardenCareSchedule;
         private int _selectedAssignToTypeIndex;
         private List<Person> _personsList;
         private Person _selectedPerson;
@@ -98,14 +98,14 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             }
         }
 
-        public GardenCareAssignByPeriods SelectedGardenCareAssignByPeriod
+        public PublicSpeakerSharing.AssignByPeriodTypes SelectedGardenCareAssignByPeriod
         {
             // The stored index is cast to the enum: 0 is Week, and 1 (used elsewhere) is Month.
-            get { return (GardenCareAssignByPeriods)SelectedAssignByPeriodIndex; }
+            get { return (PublicSpeakerSharing.AssignByPeriodTypes)SelectedAssignByPeriodIndex; }
         }
 
 
-        public ObservableCollection<DisplayGardenCareSchedule> GardenCareSchedule
+        public ObservableCollection<ScheduleRow> GardenCareSchedule
         {
             get
             {
@@ -121,7 +121,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             }
         }
 
-        public DisplayGardenCareSchedule SelectedDisplayGardenCareSchedule
+        public ScheduleRow SelectedDisplayGardenCareSchedule
         {
             get
             {
@@ -356,7 +356,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             {
                 if (SelectedDisplayGardenCareSchedule != null)
                 {
-                    if (SelectedGardenCareAssignByPeriod == GardenCareAssignByPeriods.Week)
+                    if (SelectedGardenCareAssignByPeriod == PublicSpeakerSharing.AssignByPeriodTypes.Week)
                     {
                         // A week row covers seven days, from its Monday to the Sunday that
                         // follows.
@@ -381,12 +381,12 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         /// </summary>
         public void SetGardenCareSchedule()
         {
-            var gardenCareSchedule = new ObservableCollection<DisplayGardenCareSchedule>();
+            var gardenCareSchedule = new ObservableCollection<ScheduleRow>();
 
             var date = HelperMethods.GetNextWeekday(DateTime.Now.Date.AddMonths(-3), DayOfWeek.Monday);
             var endDate = DateTime.Now.AddMonths(6);
 
-            if (SelectedGardenCareAssignByPeriod == GardenCareAssignByPeriods.Month)
+            if (SelectedGardenCareAssignByPeriod == PublicSpeakerSharing.AssignByPeriodTypes.Month)
             {
                 date = new DateTime(DateTime.Now.Date.AddMonths(-3).Year, DateTime.Now.Date.AddMonths(-3).Month, 1);
                 endDate = DateTime.Now.AddMonths(9);
@@ -427,19 +427,19 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                     userName2U2 = GetGardenCareUserName(duty2U2);
                 }
 
-                gardenCareSchedule.Add(new DisplayGardenCareSchedule()
+                gardenCareSchedule.Add(new ScheduleRow()
                 {
                     Date = date,
-                    DisplayDate = SelectedGardenCareAssignByPeriod == GardenCareAssignByPeriods.Week 
+                    DisplayDate = SelectedGardenCareAssignByPeriod == PublicSpeakerSharing.AssignByPeriodTypes.Week 
                     ? HelperMethods.GetDateRangeString(date, date.AddDays(6), _nwsDataObject.Settings.DateRangeFormat, _nwsDataObject.ProgramLanguageCultureInfo) 
                     : date.ToString("MMMM yyyy", _nwsDataObject.ProgramLanguageCultureInfo),
-                    Type1U1Name = userName1U1,
-                    Type1U2Name = userName1U2,
-                    Type2U1Name = userName2U1,
-                    Type2U2Name = userName2U2,
+                    FirstName = userName1U1,
+                    LastName = userName1U2,
+                    Address1 = userName2U1,
+                    Address2 = userName2U2,
                 });
 
-                if (SelectedGardenCareAssignByPeriod == GardenCareAssignByPeriods.Week)
+                if (SelectedGardenCareAssignByPeriod == PublicSpeakerSharing.AssignByPeriodTypes.Week)
                 {
                     date = date.AddDays(7);
                 }
@@ -767,7 +767,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
 
         private bool CanSelectGardenType1U1Execute()
         {
-            return SelectedDisplayGardenCareSchedule != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatuses.Trial;
+            return SelectedDisplayGardenCareSchedule != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired;
         }
 
         private void SelectGardenType1U1Execute()
@@ -827,7 +827,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
 
         private bool CanSelectGardenType1U2Execute()
         {
-            return SelectedDisplayGardenCareSchedule != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatuses.Trial;
+            return SelectedDisplayGardenCareSchedule != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired;
         }
 
         private void SelectGardenType1U2Execute()
@@ -876,7 +876,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
 
         private bool CanSelectGardenType2U1Execute()
         {
-            return SelectedDisplayGardenCareSchedule != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatuses.Trial;
+            return SelectedDisplayGardenCareSchedule != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired;
         }
 
         private void SelectGardenType2U1Execute()
@@ -926,7 +926,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
 
         private bool CanSelectGardenType2U2Execute()
         {
-            return SelectedDisplayGardenCareSchedule != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatuses.Trial;
+            return SelectedDisplayGardenCareSchedule != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired;
         }
 
         private void SelectGardenType2U2Execute()
@@ -996,7 +996,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         private bool CanAutoAssignExecute()
         {
             // Requires edit access, unlike the per-slot commands.
-            return SelectedDisplayGardenCareSchedule != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatuses.Trial && _nwsDataObject.UserAccess.ScheduleCleaningAccess == ViewAccessTypes.Edit;
+            return SelectedDisplayGardenCareSchedule != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.ScheduleCleaningAccess == ViewAccessTypes.Edit;
         }
 
         private void AutoAssignExecute()
@@ -1025,7 +1025,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
 
         private bool CanClearAllExecute()
         {
-            return SelectedDisplayGardenCareSchedule != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatuses.Trial && _nwsDataObject.UserAccess.ScheduleCleaningAccess == ViewAccessTypes.Edit;
+            return SelectedDisplayGardenCareSchedule != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.ScheduleCleaningAccess == ViewAccessTypes.Edit;
         }
 
         private void ClearAllExecute()

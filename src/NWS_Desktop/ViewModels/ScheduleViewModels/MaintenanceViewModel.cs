@@ -28,7 +28,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         private int _selectedMaintenanceTaskCategoryIndex;
         private MaintenanceTask _selectedMaintenanceTask;
 
-        private DisplayMaintenanceTaskSchedule _selectedMaintenanceTaskScheduleDisplay;
+        private UpdateStatus _selectedMaintenanceTaskScheduleDisplay;
         /// <summary>
         /// Starts as the first day of the current month. It remembers which month row to reselect
         /// after the schedule list is rebuilt, because the rebuild creates new row objects.
@@ -150,8 +150,8 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         /// Created once, so bindings always have a collection. SetSelectedMaintenanceTaskSchedule
         /// replaces it with a new collection rather than filling it item by item.
         /// </summary>
-        private ObservableCollection<DisplayMaintenanceTaskSchedule> _selectedMaintenanceTaskSchedule = new ObservableCollection<DisplayMaintenanceTaskSchedule>();
-        public ObservableCollection<DisplayMaintenanceTaskSchedule> SelectedMaintenanceTaskSchedule
+        private ObservableCollection<UpdateStatus> _selectedMaintenanceTaskSchedule = new ObservableCollection<UpdateStatus>();
+        public ObservableCollection<UpdateStatus> SelectedMaintenanceTaskSchedule
         {
             get => _selectedMaintenanceTaskSchedule;
             set
@@ -164,7 +164,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             }
         }
 
-        public DisplayMaintenanceTaskSchedule SelectedMaintenanceTaskScheduleDisplay
+        public UpdateStatus SelectedMaintenanceTaskScheduleDisplay
         {
             get => _selectedMaintenanceTaskScheduleDisplay;
             set
@@ -295,10 +295,10 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         /// </summary>
         public bool CanSendEmail
         {
-            get => !string.IsNullOrWhiteSpace(SelectedMaintenanceTaskScheduleDisplay?.User1Name ?? "")
-                || !string.IsNullOrWhiteSpace(SelectedMaintenanceTaskScheduleDisplay?.User2Name ?? "")
-                || !string.IsNullOrWhiteSpace(SelectedMaintenanceTaskScheduleDisplay?.User3Name ?? "")
-                || !string.IsNullOrWhiteSpace(SelectedMaintenanceTaskScheduleDisplay?.User4Name ?? "");
+            get => !string.IsNullOrWhiteSpace(SelectedMaintenanceTaskScheduleDisplay?.PrimaryText ?? "")
+                || !string.IsNullOrWhiteSpace(SelectedMaintenanceTaskScheduleDisplay?.SecondaryText ?? "")
+                || !string.IsNullOrWhiteSpace(SelectedMaintenanceTaskScheduleDisplay?.TertiaryText ?? "")
+                || !string.IsNullOrWhiteSpace(SelectedMaintenanceTaskScheduleDisplay?.QuaternaryText ?? "");
         }
 
         /// <summary>
@@ -326,7 +326,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
 
             // Rows are built into a separate collection and assigned in one step, so the bound
             // view receives one replacement instead of one update per row.
-            ObservableCollection<DisplayMaintenanceTaskSchedule> selectedDisplayList = new ObservableCollection<DisplayMaintenanceTaskSchedule>();
+            ObservableCollection<UpdateStatus> selectedDisplayList = new ObservableCollection<UpdateStatus>();
 
             // Start at beginning of last year, to end of next year
             for (DateTime date = new DateTime(DateTime.Now.Date.AddYears(-1).Year, 1, 1);
@@ -467,14 +467,14 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                     }
                 }
 
-                selectedDisplayList.Add(new DisplayMaintenanceTaskSchedule
+                selectedDisplayList.Add(new UpdateStatus
                 {
                     Date = date,
                     DisplayDate = date.ToString("MMMM yyyy", _nwsDataObject.ProgramLanguageCultureInfo),
-                    User1Name = user1Name,
-                    User2Name = user2Name,
-                    User3Name = user3Name,
-                    User4Name = user4Name,
+                    PrimaryText = user1Name,
+                    SecondaryText = user2Name,
+                    TertiaryText = user3Name,
+                    QuaternaryText = user4Name,
                     Completed = SelectedMaintenanceTask.DatesCompleted.Any(x => x.Date == date.Date)
                 });
             }
@@ -632,7 +632,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
 
             MaintenanceTaskCategoriesView maintenanceTaskCategoriesView = new MaintenanceTaskCategoriesView()
             {
-                Owner = App.Current.MainWindow,
+                Owner = System.Windows.Application.Current.MainWindow,
                 DataContext = this
             };
 
@@ -648,7 +648,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         {
             // Creating a category requires a registered program and edit access to the maintenance
             // schedule.
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.NotRegistered
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
                 && _nwsDataObject.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit;
         }
 
@@ -676,7 +676,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             // Only categories with an ID above zero can be deleted.
             return SelectedEditMaintenanceTaskCategory != null
                 && SelectedEditMaintenanceTaskCategory.ID > 0
-                && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.NotRegistered
+                && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
                 && _nwsDataObject.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit;
         }
 
@@ -684,7 +684,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         {
             CustomWarningSmallView warning = new CustomWarningSmallView(_nwsDataObject.ProgramUI.WarningPermanentlyDeleteData, _nwsDataObject.ProgramUI.AreYouAbsolutelySure)
             {
-                Owner = App.Current.MainWindow,
+                Owner = System.Windows.Application.Current.MainWindow,
                 DataContext = this
             };
             bool? result = warning.ShowDialog();
@@ -707,7 +707,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         private bool CanNewMaintenanceTaskExecute()
         {
             return SelectedMaintenanceTaskCategory != null
-                && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.NotRegistered
+                && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
                 && _nwsDataObject.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit;
         }
 
@@ -719,7 +719,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             {
                 CustomMessageInformationSmallView information = new CustomMessageInformationSmallView(_nwsDataObject.ProgramUI.FeatureAvailableInCongregationSilverOrGold)
                 {
-                    Owner = App.Current.MainWindow,
+                    Owner = System.Windows.Application.Current.MainWindow,
                     DataContext = this
                 };
                 information.ShowDialog();
@@ -749,7 +749,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         private bool CanDeleteMaintenanceTaskExecute()
         {
             return SelectedMaintenanceTask != null
-                && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.NotRegistered
+                && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
                 && _nwsDataObject.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit;
         }
 
@@ -757,7 +757,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         {
             CustomWarningSmallView warning = new CustomWarningSmallView(_nwsDataObject.ProgramUI.WarningPermanentlyDeleteData, _nwsDataObject.ProgramUI.AreYouAbsolutelySure)
             {
-                Owner = App.Current.MainWindow,
+                Owner = System.Windows.Application.Current.MainWindow,
                 DataContext = this
             };
             bool? result = warning.ShowDialog();
@@ -780,7 +780,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             // Assignment requires a selected task and month, a registered program, and edit
             // access.
             return SelectedMaintenanceTask != null && SelectedMaintenanceTaskScheduleDisplay != null
-                && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.NotRegistered
+                && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
                 && _nwsDataObject.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit;
         }
 
@@ -792,7 +792,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             {
                 CustomMessageInformationSmallView information = new CustomMessageInformationSmallView(_nwsDataObject.ProgramUI.FeatureAvailableInCongregationSilverOrGold)
                 {
-                    Owner = App.Current.MainWindow,
+                    Owner = System.Windows.Application.Current.MainWindow,
                     DataContext = this
                 };
                 information.ShowDialog();
@@ -824,7 +824,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                 // Select New User
                 MaintenanceSelectUserView selectUserView = new MaintenanceSelectUserView()
                 {
-                    Owner = App.Current.MainWindow,
+                    Owner = System.Windows.Application.Current.MainWindow,
                     DataContext = this
                 };
                 bool? result = selectUserView.ShowDialog();
@@ -853,7 +853,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         private bool CanSelectUser2Execute()
         {
             return SelectedMaintenanceTask != null && SelectedMaintenanceTaskScheduleDisplay != null
-                && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.NotRegistered
+                && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
                 && _nwsDataObject.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit;
         }
 
@@ -864,7 +864,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             {
                 CustomMessageInformationSmallView information = new CustomMessageInformationSmallView(_nwsDataObject.ProgramUI.FeatureAvailableInCongregationSilverOrGold)
                 {
-                    Owner = App.Current.MainWindow,
+                    Owner = System.Windows.Application.Current.MainWindow,
                     DataContext = this
                 };
                 information.ShowDialog();
@@ -892,7 +892,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                 // Select New User
                 MaintenanceSelectUserView selectUserView = new MaintenanceSelectUserView()
                 {
-                    Owner = App.Current.MainWindow,
+                    Owner = System.Windows.Application.Current.MainWindow,
                     DataContext = this
                 };
                 bool? result = selectUserView.ShowDialog();
@@ -917,7 +917,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         private bool CanSelectUser3Execute()
         {
             return SelectedMaintenanceTask != null && SelectedMaintenanceTaskScheduleDisplay != null
-                && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.NotRegistered
+                && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
                 && _nwsDataObject.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit;
         }
 
@@ -928,7 +928,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             {
                 CustomMessageInformationSmallView information = new CustomMessageInformationSmallView(_nwsDataObject.ProgramUI.FeatureAvailableInCongregationSilverOrGold)
                 {
-                    Owner = App.Current.MainWindow,
+                    Owner = System.Windows.Application.Current.MainWindow,
                     DataContext = this
                 };
                 information.ShowDialog();
@@ -956,7 +956,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                 // Select New User
                 MaintenanceSelectUserView selectUserView = new MaintenanceSelectUserView()
                 {
-                    Owner = App.Current.MainWindow,
+                    Owner = System.Windows.Application.Current.MainWindow,
                     DataContext = this
                 };
                 bool? result = selectUserView.ShowDialog();
@@ -981,7 +981,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         private bool CanSelectUser4Execute()
         {
             return SelectedMaintenanceTask != null && SelectedMaintenanceTaskScheduleDisplay != null
-                && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.NotRegistered
+                && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired
                 && _nwsDataObject.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit;
         }
 
@@ -992,7 +992,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             {
                 CustomMessageInformationSmallView information = new CustomMessageInformationSmallView(_nwsDataObject.ProgramUI.FeatureAvailableInCongregationSilverOrGold)
                 {
-                    Owner = App.Current.MainWindow,
+                    Owner = System.Windows.Application.Current.MainWindow,
                     DataContext = this
                 };
                 information.ShowDialog();
@@ -1020,7 +1020,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                 // Select New User
                 MaintenanceSelectUserView selectUserView = new MaintenanceSelectUserView()
                 {
-                    Owner = App.Current.MainWindow,
+                    Owner = System.Windows.Application.Current.MainWindow,
                     DataContext = this
                 };
                 bool? result = selectUserView.ShowDialog();

@@ -256,7 +256,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         /// </summary>
         private bool CanEditMemorialScheduleExecute()
         {
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != default(ProgramStatusType) && _nwsDataObject.UserAccess.CongregationEventsAccess == ViewAccessTypes.Edit;
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.CongregationEventsAccess == ViewAccessTypes.Edit;
         }
 
         #endregion

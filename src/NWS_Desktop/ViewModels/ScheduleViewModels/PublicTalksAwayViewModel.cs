@@ -31,13 +31,13 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         private bool _showAllOutlines;
         private List<Person> _awaySpeakers = new List<Person>();
         private ObservableCollection<DisplayAwayPublicTalkSchedule> _publicTalkAwaySchedule = new ObservableCollection<DisplayAwayPublicTalkSchedule>();
-        private DisplayAwaySpeakers _displayAwaySpeakers = new DisplayAwaySpeakers();
+        private SpeakerList _displayAwaySpeakers = new SpeakerList();
         private string _selectedCircuitID = "0001-0001";
         private string _otherCongregationName = "";
         private int _selectedSwapToDateIndex;
         private Person? _selectedSwapToSpeaker;
         private List<string> _swapDatesDisplay = new List<string>();
-        private PublicSpeakerSharingStatus _sharingStatus;
+        private SharingRequestStates _sharingStatus;
         private string _errorMessage = "";
         private PublicSpeakerRequest? _selectedPublicSpeakerRequest;
         private string _selectedRequestMessage = ""; // Default blank message
@@ -251,7 +251,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             }
         }
 
-        public DisplayAwaySpeakers DisplayAwaySpeakers
+        public SpeakerList DisplayAwaySpeakers
         {
             get => _displayAwaySpeakers;
             set
@@ -482,7 +482,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             }
         }
 
-        public PublicSpeakerSharingStatus SharingStatus
+        public SharingRequestStates SharingStatus
         {
             get => _sharingStatus;
             set
@@ -570,7 +570,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             // are counted.
             var assignmentsByDate = _nwsDataObject.AssignmentsList
                 .Where(x => x.PublicSpeakerCongregationID == congregationId &&
-                            (x.Type == AssignmentTypes.WeekendMeeting || x.Type == AssignmentTypes.AwayPublicTalk))
+                            (x.Type == AssignmentTypes.PublicTalk || x.Type == AssignmentTypes.AwayPublicTalk))
                 .GroupBy(x => x.Date.Date)
                 .ToDictionary(g => g.Key, g => g.ToList());
 
@@ -737,7 +737,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         /// <summary>
         /// This puts a speaker's name in header slot 0 to 11. Any other index changes nothing.
         /// </summary>
-        private static void SetDisplayAwaySpeakerName(DisplayAwaySpeakers speakers,
+        private static void SetDisplayAwaySpeakerName(SpeakerList speakers,
                                                      int index,
                                                      string name)
         {
@@ -997,7 +997,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         {
             // Editing needs edit access, a date and a speaker. It is blocked when the selected
             // assignment is a weekend-meeting part.
-            return _nwsDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit && SelectedDate != DateTime.MinValue && SelectedPublicSpeaker is not null && (SelectedAssignment is null || (SelectedAssignment is not null && SelectedAssignment.Type != AssignmentTypes.WeekendMeeting));
+            return _nwsDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit && SelectedDate != DateTime.MinValue && SelectedPublicSpeaker is not null && (SelectedAssignment is null || (SelectedAssignment is not null && SelectedAssignment.Type != AssignmentTypes.PublicTalk));
         }
         public void AssignTalkExecute()
         {
@@ -1111,7 +1111,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         }
         private bool CanSwapExecute()
         {
-            return SelectedPublicSpeaker is not null && SelectedAssignment is not null && SelectedAssignment.RequestID == 0 && SelectedAssignment.Type == AssignmentTypes.AwayPublicTalk && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatuses.EmptyProgram && _nwsDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+            return SelectedPublicSpeaker is not null && SelectedAssignment is not null && SelectedAssignment.RequestID == 0 && SelectedAssignment.Type == AssignmentTypes.AwayPublicTalk && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
         }
         private void SwapExecute()
         {

@@ -151,8 +151,8 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
 
 		private bool CanAddTerritoryCampaignExecute()
 		{
-			// Adding a campaign needs a licence other than Free and edit access to territories.
-			if (_nwsDataObject.RegistrationProcessor.ProgramStatus == UI_Objects.Enums.ProgramStatusTypes.Free)
+			// Adding a campaign needs a licence that has not expired and edit access to territories.
+			if (_nwsDataObject.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
 				return false;
 
 			if (_nwsDataObject.UserAccess == null)
@@ -167,7 +167,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
 			// refreshes the statistics before it is saved.
 			SelectedTerritoryCampaign = new TerritoryCampaign()
 			{
-				ID = _nwsDataObject.TerritoryCampaignsNextID(),
+				ID = _nwsDataObject.GenerateCampaignId(),
 
 				Name = "<NAME>",
 				StartDate = DateTime.Now,
@@ -175,7 +175,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
 				Active = true
 			};
 
-			_nwsDataObject.AddUpdateTerritoryCampaign(SelectedTerritoryCampaign, false);
+			_nwsDataObject.SaveCampaign(SelectedTerritoryCampaign, false);
 		}
 		#endregion
 
@@ -194,7 +194,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
 			if (SelectedTerritoryCampaign == null)
 				return false;
 
-			if (_nwsDataObject.RegistrationProcessor.ProgramStatus == UI_Objects.Enums.ProgramStatusTypes.Free)
+			if (_nwsDataObject.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
 				return false;
 
 			if (_nwsDataObject.UserAccess == null)
@@ -210,7 +210,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
 
 			if (result == true)
 			{
-				_nwsDataObject.DeleteTerritoryCampaign(SelectedTerritoryCampaign.ID);
+				_nwsDataObject.DeleteCampaign(SelectedTerritoryCampaign.ID);
 			}
 		}
 		#endregion

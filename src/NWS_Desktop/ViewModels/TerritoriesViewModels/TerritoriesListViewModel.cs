@@ -11,7 +11,6 @@ using NWS_Desktop.Helpers;
 using NWS_Desktop.Properties;
 using Syncfusion.XlsIO;
 using DocumentFormat.OpenXml.Drawing;
-using NWS_Desktop.UI_Objects.MassEmail;
 using Syncfusion.Windows.PdfConverter;
 using Syncfusion.Pdf.Graphics;
 using ThinkGeo.Core;

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MicroMvvm;
-using NWS_Desktop.Lib;
-using NWS_Desktop.Handlers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
-using NWS_Desktop.UI_Objects.Interfaces;
 using NWS_Desktop.Views.OtherViews;
 using NWS_Desktop.Views.TerritoriesViews;
 using NWS_Desktop.UI_Objects.Enums;
@@ -56,7 +53,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
 
         private bool CanMoveTerritoryAddressesExecute()
         {
-            return SelectedTerritory is not null && SelectedTerritoryAddress is not null && _nwsDataObject.RegistrationProcessor.ProgramStatus != CongregationDataProgramStatus.ViewOnly && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return SelectedTerritory is not null && SelectedTerritoryAddress is not null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
         }
 
         private void MoveTerritoryAddressesExecute()
@@ -111,7 +108,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
 
         private bool CanDeleteTerritoryAddressesExecute()
         {
-            return SelectedTerritory is not null && SelectedTerritoryAddress is not null && _nwsDataObject.RegistrationProcessor.ProgramStatus != CongregationDataProgramStatus.ViewOnly && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return SelectedTerritory is not null && SelectedTerritoryAddress is not null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
         }
 
         private void DeleteTerritoryAddressesExecute()
@@ -193,7 +190,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
 
         private bool CanNewTerritoryAddressApartmentExecute()
         {
-            return SelectedTerritory is not null && SelectedTerritoryAddress is not null && _nwsDataObject.RegistrationProcessor.ProgramStatus != CongregationDataProgramStatus.ViewOnly && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return SelectedTerritory is not null && SelectedTerritoryAddress is not null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
         }
 
         public void NewTerritoryAddressApartmentRangeExecute()
@@ -242,7 +239,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
         {
             // Edit commands need edit access and a program that is not in view-only mode, in
             // addition to having the required items selected.
-            return SelectedTerritory is not null && SelectedTerritoryAddress is not null && SelectedTerritoryAddressApartmentRange > 0 && _nwsDataObject.RegistrationProcessor.ProgramStatus != CongregationDataProgramStatus.ViewOnly && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return SelectedTerritory is not null && SelectedTerritoryAddress is not null && SelectedTerritoryAddressApartmentRange > 0 && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
 
         }
 
@@ -268,7 +265,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
 
         private bool CanDeleteTerritoryAddressApartmentExecute()
         {
-            return SelectedTerritoryAddress is not null && SelectedTerritoryAddressApartment is not null && _nwsDataObject.RegistrationProcessor.ProgramStatus != CongregationDataProgramStatus.ViewOnly && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return SelectedTerritoryAddress is not null && SelectedTerritoryAddressApartment is not null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
 
         }
 
@@ -296,7 +293,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
 
         private bool CanNewTerritoryAddressApartmentToAddExecute()
         {
-            return SelectedTerritory is not null && SelectedTerritoryAddress is not null && _nwsDataObject.RegistrationProcessor.ProgramStatus != CongregationDataProgramStatus.ViewOnly && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return SelectedTerritory is not null && SelectedTerritoryAddress is not null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
         }
 
         public void NewTerritoryAddressApartmentRangeToAddExecute()
@@ -342,7 +339,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
 
         private bool CanNewTerritoryAddressApartmentRangeToAddExecute()
         {
-            return SelectedTerritory is not null && SelectedTerritoryAddress is not null && SelectedTerritoryAddressApartmentRange > 0 && _nwsDataObject.RegistrationProcessor.ProgramStatus != CongregationDataProgramStatus.ViewOnly && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return SelectedTerritory is not null && SelectedTerritoryAddress is not null && SelectedTerritoryAddressApartmentRange > 0 && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
 
         }
 
@@ -367,7 +364,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
 
         private bool CanDeleteTerritoryAddressApartmentToAddExecute()
         {
-            return SelectedTerritoryAddress is not null && SelectedTerritoryAddressApartment is not null && _nwsDataObject.RegistrationProcessor.ProgramStatus != CongregationDataProgramStatus.ViewOnly && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return SelectedTerritoryAddress is not null && SelectedTerritoryAddressApartment is not null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
 
         }
 
@@ -437,7 +434,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
 
         private bool CanExportSelectedAddressTypesToCSVExecute()
         {
-            return SelectedTerritory is not null && _nwsDataObject.RegistrationProcessor.ProgramStatus != CongregationDataProgramStatus.ViewOnly && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return SelectedTerritory is not null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
         }
     }
 }

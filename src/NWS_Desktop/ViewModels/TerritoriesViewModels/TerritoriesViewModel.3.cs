@@ -105,7 +105,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
         {
             // Deleting requires a selected assignment, a program not in trial and edit access to
             // territories.
-            return SelectedTerritory != null && SelectedTerritoryAssignment != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.InTrial && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return SelectedTerritory != null && SelectedTerritoryAssignment != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
         }
 
         private void DeleteTerritoryAssignmentExecute()
@@ -170,7 +170,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
         public ICommand AddMapFromFile => new RelayCommand(AddMapFromFileExecute, CanAddMapFromFileExecute);
         private bool CanAddMapFromFileExecute()
         {
-            return SelectedTerritory != null && string.IsNullOrWhiteSpace(SelectedTerritory.MapFileName) && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.InTrial && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return SelectedTerritory != null && string.IsNullOrWhiteSpace(SelectedTerritory.MapFileName) && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
         }
 
         private async void AddMapFromFileExecute()
@@ -268,7 +268,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
 
         private bool CanRemoveMapExecute()
         {
-            return SelectedTerritory != null && !string.IsNullOrWhiteSpace(SelectedTerritory.MapFileName) && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.InTrial && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return SelectedTerritory != null && !string.IsNullOrWhiteSpace(SelectedTerritory.MapFileName) && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
         }
 
         private void RemoveMapExecute()
@@ -339,7 +339,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
         {
             // Upload needs edit access, a program not in trial, sharing enabled and a connected
             // connector.
-            return SelectedTerritory != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.InTrial && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit && _nwsDataObject.Congregation.CongregationSharingEnabled && (_nwsDataObject.SharingConnector.SharingStatus == SharingStatusTypes.Connected || _nwsDataObject.SharingConnector1.SharingStatus == SharingStatusTypes.Connected);
+            return SelectedTerritory != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit && _nwsDataObject.Congregation.CongregationSharingEnabled && (_nwsDataObject.SharingConnector.SharingStatus == SharingStatusTypes.Connected || _nwsDataObject.SharingConnector1.SharingStatus == SharingStatusTypes.Connected);
         }
 
         private async void UploadMapExecuteAsync()

@@ -4,8 +4,6 @@ using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.Views.MainWindowsView;
-using NWS_Desktop.Views.OtherDialogues;
 using NWS_Desktop.Views.OtherViews;
 using NWS_Desktop.Views.TerritoriesViews;
 using System;
