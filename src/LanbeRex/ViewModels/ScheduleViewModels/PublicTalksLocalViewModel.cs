@@ -254,14 +254,14 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             get
             {
                 // No song maps to the blank entry at index 0.
-                if (SelectedDisplayWeekendSchedule == null || !SelectedDisplayWeekendSchedule.Song.HasValue) { return 0; }
-                return (int)SelectedDisplayWeekendSchedule.Song;
+                if (SelectedDisplayWeekendSchedule == null || !SelectedDisplayWeekendSchedule.OpeningSong.HasValue) { return 0; }
+                return (int)SelectedDisplayWeekendSchedule.OpeningSong;
             }
             set
             {
                 // A missing song counts as 0, so choosing the blank entry when none is set changes
                 // nothing.
-                if (SelectedDisplayWeekendSchedule != null && (SelectedDisplayWeekendSchedule.Song.HasValue ? SelectedDisplayWeekendSchedule.Song.Value != value : value != 0))
+                if (SelectedDisplayWeekendSchedule != null && (SelectedDisplayWeekendSchedule.OpeningSong.HasValue ? SelectedDisplayWeekendSchedule.OpeningSong.Value != value : value != 0))
                 {
                     // Remembered before the rebuild so
                     // SetDefaultSelectedDisplayWeekendScheduleIndex reselects this weekend
@@ -270,11 +270,11 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
 
                     if (value == 0)
                     {
-                        SelectedDisplayWeekendSchedule.Song = null;
+                        SelectedDisplayWeekendSchedule.OpeningSong = null;
                     }
                     else
                     {
-                        SelectedDisplayWeekendSchedule.Song = value;
+                        SelectedDisplayWeekendSchedule.OpeningSong = value;
                     }
 
                     // Stored only on the weekend's public talk record. With no such record nothing
@@ -348,12 +348,12 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         {
             get
             {
-                return SelectedDisplayWeekendSchedule != null && SelectedDisplayWeekendSchedule.SpeakerAvailableHospitality;
+                return SelectedDisplayWeekendSchedule != null && SelectedDisplayWeekendSchedule.HospitalityStatus != 0;
 
             }
             set
             {
-                if (SelectedDisplayWeekendSchedule != null && SelectedDisplayWeekendSchedule.SpeakerAvailableHospitality != value)
+                if (SelectedDisplayWeekendSchedule != null && (SelectedDisplayWeekendSchedule.HospitalityStatus != 0) != value)
                 {
                     UpdatedDate = SelectedDisplayWeekendSchedule.Date;
                     UpdateSpeakerAvailableHospitality(SelectedDisplayWeekendSchedule.Date, value);
@@ -557,7 +557,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                     if (value != null)
                     {
                         // Show favourites
-                        if (SelectedPublicTalkOutlineFilter != (int)TimePeriodTypes.Favourites) SelectedPublicTalkOutlineFilter = (int)TimePeriodTypes.Favourites;
+                        if (SelectedPublicTalkOutlineFilter != 1) SelectedPublicTalkOutlineFilter = 1;
                         else { SetCongregationPublicTalkHistory(); }
                     }
                 }
@@ -674,9 +674,9 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                     _filterBySelectedOutline = value;
                     RaisePropertyChanged("FilterBySelectedOutline");
 
-                    if (SelectedPublicTalkOutlineFilter == (int)TimePeriodTypes.Favourites)
+                    if (SelectedPublicTalkOutlineFilter == 1)
                     {
-                        SelectedPublicTalkOutlineFilter = (int)TimePeriodTypes.NotSet;
+                        SelectedPublicTalkOutlineFilter = 0;
                     }
 
                     SetPublicSpeakerCongregationList();
@@ -900,7 +900,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             {
                 // An existing record was changed in place above, so only a new one needs adding. A
                 // new record left empty is never added.
-                _brilevioDataObject.AddUpdateAssignment(existingAssignment);
+                _brilevioDataObject.AddUpdateAssignment(existingAssignment, false);
             }
 
             SetPublicTalkIncomingSchedule();
@@ -1005,11 +1005,11 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             {
                 // A picked person or group takes precedence over a typed name. With neither, no
                 // record is written, so clearing the selection removes the role.
-                _brilevioDataObject.AddUpdateAssignment(new Assignment { ID = _brilevioDataObject.AssignmentNextID(), Date = SelectedDisplayWeekendSchedule.Date, Type = _selectedAssignmentType, LanguageGroupID = SelectedLanguageGroup?.ID ?? -2, AssignTo = SelectedAssignToType, UserID = selectedUserID });
+                _brilevioDataObject.AddUpdateAssignment(new Assignment { ID = _brilevioDataObject.AssignmentNextID(), Date = SelectedDisplayWeekendSchedule.Date, Type = _selectedAssignmentType, LanguageGroupID = SelectedLanguageGroup?.ID ?? -2, AssignTo = SelectedAssignToType, UserID = selectedUserID }, false);
             }
             else if (!string.IsNullOrWhiteSpace(customUserName))
             {
-                _brilevioDataObject.AddUpdateAssignment(new Assignment { ID = _brilevioDataObject.AssignmentNextID(), Date = SelectedDisplayWeekendSchedule.Date, Type = _selectedAssignmentType, LanguageGroupID = SelectedLanguageGroup?.ID ?? -2, AssignTo = SelectedAssignToType, UserName = customUserName });
+                _brilevioDataObject.AddUpdateAssignment(new Assignment { ID = _brilevioDataObject.AssignmentNextID(), Date = SelectedDisplayWeekendSchedule.Date, Type = _selectedAssignmentType, LanguageGroupID = SelectedLanguageGroup?.ID ?? -2, AssignTo = SelectedAssignToType, UserName = customUserName }, false);
             }
 
             SetPublicTalkIncomingSchedule();
@@ -1317,7 +1317,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                 ass.VisitingSpeakerName = newVisitingSpeakerName;
             } else {
                 ass = new Assignment { ID = _brilevioDataObject.AssignmentNextID(), Date = SelectedPastHistory.Date, Type = AssignmentTypes.LocalPublicTalk, PublicSpeakerCongregationID = newPublicSpeakerCongregationID, UserID = newPublicSpeakerID, LanguageGroupID = SelectedLanguageGroup?.ID ?? -2, OutlineNumber = newOutlineNumber, VisitingSpeakerName = newVisitingSpeakerName };
-                _brilevioDataObject.AddUpdateAssignment(ass);
+                _brilevioDataObject.AddUpdateAssignment(ass, false);
             }
            
             SetPublicTalkPastHistoryList();
@@ -1450,8 +1450,6 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                 int? song = null;
                 string notes = "";
                 bool hasNotes = false;
-                bool speakerConfirmed = false;
-                bool speakerAvailableHospitality = false;
                 string speakerContactDetails = "";
 
                 var publicSpeakerSharingRequestStatus = PublicSpeakerRequestStatuses.NotRequested;
@@ -1478,7 +1476,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                         {
                             congregation = _brilevioDataObject.GetPublicSpeakerCongregationName(activeSharingRequest.RequestedCongregationID);
                             publicSpeakerSharingRequestStatus = activeSharingRequest.RequestStatus;
-                            talk = HelperMethods.CreatePublicSpeakerRequestStatusText(_brilevioDataObject, activeSharingRequest, false);
+                            talk = HelperMethods.GetPublicSpeakerRequestStatusText(_brilevioDataObject, activeSharingRequest, false);
 
                             // Exactly one approval shows that speaker and outline. Exactly one
                             // requested speaker shows that speaker and their first requested
@@ -1519,7 +1517,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                     if (publicTalkAssignment.PublicSpeakerCongregationID == _brilevioDataObject.Congregation.ID)
                     {
 
-                        publicSpeakerName = _brilevioDataObject.GetPersonName(0, NameFormats.DisplayName, publicTalkAssignment.SpeakerID);
+                        publicSpeakerName = _brilevioDataObject.GetPersonName(publicTalkAssignment.UserID, NameFormats.DisplayName);
                         speakerContactDetails = _brilevioDataObject.GetPersonContactDetails(publicTalkAssignment.SpeakerID);
                     }
                     else
@@ -1544,20 +1542,17 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                     }
                     else
                     {
-                        talk = _brilevioDataObject.GetPublicTalkOutlineText(DateTime.MinValue, publicTalkAssignment);
+                        talk = _brilevioDataObject.GetPublicTalkOutlineText(DateTime.MinValue, publicTalkAssignment, false, false);
                     }
 
                     song = publicTalkAssignment.Song;
                     notes = publicTalkAssignment.Notes;
                     hasNotes = !string.IsNullOrWhiteSpace(publicTalkAssignment.Notes);
-                    speakerConfirmed = publicTalkAssignment.SpeakerConfirmed;
-                    speakerAvailableHospitality = publicTalkAssignment.SpeakerAvailableHospitality;
                 }
 
-                // WeekendMeetingSchedule holds the language group ID as text, so the numeric ID is
-                // converted. "-2" is used when no group is selected.
-                var languageGroupIDString = SelectedLanguageGroup?.ID.ToString() ?? "-2";
-                var wmSchedule = _brilevioDataObject.WeekendMeetingSchedules.FirstOrDefault(x => x.Date.Date == date.Date && x.LanguageGroupID == languageGroupIDString);
+                // "-2" is used when no group is selected.
+                var languageGroupID = SelectedLanguageGroup?.ID ?? -2;
+                var wmSchedule = _brilevioDataObject.WeekendMeetingSchedules.FirstOrDefault(x => x.Date.Date == date.Date && x.LanguageGroupID == languageGroupID);
 
                 // Saturdays with no WeekendMeetingSchedule record are left out. A row index is
                 // therefore not a fixed number of weeks from the first row.
@@ -1567,25 +1562,25 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                     {
                         Date = date,
                         PublicSpeakerName = publicSpeakerName,
-                        PublicSpeakerAway = _brilevioDataObject.IsAwayForAssignmentOrDuty(null, publicTalkAssignment),
+                        PublicSpeakerAway = _brilevioDataObject.IsAwayForAssignmentOrDuty(null, publicTalkAssignment, null),
                         PublicSpeakerContactDetails = speakerContactDetails,
                         Congregation = congregation,
                         PublicTalk = talk,
-                        Song = song,
-                        Notes = notes,
+                        OpeningSong = song,
+                        NotesDisplay = notes,
                         HasNotes = hasNotes,
-                        SpeakerConfirmed = speakerConfirmed,
-                        SpeakerAvailableHospitality = speakerAvailableHospitality,
+                        SpeakerConfirmed = wmSchedule.SpeakerConfirmed,
+                        HospitalityStatus = wmSchedule.HospitalityStatus,
                         ChairmanName = _brilevioDataObject.GetAssignmentName(chairmanAssignment),
-                        ChairmanAway = _brilevioDataObject.IsAwayForAssignmentOrDuty(null, chairmanAssignment),
+                        ChairmanAway = _brilevioDataObject.IsAwayForAssignmentOrDuty(null, chairmanAssignment, null),
                         WatchtowerReaderName = _brilevioDataObject.GetAssignmentName(watchTowerReaderAssignment),
-                        WatchtowerReaderAway = _brilevioDataObject.IsAwayForAssignmentOrDuty(null, watchTowerReaderAssignment),
+                        WatchtowerReaderAway = _brilevioDataObject.IsAwayForAssignmentOrDuty(null, watchTowerReaderAssignment, null),
                         Custom1Name = _brilevioDataObject.GetAssignmentName(cw1Assignment),
-                        Custom1Away = _brilevioDataObject.IsAwayForAssignmentOrDuty(null, cw1Assignment),
+                        Custom1Away = _brilevioDataObject.IsAwayForAssignmentOrDuty(null, cw1Assignment, null),
                         Custom2Name = _brilevioDataObject.GetAssignmentName(cw2Assignment),
-                        Custom2Away = _brilevioDataObject.IsAwayForAssignmentOrDuty(null, cw2Assignment),
+                        Custom2Away = _brilevioDataObject.IsAwayForAssignmentOrDuty(null, cw2Assignment, null),
                         HospitalityName = _brilevioDataObject.GetAssignmentName(hospitalityAssignment),
-                        HospitalityAway = _brilevioDataObject.IsAwayForAssignmentOrDuty(null, hospitalityAssignment),
+                        HospitalityAway = _brilevioDataObject.IsAwayForAssignmentOrDuty(null, hospitalityAssignment, null),
                         HasEvent = HelperMethods.GetCongregationEventThisWeekend(_brilevioDataObject, date, SelectedLanguageGroup?.ID ?? -2) != null,
                         NoMeeting = wmSchedule.NoMeeting,
                         PublicSpeakerSharingRequestStatus = publicSpeakerSharingRequestStatus
@@ -1726,11 +1721,11 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
 
             // A filter value n above Favourites keeps outlines never given, or last given at least
             // n−1 years ago. For example, n = 3 sets the cutoff two years before now.
-            if (SelectedPublicTalkOutlineFilter > (int)TimePeriodTypes.Favourites)
+            if (SelectedPublicTalkOutlineFilter > 1)
             {
                 CongregationPublicTalkHistory = allOutlines.Where(x => x.LastGiven == null || x.LastGiven <= DateTime.Now.AddYears(1 - SelectedPublicTalkOutlineFilter)).ToList();
             }
-            else if (SelectedPublicTalkOutlineFilter == (int)TimePeriodTypes.Favourites && SelectedPublicSpeaker != null)
+            else if (SelectedPublicTalkOutlineFilter == 1 && SelectedPublicSpeaker != null)
             {
                 // Favourites shows the outlines the selected speaker can give. With no speaker,
                 // all outlines are shown.
@@ -1882,7 +1877,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             for (DateTime date = startDate.Date; date.Date < new DateTime(startDate.AddMonths(1).Year, startDate.AddMonths(1).Month, 1); date = date.AddDays(7))
             {
                 string publicSpeakerName = "";
-                string publicSpeakerID = "";
+                int publicSpeakerID = 0;
                 string publicSpeakerCongregation = "";
                 string publicSpeakerCongregationID = "";
                 int outlineNumber = 0;
@@ -1892,12 +1887,12 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                 if (ass != null)
                 {
                     publicSpeakerCongregationID = ass.PublicSpeakerCongregationID;
-                    publicSpeakerID = ass.SpeakerID;
+                    publicSpeakerID = ass.UserID;
                     outlineNumber = ass.OutlineNumber;
 
                     if (ass.PublicSpeakerCongregationID == _brilevioDataObject.Congregation.ID)
                     {
-                        publicSpeakerName = _brilevioDataObject.GetPersonName(0, NameFormats.FirstLastName, ass.SpeakerID);
+                        publicSpeakerName = _brilevioDataObject.GetPersonName(ass.UserID, NameFormats.FirstLastName);
                     }
                     else
                     {
@@ -1938,8 +1933,8 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                 // Setting the congregation refills PublicSpeakers, which the next line searches;
                 // keep this order.
                 SelectedPublicSpeakerCongregation = _brilevioDataObject.PublicSpeakerCongregationsWithSelf.FirstOrDefault(x => x.ID == SelectedPastHistory.CongregationID);
-                // Matched by SpeakerID, the text key kept in the row's PublicSpeakerID.
-                SelectedPublicSpeaker = PublicSpeakers.FirstOrDefault(x => x.SpeakerID == SelectedPastHistory.PublicSpeakerID);
+                // Matched by the person ID kept in the row's PublicSpeakerID.
+                SelectedPublicSpeaker = PublicSpeakers.FirstOrDefault(x => x.MatchesPersonIDOrID(SelectedPastHistory.PublicSpeakerID));
             }
         }
 
@@ -2030,7 +2025,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                             // UserID holds the person ID or the group ID, according to AssignTo.
                             var selectedUserID = SelectedAssignToType == AssignToTypes.Person ? person.PersonID : person.GroupID;
 
-                            _brilevioDataObject.AddUpdateAssignment(new Assignment { ID = _brilevioDataObject.AssignmentNextID(), Date = nextDate, Type = assignment.Type, LanguageGroupID = SelectedLanguageGroup?.ID ?? -2, AssignTo = SelectedAssignToType, UserID = selectedUserID });
+                            _brilevioDataObject.AddUpdateAssignment(new Assignment { ID = _brilevioDataObject.AssignmentNextID(), Date = nextDate, Type = assignment.Type, LanguageGroupID = SelectedLanguageGroup?.ID ?? -2, AssignTo = SelectedAssignToType, UserID = selectedUserID }, false);
                         }
                     }
                 }
@@ -2138,26 +2133,26 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         }
 
         /// <summary>
-        /// Does nothing when the weekend has no public talk record.
+        /// Does nothing when the weekend has no weekend meeting record.
         /// </summary>
         private void UpdateSpeakerConfirmed(DateTime date, bool speakerConfirmed)
         {
-            var ass = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Date.Date == date.Date && x.Type == AssignmentTypes.LocalPublicTalk && x.LanguageGroupID == SelectedLanguageGroup?.ID);
-            if (ass != null)
+            var wm = _brilevioDataObject.WeekendMeetingSchedules.FirstOrDefault(x => x.Date.Date == date.Date && x.LanguageGroupID == (SelectedLanguageGroup?.ID ?? -2));
+            if (wm != null)
             {
-                ass.SpeakerConfirmed = speakerConfirmed;
+                wm.SpeakerConfirmed = speakerConfirmed;
             }
         }
 
         /// <summary>
-        /// Does nothing when the weekend has no public talk record.
+        /// Does nothing when the weekend has no weekend meeting record.
         /// </summary>
         private void UpdateSpeakerAvailableHospitality(DateTime date, bool speakerAvailableHospitality)
         {
-            var ass = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Date.Date == date.Date && x.Type == AssignmentTypes.LocalPublicTalk && x.LanguageGroupID == SelectedLanguageGroup?.ID);
-            if (ass != null)
+            var wm = _brilevioDataObject.WeekendMeetingSchedules.FirstOrDefault(x => x.Date.Date == date.Date && x.LanguageGroupID == (SelectedLanguageGroup?.ID ?? -2));
+            if (wm != null)
             {
-                ass.SpeakerAvailableHospitality = speakerAvailableHospitality;
+                wm.HospitalityStatus = speakerAvailableHospitality ? 1 : 0;
             }
         }
 
@@ -2238,8 +2233,8 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
 
             if (SelectedDisplayWeekendSchedule != null)
             {
-                var languageGroupID = SelectedLanguageGroup?.ID.ToString() ?? "-2";
-                // The language group is matched as text, as in the schedule rows.
+                var languageGroupID = SelectedLanguageGroup?.ID ?? -2;
+                // The language group is matched by its ID, as in the schedule rows.
                 SelectedWeekendMeetingSchedule = _brilevioDataObject.WeekendMeetingSchedules.FirstOrDefault(x => x.Date.Date == SelectedDisplayWeekendSchedule.Date.Date && x.LanguageGroupID == languageGroupID);
 
                 var a = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Date.Date == SelectedDisplayWeekendSchedule.Date.Date && x.Type == AssignmentTypes.LocalPublicTalk && x.LanguageGroupID == SelectedLanguageGroup?.ID);
