@@ -62,13 +62,13 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
 
                 // Connecting is set before the await, so the UI shows that work is in progress
                 // while the send runs.
-                SharingStatus = PublicSpeakerSharingStatus.Connecting;
+                SharingStatus = SharingRequestStates.Connecting;
                 var result = await SendAndUpdateOutgoingRequest(NewEditOutgoingPublicSpeakerRequest);
                 SharingStatus = result.Item1;
                 ErrorMessage = result.Item2;
                 // Any result other than Connected puts back the status, the action flag, the
                 // approvals and the log.
-                if (SharingStatus != PublicSpeakerSharingStatus.Connected)
+                if (SharingStatus != SharingRequestStates.Connected)
                 {
                     SendSuccess = false;
 
@@ -91,17 +91,17 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
         /// Local data changes only on a Connected result. The connector's status and message are
         /// always passed back to the caller.
         /// </summary>
-        private async Task<(PublicSpeakerSharingStatus, string)> SendAndUpdateOutgoingRequest(PublicSpeakerRequest publicSpeakerRequest)
+        private async Task<(SharingRequestStates, string)> SendAndUpdateOutgoingRequest(PublicSpeakerRequest publicSpeakerRequest)
         {
             var result = await _nwsDataObject.PublicSpeakerSharingConnector.SendPublicSpeakerRequest(publicSpeakerRequest);
 
             var sharingStatus = result.Item1;
             var errorMessage = result.Item2;
 
-            if (sharingStatus == PublicSpeakerSharingStatus.Connected)
+            if (sharingStatus == SharingRequestStates.Connected)
             {
                 SendSuccess = true;
-                _nwsDataObject.AddUpdatePublicSpeakerRequest(publicSpeakerRequest);
+                _nwsDataObject.AddUpdatePublicSpeakerRequest(publicSpeakerRequest, false);
                 // The loop below reads SelectedPublicSpeakerRequest.ID, so this assignment has to
                 // come before it.
                 SelectedPublicSpeakerRequest = publicSpeakerRequest;
@@ -134,7 +134,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
                                 UserID = HelperMethods.SpeakerIDToPersonID(publicSpeakerRequestApproval.SpeakerID),
                                 OutlineNumber = publicSpeakerRequestApproval.Outline
                             };
-                            _nwsDataObject.AddUpdateAssignment(publicTalkAssignment);
+                            _nwsDataObject.AddUpdateAssignment(publicTalkAssignment, false);
                         }
                         else if (existingLocalAssignment.OutlineNumber != publicSpeakerRequestApproval.Outline)
                         {
@@ -164,7 +164,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
                 // A cancellation goes out without dates, speakers, approvals or message, so only
                 // its identity and the Cancelled status are shared.
                 NewEditOutgoingPublicSpeakerRequest.RequestedDates = new ObservableCollection<DateTime>();
-                NewEditOutgoingPublicSpeakerRequest.RequestedSpeakersAndOutlines = new ObservableCollection<PublicSpeakerRequestSpeakerAndOutlinePair>();
+                NewEditOutgoingPublicSpeakerRequest.RequestedSpeakersAndOutlines = new ObservableCollection<SpeakerOutlines>();
                 NewEditOutgoingPublicSpeakerRequest.PublicSpeakerRequestApprovals = new ObservableCollection<PublicSpeakerRequestApproval>();
                 NewEditOutgoingPublicSpeakerRequest.Message = "";
                 NewEditOutgoingPublicSpeakerRequest.RequestStatus = PublicSpeakerRequestStatuses.Cancelled;
@@ -172,15 +172,15 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
                 NewEditOutgoingPublicSpeakerRequest.ExpiryDate = DateTime.Now.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_PUBLIC_SPEAKER_REQUEST);
                 NewEditOutgoingPublicSpeakerRequest.Timestamp = HelperMethods.GetTimestampUtcNow;
 
-                SharingStatus = PublicSpeakerSharingStatus.Connecting;
+                SharingStatus = SharingRequestStates.Connecting;
                 var result = await _nwsDataObject.PublicSpeakerSharingConnector.SendPublicSpeakerRequest(NewEditOutgoingPublicSpeakerRequest);
                 SharingStatus = result.Item1;
                 ErrorMessage = result.Item2;
                 // The request is saved locally only when the send succeeds.
-                if (SharingStatus == PublicSpeakerSharingStatus.Connected)
+                if (SharingStatus == SharingRequestStates.Connected)
                 {
                     SendSuccess = true;
-                    _nwsDataObject.AddUpdatePublicSpeakerRequest(NewEditOutgoingPublicSpeakerRequest);
+                    _nwsDataObject.AddUpdatePublicSpeakerRequest(NewEditOutgoingPublicSpeakerRequest, false);
                 }
                 else
                 {
@@ -227,7 +227,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
         {
             // Sharing can be enabled only when the program is registered and the user has edit
             // access to public talk scheduling.
-            return _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatus.NotRegistered
+            return _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired
                   && _nwsDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
         }
         private async void EnablePublicSpeakerSharingExecuteAsync()
@@ -282,11 +282,11 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
         private async void ReconnectExecuteAsync()
         {
             // With no circuit selected, every connected circuit is reconnected and synced instead.
-            SharingStatus = PublicSpeakerSharingStatus.Connecting;
+            SharingStatus = SharingRequestStates.Connecting;
 
             if (SelectedCircuit != null)
             {
-                var result = await Task.Run(() => _nwsDataObject.PublicSpeakerSharingConnector.ConnectToCircuit(SelectedCircuit.ID));
+                var result = await Task.Run(() => _nwsDataObject.PublicSpeakerSharingConnector.ApplyCircuitSharingStatusAsync(SelectedCircuit.ID));
                 SharingStatus = result.Item1;
                 ErrorMessage = result.Item2;
             }
@@ -338,7 +338,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
                     { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 if (result == true)
                 {
-                    SharingStatus = PublicSpeakerSharingStatus.Connecting;
+                    SharingStatus = SharingRequestStates.Connecting;
                     var status = await Task.Run(() => _nwsDataObject.PublicSpeakerSharingConnector.DeleteCircuit(SelectedCircuit));
                     SharingStatus = status.Item1;
                     ErrorMessage = status.Item2;
@@ -384,7 +384,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
         }
         private bool CanDisableSharingExecute()
         {
-            return (_nwsDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit && SharingStatus != PublicSpeakerSharingStatus.NotEnabled);
+            return (_nwsDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit && SharingStatus != SharingRequestStates.NotEnabled);
         }
         private void DisableSharingExecute()
         {
@@ -431,10 +431,10 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
 
                 // NotEnabled is set first. Any exception from stopping the listener is ignored, so
                 // the local disable still completes.
-                SharingStatus = PublicSpeakerSharingStatus.NotEnabled;
+                SharingStatus = SharingRequestStates.NotEnabled;
                 try
                 {
-                    _nwsDataObject.PublicSpeakerSharingConnector.StopRequestsListener();
+                    _nwsDataObject.PublicSpeakerSharingConnector.StopListenerAsync();
                 }
                 catch
                 {
@@ -456,7 +456,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
             return !string.IsNullOrWhiteSpace(SelectedCountryCode)
                    && ((SelectedCountryCode == "US" && !string.IsNullOrWhiteSpace(SelectedRegionCode))
                        || SelectedCountryCode != "US")
-                   && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatus.NotRegistered
+                   && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired
                    && _nwsDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
         }
 

@@ -4,7 +4,6 @@ using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
-using NWS_Desktop.UI_Objects.PublicSpeakerSharing;
 using NWS_Desktop.ViewModels;
 using NWS_Desktop.Views;
 using NWS_Desktop.Views.OtherViews;
@@ -170,7 +169,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
         {
             // A request is possible only for a circuit not yet requested, with a program status
             // other than None and edit access to public talks.
-            return SelectedCircuit != null && SelectedCircuit.Status == CircuitSharedCongregationStatuses.NotRequested && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.None &&
+            return SelectedCircuit != null && SelectedCircuit.Status == CircuitSharedCongregationStatuses.NotRequested && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired &&
                 _nwsDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
         }
         private async void RequestToJoinExecuteAsync()
@@ -262,16 +261,16 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
                 {
                     // New circuit
                     SelectedCircuit.Status = CircuitSharedCongregationStatuses.Requested;
-                    _nwsDataObject.AddUpdateCircuit(SelectedCircuit);
+                    _nwsDataObject.AddUpdateCircuit(SelectedCircuit, false);
                 }
 
-                SharingStatus = PublicSpeakerSharingStatus.Connecting;
+                SharingStatus = SharingRequestStates.Connecting;
                 (SharingStatus, ErrorMessage) = await Task.Run(() => { return _nwsDataObject.PublicSpeakerSharingConnector.SyncMyCongregationPublic(SelectedCircuit.ID); });
                 // The congregation list is fetched only if the sync did not fail. Its result then
                 // replaces the sync's status and message.
-                if (SharingStatus != PublicSpeakerSharingStatus.Error)
+                if (SharingStatus != SharingRequestStates.Error)
                 {
-                    SharingStatus = PublicSpeakerSharingStatus.Connecting;
+                    SharingStatus = SharingRequestStates.Connecting;
                     (SharingStatus, ErrorMessage) = await GetSelectedCircuitPublicCongregationsList(SelectedCircuit);
                 }
 
@@ -290,7 +289,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
         {
             // Only the primary congregation of an approved circuit can rename it.
             return SelectedCircuit != null && SelectedCircuit.Status == CircuitSharedCongregationStatuses.Approved && SelectedCircuit.Type == CircuitSharedTypes.Primary &&
-                _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.None && _nwsDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+                _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && _nwsDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
         }
         private async void RenameCircuitExecute()
         {
@@ -308,7 +307,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
             {
                 SelectedCircuit.Name = NewCircuitName;
 
-                SharingStatus = PublicSpeakerSharingStatus.Connecting;
+                SharingStatus = SharingRequestStates.Connecting;
                 (SharingStatus, ErrorMessage) = await Task.Run(() => { return _nwsDataObject.PublicSpeakerSharingConnector.RenameCircuit(SelectedCircuit); });
 
                 // The matching entry in the data object's list is found by ID and renamed too; if
@@ -327,7 +326,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
         public ICommand LeaveCircuitButton { get { return new RelayCommand(LeaveCircuitButtonExecute, CanLeaveCircuitButtonExecute); } }
         private bool CanLeaveCircuitButtonExecute()
         {
-            return SelectedCircuit != null && SelectedCircuit.Status != CircuitSharedCongregationStatuses.NotRequested && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.None &&
+            return SelectedCircuit != null && SelectedCircuit.Status != CircuitSharedCongregationStatuses.NotRequested && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired &&
                 _nwsDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
         }
         private void LeaveCircuitButtonExecute()
@@ -437,7 +436,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
         public ICommand OpenCongregationInformation { get { return new RelayCommand(OpenCongregationInformationExecute, CanOpenCongregationInformationExecute); } }
         private bool CanOpenCongregationInformationExecute()
         {
-            return SelectedCircuit != null && SelectedPublicSpeakerCongregation != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.None &&
+            return SelectedCircuit != null && SelectedPublicSpeakerCongregation != null && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired &&
                 _nwsDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
         }
         private void OpenCongregationInformationExecute()
@@ -474,7 +473,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
             // congregation stays bound while this one loads.
             SelectedPublicSpeakerCongregationCOBEInformation = SelectedPublicSpeakerCongregationPTCInformation = "";
 
-            (SelectedPublicSpeakerCongregationCOBEInformation, SelectedPublicSpeakerCongregationPTCInformation) = await _nwsDataObject.PublicSpeakerSharingConnector.GetCOBEAndPTCInformationAsync(SelectedCircuit.ID, SelectedPublicSpeakerCongregation);
+            (SelectedPublicSpeakerCongregationCOBEInformation, SelectedPublicSpeakerCongregationPTCInformation) = await _nwsDataObject.PublicSpeakerSharingConnector.BuildCongregationInfoAsync(SelectedCircuit.ID, SelectedPublicSpeakerCongregation);
             // Loading ends before the modal dialog opens; otherwise the indicator would stay on
             // while the dialog is shown.
             IsLoading = false;
@@ -496,7 +495,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
                 // congregation can never approve itself.
                 if (SelectedPublicSpeakerCongregation != null && (SelectedPublicSpeakerCongregation.Status == CircuitSharedCongregationStatuses.Requested || SelectedPublicSpeakerCongregation.Status == CircuitSharedCongregationStatuses.NotApproved))
                 {
-                    if (SelectedPublicSpeakerCongregation.ID != _nwsDataObject.Congregation.ID && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.None)
+                    if (SelectedPublicSpeakerCongregation.ID != _nwsDataObject.Congregation.ID && _nwsDataObject.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired)
                     {
                         return _nwsDataObject.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
                     }
@@ -517,13 +516,13 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
             {
                 // The PTC email is decrypted with the congregation's own ID and sent in plain form
                 // to the connector.
-                string decryptedPTCEmail = _nwsDataObject.PublicSpeakerSharingConnector.DecryptPSSData(SelectedPublicSpeakerCongregation.EncryptedPTCEmail, SelectedPublicSpeakerCongregation.ID);
+                string decryptedPTCEmail = _nwsDataObject.PublicSpeakerSharingConnector.DecryptPlainField(SelectedPublicSpeakerCongregation.EncryptedPTCEmail, SelectedPublicSpeakerCongregation.ID);
 
-                SharingStatus = PublicSpeakerSharingStatus.Connecting;
-                (SharingStatus, ErrorMessage) = await Task.Run(() => { return _nwsDataObject.PublicSpeakerSharingConnector.ApproveCongregation(SelectedCircuit.ID, SelectedPublicSpeakerCongregation, decryptedPTCEmail); });
+                SharingStatus = SharingRequestStates.Connecting;
+                (SharingStatus, ErrorMessage) = await Task.Run(() => { return _nwsDataObject.PublicSpeakerSharingConnector.NotifyCongregationUpdatedAsync(decryptedPTCEmail, SelectedPublicSpeakerCongregation, SelectedCircuit.ID); });
                 // The list is refreshed only on Connected, so after an error it keeps its previous
                 // state.
-                if (SharingStatus == PublicSpeakerSharingStatus.Connected)
+                if (SharingStatus == SharingRequestStates.Connected)
                 {
                     await GetSelectedCircuitPublicCongregationsList(SelectedCircuit);
                 }
@@ -564,12 +563,12 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
 
             if (resultAreYouSure == true)
             {
-                string decryptedPTCEmail = _nwsDataObject.PublicSpeakerSharingConnector.DecryptPSSData(SelectedPublicSpeakerCongregation.EncryptedPTCEmail, SelectedPublicSpeakerCongregation.ID);
+                string decryptedPTCEmail = _nwsDataObject.PublicSpeakerSharingConnector.DecryptPlainField(SelectedPublicSpeakerCongregation.EncryptedPTCEmail, SelectedPublicSpeakerCongregation.ID);
 
-                SharingStatus = PublicSpeakerSharingStatus.Connecting;
-                (SharingStatus, ErrorMessage) = await Task.Run(() => { return _nwsDataObject.PublicSpeakerSharingConnector.DenyCongregation(SelectedCircuit.ID, SelectedPublicSpeakerCongregation, decryptedPTCEmail); });
+                SharingStatus = SharingRequestStates.Connecting;
+                (SharingStatus, ErrorMessage) = await Task.Run(() => { return _nwsDataObject.PublicSpeakerSharingConnector.SubmitCongregationUpdateAsync(decryptedPTCEmail, SelectedPublicSpeakerCongregation, SelectedCircuit.ID); });
                 // As with approval, the list is refreshed only on Connected.
-                if (SharingStatus == PublicSpeakerSharingStatus.Connected)
+                if (SharingStatus == SharingRequestStates.Connected)
                 {
                     await GetSelectedCircuitPublicCongregationsList(SelectedCircuit);
                 }

@@ -1,12 +1,6 @@
 using MicroMvvm;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
-using NWS_Desktop.ViewModels.MeetingViewModels;
-using NWS_Desktop.ViewModels.TerritoryViewModels;
-using NWS_Desktop.Views.Dialogs;
-using NWS_Desktop.Views.MeetingViews;
-using NWS_Desktop.Views.TerritoryViews;
-using NWS_Desktop.WebAPIs.Controllers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,10 +25,10 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
             // cancelled are ignored. RequestedDates is matched against the date with its time
             // stripped.
             var requestsForDate = _nwsDataObject.PublicSpeakerRequests.Where(x => x.RequesterCongregationID == _nwsDataObject.Congregation.ID && x.RequestStatus != Enums.PublicSpeakerRequestStatuses.RepliedNoApprovals && x.RequestStatus != Enums.PublicSpeakerRequestStatuses.Cancelled && x.RequestedDates.Contains(date.Date));
-            var approvalsForDate = _nwsDataObject.PublicSpeakerRequestApprovals.Where(x => x.Date.Date == date.Date && x.Status == Enums.PublicSpeakerRequestApprovalStatuses.Confirmed);
-            // Only weekend schedules whose LanguageGroupID is "-2" count as a local meeting being
+            var approvalsForDate = _nwsDataObject.PublicSpeakerRequests.Where(x => x.PublicSpeakerRequestApprovals.Any(a => a.Date.Date == date.Date && a.Status == Enums.PublicSpeakerRequestApprovalStatuses.Confirmed));
+            // Only weekend schedules whose LanguageGroupID is -2 count as a local meeting being
             // hosted.
-            var meetingScheduleForDate = _nwsDataObject.WeekendMeetingSchedules.Where(x => x.Date.Date == date.Date && x.LanguageGroupID == "-2");
+            var meetingScheduleForDate = _nwsDataObject.WeekendMeetingSchedules.Where(x => x.Date.Date == date.Date && x.LanguageGroupID == -2);
 
             List<string> statusDescriptions = new List<string>();
             var status = "0";
@@ -42,7 +36,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
             // filter over the source collection.
             if (assignmentsForDate.Any())
             {
-                statusDescriptions.Add($"Assigned to {assignmentsForDate.FirstOrDefault().AssigneeFirstName}");
+                statusDescriptions.Add($"Assigned to {assignmentsForDate.FirstOrDefault().UserName}");
                 status = "1";
             }
             else if (requestsForDate.Any())
@@ -52,12 +46,12 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
             }
             else if (approvalsForDate.Any())
             {
-                statusDescriptions.Add($"Hosted by {approvalsForDate.Where(x => x.Date.Date == date.Date).FirstOrDefault().ApproverCongregationName}");
+                statusDescriptions.Add($"Hosted by {_nwsDataObject.PublicSpeakerCongregationsList.FirstOrDefault(x => x.ID == approvalsForDate.FirstOrDefault().RequesterCongregationID)?.Name}");
                 status = "3";
             }
             else if (meetingScheduleForDate.Any())
             {
-                statusDescriptions.Add($"Hosting {meetingScheduleForDate.FirstOrDefault().MeetingTime.ToShortTimeString()} Meeting");
+                statusDescriptions.Add($"Hosting {_nwsDataObject.Congregation.WeekendMeetingTime.ToShortTimeString()} Meeting");
                 status = "4";
             }
 

@@ -29,7 +29,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
         /// Starts in Connecting so the screen shows the connecting state until a sync reports
         /// otherwise.
         /// </summary>
-        private PublicSpeakerSharingStatus _sharingStatus = PublicSpeakerSharingStatus.Connecting;
+        private SharingRequestStates _sharingStatus = SharingRequestStates.Connecting;
         private bool _isLoading;
         private string _errorMessage = "";
         private string _connectingMessage;
@@ -49,9 +49,9 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
         private ObservableCollection<PublicSpeakerCongregation> _publicSpeakerCongregations = new ObservableCollection<PublicSpeakerCongregation>();
         private bool _outgoingRequestsSelected;
         private PublicSpeakerRequest _selectedPublicSpeakerRequest;
-        private List<PublicSpeakerRequestSpeakerAndOutlinePair> _selectedPublicSpeakerRequestRequestedSpeakersAndOutlines;
+        private List<SpeakerOutlines> _selectedPublicSpeakerRequestRequestedSpeakersAndOutlines;
         private List<DateTime> _selectedPublicSpeakerRequestRequestedDates;
-        private PublicSpeakerRequestSpeakerAndOutlinePair _selectedRequestedSpeakerAndOutlinePair;
+        private SpeakerOutlines _selectedRequestedSpeakerAndOutlinePair;
         private Person _selectedPublicSpeaker;
         private Person _selectedRequestedPublicSpeaker;
         private Outline _selectedOutline;
@@ -82,7 +82,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
         /// <summary>
         /// The sharing status
         /// </summary>
-        public PublicSpeakerSharingStatus SharingStatus
+        public SharingRequestStates SharingStatus
         {
             get => _sharingStatus;
             set
@@ -175,11 +175,11 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
         {
             get
             {
-                // Available and Create entries are circuits the congregation has not joined, so
+                // NotRequested and Create entries are circuits the congregation has not joined, so
                 // they are left out. Approved circuits come first, and the primary comes first
                 // within each group.
                 return _nwsDataObject.CircuitsList
-                    .Where(x => x.Status != CircuitSharedCongregationStatuses.Available && x.Status != CircuitSharedCongregationStatuses.Create)
+                    .Where(x => x.Status != CircuitSharedCongregationStatuses.NotRequested && x.Status != CircuitSharedCongregationStatuses.Create)
                     .OrderByDescending(x => x.Status == CircuitSharedCongregationStatuses.Approved)
                     .ThenByDescending(x => x.Type == CircuitSharedTypes.Primary).ToList();
             }
@@ -251,11 +251,11 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
                 }
             }
         }
-        public List<Region> Regions
+        public List<RegionInfo2> Regions
         {         
             // Regions are filtered by the selected country, so the list is empty for any country
             // without region entries.
-            get => _nwsDataObject.UI.Regions.Where(x => x.CountryCode == SelectedCountryCode).OrderBy(x => x.Name).ToList();
+            get => _nwsDataObject.UI.Regions.Where(x => x.GetAltName() == SelectedCountryCode).OrderBy(x => x.Name).ToList();
         }
         public List<Circuit> Circuits
         {
@@ -299,7 +299,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
                     {
                         // The role is set before connecting, so the type shown already matches the
                         // circuit while the sync runs.
-                        SelectedMyCircuitType = value.ID == _nwsDataObject.CongregationSchedule.CircuitID ? CircuitSharedTypes.Primary : CircuitSharedTypes.Alternate;
+                        SelectedMyCircuitType = value.ID == _nwsDataObject.CongregationSchedule.CircuitID ? CircuitSharedTypes.Primary : CircuitSharedTypes.Guest;
                         ConnectToCircuitAndSync(value, false);
                     }
                 }
@@ -345,13 +345,13 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
                         {
                             _selectedMyCircuitType = value;
                             // Confirming makes this circuit the congregation's primary. The
-                            // Primary/Alternate role of every circuit is derived by comparing its
+                            // Primary/Guest role of every circuit is derived by comparing its
                             // ID with CircuitID, so MyCircuitsList is refreshed.
                             _nwsDataObject.CongregationSchedule.CircuitID = SelectedCircuit.ID;
                             RaisePropertyChanged(nameof(MyCircuitsList));
                         }
                     }
-                    else if (value == CircuitSharedTypes.Alternate && SelectedCircuit.ID == _nwsDataObject.CongregationSchedule.CircuitID)
+                    else if (value == CircuitSharedTypes.Guest && SelectedCircuit.ID == _nwsDataObject.CongregationSchedule.CircuitID)
                     {
                         var areYouSure = new CustomAreYouSure
                         {
@@ -362,7 +362,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
                         {
                             _selectedMyCircuitType = value;
                             // Writing "0000-0000" means this circuit's ID no longer equals
-                            // CircuitID, so it is treated as Alternate in the orderings and role
+                            // CircuitID, so it is treated as Guest in the orderings and role
                             // checks.
                             _nwsDataObject.CongregationSchedule.CircuitID = "0000-0000";
                             RaisePropertyChanged(nameof(MyCircuitsList));
@@ -586,7 +586,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
                 return _nwsDataObject.PublicSpeakerRequestsList.Where(x => x.RequestedCongregationID != _nwsDataObject.Congregation.ID).OrderByDescending(x => x.Date).ToList();
             }
         }
-        public List<PublicSpeakerRequestSpeakerAndOutlinePair> SelectedPublicSpeakerRequestRequestedSpeakersAndOutlines
+        public List<SpeakerOutlines> SelectedPublicSpeakerRequestRequestedSpeakersAndOutlines
         {
             get => _selectedPublicSpeakerRequestRequestedSpeakersAndOutlines;
             set
@@ -611,7 +611,7 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
             }
         }
 
-        public PublicSpeakerRequestSpeakerAndOutlinePair SelectedRequestedSpeakerAndOutlinePair
+        public SpeakerOutlines SelectedRequestedSpeakerAndOutlinePair
         {
             get => _selectedRequestedSpeakerAndOutlinePair;
             set
