@@ -1,7 +1,6 @@
 using MicroMvvm;
 using NWS_Desktop.Models;
 using NWS_Desktop.ViewModels.CongregationViewModels;
-using LanbeRex.ViewModels.CongregationViewModels;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
