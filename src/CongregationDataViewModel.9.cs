@@ -520,6 +520,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             {
                 SelectedSpeaker = value;
                 RaisePropertyChanged(nameof(SelectedPublicSpeakerCongregation));
+                RaisePropertyChanged(nameof(PublicSpeakersFiltered));
                 RaisePropertyChanged(nameof(PublicSpeakersList));
             }
         }

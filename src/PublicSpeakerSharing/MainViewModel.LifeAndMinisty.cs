@@ -215,7 +215,7 @@ public sealed partial class MidweekScheduleViewModel:ObservableObject
 				// first and a new one is written with a fresh ID.
 				if (oa != null)
 				{
-					appContext.DeleteAssignment (oa.ID);
+					appContext.DeleteCLMAssignment (oa.ID);
 				}
 
 				// A real person takes priority over the JW stream and none flags. When no person
@@ -319,7 +319,7 @@ public sealed partial class MidweekScheduleViewModel:ObservableObject
 				//remove all applytalk assignments
 				foreach (var dbassignment in data.CLMAssignmentsList.Where (a => a.PartType == parttype).ToList ())
 				{
-					data.DeleteAssignment (dbassignment.ID);
+					data.DeleteCLMAssignment (dbassignment.ID);
 				}
 
 				// Example: when SchoolsThisWeek is 2, schools 1 and 2 are each compared with the
@@ -342,7 +342,7 @@ public sealed partial class MidweekScheduleViewModel:ObservableObject
 					{
 						if (currass != null)
 						{
-							data.DeleteAssignment (currass.ID);
+							data.DeleteCLMAssignment (currass.ID);
 						}
 
 						// PersonID 0 means nobody was set, so it is not carried over. The -1 and
@@ -427,11 +427,11 @@ public sealed partial class MidweekScheduleViewModel:ObservableObject
 		{
 			if (SelectedCLMSchedule != null)
 			{
-				// ToList takes a snapshot first, because DeleteAssignment changes the list that is
+				// ToList takes a snapshot first, because DeleteCLMAssignment changes the list that is
 				// being enumerated.
 				foreach (var ass in appContext.CLMAssignmentsList.Where (IsLiving1Assignment).ToList ())
 				{
-					appContext.DeleteAssignment (ass.ID);
+					appContext.DeleteCLMAssignment (ass.ID);
 				}
 
 				SelectedCLMSchedule.Living1Theme = SelectedCLMSchedule.Living1Description = string.Empty;
@@ -445,7 +445,7 @@ public sealed partial class MidweekScheduleViewModel:ObservableObject
 			{
 				foreach (var ass in appContext.CLMAssignmentsList.Where (IsLiving2Assignment).ToList ())
 				{
-					appContext.DeleteAssignment (ass.ID);
+					appContext.DeleteCLMAssignment (ass.ID);
 				}
 
 				SelectedCLMSchedule.Living2Theme = SelectedCLMSchedule.Living2Description = string.Empty;
@@ -459,7 +459,7 @@ public sealed partial class MidweekScheduleViewModel:ObservableObject
 			{
 				foreach (var ass in appContext.CLMAssignmentsList.Where (IsLiving3Assignment).ToList ())
 				{
-					appContext.DeleteAssignment (ass.ID);
+					appContext.DeleteCLMAssignment (ass.ID);
 				}
 
 				SelectedCLMSchedule.Living3Theme = SelectedCLMSchedule.Living3Description = string.Empty;

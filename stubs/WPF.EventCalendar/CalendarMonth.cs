@@ -1,6 +1,8 @@
 // Stand-in for the WPF.EventCalendar library: a month grid of days.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -39,6 +41,17 @@ namespace WPF.EventCalendar
 
         public DateTime CurrentDate { get; set; } = DateTime.Today;
 
+        public static readonly DependencyProperty EventsProperty = DependencyProperty.Register(
+            nameof(Events), typeof(IEnumerable<ICalendarEvent>), typeof(CalendarMonth),
+            new PropertyMetadata(null, (control, e) => ((CalendarMonth)control).DrawDays()));
+
+        /// <summary>The events shown under each day they span.</summary>
+        public IEnumerable<ICalendarEvent> Events
+        {
+            get => (IEnumerable<ICalendarEvent>)GetValue(EventsProperty);
+            set => SetValue(EventsProperty, value);
+        }
+
         /// <summary>Lays out the days of CurrentDate's month again.</summary>
         public void DrawDays()
         {
@@ -51,12 +64,19 @@ namespace WPF.EventCalendar
             }
             for (int day = 1; day <= DateTime.DaysInMonth(first.Year, first.Month); day++)
             {
+                DateTime date = first.AddDays(day - 1);
+                StackPanel cell = new StackPanel { Margin = new Thickness(2) };
+                cell.Children.Add(new TextBlock { Text = day.ToString(CultureInfo.CurrentCulture) });
+                foreach (ICalendarEvent item in (Events ?? Enumerable.Empty<ICalendarEvent>()).Where(a => a.DateFrom?.Date <= date && date <= (a.DateTo ?? a.DateFrom)?.Date).ToList())
+                {
+                    cell.Children.Add(new TextBlock { Text = item.Label, TextTrimming = TextTrimming.CharacterEllipsis });
+                }
                 days.Children.Add(new Border
                 {
                     BorderBrush = Brushes.LightGray,
                     BorderThickness = new Thickness(0.5),
-                    Background = first.AddDays(day - 1) == DateTime.Today ? SystemColors.HighlightBrush : null,
-                    Child = new TextBlock { Text = day.ToString(CultureInfo.CurrentCulture), Margin = new Thickness(2) }
+                    Background = date == DateTime.Today ? SystemColors.HighlightBrush : null,
+                    Child = cell
                 });
             }
         }

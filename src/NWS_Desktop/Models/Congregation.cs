@@ -51,9 +51,9 @@ namespace NWS_Desktop.Models
         public int COBEAssistant2PersonID { get; set; }
         public int COBEPersonID { get; set; }
         public string CircuitOverseerEmail { get; set; }
-        public string CircuitOverseerName { get; set; }
+        public string CircuitOverseerName { get; set; } = string.Empty;
         public string CircuitOverseerPhone { get; set; }
-        public string CircuitOverseerWifeName { get; set; }
+        public string CircuitOverseerWifeName { get; set; } = string.Empty;
         public int CleaningCoordinatorAssistant1PersonID { get; set; }
         public int CleaningCoordinatorAssistant2PersonID { get; set; }
         public int CleaningCoordinatorPersonID { get; set; }
