@@ -28,6 +28,11 @@ namespace System.Windows
     {
         public static Application Current { get; } = new Application();
 
+        public Window MainWindow { get; set; }
+
+        /// <summary>A window's XAML: nothing to load, as no window shows here.</summary>
+        public static void LoadComponent(object component, Uri resourceLocator) { }
+
         protected virtual void OnStartup(StartupEventArgs e) { }
 
         protected virtual void OnExit(ExitEventArgs e) { }

@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
+using PublicSpeakerSharing;
+using Xunit;
+
+namespace NWS_Desktop.Tests
+{
+    // Schedules, events and territories as their screens run them once the dialog they open has
+    // closed: the tests set what the dialog's controls bind and call what runs after it.
+    public class SchedulesEventsTerritoriesTests : IDisposable
+    {
+        public void Dispose() => System.Windows.Window.Answer = null;
+
+        // The program runs Expired here; these jobs stand behind the licence gate, so the data object
+        // is registered (Gold, a month ahead) and its user may edit everything.
+        private static CongregationDataViewModel Data()
+        {
+            var data = new CongregationDataViewModel();
+            data.Congregation.ID = "C1";
+            data.Congregation.Name = "Riverside";
+            // Words the language file gives that these jobs write into logs and lists.
+            data.ProgramUI = new ProgramUI { AddUpdate = "Add/Update", Delete = "Delete", Pending = "Pending", Available = "Available" };
+            data.ProgramLanguageOutlines = new List<Outline> { new Outline { Number = 12, Title = "Love" }, new Outline { Number = 40, Title = "Hope" } };
+            // The licence state the program's start loads; here a fresh one, then registered.
+            typeof(CongregationDataViewModel).GetField("ViewState", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(data, new LicenseState(data));
+            data.RegistrationProcessor.RegistrationType = RegistrationKind.Congregation_Gold_YearlyFee;
+            data.RegistrationProcessor.RegistrationExpiryDate = DateTime.Now.AddDays(30);
+            var access = new UserAccess { IsCongregationAdministrator = true };
+            access.LoadRecommendedUserAccess(Roles.Secretary);
+            data.UserAccess = access;
+            data.SavePerson(new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Privilege = Privilege.PUB }, false, false);
+            data.SavePerson(new Person { ID = 2, FirstName = "Carl", LastName = "Dahl", Privilege = Privilege.E, Gender = Gender.Male }, false, false);
+            return data;
+        }
+
+        // What the screen runs once its dialog closes (the dialogs are windows, which don't load here).
+        private static object Call(object screen, string method, params object[] arguments) =>
+            screen.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Instance)
+                .Single(m => m.Name == method && m.GetParameters().Length == arguments.Length).Invoke(screen, arguments);
+
+        [Fact]
+        public void Midweek_part_assigned_reassigned_and_cleared_reads_back_its_brother()
+        {
+            var data = Data();
+            var monday = new DateTime(2026, 12, 7);
+            var schedule = new CLMSchedule { Date = monday, LanguageGroupID = -2 };
+            data.CLMSchedules.Add(schedule);
+            // The screen's constructor builds its week list's WPF view; the part dialog reads only
+            // the data object and the selected week.
+            var screen = (MidweekScheduleViewModel)RuntimeHelpers.GetUninitializedObject(typeof(MidweekScheduleViewModel));
+            typeof(MidweekScheduleViewModel).GetField("appContext", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(screen, data);
+            typeof(MidweekScheduleViewModel).GetField("selectedWeek", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(screen, monday);
+
+            Call(screen, "SaveAssignment", monday, data.Persons[0], PartTypes.TreasuresTalk, 1);
+            Call(screen, "SaveAssignment", monday, data.Persons[1], PartTypes.TreasuresTalk, 1);
+            Assert.Equal(new[] { 2 }, PersonOn(data, monday));
+
+            Call(screen, "SaveAssignment", monday, null, PartTypes.TreasuresTalk, 1);
+            Assert.Empty(PersonOn(data, monday));
+        }
+
+        private static int[] PersonOn(CongregationDataViewModel data, DateTime date) =>
+            data.CLMAssignmentsList.Where(a => a.Date == date && a.PartType == PartTypes.TreasuresTalk).Select(a => a.PersonID).ToArray();
+
+        [Fact]
+        public void Local_talk_is_saved_with_its_outline()
+        {
+            var data = Data();
+            var screen = new PublicTalkScheduleViewModel(data);
+            Call(screen, "LoadDisplayWeekendScheduleList");
+            screen.SelectedDisplayWeekendScheduleIndex = 0;
+            screen.RefreshPublicTalkHistory();
+            screen.VisitingSpeakerName = "Eric Falk";
+            screen.SelectedOutline = screen.CongregationPublicTalkHistory.First();
+
+            screen.SelectPublicTalkPersonOKButton.Execute(null);
+
+            var talk = Assert.Single(data.AssignmentsList.Where(a => a.Type == AssignmentTypes.LocalPublicTalk));
+            Assert.Equal((screen.CongregationPublicTalkHistory.First().Number, "Eric Falk"), (talk.OutlineNumber, talk.VisitingSpeakerName));
+        }
+
+        [Fact]
+        public void Away_talk_is_assigned_from_the_week_and_speaker_chosen_in_the_grid()
+        {
+            var data = Data();
+            data.Persons[1].UseForPublicTalksAway = true;
+            data.Persons[1].PublicTalksCanGive = "12";
+            data.AddOrUpdatePublicSpeakerCongregation(new PublicSpeakerCongregation { ID = "C2", Name = "Hillside" }, false);
+            var screen = new AwayPublicSpeakersViewModel(data);
+            screen.RefreshAwaySchedule();
+
+            screen.SelectedDisplayAwayPublicTalks = screen.PublicTalkAwaySchedule.First();
+            screen.SelectedPublicSpeaker = data.Persons[1];
+            System.Windows.Window.Answer = dialog =>
+            {
+                screen.SelectedPublicSpeakerCongregation = screen.PublicSpeakerCongregations.Single(c => c.ID == "C2");
+                screen.SelectedOutline = screen.PersonPublicTalks.Single();
+                return true;
+            };
+            Assert.True(screen.AssignTalk.CanExecute(null));
+            screen.AssignTalk.Execute(null);
+
+            var talk = Assert.Single(data.AssignmentsList.Where(a => a.Type == AssignmentTypes.AwayPublicTalk));
+            Assert.Equal((2, "C2", 12, screen.SelectedDate.Date), (talk.UserID, talk.OutgoingTalkCongregationID, talk.OutlineNumber, talk.Date));
+        }
+
+        [Fact]
+        public void Four_person_duty_part_is_filled_with_the_person_chosen_in_its_grid()
+        {
+            var data = Data();
+            data.Persons[1].UseForDuty4 = true;
+            var screen = new DashboardShiftManagerViewModel(data);
+            screen.SetDutiesSchedule();
+            screen.SelectedDisplayDutiesIndex = 0;
+            System.Windows.Window.Answer = dialog =>
+            {
+                Assert.IsType<DataGridsDialog>(dialog);
+                screen.SelectedDutyPerson3Item = screen.SelectDutyPersonList.Single(p => p.PersonID == 2);
+                return true;
+            };
+
+            screen.SelectDuty4Persons.Execute(null);
+
+            var duty = Assert.Single(data.DutiesList);
+            Assert.Equal((DutyTypes.Duty4P3, 2, screen.SelectedDisplayDuties.Date), (duty.Type, duty.UserID, duty.Date));
+        }
+
+        [Fact]
+        public void Field_service_meeting_keeps_the_location_chosen_for_it()
+        {
+            var data = Data();
+            data.SaveFieldServiceLocation(new FieldServiceLocation { ID = 5, Name = "Park" }, false);
+            var screen = new FieldServiceScheduleViewModel2(data) { SelectedDate = new DateTime(2026, 12, 12) };
+            screen.AddFieldServiceMeeting.Execute(null);
+
+            screen.SelectedFieldServiceMeetingLocation = data.FieldServiceLocationsList.Single(l => l.ID == 5);
+
+            Assert.Equal(5, Assert.Single(data.FieldServiceMeetingsList).LocationID);
+        }
+
+        [Fact]
+        public void Circuit_overseer_event_takes_the_overseers_names_and_a_tuesday_to_sunday_week()
+        {
+            var data = Data();
+            data.Congregation.CircuitOverseerName = "Gus Holm";
+            var screen = new CongregationEventViewModel(data);
+            screen.NewCongregationEvent.Execute(null);
+
+            // What choosing the type runs up to the date checks: the end date's check names a
+            // dialog window; the start date's check fills the visit.
+            screen.SelectedCongregationEvent.Type = EventTypes.CircuitOverseer;
+            screen.SelectedCongregationEvent.StartDate = new DateTime(2026, 12, 15);
+            Call(screen, "ValidateStartDate");
+
+            var visit = Assert.Single(data.CongregationEventsList);
+            Assert.Equal((EventTypes.CircuitOverseer, "Gus Holm", DayOfWeek.Tuesday, DayOfWeek.Sunday),
+                (visit.Type, visit.COName, visit.StartDate.Value.DayOfWeek, visit.EndDate.Value.DayOfWeek));
+        }
+
+        [Fact]
+        public void Literature_request_is_made_for_a_person_and_found_by_the_persons_name()
+        {
+            var data = Data();
+            var screen = new LiteratureViewModel2(data);
+            // As NewLiteratureRequest makes it (its licence branch names a dialog window).
+            screen.SelectedLiteratureRequest = new LiteratureRequest { ID = data.GetNextLiteratureRequestID(), Date = DateTime.Now, Quantity = 1 };
+            data.AddOrUpdateLiteratureRequest(screen.SelectedLiteratureRequest, false);
+
+            screen.SelectedLiteratureRequest.PersonID = 2;
+            screen.SearchTextLiteratureRequests = "Dahl";
+
+            Assert.Equal(2, Assert.Single(screen.LiteratureRequestsFiltered).PersonID);
+        }
+    }
+}

@@ -1,0 +1,31 @@
+// Test-only shim: the grid cell a screen's view model keeps (the away talks screen's selected cell).
+namespace System.Windows.Controls
+{
+    public abstract class DataGridColumn
+    {
+        public int DisplayIndex { get; set; }
+    }
+
+    public struct DataGridCellInfo : IEquatable<DataGridCellInfo>
+    {
+        public DataGridCellInfo(object item, DataGridColumn column)
+        {
+            Item = item;
+            Column = column;
+        }
+
+        public object Item { get; }
+
+        public DataGridColumn Column { get; }
+
+        public bool Equals(DataGridCellInfo other) => Equals(Item, other.Item) && Column == other.Column;
+
+        public override bool Equals(object obj) => obj is DataGridCellInfo other && Equals(other);
+
+        public override int GetHashCode() => HashCode.Combine(Item, Column);
+
+        public static bool operator ==(DataGridCellInfo left, DataGridCellInfo right) => left.Equals(right);
+
+        public static bool operator !=(DataGridCellInfo left, DataGridCellInfo right) => !left.Equals(right);
+    }
+}
