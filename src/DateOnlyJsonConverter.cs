@@ -15,7 +15,7 @@ public sealed class DateOnlyJsonConverter : JsonConverter<DateTime?>
             writer.WriteNull();
             return;
         }
-        string text = value.Value.ToString(StringResolver.GetString(-280912567), CultureInfo.InvariantCulture);
+        string text = value.Value.ToString(DateOnlyJsonConverter2.DateFormat, CultureInfo.InvariantCulture);
         writer.WriteValue(text);
     }
 
@@ -43,7 +43,7 @@ public sealed class DateOnlyJsonConverter : JsonConverter<DateTime?>
         {
             string datePart = text.Length == 10 ? text : text.Substring(0, 10);
             DateTime exact;
-            if (DateTime.TryParseExact(datePart, StringResolver.GetString(-280912567), CultureInfo.InvariantCulture, DateTimeStyles.None, out exact))
+            if (DateTime.TryParseExact(datePart, DateOnlyJsonConverter2.DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out exact))
             {
                 return exact.Date;
             }

@@ -10,6 +10,8 @@ using static NWS_Desktop.Helpers.DiagnosticLogHelper;
 /// </summary>
 public sealed class DateOnlyJsonConverter2 : JsonConverter<DateTime>
 {
+    /// <summary>The date-only format the program's JSON date converters write and read.</summary>
+    internal const string DateFormat = "yyyy-MM-dd";
 
     public DateOnlyJsonConverter2()
     {
@@ -21,7 +23,7 @@ public sealed class DateOnlyJsonConverter2 : JsonConverter<DateTime>
     {
         // Invariant culture keeps the digits and separators fixed regardless of the machine's
         // regional settings.
-        string formatted = value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+        string formatted = value.ToString(DateFormat, CultureInfo.InvariantCulture);
         writer.WriteValue(formatted);
     }
 

@@ -72,6 +72,9 @@ namespace NWS_Desktop.Tests
         public void Local_talk_is_saved_with_its_outline()
         {
             var data = Data();
+            data.Settings.FutureMonthsToShowOnSchedule = 2;
+            var saturday = DateTime.Today.AddDays(((int)DayOfWeek.Saturday - (int)DateTime.Today.DayOfWeek + 7) % 7 + 7);
+            data.AddUpdateWeekendMeetingSchedule(new WeekendMeetingSchedule { Date = saturday, LanguageGroupID = -2 }, false);
             var screen = new PublicTalkScheduleViewModel(data);
             Call(screen, "LoadDisplayWeekendScheduleList");
             screen.SelectedDisplayWeekendScheduleIndex = 0;
@@ -82,7 +85,7 @@ namespace NWS_Desktop.Tests
             screen.SelectPublicTalkPersonOKButton.Execute(null);
 
             var talk = Assert.Single(data.AssignmentsList.Where(a => a.Type == AssignmentTypes.LocalPublicTalk));
-            Assert.Equal((screen.CongregationPublicTalkHistory.First().Number, "Eric Falk"), (talk.OutlineNumber, talk.VisitingSpeakerName));
+            Assert.Equal((12, "Eric Falk", saturday), (talk.OutlineNumber, talk.VisitingSpeakerName, talk.Date));
         }
 
         [Fact]
@@ -91,8 +94,8 @@ namespace NWS_Desktop.Tests
             var data = Data();
             data.Persons[1].UseForPublicTalksAway = true;
             data.Persons[1].PublicTalksCanGive = "12";
-            data.AddOrUpdatePublicSpeakerCongregation(new PublicSpeakerCongregation { ID = "C2", Name = "Hillside" }, false);
-            var screen = new AwayPublicSpeakersViewModel(data);
+            data.AddOrUpdatePublicSpeakerCongregation(new PublicSpeakerCongregation { ID = "C2", Name = "Hillside", CircuitID = "CI1" }, false);
+            var screen = new AwayPublicSpeakersViewModel(data) { SelectedCircuitID = "CI1" };
             screen.RefreshAwaySchedule();
 
             screen.SelectedDisplayAwayPublicTalks = screen.PublicTalkAwaySchedule.First();
