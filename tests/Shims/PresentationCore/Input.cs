@@ -1,4 +1,5 @@
-// Test-only shim of the command manager the program's commands notify: nothing listens here.
+// Test-only shim of the command manager the program's commands notify (nothing listens here), and
+// the mouse event the program's dialog windows handle (they load; none opens here).
 namespace System.Windows.Input
 {
     public static class CommandManager
@@ -7,4 +8,6 @@ namespace System.Windows.Input
 
         public static void InvalidateRequerySuggested() { }
     }
+
+    public class MouseButtonEventArgs : EventArgs { }
 }

@@ -21,9 +21,6 @@ namespace System.Windows
     {
         public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon, MessageBoxResult defaultResult, MessageBoxOptions options) =>
             throw new InvalidOperationException(messageBoxText);
-
-        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon) =>
-            throw new InvalidOperationException(messageBoxText);
     }
 
     /// <summary>The tests' application: no window, and its dispatcher runs work at once.</summary>
@@ -32,6 +29,9 @@ namespace System.Windows
         public static Application Current { get; } = new Application();
 
         public Window MainWindow { get; set; }
+
+        /// <summary>A window's XAML: nothing to load, as no window shows here.</summary>
+        public static void LoadComponent(object component, Uri resourceLocator) { }
 
         protected virtual void OnStartup(StartupEventArgs e) { }
 

@@ -1,7 +1,8 @@
-// Test-only shim of the WPF types the program's data classes load (see the project file).
+// Test-only shim: the program's dialog windows load here, and a test answers one the way its user
+// would (Window.Answer sets what the dialog's controls bind and gives its result). A dialog no test
+// answers fails the test, as no one is there to answer it.
 namespace System.Windows
 {
-    /// <summary>Named by screens' error paths; no window opens in the tests.</summary>
     public class FrameworkElement : Threading.DispatcherObject
     {
         public object DataContext { get; set; }
@@ -9,10 +10,19 @@ namespace System.Windows
 
     public class Window : FrameworkElement
     {
+        /// <summary>The test's answer to the next dialog shown: given the window, it returns the result.</summary>
+        public static Func<Window, bool?> Answer { get; set; }
+
         public Window Owner { get; set; }
 
         public bool? DialogResult { get; set; }
 
-        public bool? ShowDialog() => throw new InvalidOperationException("A window was opened in a test.");
+        public bool? ShowDialog() => Answer != null ? Answer(this) : throw new InvalidOperationException("A test opened the dialog " + GetType().Name);
+
+        public void Close() { }
+
+        protected virtual void OnMouseLeftButtonDown(Input.MouseButtonEventArgs e) { }
+
+        public void DragMove() { }
     }
 }
