@@ -111,6 +111,8 @@ namespace NWS_Desktop.DataConnection
         //Global API Keys and Urls
         public List<string> LOCATION_IQ_API_KEYS { get; set; }
         public string OPEN_CAGE_API_KEY { get; set; }
+        public string BING_MAPS_API_KEY { get; set; }
+        public string GOOGLE_GEOCODING_API_KEY { get; set; }
 
         //Mapbox
         public string MAPBOX_API_KEY { get; set; }

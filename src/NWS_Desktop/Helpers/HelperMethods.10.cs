@@ -42,7 +42,7 @@ namespace NWS_Desktop.Helpers
 
             if (context.Settings.SelectedGeocodingProviderIndex == 1 || !String.IsNullOrWhiteSpace(latitude))
             {
-                var GIResults = await GetTerritoryAddressAtPointAsync(context, lat, lon);
+                var GIResults = await GetLocation(lat, lon, context);
                 latitude = GIResults.Item1;
                 longitude = GIResults.Item2;
                 addrObj = GIResults.Item3;

@@ -14,7 +14,7 @@ namespace NWS_Desktop.Helpers
         public async static Task<(string senderName, string sendMsg, ThinkGeo.Core.PointShape userLocation)> Askdassisant(CongregationDataViewModel Query, string Name)
         {
             ThinkGeo.Core.PointShape pointShape = null;
-            string address = Query.GetStreetAddress();
+            string address = Query.Congregation.KingdomHallAddress;
             // Address parts are concatenated without URL encoding, so commas and spaces go into
             // the query as they stand.
             string requestUrl = "https://geocoding.example/lookup?address=" + address + ", " + Name + ", " + Query.Congregation.CountryCode + "&key=YOUR_API_KEY";

@@ -55,13 +55,13 @@ namespace NWS_Desktop.Helpers
         /// label plus a trailing space, and description holds the full exception text. The address
         /// is null only if the failure happens before it is built.
         /// </summary>
-        private static async Task<(string status, string description, TerritoryAddress address)> ReverseGeocoding(double latitude, double longitude)
+        private static async Task<(string status, string description, TerritoryAddress address)> ReverseGeocoding(CongregationDataViewModel context, double latitude, double longitude)
         {
             string status = string.Empty;
             string description = string.Empty;
             TerritoryAddress territoryAddress = null;
 
-            string language = WindowLanguage.SelectedLanguage();
+            string language = context.ProgramLanguageCultureInfo.Name;
             // The invariant culture forces a dot as the decimal separator, so 51.5 is sent as
             // "51.5" and not "51,5" under cultures that use a comma.
             string lat = Convert.ToString(latitude, CultureInfo.InvariantCulture);
@@ -84,7 +84,7 @@ namespace NWS_Desktop.Helpers
                 // context still returns an address carrying only the ID and the coordinates.
                 territoryAddress = new TerritoryAddress()
                 {
-                    ID = ProgramUI.UnassignedTerritoryAddressID,
+                    ID = context.GenerateUniqueAddressId(),
                     Latitude = latitude,
                     Longitude = longitude
                 };
@@ -136,12 +136,12 @@ namespace NWS_Desktop.Helpers
                 // A WebException covers failed or refused downloads and is reported as a
                 // connection error. It is kept apart from parsing failures, which the next catch
                 // handles.
-                status = ProgramUI.ConnectionError + " ";
+                status = context.ProgramUI.ConnectionError + " ";
                 description = ex.ToString();
             }
             catch (Exception ex)
             {
-                status = ProgramUI.Error + " ";
+                status = context.ProgramUI.Error + " ";
                 description = ex.ToString();
             }
             return new(status, description, territoryAddress);

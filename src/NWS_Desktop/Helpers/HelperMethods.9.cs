@@ -24,10 +24,10 @@ namespace NWS_Desktop.Helpers
 {
     public static partial class HelperMethods
     {
-        public static async Task<(string result, string error, TerritoryAddress outputAddress)> ReverseGeocodeAddress(double latitude, double longitude)
+        public static async Task<(string result, string error, TerritoryAddress outputAddress)> ReverseGeocodeAddress(CongregationDataViewModel context, double latitude, double longitude)
         {
             TerritoryAddress outputAddress = null;
-            string vKey = Generic_Methods.GenerateKey();
+            string vKey = GenerateUniqueCode();
             // Invariant culture keeps the dot as decimal separator, so 45.5 never becomes "45,5"
             // under a comma locale and splits the query.
             string? strLat = Convert.ToString(latitude, CultureInfo.InvariantCulture);
@@ -35,7 +35,7 @@ namespace NWS_Desktop.Helpers
             string Key = "YOUR_GEOCODING_API_KEY";
             // Australian and New Zealand sharing regions use a separate key; all others use the
             // default.
-            if (Settings.SharingServerRegion == ServerRegion.Australia || Settings.SharingServerRegion == ServerRegion.NewZealand)
+            if ((ServerRegion)context.Settings.SharingServerRegion == ServerRegion.Australia || (ServerRegion)context.Settings.SharingServerRegion == ServerRegion.NewZealand)
             {
                 Key = "YOUR_GEOCODING_API_KEY_OCEANIA";
             }
@@ -54,7 +54,7 @@ namespace NWS_Desktop.Helpers
                 // The address exists only after download and parsing succeed, so a failed request
                 // returns a null address.
                 outputAddress = new TerritoryAddress();
-                outputAddress.ID = Generic_Methods.CreateGuid2();
+                outputAddress.ID = context.GenerateUniqueAddressId();
                 outputAddress.Latitude = latitude;
                 outputAddress.Longitude = longitude;
 
@@ -95,12 +95,12 @@ namespace NWS_Desktop.Helpers
             {
                 // WebException must be caught before Exception, or connection failures would get
                 // the generic error text.
-                return (ProgramUI.ConnectionError + ": ", e.ToString(), outputAddress);
+                return (context.ProgramUI.ConnectionError + ": ", e.ToString(), outputAddress);
             }
             catch (Exception e)
             {
                 // A failure after the address is created returns it partly filled.
-                return (ProgramUI.Error + ": ", e.ToString(), outputAddress);
+                return (context.ProgramUI.Error + ": ", e.ToString(), outputAddress);
             }
         }
     }
