@@ -25,6 +25,11 @@ namespace CloudFunctions
 
         /// <summary>The document projects of the sharing regions and app servers (their ServerName); searched in this order.</summary>
         public List<string> Projects { get; set; } = new List<string>();
+
+        /// <summary>The diagnostics sign-in's code and the key it is sealed with (the config's DIAG_CODE and DIAG_TOKEN_CODE).</summary>
+        public string DiagnosticsCode { get; set; }
+
+        public string DiagnosticsTokenKey { get; set; }
     }
 
     /// <summary>
@@ -54,6 +59,7 @@ namespace CloudFunctions
             AddSharingFunctions();
             AddRequestFunctions();
             AddAppFunctions();
+            AddDiagnosticsFunctions();
         }
 
         /// <summary>Starts on a free loopback port.</summary>
@@ -171,7 +177,7 @@ namespace CloudFunctions
 
         /// <summary>
         /// Settings: the address from the first argument or CLOUD_FUNCTIONS_ADDRESS (default http://localhost:5117/);
-        /// the keys and projects from the program's config file (--config PATH or CLOUD_FUNCTIONS_CONFIG), overridden by
+        /// the keys (sharing, app, diagnostics) and projects from the program's config file (--config PATH or CLOUD_FUNCTIONS_CONFIG), overridden by
         /// CLOUD_FUNCTIONS_SHARING_KEY, CLOUD_FUNCTIONS_APP_KEY and CLOUD_FUNCTIONS_PROJECTS (comma-separated).
         /// The store is the one CLOUD_STANDIN_FOLDER (or FIRESTORE_STANDIN_FOLDER / FIREBASE_AUTH_STANDIN_FILE) names.
         /// </summary>
@@ -187,6 +193,8 @@ namespace CloudFunctions
                 Collect(JsonNode.Parse(File.ReadAllText(config)), values);
                 options.SharingKey = values.FirstOrDefault(v => v.Name == "bjjw").Value;
                 options.AppTokenKey = values.FirstOrDefault(v => v.Name == "NWP_AUTH_TOKEN_KEY").Value;
+                options.DiagnosticsCode = values.FirstOrDefault(v => v.Name == "DIAG_CODE").Value;
+                options.DiagnosticsTokenKey = values.FirstOrDefault(v => v.Name == "DIAG_TOKEN_CODE").Value;
                 options.Projects = values.Where(v => v.Name == "ServerName" && !string.IsNullOrEmpty(v.Value)).Select(v => v.Value).Distinct().ToList();
             }
             options.SharingKey = Environment.GetEnvironmentVariable("CLOUD_FUNCTIONS_SHARING_KEY") ?? options.SharingKey;
