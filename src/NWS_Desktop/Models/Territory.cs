@@ -274,6 +274,22 @@ namespace NWS_Desktop.Models
             }
         }
 
+        private string workingNotes = string.Empty;
+        // Read and cleared by the other version's territory screen on check-in; not stored.
+        [JsonIgnore]
+        public string WorkingNotes
+        {
+            get { return workingNotes; }
+            set
+            {
+                if (workingNotes != value)
+                {
+                    workingNotes = value;
+                    RaisePropertyChanged(nameof(WorkingNotes));
+                }
+            }
+        }
+
         private string link1Text = string.Empty;
         [DefaultValue("")]
         [JsonProperty(PropertyName = "i")]

@@ -135,9 +135,9 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
                 {
                     foreach (var apartment in _nwsDataObject.TerritoryAddressApartments.Where(x => x.TerritoryAddressID == territoryAddress.ID).ToList())
                     {
-                        _nwsDataObject.DeleteTerritoryAddressApartment(apartment.ID, false);
+                        _nwsDataObject.DeleteApartment(apartment.ID, false);
                     }
-                    _nwsDataObject.DeleteTerritoryAddress(territoryAddress.ID, false);
+                    _nwsDataObject.DeleteAddress(territoryAddress.ID, false);
                 }
                 AddAddressesToMap?.Invoke();
                 SelectedTerritoryAddress = null;
@@ -161,7 +161,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
             {
                 // Both coordinates are cleared together, so an address never ends up with only one
                 // half of a position.
-                SelectedTerritoryAddress.Latitude = SelectedTerritoryAddress.Longitude = null;
+                SelectedTerritoryAddress.Latitude = SelectedTerritoryAddress.Longitude = 0;
             }
         }
 
@@ -177,8 +177,8 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
 
             // The new apartment is committed straight away with placeholder number "0". Its ID
             // comes from TerritoryAddressesNextID, the same source used for addresses.
-            SelectedTerritoryAddressApartment = new TerritoryAddressApartment() { ID = _nwsDataObject.TerritoryAddressesNextID(), TerritoryID = SelectedTerritory.ID, TerritoryAddressID = SelectedTerritoryAddress.ID, Number = "0" };
-            _nwsDataObject.AddUpdateTerritoryAddressApartment(SelectedTerritoryAddressApartment, false, false);
+            SelectedTerritoryAddressApartment = new TerritoryAddressApartment() { ID = _nwsDataObject.GenerateUniqueAddressId(), TerritoryID = SelectedTerritory.ID, TerritoryAddressID = SelectedTerritoryAddress.ID, Number = "0" };
+            _nwsDataObject.UpdateApartment(SelectedTerritoryAddressApartment, false, false);
 
             RaisePropertyChanged(nameof(SelectedTerritoryAddressApartments));
         }
@@ -222,8 +222,8 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
                     // equality, so "01" does not match 1.
                     if (!SelectedTerritoryAddressApartments.Any(x => x.Number == i.ToString()))
                     {
-                        SelectedTerritoryAddressApartment = new TerritoryAddressApartment() { ID = _nwsDataObject.TerritoryAddressesNextID(), TerritoryID = SelectedTerritory.ID, TerritoryAddressID = SelectedTerritoryAddress.ID, Number = i.ToString() };
-                        _nwsDataObject.AddUpdateTerritoryAddressApartment(SelectedTerritoryAddressApartment, false, false);
+                        SelectedTerritoryAddressApartment = new TerritoryAddressApartment() { ID = _nwsDataObject.GenerateUniqueAddressId(), TerritoryID = SelectedTerritory.ID, TerritoryAddressID = SelectedTerritoryAddress.ID, Number = i.ToString() };
+                        _nwsDataObject.UpdateApartment(SelectedTerritoryAddressApartment, false, false);
                     }
                 }
                 RaisePropertyChanged(nameof(SelectedTerritoryAddressApartments));
@@ -252,7 +252,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
                 // iterating over it.
                 foreach (var apartment in _nwsDataObject.TerritoryAddressApartments.Where(x => x.TerritoryAddressID == SelectedTerritoryAddress.ID && x.IsSelected).ToList())
                 {
-                    _nwsDataObject.DeleteTerritoryAddressApartment(apartment.ID, false);
+                    _nwsDataObject.DeleteApartment(apartment.ID, false);
                 }
                 RaisePropertyChanged(nameof(SelectedTerritoryAddressApartments));
             }
@@ -280,7 +280,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
 
             // Unlike NewTerritoryAddressApartmentExecute, this only queues the apartment in
             // TerritoryAddressApartmentsToAdd and does not write it to the data object.
-            SelectedTerritoryAddressApartment = new TerritoryAddressApartment() { ID = _nwsDataObject.TerritoryAddressesNextID(), TerritoryID = SelectedTerritory.ID, TerritoryAddressID = SelectedTerritoryAddress.ID, Number = "0" };
+            SelectedTerritoryAddressApartment = new TerritoryAddressApartment() { ID = _nwsDataObject.GenerateUniqueAddressId(), TerritoryID = SelectedTerritory.ID, TerritoryAddressID = SelectedTerritoryAddress.ID, Number = "0" };
             TerritoryAddressApartmentsToAdd.Add(SelectedTerritoryAddressApartment);
 
             RaisePropertyChanged(nameof(TerritoryAddressApartmentsToAdd));
@@ -324,7 +324,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
                     // queues the same numbers twice.
                     if (!SelectedTerritoryAddressApartments.Any(x => x.Number == i.ToString()))
                     {
-                        SelectedTerritoryAddressApartment = new TerritoryAddressApartment() { ID = _nwsDataObject.TerritoryAddressesNextID(), TerritoryID = SelectedTerritory.ID, TerritoryAddressID = SelectedTerritoryAddress.ID, Number = i.ToString() };
+                        SelectedTerritoryAddressApartment = new TerritoryAddressApartment() { ID = _nwsDataObject.GenerateUniqueAddressId(), TerritoryID = SelectedTerritory.ID, TerritoryAddressID = SelectedTerritoryAddress.ID, Number = i.ToString() };
                         TerritoryAddressApartmentsToAdd.Add(SelectedTerritoryAddressApartment);
                     }
                 }

@@ -112,7 +112,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
         {
             if ((bool)new CustomWarningSmallView(_nwsDataObject.ProgramUI.WarningPermanentlyDeleteData, _nwsDataObject.ProgramUI.AreYouAbsolutelySure) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog())
             {
-                _nwsDataObject.DeleteTerritoryAssignment(SelectedTerritoryAssignment.ID);
+                _nwsDataObject.DeleteAssignment2(SelectedTerritoryAssignment.ID);
 
                 // The selection is cleared before the refresh so the history and the assigned view
                 // no longer point at the deleted record.
@@ -197,7 +197,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
                 {
                     if (mapFileInfo.Extension.ToUpper() == ".PDF")
                     {
-                        new CustomWarningInformationMediumView(_nwsDataObject.ProgramUI.MapFileTooBig + Environment.NewLine + Environment.NewLine + _nwsDataObject.ProgramUI.ReducePDFSizeMessage1  + Environment.NewLine + _nwsDataObject.ProgramUI.ReducePDFSizeMessage2 + Environment.NewLine + _nwsDataObject.ProgramUI.ReducePDFSizeMessage3 + Environment.NewLine + _nwsDataObject.ProgramUI.ReducePDFSizeMessage4) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                        new CustomWarningInformationMediumView(_nwsDataObject.ProgramUI.MapFileTooBig1 + Environment.NewLine + Environment.NewLine + _nwsDataObject.ProgramUI.ReducePDFSizeMessage1  + Environment.NewLine + _nwsDataObject.ProgramUI.ReducePDFSizeMessage2 + Environment.NewLine + _nwsDataObject.ProgramUI.ReducePDFSizeMessage3 + Environment.NewLine + _nwsDataObject.ProgramUI.ReducePDFSizeMessage4) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                     }
                     else
                     {

@@ -45,7 +45,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
         {
             SelectedTerritoryLabel = new TerritoryLabel()
             {
-                ID = _nwsDataObject.TerritoryLabelsNextID(),
+                ID = _nwsDataObject.GenerateUniqueLabelId(),
                 TerritoryID = SelectedTerritory.ID,
                 LatitudeMeters = x,
                 LongitudeMeters = y
@@ -230,7 +230,7 @@ namespace NWS_Desktop.ViewModels.TerritoriesViewModels
                 CheckInDate = DateTime.Now;
                 CheckOutDate = null;
                 PublisherLocked = true;
-                SelectedAppDisplayType = SelectedAssignedTerritoryAssignment.AppDisplayType;
+                SelectedAppDisplayType = SelectedAssignedTerritoryAssignment.NWPAppShowTo;
                 SelectedTerritoryCampaign = _nwsDataObject.TerritoryCampaignsListActive.FirstOrDefault(x => x.ID == SelectedAssignedTerritoryAssignment.CampaignID);
             }
             else
