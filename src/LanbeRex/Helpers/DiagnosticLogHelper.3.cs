@@ -568,7 +568,7 @@ namespace NWS_Desktop.Helpers
         /// <summary>
         /// The selectors WriteReadable hands to LINQ.
         /// </summary>
-        private sealed class DelegateCache
+        private sealed partial class DelegateCache
         {
             public static readonly DelegateCache Instance = new DelegateCache();
 
