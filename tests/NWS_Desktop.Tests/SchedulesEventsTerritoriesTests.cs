@@ -100,6 +100,7 @@ namespace NWS_Desktop.Tests
 
             screen.SelectedDisplayAwayPublicTalks = screen.PublicTalkAwaySchedule.First();
             screen.SelectedPublicSpeaker = data.Persons[1];
+            // The Assign button's search dialog: the publisher chosen in its list. Then the date pickers.
             System.Windows.Window.Answer = dialog =>
             {
                 screen.SelectedPublicSpeakerCongregation = screen.PublicSpeakerCongregations.Single(c => c.ID == "C2");
@@ -121,6 +122,7 @@ namespace NWS_Desktop.Tests
             var screen = new DashboardShiftManagerViewModel(data);
             screen.SetDutiesSchedule();
             screen.SelectedDisplayDutiesIndex = 0;
+            // The Assign button's search dialog: the publisher chosen in its list. Then the date pickers.
             System.Windows.Window.Answer = dialog =>
             {
                 Assert.IsType<DataGridsDialog>(dialog);
@@ -164,6 +166,49 @@ namespace NWS_Desktop.Tests
             var visit = Assert.Single(data.CongregationEventsList);
             Assert.Equal((EventTypes.CircuitOverseer, "Gus Holm", DayOfWeek.Tuesday, DayOfWeek.Sunday),
                 (visit.Type, visit.COName, visit.StartDate.Value.DayOfWeek, visit.EndDate.Value.DayOfWeek));
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Territory_is_checked_out_to_a_publisher_and_returned()
+        {
+            var data = Data();
+            data.Config = new AppConfigurationData { LOCAL_DATA_ENTROPY = "entropy" };
+            data.AddTerritoryFromList(new Territory { ID = 3, Number = 3 }, false);
+            // The main screen's constructor builds every screen (their windows don't load here); it is
+            // given the territory sections that constructor makes, and the assignments section is chosen.
+            var main = (MainViewModel)RuntimeHelpers.GetUninitializedObject(typeof(MainViewModel));
+            main.TerritoryAssignmentsViewModel = new EmptyHolder();
+            main.TerritoryAddressesViewModel = new EmptyHelper();
+            main.SelectTerritoryAssignmentsView.Execute(null);
+            var screen = new TerritoryAssignmentViewModel(data, main);
+            screen.SelectedTerritory = data.TerritoriesList.Single();
+
+            // The Assign button's search dialog: the publisher chosen in its list. Then the date pickers.
+            System.Windows.Window.Answer = dialog =>
+            {
+                Assert.IsType<SearchDialog>(dialog);
+                screen.SelectedPublisher = screen.PublishersList.Single(p => p.ID == 1);
+                return true;
+            };
+            screen.SelectTerritoryAssignToPersonGroupCongregation.Execute(null);
+            screen.CheckOutDate = new DateTime(2026, 12, 1);
+            Assert.True(screen.CheckOutTerritory.CanExecute(null));
+            screen.CheckOutTerritory.Execute(null);
+
+            var assignment = Assert.Single(data.TerritoryAssignmentsList);
+            Assert.Equal((3, 1, new DateTime(2026, 12, 1)), (assignment.TerritoryID, assignment.AssignedPublisherID, assignment.DateAssigned));
+            Assert.True(screen.IsSelectedTerritoryAssigned);
+            Assert.True(await data.SaveAsync());
+
+            screen.CheckInDate = new DateTime(2026, 12, 10);
+            Assert.True(screen.CheckInTerritory.CanExecute(null));
+            screen.CheckInTerritory.Execute(null);
+
+            // What the program's save timer writes after the check-in (the check-out's save is done).
+            Assert.True(await data.SaveAsync());
+            var saved = Assert.Single(data.FileReader.LoadTerritoryAssignments(ProgramConstants.MY_DATA_FOLDER, false));
+            Assert.Equal((1, new DateTime(2026, 12, 1), new DateTime(2026, 12, 10)), (saved.AssignedPublisherID, saved.DateAssigned, saved.DateCompleted));
+            Assert.False(screen.IsSelectedTerritoryAssigned);
         }
 
         [Fact]

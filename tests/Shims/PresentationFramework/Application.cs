@@ -23,6 +23,9 @@ namespace System.Windows
             throw new InvalidOperationException(messageBoxText);
     }
 
+    /// <summary>A style a screen picks from the resources (none are loaded here).</summary>
+    public sealed class Style { }
+
     /// <summary>The tests' application: no window, and its dispatcher runs work at once.</summary>
     public class Application : Threading.DispatcherObject
     {
@@ -30,8 +33,23 @@ namespace System.Windows
 
         public Window MainWindow { get; set; }
 
-        /// <summary>A window's XAML: nothing to load, as no window shows here.</summary>
-        public static void LoadComponent(object component, Uri resourceLocator) { }
+        /// <summary>
+        /// A window's XAML: nothing is read, as no window shows here; each named control the window
+        /// keeps (a field of a control type these shims carry) is made empty, as loading would make it.
+        /// </summary>
+        public static void LoadComponent(object component, Uri resourceLocator)
+        {
+            foreach (var field in component.GetType().GetFields(Reflection.BindingFlags.Instance | Reflection.BindingFlags.NonPublic | Reflection.BindingFlags.Public | Reflection.BindingFlags.DeclaredOnly))
+            {
+                Type type;
+                try { type = field.FieldType; } catch (TypeLoadException) { continue; } // a control no shim carries
+                if (typeof(UIElement).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null && field.GetValue(component) == null)
+                    field.SetValue(component, Activator.CreateInstance(type));
+            }
+        }
+
+        /// <summary>No resources are loaded here: every key finds nothing.</summary>
+        public object TryFindResource(object resourceKey) => null;
 
         protected virtual void OnStartup(StartupEventArgs e) { }
 

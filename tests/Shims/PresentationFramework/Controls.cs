@@ -1,4 +1,5 @@
-// Test-only shim: the grid cell a screen's view model keeps (the away talks screen's selected cell).
+// Test-only shim: the grid cell a screen's view model keeps (the away talks screen's selected cell),
+// and the named controls a dialog's constructor reaches (the search dialog's box and grid).
 namespace System.Windows.Controls
 {
     public abstract class DataGridColumn
@@ -28,4 +29,8 @@ namespace System.Windows.Controls
 
         public static bool operator !=(DataGridCellInfo left, DataGridCellInfo right) => !left.Equals(right);
     }
+
+    public class TextBox : FrameworkElement { }
+
+    public class DataGrid : FrameworkElement { }
 }

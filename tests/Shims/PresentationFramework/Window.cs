@@ -3,7 +3,7 @@
 // answers fails the test, as no one is there to answer it.
 namespace System.Windows
 {
-    public class FrameworkElement : Threading.DispatcherObject
+    public class FrameworkElement : UIElement
     {
         public object DataContext { get; set; }
     }

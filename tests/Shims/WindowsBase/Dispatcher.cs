@@ -11,6 +11,9 @@ namespace System.Windows.Threading
     {
         public void Invoke(Action callback) => callback();
 
+        /// <summary>Every thread counts as the dispatcher's own here.</summary>
+        public bool CheckAccess() => true;
+
         public TResult Invoke<TResult>(Func<TResult> callback) => callback();
 
         public bool HasShutdownStarted => false;
