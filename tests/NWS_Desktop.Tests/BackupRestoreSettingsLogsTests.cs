@@ -116,14 +116,29 @@ namespace NWS_Desktop.Tests
             Assert.Equal(DayOfWeek.Thursday, data.FileReader.LoadCongregation(ProgramConstants.MY_DATA_FOLDER, false).MidweekMeetingDay);
         }
 
-        [Theory]
-        [InlineData("", false)]
-        [InlineData("  ", false)]
-        [InlineData("secret", true)]
-        public void Password_protection_takes_only_a_password_that_is_not_blank(string typed, bool accepted)
+        // Turning password protection on: the warning is confirmed, then in the password dialog OK
+        // stays off while the typed password is blank (its IsEnabled binds CanPasswordProtectJWScheduler);
+        // the password typed is stored as its SHA-256.
+        [Fact]
+        public void Password_protection_refuses_a_blank_password_and_stores_the_one_typed()
         {
-            var settings = new ProgramSettingsViewModel(Data()) { NewPassword = typed };
-            Assert.Equal(accepted, settings.CanPasswordProtectJWScheduler);
+            var data = Data();
+            var settings = new ProgramSettingsViewModel(data);
+            bool blankRefused = false;
+            System.Windows.Window.Answer = dialog =>
+            {
+                if (dialog.GetType() != typeof(DialogWindow4)) return true;
+                settings.NewPassword = "  ";
+                blankRefused = !settings.CanPasswordProtectJWScheduler;
+                settings.NewPassword = "secret";
+                return settings.CanPasswordProtectJWScheduler;
+            };
+            try { settings.PasswordProtect = true; }
+            finally { System.Windows.Window.Answer = null; }
+
+            Assert.True(blankRefused);
+            Assert.True(data.Settings.PasswordProtectProgram);
+            Assert.Equal(EncryptionHelper.Sha256Hex("secret"), data.Settings.ProgramPassword);
         }
 
         [Fact]

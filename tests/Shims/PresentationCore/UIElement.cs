@@ -5,6 +5,8 @@ namespace System.Windows
     {
         /// <summary>No keyboard here: nothing takes the focus.</summary>
         public bool Focus() => false;
+
+        public Visibility Visibility { get; set; }
     }
 }
 

@@ -1,5 +1,5 @@
 // Test-only shim: the grid cell a screen's view model keeps (the away talks screen's selected cell),
-// and the named controls a dialog's constructor reaches (the search dialog's box and grid).
+// and the named controls a dialog's constructor reaches (the search dialog's box and grid, a message's texts).
 namespace System.Windows.Controls
 {
     public abstract class DataGridColumn
@@ -31,6 +31,11 @@ namespace System.Windows.Controls
     }
 
     public class TextBox : FrameworkElement { }
+
+    public class TextBlock : FrameworkElement
+    {
+        public string Text { get; set; }
+    }
 
     public class DataGrid : FrameworkElement { }
 }
