@@ -36,5 +36,26 @@ namespace NWS_Desktop.Tests
             Assert.NotEqual(0, target.MaintenanceTaskCategories[1].ID);
             Assert.Contains("Already Imported: Roof", log);
         }
+
+        // The same export's <path>-Tasks.csv read by another congregation's "import maintenance tasks
+        // from CSV" (ImportMaintenanceTasks): each task comes back with its name, notes, link and
+        // completed dates, under a category of its category's name that the import creates.
+        [Fact]
+        public void Maintenance_tasks_exported_to_CSV_are_imported_with_their_fields_by_another_congregation()
+        {
+            var source = Data("C1");
+            source.MaintenanceTaskCategories.Add(new MaintenanceTaskCategory { ID = 3, Name = "Roof" });
+            source.MaintenanceTasks.Add(new MaintenanceTask { ID = 1, CategoryID = 3, Name = "Check gutters", Description = "Clear the leaves", Link = "https://example.org/gutters", DatesCompleted = new() { new DateTime(2024, 3, 7), new DateTime(2023, 12, 1) } });
+            var target = Data("C2");
+            string path = TempFile("");
+
+            Assert.Equal(string.Empty, Call(new ImportExportViewModel(source, null), "ExportMaintenanceCategoriesAndTasksToCSVExecute",
+                new[] { typeof(string), typeof(string), typeof(string) }, path, "-Categories.csv", "-Tasks.csv"));
+            Call(new ImportExportViewModel(target, null), "ImportMaintenanceTasks", new[] { typeof(string) }, path + "-Tasks.csv");
+
+            var task = Assert.Single(target.MaintenanceTasks);
+            Assert.Equal(("Check gutters", "Clear the leaves", "https://example.org/gutters", "Roof"), (task.Name, task.Description, task.Link, target.MaintenanceTaskCategories.Single(c => c.ID == task.CategoryID).Name));
+            Assert.Equal(new[] { new DateTime(2024, 3, 7), new DateTime(2023, 12, 1) }, task.DatesCompleted);
+        }
     }
 }

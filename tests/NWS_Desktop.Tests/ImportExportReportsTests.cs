@@ -72,26 +72,26 @@ namespace NWS_Desktop.Tests
             Assert.Equal("kari@example.org", target.EmergencyContacts.Single(c => c.Name == "Kari Berg").Email);
         }
 
-        // The neighbour congregations CSV import (BuildNeighborCongregationsCsvLog) and the
-        // maintenance tasks CSV import (ImportMaintenanceTasks) read files whose headers are laid out
-        // as their readers name them; the program's CSV reader keeps headers lowercased, so the
-        // columns are found without regard to case.
+        // One congregation's "export neighbour congregations to CSV" (ExportCongregationsToCsv) read by
+        // another's "import neighbour congregations from CSV" (BuildNeighborCongregationsCsvLog): the
+        // export writes the columns the reader names, so each congregation arrives with its fields and
+        // the circuit of that name.
         [Fact]
-        public void Neighbour_congregations_and_maintenance_tasks_are_read_from_csv_by_their_column_names()
+        public void Neighbour_congregations_exported_to_csv_are_imported_with_their_fields_by_another_congregation()
         {
-            var data = Data("C1");
-            data.Circuits = new System.Collections.ObjectModel.ObservableCollection<Circuit>();
-            string congregations = TempFile(".csv");
-            File.WriteAllLines(congregations, new[] { "Congregation_Name,Circuit_Name,Address,COBE_First_Name,PTC_Email_Address", "North,CA-1,1 Hall Road,Per,ptc@example.org" });
-            Call(new ImportExportViewModel(data, null), "BuildNeighborCongregationsCsvLog", congregations, new Circuit { ID = "1", Name = "CA-1" });
-            var north = Assert.Single(data.PublicSpeakerCongregations);
-            Assert.Equal(("North", "1 Hall Road", "Per", "ptc@example.org"), (north.Name, north.KingdomHallAddress, north.COBEFirstName, north.PTCEmail));
+            var source = Data("C1");
+            source.Circuits = new System.Collections.ObjectModel.ObservableCollection<Circuit> { new Circuit { ID = "7", Name = "CA-1" } };
+            source.PublicSpeakerCongregations.Add(new PublicSpeakerCongregation { ID = "N1", Name = "North", CircuitID = "7", KingdomHallAddress = "1 Hall Road", WeekendMeetingDay = DayOfWeek.Saturday, WeekendMeetingTime = new DateTime(2000, 1, 1, 18, 15, 0), COBEFirstName = "Per", COBEPhone = "555 0102", PTCLastName = "Lund", PTCEmail = "ptc@example.org", Notes = "Parking at the back" });
+            var target = Data("C2");
+            target.Circuits = new System.Collections.ObjectModel.ObservableCollection<Circuit> { new Circuit { ID = "3", Name = "CA-1" } };
+            string file = TempFile(".csv");
 
-            string tasks = TempFile(".csv");
-            File.WriteAllLines(tasks, new[] { "Title,Category,Notes,Link", "Check roof,Building,Look for leaks,https://example.org/roof" });
-            Call(new ImportExportViewModel(data, null), "ImportMaintenanceTasks", tasks);
-            var roof = Assert.Single(data.MaintenanceTasks);
-            Assert.Equal(("Check roof", "Look for leaks", "Building"), (roof.Name, roof.Description, data.MaintenanceTaskCategories.Single(c => c.ID == roof.CategoryID).Name));
+            Assert.Equal(string.Empty, Call(new ImportExportViewModel(source, null), "ExportCongregationsToCsv", file));
+            Call(new ImportExportViewModel(target, null), "BuildNeighborCongregationsCsvLog", file, (Circuit)null);
+
+            var north = target.PublicSpeakerCongregations.Single(c => c.Name == "North");
+            Assert.Equal(("3", "1 Hall Road", DayOfWeek.Saturday, new TimeSpan(18, 15, 0)), (north.CircuitID, north.KingdomHallAddress, north.WeekendMeetingDay, north.WeekendMeetingTime.TimeOfDay));
+            Assert.Equal(("Per", "555 0102", "Lund", "ptc@example.org", "Parking at the back"), (north.COBEFirstName, north.COBEPhone, north.PTCLastName, north.PTCEmail, north.Notes));
         }
     }
 }

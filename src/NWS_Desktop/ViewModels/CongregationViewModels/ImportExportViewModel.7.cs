@@ -67,7 +67,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     , bhde.GetCircuitName(by.CircuitID) // circuit
                     , by.KingdomHallAddress
                     , by.WeekendMeetingDay
-                    , by.WeekendMeetingTime.ToString(@"hh\hmm", CultureInfo.InvariantCulture)
+                    , by.WeekendMeetingTime.ToString("H:mm:ss", CultureInfo.InvariantCulture)
                     , by.COBEFirstName
                     , by.COBELastName
                     , by.COBEPhone
@@ -137,7 +137,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     , bhde.GetCircuitName(by.CircuitID) // circuit
                     , by.KingdomHallAddress
                     , by.WeekendMeetingDay
-                    , by.WeekendMeetingTime.ToString(@"hh\hmm", CultureInfo.InvariantCulture)
+                    , by.WeekendMeetingTime.ToString("H:mm:ss", CultureInfo.InvariantCulture)
                     , by.COBEFirstName
                     , by.COBELastName
                     , by.COBEPhone

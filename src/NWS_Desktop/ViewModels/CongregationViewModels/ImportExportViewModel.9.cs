@@ -328,11 +328,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             var congregationMaintenanceTasksList = bhde.MaintenanceTasksList.Select(id => new
             {
-                CategoryName = bhde.GetCategoryName(id.CategoryID, 0),
-                TaskName = id.Name,
-                TaskDescription = id.Description,
-                TaskLink = id.Link,
-                DatesCompleted = id.DatesCompletedString
+                Title = id.Name,
+                Category = bhde.GetCategoryName(id.CategoryID, 0),
+                Notes = id.Description,
+                Link = id.Link,
+                Date_Completed = string.Join("|", id.DatesCompleted.Select(date => date.ToString("M/d/yy", CultureInfo.InvariantCulture)))
             }).ToList();
 
             try
