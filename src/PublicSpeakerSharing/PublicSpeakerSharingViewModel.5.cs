@@ -1,4 +1,4 @@
-namespace PublicSpeakerSharing
+namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
 {
 	public sealed partial class PublicSpeakerSharingViewModel : global::MicroMvvm.ObservableObject
 	{
@@ -8,7 +8,7 @@ namespace PublicSpeakerSharing
 			{
 				// Only requests this congregation sent itself are considered; a request from any
 				// other congregation never matches, whatever its dates or status.
-				if (a.RequesterCongregationID == this.acze.appContext.Congregation.ID)
+				if (a.RequesterCongregationID == this.Owner._nwsDataObject.Congregation.ID)
 				{
 					// The predicate is built on first use and cached in DateMatcher, so later
 					// calls reuse the same delegate. A request matches only if at least one of its
@@ -67,7 +67,7 @@ namespace PublicSpeakerSharing
 		/// </summary>
 		private async void RefreshCongregationData()
 		{
-			if (!new global::PublicSpeakerSharing.MessageDialog5(string.Concat(this.appContext.ProgramUI.RefreshCongregationsAndSpeakers, global::System.Environment.NewLine, global::System.Environment.NewLine, this.appContext.ProgramUI.AreYouSure), this.appContext.ProgramUI.AppDataAutomaticallyRefreshed) { Owner = global::System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
+			if (!new global::PublicSpeakerSharing.MessageDialog5(string.Concat(this._nwsDataObject.ProgramUI.RefreshCongregationsAndSpeakers, global::System.Environment.NewLine, global::System.Environment.NewLine, this._nwsDataObject.ProgramUI.AreYouSure), this._nwsDataObject.ProgramUI.AppDataAutomaticallyRefreshed) { Owner = global::System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
 			{
 				return;
 			}
@@ -76,28 +76,28 @@ namespace PublicSpeakerSharing
 			this.SharingStatus = global::NWS_Desktop.UI_Objects.Enums.SharingRequestStates.Connecting;
 			// The circuit predicate is cached in a static field on first use and shared by all
 			// later refreshes.
-			global::System.Func<global::NWS_Desktop.Models.Circuit, bool> circuitFilter = global::PublicSpeakerSharing.PublicSpeakerSharingViewModel.DelegateCache.CircuitDisabledFilter;
+			global::System.Func<global::NWS_Desktop.Models.Circuit, bool> circuitFilter = global::NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels.PublicSpeakerSharingViewModel.DelegateCache.CircuitDisabledFilter;
 			if (circuitFilter == null)
 			{
-				circuitFilter = global::PublicSpeakerSharing.PublicSpeakerSharingViewModel.DelegateCache.Instance.IsApprovedCircuitState;
-				global::PublicSpeakerSharing.PublicSpeakerSharingViewModel.DelegateCache.CircuitDisabledFilter = circuitFilter;
+				circuitFilter = global::NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels.PublicSpeakerSharingViewModel.DelegateCache.Instance.IsApprovedCircuitState;
+				global::NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels.PublicSpeakerSharingViewModel.DelegateCache.CircuitDisabledFilter = circuitFilter;
 			}
 			// ToList takes a snapshot first, so the loop does not enumerate CircuitsList live
 			// while the awaited calls run.
-			foreach (global::NWS_Desktop.Models.Circuit circuit in global::System.Linq.Enumerable.ToList<global::NWS_Desktop.Models.Circuit>(global::System.Linq.Enumerable.Where<global::NWS_Desktop.Models.Circuit>(this.appContext.CircuitsList, circuitFilter)))
+			foreach (global::NWS_Desktop.Models.Circuit circuit in global::System.Linq.Enumerable.ToList<global::NWS_Desktop.Models.Circuit>(global::System.Linq.Enumerable.Where<global::NWS_Desktop.Models.Circuit>(this._nwsDataObject.CircuitsList, circuitFilter)))
 			{
-				this.ConnectingMessage = string.Concat(this.appContext.ProgramUI.Connecting, this.appContext.ProgramUI.SPACECHAR, circuit.Name);
+				this.ConnectingMessage = string.Concat(this._nwsDataObject.ProgramUI.Connecting, this._nwsDataObject.ProgramUI.SPACECHAR, circuit.Name);
 				// Each circuit is processed in two steps. The first error stops the whole refresh,
 				// leaving the error message on screen. Circuits after the failing one are not
 				// refreshed, and the timestamp reset and reselection below are skipped.
-				global::System.ValueTuple<global::NWS_Desktop.UI_Objects.Enums.SharingRequestStates, string> result = await this.appContext.PublicSpeakerSharingConnector.acbp(circuit.ID);
+				global::System.ValueTuple<global::NWS_Desktop.UI_Objects.Enums.SharingRequestStates, string> result = await this._nwsDataObject.PublicSpeakerSharingConnector.ApplyCircuitSharingStatusAsync(circuit.ID);
 				this.SharingStatus = result.Item1;
 				this.ErrorMessage = result.Item2;
 				if (this.SharingStatus == global::NWS_Desktop.UI_Objects.Enums.SharingRequestStates.Error)
 				{
 					return;
 				}
-				result = await this.appContext.PublicSpeakerSharingConnector.accd(circuit, true);
+				result = await this._nwsDataObject.PublicSpeakerSharingConnector.SubmitCircuitAsync(circuit, true);
 				this.SharingStatus = result.Item1;
 				this.ErrorMessage = result.Item2;
 				if (this.SharingStatus == global::NWS_Desktop.UI_Objects.Enums.SharingRequestStates.Error)
@@ -107,8 +107,8 @@ namespace PublicSpeakerSharing
 			}
 			// Resetting the timestamp to 0 runs only after every circuit succeeded, so a failed
 			// refresh leaves the old timestamp in place.
-			this.appContext.DataTimestamps.PublicSpeakerSharingCongregationsAndSpeakersTimestamp = 0L;
-			await this.SetCircuitSharingAsync(previousCircuit, true);
+			this._nwsDataObject.DataTimestamps.PublicSpeakerSharingCongregationsAndSpeakersTimestamp = 0L;
+			await this.ConnectToCircuitAndSync(previousCircuit, false);
 		}
 
 		private sealed class DateFilterContext
@@ -137,7 +137,7 @@ namespace PublicSpeakerSharing
 		{
 			public global::System.DateTime Date;
 
-			public global::PublicSpeakerSharing.PublicSpeakerSharingViewModel.RequestIdFilter RequestFilter;
+			public global::NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels.PublicSpeakerSharingViewModel.RequestIdFilter RequestFilter;
 
 			internal bool IsAwayTalkOnDate(global::NWS_Desktop.Models.Assignment a)
 			{
@@ -146,7 +146,7 @@ namespace PublicSpeakerSharing
 					// The away talk must also go to the congregation that sent the currently
 					// selected request. SelectedPublicSpeakerRequest is read at call time, so it
 					// must not be null.
-					return a.OutgoingTalkCongregationID == this.RequestFilter.acyr.SelectedPublicSpeakerRequest.RequesterCongregationID;
+					return a.OutgoingTalkCongregationID == this.RequestFilter.Owner.SelectedPublicSpeakerRequest.RequesterCongregationID;
 				}
 				return false;
 			}
@@ -156,7 +156,7 @@ namespace PublicSpeakerSharing
 		{
 			public global::NWS_Desktop.Models.PublicSpeakerRequestApproval Approval;
 
-			public global::PublicSpeakerSharing.PublicSpeakerSharingViewModel Owner;
+			public global::NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels.PublicSpeakerSharingViewModel Owner;
 
 			public global::System.Func<global::NWS_Desktop.Models.Assignment, bool> AssignmentMatcher;
 
@@ -177,7 +177,7 @@ namespace PublicSpeakerSharing
 		{
 			// An empty string means no scheduled circuit was found. Joining as a guest is refused
 			// further down in that case.
-			string primaryCircuitName = global::System.Linq.Enumerable.FirstOrDefault<global::NWS_Desktop.Models.Circuit>(this.appContext.CircuitsList, this.IsScheduledCircuitMatch)?.Name ?? string.Empty;
+			string primaryCircuitName = global::System.Linq.Enumerable.FirstOrDefault<global::NWS_Desktop.Models.Circuit>(this._nwsDataObject.CircuitsList, this.IsScheduledCircuitMatch)?.Name ?? string.Empty;
 			// At the limit nothing is joined. The user only sees the primary circuit and the other
 			// joined circuits, listed as guests.
 			if (this.MyCircuitsList.Count >= global::NWS_Desktop.UI_Objects.ProgramConstants.MAX_PUBLIC_SPEAKER_SHARING_JOIN_CIRCUITS)
@@ -189,34 +189,34 @@ namespace PublicSpeakerSharing
 				}
 				// Strips the separator left after the last name, so "A, B, " becomes "A, B".
 				guestCircuitNames = guestCircuitNames.TrimEnd(',', ' ');
-				new global::PublicSpeakerSharing.MessageDialog(string.Concat(new string[] { this.appContext.ProgramUI.JoinedMaximumCircuits, global::System.Environment.NewLine, global::System.Environment.NewLine, this.appContext.ProgramUI.PrimaryCircuit, global::StringResolver.GetString(-280916254), primaryCircuitName, global::System.Environment.NewLine, this.appContext.ProgramUI.GuestCircuit, global::StringResolver.GetString(-280916254), guestCircuitNames }), string.Empty) { Owner = global::System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog();
+				new global::PublicSpeakerSharing.MessageDialog(string.Concat(new string[] { this._nwsDataObject.ProgramUI.JoinedMaximumCircuits, global::System.Environment.NewLine, global::System.Environment.NewLine, this._nwsDataObject.ProgramUI.PrimaryCircuit, global::StringResolver.GetString(-280916254), primaryCircuitName, global::System.Environment.NewLine, this._nwsDataObject.ProgramUI.GuestCircuit, global::StringResolver.GetString(-280916254), guestCircuitNames }), string.Empty) { Owner = global::System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog();
 				return;
 			}
 			if (!new global::PublicSpeakerSharing.CircuitTypeDialog { Owner = global::System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
 			{
 				return;
 			}
-			global::PublicSpeakerSharing.PublicSpeakerSharingViewModel.CircuitCongregationFilter congregationFilter = new global::PublicSpeakerSharing.PublicSpeakerSharingViewModel.CircuitCongregationFilter();
+			global::NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels.PublicSpeakerSharingViewModel.CircuitCongregationFilter congregationFilter = new global::NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels.PublicSpeakerSharingViewModel.CircuitCongregationFilter();
 			// Joining as primary moves the congregation's own schedule to the selected circuit.
 			// Joining as guest needs a known primary circuit to exist first.
 			if (this.SelectedCircuitType == global::NWS_Desktop.UI_Objects.Enums.CircuitSharedTypes.Primary)
 			{
-				this.appContext.CongregationSchedule.CircuitID = this.SelectedCircuit.ID;
+				this._nwsDataObject.CongregationSchedule.CircuitID = this.SelectedCircuit.ID;
 			}
 			else if (string.IsNullOrWhiteSpace(primaryCircuitName))
 			{
-				new global::PublicSpeakerSharing.TwoLineMessageWindow(this.appContext.ProgramUI.PublicSpeakerSharingJoinCircuitAsGuestNoCircuitName, this.appContext.ProgramUI.PublicSpeakerSharingCircuitMissing1) { Owner = global::System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog();
+				new global::PublicSpeakerSharing.TwoLineMessageWindow(this._nwsDataObject.ProgramUI.PublicSpeakerSharingJoinCircuitAsGuestNoCircuitName, this._nwsDataObject.ProgramUI.PublicSpeakerSharingCircuitMissing1) { Owner = global::System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog();
 				return;
 			}
 			// If a local circuit with the same name exists, it and all its congregations are moved
 			// to the selected circuit's ID and marked Requested. Otherwise the selected circuit
-			// itself is marked Requested and passed to taa.
-			congregationFilter.circuit = global::System.Linq.Enumerable.FirstOrDefault<global::NWS_Desktop.Models.Circuit>(this.appContext.CircuitsList, this.HasSelectedCircuitName);
+			// itself is marked Requested and passed to AddUpdateCircuit.
+			congregationFilter.circuit = global::System.Linq.Enumerable.FirstOrDefault<global::NWS_Desktop.Models.Circuit>(this._nwsDataObject.CircuitsList, this.HasSelectedCircuitName);
 			if (congregationFilter.circuit != null)
 			{
 				// ToList takes a snapshot because changing CircuitID can change which
 				// congregations IsInCircuit matches during enumeration.
-				foreach (global::NWS_Desktop.Models.PublicSpeakerCongregation congregation in global::System.Linq.Enumerable.ToList<global::NWS_Desktop.Models.PublicSpeakerCongregation>(global::System.Linq.Enumerable.Where<global::NWS_Desktop.Models.PublicSpeakerCongregation>(this.appContext.PublicSpeakerCongregationsList, congregationFilter.IsInCircuit)))
+				foreach (global::NWS_Desktop.Models.PublicSpeakerCongregation congregation in global::System.Linq.Enumerable.ToList<global::NWS_Desktop.Models.PublicSpeakerCongregation>(global::System.Linq.Enumerable.Where<global::NWS_Desktop.Models.PublicSpeakerCongregation>(this._nwsDataObject.PublicSpeakerCongregationsList, congregationFilter.IsInCircuit)))
 				{
 					congregation.CircuitID = this.SelectedCircuit.ID;
 				}
@@ -226,10 +226,10 @@ namespace PublicSpeakerSharing
 			else
 			{
 				this.SelectedCircuit.Status = global::NWS_Desktop.UI_Objects.Enums.CircuitSharedCongregationStatuses.Requested;
-				this.appContext.taa(this.SelectedCircuit, false);
+				this._nwsDataObject.AddUpdateCircuit(this.SelectedCircuit, false);
 			}
 			this.SharingStatus = global::NWS_Desktop.UI_Objects.Enums.SharingRequestStates.Connecting;
-			global::System.ValueTuple<global::NWS_Desktop.UI_Objects.Enums.SharingRequestStates, string> result = await this.appContext.PublicSpeakerSharingConnector.acce(this.SelectedCircuit.ID, true, false, false);
+			global::System.ValueTuple<global::NWS_Desktop.UI_Objects.Enums.SharingRequestStates, string> result = await this._nwsDataObject.PublicSpeakerSharingConnector.SyncMyCongregationPublic(this.SelectedCircuit.ID);
 			this.SharingStatus = result.Item1;
 			this.ErrorMessage = result.Item2;
 			// The circuit status is fetched only after the join call succeeds. On error, the error
@@ -237,7 +237,7 @@ namespace PublicSpeakerSharing
 			if (this.SharingStatus != global::NWS_Desktop.UI_Objects.Enums.SharingRequestStates.Error)
 			{
 				this.SharingStatus = global::NWS_Desktop.UI_Objects.Enums.SharingRequestStates.Connecting;
-				result = await this.GetCircuitStatusAsync(this.SelectedCircuit);
+				result = await this.GetSelectedCircuitPublicCongregationsList(this.SelectedCircuit);
 				this.SharingStatus = result.Item1;
 				this.ErrorMessage = result.Item2;
 			}
@@ -281,11 +281,11 @@ namespace PublicSpeakerSharing
 
 			internal bool IsSpecialGroupMeeting(global::NWS_Desktop.Models.WeekendMeetingSchedule a)
 			{
-				global::PublicSpeakerSharing.PublicSpeakerSharingViewModel.MeetingDateFilter dateFilter = new global::PublicSpeakerSharing.PublicSpeakerSharingViewModel.MeetingDateFilter();
-				dateFilter.addu = a;
+				global::NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels.PublicSpeakerSharingViewModel.MeetingDateFilter dateFilter = new global::NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels.PublicSpeakerSharingViewModel.MeetingDateFilter();
+				dateFilter.Schedule = a;
 				// A schedule row passes only if it is a special meeting (group -2) and some
 				// approval in Approvals falls on its date.
-				return dateFilter.addu.LanguageGroupID == -2 && global::System.Linq.Enumerable.Any<global::NWS_Desktop.Models.PublicSpeakerRequestApproval>(this.Approvals, dateFilter.IsOnMeetingDate);
+				return dateFilter.Schedule.LanguageGroupID == -2 && global::System.Linq.Enumerable.Any<global::NWS_Desktop.Models.PublicSpeakerRequestApproval>(this.Approvals, dateFilter.IsOnMeetingDate);
 			}
 		}
 
@@ -295,9 +295,9 @@ namespace PublicSpeakerSharing
 
 			internal bool IsOutlineAssignment(global::NWS_Desktop.Models.Assignment a)
 			{
-				// Only Watchtower article leader assignments that carry this outline's number
+				// Only public talk assignments that carry this outline's number
 				// count.
-				return a.Type == global::NWS_Desktop.UI_Objects.Enums.AssignmentTypes.WatchtowerArticleLeader && a.OutlineNumber == this.Outline.Number;
+				return a.Type == global::NWS_Desktop.UI_Objects.Enums.AssignmentTypes.PublicTalk && a.OutlineNumber == this.Outline.Number;
 			}
 		}
 
@@ -305,7 +305,7 @@ namespace PublicSpeakerSharing
 		{
 			public global::NWS_Desktop.Models.PublicSpeakerRequestApproval Approval;
 
-			public global::PublicSpeakerSharing.PublicSpeakerSharingViewModel Owner;
+			public global::NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels.PublicSpeakerSharingViewModel Owner;
 
 			public global::System.Func<global::NWS_Desktop.Models.Assignment, bool> AssignmentMatcher;
 

@@ -575,6 +575,6 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
             }
         }
 
-        public ICommand RefreshCongregationAndSpeakersData { get { return new RelayCommand(RefreshCongregationAndSpeakersDataExecuteAsync, CanRefreshCongregationAndSpeakersDataExecute); } }
+        public ICommand RefreshCongregationAndSpeakersData { get { return new RelayCommand(RefreshCongregationData, CanRefreshCongregationAndSpeakersDataExecute); } }
     }
 }

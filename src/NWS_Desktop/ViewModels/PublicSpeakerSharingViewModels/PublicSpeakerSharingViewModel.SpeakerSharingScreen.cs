@@ -185,9 +185,5 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
         {
             return SelectedCircuit != null && SelectedCircuit.Status == CircuitSharedCongregationStatuses.Approved && SharingStatus != SharingRequestStates.NotEnabled;
         }
-        private async void RefreshCongregationAndSpeakersDataExecuteAsync()
-        {
-            await ConnectToCircuitAndSync(SelectedCircuit, false);
-        }
     }
 }
