@@ -149,39 +149,39 @@ namespace NWS_Desktop.ViewModels.AppViewModels
             // Congregation Duties
             if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsCongregationObjectAppDataType(x.Type)))
             {
-                bool updateCongregation = appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.Congregation);
-                bool updateInformationBoard = appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.InformationBoard);
-                bool updateCongregationEvents = appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.CongregationEvent);
+                bool updateCongregation = appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.Congregation));
+                bool updateInformationBoard = appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.InformationBoard));
+                bool updateCongregationEvents = appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.CongregationEvent));
 
                 List<(DateTime, int)> updatedMidweekMeetingSchedulesAssignments = new List<(DateTime, int)>();
-                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.MidweekMeetingScheduleAssignments))
+                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.MidweekMeetingScheduleAssignments)))
                 {
                     updatedMidweekMeetingSchedulesAssignments = _nwsDataObject.MidweekMeetingScheduleAssignmentsSendToAppDates.ToList();
                 }
 
                 List<(DateTime, int)> updatedMidweekMeetingSchedulesDuties = new List<(DateTime, int)>();
-                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.MidweekMeetingScheduleDuties))
+                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.MidweekMeetingScheduleDuties)))
                 {
                     updatedMidweekMeetingSchedulesDuties = _nwsDataObject.MidweekMeetingScheduleDutiesSendToAppDates.ToList();
                 }
 
                 List<(DateTime, int)> updatedWeekendMeetingSchedulesAssignments = new List<(DateTime, int)>();
-                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.WeekendMeetingScheduleAssignments))
+                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.WeekendMeetingScheduleAssignments)))
                 {
                     updatedWeekendMeetingSchedulesAssignments = _nwsDataObject.WeekendMeetingScheduleAssignmentsSendToAppDates.ToList();
                 }
 
                 List<(DateTime, int)> updatedWeekendMeetingSchedulesDuties = new List<(DateTime, int)>();
-                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.WeekendMeetingScheduleDuties))
+                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.WeekendMeetingScheduleDuties)))
                 {
                     updatedWeekendMeetingSchedulesDuties = _nwsDataObject.WeekendMeetingScheduleDutiesSendToAppDates.ToList();
                 }
 
-                bool updateFieldServiceSchedules = appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.FieldServiceSchedule);
-                bool updatePublicWitnessingSchedule = appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.PublicWitnessingSchedule);
+                bool updateFieldServiceSchedules = appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.FieldServiceSchedule));
+                bool updatePublicWitnessingSchedule = appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.PublicWitnessingSchedule));
 
                 List<Duty> congregationDutiesToUpdate = new List<Duty>();
-                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.CongregationDuty))
+                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.CongregationDuty)))
                 {
                     congregationDutiesToUpdate = _nwsDataObject.Duties.Where(x => x.SendToApp && x.AssignTo == AssignToTypes.MyCongregation).ToList();
                 }
@@ -322,7 +322,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
             // Person Authentication
             if (_nwsDataObject.AppConnector.AppStatus != AppStatus.Error)
             {
-                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.PersonAuthentication))
+                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.PersonAuthentication)))
                 {
                     // Zero and negative IDs are dropped. Any ID that is in both lists is removed
                     // from the update list, so a delete always wins over an update for the same
@@ -389,7 +389,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
                 List<Assignment> assignmentsToUpdate = new List<Assignment>();
                 List<Duty> congregationDutiesToUpdate = new List<Duty>();
 
-                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.Person))
+                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.Person)))
                 {
                     // SendToApp persons split by IsAppPerson: those still on the app are updated,
                     // and the rest are sent as deletions.
@@ -397,17 +397,17 @@ namespace NWS_Desktop.ViewModels.AppViewModels
                     personsToDelete = _nwsDataObject.Persons.Where(x => x.SendToApp && !x.IsAppPerson).ToList();
                 }
 
-                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.CLMAssignment))
+                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.CLMAssignment)))
                 {
                     cLMAssignmentsToUpdate = _nwsDataObject.CLMAssignments.Where(x => x.SendToApp).ToList();
                 }
 
-                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.Assignment))
+                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.Assignment)))
                 {
                     assignmentsToUpdate = _nwsDataObject.Assignments.Where(x => x.SendToApp).ToList();
                 }
 
-                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.Duty))
+                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.Duty)))
                 {
                     // Only duties not assigned to MyCongregation go here. MyCongregation duties
                     // are sent with the congregation object above, so the two sets never overlap.
@@ -571,7 +571,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
                 // Publishers are sent only when they are selected and also flagged by
                 // PublishersSendToApp. The AppShowPublisherInformation setting decides between
                 // uploading the publishers object and removing it from the app.
-                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.Publishers) && _nwsDataObject.PublishersSendToApp)
+                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.Publishers)) && _nwsDataObject.PublishersSendToApp)
                 {
                     if (_nwsDataObject.CongregationApp.AppShowPublisherInformation)
                     {
@@ -591,9 +591,9 @@ namespace NWS_Desktop.ViewModels.AppViewModels
             }
 
             // Public Witnessing Reservations
-            if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.PublicWitnessingReservation))
+            if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.PublicWitnessingReservation)))
             {
-                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.PublicWitnessingReservation))
+                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.PublicWitnessingReservation)))
                 {
                     // When public witnessing is turned off for the app, reservations are removed
                     // there instead of updated. Either way the result is logged the same.
@@ -617,7 +617,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
             // Territories
             if (_nwsDataObject.AppConnector.AppStatus != AppStatus.Error)
             {
-                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.Territory))
+                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.Territory)))
                 {
                     // The territories sent are those open for self-assignment or those with an
                     // assigned date. All other territories are left out of the payload.
@@ -640,7 +640,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
                             string log = "";
                             foreach (Territory territory in territoriesAssignedList)
                             {
-                                log += " - " + _nwsDataObject.GetTerritoryCodeAndName(territory: territory) + Environment.NewLine;
+                                log += " - " + _nwsDataObject.GetTerritoryCodeAndName(territoryID: territory.ID, territory: territory) + Environment.NewLine;
                             }
 
                             appDataLogs.Add(DataLogCreator.CreateAppDataLog(_nwsDataObject, log, AppDataSentLogCategories.Territories));
@@ -653,7 +653,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
             // Territory Addresses
             if (_nwsDataObject.AppConnector.AppStatus != AppStatus.Error)
             {
-                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && x.Type == AppDataToSendTypes.TerritoryAddress))
+                if (appDataToSendSummary.Any(x => x.Count > 0 && x.IsSelected && HelperMethods.IsAppDataToSendType(x.Type, AppDataToSendTypes.TerritoryAddress)))
                 {
                     IEnumerable<int> territoriesWithAddress = _nwsDataObject.TerritoryAddresses.Where(address => address.SendToApp).Select(address => address.TerritoryID);
                     IEnumerable<int> territoriesWithApartment = _nwsDataObject.TerritoryAddressApartments.Where(apartment => apartment.SendToApp).Select(apartment => apartment.TerritoryID);
@@ -683,7 +683,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
             {
                 if (appDataLogs.Count > 0)
                 {
-                    await _nwsDataObject.AppConnector.SendAppDataLogs(appDataLogs, AppLogCategories.Sent);
+                    await _nwsDataObject.AppConnector.SendAppDataLogs(appDataLogs, PublicSpeakerSharing.AppLogCategories.Synced);
                 }
 
                 await SendNotifications();
@@ -694,7 +694,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
 
         private void RefreshAppDataToSendSummaryExecuteAsync()
         {
-            _nwsDataObject.CreateAppDataToSendSummary();
+            _nwsDataObject.BuildDataToSend();
         }
 
         public ICommand ClearAppData { get { return new RelayCommand(ClearAppDataExecuteAsync, CanClearAppDataExecute); } }
@@ -714,11 +714,11 @@ namespace NWS_Desktop.ViewModels.AppViewModels
 
             if (result == true)
             {
-                // ToList copies the rows first, because ClearAppDataToSend may change the summary
+                // ToList copies the rows first, because ResetSendToAppFlags may change the summary
                 // while the loop runs.
                 foreach (AppDataToSend appDataToSend in _nwsDataObject.AppDataToSendSummary.Where(x => x.Count > 0 && x.IsSelected).ToList())
                 {
-                    _nwsDataObject.ClearAppDataToSend(appDataToSend.Type);
+                    _nwsDataObject.ResetSendToAppFlags(appDataToSend.Type, false, true);
                 }
             }
         }
@@ -784,7 +784,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
 
                 string deviceTokensString = string.Join(",", deviceTokens);
 
-                dynamic notificationResult = await _nwsDataObject.AppConnector.SendNotifications(notification, deviceTokensString);
+                dynamic notificationResult = await _nwsDataObject.AppConnector.SendNotifications(_nwsDataObject.Settings.AppServerID, notification, deviceTokensString);
 
                 // If the connector leaves Connected, no results are recorded for this group. Those
                 // entries keep an empty Result and still count in NotificationsToSendCount.
