@@ -519,6 +519,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 {
                     WeekendMeetingSchedule weekendMeetingSchedule = new WeekendMeetingSchedule()
                     {
+                        ID = date.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture) + "-" + group.ID,
                         Date = date.Date,
                         ExpiryDate = date.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_WEEKEND_SCHEDULE),
                         LanguageGroupID = group.ID

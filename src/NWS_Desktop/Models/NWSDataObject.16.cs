@@ -460,6 +460,7 @@ using NWS_Desktop.Models;
                     {
                         var weekendMeetingSchedule = new WeekendMeetingSchedule
                         {
+                            ID = date.ToString("yyyyMMdd", CultureInfo.InvariantCulture) + "-" + languageGroup.ID.ToString(),
                             Date = date.Date,
                             ExpiryDate = date.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_WEEKEND_SCHEDULE),
                             LanguageGroupID = languageGroup.ID,
