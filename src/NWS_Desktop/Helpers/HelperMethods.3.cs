@@ -60,9 +60,8 @@ namespace NWS_Desktop.Helpers
                 };
             }
 
-            // Every later date comparison uses this meeting date and time, not the Saturday passed
-            // in. Assignments, requests, away periods and future talks must store the same
-            // DateTime, including its time, to match with ==.
+            // Requests, away periods and future talks are compared with this meeting date and
+            // time; assignments are stored on the Saturday passed in and matched by its date.
             DateTime congregationMeetingTime = SaturdayDateToCongregationWeekendMeetingDateTime(date, _nwsDataObject, null, speakerCongregation, 0, true);
 
             // Checks if speaker is congregation event (ie: assembly, convention, memorial)
@@ -86,7 +85,7 @@ namespace NWS_Desktop.Helpers
                     // The checks below run in order, and each match overwrites the previous one.
                     // So for a local speaker an away talk beats a local talk, and an away period
                     // beats both. The existingAssignment kept is still the last talk that matched.
-                    var assignmentLocal = _nwsDataObject.AssignmentsList.FirstOrDefault(x => x.Date == congregationMeetingTime
+                    var assignmentLocal = _nwsDataObject.AssignmentsList.FirstOrDefault(x => x.Date.Date == date.Date
                                                                                 && x.Type == AssignmentTypes.LocalPublicTalk && x.UserID == person.ID && x.PublicSpeakerCongregationID == person.CongregationID);
 
                     if (assignmentLocal != null)
@@ -103,7 +102,7 @@ namespace NWS_Desktop.Helpers
                     }
 
                     // An away talk is always given by a speaker of this congregation.
-                    var assignmentAway = _nwsDataObject.AssignmentsList.FirstOrDefault(x => x.Date == congregationMeetingTime
+                    var assignmentAway = _nwsDataObject.AssignmentsList.FirstOrDefault(x => x.Date.Date == date.Date
                                                                                 && x.Type == AssignmentTypes.AwayPublicTalk
                                                                                 && x.UserID == person.ID);
 
@@ -160,7 +159,7 @@ namespace NWS_Desktop.Helpers
                     // Check maximum away speakers per week
                     if (person.CongregationID == _nwsDataObject.Congregation.ID && _nwsDataObject.Settings.MaximumAwaySpeakersPerWeek > 0)
                     {
-                        var existingAwayTalks = _nwsDataObject.AssignmentsList.Count(x => x.Date == congregationMeetingTime
+                        var existingAwayTalks = _nwsDataObject.AssignmentsList.Count(x => x.Date.Date == date.Date
                                                                                         && x.Type == AssignmentTypes.AwayPublicTalk);
 
                         // The limit is reached, not just exceeded. Example: with a maximum of 2
