@@ -5,14 +5,15 @@ using Newtonsoft.Json;
 public sealed class NullableDateTimeConverter : JsonConverter<DateTime?>
 {
     /// <summary>
-    /// Dates are written as date-only "yyyy-MM-dd" text in the invariant culture, so any time part
-    /// is dropped and output does not depend on the machine's locale.
+    /// Dates are written as "yyyy-MM-dd" text in the invariant culture, with "THH:mm:ss" added
+    /// where there is a time part, so output does not depend on the machine's locale and a time
+    /// (a witnessing shift's start and end) reads back.
     /// </summary>
     public override void WriteJson(JsonWriter writer, DateTime? value, JsonSerializer serializer)
     {
         if (value == null) { writer.WriteNull(); return; }
         var dt = DateTime.SpecifyKind(value.Value, DateTimeKind.Unspecified);
-        var date = dt.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+        var date = dt.ToString(dt.TimeOfDay == TimeSpan.Zero ? "yyyy-MM-dd" : "yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
         writer.WriteValue(date);
     }
 
