@@ -430,9 +430,9 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     }
 
     /// <summary>
-    /// Hides only events of type Other. Every lookup and week search below builds on this list.
+    /// Hides only deleted events. Every lookup and week search below builds on this list.
     /// </summary>
-    public List<CongregationEvent> CongregationEventsList => CongregationEvents.Where(e => e.Type != EventTypes.Other).ToList();
+    public List<CongregationEvent> CongregationEventsList => CongregationEvents.Where(e => !e.Deleted).ToList();
 
     public (bool, string) LoadEvents(bool p_IsSilentCheck)
     {

@@ -204,7 +204,7 @@ namespace PublicSpeakerSharing
                         }
                         // The name is replaced only if it is blank or still the default label of
                         // the previous type, so a name the user typed is kept.
-                        if (string.IsNullOrWhiteSpace(SelectedCongregationEvent.Name) || SelectedCongregationEvent.Name == UiLabelResolver.GetEventTypeLabel(MainWindowVM.CongregationLanguageUI,SelectedCongregationEvent.Type))
+                        if (string.IsNullOrWhiteSpace(SelectedCongregationEvent.Name) || SelectedCongregationEvent.Name == UiLabelResolver.GetEventTypeLabel(MainWindowVM.CongregationLanguageUI,oldEventType))
                         {
                             SelectedCongregationEvent.Name = UiLabelResolver.GetEventTypeLabel(MainWindowVM.CongregationLanguageUI,HelperMethods.IndexToEventType(CongregationEventTypeIndex));
                         }

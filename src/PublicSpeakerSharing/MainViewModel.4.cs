@@ -822,6 +822,8 @@ namespace PublicSpeakerSharing
         {
             CongregationOverviewViewModel.RefreshAll();
             SelectedCongregationViewModel = CongregationOverviewViewModel;
+            SelectedMainView = MainViews.CongregationView;
+            SelectedViewModel = CongregationViewModel;
             // The choice is saved in settings so that SelectCongregationView reopens the same
             // sub-view next time.
             NWSDataObject.Settings.SelectedCongregationView = CongregationViews.Overview;
@@ -834,6 +836,8 @@ namespace PublicSpeakerSharing
         {
             CongregationCalendarViewModel.RebuildCalendarEvents();
             SelectedCongregationViewModel = CongregationCalendarViewModel;
+            SelectedMainView = MainViews.CongregationView;
+            SelectedViewModel = CongregationViewModel;
             NWSDataObject.Settings.SelectedCongregationView = CongregationViews.Calendar;
         }, () => SelectedViewModel != null && SelectedViewModel != WelcomeViewModel && SelectedViewModel != GettingStartedViewModel && HelperMethods.IsValidCongregationId(NWSDataObject?.Congregation?.ID));
 
