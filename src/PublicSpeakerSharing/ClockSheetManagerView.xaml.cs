@@ -83,7 +83,7 @@ namespace PublicSpeakerSharing
                     {
                         SelectedRecentTypeIndex = 0;
 
-                        // The chosen kinds of parts are cleared from this week on first, so the
+                        // The chosen kinds of parts are cleared from this week first, so the
                         // people picked below are not held back by the parts being replaced.
                         await LoadWeekAsync(
                             selectedCLMSchedule.Date,

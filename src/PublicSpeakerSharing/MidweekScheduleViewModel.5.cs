@@ -101,15 +101,16 @@ namespace PublicSpeakerSharing
 
             internal bool IsOnOrAfterFromDate(NWS_Desktop.Models.CLMAssignment a)
             {
-                // Dates are compared without their time part, so an assignment later on the start
-                // day still matches. With no language group selected, the assignment's
-                // LanguageGroupID is compared against -2.
-                return a.Date.Date >= FromDate.Date && a.LanguageGroupID == (Owner.SelectedLanguageGroup?.ID ?? (-2));
+                // Only the week auto-assign fills, from its start day for seven days: dates are
+                // compared without their time part, so an assignment later on the start day still
+                // matches. With no language group selected, the assignment's LanguageGroupID is
+                // compared against -2.
+                return a.Date.Date >= FromDate.Date && a.Date.Date < FromDate.Date.AddDays(7) && a.LanguageGroupID == (Owner.SelectedLanguageGroup?.ID ?? (-2));
             }
 
             internal bool IsOnOrAfterFromDateAny(NWS_Desktop.Models.CLMAssignment a)
             {
-                return a.Date.Date >= FromDate.Date && a.LanguageGroupID == (Owner.SelectedLanguageGroup?.ID ?? (-2));
+                return a.Date.Date >= FromDate.Date && a.Date.Date < FromDate.Date.AddDays(7) && a.LanguageGroupID == (Owner.SelectedLanguageGroup?.ID ?? (-2));
             }
         }
     }
