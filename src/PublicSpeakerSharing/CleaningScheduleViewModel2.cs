@@ -414,7 +414,7 @@ namespace PublicSpeakerSharing
 
         /// <summary>
         /// Rebuilds the cleaning schedule rows: one per week, keyed by its Saturday, from four weeks
-        /// before the current week to 26 weeks after it.
+        /// before the current week to 26 weeks after it. Each row's summary names who cleans.
         /// </summary>
         public void SetCleaningSchedule()
         {
@@ -422,7 +422,8 @@ namespace PublicSpeakerSharing
             var rows = new ObservableCollection<EventInfo>();
             for (int week = 0; week < 30; week++, saturday = saturday.AddDays(7))
             {
-                rows.Add(new EventInfo { Date = saturday, DisplayDate = GetDateTimeDescription(saturday, true) });
+                var date = saturday;
+                rows.Add(new EventInfo { Date = date, DisplayDate = GetDateTimeDescription(date, true), Summary = string.Join(", ", _vm.DutiesList.Where(d => d.Date.Date == date && HelperMethods.IsCleaningDuty(d.Type)).OrderBy(d => d.Type).Select(_vm.GetDutyUserName)) });
             }
             CleaningSchedule = rows;
         }

@@ -254,7 +254,7 @@ namespace PublicSpeakerSharing
 
         /// <summary>
         /// Every duty of this type on this date is deleted first, which also removes any
-        /// duplicates. A new duty is saved only when a person is given, so passing null clears the
+        /// duplicates. A new duty, with the person's name, is saved only when a person is given, so passing null clears the
         /// part.
         /// </summary>
         private void SetDutyAssigment(DateTime date, DutyTypes dutyType, Person person)
@@ -269,7 +269,7 @@ namespace PublicSpeakerSharing
 
             if (person != null)
             {
-                NWSSettings.SaveDuty(new Duty { ID = NWSSettings.GenerateUniqueDutyId(), Date = dt, Type = dty, UserID = person.ID }, false);
+                NWSSettings.SaveDuty(new Duty { ID = NWSSettings.GenerateUniqueDutyId(), Date = dt, Type = dty, UserID = person.ID, UserName = person.DisplayName }, false);
             }
         }
 
@@ -304,6 +304,8 @@ namespace PublicSpeakerSharing
         {
             SetDutiesSchedule();
             SelectDutiesForToday();
+            // The index may not change, so the selected row's parts are read again here.
+            LoadSelectedDisplayDuties();
         }
 
         /// <summary>
