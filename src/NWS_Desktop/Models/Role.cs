@@ -38,7 +38,9 @@ namespace NWS_Desktop.Models
         }
 
         public bool Memorial { get; set; }
-        public string Name { get; set; }
+        private string name;
+        /// <summary>Renaming raises a change, so the data object stores and shares the new name.</summary>
+        public string Name { get => name; set { if (name != value) { name = value; RaisePropertyChanged(nameof(Name)); } } }
         public string Notes { get; set; }
         public int Order { get; set; }
         public int Positions { get; set; }

@@ -44,7 +44,9 @@ namespace NWS_Desktop.Models
         public ScheduleFrequency Frequency { get; set; }
         public int? MonthlyWeekOccurrence { get; set; }
         public DayOfWeek? MonthlyWeekday { get; set; }
-        public string Name { get; set; }
+        private string name;
+        /// <summary>Renaming raises a change, so the data object stores and shares the new name.</summary>
+        public string Name { get => name; set { if (name != value) { name = value; RaisePropertyChanged(nameof(Name)); } } }
         public List<DateTime> SelectedDates { get; set; } = new List<DateTime>();
         public bool SendToApp { get; set; }
         public DateTime? StartDate { get; set; }
