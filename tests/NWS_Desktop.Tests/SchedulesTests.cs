@@ -1,0 +1,175 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
+using PublicSpeakerSharing;
+using Xunit;
+
+namespace NWS_Desktop.Tests
+{
+    // Weekend weeks, away talks, witnessing shifts, events, midweek auto-assign and duties, each
+    // from its screen's command to what the data object holds or its file reads back.
+    public class SchedulesTests : IDisposable
+    {
+        public void Dispose() => System.Windows.Window.Answer = null;
+
+        // Registered behind the licence gate by the test's own call, as SchedulesEventsTerritoriesTests does.
+        private static CongregationDataViewModel Data()
+        {
+            var data = new CongregationDataViewModel();
+            data.Congregation.ID = "C1";
+            data.Config = new AppConfigurationData { LOCAL_DATA_ENTROPY = "entropy" };
+            data.ProgramUI = new ProgramUI { AddUpdate = "Add/Update", Delete = "Delete", Pending = "Pending", Available = "Available", Unavailable = "Unavailable" };
+            data.ProgramLanguageOutlines = new() { new Outline { Number = 12, Title = "Love" } };
+            typeof(CongregationDataViewModel).GetField("ViewState", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(data, new LicenseState(data));
+            data.RegistrationProcessor.RegistrationType = RegistrationKind.Congregation_Gold_YearlyFee;
+            data.RegistrationProcessor.RegistrationExpiryDate = DateTime.Now.AddDays(30);
+            var access = new UserAccess { IsCongregationAdministrator = true };
+            access.LoadRecommendedUserAccess(Roles.Secretary);
+            data.UserAccess = access;
+            // As the persons screen makes them: in this congregation.
+            data.SavePerson(new Person { ID = 1, CongregationID = "C1", FirstName = "Anna", LastName = "Berg", Privilege = Privilege.PUB }, false, false);
+            data.SavePerson(new Person { ID = 2, CongregationID = "C1", FirstName = "Carl", LastName = "Dahl", Privilege = Privilege.E, Gender = Gender.Male }, false, false);
+            return data;
+        }
+
+        [Fact]
+        public async Task Weekend_weeks_made_at_the_start_each_keep_their_local_talk()
+        {
+            var data = Data();
+            data.Settings.FutureMonthsToShowOnSchedule = 2;
+            // What the start's maintenance runs.
+            data.AddNewWeekendMeetingSchedules();
+            var screen = new PublicTalkScheduleViewModel(data);
+            typeof(PublicTalkScheduleViewModel).GetMethod("LoadDisplayWeekendScheduleList", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(screen, null);
+            var next = screen.PublicTalkIncomingSchedule.ToList().FindIndex(w => w.Date > DateTime.Today);
+            foreach (var (week, speaker) in new[] { (next, "Eric Falk"), (next + 1, "Gus Holm") })
+            {
+                screen.SelectedDisplayWeekendScheduleIndex = week;
+                screen.RefreshPublicTalkHistory();
+                screen.VisitingSpeakerName = speaker;
+                screen.SelectedOutline = screen.CongregationPublicTalkHistory.First();
+                screen.SelectPublicTalkPersonOKButton.Execute(null);
+            }
+
+            Assert.True(await data.SaveAsync());
+            var talks = data.FileReader.LoadAssignments(ProgramConstants.MY_DATA_FOLDER, false).Where(a => a.Type == AssignmentTypes.LocalPublicTalk).OrderBy(a => a.Date).ToList();
+            Assert.Equal(new[] { "Eric Falk", "Gus Holm" }, talks.Select(a => a.VisitingSpeakerName));
+            var weeks = data.FileReader.LoadWeekendMeetingSchedules(ProgramConstants.MY_DATA_FOLDER, false);
+            Assert.All(talks, t => Assert.Single(weeks, w => w.Date == t.Date));
+        }
+
+        [Fact]
+        public void Away_talk_shows_in_the_away_grid()
+        {
+            var data = Data();
+            data.Persons[1].UseForPublicTalksAway = true;
+            data.Persons[1].PublicTalksCanGive = "12";
+            data.AddOrUpdatePublicSpeakerCongregation(new PublicSpeakerCongregation { ID = "C2", Name = "Hillside", CircuitID = "CI1" }, false);
+            var screen = new AwayPublicSpeakersViewModel(data) { SelectedCircuitID = "CI1" };
+            screen.RefreshAwaySchedule();
+            var week = screen.PublicTalkAwaySchedule.First(w => w.Date > DateTime.Today);
+            screen.SelectedDisplayAwayPublicTalks = week;
+            screen.SelectedPublicSpeaker = data.Persons[1];
+            System.Windows.Window.Answer = dialog =>
+            {
+                screen.SelectedPublicSpeakerCongregation = screen.PublicSpeakerCongregations.Single(c => c.ID == "C2");
+                screen.SelectedOutline = screen.PersonPublicTalks.Single();
+                return true;
+            };
+
+            screen.AssignTalk.Execute(null);
+
+            // The grid's first column is the Pending entry; the speaker's is the second.
+            var row = screen.PublicTalkAwaySchedule.Single(w => w.Date == week.Date);
+            Assert.Equal(("Hillside - 12", PublicTalkOutlineAvailabilityTypes.ExistingAwayTalkThisWeekend), (row.Speaker2AssignmentText, row.Speaker2Availability));
+        }
+
+        [Fact]
+        public async Task Witnessing_shift_reads_back_its_times()
+        {
+            var data = Data();
+            var screen = new PublicWitnessingScheduleViewModel(data);
+            screen.NewPublicWitnessingLocation.Execute(null);
+            screen.AddPublicWitnessingShift.Execute(null);
+
+            screen.SelectedPublicWitnessingShiftStartTime = DateTime.Today.AddHours(9);
+
+            Assert.True(await data.SaveAsync());
+            var shift = Assert.Single(Assert.Single(data.FileReader.LoadPublicWitnessingLocations(ProgramConstants.MY_DATA_FOLDER, false)).PublicWitnessingShifts);
+            Assert.Equal((TimeSpan.FromHours(9), TimeSpan.FromHours(10)), (shift.StartTime.Value.TimeOfDay, shift.EndTime.Value.TimeOfDay));
+        }
+
+        [Fact]
+        public void Other_event_is_listed_under_its_own_name_and_a_deleted_one_is_not()
+        {
+            var data = Data();
+            data.CongregationLanguageUI = new ProgramUI { CircuitAssembly = "Circuit assembly", EventName = "Event" };
+            var screen = new CongregationEventViewModel(data);
+            screen.NewCongregationEvent.Execute(null);
+            var other = screen.SelectedCongregationEvent;
+            screen.CongregationEventTypeIndex = HelperMethods.EventTypeToIndex(EventTypes.Other);
+            screen.NewCongregationEvent.Execute(null);
+            var deleted = screen.SelectedCongregationEvent;
+            System.Windows.Window.Answer = dialog => true;
+
+            screen.DeleteCongregationEvent.Execute(null);
+
+            Assert.Equal(new[] { other }, screen.CongregationEventsOrdered);
+            Assert.Equal((EventTypes.Other, "(Event)"), (other.Type, other.Name));
+            Assert.True(deleted.Deleted);
+        }
+
+        [Fact]
+        public async Task Midweek_auto_assign_keeps_a_later_weeks_chairman()
+        {
+            var data = Data();
+            var monday = new DateTime(2026, 12, 7);
+            data.CLMSchedules.Add(new CLMSchedule { Date = monday, LanguageGroupID = -2 });
+            data.CLMSchedules.Add(new CLMSchedule { Date = monday.AddDays(7), LanguageGroupID = -2 });
+            data.AddUpdateCLMAssignment(new CLMAssignment { ID = 6, Date = monday, PartType = PartTypes.Chairman, School = 1, PersonID = 1, LanguageGroupID = -2 }, false);
+            data.AddUpdateCLMAssignment(new CLMAssignment { ID = 7, Date = monday.AddDays(7), PartType = PartTypes.Chairman, School = 1, PersonID = 2, LanguageGroupID = -2 }, false);
+            var screen = (MidweekScheduleViewModel)RuntimeHelpers.GetUninitializedObject(typeof(MidweekScheduleViewModel));
+            typeof(MidweekScheduleViewModel).GetField("appContext", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(screen, data);
+            typeof(MidweekScheduleViewModel).GetField("selectedWeek", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(screen, monday);
+            // The options dialog: the chairman part only.
+            var dialogs = new System.Collections.Generic.List<string>();
+            System.Windows.Window.Answer = dialog => { dialogs.Add(dialog.GetType().Name); screen.AutoAssignChairman = true; return true; };
+
+            screen.AutoAssign.Execute(null);
+            await Task.Yield();
+
+            Assert.Equal(new[] { nameof(SingleButtonDialog) }, dialogs);
+            // The week auto-assigned has its chairman cleared to be filled again; the later week keeps his.
+            Assert.DoesNotContain(data.CLMAssignmentsList, a => a.ID == 6);
+            var kept = Assert.Single(data.CLMAssignmentsList, a => a.Date == monday.AddDays(7));
+            Assert.Equal((7, 2), (kept.ID, kept.PersonID));
+        }
+
+        [Fact]
+        public void Two_person_duty_is_shown_with_its_names_after_the_dialog()
+        {
+            var data = Data();
+            data.Persons[0].UseForDuty1 = data.Persons[1].UseForDuty1 = true;
+            var screen = new DashboardShiftManagerViewModel(data);
+            screen.SetDutiesSchedule();
+            screen.SelectedDisplayDutiesIndex = 0;
+            System.Windows.Window.Answer = dialog =>
+            {
+                Assert.IsType<DualGridDialog>(dialog);
+                screen.SelectedDutyPerson1Item = screen.SelectDutyPersonList.Single(p => p.PersonID == 2);
+                screen.SelectedDutyPerson2Item = screen.SelectDutyPersonList.Single(p => p.PersonID == 1);
+                return true;
+            };
+
+            screen.SelectDuty1Persons.Execute(null);
+
+            Assert.Equal(("Carl Dahl", "Anna Berg"), (screen.Duty1P1?.UserName, screen.Duty1P2?.UserName));
+        }
+    }
+}
