@@ -24,9 +24,6 @@ namespace PublicSpeakerSharing
             Application.Current.MainWindow = this;
             MainViewModel mainViewModel = new MainViewModel();
             DataContext = mainViewModel;
-            // The view model names its selected screen's change notice by a hidden string, so the
-            // host follows that screen on every notice, whatever its name.
-            mainViewModel.PropertyChanged += (sender, e) => Dispatcher.InvokeAsync(() => SelectedScreen.Content = mainViewModel.SelectedViewModel);
             CongregationDataForCurrentSession = mainViewModel.NWSDataObject;
             ((NwsApplication)Application.Current).NWSDataObject = mainViewModel.NWSDataObject;
         }

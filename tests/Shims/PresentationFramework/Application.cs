@@ -34,11 +34,13 @@ namespace System.Windows
         public Window MainWindow { get; set; }
 
         /// <summary>
-        /// A window's XAML: nothing is read, as no window shows here; each named control the window
-        /// keeps (a field of a control type these shims carry) is made empty, as loading would make it.
+        /// A window's XAML: a URI that names no layout compiled into the program fails as in WPF; else
+        /// nothing is read, as no window shows here; each named control the window keeps (a field of a
+        /// control type these shims carry) is made empty, as loading would make it.
         /// </summary>
         public static void LoadComponent(object component, Uri resourceLocator)
         {
+            ComponentResources.Locate(component, resourceLocator);
             foreach (var field in component.GetType().GetFields(Reflection.BindingFlags.Instance | Reflection.BindingFlags.NonPublic | Reflection.BindingFlags.Public | Reflection.BindingFlags.DeclaredOnly))
             {
                 Type type;
