@@ -1,18 +1,10 @@
-using System;
-using System.CodeDom.Compiler;
-using System.ComponentModel;
-using System.Diagnostics;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Markup;
 
 namespace PublicSpeakerSharing
 {
-	public sealed class ConfirmDialog : Window, IComponentConnector
+	public sealed partial class ConfirmDialog : Window
 	{
-		private bool contentLoaded;
-
 		public ConfirmDialog()
 		{
 			InitializeComponent();
@@ -27,32 +19,6 @@ namespace PublicSpeakerSharing
 		{
 			base.OnMouseLeftButtonDown(e);
 			DragMove();
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
-		{
-			if (!contentLoaded)
-			{
-				contentLoaded = true;
-				Application.LoadComponent(this, new Uri(StringResolver.GetString(-280749714), UriKind.Relative));
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		void IComponentConnector.Connect(int connectionId, object target)
-		{
-			if (connectionId == 1)
-			{
-				((Button)target).Click += OkButton_Click;
-			}
-			else
-			{
-				contentLoaded = true;
-			}
 		}
 	}
 }

@@ -6,11 +6,16 @@ namespace PublicSpeakerSharing
     public sealed partial class TextInputDialog2 : Window
     {
         /// <summary>
-        /// Holds two text boxes and no buttons; the caller reads the inputs.
+        /// The name and code of the category being edited, and OK.
         /// </summary>
         public TextInputDialog2()
         {
             InitializeComponent();
+        }
+
+        private void OkButton_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
         }
 
         /// <summary>
