@@ -1044,6 +1044,9 @@ namespace PublicSpeakerSharing
 
                         Application.Current.Dispatcher.Invoke(() =>
                         {
+                            // The backup's copy takes the place of the live person with the same
+                            // ID, as the full restore clears the list before saving its copies.
+                            dataContext.Persons.Remove(dataContext.Persons.FirstOrDefault(a => a.ID == person.ID));
                             dataContext.SavePerson(person, false, false);
 
                             // Existing records are copied with ToList before deleting. The backup
