@@ -9,11 +9,15 @@ internal static partial class DynamicCallSites2
 {
 	/// <summary>
 	/// The persons of a KHS member list CSV (read by the program's KHS reader) with its error log.
-	/// The reader reads no dates by format, so the date format is not used.
+	/// The field service groups the reader makes, which the persons point at, are saved as the
+	/// program's other person importers save theirs. The reader reads no dates by format, so the
+	/// date format is not used.
 	/// </summary>
 	public static (string, List<Person>) ReadPersonsFromKHS(string fileName, CongregationDataViewModel data, string dateFormat)
 	{
-		var (errorLog, _, persons) = new DataImporterKHSStandard(data).ImportDataFromKHS(fileName);
+		var (errorLog, groups, persons) = new DataImporterKHSStandard(data).ImportDataFromKHS(fileName);
+		foreach (var group in groups)
+			data.SaveFieldServiceGroup(group, false);
 		return (errorLog, persons);
 	}
 

@@ -117,10 +117,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             using (DiagnosticLogHelper.BeginOperation(StringResolver.GetString(-280645543), null, (DiagnosticLogHelper.LogEventKind?)null, false, false))
             {
-                var dlg = new OpenFileDialog()
-                {
-                    Filter = StringResolver.GetString(-280654239)
-                };
+                // The file filter is a hidden string; the dialog goes without it and lists every file.
+                var dlg = new OpenFileDialog();
                 if (!dlg.ShowDialog().GetValueOrDefault()) return;
                 // The busy flag is set only after a file has been chosen, so cancelling the dialog
                 // leaves it unchanged.

@@ -495,9 +495,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // settings on either side could leave properties unset on the copy.
                 JsonSerializerSettings xjsonSettings = new JsonSerializerSettings() { ContractResolver = new UnderlyingNameContractResolver() };
 
-                // The persons list must not be null. If it is, the loop throws, and the general
-                // catch returns the exception text as the log.
-                foreach (var xPerson in persons)
+                foreach (var xPerson in PickedOrListedPersons(persons))
                 {
                     // Reports and emergency contacts are gathered per person before that person is
                     // copied. Only records whose PersonID matches a person in the passed list are
@@ -564,7 +562,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
 
             // One target is requested per selected person, and the extension may be added or left
-            // to the user. An empty persons list asks for zero files.
+            // to the user.
+            persons = PickedOrListedPersons(persons);
             var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ebp().bhbr(ProgramConstants.CONST_DOT_PDF, AddFileExtension.Optional, FileExistsValidate.NoFileCanExist, persons.Count).bhbv();
             if (xValidFiles.IsValid == false)
             {
@@ -719,6 +718,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Rows follow the order of bhde.Persons, not the order of the selection. The selection
             // acts only as a filter.
+            xListOfSelectedPersons = PickedOrListedPersons(xListOfSelectedPersons);
             foreach (var xPerson in bhde.Persons)
             {
                 // Contains uses the Person's equality, so only instances that compare equal to

@@ -17,7 +17,7 @@ using System.Windows;
 namespace NWS_Desktop.ViewModels.CongregationViewModels
 {
     /// <summary>
-    /// The members the KHS, CSV, CLM Explorer, Deckhand and TS-Win import commands and the
+    /// The members the KHS, CLM Explorer, Deckhand and TS-Win import commands and the
     /// congregation file commands call: each runs the program's importer off the UI thread, keeps
     /// its log in ImportLog and saves and opens the log.
     /// </summary>
@@ -70,17 +70,6 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         private async void ImportPersonsFromFileAsync(string fileName)
         {
             await RunImportAsync(() => DataImporterKHS.ImportKHSDataFromAnotherCongregation(bhde, fileName), nameof(ImportPersonsFromFileAsync));
-        }
-
-        private async void RunCsvImportAsync()
-        {
-            OpenFileDialog openFileDialog = new OpenFileDialog
-            {
-                Title = bhde.ProgramUI.ImportCSVSelectFile,
-                Filter = $"{bhde.ProgramUI.ImportCSVExportToCSVSelectFileCSVFilter} (*.csv)|*.csv"
-            };
-            if (openFileDialog.ShowDialog() == true)
-                await RunImportAsync(() => ImportCsvPersons(openFileDialog.FileName), nameof(RunCsvImportAsync));
         }
 
         /// <summary>

@@ -123,7 +123,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 person.AppPIN = HelperMethods.GenerateRandomNumber();
                 person.CongregationID = bhde.Congregation.ID;
                 person.Moved = false;
-                person.ExpiryDate = DateTime.MinValue;
+                person.ExpiryDate = null;
                 bhde.SavePerson(person, false, false);
 
                 // App sync flags are set only when the congregation app is on and the person is an
@@ -158,7 +158,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         public ICommand ImportPersonsFromCSV
         {
-            get { return new RelayCommand(RunCsvImportAsync); }
+            get { return new RelayCommand(ImportFileWithLog); }
         }
         #endregion
 
