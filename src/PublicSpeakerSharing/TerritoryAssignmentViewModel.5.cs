@@ -335,6 +335,30 @@ SelectedTerritoryAddressApartment.NotesFromPublisher = string.Empty;
       }
     }
 
+    public ICommand ExportSelectedAddressTypes {
+      get {
+        return new MicroMvvm.RelayCommand(ExportSelectedAddressTypesToCsv, CanExportAddressTypes);
+      }
+    }
+
+    /// <summary>
+    /// Writes the selected territory's addresses whose status is ticked in the address types
+    /// dialog to the CSV file the user names; an error text is shown.
+    /// </summary>
+    private void ExportSelectedAddressTypesToCsv() {
+      if (new NoticeDialog2() { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() != true) {
+        return;
+      }
+      var saveFileDialog = new Microsoft.Win32.SaveFileDialog() { FileName = appContext.CongregationLanguageUI.Territory + " " + SelectedTerritory.DisplayNumber + " " + appContext.CongregationLanguageUI.TerritoryAddresses, DefaultExt = ".csv", Filter = "CSV (*.csv)|*.csv" };
+      if (saveFileDialog.ShowDialog() != true) {
+        return;
+      }
+      string log = ExportAddressesToCsv(saveFileDialog.FileName, SelectedTerritory, Enum.GetValues<AddressVisitStatuses>().Where(IsConvertTypeMatch).ToList());
+      if (!string.IsNullOrWhiteSpace(log)) {
+        new TwoLineMessageWindow(appContext.ProgramUI.Error, log) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+      }
+    }
+
     private bool CanExportAddressTypes() {
       return SelectedTerritory != null && appContext.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && appContext.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
     }
@@ -342,7 +366,7 @@ SelectedTerritoryAddressApartment.NotesFromPublisher = string.Empty;
     /// <summary>
     /// Writes the addresses of territory d whose status is listed in e to a CSV file at path a.
     /// Returns an empty string on success, ProgramUI.None when no row matches, or an error text
-    /// otherwise. Every address in TerritoryAddressesList is filtered by status only, not by d.ID.
+    /// otherwise.
     /// </summary>
     private string ExportAddressesToCsv(string a, NWS_Desktop.Models.Territory d, List<AddressVisitStatuses> e) {
       // ElementAtOrDefault gives null for an out-of-range index. In that case, with
@@ -351,7 +375,7 @@ SelectedTerritoryAddressApartment.NotesFromPublisher = string.Empty;
       var rows = new List<object>();
       var addresses = HelperMethods.OrderAddressesForTerritory(appContext.TerritoryAddressesList.Where(
 (f) => {
-return e.Contains((AddressVisitStatuses)f.Status);
+return f.TerritoryID == d.ID && e.Contains((AddressVisitStatuses)f.Status);
 }
 ), appContext.CongregationTerritory);
       foreach (var address in addresses) {

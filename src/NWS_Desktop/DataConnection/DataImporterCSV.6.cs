@@ -34,7 +34,16 @@ namespace NWS_Desktop.DataConnection
 
                     //Number
                     int territoryNumber = 0;
-                    if (HelperMethods.HasProperty(territory, "number"))
+                    // The territory export writes each territory's code and number (such as "T-4")
+                    // under TerritoryNumber, and the address's own number under Number, so the
+                    // territory's is read first; its code names the category.
+                    string territoryNumberCode = "";
+                    if (HelperMethods.HasProperty(territory, "territorynumber"))
+                    {
+                        string territoryNumberText = Convert.ToString(territory.territorynumber);
+                        TryParseTerritoryNumber(territoryNumberText, out territoryNumber, out territoryNumberCode, out _);
+                    }
+                    else if (HelperMethods.HasProperty(territory, "number"))
                     {
                         // TryParse leaves 0 when parsing fails, which the check below treats as
                         // missing.
@@ -73,12 +82,16 @@ namespace NWS_Desktop.DataConnection
                         }
 
                         string territoryCategory = "";
-                        if (HelperMethods.HasProperty(territory, "category"))
+                        if (HelperMethods.HasProperty(territory, "territorycategory"))
+                        {
+                            territoryCategory = territory.territorycategory;
+                        }
+                        else if (HelperMethods.HasProperty(territory, "category"))
                         {
                             territoryCategory = territory.category;
                         }
 
-                        string territoryCategoryCode = "";
+                        string territoryCategoryCode = territoryNumberCode;
                         if (HelperMethods.HasProperty(territory, "categorycode"))
                         {
                             territoryCategoryCode = territory.categorycode;
@@ -129,9 +142,12 @@ namespace NWS_Desktop.DataConnection
 
                         //Type
                         string sType = "";
-                        if (HelperMethods.HasProperty(territory, "type"))
+                        // The territory export writes the territory's type as TerritoryType; its
+                        // Type column there is the address's.
+                        bool hasTerritoryType = HelperMethods.HasProperty(territory, "territorytype");
+                        if (hasTerritoryType || HelperMethods.HasProperty(territory, "type"))
                         {
-                            sType = territory.type;
+                            sType = hasTerritoryType ? territory.territorytype : territory.type;
                             // Type matching ignores case. An unrecognised value leaves Type at its
                             // default.
                             if (sType.ToUpper() == "INPERSON")

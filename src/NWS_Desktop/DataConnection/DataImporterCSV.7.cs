@@ -467,6 +467,25 @@ namespace NWS_Desktop.DataConnection
                         {
                             newTerritory.CategoryID = existingCategory.ID;
                         }
+                        else if (!String.IsNullOrWhiteSpace(category) || !String.IsNullOrWhiteSpace(territoryCategory))
+                        {
+                            // As the territory import does, a category the row names and this
+                            // congregation lacks is made, so later rows match it.
+                            existingCategory = new TerritoryCategory { ID = _nwsDataObject.GenerateCategoryId(), Name = (territoryCategory ?? "").Trim(), Code = (category ?? "").Trim() };
+                            _nwsDataObject.SaveCategory(existingCategory, false);
+                            newTerritory.CategoryID = existingCategory.ID;
+                            result += " + Adding new Territory Category: " + existingCategory.DisplayName + Environment.NewLine;
+                        }
+
+                        // The territory export writes the territory's type as TerritoryType.
+                        if (HelperMethods.HasProperty(address, "territorytype"))
+                        {
+                            string territoryTypeText = address.territorytype;
+                            if (Enum.TryParse(territoryTypeText, true, out TerritoryTypes territoryType))
+                            {
+                                newTerritory.Type = territoryType;
+                            }
+                        }
 
                         result += " + Creating New Territory: " + _nwsDataObject.GetCategoryCode(newTerritory.CategoryID) + "-" + newTerritory.DisplayNumber + Environment.NewLine;
 

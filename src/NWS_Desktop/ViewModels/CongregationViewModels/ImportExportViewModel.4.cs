@@ -288,6 +288,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 importFromModel.IsIndicatingTerritoryDuplicateOnMap,
                 importFromModel.IsDeletingKMLAfterImport);
             });
+            // The result window shows the screen's import log.
+            ImportLog = importString;
             bhde.WriteToMonitor(bhde.ChosenFolders.Backup + @"\Territory Import Log.txt", DateTime.Now.ToString() + " - Finished Importing Territories.");
 
             AppState.IsBusy = false;
@@ -354,6 +356,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 importString = territoryProcessor.ImportTerritoryAddressesByExcelFile(importFromModel.ImportTerritoryAddressesFilePath, "");
             });
+            ImportLog = importString;
             bhde.WriteToMonitor(bhde.ChosenFolders.Backup + @"\Territory Import Log.txt", DateTime.Now.ToString() + " - Finished Importing Addresses.");
 
             AppState.IsBusy = false;

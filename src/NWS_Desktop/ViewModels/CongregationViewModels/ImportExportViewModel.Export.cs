@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using System.Windows.Input;
 using MicroMvvm;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
@@ -21,6 +22,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         public Visibility ImportExportVisibility => bhde.UserAccess?.CongregationAdministration == ViewAccessTypes.Edit ? Visibility.Visible : Visibility.Collapsed;
 
+        /// <summary>
+        /// The territory screen's exports of the territory chosen there (its command parameter): the
+        /// territory's addresses, to any file or to a CSV file.
+        /// </summary>
+        public ICommand ExportSelectedTerritory => new RelayCommand<Territory>(Export_Territory, territory => territory != null);
+
+        public ICommand ExportAddresses => new RelayCommand<Territory>(ExportTerritoryAddresses, territory => territory != null);
+
         private void ExportForCircuitOverseerCircuitAssistantCommandAction() => RunExportWithFlag(false);
 
         private void ExportForCircuitOverseerCircuitManagerCommandAction() => RunExportWithFlag(true);
@@ -36,6 +45,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// person, with the reports and emergency contacts the options include.
         /// </summary>
         private string ExportCongregationToNWSConCommand(string filePath) => WriteNWSchedulerFile(filePath, bhde.PersonsList.ToList());
+
+        /// <summary>
+        /// The persons an export of the persons chooser writes: those picked, or with none picked
+        /// the persons the screen lists.
+        /// </summary>
+        private List<Person> PickedOrListedPersons(List<Person> picked) => picked?.Count > 0 ? picked : bhde.PersonsList;
 
         /// <summary>
         /// Gives every person a publisher report for each month of the record-keeping range that
