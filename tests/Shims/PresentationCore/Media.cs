@@ -15,5 +15,7 @@ namespace System.Windows.Media
     public static class Brushes
     {
         public static SolidColorBrush Black { get; } = new SolidColorBrush();
+
+        public static SolidColorBrush White { get; } = new SolidColorBrush();
     }
 }

@@ -1,0 +1,247 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using NWS_Desktop.Helpers;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
+using NWS_Desktop.ViewModels.CongregationViewModels;
+using PublicSpeakerSharing;
+using Xunit;
+using static NWS_Desktop.Tests.ImportExportScreen;
+
+namespace NWS_Desktop.Tests
+{
+    // Territories, a persons-only restore and persons and territories carried between congregations,
+    // each followed from what the screen's controls bind to the saved or written result. Windows don't
+    // load here: a control's binding is read from the view's XAML and set as WPF would set it.
+    public class TerritoriesRestoreImportTests : IDisposable
+    {
+        public void Dispose() => System.Windows.Window.Answer = null;
+
+        // The program runs Expired here; the territory screen stands behind the licence gate, so the
+        // data object is registered (Gold, a month ahead) and its user may edit everything.
+        private static CongregationDataViewModel Registered()
+        {
+            var data = new CongregationDataViewModel();
+            data.Config = new AppConfigurationData { LOCAL_DATA_ENTROPY = "entropy" };
+            data.Congregation.ID = "C1";
+            typeof(CongregationDataViewModel).GetField("ViewState", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(data, new LicenseState(data));
+            data.RegistrationProcessor.RegistrationType = RegistrationKind.Congregation_Gold_YearlyFee;
+            data.RegistrationProcessor.RegistrationExpiryDate = DateTime.Now.AddDays(30);
+            var access = new UserAccess { IsCongregationAdministrator = true };
+            access.LoadRecommendedUserAccess(Roles.Secretary);
+            data.UserAccess = access;
+            return data;
+        }
+
+        // The territory screen as the main screen builds it (its other screens' windows don't load here).
+        private static TerritoryAssignmentViewModel TerritoryScreen(CongregationDataViewModel data)
+        {
+            var main = (MainViewModel)RuntimeHelpers.GetUninitializedObject(typeof(MainViewModel));
+            main.TerritoryAssignmentsViewModel = new EmptyHolder();
+            main.TerritoryAddressesViewModel = new EmptyHelper();
+            main.SelectTerritoryAssignmentsView.Execute(null);
+            return new TerritoryAssignmentViewModel(data, main);
+        }
+
+        // The path a control of the view binds: in MainWindow's template of the screen, or in a dialog's
+        // window, the first element of that kind whose attribute's binding path holds the text.
+        private static string Bound(string view, string element, string attribute, string pathPart)
+        {
+            string dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "NWS_Desktop.sln")))
+                dir = Path.GetDirectoryName(dir);
+            XElement root = XDocument.Load(Path.Combine(dir, "src", "PublicSpeakerSharing", view + ".xaml")).Root;
+            if (view == "MainWindow")
+                root = root.Descendants().Single(e => e.Name.LocalName == "DataTemplate" && (string)e.Attribute("DataType") == "{x:Type local:TerritoryAssignmentViewModel}");
+            string path = root.Descendants().Where(e => e.Name.LocalName == element)
+                .Select(e => ((string)e.Attribute(attribute) ?? "").Replace("{Binding ", "").Split(',', '}')[0])
+                .FirstOrDefault(p => p.Contains(pathPart));
+            Assert.True(path != null, $"{view} has no {element} whose {attribute} binds {pathPart}");
+            return path;
+        }
+
+        // What WPF does with a binding: the value is set on the path's last property.
+        private static void Set(object source, string path, object value)
+        {
+            string[] names = path.Split('.');
+            foreach (string name in names.Take(names.Length - 1))
+                source = source.GetType().GetProperty(name).GetValue(source);
+            PropertyInfo property = source.GetType().GetProperty(names.Last());
+            property.SetValue(source, Convert.ChangeType(value, property.PropertyType));
+        }
+
+        private static void Run(object source, string commandPath) =>
+            ((System.Windows.Input.ICommand)source.GetType().GetProperty(commandPath).GetValue(source)).Execute(null);
+
+        [Fact]
+        public async Task A_new_territory_is_numbered_and_typed_as_the_screen_binds_and_takes_an_address()
+        {
+            var data = Registered();
+            var screen = TerritoryScreen(data);
+            screen.NewTerritory.Execute(null);
+
+            Set(screen, Bound("MainWindow", "TextBox", "Text", "TerritoryNumber"), "7");
+            Set(screen, Bound("MainWindow", "ComboBox", "SelectedIndex", "TypeIndex"), (int)TerritoryTypes.LetterWriting);
+            // A letter-writing territory needs no boundary: the address dialog opens.
+            System.Windows.Window.Answer = dialog =>
+            {
+                Assert.IsType<InputDialog>(dialog);
+                screen.SelectedTerritoryAddress.Number = "12";
+                screen.SelectedTerritoryAddress.Street = "Main St";
+                return true;
+            };
+            screen.NewTerritoryAddress.Execute(null);
+            Assert.True(await data.SaveAsync());
+
+            var territory = Assert.Single(data.FileReader.LoadTerritories(ProgramConstants.MY_DATA_FOLDER, false));
+            Assert.Equal((7, TerritoryTypes.LetterWriting), (territory.Number, territory.Type));
+            var address = Assert.Single(data.FileReader.LoadTerritoryAddresses(ProgramConstants.MY_DATA_FOLDER, false));
+            Assert.Equal((territory.ID, "12", "Main St"), (address.TerritoryID, address.Number, address.Street));
+        }
+
+        [Fact]
+        public async Task A_new_category_and_a_new_area_are_named_in_their_dialogs()
+        {
+            var data = Registered();
+            var screen = TerritoryScreen(data);
+            // Each dialog's New button, then its boxes, as the user types into them.
+            System.Windows.Window.Answer = dialog =>
+            {
+                Assert.IsType<TextInputDialog2>(dialog);
+                Run(screen, Bound("TextInputDialog2", "Button", "Command", "NewTerritoryCategory"));
+                Set(screen, Bound("TextInputDialog2", "TextBox", "Text", ".Name"), "Town");
+                Set(screen, Bound("TextInputDialog2", "TextBox", "Text", ".Code"), "T");
+                return true;
+            };
+            screen.OpenTerritoryCategories.Execute(null);
+            System.Windows.Window.Answer = dialog =>
+            {
+                Assert.IsType<TextInputDialog>(dialog);
+                Run(screen, Bound("TextInputDialog", "Button", "Command", "NewTerritoryArea"));
+                Set(screen, Bound("TextInputDialog", "TextBox", "Text", ".Name"), "North");
+                return true;
+            };
+            screen.OpenTerritoryAreas.Execute(null);
+            Assert.True(await data.SaveAsync());
+
+            var category = Assert.Single(data.FileReader.LoadTerritoryCategories(ProgramConstants.MY_DATA_FOLDER, false), c => c.ID > 0);
+            Assert.Equal(("Town", "T"), (category.Name, category.Code));
+            Assert.Contains(data.FileReader.LoadTerritoryAreas(ProgramConstants.MY_DATA_FOLDER, false), a => a.Name == "North");
+        }
+
+        [Fact]
+        public async Task Restoring_one_of_two_changed_persons_brings_back_only_that_person()
+        {
+            var data = new CongregationDataViewModel();
+            data.Config.DATA_KEY = "data key";
+            data.Config.ZIP_KEY = "zip key";
+            data.Config.LOCAL_DATA_ENTROPY = "entropy";
+            // A language file gives each label a text; the restore matches the chosen data types by label.
+            foreach (var label in typeof(ProgramUI).GetProperties().Where(a => a.PropertyType == typeof(string) && a.CanWrite))
+                label.SetValue(data.ProgramUI, label.Name);
+            data.Congregation = new Congregation { ID = "C1", Name = "Lakeside" };
+            data.SavePerson(new Person { ID = 7, FirstName = "Anna", LastName = "Berg" }, false, false);
+            data.SavePerson(new Person { ID = 8, FirstName = "Ben", LastName = "Dahl" }, false, false);
+            data.FileWriter.WriteAutomaticBackup(false, throwOnError: true);
+            data.LoadAutomaticBackups();
+            var backup = data.AutomaticBackups.Single();
+            try
+            {
+                data.Persons.Single(p => p.ID == 7).FirstName = "Annie";
+                data.Persons.Single(p => p.ID == 8).FirstName = "Benny";
+
+                // The backup picked in the selector is loaded, persons ticked as the one data type, Anna ticked.
+                var screen = new BackupRestoreViewModel(data);
+                data.DataService.RestoreBackup(backup.FilePath, false, true);
+                typeof(BackupRestoreViewModel).GetMethod("ResetRestoreReportsVariables", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(screen, null);
+                screen.CheckedDataTypesCanRestore = new ObservableCollection<object> { data.ProgramUI.Persons };
+                screen.CheckedPersonsToRestore = new ObservableCollection<object>(screen.PersonsList.Where(a => a.ID == 7));
+                await (Task)typeof(BackupRestoreViewModel).GetMethod("RestoreSelectedDataAsync", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(screen, new object[] { new[] { data.ProgramUI.Persons } });
+                Assert.True(await data.SaveAsync());
+
+                Assert.Equal(new[] { "Anna", "Benny" }, data.FileReader.LoadPersons(ProgramConstants.MY_DATA_FOLDER, false).OrderBy(p => p.ID).Select(p => p.FirstName));
+            }
+            finally
+            {
+                File.Delete(backup.FilePath);
+            }
+        }
+
+        // The Export persons chooser's "to NWScheduler file" hands the export the persons picked (none
+        // here); the other congregation's "import congregation from CSV file" reads the file chosen.
+        [Fact]
+        public async Task Persons_exported_with_none_picked_are_imported_by_another_congregation_and_kept_at_its_next_start()
+        {
+            var source = Data("C1", new Person { ID = 5, FirstName = "Anna", LastName = "Berg" }, new Person { ID = 6, FirstName = "Carl", LastName = "Dahl" });
+            source.PublisherReports.Add(new PublisherReport { ID = 1, PersonID = 5, Date = new DateTime(2024, 3, 1), Hours = 12 });
+            var target = Data("C2", new Person { ID = 5, FirstName = "Eva", LastName = "Falk" });
+            string file = TempFile(".nwscongregation");
+
+            Assert.Equal(string.Empty, Call(new ImportExportViewModel(source, null) { PersonsIncludePublisherReports = true }, "WriteNWSchedulerFile", file, source.SelectedPersons));
+            Call(new ImportExportViewModel(target, null), "ImportKhsFile", file);
+            Assert.True(await target.SaveAsync());
+            // The next start loads the saved persons into an empty list; expired ones are left out.
+            target.Persons.Clear();
+            target.LoadPersons(false);
+
+            Assert.Equal(new[] { "Anna", "Carl", "Eva" }, target.Persons.Select(p => p.FirstName).OrderBy(n => n));
+            Assert.Equal(target.Persons.Single(p => p.FirstName == "Anna").ID, target.PublisherReports.Single().PersonID);
+        }
+
+        // A KHS member list read by the screen's persons import (ImportCsvPersons): the persons come
+        // with the field service groups they point at.
+        [Fact]
+        public void Persons_imported_from_a_khs_list_keep_their_groups()
+        {
+            var target = Data("C2");
+            string file = TempFile(".csv");
+            File.WriteAllText(file, "firstlast,group_overseer\nDahl Carl,North\nBerg Anna,South\n");
+
+            Call(new ImportExportViewModel(target, null), "ImportCsvPersons", file);
+
+            Assert.Equal(new[] { ("Anna", "South"), ("Carl", "North") },
+                target.Persons.OrderBy(p => p.FirstName).Select(p => (p.FirstName, target.FieldServiceGroups.SingleOrDefault(g => g.ID == p.FieldServiceGroupID)?.Name)));
+        }
+
+        // Two territories exported from the territory screen (ExportTerritory, which its export buttons
+        // hand the chosen file to); the other congregation reads the first with its territory import,
+        // then both with its address import.
+        [Fact]
+        public void Territories_exported_are_imported_with_their_numbers_categories_and_types()
+        {
+            var source = Data("C1");
+            source.TerritoryCategories.Add(new TerritoryCategory { ID = 1, Name = "Town", Code = "T" });
+            var letters = new Territory { ID = 7, CategoryID = 1, Number = 4, Type = TerritoryTypes.LetterWriting };
+            var shops = new Territory { ID = 8, CategoryID = 1, Number = 5, Type = TerritoryTypes.Business };
+            source.Territories.Add(letters);
+            source.Territories.Add(shops);
+            source.TerritoryAddresses.Add(new TerritoryAddress { ID = 101, TerritoryID = 7, Number = "12", Street = "Main St" });
+            source.TerritoryAddresses.Add(new TerritoryAddress { ID = 102, TerritoryID = 8, Number = "3", Street = "High St", AddressType = (int)TerritoryAddressTypes.Business });
+            var target = Data("C2");
+            string lettersFile = TempFile(".csv"), shopsFile = TempFile(".csv");
+
+            var screen = new ImportExportViewModel(source, null);
+            Assert.Equal(string.Empty, Call(screen, "ExportTerritory", letters, lettersFile));
+            Assert.Equal(string.Empty, Call(screen, "ExportTerritory", shops, shopsFile));
+            var importer = new TerritoryProcessor(target);
+            importer.ImportTerritoriesByExcelFile(lettersFile, "", "", 0, false, false, false, false, false);
+            importer.ImportTerritoryAddressesByExcelFile(lettersFile, "");
+            importer.ImportTerritoryAddressesByExcelFile(shopsFile, "");
+
+            var category = Assert.Single(target.TerritoryCategories);
+            Assert.Equal(("Town", "T"), (category.Name, category.Code));
+            Assert.Equal(new[] { (4, category.ID, TerritoryTypes.LetterWriting), (5, category.ID, TerritoryTypes.Business) },
+                target.Territories.OrderBy(t => t.Number).Select(t => (t.Number, t.CategoryID, t.Type)));
+            Assert.Equal(new[] { ("3", 5, TerritoryAddressTypes.Business), ("12", 4, TerritoryAddressTypes.House) },
+                target.TerritoryAddresses.OrderBy(a => a.Street).Select(a => (a.Number, target.Territories.Single(t => t.ID == a.TerritoryID).Number, (TerritoryAddressTypes)a.AddressType)));
+        }
+    }
+}
