@@ -85,6 +85,12 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 	{
 		using (DiagnosticLogHelper.BeginOperation("CreateCongregationFieldServiceReport"))
 		{
+			// A new report gets its ID here, so the screen's Create, the Sample and the importer key
+			// theirs alike; a restored or synced report keeps its own.
+			if (item.ID == 0)
+			{
+				item.ID = GenerateUniqueFieldServiceReportId();
+			}
 			DiagnosticLogHelper.RememberRecord(item);
 			item.PropertyChanged += PropertyChangeHandler15;
 			Application.Current.Dispatcher.Invoke(delegate
@@ -108,6 +114,19 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 			DiagnosticLogger.RecordObjectChange(this, item, false, sendsToApp);
 			RaisePropertyChanged("CongregationFieldServiceReportsList");
 		}
+	}
+
+	public int GenerateUniqueFieldServiceReportId()
+	{
+		for (int i = 0; i < 10000; i++)
+		{
+			int newID = RandomSource.Next(100000000, 1000000000);
+			if (!CongregationFieldServiceReports.Any(a => a.ID == newID))
+			{
+				return newID;
+			}
+		}
+		throw new InvalidOperationException("No field service report id available after 10000 attempts");
 	}
 
 	/// <summary>

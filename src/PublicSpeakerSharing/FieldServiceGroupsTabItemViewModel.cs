@@ -368,6 +368,9 @@ namespace PublicSpeakerSharing
                 FieldServiceGroup6ViewModel.Show = true;
                 SelectedFieldServiceGroup6Index = FieldServiceGroupsStartIndex + 4;
             }
+            // A slot that keeps its group is reloaded too, so persons moved elsewhere since (on the
+            // persons screen) show in their new group when the screen is opened again.
+            UpdateAllFieldServiceGroups();
         }
         /// <summary>
         /// Reloads every slot, including slots that are hidden.

@@ -1268,6 +1268,10 @@ namespace PublicSpeakerSharing
             selectedFieldServiceReport.ReportsToBranchBSList = ReportsToBranchBSList;
             selectedFieldServiceReport.ReportsToBranchCount = ReportsToBranchCount;
             selectedFieldServiceReport.ReportsToBranchBibleStudies = ReportsToBranchBibleStudies;
+            // The Total row's live sums of the six categories, which the screen and the printers
+            // read from the report once it is submitted.
+            selectedFieldServiceReport.TotalCount = TotalCount;
+            selectedFieldServiceReport.TotalBibleStudies = TotalBibleStudies;
             selectedFieldServiceReport.ActivePublishersCount = ActivePublishersCount;
             selectedFieldServiceReport.ActiveList = ActiveList;
             // Unbaptized publishers and baptisms are counted among people who report here; elders,

@@ -767,8 +767,9 @@ namespace PublicSpeakerSharing
             // A new person gets his publisher-record months now, as an edited one does when saved.
             Model.AddMissingPublisherReportMonths(person);
             Model.SelectedGroupIndex = 0;
-            // The group filter is reset to the first entry so the new person is visible before it
-            // is selected.
+            // The group filter is reset to the first entry and the list shown again, so the new
+            // person is visible before it is selected.
+            RaisePropertyChanged(nameof(PersonsFilteredBySearch));
             SelectedPerson = person;
         }
 
@@ -787,6 +788,7 @@ namespace PublicSpeakerSharing
             if (ValidateMoveToRemove())
             {
                 Model.DeletePerson(SelectedPerson.ID);
+                RaisePropertyChanged(nameof(PersonsFilteredBySearch));
             }
         }
         public ICommand NavigateAddress

@@ -33,9 +33,9 @@ namespace PublicSpeakerSharing {
                         FileName = outputPath
                     };
                     // FileOutputFormatIndex picks the format as the export reads it (ExportFormat,
-                    // ProgramUI.ReportFileFormats): 0 is Word, 1 is PDF, 2 is Excel and 3 is HTML.
-                    // Any other value leaves DefaultExt and Filter unset, and the dialog then
-                    // offers no type filter.
+                    // ProgramUI.ReportFileFormats): 0 is Word and 1 is PDF, the two the format box
+                    // offers; no choice gives 2 or 3. Any other value leaves DefaultExt and Filter
+                    // unset, and the dialog then offers no type filter.
                     if (appContext.Settings.FileOutputFormatIndex == 0) {
                         saveFileDialog.DefaultExt = ".docx";
                         saveFileDialog.Filter = "Word files|*.docx";

@@ -108,7 +108,11 @@ namespace NWS_Desktop.Models
         public float SpecialPioneersHours { get; set; }
         public string SpecialPioneersHoursList { get; set; }
         public string SpecialPioneersList { get; set; }
-        public bool Submitted { get; set; }
+        private bool submitted;
+        /// <summary>
+        /// Submit and its undo are announced, so the data object marks the reports for writing.
+        /// </summary>
+        public bool Submitted { get => submitted; set { if (submitted != value) { submitted = value; RaisePropertyChanged(nameof(Submitted)); } } }
         public int TotalBibleStudies { get; set; }
         public int TotalCount { get; set; }
         public int UnbaptizedPublishersCount { get; set; }

@@ -38,7 +38,11 @@ namespace NWS_Desktop.Models
         }
 
         public DateTime? LastVisited { get; set; }
-        public string Name { get; set; }
+        private string name;
+        /// <summary>
+        /// A name typed on the groups screen is announced, so the data object marks the groups for writing.
+        /// </summary>
+        public string Name { get => name; set { if (name != value) { name = value; RaisePropertyChanged(nameof(Name)); } } }
         public bool SendToApp { get; set; }
         /// <summary>
         /// IDs of the persons who oversee the group's service.

@@ -20,7 +20,7 @@ namespace NWS_Desktop.Models;
 /// </summary>
 public class Person : ObservableObject, ISyncableEntity
 {
-    // Shown by ProgramUI.ReportFileFormats and ProgramUI.PaperSizes.
+    // The paper sizes are shown by ProgramUI.PaperSizes.
     public const string FileExtensionExcelXLS = ".xls", FileExtensionExcelXLSX = ".xlsx", A4_PaperSizeName = "A4", Letter_PaperSizeName = "Letter";
     private int _id;
     private DateTime? _expiryDate;

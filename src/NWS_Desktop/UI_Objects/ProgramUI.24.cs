@@ -244,14 +244,14 @@ namespace NWS_Desktop.UI_Objects
             }
         }
         /// <summary>
-        /// The last two entries are file extensions taken from Person, not localized labels. The
-        /// first two are interface labels.
+        /// The formats the report exporters write, in the order of ExportFormat (Word, PDF), which
+        /// the chosen index names.
         /// </summary>
         public List<string> ReportFileFormats
         {
             get
             {
-                return new List<string> { Document, PDF, Models.Person.FileExtensionExcelXLS, Models.Person.FileExtensionExcelXLSX };
+                return new List<string> { Document, PDF };
             }
         }
         public List<string> EmailSendFromOptions

@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
+using PublicSpeakerSharing;
+using Xunit;
+
+namespace NWS_Desktop.Tests
+{
+    /// <summary>
+    /// The records screens' jobs, from the command a button runs to the file written and read back
+    /// at a later start: field service reports, persons, groups and the print screen's formats.
+    /// </summary>
+    public class RecordsTests : IDisposable
+    {
+        public void Dispose() => System.Windows.Window.Answer = null;
+
+        // One start of the program: the data files' key, and the licence registered (Gold, a month
+        // ahead) with a secretary who may edit everything, as the reports' Create and Submit ask.
+        private static CongregationDataViewModel Data()
+        {
+            var data = new CongregationDataViewModel();
+            data.Congregation = new Congregation { ID = "C1", Name = "Riverside" };
+            data.Config.LOCAL_DATA_ENTROPY = "entropy";
+            typeof(CongregationDataViewModel).GetField("ViewState", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(data, new LicenseState(data));
+            data.RegistrationProcessor.RegistrationType = RegistrationKind.Congregation_Gold_YearlyFee;
+            data.RegistrationProcessor.RegistrationExpiryDate = DateTime.Now.AddDays(30);
+            var access = new UserAccess { IsCongregationAdministrator = true };
+            access.LoadRecommendedUserAccess(Roles.Secretary);
+            data.UserAccess = access;
+            return data;
+        }
+
+        // A later start, with the congregation's reports read from the saved file.
+        private static CongregationDataViewModel Reopened()
+        {
+            var data = Data();
+            Assert.True(data.LoadFieldServiceReports(false).success);
+            return data;
+        }
+
+        [Fact]
+        public async Task Two_months_reports_are_created_submitted_and_read_back_with_their_totals()
+        {
+            var first = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(-2);
+            var months = new[] { first, first.AddMonths(1) };
+            var data = Data();
+            var screen = new FieldServiceReportViewModel(data);
+            foreach (var month in months)
+            {
+                screen.SelectedMonth = month;
+                Assert.True(screen.CreateCongregationFieldServiceReport.CanExecute(null));
+                screen.CreateCongregationFieldServiceReport.Execute(null);
+            }
+            Assert.True(await data.SaveAsync());
+
+            // Next start: the publishers' reports are in, and each month is submitted and confirmed.
+            data = Reopened();
+            data.SavePerson(new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Privilege = Privilege.PUB, Active = true }, false, false);
+            data.SavePerson(new Person { ID = 2, FirstName = "Carl", LastName = "Dahl", Privilege = Privilege.E, Gender = Gender.Male, Active = true }, false, false);
+            data.SavePublisherReport(new PublisherReport { ID = 11, PersonID = 1, Date = months[0], SharedInMinistry = true, BibleStudies = 1 }, false);
+            data.SavePublisherReport(new PublisherReport { ID = 12, PersonID = 2, Date = months[0], SharedInMinistry = true, BibleStudies = 2 }, false);
+            data.SavePublisherReport(new PublisherReport { ID = 13, PersonID = 1, Date = months[1], SharedInMinistry = true, BibleStudies = 4 }, false);
+            screen = new FieldServiceReportViewModel(data);
+            System.Windows.Window.Answer = window => { Assert.IsType<SubmitReportConfirmationWindow>(window); return true; };
+            foreach (var month in months)
+            {
+                screen.SelectedMonth = month;
+                Assert.True(screen.SubmitFieldServiceReport.CanExecute(null));
+                screen.SubmitFieldServiceReport.Execute(null);
+            }
+            Assert.True(await data.SaveAsync());
+
+            // The start after: each month is submitted, and its Total row shows what was submitted.
+            screen = new FieldServiceReportViewModel(Reopened());
+            var totals = months.Select(month =>
+            {
+                screen.SelectedMonth = month;
+                return (screen.SelectedCongregationFieldServiceReport.Submitted, screen.TotalCount, screen.TotalBibleStudies);
+            });
+            Assert.Equal(new[] { (true, 2, 3), (true, 1, 4) }, totals.ToArray());
+        }
+
+        [Fact]
+        public async Task A_person_added_as_a_brother_is_shown_in_the_list_and_saved()
+        {
+            var data = Data();
+            var screen = new PersonEditorViewModel(data);
+            var announced = new List<string>();
+            screen.PropertyChanged += (_, e) => announced.Add(e.PropertyName);
+
+            Assert.True(screen.AddPerson.CanExecute(null));
+            screen.AddPerson.Execute(null);
+            Person person = screen.SelectedPerson;
+            person.FirstName = "Carl";
+            person.LastName = "Dahl";
+            // The editor's gender box.
+            person.Gender = Gender.Male;
+
+            // The list the screen binds is announced again and holds him.
+            Assert.Contains(nameof(PersonEditorViewModel.PersonsFilteredBySearch), announced);
+            Assert.Contains(person, screen.PersonsFilteredBySearch);
+            Assert.True(await data.SaveAsync());
+            Assert.Equal(Gender.Male, data.FileReader.LoadPersons(ProgramConstants.MY_DATA_FOLDER, false).Single(p => p.ID == person.ID).Gender);
+        }
+
+        [Fact]
+        public async Task A_group_made_and_named_on_the_groups_screen_shows_a_person_moved_into_it()
+        {
+            var data = Data();
+            data.Settings.FieldServiceGroupsPerPage = 2;
+            data.SavePerson(new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Privilege = Privilege.PUB }, false, false);
+            var groups = new FieldServiceGroupsTabItemViewModel(data);
+            groups.RefreshSlots();
+            Assert.True(groups.NewFieldServiceGroup.CanExecute(null));
+            groups.NewFieldServiceGroup.Execute(null);
+            Assert.True(await data.SaveAsync());
+
+            // The name box, then the save that follows.
+            FieldServiceGroup group = groups.SelectedFieldServiceGroup;
+            group.Name = "North";
+            Assert.True(await data.SaveAsync());
+            Assert.Equal("North", data.FileReader.LoadFieldServiceGroups(ProgramConstants.MY_DATA_FOLDER, false).Single(g => g.ID == group.ID).Name);
+
+            // Moved on the persons screen, then the groups screen opened again.
+            new PersonEditorViewModel(data) { SelectedPerson = data.Persons[0] }.SelectedFieldServiceGroupIndex = data.FieldServiceGroupsListWithUnassigned.IndexOf(group);
+            groups.RefreshSlots();
+
+            Assert.Empty(groups.FieldServiceGroup1ViewModel.Persons);
+            Assert.Equal(new[] { "Anna" }, groups.FieldServiceGroup2ViewModel.Persons.Select(p => p.FirstName));
+        }
+
+        [Fact]
+        public async Task A_report_is_saved_in_each_format_the_print_screen_offers()
+        {
+            var data = Data();
+            data.Persons.Add(new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Privilege = Privilege.PUB, Active = true });
+            data.Templates = new List<TemplateFile> { new TemplateFile { Type = nameof(ReportTypes.PersonList), Name = "Default", FilePath = Path.Combine(AppContext.BaseDirectory, "Templates", "en", "PersonList", "Default.docx") } };
+            var screen = new ReportViewModel(data);
+            screen.SelectedReportCategoryIndex = (int)ReportCategories.Persons;
+            screen.SelectedReportType = ReportTypes.PersonList;
+            screen.SelectedPersonObjects.Add(data.Persons[0]);
+            screen.SelectedTemplate = screen.TemplatesAvailable.Single();
+            var export = typeof(ReportViewModel).GetMethod("RequestConfirmationAsync", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            // Each choice of the format box, saved as Save does once its dialog has given the path.
+            for (int index = 0; index < data.ProgramUI.ReportFileFormats.Count; index++)
+            {
+                data.Settings.FileOutputFormatIndex = index;
+                string output = Path.Combine(Path.GetTempPath(), "nws-tests", Guid.NewGuid().ToString("N") + ".report");
+                Assert.True(await (Task<bool?>)export.Invoke(screen, new object[] { output, (ExportFormat)data.Settings.FileOutputFormatIndex }));
+                Assert.True(File.Exists(output) && new FileInfo(output).Length > 0, "no file in format " + index);
+            }
+        }
+    }
+}
