@@ -125,6 +125,12 @@ namespace PublicSpeakerSharing
         #endregion
 
         #region Methods
+        /// <summary>
+        /// The main window's password button while the program password is not yet given; it
+        /// stays disabled while the typed password is empty or whitespace.
+        /// </summary>
+        public System.Windows.Input.ICommand EnterPassword => new RelayCommand(CheckPassword, () => !string.IsNullOrWhiteSpace(Password));
+
         async void CheckPassword()
         {
             // Cleared first so an earlier failure message is hidden while this attempt runs.

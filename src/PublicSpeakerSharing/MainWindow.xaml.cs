@@ -30,5 +30,11 @@ namespace PublicSpeakerSharing
             CongregationDataForCurrentSession = mainViewModel.NWSDataObject;
             ((NwsApplication)Application.Current).NWSDataObject = mainViewModel.NWSDataObject;
         }
+
+        /// <summary>The program password box's text is the main view model's Password, which its button checks.</summary>
+        private void ProgramPassword_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((MainViewModel)DataContext).Password = ProgramPassword.Password;
+        }
     }
 }

@@ -79,9 +79,11 @@ namespace NWS_Desktop.Tests
         public void An_automatic_backup_picked_in_the_selector_restores_the_persons_ticked()
         {
             var data = Data();
+            // Other tests write automatic backups to the same folder: this one is named by its own congregation.
+            data.Congregation.Name = "Lakeside " + Guid.NewGuid().ToString("N");
             data.FileWriter.WriteAutomaticBackup(false, throwOnError: true);
             data.LoadAutomaticBackups();
-            var backup = data.AutomaticBackups.Single();
+            var backup = data.AutomaticBackups.Single(a => a.FileName.Contains("_" + data.Congregation.Name + "_"));
             try
             {
                 data.Persons.Clear();

@@ -80,7 +80,7 @@ namespace NWS_Desktop.DataConnection
         }
         public static void WriteDataMaintenanceLog(string dataMaintenanceLog)
         {
-            string dataMaintenanceLogFilenamePath = ProgramConstants.DATA_MAINTENANCE_LOGS_FOLDER + DateTime.Now.ToString("yyyy-MM-dd") + ".txt";
+            string dataMaintenanceLogFilenamePath = Path.Combine(ProgramConstants.DATA_MAINTENANCE_LOGS_FOLDER, DateTime.Now.ToString(LOG_FILE_DATE_FORMAT) + LOG_FILE_EXTENSION);
 
             try
             {

@@ -39,7 +39,7 @@ namespace System.Windows
         /// </summary>
         public static void LoadComponent(object component, Uri resourceLocator)
         {
-            foreach (var field in component.GetType().GetFields(Reflection.BindingFlags.Instance | Reflection.BindingFlags.NonPublic | Reflection.BindingFlags.Public | Reflection.BindingFlags.DeclaredOnly))
+            foreach (var field in component.GetType().GetFields(Reflection.BindingFlags.Instance | Reflection.BindingFlags.NonPublic | Reflection.BindingFlags.Public))
             {
                 Type type;
                 try { type = field.FieldType; } catch (TypeLoadException) { continue; } // a control no shim carries

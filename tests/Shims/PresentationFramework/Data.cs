@@ -8,6 +8,10 @@ namespace System.Windows.Data
 
         private sealed class ListView : ComponentModel.ICollectionView
         {
+            public Predicate<object> Filter { get; set; }
+
+            public Collections.ObjectModel.ObservableCollection<ComponentModel.GroupDescription> GroupDescriptions { get; } = new();
+
             public void Refresh() { }
         }
     }

@@ -3,12 +3,12 @@
 // answers fails the test, as no one is there to answer it.
 namespace System.Windows
 {
-    public class FrameworkElement : UIElement
+    public partial class FrameworkElement : UIElement
     {
         public object DataContext { get; set; }
     }
 
-    public class Window : FrameworkElement
+    public partial class Window : FrameworkElement
     {
         /// <summary>The test's answer to the next dialog shown: given the window, it returns the result.</summary>
         public static Func<Window, bool?> Answer { get; set; }

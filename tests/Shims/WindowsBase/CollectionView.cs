@@ -3,6 +3,10 @@ namespace System.ComponentModel
 {
     public interface ICollectionView
     {
+        Predicate<object> Filter { get; set; }
+
+        Collections.ObjectModel.ObservableCollection<GroupDescription> GroupDescriptions { get; }
+
         void Refresh();
     }
 }

@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows;
+using NWS_Desktop.DataConnection;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
+using NWS_Desktop.UI_Objects.Enums;
+using PublicSpeakerSharing;
+using Xunit;
+
+namespace NWS_Desktop.Tests
+{
+    // The start as MainWindow runs it: the main view model made with its own constructor, then the
+    // window's Loaded event, which picks the first screen.
+    public class MainViewModelStartTests : IDisposable
+    {
+        public void Dispose()
+        {
+            Window.Answer = null;
+            Application.Current.MainWindow = null;
+        }
+
+        // MainWindow makes itself the main window before it makes its view model, which hooks the
+        // window's Loaded and Closing; the window then loads.
+        private static MainViewModel Start()
+        {
+            var window = new Window();
+            Application.Current.MainWindow = window;
+            var main = new MainViewModel();
+            Assert.True(main.LoadedSuccesfully, main.LoadingErrorMessage);
+            window.RaiseEvent(new RoutedEventArgs(FrameworkElement.LoadedEvent));
+            return main;
+        }
+
+        private static void WaitFor(Func<bool> condition)
+        {
+            for (int wait = 0; wait < 100 && !condition(); wait++)
+                Thread.Sleep(100);
+        }
+
+        [Fact]
+        public void The_start_shows_welcome_then_getting_started_and_waits_for_the_program_password()
+        {
+            StartTests.LayShippedProgramData();
+            foreach (string file in Directory.GetFiles(Path.GetDirectoryName(ProgramConstants.NW_SCHEDULER_FOLDER), "*", SearchOption.AllDirectories))
+            {
+                if (file.StartsWith(ProgramConstants.NW_SCHEDULER_FOLDER)) File.Delete(file);
+            }
+
+            // An empty data folder: no name or e-mail yet, so the Welcome screen.
+            var main = Start();
+            Assert.Same(main.WelcomeViewModel, main.SelectedViewModel);
+            Assert.True(main.NWSDataObject.PasswordValid);
+
+            // Welcome's Get started with a name and e-mail, confirmed in its dialog: no congregation
+            // yet, so GettingStarted.
+            main.FirstName = "Anna";
+            main.Email = "anna@example.org";
+            Window.Answer = dialog => true;
+            main.WelcomeViewStart.Execute(null);
+            Assert.Same(main.GettingStartedViewModel, main.SelectedViewModel);
+
+            // The settings screen's password protection, then the autosave.
+            Window.Answer = dialog =>
+            {
+                if (dialog.GetType() == typeof(DialogWindow4)) main.SettingsViewModel.NewPassword = "secret";
+                return true;
+            };
+            main.SettingsViewModel.PasswordProtect = true;
+            Window.Answer = null;
+            Assert.True(main.NWSDataObject.SaveAsync(null, false).GetAwaiter().GetResult());
+
+            // The next start waits for the password: a wrong one is refused, the right one opens it.
+            var next = Start();
+            Assert.Same(next.GettingStartedViewModel, next.SelectedViewModel);
+            Assert.False(next.NWSDataObject.PasswordValid);
+            Assert.False(next.EnterPassword.CanExecute(null));
+            next.Password = "wrong";
+            next.EnterPassword.Execute(null);
+            WaitFor(() => next.NWSDataObject.PasswordIncorrect);
+            Assert.True(next.NWSDataObject.PasswordIncorrect);
+            Assert.False(next.NWSDataObject.PasswordValid);
+
+            next.Password = "secret";
+            next.EnterPassword.Execute(null);
+            Assert.True(next.NWSDataObject.PasswordValid);
+            Assert.False(next.NWSDataObject.PasswordIncorrect);
+            Assert.Equal(string.Empty, next.Password);
+        }
+
+        // The automatic maintenance writes its log into the maintenance logs folder (which the start
+        // makes), where the Logs screen lists it by its day.
+        [Fact]
+        public void The_automatic_maintenance_log_is_listed_and_shown_on_the_logs_screen()
+        {
+            Directory.CreateDirectory(ProgramConstants.DATA_MAINTENANCE_LOGS_FOLDER);
+            var data = new CongregationDataViewModel { Congregation = new Congregation { ID = "C1" } };
+            // Every label holds its own name, as a language file gives each one a text.
+            foreach (var label in typeof(ProgramUI).GetProperties().Where(a => a.PropertyType == typeof(string) && a.CanWrite))
+                label.SetValue(data.ProgramUI, label.Name);
+            data.Settings.PersonListDisplayIndex = -1;
+            AutomaticDataMaintenance.PerformAutomaticDataMaintenance(data);
+
+            // The Logs screen opens on the automatic maintenance logs; its Refresh lists them.
+            var logs = new HelpLogViewModel(data);
+            Assert.Equal(HelpLogTypes.AutomaticMaintenance, logs.SelectedLogType);
+            logs.RefreshLogs.Execute(null);
+            WaitFor(() => !logs.IsLoading && logs.SelectedLogText.Contains("PersonListDisplayIndex"));
+
+            Assert.Equal(DateTime.Today, logs.LogDates.First());
+            Assert.Contains("PersonListDisplayIndex", logs.SelectedLogText);
+        }
+    }
+}
