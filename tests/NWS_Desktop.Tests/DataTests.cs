@@ -68,16 +68,18 @@ namespace NWS_Desktop.Tests
                 if (property.CanWrite && property.PropertyType.IsGenericType && property.PropertyType.GetGenericTypeDefinition() == typeof(ObservableCollection<>) && property.GetValue(data) == null)
                     property.SetValue(data, Activator.CreateInstance(property.PropertyType));
             }
-            data.Congregation = new Congregation { Name = "Lakeside" };
+            // The tests share one data folder: the backup is found by its congregation's own name.
+            string name = "Lakeside" + Guid.NewGuid().ToString("N");
+            data.Congregation = new Congregation { Name = name };
             data.Persons.Add(new Person { ID = 7, FirstName = "Anna", LastName = "Berg" });
 
             writer.WriteAutomaticBackup(false, throwOnError: true);
-            var backup = data.DataService.LoadAutomaticBackups().Single();
+            var backup = data.DataService.LoadAutomaticBackups().Single(a => a.FileName.Contains("_" + name + "_"));
             data.DataService.RestoreBackup(backup.FilePath, false, true);
 
             string restored = ProgramConstants.TEMP_FOLDER + Path.DirectorySeparatorChar;
-            Assert.EndsWith("_Lakeside_" + ProgramConstants.MAJOR_VERSION + "." + ProgramConstants.MINOR_VERSION, backup.FileName);
-            Assert.Equal("Lakeside", reader.LoadCongregation(restored, true).Name);
+            Assert.EndsWith("_" + name + "_" + ProgramConstants.MAJOR_VERSION + "." + ProgramConstants.MINOR_VERSION, backup.FileName);
+            Assert.Equal(name, reader.LoadCongregation(restored, true).Name);
             Assert.Equal("Anna", reader.LoadPersons(restored, true).Single().FirstName);
         }
     }
