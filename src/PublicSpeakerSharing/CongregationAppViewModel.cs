@@ -632,12 +632,12 @@ namespace PublicSpeakerSharing
 			this.congregationData.AppDataTypesToRefreshWithNoItems.Remove(dataType);
 			if (dataType == DataTypes.Person)
 			{
-				// Persons are resent in full: the record, emergency contacts and photo.
+				// Persons are resent in full: the record and its contact and sign-in sections.
 				foreach (var item in items)
 				{
 					item.SendToApp = true;
-					item.SendEmergencyContactsToApp = true;
-					item.SendPhotoToApp = true;
+					item.SendToAppContactInformation = true;
+					item.SendToAppAuthentication = true;
 				}
 			}
 			else if (dataType == DataTypes.PublisherReport)
@@ -973,6 +973,12 @@ namespace PublicSpeakerSharing
 								await this.ConnectAppAsync(StringResolver.GetString(-281011513));
 								if (this.congregationData.AppConnector.AppStatus == AppStatus.NoData)
 								{
+									// As in SendAllAppDataNow, a missing PIN is generated first, so
+									// CreateUpdateCongregation never sends an empty one.
+									if (string.IsNullOrWhiteSpace(this.congregationData.Settings.CongregationPIN))
+									{
+										this.congregationData.Settings.CongregationPIN = HelperMethods.GenerateUniqueCode();
+									}
 									await this.congregationData.AppConnector.CreateUpdateCongregation();
 									if (this.congregationData.AppConnector.AppStatus == AppStatus.Connected)
 									{

@@ -12,6 +12,7 @@ namespace CloudFunctions
         private void AddAppFunctions()
         {
             functions["authenticateNWPClientByNWSClient"] = AuthenticateAppAsync;
+            AddAppUserFunctions();
         }
 
         /// <summary>

@@ -30,6 +30,12 @@ namespace CloudFunctions
         public string DiagnosticsCode { get; set; }
 
         public string DiagnosticsTokenKey { get; set; }
+
+        /// <summary>The key the phone app's notifications are sealed with (the config's NWP_MESSAGING_KEY).</summary>
+        public string MessagingKey { get; set; }
+
+        /// <summary>The public speaker sharing projects (public-speaker-sharing-&lt;region ID&gt;) whose verification codes are mailed.</summary>
+        public List<string> SpeakerSharingProjects { get; set; } = new List<string>();
     }
 
     /// <summary>
@@ -78,9 +84,14 @@ namespace CloudFunctions
         {
             listener.Start();
             _ = Task.Run(AcceptAsync);
+            StartMailing();
         }
 
-        public void Dispose() => listener.Close();
+        public void Dispose()
+        {
+            listener.Close();
+            mailers.ForEach(mailer => mailer.StopAsync());
+        }
 
         private async Task AcceptAsync()
         {
@@ -177,7 +188,7 @@ namespace CloudFunctions
 
         /// <summary>
         /// Settings: the address from the first argument or CLOUD_FUNCTIONS_ADDRESS (default http://localhost:5117/);
-        /// the keys (sharing, app, diagnostics) and projects from the program's config file (--config PATH or CLOUD_FUNCTIONS_CONFIG), overridden by
+        /// the keys (sharing, app, notifications, diagnostics), the projects and the speaker sharing projects of its regions from the program's config file (--config PATH or CLOUD_FUNCTIONS_CONFIG), overridden by
         /// CLOUD_FUNCTIONS_SHARING_KEY, CLOUD_FUNCTIONS_APP_KEY and CLOUD_FUNCTIONS_PROJECTS (comma-separated).
         /// The store is the one CLOUD_STANDIN_FOLDER (or FIRESTORE_STANDIN_FOLDER / FIREBASE_AUTH_STANDIN_FILE) names.
         /// </summary>
@@ -196,6 +207,8 @@ namespace CloudFunctions
                 options.DiagnosticsCode = values.FirstOrDefault(v => v.Name == "DIAG_CODE").Value;
                 options.DiagnosticsTokenKey = values.FirstOrDefault(v => v.Name == "DIAG_TOKEN_CODE").Value;
                 options.Projects = values.Where(v => v.Name == "ServerName" && !string.IsNullOrEmpty(v.Value)).Select(v => v.Value).Distinct().ToList();
+                options.MessagingKey = values.FirstOrDefault(v => v.Name == "NWP_MESSAGING_KEY").Value;
+                options.SpeakerSharingProjects = (JsonNode.Parse(File.ReadAllText(config))["SharingRegions"] as JsonArray ?? new JsonArray()).Select(r => "public-speaker-sharing-" + r["ID"]).ToList();
             }
             options.SharingKey = Environment.GetEnvironmentVariable("CLOUD_FUNCTIONS_SHARING_KEY") ?? options.SharingKey;
             options.AppTokenKey = Environment.GetEnvironmentVariable("CLOUD_FUNCTIONS_APP_KEY") ?? options.AppTokenKey;

@@ -272,6 +272,8 @@ namespace NWS_Desktop.DataConnection
                     {
                         p.SendToAppAuthentication = false;
                     }
+                    // The summary of data to send is built again, so the persons whose flags were just cleared leave it.
+                    congregationData.BuildDataToSend();
 
                     await congregationData.SaveAsync(DataTypes.Person, true);
 

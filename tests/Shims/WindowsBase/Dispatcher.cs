@@ -7,7 +7,7 @@ namespace System.Windows.Threading
     }
 
     /// <summary>The tests have no UI thread: work handed over runs at once on the caller's thread.</summary>
-    public class Dispatcher
+    public partial class Dispatcher
     {
         public void Invoke(Action callback) => callback();
 
