@@ -399,8 +399,8 @@ namespace PublicSpeakerSharing
 
         void OnRequestItemPropertyChanged(object a, PropertyChangedEventArgs d)
         {
-            if (d.PropertyName == "RequestStatus" || d.PropertyName == "UserStatus" ||
-                d.PropertyName == "FilterStatus" || d.PropertyName == "Sects")
+            if (d.PropertyName == "RequestStatus" || d.PropertyName == "ActionRequired" ||
+                d.PropertyName == "RequestedCongregationID" || d.PropertyName == "CircuitID")
                 ScheduleRefresh();
         }
 

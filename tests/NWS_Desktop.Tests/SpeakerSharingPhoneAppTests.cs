@@ -1,10 +1,12 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using CloudFunctions;
+using Google.Apis.Gmail.v1;
 using Google.Cloud.Firestore;
 using NWS_Desktop.DataConnection;
 using NWS_Desktop.Helpers;
@@ -75,14 +77,119 @@ namespace NWS_Desktop.Tests
         }
 
         /// <summary>The screens' commands run on without being awaited; this waits for what they end in.</summary>
-        private static async Task Until(Func<bool> done)
+        private static async Task<bool> Until(Func<bool> done)
         {
             var watch = Stopwatch.StartNew();
-            while (!done() && watch.Elapsed < TimeSpan.FromSeconds(60)) await Task.Delay(50);
+            while (!done() && watch.Elapsed < TimeSpan.FromSeconds(30)) await Task.Delay(50);
+            return done();
         }
 
         private static DocumentReference AppDocument(CongregationDataViewModel device, ServerEnvironment server) =>
             FirestoreDb.Create(server.ServerName).Collection(FirestoreDatabaseVariables.CollectionRoot).Document(HelperMethods.FormatEncryptedCode(device.Congregation.ID));
+
+        /// <summary>
+        /// A congregation whose user, its coordinator and public talk coordinator, gives talks away; its circuit is named
+        /// and the sharing region the sharing screen sets is chosen.
+        /// </summary>
+        private (PublicSpeakerSharingViewModel2, CongregationDataViewModel) SharingScreen(string name, string circuitName)
+        {
+            var data = Device(name.ToUpperInvariant().PadRight(9, 'X').Substring(0, 9) + Guid.NewGuid().ToString("N").Substring(0, 8), name);
+            var coordinator = data.Persons[0];
+            coordinator.UseForPublicTalksAway = true;
+            coordinator.PublicTalksCanGive = "12";
+            data.Congregation.COBEPersonID = data.Congregation.PublicTalkCoordinatorPersonID = coordinator.ID;
+            data.MyPerson = coordinator;
+            data.Settings.SharingServerRegion = (int)SharingRegion.Europe;
+            var circuit = new Circuit { ID = Guid.NewGuid().ToString("N"), Name = circuitName };
+            data.SaveCircuit(circuit, true);
+            data.CongregationSchedule.CircuitID = circuit.ID;
+            return (new PublicSpeakerSharingViewModel2(data), data);
+        }
+
+        /// <summary>The coordinator enables sharing with the code the stand-in mailed him.</summary>
+        private static async Task Enable(PublicSpeakerSharingViewModel2 screen, string outbox)
+        {
+            await screen.InitializeSharingAsync();
+            screen.EnablePublicSpeakerSharing.Execute(null);
+            string mail = null;
+            await Until(() => (mail = Directory.Exists(outbox) ? Directory.GetFiles(outbox, "*.eml", SearchOption.AllDirectories)
+                .Select(File.ReadAllText).FirstOrDefault(m => m.Contains("To: " + screen.VerificationRecipientEmail)) : null) != null);
+            Assert.NotNull(mail);
+            foreach (string file in Directory.GetFiles(outbox, "*.eml", SearchOption.AllDirectories)) File.Delete(file);
+            screen.VerificationCode = MimeKit.MimeMessage.Load(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(mail))).TextBody.Trim();
+            screen.VerifyEmailCode.Execute(null);
+            await Until(() => screen.SharingStatus is SharingRequestStates.Connected or SharingRequestStates.Error);
+            Assert.Equal(SharingRequestStates.Connected, screen.SharingStatus);
+        }
+
+        [Fact]
+        public async Task Speaker_sharing_circuit_created_and_joined_then_a_request_approved_and_the_reply_read_back()
+        {
+            string outbox = Path.Combine(Path.GetTempPath(), "nws-tests", Guid.NewGuid().ToString("N"), "outbox");
+            GmailService.OutboxFolder = outbox;
+            System.Windows.Window.Answer = window => true;
+            var (hillside, hillsideData) = SharingScreen("Hillside", "DK-7");
+            var (riverside, riversideData) = SharingScreen("Riverside", "DK-9");
+            await Enable(hillside, outbox);
+            await Enable(riverside, outbox);
+
+            // Hillside picks Denmark from the screen's countries and creates its circuit there.
+            hillside.SelectedCountryCode = hillsideData.UI.CountriesPSS.Keys.Single(code => code == "DK");
+            Assert.True(hillside.CreateMyCircuit.CanExecute(null));
+            hillside.CreateMyCircuit.Execute(null);
+            Assert.True(await Until(() => !hillside.IsBusy && hillside.MyCircuitsList.Any(c => c.Status == CircuitSharedCongregationStatuses.Approved)), hillside.ErrorMessage);
+            var circuit = hillside.MyCircuitsList.Single(c => c.Status == CircuitSharedCongregationStatuses.Approved);
+
+            // Riverside finds it in Denmark and asks to join.
+            riverside.SelectedCountryCode = "DK";
+            Assert.True(await Until(() => riverside.CircuitsList.Any(c => c.ID == circuit.ID)), riverside.ErrorMessage);
+            var found = riverside.CircuitsList.Single(c => c.ID == circuit.ID);
+            riverside.SelectedCircuit = found;
+            Assert.True(riverside.RequestToJoin.CanExecute(null));
+            // What Join runs once its dialog (whose controls the shims don't carry) is answered: shared with its own circuit.
+            await (Task)typeof(PublicSpeakerSharingViewModel2).GetMethod("LoadNewCircuit", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(riverside, new object[] { found.ID, CircuitSharedTypes.Shared, found, riverside.AdministrationCircuitID, false });
+            Assert.True(await Until(() => riverside.MyCircuitsList.Any(c => c.ID == circuit.ID && c.Status == CircuitSharedCongregationStatuses.Requested)), riverside.ErrorMessage);
+
+            // Hillside goes to join-or-create and back to its circuit, whose congregations are listed again, and approves.
+            hillside.SelectJoinOrCreate.Execute(null);
+            hillside.CancelJoinCircuits.Execute(null);
+            Assert.True(await Until(() => hillside.PublicSpeakerCongregations.Any(c => c.ID == riverside.CongregationIDHash)), hillside.ErrorMessage);
+            hillside.SelectedPublicSpeakerCongregation = hillside.PublicSpeakerCongregations.Single(c => c.ID == riverside.CongregationIDHash);
+            hillside.ApproveCongregation.Execute(null);
+            Assert.True(await Until(() => hillside.PublicSpeakerCongregations.Any(c => c.ID == riverside.CongregationIDHash && c.Status == CircuitSharedCongregationStatuses.Approved)), hillside.ErrorMessage);
+
+            // Riverside refreshes, receives Hillside and its speaker, and asks him for a talk in the request window.
+            riverside.RefreshWaitingPublicSpeakerSharing.Execute(null);
+            Assert.True(await Until(() => riversideData.PublicSpeakerCongregations.Any(c => c.ID == hillside.CongregationIDHash && c.Shared)
+                && riversideData.PublicSpeakers.Any(p => p.CongregationID == hillside.CongregationIDHash)), riverside.ErrorMessage);
+            var saturday = HelperMethods.GetNextWeekday(DateTime.Today.AddDays(14), DayOfWeek.Saturday);
+            System.Windows.Window.Answer = window =>
+            {
+                if (window.GetType().Name == nameof(OutgoingPublicSpeakerRequestWindow))
+                {
+                    riverside.SelectedPublicSpeaker = riverside.PublicSpeakersCanRequest.Single();
+                    riverside.AddRequestedSpeaker.Execute(null);
+                    riverside.SendOutgoingRequest.Execute(null);
+                }
+                return true;
+            };
+            riverside.CreateOutgoingRequest(hillside.CongregationIDHash, saturday, 0, 0, true);
+            Assert.True(await Until(() => riversideData.PublicSpeakerRequests1.Any(r => r.Sent)), riverside.ErrorMessage);
+
+            // Hillside approves its speaker for the date on its incoming request and replies; Riverside reads the reply.
+            hillside.OutgoingRequestsSelected = false;
+            Assert.True(await Until(() => hillside.RequestsList.Count == 1), hillside.ErrorMessage);
+            hillside.SelectedPublicSpeakerRequest = hillside.RequestsList.Single();
+            hillside.LoadSelectedOutgoingRequest();
+            hillside.SelectedRequestedSpeakerAndOutlinePair = hillside.SelectedPublicSpeakerRequestRequestedSpeakersAndOutlines.Single();
+            hillside.SelectedRequestedDate = hillside.SelectedPublicSpeakerRequestRequestedDates.Single();
+            hillside.ApproveSelectedSpeaker.Execute(null);
+            hillside.SendIncomingRequestReply.Execute(null);
+            Assert.True(await Until(() => riversideData.PublicSpeakerRequests1.Any(r => r.RequestStatus == PublicSpeakerRequestStatuses.RepliedApprovals)), hillside.ErrorMessage);
+            var approval = riversideData.PublicSpeakerRequests1.Single().PublicSpeakerRequestApprovals.Single();
+            Assert.Equal((1, 12, saturday), (approval.SpeakerID, approval.Outline, approval.Date.Date));
+        }
 
         [Fact]
         public async Task Phone_app_enabled_on_the_chosen_server_sends_its_persons_which_another_device_reads_with_the_PIN()

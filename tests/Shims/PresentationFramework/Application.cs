@@ -39,7 +39,9 @@ namespace System.Windows
         /// </summary>
         public static void LoadComponent(object component, Uri resourceLocator)
         {
-            foreach (var field in component.GetType().GetFields(Reflection.BindingFlags.Instance | Reflection.BindingFlags.NonPublic | Reflection.BindingFlags.Public | Reflection.BindingFlags.DeclaredOnly))
+            // The fields are those of the window's own class and of the XAML-backed class it derives from.
+            for (Type owner = component.GetType(); owner != typeof(Window) && owner != null; owner = owner.BaseType)
+            foreach (var field in owner.GetFields(Reflection.BindingFlags.Instance | Reflection.BindingFlags.NonPublic | Reflection.BindingFlags.Public | Reflection.BindingFlags.DeclaredOnly))
             {
                 Type type;
                 try { type = field.FieldType; } catch (TypeLoadException) { continue; } // a control no shim carries

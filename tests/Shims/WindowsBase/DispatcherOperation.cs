@@ -1,5 +1,6 @@
 // Test-only shim of the WPF types the program's data classes load (see the project file): work handed to the
-// dispatcher to run later runs at once here too, and the operation given back holds its finished task.
+// dispatcher to run later runs at once here too, one piece at a time as on WPF's one UI thread, and the operation
+// given back holds its finished task.
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
@@ -13,9 +14,11 @@ namespace System.Windows.Threading
 
         public DispatcherOperation BeginInvoke(Delegate method, params object[] args) => new DispatcherOperation(Run(() => method.DynamicInvoke(args)));
 
+        private static readonly object Gate = new object();
+
         private static Task<TResult> Run<TResult>(Func<TResult> callback)
         {
-            try { return Task.FromResult(callback()); }
+            try { lock (Gate) return Task.FromResult(callback()); }
             catch (Exception exception) { return Task.FromException<TResult>(exception); }
         }
     }

@@ -1,0 +1,28 @@
+// Test-only shim: the controls a message window's constructor reaches (its buttons and the scroller of a long text), with
+// real WPF's names and members; nothing is drawn.
+namespace System.Windows
+{
+    public enum VerticalAlignment { Top, Center, Bottom, Stretch }
+}
+
+namespace System.Windows.Controls
+{
+    public enum ScrollBarVisibility { Disabled, Auto, Hidden, Visible }
+
+    public class Control : FrameworkElement
+    {
+        public VerticalAlignment VerticalContentAlignment { get; set; }
+    }
+
+    public class ContentControl : Control
+    {
+        public object Content { get; set; }
+    }
+
+    public class Button : ContentControl { }
+
+    public class ScrollViewer : ContentControl
+    {
+        public ScrollBarVisibility VerticalScrollBarVisibility { get; set; }
+    }
+}
