@@ -95,6 +95,7 @@ namespace NWS_Desktop.Tests
         {
             var data = Device(name.ToUpperInvariant().PadRight(9, 'X').Substring(0, 9) + Guid.NewGuid().ToString("N").Substring(0, 8), name);
             var coordinator = data.Persons[0];
+            coordinator.Email = name.ToLowerInvariant() + "@example.org";
             coordinator.UseForPublicTalksAway = true;
             coordinator.PublicTalksCanGive = "12";
             data.Congregation.COBEPersonID = data.Congregation.PublicTalkCoordinatorPersonID = coordinator.ID;
@@ -115,7 +116,6 @@ namespace NWS_Desktop.Tests
             await Until(() => (mail = Directory.Exists(outbox) ? Directory.GetFiles(outbox, "*.eml", SearchOption.AllDirectories)
                 .Select(File.ReadAllText).FirstOrDefault(m => m.Contains("To: " + screen.VerificationRecipientEmail)) : null) != null);
             Assert.NotNull(mail);
-            foreach (string file in Directory.GetFiles(outbox, "*.eml", SearchOption.AllDirectories)) File.Delete(file);
             screen.VerificationCode = MimeKit.MimeMessage.Load(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(mail))).TextBody.Trim();
             screen.VerifyEmailCode.Execute(null);
             await Until(() => screen.SharingStatus is SharingRequestStates.Connected or SharingRequestStates.Error);
