@@ -1,5 +1,5 @@
-// Test-only shim: the buttons and scroll viewer a message dialog's constructor sets (its XAML does
-// not load here, so they hold only what the code sets).
+// Test-only shim: the controls a message window's constructor reaches (its buttons and the scroller of a long text), with
+// real WPF's names and members; nothing is drawn.
 namespace System.Windows
 {
     public enum VerticalAlignment { Top, Center, Bottom, Stretch }
@@ -14,9 +14,14 @@ namespace System.Windows.Controls
         public VerticalAlignment VerticalContentAlignment { get; set; } = VerticalAlignment.Top;
     }
 
-    public class Button : Control { }
+    public class ContentControl : Control
+    {
+        public object Content { get; set; }
+    }
 
-    public class ScrollViewer : Control
+    public class Button : ContentControl { }
+
+    public class ScrollViewer : ContentControl
     {
         public ScrollBarVisibility VerticalScrollBarVisibility { get; set; } = ScrollBarVisibility.Visible;
     }
