@@ -147,12 +147,13 @@ namespace NWS_Desktop.Tests
             // A language file gives each label a text; the restore matches the chosen data types by label.
             foreach (var label in typeof(ProgramUI).GetProperties().Where(a => a.PropertyType == typeof(string) && a.CanWrite))
                 label.SetValue(data.ProgramUI, label.Name);
-            data.Congregation = new Congregation { ID = "C1", Name = "Lakeside" };
+            // The tests share one data folder: the backup is found by its congregation's own name.
+            data.Congregation = new Congregation { ID = "C1", Name = "Lakeside" + Guid.NewGuid().ToString("N") };
             data.SavePerson(new Person { ID = 7, FirstName = "Anna", LastName = "Berg" }, false, false);
             data.SavePerson(new Person { ID = 8, FirstName = "Ben", LastName = "Dahl" }, false, false);
             data.FileWriter.WriteAutomaticBackup(false, throwOnError: true);
             data.LoadAutomaticBackups();
-            var backup = data.AutomaticBackups.Single();
+            var backup = data.AutomaticBackups.Single(a => a.FileName.Contains("_" + data.Congregation.Name + "_"));
             try
             {
                 data.Persons.Single(p => p.ID == 7).FirstName = "Annie";
