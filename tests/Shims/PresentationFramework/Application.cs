@@ -35,11 +35,11 @@ namespace System.Windows
 
         /// <summary>
         /// A window's XAML: nothing is read, as no window shows here; each named control the window
-        /// keeps (a field of a control type these shims carry) is made empty, as loading would make it.
+        /// keeps, or the window it derives from (a field of a control type these shims carry), is made empty, as loading would make it.
         /// </summary>
         public static void LoadComponent(object component, Uri resourceLocator)
         {
-            foreach (var field in component.GetType().GetFields(Reflection.BindingFlags.Instance | Reflection.BindingFlags.NonPublic | Reflection.BindingFlags.Public | Reflection.BindingFlags.DeclaredOnly))
+            foreach (var field in component.GetType().GetFields(Reflection.BindingFlags.Instance | Reflection.BindingFlags.NonPublic | Reflection.BindingFlags.Public))
             {
                 Type type;
                 try { type = field.FieldType; } catch (TypeLoadException) { continue; } // a control no shim carries

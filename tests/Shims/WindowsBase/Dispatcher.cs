@@ -16,10 +16,20 @@ namespace System.Windows.Threading
 
         public TResult Invoke<TResult>(Func<TResult> callback) => callback();
 
+        /// <summary>Work queued for the UI thread runs at once here too.</summary>
+        public DispatcherOperation BeginInvoke(Delegate method, params object[] args)
+        {
+            method.DynamicInvoke(args);
+            return new DispatcherOperation();
+        }
+
         public bool HasShutdownStarted => false;
 
         public bool HasShutdownFinished => false;
     }
+
+    /// <summary>Queued work, which has run by the time it is handed back.</summary>
+    public class DispatcherOperation { }
 
     /// <summary>No dispatcher loop runs in the tests, so a timer is started and stopped but never ticks.</summary>
     public class DispatcherTimer
