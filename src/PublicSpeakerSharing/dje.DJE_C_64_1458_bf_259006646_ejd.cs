@@ -964,6 +964,9 @@ namespace PublicSpeakerSharing
                     if (_isEnablingSharing)
                     {
                       _model.Congregation.CongregationSharingEnabled = true;
+                      // The flag is part of the shared congregation record, which the other devices take: it goes out with the next sync.
+                      _model.DataTimestamps.CongregationTimestamp = _model.Congregation.Timestamp = NWS_Desktop.Helpers.HelperMethods.GetTimestampUtcNow;
+                      _model.ScheduleSync();
                       _model.SharingConnector1.UpdateSharingStatus();
                     }
                   }
@@ -1089,7 +1092,8 @@ namespace PublicSpeakerSharing
         return;
       }
 
-      congregationListener.ListenerTask.ContinueWith(task => ReportListenerError(task.Exception, task.Status, generation), TaskScheduler.Default);
+      // Only a listener that fails is reported; one stopped by a later connect or a disconnect ends as completed.
+      congregationListener.ListenerTask.ContinueWith(task => ReportListenerError(task.Exception, task.Status, generation), CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.Default);
 
       List<FirestoreChangeListener> changeListeners = _model.SharingConnector1.CreateFirestoreChangeListeners(congregationId);
       if (changeListeners == null)
@@ -1099,7 +1103,7 @@ namespace PublicSpeakerSharing
       }
 
       foreach (FirestoreChangeListener listener in changeListeners)
-        listener.ListenerTask.ContinueWith(task => ReportListenerError(task.Exception, task.Status, generation), TaskScheduler.Default);
+        listener.ListenerTask.ContinueWith(task => ReportListenerError(task.Exception, task.Status, generation), CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.Default);
     }
 
     private void ReportListenerError(AggregateException exception, TaskStatus taskStatus, int generation)
@@ -1131,7 +1135,7 @@ namespace PublicSpeakerSharing
 
     private void OnSharingConnectorPropertyChanged(object sender, PropertyChangedEventArgs e)
     {
-      if (e.PropertyName == StringResolver.GetString(-280768809))
+      if (e.PropertyName == nameof(NWS_Desktop.DataConnection.SharingConnector1.SharingStatus))
       {
         RaisePropertyChanged(StringResolver.GetString(-280628992));
         RaisePropertyChanged(StringResolver.GetString(-280628965));
@@ -1293,15 +1297,13 @@ namespace PublicSpeakerSharing
             _isChangingPassword = false;
           }
 
-          if (_model.SharingConnector1.SharingStatus == NWS_Desktop.UI_Objects.Enums.SharingStatusTypes.Connected)
+          // The shared persons go out with the password, also when the server knew no congregation before it.
+          _model.SharingSyncProgressTextSecondary = _model.ProgramUI.SharedPersons;
+          await _model.SharingConnector1.ProcessSendSharedPersons(_model.SharedPersonsList);
+          if (!_model.SharingConnector1.HasErrorMessage)
           {
-            _model.SharingSyncProgressTextSecondary = _model.ProgramUI.SharedPersons;
-            await _model.SharingConnector1.ProcessSendSharedPersons(_model.SharedPersonsList);
-            if (!_model.SharingConnector1.HasErrorMessage)
-            {
-              _model.SharingSyncProgressTextSecondary = string.Empty;
-              _ = await ConnectToSharingAsync(_model.Congregation.ID, true, NWS_Desktop.UI_Objects.Enums.ConnectionPurpose.CheckIsNotCongregationAdminAndConnect);
-            }
+            _model.SharingSyncProgressTextSecondary = string.Empty;
+            _ = await ConnectToSharingAsync(_model.Congregation.ID, true, NWS_Desktop.UI_Objects.Enums.ConnectionPurpose.CheckIsNotCongregationAdminAndConnect);
           }
         }
       }
