@@ -663,13 +663,17 @@ internal static partial class AccessRules
 	/// <summary>
 	/// The records of one shared data type keyed by their ID text, deleted ones included, so that a
 	/// sync can compare them with the server's. The numbered territory kinds hold the records of
-	/// their ID group; kinds that are a single record give an empty dictionary.
+	/// their ID group; the congregation's single records are keyed by the congregation ID they carry.
 	/// </summary>
 	public static Dictionary<string, IExpiringItem> GetItemsByKey(DataTypes dataType, CongregationDataViewModel app)
 	{
 		IdSelectors s = IdSelectors.Instance;
 		return dataType switch
 		{
+			DataTypes.Congregation => Single(app.Congregation, app.Congregation?.ID),
+			DataTypes.CongregationApp => Single(app.CongregationApp, app.CongregationApp?.ID),
+			DataTypes.CongregationSchedule => Single(app.CongregationSchedule, app.CongregationSchedule?.ID),
+			DataTypes.CongregationTerritory => Single(app.CongregationTerritory, app.CongregationTerritory?.ID),
 			DataTypes.CongregationAnnouncement => Keyed(app.CongregationAnnouncements, s.GetAnnouncementId),
 			DataTypes.CongregationDocument => Keyed(app.CongregationDocuments, s.GetDocumentId),
 			DataTypes.CongregationEvent => Keyed(app.CongregationEvents, s.GetEventId),
@@ -729,6 +733,10 @@ internal static partial class AccessRules
 			_ => new Dictionary<string, IExpiringItem>()
 		};
 	}
+
+	// A single record is shared only under a valid congregation ID, which the receiving side checks.
+	private static Dictionary<string, IExpiringItem> Single(IExpiringItem item, string id) =>
+		HelperMethods.IsValidCongregationId(id) ? new Dictionary<string, IExpiringItem> { { id, item } } : new Dictionary<string, IExpiringItem>();
 
 	// A later record with an ID already seen takes its place.
 	private static Dictionary<string, IExpiringItem> Keyed<T>(IEnumerable<T> items, Func<T, string> key) where T : IExpiringItem

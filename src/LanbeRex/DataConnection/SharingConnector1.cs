@@ -78,9 +78,10 @@ namespace NWS_Desktop.DataConnection
             // beyond that the server-derived time is used. With maximum set, the result is always
             // server time plus 60 seconds, whatever the local clock says.
             var useServerTime = maximum ? serverTimeNow.AddSeconds(60) : Math.Abs((internetTimeNow - serverTimeNow).TotalSeconds) <= 60 ? internetTimeNow : serverTimeNow;  // Only return user's clock if the difference is 60 seconds or less.
-            // The result packs minutes into a number, so later times compare as larger. For
-            // example, 2024-03-05 14:07 UTC becomes "2403051407" and then 2403051407.
-            return long.Parse(useServerTime.ToString("yyMMddHHmm", CultureInfo.InvariantCulture));
+            // The result packs the time into a number in the form of the records' edit stamps
+            // (HelperMethods.GetTimestampUtcNow), so later times compare as larger. For example,
+            // 2024-03-05 14:07:09 UTC becomes 20240305140709.
+            return long.Parse(useServerTime.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture));
         }
 
         private static void RunOnUiThread(Action action)

@@ -294,10 +294,11 @@ namespace NWS_Desktop.Helpers
         }
 
         /// <summary>
-        /// The 14-digit day-month-year-hour-minute-second string fits in a long. Because the day
-        /// comes first, the numbers do not sort in time order.
+        /// The 14-digit year-month-day-hour-minute-second string fits in a long; later times are
+        /// larger numbers, in the form the sharing connector's server time takes and the readers of
+        /// record timestamps parse.
         /// </summary>
-        public static long GetTimestampUtcNow => Int64.Parse(DateTime.UtcNow.ToString("ddMMyyyyHHmmss", CultureInfo.InvariantCulture));
+        public static long GetTimestampUtcNow => Int64.Parse(DateTime.UtcNow.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture));
 
         public static bool HasValidExpiryDate(this DateTime? dateTime)
         {

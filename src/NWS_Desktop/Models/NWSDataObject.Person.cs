@@ -47,6 +47,8 @@ using DataConnection = NWS_Desktop.DataConnection;
                 RaisePropertyChanged("PersonsFilter");
                 RaisePropertyChanged("PersonsFamilyFilter");
 
+                // The persons are loaded, so sharing may compare them with the shared persons.
+                SharingPersonsLoadedSuccessfully = true;
                 return (true, "");
             }
             catch (Exception e)
