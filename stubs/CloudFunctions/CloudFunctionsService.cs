@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Threading;
 using System.Threading.Tasks;
 using Firebase.Auth;
 using Google.Cloud.Firestore;
@@ -100,6 +101,8 @@ namespace CloudFunctions
             try
             {
                 string name = context.Request.Url.Segments.Last().Trim('/');
+                string[] segments = context.Request.Url.Segments;
+                regionProject.Value = segments.Length > 2 ? segments[^2].Trim('/') : null;
                 string body = await new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEndAsync();
                 JsonObject request = JsonNode.Parse(string.IsNullOrWhiteSpace(body) ? "{}" : body) as JsonObject ?? new JsonObject();
                 if (functions.TryGetValue(name, out var function)) reply = await function(request);
@@ -144,16 +147,26 @@ namespace CloudFunctions
             return link.User.LocalId;
         }
 
-        /// <summary>The congregation's documents in the first project that holds any under this collection.</summary>
+        /// <summary>
+        /// The project a request's address names before the function's name: each sharing region's functions have their
+        /// own address (the config's CloudFunction, such as http://localhost:5117/sharing-13/), and keep to its project.
+        /// </summary>
+        private static readonly AsyncLocal<string> regionProject = new AsyncLocal<string>();
+
+        /// <summary>
+        /// The congregation's documents under this collection in the region's project the request was sent to; a request
+        /// to the service's own address gets those of the first project that holds any.
+        /// </summary>
         private async Task<(FirestoreDb Project, IReadOnlyList<DocumentSnapshot> Documents)> Find(string code, string collection)
         {
-            foreach (string project in Projects())
+            IEnumerable<string> projects = string.IsNullOrEmpty(regionProject.Value) ? Projects() : new[] { regionProject.Value };
+            foreach (string project in projects)
             {
                 FirestoreDb db = FirestoreDb.Create(project);
                 var documents = (await db.Collection("Congregations").Document(code).Collection(collection).GetSnapshotAsync()).Documents;
                 if (documents.Count > 0) return (db, documents);
             }
-            return (Projects().Select(project => FirestoreDb.Create(project)).FirstOrDefault(), Array.Empty<DocumentSnapshot>());
+            return (projects.Select(project => FirestoreDb.Create(project)).FirstOrDefault(), Array.Empty<DocumentSnapshot>());
         }
 
         /// <summary>The configured projects; else those the store's folder holds.</summary>
