@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using CloudFunctions;
 using Google.Cloud.Firestore;
@@ -15,50 +17,108 @@ using Xunit;
 
 namespace NWS_Desktop.Tests
 {
-    /// <summary>Congregation sharing and the phone app through the program's connectors, with the cloud functions stand-in running.</summary>
+    /// <summary>Congregation sharing through its screens and the phone app through its connector, with the cloud functions stand-in running.</summary>
     public class CloudFunctionsTests : IDisposable
     {
-        private const string SharingKey = "local-sharing-key", AppKey = "local-app-key", SharingProject = "sharing-europe", AppProject = "app-europe";
+        private readonly CloudFunctionsService service = StartService();
 
-        private readonly CloudFunctionsService service = CloudFunctionsService.StartOnFreePort(new CloudFunctionsOptions
+        public void Dispose() { service.Dispose(); System.Windows.Window.Answer = null; }
+
+        /// <summary>The cloud-functions stand-in on a free loopback port, its keys and projects read from the shipped config.</summary>
+        internal static CloudFunctionsService StartService()
         {
-            SharingKey = SharingKey, AppTokenKey = AppKey, Projects = { SharingProject, AppProject }
-        });
+            var shipped = new CongregationDataViewModel();
+            Assert.True(shipped.LoadConfig().Item1);
+            AppConfigurationData config = shipped.Config;
+            return CloudFunctionsService.StartOnFreePort(new CloudFunctionsOptions
+            {
+                SharingKey = config.bjjw, AppTokenKey = config.NWP_AUTH_TOKEN_KEY, DiagnosticsCode = config.DIAG_CODE, DiagnosticsTokenKey = config.DIAG_TOKEN_CODE,
+                Projects = config.SharingRegions.Select(r => r.ServerName).Concat(config.APP_SERVERS.Select(s => s.ServerName)).ToList(),
+            });
+        }
 
-        public void Dispose() => service.Dispose();
-
-        /// <summary>One device of the congregation: its config points every region and app server at the stand-in.</summary>
-        private CongregationDataViewModel Device(string congregationId, string email)
+        /// <summary>
+        /// A device as the program's start makes it (its config, settings, texts and connectors), its licence registered
+        /// as the tests register it; the config's addresses are pointed at the stand-in's port, each keeping its path.
+        /// </summary>
+        internal static CongregationDataViewModel Device(CloudFunctionsService service, string email)
         {
+            // A new install: the program's files laid, its data folder empty (the devices take turns in the one folder the tests have).
+            StartTests.LayShippedProgramData();
+            foreach (string file in Directory.GetFiles(Path.GetDirectoryName(ProgramConstants.NW_SCHEDULER_FOLDER), "*", SearchOption.AllDirectories))
+                if (file.StartsWith(ProgramConstants.NW_SCHEDULER_FOLDER)) File.Delete(file);
             var data = new CongregationDataViewModel();
-            data.Config = new AppConfigurationData
-            {
-                bjjw = SharingKey, NWP_AUTH_TOKEN_KEY = AppKey, WebAppKey = "local-web-key", cloudDesktopSyncKey = "local-sync-key",
-                SharingRegions = new List<ServerEndpoint> { new ServerEndpoint { ID = 13, ServerName = SharingProject, API = "local", CloudFunction = service.Address } },
-            };
-            data.Settings = new Settings { Email = email, FirstName = email.Split('@')[0], SharingServerRegion = 13, AppServerID = 3 };
-            data.ProgramUI = new ProgramUI();
-            data.Congregation = new Congregation { ID = congregationId, Name = "Hillside" };
-            data.Persons = new ObservableCollection<Person>
-            {
-                new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Email = "anna@example.org", Privilege = Privilege.E },
-                new Person { ID = 2, FirstName = "Carl", LastName = "Dahl", Email = "carl@example.org", Privilege = Privilege.MS },
-            };
-            data.SharingRegions = data.Config.SharingRegions;
-            data.AppServers = new List<ServerEnvironment> { new ServerEnvironment { ID = 3, ServerName = AppProject, API = "local", CloudFunctions = service.Address } };
-            data.SharingConnector1 = new SharingConnector1(data);
-            data.AppConnector = new AppConnector(data);
+            var (loaded, _, error) = data.LoadProgramData(Stopwatch.StartNew());
+            Assert.True(loaded, error);
+            (loaded, _, error) = data.LoadMyData(Stopwatch.StartNew(), false);
+            Assert.True(loaded, error);
+            foreach (var region in data.SharingRegions) region.CloudFunction = service.Address + new Uri(region.CloudFunction).AbsolutePath.TrimStart('/');
+            foreach (var server in data.AppServers) server.CloudFunctions = service.Address + new Uri(server.CloudFunctions).AbsolutePath.TrimStart('/');
+            data.Settings.GUID = Guid.NewGuid().ToString();
+            data.Settings.Email = email;
+            data.Settings.FirstName = email.Split('@')[0];
+            typeof(CongregationDataViewModel).GetField("ViewState", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(data, new LicenseState(data));
+            data.RegistrationProcessor.RegistrationType = RegistrationKind.Congregation_Gold_YearlyFee;
+            data.RegistrationProcessor.RegistrationExpiryDate = DateTime.Now.AddDays(30);
             return data;
         }
 
-        private static Task Connect(CongregationDataViewModel device) =>
-            device.SharingConnector1.Connect(device.Congregation.ID, string.Empty, Stopwatch.StartNew());
-
-        /// <summary>What the sharing screen stores when a password is set or typed in.</summary>
-        private static void UsePassword(CongregationDataViewModel device, string password)
+        /// <summary>The first device's congregation: two appointed brothers with their e-mail, the user its administrator.</summary>
+        internal static CongregationDataViewModel WithCongregation(CongregationDataViewModel data, string congregationId)
         {
-            device.Settings.AuthenticationKey = EncryptionHelper.Sha256Hex(password);
-            device.Settings.TransferKey = EncryptionHelper.Sha384Hex(password);
+            data.Congregation = new Congregation { ID = congregationId, Name = "Hillside" };
+            data.SavePerson(new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Email = "anna@example.org", Privilege = Privilege.E, Gender = Gender.Male }, false, false);
+            data.SavePerson(new Person { ID = 2, FirstName = "Carl", LastName = "Dahl", Email = "carl@example.org", Privilege = Privilege.MS, Gender = Gender.Male }, false, false);
+            data.UserAccess = new UserAccess { IsCongregationAdministrator = true };
+            data.UserAccess.UnlockAll();
+            return data;
+        }
+
+        private CongregationDataViewModel Device(string congregationId, string email) => WithCongregation(Device(service, email), congregationId);
+
+        private static bool Is<T>(object dialog) => dialog.GetType() == typeof(T);
+
+        /// <summary>Waits for what a screen's fire-and-forget work leads to.</summary>
+        internal static async Task Until(Func<bool> condition, string what, int seconds = 30)
+        {
+            for (var wait = Stopwatch.StartNew(); !condition(); await Task.Delay(50))
+                Assert.True(wait.Elapsed < TimeSpan.FromSeconds(seconds), "Still waiting for " + what);
+        }
+
+        /// <summary>The sharing screen as the main window makes it, set to the region the user picks in its list.</summary>
+        internal static PublicSpeakerSharing.CongregationSharingViewModel SharingScreen(CongregationDataViewModel device, int regionId)
+        {
+            var screen = new PublicSpeakerSharing.CongregationSharingViewModel(device);
+            screen.SelectedSharingServerRegionIndex = device.SharingRegions.FindIndex(r => r.ID == regionId);
+            return screen;
+        }
+
+        /// <summary>
+        /// The first device turns sharing on from the sharing screen: the region is confirmed, the server knows no such
+        /// congregation, the user identifies himself, sets the password, and his shared person goes out before the connect.
+        /// </summary>
+        internal static async Task<PublicSpeakerSharing.CongregationSharingViewModel> EnableSharing(CongregationDataViewModel first, string password)
+        {
+            var screen = SharingScreen(first, 13);
+            screen.CongregationInEuropeanUnionIndex = 1;
+            screen.EnableSharingConsent1 = screen.EnableSharingConsent2 = true;
+            System.Windows.Window.Answer = dialog => Is<PublicSpeakerSharing.MessageDialog4>(dialog);
+            Assert.True(screen.EnableSharing.CanExecute(null));
+            screen.EnableSharing.Execute(null);
+            await Until(() => screen.CongregationSharingView == SharingViews.SetCongregationPasswordView, "the password step");
+
+            screen.CreateSharingPassword = screen.CreateSharingReEnterPassword = password;
+            System.Windows.Window.Answer = dialog =>
+            {
+                if (Is<PublicSpeakerSharing.DialogWindow2>(dialog)) screen.SelectedFilterPerson = first.Persons.Single(p => p.Email == first.Settings.Email);
+                return Is<PublicSpeakerSharing.DialogWindow2>(dialog) || Is<PublicSpeakerSharing.MessageDialog2>(dialog);
+            };
+            Assert.True(screen.CreateCongregationAndSetPassword.CanExecute(null));
+            screen.CreateCongregationAndSetPassword.Execute(null);
+            await Until(() => screen.CongregationSharingView == SharingViews.OverviewView, "the overview after the connect");
+            // What the sync timer runs once the changes made while connecting are due.
+            await first.SharingConnector1.SyncAllSharedData(first.Congregation.ID);
+            return screen;
         }
 
         [Fact]
@@ -66,32 +126,44 @@ namespace NWS_Desktop.Tests
         {
             string congregationId = "HILLSIDE" + Guid.NewGuid().ToString("N").Substring(0, 9);
             var first = Device(congregationId, "anna@example.org");
-
-            // What EnableSharing starts once its dialogs are answered.
-            await new PublicSpeakerSharing.CongregationSharingViewModel(first).ConnectToSharingAsync(congregationId, false, ConnectionPurpose.CheckIsNotCongregationAdminAndConnect);
-            Assert.Equal(SharingStatusTypes.CongregationNotExist, first.SharingConnector1.SharingStatus);
-            Assert.True(await first.SharingConnector1.SendCongregation(EncryptionHelper.Sha256Hex("Hillside#2026"), false));
-            UsePassword(first, "Hillside#2026");
-            first.SharedPersons = new ObservableCollection<SharedPerson>
-            {
-                new SharedPerson { ID = 1, Email = "anna@example.org", UserAccess = new UserAccess(), FirstConnect = true },
-                new SharedPerson { ID = 2, Email = "carl@example.org", UserAccess = new UserAccess() },
-            };
-            Assert.True(await first.SharingConnector1.ProcessSendSharedPersons(first.SharedPersonsList));
-            await Connect(first);
-            Assert.Equal(SharingStatusTypes.Connected, first.SharingConnector1.SharingStatus);
+            await EnableSharing(first, "Hillside#2026");
             Assert.Equal(1, first.Settings.SharedPersonID);
+            Assert.True(first.Congregation.CongregationSharingEnabled);
 
-            var second = Device(congregationId, "carl@example.org");
-            UsePassword(second, "Hillside#2026");
-            await new PublicSpeakerSharing.CongregationSharingViewModel(second).ConnectToSharingAsync(congregationId, false, ConnectionPurpose.Optional);
+            // The shared persons screen's Add: Carl picked in its person dialog.
+            var sharedPersons = new PublicSpeakerSharing.CongregationSharingSharedPersonsViewModel(first);
+            System.Windows.Window.Answer = dialog => { sharedPersons.SelectedFilterPerson = first.Persons.Single(p => p.ID == 2); return Is<PublicSpeakerSharing.DialogWindow2>(dialog); };
+            sharedPersons.AddSharedPerson.Execute(null);
+            await Until(() => first.SharedPersons.Any(p => p.ID == 2), "Carl's shared person");
+
+            // The second device: a new user opens the congregation from sharing with its ID and password.
+            var second = Device(service, "carl@example.org");
+            var screen = SharingScreen(second, 13);
+            screen.CongregationID = congregationId;
+            screen.CongregationPassword = "Hillside#2026";
+            System.Windows.Window.Answer = null;
+            screen.Connect.Execute(null);
+            await Until(() => screen.CongregationSharingView == SharingViews.OverviewView, "the second device's overview");
             Assert.Equal(2, second.Settings.SharedPersonID);
-            Assert.Equal(new[] { "anna@example.org", "carl@example.org" }, second.SharedPersons.OrderBy(p => p.ID).Select(p => p.Email));
+            Assert.Equal((congregationId, "Hillside"), (second.Congregation.ID, second.Congregation.Name));
+            Assert.Equal(new[] { "Anna Berg", "Carl Dahl" }, second.Persons.OrderBy(p => p.ID).Select(p => p.FirstName + " " + p.LastName));
 
-            var stranger = Device(congregationId, "carl@example.org");
-            UsePassword(stranger, "wrong password");
-            await new PublicSpeakerSharing.CongregationSharingViewModel(stranger).ConnectToSharingAsync(congregationId, false, ConnectionPurpose.Optional);
-            Assert.Equal(SharingStatusTypes.CongregationKeyIncorrect, stranger.SharingConnector1.SharingStatus);
+            // An edit on the first device's persons screen goes out with the sync it schedules, and arrives at the second.
+            first.Persons.Single(p => p.ID == 1).LastName = "Lind";
+            await first.SharingConnector1.SyncAllSharedData(first.Congregation.ID);
+            await Until(() => second.Persons.Single(p => p.ID == 1).LastName == "Lind", "the edit on the second device");
+
+            // Connect again: the listeners of the first connect stop, and the screen comes back to its overview.
+            screen.Connect.Execute(null);
+            await Until(() => second.SharingConnectedInitialSyncCompleted && screen.CongregationSharingView == SharingViews.OverviewView, "the overview after connecting again", 10);
+            Assert.Equal((SharingStatusTypes.Connected, ""), (second.SharingConnector1.SharingStatus, second.SharingConnector1.ErrorMessage));
+
+            var stranger = Device(service, "carl@example.org");
+            var wrong = SharingScreen(stranger, 13);
+            wrong.CongregationID = congregationId;
+            wrong.CongregationPassword = "wrong password";
+            wrong.Connect.Execute(null);
+            await Until(() => stranger.SharingConnector1.SharingStatus == SharingStatusTypes.CongregationKeyIncorrect, "the wrong password refused");
         }
 
         [Fact]
@@ -99,6 +171,7 @@ namespace NWS_Desktop.Tests
         {
             var device = Device("RIVERSIDE" + Guid.NewGuid().ToString("N").Substring(0, 8), "anna@example.org");
             var connector = device.AppConnector;
+            device.Settings.AppServerID = 3;
 
             await connector.Connect(StringResolver.GetString(-281011513));
             Assert.Equal(AppStatus.NoData, connector.AppStatus);
@@ -107,11 +180,10 @@ namespace NWS_Desktop.Tests
             await connector.Connect(device.Settings.CongregationPIN);
             Assert.Equal(AppStatus.Connected, connector.AppStatus);
 
-            var stored = await FirestoreDb.Create(AppProject).Collection(FirestoreDatabaseVariables.CollectionRoot)
+            var stored = await FirestoreDb.Create(device.AppServers.Single(s => s.ID == device.Settings.AppServerID).ServerName).Collection(FirestoreDatabaseVariables.CollectionRoot)
                 .Document(HelperMethods.FormatEncryptedCode(device.Congregation.ID)).GetSnapshotAsync();
             Assert.Equal(EncryptionHelper.Sha384Hex(EncryptionHelper.Sha384Hex(device.Congregation.ID) + EncryptionHelper.Sha384Hex("482913")), stored.GetValue<string>("Meta_Code"));
 
-            device.UserAccess = new UserAccess { IsCongregationAdministrator = true };
             Assert.True(await connector.SendPersonAppData(
                 new Dictionary<PersonInfoCategory, List<Person>> { { PersonInfoCategory.BasicInformation, device.PersonsList } }, new List<ServerLog>()));
             var section = await stored.Reference.Collection(FirestoreDatabaseVariables.Collection_SharedData)
