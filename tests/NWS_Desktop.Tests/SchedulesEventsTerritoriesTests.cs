@@ -27,13 +27,7 @@ namespace NWS_Desktop.Tests
             // Words the language file gives that these jobs write into logs and lists.
             data.ProgramUI = new ProgramUI { AddUpdate = "Add/Update", Delete = "Delete", Pending = "Pending", Available = "Available" };
             data.ProgramLanguageOutlines = new List<Outline> { new Outline { Number = 12, Title = "Love" }, new Outline { Number = 40, Title = "Hope" } };
-            // The licence state the program's start loads; here a fresh one, then registered.
-            typeof(CongregationDataViewModel).GetField("ViewState", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(data, new LicenseState(data));
-            data.RegistrationProcessor.RegistrationType = RegistrationKind.Congregation_Gold_YearlyFee;
-            data.RegistrationProcessor.RegistrationExpiryDate = DateTime.Now.AddDays(30);
-            var access = new UserAccess { IsCongregationAdministrator = true };
-            access.LoadRecommendedUserAccess(Roles.Secretary);
-            data.UserAccess = access;
+            TestSetup.Registered(data);
             data.SavePerson(new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Privilege = Privilege.PUB }, false, false);
             data.SavePerson(new Person { ID = 2, FirstName = "Carl", LastName = "Dahl", Privilege = Privilege.E, Gender = Gender.Male }, false, false);
             return data;

@@ -26,12 +26,7 @@ namespace NWS_Desktop.Tests
             data.Config = new AppConfigurationData { LOCAL_DATA_ENTROPY = "entropy" };
             data.ProgramUI = new ProgramUI { AddUpdate = "Add/Update", Delete = "Delete", Pending = "Pending", Available = "Available", Unavailable = "Unavailable" };
             data.ProgramLanguageOutlines = new() { new Outline { Number = 12, Title = "Love" } };
-            typeof(CongregationDataViewModel).GetField("ViewState", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(data, new LicenseState(data));
-            data.RegistrationProcessor.RegistrationType = RegistrationKind.Congregation_Gold_YearlyFee;
-            data.RegistrationProcessor.RegistrationExpiryDate = DateTime.Now.AddDays(30);
-            var access = new UserAccess { IsCongregationAdministrator = true };
-            access.LoadRecommendedUserAccess(Roles.Secretary);
-            data.UserAccess = access;
+            TestSetup.Registered(data);
             // As the persons screen makes them: in this congregation.
             data.SavePerson(new Person { ID = 1, CongregationID = "C1", FirstName = "Anna", LastName = "Berg", Privilege = Privilege.PUB }, false, false);
             data.SavePerson(new Person { ID = 2, CongregationID = "C1", FirstName = "Carl", LastName = "Dahl", Privilege = Privilege.E, Gender = Gender.Male }, false, false);

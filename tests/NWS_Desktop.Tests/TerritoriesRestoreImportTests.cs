@@ -32,12 +32,7 @@ namespace NWS_Desktop.Tests
             var data = new CongregationDataViewModel();
             data.Config = new AppConfigurationData { LOCAL_DATA_ENTROPY = "entropy" };
             data.Congregation.ID = "C1";
-            typeof(CongregationDataViewModel).GetField("ViewState", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(data, new LicenseState(data));
-            data.RegistrationProcessor.RegistrationType = RegistrationKind.Congregation_Gold_YearlyFee;
-            data.RegistrationProcessor.RegistrationExpiryDate = DateTime.Now.AddDays(30);
-            var access = new UserAccess { IsCongregationAdministrator = true };
-            access.LoadRecommendedUserAccess(Roles.Secretary);
-            data.UserAccess = access;
+            TestSetup.Registered(data);
             return data;
         }
 

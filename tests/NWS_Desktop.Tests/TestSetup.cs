@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
+using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects.Enums;
 using Xunit;
 
 // The program keeps one data folder, which several tests write: they run one after another.
@@ -20,6 +23,22 @@ namespace NWS_Desktop.Tests
             string folder = Path.Combine(Path.GetTempPath(), "nws-tests", Guid.NewGuid().ToString("N"), "data");
             Directory.CreateDirectory(folder);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+        }
+    
+        /// <summary>
+        /// The program runs Expired here. A job behind the licence gate is tried on a data object the test itself
+        /// registers (Gold, a month ahead), in place of the licence state the start would load; its user may edit
+        /// what the secretary may.
+        /// </summary>
+        internal static CongregationDataViewModel Registered(CongregationDataViewModel data)
+        {
+            typeof(CongregationDataViewModel).GetField("ViewState", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(data, new LicenseState(data));
+            data.RegistrationProcessor.RegistrationType = RegistrationKind.Congregation_Gold_YearlyFee;
+            data.RegistrationProcessor.RegistrationExpiryDate = DateTime.Now.AddDays(30);
+            var access = new UserAccess { IsCongregationAdministrator = true };
+            access.LoadRecommendedUserAccess(Roles.Secretary);
+            data.UserAccess = access;
+            return data;
         }
     }
 }
