@@ -2,7 +2,9 @@ using MicroMvvm;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
 using PublicSpeakerSharing;
+using System;
 using System.Linq;
+using System.Windows;
 
 public sealed partial class CongregationDataViewModel : ObservableObject
 {
@@ -28,18 +30,12 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     }
 
     /// <summary>
-    /// Replaces the shared speaker request that has the same ID, or adds it, and marks the requests for saving.
+    /// Replaces the shared speaker request that has the same document, or adds it, on the UI thread (a snapshot
+    /// listener and a send may save the same document at once), and marks the requests for saving.
     /// </summary>
     public void UpsertPublicSpeakerRequest(PublicSpeakerRequestItem request)
     {
-        var existing = PublicSpeakerRequests1.FirstOrDefault(r => r.ID == request.ID);
-        if (existing != null)
-        {
-            RemovePublicSpeakerRequestFile(existing);
-        }
-
-        request.PropertyChanged += OnRequestFileChanged;
-        AddPublicSpeakerRequestFile(request);
+        Application.Current.Dispatcher.Invoke(new Action(new DataContextHolder { Owner = this, DataContext = request }.UpsertSpeakerRequest));
         MarkRequestsChanged();
     }
 

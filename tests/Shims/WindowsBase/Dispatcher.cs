@@ -6,15 +6,15 @@ namespace System.Windows.Threading
         public Dispatcher Dispatcher { get; } = new Dispatcher();
     }
 
-    /// <summary>The tests have no UI thread: work handed over runs at once on the caller's thread.</summary>
+    /// <summary>The tests have no UI thread: work handed over runs at once on the caller's thread, one piece at a time.</summary>
     public partial class Dispatcher
     {
-        public void Invoke(Action callback) => callback();
+        public void Invoke(Action callback) { lock (Gate) callback(); }
 
         /// <summary>Every thread counts as the dispatcher's own here.</summary>
         public bool CheckAccess() => true;
 
-        public TResult Invoke<TResult>(Func<TResult> callback) => callback();
+        public TResult Invoke<TResult>(Func<TResult> callback) { lock (Gate) return callback(); }
 
         public bool HasShutdownStarted => false;
 
