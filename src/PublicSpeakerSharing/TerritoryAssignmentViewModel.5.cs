@@ -349,7 +349,7 @@ SelectedTerritoryAddressApartment.NotesFromPublisher = string.Empty;
       if (new NoticeDialog2() { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() != true) {
         return;
       }
-      var saveFileDialog = new Microsoft.Win32.SaveFileDialog() { FileName = appContext.CongregationLanguageUI.Territory + " " + SelectedTerritory.DisplayNumber + " " + appContext.CongregationLanguageUI.TerritoryAddresses, DefaultExt = ".csv", Filter = "CSV (*.csv)|*.csv" };
+      var saveFileDialog = new Microsoft.Win32.SaveFileDialog() { FileName = appContext.CongregationLanguageUI.Territory + " " + SelectedTerritory.DisplayNumber + " " + appContext.CongregationLanguageUI.TerritoryAddresses, DefaultExt = ".csv", Filter = Consts.CSVFilter };
       if (saveFileDialog.ShowDialog() != true) {
         return;
       }

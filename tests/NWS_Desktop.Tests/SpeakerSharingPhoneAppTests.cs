@@ -62,12 +62,7 @@ namespace NWS_Desktop.Tests
             data.SharingRegions.ForEach(region => region.CloudFunction = service.Address);
             data.AppServers.ForEach(server => server.CloudFunctions = service.Address);
             data.Congregation = new Congregation { ID = congregationId, Name = name };
-            typeof(CongregationDataViewModel).GetField("ViewState", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(data, new LicenseState(data));
-            data.RegistrationProcessor.RegistrationType = RegistrationKind.Congregation_Gold_YearlyFee;
-            data.RegistrationProcessor.RegistrationExpiryDate = DateTime.Now.AddDays(30);
-            var access = new UserAccess { IsCongregationAdministrator = true };
-            access.UnlockAll();
-            data.UserAccess = access;
+            TestSetup.Registered(data);
             data.Persons = new ObservableCollection<Person>
             {
                 new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Email = "anna@example.org", Privilege = Privilege.E, Gender = Gender.Male, AppPIN = 4711 },
