@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
@@ -109,9 +110,20 @@ namespace NWS_Desktop.Tests
         {
             var data = Data();
             data.Settings.FieldServiceGroupsPerPage = 2;
+            data.Congregation.ID = "ABCDEFGHIJ1234567";
+            data.ProgramUI = new ProgramUI();
             data.SavePerson(new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Privilege = Privilege.PUB }, false, false);
-            var groups = new FieldServiceGroupsTabItemViewModel(data);
-            groups.RefreshSlots();
+            // The main screen's groups button, then its field service groups tab; the main screen is given
+            // what its constructor makes for them.
+            var main = (MainViewModel)RuntimeHelpers.GetUninitializedObject(typeof(MainViewModel));
+            main.NWSDataObject = data;
+            main.LoadedSuccesfully = true;
+            main.MainHeadingIndexes = new List<MainHeadingIndex>();
+            main.GroupsAndFamiliesViewModel = new BindableModel();
+            main.GroupsAndFamiliesFamiliesViewModel = new FamilyViewModel(data);
+            var groups = main.GroupsAndFamiliesFieldServiceGroupsViewModel = new FieldServiceGroupsTabItemViewModel(data);
+            main.SelectGroupsAndFamiliesView.Execute(null);
+            main.SelectFieldServiceGroupsView.Execute(null);
             Assert.True(groups.NewFieldServiceGroup.CanExecute(null));
             groups.NewFieldServiceGroup.Execute(null);
             Assert.True(await data.SaveAsync());
@@ -122,10 +134,13 @@ namespace NWS_Desktop.Tests
             Assert.True(await data.SaveAsync());
             Assert.Equal("North", data.FileReader.LoadFieldServiceGroups(ProgramConstants.MY_DATA_FOLDER, false).Single(g => g.ID == group.ID).Name);
 
-            // Moved on the persons screen, then the groups screen opened again.
+            // Moved on the persons screen, then the families tab and the field service groups tab again.
             new PersonEditorViewModel(data) { SelectedPerson = data.Persons[0] }.SelectedFieldServiceGroupIndex = data.FieldServiceGroupsListWithUnassigned.IndexOf(group);
-            groups.RefreshSlots();
+            main.SelectFamiliesView.Execute(null);
+            Assert.True(main.SelectFieldServiceGroupsView.CanExecute(null));
+            main.SelectFieldServiceGroupsView.Execute(null);
 
+            Assert.Same(groups, main.SelectedGroupsAndFamiliesViewModel);
             Assert.Empty(groups.FieldServiceGroup1ViewModel.Persons);
             Assert.Equal(new[] { "Anna" }, groups.FieldServiceGroup2ViewModel.Persons.Select(p => p.FirstName));
         }
