@@ -44,7 +44,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
     {
         if (ResendVerificationCode.CanExecute(null))
         {
-            var verifyEmailWindow = new NoticeDialog();
+            var verifyEmailWindow = new NoticeDialog(appContext.ProgramUI.AreYouSure, string.Empty, string.Empty);
 
             //Set the properties of the window
             verifyEmailWindow.Owner = Application.Current.MainWindow;

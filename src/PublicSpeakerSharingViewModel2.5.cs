@@ -56,7 +56,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
     });
     private void ConfirmDeleteSelectedRequest()
     {
-        var result = new NoticeDialog()
+        var result = new NoticeDialog(appContext.ProgramUI.AreYouSure, string.Empty, string.Empty)
         {
             Owner = Application.Current.MainWindow,
             DataContext = this

@@ -158,7 +158,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 		}
 		else
 		{
-			confirmed = new NoticeDialog()
+			confirmed = new NoticeDialog(appContext.ProgramUI.AreYouSure, string.Empty, string.Empty)
 			{
 				Owner = Application.Current.MainWindow,
 				DataContext = this

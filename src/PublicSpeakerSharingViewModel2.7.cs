@@ -74,7 +74,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         // The sharing access request goes ahead only when the notice dialog returns true. A null
         // result counts as declined.
         if (CanManageSharing())
-            if (new NoticeDialog() {Owner = Application.Current.MainWindow, DataContext = this}.ShowDialog().GetValueOrDefault())
+            if (new NoticeDialog(appContext.ProgramUI.AreYouSure, string.Empty, string.Empty) {Owner = Application.Current.MainWindow, DataContext = this}.ShowDialog().GetValueOrDefault())
                 await SetSharingAccessAsync(true);
     }
 

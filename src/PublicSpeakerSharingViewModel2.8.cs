@@ -18,7 +18,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
 		// The selection is captured before the dialog and checked again after it, along with the
 		// permissions, so a selection or permission change while the dialog was open cancels the
 		// delete instead of deleting a different request.
-		if (CanManageSharing() && CanEditInlineOutgoingRequest && connection?.IsConnected == true && new NoticeDialog(){ Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog()==true && ReferenceEquals(SelectedPublicSpeakerRequest, req) && CanManageSharing() && CanEditInlineOutgoingRequest)
+		if (CanManageSharing() && CanEditInlineOutgoingRequest && connection?.IsConnected == true && new NoticeDialog(appContext.ProgramUI.AreYouSure, string.Empty, string.Empty){ Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog()==true && ReferenceEquals(SelectedPublicSpeakerRequest, req) && CanManageSharing() && CanEditInlineOutgoingRequest)
 		{
 			IsBusy = true;
 			ErrorMessage = string.Empty;

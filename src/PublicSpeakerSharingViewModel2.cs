@@ -492,7 +492,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
             if (value is not null && value != AdministrationCircuitID && CanEditSharingAdministration && MyCircuitsList.Any(a => a.ID == value))
             {
 
-                var result = new NoticeDialog { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                var result = new NoticeDialog(appContext.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 if (result ?? false)
                 {
                     LoadNewCircuit(value, CircuitSharedTypes.Primary, null, null, true);

@@ -120,7 +120,7 @@ namespace PublicSpeakerSharing
             // The dialog takes this view model as its DataContext so it can bind to the counts
             // shown above. Flags are reset only on an explicit true result; a null or false result
             // leaves them untouched.
-            var dialogResult = new NoticeDialog
+            var dialogResult = new NoticeDialog(congregationData.ProgramUI.AreYouSure, string.Empty, string.Empty)
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this
@@ -139,7 +139,7 @@ namespace PublicSpeakerSharing
         }, () => congregationData.AppDataToSendSummary.Any(a => a.IsSelected));
         public ICommand ClearAllAppData => new RelayCommand(() =>
         {
-            var dialogResult = new NoticeDialog
+            var dialogResult = new NoticeDialog(congregationData.ProgramUI.AreYouSure, string.Empty, string.Empty)
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this

@@ -974,7 +974,7 @@ namespace PublicSpeakerSharing
 				else
 				{
 					// Confirm the swap
-					var swapConfirmationDialog = new NoticeDialog()
+					var swapConfirmationDialog = new NoticeDialog(mainViewModel.ProgramUI.AreYouSure, string.Empty, string.Empty)
 					{
 						Owner = Application.Current.MainWindow,
 						DataContext = this

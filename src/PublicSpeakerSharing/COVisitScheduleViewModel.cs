@@ -327,7 +327,7 @@ namespace PublicSpeakerSharing
             {
                 // Checking and unchecking both need confirmation. When the dialog is declined,
                 // nothing is changed and no notification is raised.
-                if (new NoticeDialog { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
+                if (new NoticeDialog(congregationData.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
                 {
                     if (value)
                     {
@@ -1355,7 +1355,7 @@ namespace PublicSpeakerSharing
                 {
                     // The activity is deleted only after confirmation. The grid is refreshed
                     // either way.
-                    if (new NoticeDialog { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
+                    if (new NoticeDialog(congregationData.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
                     {
                         congregationData.DeleteVisitActivity(SelectedActivity.ID);
                     }
@@ -1375,7 +1375,7 @@ namespace PublicSpeakerSharing
                 {
                     // Clears who, where and notes but keeps the type, time and meeting type of the
                     // activity.
-                    if (new NoticeDialog { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
+                    if (new NoticeDialog(congregationData.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
                     {
                         SelectedActivity.PublisherID = 0;
                         SelectedActivity.COPartnersIDs.Clear();
@@ -1397,7 +1397,7 @@ namespace PublicSpeakerSharing
             {
                 return new RelayCommand(delegate ()
                 {
-                    if (new NoticeDialog { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
+                    if (new NoticeDialog(congregationData.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
                     {
                         SelectedActivity.LocationID = 0;
                         RaiseScheduleChanged();
@@ -1502,7 +1502,7 @@ namespace PublicSpeakerSharing
             {
                 return new RelayCommand(delegate ()
                 {
-                    if (new NoticeDialog { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
+                    if (new NoticeDialog(congregationData.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
                     {
                         SelectedActivity.PublisherID = 0;
                     }

@@ -745,7 +745,7 @@ namespace PublicSpeakerSharing
 
 		private async void EnableAppAsync()
 		{
-			if (!new NoticeDialog
+			if (!new NoticeDialog(congregationData.ProgramUI.AreYouSure, string.Empty, string.Empty)
 			{
 				Owner = Application.Current.MainWindow,
 				DataContext = this

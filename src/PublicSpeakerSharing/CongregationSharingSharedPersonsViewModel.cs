@@ -712,7 +712,7 @@ namespace PublicSpeakerSharing
 
         private async void OnSaveUserAccess()
         {
-            var continueSave = new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this };
+            var continueSave = new NoticeDialog(_mainUI.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this };
             if (continueSave.ShowDialog() != true)
                 return;
 
@@ -791,7 +791,7 @@ namespace PublicSpeakerSharing
 
         private void OnResetUserAccess()
         {
-            var continueReset = new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this };
+            var continueReset = new NoticeDialog(_mainUI.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this };
             if (continueReset.ShowDialog() != true)
                 return;
 

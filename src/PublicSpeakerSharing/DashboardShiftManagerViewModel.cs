@@ -522,7 +522,7 @@ namespace PublicSpeakerSharing
         bool ClearDutiesCanExecute() { return SelectedDisplayDuties != null; }
         void ClearDutiesAction()
         {
-            var ewfs = new NoticeDialog
+            var ewfs = new NoticeDialog(NWSSettings.ProgramUI.AreYouSure, string.Empty, string.Empty)
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this,

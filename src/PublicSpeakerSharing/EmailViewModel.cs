@@ -308,7 +308,7 @@ namespace PublicSpeakerSharing
 
             if (overwriteConfirm == true)
             {
-                if (!(new NoticeDialog { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog() == true))
+                if (!(new NoticeDialog(appContext.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog() == true))
                 {
                     return;
                 }
@@ -394,7 +394,7 @@ namespace PublicSpeakerSharing
         {
             get { return new MicroMvvm.RelayCommand(() =>
                 {
-                    if (new NoticeDialog { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
+                    if (new NoticeDialog(appContext.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
                     {
                         // CanDeleteTemplate ensures SelectedCustomEmailTemplate is not null while
                         // the command is enabled.
@@ -625,7 +625,7 @@ namespace PublicSpeakerSharing
         {
             // Nothing is cleared unless the user confirms. When they do, the status is reset to
             // Unsent, so the clear runs only when not sending, as CanClearEmail requires.
-            if (new NoticeDialog { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
+            if (new NoticeDialog(appContext.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
             {
                 SendingStatus = NWS_Desktop.UI_Objects.Enums.EmailResultTypes.Unsent;
 

@@ -363,7 +363,7 @@ namespace PublicSpeakerSharing
 		private void ClearGmailAccount()
 		{
 			// ShowDialog returns a nullable bool. Only true counts as confirmation.
-			var confirmed = new NoticeDialog()
+			var confirmed = new NoticeDialog(appContext.ProgramUI.AreYouSure, string.Empty, string.Empty)
 			{
 				Owner = Application.Current.MainWindow,
 				DataContext = this

@@ -300,7 +300,7 @@ namespace PublicSpeakerSharing
         /// </summary>
         private void AddAllPersonsToCurrentFamily()
         {
-            Window la_confirmationDialog = new NoticeDialog()
+            Window la_confirmationDialog = new NoticeDialog(_mainViewModel.ProgramUI.AreYouSure, string.Empty, string.Empty)
             {
                 Owner = System.Windows.Application.Current.MainWindow,
                 DataContext = this,
@@ -343,7 +343,7 @@ namespace PublicSpeakerSharing
         /// </summary>
         private void RemovePersonFromCurrentFamily()
         {
-            Window la_confirmationDialog = new NoticeDialog()
+            Window la_confirmationDialog = new NoticeDialog(_mainViewModel.ProgramUI.AreYouSure, string.Empty, string.Empty)
             {
                 Owner = System.Windows.Application.Current.MainWindow,
                 DataContext = this,
@@ -386,7 +386,7 @@ namespace PublicSpeakerSharing
         /// </summary>
         private void RemoveAllPersonsFromCurrentFamily()
         {
-            Window la_confirmationDialog = new NoticeDialog()
+            Window la_confirmationDialog = new NoticeDialog(_mainViewModel.ProgramUI.AreYouSure, string.Empty, string.Empty)
             {
                 Owner = System.Windows.Application.Current.MainWindow,
                 DataContext = this,

@@ -1772,7 +1772,7 @@ namespace PublicSpeakerSharing
             }
             else
             {
-                NoticeDialog vr = new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this };
+                NoticeDialog vr = new NoticeDialog(Main.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this };
                 if (vr.ShowDialog() == true)
                 {
                     UndoSubmission(SelectedCongregationFieldServiceReport);

@@ -1597,7 +1597,7 @@ namespace PublicSpeakerSharing
 
         private void ClearLocationExecute()
         {
-            var dialogQuestion = new NoticeDialog()
+            var dialogQuestion = new NoticeDialog(congregationData.ProgramUI.AreYouSure, string.Empty, string.Empty)
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this
@@ -1626,7 +1626,7 @@ namespace PublicSpeakerSharing
 
         private void ClearTerritoryExecute()
         {
-            var dialogQuestion = new NoticeDialog()
+            var dialogQuestion = new NoticeDialog(congregationData.ProgramUI.AreYouSure, string.Empty, string.Empty)
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this

@@ -338,7 +338,7 @@ namespace PublicSpeakerSharing
 				Application.Current.Dispatcher.Invoke ( ShowRequirementMessage4 );
 			}
 
-			else if ( new NoticeDialog
+			else if ( new NoticeDialog(congregationData.ProgramUI.AreYouSure, string.Empty, string.Empty)
 				{
 					Owner       = Application.Current.MainWindow,
 					DataContext = this

@@ -312,7 +312,7 @@ namespace PublicSpeakerSharing {
                 // Changing the no-meeting flag needs confirmation. If the dialog is cancelled, the
                 // flag is left unchanged.
                 if (this.SelectedCLMSchedule != null && this.SelectedCLMSchedule.NoMeeting != value) {
-                    var dialog = new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this };
+                    var dialog = new NoticeDialog(appContext.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this };
                     if (dialog.ShowDialog() == true) {
                         this.SelectedCLMSchedule.NoMeeting = value;
                         this.RaisePropertyChanged(StringResolver.GetString(-280696884));
@@ -594,7 +594,7 @@ namespace PublicSpeakerSharing {
             }
             set {
                 if (this.SelectedCLMSchedule != null && this.SelectedCLMSchedule.Living1Type != value) {
-                    var dialog = new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this };
+                    var dialog = new NoticeDialog(appContext.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this };
                     if (dialog.ShowDialog() == true) {
                         this.SelectedCLMSchedule.Living1Type = value;
                         this.RaisePropertyChanged(StringResolver.GetString(-280698462));
@@ -613,7 +613,7 @@ namespace PublicSpeakerSharing {
             }
             set {
                 if (this.SelectedCLMSchedule != null && this.SelectedCLMSchedule.Living2Type != value) {
-                    var dialog = new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this };
+                    var dialog = new NoticeDialog(appContext.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this };
                     if (dialog.ShowDialog() == true) {
                         this.SelectedCLMSchedule.Living2Type = value;
                         this.RaisePropertyChanged(StringResolver.GetString(-280698487));
@@ -630,7 +630,7 @@ namespace PublicSpeakerSharing {
             }
             set {
                 if (this.SelectedCLMSchedule != null && this.SelectedCLMSchedule.Living3Type != value) {
-                    var dialog = new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this };
+                    var dialog = new NoticeDialog(appContext.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this };
                     if (dialog.ShowDialog() == true) {
                         this.SelectedCLMSchedule.Living3Type = value;
                         this.RaisePropertyChanged(StringResolver.GetString(-280698380));

@@ -171,7 +171,7 @@ namespace PublicSpeakerSharing
                 {
                     if (value)
                     {
-                        NoticeDialog confirmationWindow = new NoticeDialog
+                        NoticeDialog confirmationWindow = new NoticeDialog(appCore.ProgramUI.AreYouSure, string.Empty, string.Empty)
                         {
                             Owner = Application.Current.MainWindow,
                             DataContext = this
@@ -223,7 +223,7 @@ namespace PublicSpeakerSharing
                 {
                     if (value)
                     {
-                        NoticeDialog confirmationWindow = new NoticeDialog
+                        NoticeDialog confirmationWindow = new NoticeDialog(appCore.ProgramUI.AreYouSure, string.Empty, string.Empty)
                         {
                             Owner = Application.Current.MainWindow,
                             DataContext = this
@@ -322,7 +322,7 @@ namespace PublicSpeakerSharing
         {
             if (SelectedOtherGroup.IsLanguageGroup)
             {
-                NoticeDialog confirmationWindow = new NoticeDialog
+                NoticeDialog confirmationWindow = new NoticeDialog(appCore.ProgramUI.AreYouSure, string.Empty, string.Empty)
                 {
                     Owner = Application.Current.MainWindow,
                     DataContext = this
@@ -388,7 +388,7 @@ namespace PublicSpeakerSharing
 
         public ICommand AddAllPersonsToGroup => new RelayCommand(() =>
         {
-            NoticeDialog confirmationWindow = new NoticeDialog
+            NoticeDialog confirmationWindow = new NoticeDialog(appCore.ProgramUI.AreYouSure, string.Empty, string.Empty)
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this
@@ -411,7 +411,7 @@ namespace PublicSpeakerSharing
 
         public ICommand RemovePersonFromGroup => new RelayCommand(() =>
         {
-            NoticeDialog confirmationWindow = new NoticeDialog
+            NoticeDialog confirmationWindow = new NoticeDialog(appCore.ProgramUI.AreYouSure, string.Empty, string.Empty)
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this
@@ -436,7 +436,7 @@ namespace PublicSpeakerSharing
 
         public ICommand RemoveAllPersonsFromGroup => new RelayCommand(() =>
         {
-            NoticeDialog confirmationWindow = new NoticeDialog
+            NoticeDialog confirmationWindow = new NoticeDialog(appCore.ProgramUI.AreYouSure, string.Empty, string.Empty)
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this

@@ -36,7 +36,7 @@ namespace PublicSpeakerSharing
         public ICommand RemoveIdentify { get { return new RelayCommand(ClearIdentify); } }
         private void ClearIdentify()
         {
-            NoticeDialog rmi = new NoticeDialog
+            NoticeDialog rmi = new NoticeDialog(context.ProgramUI.AreYouSure, string.Empty, string.Empty)
             {
                 Owner = System.Windows.Application.Current.MainWindow,
                 DataContext = this

@@ -71,7 +71,7 @@ public sealed partial class TerritorySettingsViewModel : ObservableObject
                         this.congregationData.CongregationTerritory.EnableAddressLanguageNWScheduler = value;
                     }
                 }
-                else if (new NoticeDialog
+                else if (new NoticeDialog(congregationData.ProgramUI.AreYouSure, string.Empty, string.Empty)
                 {
                     Owner = System.Windows.Application.Current.MainWindow,
                     DataContext = this
@@ -967,7 +967,7 @@ public sealed partial class TerritorySettingsViewModel : ObservableObject
     /// </summary>
     private void ClearMapCacheFiles()
     {
-        if (new NoticeDialog
+        if (new NoticeDialog(congregationData.ProgramUI.AreYouSure, string.Empty, string.Empty)
         {
             Owner = System.Windows.Application.Current.MainWindow,
             DataContext = this

@@ -497,7 +497,7 @@ namespace PublicSpeakerSharing
             }
             else
             {
-                bool? result = new NoticeDialog()
+                bool? result = new NoticeDialog(AppDataModel.ProgramUI.AreYouSure, string.Empty, string.Empty)
                 {
                     Owner = Application.Current.MainWindow,
                     DataContext = this

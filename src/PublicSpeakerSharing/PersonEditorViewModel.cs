@@ -1219,7 +1219,7 @@ namespace PublicSpeakerSharing
                 return new RelayCommand(
                      () =>
                      {
-                         if ((new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog()).GetValueOrDefault())
+                         if ((new NoticeDialog(Model.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog()).GetValueOrDefault())
                          {
                              // Before unlinking, the linked person's name, phones and email are
                              // copied into the contact so its details are kept. If the person is
@@ -1367,7 +1367,7 @@ namespace PublicSpeakerSharing
                 return new RelayCommand(
                      () =>
                      {
-                         if ((new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog()).GetValueOrDefault())
+                         if ((new NoticeDialog(Model.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog()).GetValueOrDefault())
                          {
                              // The reports are added to the last record themselves, not copies.
                              // This is only allowed for inactive publishers.
@@ -1394,7 +1394,7 @@ namespace PublicSpeakerSharing
                          // Confirming the notice only clears the last record, and only when the
                          // person is active and the user may edit the group. Declining it flips
                          // Active. Keep this inversion in mind when changing either dialog.
-                         if ((new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog()).GetValueOrDefault())
+                         if ((new NoticeDialog(Model.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog()).GetValueOrDefault())
                          {
                              if (SelectedPerson.Active && AccessRules.CanEditPublisherGroup(Model.UserAccess, SelectedPerson.FieldServiceGroupID))
                              {
@@ -1594,7 +1594,7 @@ namespace PublicSpeakerSharing
                 return new RelayCommand(
                      () =>
                      {
-                         if ((new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog()).GetValueOrDefault())
+                         if ((new NoticeDialog(Model.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog()).GetValueOrDefault())
                          {
                              SelectedPublisherReport.SharedInMinistry = false;
                              SelectedPublisherReport.BibleStudies = SelectedPublisherReport.Credit = null;

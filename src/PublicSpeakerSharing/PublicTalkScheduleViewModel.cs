@@ -1490,7 +1490,7 @@ namespace PublicSpeakerSharing
             var m = new ConfirmDialog5() { Owner = Application.Current.MainWindow, DataContext = this };
             if (m.ShowDialog().GetValueOrDefault())
             {
-                var k = new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this };
+                var k = new NoticeDialog(mainViewModel.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this };
                 if (k.ShowDialog().GetValueOrDefault())
                 {
                     var localAssignment = mainViewModel.AssignmentsList.FirstOrDefault(a => a.Date.Date == swapDatesTrue[SelectedSwapFromDateIndex].Date && a.Type == AssignmentTypes.LocalPublicTalk && a.LanguageGroupID == SelectedLanguageGroup?.ID);

@@ -1286,7 +1286,7 @@ namespace PublicSpeakerSharing
                 return new RelayCommand(
                     () =>
                     {
-                        var modal = new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this };
+                        var modal = new NoticeDialog(dataViewModel.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this };
                         var result = modal.ShowDialog();
 
                         if (result == true)
@@ -1471,7 +1471,7 @@ namespace PublicSpeakerSharing
                 return new RelayCommand(
                         () =>
                         {
-                            var modal = new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this };
+                            var modal = new NoticeDialog(dataViewModel.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this };
                             var result = modal.ShowDialog();
 
                             if (result == true)
@@ -1500,7 +1500,7 @@ namespace PublicSpeakerSharing
                 return new RelayCommand(
                          () =>
                          {
-                             var modal = new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this };
+                             var modal = new NoticeDialog(dataViewModel.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this };
                              var result = modal.ShowDialog();
 
                              if (result == true)

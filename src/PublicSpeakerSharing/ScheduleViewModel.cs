@@ -889,7 +889,7 @@ namespace PublicSpeakerSharing {
             if (!this.CanRemoveSelectedDate()) {
                 return;
             }
-            if (!new NoticeDialog() {
+            if (!new NoticeDialog(congregationData.ProgramUI.AreYouSure, string.Empty, string.Empty) {
                         Owner = Application.Current.MainWindow,
                         DataContext = this}.ShowDialog().GetValueOrDefault()) {
                 return;
@@ -958,7 +958,7 @@ namespace PublicSpeakerSharing {
             if (!this.CanRemoveRole()) {
                 return;
             }
-            if (!new NoticeDialog() {
+            if (!new NoticeDialog(congregationData.ProgramUI.AreYouSure, string.Empty, string.Empty) {
                         Owner = Application.Current.MainWindow,
                         DataContext = this}.ShowDialog().GetValueOrDefault()) {
                 return;

@@ -135,7 +135,7 @@ namespace PublicSpeakerSharing
                 if (SelectedTerritoryAddress != null && SelectedTerritoryAddress.AddressType != value)
                 {
                     // Leaving the apartment type needs a confirmation
-                    if (SelectedTerritoryAddress.AddressType != 1 || new NoticeDialog { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
+                    if (SelectedTerritoryAddress.AddressType != 1 || new NoticeDialog(appContext.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
                     {
                         // Delete
                         if (SelectedTerritoryAddress.HasApartments)

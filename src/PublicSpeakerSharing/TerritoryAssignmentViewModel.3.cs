@@ -696,7 +696,7 @@ namespace PublicSpeakerSharing
             {
                 return new RelayCommand(() =>
                 {
-                    NoticeDialog deleteConfirmationMessageWindow = new NoticeDialog();
+                    NoticeDialog deleteConfirmationMessageWindow = new NoticeDialog(appContext.ProgramUI.AreYouSure, string.Empty, string.Empty);
                     deleteConfirmationMessageWindow.Owner = Application.Current.MainWindow;
                     deleteConfirmationMessageWindow.DataContext = this;
 

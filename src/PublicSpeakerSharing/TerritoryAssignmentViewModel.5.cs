@@ -33,7 +33,7 @@ return SelectedTerritoryAddressApartment != null;
       get {
         return new MicroMvvm.RelayCommand(
 () => {
-var a = new NoticeDialog() {
+var a = new NoticeDialog(appContext.ProgramUI.AreYouSure, string.Empty, string.Empty) {
 Owner = Application.Current.MainWindow,
 DataContext = this
 };

@@ -154,7 +154,7 @@ public class TerritoryCampaignViewModel(CongregationDataViewModel dataViewModel)
 	public ICommand DeleteTerritoryCampaign => new RelayCommand(() =>
 	{
 		// The confirmation dialog binds to this view model, so it can show the selected campaign.
-		var dialog = new NoticeDialog { Owner = Application.Current.MainWindow, DataContext = this };
+		var dialog = new NoticeDialog(DataViewModel.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this };
 
 		if (dialog.ShowDialog() == true)
 		{

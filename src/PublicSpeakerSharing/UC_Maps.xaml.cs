@@ -262,7 +262,7 @@ internal sealed partial class TerritoryAssignmentViewModel : ObservableObject
     /// </summary>
     public async void OpenTerritoryMap_Click(object sender, RoutedEventArgs e)
     {
-        var confirmYesNoDialog = new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this };
+        var confirmYesNoDialog = new NoticeDialog(appContext.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this };
 
         if (confirmYesNoDialog.ShowDialog() != true)
             return;

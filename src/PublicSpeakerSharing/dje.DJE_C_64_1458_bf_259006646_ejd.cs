@@ -1183,7 +1183,7 @@ namespace PublicSpeakerSharing
       {
         return new RelayCommand(async delegate ()
         {
-          if (new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
+          if (new NoticeDialog(_model.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
           {
             ResendVerificationCodeCounter = 120;
             _resendCodeTimer.Start();
@@ -1370,7 +1370,7 @@ namespace PublicSpeakerSharing
 
     private void DisconnectWithConfirmation()
     {
-      if (new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
+      if (new NoticeDialog(_model.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
         ResetSharingState(false);
     }
 
@@ -1482,7 +1482,7 @@ namespace PublicSpeakerSharing
         return;
       }
 
-      if (new NoticeDialog() { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
+      if (new NoticeDialog(_model.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
       {
         PendingConnectionPurpose = NWS_Desktop.UI_Objects.Enums.ConnectionPurpose.CheckIsNotCongregationAdminAndConnect;
         _isEnablingSharing = true;

@@ -32,6 +32,7 @@ namespace NWS_Desktop.Tests
         public void Family_remove_asks_in_its_notice_dialog_and_removes_the_person_only_on_OK()
         {
             var data = Data();
+            data.ProgramUI.AreYouSure = "Are you sure?";
             var person = new Person { ID = 1, FirstName = "Anna", LastName = "Berg" };
             data.SavePerson(person, false, false);
             var family = new Family { ID = data.GenerateFamilyId(), Name = "Berg" };
@@ -52,7 +53,8 @@ namespace NWS_Desktop.Tests
             Assert.Equal(0, person.FamilyID);
             Assert.Empty(screen.PersonsInFamily);
             Assert.Equal(2, dialogs.Count);
-            Assert.All(dialogs, dialog => { Assert.IsType<NoticeDialog>(dialog); Assert.Same(screen, dialog.DataContext); });
+            // Each asks the program's question, which the dialog's XAML shows (its title).
+            Assert.All(dialogs, dialog => { Assert.IsType<NoticeDialog>(dialog); Assert.Same(screen, dialog.DataContext); Assert.Equal("Are you sure?", dialog.Title); });
         }
 
         [Fact]

@@ -15,6 +15,8 @@ namespace System.Windows
 
         public Window Owner { get; set; }
 
+        public string Title { get; set; }
+
         public bool? DialogResult { get; set; }
 
         public bool? ShowDialog() => Answer != null ? Answer(this) : throw new InvalidOperationException("A test opened the dialog " + GetType().Name);
