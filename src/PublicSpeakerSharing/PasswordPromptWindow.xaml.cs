@@ -3,7 +3,7 @@ using System.Windows;
 namespace PublicSpeakerSharing
 {
     /// <summary>
-    /// Asks for the password before a pending restore runs.
+    /// The backup reminder at the start: OK backs up all data now.
     /// </summary>
     public partial class PasswordPromptWindow : Window
     {

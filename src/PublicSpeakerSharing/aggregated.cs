@@ -243,6 +243,7 @@ namespace PublicSpeakerSharing
                     {
                         if (new AboutWindow
                         {
+                            Title = context.ProgramUI.AreYouSure,
                             Owner = Application.Current.MainWindow,
                             DataContext = this
                         }.ShowDialog().GetValueOrDefault())

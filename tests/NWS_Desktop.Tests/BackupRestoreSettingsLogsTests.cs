@@ -143,6 +143,20 @@ namespace NWS_Desktop.Tests
             Assert.Equal(EncryptionHelper.Sha256Hex("secret"), data.Settings.ProgramPassword);
         }
 
+        // Turning beta updates on: its window asks the program's question (the title its XAML shows); OK turns them on.
+        [Fact]
+        public void Beta_updates_are_turned_on_after_their_window_asks_the_programs_question()
+        {
+            var data = Data();
+            string asked = null;
+            System.Windows.Window.Answer = dialog => { Assert.IsType<AboutWindow>(dialog); asked = dialog.Title; return true; };
+            try { new ProgramSettingsViewModel(data).ReceiveBetaVersionUpdates = true; }
+            finally { System.Windows.Window.Answer = null; }
+
+            Assert.Equal(data.ProgramUI.AreYouSure, asked);
+            Assert.True(data.Congregation.ReceiveBetaVersionUpdates);
+        }
+
         [Fact]
         public void The_logs_screen_lists_the_day_of_a_written_error_log_and_shows_it()
         {

@@ -1,8 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows;
+using System.Xml.Linq;
 using NWS_Desktop.DataConnection;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
@@ -88,6 +90,36 @@ namespace NWS_Desktop.Tests
             Assert.True(next.NWSDataObject.PasswordValid);
             Assert.False(next.NWSDataObject.PasswordIncorrect);
             Assert.Equal(string.Empty, next.Password);
+        }
+
+        // A start with a congregation four weeks after the last backup reminder: the reminder shows what its
+        // XAML binds, each path read on its DataContext (the main view model) as WPF reads it.
+        [Fact]
+        public void A_start_due_a_backup_reminder_shows_the_programs_reminder_texts()
+        {
+            StartTests.LayShippedProgramData();
+            var data = new CongregationDataViewModel();
+            Assert.True(data.LoadProgramData(new Stopwatch()).Item1);
+            Assert.True(data.LoadMyData(new Stopwatch(), false).Item1);
+            data.Settings.FirstName = "Anna";
+            data.Settings.Email = "anna@example.org";
+            data.Settings.LastBackupReminder = DateTime.Now.AddDays(-29);
+            data.SetCongregation(new Congregation { ID = "ABCDEFGHIJ1234567" }, false);
+            Assert.True(data.SaveAsync(null, false).GetAwaiter().GetResult());
+
+            Window reminder = null;
+            Window.Answer = dialog => { if (dialog.GetType() == typeof(PasswordPromptWindow)) reminder = dialog; return false; };
+            Start();
+            WaitFor(() => reminder != null);
+
+            string dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "NWS_Desktop.sln")))
+                dir = Path.GetDirectoryName(dir);
+            var shown = XDocument.Load(Path.Combine(dir, "src", "PublicSpeakerSharing", "PasswordPromptWindow.xaml")).Descendants()
+                .Select(e => (string)e.Attribute("Text") ?? (string)e.Attribute("Content")).Where(text => text != null)
+                .Select(text => !text.StartsWith("{Binding ") ? text : text[9..^1].Split('.').Aggregate(reminder.DataContext, (source, name) => source.GetType().GetProperty(name).GetValue(source)));
+            var ui = ((MainViewModel)reminder.DataContext).NWSDataObject.ProgramUI;
+            Assert.Equal(new[] { ui.BackupReminder, ui.BackupReminderMessage1, ui.BackupReminderMessage2, ui.BackupReminderMessage3, ui.BackupReminderMessage4, ui.OK, ui.Cancel }, shown);
         }
 
         // The automatic maintenance writes its log into the maintenance logs folder (which the start
