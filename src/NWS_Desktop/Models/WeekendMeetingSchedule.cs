@@ -61,18 +61,27 @@ namespace NWS_Desktop.Models
         public bool AvailableForHospitality { get; set; }
         public int? ClosingSong { get; set; }
         public DateTime Date { get; set; }
-        public int HospitalityStatus { get; set; }
+        private int hospitalityStatus;
+        /// <summary>What the weekend screen edits raises a change, so the data object stores and shares it.</summary>
+        public int HospitalityStatus { get => hospitalityStatus; set { if (hospitalityStatus != value) { hospitalityStatus = value; RaisePropertyChanged(nameof(HospitalityStatus)); } } }
         public int LanguageGroupID { get; set; }
-        public string LocalNotes { get; set; }
-        public bool NoMeeting { get; set; }
-        public int? OpeningSong { get; set; }
-        public string PublicNotes { get; set; }
+        private string localNotes;
+        public string LocalNotes { get => localNotes; set { if (localNotes != value) { localNotes = value; RaisePropertyChanged(nameof(LocalNotes)); } } }
+        private bool noMeeting;
+        public bool NoMeeting { get => noMeeting; set { if (noMeeting != value) { noMeeting = value; RaisePropertyChanged(nameof(NoMeeting)); } } }
+        private int? openingSong;
+        public int? OpeningSong { get => openingSong; set { if (openingSong != value) { openingSong = value; RaisePropertyChanged(nameof(OpeningSong)); } } }
+        private string publicNotes;
+        public string PublicNotes { get => publicNotes; set { if (publicNotes != value) { publicNotes = value; RaisePropertyChanged(nameof(PublicNotes)); } } }
         public int PublicSpeakerID { get; set; }
-        public bool PublicTalkJWStream { get; set; }
-        public bool PublicTalkOnline { get; set; }
+        private bool publicTalkJWStream;
+        public bool PublicTalkJWStream { get => publicTalkJWStream; set { if (publicTalkJWStream != value) { publicTalkJWStream = value; RaisePropertyChanged(nameof(PublicTalkJWStream)); } } }
+        private bool publicTalkOnline;
+        public bool PublicTalkOnline { get => publicTalkOnline; set { if (publicTalkOnline != value) { publicTalkOnline = value; RaisePropertyChanged(nameof(PublicTalkOnline)); } } }
         public DateTime ScheduleDate { get; set; }
         public bool SendToApp { get; set; }
         public string ServiceTalkTheme { get; set; }
-        public bool SpeakerConfirmed { get; set; }
+        private bool speakerConfirmed;
+        public bool SpeakerConfirmed { get => speakerConfirmed; set { if (speakerConfirmed != value) { speakerConfirmed = value; RaisePropertyChanged(nameof(SpeakerConfirmed)); } } }
     }
 }
