@@ -352,6 +352,7 @@ internal sealed partial class MainViewModel : ObservableObject
         {
             TrackRecentScreen(MainHeadingIndex.MemorialScheduleView);
         }
+        MemorialScheduleViewModel.RefreshRoleDisplays();
         SelectedViewModel = MemorialScheduleViewModel;
         SelectedMainView = MainViews.ScheduleView;
     }
