@@ -24,7 +24,7 @@ namespace NWS_Desktop.Tests
 
         // MainWindow makes itself the main window before it makes its view model, which hooks the
         // window's Loaded and Closing; the window then loads.
-        private static MainViewModel Start()
+        internal static MainViewModel Start()
         {
             var window = new Window();
             Application.Current.MainWindow = window;
@@ -43,11 +43,7 @@ namespace NWS_Desktop.Tests
         [Fact]
         public void The_start_shows_welcome_then_getting_started_and_waits_for_the_program_password()
         {
-            StartTests.LayShippedProgramData();
-            foreach (string file in Directory.GetFiles(Path.GetDirectoryName(ProgramConstants.NW_SCHEDULER_FOLDER), "*", SearchOption.AllDirectories))
-            {
-                if (file.StartsWith(ProgramConstants.NW_SCHEDULER_FOLDER)) File.Delete(file);
-            }
+            StartTests.EmptyDataFolder();
 
             // An empty data folder: no name or e-mail yet, so the Welcome screen.
             var main = Start();

@@ -15,7 +15,11 @@ namespace NWS_Desktop.Tests
     // closed: the tests set what the dialog's controls bind and call what runs after it.
     public class SchedulesEventsTerritoriesTests : IDisposable
     {
-        public void Dispose() => System.Windows.Window.Answer = null;
+        public void Dispose()
+        {
+            System.Windows.Window.Answer = null;
+            System.Windows.Application.Current.MainWindow = null;
+        }
 
         // The program runs Expired here; these jobs stand behind the licence gate, so the data object
         // is registered (Gold, a month ahead) and its user may edit everything.
@@ -39,48 +43,36 @@ namespace NWS_Desktop.Tests
                 .Single(m => m.Name == method && m.GetParameters().Length == arguments.Length).Invoke(screen, arguments);
 
         [Fact]
-        public void Midweek_part_assigned_reassigned_and_cleared_reads_back_its_brother()
+        public async System.Threading.Tasks.Task Midweek_part_assigned_reassigned_and_cleared_reads_back_its_brother()
         {
-            var data = Data();
+            var main = await SchedulesTests.StartedWithACongregation();
+            var data = main.NWSDataObject;
+            data.Persons.Single().UseForTreasuresTalk = true;
+            data.SavePerson(new Person { ID = 3, CongregationID = data.Congregation.ID, FirstName = "Erik", LastName = "Falk", Privilege = Privilege.MS, Gender = Gender.Male, UseForTreasuresTalk = true }, false, false);
             var monday = new DateTime(2026, 12, 7);
-            var schedule = new CLMSchedule { Date = monday, LanguageGroupID = -2 };
-            data.CLMSchedules.Add(schedule);
-            // The screen's constructor builds its week list's WPF view; the part dialog reads only
-            // the data object and the selected week.
-            var screen = (MidweekScheduleViewModel)RuntimeHelpers.GetUninitializedObject(typeof(MidweekScheduleViewModel));
-            typeof(MidweekScheduleViewModel).GetField("appContext", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(screen, data);
-            typeof(MidweekScheduleViewModel).GetField("selectedWeek", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(screen, monday);
+            data.CLMSchedules.Add(new CLMSchedule { Date = monday, LanguageGroupID = -2 });
+            Assert.True(main.SelectCLMView.CanExecute(null));
+            main.SelectCLMView.Execute(null);
+            var screen = main.CLMViewModel;
+            screen.SelectedWeek = monday;
 
-            Call(screen, "SaveAssignment", monday, data.Persons[0], PartTypes.TreasuresTalk, 1);
-            Call(screen, "SaveAssignment", monday, data.Persons[1], PartTypes.TreasuresTalk, 1);
-            Assert.Equal(new[] { 2 }, PersonOn(data, monday));
-
-            Call(screen, "SaveAssignment", monday, null, PartTypes.TreasuresTalk, 1);
-            Assert.Empty(PersonOn(data, monday));
+            // The part's dialog: a brother picked in its list, or its Clear button, then OK.
+            foreach (int pick in new[] { 3, 2, 0 })
+            {
+                System.Windows.Window.Answer = dialog =>
+                {
+                    Assert.IsType<APPLY_ASSIGNMENTS_ASSIGN>(dialog);
+                    if (pick == 0) screen.ClearPerson.Execute(null);
+                    else screen.SelectedCLMPersonItem = screen.SelectCLMPersonsList.Single(p => p.PersonID == pick);
+                    return true;
+                };
+                screen.SelectTreasuresTalkPerson.Execute(null);
+                Assert.Equal(pick == 0 ? new int[0] : new[] { pick }, PersonOn(data, monday));
+            }
         }
 
         private static int[] PersonOn(CongregationDataViewModel data, DateTime date) =>
             data.CLMAssignmentsList.Where(a => a.Date == date && a.PartType == PartTypes.TreasuresTalk).Select(a => a.PersonID).ToArray();
-
-        [Fact]
-        public void Local_talk_is_saved_with_its_outline()
-        {
-            var data = Data();
-            data.Settings.FutureMonthsToShowOnSchedule = 2;
-            var saturday = DateTime.Today.AddDays(((int)DayOfWeek.Saturday - (int)DateTime.Today.DayOfWeek + 7) % 7 + 7);
-            data.AddUpdateWeekendMeetingSchedule(new WeekendMeetingSchedule { Date = saturday, LanguageGroupID = -2 }, false);
-            var screen = new PublicTalkScheduleViewModel(data);
-            Call(screen, "LoadDisplayWeekendScheduleList");
-            screen.SelectedDisplayWeekendScheduleIndex = 0;
-            screen.RefreshPublicTalkHistory();
-            screen.VisitingSpeakerName = "Eric Falk";
-            screen.SelectedOutline = screen.CongregationPublicTalkHistory.First();
-
-            screen.SelectPublicTalkPersonOKButton.Execute(null);
-
-            var talk = Assert.Single(data.AssignmentsList.Where(a => a.Type == AssignmentTypes.LocalPublicTalk));
-            Assert.Equal((12, "Eric Falk", saturday), (talk.OutlineNumber, talk.VisitingSpeakerName, talk.Date));
-        }
 
         [Fact]
         public void Away_talk_is_assigned_from_the_week_and_speaker_chosen_in_the_grid()

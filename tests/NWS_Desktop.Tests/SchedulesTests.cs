@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
@@ -16,7 +14,11 @@ namespace NWS_Desktop.Tests
     // from its screen's command to what the data object holds or its file reads back.
     public class SchedulesTests : IDisposable
     {
-        public void Dispose() => System.Windows.Window.Answer = null;
+        public void Dispose()
+        {
+            System.Windows.Window.Answer = null;
+            System.Windows.Application.Current.MainWindow = null;
+        }
 
         // Registered behind the licence gate by the test's own call, as SchedulesEventsTerritoriesTests does.
         private static CongregationDataViewModel Data()
@@ -33,30 +35,65 @@ namespace NWS_Desktop.Tests
             return data;
         }
 
-        [Fact]
-        public async Task Weekend_weeks_made_at_the_start_each_keep_their_local_talk()
+        // The program started as MainWindow starts it (MainViewModelStartTests.Start), registered behind the licence gate.
+        private static MainViewModel Started()
         {
-            var data = Data();
-            data.Settings.FutureMonthsToShowOnSchedule = 2;
-            // What the start's maintenance runs.
+            var main = MainViewModelStartTests.Start();
+            TestSetup.Registered(main.NWSDataObject);
+            return main;
+        }
+
+        // A congregation saved at a first start: an ID of the form Create makes, its user's name and
+        // e-mail, a speaker, and the weekend weeks the maintenance adds. The program is then started again.
+        internal static async Task<MainViewModel> StartedWithACongregation()
+        {
+            StartTests.EmptyDataFolder();
+            var data = MainViewModelStartTests.Start().NWSDataObject;
+            string separator = StringResolver.GetString(-280913405);
+            data.SetCongregation(new Congregation { ID = "123" + separator + "456" + separator + "789", Name = "Riverside" }, false);
+            (data.Settings.FirstName, data.Settings.Email) = ("Anna", "anna@example.org");
+            data.SavePerson(new Person { ID = 2, CongregationID = data.Congregation.ID, FirstName = "Carl", LastName = "Dahl", Privilege = Privilege.E, Gender = Gender.Male, UseForPublicTalksLocal = true, PublicTalksCanGive = "12" }, false, false);
             data.AddNewWeekendMeetingSchedules();
-            var screen = new PublicTalkScheduleViewModel(data);
-            typeof(PublicTalkScheduleViewModel).GetMethod("LoadDisplayWeekendScheduleList", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(screen, null);
-            var next = screen.PublicTalkIncomingSchedule.ToList().FindIndex(w => w.Date > DateTime.Today);
-            foreach (var (week, speaker) in new[] { (next, "Eric Falk"), (next + 1, "Gus Holm") })
+            Assert.True(await data.SaveAsync(null, false));
+            return Started();
+        }
+
+        [Fact]
+        public async Task Weekend_weeks_keep_their_local_talk_and_notes_at_the_next_start()
+        {
+            var main = await StartedWithACongregation();
+            // The outlines an update brings (none ship with the program).
+            main.NWSDataObject.ProgramLanguageOutlines = new() { new Outline { Number = 12, Title = "Love" } };
+            Assert.True(main.SelectPublicTalkIncomingScheduleView.CanExecute(null));
+            main.SelectPublicTalkIncomingScheduleView.Execute(null);
+            var screen = main.PublicTalksLocalViewModel;
+            // The screen opens on the coming week.
+            int next = screen.SelectedDisplayWeekendScheduleIndex;
+            foreach (var (week, notes) in new[] { (next, "Notes A"), (next + 1, "Notes B") })
             {
                 screen.SelectedDisplayWeekendScheduleIndex = week;
-                screen.RefreshPublicTalkHistory();
-                screen.VisitingSpeakerName = speaker;
-                screen.SelectedOutline = screen.CongregationPublicTalkHistory.First();
-                screen.SelectPublicTalkPersonOKButton.Execute(null);
+                screen.SelectedWeekendMeetingScheduleLocalNotes = notes;
+                // The speaker and outline dialog: the congregation, its speaker and his talk, then OK.
+                System.Windows.Window.Answer = dialog =>
+                {
+                    Assert.IsType<UpdatePublicSpeakerTalkWindow>(dialog);
+                    screen.SelectedPublicSpeakerCongregation = screen.PublicSpeakerCongregationList.First();
+                    screen.SelectedPublicSpeaker = screen.PublicSpeakers.Single();
+                    screen.SelectedOutline = screen.CongregationPublicTalkHistory.Single();
+                    screen.SelectPublicTalkPersonOKButton.Execute(null);
+                    return true;
+                };
+                screen.SelectPublicSpeakerTalk.Execute(null);
             }
+            // The autosave.
+            Assert.True(await main.NWSDataObject.SaveAsync(null, false));
 
-            Assert.True(await data.SaveAsync());
-            var talks = data.FileReader.LoadAssignments(ProgramConstants.MY_DATA_FOLDER, false).Where(a => a.Type == AssignmentTypes.LocalPublicTalk).OrderBy(a => a.Date).ToList();
-            Assert.Equal(new[] { "Eric Falk", "Gus Holm" }, talks.Select(a => a.VisitingSpeakerName));
-            var weeks = data.FileReader.LoadWeekendMeetingSchedules(ProgramConstants.MY_DATA_FOLDER, false);
-            Assert.All(talks, t => Assert.Single(weeks, w => w.Date == t.Date));
+            main = Started();
+            main.SelectPublicTalkIncomingScheduleView.Execute(null);
+            var weeks = main.PublicTalksLocalViewModel.PublicTalkIncomingSchedule.Skip(next).Take(2);
+            Assert.Equal(new[] { ("Carl Dahl", "Notes A"), ("Carl Dahl", "Notes B") }, weeks.Select(w => (w.PublicSpeakerName, w.LocalNotes)));
+            Assert.Equal(new[] { 12, 12 }, main.NWSDataObject.AssignmentsList.Where(a => a.Type == AssignmentTypes.LocalPublicTalk).Select(a => a.OutlineNumber));
+            Assert.All(weeks, w => Assert.Single(main.NWSDataObject.WeekendMeetingSchedules, s => s.Date == w.Date));
         }
 
         [Fact]
@@ -121,17 +158,44 @@ namespace NWS_Desktop.Tests
         }
 
         [Fact]
+        public async Task Memorial_event_gives_its_screen_roles_to_assign_in_the_same_session()
+        {
+            var main = await StartedWithACongregation();
+            main.SelectCongregationEventsView.Execute(null);
+            var events = main.CongregationEventsViewModel;
+            events.NewCongregationEvent.Execute(null);
+            events.CongregationEventTypeIndex = HelperMethods.EventTypeToIndex(EventTypes.Memorial);
+            events.SelectedCongregationEvent.StartDate = DateTime.Today.AddDays(30);
+            events.ValidateDates.Execute(null);
+
+            Assert.True(main.SelectMemorialScheduleView.CanExecute(null));
+            main.SelectMemorialScheduleView.Execute(null);
+            var screen = main.MemorialScheduleViewModel;
+            // The first role's first cell; its dialog lists the persons and Carl is chosen.
+            System.Windows.Window.Answer = dialog =>
+            {
+                Assert.IsType<SortableGridDialog>(dialog);
+                screen.SelectedUser = screen.SelectUserList.Single(u => u.PersonID == 2);
+                return true;
+            };
+            screen.SelectDutyUser.Execute(screen.RoleDisplays.First().PositionDisplays.First());
+
+            Assert.Equal("Carl Dahl", screen.RoleDisplays.First().PositionDisplays.First().DisplayName);
+        }
+
+        [Fact]
         public async Task Midweek_auto_assign_keeps_a_later_weeks_chairman()
         {
-            var data = Data();
+            var main = await StartedWithACongregation();
+            var data = main.NWSDataObject;
             var monday = new DateTime(2026, 12, 7);
             data.CLMSchedules.Add(new CLMSchedule { Date = monday, LanguageGroupID = -2 });
             data.CLMSchedules.Add(new CLMSchedule { Date = monday.AddDays(7), LanguageGroupID = -2 });
             data.AddUpdateCLMAssignment(new CLMAssignment { ID = 6, Date = monday, PartType = PartTypes.Chairman, School = 1, PersonID = 1, LanguageGroupID = -2 }, false);
             data.AddUpdateCLMAssignment(new CLMAssignment { ID = 7, Date = monday.AddDays(7), PartType = PartTypes.Chairman, School = 1, PersonID = 2, LanguageGroupID = -2 }, false);
-            var screen = (MidweekScheduleViewModel)RuntimeHelpers.GetUninitializedObject(typeof(MidweekScheduleViewModel));
-            typeof(MidweekScheduleViewModel).GetField("appContext", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(screen, data);
-            typeof(MidweekScheduleViewModel).GetField("selectedWeek", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(screen, monday);
+            main.SelectCLMView.Execute(null);
+            var screen = main.CLMViewModel;
+            screen.SelectedWeek = monday;
             // The options dialog: the chairman part only.
             var dialogs = new System.Collections.Generic.List<string>();
             System.Windows.Window.Answer = dialog => { dialogs.Add(dialog.GetType().Name); screen.AutoAssignChairman = true; return true; };

@@ -31,6 +31,19 @@ namespace NWS_Desktop.Tests
             }
         }
 
+        /// <summary>
+        /// The shipped files laid, and an empty data folder: the program's folder names (with their
+        /// backslashes) begin the names of the files other tests left.
+        /// </summary>
+        internal static void EmptyDataFolder()
+        {
+            LayShippedProgramData();
+            foreach (string file in Directory.GetFiles(Path.GetDirectoryName(ProgramConstants.NW_SCHEDULER_FOLDER), "*", SearchOption.AllDirectories))
+            {
+                if (file.StartsWith(ProgramConstants.NW_SCHEDULER_FOLDER)) File.Delete(file);
+            }
+        }
+
         private static CongregationDataViewModel Start()
         {
             var data = new CongregationDataViewModel();
@@ -45,14 +58,7 @@ namespace NWS_Desktop.Tests
         [Fact]
         public async Task A_congregation_created_on_an_empty_data_folder_is_opened_at_the_next_start()
         {
-            LayShippedProgramData();
-            // An empty data folder: the program's folder names (with their backslashes) begin the
-            // names of the files other tests left.
-            foreach (string file in Directory.GetFiles(Path.GetDirectoryName(ProgramConstants.NW_SCHEDULER_FOLDER), "*", SearchOption.AllDirectories))
-            {
-                if (file.StartsWith(ProgramConstants.NW_SCHEDULER_FOLDER)) File.Delete(file);
-            }
-
+            EmptyDataFolder();
             var data = Start();
             // No congregation yet: DetermineStartupView shows GettingStarted.
             Assert.False(HelperMethods.IsValidCongregationId(data.Congregation?.ID));
