@@ -342,6 +342,15 @@ SelectedTerritoryAddressApartment.NotesFromPublisher = string.Empty;
     }
 
     /// <summary>
+    /// The same addresses as a PDF (DoUpdateLoad), under the same gate.
+    /// </summary>
+    public ICommand ExportSelectedAddressTypesToPdf {
+      get {
+        return new MicroMvvm.RelayCommand(DoUpdateLoad, CanExportAddressTypes);
+      }
+    }
+
+    /// <summary>
     /// Writes the selected territory's addresses whose status is ticked in the address types
     /// dialog to the CSV file the user names; an error text is shown.
     /// </summary>

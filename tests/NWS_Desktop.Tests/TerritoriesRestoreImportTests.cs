@@ -73,6 +73,15 @@ namespace NWS_Desktop.Tests
             property.SetValue(source, Convert.ChangeType(value, property.PropertyType));
         }
 
+        // What a binding reads: the path's properties one after another. A dialog's Owner is the main
+        // window, whose data context's NWSDataObject is the data object.
+        private static object Get(object source, string path)
+        {
+            foreach (string name in path.Replace("Owner.DataContext.NWSDataObject.", "").Split('.'))
+                source = source.GetType().GetProperty(name).GetValue(source);
+            return source;
+        }
+
         private static void Run(object source, string commandPath) =>
             ((System.Windows.Input.ICommand)source.GetType().GetProperty(commandPath).GetValue(source)).Execute(null);
 
@@ -135,7 +144,7 @@ namespace NWS_Desktop.Tests
         [Fact]
         public async Task Restoring_one_of_two_changed_persons_brings_back_only_that_person()
         {
-            var data = new CongregationDataViewModel();
+            var data = TestSetup.Registered(new CongregationDataViewModel());
             data.Config.DATA_KEY = "data key";
             data.Config.ZIP_KEY = "zip key";
             data.Config.LOCAL_DATA_ENTROPY = "entropy";
@@ -147,64 +156,151 @@ namespace NWS_Desktop.Tests
             data.SavePerson(new Person { ID = 7, FirstName = "Anna", LastName = "Berg" }, false, false);
             data.SavePerson(new Person { ID = 8, FirstName = "Ben", LastName = "Dahl" }, false, false);
             data.FileWriter.WriteAutomaticBackup(false, throwOnError: true);
-            data.LoadAutomaticBackups();
-            var backup = data.AutomaticBackups.Single(a => a.FileName.Contains("_" + data.Congregation.Name + "_"));
+            string backupName = "_" + data.Congregation.Name + "_";
+            var screen = new BackupRestoreViewModel(data);
             try
             {
                 data.Persons.Single(p => p.ID == 7).FirstName = "Annie";
                 data.Persons.Single(p => p.ID == 8).FirstName = "Benny";
 
-                // The backup picked in the selector is loaded, persons ticked as the one data type, Anna ticked.
-                var screen = new BackupRestoreViewModel(data);
-                data.DataService.RestoreBackup(backup.FilePath, false, true);
-                typeof(BackupRestoreViewModel).GetMethod("ResetRestoreReportsVariables", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(screen, null);
+                // The backup picked in the selector's list is loaded.
+                System.Windows.Window.Answer = dialog =>
+                {
+                    Assert.IsType<MoreInformationNeeded_BackupSelector>(dialog);
+                    Set(screen, Bound("MoreInformationNeeded_BackupSelector", "ListBox", "SelectedIndex", "Index"), screen.AutomaticBackups.FindIndex(a => a.FileName.Contains(backupName)));
+                    return true;
+                };
+                screen.SelectAutomaticBackup.Execute(null);
+                await CloudFunctionsTests.Until(() => screen.BackupLoaded, "the backup loaded");
+                // Persons ticked as the one data type, Anna ticked; Restore confirmed.
                 screen.CheckedDataTypesCanRestore = new ObservableCollection<object> { data.ProgramUI.Persons };
                 screen.CheckedPersonsToRestore = new ObservableCollection<object>(screen.PersonsList.Where(a => a.ID == 7));
-                await (Task)typeof(BackupRestoreViewModel).GetMethod("RestoreSelectedDataAsync", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(screen, new object[] { new[] { data.ProgramUI.Persons } });
+                System.Windows.Window.Answer = dialog => true;
+                screen.RestoreData.Execute(null);
+                await CloudFunctionsTests.Until(() => !screen.ProcessingBackupRestore, "the restore");
                 Assert.True(await data.SaveAsync());
 
                 Assert.Equal(new[] { "Anna", "Benny" }, data.FileReader.LoadPersons(ProgramConstants.MY_DATA_FOLDER, false).OrderBy(p => p.ID).Select(p => p.FirstName));
             }
             finally
             {
-                File.Delete(backup.FilePath);
+                data.LoadAutomaticBackups();
+                File.Delete(data.AutomaticBackups.Single(a => a.FileName.Contains(backupName)).FilePath);
             }
         }
 
-        // The Export persons chooser's "to NWScheduler file" hands the export the persons picked (none
-        // here); the other congregation's "import congregation from CSV file" reads the file chosen.
+        // The Export persons dialog (MultiButtonDialog) lists the persons: two of three are ticked, with their
+        // reports; its "to NWScheduler file" hands its export the persons ticked (its file picker can't open
+        // here: the test hands the export's worker the file). The other congregation's persons import
+        // ("import persons from NWScheduler file") reads the file chosen.
         [Fact]
-        public async Task Persons_exported_with_none_picked_are_imported_by_another_congregation_and_kept_at_its_next_start()
+        public async Task Two_of_three_persons_picked_for_export_are_imported_by_another_congregation_and_kept_at_its_next_start()
         {
-            var source = Data("C1", new Person { ID = 5, FirstName = "Anna", LastName = "Berg" }, new Person { ID = 6, FirstName = "Carl", LastName = "Dahl" });
+            var source = Data("C1", new Person { ID = 5, FirstName = "Anna", LastName = "Berg" }, new Person { ID = 6, FirstName = "Carl", LastName = "Dahl" }, new Person { ID = 7, FirstName = "Dora", LastName = "Ek" });
+            source.UserAccess.PersonInformationAccess = ViewAccessTypes.Edit;
             source.PublisherReports.Add(new PublisherReport { ID = 1, PersonID = 5, Date = new DateTime(2024, 3, 1), Hours = 12 });
             var target = Data("C2", new Person { ID = 5, FirstName = "Eva", LastName = "Falk" });
             string file = TempFile(".nwscongregation");
+            var screen = new ImportExportViewModel(source, null);
+            List<Person> picked = null;
 
-            Assert.Equal(string.Empty, Call(new ImportExportViewModel(source, null) { PersonsIncludePublisherReports = true }, "WriteNWSchedulerFile", file, source.SelectedPersons));
+            System.Windows.Window.Answer = dialog =>
+            {
+                Assert.IsType<MultiButtonDialog>(dialog);
+                var listed = (IEnumerable<Person>)Get(source, Bound("MultiButtonDialog", "ListBox", "ItemsSource", "Persons"));
+                foreach (Person person in listed.Where(p => p.FirstName != "Carl"))
+                    Set(person, Bound("MultiButtonDialog", "CheckBox", "IsChecked", "IsSelected"), true);
+                Set(screen, Bound("MultiButtonDialog", "CheckBox", "IsChecked", "IncludePublisherReports"), true);
+                picked = (List<Person>)Get(source, Bound("MultiButtonDialog", "Button", "CommandParameter", "Persons"));
+                return true;
+            };
+            Assert.True(screen.ExportPersons.CanExecute(null));
+            screen.ExportPersons.Execute(null);
+            Assert.Equal(string.Empty, Call(screen, "WriteNWSchedulerFile", file, picked));
             Call(new ImportExportViewModel(target, null), "ImportKhsFile", file);
             Assert.True(await target.SaveAsync());
             // The next start loads the saved persons into an empty list; expired ones are left out.
             target.Persons.Clear();
             target.LoadPersons(false);
 
-            Assert.Equal(new[] { "Anna", "Carl", "Eva" }, target.Persons.Select(p => p.FirstName).OrderBy(n => n));
+            Assert.Equal(new[] { "Anna", "Dora", "Eva" }, target.Persons.Select(p => p.FirstName).OrderBy(n => n));
             Assert.Equal(target.Persons.Single(p => p.FirstName == "Anna").ID, target.PublisherReports.Single().PersonID);
         }
 
-        // A KHS member list read by the screen's persons import (ImportCsvPersons): the persons come
-        // with the field service groups they point at.
+        // A KHS member list read by the screen's "import congregation from KHS": its dialog offers the KHS
+        // data types with persons, the schedule and reports ticked; the user leaves only persons ticked. OK
+        // runs the import of the types ticked, whose log then asks for a file in a save dialog that can't
+        // open here: the test hands the import's worker the file and types the dialog gives. The persons
+        // come with the field service groups they point at.
         [Fact]
-        public void Persons_imported_from_a_khs_list_keep_their_groups()
+        public void Persons_imported_from_a_khs_list_with_the_types_changed_keep_their_groups()
         {
             var target = Data("C2");
+            foreach (var label in typeof(ProgramUI).GetProperties().Where(a => a.PropertyType == typeof(string) && a.CanWrite && a.GetValue(target.ProgramUI) == null))
+                label.SetValue(target.ProgramUI, label.Name);
             string file = TempFile(".csv");
             File.WriteAllText(file, "firstlast,group_overseer\nDahl Carl,North\nBerg Anna,South\n");
+            var screen = new ImportExportViewModel(target, null);
+            var ticked = new List<string>();
 
-            Call(new ImportExportViewModel(target, null), "ImportCsvPersons", file);
+            System.Windows.Window.Answer = dialog =>
+            {
+                Assert.IsType<ImportDataTypesDialog>(dialog);
+                Set(screen, Bound("ImportDataTypesDialog", "TextBox", "Text", "FileName"), file);
+                var offered = (List<string>)Get(target, Bound("ImportDataTypesDialog", "ComboBoxAdv", "ItemsSource", "Types"));
+                var selected = (ObservableCollection<string>)Get(screen, Bound("ImportDataTypesDialog", "ComboBoxAdv", "SelectedItems", "Types"));
+                Assert.Contains(target.ProgramUI.PublisherReports, selected);
+                selected.Clear();
+                selected.Add(offered.Single(t => t == target.ProgramUI.Persons));
+                ticked.AddRange(selected);
+                return false;
+            };
+            screen.ImportPersonsFromKHS.Execute(null);
+            Call(screen, "ImportKhsDataTypes", screen.SelectedKHSDataFileName, ticked.Select(t => (ImportDataType)target.ProgramUI.KHSDataToImportTypes.IndexOf(t)).ToList());
 
             Assert.Equal(new[] { ("Anna", "South"), ("Carl", "North") },
                 target.Persons.OrderBy(p => p.FirstName).Select(p => (p.FirstName, target.FieldServiceGroups.SingleOrDefault(g => g.ID == p.FieldServiceGroupID)?.Name)));
+        }
+
+        // The territory screen's PDF of the ticked statuses' addresses: its button's command (DoUpdateLoad)
+        // asks in the address types dialog (NoticeDialog2), where Not at home and Do not call are ticked,
+        // then in a save dialog, which can't load here: the test hands the PDF writer DoUpdateLoad runs
+        // (ConvertToPDF) the file and the statuses ticked. Once the licence has lapsed, the exports are refused.
+        [Fact]
+        public void The_ticked_statuses_addresses_are_written_to_a_pdf_and_the_exports_are_refused_once_expired()
+        {
+            var data = Registered();
+            var screen = TerritoryScreen(data);
+            var importExport = new ImportExportViewModel(data, null);
+            var territory = new Territory { ID = 7, Number = 4, Type = TerritoryTypes.LetterWriting };
+            data.Territories.Add(territory);
+            foreach (var (id, street, status) in new[] { (101, "Elm", AddressVisitStatuses.NotHome), (102, "Oak", AddressVisitStatuses.DoNotCall), (103, "Ash", AddressVisitStatuses.Home) })
+                data.TerritoryAddresses.Add(new TerritoryAddress { ID = id, TerritoryID = 7, Number = "1", Street = street, Status = (int)status });
+            screen.SelectedTerritory = territory;
+            // The buttons of the territory screen's template: its own commands and the import/export screen's.
+            var exports = new[] { "ExportSelectedTerritory", "ExportAddresses", "ExportSelectedAddressTypesToPdf" }.Select(name =>
+            {
+                string path = Bound("MainWindow", "Button", "Command", name);
+                return (System.Windows.Input.ICommand)(path.StartsWith("DataContext.") ? Get(importExport, path.Replace("DataContext.ImportExportViewModel.", "")) : Get(screen, path));
+            }).ToList();
+            Assert.All(exports, export => Assert.True(export.CanExecute(territory)));
+
+            Set(screen, Bound("NoticeDialog2", "CheckBox", "IsChecked", "NotHome"), true);
+            Set(screen, Bound("NoticeDialog2", "CheckBox", "IsChecked", "DoNotCall"), true);
+            var ticked = typeof(TerritoryAssignmentViewModel).GetMethod("IsConvertTypeMatch", BindingFlags.NonPublic | BindingFlags.Instance);
+            var types = Enum.GetValues<AddressVisitStatuses>().Where(status => (bool)ticked.Invoke(screen, new object[] { status })).ToList();
+            string file = TempFile(".pdf");
+            Assert.Equal(file, new ConvertToPDF(data).ConvertToPdf(types, data.TerritoryAddressesList, territory, file, true, null, new byte[0], false, data.TerritoryAddressLanguages, 0));
+            using (var pdf = UglyToad.PdfPig.PdfDocument.Open(file))
+            {
+                string text = string.Concat(pdf.GetPages().Select(page => page.Text));
+                Assert.Contains("Elm", text);
+                Assert.Contains("Oak", text);
+                Assert.DoesNotContain("Ash", text);
+            }
+
+            data.RegistrationProcessor.RegistrationExpiryDate = DateTime.Now.AddDays(-2);
+            Assert.All(exports, export => Assert.False(export.CanExecute(territory)));
         }
 
         // Two territories exported from the territory screen (ExportTerritory, which its export buttons

@@ -24,11 +24,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         /// <summary>
         /// The territory screen's exports of the territory chosen there (its command parameter): the
-        /// territory's addresses, to any file or to a CSV file.
+        /// territory's addresses, to any file or to a CSV file. Like the screen's address exports, they are
+        /// closed while the program is Expired and to a user who may not edit territories.
         /// </summary>
-        public ICommand ExportSelectedTerritory => new RelayCommand<Territory>(Export_Territory, territory => territory != null);
+        public ICommand ExportSelectedTerritory => new RelayCommand<Territory>(Export_Territory, CanExportTerritory);
 
-        public ICommand ExportAddresses => new RelayCommand<Territory>(ExportTerritoryAddresses, territory => territory != null);
+        public ICommand ExportAddresses => new RelayCommand<Territory>(ExportTerritoryAddresses, CanExportTerritory);
+
+        private bool CanExportTerritory(Territory territory) => territory != null && bhde.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && bhde.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
 
         private void ExportForCircuitOverseerCircuitAssistantCommandAction() => RunExportWithFlag(false);
 
