@@ -230,12 +230,14 @@ namespace NWS_Desktop.Tests
         // A KHS member list read by the screen's "import congregation from KHS": its dialog offers the KHS
         // data types with persons, the schedule and reports ticked; the user leaves only persons ticked. OK
         // runs the import of the types ticked, whose log then asks for a file in a save dialog that can't
-        // open here: the test hands the import's worker the file and types the dialog gives. The persons
-        // come with the field service groups they point at.
+        // open here: the dialog is answered without OK, and the test hands the import's worker the file and
+        // the types the dialog gives, mapped back by index as OK maps them. The persons come with the field
+        // service groups they point at.
         [Fact]
         public void Persons_imported_from_a_khs_list_with_the_types_changed_keep_their_groups()
         {
             var target = Data("C2");
+            // A language file gives each label a text; the types are told apart by theirs.
             foreach (var label in typeof(ProgramUI).GetProperties().Where(a => a.PropertyType == typeof(string) && a.CanWrite && a.GetValue(target.ProgramUI) == null))
                 label.SetValue(target.ProgramUI, label.Name);
             string file = TempFile(".csv");
