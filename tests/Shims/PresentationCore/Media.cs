@@ -17,5 +17,7 @@ namespace System.Windows.Media
         public static SolidColorBrush Black { get; } = new SolidColorBrush();
 
         public static SolidColorBrush White { get; } = new SolidColorBrush();
+
+        public static SolidColorBrush Transparent { get; } = new SolidColorBrush();
     }
 }

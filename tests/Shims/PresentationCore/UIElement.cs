@@ -1,7 +1,7 @@
 // Test-only shim of the WPF types the program's screens load (see the project file).
 namespace System.Windows
 {
-    public partial class UIElement : Threading.DispatcherObject
+    public partial class UIElement : DependencyObject
     {
         /// <summary>No keyboard here: nothing takes the focus.</summary>
         public bool Focus() => false;

@@ -35,12 +35,14 @@ namespace System.Windows
 
         /// <summary>
         /// A window's XAML: a URI that names no layout compiled into the program fails as in WPF; else
-        /// nothing is read, as no window shows here; each named control the window keeps (a field of a
-        /// control type these shims carry) is made empty, as loading would make it.
+        /// nothing is read, as no window shows here; its elements are handed to its Connect (see
+        /// ComponentConnections), and each other named control the window keeps (a field of a control
+        /// type these shims carry) is made empty, as loading would make it.
         /// </summary>
         public static void LoadComponent(object component, Uri resourceLocator)
         {
             ComponentResources.Locate(component, resourceLocator);
+            ComponentConnections.Connect(component);
             foreach (var field in component.GetType().GetFields(Reflection.BindingFlags.Instance | Reflection.BindingFlags.NonPublic | Reflection.BindingFlags.Public))
             {
                 Type type;

@@ -11,6 +11,8 @@ namespace System.Windows.Controls
 
     public class Control : FrameworkElement
     {
+        public Media.Brush Background { get; set; }
+
         public VerticalAlignment VerticalContentAlignment { get; set; } = VerticalAlignment.Top;
     }
 
@@ -19,7 +21,7 @@ namespace System.Windows.Controls
         public object Content { get; set; }
     }
 
-    public class Button : ContentControl { }
+    public class Button : Primitives.ButtonBase { }
 
     public class ScrollViewer : ContentControl
     {

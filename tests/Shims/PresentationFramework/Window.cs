@@ -6,9 +6,11 @@ namespace System.Windows
     public partial class FrameworkElement : UIElement
     {
         public object DataContext { get; set; }
+
+        public static readonly DependencyProperty HeightProperty = DependencyProperty.Register("Height", typeof(double), typeof(FrameworkElement));
     }
 
-    public partial class Window : FrameworkElement
+    public partial class Window : Controls.ContentControl
     {
         /// <summary>The test's answer to the next dialog shown: given the window, it returns the result.</summary>
         public static Func<Window, bool?> Answer { get; set; }
@@ -16,6 +18,8 @@ namespace System.Windows
         public Window Owner { get; set; }
 
         public bool? DialogResult { get; set; }
+
+        public SizeToContent SizeToContent { get; set; }
 
         public bool? ShowDialog() => Answer != null ? Answer(this) : throw new InvalidOperationException("A test opened the dialog " + GetType().Name);
 
