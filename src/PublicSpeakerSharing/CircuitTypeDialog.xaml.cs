@@ -33,7 +33,6 @@ namespace PublicSpeakerSharing
             // names side by side.
             this.ExpectedValueText.Visibility = showOnly ? Visibility.Visible : Visibility.Collapsed;
             this.MismatchPanel.Visibility = showOnly ? Visibility.Collapsed : Visibility.Visible;
-            this.btnCancelRename.Visibility = showOnly ? Visibility.Visible : Visibility.Collapsed;
 
             // A blank primary name leaves the entered-name text as it was.
             if (!string.IsNullOrWhiteSpace(primaryCircuitName))
@@ -63,15 +62,15 @@ namespace PublicSpeakerSharing
             // Checking the other radio button selects Shared; Primary stays the default until
             // either is checked.
             SetCircuitSelected(notRename ? CircuitSharedTypes.Primary : CircuitSharedTypes.Shared);
-            PrimaryHint.Visibility = btnCancelRename.Visibility = notRename ? Visibility.Collapsed : Visibility.Visible;
-            renameInstructions.Visibility = ConfirmButton.Visibility = notRename ? Visibility.Visible : Visibility.Collapsed;
+            PrimaryHint.Visibility = notRename ? Visibility.Collapsed : Visibility.Visible;
+            renameInstructions.Visibility = notRename ? Visibility.Visible : Visibility.Collapsed;
         }
 
         private void btnCancelRename_Click(object sender, RoutedEventArgs e)
         {
-            // All three buttons close with a true result; the choice is read afterwards through
-            // GetSelectedCircuitType.
-            DialogResult = true;
+            // OK closes with a true result, and the choice is read afterwards through
+            // GetSelectedCircuitType; Cancel and the corner button close with false.
+            DialogResult = sender == ConfirmButton;
         }
 
         /// <summary>
