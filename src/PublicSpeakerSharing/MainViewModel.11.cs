@@ -289,8 +289,8 @@ namespace PublicSpeakerSharing
         {
             if (!LoadedSuccesfully) return;
 
-            if (d.PropertyName == ResourceStrings.GetString(-280659637) ||
-                d.PropertyName == ResourceStrings.GetString(-280659797))
+            if (d.PropertyName == nameof(PublicTalkScheduleViewModel.ProcessOutgoingNewRequest) ||
+                d.PropertyName == nameof(PublicTalkScheduleViewModel.ProcessOutgoingOpenRequest))
             {
                 // The defaults below (empty ID, zero numbers) are what gets passed on when the
                 // matching selection is null. A receiver cannot tell "nothing selected" apart from
@@ -319,11 +319,11 @@ namespace PublicSpeakerSharing
                 // Both property names collect the same selections, but each one drives a different
                 // setter. The congregation setter also gets the request date, speaker and talk
                 // number. The publisher setter gets only the request ID.
-                if (d.PropertyName == ResourceStrings.GetString(-280659637)) 
+                if (d.PropertyName == nameof(PublicTalkScheduleViewModel.ProcessOutgoingNewRequest)) 
                 {
                     PublicSpeakerSharingViewModel.CreateOutgoingRequest(selectedPublicSpeakerCongregationID, PublicTalksLocalViewModel.SelectedPublicSpeakerRequestDate, selectedPublicSpeakerID, selectedPublicTalkNumber, true);
                 }
-                else if (d.PropertyName == ResourceStrings.GetString(-280659797))
+                else if (d.PropertyName == nameof(PublicTalkScheduleViewModel.ProcessOutgoingOpenRequest))
                 {
                     PublicSpeakerSharingViewModel.SetNewSpeakerPublisher(selectedPublicSpeakerRequestID, true);
                 }

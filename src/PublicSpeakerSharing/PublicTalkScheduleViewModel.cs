@@ -1100,7 +1100,7 @@ namespace PublicSpeakerSharing
 
             if (SelectedPublicSpeakerRequest != null)
             {
-                RaisePropertyChanged("CanSendOutgoingPublicTalkScheduleOptionGrid");
+                RaisePropertyChanged(nameof(ProcessOutgoingOpenRequest));
             }
             else
             {
@@ -1402,7 +1402,7 @@ namespace PublicSpeakerSharing
 
             updatePublicSpeakerTalkWindow?.Close();
 
-            RaisePropertyChanged("CanSendOutgoingPublicTalkScheduleOptionGrid");
+            RaisePropertyChanged(nameof(ProcessOutgoingNewRequest));
         }
 
         public ICommand ClearPerson => new RelayCommand(() =>
