@@ -143,9 +143,9 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
             }
 
             string countryCode = SelectedCountryCode;
-            // For "us" the region code is what the postal rules check the name against. The server
+            // For "US" the region code is what the postal rules check the name against. The server
             // call below still receives the country and region codes separately.
-            if (SelectedCountryCode == "us")
+            if (SelectedCountryCode == "US")
                 countryCode = SelectedRegionCode;
             (bool isSuccessful, string countryName, string regionName, string languageName) = PostalCodeRules.ValidatePostalCode(appContext, countryCode, circuit.Name);
 

@@ -81,12 +81,12 @@ namespace PublicSpeakerSharing
         }
         public bool ShowNoMyCircuits { get => MyCircuitsList.Count() == 0; }
         public bool ShowSelectCountry { get => string.IsNullOrWhiteSpace(SelectedCountryCode); }
-        public bool ShowSelectRegion { get => SelectedCountryCode == "us" && string.IsNullOrWhiteSpace(SelectedRegionCode); }
+        public bool ShowSelectRegion { get => SelectedCountryCode == "US" && string.IsNullOrWhiteSpace(SelectedRegionCode); }
         public bool ShowNoCircuits
         {
             get
             {
-                if (!string.IsNullOrWhiteSpace(SelectedCountryCode) && !(SelectedCountryCode == "us" && string.IsNullOrWhiteSpace(SelectedRegionCode)))
+                if (!string.IsNullOrWhiteSpace(SelectedCountryCode) && !(SelectedCountryCode == "US" && string.IsNullOrWhiteSpace(SelectedRegionCode)))
                 {
                     return Circuits.Count() == 0;
                 }
