@@ -181,7 +181,7 @@ namespace NWS_Desktop.DataConnection
 
                 // Nothing is sent unless the congregation ID matches the expected pattern and a
                 // token is present; the status then still ends as not connected.
-                if (CONGREGATION_ID_REGEX.IsMatch(congregationData.Congregation.ID) && authLink is not null)
+                if (HelperMethods.IsValidCongregationId(congregationData.Congregation.ID) && authLink is not null)
                 {
                     var congregationCode = HelperMethods.FormatEncryptedCode(congregationData.Congregation.ID);
                     var appServer = congregationData.AppServers.FirstOrDefault(a => a.ID == appServerID);
