@@ -25,7 +25,7 @@ namespace CloudFunctions
             string text = Crypto.OpenLegacy(Text(request, "Token"), options.AppTokenKey);
             string hash = text?.Split('&')[0];
             if (string.IsNullOrEmpty(hash)) return new JsonObject { ["result"] = "invalid-argument", ["errorMessage"] = "The token does not open with this service's key." };
-            foreach (string project in Projects())
+            foreach (string project in RequestProjects())
             {
                 IReadOnlyList<DocumentSnapshot> found = (await FirestoreDb.Create(project).Collection("Congregations").WhereEqualTo("Meta_Code", hash).GetSnapshotAsync()).Documents;
                 if (found.Count > 0) return new JsonObject { ["result"] = "success", ["token"] = await TokenFor("app-" + found.First().Id) };

@@ -28,7 +28,7 @@ namespace CloudFunctions
         /// <summary>The congregation's app document, in the first project that holds it; null when none does.</summary>
         private async Task<DocumentReference> AppCongregation(string code)
         {
-            foreach (string project in Projects())
+            foreach (string project in RequestProjects())
             {
                 DocumentReference document = FirestoreDb.Create(project).Collection("Congregations").Document(code);
                 if ((await document.GetSnapshotAsync()).Exists) return document;

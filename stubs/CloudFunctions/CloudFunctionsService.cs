@@ -159,8 +159,9 @@ namespace CloudFunctions
         }
 
         /// <summary>
-        /// The project a request's address names before the function's name: each sharing region's functions have their
-        /// own address (the config's CloudFunction, such as http://localhost:5117/sharing-13/), and keep to its project.
+        /// The project a request's address names before the function's name: each sharing region's and app server's functions
+        /// have their own address (the config's CloudFunction(s), such as http://localhost:5117/sharing-13/ or
+        /// http://localhost:5117/app-1/), and keep to its project.
         /// </summary>
         private static readonly AsyncLocal<string> regionProject = new AsyncLocal<string>();
 
@@ -170,7 +171,7 @@ namespace CloudFunctions
         /// </summary>
         private async Task<(FirestoreDb Project, IReadOnlyList<DocumentSnapshot> Documents)> Find(string code, string collection)
         {
-            IEnumerable<string> projects = string.IsNullOrEmpty(regionProject.Value) ? Projects() : new[] { regionProject.Value };
+            IEnumerable<string> projects = RequestProjects();
             foreach (string project in projects)
             {
                 FirestoreDb db = FirestoreDb.Create(project);
@@ -179,6 +180,9 @@ namespace CloudFunctions
             }
             return (projects.Select(project => FirestoreDb.Create(project)).FirstOrDefault(), Array.Empty<DocumentSnapshot>());
         }
+
+        /// <summary>The project the request's address names (a sharing region's or an app server's); at the service's own address, all of them.</summary>
+        private IEnumerable<string> RequestProjects() => string.IsNullOrEmpty(regionProject.Value) ? Projects() : new[] { regionProject.Value };
 
         /// <summary>The configured projects; else those the store's folder holds.</summary>
         private IEnumerable<string> Projects()
