@@ -757,7 +757,7 @@ internal sealed class AppDataImporter
                     ServerEnvironment server = appVM.AppServers.FirstOrDefault(x => x.ID == appVM.Settings.AppServerID);
                     string serverName = server?.ServerName ?? string.Empty;
 
-                    CollectionReference devicesCollection = db.Collection(StringResolver.GetString(-280918255)).Document(HelperMethods.FormatEncryptedCode(appVM.Congregation.ID)).Collection(StringResolver.GetString(-280916516));
+                    CollectionReference devicesCollection = db.Collection(NWS_Desktop.FirestoreDatabaseVariables.CollectionRoot).Document(HelperMethods.FormatEncryptedCode(appVM.Congregation.ID)).Collection(NWS_Desktop.FirestoreDatabaseVariables.Collection_Devices);
 
                     QuerySnapshot snapshot;
                     if (fullSync)
@@ -966,18 +966,17 @@ internal sealed class AppDataImporter
                     return (log, device);
                 }
 
-                IDictionary<string, object> values = JsonConvert.DeserializeObject<ExpandoObject>(decrypted.Value);
-
-                // Every field is required except the project ID; a missing key or wrong type
-                // throws, and the catch below turns that into a log line. A missing project ID
-                // becomes an empty string.
-                name = (string)values[StringResolver.GetString(-280910635)];
-                token = (string)values[StringResolver.GetString(-280905702)];
-                uid = (string)values[StringResolver.GetString(-280910628)];
-                version = (string)values[StringResolver.GetString(-280910810)];
-                projectId = (string)(values[StringResolver.GetString(-280910802)] ?? string.Empty);
-                notificationsInformationBoard = (bool)values[StringResolver.GetString(-280910799)];
-                notificationsAssignments = (bool)values[StringResolver.GetString(-280910789)];
+                // The details are the device's record under the names the Device model gives its fields; a wrong type
+                // throws, and the catch below turns that into a log line. A missing token, user ID or version is
+                // logged below; a missing project ID becomes an empty string.
+                Device details = JsonConvert.DeserializeObject<Device>(decrypted.Value);
+                name = details.Name;
+                token = details.Token;
+                uid = details.Uid;
+                version = details.Version;
+                projectId = details.FirebaseProjectId ?? string.Empty;
+                notificationsInformationBoard = details.NotificationsInformationBoardAndEvents;
+                notificationsAssignments = details.NotificationsAssignmentsAndDuties;
             }
             catch (Exception ex)
             {
