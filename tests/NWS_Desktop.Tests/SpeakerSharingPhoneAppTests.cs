@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using CloudFunctions;
 using Google.Apis.Gmail.v1;
 using Google.Cloud.Firestore;
@@ -35,6 +36,7 @@ namespace NWS_Desktop.Tests
             service = CloudFunctionsService.StartOnFreePort(new CloudFunctionsOptions
             {
                 SharingKey = shipped.bjjw, AppTokenKey = shipped.NWP_AUTH_TOKEN_KEY, MessagingKey = shipped.NWP_MESSAGING_KEY,
+                DiagnosticsCode = shipped.DIAG_CODE, DiagnosticsTokenKey = shipped.DIAG_TOKEN_CODE,
                 Projects = shipped.SharingRegions.Select(r => r.ServerName).Concat(shipped.APP_SERVERS.Select(s => s.ServerName)).ToList(),
                 SpeakerSharingProjects = shipped.SharingRegions.Select(r => "public-speaker-sharing-" + r.ID).ToList(),
             });
@@ -43,12 +45,13 @@ namespace NWS_Desktop.Tests
         public void Dispose()
         {
             System.Windows.Window.Answer = null;
+            System.Windows.Application.Current.MainWindow = null;
             service.Dispose();
         }
 
         /// <summary>
         /// One device of a congregation, loaded as the program's start loads its config, texts and connections, with
-        /// settings of its own; the shipped addresses are pointed at the stand-in's. The program runs Expired here, so the
+        /// settings of its own; the shipped addresses are pointed at the stand-in's port, each keeping its path. The program runs Expired here, so the
         /// device is registered (behind the licence gate, as the tests register their own data object) and its user may
         /// edit everything.
         /// </summary>
@@ -58,17 +61,100 @@ namespace NWS_Desktop.Tests
             var data = new CongregationDataViewModel();
             var (loaded, _, error) = data.LoadProgramData(Stopwatch.StartNew());
             Assert.True(loaded, error);
-            data.Settings = new Settings { Email = "anna@example.org" };
-            data.SharingRegions.ForEach(region => region.CloudFunction = service.Address);
-            data.AppServers.ForEach(server => server.CloudFunctions = service.Address);
+            return Prepared(data, congregationId, name);
+        }
+
+        private CongregationDataViewModel Prepared(CongregationDataViewModel data, string congregationId, string name)
+        {
+            data.Settings = new Settings { Email = "anna@example.org", GUID = Guid.NewGuid().ToString() };
             data.Congregation = new Congregation { ID = congregationId, Name = name };
-            TestSetup.Registered(data);
+            Connected(data);
             data.Persons = new ObservableCollection<Person>
             {
                 new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Email = "anna@example.org", Privilege = Privilege.E, Gender = Gender.Male, AppPIN = 4711 },
                 new Person { ID = 2, FirstName = "Carl", LastName = "Dahl", Email = "carl@example.org", Privilege = Privilege.MS, Gender = Gender.Male, AppPIN = 815 },
             };
             return data;
+        }
+
+        /// <summary>A device's addresses pointed at the stand-in's port, each keeping its path, and its licence registered.</summary>
+        private CongregationDataViewModel Connected(CongregationDataViewModel data)
+        {
+            data.SharingRegions.ForEach(region => region.CloudFunction = service.Address + new Uri(region.CloudFunction).AbsolutePath.TrimStart('/'));
+            data.AppServers.ForEach(server => server.CloudFunctions = service.Address + new Uri(server.CloudFunctions).AbsolutePath.TrimStart('/'));
+            data.Config.FIREBASE_JWS_DIAGNOSTICS_AUTH_FUNCTION = data.Config.FIREBASE_JWS_CHECK_ID_FUNCTION = service.Address;
+            return TestSetup.Registered(data);
+        }
+
+        /// <summary>A congregation ID as GettingStarted's Create makes it, checked free with the stand-in as the start's connections sign in.</summary>
+        private static async Task<string> CreatedCongregationId(CongregationDataViewModel device)
+        {
+            device.DiagnosticsSender = new DiagnosticsConnector(device);
+            await device.DiagnosticsSender.CreateDiagnosticsConnectionAsync();
+            return await HelperMethods.CreateCongregationIdAsync(false, device);
+        }
+
+        /// <summary>
+        /// The program started on a data folder that holds only this congregation and its weekend weeks: the main view model made with its own
+        /// constructor, as MainWindow makes it, and the window's Loaded raised; then its device prepared as the others.
+        /// </summary>
+        private MainViewModel Started(string congregationId, string name)
+        {
+            StartTests.LayShippedProgramData();
+            foreach (string file in Directory.GetFiles(Path.GetDirectoryName(ProgramConstants.NW_SCHEDULER_FOLDER), "*", SearchOption.AllDirectories))
+                if (file.StartsWith(ProgramConstants.NW_SCHEDULER_FOLDER)) File.Delete(file);
+            var saved = new CongregationDataViewModel();
+            Assert.True(saved.LoadProgramData(Stopwatch.StartNew()).Item1);
+            Assert.True(saved.LoadMyData(Stopwatch.StartNew(), false).Item1);
+            saved.SetCongregation(new Congregation { ID = congregationId, Name = name }, false);
+            // The maintenance makes the weekend weeks.
+            AutomaticDataMaintenance.PerformAutomaticDataMaintenance(saved);
+            Assert.True(saved.SaveAsync(null, false).GetAwaiter().GetResult());
+            var window = new System.Windows.Window();
+            System.Windows.Application.Current.MainWindow = window;
+            var main = new MainViewModel();
+            Assert.True(main.LoadedSuccesfully, main.LoadingErrorMessage);
+            window.RaiseEvent(new System.Windows.RoutedEventArgs(System.Windows.FrameworkElement.LoadedEvent));
+            Prepared(main.NWSDataObject, congregationId, name);
+            return main;
+        }
+
+        /// <summary>The element of this kind in a window's XAML that shows this ProgramUI text, as its user finds it.</summary>
+        private static XElement Labelled(System.Windows.Window window, string element, string text)
+        {
+            string dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "NWS_Desktop.sln"))) dir = Path.GetDirectoryName(dir);
+            XElement control = XDocument.Load(Path.Combine(dir, "src", "PublicSpeakerSharing", window.GetType().Name + ".xaml")).Root.Descendants()
+                .SingleOrDefault(e => e.Name.LocalName == element && ((string)e.Attribute("Content") ?? "").Contains("ProgramUI." + text + ","));
+            Assert.True(control != null, $"{window.GetType().Name} has no {element} showing {text}");
+            return control;
+        }
+
+        private static T Named<T>(System.Windows.Window window, XElement control) =>
+            (T)window.GetType().GetField((string)control.Attribute(XName.Get("Name", "http://schemas.microsoft.com/winfx/2006/xaml")), BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window);
+
+        /// <summary>The user checks the dialog's radio button that shows this text.</summary>
+        private static void Check(System.Windows.Window dialog, string text) => Named<System.Windows.Controls.RadioButton>(dialog, Labelled(dialog, "RadioButton", text)).IsChecked = true;
+
+        /// <summary>
+        /// The user clicks the dialog's button that shows this text: the command it binds runs on the dialog's data, or its
+        /// Click handlers run; the dialog's result is what they leave.
+        /// </summary>
+        private static bool? Click(System.Windows.Window dialog, string text)
+        {
+            XElement control = Labelled(dialog, "Button", text);
+            string command = ((string)control.Attribute("Command"))?.Replace("{Binding ", "").TrimEnd('}');
+            if (command != null)
+            {
+                var bound = (System.Windows.Input.ICommand)dialog.DataContext.GetType().GetProperty(command).GetValue(dialog.DataContext);
+                Assert.True(bound.CanExecute(null), command);
+                bound.Execute(null);
+                return dialog.DialogResult;
+            }
+            var button = Named<System.Windows.Controls.Button>(dialog, control);
+            Assert.Equal(System.Windows.Visibility.Visible, button.Visibility);
+            button.RaiseEvent(new System.Windows.RoutedEventArgs(System.Windows.Controls.Primitives.ButtonBase.ClickEvent));
+            return dialog.DialogResult;
         }
 
         /// <summary>The screens' commands run on without being awaited; this waits for what they end in.</summary>
@@ -86,11 +172,10 @@ namespace NWS_Desktop.Tests
         /// A congregation whose user, its coordinator and public talk coordinator, gives talks away; its circuit is named
         /// and the sharing region the sharing screen sets is chosen.
         /// </summary>
-        private (PublicSpeakerSharingViewModel2, CongregationDataViewModel) SharingScreen(string name, string circuitName)
+        private static CongregationDataViewModel Coordinator(CongregationDataViewModel data, string circuitName)
         {
-            var data = Device(name.ToUpperInvariant().PadRight(9, 'X').Substring(0, 9) + Guid.NewGuid().ToString("N").Substring(0, 8), name);
             var coordinator = data.Persons[0];
-            coordinator.Email = name.ToLowerInvariant() + "@example.org";
+            coordinator.Email = data.Congregation.Name.ToLowerInvariant() + "@example.org";
             coordinator.UseForPublicTalksAway = true;
             coordinator.PublicTalksCanGive = "12";
             data.Congregation.COBEPersonID = data.Congregation.PublicTalkCoordinatorPersonID = coordinator.ID;
@@ -99,8 +184,11 @@ namespace NWS_Desktop.Tests
             var circuit = new Circuit { ID = Guid.NewGuid().ToString("N"), Name = circuitName };
             data.SaveCircuit(circuit, true);
             data.CongregationSchedule.CircuitID = circuit.ID;
-            return (new PublicSpeakerSharingViewModel2(data), data);
+            return data;
         }
+
+        /// <summary>A congregation ID of the old 17-character form.</summary>
+        private static string OldId(string name) => name.ToUpperInvariant().PadRight(9, 'X').Substring(0, 9) + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         /// <summary>The coordinator enables sharing with the code the stand-in mailed him.</summary>
         private static async Task Enable(PublicSpeakerSharingViewModel2 screen, string outbox)
@@ -123,8 +211,13 @@ namespace NWS_Desktop.Tests
             string outbox = Path.Combine(Path.GetTempPath(), "nws-tests", Guid.NewGuid().ToString("N"), "outbox");
             GmailService.OutboxFolder = outbox;
             System.Windows.Window.Answer = window => true;
-            var (hillside, hillsideData) = SharingScreen("Hillside", "DK-7");
-            var (riverside, riversideData) = SharingScreen("Riverside", "DK-9");
+            var hillsideData = Coordinator(Device(OldId("Hillside"), "Hillside"), "DK-7");
+            var hillside = new PublicSpeakerSharingViewModel2(hillsideData);
+            // Riverside's program is started, and its user opens the speaker sharing screen.
+            var main = Started(OldId("Riverside"), "Riverside");
+            var riversideData = Coordinator(main.NWSDataObject, "DK-9");
+            main.SelectPublicSpeakerSharingView.Execute(null);
+            var riverside = Assert.IsType<PublicSpeakerSharingViewModel2>(main.SelectedViewModel);
             await Enable(hillside, outbox);
             await Enable(riverside, outbox);
 
@@ -135,16 +228,30 @@ namespace NWS_Desktop.Tests
             Assert.True(await Until(() => !hillside.IsBusy && hillside.MyCircuitsList.Any(c => c.Status == CircuitSharedCongregationStatuses.Approved)), hillside.ErrorMessage);
             var circuit = hillside.MyCircuitsList.Single(c => c.Status == CircuitSharedCongregationStatuses.Approved);
 
-            // Riverside finds it in Denmark and asks to join.
+            // Riverside finds it in Denmark and asks to join. Join's dialog asks which circuit it is: Cancel closes it
+            // without joining; the guest circuit and OK join it beside Riverside's own circuit.
             riverside.SelectedCountryCode = "DK";
             Assert.True(await Until(() => riverside.CircuitsList.Any(c => c.ID == circuit.ID)), riverside.ErrorMessage);
-            var found = riverside.CircuitsList.Single(c => c.ID == circuit.ID);
-            riverside.SelectedCircuit = found;
+            riverside.SelectedCircuit = riverside.CircuitsList.Single(c => c.ID == circuit.ID);
             Assert.True(riverside.RequestToJoin.CanExecute(null));
-            // What Join runs once its dialog (whose controls the shims don't carry) is answered: shared with its own circuit.
-            await (Task)typeof(PublicSpeakerSharingViewModel2).GetMethod("LoadNewCircuit", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(riverside, new object[] { found.ID, CircuitSharedTypes.Shared, found, riverside.AdministrationCircuitID, false });
+            bool? cancelled = null;
+            System.Windows.Window.Answer = window =>
+            {
+                Assert.IsType<CircuitTypeDialog>(window);
+                return cancelled = Click(window, nameof(ProgramUI.Cancel));
+            };
+            riverside.RequestToJoin.Execute(null);
+            Assert.False(cancelled);
+            System.Windows.Window.Answer = window =>
+            {
+                Assert.IsType<CircuitTypeDialog>(window);
+                Check(window, nameof(ProgramUI.GuestCircuit));
+                return Click(window, nameof(ProgramUI.OK));
+            };
+            riverside.RequestToJoin.Execute(null);
             Assert.True(await Until(() => riverside.MyCircuitsList.Any(c => c.ID == circuit.ID && c.Status == CircuitSharedCongregationStatuses.Requested)), riverside.ErrorMessage);
+            Assert.NotEqual(circuit.ID, riversideData.CongregationSchedule.CircuitID);
+            System.Windows.Window.Answer = window => true;
 
             // Hillside goes to join-or-create and back to its circuit, whose congregations are listed again, and approves.
             hillside.SelectJoinOrCreate.Execute(null);
@@ -154,22 +261,34 @@ namespace NWS_Desktop.Tests
             hillside.ApproveCongregation.Execute(null);
             Assert.True(await Until(() => hillside.PublicSpeakerCongregations.Any(c => c.ID == riverside.CongregationIDHash && c.Status == CircuitSharedCongregationStatuses.Approved)), hillside.ErrorMessage);
 
-            // Riverside refreshes, receives Hillside and its speaker, and asks him for a talk in the request window.
-            riverside.RefreshWaitingPublicSpeakerSharing.Execute(null);
+            // Riverside refreshes and receives Hillside and its speaker. The click runs on the UI thread, apart from the
+            // listeners' work that the approval started (the dispatcher runs one piece at a time).
+            System.Windows.Application.Current.Dispatcher.Invoke(() => riverside.RefreshWaitingPublicSpeakerSharing.Execute(null));
             Assert.True(await Until(() => riversideData.PublicSpeakerCongregations.Any(c => c.ID == hillside.CongregationIDHash && c.Shared)
                 && riversideData.PublicSpeakers.Any(p => p.CongregationID == hillside.CongregationIDHash)), riverside.ErrorMessage);
+
+            // On the local talks screen Riverside's user picks a weekend and, in the speaker dialog, Hillside and its
+            // speaker; Request opens the request window, whose Send sends it.
+            main.SelectPublicTalkIncomingScheduleView.Execute(null);
+            var local = Assert.IsType<PublicTalkScheduleViewModel>(main.SelectedViewModel);
             var saturday = HelperMethods.GetNextWeekday(DateTime.Today.AddDays(14), DayOfWeek.Saturday);
+            local.SelectedDisplayWeekendScheduleIndex = local.PublicTalkIncomingSchedule.ToList().FindIndex(week => week.Date.Date == saturday);
             System.Windows.Window.Answer = window =>
             {
-                if (window.GetType().Name == nameof(OutgoingPublicSpeakerRequestWindow))
-                {
-                    riverside.SelectedPublicSpeaker = riverside.PublicSpeakersCanRequest.Single();
-                    riverside.AddRequestedSpeaker.Execute(null);
-                    riverside.SendOutgoingRequest.Execute(null);
-                }
+                Assert.IsType<UpdatePublicSpeakerTalkWindow>(window);
+                local.SelectedPublicSpeakerCongregation = local.PublicSpeakerCongregationList.Single(c => c.ID == hillside.CongregationIDHash);
+                local.SelectedPublicSpeaker = local.PublicSpeakers.Single();
+                return null;
+            };
+            local.SelectPublicSpeakerTalk.Execute(null);
+            // The request window's Send, then its confirmations, then OK.
+            System.Windows.Window.Answer = window =>
+            {
+                if (window.GetType().Name == nameof(OutgoingPublicSpeakerRequestWindow)) Click(window, nameof(ProgramUI.SendRequest));
                 return true;
             };
-            riverside.CreateOutgoingRequest(hillside.CongregationIDHash, saturday, 0, 0, true);
+            Assert.True(local.NewPublicSpeakerSharingRequest.CanExecute(null));
+            local.NewPublicSpeakerSharingRequest.Execute(null);
             Assert.True(await Until(() => riversideData.PublicSpeakerRequests1.Any(r => r.Sent)), riverside.ErrorMessage);
 
             // Hillside approves its speaker for the date on its incoming request and replies; Riverside reads the reply.
@@ -187,10 +306,11 @@ namespace NWS_Desktop.Tests
         }
 
         [Fact]
-        public async Task Phone_app_enabled_on_the_chosen_server_sends_its_persons_which_another_device_reads_with_the_PIN()
+        public async Task Phone_app_enabled_on_the_chosen_server_sends_its_persons_which_another_device_reads_with_the_PIN_then_disabled()
         {
-            string congregationId = "RIVERSIDE" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            var device = Device(congregationId, "Riverside");
+            // A congregation whose ID Create made.
+            var device = Device(null, "Riverside");
+            string congregationId = device.Congregation.ID = await CreatedCongregationId(device);
             var app = new CongregationAppViewModel(device);
             System.Windows.Window.Answer = window => true;
 
@@ -217,10 +337,16 @@ namespace NWS_Desktop.Tests
             Assert.Equal(string.Empty, device.AppConnector.ErrorMessage);
             Assert.DoesNotContain(device.AppDataToSendSummary, row => row.Type == DataTypes.Person);
 
-            // Another device of the congregation signs in with the PIN on the same server: its persons' app sign-ins are
+            // Another device of the congregation signs in with the PIN. Each server answers at its own address from its
+            // own store: on another server the congregation isn't found. On the same server its persons' app sign-ins are
             // checked, and the persons sent open with the key its PIN makes.
             var other = Device(congregationId, "Riverside");
             var otherApp = new CongregationAppViewModel(other);
+            otherApp.SelectedAppRegionIndex = 1;
+            otherApp.CongregationPIN = pin;
+            otherApp.Connect.Execute(null);
+            await Until(() => other.AppConnector.AppStatus is AppStatus.NoData or AppStatus.Connected or AppStatus.Error);
+            Assert.Equal(AppStatus.NoData, other.AppConnector.AppStatus);
             otherApp.SelectedAppRegionIndex = 2;
             otherApp.CongregationPIN = pin;
             otherApp.Connect.Execute(null);
@@ -233,6 +359,11 @@ namespace NWS_Desktop.Tests
             Assert.True(persons.IsSuccess());
             // One entry for each person sent (their fields are picked by hidden names, so the entries carry none here).
             Assert.Equal(device.Persons.Count, Newtonsoft.Json.Linq.JArray.Parse(persons.Value).Count);
+
+            // Disable, confirmed, removes the congregation from its server.
+            app.DisableAppButton.Execute(null);
+            await Until(() => !device.CongregationApp.AppEnabled);
+            Assert.False((await AppDocument(device, server).GetSnapshotAsync()).Exists, device.AppConnector.ErrorMessage);
         }
 
         [Fact]
