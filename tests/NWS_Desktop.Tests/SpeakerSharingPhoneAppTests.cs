@@ -119,42 +119,48 @@ namespace NWS_Desktop.Tests
             return main;
         }
 
-        /// <summary>The element of this kind in a window's XAML that shows this ProgramUI text, as its user finds it.</summary>
+        /// <summary>The element of this kind in a window's XAML that shows this ProgramUI text, as its user finds it; null if none does.</summary>
         private static XElement Labelled(System.Windows.Window window, string element, string text)
         {
             string dir = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "NWS_Desktop.sln"))) dir = Path.GetDirectoryName(dir);
-            XElement control = XDocument.Load(Path.Combine(dir, "src", "PublicSpeakerSharing", window.GetType().Name + ".xaml")).Root.Descendants()
+            return XDocument.Load(Path.Combine(dir, "src", "PublicSpeakerSharing", window.GetType().Name + ".xaml")).Root.Descendants()
                 .SingleOrDefault(e => e.Name.LocalName == element && ((string)e.Attribute("Content") ?? "").Contains("ProgramUI." + text + ","));
-            Assert.True(control != null, $"{window.GetType().Name} has no {element} showing {text}");
-            return control;
         }
 
         private static T Named<T>(System.Windows.Window window, XElement control) =>
             (T)window.GetType().GetField((string)control.Attribute(XName.Get("Name", "http://schemas.microsoft.com/winfx/2006/xaml")), BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window);
 
-        /// <summary>The user checks the dialog's radio button that shows this text.</summary>
-        private static void Check(System.Windows.Window dialog, string text) => Named<System.Windows.Controls.RadioButton>(dialog, Labelled(dialog, "RadioButton", text)).IsChecked = true;
+        /// <summary>
+        /// The user checks the window's radio button that shows this text; tells whether it shows. (Join's dialog opens in
+        /// work that no caller awaits, so its answers report what failed by their result rather than by an assertion.)
+        /// </summary>
+        private static bool Check(System.Windows.Window window, string text)
+        {
+            XElement control = Labelled(window, "RadioButton", text);
+            if (control != null) Named<System.Windows.Controls.RadioButton>(window, control).IsChecked = true;
+            return control != null;
+        }
 
         /// <summary>
-        /// The user clicks the dialog's button that shows this text: the command it binds runs on the dialog's data, or its
-        /// Click handlers run; the dialog's result is what they leave.
+        /// The user clicks the window's button that shows this text, if it shows and is enabled: the command it binds runs
+        /// on the window's data, or its Click handlers run. Tells whether it was clicked.
         /// </summary>
-        private static bool? Click(System.Windows.Window dialog, string text)
+        private static bool Click(System.Windows.Window window, string text)
         {
-            XElement control = Labelled(dialog, "Button", text);
-            string command = ((string)control.Attribute("Command"))?.Replace("{Binding ", "").TrimEnd('}');
+            XElement control = Labelled(window, "Button", text);
+            string command = ((string)control?.Attribute("Command"))?.Replace("{Binding ", "").TrimEnd('}');
             if (command != null)
             {
-                var bound = (System.Windows.Input.ICommand)dialog.DataContext.GetType().GetProperty(command).GetValue(dialog.DataContext);
-                Assert.True(bound.CanExecute(null), command);
+                var bound = (System.Windows.Input.ICommand)window.DataContext.GetType().GetProperty(command).GetValue(window.DataContext);
+                if (!bound.CanExecute(null)) return false;
                 bound.Execute(null);
-                return dialog.DialogResult;
+                return true;
             }
-            var button = Named<System.Windows.Controls.Button>(dialog, control);
-            Assert.Equal(System.Windows.Visibility.Visible, button.Visibility);
+            var button = control == null ? null : Named<System.Windows.Controls.Button>(window, control);
+            if (button?.Visibility != System.Windows.Visibility.Visible) return false;
             button.RaiseEvent(new System.Windows.RoutedEventArgs(System.Windows.Controls.Primitives.ButtonBase.ClickEvent));
-            return dialog.DialogResult;
+            return true;
         }
 
         /// <summary>The screens' commands run on without being awaited; this waits for what they end in.</summary>
@@ -234,21 +240,14 @@ namespace NWS_Desktop.Tests
             Assert.True(await Until(() => riverside.CircuitsList.Any(c => c.ID == circuit.ID)), riverside.ErrorMessage);
             riverside.SelectedCircuit = riverside.CircuitsList.Single(c => c.ID == circuit.ID);
             Assert.True(riverside.RequestToJoin.CanExecute(null));
-            bool? cancelled = null;
-            System.Windows.Window.Answer = window =>
-            {
-                Assert.IsType<CircuitTypeDialog>(window);
-                return cancelled = Click(window, nameof(ProgramUI.Cancel));
-            };
+            bool? cancelled = null, joined = null;
+            System.Windows.Window.Answer = window => window.GetType() == typeof(CircuitTypeDialog) && Click(window, nameof(ProgramUI.Cancel)) ? cancelled = window.DialogResult : null;
             riverside.RequestToJoin.Execute(null);
             Assert.False(cancelled);
-            System.Windows.Window.Answer = window =>
-            {
-                Assert.IsType<CircuitTypeDialog>(window);
-                Check(window, nameof(ProgramUI.GuestCircuit));
-                return Click(window, nameof(ProgramUI.OK));
-            };
+            System.Windows.Window.Answer = window => window.GetType() == typeof(CircuitTypeDialog) && Check(window, nameof(ProgramUI.GuestCircuit))
+                && Click(window, nameof(ProgramUI.OK)) ? joined = window.DialogResult : null;
             riverside.RequestToJoin.Execute(null);
+            Assert.True(joined);
             Assert.True(await Until(() => riverside.MyCircuitsList.Any(c => c.ID == circuit.ID && c.Status == CircuitSharedCongregationStatuses.Requested)), riverside.ErrorMessage);
             Assert.NotEqual(circuit.ID, riversideData.CongregationSchedule.CircuitID);
             System.Windows.Window.Answer = window => true;
@@ -261,8 +260,8 @@ namespace NWS_Desktop.Tests
             hillside.ApproveCongregation.Execute(null);
             Assert.True(await Until(() => hillside.PublicSpeakerCongregations.Any(c => c.ID == riverside.CongregationIDHash && c.Status == CircuitSharedCongregationStatuses.Approved)), hillside.ErrorMessage);
 
-            // Riverside refreshes and receives Hillside and its speaker. The click runs on the UI thread, apart from the
-            // listeners' work that the approval started (the dispatcher runs one piece at a time).
+            // Riverside refreshes and receives Hillside and its speaker. The click runs on the UI thread, as in WPF, so
+            // not at the same time as the listeners' work that the approval started (the dispatcher runs one piece at a time).
             System.Windows.Application.Current.Dispatcher.Invoke(() => riverside.RefreshWaitingPublicSpeakerSharing.Execute(null));
             Assert.True(await Until(() => riversideData.PublicSpeakerCongregations.Any(c => c.ID == hillside.CongregationIDHash && c.Shared)
                 && riversideData.PublicSpeakers.Any(p => p.CongregationID == hillside.CongregationIDHash)), riverside.ErrorMessage);
@@ -284,7 +283,7 @@ namespace NWS_Desktop.Tests
             // The request window's Send, then its confirmations, then OK.
             System.Windows.Window.Answer = window =>
             {
-                if (window.GetType().Name == nameof(OutgoingPublicSpeakerRequestWindow)) Click(window, nameof(ProgramUI.SendRequest));
+                if (window.GetType().Name == nameof(OutgoingPublicSpeakerRequestWindow)) Assert.True(Click(window, nameof(ProgramUI.SendRequest)));
                 return true;
             };
             Assert.True(local.NewPublicSpeakerSharingRequest.CanExecute(null));
