@@ -154,9 +154,11 @@ namespace NWS_Desktop.Tests
             await Until(() => second.Persons.Single(p => p.ID == 1).LastName == "Lind", "the edit on the second device");
 
             // Connect again: the listeners of the first connect stop, and the screen comes back to its overview.
+            // The new listeners' first snapshots start a sync that shows Syncing for a moment, so wait for Connected.
             screen.Connect.Execute(null);
-            await Until(() => second.SharingConnectedInitialSyncCompleted && screen.CongregationSharingView == SharingViews.OverviewView, "the overview after connecting again", 10);
-            Assert.Equal((SharingStatusTypes.Connected, ""), (second.SharingConnector1.SharingStatus, second.SharingConnector1.ErrorMessage));
+            await Until(() => second.SharingConnectedInitialSyncCompleted && screen.CongregationSharingView == SharingViews.OverviewView
+                && second.SharingConnector1.SharingStatus == SharingStatusTypes.Connected, "the connected overview after connecting again", 10);
+            Assert.Equal("", second.SharingConnector1.ErrorMessage);
 
             var stranger = Device(service, "carl@example.org");
             var wrong = SharingScreen(stranger, 13);
