@@ -163,12 +163,16 @@ namespace NWS_Desktop.Tests
             return true;
         }
 
-        /// <summary>The screens' commands run on without being awaited; this waits for what they end in.</summary>
+        /// <summary>
+        /// The screens' commands run on without being awaited; this waits for what they end in, read as the screen reads it:
+        /// on the UI thread, between the listeners' pieces of work. A mail the stand-in is still writing is not there yet.
+        /// </summary>
         private static async Task<bool> Until(Func<bool> done)
         {
+            bool Done() { try { return System.Windows.Application.Current.Dispatcher.Invoke(done); } catch (IOException) { return false; } }
             var watch = Stopwatch.StartNew();
-            while (!done() && watch.Elapsed < TimeSpan.FromSeconds(30)) await Task.Delay(50);
-            return done();
+            while (!Done() && watch.Elapsed < TimeSpan.FromSeconds(30)) await Task.Delay(50);
+            return Done();
         }
 
         private static DocumentReference AppDocument(CongregationDataViewModel device, ServerEnvironment server) =>

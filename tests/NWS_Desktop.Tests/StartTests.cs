@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using NWS_Desktop.DataConnection;
 using NWS_Desktop.Helpers;
@@ -60,6 +61,8 @@ namespace NWS_Desktop.Tests
         {
             EmptyDataFolder();
             var data = Start();
+            // Every country of the shipped sharing list is one the program can name: none logs an error.
+            Assert.Equal(File.ReadLines(ProgramConstants.PROGRAM_DATA_FOLDER + ProgramConstants.COUNTRIES_PSS_FILENAME).Count(), data.UI.CountriesPSS.Count);
             // No congregation yet: DetermineStartupView shows GettingStarted.
             Assert.False(HelperMethods.IsValidCongregationId(data.Congregation?.ID));
 
