@@ -97,8 +97,9 @@ namespace NWS_Desktop.Tests
         /// <summary>
         /// The program started on a data folder that holds only this congregation and its weekend weeks: the main view model made with its own
         /// constructor, as MainWindow makes it, and the window's Loaded raised; then its device prepared as the others.
+        /// The folder's data may be added to (through the program's own saves) before it is written.
         /// </summary>
-        private MainViewModel Started(string congregationId, string name)
+        private MainViewModel Started(string congregationId, string name, Action<CongregationDataViewModel> saving = null)
         {
             StartTests.LayShippedProgramData();
             foreach (string file in Directory.GetFiles(Path.GetDirectoryName(ProgramConstants.NW_SCHEDULER_FOLDER), "*", SearchOption.AllDirectories))
@@ -109,6 +110,7 @@ namespace NWS_Desktop.Tests
             saved.SetCongregation(new Congregation { ID = congregationId, Name = name }, false);
             // The maintenance makes the weekend weeks.
             AutomaticDataMaintenance.PerformAutomaticDataMaintenance(saved);
+            saving?.Invoke(saved);
             Assert.True(saved.SaveAsync(null, false).GetAwaiter().GetResult());
             var window = new System.Windows.Window();
             System.Windows.Application.Current.MainWindow = window;
@@ -302,6 +304,26 @@ namespace NWS_Desktop.Tests
             Assert.True(await Until(() => riversideData.PublicSpeakerRequests1.Any(r => r.RequestStatus == PublicSpeakerRequestStatuses.RepliedApprovals)), hillside.ErrorMessage);
             var approval = riversideData.PublicSpeakerRequests1.Single().PublicSpeakerRequestApprovals.Single();
             Assert.Equal((1, 12, saturday), (approval.SpeakerID, approval.Outline, approval.Date.Date));
+        }
+
+        [Fact]
+        public void A_weekend_with_a_live_outgoing_request_opens_no_speaker_dialog_and_turns_the_sharing_screen_to_its_outgoing_list()
+        {
+            // The data folder holds Riverside's new request to another congregation for a weekend, saved as the program saves one.
+            var saturday = HelperMethods.GetNextWeekday(DateTime.Today.AddDays(14), DayOfWeek.Saturday);
+            string id = OldId("Riverside");
+            var main = Started(id, "Riverside", saved => saved.AddUpdatePublicSpeakerRequest(new PublicSpeakerRequest { ID = 1234567, Date = saturday,
+                RequesterCongregationID = id, RequestedCongregationID = OldId("Hillside"), RequestStatus = PublicSpeakerRequestStatuses.NewRequest, RequestedDates = { saturday } }, false));
+            main.SelectPublicTalkIncomingScheduleView.Execute(null);
+            var local = Assert.IsType<PublicTalkScheduleViewModel>(main.SelectedViewModel);
+            local.SelectedDisplayWeekendScheduleIndex = local.PublicTalkIncomingSchedule.ToList().FindIndex(week => week.Date.Date == saturday);
+            System.Windows.Window opened = null;
+            System.Windows.Window.Answer = window => { opened = window; return null; };
+            local.SelectPublicSpeakerTalk.Execute(null);
+            Assert.Null(opened);
+            // The sharing screen lists the live screen's requests (PublicSpeakerRequests1), not this one, so none is selected.
+            Assert.True(main.PublicSpeakerSharingViewModel.OutgoingRequestsSelected);
+            Assert.Null(main.PublicSpeakerSharingViewModel.SelectedPublicSpeakerRequest);
         }
 
         [Fact]
