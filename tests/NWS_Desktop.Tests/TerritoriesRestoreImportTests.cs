@@ -141,6 +141,26 @@ namespace NWS_Desktop.Tests
             Assert.Contains(data.FileReader.LoadTerritoryAreas(ProgramConstants.MY_DATA_FOLDER, false), a => a.Name == "North");
         }
 
+        // The maintenance screen's Edit categories opens CategoryListDialog, whose New, Delete and OK show the program's texts.
+        [Fact]
+        public void The_category_dialogs_buttons_show_the_programs_texts()
+        {
+            var data = Registered();
+            // A language file gives each label a text.
+            foreach (var label in typeof(ProgramUI).GetProperties().Where(a => a.PropertyType == typeof(string) && a.CanWrite))
+                label.SetValue(data.ProgramUI, label.Name);
+            var shown = new List<object>();
+            System.Windows.Window.Answer = dialog =>
+            {
+                Assert.IsType<CategoryListDialog>(dialog);
+                shown.AddRange(new[] { "New", "Delete", "OK" }.Select(text => Get(data, Bound("CategoryListDialog", "Button", "Content", "ProgramUI." + text))));
+                return true;
+            };
+            new MaintenanceScheduleViewModel(data).OpenMaintenanceTaskCategories.Execute(null);
+
+            Assert.Equal(new[] { "New", "Delete", "OK" }, shown);
+        }
+
         [Fact]
         public async Task Restoring_one_of_two_changed_persons_brings_back_only_that_person()
         {
