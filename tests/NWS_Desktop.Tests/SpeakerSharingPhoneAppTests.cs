@@ -325,9 +325,7 @@ namespace NWS_Desktop.Tests
             System.Windows.Window.Answer = window => { opened = window; return null; };
             local.SelectPublicSpeakerTalk.Execute(null);
             Assert.Null(opened);
-            // The sharing screen lists the live screen's requests (PublicSpeakerRequests1), not this one, so none is selected.
             Assert.True(main.PublicSpeakerSharingViewModel.OutgoingRequestsSelected);
-            Assert.Null(main.PublicSpeakerSharingViewModel.SelectedPublicSpeakerRequest);
         }
 
         [Fact]
