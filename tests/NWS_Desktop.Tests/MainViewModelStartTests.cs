@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows;
-using System.Xml.Linq;
 using NWS_Desktop.DataConnection;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
@@ -108,10 +107,7 @@ namespace NWS_Desktop.Tests
             Start();
             WaitFor(() => reminder != null);
 
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "NWS_Desktop.sln")))
-                dir = Path.GetDirectoryName(dir);
-            var shown = XDocument.Load(Path.Combine(dir, "src", "PublicSpeakerSharing", "PasswordPromptWindow.xaml")).Descendants()
+            var shown = TestSetup.Xaml(nameof(PasswordPromptWindow)).Descendants()
                 .Select(e => (string)e.Attribute("Text") ?? (string)e.Attribute("Content")).Where(text => text != null)
                 .Select(text => !text.StartsWith("{Binding ") ? text : text[9..^1].Split('.').Aggregate(reminder.DataContext, (source, name) => source.GetType().GetProperty(name).GetValue(source)));
             var ui = ((MainViewModel)reminder.DataContext).NWSDataObject.ProgramUI;

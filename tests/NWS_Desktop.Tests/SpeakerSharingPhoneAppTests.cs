@@ -124,9 +124,7 @@ namespace NWS_Desktop.Tests
         /// <summary>The element of this kind in a window's XAML that shows this ProgramUI text, as its user finds it; null if none does.</summary>
         private static XElement Labelled(System.Windows.Window window, string element, string text)
         {
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "NWS_Desktop.sln"))) dir = Path.GetDirectoryName(dir);
-            return XDocument.Load(Path.Combine(dir, "src", "PublicSpeakerSharing", window.GetType().Name + ".xaml")).Root.Descendants()
+            return TestSetup.Xaml(window.GetType().Name).Descendants()
                 .SingleOrDefault(e => e.Name.LocalName == element && ((string)e.Attribute("Content") ?? "").Contains("ProgramUI." + text + ","));
         }
 

@@ -50,10 +50,7 @@ namespace NWS_Desktop.Tests
         // window, the first element of that kind whose attribute's binding path holds the text.
         private static string Bound(string view, string element, string attribute, string pathPart)
         {
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "NWS_Desktop.sln")))
-                dir = Path.GetDirectoryName(dir);
-            XElement root = XDocument.Load(Path.Combine(dir, "src", "PublicSpeakerSharing", view + ".xaml")).Root;
+            XElement root = TestSetup.Xaml(view);
             if (view == "MainWindow")
                 root = root.Descendants().Single(e => e.Name.LocalName == "DataTemplate" && (string)e.Attribute("DataType") == "{x:Type local:TerritoryAssignmentViewModel}");
             string path = root.Descendants().Where(e => e.Name.LocalName == element)

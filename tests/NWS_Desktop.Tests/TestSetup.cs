@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Xml.Linq;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
 using Xunit;
@@ -13,6 +14,15 @@ namespace NWS_Desktop.Tests
 {
     internal static class TestSetup
     {
+        /// <summary>A view's XAML as the source tree holds it, for what its controls bind.</summary>
+        internal static XElement Xaml(string view)
+        {
+            string dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "NWS_Desktop.sln")))
+                dir = Path.GetDirectoryName(dir);
+            return XDocument.Load(Path.Combine(dir, "src", "PublicSpeakerSharing", view + ".xaml")).Root;
+        }
+
         /// <summary>
         /// The program keeps its data under the user's local application data folder; the tests
         /// point that folder at a fresh temporary one before any program class reads it.
