@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
@@ -16,8 +18,14 @@ namespace NWS_Desktop.Tests
     /// The persons, print, e-mail and Me screens' jobs, followed from what their controls set to
     /// the file written: each test sets what the view binds and runs the command it calls.
     /// </summary>
-    public class PersonsPrintEmailMeTests
+    public class PersonsPrintEmailMeTests : IDisposable
     {
+        public void Dispose()
+        {
+            System.Windows.Window.Answer = null;
+            System.Windows.Application.Current.MainWindow = null;
+        }
+
         private static CongregationDataViewModel Data()
         {
             var data = new CongregationDataViewModel();
@@ -119,25 +127,80 @@ namespace NWS_Desktop.Tests
             Assert.Contains("anna@example.org", message);
         }
 
-        [Fact]
-        public async Task A_task_ticked_on_the_me_screen_is_saved_done_and_read_back()
+        // The program started as MainWindow starts it, once its Loaded work has ended (it makes its timers last).
+        private static MainViewModel Started()
         {
-            var data = Data();
-            data.Persons.Add(new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Privilege = Privilege.E, Active = true });
-            data.Settings.SharedPersonID = 1;
-            data.MyPerson = data.Persons[0];
-            var task = new UserTask { ID = 5, Name = "Visit the group", PersonIDs = new List<int> { 1 }, DueDate = DateTime.Today.AddDays(3), UserCreated = true };
-            data.SaveUserTask(task);
-            Assert.True(await data.SaveAsync());
-            var me = new AssignmentViewModel(data);
+            var main = MainViewModelStartTests.Start();
+            FieldInfo timer = typeof(MainViewModel).GetField("watcherTimer4", BindingFlags.NonPublic | BindingFlags.Instance);
+            for (int wait = 0; wait < 100 && timer.GetValue(main) == null; wait++)
+                Thread.Sleep(100);
+            return main;
+        }
 
-            // The Me screen's check list shows the data object's open tasks for this person.
-            Assert.Contains(task, data.TasksAssignedToMe);
-            me.CompleteTask(task);
-            Assert.True(await data.SaveAsync());
+        // The property a dialog control's binding names: on the dialog's data context, or, with the application as its
+        // source, on the main view model, whose data object MainWindow hands the application.
+        private static (object Source, PropertyInfo Property) Bound(MainViewModel main, System.Windows.Window dialog, XElement control, string attribute)
+        {
+            string binding = (string)control.Attribute(attribute) ?? "";
+            Assert.StartsWith("{Binding ", binding);
+            string[] parts = binding[9..^1].Split(", ");
+            object source = parts.Contains("Source={x:Static Application.Current}") ? main : dialog.DataContext;
+            string[] names = parts[0].Split('.');
+            foreach (string name in names.SkipLast(1))
+                source = source.GetType().GetProperty(name).GetValue(source);
+            return (source, source.GetType().GetProperty(names.Last()));
+        }
 
-            Assert.True(data.DataService.LoadUserTasks(ProgramConstants.MY_DATA_FOLDER, false).Single(t => t.ID == 5).Completed);
-            Assert.DoesNotContain(data.TasksAssignedToMe, t => t.ID == 5);
+        [Fact]
+        public async Task The_person_identified_on_the_me_screen_keeps_his_name_and_ticks_his_task_at_the_next_start()
+        {
+            // A congregation with two persons, saved at a first start.
+            StartTests.EmptyDataFolder();
+            var data = Started().NWSDataObject;
+            string separator = StringResolver.GetString(-280913405);
+            data.SetCongregation(new Congregation { ID = "123" + separator + "456" + separator + "789", Name = "Riverside" }, false);
+            (data.Settings.FirstName, data.Settings.Email) = ("Anna", "anna@example.org");
+            data.SavePerson(new Person { ID = 1, CongregationID = data.Congregation.ID, FirstName = "Anna", LastName = "Berg", Privilege = Privilege.PUB }, false, false);
+            data.SavePerson(new Person { ID = 2, CongregationID = data.Congregation.ID, FirstName = "Carl", LastName = "Dahl", Privilege = Privilege.E }, false, false);
+            Assert.True(await data.SaveAsync(null, false));
+
+            // Me's Identify: the dialog lists the persons, the user picks Carl, and OK is enabled.
+            var main = Started();
+            main.SelectMeView.Execute(null);
+            System.Windows.Window.Answer = dialog =>
+            {
+                Assert.IsType<SelectSharedPersonDialog>(dialog);
+                var controls = TestSetup.Xaml(nameof(SelectSharedPersonDialog)).Descendants().ToList();
+                XElement list = controls.Single(e => e.Name.LocalName == "ListBox");
+                var listed = Bound(main, dialog, list, "ItemsSource");
+                var selected = Bound(main, dialog, list, "SelectedItem");
+                selected.Property.SetValue(selected.Source, ((IEnumerable<Person>)listed.Property.GetValue(listed.Source)).Single(p => p.FirstName == "Carl"));
+                var ok = Bound(main, dialog, controls.Single(e => (string)e.Attribute("IsDefault") == "True"), "IsEnabled");
+                return (bool)ok.Property.GetValue(ok.Source);
+            };
+            main.MeViewModel.IdentifyYourself.Execute(null);
+            Assert.Equal(2, main.NWSDataObject.Settings.SharedPersonID);
+
+            // A task made on the tasks screen, then the autosave.
+            main.SelectTasksView.Execute(null);
+            main.SelectTasksUserView.Execute(null);
+            var tasks = (TaskViewModel)main.SelectedTasksViewModel;
+            Assert.True(tasks.NewTask.CanExecute(null));
+            tasks.NewTask.Execute(null);
+            tasks.SelectedTask.Name = "Visit the group";
+            Assert.True(await main.NWSDataObject.SaveAsync(null, false));
+
+            // The next start: Me names Carl and lists his task for him, which he ticks.
+            main = Started();
+            main.SelectMeView.Execute(null);
+            Assert.EndsWith("ⓘCarl Dahlⓘ", main.MainHeading);
+            UserTask task = Assert.Single(main.NWSDataObject.TasksAssignedToMe);
+            Assert.Equal("Visit the group", task.Name);
+            main.MeViewModel.CompleteTask(task);
+            Assert.True(await main.NWSDataObject.SaveAsync(null, false));
+
+            Assert.True(main.NWSDataObject.DataService.LoadUserTasks(ProgramConstants.MY_DATA_FOLDER, false).Single(t => t.ID == task.ID).Completed);
+            Assert.Empty(main.NWSDataObject.TasksAssignedToMe);
         }
     }
 }

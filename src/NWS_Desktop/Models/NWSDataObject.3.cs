@@ -513,6 +513,9 @@ using NWS_Desktop.Models;
                     startupLog += "  " + stopwatch.Elapsed.ToString(ProgramConstants.STARTUP_LOG_TIME_FORMAT) + ": Load Last Updated Records OK!" + Environment.NewLine;
             }
 
+            // The person this computer belongs to, now that the persons are loaded (as RunStartupChecks does).
+            FindSharedPerson();
+
             // Reached only when every step succeeded, since any failure returns earlier. The temp
             // folder cleanup starts on the thread pool and is not awaited, so this method returns
             // at once. Nothing here sees its result or any exception it throws, and neither
