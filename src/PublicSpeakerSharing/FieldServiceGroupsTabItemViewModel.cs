@@ -369,8 +369,16 @@ namespace PublicSpeakerSharing
                 SelectedFieldServiceGroup6Index = FieldServiceGroupsStartIndex + 4;
             }
             // A slot that keeps its group is reloaded too, so persons moved elsewhere since (on the
-            // persons screen) show in their new group when the screen is opened again.
+            // persons screen) show in their new group when the screen is opened again. A slot that
+            // keeps its index announces its heading too: a group added or deleted moves the groups
+            // sorted after it to other indices.
             UpdateAllFieldServiceGroups();
+            RaisePropertyChanged(nameof(SelectedFieldServiceGroup1));
+            RaisePropertyChanged(nameof(SelectedFieldServiceGroup2));
+            RaisePropertyChanged(nameof(SelectedFieldServiceGroup3));
+            RaisePropertyChanged(nameof(SelectedFieldServiceGroup4));
+            RaisePropertyChanged(nameof(SelectedFieldServiceGroup5));
+            RaisePropertyChanged(nameof(SelectedFieldServiceGroup6));
         }
         /// <summary>
         /// Reloads every slot, including slots that are hidden.

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
@@ -111,7 +112,7 @@ namespace NWS_Desktop.Tests
             var data = Data();
             data.Settings.FieldServiceGroupsPerPage = 2;
             data.Congregation.ID = "ABCDEFGHIJ1234567";
-            data.ProgramUI = new ProgramUI();
+            data.ProgramUI = new ProgramUI { Unassigned = nameof(ProgramUI.Unassigned) };
             data.SavePerson(new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Privilege = Privilege.PUB }, false, false);
             // The main screen's groups button, then its field service groups tab; the main screen is given
             // what its constructor makes for them.
@@ -141,9 +142,49 @@ namespace NWS_Desktop.Tests
             main.SelectFieldServiceGroupsView.Execute(null);
 
             Assert.Same(groups, main.SelectedGroupsAndFamiliesViewModel);
-            Assert.Empty(groups.FieldServiceGroup1ViewModel.Persons);
-            Assert.Equal(new[] { "Anna" }, groups.FieldServiceGroup2ViewModel.Persons.Select(p => p.FirstName));
+
+            // The tab's columns as its view (ScreensD.xaml), made anew as the tab opens, binds them: a column shows unless
+            // its Visibility binds false through a true-to-Visible converter; a heading's group is read as the view is made
+            // and again when the tab announces it, as WPF's binding does, its name and the persons as they stand.
+            var columns = TestSetup.Xaml("Screens/ScreensD").Descendants()
+                .Single(e => (string)e.Attribute("DataType") == "{x:Type local:FieldServiceGroupsTabItemViewModel}")
+                .Descendants().Single(e => e.Name.LocalName == "UniformGrid").Elements().Where(e => e.Name.LocalName == "DockPanel").ToList();
+            string[] headings = columns.Select(c => BindingPath(c.Elements().Single(e => e.Name.LocalName == "TextBlock"), "Text").Split('.')[0]).ToArray();
+            object[] headingGroups = headings.Select(h => Read(groups, h)).ToArray();
+            groups.PropertyChanged += (_, e) => { int i = Array.IndexOf(headings, e.PropertyName); if (i >= 0) headingGroups[i] = Read(groups, headings[i]); };
+            bool Shows(XElement column)
+            {
+                string visibility = (string)column.Attribute("Visibility");
+                // Unbound, or a bool that WPF makes no Visibility of, leaves the column shown.
+                if (visibility == null || !visibility.Contains("StaticResource "))
+                    return true;
+                // The file is loaded on its own, so a key resolves in its own resources around the column, not MainWindow's
+                // (where it is missing WPF fails as the tab opens).
+                string key = visibility.Split("StaticResource ")[1].Split('}')[0];
+                XElement converter = column.AncestorsAndSelf().SelectMany(a => a.Elements()).SelectMany(e => e.Name.LocalName.EndsWith(".Resources") ? e.Elements() : new[] { e })
+                    .FirstOrDefault(e => (string)e.Attribute(XName.Get("Key", "http://schemas.microsoft.com/winfx/2006/xaml")) == key);
+                Assert.Equal("BooleanToVisibilityConverter", converter?.Name.LocalName);
+                return (bool)Read(groups, BindingPath(column, "Visibility"));
+            }
+            (string, string)[] Shown() => columns.Select((column, i) => (column, i)).Where(c => Shows(c.column)).Select(c => (
+                ((FieldServiceGroup)headingGroups[c.i])?.Name,
+                string.Join(",", ((IEnumerable<Person>)Read(groups, BindingPath(c.column.Elements().Single(e => e.Name.LocalName == "DataGrid"), "ItemsSource"))).Select(p => p.FirstName)))).ToArray();
+            Assert.Equal(new[] { (data.ProgramUI.Unassigned, ""), ("North", "Anna") }, Shown());
+
+            // Four groups a page (the box and its button), then Add group: the new group sorts before North.
+            data.Settings.FieldServiceGroupsPerPage = 4;
+            groups.UpdateFieldServiceGroupssPerPage.Execute(null);
+            groups.NewFieldServiceGroup.Execute(null);
+            Assert.Equal(new[] { (data.ProgramUI.Unassigned, ""), (groups.SelectedFieldServiceGroup.Name, ""), ("North", "Anna"), (null, "") }, Shown());
         }
+
+        // A binding's path in a control's attribute ("{Binding A.B, Converter=...}").
+        private static string BindingPath(XElement control, string attribute) =>
+            ((string)control.Attribute(attribute)).Replace("{Binding ", "").Split(',', '}')[0];
+
+        // What a binding reads: the path's properties one after another, null past a null.
+        private static object Read(object source, string path) =>
+            path.Split('.').Aggregate(source, (value, name) => value?.GetType().GetProperty(name).GetValue(value));
 
         [Fact]
         public async Task A_report_is_saved_in_each_format_the_print_screen_offers()
