@@ -88,7 +88,7 @@ isRefreshingCircuits=true;}}
 public System.Windows.Input.ICommand SendIncomingRequestReply{get{return new MicroMvvm.RelayCommand(ProcessIncomingReply,CanSendIncomingReply);}}
 private bool CanSendIncomingReply(){return HasPublicSpeakerSharingEditAccess&&SelectedPublicSpeakerRequest!=null;}
 private void ProcessIncomingReply(){if(PublicSpeakerRequestApprovals.Any(a=>a.Outline==0)){new PublicSpeakerSharing.MessageDialog5(appContext.ProgramUI.PublicSpeakerSharingApprovedRequestsNeedOutline,string.Empty){Owner=System.Windows.Application.Current.MainWindow,DataContext=this}.ShowDialog();return;}
-if(new PublicSpeakerSharing.NoticeDialog(){Owner=System.Windows.Application.Current.MainWindow,DataContext=this}.ShowDialog().GetValueOrDefault()){SendIncomingReplyAsync();}}
+if(new PublicSpeakerSharing.NoticeDialog(appContext.ProgramUI.AreYouSure,string.Empty,string.Empty){Owner=System.Windows.Application.Current.MainWindow,DataContext=this}.ShowDialog().GetValueOrDefault()){SendIncomingReplyAsync();}}
 public System.Windows.Input.ICommand OpenOutgoingRequest{get{return new MicroMvvm.RelayCommand(delegate(){StartEditExistingRequest(0,false);},()=>{return SelectedPublicSpeakerRequest!=null;});}}
 public System.Windows.Input.ICommand AddRequestedDate{get{return new MicroMvvm.RelayCommand(AddScheduleDate,CanAddRequestedDate);}}
 private bool CanAddRequestedDate(){return HasPublicSpeakerSharingEditAccess&&SelectedScheduleDate!=System.DateTime.MinValue&&NewEditOutgoingPublicSpeakerRequest!=null&&!NewEditOutgoingPublicSpeakerRequest.RequestedDates.Any(IsOnSelectedScheduleDate);}

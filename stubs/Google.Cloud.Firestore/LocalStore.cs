@@ -86,7 +86,7 @@ namespace Google.Cloud.Firestore
             string file = FileOf(db, path) + ".json";
             if (document == null)
             {
-                File.Delete(file);
+                if (File.Exists(file)) File.Delete(file);
                 return;
             }
             Directory.CreateDirectory(Path.GetDirectoryName(file));

@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using CloudFunctions;
@@ -27,6 +29,7 @@ namespace NWS_Desktop.Tests
     {
         private readonly AppConfigurationData shipped;
         private readonly CloudFunctionsService service;
+        private readonly string storeFolder = FirestoreDb.LocalStoreFolder;
 
         public SpeakerSharingPhoneAppTests()
         {
@@ -47,6 +50,7 @@ namespace NWS_Desktop.Tests
             System.Windows.Window.Answer = null;
             System.Windows.Application.Current.MainWindow = null;
             service.Dispose();
+            FirestoreDb.LocalStoreFolder = storeFolder;
         }
 
         /// <summary>
@@ -96,7 +100,7 @@ namespace NWS_Desktop.Tests
 
         /// <summary>
         /// The program started on a data folder that holds only this congregation and its weekend weeks: the main view model made with its own
-        /// constructor, as MainWindow makes it, and the window's Loaded raised; then its device prepared as the others.
+        /// constructor, as MainWindow makes it, and the window's Loaded raised; once that work ends, its device prepared as the others.
         /// The folder's data may be added to (through the program's own saves) before it is written.
         /// </summary>
         private MainViewModel Started(string congregationId, string name, Action<CongregationDataViewModel> saving = null)
@@ -117,6 +121,10 @@ namespace NWS_Desktop.Tests
             var main = new MainViewModel();
             Assert.True(main.LoadedSuccesfully, main.LoadingErrorMessage);
             window.RaiseEvent(new System.Windows.RoutedEventArgs(System.Windows.FrameworkElement.LoadedEvent));
+            // The start's Loaded work reads the settings (the backup reminder) until it ends by writing its log.
+            string startLog = Path.Combine(ProgramConstants.LOGS_FOLDER, StringResolver.GetString(-281011116));
+            for (var watch = Stopwatch.StartNew(); !File.Exists(startLog) && watch.Elapsed < TimeSpan.FromSeconds(30);) Thread.Sleep(50);
+            Assert.True(File.Exists(startLog));
             Prepared(main.NWSDataObject, congregationId, name);
             return main;
         }
@@ -177,6 +185,39 @@ namespace NWS_Desktop.Tests
 
         private static DocumentReference AppDocument(CongregationDataViewModel device, ServerEnvironment server) =>
             FirestoreDb.Create(server.ServerName).Collection(FirestoreDatabaseVariables.CollectionRoot).Document(HelperMethods.FormatEncryptedCode(device.Congregation.ID));
+
+        /// <summary>The phone app's send screen: its template in the screens' XAML.</summary>
+        private static XElement SendScreen() => TestSetup.Xaml(Path.Combine("Screens", "ScreensD")).Elements()
+            .Single(e => (string)e.Attribute("DataType") == "{x:Type local:" + nameof(AppDataSendViewModel) + "}");
+
+        /// <summary>
+        /// The rows the send screen lists, read as its bindings read them (the list from the main window's data object): each
+        /// row's type, count and whether its checkbox is ticked.
+        /// </summary>
+        private static List<(DataTypes Type, int Count, bool Ticked)> SendScreenRows(CongregationDataViewModel device)
+        {
+            XElement list = SendScreen().Descendants().Single(e => e.Name.LocalName == "ItemsControl");
+            string rows = BindingPath(list, "ItemsSource"), ticked = BindingPath(list.Descendants().Single(e => e.Name.LocalName == "CheckBox"), "IsChecked");
+            Assert.StartsWith("DataContext.NWSDataObject.", rows);
+            return ((IEnumerable<AppDataToSend>)typeof(CongregationDataViewModel).GetProperty(rows.Split('.').Last()).GetValue(device))
+                .Select(row => (row.Type, row.Count, (bool)typeof(AppDataToSend).GetProperty(ticked).GetValue(row))).ToList();
+        }
+
+        private static string BindingPath(XElement control, string attribute) => ((string)control.Attribute(attribute)).Replace("{Binding ", "").Split(',', '}')[0];
+
+        /// <summary>
+        /// The user clicks the send screen's button that shows this ProgramUI text: the command its template binds runs on
+        /// the screen. Every button of the screen shows a text of the program's.
+        /// </summary>
+        private static void Click(AppDataSendViewModel screen, string text)
+        {
+            var buttons = SendScreen().Descendants().Where(e => e.Name.LocalName == "Button").ToList();
+            Assert.All(buttons, button => Assert.Contains("ProgramUI.", (string)button.Attribute("Content")));
+            string command = BindingPath(buttons.Single(button => ((string)button.Attribute("Content")).Contains("ProgramUI." + text + ",")), "Command");
+            var bound = (System.Windows.Input.ICommand)screen.GetType().GetProperty(command).GetValue(screen);
+            Assert.True(bound.CanExecute(null));
+            bound.Execute(null);
+        }
 
         /// <summary>
         /// A congregation whose user, its coordinator and public talk coordinator, gives talks away; its circuit is named
@@ -302,7 +343,11 @@ namespace NWS_Desktop.Tests
             hillside.SelectedRequestedSpeakerAndOutlinePair = hillside.SelectedPublicSpeakerRequestRequestedSpeakersAndOutlines.Single();
             hillside.SelectedRequestedDate = hillside.SelectedPublicSpeakerRequestRequestedDates.Single();
             hillside.ApproveSelectedSpeaker.Execute(null);
+            // The reply is confirmed in its notice dialog, which asks the program's question.
+            string asked = null;
+            System.Windows.Window.Answer = window => { if (window.GetType() == typeof(NoticeDialog)) asked = window.Title; return true; };
             hillside.SendIncomingRequestReply.Execute(null);
+            Assert.Equal(hillsideData.ProgramUI.AreYouSure, asked);
             Assert.True(await Until(() => riversideData.PublicSpeakerRequests1.Any(r => r.RequestStatus == PublicSpeakerRequestStatuses.RepliedApprovals)), hillside.ErrorMessage);
             var approval = riversideData.PublicSpeakerRequests1.Single().PublicSpeakerRequestApprovals.Single();
             Assert.Equal((1, 12, saturday), (approval.SpeakerID, approval.Outline, approval.Date.Date));
@@ -329,6 +374,8 @@ namespace NWS_Desktop.Tests
         [Fact]
         public async Task Phone_app_enabled_on_the_chosen_server_sends_its_persons_which_another_device_reads_with_the_PIN_then_disabled()
         {
+            // The store keeps its documents in a folder, as the cloud functions stand-in run as its own process keeps them.
+            FirestoreDb.LocalStoreFolder = Path.Combine(Path.GetTempPath(), "nws-tests", Guid.NewGuid().ToString("N"), "store");
             // A congregation whose ID Create made.
             var device = Device(null, "Riverside");
             string congregationId = device.Congregation.ID = await CreatedCongregationId(device);
@@ -346,17 +393,44 @@ namespace NWS_Desktop.Tests
             string pin = device.Settings.CongregationPIN;
             Assert.False(string.IsNullOrWhiteSpace(pin));
 
-            // The send screen, with the persons ticked.
+            // The send screen lists the rows of data waiting, as BuildDataToSend ticks them (the persons, and the
+            // announcements and documents, none of which are kept, so their lists are sent empty), each with its checkbox.
             var send = new AppDataSendViewModel(device);
-            Assert.Contains(device.AppDataToSendSummary, row => row.Type == DataTypes.Person);
-            foreach (var row in device.AppDataToSendSummary) row.IsSelected = row.Type == DataTypes.Person;
+            Click(send, nameof(ProgramUI.Refresh));
+            var rows = SendScreenRows(device);
+            Assert.Contains(rows, row => row.Type == DataTypes.Person);
+            Assert.Contains((DataTypes.CongregationAnnouncement, 0, true), rows);
+            Assert.All(rows, row => Assert.True(row.Ticked));
             // The heading is told of a change when the send begins and again when it ends.
             int headings = 0;
             send.PropertyChanged += (sender, e) => headings += e.PropertyName == nameof(AppDataSendViewModel.NotificationsHeading) ? 1 : 0;
-            send.SendWithoutNotifications.Execute(null);
+            Click(send, nameof(ProgramUI.SendWithoutNotifications));
             await Until(() => headings == 2);
             Assert.Equal(string.Empty, device.AppConnector.ErrorMessage);
-            Assert.DoesNotContain(device.AppDataToSendSummary, row => row.Type == DataTypes.Person);
+            Assert.Empty(SendScreenRows(device));
+
+            // An event made on the events screen, named and dated next week, waits to be sent, and each person has a
+            // registered device. Sent with notifications, each device is given the event's notice.
+            var events = new CongregationEventViewModel(device);
+            events.NewCongregationEvent.Execute(null);
+            events.SelectedCongregationEvent.Name = "Assembly";
+            events.SelectedCongregationEvent.StartDate = DateTime.Today.AddDays(7);
+            device.Devices = new ObservableCollection<NWS_Desktop.Models.Device>
+            {
+                new NWS_Desktop.Models.Device { PersonID = 1, Name = "Phone", Token = "anna-phone" },
+                new NWS_Desktop.Models.Device { PersonID = 2, Name = "Tablet", Token = "carl-tablet" },
+            };
+            Click(send, nameof(ProgramUI.Refresh));
+            Assert.Equal((DataTypes.CongregationEvent, 1, true), SendScreenRows(device).Single());
+            Click(send, nameof(ProgramUI.SendWithNotifications));
+            // Its heading is told also when the notices are made.
+            await Until(() => headings == 5);
+            Assert.Equal(string.Empty, device.AppConnector.ErrorMessage);
+            Assert.Equal(new[] { ("anna-phone", device.ProgramUI.Sent), ("carl-tablet", device.ProgramUI.Sent) },
+                send.Notifications.Select(n => (n.DeviceToken, n.Result)).OrderBy(n => n.DeviceToken));
+            var notices = (await FirestoreDb.Create(CloudFunctionsService.OwnProject).Collection("notifications").GetSnapshotAsync()).Documents;
+            Assert.Equal(new[] { ("anna-phone", "Assembly"), ("carl-tablet", "Assembly") },
+                notices.Select(n => (n.GetValue<string>("token"), n.GetValue<string>("description"))).OrderBy(n => n.Item1));
 
             // Another device of the congregation signs in with the PIN. Each server answers at its own address from its
             // own store: on another server the congregation isn't found. On the same server its persons' app sign-ins are
