@@ -224,6 +224,7 @@ namespace PublicSpeakerSharing
             {
                 if (SelectedWeekendMeetingSchedule != null && value != SelectedWeekendMeetingSchedule.NoMeeting)
                 {
+                    UpdatedDate = SelectedWeekendMeetingSchedule.Date;
                     SelectedWeekendMeetingSchedule.NoMeeting = value;
                     RaisePropertyChanged("SelectedWeekendMeetingScheduleNoMeeting");
                     CommitChange(false);

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -30,7 +29,6 @@ namespace NWS_Desktop.Tests
             data.Congregation.Name = "Riverside";
             // Words the language file gives that these jobs write into logs and lists.
             data.ProgramUI = new ProgramUI { AddUpdate = "Add/Update", Delete = "Delete", Pending = "Pending", Available = "Available" };
-            data.ProgramLanguageOutlines = new List<Outline> { new Outline { Number = 12, Title = "Love" }, new Outline { Number = 40, Title = "Hope" } };
             TestSetup.Registered(data);
             data.SavePerson(new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Privilege = Privilege.PUB }, false, false);
             data.SavePerson(new Person { ID = 2, FirstName = "Carl", LastName = "Dahl", Privilege = Privilege.E, Gender = Gender.Male }, false, false);
@@ -74,30 +72,36 @@ namespace NWS_Desktop.Tests
         private static int[] PersonOn(CongregationDataViewModel data, DateTime date) =>
             data.CLMAssignmentsList.Where(a => a.Date == date && a.PartType == PartTypes.TreasuresTalk).Select(a => a.PersonID).ToArray();
 
+        // On the away talks screen its main view model opens, the speaker's talk list holds only 12: all
+        // outlines that ship with the program shown in the dialog, and 40 chosen, read back at the next start.
         [Fact]
-        public void Away_talk_is_assigned_from_the_week_and_speaker_chosen_in_the_grid()
+        public async System.Threading.Tasks.Task Away_talk_is_assigned_from_the_week_and_speaker_chosen_in_the_grid()
         {
-            var data = Data();
-            data.Persons[1].UseForPublicTalksAway = true;
-            data.Persons[1].PublicTalksCanGive = "12";
+            var main = await SchedulesTests.StartedWithACongregation();
+            var data = main.NWSDataObject;
+            data.Persons.Single().UseForPublicTalksAway = true;
             data.AddOrUpdatePublicSpeakerCongregation(new PublicSpeakerCongregation { ID = "C2", Name = "Hillside", CircuitID = "CI1" }, false);
-            var screen = new AwayPublicSpeakersViewModel(data) { SelectedCircuitID = "CI1" };
-            screen.RefreshAwaySchedule();
+            main.SelectPublicTalkOutgoingScheduleView.Execute(null);
+            var screen = main.PublicTalksAwayViewModel;
+            screen.SelectedCircuitID = "CI1";
 
-            screen.SelectedDisplayAwayPublicTalks = screen.PublicTalkAwaySchedule.First();
-            screen.SelectedPublicSpeaker = data.Persons[1];
-            // The Assign button's search dialog: the publisher chosen in its list. Then the date pickers.
+            screen.SelectedDisplayAwayPublicTalks = screen.PublicTalkAwaySchedule.First(w => w.Date > DateTime.Today);
+            screen.SelectedPublicSpeaker = data.Persons.Single();
+            // The Assign button's dialog: the congregation chosen in its list, all outlines shown, and 40.
             System.Windows.Window.Answer = dialog =>
             {
+                Assert.IsType<SelectionDialog>(dialog);
                 screen.SelectedPublicSpeakerCongregation = screen.PublicSpeakerCongregations.Single(c => c.ID == "C2");
-                screen.SelectedOutline = screen.PersonPublicTalks.Single();
+                screen.ShowAllOutlines = true;
+                screen.SelectedOutline = screen.PersonPublicTalks.Single(o => o.Number == 40);
                 return true;
             };
             Assert.True(screen.AssignTalk.CanExecute(null));
             screen.AssignTalk.Execute(null);
+            Assert.True(await data.SaveAsync(null, false));
 
-            var talk = Assert.Single(data.AssignmentsList.Where(a => a.Type == AssignmentTypes.AwayPublicTalk));
-            Assert.Equal((2, "C2", 12, screen.SelectedDate.Date), (talk.UserID, talk.OutgoingTalkCongregationID, talk.OutlineNumber, talk.Date));
+            var talk = Assert.Single(SchedulesTests.Started().NWSDataObject.AssignmentsList, a => a.Type == AssignmentTypes.AwayPublicTalk);
+            Assert.Equal((2, "C2", 40, screen.SelectedDate.Date), (talk.UserID, talk.OutgoingTalkCongregationID, talk.OutlineNumber, talk.Date));
         }
 
         [Fact]

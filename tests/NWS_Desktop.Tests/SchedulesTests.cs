@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
@@ -36,7 +38,7 @@ namespace NWS_Desktop.Tests
         }
 
         // The program started as MainWindow starts it (MainViewModelStartTests.Start), registered behind the licence gate.
-        private static MainViewModel Started()
+        internal static MainViewModel Started()
         {
             var main = MainViewModelStartTests.Start();
             TestSetup.Registered(main.NWSDataObject);
@@ -58,40 +60,108 @@ namespace NWS_Desktop.Tests
             return Started();
         }
 
+        // The control of a view's XAML that its user finds by the ProgramUI text it shows: a check box showing
+        // the text, or the control below the text block that shows it.
+        private static XElement Labelled(string view, string text)
+        {
+            var elements = TestSetup.Xaml(view).Descendants().ToList();
+            int at = elements.FindIndex(e => (e.Name.LocalName == "CheckBox" ? (string)e.Attribute("Content") : e.Name.LocalName == "TextBlock" ? (string)e.Attribute("Text") : null)?.Contains("ProgramUI." + text + ",") == true);
+            Assert.True(at >= 0, $"{view} shows no {text}");
+            return elements[at].Name.LocalName == "CheckBox" ? elements[at] : elements[at + 1];
+        }
+
+        // What a control's attribute binds, as WPF reads the path: on the weekend screen (the data context of
+        // the screen and of its dialog) or, for a binding to the window, on the main view model, its data context.
+        private static (object Source, PropertyInfo Property) Bound(MainViewModel main, XElement control, string attribute)
+        {
+            string binding = (string)control.Attribute(attribute) ?? "";
+            Assert.StartsWith("{Binding ", binding);
+            bool window = binding.Contains("AncestorType=Window");
+            object source = window ? main : main.PublicTalksLocalViewModel;
+            string[] path = binding[9..].Split(',', '}')[0].Split('.').Skip(window ? 1 : 0).ToArray();
+            foreach (string name in path[..^1])
+                source = source.GetType().GetProperty(name).GetValue(source);
+            var property = source.GetType().GetProperty(path[^1]);
+            Assert.True(property != null, $"{binding} names no property");
+            return (source, property);
+        }
+
+        // The user ticks, types into or picks from its list (if it is enabled) the control that this text labels.
+        private static void Enter(MainViewModel main, string view, string text, object value)
+        {
+            var control = Labelled(view, text);
+            if (control.Attribute("IsEnabled") != null)
+                Assert.True((bool)Read(Bound(main, control, "IsEnabled")));
+            if (control.Name.LocalName == "ComboBox")
+            {
+                value = ((System.Collections.IList)Read(Bound(main, control, "ItemsSource"))).IndexOf(value);
+                Assert.NotEqual(-1, value);
+            }
+            var (source, property) = Bound(main, control, control.Name.LocalName switch { "CheckBox" => "IsChecked", "TextBox" => "Text", _ => "SelectedIndex" });
+            property.SetValue(source, value);
+        }
+
+        private static object Read((object Source, PropertyInfo Property) bound) => bound.Property.GetValue(bound.Source);
+
+        private const string WeekendScreen = "Screens/PublicTalkScheduleView";
+
         [Fact]
-        public async Task Weekend_weeks_keep_their_local_talk_and_notes_at_the_next_start()
+        public async Task Weekend_weeks_keep_their_local_talk_notes_and_settings_at_the_next_start()
         {
             var main = await StartedWithACongregation();
-            // The outlines an update brings (none ship with the program).
-            main.NWSDataObject.ProgramLanguageOutlines = new() { new Outline { Number = 12, Title = "Love" } };
             Assert.True(main.SelectPublicTalkIncomingScheduleView.CanExecute(null));
             main.SelectPublicTalkIncomingScheduleView.Execute(null);
             var screen = main.PublicTalksLocalViewModel;
-            // The screen opens on the coming week.
-            int next = screen.SelectedDisplayWeekendScheduleIndex;
-            foreach (var (week, notes) in new[] { (next, "Notes A"), (next + 1, "Notes B") })
+            var ui = main.NWSDataObject.ProgramUI;
+            // The speaker and outline dialog: online or streamed; unless streamed, the congregation, its speaker
+            // and his talk from the outlines that ship with the program; then OK.
+            void Talk(bool online, bool stream)
             {
-                screen.SelectedDisplayWeekendScheduleIndex = week;
-                screen.SelectedWeekendMeetingScheduleLocalNotes = notes;
-                // The speaker and outline dialog: the congregation, its speaker and his talk, then OK.
                 System.Windows.Window.Answer = dialog =>
                 {
                     Assert.IsType<UpdatePublicSpeakerTalkWindow>(dialog);
-                    screen.SelectedPublicSpeakerCongregation = screen.PublicSpeakerCongregationList.First();
-                    screen.SelectedPublicSpeaker = screen.PublicSpeakers.Single();
-                    screen.SelectedOutline = screen.CongregationPublicTalkHistory.Single();
+                    Enter(main, nameof(UpdatePublicSpeakerTalkWindow), "JWStream", stream);
+                    if (!stream)
+                    {
+                        Enter(main, nameof(UpdatePublicSpeakerTalkWindow), "Online", online);
+                        screen.SelectedPublicSpeakerCongregation = screen.PublicSpeakerCongregationList.First();
+                        screen.SelectedPublicSpeaker = screen.PublicSpeakers.Single();
+                        screen.SelectedOutline = screen.CongregationPublicTalkHistory.Single(o => o.Number == 12);
+                    }
                     screen.SelectPublicTalkPersonOKButton.Execute(null);
                     return true;
                 };
                 screen.SelectPublicSpeakerTalk.Execute(null);
             }
+
+            // The screen opens on the coming week. On each week no meeting is ticked first, while the week
+            // edited last is another; the second week's talk is streamed.
+            int next = screen.SelectedDisplayWeekendScheduleIndex;
+            foreach (var (week, song, hospitality, name) in new[] { (next, "5", ui.Confirmed, "A"), (next + 1, "7", ui.NotAvailable, "B") })
+            {
+                screen.SelectedDisplayWeekendScheduleIndex = week;
+                Enter(main, WeekendScreen, "NoMeeting", true);
+                Talk(week == next, week != next);
+                Enter(main, WeekendScreen, "OpeningSong", song);
+                Enter(main, WeekendScreen, "Hospitality", hospitality);
+                Enter(main, WeekendScreen, "Notes", "Notes " + name);
+                Enter(main, WeekendScreen, "PublicNotes", "Public " + name);
+            }
+            // The second week cleared again, but for its local notes, and given the speaker's talk.
+            screen.SelectedDisplayWeekendScheduleIndex = next + 1;
+            Enter(main, WeekendScreen, "NoMeeting", false);
+            Talk(false, false);
+            Enter(main, WeekendScreen, "OpeningSong", "");
+            Enter(main, WeekendScreen, "Hospitality", ui.Unconfirmed);
+            Enter(main, WeekendScreen, "PublicNotes", "");
             // The autosave.
             Assert.True(await main.NWSDataObject.SaveAsync(null, false));
 
             main = Started();
             main.SelectPublicTalkIncomingScheduleView.Execute(null);
             var weeks = main.PublicTalksLocalViewModel.PublicTalkIncomingSchedule.Skip(next).Take(2);
-            Assert.Equal(new[] { ("Carl Dahl", "Notes A"), ("Carl Dahl", "Notes B") }, weeks.Select(w => (w.PublicSpeakerName, w.LocalNotes)));
+            Assert.Equal(new[] { ("Carl Dahl", "Notes A", "Public A", true, (int?)5, 1, true, false), ("Carl Dahl", "Notes B", "", false, null, 0, false, false) },
+                weeks.Select(w => (w.PublicSpeakerName, w.LocalNotes, w.PublicNotes, w.NoMeeting, w.OpeningSong, w.HospitalityStatus, w.PublicTalkOnline, w.PublicTalkJWStream)));
             Assert.Equal(new[] { 12, 12 }, main.NWSDataObject.AssignmentsList.Where(a => a.Type == AssignmentTypes.LocalPublicTalk).Select(a => a.OutlineNumber));
             Assert.All(weeks, w => Assert.Single(main.NWSDataObject.WeekendMeetingSchedules, s => s.Date == w.Date));
         }
