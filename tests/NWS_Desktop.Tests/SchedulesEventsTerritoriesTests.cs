@@ -75,7 +75,7 @@ namespace NWS_Desktop.Tests
         // On the away talks screen its main view model opens, the speaker's talk list holds only 12: all
         // outlines that ship with the program shown in the dialog, and 40 chosen, read back at the next start.
         [Fact]
-        public async System.Threading.Tasks.Task Away_talk_is_assigned_from_the_week_and_speaker_chosen_in_the_grid()
+        public async System.Threading.Tasks.Task Away_talk_assigned_from_the_week_and_speaker_chosen_in_the_grid_keeps_its_outline_at_the_next_start()
         {
             var main = await SchedulesTests.StartedWithACongregation();
             var data = main.NWSDataObject;
