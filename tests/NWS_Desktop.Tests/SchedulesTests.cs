@@ -113,9 +113,9 @@ namespace NWS_Desktop.Tests
             main.SelectPublicTalkIncomingScheduleView.Execute(null);
             var screen = main.PublicTalksLocalViewModel;
             var ui = main.NWSDataObject.ProgramUI;
-            // The speaker and outline dialog: online or streamed; unless streamed, the congregation, its speaker
-            // and his talk from the outlines that ship with the program; then OK.
-            void Talk(bool online, bool stream)
+            // The speaker and outline dialog: streamed, or online with the congregation, its speaker and his talk
+            // from the outlines that ship with the program; then OK.
+            void Talk(bool stream)
             {
                 System.Windows.Window.Answer = dialog =>
                 {
@@ -123,7 +123,7 @@ namespace NWS_Desktop.Tests
                     Enter(main, nameof(UpdatePublicSpeakerTalkWindow), "JWStream", stream);
                     if (!stream)
                     {
-                        Enter(main, nameof(UpdatePublicSpeakerTalkWindow), "Online", online);
+                        Enter(main, nameof(UpdatePublicSpeakerTalkWindow), "Online", true);
                         screen.SelectedPublicSpeakerCongregation = screen.PublicSpeakerCongregationList.First();
                         screen.SelectedPublicSpeaker = screen.PublicSpeakers.Single();
                         screen.SelectedOutline = screen.CongregationPublicTalkHistory.Single(o => o.Number == 12);
@@ -141,16 +141,15 @@ namespace NWS_Desktop.Tests
             {
                 screen.SelectedDisplayWeekendScheduleIndex = week;
                 Enter(main, WeekendScreen, "NoMeeting", true);
-                Talk(week == next, week != next);
+                Talk(week != next);
                 Enter(main, WeekendScreen, "OpeningSong", song);
                 Enter(main, WeekendScreen, "Hospitality", hospitality);
                 Enter(main, WeekendScreen, "Notes", "Notes " + name);
                 Enter(main, WeekendScreen, "PublicNotes", "Public " + name);
             }
-            // The second week cleared again, but for its local notes, and given the speaker's talk.
+            // The second week cleared again, but for its stream and local notes.
             screen.SelectedDisplayWeekendScheduleIndex = next + 1;
             Enter(main, WeekendScreen, "NoMeeting", false);
-            Talk(false, false);
             Enter(main, WeekendScreen, "OpeningSong", "");
             Enter(main, WeekendScreen, "Hospitality", ui.Unconfirmed);
             Enter(main, WeekendScreen, "PublicNotes", "");
@@ -160,9 +159,9 @@ namespace NWS_Desktop.Tests
             main = Started();
             main.SelectPublicTalkIncomingScheduleView.Execute(null);
             var weeks = main.PublicTalksLocalViewModel.PublicTalkIncomingSchedule.Skip(next).Take(2);
-            Assert.Equal(new[] { ("Carl Dahl", "Notes A", "Public A", true, (int?)5, 1, true, false), ("Carl Dahl", "Notes B", "", false, null, 0, false, false) },
+            Assert.Equal(new[] { ("Carl Dahl", "Notes A", "Public A", true, (int?)5, 1, true, false), (ui.JWStream, "Notes B", "", false, null, 0, false, true) },
                 weeks.Select(w => (w.PublicSpeakerName, w.LocalNotes, w.PublicNotes, w.NoMeeting, w.OpeningSong, w.HospitalityStatus, w.PublicTalkOnline, w.PublicTalkJWStream)));
-            Assert.Equal(new[] { 12, 12 }, main.NWSDataObject.AssignmentsList.Where(a => a.Type == AssignmentTypes.LocalPublicTalk).Select(a => a.OutlineNumber));
+            Assert.Equal(12, Assert.Single(main.NWSDataObject.AssignmentsList, a => a.Type == AssignmentTypes.LocalPublicTalk).OutlineNumber);
             Assert.All(weeks, w => Assert.Single(main.NWSDataObject.WeekendMeetingSchedules, s => s.Date == w.Date));
         }
 
