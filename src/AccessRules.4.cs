@@ -15,7 +15,7 @@ internal static partial class AccessRules
     /// <param name="_Application">The data store to write the records to.</param>
     /// <param name="_Data">The incoming data to process.</param>
     /// <param name="_ReplaceStore"><c>true</c> to replace the whole store of the data type; otherwise the records are saved one by one.</param>
-    /// <param name="_SendPushMessage">Passed on when saving persons.</param>
+    /// <param name="_SendPushMessage">Not used: a received record starts no push message.</param>
     public static string ImportRecords(DataTypes _DataType, CongregationDataViewModel _Application, IReadOnlyList<Newtonsoft.Json.Linq.JToken> _Data, bool _ReplaceStore, bool _SendPushMessage)
     {
         #region Process Object Stores
@@ -408,7 +408,7 @@ internal static partial class AccessRules
                         break;
 
                     case DataTypes.MeetingAttendanceRecord:
-                        _Application.SaveAttendanceRecord(_Imported.ToObject<MeetingAttendanceRecord>(), true);
+                        _Application.AddUpdateMeetingAttendanceRecord(_Imported.ToObject<MeetingAttendanceRecord>(), true);
                         break;
 
                     case DataTypes.LiteratureRequest:
@@ -420,17 +420,10 @@ internal static partial class AccessRules
                         break;
 
                     case DataTypes.Person:
-                        {
-                            var _Converted = _Imported.ToObject<Person>();
-                            // SavePerson returns false for a person it does not store. The message
-                            // here describes that case as a person from another congregation.
-                            // _SendPushMessage is only forwarded in this case.
-                            if (!_Application.SavePerson(_Converted, true, _SendPushMessage))
-                            {
-                                TheResult += $"Skipped person '{_Converted.ID}' since it is from another congregation" + Environment.NewLine;
-                            }
-                            break;
-                        }
+                        // A received person replaces the one holding its ID (or is added), and
+                        // keeps its own timestamp.
+                        _Application.AddUpdatePerson(_Imported.ToObject<Person>(), true);
+                        break;
 
                     case DataTypes.AwayPeriod:
                         _Application.SaveAwayPeriod(_Imported.ToObject<AwayPeriod>(), true);

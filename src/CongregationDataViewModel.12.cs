@@ -1,4 +1,6 @@
 using MicroMvvm;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
@@ -77,10 +79,24 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
     /// <summary>
     /// Runs for every property change raised by a person added through SavePerson. It stamps the
-    /// change and flags the sync, speaker-sharing and companion app work that the field needs.
+    /// change of a stored property and flags the sync, speaker-sharing and companion app work that
+    /// the field needs.
     /// </summary>
     private void OnPersonPropertyChanged(object sender, PropertyChangedEventArgs e)
     {
+        // Ticking a person only changes which persons the export dialog hands on; it is no edit.
+        if (e.PropertyName == nameof(Person.IsSelected))
+        {
+            RaisePropertyChanged(nameof(SelectedPersons));
+            return;
+        }
+        // A property that is never stored (such as the app screen's AppApprovalFailure) is no edit:
+        // it is not stamped, saved or shared.
+        JsonObjectContract stored = JsonSerializer.CreateDefault().ContractResolver.ResolveContract(typeof(Person)) as JsonObjectContract;
+        if (stored?.Properties.FirstOrDefault(a => a.UnderlyingName == e.PropertyName)?.Ignored == true)
+        {
+            return;
+        }
         DiagnosticLogHelper.RecordFieldChange(sender, e.PropertyName);
         Person p = (Person)sender;
         // A first-name change only refreshes PersonsViewFilters and returns here. It is not

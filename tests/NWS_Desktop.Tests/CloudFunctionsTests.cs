@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using CloudFunctions;
 using Google.Cloud.Firestore;
@@ -22,7 +23,7 @@ namespace NWS_Desktop.Tests
     {
         private readonly CloudFunctionsService service = StartService();
 
-        public void Dispose() { service.Dispose(); System.Windows.Window.Answer = null; }
+        public void Dispose() { service.Dispose(); System.Windows.Window.Answer = null; System.Windows.Application.Current.MainWindow = null; }
 
         /// <summary>The cloud-functions stand-in on a free loopback port, its keys and projects read from the shipped config.</summary>
         internal static CloudFunctionsService StartService()
@@ -52,9 +53,15 @@ namespace NWS_Desktop.Tests
             Assert.True(loaded, error);
             (loaded, _, error) = data.LoadMyData(Stopwatch.StartNew(), false);
             Assert.True(loaded, error);
+            data.Settings.GUID = Guid.NewGuid().ToString();
+            return Connected(data, service, email);
+        }
+
+        /// <summary>A device's addresses pointed at the stand-in's port, each keeping its path; its user named and its licence registered.</summary>
+        internal static CongregationDataViewModel Connected(CongregationDataViewModel data, CloudFunctionsService service, string email)
+        {
             foreach (var region in data.SharingRegions) region.CloudFunction = service.Address + new Uri(region.CloudFunction).AbsolutePath.TrimStart('/');
             foreach (var server in data.AppServers) server.CloudFunctions = service.Address + new Uri(server.CloudFunctions).AbsolutePath.TrimStart('/');
-            data.Settings.GUID = Guid.NewGuid().ToString();
             data.Settings.Email = email;
             data.Settings.FirstName = email.Split('@')[0];
             typeof(CongregationDataViewModel).GetField("ViewState", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(data, new LicenseState(data));
@@ -86,9 +93,9 @@ namespace NWS_Desktop.Tests
         }
 
         /// <summary>The sharing screen as the main window makes it, set to the region the user picks in its list.</summary>
-        internal static PublicSpeakerSharing.CongregationSharingViewModel SharingScreen(CongregationDataViewModel device, int regionId)
+        internal static PublicSpeakerSharing.CongregationSharingViewModel SharingScreen(CongregationDataViewModel device, int regionId, PublicSpeakerSharing.CongregationSharingViewModel screen = null)
         {
-            var screen = new PublicSpeakerSharing.CongregationSharingViewModel(device);
+            screen ??= new PublicSpeakerSharing.CongregationSharingViewModel(device);
             screen.SelectedSharingServerRegionIndex = device.SharingRegions.FindIndex(r => r.ID == regionId);
             return screen;
         }
@@ -97,9 +104,9 @@ namespace NWS_Desktop.Tests
         /// The first device turns sharing on from the sharing screen: the region is confirmed, the server knows no such
         /// congregation, the user identifies himself, sets the password, and his shared person goes out before the connect.
         /// </summary>
-        internal static async Task<PublicSpeakerSharing.CongregationSharingViewModel> EnableSharing(CongregationDataViewModel first, string password)
+        internal static async Task<PublicSpeakerSharing.CongregationSharingViewModel> EnableSharing(CongregationDataViewModel first, string password, PublicSpeakerSharing.CongregationSharingViewModel screen = null)
         {
-            var screen = SharingScreen(first, 13);
+            screen = SharingScreen(first, 13, screen);
             screen.CongregationInEuropeanUnionIndex = 1;
             screen.EnableSharingConsent1 = screen.EnableSharingConsent2 = true;
             System.Windows.Window.Answer = dialog => Is<PublicSpeakerSharing.MessageDialog4>(dialog);
@@ -166,6 +173,122 @@ namespace NWS_Desktop.Tests
             wrong.CongregationPassword = "wrong password";
             wrong.Connect.Execute(null);
             await Until(() => stranger.SharingConnector1.SharingStatus == SharingStatusTypes.CongregationKeyIncorrect, "the wrong password refused");
+        }
+
+        /// <summary>
+        /// The program started as MainWindow starts it on the data folder as it stands: the main view model made with its own
+        /// constructor and the window's Loaded raised, its work awaited; then its addresses pointed at the stand-in.
+        /// </summary>
+        private async Task<PublicSpeakerSharing.MainViewModel> Started(string email)
+        {
+            var window = new System.Windows.Window();
+            System.Windows.Application.Current.MainWindow = window;
+            var main = new PublicSpeakerSharing.MainViewModel();
+            Assert.True(main.LoadedSuccesfully, main.LoadingErrorMessage);
+            var loaded = new LoadedWork();
+            SynchronizationContext.SetSynchronizationContext(loaded);
+            try { window.RaiseEvent(new System.Windows.RoutedEventArgs(System.Windows.FrameworkElement.LoadedEvent)); }
+            finally { SynchronizationContext.SetSynchronizationContext(null); }
+            await loaded.Ended.WaitAsync(TimeSpan.FromSeconds(60));
+            Connected(main.NWSDataObject, service, email);
+            return main;
+        }
+
+        /// <summary>The context a UI thread gives the window's Loaded handlers: it tells when the async work they start has ended.</summary>
+        private sealed class LoadedWork : SynchronizationContext
+        {
+            private readonly TaskCompletionSource ended = new(TaskCreationOptions.RunContinuationsAsynchronously);
+            private int running;
+            public Task Ended => ended.Task;
+            public override void OperationStarted() => Interlocked.Increment(ref running);
+            public override void OperationCompleted() { if (Interlocked.Decrement(ref running) == 0) ended.TrySetResult(); }
+        }
+
+        /// <summary>What the sync timer runs, once no other sync (such as one a listener started) is running.</summary>
+        private static async Task Synced(CongregationDataViewModel device)
+        {
+            while ((await device.SharingConnector1.SyncAllSharedData(device.Congregation.ID)).Item2 == SharingStatusTypes.Syncing)
+                await Task.Delay(50);
+        }
+
+        private static string Names(CongregationDataViewModel device) => string.Join(",", device.Persons.OrderBy(p => p.ID).Select(p => p.ID + ":" + p.FirstName + " " + p.LastName));
+
+        [Fact]
+        public async Task Two_started_programs_sharing_a_congregation_hold_each_person_and_record_once_and_take_each_others_edits()
+        {
+            // A's data folder: Hillside with two elders and a publisher, saved at a first start.
+            string congregationId = "HILLSIDE" + Guid.NewGuid().ToString("N").Substring(0, 9);
+            var saved = Device(service, "anna@example.org");
+            saved.SetCongregation(new Congregation { ID = congregationId, Name = "Hillside" }, false);
+            saved.SavePerson(new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Email = "anna@example.org", Privilege = Privilege.E, Gender = Gender.Male }, false, false);
+            saved.SavePerson(new Person { ID = 2, FirstName = "Carl", LastName = "Dahl", Email = "carl@example.org", Privilege = Privilege.E, Gender = Gender.Male }, false, false);
+            saved.SavePerson(new Person { ID = 3, FirstName = "Dora", LastName = "Ek", Privilege = Privilege.PUB, Gender = Gender.Female }, false, false);
+            Assert.True(await saved.SaveAsync(null, false));
+
+            var a = await Started("anna@example.org");
+            a.NWSDataObject.UserAccess = new UserAccess { IsCongregationAdministrator = true };
+            a.NWSDataObject.UserAccess.UnlockAll();
+            // This month's attendance, made on the attendance screen.
+            a.SelectCongregationMeetingAttendanceView.Execute(null);
+            a.MeetingAttendanceViewModel.CreateMeetingAttendanceRecord.Execute(null);
+            a.MeetingAttendanceViewModel.SelectedMeetingAttendanceRecord.Week1Midweek = 40;
+            a.SelectCongregationSharingView.Execute(null);
+            await EnableSharing(a.NWSDataObject, "Hillside#2026", a.CongregationSharingViewModel);
+            a.SelectCongregationSharingSharedPersonsView.Execute(null);
+            var sharedPersons = a.CongregationSharingSharedPersonsViewModel;
+            System.Windows.Window.Answer = dialog => { sharedPersons.SelectedFilterPerson = a.NWSDataObject.Persons.Single(p => p.ID == 2); return Is<PublicSpeakerSharing.DialogWindow2>(dialog); };
+            sharedPersons.AddSharedPerson.Execute(null);
+            await Until(() => a.NWSDataObject.SharedPersons.Any(p => p.ID == 2), "Carl's shared person");
+            await Synced(a.NWSDataObject);
+            string held = Names(a.NWSDataObject);
+            long[] stamps = a.NWSDataObject.Persons.OrderBy(p => p.ID).Select(p => p.Timestamp).ToArray();
+
+            // B: a new install; its user opens the congregation from sharing with its ID and password.
+            StartTests.LayShippedProgramData();
+            foreach (string file in Directory.GetFiles(Path.GetDirectoryName(ProgramConstants.NW_SCHEDULER_FOLDER), "*", SearchOption.AllDirectories))
+                if (file.StartsWith(ProgramConstants.NW_SCHEDULER_FOLDER)) File.Delete(file);
+            var b = await Started("carl@example.org");
+            b.FirstName = "Carl";
+            b.Email = "carl@example.org";
+            System.Windows.Window.Answer = dialog => true;
+            b.WelcomeViewStart.Execute(null);
+            Assert.Same(b.GettingStartedViewModel, b.SelectedViewModel);
+            b.OpenCongregationFromSharing.Execute(null);
+            var screen = SharingScreen(b.NWSDataObject, 13, b.CongregationSharingViewModel);
+            screen.CongregationID = congregationId;
+            screen.CongregationPassword = "Hillside#2026";
+            System.Windows.Window.Answer = null;
+            screen.Connect.Execute(null);
+            await Until(() => b.NWSDataObject.SharingConnectedInitialSyncCompleted && b.NWSDataObject.SharingConnector1.SharingStatus == SharingStatusTypes.Connected, "B connected");
+            Assert.Equal(held, Names(b.NWSDataObject));
+            // What the sync timers run: B sends what it changed, A takes in what B sent.
+            await Synced(b.NWSDataObject);
+            await Synced(a.NWSDataObject);
+            Assert.Equal(held, Names(a.NWSDataObject));
+            Assert.Equal(stamps, a.NWSDataObject.Persons.OrderBy(p => p.ID).Select(p => p.Timestamp));
+            Assert.Equal(stamps, b.NWSDataObject.Persons.OrderBy(p => p.ID).Select(p => p.Timestamp));
+
+            // An edit of Carl on A's persons screen arrives on B. (The stamps count whole seconds: a user's edit comes a
+            // second or more after the change the sync brought.)
+            await Task.Delay(TimeSpan.FromSeconds(1));
+            a.SelectPersonsView.Execute(null);
+            a.PersonsViewModel.SelectedPerson = a.NWSDataObject.Persons.Single(p => p.ID == 2);
+            a.PersonsViewModel.SelectedPerson.LastName = "Lind";
+            await Synced(a.NWSDataObject);
+            await Synced(b.NWSDataObject);
+            Assert.Equal("1:Anna Berg,2:Carl Lind,3:Dora Ek", Names(b.NWSDataObject));
+
+            // An edit of Dora and of the attendance on B's screens arrives on A.
+            await Task.Delay(TimeSpan.FromSeconds(1));
+            b.SelectPersonsView.Execute(null);
+            b.PersonsViewModel.SelectedPerson = b.NWSDataObject.Persons.Single(p => p.ID == 3);
+            b.PersonsViewModel.SelectedPerson.LastName = "Nord";
+            b.SelectCongregationMeetingAttendanceView.Execute(null);
+            b.MeetingAttendanceViewModel.SelectedMeetingAttendanceRecord.Week1Midweek = 42;
+            await Synced(b.NWSDataObject);
+            await Synced(a.NWSDataObject);
+            Assert.Equal("1:Anna Berg,2:Carl Lind,3:Dora Nord", Names(a.NWSDataObject));
+            Assert.Equal(42, a.NWSDataObject.MeetingAttendanceRecords.Single().Week1Midweek);
         }
 
         [Fact]

@@ -213,7 +213,10 @@ namespace NWS_Desktop.Tests
         [Fact]
         public async Task Two_of_three_persons_picked_for_export_are_imported_by_another_congregation_and_kept_at_its_next_start()
         {
-            var source = Data("C1", new Person { ID = 5, FirstName = "Anna", LastName = "Berg" }, new Person { ID = 6, FirstName = "Carl", LastName = "Dahl" }, new Person { ID = 7, FirstName = "Dora", LastName = "Ek" });
+            // The persons as the persons screen saves them.
+            var source = Data("C1");
+            foreach (var person in new[] { new Person { ID = 5, FirstName = "Anna", LastName = "Berg" }, new Person { ID = 6, FirstName = "Carl", LastName = "Dahl" }, new Person { ID = 7, FirstName = "Dora", LastName = "Ek" } })
+                source.SavePerson(person, false, false);
             source.UserAccess.PersonInformationAccess = ViewAccessTypes.Edit;
             source.PublisherReports.Add(new PublisherReport { ID = 1, PersonID = 5, Date = new DateTime(2024, 3, 1), Hours = 12 });
             var target = Data("C2", new Person { ID = 5, FirstName = "Eva", LastName = "Falk" });
@@ -224,11 +227,14 @@ namespace NWS_Desktop.Tests
             System.Windows.Window.Answer = dialog =>
             {
                 Assert.IsType<MultiButtonDialog>(dialog);
+                // As WPF does, the buttons' parameter is read as the dialog opens and again when the data object says it changed.
+                string parameter = Bound("MultiButtonDialog", "Button", "CommandParameter", "Persons");
+                picked = (List<Person>)Get(source, parameter);
+                source.PropertyChanged += (sender, e) => { if (string.IsNullOrEmpty(e.PropertyName) || parameter.EndsWith("." + e.PropertyName)) picked = (List<Person>)Get(source, parameter); };
                 var listed = (IEnumerable<Person>)Get(source, Bound("MultiButtonDialog", "ListBox", "ItemsSource", "Persons"));
                 foreach (Person person in listed.Where(p => p.FirstName != "Carl"))
                     Set(person, Bound("MultiButtonDialog", "CheckBox", "IsChecked", "IsSelected"), true);
                 Set(screen, Bound("MultiButtonDialog", "CheckBox", "IsChecked", "IncludePublisherReports"), true);
-                picked = (List<Person>)Get(source, Bound("MultiButtonDialog", "Button", "CommandParameter", "Persons"));
                 return true;
             };
             Assert.True(screen.ExportPersons.CanExecute(null));

@@ -200,10 +200,10 @@ namespace NWS_Desktop.DataConnection
                             }
                         }
 
-                        // Only types that still have pending pushes keep their deletion entries;
-                        // the loop runs over a copied key list so removing entries does not break
-                        // the enumeration.
-                        foreach (DataTypes dataType in dataTypesWaitingForAssignmentDeletionUpdate.Keys.Where(k => appContext.DataTimestamps.PendingPushes.ContainsKey(k) == false).ToList())
+                        // The push IDs of the types taken in are recorded as applied, except for types
+                        // that still have pending pushes (as their timestamps above); the loop runs
+                        // over a copied key list so removing entries does not break the enumeration.
+                        foreach (DataTypes dataType in dataTypesWaitingForAssignmentDeletionUpdate.Keys.Where(k => appContext.DataTimestamps.PendingPushes.ContainsKey(k)).ToList())
                         {
                             dataTypesWaitingForAssignmentDeletionUpdate.Remove(dataType);
                         }
