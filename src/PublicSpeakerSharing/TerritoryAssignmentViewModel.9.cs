@@ -105,7 +105,7 @@ namespace PublicSpeakerSharing
 
             IsLoading = false;
 
-            if (!string.IsNullOrWhiteSpace(result))
+            if (string.IsNullOrWhiteSpace(result))
             {
                 Application.Current.Dispatcher.Invoke(System.Media.SystemSounds.Asterisk.Play);
             }

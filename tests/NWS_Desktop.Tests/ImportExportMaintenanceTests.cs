@@ -1,12 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
 using NWS_Desktop.DataConnection;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
 using NWS_Desktop.ViewModels.CongregationViewModels;
+using PublicSpeakerSharing;
 using Xunit;
 using static NWS_Desktop.Tests.ImportExportScreen;
 
@@ -15,26 +21,56 @@ namespace NWS_Desktop.Tests
     public class ImportExportMaintenanceTests
     {
         // One congregation's "export maintenance categories and tasks to CSV" writes <path>-Categories.csv;
-        // another's "import maintenance categories from CSV" reads that file: new names are added,
-        // a name it holds already (in any case) is not, and a deleted category never leaves.
+        // another's "import maintenance categories from CSV" button reads that file, typed into its dialog's
+        // box: new names are added, a name it holds already (in any case) is not, and a deleted category never
+        // leaves. Imported again, the result window shows the new import's log, not the one before.
         [Fact]
-        public void Maintenance_categories_exported_to_CSV_are_imported_by_another_congregation()
+        public async Task Maintenance_categories_exported_to_CSV_are_imported_by_another_congregation()
         {
             var deleted = new MaintenanceTaskCategory { ID = 5, Name = "Old" };
             deleted.Delete(1);
             var source = Data("C1");
             source.MaintenanceTaskCategories = new ObservableCollection<MaintenanceTaskCategory> { new MaintenanceTaskCategory { ID = 3, Name = "Roof" }, new MaintenanceTaskCategory { ID = 4, Name = "Grounds" }, deleted };
-            var target = Data("C2");
+            var target = TestSetup.Registered(Data("C2"));
+            target.UserAccess.ScheduleMaintenanceAccess = ViewAccessTypes.Edit;
             target.MaintenanceTaskCategories.Add(new MaintenanceTaskCategory { ID = 9, Name = "roof" });
             string path = TempFile("");
-
             Assert.Equal(string.Empty, Call(new ImportExportViewModel(source, null), "ExportMaintenanceCategoriesAndTasksToCSVExecute",
                 new[] { typeof(string), typeof(string), typeof(string) }, path, "-Categories.csv", "-Tasks.csv"));
-            string log = Call(new ImportExportViewModel(target, null), "ImportMaintenanceCategories", new[] { typeof(string) }, path + "-Categories.csv");
+
+            var screen = new ImportExportViewModel(target, null);
+            var shown = new List<string>();
+            Window.Answer = dialog =>
+            {
+                if (dialog.GetType() == typeof(ImportFromCSVWindow))
+                {
+                    Assert.Contains(TestSetup.Xaml("ImportFromCSVWindow").Descendants(), e => e.Name.LocalName == "TextBox" && ((string)e.Attribute("Text") ?? "").Contains("ImportMaintenanceCategoriesFilePath"));
+                    ((ImportFromModel)dialog.DataContext).ImportMaintenanceCategoriesFilePath = path + "-Categories.csv";
+                    return true;
+                }
+                // The log the result window's box shows.
+                Assert.IsType<file_import_popup_window>(dialog);
+                var box = (TextBox)dialog.Content;
+                shown.Add((string)dialog.DataContext.GetType().GetProperty(BindingOperations.GetBinding(box, TextBox.TextProperty).Path.Path).GetValue(dialog.DataContext));
+                return true;
+            };
+            try
+            {
+                screen.ImportMaintenanceCategoriesFromCSV.Execute(null);
+                await CloudFunctionsTests.Until(() => shown.Count == 1, "the first import's result");
+                screen.ImportMaintenanceCategoriesFromCSV.Execute(null);
+                await CloudFunctionsTests.Until(() => shown.Count == 2, "the second import's result");
+            }
+            finally
+            {
+                Window.Answer = null;
+            }
 
             Assert.Equal(new[] { "roof", "Grounds" }, target.MaintenanceTaskCategories.Select(c => c.Name));
             Assert.NotEqual(0, target.MaintenanceTaskCategories[1].ID);
-            Assert.Contains("Already Imported: Roof", log);
+            Assert.Contains("Already Imported: Roof", shown[0]);
+            Assert.Contains("Importing: Grounds", shown[0]);
+            Assert.Contains("Already Imported: Grounds", shown[1]);
         }
 
         // The same export's <path>-Tasks.csv read by another congregation's "import maintenance tasks

@@ -283,12 +283,16 @@ namespace NWS_Desktop.Tests
 
         // The territory screen's PDF of the ticked statuses' addresses: its button's command (DoUpdateLoad)
         // asks in the address types dialog (NoticeDialog2), where Not at home and Do not call are ticked,
-        // then in a save dialog, which can't load here: the test hands the PDF writer DoUpdateLoad runs
-        // (ConvertToPDF) the file and the statuses ticked. Once the licence has lapsed, the exports are refused.
+        // then for the file in the save dialog. A PDF written is told as saved, with the question whether to
+        // open it (No); a file that can't be written only sounds. Once the licence has lapsed, the exports are
+        // refused.
         [Fact]
-        public void The_ticked_statuses_addresses_are_written_to_a_pdf_and_the_exports_are_refused_once_expired()
+        public async Task The_ticked_statuses_addresses_are_written_to_a_pdf_and_the_exports_are_refused_once_expired()
         {
             var data = Registered();
+            // A language file gives each label a text.
+            foreach (var label in typeof(ProgramUI).GetProperties().Where(a => a.PropertyType == typeof(string) && a.CanWrite))
+                label.SetValue(data.ProgramUI, label.Name);
             var screen = TerritoryScreen(data);
             var importExport = new ImportExportViewModel(data, null);
             var territory = new Territory { ID = 7, Number = 4, Type = TerritoryTypes.LetterWriting };
@@ -304,13 +308,40 @@ namespace NWS_Desktop.Tests
             }).ToList();
             Assert.All(exports, export => Assert.True(export.CanExecute(territory)));
 
-            Set(screen, Bound("NoticeDialog2", "CheckBox", "IsChecked", "NotHome"), true);
-            Set(screen, Bound("NoticeDialog2", "CheckBox", "IsChecked", "DoNotCall"), true);
-            var ticked = typeof(TerritoryAssignmentViewModel).GetMethod("IsConvertTypeMatch", BindingFlags.NonPublic | BindingFlags.Instance);
-            var types = Enum.GetValues<AddressVisitStatuses>().Where(status => (bool)ticked.Invoke(screen, new object[] { status })).ToList();
-            string file = TempFile(".pdf");
-            Assert.Equal(file, new ConvertToPDF(data).ConvertToPdf(types, data.TerritoryAddressesList, territory, file, true, null, new byte[0], false, data.TerritoryAddressLanguages, 0));
-            using (var pdf = UglyToad.PdfPig.PdfDocument.Open(file))
+            // What the user is told: a message's text and question, or the sound heard.
+            var told = new List<object>();
+            System.Windows.Window.Answer = dialog =>
+            {
+                if (dialog.GetType() == typeof(NoticeDialog2))
+                {
+                    Set(screen, Bound("NoticeDialog2", "CheckBox", "IsChecked", "NotHome"), true);
+                    Set(screen, Bound("NoticeDialog2", "CheckBox", "IsChecked", "DoNotCall"), true);
+                    return true;
+                }
+                Assert.IsType<MessageDialog4>(dialog);
+                string Shown(string text) => ((System.Windows.Controls.TextBlock)typeof(MessageDialog7).GetField(text, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).Text;
+                told.Add((Shown("txtMessage"), Shown("txtCaption")));
+                return false;
+            };
+            System.Media.SystemSounds.Heard = told.Add;
+            string written = TempFile(".pdf"), file = written;
+            Microsoft.Win32.CommonDialog.Answer = dialog => { ((Microsoft.Win32.FileDialog)dialog).FileName = file; return true; };
+            try
+            {
+                exports[2].Execute(territory);
+                await CloudFunctionsTests.Until(() => told.Count == 1, "what the export tells");
+                file = Path.Combine(TempFile(""), "addresses.pdf");
+                exports[2].Execute(territory);
+                await CloudFunctionsTests.Until(() => told.Count == 2, "what the export to a missing folder tells");
+            }
+            finally
+            {
+                Microsoft.Win32.CommonDialog.Answer = null;
+                System.Media.SystemSounds.Heard = null;
+            }
+
+            Assert.Equal(new object[] { ("SavedSuccessfully", "OpenNow"), System.Media.SystemSounds.Asterisk }, told);
+            using (var pdf = UglyToad.PdfPig.PdfDocument.Open(written))
             {
                 string text = string.Concat(pdf.GetPages().Select(page => page.Text));
                 Assert.Contains("Elm", text);

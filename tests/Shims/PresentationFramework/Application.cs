@@ -21,6 +21,11 @@ namespace System.Windows
     {
         public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon, MessageBoxResult defaultResult, MessageBoxOptions options) =>
             throw new InvalidOperationException(messageBoxText);
+
+        public static MessageBoxResult Show(string messageBoxText) => throw new InvalidOperationException(messageBoxText);
+
+        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon) =>
+            throw new InvalidOperationException(messageBoxText);
     }
 
     /// <summary>A style a screen picks from the resources (none are loaded here).</summary>

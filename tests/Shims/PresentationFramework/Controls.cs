@@ -30,7 +30,12 @@ namespace System.Windows.Controls
         public static bool operator !=(DataGridCellInfo left, DataGridCellInfo right) => !left.Equals(right);
     }
 
-    public class TextBox : FrameworkElement { }
+    public class TextBox : Primitives.TextBoxBase
+    {
+        public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(TextBox));
+
+        public TextWrapping TextWrapping { get; set; }
+    }
 
     public class TextBlock : FrameworkElement
     {

@@ -422,6 +422,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 importString = territoryProcessor.ImportTerritoryAssignmentsByExcelFile(importFromModel.ImportTerritoryAssignmentsFilePath, "");
             });
+            ImportLog = importString;
             bhde.WriteToMonitor(bhde.ChosenFolders.Backup + @"\Territory Import Log.txt", DateTime.Now.ToString() + " - Finished Importing Territory Assignments Info.");
 
             AppState.IsBusy = false;
@@ -991,6 +992,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 importString = territoryProcessor.ImportTerritoryAddressesByGoogleKMLFile(importFromModel.ImportTerritoryKMLFilePath);
             });
+            ImportLog = importString;
 
             AppState.IsBusy = false;
 
@@ -1052,6 +1054,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 importString = territoryProcessor.ImportTerritoryAddressesFromTerritoryAssistantFile(importFromModel.ImportTerritoryAssistantRTFFilePath);
             });
+            ImportLog = importString;
 
             AppState.IsBusy = false;
 
@@ -1300,6 +1303,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 importString = ImportMaintenanceCategoriesAndTasks(importFromModel.ImportMaintenanceCategoriesAndTasksFilePath);
             });
+            ImportLog = importString;
 
             AppState.IsBusy = false;
 
@@ -1427,6 +1431,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 importString = ImportMaintenanceAssignments(importFromModel.ImportMaintenanceAssignmentsFilePath);
             });
+            ImportLog = importString;
 
             AppState.IsBusy = false;
 
@@ -1536,6 +1541,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 importString = ImportMaintenanceCategories(importFromModel.ImportMaintenanceCategoriesFilePath);
             });
+            ImportLog = importString;
 
             bhde.WriteToMonitor(bhde.ChosenFolders.Backup + @"\Maintenance Categories Info Import Log.txt", DateTime.Now.ToString() + " - Finished Importing Maintenance Categories Info.");
 
