@@ -30,6 +30,7 @@ namespace NWS_Desktop.Tests
         private readonly AppConfigurationData shipped;
         private readonly CloudFunctionsService service;
         private readonly string storeFolder = FirestoreDb.LocalStoreFolder;
+        private readonly List<PublicSpeakerSharingViewModel2> sharingScreens = new List<PublicSpeakerSharingViewModel2>();
 
         public SpeakerSharingPhoneAppTests()
         {
@@ -47,6 +48,10 @@ namespace NWS_Desktop.Tests
 
         public void Dispose()
         {
+            // The sharing sessions end as they do when their programs end, so that no listener of theirs saves its
+            // program's data into the data folder of a later test.
+            foreach (var screen in sharingScreens)
+                Task.Run(() => ((PublicSpeakerSharingService)typeof(PublicSpeakerSharingViewModel2).GetField("connection", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen))?.DisposeAsync() ?? Task.CompletedTask).GetAwaiter().GetResult();
             System.Windows.Window.Answer = null;
             System.Windows.Application.Current.MainWindow = null;
             service.Dispose();
@@ -264,11 +269,17 @@ namespace NWS_Desktop.Tests
             System.Windows.Window.Answer = window => true;
             var hillsideData = Coordinator(Device(OldId("Hillside"), "Hillside"), "DK-7");
             var hillside = new PublicSpeakerSharingViewModel2(hillsideData);
+            sharingScreens.Add(hillside);
             // Riverside's program is started, and its user opens the speaker sharing screen.
             var main = Started(OldId("Riverside"), "Riverside");
+            // From here the test is the users at their screens: as in WPF, their clicks and reads, and what the clicks
+            // await, run on the UI thread, so one piece at a time with the listeners' work.
+            SynchronizationContext.SetSynchronizationContext(new System.Windows.Threading.DispatcherSynchronizationContext(System.Windows.Application.Current.Dispatcher));
+            await Task.Yield();
             var riversideData = Coordinator(main.NWSDataObject, "DK-9");
             main.SelectPublicSpeakerSharingView.Execute(null);
             var riverside = Assert.IsType<PublicSpeakerSharingViewModel2>(main.SelectedViewModel);
+            sharingScreens.Add(riverside);
             await Enable(hillside, outbox);
             await Enable(riverside, outbox);
 
@@ -305,9 +316,8 @@ namespace NWS_Desktop.Tests
             hillside.ApproveCongregation.Execute(null);
             Assert.True(await Until(() => hillside.PublicSpeakerCongregations.Any(c => c.ID == riverside.CongregationIDHash && c.Status == CircuitSharedCongregationStatuses.Approved)), hillside.ErrorMessage);
 
-            // Riverside refreshes and receives Hillside and its speaker. The click runs on the UI thread, as in WPF, so
-            // not at the same time as the listeners' work that the approval started (the dispatcher runs one piece at a time).
-            System.Windows.Application.Current.Dispatcher.Invoke(() => riverside.RefreshWaitingPublicSpeakerSharing.Execute(null));
+            // Riverside refreshes and receives Hillside and its speaker.
+            riverside.RefreshWaitingPublicSpeakerSharing.Execute(null);
             Assert.True(await Until(() => riversideData.PublicSpeakerCongregations.Any(c => c.ID == hillside.CongregationIDHash && c.Shared)
                 && riversideData.PublicSpeakers.Any(p => p.CongregationID == hillside.CongregationIDHash)), riverside.ErrorMessage);
 

@@ -1,7 +1,9 @@
 // Test-only shim of the WPF types the program's data classes load (see the project file): work handed to the
 // dispatcher to run later runs at once here too, one piece at a time as on WPF's one UI thread, and the operation
-// given back holds its finished task.
+// given back holds its finished task. What that work awaits goes on in the dispatcher's context, which hands it back
+// to the dispatcher as WPF's does, so it too runs one piece at a time.
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace System.Windows.Threading
@@ -16,11 +18,25 @@ namespace System.Windows.Threading
 
         private static readonly object Gate = new object();
 
-        private static Task<TResult> Run<TResult>(Func<TResult> callback)
+        private Task<TResult> Run<TResult>(Func<TResult> callback)
         {
-            try { lock (Gate) return Task.FromResult(callback()); }
+            try { return Task.FromResult(Invoke(callback)); }
             catch (Exception exception) { return Task.FromException<TResult>(exception); }
         }
+    }
+
+    /// <summary>The context of the work a dispatcher runs: what is posted to it runs later on that dispatcher.</summary>
+    public sealed class DispatcherSynchronizationContext : SynchronizationContext
+    {
+        private readonly Dispatcher dispatcher;
+
+        public DispatcherSynchronizationContext(Dispatcher dispatcher) => this.dispatcher = dispatcher;
+
+        public override void Send(SendOrPostCallback d, object state) => dispatcher.Invoke(() => d(state));
+
+        public override void Post(SendOrPostCallback d, object state) => ThreadPool.QueueUserWorkItem(_ => dispatcher.Invoke(() => d(state)));
+
+        public override SynchronizationContext CreateCopy() => new DispatcherSynchronizationContext(dispatcher);
     }
 
     public class DispatcherOperation
