@@ -30,6 +30,8 @@ namespace NWS_Desktop.Tests
         private readonly AppConfigurationData shipped;
         private readonly CloudFunctionsService service;
         private readonly string storeFolder = FirestoreDb.LocalStoreFolder;
+        // The sharing screens a test opened, with their data: their sessions are closed when it ends.
+        private readonly List<(PublicSpeakerSharingViewModel2 Screen, CongregationDataViewModel Data)> sharing = new();
 
         public SpeakerSharingPhoneAppTests()
         {
@@ -47,6 +49,14 @@ namespace NWS_Desktop.Tests
 
         public void Dispose()
         {
+            // A session's listeners go on saving what they hear into the data folder, which the next test lays anew: they
+            // are stopped, and the work they or the screen's commands began is waited for.
+            foreach (var (screen, data) in sharing)
+            {
+                ((PublicSpeakerSharingService)typeof(PublicSpeakerSharingViewModel2).GetField("connection", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen))?.DisposeAsync().GetAwaiter().GetResult();
+                Until(() => !screen.IsBusy).GetAwaiter().GetResult();
+                data.SaveAsync().GetAwaiter().GetResult();
+            }
             System.Windows.Window.Answer = null;
             System.Windows.Application.Current.MainWindow = null;
             service.Dispose();
@@ -269,6 +279,7 @@ namespace NWS_Desktop.Tests
             var riversideData = Coordinator(main.NWSDataObject, "DK-9");
             main.SelectPublicSpeakerSharingView.Execute(null);
             var riverside = Assert.IsType<PublicSpeakerSharingViewModel2>(main.SelectedViewModel);
+            sharing.AddRange(new[] { (hillside, hillsideData), (riverside, riversideData) });
             await Enable(hillside, outbox);
             await Enable(riverside, outbox);
 
