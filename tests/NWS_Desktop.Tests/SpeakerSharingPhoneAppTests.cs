@@ -30,7 +30,8 @@ namespace NWS_Desktop.Tests
         private readonly AppConfigurationData shipped;
         private readonly CloudFunctionsService service;
         private readonly string storeFolder = FirestoreDb.LocalStoreFolder;
-        private readonly List<PublicSpeakerSharingViewModel2> sharingScreens = new List<PublicSpeakerSharingViewModel2>();
+        // The sharing screens a test opened, with their data: their sessions are closed when it ends.
+        private readonly List<(PublicSpeakerSharingViewModel2 Screen, CongregationDataViewModel Data)> sharing = new();
 
         public SpeakerSharingPhoneAppTests()
         {
@@ -48,10 +49,14 @@ namespace NWS_Desktop.Tests
 
         public void Dispose()
         {
-            // The sharing sessions end as they do when their programs end, so that no listener of theirs saves its
-            // program's data into the data folder of a later test.
-            foreach (var screen in sharingScreens)
+            // A session's listeners go on saving what they hear into the data folder, which the next test lays anew: the
+            // sessions end as they do when their programs end, and the work they or the screen's commands began is waited for.
+            foreach (var (screen, data) in sharing)
+            {
                 Task.Run(() => ((PublicSpeakerSharingService)typeof(PublicSpeakerSharingViewModel2).GetField("connection", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen))?.DisposeAsync() ?? Task.CompletedTask).GetAwaiter().GetResult();
+                Until(() => !screen.IsBusy).GetAwaiter().GetResult();
+                Task.Run(() => data.SaveAsync()).GetAwaiter().GetResult();
+            }
             System.Windows.Window.Answer = null;
             System.Windows.Application.Current.MainWindow = null;
             service.Dispose();
@@ -269,7 +274,7 @@ namespace NWS_Desktop.Tests
             System.Windows.Window.Answer = window => true;
             var hillsideData = Coordinator(Device(OldId("Hillside"), "Hillside"), "DK-7");
             var hillside = new PublicSpeakerSharingViewModel2(hillsideData);
-            sharingScreens.Add(hillside);
+            sharing.Add((hillside, hillsideData));
             // Riverside's program is started, and its user opens the speaker sharing screen.
             var main = Started(OldId("Riverside"), "Riverside");
             // From here the test is the users at their screens: as in WPF, their clicks and reads, and what the clicks
@@ -279,7 +284,7 @@ namespace NWS_Desktop.Tests
             var riversideData = Coordinator(main.NWSDataObject, "DK-9");
             main.SelectPublicSpeakerSharingView.Execute(null);
             var riverside = Assert.IsType<PublicSpeakerSharingViewModel2>(main.SelectedViewModel);
-            sharingScreens.Add(riverside);
+            sharing.Add((riverside, riversideData));
             await Enable(hillside, outbox);
             await Enable(riverside, outbox);
 
