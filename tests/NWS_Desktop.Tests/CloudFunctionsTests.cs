@@ -177,31 +177,13 @@ namespace NWS_Desktop.Tests
 
         /// <summary>
         /// The program started as MainWindow starts it on the data folder as it stands: the main view model made with its own
-        /// constructor and the window's Loaded raised, its work awaited; then its addresses pointed at the stand-in.
+        /// constructor and the window's Loaded raised, its work waited for; then its addresses pointed at the stand-in.
         /// </summary>
-        private async Task<PublicSpeakerSharing.MainViewModel> Started(string email)
+        private PublicSpeakerSharing.MainViewModel Started(string email)
         {
-            var window = new System.Windows.Window();
-            System.Windows.Application.Current.MainWindow = window;
-            var main = new PublicSpeakerSharing.MainViewModel();
-            Assert.True(main.LoadedSuccesfully, main.LoadingErrorMessage);
-            var loaded = new LoadedWork();
-            SynchronizationContext.SetSynchronizationContext(loaded);
-            try { window.RaiseEvent(new System.Windows.RoutedEventArgs(System.Windows.FrameworkElement.LoadedEvent)); }
-            finally { SynchronizationContext.SetSynchronizationContext(null); }
-            await loaded.Ended.WaitAsync(TimeSpan.FromSeconds(60));
+            var main = MainViewModelStartTests.Start(true);
             Connected(main.NWSDataObject, service, email);
             return main;
-        }
-
-        /// <summary>The context a UI thread gives the window's Loaded handlers: it tells when the async work they start has ended.</summary>
-        private sealed class LoadedWork : SynchronizationContext
-        {
-            private readonly TaskCompletionSource ended = new(TaskCreationOptions.RunContinuationsAsynchronously);
-            private int running;
-            public Task Ended => ended.Task;
-            public override void OperationStarted() => Interlocked.Increment(ref running);
-            public override void OperationCompleted() { if (Interlocked.Decrement(ref running) == 0) ended.TrySetResult(); }
         }
 
         /// <summary>What the sync timer runs, once no other sync (such as one a listener started) is running.</summary>
@@ -225,7 +207,7 @@ namespace NWS_Desktop.Tests
             saved.SavePerson(new Person { ID = 3, FirstName = "Dora", LastName = "Ek", Privilege = Privilege.PUB, Gender = Gender.Female }, false, false);
             Assert.True(await saved.SaveAsync(null, false));
 
-            var a = await Started("anna@example.org");
+            var a = Started("anna@example.org");
             a.NWSDataObject.UserAccess = new UserAccess { IsCongregationAdministrator = true };
             a.NWSDataObject.UserAccess.UnlockAll();
             // This month's attendance, made on the attendance screen.
@@ -247,7 +229,7 @@ namespace NWS_Desktop.Tests
             StartTests.LayShippedProgramData();
             foreach (string file in Directory.GetFiles(Path.GetDirectoryName(ProgramConstants.NW_SCHEDULER_FOLDER), "*", SearchOption.AllDirectories))
                 if (file.StartsWith(ProgramConstants.NW_SCHEDULER_FOLDER)) File.Delete(file);
-            var b = await Started("carl@example.org");
+            var b = Started("carl@example.org");
             b.FirstName = "Carl";
             b.Email = "carl@example.org";
             System.Windows.Window.Answer = dialog => true;

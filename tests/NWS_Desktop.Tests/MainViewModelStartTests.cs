@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using NWS_Desktop.DataConnection;
 using NWS_Desktop.Models;
@@ -24,15 +25,43 @@ namespace NWS_Desktop.Tests
         }
 
         // MainWindow makes itself the main window before it makes its view model, which hooks the
-        // window's Loaded and Closing; the window then loads.
-        internal static MainViewModel Start()
+        // window's Loaded and Closing; the window then loads. A test that changes what the start's Loaded work reads
+        // waits for that work to end.
+        internal static MainViewModel Start(bool loadedWorkEnded = false)
         {
             var window = new Window();
             Application.Current.MainWindow = window;
             var main = new MainViewModel();
             Assert.True(main.LoadedSuccesfully, main.LoadingErrorMessage);
-            window.RaiseEvent(new RoutedEventArgs(FrameworkElement.LoadedEvent));
+            if (loadedWorkEnded)
+                Loaded(window);
+            else
+                window.RaiseEvent(new RoutedEventArgs(FrameworkElement.LoadedEvent));
             return main;
+        }
+
+        /// <summary>
+        /// The main window's Loaded raised, as WPF raises it once the window shows, and the async work its handlers began
+        /// (the start's) waited for to its end, so a test changes nothing that work reads before it is done.
+        /// </summary>
+        private static void Loaded(Window window)
+        {
+            var outer = SynchronizationContext.Current;
+            var loaded = new LoadedWork();
+            SynchronizationContext.SetSynchronizationContext(loaded);
+            try { window.RaiseEvent(new RoutedEventArgs(FrameworkElement.LoadedEvent)); }
+            finally { SynchronizationContext.SetSynchronizationContext(outer); }
+            Assert.True(loaded.Ended.Wait(TimeSpan.FromSeconds(60)), "the start's Loaded work ended");
+        }
+
+        /// <summary>The context a UI thread gives the window's Loaded handlers: it tells when the async work they start has ended.</summary>
+        private sealed class LoadedWork : SynchronizationContext
+        {
+            private readonly TaskCompletionSource ended = new(TaskCreationOptions.RunContinuationsAsynchronously);
+            private int running;
+            public Task Ended => ended.Task;
+            public override void OperationStarted() => Interlocked.Increment(ref running);
+            public override void OperationCompleted() { if (Interlocked.Decrement(ref running) == 0) ended.TrySetResult(); }
         }
 
         private static void WaitFor(Func<bool> condition)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using NWS_Desktop.Models;
@@ -127,16 +126,6 @@ namespace NWS_Desktop.Tests
             Assert.Contains("anna@example.org", message);
         }
 
-        // The program started as MainWindow starts it, once its Loaded work has ended (it makes its timers last).
-        private static MainViewModel Started()
-        {
-            var main = MainViewModelStartTests.Start();
-            FieldInfo timer = typeof(MainViewModel).GetField("watcherTimer4", BindingFlags.NonPublic | BindingFlags.Instance);
-            for (int wait = 0; wait < 100 && timer.GetValue(main) == null; wait++)
-                Thread.Sleep(100);
-            return main;
-        }
-
         // The property a dialog control's binding names: on the dialog's data context, or, with the application as its
         // source, on the main view model, whose data object MainWindow hands the application.
         private static (object Source, PropertyInfo Property) Bound(MainViewModel main, System.Windows.Window dialog, XElement control, string attribute)
@@ -156,7 +145,7 @@ namespace NWS_Desktop.Tests
         {
             // A congregation with two persons, saved at a first start.
             StartTests.EmptyDataFolder();
-            var data = Started().NWSDataObject;
+            var data = MainViewModelStartTests.Start(true).NWSDataObject;
             string separator = StringResolver.GetString(-280913405);
             data.SetCongregation(new Congregation { ID = "123" + separator + "456" + separator + "789", Name = "Riverside" }, false);
             (data.Settings.FirstName, data.Settings.Email) = ("Anna", "anna@example.org");
@@ -165,7 +154,7 @@ namespace NWS_Desktop.Tests
             Assert.True(await data.SaveAsync(null, false));
 
             // Me's Identify: the dialog lists the persons, the user picks Carl, and OK is enabled.
-            var main = Started();
+            var main = MainViewModelStartTests.Start(true);
             main.SelectMeView.Execute(null);
             System.Windows.Window.Answer = dialog =>
             {
@@ -191,7 +180,7 @@ namespace NWS_Desktop.Tests
             Assert.True(await main.NWSDataObject.SaveAsync(null, false));
 
             // The next start: Me names Carl and lists his task for him, which he ticks.
-            main = Started();
+            main = MainViewModelStartTests.Start(true);
             main.SelectMeView.Execute(null);
             Assert.EndsWith("ⓘCarl Dahlⓘ", main.MainHeading);
             UserTask task = Assert.Single(main.NWSDataObject.TasksAssignedToMe);

@@ -149,7 +149,7 @@ namespace NWS_Desktop.Tests
             var columns = TestSetup.Xaml("Screens/ScreensD").Descendants()
                 .Single(e => (string)e.Attribute("DataType") == "{x:Type local:FieldServiceGroupsTabItemViewModel}")
                 .Descendants().Single(e => e.Name.LocalName == "UniformGrid").Elements().Where(e => e.Name.LocalName == "DockPanel").ToList();
-            string[] headings = columns.Select(c => BindingPath(c.Elements().Single(e => e.Name.LocalName == "TextBlock"), "Text").Split('.')[0]).ToArray();
+            string[] headings = columns.Select(c => TestSetup.BindingPath(c.Elements().Single(e => e.Name.LocalName == "TextBlock"), "Text").Split('.')[0]).ToArray();
             object[] headingGroups = headings.Select(h => Read(groups, h)).ToArray();
             groups.PropertyChanged += (_, e) => { int i = Array.IndexOf(headings, e.PropertyName); if (i >= 0) headingGroups[i] = Read(groups, headings[i]); };
             bool Shows(XElement column)
@@ -164,11 +164,11 @@ namespace NWS_Desktop.Tests
                 XElement converter = column.AncestorsAndSelf().SelectMany(a => a.Elements()).SelectMany(e => e.Name.LocalName.EndsWith(".Resources") ? e.Elements() : new[] { e })
                     .FirstOrDefault(e => (string)e.Attribute(XName.Get("Key", "http://schemas.microsoft.com/winfx/2006/xaml")) == key);
                 Assert.Equal("BooleanToVisibilityConverter", converter?.Name.LocalName);
-                return (bool)Read(groups, BindingPath(column, "Visibility"));
+                return (bool)Read(groups, TestSetup.BindingPath(column, "Visibility"));
             }
             (string, string)[] Shown() => columns.Select((column, i) => (column, i)).Where(c => Shows(c.column)).Select(c => (
                 ((FieldServiceGroup)headingGroups[c.i])?.Name,
-                string.Join(",", ((IEnumerable<Person>)Read(groups, BindingPath(c.column.Elements().Single(e => e.Name.LocalName == "DataGrid"), "ItemsSource"))).Select(p => p.FirstName)))).ToArray();
+                string.Join(",", ((IEnumerable<Person>)Read(groups, TestSetup.BindingPath(c.column.Elements().Single(e => e.Name.LocalName == "DataGrid"), "ItemsSource"))).Select(p => p.FirstName)))).ToArray();
             Assert.Equal(new[] { (data.ProgramUI.Unassigned, ""), ("North", "Anna") }, Shown());
 
             // Four groups a page (the box and its button), then Add group: the new group sorts before North.
@@ -177,10 +177,6 @@ namespace NWS_Desktop.Tests
             groups.NewFieldServiceGroup.Execute(null);
             Assert.Equal(new[] { (data.ProgramUI.Unassigned, ""), (groups.SelectedFieldServiceGroup.Name, ""), ("North", "Anna"), (null, "") }, Shown());
         }
-
-        // A binding's path in a control's attribute ("{Binding A.B, Converter=...}").
-        private static string BindingPath(XElement control, string attribute) =>
-            ((string)control.Attribute(attribute)).Replace("{Binding ", "").Split(',', '}')[0];
 
         // What a binding reads: the path's properties one after another, null past a null.
         private static object Read(object source, string path) =>

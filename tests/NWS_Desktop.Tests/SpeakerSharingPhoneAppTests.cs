@@ -126,15 +126,7 @@ namespace NWS_Desktop.Tests
             AutomaticDataMaintenance.PerformAutomaticDataMaintenance(saved);
             saving?.Invoke(saved);
             Assert.True(saved.SaveAsync(null, false).GetAwaiter().GetResult());
-            var window = new System.Windows.Window();
-            System.Windows.Application.Current.MainWindow = window;
-            var main = new MainViewModel();
-            Assert.True(main.LoadedSuccesfully, main.LoadingErrorMessage);
-            window.RaiseEvent(new System.Windows.RoutedEventArgs(System.Windows.FrameworkElement.LoadedEvent));
-            // The start's Loaded work reads the settings (the backup reminder) until it ends by writing its log.
-            string startLog = Path.Combine(ProgramConstants.LOGS_FOLDER, StringResolver.GetString(-281011116));
-            for (var watch = Stopwatch.StartNew(); !File.Exists(startLog) && watch.Elapsed < TimeSpan.FromSeconds(30);) Thread.Sleep(50);
-            Assert.True(File.Exists(startLog));
+            var main = MainViewModelStartTests.Start(true);
             Prepared(main.NWSDataObject, congregationId, name);
             return main;
         }
@@ -207,13 +199,11 @@ namespace NWS_Desktop.Tests
         private static List<(DataTypes Type, int Count, bool Ticked)> SendScreenRows(CongregationDataViewModel device)
         {
             XElement list = SendScreen().Descendants().Single(e => e.Name.LocalName == "ItemsControl");
-            string rows = BindingPath(list, "ItemsSource"), ticked = BindingPath(list.Descendants().Single(e => e.Name.LocalName == "CheckBox"), "IsChecked");
+            string rows = TestSetup.BindingPath(list, "ItemsSource"), ticked = TestSetup.BindingPath(list.Descendants().Single(e => e.Name.LocalName == "CheckBox"), "IsChecked");
             Assert.StartsWith("DataContext.NWSDataObject.", rows);
             return ((IEnumerable<AppDataToSend>)typeof(CongregationDataViewModel).GetProperty(rows.Split('.').Last()).GetValue(device))
                 .Select(row => (row.Type, row.Count, (bool)typeof(AppDataToSend).GetProperty(ticked).GetValue(row))).ToList();
         }
-
-        private static string BindingPath(XElement control, string attribute) => ((string)control.Attribute(attribute)).Replace("{Binding ", "").Split(',', '}')[0];
 
         /// <summary>
         /// The user clicks the send screen's button that shows this ProgramUI text: the command its template binds runs on
@@ -223,7 +213,7 @@ namespace NWS_Desktop.Tests
         {
             var buttons = SendScreen().Descendants().Where(e => e.Name.LocalName == "Button").ToList();
             Assert.All(buttons, button => Assert.Contains("ProgramUI.", (string)button.Attribute("Content")));
-            string command = BindingPath(buttons.Single(button => ((string)button.Attribute("Content")).Contains("ProgramUI." + text + ",")), "Command");
+            string command = TestSetup.BindingPath(buttons.Single(button => ((string)button.Attribute("Content")).Contains("ProgramUI." + text + ",")), "Command");
             var bound = (System.Windows.Input.ICommand)screen.GetType().GetProperty(command).GetValue(screen);
             Assert.True(bound.CanExecute(null));
             bound.Execute(null);

@@ -23,6 +23,10 @@ namespace NWS_Desktop.Tests
             return XDocument.Load(Path.Combine(dir, "src", "PublicSpeakerSharing", view + ".xaml")).Root;
         }
 
+        /// <summary>A binding's path in a control's attribute ("{Binding A.B, Converter=...}").</summary>
+        internal static string BindingPath(XElement control, string attribute) =>
+            ((string)control.Attribute(attribute)).Replace("{Binding ", "").Split(',', '}')[0];
+
         /// <summary>
         /// The program keeps its data under the user's local application data folder; the tests
         /// point that folder at a fresh temporary one before any program class reads it.
