@@ -75,7 +75,10 @@ namespace PublicSpeakerSharing
             {
                 if (mySelectedFieldServiceGroup != value)
                 {
+                    // A name typed for the selected group re-sorts the groups, so the slots are re-pointed.
+                    if (mySelectedFieldServiceGroup != null) { mySelectedFieldServiceGroup.PropertyChanged -= OnSelectedFieldServiceGroupPropertyChanged; }
                     mySelectedFieldServiceGroup = value;
+                    if (value != null) { value.PropertyChanged += OnSelectedFieldServiceGroupPropertyChanged; }
                     RaisePropertyChanged(nameof(SelectedFieldServiceGroup));
                     RaisePropertyChanged(nameof(CanEditSelectedFieldServiceGroup));
                 }
@@ -333,6 +336,10 @@ namespace PublicSpeakerSharing
 
         #region Methods
 
+        private void OnSelectedFieldServiceGroupPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(FieldServiceGroup.Name)) { RefreshSlots(); }
+        }
         public void RefreshSlots()
         {
             // Slots 2 to 6 are hidden first so that lowering FieldServiceGroupsPerPage hides the

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using NWS_Desktop.Models;
@@ -109,20 +108,14 @@ namespace NWS_Desktop.Tests
         [Fact]
         public async Task A_group_made_and_named_on_the_groups_screen_shows_a_person_moved_into_it()
         {
-            var data = Data();
+            // The program started and registered, then the main screen's groups button and its field service groups tab.
+            StartTests.EmptyDataFolder();
+            var main = MainViewModelStartTests.Start(true);
+            var data = TestSetup.Registered(main.NWSDataObject);
             data.Settings.FieldServiceGroupsPerPage = 2;
             data.Congregation.ID = "ABCDEFGHIJ1234567";
-            data.ProgramUI = new ProgramUI { Unassigned = nameof(ProgramUI.Unassigned) };
             data.SavePerson(new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Privilege = Privilege.PUB }, false, false);
-            // The main screen's groups button, then its field service groups tab; the main screen is given
-            // what its constructor makes for them.
-            var main = (MainViewModel)RuntimeHelpers.GetUninitializedObject(typeof(MainViewModel));
-            main.NWSDataObject = data;
-            main.LoadedSuccesfully = true;
-            main.MainHeadingIndexes = new List<MainHeadingIndex>();
-            main.GroupsAndFamiliesViewModel = new BindableModel();
-            main.GroupsAndFamiliesFamiliesViewModel = new FamilyViewModel(data);
-            var groups = main.GroupsAndFamiliesFieldServiceGroupsViewModel = new FieldServiceGroupsTabItemViewModel(data);
+            var groups = (FieldServiceGroupsTabItemViewModel)main.GroupsAndFamiliesFieldServiceGroupsViewModel;
             main.SelectGroupsAndFamiliesView.Execute(null);
             main.SelectFieldServiceGroupsView.Execute(null);
             Assert.True(groups.NewFieldServiceGroup.CanExecute(null));
@@ -176,6 +169,15 @@ namespace NWS_Desktop.Tests
             groups.UpdateFieldServiceGroupssPerPage.Execute(null);
             groups.NewFieldServiceGroup.Execute(null);
             Assert.Equal(new[] { (data.ProgramUI.Unassigned, ""), (groups.SelectedFieldServiceGroup.Name, ""), ("North", "Anna"), (null, "") }, Shown());
+
+            // The name box on the tab: the renamed group sorts after North, and Anna dropped under its heading joins it.
+            groups.SelectedFieldServiceGroup.Name = "West";
+            Assert.Equal(new[] { (data.ProgramUI.Unassigned, ""), ("North", "Anna"), ("West", ""), (null, "") }, Shown());
+            var grid = new System.Windows.Controls.DataGrid { Name = (string)columns[2].Descendants().Single(e => e.Name.LocalName == "DataGrid").Attribute(XName.Get("Name", "http://schemas.microsoft.com/winfx/2006/xaml")) };
+            // What the drag and drop stand-in hands the tab's drop handler as Anna is dropped onto the grid.
+            object dropped = Activator.CreateInstance(Type.GetType("GongSolutions.Wpf.DragDrop.DragDrop+DropInfo, GongSolutions.Wpf.DragDrop"), data.Persons[0], null, grid);
+            typeof(FieldServiceGroupsTabItemViewModel).GetMethod("Drop").Invoke(groups, new[] { dropped });
+            Assert.Equal(new[] { (data.ProgramUI.Unassigned, ""), ("North", ""), ("West", "Anna"), (null, "") }, Shown());
         }
 
         // What a binding reads: the path's properties one after another, null past a null.

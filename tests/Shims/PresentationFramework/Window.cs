@@ -7,6 +7,8 @@ namespace System.Windows
     {
         public object DataContext { get; set; }
 
+        public string Name { get; set; }
+
         public static readonly DependencyProperty HeightProperty = DependencyProperty.Register("Height", typeof(double), typeof(FrameworkElement));
     }
 
