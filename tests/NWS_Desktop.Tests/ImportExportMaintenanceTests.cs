@@ -93,5 +93,55 @@ namespace NWS_Desktop.Tests
             Assert.Equal(("Check gutters", "Clear the leaves", "https://example.org/gutters", "Roof"), (task.Name, task.Description, task.Link, target.MaintenanceTaskCategories.Single(c => c.ID == task.CategoryID).Name));
             Assert.Equal(new[] { new DateTime(2024, 3, 7), new DateTime(2023, 12, 1) }, task.DatesCompleted);
         }
+
+        // One congregation's "categories and tasks to NW Scheduler file", saved where its save dialog is answered,
+        // read by another's "import maintenance categories and tasks from NW Scheduler file", the file typed into
+        // its dialog's box as the XAML binds it: both categories and both tasks with their dates, at the next start.
+        [Fact]
+        public async Task Maintenance_categories_and_tasks_exported_to_an_NW_Scheduler_file_are_imported_by_another_congregation()
+        {
+            var source = Data("C1");
+            source.MaintenanceTaskCategories.Add(new MaintenanceTaskCategory { ID = 3, Name = "Roof" });
+            source.MaintenanceTaskCategories.Add(new MaintenanceTaskCategory { ID = 4, Name = "Grounds" });
+            source.MaintenanceTasks.Add(new MaintenanceTask { ID = 1, CategoryID = 3, Name = "Check gutters", DatesCompleted = new() { new DateTime(2024, 3, 7), new DateTime(2023, 12, 1) } });
+            source.MaintenanceTasks.Add(new MaintenanceTask { ID = 2, CategoryID = 4, Name = "Mow lawn" });
+            var target = TestSetup.Registered(Data("C2"));
+            target.UserAccess.ScheduleMaintenanceAccess = ViewAccessTypes.Edit;
+            string file = TempFile(".nwp");
+            var shown = new List<Type>();
+            Microsoft.Win32.CommonDialog.Answer = dialog => { ((Microsoft.Win32.FileDialog)dialog).FileName = file; return true; };
+            Window.Answer = dialog =>
+            {
+                shown.Add(dialog.GetType());
+                if (dialog.GetType() == typeof(ImportMaintenanceCategoriesAndTasksWindow))
+                {
+                    var box = TestSetup.Xaml("ImportMaintenanceCategoriesAndTasksWindow").Descendants().Single(e => e.Name.LocalName == "TextBox");
+                    dialog.DataContext.GetType().GetProperty(TestSetup.BindingPath(box, "Text")).SetValue(dialog.DataContext, file);
+                }
+                return true;
+            };
+            try
+            {
+                new ImportExportViewModel(source, null).ExportMaintenanceCategoriesAndTasksToNWScheduler.Execute(null);
+                await CloudFunctionsTests.Until(() => shown.Count == 1, "the export's message");
+                new ImportExportViewModel(target, null).ImportMaintenanceCategoriesAndTasksFromNWScheduler.Execute(null);
+                await CloudFunctionsTests.Until(() => shown.Count == 3, "the import's result");
+            }
+            finally
+            {
+                Microsoft.Win32.CommonDialog.Answer = null;
+                Window.Answer = null;
+            }
+            Assert.True(await target.SaveAsync());
+            target.MaintenanceTaskCategories.Clear();
+            target.MaintenanceTasks.Clear();
+            target.LoadCategories(false);
+            target.LoadTasks(false);
+
+            Assert.Equal(new[] { typeof(MessageDialog), typeof(ImportMaintenanceCategoriesAndTasksWindow), typeof(file_import_popup_window) }, shown);
+            Assert.Equal(new[] { "Grounds", "Roof" }, target.MaintenanceTaskCategories.Select(c => c.Name).OrderBy(n => n));
+            Assert.Equal(new[] { ("Check gutters", "Roof", 2), ("Mow lawn", "Grounds", 0) }, target.MaintenanceTasksList.Select(t => (t.Name, target.MaintenanceTaskCategories.Single(c => c.ID == t.CategoryID).Name, t.DatesCompleted.Count)));
+            Assert.Equal(new[] { new DateTime(2024, 3, 7), new DateTime(2023, 12, 1) }, target.MaintenanceTasksList[0].DatesCompleted);
+        }
     }
 }

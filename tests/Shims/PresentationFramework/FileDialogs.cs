@@ -13,6 +13,8 @@ namespace Microsoft.Win32
 
     public abstract class FileDialog : CommonDialog
     {
+        public bool AddExtension { get; set; } = true;
+
         public string DefaultExt { get; set; }
 
         public string FileName { get; set; }

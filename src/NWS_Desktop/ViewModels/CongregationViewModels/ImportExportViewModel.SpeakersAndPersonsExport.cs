@@ -1,7 +1,8 @@
+using Ionic.Zip;
 using MicroMvvm;
-using Newtonsoft.Json;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -70,13 +71,20 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         }
 
         /// <summary>
-        /// Writes the maintenance categories and tasks as one JSON file for NW Scheduler.
+        /// Writes the maintenance categories and tasks for NW Scheduler as its import reads them: the
+        /// CSV export's two files, named by the import's constants, in a zip under the backup password.
         /// </summary>
         private string ExportMaintenanceCategoriesAndTasksToNWSchedulerFile(string filePath)
         {
             try
             {
-                File.WriteAllText(filePath, JsonConvert.SerializeObject(new { Categories = bhde.MaintenanceTaskCategoriesList, Tasks = bhde.MaintenanceTasksList }));
+                fileWriter.ClearTempFolder(true);
+                string message = ExportMaintenanceCategoriesAndTasksToCSVExecute(ProgramConstants.TEMP_FOLDER, ProgramConstants.EXPORT_MAINTENANCE_CATEGORIES_FILENAME, ProgramConstants.EXPORT_MAINTENANCE_TASKS_FILENAME);
+                if (!string.IsNullOrEmpty(message))
+                    return message;
+                using ZipFile zip = new ZipFile { Password = EncryptionHelper.Sha256Hex(bhde.Config.ZIP_KEY), Encryption = EncryptionAlgorithm.WinZipAes256 };
+                zip.AddDirectory(ProgramConstants.TEMP_FOLDER);
+                zip.Save(filePath);
                 return string.Empty;
             }
             catch (IOException)
