@@ -126,20 +126,6 @@ namespace NWS_Desktop.Tests
             Assert.Contains("anna@example.org", message);
         }
 
-        // The property a dialog control's binding names: on the dialog's data context, or, with the application as its
-        // source, on the main view model, whose data object MainWindow hands the application.
-        private static (object Source, PropertyInfo Property) Bound(MainViewModel main, System.Windows.Window dialog, XElement control, string attribute)
-        {
-            string binding = (string)control.Attribute(attribute) ?? "";
-            Assert.StartsWith("{Binding ", binding);
-            string[] parts = binding[9..^1].Split(", ");
-            object source = parts.Contains("Source={x:Static Application.Current}") ? main : dialog.DataContext;
-            string[] names = parts[0].Split('.');
-            foreach (string name in names.SkipLast(1))
-                source = source.GetType().GetProperty(name).GetValue(source);
-            return (source, source.GetType().GetProperty(names.Last()));
-        }
-
         [Fact]
         public async Task The_person_identified_on_the_me_screen_keeps_his_name_and_ticks_his_task_at_the_next_start()
         {
@@ -161,10 +147,10 @@ namespace NWS_Desktop.Tests
                 Assert.IsType<SelectSharedPersonDialog>(dialog);
                 var controls = TestSetup.Xaml(nameof(SelectSharedPersonDialog)).Descendants().ToList();
                 XElement list = controls.Single(e => e.Name.LocalName == "ListBox");
-                var listed = Bound(main, dialog, list, "ItemsSource");
-                var selected = Bound(main, dialog, list, "SelectedItem");
+                var listed = TestSetup.Bound(main, dialog.DataContext, list, "ItemsSource");
+                var selected = TestSetup.Bound(main, dialog.DataContext, list, "SelectedItem");
                 selected.Property.SetValue(selected.Source, ((IEnumerable<Person>)listed.Property.GetValue(listed.Source)).Single(p => p.FirstName == "Carl"));
-                var ok = Bound(main, dialog, controls.Single(e => (string)e.Attribute("IsDefault") == "True"), "IsEnabled");
+                var ok = TestSetup.Bound(main, dialog.DataContext, controls.Single(e => (string)e.Attribute("IsDefault") == "True"), "IsEnabled");
                 return (bool)ok.Property.GetValue(ok.Source);
             };
             main.MeViewModel.IdentifyYourself.Execute(null);

@@ -70,34 +70,18 @@ namespace NWS_Desktop.Tests
             return elements[at].Name.LocalName == "CheckBox" ? elements[at] : elements[at + 1];
         }
 
-        // What a control's attribute binds, as WPF reads the path: on the weekend screen (the data context of
-        // the screen and of its dialog) or, for a binding to the window, on the main view model, its data context.
-        private static (object Source, PropertyInfo Property) Bound(MainViewModel main, XElement control, string attribute)
-        {
-            string binding = (string)control.Attribute(attribute) ?? "";
-            Assert.StartsWith("{Binding ", binding);
-            bool window = binding.Contains("AncestorType=Window");
-            object source = window ? main : main.PublicTalksLocalViewModel;
-            string[] path = binding[9..].Split(',', '}')[0].Split('.').Skip(window ? 1 : 0).ToArray();
-            foreach (string name in path[..^1])
-                source = source.GetType().GetProperty(name).GetValue(source);
-            var property = source.GetType().GetProperty(path[^1]);
-            Assert.True(property != null, $"{binding} names no property");
-            return (source, property);
-        }
-
         // The user ticks, types into or picks from its list (if it is enabled) the control that this text labels.
         private static void Enter(MainViewModel main, string view, string text, object value)
         {
             var control = Labelled(view, text);
             if (control.Attribute("IsEnabled") != null)
-                Assert.True((bool)Read(Bound(main, control, "IsEnabled")));
+                Assert.True((bool)Read(TestSetup.Bound(main, main.PublicTalksLocalViewModel, control, "IsEnabled")));
             if (control.Name.LocalName == "ComboBox")
             {
-                value = ((System.Collections.IList)Read(Bound(main, control, "ItemsSource"))).IndexOf(value);
+                value = ((System.Collections.IList)Read(TestSetup.Bound(main, main.PublicTalksLocalViewModel, control, "ItemsSource"))).IndexOf(value);
                 Assert.NotEqual(-1, value);
             }
-            var (source, property) = Bound(main, control, control.Name.LocalName switch { "CheckBox" => "IsChecked", "TextBox" => "Text", _ => "SelectedIndex" });
+            var (source, property) = TestSetup.Bound(main, main.PublicTalksLocalViewModel, control, control.Name.LocalName switch { "CheckBox" => "IsChecked", "TextBox" => "Text", _ => "SelectedIndex" });
             property.SetValue(source, value);
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
@@ -26,6 +27,24 @@ namespace NWS_Desktop.Tests
         /// <summary>A binding's path in a control's attribute ("{Binding A.B, Converter=...}").</summary>
         internal static string BindingPath(XElement control, string attribute) =>
             ((string)control.Attribute(attribute)).Replace("{Binding ", "").Split(',', '}')[0];
+
+        /// <summary>
+        /// What a control's attribute binds, as WPF reads the path: on the control's data context or, for a binding to
+        /// the window (its DataContext) or to the application (the data object MainWindow hands it), on the main view model.
+        /// </summary>
+        internal static (object Source, PropertyInfo Property) Bound(object main, object dataContext, XElement control, string attribute)
+        {
+            string binding = (string)control.Attribute(attribute) ?? "";
+            Assert.StartsWith("{Binding ", binding);
+            bool window = binding.Contains("AncestorType=Window");
+            object source = window || binding.Contains("Source={x:Static Application.Current}") ? main : dataContext;
+            string[] path = BindingPath(control, attribute).Split('.').Skip(window ? 1 : 0).ToArray();
+            foreach (string name in path[..^1])
+                source = source.GetType().GetProperty(name).GetValue(source);
+            var property = source.GetType().GetProperty(path[^1]);
+            Assert.True(property != null, $"{binding} names no property");
+            return (source, property);
+        }
 
         /// <summary>
         /// The program keeps its data under the user's local application data folder; the tests
