@@ -27,10 +27,10 @@ internal sealed class AnnouncementDocumentExporter
 			DateTime today = DateTime.Now.Date;
 			// Start dates compare by day only, so an announcement set to show later today is
 			// already included. One with no start date shows at once. One with no expiry date is
-			// always left out. The expiry day itself still counts. The query is deferred and runs
+			// always included. The expiry day itself still counts. The query is deferred and runs
 			// twice, once for the count and once for the loop.
 			IOrderedEnumerable<CongregationAnnouncement> source = from a in this.viewModel.CongregationAnnouncementsList
-			where (a.DisplayAfterDateAndTime == null || a.DisplayAfterDateAndTime.Value.Date <= today) && a.ExpiryDate != null && today <= a.ExpiryDate
+			where (a.DisplayAfterDateAndTime == null || a.DisplayAfterDateAndTime.Value.Date <= today) && (a.ExpiryDate == null || today <= a.ExpiryDate)
 			orderby a.Order
 			select a;
 			// An empty list still yields a document, with a single "None" line instead of a blank
