@@ -149,7 +149,7 @@ internal static class AuthService
             authResult = await PublicClientApp.AcquireTokenInteractive(Scopes)
                                                 .WithAccount(await PublicClientApp.GetAccountAsync(accountIdentifier))
                                                 .WithParentActivityOrWindow(parentWindowHandle) // optionally (vital for desktop/mobile apps): .WithParentActivityOrWindow(...) //
-                                                .WithAdfsAuthority("https://sts.windows.net/YOUR_TENANT_ID/")
+                                                .WithAuthority(AzureCloudInstance.AzurePublic, Tenant)
                                                 .ExecuteAsync(cancellationToken: cancellationToken).ConfigureAwait(false);
             // After a successful prompt, the result is discarded if the cache still holds no
             // account.
