@@ -53,7 +53,7 @@ sealed class AwayReportBuilder(CongregationDataViewModel viewModel)
                     // used.
                     OverseersInList = mw.PersonsListHere.FirstOrDefault(a => a.FieldServiceGroupID == group.ID && a.GroupResponsibility == Enums.GroupResponsibilities.Overseer);
 
-                    if (OverseersInList != null)
+                    if (OverseersInList != null && QueryResult.Any(a => a.FieldServiceGroupID == group.ID))
                     {
                         //some over seers are grayed out if away. I need to account for them though
                         personsWithAssignments.Add(OverseersInList.ID);
@@ -241,8 +241,8 @@ sealed class AwayReportBuilder(CongregationDataViewModel viewModel)
                         }
                         else if (AttachmentType == Enums.ExportFormat.RTF)
                         {
-                            // The RTF choice is written in HTML format.
-                            doc.SaveToFile(FILE_PATH, FileFormat.Html);
+                            // The RTF choice is written in RTF format.
+                            doc.SaveToFile(FILE_PATH, FileFormat.Rtf);
                         }
                         else if (AttachmentType == Enums.ExportFormat.Image)
                         {
@@ -275,7 +275,7 @@ sealed class AwayReportBuilder(CongregationDataViewModel viewModel)
                 }
                 else if (AttachmentType == Enums.ExportFormat.RTF)
                 {
-                    doc.SaveToFile(FILE_PATH, FileFormat.Html);
+                    doc.SaveToFile(FILE_PATH, FileFormat.Rtf);
                 }
                 else if (AttachmentType == Enums.ExportFormat.Image)
                 {
