@@ -108,9 +108,8 @@ internal sealed class BaptismListExporter
                     }
                     else if (person.PhoneHome == string.Empty)
                     {
-                        // This also sets the cell's first paragraph, so the text appears before
-                        // the paragraph being added.
-                        paragraph.Text = tableHeaderRow.Rows[rowIndex].Cells[1].Paragraphs[0].Text = person.PhoneMobile;
+                        // Only the mobile number goes into the paragraph being added.
+                        paragraph.Text = person.PhoneMobile;
                     }
                     else
                     {
