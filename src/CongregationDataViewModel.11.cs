@@ -219,9 +219,14 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
         Application.Current.Dispatcher.Invoke(() =>
         {
-            // Always appends, even if a request with this ID already exists; no replace step is
-            // done here as it is for literature items.
-            LiteratureRequests.Add(literatureRequest);
+            // Replaces by position when a request with the same ID exists, so one entry is kept
+            // per ID; otherwise appends.
+            var _i = LiteratureRequests.FirstOrDefault(by => by.ID == literatureRequest.ID); int i = _i is null ? -1 : LiteratureRequests.IndexOf(_i);
+
+            if (i != -1)
+                LiteratureRequests[i] = literatureRequest;
+            else
+                LiteratureRequests.Add(literatureRequest);
         });
 
         if (!disableUISync)
@@ -417,7 +422,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 return PersonsAssignFilter;
             else
                 return PersonsAssignFilter.Where(person =>
-                        person.DisplayName.ToUpper().Contains(PersonSearchText.ToUpper())
+                        (person.DisplayName != null && person.DisplayName.ToUpper().Contains(PersonSearchText.ToUpper()))
                         || person.FirstName.ToUpper().Contains(PersonSearchText.ToUpper())
                         || person.LastName.ToUpper().Contains(PersonSearchText.ToUpper())
                         || person.ID.ToString().Contains(PersonSearchText)
