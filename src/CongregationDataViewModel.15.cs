@@ -73,7 +73,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
     public bool IsPersonAwayOn(int personID, DateTime date)
     {
-        return AwayPeriodsList.Any(x => x.PersonID == personID && date >= x.FromDate.Date && date <= x.ToDate.Date);
+        return AwayPeriodsList.Any(x => x.PersonID == personID && date.Date >= x.FromDate.Date && date.Date <= x.ToDate.Date);
     }
 
     public bool HasAwayPeriodOverlap(int personID, DateTime fromDate, DateTime toDate)
