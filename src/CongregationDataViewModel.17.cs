@@ -515,7 +515,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             DateTime date = HelperMethods.GetNextWeekday(DateTime.Now.AddMonths(-11), DayOfWeek.Saturday).Date;
             while (date < DateTime.Now.AddMonths(18))
             {
-                if (!WeekendMeetingSchedules.Any(wms => wms.Date.Date == date))
+                if (!WeekendMeetingSchedules.Any(wms => wms.Date.Date == date && wms.LanguageGroupID == group.ID))
                 {
                     WeekendMeetingSchedule weekendMeetingSchedule = new WeekendMeetingSchedule()
                     {
