@@ -378,15 +378,24 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
         using var _ = DiagnosticLogHelper.BeginOperation(@"Apartment", details: new Func<object>(() => GetAddressLogAddress(oldApartmentAddress.ID)));
 
         DiagnosticLogHelper.RememberRecord(oldApartmentAddress);
-        // The handler is attached without first being detached, so passing an apartment that is
-        // already subscribed adds a second handler.
+        // The handler is detached before it is attached, so an apartment that is already
+        // subscribed keeps a single handler.
+        oldApartmentAddress.PropertyChanged -= PropertyChangeHandler42;
         oldApartmentAddress.PropertyChanged += PropertyChangeHandler42;
 
         Application.Current.Dispatcher.Invoke(new Action(() =>
         {
-            // The apartment is always added, never matched against an existing ID, so this path
-            // relies on the caller passing a new record.
-            TerritoryAddressApartments.Add(oldApartmentAddress);
+            // The apartment is matched by ID: a new ID is added, and a different instance with
+            // an existing ID replaces that item at its index.
+            var existingApartment = TerritoryAddressApartments.FirstOrDefault(x => x.ID == oldApartmentAddress.ID);
+            if (existingApartment == null)
+            {
+                TerritoryAddressApartments.Add(oldApartmentAddress);
+            }
+            else if (!ReferenceEquals(existingApartment, oldApartmentAddress))
+            {
+                TerritoryAddressApartments[TerritoryAddressApartments.IndexOf(existingApartment)] = oldApartmentAddress;
+            }
         }));
 
         // ----------
