@@ -129,7 +129,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                     if (existing == null && Person.LegacyPersonID > 0) {
                         existing = Owner.Persons.FirstOrDefault(MatchByLegacyId ?? (MatchByLegacyId = new Func<Person, bool>(IsSameLegacyId)));
                     }
-                    if (existing == null) {
+                    if (existing == null && Person.ID > 0) {
                         // As a last resort, finds a loaded person whose legacy ID points at the
                         // incoming ID.
                         existing = Owner.Persons.FirstOrDefault(MatchByLegacyLink ?? (MatchByLegacyLink = new Func<Person, bool>(IsLegacyLinked)));
