@@ -1023,10 +1023,10 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         {
             if (Person.MatchesPersonIDOrID(a.PersonID))
             {
-                // An away period counts when it covers the FromDate day or the ToDate day. A
-                // period lying wholly between those two days does not count. For example, if the
-                // period is 5–6 and the range is 1–10, this returns false.
-                return (((a.FromDate.Date <= FromDate.Date) && (a.ToDate.Date >= FromDate.Date)) || (((a.FromDate.Date <= ToDate.Date) && (a.ToDate.Date >= ToDate.Date))));
+                // An away period counts when it shares at least one day with the range from the
+                // FromDate day through the ToDate day. For example, if the period is 5–6 and the
+                // range is 1–10, this returns true.
+                return ((a.FromDate.Date <= ToDate.Date) && (a.ToDate.Date >= FromDate.Date));
             }
             return false;
         }
