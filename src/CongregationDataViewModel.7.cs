@@ -698,7 +698,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 			FlagState08 = true;
 			ScheduleLogWrite();
 			RaisePropertyChanged("OtherGroups");
-			RaisePropertyChanged("otherGroupsList");
+			RaisePropertyChanged("OtherGroupsList");
 		}
 	}
 
@@ -777,7 +777,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 				FlagState08 = true;
 				ScheduleLogWrite();
 				RaisePropertyChanged("OtherGroups");
-				RaisePropertyChanged("otherGroupsList");
+				RaisePropertyChanged("OtherGroupsList");
 			}
 		}
 	}
