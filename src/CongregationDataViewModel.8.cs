@@ -520,17 +520,18 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         group.Region = thisCircuit.Region;
 
         // For Primary, CircuitID is switched to the new ID before the speaker loops. Those loops
-        // then match only entries already on the new ID, not the old one.
+        // match entries on the circuit ID held before the switch.
+        var previousCircuitID = this.CongregationSchedule.CircuitID;
         if (type == Enums.CircuitSharedTypes.Primary)
             this.CongregationSchedule.CircuitID = group.ID;
 
-        foreach (var pub in this.PublicSpeakerCongregationsList.Where(a => a.CircuitID == this.CongregationSchedule.CircuitID))
+        foreach (var pub in this.PublicSpeakerCongregationsList.Where(a => a.CircuitID == previousCircuitID))
         {
             pub.CircuitID = group.ID;
             pub.CircuitName = group.Name;
         }
 
-        foreach (var pub in this.PublicSpeakerRequests1.Where(a => a.CircuitID == this.CongregationSchedule.CircuitID))
+        foreach (var pub in this.PublicSpeakerRequests1.Where(a => a.CircuitID == previousCircuitID))
         {
             pub.CircuitID = group.ID;
         }
