@@ -506,6 +506,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 pendingTextA = value;
                 RaisePropertyChanged(nameof(PublicSpeakerSearchText));
                 RaisePropertyChanged(nameof(PublicSpeakerCongregationsFiltered));
+                RaisePropertyChanged(nameof(PublicSpeakersFiltered));
                 RaisePropertyChanged(nameof(PublicSpeakersList));
             }
         }
