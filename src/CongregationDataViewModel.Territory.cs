@@ -424,15 +424,14 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 		}
 
 		TerritoryAssignment assignment = null;
-		// Both branches rank self-assignable assignments ahead of all others before comparing
-		// dates, so an older AllowSelfAssign entry beats a newer normal one.
+		// Both branches pick the entry with the newest date, whether or not it allows
+		// self-assignment.
 		if (isCheckingOut)
 		{
 			// Get the current assignment for this territory
 			assignment = TerritoryAssignments
 				.Where(x => !x.Deleted && x.TerritoryID == loadTerritoryId && x.DateAssigned.HasValue)
-				.OrderByDescending(x => x.AllowSelfAssign)
-				.ThenByDescending(x => x.DateAssigned)
+				.OrderByDescending(x => x.DateAssigned)
 				.FirstOrDefault();
 		}
 		else
@@ -440,8 +439,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 			// Get the most recent assignment for this territory that was checked back in
 			assignment = TerritoryAssignments
 				.Where(x => !x.Deleted && x.TerritoryID == loadTerritoryId && x.DateCompleted.HasValue)
-				.OrderByDescending(x => x.AllowSelfAssign)
-				.ThenByDescending(x => x.DateCompleted)
+				.OrderByDescending(x => x.DateCompleted)
 				.FirstOrDefault();
 		}
 
@@ -464,11 +462,11 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
 	public bool TerritoryIsOutForService(Territory territory, int territoryId)
 	{
-		// Passes false, so this looks for the latest assignment with a DateCompleted set, not for
-		// an open checkout. Any territory that has ever been checked back in counts here.
-		TerritoryAssignment territoryAssignment = GetLatestTerritoryAssignment(territory, territoryId, false);
+		// Passes true, so this looks at the latest checkout, and counts it only while it has not
+		// been checked back in.
+		TerritoryAssignment territoryAssignment = GetLatestTerritoryAssignment(territory, territoryId, true);
 
-		if (territoryAssignment is not null)
+		if (territoryAssignment is not null && !territoryAssignment.DateCompleted.HasValue)
 		{
 			return true;
 		}
