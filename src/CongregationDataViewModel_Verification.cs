@@ -33,8 +33,9 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     {
         using IDisposable eg = DiagnosticLogHelper.BeginOperation(StringResolver.GetString(-280828499), delegate { return new { Type = (int)a.Type, Date = a.Date, UserID = a.UserID, UserName = a.UserName, Deleted = d }; });
         DiagnosticLogHelper.RememberRecord(a);
-        // The handler is attached on every call, so saving the same instance twice subscribes it
-        // twice and each later property change is then processed once per subscription.
+        // Any earlier subscription is removed before attaching, so saving the same instance again
+        // leaves a single subscription and each later property change is processed once.
+        a.PropertyChanged -= assignmentChangedHandler;
         a.PropertyChanged += assignmentChangedHandler;
         // The collection is changed on the UI thread, since WPF bindings to an
         // ObservableCollection must be updated from the dispatcher thread.
@@ -594,6 +595,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     {
         using IDisposable i = DiagnosticLogHelper.BeginOperation(StringResolver.GetString(-280828573), delegate { return new { Type = (int)a.Type, Date = a.Date, UserID = a.UserID, UserName = a.UserName, Deleted = d }; });
         DiagnosticLogHelper.RememberRecord(a);
+        a.PropertyChanged -= PropertyChangeHandler28;
         a.PropertyChanged += PropertyChangeHandler28;
 
         Application.Current.Dispatcher.Invoke(delegate
