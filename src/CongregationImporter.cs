@@ -155,14 +155,12 @@ public static class CongregationImporter
                 {
                     importLog += Environment.NewLine + "Removing Speaker(s) not in JWPUB" + Environment.NewLine + Environment.NewLine;
                     // The speaker removal runs inside the loop over each neighbouring
-                    // congregation, so a speaker is kept only if listed in that entry's own
-                    // speakers; with several entries, speakers saved from an earlier entry can be
-                    // deleted by a later one.
+                    // congregation, and a speaker is kept if listed in any entry's speakers.
                     foreach (var speaker in viewModel.PublicSpeakersList.Where(x => x.CongregationID == pscong.ID))
                     {
                         // Uses the same trimmed, upper-cased name rule as the update lookup, so a
                         // speaker just saved from this entry is never removed here.
-                        if (!ng.speakers.Any(x => x.firstname.Trim().ToUpper() == speaker.FirstName.Trim().ToUpper() && x.lastname.Trim().ToUpper() == speaker.LastName.Trim().ToUpper()))
+                        if (!jsonreceive.neigboring_congregations.SelectMany(n => n.speakers).Any(x => x.firstname.Trim().ToUpper() == speaker.FirstName.Trim().ToUpper() && x.lastname.Trim().ToUpper() == speaker.LastName.Trim().ToUpper()))
                         {
                             importLog += "Removing Speaker: " + speaker.FirstName + " " + speaker.LastName + Environment.NewLine;
                             viewModel.DeleteSpeaker(speaker.ID);
