@@ -18,7 +18,9 @@ public sealed class DateStringConverter : IMultiValueConverter
          var dateCulture = (CultureInfo)values[1];
 
          //Date Format
-         return DateTime.ParseExact(stringDate, "yyyyMMdd", culture).ToString("yyyy-MM-dd", dateCulture);
+         DateTime date;
+         if (DateTime.TryParseExact(stringDate, "yyyyMMdd", culture, DateTimeStyles.None, out date))
+            return date.ToString("yyyy-MM-dd", dateCulture);
       }
 
       return string.Empty;
