@@ -32,7 +32,7 @@ internal static class DefaultAutomaticTasks
 
                 //Does not exist yet in the Persons task list for the current month
                 bool _alreadyStarted = inputApp.TasksUser.Any(x => x.AutomaticTaskID == _taskAuto.ID &&
-                ((x.Deleted == false) | ((x.DueDate.Year == _dueDateSet.Year) && (x.DueDate.Month == _dueDateSet.Month))));
+                ((x.Deleted == false && x.Completed == false) | ((x.DueDate.Year == _dueDateSet.Year) && (x.DueDate.Month == _dueDateSet.Month))));
                 if (!_alreadyStarted)
                 {
                     // User created tasks always go to the shared person instead of being resolved
@@ -105,7 +105,7 @@ internal static class DefaultAutomaticTasks
                     if (_isRunMonth)
                     {
                         bool _alreadyStarted = inputApp.TasksUser.Any(x => x.AutomaticTaskID == _taskAuto.ID &&
-                        ((x.Deleted == false) | ((x.DueDate.Year == _dueDateSet.Year) && (x.DueDate.Month == _dueDateSet.Month))));
+                        ((x.Deleted == false && x.Completed == false) | ((x.DueDate.Year == _dueDateSet.Year) && (x.DueDate.Month == _dueDateSet.Month))));
                         if (_alreadyStarted == false)
                         {
                             UserTask _newTaskUser = new UserTask()
