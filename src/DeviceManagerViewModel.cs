@@ -108,9 +108,11 @@ internal sealed class DeviceManagerViewModel : ObservableObject {
             // congregation 12 and person 7 give "12-P7".
             List<string> personKeyString = [$"{_appUserViewModel.Congregation.ID}-P{removeDevice!.PersonID}"];
 
-            // The user deletion is not awaited and its result is discarded, so the local device
-            // removal below goes ahead even if it fails.
-            _ = _appUserViewModel.AppConnector.DeleteUsersAsync(_appUserViewModel.Settings.AppServerID, personKeyString);
+            // The user deletion is awaited, and the device removal below only goes ahead when it
+            // succeeds; a failure stays in the connector's error status.
+            if (!await _appUserViewModel.AppConnector.DeleteUsersAsync(_appUserViewModel.Settings.AppServerID, personKeyString)) {
+                return;
+            }
 
             // A device without a server ID is removed only locally.
             if (!string.IsNullOrWhiteSpace(removeDevice.ID)) {
