@@ -188,16 +188,20 @@ internal sealed class DutyDocumentBuilder
             // ****************************************************************
             foreach (FieldServiceGroup group in appState.FieldServiceGroupsList)
             {
-                // Matches on UserID alone without checking AssignTo, so any maintenance duty whose
-                // UserID equals the group ID is included.
-                var groupDuties = appState.DutiesList.Where(a => a.UserID == group.ID && HelperMethods.IsMaintenanceDuty(a.Type) && a.Date.Date >= startItem.Date.Date && a.Date.Date < endItem.Date.AddMonths(1).Date);
+                // Matches on UserID and AssignTo, so only maintenance duties assigned to this
+                // field service group are included.
+                var groupDuties = appState.DutiesList.Where(a => a.AssignTo == AssignToTypes.FieldServiceGroup && a.UserID == group.ID && HelperMethods.IsMaintenanceDuty(a.Type) && a.Date.Date >= startItem.Date.Date && a.Date.Date < endItem.Date.AddMonths(1).Date);
                 if (groupDuties.Count() != 0)
                 {
                     if (displayReport)
                     {
-                        // The style is not re-added after this reload, yet the same style object
-                        // is passed to BuildTableDuties for added rows.
+                        // The style is re-added after this reload so BuildTableDuties can apply
+                        // it to added rows.
                         doc.LoadFromFile(newPrintedDocument);
+                        style = new ParagraphStyle(doc);
+                        style.Name = "NewStyle";
+                        style.CharacterFormat.FontSize = 9;
+                        doc.Styles.Add(style);
                         firstPersonFound = true;
                     }
 
@@ -270,7 +274,7 @@ internal sealed class DutyDocumentBuilder
             {
                 foreach (OtherGroup otherGroup in appState.OtherGroupsList)
                 {
-                    var otherGroupDuties = appState.DutiesList.Where(a => a.UserID == otherGroup.ID && HelperMethods.IsMaintenanceDuty(a.Type) && a.Date.Date >= startItem.Date.Date && a.Date.Date < endItem.Date.AddMonths(1).Date);
+                    var otherGroupDuties = appState.DutiesList.Where(a => a.AssignTo == AssignToTypes.OtherGroup && a.UserID == otherGroup.ID && HelperMethods.IsMaintenanceDuty(a.Type) && a.Date.Date >= startItem.Date.Date && a.Date.Date < endItem.Date.AddMonths(1).Date);
                     if (otherGroupDuties.Count() != 0)
                     {
                         if (firstPersonFound)
