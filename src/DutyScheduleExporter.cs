@@ -143,7 +143,7 @@ internal sealed class DutyScheduleExporter
                 {
                     if (week.Month == week.AddDays(6).Month)
                     {
-                        weekString = week.ToString("MMMM", MainWindow.CongregationLanguageCultureInfo) + " " + week.AddDays(6).ToString("d");
+                        weekString = week.ToString("MMMM", MainWindow.CongregationLanguageCultureInfo) + " " + week.AddDays(6).ToString("%d", MainWindow.CongregationLanguageCultureInfo);
                     }
                     else
                     {
@@ -553,10 +553,10 @@ internal sealed class DutyScheduleExporter
 
 
             //Remove Template DutiesTableWeek if it's using Template file
-            if (templateFilePath.Contains("S-140_Vertical") || templateFilePath.Contains("S-140_OnePageVertical"))
+            if (templateFilePath.Contains("S-140_Vertical") || templateFilePath.Contains("S-140_OnePageVertical") || templateFilePath.Contains("S-140_Horizontal"))
             {
-                // The vertical layouts built clones for every week, so the unfilled original block
-                // is dropped. The horizontal layout keeps its original table in place.
+                // The vertical and horizontal layouts built clones for the weeks, so the unfilled
+                // original block is dropped.
                 weekTemplateDocument.Sections[0].Tables.Remove(dutiesTableWeekTemplate);
             }
             else
