@@ -100,10 +100,9 @@ public static string ImportTerritories(string filePath, CongregationDataViewMode
 
                     if (!string.IsNullOrEmpty(categoryName) || !string.IsNullOrEmpty(categoryCode))
                     {
-                        // A category matches on name OR code. An empty name in the row can
-                        // therefore match any existing category whose name is also empty, if such
-                        // a category exists.
-                        var territoryCategory = congregationData.TerritoryCategoriesList.FirstOrDefault(c => c.Name == categoryName || c.Code == categoryCode);
+                        // A category matches on name OR code. An empty name or code in the row is
+                        // not used for matching.
+                        var territoryCategory = congregationData.TerritoryCategoriesList.FirstOrDefault(c => (!string.IsNullOrEmpty(categoryName) && c.Name == categoryName) || (!string.IsNullOrEmpty(categoryCode) && c.Code == categoryCode));
 
                         if (territoryCategory != null)
                         {
