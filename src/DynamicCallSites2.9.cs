@@ -149,8 +149,8 @@ internal static partial class DynamicCallSites2
                         {
                             Found_Territory = Call_List_User_Control.TerritoriesList.FirstOrDefault(Territory => Territory.Number == Found_Territory_Number);
                             // A number that matches a non-phone territory is logged as not found.
-                            // That territory stays set, though, so the category lookup below is
-                            // skipped and the row is later refused as non-phone.
+                            // That territory is cleared, so the lookups below run as for a missing
+                            // number.
                             if (Found_Territory is not null && Found_Territory.Type == TerritoryTypes.Phone)
                             {
                                 Import_Progress_Log += Environment.NewLine + Call_List_User_Control.ProgramUI.Territory + " " + Call_List_User_Control.GetCategoryName(Found_Territory.ID) + Environment.NewLine;
@@ -158,6 +158,7 @@ internal static partial class DynamicCallSites2
                             else
                             {
                                 Import_Progress_Log += Environment.NewLine + Environment.NewLine + Call_List_User_Control.ProgramUI.TerritoryNumberFrom + Found_Territory_Number.ToString() + Call_List_User_Control.ProgramUI.NotFoundUsingUnknownInstead + Environment.NewLine;
+                                Found_Territory = null;
                             }
                         }
                         if (Found_Territory is null)
