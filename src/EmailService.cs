@@ -216,6 +216,7 @@ public static class EmailService
             }
         }
 
+        using (mailMessage)
         using (var smtpClient = new SmtpClient(strSMTPServer, intPort))
         {
             smtpClient.Credentials = new NetworkCredential(strCredEmail, strPassword);
