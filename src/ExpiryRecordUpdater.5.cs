@@ -404,9 +404,9 @@ internal static partial class ExpiryRecordUpdater
         {
             string report = string.Empty;
 
-            // This loop deletes duties while iterating the filtered list without calling ToList
-            // first, unlike the loop below.
-            foreach (Duty duty in context.Context.DutiesList.Where(DelegateCache.Instance.IsUnsetDate))
+            // This loop deletes duties with unset dates. ToList takes a snapshot before the
+            // deletions, as in the loop below.
+            foreach (Duty duty in context.Context.DutiesList.Where(DelegateCache.Instance.IsUnsetDate).ToList())
             {
                 report += StringResolver.GetString(-280945581) + context.Context.GetDutyDisplayName(duty)
                     + StringResolver.GetString(-280925156) + context.Context.GetAssigneeName(duty, NameFormat.FullName)
