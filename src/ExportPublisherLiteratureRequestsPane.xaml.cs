@@ -120,12 +120,17 @@ internal sealed class LiteratureReportBuilder
             _Document.ReplaceDocumentText("<watchtower-publishers-count>", litRequestsString2);
             _Document.ReplaceDocumentText("<workbook-publishers-counter>", litRequestsString3);
             _Document.ReplaceDocumentText("<workbook-publishers-count>", litRequestsString4);
-            // When there are no other requests, both the heading and the list placeholders stay in
-            // the output as literal text.
+            // When there are no other requests, both the heading and the list placeholders are
+            // cleared.
             if (!String.IsNullOrWhiteSpace(otherLitsString))
             {
                 _Document.ReplaceDocumentText("<other-lit-text>", State.CongregationLanguageUI.OtherLiteratureRequestsRecurring);
                 _Document.ReplaceDocumentText("<other-lit>", otherLitsString);
+            }
+            else
+            {
+                _Document.ReplaceDocumentText("<other-lit-text>", string.Empty);
+                _Document.ReplaceDocumentText("<other-lit>", string.Empty);
             }
             _Document.ReplaceDocumentText("<Printed-On>", $"{State.CongregationLanguageUI.Printed}: {DateTime.Now.ToString(State.Settings.DateFormat)}");
             Regex regex = new Regex($@"<month-date>");
