@@ -412,17 +412,17 @@ internal sealed class FieldServiceReportExporter2
             // These three publisher averages cover reports dated after LastCFSR minus 3, 6 or 12
             // months, up to LastCFSR itself. They do not filter on Submitted, unlike the selection
             // of LastCFSR. They serve as the denominators of the attendance percentages.
-            double PublishersAverage =
+            double PublishersAverage = LastCFSR == null ? 0 :
                 LocalCongregation.CongregationFieldServiceReports.Where(a =>
                         a.Date.Date > LastCFSR.Date.AddMonths(-3).Date &&
                         a.Date.Date <= LastCFSR.Date)
                     .Average(a => a.TotalCount);
-            double BSPublishersAverage =
+            double BSPublishersAverage = LastCFSR == null ? 0 :
                 LocalCongregation.CongregationFieldServiceReports.Where(a =>
                         a.Date.Date > LastCFSR.Date.AddMonths(-6).Date &&
                         a.Date.Date <= LastCFSR.Date)
                     .Average(a => a.TotalCount);
-            double BSPublishersAverage1 =
+            double BSPublishersAverage1 = LastCFSR == null ? 0 :
                 LocalCongregation.CongregationFieldServiceReports.Where(a =>
                         a.Date.Date > LastCFSR.Date.AddMonths(-12).Date &&
                         a.Date.Date <= LastCFSR.Date)
@@ -626,7 +626,7 @@ internal sealed class FieldServiceReportExporter2
                 textRange.CharacterFormat.FontSize = 12;
             }
 
-            if (MeetingAttendances2Midweek.Any())
+            if (MeetingAttendances2Weekend.Any() && MeetingAttendances2Midweek.Any())
             {
                 Paragraph paragraph = table.Rows[4].Cells[3].Paragraphs[0];
 
@@ -670,6 +670,8 @@ internal sealed class FieldServiceReportExporter2
 
             // Field service averages use the same trailing windows as the publisher averages,
             // ending at LastCFSR. Unsubmitted reports are included.
+            if (LastCFSR != null)
+            {
             var ThreeMonthReports = LocalCongregation.CongregationFieldServiceReports.Where(a =>
                 a.Date.Date > LastCFSR.Date.AddMonths(-3).Date && a.Date.Date <= LastCFSR.Date);
             var SixMonthReports = LocalCongregation.CongregationFieldServiceReports.Where(a =>
@@ -722,9 +724,9 @@ internal sealed class FieldServiceReportExporter2
 
             // Hours per pioneer is the average total hours divided by the average pioneer count.
             // For example, an average of 150 hours across 5 pioneers shows 30.00.
-            double APHours = ThreeMonthReports.Average(a => a.AuxiliaryPioneersHours) / APCounts;
-            double APHours6 = SixMonthReports.Average(a => a.AuxiliaryPioneersHours) / APCounts6;
-            double APHours12 = TwelveMonthReports.Average(a => a.AuxiliaryPioneersHours) / APCounts12;
+            double APHours = APCounts > 0 ? ThreeMonthReports.Average(a => a.AuxiliaryPioneersHours) / APCounts : 0;
+            double APHours6 = APCounts6 > 0 ? SixMonthReports.Average(a => a.AuxiliaryPioneersHours) / APCounts6 : 0;
+            double APHours12 = APCounts12 > 0 ? TwelveMonthReports.Average(a => a.AuxiliaryPioneersHours) / APCounts12 : 0;
 
             range = table.Rows[4].Cells[3].Paragraphs[0].AppendText(APHours.ToString("F2"));
             range.CharacterFormat.TextColor = GetTextColor(APHours, APHours6);
@@ -737,9 +739,9 @@ internal sealed class FieldServiceReportExporter2
             double APBS = Math.Round(ThreeMonthReports.Average(a => a.AuxiliaryPioneersBibleStudies), 0);
             double APBS6 = Math.Round(SixMonthReports.Average(a => a.AuxiliaryPioneersBibleStudies), 0);
             double APBS12 = Math.Round(TwelveMonthReports.Average(a => a.AuxiliaryPioneersBibleStudies), 0);
-            double APBSPer = ThreeMonthReports.Average(a => a.AuxiliaryPioneersBibleStudies) / APCounts;
-            double APBSPer6 = SixMonthReports.Average(a => a.AuxiliaryPioneersBibleStudies) / APCounts6;
-            double APBSPer12 = TwelveMonthReports.Average(a => a.AuxiliaryPioneersBibleStudies) / APCounts12;
+            double APBSPer = APCounts > 0 ? ThreeMonthReports.Average(a => a.AuxiliaryPioneersBibleStudies) / APCounts : 0;
+            double APBSPer6 = APCounts6 > 0 ? SixMonthReports.Average(a => a.AuxiliaryPioneersBibleStudies) / APCounts6 : 0;
+            double APBSPer12 = APCounts12 > 0 ? TwelveMonthReports.Average(a => a.AuxiliaryPioneersBibleStudies) / APCounts12 : 0;
 
             range = table.Rows[4].Cells[4].Paragraphs[0].AppendText(APBS + " (" + APBSPer.ToString("F2") + ")");
             range.CharacterFormat.TextColor = GetTextColor(APBS, APBS6);
@@ -792,9 +794,9 @@ internal sealed class FieldServiceReportExporter2
             table.Rows[11].Cells[2].Paragraphs[0].Text = SPCount6.ToString(countFormat);
             table.Rows[12].Cells[2].Paragraphs[0].Text = SPCount12.ToString(countFormat);
 
-            double SPHours = ThreeMonthReports.Average(a => a.SpecialPioneersHours + a.FieldMissionariesHours) / SPCount;
-            double SPHours6 = SixMonthReports.Average(a => a.SpecialPioneersHours + a.FieldMissionariesHours) / SPCount6;
-            double SPHours12 = TwelveMonthReports.Average(a => a.SpecialPioneersHours + a.FieldMissionariesHours) / SPCount12;
+            double SPHours = SPCount > 0 ? ThreeMonthReports.Average(a => a.SpecialPioneersHours + a.FieldMissionariesHours) / SPCount : 0;
+            double SPHours6 = SPCount6 > 0 ? SixMonthReports.Average(a => a.SpecialPioneersHours + a.FieldMissionariesHours) / SPCount6 : 0;
+            double SPHours12 = SPCount12 > 0 ? TwelveMonthReports.Average(a => a.SpecialPioneersHours + a.FieldMissionariesHours) / SPCount12 : 0;
 
             range = table.Rows[10].Cells[3].Paragraphs[0].AppendText(SPHours.ToString("F2"));
             range.CharacterFormat.TextColor = GetTextColor(SPHours, SPHours6);
@@ -807,9 +809,9 @@ internal sealed class FieldServiceReportExporter2
             double SPBS = Math.Round(ThreeMonthReports.Average(a => a.SpecialPioneersBibleStudies + a.FieldMissionariesBibleStudies), 0);
             double SPBS6 = Math.Round(SixMonthReports.Average(a => a.SpecialPioneersBibleStudies + a.FieldMissionariesBibleStudies), 0);
             double SPBS12 = Math.Round(TwelveMonthReports.Average(a => a.SpecialPioneersBibleStudies + a.FieldMissionariesBibleStudies), 0);
-            double SPBSPer = ThreeMonthReports.Average(a => a.SpecialPioneersBibleStudies + a.FieldMissionariesBibleStudies) / SPCount;
-            double SPBSPer6 = SixMonthReports.Average(a => a.SpecialPioneersBibleStudies + a.FieldMissionariesBibleStudies) / SPCount6;
-            double SPBSPer12 = TwelveMonthReports.Average(a => a.SpecialPioneersBibleStudies + a.FieldMissionariesBibleStudies) / SPCount12;
+            double SPBSPer = SPCount > 0 ? ThreeMonthReports.Average(a => a.SpecialPioneersBibleStudies + a.FieldMissionariesBibleStudies) / SPCount : 0;
+            double SPBSPer6 = SPCount6 > 0 ? SixMonthReports.Average(a => a.SpecialPioneersBibleStudies + a.FieldMissionariesBibleStudies) / SPCount6 : 0;
+            double SPBSPer12 = SPCount12 > 0 ? TwelveMonthReports.Average(a => a.SpecialPioneersBibleStudies + a.FieldMissionariesBibleStudies) / SPCount12 : 0;
 
             range = table.Rows[10].Cells[4].Paragraphs[0].AppendText(SPBS + " (" + SPBSPer.ToString("F2") + ")");
             range.CharacterFormat.TextColor = GetTextColor(SPBS, SPBS6);
@@ -818,6 +820,7 @@ internal sealed class FieldServiceReportExporter2
             range.CharacterFormat.TextColor = GetTextColor(SPBS6, SPBS12);
             range.CharacterFormat.FontSize = 12;
             table.Rows[12].Cells[4].Paragraphs[0].Text = SPBS12 + " (" + SPBSPer12.ToString("F2") + ")";
+            }
 
             table = (Table)doc.Sections[0].Tables[9];
 
