@@ -39,7 +39,11 @@ internal sealed class FieldServiceReportExporter3
 				throw new InvalidOperationException(StringResolver.GetString(-280881068));
 			}
 			DateTime reportDate = selectedItem.Date;
-			IEnumerable<CongregationFieldServiceReport> reports = this.congregationData.CongregationFieldServiceReports;
+			IEnumerable<CongregationFieldServiceReport> reports = this.congregationData.CongregationFieldServiceReports
+				.Where(r => r.Submitted)
+				.GroupBy(r => r.Date.Date)
+				.Select(g => g.OrderByDescending(r => r.Timestamp).First())
+				.ToList();
 			// Of the submitted reports dated on the selected day, the one with the latest
 			// Timestamp wins, so a resubmitted month replaces the earlier copy. Unsubmitted
 			// reports are never chosen here.
