@@ -971,17 +971,16 @@ new();
                     existing.AwayFrequencyPeriod = speaker.AwayFrequencyPeriod;
                     existing.AwayFrequencyType = speaker.AwayFrequencyType;
 
-                    // Lists are replaced only when their counts differ, or when both hold more
-                    // than one item and the last entries differ. Equal lists of one item are never
-                    // replaced.
+                    // Lists are replaced only when their counts differ, or when both are non-empty
+                    // and the last entries differ.
                     if (existing.AwayPeriods.Count != speaker.AwayPeriods.Count ||
-                        existing.AwayPeriods.Count > 1 && speaker.AwayPeriods.Count > 1 && existing.AwayPeriods.Last().ToDate != speaker.AwayPeriods.Last().ToDate)
+                        existing.AwayPeriods.Count > 0 && speaker.AwayPeriods.Count > 0 && existing.AwayPeriods.Last().ToDate != speaker.AwayPeriods.Last().ToDate)
                     {
                         existing.AwayPeriods = speaker.AwayPeriods;
                     }
 
                     if (existing.FuturePublicTalks.Count != speaker.FuturePublicTalks.Count ||
-                        existing.FuturePublicTalks.Count > 1 && speaker.FuturePublicTalks.Count > 1 && existing.FuturePublicTalks.Last() != speaker.FuturePublicTalks.Last())
+                        existing.FuturePublicTalks.Count > 0 && speaker.FuturePublicTalks.Count > 0 && existing.FuturePublicTalks.Last() != speaker.FuturePublicTalks.Last())
                     {
                         existing.FuturePublicTalks = speaker.FuturePublicTalks;
                     }
