@@ -417,8 +417,8 @@ public void SaveRole(Models.Role a, bool skipModify)
 	DiagnosticLogHelper.RememberRecord(a);
 	a.PropertyChanged += PropertyChangeHandler39;
 	Application.Current.Dispatcher.Invoke(()=>{Roles.Add(a);});
-	// When a role is added locally, the record is stamped and sharing is queued, but SendToApp is
-	// not set here. Edits made later through OnRoleChanged do set it.
+	// When a role is added locally, the record is stamped, sharing is queued and SendToApp is
+	// set when the app is enabled. Edits made later through OnRoleChanged also set it.
 	if(skipModify == false)
 	{
 	DataTimestamps.RolesTimestamp = HelperMethods.GetTimestampUtcNow;
@@ -426,6 +426,10 @@ public void SaveRole(Models.Role a, bool skipModify)
 	if(Congregation.CongregationSharingEnabled)
 	{
 	ScheduleSync();
+	}
+	if(CongregationApp.AppEnabled)
+	{
+	a.SendToApp = true;
 	}
 	}
 	FlagState37 = true;
