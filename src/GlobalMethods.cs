@@ -106,9 +106,9 @@ internal sealed class ServiceReportExporter(CongregationDataViewModel global)
                 float? hours = reports.Sum(x => x.Hours);
                 int? credit = reports.Sum(x => x.Credit);
                 float? total = hours + credit;
-                // If months is zero, as in the first month of the period, the float division gives
-                // infinity or NaN instead of throwing.
-                float? average = total / months;
+                // If months is zero, as in the first month of the period, the total is divided by
+                // one month so the average stays a finite value.
+                float? average = total / Math.Max(months, 1);
                 double preciseAverage = (float)average;
                 string remainingHours = string.Empty;
                 // The yearly goal is 50 hours for each month in the period. For 12 months the goal
