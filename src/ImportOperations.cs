@@ -284,7 +284,7 @@ internal static class ImportOperations
 		}
 		else
 		{
-			return viewModel.ProgramUI.Error + Environment.NewLine + "PersonID: " + contact.PersonID.ToString();
+			return viewModel.ProgramUI.Error + Environment.NewLine + "PersonID: " + contact?.PersonID.ToString();
 		}
 	}
 
