@@ -60,7 +60,7 @@ namespace NWS_Desktop.DataConnection
                         // compared after trimming and ignoring case. The first match wins. On a
                         // match, the imported values overwrite the stored ones, except for names,
                         // ID and PIN.
-                        Person personFoundInDB = _brilevioDataObject.PersonsList.FirstOrDefault(x => x.ImportID == person.ImportID || (x.FirstName.Trim().ToUpper() == person.FirstName.Trim().ToUpper() && x.LastName.Trim().ToUpper() == person.LastName.Trim().ToUpper()));
+                        Person personFoundInDB = _brilevioDataObject.PersonsList.FirstOrDefault(x => (person.ImportID != 0 && x.ImportID == person.ImportID) || (x.FirstName.Trim().ToUpper() == person.FirstName.Trim().ToUpper() && x.LastName.Trim().ToUpper() == person.LastName.Trim().ToUpper()));
                         if (personFoundInDB != null)
                         {
                             output += " -> Person already exists and will be updated - ID " + personFoundInDB.ID + Environment.NewLine;
@@ -299,8 +299,8 @@ namespace NWS_Desktop.DataConnection
                     // first and last name, trimmed, upper-cased and joined by a dot, equal the
                     // recipient text, also trimmed and upper-cased. For example, first name "Anna"
                     // and last name "Berg" match a recipient of "anna.berg". A row with no ID
-                    // column keeps the number 0.
-                    Person person = a.PersonsList.FirstOrDefault(x => x.ImportID == importID || x.FirstName.Trim().ToUpper() + "." + x.LastName.Trim().ToUpper() == fullName.Trim().ToUpper());
+                    // column keeps the number 0 and is matched by name only.
+                    Person person = a.PersonsList.FirstOrDefault(x => (importID != 0 && x.ImportID == importID) || x.FirstName.Trim().ToUpper() + "." + x.LastName.Trim().ToUpper() == fullName.Trim().ToUpper());
 
                     if (person == null)
                     {
