@@ -90,22 +90,24 @@ namespace NWS_Desktop.DataConnection
                 {
                     if (m_Snapshot.ContainsField(ProgramConstants.COLLECTION_FIELD_INTERNAL_CODE_ID))
                     {
-                        // Only the first field present is checked: an internal code ID, if
-                        // present, decides alone, and the access and version fields are then not
-                        // read even when they also exist.
+                        // Each field present is checked in turn: the first check that stops the
+                        // listener ends the method, otherwise the access and version fields are
+                        // read as well.
                         if (m_Snapshot.GetValue<string>(ProgramConstants.COLLECTION_FIELD_INTERNAL_CODE_ID) != appContext.Settings.AuthenticationKey)
                         {
                             await congregationListener.StopAsync();
+                            return;
                         }
                     }
-                    else if (m_Snapshot.ContainsField(ProgramConstants.COLLECTION_FIELD_ACCESS_UNIVERSAL))
+                    if (m_Snapshot.ContainsField(ProgramConstants.COLLECTION_FIELD_ACCESS_UNIVERSAL))
                     {
                         if (m_Snapshot.GetValue<bool>(ProgramConstants.COLLECTION_FIELD_ACCESS_UNIVERSAL))
                         {
                             await congregationListener.StopAsync();
+                            return;
                         }
                     }
-                    else if (m_Snapshot.ContainsField(ProgramConstants.DATA_TYPE_MAJOR_VERSION))
+                    if (m_Snapshot.ContainsField(ProgramConstants.DATA_TYPE_MAJOR_VERSION))
                     {
                         if (m_Snapshot.GetValue<string>(ProgramConstants.DATA_TYPE_MAJOR_VERSION) != ProgramConstants.MAJOR_VERSION)
                         {
