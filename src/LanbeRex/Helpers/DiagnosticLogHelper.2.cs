@@ -56,11 +56,11 @@ namespace NWS_Desktop.Helpers
                     consumed += lines.Dequeue().Length;
                 }
                 if (lines.Count == 0) return (null, -1);
-                long bytes = lines.Sum(a => (long)a.Length);
+                long bytes = lines.Sum(a => (long)Encoding.UTF8.GetByteCount(a));
                 var frameText = lines.Aggregate(string.Empty, (current, next) => current + next.Trim());
-                // A frame closed by "}," has that last "}," removed before the text is wrapped in
+                // A frame closed by "}," or "};" has that trailing "," or ";" removed before the text is wrapped in
                 // braces to form one object.
-                if (!frameText.EndsWith("}", StringComparison.Ordinal)) frameText = frameText.Remove(frameText.LastIndexOf("},"), 2);
+                if (!frameText.EndsWith("}", StringComparison.Ordinal)) frameText = frameText.Remove(frameText.Length - 1, 1);
                 lines.Clear();
                 consumed += bytes;
                 JObject frame;
@@ -109,7 +109,7 @@ namespace NWS_Desktop.Helpers
                 // Lines that end in neither "}," nor "};" are held until a closing line arrives.
                 if (!line.TrimEnd().EndsWith("},") && !line.TrimEnd().EndsWith("};")) // Line is not complete
                 {
-                    lines.Enqueue(line);
+                    lines.Enqueue(line + "\n");
                     continue;
                 }
 
@@ -347,12 +347,16 @@ namespace NWS_Desktop.Helpers
                 // A new file never counts as contiguous with the previous one.
                 if (file != previousFile) previousOffset = -1; // Reset the comparisons
 
-                // Frames are only seeked to when the file changes or a gap intervenes; otherwise the reader is
-                // already positioned at the frame since the last one, so they stream along the file cheaply.
-                foreach (var events in ReadFrames(file, length, gaps, file != previousFile || offset != previousOffset ? offset : -1))
+                // Each frame is read from its indexed offset, and reading stops once that frame's bytes are consumed.
+                long fileLength = FrameIndex.TryGetValue(file, out var indexed) ? indexed.Item1 : -1;
+                long end = offset + length;
+                long lastStart = offset, lastEnd = offset;
+                foreach (var events in ReadFrames(file, fileLength, gaps, offset, (frameOffset, frameLength, _) => { lastStart = frameOffset; lastEnd = frameOffset + frameLength; }))
                 {
                     cancellationToken.ThrowIfCancellationRequested();
+                    if (lastStart >= end) break;
                     yield return events;
+                    if (lastEnd >= end) break;
                 }
                 previousFile = file;
                 // This is the offset where the next contiguous frame would start, used to decide
