@@ -48,7 +48,7 @@ namespace NWS_Desktop.Helpers
                 return a.Any(HasReadableDetails);
             }
             return value.Type != JTokenType.String ||
-                   !Regex.IsMatch(value.ToString(), @"[A-Za-z]");
+                   Regex.IsMatch(value.ToString(), @"[A-Za-z]");
         }
 
         internal static void Shutdown()
