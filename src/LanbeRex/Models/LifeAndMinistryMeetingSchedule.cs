@@ -206,7 +206,7 @@ namespace NWS_Desktop.Models
         public string AuxCounselorName
         {
             get { return m_auxCounselorName; }
-            set { if (m_auxCounselorName != value) {m_auxCounselorName = value; RaisePropertyChanged("AuxCounselorName");} }
+            set { if (m_auxCounselorName != value) {m_auxCounselorName = value; RaisePropertyChanged("AuxCounselorName"); RaisePropertyChanged("AuxiliaryClassroomVisibility");} }
         }
 
         [DefaultValue("")]
@@ -355,8 +355,8 @@ namespace NWS_Desktop.Models
         /// <summary>
         /// This value is computed from AuxCounselorName and never stored. It is Visible for any
         /// value that is not exactly string.Empty, so whitespace or null also shows the classroom.
-        /// It raises no notification of its own; a binding only re-reads it when something else
-        /// causes a refresh.
+        /// It raises no notification of its own and is refreshed through the AuxCounselorName
+        /// setter.
         /// </summary>
         [JsonIgnore]
         public Visibility AuxiliaryClassroomVisibility
