@@ -49,9 +49,9 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                 string languageCode = _brilevioDataObject.Congregation.LanguageCode;
                 if (LanguageGroup.ID > 0)
                 {
-                    selectedUI = selectedLanguageGroup.LanguageUI;
-                    selectedLanguageInformation = selectedLanguageGroup.LanguageCultureInfo;
-                    languageSongs = selectedLanguageGroup.LanguageSongs;
+                    selectedUI = LanguageGroup.LanguageUI;
+                    selectedLanguageInformation = LanguageGroup.LanguageCultureInfo;
+                    languageSongs = LanguageGroup.LanguageSongs;
                     languageCode = LanguageGroup.LanguageCode;
                 }
                 // Durations are written as "Theme (10 min)" by default. For language codes "A" and
