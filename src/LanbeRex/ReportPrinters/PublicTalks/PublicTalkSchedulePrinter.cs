@@ -62,9 +62,9 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
                 if (LanguageGroup.ID > 0)
                 {
                     //Get LanguageGroup LanguageGroup and outlines
-                    languageUI = selectedLanguageGroup.LanguageUI;
-                    languageCultureInfo = selectedLanguageGroup.LanguageCultureInfo;
-                    languageOutlines = selectedLanguageGroup.LanguageOutlines;
+                    languageUI = LanguageGroup.LanguageUI;
+                    languageCultureInfo = LanguageGroup.LanguageCultureInfo;
+                    languageOutlines = LanguageGroup.LanguageOutlines;
                 }
 
                 //Determine month range names
