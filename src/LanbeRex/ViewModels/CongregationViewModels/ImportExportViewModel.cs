@@ -68,6 +68,7 @@ namespace LanbeRex.ViewModels.CongregationViewModels
                             StartInfo =
                             {
                                 FileName = Path.GetDirectoryName(dlg.FileName),
+                                UseShellExecute = true,
                                 Verb = string.Empty
                             }
                         };
@@ -114,8 +115,9 @@ namespace LanbeRex.ViewModels.CongregationViewModels
                 catch (Exception ex)
                 {
                     // The exception text is added to any earlier log. When the import throws,
-                    // ProcessingImportExport is not reset on this path.
+                    // ProcessingImportExport is reset on this path as well.
                     ImportLog = ImportLog + ex.ToString();
+                    ProcessingImportExport = false;
                 }
 
                 // The log is saved and shown whether the import succeeded or threw.
