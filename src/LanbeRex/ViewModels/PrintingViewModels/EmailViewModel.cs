@@ -173,9 +173,9 @@ namespace LanbeRex.ViewModels.PrintingViewModels
                     }
                     else if (assignment.AssignTo == AssignToTypes.Person && assignment.UserID == personID)
                     {
-                        // The group's schedule is ignored here; the meeting time always follows
-                        // the main congregation's weekend schedule.
-                        meetingDate = HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(assignment.Date, _brilevioDataObject, null);
+                        // The meeting time follows the group's weekend schedule when a group is
+                        // found, else the main congregation's weekend schedule.
+                        meetingDate = HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(assignment.Date, _brilevioDataObject, OtherGroup);
 
                         answer += $"{meetingDate.ToString(_brilevioDataObject.Settings.DateFormat)}{Environment.NewLine}";
                         answer += $"{_brilevioDataObject.GetAssignmentNameLanguage(assignment.Type, OtherGroup)}{Environment.NewLine}";
