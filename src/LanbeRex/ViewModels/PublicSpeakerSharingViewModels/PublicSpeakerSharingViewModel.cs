@@ -206,7 +206,7 @@ namespace LanbeRex.ViewModels.PublicSpeakerSharingViewModels
             // This query is deferred, so it is re-run against AssignmentsList for every week of
             // the loop.
             var assignments =
-                _brilevioDataObject.AssignmentsList.Where(x => x.Type == AssignmentTypes.AwayPublicTalk);
+                _brilevioDataObject.AssignmentsList.Where(x => x.Type == AssignmentTypes.Public);
             //start 6 months back
             var date = HelperMethods.GetNextWeekday(DateTime.Now.Date.AddMonths(-6), DayOfWeek.Saturday);
             while (date <= DateTime.Now.AddMonths(18))
