@@ -371,7 +371,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                 {
                     // Notes live on the weekend's public talk record. With none, reads return ""
                     // and writes are dropped.
-                    var a = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Date.Date == SelectedDisplayWeekendSchedule.Date && x.Type == AssignmentTypes.LocalPublicTalk);
+                    var a = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Date.Date == SelectedDisplayWeekendSchedule.Date && x.Type == AssignmentTypes.LocalPublicTalk && x.LanguageGroupID == SelectedLanguageGroup?.ID);
                     if (a != null) return a.Notes;
                 }
 
@@ -381,7 +381,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             {
                 if (SelectedDisplayWeekendSchedule != null)
                 {
-                    var a = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Date.Date == SelectedDisplayWeekendSchedule.Date && x.Type == AssignmentTypes.LocalPublicTalk);
+                    var a = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Date.Date == SelectedDisplayWeekendSchedule.Date && x.Type == AssignmentTypes.LocalPublicTalk && x.LanguageGroupID == SelectedLanguageGroup?.ID);
                     if (a != null && value != a.Notes)
                     {
                         a.Notes = value;
@@ -998,6 +998,11 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                     // Delete if change
                     _brilevioDataObject.DeleteAssignment(existingAssignment.ID);
                 }
+                else
+                {
+                    SelectedUser = null;
+                    return;
+                }
             }
 
             // Update
@@ -1061,7 +1066,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             // declining aborts.
             var existingSchedule = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Date.Date == SelectedDisplayWeekendSchedule.Date.Date && x.Type == AssignmentTypes.LocalPublicTalk && x.LanguageGroupID == SelectedLanguageGroup?.ID);
 
-            if (existingSchedule != null)
+            if (existingSchedule != null && SelectedDisplayWeekendSchedule.Date.Date >= DateTime.Now.Date)
             {
                 var ok = new CustomQuestionMediumView(_brilevioDataObject.ProgramUI.PublicSpeakerSharingAlreadyScheduledPublicTalkWillRemove, _brilevioDataObject.ProgramUI.AreYouSure, "")
                 {
@@ -1184,10 +1189,10 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             var startDate = PublicTalkIncomingSchedule.FirstOrDefault().Date;
             var lastDate = PublicTalkIncomingSchedule.LastOrDefault().Date;
 
-            // Every Saturday from the first row up to, but not including, the last one is offered.
+            // Every Saturday from the first row up to and including the last one is offered.
             // This includes Saturdays the schedule hides for lack of a meeting record. Four rows a
-            // week apart give three choices.
-            for (DateTime date = startDate; date < lastDate; date = date.AddDays(7))
+            // week apart give four choices.
+            for (DateTime date = startDate; date <= lastDate; date = date.AddDays(7))
             {
                 var item = HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(date, _brilevioDataObject);
                 SwapDatesDisplay.Add(item.ToString(_brilevioDataObject.Settings.ShortDateFormat));
@@ -1195,7 +1200,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             }
 
             // IndexOf gives -1 when the date is absent. When the selected row is the last one,
-            // neither its date nor the following Saturday is in swapDates.
+            // the following Saturday is not in swapDates.
             SelectedSwapFromDateIndex = swapDates.IndexOf(SelectedDisplayWeekendSchedule.Date);
             SelectedSwapToDateIndex = swapDates.IndexOf(SelectedDisplayWeekendSchedule.Date.AddDays(7));
 
@@ -1213,7 +1218,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                     DataContext = this
                 }.ShowDialog();
 
-                if (ok == true)
+                if (ok == true && SelectedSwapFromDateIndex >= 0 && SelectedSwapToDateIndex >= 0)
                 {
                     var fromAssignment = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Date.Date == swapDates[SelectedSwapFromDateIndex].Date && x.Type == AssignmentTypes.LocalPublicTalk && x.LanguageGroupID == SelectedLanguageGroup?.ID);
                     var toAssignment = _brilevioDataObject.AssignmentsList.FirstOrDefault(x => x.Date.Date == swapDates[SelectedSwapToDateIndex].Date && x.Type == AssignmentTypes.LocalPublicTalk && x.LanguageGroupID == SelectedLanguageGroup?.ID);
