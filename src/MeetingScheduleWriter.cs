@@ -155,9 +155,9 @@ internal sealed class MeetingScheduleWriter
                         line = sList[i].DateAndTime.ToString(driver.Settings.TimeFormat);
                         string groupString = string.Empty;
 
-                        // A null FieldServiceGroupIDs list gets past the check above and then
-                        // fails here.
-                        foreach (int id in sList[i].FieldServiceGroupIDs)
+                        // A null FieldServiceGroupIDs list gets past the check above and is
+                        // treated as empty here.
+                        foreach (int id in sList[i].FieldServiceGroupIDs ?? Enumerable.Empty<int>())
                         {
                             var name = driver.GetFieldServiceGroupName(id);
 
