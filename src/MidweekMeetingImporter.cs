@@ -32,7 +32,13 @@ internal static class MidweekMeetingImporter
 
         // The file name must have at least three underscore-separated parts; the third is read as
         // the publication month in yyyyMM form, e.g. "x_y_202405" gives May 2024.
-        var publicationMonthText = Path.GetFileNameWithoutExtension(wbzPath).Split('_')[2];
+        var fileNameParts = Path.GetFileNameWithoutExtension(wbzPath).Split('_');
+        if (fileNameParts.Length < 3)
+        {
+            resultsText += "The .wbz file name does not contain a publication month!" + Environment.NewLine;
+            return (resultsText, new List<MidweekMeetingData>());
+        }
+        var publicationMonthText = fileNameParts[2];
         // A failed parse is ignored and leaves publicationMonth as DateTime.MinValue, so the month
         // filter later picks the earliest English meetings instead of failing here.
         DateTime.TryParseExact(publicationMonthText, "yyyyMM", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime publicationMonth);
