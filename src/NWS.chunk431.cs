@@ -159,7 +159,7 @@ internal static partial class ExpiryRecordUpdater
 				List<WitnessingSlot> list = a.PublicWitnessingLocationsList.SelectMany<NWS_Desktop.Models.PublicWitnessingLocation, WitnessingSlot>((NWS_Desktop.Models.PublicWitnessingLocation id) => id.PublicWitnessingShifts).ToList<WitnessingSlot>();
 				// Each pass runs as orphan or range removal first, then duplicate removal, so
 				// duplicates are judged only among reservations that survived the earlier checks.
-				foreach (NWS_Desktop.Models.PublicWitnessingReservation current in a.PublicWitnessingReservationsList)
+				foreach (NWS_Desktop.Models.PublicWitnessingReservation current in a.PublicWitnessingReservationsList.ToList<NWS_Desktop.Models.PublicWitnessingReservation>())
 				{
 					PublicWitnessingFilterContext filter = new PublicWitnessingFilterContext();
 					filter.Reservation = current;
