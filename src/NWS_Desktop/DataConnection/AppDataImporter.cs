@@ -281,7 +281,7 @@ namespace NWS_Desktop.DataConnection
                 if (awayPeriodLocal != null)
                 {
                     // A deleted flag removes only a matching local period. When nothing matches,
-                    // the else branch below adds a new one.
+                    // nothing is added.
                     if (awayPeriod.Deleted)
                         nwsDataObject.DeleteAwayPeriod(awayPeriodLocal.ID);
                     else
@@ -294,7 +294,7 @@ namespace NWS_Desktop.DataConnection
                         awayPeriodLocal.ToDate = awayPeriod.ToDate;
                     }
                 }
-                else
+                else if (!awayPeriod.Deleted)
                 {
                     // Add New
                     awayPeriodLocal = new AwayPeriod { ID = useImportedID && awayPeriod.ID > 0 ? awayPeriod.ID : nwsDataObject.AwayPeriodsNextID(), PersonID = personID, FromDate = awayPeriod.FromDate, ToDate = awayPeriod.ToDate };
@@ -358,7 +358,7 @@ namespace NWS_Desktop.DataConnection
                         Date = saturdayDate,
                         Type = AssignmentTypes.Hospitality,
                         AssignTo = AssignToTypes.Person,
-                        UserID = hospitalityRequest.PersonID,
+                        UserID = person.ID,
                         LanguageGroupID = hospitalityRequest.LanguageGroupID
                     };
                     nwsDataObject.AddUpdateAssignment(assignment, false);
