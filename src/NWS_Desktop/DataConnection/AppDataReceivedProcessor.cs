@@ -282,7 +282,7 @@ namespace NWS_Desktop.DataConnection
                         Status = 0,
                         NotesFromPublisher = _nwsDataObject.ProgramUI.NewFromPublisher,
                         PersonID = appDataToReceive.PersonID,
-                        Number = message.Trim(),
+                        Number = number.Trim(),
                         Street = street.Trim(),
                         
                         Suburb = suburb.Trim(),
