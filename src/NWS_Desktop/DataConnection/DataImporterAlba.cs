@@ -196,7 +196,8 @@ namespace NWS_Desktop.DataConnection
                                 var newLanguage = new NWS_Desktop.Models.Language()
                                 {
                                     ID = HelperMethods.GetNextID(_nwsDataObject.TerritoryAddressLanguages.Select(a => a.ID)),
-                                    Name = "LANG CODE: " + _nwsDataObject.ProgramUI.Language + " = "
+                                    Name = "LANG CODE: " + _nwsDataObject.ProgramUI.Language + " = " + _language,
+                                    EnglishName = _language
                                 };
 
                                 _nwsDataObject.CongregationTerritory.AddLanguage(newLanguage);
