@@ -33,7 +33,7 @@ namespace NWS_Desktop.DataConnection
                     string partType = "";
                     if (HelperMethods.HasProperty(record, "parttype")) partType = record.parttype;
                     int school = 1; //default selection of school.
-                    if (HelperMethods.HasProperty(record, "school")) int.TryParse(record.school, out school);
+                    if (HelperMethods.HasProperty(record, "school") && !int.TryParse(record.school, out school)) school = 1;
                     int languageGroupID = -2; //default selection of "show all".
                     // A failed TryParse sets the id to 0, so an unreadable value also ends up as
                     // "show all" via the next line.
