@@ -4,6 +4,7 @@ using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -296,8 +297,8 @@ namespace NWS_Desktop.DataConnection
                             string[] latlon = pointElement.Value.Split(',');
                             if (latlon.Length > 1)
                             {
-                                double.TryParse(latlon[1], out lat);
-                                double.TryParse(latlon[0], out lon);
+                                double.TryParse(latlon[1], NumberStyles.Float, CultureInfo.InvariantCulture, out lat);
+                                double.TryParse(latlon[0], NumberStyles.Float, CultureInfo.InvariantCulture, out lon);
                             }
                         }
                     }
