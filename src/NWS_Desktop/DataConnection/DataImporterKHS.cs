@@ -185,7 +185,7 @@ namespace NWS_Desktop.DataConnection
                         // the error.
                         foreach (Person publicSpeaker in _nwsDataObject.PublicSpeakersList.Where(x => x.CongregationID == existingPublicSpeakerCongregation.ID))
                         {
-                            if (!speaker_congregation.speakers.Any(x => x.firstname.Trim().ToUpper() == publicSpeaker.FirstName.Trim().ToUpper() && x.lastname.Trim().ToUpper() == publicSpeaker.LastName.Trim().ToUpper()))
+                            if (!root.neigboring_congregations.SelectMany(c => c.speakers).Any(x => x.firstname.Trim().ToUpper() == publicSpeaker.FirstName.Trim().ToUpper() && x.lastname.Trim().ToUpper() == publicSpeaker.LastName.Trim().ToUpper()))
                             {
                                 message += " - Deleting Public Speaker. Not found in Import file. Name: " + publicSpeaker.FirstName + " " + publicSpeaker.LastName + Environment.NewLine;
                                 _nwsDataObject.DeletePublicSpeaker(publicSpeaker.ID);
