@@ -134,11 +134,8 @@ namespace NWS_Desktop.DataConnection
                             existingPerson.Email = item.Email;
                             existingPerson.DOB = item.DOB;
                             existingPerson.DateOfBaptism = item.DateOfBaptism;
-                            existingPerson.DateOfFirstMonth = item.DateOfFirstMonth;
                             existingPerson.Gender = item.Gender;
                             existingPerson.Privilege = item.Privilege;
-                            existingPerson.PioneerStatus = item.PioneerStatus;
-                            existingPerson.Anointed = item.Anointed;
                             personID = existingPerson.ID;
                         }
                         else
