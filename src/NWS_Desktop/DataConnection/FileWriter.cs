@@ -225,10 +225,6 @@ namespace NWS_Desktop.DataConnection
                 if (!Directory.Exists(langFolder))
                     Directory.CreateDirectory(langFolder);
 
-                // Remove existing files for a clean write
-                foreach (var oldFile in Directory.GetFiles(langFolder, "*.json"))
-                    File.Delete(oldFile);
-
                 // Establish the window start (first Monday from the 1st of the month, 9 months ago)
                 var windowStart = HelperMethods.GetNextWeekday(
                     new DateTime(DateTime.Now.AddMonths(-9).Year, DateTime.Now.AddMonths(-9).Month, 1),
@@ -240,8 +236,8 @@ namespace NWS_Desktop.DataConnection
                     .Where(a => a.Date >= windowStart)
                     .OrderBy(a => a.Date).GroupBy(a => a.Date.Date).Select(a => a.Last()).ToList();
 
-                // When no meetings fall inside the window, nothing is written, and the folder
-                // stays empty because the old files are already gone.
+                // When no meetings fall inside the window, nothing is written, and the existing
+                // files are left in place.
                 if (localMeetings.Count == 0)
                     return;
 
@@ -260,9 +256,15 @@ namespace NWS_Desktop.DataConnection
                     DefaultValueHandling = DefaultValueHandling.Include
                 });
                 File.WriteAllText(filePath, json);
+
+                // Remove the other existing files once the new one is written
+                foreach (var oldFile in Directory.GetFiles(langFolder, "*.json"))
+                    if (!string.Equals(oldFile, filePath, StringComparison.OrdinalIgnoreCase))
+                        File.Delete(oldFile);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                DiagnosticLogger.WriteErrorLog(ex.ToString(), ex, nameof(WriteMeetings), false);
             }
         }
 
