@@ -79,12 +79,10 @@ namespace NWS_Desktop.DataConnection
 
             var accounts = await ClientApp.GetAccountsAsync().ConfigureAwait(false);
 
-            // Prefers the cached account whose username matches the address, ignoring case; with
-            // no match it falls back to the first cached account, which can belong to a different
-            // user.
+            // Uses only the cached account whose username matches the address, ignoring case; with
+            // no match no token is returned.
             var account =
-                accounts.FirstOrDefault(a => a.Username != null && a.Username.Equals(emailAddress, StringComparison.OrdinalIgnoreCase))
-                ?? accounts.FirstOrDefault();
+                accounts.FirstOrDefault(a => a.Username != null && a.Username.Equals(emailAddress, StringComparison.OrdinalIgnoreCase));
 
             if (account == null)
             {
