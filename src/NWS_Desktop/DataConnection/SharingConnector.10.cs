@@ -26,10 +26,10 @@ namespace NWS_Desktop.DataConnection
 
             try
             {
-                // ToDictionary throws on a duplicate ID, unlike the field service locations
-                // version, which keeps the first entry per ID. The exception is caught below, so
-                // nothing for this list is merged or uploaded.
-                var localDataDictionary = _nwsDataObject.Duties.ToDictionary(x => x.ID.ToString(), x => x as Object);
+                // Keeps the first entry for each ID so ToDictionary cannot throw on duplicates,
+                // as in the field service locations version.
+                var localDataDictionary = _nwsDataObject.Duties.GroupBy(p => p.ID)
+                                        .Select(g => g.First()).ToDictionary(x => x.ID.ToString(), x => x as Object);
 
                 var firebaseDataSnapshot = await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_DUTIES).GetSnapshotAsync();
                 (sharingLog, syncErrorMessage, var newDataList, var updatedDataList) = SyncSpecificSharedDataList(firebaseDataSnapshot, localDataDictionary);
@@ -178,9 +178,10 @@ namespace NWS_Desktop.DataConnection
 
             try
             {
-                // As with duties, a duplicate ID makes ToDictionary throw, and the catch below
-                // returns the error.
-                var localDataDictionary = _nwsDataObject.FieldServiceMeetings.ToDictionary(x => x.ID.ToString(), x => x as Object);
+                // As with duties, the first entry for each ID is kept so ToDictionary cannot throw
+                // on duplicates.
+                var localDataDictionary = _nwsDataObject.FieldServiceMeetings.GroupBy(p => p.ID)
+                                        .Select(g => g.First()).ToDictionary(x => x.ID.ToString(), x => x as Object);
 
                 var firebaseDataSnapshot = await _sharedDataCollectionReference.Document(ProgramConstants.CONGREGATION_SHARING_FIELD_SERVICE_MEETINGS).GetSnapshotAsync();
 
