@@ -59,7 +59,7 @@ namespace NWS_Desktop.DataConnection
 
                     // The upload runs only when serverAdditionsList is non-empty and the user has
                     // edit access. Otherwise the local timestamp is set to the server's.
-                    if (serverAdditionsList.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, SharedDataTypes.TerritoryAddress1))
+                    if (serverAdditionsList.Count > 0 && CongregationSharingHelpers.HasEditUserAccessToThisSharedData(_nwsDataObject, SharedDataTypes.TerritoryAddress3))
                     {
                         // The new timestamp goes into the local data and timestampsUpdated before
                         // encryption, so both hold it even when encryption fails.
