@@ -529,6 +529,11 @@ namespace NWS_Desktop.DataConnection
                 {
                     // Remove all shared data
                     await RemoveSharedData(_nwsDataObject.Congregation.ID, true, true, true);
+
+                    if (SharingStatus != SharingStatusTypes.Connected)
+                    {
+                        return;
+                    }
                     
                     // Hash ID
                     var congregationIDHash = _nwsDataObject.Congregation.ID.GetCongregationIDHash();
