@@ -183,6 +183,12 @@ namespace NWS_Desktop.DataConnection
                     _responseToken = response.token;
                     db = CreateFirestoreDbWithToken(token: _responseToken, firebaseApiKey: sharingServer.API, firebaseProjectId: sharingServer.ServerName);
 
+                    if (db == null && status == SharingStatusTypes.Connected)
+                    {
+                        // CreateFirestoreDbWithToken has already set the error status.
+                        return;
+                    }
+
                     if (db != null && status == SharingStatusTypes.Connected)
                     {
                         _congregationDocumentReference = db.Collection("c1").Document(congregationIDHash);
@@ -198,6 +204,11 @@ namespace NWS_Desktop.DataConnection
                         // Mark our expiry date.
                         _ = UpdateCongregationExpiryDateAsync();
                     }
+                }
+                else if (status == SharingStatusTypes.Connected)
+                {
+                    status = SharingStatusTypes.ConnectionError;
+                    ErrorMessage += "No token returned.";
                 }
 
                 // Non-AUTHENTICATED results that carry a token still open db, but the document
