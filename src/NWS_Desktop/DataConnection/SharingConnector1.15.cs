@@ -170,10 +170,10 @@ namespace NWS_Desktop.DataConnection
                         }
 
                         // Only reports the user may access are published. The pending set is
-                        // rebuilt from the merged records plus the accessible local reports, so
-                        // the change log compares against that subset.
+                        // rebuilt from the accessible merged records plus the accessible local
+                        // reports, so the change log compares against that subset.
                         items = items.OfType<PublisherReport>().Where(r => IsAccessible(r)).Cast<IExpiringItem>().ToList();
-                        pendingItems = new Dictionary<string, IExpiringItem>(itemsByName);
+                        pendingItems = itemsByName.Where(kvp => kvp.Value is PublisherReport r && IsAccessible(r)).ToDictionary(kvp => kvp.Key, kvp => kvp.Value);
 
                         foreach (PublisherReport report in appContext.PublisherReports.Where(r => IsAccessibleReport(r)))
                         {
