@@ -75,10 +75,10 @@ namespace NWS_Desktop.DataConnection
             }
             finally
             {
-                // Even after a failure, listeners whose task is still running are dropped from
-                // every collection. Finished ones stay keyed in listenerTasks.
+                // Even after a failure, listeners whose task has finished are dropped from
+                // every collection. Still-running ones stay tracked so they can be stopped later.
                 foreach (var stoppedListener in listenerTasks.Keys
-                    .Where(listener => !listener.ListenerTask.IsCompleted)
+                    .Where(listener => listener.ListenerTask.IsCompleted)
                     .ToList())
                 {
                     listenerTasks.Remove(stoppedListener);
