@@ -160,10 +160,10 @@ namespace NWS_Desktop.DataConnection
                 }
                 foreach (var dataType in dirtyTypes)
                 {
-                    // The local timestamp moved past the server time while the write ran. The
-                    // stored timestamp is kept and the reconnect counter is set to 1 instead of
+                    // The local timestamp moved past the publication cutoff while the write ran.
+                    // The stored timestamp is kept and the reconnect counter is set to 1 instead of
                     // marking the type as published.
-                    if (AccessRules.GetDataTimestamp(dataType, appContext) > ServerTimestamp(true))
+                    if (AccessRules.GetDataTimestamp(dataType, appContext) > publicationCutoff)
                     {
                         DiagnosticLogHelper.Write(DiagnosticLogHelper.LogEventKind.Skipped,
                             StringResolver.GetString(-280766994),
