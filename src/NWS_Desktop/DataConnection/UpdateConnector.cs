@@ -119,7 +119,7 @@ namespace NWS_Desktop.DataConnection
             Updating = true;
             await Task.Run(() =>
             {
-                ProcessRefreshMeetingData();
+                return ProcessRefreshMeetingData();
             });
             Updating = false;
         }
@@ -141,7 +141,7 @@ namespace NWS_Desktop.DataConnection
                 {
                     SetLatestAppVersion(onlineDataVersions);
                     CheckForProgramUpdates(onlineDataVersions);
-                    CheckAndUpdateMeetingData(onlineDataVersions);
+                    await CheckAndUpdateMeetingData(onlineDataVersions);
                 }
                 else
                 {
@@ -157,10 +157,10 @@ namespace NWS_Desktop.DataConnection
         }
 
         /// <summary>
-        /// This is async void and Task.Run is given no Task to await. Updating is therefore reset
-        /// to false as soon as the first await yields, before the download has finished.
+        /// Task.Run awaits the returned Task, so Updating stays true until the download and
+        /// install have finished.
         /// </summary>
-        private async void ProcessRefreshMeetingData()
+        private async Task ProcessRefreshMeetingData()
         {
             MeetingDataUpdateStatus = _nwsDataObject.ProgramUI.RefreshingMeetingData;
             // Clearing the stored version makes the comparison in CheckAndUpdateMeetingData always
@@ -173,7 +173,7 @@ namespace NWS_Desktop.DataConnection
             {
                 if (onlineDataVersions != null)
                 {
-                    CheckAndUpdateMeetingData(onlineDataVersions);
+                    await CheckAndUpdateMeetingData(onlineDataVersions);
                 }
                 else
                 {
@@ -304,10 +304,10 @@ namespace NWS_Desktop.DataConnection
         }
 
         /// <summary>
-        /// This is async void, so ProcessCheckForUpdates returns without waiting for the install.
+        /// Callers await the returned Task, so they wait for the install to finish.
         /// The catch below only sees exceptions thrown on this method's own continuation.
         /// </summary>
-        private async void CheckAndUpdateMeetingData(Dictionary<string, string> onlineDataVersions)
+        private async Task CheckAndUpdateMeetingData(Dictionary<string, string> onlineDataVersions)
         {
             try
             {
@@ -492,8 +492,8 @@ namespace NWS_Desktop.DataConnection
         private void ExtractToDirectory(string sourceArchiveFileName,
                                         string destinationDirectoryName)
         {
-            // Every failure is logged and then swallowed, so the caller still deletes the zip and
-            // records the new MeetingVersion even when the extraction was incomplete.
+            // Every failure is logged and then rethrown, so the caller does not record the new
+            // MeetingVersion when the extraction was incomplete.
             try
             {
                 string destinationRoot = Path.GetFullPath(destinationDirectoryName);
@@ -536,6 +536,7 @@ namespace NWS_Desktop.DataConnection
             catch (Exception ex)
             {
                 LogWriter.WriteErrorLog(ex.ToString());
+                throw;
             }
         }
 
