@@ -463,7 +463,7 @@ namespace NWS_Desktop.Helpers
                 || model == "Person" && (name == "PhoneData" || name == "DecryptedPhone")
                 || model == "PhoneCredential" && name == "DecryptedPhone"
                 || model == "Settings" && name == "GmailPassword"
-                || Regex.IsMatch(Regex.Replace($"{name} {label}", "([a-z])([A-Z])", string.Empty),
+                || Regex.IsMatch(Regex.Replace($"{name} {label}", "([a-z])([A-Z])", "$1 $2"),
                     @"password|secret|token|credential|encryption|encrypted with password|decrypted|private key", RegexOptions.IgnoreCase);
         }
 
