@@ -40,7 +40,7 @@ namespace NWS_Desktop.Helpers
                 addrObj = GIResults.Item3;
             }
 
-            if (context.Settings.SelectedGeocodingProviderIndex == 1 || !String.IsNullOrWhiteSpace(latitude))
+            if (context.Settings.SelectedGeocodingProviderIndex == 1 || String.IsNullOrWhiteSpace(latitude))
             {
                 var GIResults = await GetLocation(lat, lon, context);
                 latitude = GIResults.Item1;
