@@ -15,9 +15,8 @@ namespace NWS_Desktop.Helpers
         {
             ThinkGeo.Core.PointShape pointShape = null;
             string address = Query.Congregation.KingdomHallAddress;
-            // Address parts are concatenated without URL encoding, so commas and spaces go into
-            // the query as they stand.
-            string requestUrl = "https://geocoding.example/lookup?address=" + address + ", " + Name + ", " + Query.Congregation.CountryCode + "&key=YOUR_API_KEY";
+            // Address parts are concatenated and then URL encoded as a single query value.
+            string requestUrl = "https://geocoding.example/lookup?address=" + Uri.EscapeDataString(address + ", " + Name + ", " + Query.Congregation.CountryCode) + "&key=YOUR_API_KEY";
             try
             {
                 string response = await new System.Net.WebClient { Encoding = System.Text.Encoding.UTF8 }.DownloadStringTaskAsync(requestUrl);
