@@ -39,7 +39,7 @@ namespace NWS_Desktop.Helpers
             {
                 var downloadTask = await new WebClient {Encoding = Encoding.UTF8}.DownloadStringTaskAsync(url);
 
-                // geocodejson puts the address fields under features[0].properties; if the array
+                // geocodejson puts the address fields under features[0].properties.geocoding; if the array
                 // is empty, the indexing throws and is reported through the general error branch.
                 dynamic feature = JsonConvert.DeserializeObject(downloadTask);
                 
@@ -53,40 +53,40 @@ namespace NWS_Desktop.Helpers
                     
                 };
                 
-                if (feature["features"][0]["properties"] != null)
+                if (feature["features"][0]["properties"] != null && feature["features"][0]["properties"]["geocoding"] != null)
                 {
-                    if (!string.IsNullOrWhiteSpace((string) feature["features"][0]["properties"].housenumber))
+                    if (!string.IsNullOrWhiteSpace((string) feature["features"][0]["properties"]["geocoding"].housenumber))
                     {
-                        address.Number = (string) feature["features"][0]["properties"].housenumber;
+                        address.Number = (string) feature["features"][0]["properties"]["geocoding"].housenumber;
                     }
                     
-                    if (!string.IsNullOrWhiteSpace((string) feature["features"][0]["properties"].street))
+                    if (!string.IsNullOrWhiteSpace((string) feature["features"][0]["properties"]["geocoding"].street))
                     {
-                        address.Street = (string) feature["features"][0]["properties"].street;
+                        address.Street = (string) feature["features"][0]["properties"]["geocoding"].street;
                     }
                     
                     // district is preferred for the suburb; locality is used only when district is
                     // blank.
-                    if (!string.IsNullOrWhiteSpace((string) feature["features"][0]["properties"].district))
+                    if (!string.IsNullOrWhiteSpace((string) feature["features"][0]["properties"]["geocoding"].district))
                     {
-                        address.Suburb = (string) feature["features"][0]["properties"].district;
+                        address.Suburb = (string) feature["features"][0]["properties"]["geocoding"].district;
                     }
                     else
                     {
-                        if (!string.IsNullOrWhiteSpace((string) feature["features"][0]["properties"].locality))
+                        if (!string.IsNullOrWhiteSpace((string) feature["features"][0]["properties"]["geocoding"].locality))
                         {
-                            address.Suburb = (string) feature["features"][0]["properties"].locality;
+                            address.Suburb = (string) feature["features"][0]["properties"]["geocoding"].locality;
                         }
                     }
                     
-                    if (!string.IsNullOrWhiteSpace((string) feature["features"][0]["properties"].state))
+                    if (!string.IsNullOrWhiteSpace((string) feature["features"][0]["properties"]["geocoding"].state))
                     {
-                        address.State = (string) feature["features"][0]["properties"].state;
+                        address.State = (string) feature["features"][0]["properties"]["geocoding"].state;
                     }
                     
-                    if (!string.IsNullOrWhiteSpace((string) feature["features"][0]["properties"].postcode))
+                    if (!string.IsNullOrWhiteSpace((string) feature["features"][0]["properties"]["geocoding"].postcode))
                     {
-                        address.PostalCode = (string) feature["features"][0]["properties"].postcode;
+                        address.PostalCode = (string) feature["features"][0]["properties"]["geocoding"].postcode;
                     }
                 }
 
