@@ -116,7 +116,7 @@ namespace NWS_Desktop.Helpers
             if (result == DateTime.MinValue)
             {
                 // English (United States) 
-                DateTime.TryParseExact(shortDateTime, @"M/d/yyyy HH/mm/ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out result);
+                DateTime.TryParseExact(shortDateTime, @"M/d/yyyy HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out result);
             }
             if (result == DateTime.MinValue)
             {
