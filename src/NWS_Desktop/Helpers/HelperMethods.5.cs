@@ -688,7 +688,7 @@ namespace NWS_Desktop.Helpers
                 {
                     // "hh" is a 12-hour clock. When UserTimeFormat is 1, no AM/PM marker is added
                     // after it.
-                    text = text + " " + (Report.Settings.UserTimeFormat == 1 ? dateTime.Value.ToString("hh:mm") : dateTime.Value.ToString("hh:mm") + Report.ProgramUI.AM);
+                    text = text + " " + (Report.Settings.UserTimeFormat == 1 ? dateTime.Value.ToString("hh:mm") : dateTime.Value.ToString("hh:mm") + (dateTime.Value.Hour < 12 ? Report.ProgramUI.AM : Report.ProgramUI.PM));
                 }
                 else if (timeFormat == 2)
                 {
