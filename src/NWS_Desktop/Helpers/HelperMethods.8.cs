@@ -165,8 +165,8 @@ namespace NWS_Desktop.Helpers
                 server = StringResolver.GetString(-280816570);
             }
 
-            // The address is put into the query text as given, without encoding.
-            var url = StringResolver.GetString(-280816568) + server + StringResolver.GetString(-280816551) + key + StringResolver.GetString(-280815740) + address + StringResolver.GetString(-280815730) + viewModel.Congregation.CountryCode + StringResolver.GetString(-280815643);
+            // The address is encoded before it is put into the query text.
+            var url = StringResolver.GetString(-280816568) + server + StringResolver.GetString(-280816551) + key + StringResolver.GetString(-280815740) + Uri.EscapeDataString(address ?? string.Empty) + StringResolver.GetString(-280815730) + viewModel.Congregation.CountryCode + StringResolver.GetString(-280815643);
 
             try
             {
