@@ -61,30 +61,30 @@ namespace NWS_Desktop.Helpers
                 if (json["results"] != null)
                 {
                     // Missing or whitespace fields leave the property unset rather than blank.
-                    if (!string.IsNullOrWhiteSpace((string)json["results"].house_number))
+                    if (!string.IsNullOrWhiteSpace((string)json["results"][0].components.house_number))
                     {
-                        outputAddress.Number = (string)json["results"].house_number;
+                        outputAddress.Number = (string)json["results"][0].components.house_number;
                     }
-                    if (!string.IsNullOrWhiteSpace((string)json["results"].road))
+                    if (!string.IsNullOrWhiteSpace((string)json["results"][0].components.road))
                     {
-                        outputAddress.Street = (string)json["results"].road;
+                        outputAddress.Street = (string)json["results"][0].components.road;
                     }
                     // Town is used only when no suburb is given.
-                    if (!string.IsNullOrWhiteSpace((string)json["results"].suburb))
+                    if (!string.IsNullOrWhiteSpace((string)json["results"][0].components.suburb))
                     {
-                        outputAddress.Suburb = (string)json["results"].suburb;
+                        outputAddress.Suburb = (string)json["results"][0].components.suburb;
                     }
-                    else if (!string.IsNullOrWhiteSpace((string)json["results"].town))
+                    else if (!string.IsNullOrWhiteSpace((string)json["results"][0].components.town))
                     {
-                        outputAddress.Suburb = (string)json["results"].town;
+                        outputAddress.Suburb = (string)json["results"][0].components.town;
                     }
-                    if (!string.IsNullOrWhiteSpace((string)json["results"].state))
+                    if (!string.IsNullOrWhiteSpace((string)json["results"][0].components.state))
                     {
-                        outputAddress.State = (string)json["results"].state;
+                        outputAddress.State = (string)json["results"][0].components.state;
                     }
-                    if (!string.IsNullOrWhiteSpace((string)json["results"].postcode))
+                    if (!string.IsNullOrWhiteSpace((string)json["results"][0].components.postcode))
                     {
-                        outputAddress.PostalCode = (string)json["results"].postcode;
+                        outputAddress.PostalCode = (string)json["results"][0].components.postcode;
                     }
                 }
 
