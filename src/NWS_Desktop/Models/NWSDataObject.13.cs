@@ -108,7 +108,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
         if (CongregationSchedule.PublicSpeakerSharingEnabled
             && UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit
-            && awayPeriod.ToDate < DateTime.Now)
+            && awayPeriod.ToDate.Date >= DateTime.Now.Date)
         {
             var awayPerson = PersonsListHere.FirstOrDefault(x => x.ID == awayPeriod.PersonID);
 
