@@ -178,7 +178,7 @@ using NWS_Desktop.Models;
 
 				if (person is not null)
 				{
-					if (CongregationApp.AppShowMyContactInformation)
+					if (CongregationApp.AppShowMyEmergencyContacts)
 					{
 						person.SendToApp = true;
 					}
