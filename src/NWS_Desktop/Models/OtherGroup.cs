@@ -1,6 +1,7 @@
 using MicroMvvm;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
+using Newtonsoft.Json.Linq;
 using NWS_Desktop.UI_Objects;
 using System;
 using System.Collections.Generic;
@@ -87,8 +88,7 @@ namespace NWS_Desktop.Models
     /// <summary>
     /// Turns any supported JSON shape into a list of positive person IDs; null or an unknown shape
     /// gives an empty list. Entries that are 0 or negative are dropped, and duplicates are kept.
-    /// This method resets WasLegacyConverted, and so does ConvertCaptainID, so the flag shows only
-    /// the last of the two to run.
+    /// This method resets WasLegacyConverted; ConvertCaptainID, which runs after it, only sets it.
     /// </summary>
     private ObservableCollection<int> ConvertPersonsInGroup(object value)
     {
@@ -163,6 +163,10 @@ namespace NWS_Desktop.Models
           else
           {
             // Other tokens, such as a JValue, are turned into an ID through their ToString text.
+            if (item is JValue && ((JValue)item).Type == JTokenType.String)
+            {
+              WasLegacyConverted = true;
+            }
             int number = ExtractPersonID(item);
             if (number > 0)
             {
@@ -229,7 +233,6 @@ namespace NWS_Desktop.Models
 
     private int ConvertCaptainID(object value)
     {
-      WasLegacyConverted = false;
       if (value == null)
       {
         return 0;
