@@ -243,12 +243,12 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                 // month matches dates from its first day up to, but not including, the first day
                 // of the next month.
                 int PublishersDisfellowshippedCount = _nwsDataObject.PersonsList.Where(x => x.Removed == true && x.DateOfRemoved != null && x.DateOfRemoved.Value.Date >= reportUntilMonth.Date && x.DateOfRemoved.Value.Date < reportUntilMonth.Date.AddMonths(1)).Count();
-                // Unlike the report windows, this lower bound is inclusive, so the "3 month" count
-                // reaches back to the same day three months earlier. For a selected April 1, it
-                // covers Jan 1 to Apr 30, which is four calendar months.
-                int PublishersDisfellowshippedThreeMonth = _nwsDataObject.PersonsList.Where(x => x.Removed == true && x.DateOfRemoved != null && x.DateOfRemoved.Value.Date >= reportUntilMonth.AddMonths(-3).Date && x.DateOfRemoved.Value.Date < reportUntilMonth.Date.AddMonths(1)).Count();
-                int PublishersDisfellowshippedSixMonth = _nwsDataObject.PersonsList.Where(x => x.Removed == true && x.DateOfRemoved != null && x.DateOfRemoved.Value.Date >= reportUntilMonth.AddMonths(-6).Date && x.DateOfRemoved.Value.Date < reportUntilMonth.Date.AddMonths(1)).Count();
-                int PublishersDisfellowshippedTwelveMonth = _nwsDataObject.PersonsList.Where(x => x.Removed == true && x.DateOfRemoved != null && x.DateOfRemoved.Value.Date >= reportUntilMonth.AddMonths(-12).Date && x.DateOfRemoved.Value.Date < reportUntilMonth.Date.AddMonths(1)).Count();
+                // This lower bound is inclusive and starts two months back, so the "3 month" count
+                // covers the selected month and the two before it. For a selected April 1, it
+                // covers Feb 1 to Apr 30, matching the report windows.
+                int PublishersDisfellowshippedThreeMonth = _nwsDataObject.PersonsList.Where(x => x.Removed == true && x.DateOfRemoved != null && x.DateOfRemoved.Value.Date >= reportUntilMonth.AddMonths(-2).Date && x.DateOfRemoved.Value.Date < reportUntilMonth.Date.AddMonths(1)).Count();
+                int PublishersDisfellowshippedSixMonth = _nwsDataObject.PersonsList.Where(x => x.Removed == true && x.DateOfRemoved != null && x.DateOfRemoved.Value.Date >= reportUntilMonth.AddMonths(-5).Date && x.DateOfRemoved.Value.Date < reportUntilMonth.Date.AddMonths(1)).Count();
+                int PublishersDisfellowshippedTwelveMonth = _nwsDataObject.PersonsList.Where(x => x.Removed == true && x.DateOfRemoved != null && x.DateOfRemoved.Value.Date >= reportUntilMonth.AddMonths(-11).Date && x.DateOfRemoved.Value.Date < reportUntilMonth.Date.AddMonths(1)).Count();
 
                 mytable2.Rows[4].Cells[1].Paragraphs[0].Text = PublishersDisfellowshippedCount.ToString();
                 mytable2.Rows[4].Cells[2].Paragraphs[0].Text = PublishersDisfellowshippedThreeMonth.ToString() + "*";
