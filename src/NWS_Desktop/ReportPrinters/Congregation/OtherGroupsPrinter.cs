@@ -216,6 +216,19 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                             }
                         }
                     }
+                    // Third section, first table
+                    else if (_nwsDataObject.OtherGroupsList.Count() <= 20)
+                    {
+                        table = doc.Sections[2].Tables[1] as Table;
+
+                        for (int i = 4; i > (_nwsDataObject.OtherGroupsList.Count() - 16); i--)
+                        {
+                            for (int j = 0; j < table.Rows.Count; j++)
+                            {
+                                table.Rows[j].Cells.RemoveAt(i - 1);
+                            }
+                        }
+                    }
                 }
                 else
                 {
