@@ -46,9 +46,9 @@ namespace NWS_Desktop.ReportPrinters.Congregation
             string langCode = _nwsDataObject.Congregation.LanguageCode;
             if (LanguageGroup.ID > 0)
             {
-                UI = selectedLanguageGroup.LanguageUI;
-                culture = selectedLanguageGroup.LanguageCultureInfo;
-                outlines = selectedLanguageGroup.LanguageOutlines;
+                UI = LanguageGroup.LanguageUI;
+                culture = LanguageGroup.LanguageCultureInfo;
+                outlines = LanguageGroup.LanguageOutlines;
                 langCode = LanguageGroup.LanguageCode;
                 songs = LanguageGroup.LanguageSongs;
             }
@@ -1584,9 +1584,8 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                     Duty gardenCareType2U1Assignment = null;
                     Duty gardenCareType2U2Assignment = null;
                     // GardenCareAssignByPeriod == 0 looks up garden care by the week's date.
-                    // Otherwise it uses the 1st of the month of the first week in the list as
-                    // given, not as sorted, so a list starting on the 17th looks up the 1st of
-                    // that month for every week.
+                    // Otherwise it uses the 1st of the month of each week's date, so a week
+                    // starting on the 17th looks up the 1st of that month.
                     if (_nwsDataObject.CongregationSchedule.GardenCareAssignByPeriod == 0)
                     {
                         gardenCareType1U1Assignment = _nwsDataObject.DutiesList.FirstOrDefault(x => x.Date.Date == week.Date.Date && x.Type == DutyTypes.GardenCareType1U1);
@@ -1596,10 +1595,10 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                     }
                     else
                     {
-                        gardenCareType1U1Assignment = _nwsDataObject.DutiesList.FirstOrDefault(x => x.Date.Date == new DateTime(weeks.First().Date.Year, weeks.First().Date.Month, 1) && x.Type == DutyTypes.GardenCareType1U1);
-                        gardenCareType1U2Assignment = _nwsDataObject.DutiesList.FirstOrDefault(x => x.Date.Date == new DateTime(weeks.First().Date.Year, weeks.First().Date.Month, 1) && x.Type == DutyTypes.GardenCareType1U2);
-                        gardenCareType2U1Assignment = _nwsDataObject.DutiesList.FirstOrDefault(x => x.Date.Date == new DateTime(weeks.First().Date.Year, weeks.First().Date.Month, 1) && x.Type == DutyTypes.GardenCareType2U1);
-                        gardenCareType2U2Assignment = _nwsDataObject.DutiesList.FirstOrDefault(x => x.Date.Date == new DateTime(weeks.First().Date.Year, weeks.First().Date.Month, 1) && x.Type == DutyTypes.GardenCareType2U2);
+                        gardenCareType1U1Assignment = _nwsDataObject.DutiesList.FirstOrDefault(x => x.Date.Date == new DateTime(week.Date.Year, week.Date.Month, 1) && x.Type == DutyTypes.GardenCareType1U1);
+                        gardenCareType1U2Assignment = _nwsDataObject.DutiesList.FirstOrDefault(x => x.Date.Date == new DateTime(week.Date.Year, week.Date.Month, 1) && x.Type == DutyTypes.GardenCareType1U2);
+                        gardenCareType2U1Assignment = _nwsDataObject.DutiesList.FirstOrDefault(x => x.Date.Date == new DateTime(week.Date.Year, week.Date.Month, 1) && x.Type == DutyTypes.GardenCareType2U1);
+                        gardenCareType2U2Assignment = _nwsDataObject.DutiesList.FirstOrDefault(x => x.Date.Date == new DateTime(week.Date.Year, week.Date.Month, 1) && x.Type == DutyTypes.GardenCareType2U2);
                     }
 
                     // Only assignments to a person add an entry to the returned list. Groups and
