@@ -33,9 +33,9 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
             // If a language group other than the congregation is being printed, switch to the values for the language group selected.
             if (LanguageGroup.ID > 0)
             {
-                programUi = selectedLanguageGroup.LanguageUI;
-                _ = selectedLanguageGroup.LanguageCultureInfo;
-                songs = selectedLanguageGroup.LanguageSongs;
+                programUi = LanguageGroup.LanguageUI;
+                _ = LanguageGroup.LanguageCultureInfo;
+                songs = LanguageGroup.LanguageSongs;
             }
             string inGroupStart = " (";
             string inGroupEnd = ")";
