@@ -189,6 +189,12 @@ namespace NWS_Desktop.ReportPrinters.Maintenance
                     {
                         // Reload fresh template for new attachment
                         doc.LoadFromFile(templateFilePath);
+                        style = new ParagraphStyle(doc)
+                        {
+                            Name = "FontStyle"
+                        };
+                        style.CharacterFormat.FontSize = 9;
+                        doc.Styles.Add(style);
                         first = true;
                     }
 
