@@ -160,6 +160,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                     var table = document.Sections[documentSectionNumber].Tables[1] as Table;
                     int rowNumber = 1;
                     string lastFamilyHeadName = "";
+                    Person lastPerson = null;
                     foreach (var person in addedPersons)
                     {
                         _nwsDataObject.WaitingProgressPercent += weight;
@@ -237,7 +238,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                             table.Rows[rowNumber].Cells[1].Paragraphs[0].Text = address;
                             table.Rows[rowNumber].Cells[2].Paragraphs[0].Text = contact;
                         }
-                        else if (groupByFamily && lastFamilyHeadName == name)
+                        else if (groupByFamily && lastFamilyHeadName == name && lastPerson != null && lastPerson.FamilyID == person.FamilyID)
                         {
                             table.Rows[rowNumber].Cells[2].AddParagraph().AppendText(contact);
                         }
@@ -256,6 +257,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                         table.Rows[rowNumber].Cells[2].CellFormat.VerticalAlignment = VerticalAlignment.Top;
 
                         lastFamilyHeadName = name;
+                        lastPerson = person;
                     }
                     
                     if (sendIndividually)
