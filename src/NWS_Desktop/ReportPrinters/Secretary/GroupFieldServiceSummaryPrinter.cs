@@ -119,10 +119,10 @@ namespace NWS_Desktop.ReportPrinters.Secretary
                 // the template text remains.
                 if (numberRegPioneers != 0)
                 {
-                    table.Rows[2].Cells[1].Paragraphs[0].Text = RPHours + " (" + (RPHours / numberRegPioneers).ToString("0.0") + ")";
-                    table.Rows[2].Cells[2].Paragraphs[0].Text = RPHoursThreeMonths.ToString("0") + " (" + (RPHoursThreeMonths / numberRegPioneers).ToString("0.0") + ")";
-                    table.Rows[2].Cells[3].Paragraphs[0].Text = RPHoursSixMonths.ToString("0") + " (" + (RPHoursSixMonths / numberRegPioneers).ToString("0.0") + ")";
-                    table.Rows[2].Cells[4].Paragraphs[0].Text = RPHoursTwelveMonths.ToString("0") + " (" + (RPHoursTwelveMonths / numberRegPioneers).ToString("0.0") + ")";
+                    table.Rows[2].Cells[1].Paragraphs[0].Text = RPHours + " (" + ((float)RPHours / numberRegPioneers).ToString("0.0") + ")";
+                    table.Rows[2].Cells[2].Paragraphs[0].Text = RPHoursThreeMonths.ToString("0") + " (" + ((float)RPHoursThreeMonths / numberRegPioneers).ToString("0.0") + ")";
+                    table.Rows[2].Cells[3].Paragraphs[0].Text = RPHoursSixMonths.ToString("0") + " (" + ((float)RPHoursSixMonths / numberRegPioneers).ToString("0.0") + ")";
+                    table.Rows[2].Cells[4].Paragraphs[0].Text = RPHoursTwelveMonths.ToString("0") + " (" + ((float)RPHoursTwelveMonths / numberRegPioneers).ToString("0.0") + ")";
                 }
 
                 // These use the same "> month-N and <= month" windows and divisors as the hours
