@@ -154,7 +154,7 @@ namespace NWS_Desktop.ReportPrinters.Secretary
                                                  + (serviceYearEndMonth.Month - nowDate.Month) + 1;
 
                     var totalHours = pubRecords.Sum(x => x.Hours) + pubRecords.Sum(x => x.Credit);
-                    var average = totalHours / countOfMonthsUntilNow;
+                    var average = totalHours / Math.Max(countOfMonthsUntilNow, 1);
                     var remainingHours = "";
                     // The goal is 50 hours for each counted month, so a full year gives 600.
                     var goal = countOfMonths * 50;
