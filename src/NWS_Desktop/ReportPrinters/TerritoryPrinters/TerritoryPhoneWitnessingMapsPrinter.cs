@@ -102,11 +102,15 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
 
                     HelperMethods.ReplaceDocumentText(territoriesPhoneWitnessingMapsDocument, "<MAP_NUMBER>", territoryCodeAndName);
 
-                    // An AreaID of 0 leaves the area tag for the regex to strip, printing an empty
+                    // An AreaID of 0 clears the area tag, printing an empty
                     // area.
                     if (territory.AreaID != 0)
                     {
                         HelperMethods.ReplaceDocumentText(territoriesPhoneWitnessingMapsDocument, "<AREA>", _nwsDataObject.GetTerritoryAreaName(territory.AreaID));
+                    }
+                    else
+                    {
+                        HelperMethods.ReplaceDocumentText(territoriesPhoneWitnessingMapsDocument, "<AREA>", "");
                     }
 
                     // Data table
