@@ -509,6 +509,8 @@ namespace NWS_Desktop.ViewModels.CongregationSharingViewModels
                 if (_nwsDataObject.AutomaticBackups.ElementAtOrDefault(SelectedAutomaticBackupIndex) != null)
                 {
                     IsProcessing = true;
+                    try
+                    {
 
                     //unzip file
                     await Task.Run(() => _nwsDataObject.FileReader.ExtractBackupFile(_nwsDataObject.AutomaticBackups.ElementAtOrDefault(SelectedAutomaticBackupIndex).FilePath, true));
@@ -544,6 +546,24 @@ namespace NWS_Desktop.ViewModels.CongregationSharingViewModels
                         Application.Current.Dispatcher.Invoke(delegate
                         {
                             new CustomErrorSmallView("No Shared Persons found in this Automatic Backup", "")
+                            {
+                                Owner = Application.Current.MainWindow,
+                                DataContext = this
+                            }.ShowDialog();
+                        });
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        Application.Current.Dispatcher.Invoke(delegate
+                        {
+                            new CustomErrorSmallView(_nwsDataObject.ProgramUI.FileNotValidSharedPersonsBackup, "")
+                            {
+                                Owner = Application.Current.MainWindow,
+                                DataContext = this
+                            }.ShowDialog();
+
+                            new CustomErrorCrashView("Error RestoreSharedPersonsFromAutomaticBackup() - " + ex.ToString())
                             {
                                 Owner = Application.Current.MainWindow,
                                 DataContext = this
@@ -704,16 +724,16 @@ namespace NWS_Desktop.ViewModels.CongregationSharingViewModels
                     // Cleared before saving so the Save and Reset commands disable at once.
                     UserAccessChanged = false;
 
-                    // From here on the stored person and the editor share the same UserAccess
-                    // object until the selection changes.
-                    SelectedSharedPerson.UserAccess = SelectedUserAccess;
+                    // The stored person gets its own copy, so later edits in the editor stay
+                    // detached until the next save.
+                    SelectedSharedPerson.UserAccess = JsonConvert.DeserializeObject<UserAccess>(JsonConvert.SerializeObject(SelectedUserAccess));
                     _nwsDataObject.UpdateSharedPerson(SelectedSharedPerson);
 
                     if (SelectedSharedPerson != null && SelectedSharedPerson.ID == _nwsDataObject.Settings.SharedPersonID)
                     {
                         // When the edited entry is the current user's own, the new access is also
                         // applied to the running session.
-                        _nwsDataObject.UpdateUserAccess(SelectedUserAccess);
+                        _nwsDataObject.UpdateUserAccess(SelectedSharedPerson.UserAccess);
                     }
 
                     new CustomMessageInformationSmallView(_nwsDataObject.ProgramUI.SavedSuccessfully)
