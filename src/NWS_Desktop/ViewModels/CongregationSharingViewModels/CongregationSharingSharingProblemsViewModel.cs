@@ -70,6 +70,7 @@ namespace NWS_Desktop.ViewModels.CongregationSharingViewModels
             // Opens the log with the program associated with .txt files.
             process.StartInfo.FileName = ProgramConstants.LOGS_FOLDER + "\\Recent Connection Log.txt";
             process.StartInfo.Verb = "";
+            process.StartInfo.UseShellExecute = true;
             try
             {
                 // Failures to start, such as a missing log file, are swallowed, so nothing happens
@@ -116,7 +117,7 @@ namespace NWS_Desktop.ViewModels.CongregationSharingViewModels
             }
         }
 
-        public ICommand PushData => new RelayCommand(PushDataExecute);
+        public ICommand PushData => new RelayCommand(PushDataExecute, CanPullDataExecute);
 
         /// <summary>
         /// Pushing requires edit access, unlike the download, which also allows view access; users
