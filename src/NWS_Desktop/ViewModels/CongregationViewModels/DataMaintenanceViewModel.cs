@@ -456,6 +456,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             foreach (var assignment in _nwsDataObject.AssignmentsList.ToList())
             {
+                if (!_nwsDataObject.AssignmentsList.Any(x => x.ID == assignment.ID)) continue;
+
                 // A local public talk is orphaned only when all four speaker sources are blank or
                 // zero: congregation ID, other congregation name, user ID and visiting speaker
                 // name.
@@ -497,7 +499,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             // Duplicates are matched on calendar date (time ignored), type and
                             // language group. Each pair is visited from both sides, so one pair
                             // can be logged twice.
-                            foreach (var duplicateItem in _nwsDataObject.AssignmentsList.Where(x => x.Date.Date == assignment.Date.Date && x.Type == assignment.Type && x.LanguageGroupID == assignment.LanguageGroupID && x.ID != assignment.ID))
+                            foreach (var duplicateItem in _nwsDataObject.AssignmentsList.Where(x => x.Date.Date == assignment.Date.Date && x.Type == assignment.Type && x.LanguageGroupID == assignment.LanguageGroupID && x.ID != assignment.ID).ToList())
                             {
                                 results += " - Duplicate Assignment found. " + duplicateItem.Date.ToString(_nwsDataObject.Settings.ShortDateFormat) + ", Type: " + duplicateItem.Type.ToString() + Environment.NewLine;
                                 if (fixProblemData)
@@ -512,7 +514,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         // UserID -5 is excluded from the away-talk duplicate match. Otherwise
                         // duplicates require the same date and the same UserID.
-                        foreach (var duplicateItem in _nwsDataObject.AssignmentsList.Where(x => x.Date.Date == assignment.Date.Date && x.Type == AssignmentTypes.AwayPublicTalk && x.UserID != -5 && x.UserID == assignment.UserID && x.ID != assignment.ID))
+                        foreach (var duplicateItem in _nwsDataObject.AssignmentsList.Where(x => x.Date.Date == assignment.Date.Date && x.Type == AssignmentTypes.AwayPublicTalk && x.UserID != -5 && x.UserID == assignment.UserID && x.ID != assignment.ID).ToList())
                         {
                             results += " - Duplicate Away Public Talk Assignment found. " + duplicateItem.Date.ToString(_nwsDataObject.Settings.ShortDateFormat) + ", Person ID: " + assignment.UserID + Environment.NewLine;
                             if (fixProblemData)
