@@ -56,6 +56,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     RaisePropertyChanged(nameof(SelectedOtherGroup));
                     RaisePropertyChanged(nameof(IsOtherGroupSelected));
                     RaisePropertyChanged(nameof(CanEditSelectedOtherGroup));
+                    RaisePropertyChanged(nameof(HasMidweekMeeting));
+                    RaisePropertyChanged(nameof(HasWeekendMeeting));
                     // Clears the member selection first, because a member of the previous group
                     // would not belong to the new one. The refresh then rebuilds the member list.
                     SelectedPersonInGroup = null;
