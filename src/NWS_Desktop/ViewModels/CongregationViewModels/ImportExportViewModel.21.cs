@@ -97,6 +97,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             catch (Exception ex)
             {
+                ProcessingImportExport = false;
                 // The error dialog is marshalled through the dispatcher, so it is always shown on
                 // the UI thread whichever thread reaches the handler.
                 Application.Current.Dispatcher.Invoke(new Action(() =>
