@@ -106,8 +106,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             person.FirstName = row.Value[0];
                             person.LastName = row.Value[1];
                             person.PhoneHome = row.Value[2];
-                            // Column 2 fills both the home phone and the email.
-                            person.Email = row.Value[2];
+                            // Column 2 fills only the home phone; the email is left empty.
+                            person.Email = string.Empty;
 
                             // Privilege values are compared lower-cased; only "bas" maps to branch
                             // overseer and every other value, including empty, maps to circuit
@@ -209,6 +209,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // confirmed; cancelling discards the parsed rows.
                         if (result == true)
                         {
+                            bhde.SaveCongregation(selectedPublicSpeakerCongregation, false);
                             foreach (Person person in congregationSpeakers)
                             {
                                 selectedPublicSpeakerCongregation.AddSpeaker(person);
