@@ -34,6 +34,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Maintenance} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Tasks} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                await BackgroundWindow.CloseAsync();
                 return;
             }
             var xMsg = $"{bhde.ProgramUI.Import} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Maintenance} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Tasks}! {ProgramConstants.MAJOR_VERSION}.{ProgramConstants.MINOR_VERSION}" + Environment.NewLine;
@@ -91,6 +92,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Maintenance} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Assignments} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                await BackgroundWindow.CloseAsync();
                 return;
             }
             var xMsg = $"{bhde.ProgramUI.Import} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Maintenance} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Assignments}: {ProgramConstants.MAJOR_VERSION}.{ProgramConstants.MINOR_VERSION}" + Environment.NewLine;
@@ -172,6 +174,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.MeetingAssignments} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                await BackgroundWindow.CloseAsync();
                 return;
             }
             await BackgroundWindow.CloseAsync();
@@ -233,6 +236,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.MeetingAssignments} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                await BackgroundWindow.CloseAsync();
                 return;
             }
             await BackgroundWindow.CloseAsync();
@@ -271,7 +275,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                                 privilegePioneer = xPerson.PioneerStatus == PioneerStatusTypes.RegularPioneer,
                                 privilegePioneerSpecial = xPerson.PioneerStatus == PioneerStatusTypes.SpecialPioneer,
-                                privilegeFieldMissionary = xPerson.PioneerStatus == PioneerStatusTypes.SpecialPioneer,
+                                privilegeFieldMissionary = xPerson.PioneerStatus == PioneerStatusTypes.FieldMissionary,
                                 moved = xPerson.Moved,
                                 elderlyInfirm = xPerson.ElderlyInfirm,
                                 pioneerStartDate = xDateStartPio,
@@ -280,7 +284,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                                 dateBirth = xDateBirth,
                                 hope = xPerson.Anointed == true ? TimothyConstants.CHRISTIAN : TimothyConstants.OTHER_SHEEP,
                                 dateBaptism = xDateBaptism,
-                                isBaptized = xPerson.Privilege == Privilege.No || xPerson.Privilege == Privilege.UBP,
+                                isBaptized = xPerson.Privilege != Privilege.No && xPerson.Privilege != Privilege.UBP,
 
                                 privilegeElder = xPerson.Privilege == Privilege.E,
                                 privilegeMS = xPerson.Privilege == Privilege.MS,
@@ -339,6 +343,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.AllData} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                await BackgroundWindow.CloseAsync();
                 return;
             }
             // Month cells are prepared before the general export so the written data uses the
@@ -391,6 +396,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.KHSCommittee} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                await BackgroundWindow.CloseAsync();
                 return;
             }
             LoadMonthDynamicCELLS(bhde.Persons, bhde.Congregation.ServiceYearStartMonth);
@@ -427,6 +433,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.KHSCommittee} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                await BackgroundWindow.CloseAsync();
                 return;
             }
             LoadMonthDynamicCELLS(bhde.Persons, bhde.Congregation.ServiceYearStartMonth);
@@ -469,6 +476,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.KHSCommittee} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                await BackgroundWindow.CloseAsync();
                 return;
             }
             var xErrorLog = WriteNWSchedulerFile(xValidFiles.Files[0].bhbt, persons);
@@ -568,6 +576,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.CircuitOverseer} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                await BackgroundWindow.CloseAsync();
                 return;
             }
 
@@ -660,6 +669,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Person} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                await BackgroundWindow.CloseAsync();
                 return;
             }
 
