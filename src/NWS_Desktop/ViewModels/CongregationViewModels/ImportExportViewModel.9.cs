@@ -56,10 +56,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // not-home attempt and the five dates) empty; every other type fills them in.
                     bool isNotCardType = territoryAddress.AddressType == 1;
 
-                    // The language filter applies only to the address row itself. A languageID of
-                    // -1 means every language. The apartment loop below does not check this
-                    // filter, so apartments are still written when their parent address is
-                    // filtered out.
+                    // The language filter applies to the address row and to its apartments. A
+                    // languageID of -1 means every language. Apartments are written only when
+                    // their parent address passes this filter.
                     if (languageID == -1 || territoryAddress.LanguageID == languageID)
                     {
                         // Address rows leave ApartmentID and ApartmentNumber empty, and apartment
@@ -104,7 +103,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // Each address is followed directly by its own apartments, in
                     // HelperMethods.OrderApartments order. This keeps an address and its
                     // apartments next to each other in the file.
-                    var filteredApartmentsList = HelperMethods.OrderApartments(bhde.TerritoryAddressApartments.Where(x => x.TerritoryAddressID == territoryAddress.ID));
+                    var filteredApartmentsList = HelperMethods.OrderApartments(bhde.TerritoryAddressApartments.Where(x => x.TerritoryAddressID == territoryAddress.ID && (languageID == -1 || (territoryAddress.LanguageID == languageID && x.LanguageID == languageID))));
                     foreach (var territoryAddressApartment in filteredApartmentsList)
                     {
                         territoryAddressesList.Add(new
