@@ -153,13 +153,14 @@ namespace NWS_Desktop.ViewModels
                     }
                     else if (duty.AssignTo == AssignToTypes.FieldServiceGroup)
                     {
-                        // This looks up a single person whose FieldServiceGroupID equals the
-                        // duty's UserID. Only the first such person is added as a recipient, not
-                        // every member of the group.
-                        var fieldServiceGroup = NWSDataObject.PersonsListHere.FirstOrDefault(x => x.FieldServiceGroupID == duty.UserID);
-                        if (fieldServiceGroup != null && !persons.Contains(fieldServiceGroup))
+                        // Every person whose FieldServiceGroupID equals the duty's UserID is
+                        // added as a recipient, so each member of the group gets the email.
+                        foreach (var fieldServiceGroup in NWSDataObject.PersonsListHere.Where(x => x.FieldServiceGroupID == duty.UserID))
                         {
-                            persons.Add(fieldServiceGroup);
+                            if (fieldServiceGroup != null && !persons.Contains(fieldServiceGroup))
+                            {
+                                persons.Add(fieldServiceGroup);
+                            }
                         }
                     }
                     else if (duty.AssignTo == AssignToTypes.OtherGroup)
@@ -332,7 +333,7 @@ namespace NWS_Desktop.ViewModels
                                 email = NWSDataObject.CongregationSchedule.CongregationPublicTalksEmail;
                             }
 
-                            if (!string.IsNullOrWhiteSpace(firstName) && !string.IsNullOrWhiteSpace(email) && speaker.Email.ToUpper() != email.ToUpper())
+                            if (!string.IsNullOrWhiteSpace(firstName) && !string.IsNullOrWhiteSpace(email) && speaker.Email?.ToUpper() != email.ToUpper())
                             {
                                 var publicSpeaker = new Person
                                 {
@@ -349,7 +350,7 @@ namespace NWS_Desktop.ViewModels
                                     persons.Add(publicSpeaker);
                                 }
                             }
-                            else if (speaker.Email.ToUpper() == email.ToUpper())
+                            else if (!string.IsNullOrWhiteSpace(speaker.Email) && speaker.Email.ToUpper() == email?.ToUpper())
                             {
                                 communicationErrors += Environment.NewLine + Environment.NewLine + "Your Public Talk Coordinator Email is the same as the Public Speaker Email" + $" ({NWSDataObject.ProgramUI.NeighborCongregation})" + Environment.NewLine + NWSDataObject.ProgramUI.NoPublicTalkCoordinatorFoundMessage;
                             }
