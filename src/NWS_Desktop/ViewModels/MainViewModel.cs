@@ -287,6 +287,7 @@ namespace NWS_Desktop.ViewModels
             catch (Exception error)
             {
                 LoadingErrorMessage += Environment.NewLine + "=> MainViewModel Constructor - LoadProgramData()" + _startupLog + Environment.NewLine + " - Error: " + error.ToString();
+                LoadedSuccesfully = false;
                 ErrorLoading();
             }
 
@@ -360,11 +361,11 @@ namespace NWS_Desktop.ViewModels
                 }
                 catch (Exception error)
                 {
-                    // Unlike the other steps, a view-model failure does not switch to the error
-                    // screen here. It only clears LoadedSuccesfully, and line 362 still selects
-                    // MeViewModel.
+                    // A view-model failure clears LoadedSuccesfully and switches to the error
+                    // screen.
                     LoadingErrorMessage += "=> MainViewModel Constructor - CreateViewModels() - Error: " + error.ToString();
                     LoadedSuccesfully = false;
+                    ErrorLoading();
                 }
 
                 try
@@ -381,9 +382,12 @@ namespace NWS_Desktop.ViewModels
                     LoadingErrorMessage += "=> MainViewModel Constructor - Create UpdateConnector - Error: " + error.ToString();
                 }
 
-                // The Me view is the first screen. It is set even after a step above has already
-                // called ErrorLoading, and in that case it replaces the error screen.
-                SelectedViewModel = MeViewModel;
+                // The Me view is the first screen. It is not set when a step above has already
+                // called ErrorLoading, so the error screen stays visible.
+                if (!ReferenceEquals(SelectedViewModel, ErrorLoadingViewModel))
+                {
+                    SelectedViewModel = MeViewModel;
+                }
                 _startupLog += MainWindow.StartupStopwatch.Elapsed.ToString(STARTUP_LOG_TIME_FORMAT) + ": Set MeViewModel" + Environment.NewLine;
             }
             else
