@@ -455,10 +455,9 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                 {
                     if (!ShowCOBE || (ShowCOBE && IsCOVisitCOBECompleted))
                     {
-                        // Secretary completeness tests HasFieldServiceGroupMissingReportPerson1,
-                        // the same flag the publisher reports level uses. A missing report on slot
-                        // 1 therefore clears the tick for both areas.
-                        if (!ShowSecretary || (ShowSecretary && !HasFieldServiceGroupMissingReportPerson1 && IsSecretaryFieldServiceGroupsCompleted && IsSecretaryContactInformationUpToDate && IsCOVisitSecretaryCompleted))
+                        // Secretary completeness tests HasSecretaryMissingReportPerson1, while the
+                        // publisher reports level tests HasFieldServiceGroupMissingReportPerson1.
+                        if (!ShowSecretary || (ShowSecretary && !HasSecretaryMissingReportPerson1 && IsSecretaryFieldServiceGroupsCompleted && IsSecretaryContactInformationUpToDate && IsCOVisitSecretaryCompleted))
                         {
                             if (!ShowServiceOverseer || (ShowServiceOverseer && IsFieldServiceScheduleCompleted && IsCOVisitServiceOverseerCompleted))
                             {
@@ -541,7 +540,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
                 {
                     if (!ShowCOBE || IsCOVisitCOBECompleted || !IsCOVisitCOBEOverdue)
                     {
-                        if (!ShowSecretary || (!HasFieldServiceGroupMissingReportPerson1 && IsSecretaryFieldServiceGroupsCompleted && IsSecretaryContactInformationUpToDate && (IsCOVisitSecretaryCompleted || !IsCOVisitSecretaryOverdue)))
+                        if (!ShowSecretary || (!HasSecretaryMissingReportPerson1 && IsSecretaryFieldServiceGroupsCompleted && IsSecretaryContactInformationUpToDate && (IsCOVisitSecretaryCompleted || !IsCOVisitSecretaryOverdue)))
                         {
                             if (!ShowServiceOverseer || (IsFieldServiceScheduleCompleted && (IsCOVisitServiceOverseerCompleted || !IsCOVisitServiceOverseerOverdue)))
                             {
