@@ -1259,9 +1259,9 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
 
         private void SetFamilyHeadExecute()
         {
-            // This branch runs whenever FamilyHead is set and FamilyID is zero or more, which
+            // This branch runs whenever FamilyHead is set and FamilyID is greater than zero, which
             // unsets the head flag and warns.
-            if (SelectedPerson.FamilyHead && SelectedPerson.FamilyID >= 0)
+            if (SelectedPerson.FamilyHead && SelectedPerson.FamilyID > 0)
             {
                 SelectedPerson.FamilyHead = false;
                 new CustomWarningInformationView(_nwsDataObject.ProgramUI.WarningPersonAlreadyPartOfFamily)
@@ -1303,7 +1303,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
                     _nwsDataObject.DeleteFamily(SelectedPerson.FamilyID);
                     // Every member sharing the family ID is detached and loses head status; -1
                     // marks no family.
-                    foreach (var item in _nwsDataObject.PersonsList.Where(x => x.CongregationID == _nwsDataObject.Congregation.ID && x.FamilyID == SelectedPerson.FamilyID))
+                    foreach (var item in _nwsDataObject.PersonsList.Where(x => x.CongregationID == _nwsDataObject.Congregation.ID && x.FamilyID == SelectedPerson.FamilyID).ToList())
                     {
                         item.FamilyID = -1;
                         item.FamilyHead = false;
@@ -2529,7 +2529,7 @@ namespace NWS_Desktop.ViewModels.PersonsViewModels
                         _nwsDataObject.DeleteFamily(SelectedPerson.FamilyID);
                     }
                     //Clear family assignment for the family members...
-                    foreach (var item in _nwsDataObject.PersonsList.Where(x => x.FamilyID > 0 && x.FamilyID == SelectedPerson.FamilyID))
+                    foreach (var item in _nwsDataObject.PersonsList.Where(x => x.FamilyID > 0 && x.FamilyID == SelectedPerson.FamilyID).ToList())
                     {
                         // Moved-out heads leave members with family ID 0, while other paths use -1
                         // for no family.
