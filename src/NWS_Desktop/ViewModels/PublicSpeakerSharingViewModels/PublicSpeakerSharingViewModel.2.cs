@@ -342,6 +342,10 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
                     var status = await Task.Run(() => _nwsDataObject.PublicSpeakerSharingConnector.DeleteCircuit(SelectedCircuit));
                     SharingStatus = status.Item1;
                     ErrorMessage = status.Item2;
+                    if (SharingStatus != SharingRequestStates.Connected)
+                    {
+                        return;
+                    }
                     // Requests in the circuit are cancelled locally, and the reason is written to
                     // their log. Their assignments are kept but unlinked by setting RequestID to
                     // 0, so later request handling no longer touches them.
