@@ -48,9 +48,9 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
 
             Circuit myCircuit = _nwsDataObject.CircuitsList.FirstOrDefault(x => x.ID == _nwsDataObject.CongregationSchedule.CircuitID);
 
-            // A circuit with no name is still accepted when the congregation ID is valid; it is
-            // rejected only when both are missing.
-            if (myCircuit == null || (string.IsNullOrWhiteSpace(myCircuit.Name) && !HelperMethods.IsCongregationIDValid(_nwsDataObject.Congregation.ID)))
+            // A circuit is rejected when its name is missing or when the congregation ID is not
+            // valid.
+            if (myCircuit == null || string.IsNullOrWhiteSpace(myCircuit.Name) || !HelperMethods.IsCongregationIDValid(_nwsDataObject.Congregation.ID))
             {
                 CustomErrorSmallView customErrorSmallView = new CustomErrorSmallView(_nwsDataObject.ProgramUI.PublicSpeakerSharingCircuitMissing, "")
                 {
