@@ -68,7 +68,20 @@ namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
         private ObservableCollection<Person> _publicSpeakersCanRequest = new ObservableCollection<Person>();
         private ObservableCollection<Outline> _outlinesSpeakerCanGive = new ObservableCollection<Outline>();
         public string NewCircuitName { get; set; } = "";
-        public Person SelectedApprovedPublicSpeaker { get; }
+        private Person _selectedApprovedPublicSpeaker;
+        public Person SelectedApprovedPublicSpeaker
+        {
+            get => _selectedApprovedPublicSpeaker;
+            set
+            {
+                if (_selectedApprovedPublicSpeaker != value)
+                {
+                    _selectedApprovedPublicSpeaker = value;
+                    RaisePropertyChanged(nameof(SelectedApprovedPublicSpeaker));
+                    RaisePropertyChanged(nameof(CanChangeApprovedOutline));
+                }
+            }
+        }
 
 
         public PublicSpeakerSharingViewModel(NWSDataObject nwsDataObject)
