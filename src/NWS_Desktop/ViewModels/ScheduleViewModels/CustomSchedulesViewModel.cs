@@ -721,6 +721,10 @@ class CustomSchedulesViewModel : ObservableObject {
                     // from the new choice.
                     this._nwsDataObject.DeleteDuty(existingDuty.ID);
                 }
+                else {
+                    // The existing duty already matches the choice, so it is kept as it is.
+                    assignmentId = 0;
+                }
             }
             if (assignmentId != 0) {
                 Duty dutyToAdd = new Duty() {
