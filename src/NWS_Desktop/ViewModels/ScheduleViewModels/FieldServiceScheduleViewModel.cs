@@ -990,12 +990,18 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             if (_nwsDataObject.Settings.ScheduleFieldServiceByMonth)
             {
                 SelectedMonth = SelectedMonth.AddMonths(1);
-                SelectedDate = SelectedDate.AddMonths(1);
+                if (SelectedDate != System.DateTime.MinValue)
+                {
+                    SelectedDate = SelectedDate.AddMonths(1);
+                }
             }
             else
             {
                 SelectedWeek = SelectedWeek.AddDays(7);
-                SelectedDate = SelectedDate.AddDays(7);
+                if (SelectedDate != System.DateTime.MinValue)
+                {
+                    SelectedDate = SelectedDate.AddDays(7);
+                }
             }
         }
 
@@ -1026,7 +1032,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                 if (coVisitEvent != null)
                 {
                     //delete any existing fs activities for the co visit
-                    foreach (var activity in _nwsDataObject.COVisitActivitiesList.Where(x => x.Type == COVisitActivityTypes.FieldService).ToList())
+                    foreach (var activity in _nwsDataObject.COVisitActivitiesList.Where(x => x.EventID == coVisitEvent.ID && x.Type == COVisitActivityTypes.FieldService).ToList())
                     {
                         _nwsDataObject.DeleteCOVisitActivity(activity.ID);
                     }
