@@ -535,7 +535,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             {
                 endDate = DateTime.Now.AddMonths(9);
             }
-            else if (endDate > DateTime.Now.AddMonths(6))
+            else if (_nwsDataObject.CongregationSchedule.GardenCareAssignByPeriod == 0 && endDate > DateTime.Now.AddMonths(6))
             {
                 endDate = DateTime.Now.AddMonths(6);
             }
@@ -726,7 +726,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             }
             else if (SelectedAssignToType == AssignToTypes.MyCongregation && SelectedNeighborCongregation != null)
             {
-                return false;
+                return duty.AssignTo != AssignToTypes.MyCongregation;
             }
 
             return true;
@@ -850,6 +850,11 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                 SetExistingSelectedUser(duty);
             }
 
+            if (SelectedAssignToType == AssignToTypes.MyCongregation)
+            {
+                SelectedNeighborCongregation = new PublicSpeakerCongregation() { ID = _nwsDataObject.Congregation.ID };
+            }
+
             var result = new GardenCareSelectUserView()
             {
                 Owner = Application.Current.MainWindow,
@@ -897,6 +902,11 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             {
                 SelectedAssignToTypeIndex = (int)duty.AssignTo;
                 SetExistingSelectedUser(duty);
+            }
+
+            if (SelectedAssignToType == AssignToTypes.MyCongregation)
+            {
+                SelectedNeighborCongregation = new PublicSpeakerCongregation() { ID = _nwsDataObject.Congregation.ID };
             }
 
             var result = new GardenCareSelectUserView()
@@ -947,6 +957,11 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             {
                 SelectedAssignToTypeIndex = (int)duty.AssignTo;
                 SetExistingSelectedUser(duty);
+            }
+
+            if (SelectedAssignToType == AssignToTypes.MyCongregation)
+            {
+                SelectedNeighborCongregation = new PublicSpeakerCongregation() { ID = _nwsDataObject.Congregation.ID };
             }
 
             var result = new GardenCareSelectUserView()
