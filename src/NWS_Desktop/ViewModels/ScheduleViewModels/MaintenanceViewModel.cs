@@ -590,9 +590,14 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                 return true;
             }
 
-            // Only the picker for the current assignment type is compared, and an assignment type
-            // that differs from the duty's is not compared by itself. If that picker is empty, the
-            // lifted comparison with null gives true.
+            // An assignment type that differs from the duty's always counts as a change. Otherwise
+            // only the picker for the current assignment type is compared. If that picker is
+            // empty, the lifted comparison with null gives true.
+            if (duty.AssignTo != SelectedAssignToType)
+            {
+                return true;
+            }
+
             if (SelectedAssignToType == AssignToTypes.Person)
             {
                 return duty.UserID != SelectedPerson?.PersonID;
