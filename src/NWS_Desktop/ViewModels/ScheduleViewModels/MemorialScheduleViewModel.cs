@@ -45,8 +45,8 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
         public DateTime? MemorialDate =>
             MemorialSchedule?.SelectedDates?
                 .OrderBy(selectedDate => selectedDate.Date)
-                .Select(selectedDate => selectedDate.Date)
-                .FirstOrDefault()
+                .Select(selectedDate => (DateTime?)selectedDate.Date)
+                .FirstOrDefault()?
                 .Date;
 
         /// <summary>
