@@ -871,6 +871,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                 newAssignment.UserID = SelectedPublicSpeaker.PersonID;
                 newAssignment.PublicSpeakerCongregationID = _nwsDataObject.Congregation.ID;
                 newAssignment.OutlineNumber = outlineNumber;
+                newAssignment.OutgoingTalkCongregationID = "";
                 newAssignment.OtherCongregationName = OtherCongregationName;
             }
 
@@ -1118,9 +1119,9 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             SwapDatesDisplay.Clear();
             var swapDates = new List<DateTime>();
 
-            // The swap targets are every schedule Saturday except the last row, because the bound
-            // is strict. This assumes the schedule has been built.
-            for (DateTime s = PublicTalkAwaySchedule.FirstOrDefault().Date; s < PublicTalkAwaySchedule.LastOrDefault().Date; s = s.AddDays(7))
+            // The swap targets are every schedule Saturday, the last row included. This assumes
+            // the schedule has been built.
+            for (DateTime s = PublicTalkAwaySchedule.FirstOrDefault().Date; s <= PublicTalkAwaySchedule.LastOrDefault().Date; s = s.AddDays(7))
             {
                 SwapDatesDisplay.Add(s.ToString(_nwsDataObject.Settings.ShortDateFormat));
                 swapDates.Add(s);
