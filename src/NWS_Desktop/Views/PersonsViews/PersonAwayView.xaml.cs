@@ -38,6 +38,7 @@ namespace NWS_Desktop.Views.PersonsViews
             if (this.AwayPeroidsListView.SelectedIndex >= 0)
             {
                 this.AwayPeroidsListView.ScrollIntoView(this.AwayPeroidsListView.Items[this.AwayPeroidsListView.SelectedIndex]);
+                this.AwayPeroidsListView.UpdateLayout();
                 var item = (ListViewItem)(AwayPeroidsListView.ItemContainerGenerator.ContainerFromIndex(AwayPeroidsListView.SelectedIndex));
                 item.ForceCursor = true;
                 item.Cursor = Cursors.Arrow;
