@@ -21,8 +21,8 @@ internal sealed class PersonDocumentExporter
     /// <summary>
     /// Matches any placeholder still left after filling, written as three tildes, a word, optional
     /// dots, hyphens or word characters, then three tildes. Only this pattern is wiped; braced
-    /// placeholders that got no value stay in the text unless the template pairs them with this
-    /// form.
+    /// placeholders that got no value stay in the text unless they are cleared where they are
+    /// filled or the template pairs them with this form.
     /// </summary>
     readonly Regex regexToRemoveEmptyPlaceholders = new Regex(@"\~{3}\w+[.\-\w]*\~{3}");
 
@@ -137,12 +137,14 @@ internal sealed class PersonDocumentExporter
                         if (!string.IsNullOrWhiteSpace(fname)) { HelperMethods.ReplaceDocumentText(document, "{Family_I01I}", fname); }
                     }
                 }
+                HelperMethods.ReplaceDocumentText(document, "{Family_I01I}", string.Empty);
 
                 //Replace person's address.
                 if (!string.IsNullOrEmpty(address))
                 {
                     HelperMethods.ReplaceDocumentText(document, "{FullName_I15I}", address);
                 }
+                HelperMethods.ReplaceDocumentText(document, "{FullName_I15I}", string.Empty);
 
                 //Replace person's email address.
                 var eb = person.Email;
@@ -156,6 +158,7 @@ internal sealed class PersonDocumentExporter
                 {
                     HelperMethods.ReplaceDocumentText(document, "{Email_I16I}", eb);
                 }
+                HelperMethods.ReplaceDocumentText(document, "{Email_I16I}", string.Empty);
 
                 //Replace person's phone numbers.
                 var phoneStringBuilder = string.Empty;
@@ -177,6 +180,7 @@ internal sealed class PersonDocumentExporter
                 {
                     HelperMethods.ReplaceDocumentText(document, "{PhoneHome_I22I}", phoneStringBuilder);
                 }
+                HelperMethods.ReplaceDocumentText(document, "{PhoneHome_I22I}", string.Empty);
 
                 HelperMethods.ReplaceDocumentText(document, "{DateOfBirth_I61I}", person.DOB?.ToString(_mainWindow.Settings.ShortDateFormat) ?? string.Empty);
                 HelperMethods.ReplaceDocumentText(document, "{Gender_I62I}", person.Gender == Gender.Female ? _mainWindow.CongregationLanguageUI.Female : _mainWindow.CongregationLanguageUI.Male);
@@ -193,6 +197,7 @@ internal sealed class PersonDocumentExporter
                 {
                     HelperMethods.ReplaceDocumentText(document, "{Notes_I65I}", person.Notes);
                 }
+                HelperMethods.ReplaceDocumentText(document, "{Notes_I65I}", string.Empty);
 
                 // The table lookup happens before any removal, so relTable still refers to the
                 // template's third table of this person's copy.
@@ -209,6 +214,7 @@ internal sealed class PersonDocumentExporter
                     HelperMethods.ReplaceDocumentText(document, "{Relative_I01_" + (si + 1).ToString() + "I}",
                        GetPersonRelative(pep[si]));
                 }
+                document.Replace(new Regex(@"\{Relative_I01_\d+I\}"), string.Empty);
 
                 // With no relatives, the whole relatives table is dropped. With one to three
                 // relatives, only its second row is removed. Four or more keep the table as it is.
@@ -259,6 +265,7 @@ internal sealed class PersonDocumentExporter
                     HelperMethods.ReplaceDocumentText(document, "{EmergencyContact_I03I}", GetPersonEmergency(contactsForPerson[2]));
                     HelperMethods.ReplaceDocumentText(document, "{EmergencyContactTime_I03_01I}", sl2);
                 }
+                document.Replace(new Regex(@"\{EmergencyContact(Time)?_I\d+(_\d+)?I\}"), string.Empty);
 
                 if (incspiritual)
                 {
@@ -353,6 +360,7 @@ internal sealed class PersonDocumentExporter
                     {
                         HelperMethods.ReplaceDocumentText(document, "{SpirituaNotes_I64I}", person.NotesSpiritual);
                     }
+                    HelperMethods.ReplaceDocumentText(document, "{SpirituaNotes_I64I}", string.Empty);
                 }
 
                 if (inctasks)
