@@ -111,6 +111,8 @@ internal sealed class PersonImporter2
         string fullName = string.Empty;
         if (nameColumn < rowContext.Fields.Length)
           fullName = rowContext.Fields[nameColumn].Trim();
+        if (string.IsNullOrEmpty(fullName))
+          continue;
         if (!string.IsNullOrEmpty(fullName))
         {
           // The name splits on single spaces: the first part becomes the last name and the second
