@@ -207,6 +207,7 @@ namespace PublicSpeakerSharing {
         }
 
         private static void Dispatcher_OnUnhandledException(DispatcherUnhandledExceptionEventArgs args) {
+            if (args.Handled || args.Dispatcher == Application.Current?.Dispatcher) return;
             DiagnosticLogger.WriteErrorLog(args.Exception?.ToString() + Environment.NewLine + args.Exception.Message, null, StringResolver.GetString(-280912966), false);
             if (args.Exception is COMException && args.Exception.HResult == -2144980991) {
                 if (args.Exception.StackTrace?.Contains("RevokeDragDrop") == true) {
