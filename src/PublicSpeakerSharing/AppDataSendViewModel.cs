@@ -318,7 +318,7 @@ namespace PublicSpeakerSharing
                 {
                     // Only away periods ending after today are included. A period that ends today
                     // is excluded.
-                    appData[UI_Objects.Enums.DataTypes.AwayPeriod] = DataExportHelper.SerializeNonNullItems(congregationData.AwayPeriodsList.Where(a => !congregationData.IsPersonalInfoRemovedFromApp(a.ID) && a.ToDate.Date > DateTime.Now.Date).ToList(), serializerSettings, null);
+                    appData[UI_Objects.Enums.DataTypes.AwayPeriod] = DataExportHelper.SerializeNonNullItems(congregationData.AwayPeriodsList.Where(a => !congregationData.IsPersonalInfoRemovedFromApp(a.PersonID) && a.ToDate.Date > DateTime.Now.Date).ToList(), serializerSettings, null);
                 }
                 else
                 {
