@@ -160,7 +160,7 @@ internal sealed class AppLogViewModel : ObservableObject
         {
             // Opening goes through the shell association for .txt; any failure only shows a
             // message, the file stays written.
-            Process.Start(tempFile);
+            Process.Start(new ProcessStartInfo(tempFile) { UseShellExecute = true });
         }
         catch (Exception)
         {
