@@ -212,15 +212,15 @@ namespace PublicSpeakerSharing
                     if (person != null)
                     {
                         viewModel.SaveAssignment(this.Schedule.Date, person, this.PartType, this.School);
-                        // When Apply1Type is 5, the chairman or counselor assignment is saved a
-                        // second time with the same arguments.
+                        // When Apply1Type is 5, the chairman or counselor is also saved to the
+                        // first apply part of the same school.
                         if (this.PartType == PartTypes.Chairman && this.Schedule.Apply1Type == 5)
                         {
-                            viewModel.SaveAssignment(this.Schedule.Date, person, this.PartType, this.School);
+                            viewModel.SaveAssignment(this.Schedule.Date, person, PartTypes.Apply1, this.School);
                         }
                         if (this.PartType == PartTypes.AuxiliaryClassroomCounselor && this.Schedule.Apply1Type == 5)
                         {
-                            viewModel.SaveAssignment(this.Schedule.Date, person, this.PartType, this.School);
+                            viewModel.SaveAssignment(this.Schedule.Date, person, PartTypes.Apply1, this.School);
                         }
                         // An empty string reports success, and the caller gathers the non-empty
                         // texts into its missing-parts list.
