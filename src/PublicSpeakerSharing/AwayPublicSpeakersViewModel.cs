@@ -738,6 +738,7 @@ namespace PublicSpeakerSharing
 				assignment.UserID = SelectedPublicSpeaker.ID;
 				assignment.PublicSpeakerCongregationID = mainViewModel.Congregation.ID;
 				assignment.OutlineNumber = outlineNumber;
+				assignment.OutgoingTalkCongregationID = string.Empty;
 				assignment.OtherCongregationName = OtherCongregationName;
 			}
 			assignment.Notes = Notes;
