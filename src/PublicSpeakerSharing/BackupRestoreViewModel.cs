@@ -630,8 +630,8 @@ namespace PublicSpeakerSharing
         }
 
         /// <summary>
-        /// async void: this handler has no try block of its own, so an exception thrown here
-        /// propagates from the handler.
+        /// async void: this handler catches its own exceptions while loading the backup and shows
+        /// the message.
         /// </summary>
         private async void SelectBackupFileClick()
         {
@@ -642,22 +642,32 @@ namespace PublicSpeakerSharing
             {
                 ProcessingBackupRestore = true;
                 await Task.Delay(100).ConfigureAwait(true);
-                // RestoreBackup unpacks the backup into the temp data folder.
-                // ResetRestoreReportsVariables then loads every list from that folder, so these
-                // two steps must run in this order.
-                await Task.Run(() => LocalDataReader.RestoreBackup(folderSelectDialog.FileName, false, false)).ConfigureAwait(true);
-                await Task.Run(() => ResetRestoreReportsVariables()).ConfigureAwait(true);
+                try
+                {
+                    // RestoreBackup unpacks the backup into the temp data folder.
+                    // ResetRestoreReportsVariables then loads every list from that folder, so these
+                    // two steps must run in this order.
+                    await Task.Run(() => LocalDataReader.RestoreBackup(folderSelectDialog.FileName, false, false)).ConfigureAwait(true);
+                    await Task.Run(() => ResetRestoreReportsVariables()).ConfigureAwait(true);
 
-                // The attendance month list changes with each backup, so the selection resets to
-                // "All" before the list is refreshed.
-                SelectedRestoreMeetingAttendanceRecordsMonthIndex = 0;
-                RaisePropertyChanged(nameof(RestoreMeetingAttendanceRecordsMonths));
-                RaisePropertyChanged(nameof(RestorePublisherReportsCount));
+                    // The attendance month list changes with each backup, so the selection resets to
+                    // "All" before the list is refreshed.
+                    SelectedRestoreMeetingAttendanceRecordsMonthIndex = 0;
+                    RaisePropertyChanged(nameof(RestoreMeetingAttendanceRecordsMonths));
+                    RaisePropertyChanged(nameof(RestorePublisherReportsCount));
 
-                // Set last, because setting it enables the restore command and shows the data-type
-                // choices.
-                SelectedBackupSourceName = Path.GetFileName(folderSelectDialog.FileName);
-                ProcessingBackupRestore = false;
+                    // Set last, because setting it enables the restore command and shows the data-type
+                    // choices.
+                    SelectedBackupSourceName = Path.GetFileName(folderSelectDialog.FileName);
+                }
+                catch (Exception ex)
+                {
+                    new InfoDialog(ex.Message, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                }
+                finally
+                {
+                    ProcessingBackupRestore = false;
+                }
             }
         }
 
@@ -683,15 +693,25 @@ namespace PublicSpeakerSharing
             {
                 ProcessingBackupRestore = true;
                 await Task.Delay(100).ConfigureAwait(true);
-                await Task.Run(() => LocalDataReader.RestoreBackup(automaticBackupLocation.FilePath, false, false)).ConfigureAwait(true);
-                await Task.Run(() => ResetRestoreReportsVariables()).ConfigureAwait(true);
+                try
+                {
+                    await Task.Run(() => LocalDataReader.RestoreBackup(automaticBackupLocation.FilePath, false, false)).ConfigureAwait(true);
+                    await Task.Run(() => ResetRestoreReportsVariables()).ConfigureAwait(true);
 
-                SelectedRestoreMeetingAttendanceRecordsMonthIndex = 0;
-                RaisePropertyChanged(nameof(RestoreMeetingAttendanceRecordsMonths));
-                RaisePropertyChanged(nameof(RestorePublisherReportsCount));
+                    SelectedRestoreMeetingAttendanceRecordsMonthIndex = 0;
+                    RaisePropertyChanged(nameof(RestoreMeetingAttendanceRecordsMonths));
+                    RaisePropertyChanged(nameof(RestorePublisherReportsCount));
 
-                SelectedBackupSourceName = automaticBackupLocation.DisplayName;
-                ProcessingBackupRestore = false;
+                    SelectedBackupSourceName = automaticBackupLocation.DisplayName;
+                }
+                catch (Exception ex)
+                {
+                    new InfoDialog(ex.Message, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                }
+                finally
+                {
+                    ProcessingBackupRestore = false;
+                }
             }
         }
 
@@ -1399,8 +1419,7 @@ namespace PublicSpeakerSharing
                 dataTypesToPush.Add(DataTypes.Duty);
             }
 
-            // Maintenance duties are replaced here, but only the task and category types are added
-            // for pushing.
+            // Maintenance duties, tasks and categories are replaced here and added for pushing.
             if (IsDataTypeSelected(Output, DataTypesCanRestore.Maintenance) == true)
             {
                 Application.Current.Dispatcher.Invoke(() =>
@@ -1414,6 +1433,7 @@ namespace PublicSpeakerSharing
                         dataContext.SaveDuty(item, false);
                     }
                 });
+                dataTypesToPush.Add(DataTypes.Duty);
 
                 Application.Current.Dispatcher.Invoke(() =>
                 {
