@@ -12,9 +12,9 @@ public partial class ButtonDialog
 
 	private void BtnSettingsCancel(object sender, RoutedEventArgs e)
 	{
-		// Cancel still reports a true DialogResult, so callers cannot tell it apart from
+		// Cancel reports a false DialogResult, so callers can tell it apart from
 		// confirmation by the result alone.
-		DialogResult = true;
+		DialogResult = false;
 	}
 
 	protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
