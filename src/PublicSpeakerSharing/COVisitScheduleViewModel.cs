@@ -338,6 +338,7 @@ namespace PublicSpeakerSharing
                         // Unchecking deletes only the selected activity, which is the
                         // NoArrangements entry when this box shows as checked.
                         congregationData.DeleteVisitActivity(SelectedActivity.ID);
+                        SelectedActivity = null;
                     }
                     RaiseScheduleChanged();
                 }
