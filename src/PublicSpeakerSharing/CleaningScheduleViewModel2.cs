@@ -607,7 +607,7 @@ namespace PublicSpeakerSharing
             // clear and all of the assignments.
             using var span = DiagnosticLogHelper.BeginOperation("CleaningScheduleAutoAssign", () => new { StartDate = startingDate });
 
-            // Existing cleaning duties of each chosen task pair are removed from the starting date
+            // Existing cleaning duties of each chosen task unit are removed from the starting date
             // onward, with no end date, before any new ones are made, so the picks below see only
             // what is kept from earlier dates.
             ClearCleaningForPeriod(startingDate, ct1U1, ct1U2, ct2U1, ct2U2, ct3U1, ct3U2, ct4U1, ct4U2);
@@ -651,31 +651,30 @@ namespace PublicSpeakerSharing
 
         private void ClearCleaningForPeriod(DateTime startingDate, bool ct1U1, bool ct1U2, bool ct2U1, bool ct2U2, bool ct3U1, bool ct3U2, bool ct4U1, bool ct4U2)
         {
-            // One flag of a pair is enough to clear both U1 and U2 duties of that task type, even
-            // when only one of them is filled again afterwards.
+            // Only the units whose flag is set are cleared, so an unticked unit keeps its duties.
             if (ct1U1 || ct1U2)
             {
                 // ToList takes a copy before deleting, so DeleteDutyById does not change the
                 // sequence while it is being walked.
-                foreach (var existing in _vm.DutiesList.Where(x => x.Date.Date >= startingDate.Date && (x.Type == DutyTypes.CleaningType1U1 || x.Type == DutyTypes.CleaningType1U2)).ToList())
+                foreach (var existing in _vm.DutiesList.Where(x => x.Date.Date >= startingDate.Date && ((ct1U1 && x.Type == DutyTypes.CleaningType1U1) || (ct1U2 && x.Type == DutyTypes.CleaningType1U2))).ToList())
                     _vm.DeleteDutyById(existing.ID);
             }
 
             if (ct2U1 || ct2U2)
             {
-                foreach (var existing in _vm.DutiesList.Where(x => x.Date.Date >= startingDate.Date && (x.Type == DutyTypes.CleaningType2U1 || x.Type == DutyTypes.CleaningType2U2)).ToList())
+                foreach (var existing in _vm.DutiesList.Where(x => x.Date.Date >= startingDate.Date && ((ct2U1 && x.Type == DutyTypes.CleaningType2U1) || (ct2U2 && x.Type == DutyTypes.CleaningType2U2))).ToList())
                     _vm.DeleteDutyById(existing.ID);
             }
 
             if (ct3U1 || ct3U2)
             {
-                foreach (var existing in _vm.DutiesList.Where(x => x.Date.Date >= startingDate.Date && (x.Type == DutyTypes.CleaningType3U1 || x.Type == DutyTypes.CleaningType3U2)).ToList())
+                foreach (var existing in _vm.DutiesList.Where(x => x.Date.Date >= startingDate.Date && ((ct3U1 && x.Type == DutyTypes.CleaningType3U1) || (ct3U2 && x.Type == DutyTypes.CleaningType3U2))).ToList())
                     _vm.DeleteDutyById(existing.ID);
             }
 
             if (ct4U1 || ct4U2)
             {
-                foreach (var existing in _vm.DutiesList.Where(x => x.Date.Date >= startingDate.Date && (x.Type == DutyTypes.CleaningType4U1 || x.Type == DutyTypes.CleaningType4U2)).ToList())
+                foreach (var existing in _vm.DutiesList.Where(x => x.Date.Date >= startingDate.Date && ((ct4U1 && x.Type == DutyTypes.CleaningType4U1) || (ct4U2 && x.Type == DutyTypes.CleaningType4U2))).ToList())
                     _vm.DeleteDutyById(existing.ID);
             }
         }
