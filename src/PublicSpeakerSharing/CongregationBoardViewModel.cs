@@ -256,6 +256,12 @@ namespace PublicSpeakerSharing
                 }
 
                 await DeleteAttachmentAsync(false);
+
+                if (HasSelectedAttachment)
+                {
+                    RaisePropertyChanged(StringResolver.GetString(-280669097));
+                    return;
+                }
             }
 
             if (!value && !string.IsNullOrWhiteSpace(SelectedCongregationDocument.Link))
@@ -700,6 +706,7 @@ namespace PublicSpeakerSharing
                 if (string.IsNullOrWhiteSpace(attachment.downloadUrl))
                 {
                     DiagnosticLogger.WriteErrorLog(StringResolver.GetString(-280668210), null, StringResolver.GetString(-280668185), false);
+                    SetPreviewError(loadId, congregationData.ProgramUI.Error);
                     return;
                 }
 
@@ -713,15 +720,20 @@ namespace PublicSpeakerSharing
                 if (!downloaded)
                 {
                     DiagnosticLogger.WriteErrorLog(StringResolver.GetString(-280668356) + message, null, StringResolver.GetString(-280668185), false);
+                    SetPreviewError(loadId, congregationData.ProgramUI.Error);
                     return;
                 }
 
                 if (!ShowPreviewFromFile(loadId, cachedFilePath))
+                {
                     DiagnosticLogger.WriteErrorLog(StringResolver.GetString(-280668400) + cachedFilePath, null, StringResolver.GetString(-280668185), false);
+                    SetPreviewError(loadId, congregationData.ProgramUI.Error);
+                }
             }
             catch (Exception excep)
             {
                 DiagnosticLogger.WriteErrorLog(StringResolver.GetString(-280668294) + excep, null, StringResolver.GetString(-280668185), false);
+                SetPreviewError(loadId, congregationData.ProgramUI.Error);
             }
             finally
             {
@@ -1124,16 +1136,20 @@ namespace PublicSpeakerSharing
 
                     var dataType = DataTypes.CongregationAnnouncement;
                     int selectedID;
+                    CongregationAnnouncement uploadAnnouncement = null;
+                    CongregationDocument uploadDocument = null;
 
                     if (SelectedTypeIndex == 0)
                     {
                         dataType = DataTypes.CongregationAnnouncement;
-                        selectedID = SelectedCongregationAnnouncement.ID;
+                        uploadAnnouncement = SelectedCongregationAnnouncement;
+                        selectedID = uploadAnnouncement.ID;
                     }
                     else
                     {
                         dataType = DataTypes.CongregationDocument;
-                        selectedID = SelectedCongregationDocument.ID;
+                        uploadDocument = SelectedCongregationDocument;
+                        selectedID = uploadDocument.ID;
                     }
 
                     var sourceFilePath = openFileDialog.FileName;
@@ -1183,15 +1199,15 @@ namespace PublicSpeakerSharing
                     // Update the database after confirming success
                     if (dataType == DataTypes.CongregationAnnouncement)
                     {
-                        SelectedCongregationAnnouncement.AttachmentID = nextAttachmentID;
-                        SelectedCongregationAnnouncement.AttachmentFileName = destinationFileName;
-                        SelectedCongregationAnnouncement.AttachmentDownloadURL = returnedDownloadURL;
+                        uploadAnnouncement.AttachmentID = nextAttachmentID;
+                        uploadAnnouncement.AttachmentFileName = destinationFileName;
+                        uploadAnnouncement.AttachmentDownloadURL = returnedDownloadURL;
                     }
                     else
                     {
-                        SelectedCongregationDocument.AttachmentID = nextAttachmentID;
-                        SelectedCongregationDocument.AttachmentFileName = destinationFileName;
-                        SelectedCongregationDocument.AttachmentDownloadURL = returnedDownloadURL;
+                        uploadDocument.AttachmentID = nextAttachmentID;
+                        uploadDocument.AttachmentFileName = destinationFileName;
+                        uploadDocument.AttachmentDownloadURL = returnedDownloadURL;
                     }
 
                     RaiseSelectionPropertiesChanged();
