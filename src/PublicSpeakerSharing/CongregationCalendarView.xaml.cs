@@ -74,25 +74,17 @@ namespace PublicSpeakerSharing
         }
 
         /// <summary>
-        /// Counts the week rows a month spans, using Monday-start weeks and the FirstFourDayWeek
-        /// rule of the current culture's calendar. For example, March 2021 runs from week 9 (Mon
-        /// 1st) to week 13 (Wed 31st), so 13 − 9 + 1 = 5.
+        /// Counts the week rows a month spans, using Monday-start weeks. For example, March 2021
+        /// starts on a Monday and has 31 days, so (0 + 31 + 6) / 7 = 5.
         /// </summary>
         public int GetWeekCountForMonth(int myYear, int myMonth)
         {
-            System.Globalization.Calendar cal = System.Threading.Thread.CurrentThread
-            .CurrentCulture.Calendar;
             DateTime FirstDay = new DateTime(myYear, myMonth, 1);
             DateTime LastDay = new DateTime(myYear, myMonth, 1);
             LastDay = LastDay.AddMonths(1);
             LastDay = LastDay.AddDays(-1);
-            // This variable holds the last day's week number, and the next one holds the first
-            // day's week, so the subtraction gives last minus first.
-            int WkFirst = cal.GetWeekOfYear(LastDay, System.Globalization.CalendarWeekRule.FirstFourDayWeek,
-            DayOfWeek.Monday);
-            int WkLast = cal.GetWeekOfYear(FirstDay, System.Globalization.CalendarWeekRule.FirstFourDayWeek,
-            DayOfWeek.Monday);
-            return WkFirst - WkLast + 1;
+            // The row count comes from the first day's weekday (Monday 0) and the month length.
+            return (((int)FirstDay.DayOfWeek + 6) % 7 + LastDay.Day + 6) / 7;
         }
 
         /// <summary>
