@@ -732,9 +732,9 @@ namespace PublicSpeakerSharing
             var sharedPerson = SelectedSharedPerson;
             var newUserAccess = SelectedUserAccess;
             var previousUserAccess = sharedPerson.UserAccess;
-            // The new access is attached before sending, because the connector sends the whole
-            // SharedPerson.
-            sharedPerson.UserAccess = newUserAccess;
+            // A copy of the new access is attached before sending, because the connector sends the
+            // whole SharedPerson.
+            sharedPerson.UserAccess = JsonConvert.DeserializeObject<UserAccess>(JsonConvert.SerializeObject(newUserAccess));
 
             var success = await _mainUI.SharingConnector1.ProcessSendSharedPersons(new List<SharedPerson>() { sharedPerson }, SharedDataSet.UpdateSharedPerson);
             if (!success)
@@ -766,13 +766,13 @@ namespace PublicSpeakerSharing
             // is updated too.
             var storedSharedPerson = _mainUI.SharedPersons.FirstOrDefault(_ => _.ID == sharedPerson.ID);
             if (storedSharedPerson != null)
-                storedSharedPerson.UserAccess = newUserAccess;
+                storedSharedPerson.UserAccess = sharedPerson.UserAccess;
 
             _mainUI.QueueSharedPersonData(sharedPerson, true);
 
             // Saving your own entry also updates the access rights of the running session.
             if (sharedPerson.ID == _mainUI.Settings.SharedPersonID)
-                _mainUI.SetUserAccess(newUserAccess);
+                _mainUI.SetUserAccess(sharedPerson.UserAccess);
 
             new MessageDialog2(_mainUI.ProgramUI.SavedSuccessfully) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
         }
