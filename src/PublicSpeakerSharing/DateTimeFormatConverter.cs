@@ -26,7 +26,7 @@ namespace PublicSpeakerSharing
             if (values[0] is DateTime date && values[1] is CultureInfo cultureInfo)
             {
                 // Using the culture from the 'values' array for string conversion.
-                return date.ToString("M/d/yyyy", cultureInfo);
+                return date.ToString("d", cultureInfo);
             }
 
             // Reached when either slot holds the wrong type, including null or
