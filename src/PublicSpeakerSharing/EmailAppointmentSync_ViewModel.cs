@@ -212,10 +212,10 @@ internal sealed partial class EmailViewModel : ObservableObject  {
       var personGroupResp = appContext.PersonsList.FirstOrDefault(person => person.MatchesPersonIDOrID(personId));
       string assignment = string.Empty;
 
-      // The first-or-default result is used without a null check, so an unmatched personId throws
-      // here. Only overseers and assistants get content; everyone else gets an empty string.
-      if (personGroupResp.GroupResponsibility == GroupResponsibilities.Overseer ||
-          personGroupResp.GroupResponsibility == GroupResponsibilities.Assistant)
+      // An unmatched personId gets an empty string. Only overseers and assistants get content;
+      // everyone else gets an empty string.
+      if (personGroupResp?.GroupResponsibility == GroupResponsibilities.Overseer ||
+          personGroupResp?.GroupResponsibility == GroupResponsibilities.Assistant)
       {
         var groupName = appContext.FieldServiceGroupsList.FirstOrDefault(fsg => fsg.ID == personGroupResp.FieldServiceGroupID);
 
