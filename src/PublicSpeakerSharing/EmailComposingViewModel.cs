@@ -218,10 +218,10 @@ namespace PublicSpeakerSharing
         private EmailTemplate selectedCustomEmailTemplate;
         public EmailTemplate SelectedCustomEmailTemplate { get { return selectedCustomEmailTemplate; } set { if (selectedCustomEmailTemplate != value) { selectedCustomEmailTemplate = value; RaisePropertyChanged(nameof(SelectedCustomEmailTemplate)); RaisePropertyChanged(nameof(AnyEmailTemplatesSelected)); } } }
         /// <summary>
-        /// True only when both a default and a custom template are selected at once; one selection
-        /// alone gives false.
+        /// True when a default or a custom template is selected; one selection alone is
+        /// enough.
         /// </summary>
-        public bool AnyEmailTemplatesSelected { get { return SelectedDefaultEmailTemplate != null && SelectedCustomEmailTemplate != null; } }
+        public bool AnyEmailTemplatesSelected { get { return SelectedDefaultEmailTemplate != null || SelectedCustomEmailTemplate != null; } }
         private string newEmailTemplateName;
         public string NewEmailTemplateName { get { return newEmailTemplateName; } set { if (newEmailTemplateName != value) { newEmailTemplateName = value; RaisePropertyChanged(nameof(NewEmailTemplateName)); } } }
 
