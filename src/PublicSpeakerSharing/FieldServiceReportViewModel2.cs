@@ -52,6 +52,7 @@ namespace PublicSpeakerSharing
                 {
                     _SelectedCongregationFieldServiceReport = value;
                     RaisePropertyChanged(nameof(SelectedCongregationFieldServiceReport));
+                    RaisePropertyChanged(nameof(SelectedMonthName));
 
                     // The list is rebuilt only when the reference changes. Assigning the same
                     // report again does nothing.
