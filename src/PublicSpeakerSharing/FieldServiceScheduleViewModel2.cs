@@ -1121,14 +1121,15 @@ namespace PublicSpeakerSharing
             if (this.congregationData.Settings.ScheduleFieldServiceByMonth)
             {
                 this.SelectedMonth = this.SelectedMonth.AddMonths(1);
-                // Unlike going back, SelectedDate is shifted even when unset; MinValue plus a
-                // month or a week still gives a valid date.
-                this.SelectedDate = this.SelectedDate.AddMonths(1);
+                // As when going back, SelectedDate is only shifted when a date is selected.
+                if (this.SelectedDate != DateTime.MinValue)
+                    this.SelectedDate = this.SelectedDate.AddMonths(1);
             }
             else
             {
                 this.SelectedWeek = this.SelectedWeek.AddDays(7);
-                this.SelectedDate = this.SelectedDate.AddDays(7);
+                if (this.SelectedDate != DateTime.MinValue)
+                    this.SelectedDate = this.SelectedDate.AddDays(7);
             }
         }
 
