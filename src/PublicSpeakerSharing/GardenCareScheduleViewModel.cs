@@ -692,7 +692,7 @@ namespace PublicSpeakerSharing
 				{
 					endDate = DateTime.Now.AddMonths(9);
 				}
-				else if (endDate > DateTime.Now.AddMonths(6))
+				else if (SelectedGardenCareAssignByPeriod != AssignByPeriodTypes.Month && endDate > DateTime.Now.AddMonths(6))
 				{
 					endDate = DateTime.Now.AddMonths(6);
 				}
