@@ -64,7 +64,7 @@ namespace PublicSpeakerSharing
 				{
 					myHelpPerson = value;
 					RaisePropertyChanged ( "MyHelpPerson" );
-					RaisePropertyChanged ( "AgreeOfferPersonalHelp" );
+					RaisePropertyChanged ( "AgreeOfferPersonalHelpChecked" );
 				}
 			}
 		}
@@ -382,6 +382,7 @@ namespace PublicSpeakerSharing
 
 				RaisePropertyChanged ( "AgreeOfferPersonalHelp" );
 				RaisePropertyChanged ( "OfferingHelpStatusColor" );
+				RaisePropertyChanged ( "OfferingHelpStatusMessage" );
 
 				if ( !string.IsNullOrWhiteSpace ( error ) )
 				{
@@ -413,11 +414,23 @@ namespace PublicSpeakerSharing
 			{
 				Processing = true;
 
-				// The offer is cleared locally only after the removal call finishes. Its result is
-				// not checked.
-				await Task.Run ( ( ) => congregationData.DiagnosticsSender.RemoveMyHelpPersonData ( MyHelpPerson ) );
+				// The offer is cleared locally only after the removal call succeeds. A non-empty
+				// returned string is shown as an error and the offer is kept; with no offer there is
+				// nothing to remove.
+				var error = await Task.Run ( RemoveHelpPersonData );
 
 				Processing = false;
+
+				if ( MyHelpPerson != null && !string.IsNullOrWhiteSpace ( error ) )
+				{
+					Application.Current.Dispatcher.Invoke ( ( ) => new TwoLineMessageWindow (congregationData.ProgramUI.Error, error)
+					{
+						Owner       = Application.Current.MainWindow,
+						DataContext = this
+					}.ShowDialog ( ) );
+
+					return;
+				}
 
 				MyHelpPerson = null;
 
@@ -427,6 +440,7 @@ namespace PublicSpeakerSharing
 
 				RaisePropertyChanged ( "AgreeOfferPersonalHelp" );
 				RaisePropertyChanged ( "OfferingHelpStatusColor" );
+				RaisePropertyChanged ( "OfferingHelpStatusMessage" );
 			}
 		}, CanCancelOfferHelp );
 
