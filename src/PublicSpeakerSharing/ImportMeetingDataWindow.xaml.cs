@@ -305,7 +305,7 @@ namespace PublicSpeakerSharing
 
                 // A language code that differs from the selected group's code, ignoring case, goes
                 // ahead only if the user confirms. Closing the dialog counts as declining.
-                if (!string.Equals(languageCode, SelectedLanguageGroup.LanguageCode, StringComparison.OrdinalIgnoreCase)
+                if (!string.Equals(languageCode, SelectedLanguageGroup?.LanguageCode, StringComparison.OrdinalIgnoreCase)
                     && new MessageDialog5(appContext.ProgramUI.ImportMeetingWorkbookNotMatchLanguage, appContext.ProgramUI.AreYouSure)
                     {
                         Owner = Application.Current.MainWindow,
