@@ -7,7 +7,7 @@ using NWS_Desktop.Models;
 namespace PublicSpeakerSharing
 {
     /// <summary>
-    /// Returns true when the person has a device whose version shares its first three characters
+    /// Returns true when the person has a device whose version shares its major and minor components
     /// with the configured latest version, e.g. "2.4.1" matches latest "2.4.7".
     /// </summary>
     public class LatestVersionDeviceConverter : IMultiValueConverter
@@ -33,15 +33,15 @@ namespace PublicSpeakerSharing
                     || versionWithoutBuildNumber.Length < 3)
                     return false;
 
-                //  Take the first three characters of the version
-                string versionPrefix = versionWithoutBuildNumber.Substring(0, 3);
+                //  Take the major and minor components of the version
+                string versionPrefix = MajorMinor(versionWithoutBuildNumber);
 
                 //  Check whether the person has any device version that matches the prefix from the latest settings
                 bool hasLatestVersion = viewModel.Devices.Any(device =>
                     person.MatchesPersonIDOrID(device.PersonID)
                     && !string.IsNullOrWhiteSpace(device.Version)
                     && device.Version.Length >= 3
-                    && device.Version.Substring(0, 3) == versionPrefix);
+                    && MajorMinor(device.Version) == versionPrefix);
 
                 // A person with no matching devices, or only devices with short or blank versions,
                 // yields false.
@@ -49,6 +49,12 @@ namespace PublicSpeakerSharing
             }
             // Missing or wrongly typed bindings show as not up to date rather than throwing.
             return false;
+        }
+
+        private static string MajorMinor(string version)
+        {
+            string[] parts = version.Split('.');
+            return parts.Length >= 2 ? parts[0] + "." + parts[1] : version;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes,
