@@ -348,6 +348,7 @@ namespace PublicSpeakerSharing
             FreeTextSelected = !string.IsNullOrWhiteSpace(SelectedLiteratureRequest?.LiteratureItemFreeText);
 
             // Pre-select the request's item in the Dropdown
+            PopulateLiteratureItemsInCategory(SelectedLiteratureRequest?.LiteratureItemCategory ?? 0);
             SelectedLiteratureRequestItemIndex = LiteratureItemsInCategory.FindIndex(a => a.ID == SelectedLiteratureRequest?.LiteratureItemID);
 
             RaisePropertyChanged(nameof(SelectedLiteratureRequestCategory));
