@@ -226,7 +226,7 @@ namespace PublicSpeakerSharing
 
                     // An installer is only started after a successful save; otherwise the user is
                     // told nothing was saved and closing is rolled back in the finally block.
-                    if (!sessionValid && !string.IsNullOrWhiteSpace(updateInstallerPath))
+                    if (!sessionValid)
                     {
                         new MessageDialog(NWSDataObject.ProgramUI.NotSaved, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                         return;
