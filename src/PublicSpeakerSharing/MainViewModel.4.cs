@@ -609,7 +609,7 @@ namespace PublicSpeakerSharing
                 // that the copied report identifies its source. The clipboard call retries up to 5
                 // times, 100 ms apart, because another process may hold the clipboard open. If it
                 // still fails, ExternalException is thrown and caught below.
-                System.Windows.Forms.Clipboard.SetDataObject(ProgramVersion + Environment.NewLine + NWSDataObject.Congregation.ID + Environment.NewLine + message, true, 5, 100);
+                System.Windows.Forms.Clipboard.SetDataObject(ProgramVersion + Environment.NewLine + NWSDataObject?.Congregation?.ID + Environment.NewLine + message, true, 5, 100);
                 _ = new MessageDialog2(NWSDataObject.ProgramUI.CopiedClipboard) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
             }
             catch (System.Runtime.InteropServices.ExternalException e)
