@@ -293,7 +293,7 @@ namespace PublicSpeakerSharing
         {
             ResetEmailState();
             IsProcessingQuickStep = true;
-            PrepareEmailTemplate((int)QuickStepSources.MessagesFeature, (int)MessagesQuickStepFeatureOptions.GroupFieldServiceSummaryReport);
+            PrepareEmailTemplate((int)QuickStepSources.MessagesFeature, (int)MessagesQuickStepFeatureOptions.FieldServiceSummaryReport);
             await Task.Delay(ProgramConstants.QUICK_STEP_WAIT_TIME);
             ShowEmailView();
         }
@@ -728,7 +728,7 @@ namespace PublicSpeakerSharing
                 // The placeholders are replaced one by one in the message text that
                 // PrepareEmailTemplate loaded. A placeholder that is missing from the template is
                 // left as it is.
-                EmailViewModel.MessageText = EmailViewModel.MessageText.Replace("[ASSIGNED TO]", dc.TaskDueDate.ToString(NWSDataObject.Settings.DateFormat));
+                EmailViewModel.MessageText = EmailViewModel.MessageText.Replace("[ASSIGNED TO]", assignedTo);
                 EmailViewModel.MessageText = EmailViewModel.MessageText.Replace("[TASKNAMES]", assignedTo);
                 EmailViewModel.MessageText = EmailViewModel.MessageText.Replace("[TASKNAME]", maintenanceTask.Name);
                 EmailViewModel.MessageText = EmailViewModel.MessageText.Replace("[TASKDESCRIPTION]", maintenanceTask.Description);
