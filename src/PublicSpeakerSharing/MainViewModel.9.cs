@@ -49,11 +49,10 @@ namespace PublicSpeakerSharing
                     if (enteredDate != null)
                     {
                         // Picks the filter period whose week contains the entered date: the period
-                        // start must be strictly before the date and start + 6 days on or after
-                        // it. Example: a period starting Saturday 1st covers dates from the 2nd
-                        // through the 7th; a date equal to a period start falls into the previous
-                        // period. FindIndex returns -1 when no period matches.
-                        EmailViewModel.SelectedEmailFilterPeriod = EmailViewModel.EmailFilterPeriods.FindIndex(date => date.Date.Date < enteredDate.Value && date.Date.AddDays(6) >= enteredDate.Value);
+                        // start must be on or before the date and start + 6 days on or after
+                        // it. Example: a period starting Saturday 1st covers dates from the 1st
+                        // through the 7th. FindIndex returns -1 when no period matches.
+                        EmailViewModel.SelectedEmailFilterPeriod = EmailViewModel.EmailFilterPeriods.FindIndex(date => date.Date.Date <= enteredDate.Value && date.Date.AddDays(6) >= enteredDate.Value);
                     }
 
                     var messageBoxWindow = new PublicTalkQuickStepDialog { Owner = Application.Current.MainWindow, DataContext = this };
