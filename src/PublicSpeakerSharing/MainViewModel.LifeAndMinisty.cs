@@ -316,8 +316,9 @@ public sealed partial class MidweekScheduleViewModel:ObservableObject
 				if (HelperMethods.GetApplyPartType (parttype, clmschedule) !=
 				    ApplyPartTypes.MakingDisciplesChairmanTalk) continue;
 			
-				//remove all applytalk assignments
-				foreach (var dbassignment in data.CLMAssignmentsList.Where (a => a.PartType == parttype).ToList ())
+				//remove this week's applytalk assignments for schools not held this week
+				foreach (var dbassignment in data.CLMAssignmentsList.Where (a => a.PartType == parttype &&
+					         a.Date.Date == clmschedule.Date.Date && a.School > clmschedule.SchoolsThisWeek).ToList ())
 				{
 					data.DeleteCLMAssignment (dbassignment.ID);
 				}
