@@ -178,7 +178,7 @@ namespace PublicSpeakerSharing {
                 return new MicroMvvm.RelayCommand(new System.Action(() => {
                             NWS_Desktop.Models.MeetingAttendanceRecord record = new NWS_Desktop.Models.MeetingAttendanceRecord() {
                                     Date = this.SelectedMonth,
-                                    LanguageGroupID = this.SelectedLanguageGroup.ID,
+                                    LanguageGroupID = (this.SelectedLanguageGroup?.ID ?? -2),
                                 };
                             // After saving, the record lookups and week dates are raised so the
                             // view shows the new record.
