@@ -138,8 +138,8 @@ namespace PublicSpeakerSharing
                 if (congregationEventsThisWeek != value)
                 {
                     congregationEventsThisWeek = value;
-                    RaisePropertyChanged("CongregationEvents");
-                    RaisePropertyChanged("ThereAreCongregationEvents");
+                    RaisePropertyChanged("CongregationEventsThisWeekNames");
+                    RaisePropertyChanged("HasCongregationEventsThisWeek");
                     RaisePropertyChanged("CongregationEventsThisWeek");
                 }
             }
