@@ -55,7 +55,7 @@ namespace PublicSpeakerSharing
         {
             get
             {
-                if (MemorialSchedule?.SelectedDates == null) return null;
+                if (MemorialSchedule?.SelectedDates == null || !MemorialSchedule.SelectedDates.Any()) return null;
                 // The earliest selected date is taken as the memorial day, so extra selected dates
                 // never change which day duties are read or written for.
                 return MemorialSchedule.SelectedDates.OrderBy(a => a.Date).FirstOrDefault().Date;
@@ -550,6 +550,12 @@ namespace PublicSpeakerSharing
                             // below, this leaves the slot unassigned, which is how a position is
                             // cleared.
                             congregationData.DeleteDutyById(existingDuty.ID);
+                        }
+                        else
+                        {
+                            // Nothing differs, so the existing duty is kept and no new one is saved.
+                            assigneeId = 0;
+                            freeText = string.Empty;
                         }
                     }
 
