@@ -102,11 +102,16 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                         document.ReplaceDocumentText("<MAP_NUMBER>", territoryCodeAndName);
                     }
 
-                    // 0 means no area or category is set. The tag is left in place and later
-                    // removed by the cleanup.
+                    // 0 means no area or category is set. An unset area clears its tag, so a
+                    // later territory's area does not fill it; an unset category's tag is left
+                    // in place and later removed by the cleanup.
                     if (territory.AreaID != 0)
                     {
                         document.ReplaceDocumentText("<AREA>", _nwsDataObject.GetTerritoryAreaName(territory.AreaID));
+                    }
+                    else
+                    {
+                        document.ReplaceDocumentText("<AREA>", "");
                     }
 
                     if (territory.CategoryID != 0)
