@@ -70,5 +70,23 @@ namespace NWS_Desktop.Tests
             Assert.Equal(new[] { "North", "2024-01-05", "2024-03-01" }, new[] { (string)rows[0].personname, (string)rows[1].startdate, (string)rows[1].enddate });
             Assert.Equal(string.Empty, (string)rows[2].enddate);
         }
+
+        // The screen's export for the circuit overseer's program (ExportForCircuitOverseerTimothy asks
+        // for the file, then writes it through this method): baptized are publishers, servants and
+        // elders, and each pioneer kind is flagged as itself.
+        [Fact]
+        public void Persons_exported_for_the_circuit_overseer_are_flagged_baptized_and_field_missionary_as_they_are()
+        {
+            var data = Data("C1",
+                new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Privilege = Privilege.UBP, PioneerStatus = PioneerStatusTypes.SpecialPioneer },
+                new Person { ID = 2, FirstName = "Carl", LastName = "Dahl", Privilege = Privilege.E, PioneerStatus = PioneerStatusTypes.FieldMissionary },
+                new Person { ID = 3, FirstName = "Eva", LastName = "Falk", Privilege = Privilege.PUB });
+            string file = TempFile(".json");
+
+            Assert.Equal(string.Empty, Call(new ImportExportViewModel(data, null), "ExportPersonsToJson", file));
+            var rows = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(file));
+            Assert.Equal(new[] { false, true, true }, rows.Select(r => (bool)r["isBaptized"]));
+            Assert.Equal(new[] { false, true, false }, rows.Select(r => (bool)r["privilegeFieldMissionary"]));
+        }
     }
 }
