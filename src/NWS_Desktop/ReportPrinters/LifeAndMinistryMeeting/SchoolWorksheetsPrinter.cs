@@ -43,10 +43,8 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
             // keep the congregation's.
             if (LanguageGroup.ID > 0)
             {
-                // This reads selectedLanguageGroup rather than LanguageGroup, so it relies on the
-                // fallback group never having an ID above zero.
-                languageUI = selectedLanguageGroup.LanguageUI;
-                languageCulture = selectedLanguageGroup.LanguageCultureInfo;
+                languageUI = LanguageGroup.LanguageUI;
+                languageCulture = LanguageGroup.LanguageCultureInfo;
             }
 
             try
