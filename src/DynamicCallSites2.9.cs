@@ -163,9 +163,9 @@ internal static partial class DynamicCallSites2
                         }
                         if (Found_Territory is null)
                         {
-                            // The category matches on either code or name. Empty code and name
-                            // values can match a category whose code or name is also empty.
-                            TerritoryCategory Found_Category = Call_List_User_Control.TerritoryCategoriesList.FirstOrDefault(Category => Category.Code == Territory_Category_Code || Category.Name == Territory_Category_Name);
+                            // The category matches on either code or name. An empty code or name
+                            // in the row is not used for matching.
+                            TerritoryCategory Found_Category = Call_List_User_Control.TerritoryCategoriesList.FirstOrDefault(Category => (!string.IsNullOrEmpty(Territory_Category_Code) && Category.Code == Territory_Category_Code) || (!string.IsNullOrEmpty(Territory_Category_Name) && Category.Name == Territory_Category_Name));
                             if (Found_Category is not null)
                             {
                                 Territory Category_Territory = Call_List_User_Control.TerritoriesList.FirstOrDefault(Territory => Territory.CategoryID == Found_Category.ID && Territory.Number == Category_Territory_Number);
