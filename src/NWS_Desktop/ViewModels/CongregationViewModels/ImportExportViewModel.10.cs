@@ -150,6 +150,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     ProcessStartInfo start = new ProcessStartInfo
                     {
                         FileName = Path.GetDirectoryName(saveFileDialog.FileName),
+                        UseShellExecute = true,
                         Verb = string.Empty
                     };
 
