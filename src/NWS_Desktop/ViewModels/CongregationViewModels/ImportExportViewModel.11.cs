@@ -191,6 +191,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // opens the folder view. A failure to launch it is reported as a message
                         // and never propagates.
                         process.StartInfo.FileName = Path.GetDirectoryName(saveFileDialog.FileName);
+                        process.StartInfo.UseShellExecute = true;
                         process.StartInfo.Verb = string.Empty;
 
                         try
