@@ -158,6 +158,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                                 // This opens the containing folder rather than the file, because
                                 // up to three spreadsheets may have been written side by side.
                                 process.StartInfo.FileName = Path.GetDirectoryName(saveFileDialog.FileName);
+                                process.StartInfo.UseShellExecute = true;
                                 // An empty verb makes the shell use the default action for the
                                 // path.
                                 process.StartInfo.Verb = string.Empty;
