@@ -227,6 +227,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						StartInfo = new()
 						{
 							FileName = Path.GetDirectoryName(saveFileDialog.FileName),
+							UseShellExecute = true,
 							Verb = string.Empty,
 						},
 					};
