@@ -202,6 +202,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // folderDialog.FileName is the chosen folder itself, so GetDirectoryName
                         // yields its parent, which is what gets opened.
                         process.StartInfo.FileName = Path.GetDirectoryName(folderDialog.FileName);
+                        process.StartInfo.UseShellExecute = true;
                         process.StartInfo.Verb = string.Empty;
                         try
                         {
