@@ -60,6 +60,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // The containing folder is opened rather than the file. If starting it
                         // fails, a notice is shown and the file stays saved.
                         p.StartInfo.FileName = Path.GetDirectoryName(sfd.FileName);
+                        p.StartInfo.UseShellExecute = true;
                         p.StartInfo.Verb = string.Empty;
                         try { p.Start(); }
                         catch (Exception) { System.Windows.Application.Current.Dispatcher.Invoke((Action)delegate { new SavedSuccessfullyNotFoundWindow() { Owner = System.Windows.Application.Current.MainWindow, DataContext = this, Width = System.Windows.Application.Current.MainWindow.ActualWidth }.Show(); }); }
@@ -112,6 +113,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         Process p = new();
                         p.StartInfo.FileName = Path.GetDirectoryName(sfd.FileName);
+                        p.StartInfo.UseShellExecute = true;
                         p.StartInfo.Verb = string.Empty;
                         try { p.Start(); }
                         catch (Exception) { System.Windows.Application.Current.Dispatcher.Invoke((Action)delegate { new SavedSuccessfullyNotFoundWindow() { Owner = System.Windows.Application.Current.MainWindow, DataContext = this, Width = System.Windows.Application.Current.MainWindow.ActualWidth }.Show(); }); }
