@@ -62,6 +62,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						// Opens the folder that holds the saved file rather than the file, so the
 						// user lands in Explorer next to the export.
 						process.StartInfo.FileName = Path.GetDirectoryName(sfd.FileName);
+						process.StartInfo.UseShellExecute = true;
 						// An empty verb starts the default action for the path, which for a folder
 						// is opening it.
 						process.StartInfo.Verb = string.Empty;
