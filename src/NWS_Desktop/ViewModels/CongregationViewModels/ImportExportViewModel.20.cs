@@ -238,6 +238,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						// Opens the containing folder rather than the file, so the saved
 						// congregation file can be found in Explorer.
 						prc.StartInfo.FileName = Path.GetDirectoryName(fileSaveDialog.FileName);
+						prc.StartInfo.UseShellExecute = true;
 						prc.StartInfo.Verb = string.Empty;
 						try
 						{
