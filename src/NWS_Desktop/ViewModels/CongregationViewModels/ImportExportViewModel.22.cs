@@ -80,6 +80,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // This opens the folder that contains the saved file, not the file itself.
                         // Starting a folder path opens it in the shell.
                         processStarter.StartInfo.FileName = Path.GetDirectoryName(errorLog.KhsExport.SaveDialog.FileName);
+                        processStarter.StartInfo.UseShellExecute = true;
                         processStarter.StartInfo.Verb = string.Empty;
                         try
                         {
@@ -192,6 +193,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         var processStarter = new Process();
                         processStarter.StartInfo.FileName = Path.GetDirectoryName(archive.SaveDialog.FileName);
+                        processStarter.StartInfo.UseShellExecute = true;
                         processStarter.StartInfo.Verb = string.Empty;
                         try
                         {
