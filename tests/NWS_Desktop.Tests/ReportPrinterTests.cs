@@ -213,5 +213,52 @@ namespace NWS_Desktop.Tests
             Assert.Contains("Riverside", text);
             Assert.Contains("Memorial invitations | March 02, 2026 | March 24, 2026 | 2 (50%) | 1 (25%)", text);
         }
+
+        [Fact]
+        public void Recurring_literature_requests_without_other_literature_leave_no_placeholder()
+        {
+            var anna = Person(1, "Anna", "Berg");
+            anna.PrintedStudyWatchtower = true;
+            var data = Data(anna);
+
+            string text = Print(output => new LiteratureReportBuilder(data).GenerateLiteratureDocument(NameFormat.FullName, Template("LiteratureRequestsRecurring"), output, ExportFormat.Word));
+
+            Assert.Contains("Berg", text);
+            Assert.DoesNotContain("<other-lit", text);
+        }
+
+        [Fact]
+        public void Regular_pioneer_hours_of_a_pioneer_starting_this_month_average_this_months_hours()
+        {
+            var month = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
+            var anna = Person(1, "Anna", "Berg");
+            anna.PioneerStatus = PioneerStatusTypes.RegularPioneer;
+            anna.DateOfRP = month;
+            var data = Data(anna);
+            data.PublisherReports.Add(new PublisherReport { ID = 1, PersonID = 1, Date = month, Hours = 30, Credit = 0 });
+            var serviceYear = new NumberedSelection { Number = month.Month >= 9 ? month.Year + 1 : month.Year, IsSelected = true };
+
+            string text = Print(output => new ServiceReportExporter(data).ExportReport(serviceYear, NameFormat.FullName, Template("RegularPioneerHours"), output, ExportFormat.Word));
+
+            Assert.Contains("| 30 | 0 | 30 | " + 30d.ToString("F2") + " |", text);
+        }
+
+        [Fact]
+        public void Congregation_field_service_summary_averages_only_each_months_latest_submitted_report()
+        {
+            var month = new DateTime(2026, 3, 1);
+            CongregationFieldServiceReport Report(DateTime date, int publishers, long timestamp, bool submitted = true) =>
+                new CongregationFieldServiceReport { Date = date, PublishersCount = publishers, TotalCount = publishers, Timestamp = timestamp, Submitted = submitted };
+            string Summary(params CongregationFieldServiceReport[] more)
+            {
+                var data = Data();
+                foreach (var report in new[] { Report(month.AddMonths(-1), 40, 2), Report(month, 42, 2) }.Concat(more))
+                    data.CongregationFieldServiceReports.Add(report);
+                return Print(output => new FieldServiceReportExporter3(data).ExportReport(new Month { Date = month }, new byte[0], Template("CongregationFieldServiceSummary"), output, ExportFormat.Word));
+            }
+
+            // February's earlier copy and January's unsent draft change no figure.
+            Assert.Equal(Summary(), Summary(Report(month.AddMonths(-1), 10, 1), Report(month.AddMonths(-2), 90, 1, false)));
+        }
     }
 }
