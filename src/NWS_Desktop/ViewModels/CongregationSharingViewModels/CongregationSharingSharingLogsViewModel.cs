@@ -164,7 +164,7 @@ namespace NWS_Desktop.ViewModels.CongregationSharingViewModels
             // Writes the untruncated text, not the possibly truncated display text, and lets the
             // shell open the .txt with its associated program.
             File.WriteAllText(filePath, _fullLogText);
-            Process.Start(filePath);
+            Process.Start(new ProcessStartInfo(filePath) { UseShellExecute = true });
         }
 
         // ----------------------------------------------------------------
