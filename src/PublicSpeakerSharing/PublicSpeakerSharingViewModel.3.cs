@@ -60,7 +60,7 @@ namespace PublicSpeakerSharing
 
                     try
                     {
-                        System.Diagnostics.Process.Start(path);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(path) { UseShellExecute = true });
                     }
                     catch (Exception)
                     {
