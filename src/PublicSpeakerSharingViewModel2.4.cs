@@ -396,7 +396,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         try
         {
             File.WriteAllText(backup_path, PublicSpeakerSharingLogsFull);
-            Process.Start(backup_path);
+            Process.Start(new ProcessStartInfo(backup_path) { UseShellExecute = true });
         }
         catch (Exception ex)
         {
