@@ -43,18 +43,18 @@ namespace NWS_Desktop.Tests
                 persons.Select(p => (p.Gender, p.Privilege, p.FieldServiceGroupID)));
         }
 
-        // The name is the one column the importer always reads, "Last First"; it rejects no row:
-        // a blank name still gives a person, without names.
+        // The name is the one column the importer always reads, "Last First"; a row whose name is
+        // blank gives no person, as in the program's person reader.
         [Theory]
         [InlineData("Dahl Carl Otto", "Carl", "Dahl")]
         [InlineData("Dahl", "", "Dahl")]
-        [InlineData("", "", "")]
-        public void The_name_cell_is_read_last_name_first_and_a_blank_one_is_not_rejected(string name, string firstName, string lastName)
+        [InlineData("", null, null)]
+        public void The_name_cell_is_read_last_name_first_and_a_blank_one_gives_no_person(string name, string firstName, string lastName)
         {
             var (_, _, persons) = Import(name + ",1 Main St,,,,,,,\n");
 
-            Person person = persons.Single();
-            Assert.Equal((firstName, lastName, "1 Main St"), (person.FirstName, person.LastName, person.Address));
+            var expected = lastName == null ? new (string, string, string)[0] : new[] { (firstName, lastName, "1 Main St") };
+            Assert.Equal(expected, persons.Select(p => (p.FirstName, p.LastName, p.Address)));
         }
     }
 }

@@ -160,6 +160,23 @@ namespace NWS_Desktop.Tests
             Assert.DoesNotContain("Eva", text);
         }
 
+        // Each person gets a copy of the template; a blank e-mail or address in the first copy
+        // must not take the next person's.
+        [Fact]
+        public void Person_details_of_several_persons_show_each_ones_own_email_and_address()
+        {
+            var ann = Person(1, "Ann", "Berg");
+            var carl = Person(2, "Carl", "Dahl");
+            carl.Email = "carl@example.org";
+            carl.Address = "2 Elm St";
+            var data = Data(ann, carl);
+
+            string text = Print(output => new PersonDocumentExporter(data).ExportPersons(new List<Person> { ann, carl }, false, false, NameFormat.FirstLast, Template("PersonDetailedInformation"), output, ExportFormat.Word));
+
+            Assert.Contains("Ann Berg", text);
+            Assert.Equal(new[] { 1, 1 }, new[] { "carl@example.org", "2 Elm St" }.Select(value => text.Split(value).Length - 1));
+        }
+
         [Fact]
         public void Public_talk_history_dates_each_outline_under_the_year_it_was_given()
         {
