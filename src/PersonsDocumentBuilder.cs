@@ -59,10 +59,10 @@ internal sealed class PersonsDocumentBuilder
                     // persons. This lets a file be named after an overseer who is not in the
                     // exported selection.
                     overseer = viewModel.PersonsListHere.FirstOrDefault(a => a.FieldServiceGroupID == group.ID && a.GroupResponsibility == GroupResponsibilities.Overseer);
-                    if (overseer != null)
+                    if (overseer != null && persons.Any(a => a.FieldServiceGroupID == group.ID))
                     {
-                        // The overseer is recorded before the empty-group check, so it is still
-                        // returned for a group that is skipped.
+                        // The overseer is recorded only for a group that has persons, as a
+                        // skipped group gets no section or file.
                         orderedPersonIDs.Add(overseer.ID);
                     }
                     groupPersons = persons.Where(a => a.FieldServiceGroupID == group.ID).OrderBy(a => a.FullNameReverse).ToList();
