@@ -93,7 +93,7 @@ internal sealed class GroupDocumentExporter
                         // An overseer is looked up only when byGroup is true. Without one, a
                         // per-group file is never written for that group.
                         overseer = viewModel.PersonsListHere.FirstOrDefault(p => p.FieldServiceGroupID == group.ID && p.GroupResponsibility == GroupResponsibilities.Overseer);
-                        if (overseer is object)
+                        if (overseer is object && persons.Any(p => p.FieldServiceGroupID == group.ID))
                             overseerIds.Add(overseer.ID);
                         groupPersons = persons.Where(p => p.FieldServiceGroupID == group.ID).OrderBy(p => p.FullNameReverse).ToList();
                     }
