@@ -48,10 +48,9 @@ internal sealed class GroupDocumentExporter2
                 {
                     // The overseer is looked up in PersonsListHere rather than in pers, so a
                     // group's overseer is found even when that person was not selected for export.
-                    // Every overseer found is returned to the caller, including overseers whose
-                    // group has no rows.
+                    // An overseer is returned to the caller only when the group has rows.
                     serviceOverseer = MainWindowVM.PersonsListHere.FirstOrDefault(x => x.FieldServiceGroupID == type.ID && x.GroupResponsibility == GroupResponsibilities.Overseer);
-                    if (serviceOverseer != null) { AttachedDelegateIDs.Add(serviceOverseer.ID); }
+                    if (serviceOverseer != null && pers.Any(x => x.FieldServiceGroupID == type.ID)) { AttachedDelegateIDs.Add(serviceOverseer.ID); }
                     fgPersons = pers.Where(x => x.FieldServiceGroupID == type.ID).OrderBy(x => x.FullNameReverse).ToList();
                 }
                 else
