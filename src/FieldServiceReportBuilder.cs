@@ -60,9 +60,9 @@ internal sealed class FieldServiceReportBuilder
                 if (groupByFieldServiceGroup)
                 {
                     // Only the first overseer found for a group is used, and the ID is recorded
-                    // even when separate files are not written.
+                    // even when separate files are not written, for a group that has members.
                     overseer = viewModel.PersonsListHere.FirstOrDefault(p => p.FieldServiceGroupID == group.ID && p.GroupResponsibility == Enums.GroupResponsibilities.Overseer);
-                    if (overseer != null)
+                    if (overseer != null && persons.Any(p => p.FieldServiceGroupID == group.ID))
                         overseerIDs.Add(overseer.ID);
 
                     // Members are matched by group ID and sorted by reversed full name so each
