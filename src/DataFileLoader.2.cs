@@ -52,7 +52,7 @@ public sealed partial class DataFileLoader
                 // kept and no snapshot is recorded.
                 if (!string.IsNullOrWhiteSpace(json))
                 {
-                    result = JsonConvert.DeserializeObject<List<CongregationAnnouncement>>(json);
+                    result = JsonConvert.DeserializeObject<List<CongregationAnnouncement>>(json) ?? new List<CongregationAnnouncement>();
                     // The snapshot is taken after result has been assigned. If it throws, the
                     // catch still runs, but the deserialized list is what gets returned, not the
                     // empty one.
@@ -98,7 +98,7 @@ public sealed partial class DataFileLoader
                 var json = useZipEntry ? DecryptFileContent(fileName) : ReadDecryptedFile(fileName);
                 if (!string.IsNullOrWhiteSpace(json))
                 {
-                    result = JsonConvert.DeserializeObject<List<CongregationDocument>>(json);
+                    result = JsonConvert.DeserializeObject<List<CongregationDocument>>(json) ?? new List<CongregationDocument>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(fileName, json, result);
                 }
             }
@@ -135,7 +135,7 @@ public sealed partial class DataFileLoader
                 var json = useZipEntry ? DecryptFileContent(fileName) : ReadDecryptedFile(fileName);
                 if (!string.IsNullOrWhiteSpace(json))
                 {
-                    result = JsonConvert.DeserializeObject<List<CongregationEvent>>(json);
+                    result = JsonConvert.DeserializeObject<List<CongregationEvent>>(json) ?? new List<CongregationEvent>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(fileName, json, result);
                 }
             }
@@ -177,7 +177,7 @@ public sealed partial class DataFileLoader
                 var json = useZipEntry ? DecryptFileContent(fileName) : ReadDecryptedFile(fileName);
                 if (!string.IsNullOrWhiteSpace(json))
                 {
-                    result = JsonConvert.DeserializeObject<List<CongregationFieldServiceReport>>(json);
+                    result = JsonConvert.DeserializeObject<List<CongregationFieldServiceReport>>(json) ?? new List<CongregationFieldServiceReport>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(fileName, json, result);
                 }
             }
@@ -225,7 +225,7 @@ public sealed partial class DataFileLoader
                 var json = useZipEntry ? DecryptFileContent(fileName) : ReadDecryptedFile(fileName);
                 if (!string.IsNullOrWhiteSpace(json))
                 {
-                    result = JsonConvert.DeserializeObject<List<FieldServiceGroup>>(json);
+                    result = JsonConvert.DeserializeObject<List<FieldServiceGroup>>(json) ?? new List<FieldServiceGroup>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(fileName, json, result);
                 }
             }
@@ -267,7 +267,7 @@ public sealed partial class DataFileLoader
                 var json = useZipEntry ? DecryptFileContent(fileName) : ReadDecryptedFile(fileName);
                 if (!string.IsNullOrWhiteSpace(json))
                 {
-                    result = JsonConvert.DeserializeObject<List<OtherGroup>>(json);
+                    result = JsonConvert.DeserializeObject<List<OtherGroup>>(json) ?? new List<OtherGroup>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(fileName, json, result);
                 }
             }
@@ -304,7 +304,7 @@ public sealed partial class DataFileLoader
                 var json = useZipEntry ? DecryptFileContent(fileName) : ReadDecryptedFile(fileName);
                 if (!string.IsNullOrWhiteSpace(json))
                 {
-                    result = JsonConvert.DeserializeObject<List<Family>>(json);
+                    result = JsonConvert.DeserializeObject<List<Family>>(json) ?? new List<Family>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(fileName, json, result);
                 }
             }
@@ -340,7 +340,7 @@ public sealed partial class DataFileLoader
                 var json = useZipEntry ? DecryptFileContent(fileName) : ReadDecryptedFile(fileName);
                 if (!string.IsNullOrWhiteSpace(json))
                 {
-                    result = JsonConvert.DeserializeObject<List<Circuit>>(json);
+                    result = JsonConvert.DeserializeObject<List<Circuit>>(json) ?? new List<Circuit>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(fileName, json, result);
                 }
             }
@@ -377,7 +377,7 @@ public sealed partial class DataFileLoader
                 var json = useZipEntry ? DecryptFileContent(fileName) : ReadDecryptedFile(fileName);
                 if (!string.IsNullOrWhiteSpace(json))
                 {
-                    result = JsonConvert.DeserializeObject<List<PublicSpeakerCongregation>>(json);
+                    result = JsonConvert.DeserializeObject<List<PublicSpeakerCongregation>>(json) ?? new List<PublicSpeakerCongregation>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(fileName, json, result);
                 }
             }
@@ -422,7 +422,7 @@ public sealed partial class DataFileLoader
                     // default a Person sets at construction is therefore kept rather than
                     // overwritten with null. The other loaders do not pass these settings, with
                     // the exception of LoadPersonsReportingSuccess.
-                    result = JsonConvert.DeserializeObject<List<Person>>(json, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
+                    result = JsonConvert.DeserializeObject<List<Person>>(json, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }) ?? new List<Person>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(fileName, json, result);
                 }
             }
@@ -466,7 +466,7 @@ public sealed partial class DataFileLoader
                 var json = useZipEntry ? DecryptFileContent(fileName) : ReadDecryptedFile(fileName);
                 if (!string.IsNullOrWhiteSpace(json))
                 {
-                    result = JsonConvert.DeserializeObject<List<PublicSpeakerRequest>>(json);
+                    result = JsonConvert.DeserializeObject<List<PublicSpeakerRequest>>(json) ?? new List<PublicSpeakerRequest>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(fileName, json, result);
                 }
             }
@@ -504,7 +504,7 @@ public sealed partial class DataFileLoader
                 var json = useZipEntry ? DecryptFileContent(fileName) : ReadDecryptedFile(fileName);
                 if (!string.IsNullOrWhiteSpace(json))
                 {
-                    result = JsonConvert.DeserializeObject<List<MeetingAttendanceRecord>>(json);
+                    result = JsonConvert.DeserializeObject<List<MeetingAttendanceRecord>>(json) ?? new List<MeetingAttendanceRecord>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(fileName, json, result);
                 }
             }
@@ -544,7 +544,7 @@ public sealed partial class DataFileLoader
                 // then returns an empty list.
                 if (!string.IsNullOrWhiteSpace(json))
                 {
-                    result = JsonConvert.DeserializeObject<List<LiteratureItem>>(json);
+                    result = JsonConvert.DeserializeObject<List<LiteratureItem>>(json) ?? new List<LiteratureItem>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(fileName, json, result);
                 }
             }
@@ -585,7 +585,7 @@ public sealed partial class DataFileLoader
                 var json = useZipEntry ? DecryptFileContent(fileName) : ReadDecryptedFile(fileName);
                 if (!string.IsNullOrWhiteSpace(json))
                 {
-                    result = JsonConvert.DeserializeObject<List<LiteratureRequest>>(json);
+                    result = JsonConvert.DeserializeObject<List<LiteratureRequest>>(json) ?? new List<LiteratureRequest>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(fileName, json, result);
                 }
             }
