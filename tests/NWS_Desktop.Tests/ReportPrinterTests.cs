@@ -62,6 +62,7 @@ namespace NWS_Desktop.Tests
             {
                 new CongregationAnnouncement { Title = "Hall cleaning", Announcement = "Bring gloves", ExpiryDate = DateTime.Now.AddDays(3) },
                 new CongregationAnnouncement { Title = "Old notice", Announcement = "Gone", ExpiryDate = DateTime.Now.AddDays(-3) },
+                new CongregationAnnouncement { Title = "Parking", Announcement = "Use the back lot" },
             };
 
             string text = Print(output => new AnnouncementDocumentExporter(data).ExportAnnouncements(Template("CongregationAnnouncements"), output, ExportFormat.Word));
@@ -71,6 +72,8 @@ namespace NWS_Desktop.Tests
             Assert.Contains("Hall cleaning", text);
             Assert.Contains("Bring gloves", text);
             Assert.DoesNotContain("Old notice", text);
+            // One with no expiry date runs until it is removed.
+            Assert.Contains("Use the back lot", text);
         }
 
         [Fact]
@@ -202,13 +205,19 @@ namespace NWS_Desktop.Tests
             ann.PhoneHome = "";
             ann.DateOfBaptism = DateTime.Now.Date.AddDays(-365);
             carl.DateOfBaptism = DateTime.Now.Date.AddYears(-3);
-            var data = Data(ann, carl);
+            var eva = Person(3, "Eva", "Lund");
+            eva.PhoneMobile = "555-0103";
+            eva.PhoneHome = "";
+            eva.DateOfBaptism = DateTime.Now.Date.AddDays(-300);
+            var data = Data(ann, carl, eva);
 
             string text = Print(output => new BaptismListExporter(data).ExportBaptismList(NameFormat.FirstLast, Template("Baptized1Year"), output, ExportFormat.Word));
 
             // The years column is formatted by a hidden format string, so only name, phone and date are checked.
             Assert.Contains("Riverside", text);
             Assert.Contains("Ann Berg | 555-0101 | " + ann.DateOfBaptism.Value.ToString(data.Settings.ShortDateFormat) + " | ", text);
+            // A later row, on a row of its own, gives the mobile number once.
+            Assert.Contains("Eva Lund | 555-0103 | " + eva.DateOfBaptism.Value.ToString(data.Settings.ShortDateFormat) + " | ", text);
             Assert.DoesNotContain("Carl", text);
         }
 

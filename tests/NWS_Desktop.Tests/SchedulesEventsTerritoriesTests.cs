@@ -199,6 +199,8 @@ namespace NWS_Desktop.Tests
             var saved = Assert.Single(data.FileReader.LoadTerritoryAssignments(ProgramConstants.MY_DATA_FOLDER, false));
             Assert.Equal((1, new DateTime(2026, 12, 1), new DateTime(2026, 12, 10)), (saved.AssignedPublisherID, saved.DateAssigned, saved.DateCompleted));
             Assert.False(screen.IsSelectedTerritoryAssigned);
+            // Returned, it is no longer out for service (the territory reports' filter).
+            Assert.False(data.TerritoryIsOutForService(screen.SelectedTerritory, 0));
         }
 
         [Fact]
