@@ -122,12 +122,11 @@ internal sealed class GroupDocumentExporter2
                             foreach (var d in MainWindowVM.Devices.Where(x => p.MatchesPersonIDOrID(x.PersonID)))
                             {
                                 devicesCount++;
-                                // Only the first three characters of the version are compared, so
-                                // "2.4.1" against a latest "2.4.7" counts as up to date. A missing
+                                // Only the major and minor components of the version are compared,
+                                // so "2.4.1" against a latest "2.4.7" counts as up to date. A missing
                                 // version, or one shorter than three characters, marks the person
-                                // as out of date. This assumes LatestAppVersion is at least three
-                                // characters long.
-                                if (string.IsNullOrWhiteSpace(d.Version) || d.Version.Length < 3 || (d.Version.Substring(0, 3) != MainWindowVM.Settings.LatestAppVersion.Substring(0, 3)))
+                                // as out of date.
+                                if (string.IsNullOrWhiteSpace(d.Version) || d.Version.Length < 3 || (string.Join(".", d.Version.Split('.').Take(2)) != string.Join(".", MainWindowVM.Settings.LatestAppVersion.Split('.').Take(2))))
                                 {
                                     upToDate = false;
                                 }
