@@ -226,10 +226,10 @@ namespace NWS_Desktop.ViewModels.AppViewModels
 
         public int LatestAppVersionCount
         {
-            // Only the first three characters of each version are compared, so "2.4.1" and "2.4.9"
+            // Only the major and minor components of each version are compared, so "2.4.1" and "2.4.9"
             // count as the same release. Device versions shorter than three characters are never
             // counted as latest.
-            get { return _nwsDataObject.Devices.Count(x => x.Version.Length >= 3 && x.Version.Substring(0, 3) == _nwsDataObject.Settings.LatestAppVersion.Substring(0, 3)); }
+            get { return _nwsDataObject.Devices.Count(x => x.Version.Length >= 3 && string.Join(".", x.Version.Split('.').Take(2)) == string.Join(".", _nwsDataObject.Settings.LatestAppVersion.Split('.').Take(2))); }
         }
 
         public string LatestAppVersionPercentage
@@ -241,7 +241,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
         {
             // This is the exact complement of LatestAppVersionCount, so the two counts always add
             // up to DevicesCount.
-            get { return _nwsDataObject.Devices.Count(x => x.Version.Length < 3 || x.Version.Substring(0, 3) != _nwsDataObject.Settings.LatestAppVersion.Substring(0, 3)); }
+            get { return _nwsDataObject.Devices.Count(x => x.Version.Length < 3 || string.Join(".", x.Version.Split('.').Take(2)) != string.Join(".", _nwsDataObject.Settings.LatestAppVersion.Split('.').Take(2))); }
         }
 
         public string OldAppVersionPercentage
