@@ -196,10 +196,10 @@ namespace NWS_Desktop.ViewModels.PrintingViewModels
             else if (SelectedSpecialEmailFilter == 19) // Update App Version
             {
                 // Outdated means the device version is blank, shorter than three characters, or
-                // differs from LatestAppVersion in its first three characters. For example, a
+                // differs from LatestAppVersion in its major and minor components. For example, a
                 // device on "2.4.1" is listed when the latest is "2.5.0", but "2.5.3" is not.
                 EmailToPersonsFilteredList =
-                    _nwsDataObject.EmailToPersonsAssignFilter.Where(x => x.IsAppPerson && x.DelegateID == 0 && _nwsDataObject.Devices.Any(y => y.PersonID == x.PersonID && (string.IsNullOrWhiteSpace(y.Version) || y.Version.Length < 3 || y.Version.Substring(0, 3) != _nwsDataObject.Settings.LatestAppVersion.Substring(0, 3)))).ToList();
+                    _nwsDataObject.EmailToPersonsAssignFilter.Where(x => x.IsAppPerson && x.DelegateID == 0 && _nwsDataObject.Devices.Any(y => y.PersonID == x.PersonID && (string.IsNullOrWhiteSpace(y.Version) || y.Version.Length < 3 || string.Join(".", y.Version.Split('.').Take(2)) != string.Join(".", _nwsDataObject.Settings.LatestAppVersion.Split('.').Take(2))))).ToList();
             }
             else if (SelectedSpecialEmailFilter == 20) // Unused Invites
             {
