@@ -663,11 +663,11 @@ namespace NWS_Desktop.Helpers
                     foreach (Device device in nwsdo.Devices.Where(x => x.PersonID == person.PersonID))
                     {
                         connectedDevices = connectedDevices + 1;
-                        // A device counts as current when its first three characters match the
-                        // first three of LatestAppVersion, so "2.4.1" and "2.4.7" both pass
+                        // A device counts as current when its major and minor components match
+                        // those of LatestAppVersion, so "2.4.1" and "2.4.7" both pass
                         // against "2.4.0". Missing or shorter-than-three version strings count as
                         // old; one old device marks the whole person old.
-                        if (string.IsNullOrWhiteSpace(device.Version) || device.Version.Length < 3 || device.Version.Substring(0, 3) != nwsdo.Settings.LatestAppVersion.Substring(0, 3))
+                        if (string.IsNullOrWhiteSpace(device.Version) || device.Version.Length < 3 || string.Join(".", device.Version.Split('.').Take(2)) != string.Join(".", nwsdo.Settings.LatestAppVersion.Split('.').Take(2)))
                         {
                             hasLatestVersion = false;
                         }
@@ -727,10 +727,10 @@ namespace NWS_Desktop.Helpers
                     foreach (Device device in nwsdo.Devices.Where(x => x.PersonID == person.PersonID))
                     {
                         connectedDevices = connectedDevices + 1;
-                        // Same rule as the connected-devices label: the first three characters
+                        // Same rule as the connected-devices label: the major and minor components
                         // must match LatestAppVersion, and one device with a blank or short
                         // version makes the result false.
-                        if (string.IsNullOrWhiteSpace(device.Version) || device.Version.Length < 3 || device.Version.Substring(0, 3) != nwsdo.Settings.LatestAppVersion.Substring(0, 3))
+                        if (string.IsNullOrWhiteSpace(device.Version) || device.Version.Length < 3 || string.Join(".", device.Version.Split('.').Take(2)) != string.Join(".", nwsdo.Settings.LatestAppVersion.Split('.').Take(2)))
                         {
                             hasLatestVersion = false;
                         }
