@@ -154,13 +154,11 @@ namespace NWS_Desktop.ReportPrinters.Persons
                                 {
                                     deviceCount++;
 
-                                    // A device counts as current only when its first three
-                                    // characters match those of LatestAppVersion. For example,
+                                    // A device counts as current only when its major and minor
+                                    // components match those of LatestAppVersion. For example,
                                     // "2.4.1" against "2.4.7" is current, while a version shorter
-                                    // than three characters or blank is old. LatestAppVersion
-                                    // itself must be at least three characters long, or Substring
-                                    // throws.
-                                    if (string.IsNullOrWhiteSpace(device.Version) || device.Version.Length < 3 || device.Version.Substring(0, 3) != _brilevioDataObject.Settings.LatestAppVersion.Substring(0, 3))
+                                    // than three characters or blank is old.
+                                    if (string.IsNullOrWhiteSpace(device.Version) || device.Version.Length < 3 || string.Join(".", device.Version.Split('.').Take(2)) != string.Join(".", _brilevioDataObject.Settings.LatestAppVersion.Split('.').Take(2)))
                                     {
                                         upToDate = false;
                                     }
