@@ -1491,15 +1491,15 @@ namespace PublicSpeakerSharing
 
 		private bool IsLatestAppVersion(Device device)
 		{
-			// Only the first three characters are compared, so a device on "2.1.4" counts as
+			// Only the major and minor components are compared, so a device on "2.1.4" counts as
 			// latest when the latest version is "2.1.0". Versions shorter than 3 characters count
-			// as old. LatestAppVersion must have at least 3 characters, or Substring throws.
-			return device.Version.Length >= 3 && device.Version.Substring(0, 3) == this.congregationData.Settings.LatestAppVersion.Substring(0, 3);
+			// as old.
+			return device.Version.Length >= 3 && string.Join(".", device.Version.Split('.').Take(2)) == string.Join(".", this.congregationData.Settings.LatestAppVersion.Split('.').Take(2));
 		}
 
 		private bool IsOldAppVersion(Device device)
 		{
-			return device.Version.Length < 3 || device.Version.Substring(0, 3) != this.congregationData.Settings.LatestAppVersion.Substring(0, 3);
+			return device.Version.Length < 3 || string.Join(".", device.Version.Split('.').Take(2)) != string.Join(".", this.congregationData.Settings.LatestAppVersion.Split('.').Take(2));
 		}
 
 		private void ClearPersonsAuthenticationStatus()
