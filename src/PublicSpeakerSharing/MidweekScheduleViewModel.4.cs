@@ -46,8 +46,8 @@ namespace PublicSpeakerSharing
                 {
                     // Insert new schedule for this week, language group, and program configuration
                     Date = SelectedWeek.Date,
-                    LanguageGroupID = SelectedLanguageGroup.ID,
-                    LanguageCode = SelectedLanguageGroup.LanguageCode,
+                    LanguageGroupID = SelectedLanguageGroup?.ID ?? -2,
+                    LanguageCode = SelectedLanguageGroup?.LanguageCode ?? appContext.Congregation.LanguageCode,
                     SchoolsThisWeek = appContext.CongregationSchedule.UsualSchools,
                     Timestamp = HelperMethods.GetTimestampUtcNow
                 };
