@@ -234,6 +234,34 @@ namespace NWS_Desktop.Tests
             screen.SelectDutyUser.Execute(screen.RoleDisplays.First().PositionDisplays.First());
 
             Assert.Equal("Carl Dahl", screen.RoleDisplays.First().PositionDisplays.First().DisplayName);
+
+            // The same cell opened again and its dialog confirmed as it opens keeps one duty.
+            System.Windows.Window.Answer = dialog => true;
+            screen.SelectDutyUser.Execute(screen.RoleDisplays.First().PositionDisplays.First());
+
+            Assert.Equal(2, Assert.Single(main.NWSDataObject.DutiesList, d => d.Type == DutyTypes.CustomSchedule).UserID);
+        }
+
+        [Fact]
+        public async Task Midweek_chairman_talk_part_is_carried_into_the_next_week_and_kept_in_the_last()
+        {
+            var main = await StartedWithACongregation();
+            var data = main.NWSDataObject;
+            data.Persons.Single().UseForChairman = true;
+            var monday = new DateTime(2026, 12, 7);
+            foreach (var week in new[] { monday, monday.AddDays(7) })
+                data.CLMSchedules.Add(new CLMSchedule { Date = week, LanguageGroupID = -2, HasMeetingData = true, SchoolsThisWeek = 1, Apply1Type = (int)ApplyPartTypes.MakingDisciplesChairmanTalk });
+            data.AddUpdateCLMAssignment(new CLMAssignment { ID = 6, Date = monday, PartType = PartTypes.Apply1, School = 1, PersonID = 2, LanguageGroupID = -2 }, false);
+            main.SelectCLMView.Execute(null);
+            var screen = main.CLMViewModel;
+            screen.SelectedWeek = monday.AddDays(7);
+            System.Windows.Window.Answer = dialog => { screen.SelectedCLMPersonItem = screen.SelectCLMPersonsList.Single(p => p.PersonID == 2); return true; };
+
+            // The second week's chairman chosen: last week's talk part stays, and this week's is carried from it.
+            screen.SelectChairmanPerson.Execute(null);
+
+            Assert.Equal(new[] { (monday, 2), (monday.AddDays(7), 2) },
+                data.CLMAssignmentsList.Where(a => a.PartType == PartTypes.Apply1).OrderBy(a => a.Date).Select(a => (a.Date, a.PersonID)));
         }
 
         [Fact]
