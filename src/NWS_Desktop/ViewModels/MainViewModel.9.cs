@@ -233,9 +233,9 @@ namespace NWS_Desktop.ViewModels
                 QuickStepOption = QuickStepOptions.PublicSpeakerReminderSpecificDate;
 
                 // FindIndex returns -1 when no period matches. A period matches when it starts
-                // strictly before the date and the date falls no later than six days after the
-                // start. So a period starting on day 1 matches dates on days 2 through 7.
-                EmailViewModel.SelectedEmailFilterPeriod = EmailViewModel.EmailFilterPeriods.FindIndex(x => x.Date.Date < date && x.Date.AddDays(6).Date >= date);
+                // on or before the date and the date falls no later than six days after the
+                // start. So a period starting on day 1 matches dates on days 1 through 7.
+                EmailViewModel.SelectedEmailFilterPeriod = EmailViewModel.EmailFilterPeriods.FindIndex(x => x.Date.Date <= date && x.Date.AddDays(6).Date >= date);
             }
 
             var dlg = new QuickStepOptionsView
@@ -412,7 +412,7 @@ namespace NWS_Desktop.ViewModels
 
             if (date != null)
             {
-                EmailViewModel.SelectedEmailFilterPeriod = EmailViewModel.EmailFilterPeriods.FindIndex(x => x.Date.Date < date && x.Date.AddDays(6).Date >= date);
+                EmailViewModel.SelectedEmailFilterPeriod = EmailViewModel.EmailFilterPeriods.FindIndex(x => x.Date.Date <= date && x.Date.AddDays(6).Date >= date);
             }
 
             var dlg = new QuickStepOptionsView
@@ -570,7 +570,7 @@ namespace NWS_Desktop.ViewModels
             // A null assignment does nothing: no dialog and no navigation.
             if (assignment != null)
             {
-                EmailViewModel.SelectedEmailFilterPeriod = EmailViewModel.EmailFilterPeriods.FindIndex(x => x.Date.Date < assignment.Date && x.Date.AddDays(6).Date >= assignment.Date);
+                EmailViewModel.SelectedEmailFilterPeriod = EmailViewModel.EmailFilterPeriods.FindIndex(x => x.Date.Date <= assignment.Date && x.Date.AddDays(6).Date >= assignment.Date);
 
                 var dlg = new QuickStepOptionsView
                 {
