@@ -196,7 +196,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             MeetingAttendanceRecord meetingAttendanceRecord = new MeetingAttendanceRecord()
             {
                 Date = this.SelectedMonth,
-                LanguageGroupID = this.SelectedLanguageGroup!.ID,
+                LanguageGroupID = (this.SelectedLanguageGroup?.ID ?? -2),
             };
 
             _nwsDataObject.AddUpdateMeetingAttendanceRecord(meetingAttendanceRecord, false);
