@@ -121,9 +121,8 @@ internal static partial class DynamicCallSites2
                     if (terr == null)
                     {
                         // Fallback match when the ID is absent or unknown: a category matches by
-                        // code or by name, so an empty code can match a category whose code is
-                        // also empty.
-                        var tmpCategory = dbData.TerritoryCategories.FirstOrDefault(x => x.Code == categoryCode || x.Name == categoryName);
+                        // code or by name. An empty code or name is not used for matching.
+                        var tmpCategory = dbData.TerritoryCategories.FirstOrDefault(x => (!string.IsNullOrEmpty(categoryCode) && x.Code == categoryCode) || (!string.IsNullOrEmpty(categoryName) && x.Name == categoryName));
                         if (tmpCategory != null)
                         {
                             var categoryId = tmpCategory.ID;
