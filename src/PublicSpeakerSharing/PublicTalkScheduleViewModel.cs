@@ -1313,6 +1313,11 @@ namespace PublicSpeakerSharing
                 {
                     mainViewModel.DeleteAssignmentById(assignment.ID);
                 }
+                else
+                {
+                    SelectedUser = null;
+                    return;
+                }
             }
 
             // When there is neither a user nor a name, the duty is left removed for that week.
@@ -1377,7 +1382,7 @@ namespace PublicSpeakerSharing
         private void InitiatePublicSpeakerSharing()
         {
             var g = mainViewModel.AssignmentsList.FirstOrDefault(a => a.Date.Date == SelectedDisplayWeekendSchedule.Date.Date && a.Type == AssignmentTypes.LocalPublicTalk && a.LanguageGroupID == SelectedLanguageGroup?.ID);
-            if (g != null)
+            if (g != null && SelectedDisplayWeekendSchedule.Date.Date >= DateTime.Now.Date)
             {
                 var b = new MessageDialog4(mainViewModel.ProgramUI.PublicSpeakerSharingAlreadyScheduledPublicTalkWillRemove, mainViewModel.ProgramUI.AreYouSure, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this };
                 if (b.ShowDialog().GetValueOrDefault())
@@ -1469,7 +1474,7 @@ namespace PublicSpeakerSharing
         public ICommand Swap => new RelayCommand(Swap_Execute, () => SelectedDisplayWeekendSchedule != null && mainViewModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.FreeTrial && mainViewModel.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit);
 
         /// <summary>
-        /// Offers every Saturday from the first displayed week up to, but not including, the last
+        /// Offers every Saturday from the first displayed week up to and including the last
         /// one. "From" defaults to the selected week and "To" to the week after it. If either week
         /// is outside that range, IndexOf returns -1.
         /// </summary>
@@ -1478,7 +1483,7 @@ namespace PublicSpeakerSharing
             SwapDatesDisplay.Clear();
             var swapDatesTrue = new List<DateTime>();
 
-            for (var date = PublicTalkIncomingSchedule.FirstOrDefault().Date; date < PublicTalkIncomingSchedule.LastOrDefault().Date; date = date.AddDays(7))
+            for (var date = PublicTalkIncomingSchedule.FirstOrDefault().Date; date <= PublicTalkIncomingSchedule.LastOrDefault().Date; date = date.AddDays(7))
             {
                 var text = HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(date, mainViewModel, null, null, 0, true).ToString(mainViewModel.Settings.ShortDateFormat);
                 SwapDatesDisplay.Add(text);
@@ -1492,7 +1497,7 @@ namespace PublicSpeakerSharing
             if (m.ShowDialog().GetValueOrDefault())
             {
                 var k = new NoticeDialog(mainViewModel.ProgramUI.AreYouSure, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this };
-                if (k.ShowDialog().GetValueOrDefault())
+                if (k.ShowDialog().GetValueOrDefault() && SelectedSwapFromDateIndex >= 0 && SelectedSwapToDateIndex >= 0)
                 {
                     var localAssignment = mainViewModel.AssignmentsList.FirstOrDefault(a => a.Date.Date == swapDatesTrue[SelectedSwapFromDateIndex].Date && a.Type == AssignmentTypes.LocalPublicTalk && a.LanguageGroupID == SelectedLanguageGroup?.ID);
                     var outgoingAssignment = mainViewModel.AssignmentsList.FirstOrDefault(a => a.Date.Date == swapDatesTrue[SelectedSwapToDateIndex].Date && a.Type == AssignmentTypes.LocalPublicTalk && a.LanguageGroupID == SelectedLanguageGroup?.ID);
