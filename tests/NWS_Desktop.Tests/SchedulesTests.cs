@@ -149,6 +149,27 @@ namespace NWS_Desktop.Tests
             Assert.All(weeks, w => Assert.Single(main.NWSDataObject.WeekendMeetingSchedules, s => s.Date == w.Date));
         }
 
+        // A weekend role reopened on the weekend screen and confirmed unchanged keeps its one record.
+        [Fact]
+        public async Task A_weekend_role_reopened_and_confirmed_unchanged_is_not_added_twice()
+        {
+            var main = await StartedWithACongregation();
+            main.SelectPublicTalkIncomingScheduleView.Execute(null);
+            var screen = main.PublicTalksLocalViewModel;
+            // The chairman's dialog: a name typed as free text, then OK; reopened, OK at once.
+            System.Windows.Window.Answer = dialog =>
+            {
+                screen.SelectedAssignToType = AssignToTypes.FreeText;
+                screen.CustomUserName = "Guest";
+                return true;
+            };
+            screen.SelectWeekendChairman.Execute(null);
+            System.Windows.Window.Answer = dialog => true;
+            screen.SelectWeekendChairman.Execute(null);
+
+            Assert.Equal("Guest", Assert.Single(main.NWSDataObject.AssignmentsList, a => a.Type == AssignmentTypes.Chairman).UserName);
+        }
+
         [Fact]
         public void Away_talk_shows_in_the_away_grid()
         {
