@@ -92,11 +92,9 @@ internal static class AuthService
         await RegisterCache().ConfigureAwait(false);
         cancellationToken.ThrowIfCancellationRequested();
         var accounts = await PublicClientApp.GetAccountsAsync().ConfigureAwait(false);
-        // Prefers the cached account whose username matches case-insensitively, and otherwise
-        // falls back to any cached account. With several accounts cached, a token can come back
-        // for a different user.
-        var firstAccount = accounts.FirstOrDefault(a => a.Username != null && a.Username.Equals(accountIdentifier, System.StringComparison.OrdinalIgnoreCase))
-                         ?? accounts.FirstOrDefault();
+        // Uses only the cached account whose username matches case-insensitively; with no match
+        // no token is returned.
+        var firstAccount = accounts.FirstOrDefault(a => a.Username != null && a.Username.Equals(accountIdentifier, System.StringComparison.OrdinalIgnoreCase));
         if (firstAccount == null)
         {
             // Null means an interactive sign-in is needed: no cached account, UI required, or
