@@ -459,11 +459,10 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             item.SendToApp = true;
         }
 
-        // ToDate is compared with the full current time here, not the date only. Only a period
-        // that has already ended triggers a speaker-sharing sync, and only for a person who gives
-        // public talks away.
+        // Only a period that has not ended (a ToDate of today still counts) triggers a
+        // speaker-sharing sync, and only for a person who gives public talks away.
         if(CongregationSchedule.PublicSpeakerSharingEnabled && UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit &&
-      item.ToDate < DateTime.Now)
+      item.ToDate.Date >= DateTime.Now.Date)
         {
             // FirstOrDefault returns null when the person is no longer in the list. That case is
             // skipped.
