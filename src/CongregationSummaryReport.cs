@@ -189,12 +189,11 @@ internal sealed class CongregationSummaryReport
             // after the selected date and is exclusive at that end. Example: for 1 June it counts
             // removals from 1 June up to 31 June's eve, i.e. before 1 July.
             int PulCount = us.PersonsList.Count(a => a.Removed && a.DateOfRemoved.HasValue && a.DateOfRemoved.Value.Date >= cfr.Date.Date && a.DateOfRemoved.Value.Date < cfr.Date.Date.AddMonths(1));
-            // The removal windows start exactly 3, 6 or 12 months back and are inclusive at that
-            // start. They also run one month forward, so they cover one more month than the
-            // report-based windows.
-            int PsCount = us.PersonsList.Count(a => a.Removed && a.DateOfRemoved.HasValue && a.DateOfRemoved.Value.Date >= cfr.Date.Date.AddMonths(-3) && a.DateOfRemoved.Value.Date < cfr.Date.Date.AddMonths(1));
-            int PsSCount = us.PersonsList.Count(a => a.Removed && a.DateOfRemoved.HasValue && a.DateOfRemoved.Value.Date >= cfr.Date.Date.AddMonths(-6) && a.DateOfRemoved.Value.Date < cfr.Date.Date.AddMonths(1));
-            int PsT2Count = us.PersonsList.Count(a => a.Removed && a.DateOfRemoved.HasValue && a.DateOfRemoved.Value.Date >= cfr.Date.Date.AddMonths(-12) && a.DateOfRemoved.Value.Date < cfr.Date.Date.AddMonths(1));
+            // The removal windows start 2, 5 or 11 months back and run to the end of the selected
+            // month, so they cover the same 3, 6 or 12 months as the report-based windows.
+            int PsCount = us.PersonsList.Count(a => a.Removed && a.DateOfRemoved.HasValue && a.DateOfRemoved.Value.Date >= cfr.Date.Date.AddMonths(-2) && a.DateOfRemoved.Value.Date < cfr.Date.Date.AddMonths(1));
+            int PsSCount = us.PersonsList.Count(a => a.Removed && a.DateOfRemoved.HasValue && a.DateOfRemoved.Value.Date >= cfr.Date.Date.AddMonths(-5) && a.DateOfRemoved.Value.Date < cfr.Date.Date.AddMonths(1));
+            int PsT2Count = us.PersonsList.Count(a => a.Removed && a.DateOfRemoved.HasValue && a.DateOfRemoved.Value.Date >= cfr.Date.Date.AddMonths(-11) && a.DateOfRemoved.Value.Date < cfr.Date.Date.AddMonths(1));
 
             (et.Rows[4].Cells[1].Paragraphs[0] as documentObjectModel.Paragraph).Text = (PulCount).ToString();
             (et.Rows[4].Cells[2].Paragraphs[0] as documentObjectModel.Paragraph).Text = (PsCount).ToString() + "*";
