@@ -247,6 +247,17 @@ internal sealed class OtherGroupsDocumentWriter
                         }
                     }
                 }
+                else if (op.OtherGroupsList.Count() <= 20)
+                {
+                    table = document.Sections[2].Tables[1] as Table;
+                    for (int i = 4; i > op.OtherGroupsList.Count() - 16; i--)
+                    {
+                        for (int j = 0; j < table.Rows.Count; j++)
+                        {
+                            table.Rows[j].Cells.RemoveAt(i - 1);
+                        }
+                    }
+                }
             }
 
             // If there're not Otherss for the second table of a section, get rid of that table
