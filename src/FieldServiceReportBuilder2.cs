@@ -494,6 +494,19 @@ internal sealed class FieldServiceReportBuilder2(CongregationDataViewModel viewM
                         }
                     }
                 }
+                else if (groups.Count <= 20)
+                {
+                    table = document.Sections[2].Tables[1] as Table;
+                    for (int cellIndex = 4; cellIndex > groups.Count - 16; cellIndex--)
+                    {
+                        int rowIndex = 0;
+                        while (rowIndex < table.Rows.Count)
+                        {
+                            table.Rows[rowIndex].Cells.RemoveAt(cellIndex - 1);
+                            rowIndex++;
+                        }
+                    }
+                }
             }
             else
             {
