@@ -345,6 +345,13 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                             for (var j = 0; j < table.Rows.Count; j++)
                                 table.Rows[j].Cells.RemoveAt(i - 1);
                     }
+                    else if (groups.Count() <= 20)
+                    {
+                        table = doc.Sections[2].Tables[1] as Table;
+                        for (var i = 4; i > groups.Count() - 16; i--)
+                            for (var j = 0; j < table.Rows.Count; j++)
+                                table.Rows[j].Cells.RemoveAt(i - 1);
+                    }
 
                 }
                 else //Portrait
