@@ -286,5 +286,25 @@ namespace NWS_Desktop.Tests
             // February's earlier copy and January's unsent draft change no figure.
             Assert.Equal(Summary(), Summary(Report(month.AddMonths(-1), 10, 1), Report(month.AddMonths(-2), 90, 1, false)));
         }
+
+        [Fact]
+        public void Congregation_summary_counts_the_removals_of_the_last_3_6_and_12_months_up_to_the_selected_one()
+        {
+            var ann = Person(1, "Ann", "Berg");
+            var carl = Person(2, "Carl", "Dahl");
+            ann.Removed = carl.Removed = true;
+            ann.DateOfRemoved = new DateTime(2024, 1, 15);
+            carl.DateOfRemoved = new DateTime(2024, 3, 10);
+            var data = Data(ann, carl);
+            var april = new DateTime(2024, 4, 1);
+            data.CongregationFieldServiceReports = new ObservableCollection<CongregationFieldServiceReport> { new CongregationFieldServiceReport { Date = april, Submitted = true } };
+            data.MeetingAttendanceRecords = new ObservableCollection<MeetingAttendanceRecord>();
+            data.ProgramUI.NA = "n/a";
+
+            string text = Print(output => new CongregationSummaryReport(data).ExportReport(new Month { Date = april }, Template("CongregationSummary"), output, ExportFormat.Word));
+
+            // Removed in April, in February to April, in November to April, in May to April.
+            Assert.Contains(" | 0 | 1* | 2* | 2*", text);
+        }
     }
 }
