@@ -126,7 +126,7 @@ internal sealed class GroupDocumentExporter2
                                 // so "2.4.1" against a latest "2.4.7" counts as up to date. A missing
                                 // version, or one shorter than three characters, marks the person
                                 // as out of date.
-                                if (string.IsNullOrWhiteSpace(d.Version) || d.Version.Length < 3 || (string.Join(".", d.Version.Split('.').Take(2)) != string.Join(".", MainWindowVM.Settings.LatestAppVersion.Split('.').Take(2))))
+                                if (string.IsNullOrWhiteSpace(d.Version) || d.Version.Length < 3 || (HelperMethods.MajorMinorVersion(d.Version) != HelperMethods.MajorMinorVersion(MainWindowVM.Settings.LatestAppVersion)))
                                 {
                                     upToDate = false;
                                 }

@@ -1494,12 +1494,12 @@ namespace PublicSpeakerSharing
 			// Only the major and minor components are compared, so a device on "2.1.4" counts as
 			// latest when the latest version is "2.1.0". Versions shorter than 3 characters count
 			// as old.
-			return device.Version.Length >= 3 && string.Join(".", device.Version.Split('.').Take(2)) == string.Join(".", this.congregationData.Settings.LatestAppVersion.Split('.').Take(2));
+			return device.Version.Length >= 3 && HelperMethods.MajorMinorVersion(device.Version) == HelperMethods.MajorMinorVersion(this.congregationData.Settings.LatestAppVersion);
 		}
 
 		private bool IsOldAppVersion(Device device)
 		{
-			return device.Version.Length < 3 || string.Join(".", device.Version.Split('.').Take(2)) != string.Join(".", this.congregationData.Settings.LatestAppVersion.Split('.').Take(2));
+			return device.Version.Length < 3 || HelperMethods.MajorMinorVersion(device.Version) != HelperMethods.MajorMinorVersion(this.congregationData.Settings.LatestAppVersion);
 		}
 
 		private void ClearPersonsAuthenticationStatus()

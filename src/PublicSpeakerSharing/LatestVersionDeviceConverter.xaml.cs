@@ -34,14 +34,14 @@ namespace PublicSpeakerSharing
                     return false;
 
                 //  Take the major and minor components of the version
-                string versionPrefix = MajorMinor(versionWithoutBuildNumber);
+                string versionPrefix = NWS_Desktop.Helpers.HelperMethods.MajorMinorVersion(versionWithoutBuildNumber);
 
                 //  Check whether the person has any device version that matches the prefix from the latest settings
                 bool hasLatestVersion = viewModel.Devices.Any(device =>
                     person.MatchesPersonIDOrID(device.PersonID)
                     && !string.IsNullOrWhiteSpace(device.Version)
                     && device.Version.Length >= 3
-                    && MajorMinor(device.Version) == versionPrefix);
+                    && NWS_Desktop.Helpers.HelperMethods.MajorMinorVersion(device.Version) == versionPrefix);
 
                 // A person with no matching devices, or only devices with short or blank versions,
                 // yields false.
@@ -49,12 +49,6 @@ namespace PublicSpeakerSharing
             }
             // Missing or wrongly typed bindings show as not up to date rather than throwing.
             return false;
-        }
-
-        private static string MajorMinor(string version)
-        {
-            string[] parts = version.Split('.');
-            return parts.Length >= 2 ? parts[0] + "." + parts[1] : version;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes,

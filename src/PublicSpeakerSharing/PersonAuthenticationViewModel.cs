@@ -202,7 +202,7 @@ namespace PublicSpeakerSharing
                 else if (SelectedAppPersonsFilter == (int)AppApprovePersonsFilter.WithBadAppAccess)
                     PersonsList = AppDataModel.PersonsListApp.Where(a => a.DelegateID == 0
                     && AppDataModel.Devices.Any(b => a.MatchesPersonIDOrID(b.PersonID) && (string.IsNullOrWhiteSpace(b.Version) || 
-                    b.Version.Length < 3 || string.Join(".", b.Version.Split('.').Take(2)) != string.Join(".", AppDataModel.Settings.LatestAppVersion.Split('.').Take(2))))).ToList();
+                    b.Version.Length < 3 || HelperMethods.MajorMinorVersion(b.Version) != HelperMethods.MajorMinorVersion(AppDataModel.Settings.LatestAppVersion)))).ToList();
                 else if (SelectedAppPersonsFilter == (int)AppApprovePersonsFilter.WithDelegatesAssigned)
                     PersonsList = AppDataModel.PersonsListApp.Where(a => a.DelegateID != 0).ToList();
 

@@ -667,7 +667,7 @@ namespace NWS_Desktop.Helpers
                         // those of LatestAppVersion, so "2.4.1" and "2.4.7" both pass
                         // against "2.4.0". Missing or shorter-than-three version strings count as
                         // old; one old device marks the whole person old.
-                        if (string.IsNullOrWhiteSpace(device.Version) || device.Version.Length < 3 || string.Join(".", device.Version.Split('.').Take(2)) != string.Join(".", nwsdo.Settings.LatestAppVersion.Split('.').Take(2)))
+                        if (string.IsNullOrWhiteSpace(device.Version) || device.Version.Length < 3 || HelperMethods.MajorMinorVersion(device.Version) != HelperMethods.MajorMinorVersion(nwsdo.Settings.LatestAppVersion))
                         {
                             hasLatestVersion = false;
                         }
@@ -730,7 +730,7 @@ namespace NWS_Desktop.Helpers
                         // Same rule as the connected-devices label: the major and minor components
                         // must match LatestAppVersion, and one device with a blank or short
                         // version makes the result false.
-                        if (string.IsNullOrWhiteSpace(device.Version) || device.Version.Length < 3 || string.Join(".", device.Version.Split('.').Take(2)) != string.Join(".", nwsdo.Settings.LatestAppVersion.Split('.').Take(2)))
+                        if (string.IsNullOrWhiteSpace(device.Version) || device.Version.Length < 3 || HelperMethods.MajorMinorVersion(device.Version) != HelperMethods.MajorMinorVersion(nwsdo.Settings.LatestAppVersion))
                         {
                             hasLatestVersion = false;
                         }

@@ -43,5 +43,11 @@ namespace NWS_Desktop.Helpers
                 AppDataToSendTypes.FieldServiceSchedule, AppDataToSendTypes.PublicWitnessingSchedule, AppDataToSendTypes.CongregationDuty }
                 .Any(kind => IsAppDataToSendType(rowType, kind));
         }
+
+        /// <summary>
+        /// The major and minor components of a version, e.g. "2.4" for "2.4.1", which is what the
+        /// app version checks compare with the configured latest version.
+        /// </summary>
+        public static string MajorMinorVersion(string version) => string.Join(".", version.Split('.').Take(2));
     }
 }

@@ -158,7 +158,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                                     // components match those of LatestAppVersion. For example,
                                     // "2.4.1" against "2.4.7" is current, while a version shorter
                                     // than three characters or blank is old.
-                                    if (string.IsNullOrWhiteSpace(device.Version) || device.Version.Length < 3 || string.Join(".", device.Version.Split('.').Take(2)) != string.Join(".", _brilevioDataObject.Settings.LatestAppVersion.Split('.').Take(2)))
+                                    if (string.IsNullOrWhiteSpace(device.Version) || device.Version.Length < 3 || HelperMethods.MajorMinorVersion(device.Version) != HelperMethods.MajorMinorVersion(_brilevioDataObject.Settings.LatestAppVersion))
                                     {
                                         upToDate = false;
                                     }

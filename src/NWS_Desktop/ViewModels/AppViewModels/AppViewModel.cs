@@ -229,7 +229,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
             // Only the major and minor components of each version are compared, so "2.4.1" and "2.4.9"
             // count as the same release. Device versions shorter than three characters are never
             // counted as latest.
-            get { return _nwsDataObject.Devices.Count(x => x.Version.Length >= 3 && string.Join(".", x.Version.Split('.').Take(2)) == string.Join(".", _nwsDataObject.Settings.LatestAppVersion.Split('.').Take(2))); }
+            get { return _nwsDataObject.Devices.Count(x => x.Version.Length >= 3 && HelperMethods.MajorMinorVersion(x.Version) == HelperMethods.MajorMinorVersion(_nwsDataObject.Settings.LatestAppVersion)); }
         }
 
         public string LatestAppVersionPercentage
@@ -241,7 +241,7 @@ namespace NWS_Desktop.ViewModels.AppViewModels
         {
             // This is the exact complement of LatestAppVersionCount, so the two counts always add
             // up to DevicesCount.
-            get { return _nwsDataObject.Devices.Count(x => x.Version.Length < 3 || string.Join(".", x.Version.Split('.').Take(2)) != string.Join(".", _nwsDataObject.Settings.LatestAppVersion.Split('.').Take(2))); }
+            get { return _nwsDataObject.Devices.Count(x => x.Version.Length < 3 || HelperMethods.MajorMinorVersion(x.Version) != HelperMethods.MajorMinorVersion(_nwsDataObject.Settings.LatestAppVersion)); }
         }
 
         public string OldAppVersionPercentage

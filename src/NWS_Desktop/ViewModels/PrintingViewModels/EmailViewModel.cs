@@ -199,7 +199,7 @@ namespace NWS_Desktop.ViewModels.PrintingViewModels
                 // differs from LatestAppVersion in its major and minor components. For example, a
                 // device on "2.4.1" is listed when the latest is "2.5.0", but "2.5.3" is not.
                 EmailToPersonsFilteredList =
-                    _nwsDataObject.EmailToPersonsAssignFilter.Where(x => x.IsAppPerson && x.DelegateID == 0 && _nwsDataObject.Devices.Any(y => y.PersonID == x.PersonID && (string.IsNullOrWhiteSpace(y.Version) || y.Version.Length < 3 || string.Join(".", y.Version.Split('.').Take(2)) != string.Join(".", _nwsDataObject.Settings.LatestAppVersion.Split('.').Take(2))))).ToList();
+                    _nwsDataObject.EmailToPersonsAssignFilter.Where(x => x.IsAppPerson && x.DelegateID == 0 && _nwsDataObject.Devices.Any(y => y.PersonID == x.PersonID && (string.IsNullOrWhiteSpace(y.Version) || y.Version.Length < 3 || Helpers.HelperMethods.MajorMinorVersion(y.Version) != Helpers.HelperMethods.MajorMinorVersion(_nwsDataObject.Settings.LatestAppVersion)))).ToList();
             }
             else if (SelectedSpecialEmailFilter == 20) // Unused Invites
             {
