@@ -46,7 +46,7 @@ public sealed partial class DataFileLoader
                 {
                     // The list is replaced only after deserialization succeeds. A parse exception
                     // therefore leaves the earlier empty list in place, never a partly filled one.
-                    list = JsonConvert.DeserializeObject<List<MaintenanceTask>>(jsonText)! ?? new List<MaintenanceTask>();
+                    list = JsonConvert.DeserializeObject<List<MaintenanceTask>>(jsonText) ?? new List<MaintenanceTask>();
                     // The snapshot is recorded only on a successful parse, and it keeps the raw
                     // text together with the resulting objects for this path.
                     DiagnosticLogHelper.RecordLoadedSnapshot(finalPathToFile, jsonText, list);
@@ -87,7 +87,7 @@ public sealed partial class DataFileLoader
 
                 if (string.IsNullOrWhiteSpace(jsonText) == false)
                 {
-                    list = JsonConvert.DeserializeObject<List<MaintenanceTaskCategory>>(jsonText)! ?? new List<MaintenanceTaskCategory>();
+                    list = JsonConvert.DeserializeObject<List<MaintenanceTaskCategory>>(jsonText) ?? new List<MaintenanceTaskCategory>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(finalPathToFile, jsonText, list);  
                 }
             }
@@ -120,7 +120,7 @@ public sealed partial class DataFileLoader
 
                 if (string.IsNullOrWhiteSpace(jsonText) == false)
                 {
-                    list = JsonConvert.DeserializeObject<List<COVisitActivity>>(jsonText)! ?? new List<COVisitActivity>();
+                    list = JsonConvert.DeserializeObject<List<COVisitActivity>>(jsonText) ?? new List<COVisitActivity>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(finalPathToFile, jsonText, list);  
                 }
             }
@@ -154,7 +154,7 @@ public sealed partial class DataFileLoader
 
                 if (string.IsNullOrWhiteSpace(jsonText) == false)
                 {
-                    list = JsonConvert.DeserializeObject<List<Schedule>>(jsonText)! ?? new List<Schedule>();
+                    list = JsonConvert.DeserializeObject<List<Schedule>>(jsonText) ?? new List<Schedule>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(finalPathToFile, jsonText, list);
                 }
             }
@@ -186,7 +186,7 @@ public sealed partial class DataFileLoader
 
                 if (string.IsNullOrWhiteSpace(jsonText) == false)
                 {
-                    list = JsonConvert.DeserializeObject<List<Role>>(jsonText)! ?? new List<Role>();
+                    list = JsonConvert.DeserializeObject<List<Role>>(jsonText) ?? new List<Role>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(finalPathToFile, jsonText, list);
                 }
             }
@@ -219,7 +219,7 @@ public sealed partial class DataFileLoader
 
                 if (string.IsNullOrWhiteSpace(jsonText) == false)
                 {
-                    list = JsonConvert.DeserializeObject<List<Territory>>(jsonText)! ?? new List<Territory>();
+                    list = JsonConvert.DeserializeObject<List<Territory>>(jsonText) ?? new List<Territory>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(finalPathToFile, jsonText, list);
                 }
             }
@@ -252,7 +252,7 @@ public sealed partial class DataFileLoader
 
                 if (string.IsNullOrWhiteSpace(jsonText) == false)
                 {
-                    list = JsonConvert.DeserializeObject<List<TerritoryAddress>>(jsonText)! ?? new List<TerritoryAddress>();
+                    list = JsonConvert.DeserializeObject<List<TerritoryAddress>>(jsonText) ?? new List<TerritoryAddress>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(finalPathToFile, jsonText, list);
                 }
             }
@@ -285,7 +285,7 @@ public sealed partial class DataFileLoader
 
                 if (string.IsNullOrWhiteSpace(jsonText) == false)
                 {
-                    list = JsonConvert.DeserializeObject<List<TerritoryAddressApartment>>(jsonText)! ?? new List<TerritoryAddressApartment>();
+                    list = JsonConvert.DeserializeObject<List<TerritoryAddressApartment>>(jsonText) ?? new List<TerritoryAddressApartment>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(finalPathToFile, jsonText, list);
                 }
             }
@@ -318,7 +318,7 @@ public sealed partial class DataFileLoader
 
                 if (string.IsNullOrWhiteSpace(jsonText) == false)
                 {
-                    list = JsonConvert.DeserializeObject<List<TerritoryAssignment>>(jsonText)! ?? new List<TerritoryAssignment>();
+                    list = JsonConvert.DeserializeObject<List<TerritoryAssignment>>(jsonText) ?? new List<TerritoryAssignment>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(finalPathToFile, jsonText, list);
                 }
             }
@@ -351,7 +351,7 @@ public sealed partial class DataFileLoader
 
                 if (string.IsNullOrWhiteSpace(jsonText) == false)
                 {
-                    list = JsonConvert.DeserializeObject<List<TerritoryCampaign>>(jsonText)! ?? new List<TerritoryCampaign>();
+                    list = JsonConvert.DeserializeObject<List<TerritoryCampaign>>(jsonText) ?? new List<TerritoryCampaign>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(finalPathToFile, jsonText, list);
                 }
             }
@@ -384,7 +384,7 @@ public sealed partial class DataFileLoader
 
                 if (string.IsNullOrWhiteSpace(jsonText) == false)
                 {
-                    list = JsonConvert.DeserializeObject<List<TerritoryCategory>>(jsonText)! ?? new List<TerritoryCategory>();
+                    list = JsonConvert.DeserializeObject<List<TerritoryCategory>>(jsonText) ?? new List<TerritoryCategory>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(finalPathToFile, jsonText, list);
                 }
             }
@@ -417,7 +417,7 @@ public sealed partial class DataFileLoader
 
                 if (string.IsNullOrWhiteSpace(jsonText) == false)
                 {
-                    list = JsonConvert.DeserializeObject<List<TerritoryArea>>(jsonText)! ?? new List<TerritoryArea>();
+                    list = JsonConvert.DeserializeObject<List<TerritoryArea>>(jsonText) ?? new List<TerritoryArea>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(finalPathToFile, jsonText, list);
                 }
             }
@@ -450,7 +450,7 @@ public sealed partial class DataFileLoader
 
                 if (string.IsNullOrWhiteSpace(jsonText) == false)
                 {
-                    list = JsonConvert.DeserializeObject<List<TerritoryLabel>>(jsonText)! ?? new List<TerritoryLabel>();
+                    list = JsonConvert.DeserializeObject<List<TerritoryLabel>>(jsonText) ?? new List<TerritoryLabel>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(finalPathToFile, jsonText, list);
                 }
             }
@@ -491,7 +491,7 @@ public sealed partial class DataFileLoader
                 {
                     // The null-coalescing fallback means that JSON text parsing to null, such as
                     // the literal null, still yields an empty list, so the result is never null.
-                    theDevices = JsonConvert.DeserializeObject<List<Device>>(jsonText)! ?? new List<Device>();
+                    theDevices = JsonConvert.DeserializeObject<List<Device>>(jsonText) ?? new List<Device>();
                     // The snapshot stores the coalesced list, so it can hold an empty list even
                     // when the text was the literal null.
                     DiagnosticLogHelper.RecordLoadedSnapshot(finalPathToFile, jsonText, theDevices);  
@@ -528,7 +528,7 @@ public sealed partial class DataFileLoader
 
                 if (string.IsNullOrWhiteSpace(jsonText) == false)
                 {
-                    list = JsonConvert.DeserializeObject<List<EmailTemplate>>(jsonText)! ?? new List<EmailTemplate>();
+                    list = JsonConvert.DeserializeObject<List<EmailTemplate>>(jsonText) ?? new List<EmailTemplate>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(finalPathToFile, jsonText, list);
                 }
             }
@@ -564,7 +564,7 @@ public sealed partial class DataFileLoader
                 {
                     // The list is replaced only after a successful parse, so it is never partly
                     // filled.
-                    list = JsonConvert.DeserializeObject<List<UserTask>>(jsonText)! ?? new List<UserTask>();
+                    list = JsonConvert.DeserializeObject<List<UserTask>>(jsonText) ?? new List<UserTask>();
                     DiagnosticLogHelper.RecordLoadedSnapshot(finalPathToFile, jsonText, list);
                 }
             }
