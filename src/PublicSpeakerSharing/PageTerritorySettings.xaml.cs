@@ -1013,6 +1013,7 @@ public sealed partial class TerritorySettingsViewModel : ObservableObject
         Process process = new Process();
         process.StartInfo.FileName = ProgramConstants.MAP_CACHE_FOLDER;
         process.StartInfo.Verb = string.Empty;
+        process.StartInfo.UseShellExecute = true;
         try
         {
             process.Start();
