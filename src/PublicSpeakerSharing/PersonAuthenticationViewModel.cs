@@ -46,7 +46,10 @@ namespace PublicSpeakerSharing
                 AppApprovePersons.PropertyChanged += delegate (object sender, PropertyChangedEventArgs args)
                 {
                     if (args.PropertyName == nameof(AppApprovePersons.AppPersonsStatusResults))
+                    {
                         RaisePropertyChanged(nameof(WarningsList));
+                        RaisePropertyChanged(nameof(UnusedAppAccessRecords));
+                    }
                 };
 
             PropertyChangedEventHandler personHandler = delegate (object sender, PropertyChangedEventArgs args)
@@ -182,6 +185,7 @@ namespace PublicSpeakerSharing
                 {
                     selectedGroupIndex = value;
                     RaisePropertyChanged(nameof(SelectedGroupIndex));
+                    RaisePropertyChanged(nameof(PersonListApp));
                     RaisePropertyChanged(nameof(UnusedAppAccessRecords));
                 }
             }
@@ -434,6 +438,7 @@ namespace PublicSpeakerSharing
         {
             try
             {
+                Person resetPerson = SelectedPerson;
                 // For ID -2 the new PIN is also copied to AppCOPIN, and it reaches the server
                 // through the congregation update rather than through CreateUpdateAppCodes.
                 if (SelectedPerson.ID == -2)
@@ -452,7 +457,7 @@ namespace PublicSpeakerSharing
                 // is the congregation ID, "p" and the person ID; for example, congregation 12 and
                 // person 34 give "12p34".
                 _ = await AppDataModel.AppConnector.DeleteUsersAsync(AppDataModel.Settings.AppServerID,
-                    new List<string> { $"{AppDataModel.Congregation.ID}p{SelectedPerson.ID}" });
+                    new List<string> { $"{AppDataModel.Congregation.ID}p{resetPerson.ID}" });
             }
             catch (Exception ex)
             {
