@@ -22,7 +22,7 @@ public sealed class PersonDeviceInfoConverter : IMultiValueConverter
         // A list-typed target receives the person's matching devices instead of a text.
         if (typeof(IEnumerable).IsAssignableFrom(targetType) && targetType != typeof(string))
         {
-            return congregationData.Devices.Where(d => person.MatchesPersonIDOrID(d.PersonID)).ToList();
+            return congregationData.Devices?.Where(d => person.MatchesPersonIDOrID(d.PersonID)).ToList() ?? new List<Device>();
         }
 
         // A negative ID gives an empty text; a person with a delegate shows the delegate text
