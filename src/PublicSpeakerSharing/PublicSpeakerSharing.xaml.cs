@@ -407,7 +407,7 @@ namespace PublicSpeakerSharing
                 return false;
             }
 
-            var assignType = isRequester ? AssignmentTypes.Outgoing : AssignmentTypes.Incoming;
+            var assignType = isRequester ? AssignmentTypes.Incoming : AssignmentTypes.Outgoing;
             var assignmentsToAdd = new List<Assignment>();
             var unassignApprovals = new List<Assignment>();
 
