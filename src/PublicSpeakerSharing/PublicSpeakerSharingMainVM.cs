@@ -147,6 +147,12 @@ using PublicSpeakerSharing;
                     SelectedCircuit.ID, SelectedPublicSpeakerCongregation
                     );
             }
+            catch (Exception ex)
+            {
+                SharingStatus = SharingRequestStates.Error;
+                ErrorMessage = ex.ToString();
+                return;
+            }
             finally
             {
                 // Loading is switched off even when the fetch throws, and in that case no dialog
