@@ -448,9 +448,9 @@ namespace PublicSpeakerSharing
                         status = PublicSpeakerRequestStatuses.Confirmed;
                     }
 
-                    // First() assumes at least one approval exists and throws otherwise. An empty
-                    // display name skips the speaker confirmation.
-                    if (appContext.GetSpeakerDisplayName(
+                    // The speaker confirmation runs only when at least one approval exists. An
+                    // empty display name also skips it.
+                    if (SelectedPublicSpeakerRequest.PublicSpeakerRequestApprovals.Any() && appContext.GetSpeakerDisplayName(
                             SelectedPublicSpeakerRequest.PublicSpeakerRequestApprovals.First().SpeakerID,
                             SelectedPublicSpeakerRequest.PublicSpeakerCongregationID, NameFormat.FirstWithName, null) !=
                         string.Empty)
@@ -834,7 +834,7 @@ namespace PublicSpeakerSharing
                 {
                     #region Future Open Outgoing Request Schedule Tickets Changements Needed
 
-                    var routeWarning = MessageDialog.ShowWarning(string.Format(
+                    var routeWarning = await MessageDialog.ShowWarning(string.Format(
                             appContext.ProgramUI
                                 .PublicSpeakerSharingDisableFutureOutstandingRequestsSchedulesWillBeRemoved,
                             allFutureOpenOutgoingRequestsScheduleTicketsWithScheduleCount,
@@ -1011,13 +1011,13 @@ namespace PublicSpeakerSharing
                 }
 
                 // Open requests without a past cleanup choice, or the after-date choice, fall back
-                // to automatic removal with the five-year cutoff.
+                // to automatic removal; the five-year cutoff applies when no date was chosen.
                 if ((allOpenOutgoingRequests.Count > 0 && !pastScheduleCheck) ||
                     pastScheduleCheck && ticketRemovalInstructions.PublicSpeakerRequestScheduleDateCleanup == RemoveTicketsOnceOptions.AutomaticPastElementsRemovedAfterXDate)
                 {
                     ticketRemovalInstructions.PublicSpeakerRequestScheduleDateCleanup = RemoveTicketsOnceOptions.AutomaticPastElementsRemovedAfterXDate;
                     ticketRemovalInstructions.RemoveAllSpeakersOutside201301251MonthRange = Calendar.Today.AddYears(-5);
-                    ticketRemovalInstructions.DateRemovalCutoff = Calendar.Today.AddYears(-5);
+                    ticketRemovalInstructions.DateRemovalCutoff ??= Calendar.Today.AddYears(-5);
                 }
 
                 #endregion
