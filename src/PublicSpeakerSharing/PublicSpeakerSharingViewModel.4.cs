@@ -79,10 +79,10 @@ namespace PublicSpeakerSharing
                             // with no schedule are skipped.
                             currentSchedule.PublicTalkJWStream = false;
                         }
-                        // This matches by request and speaker only, not by date, so a re-sent
-                        // confirmation updates the outline of the existing assignment instead of
-                        // adding a second one.
-                        Assignment requestAssignment = appContext.AssignmentsList.FirstOrDefault((Assignment x) => x.RequestID == SelectedPublicSpeakerRequest.ID && x.UserID == currentApproval.SpeakerID);
+                        // This matches by request, speaker and date, so a re-sent confirmation
+                        // updates the outline of the existing assignment instead of adding a
+                        // second one.
+                        Assignment requestAssignment = appContext.AssignmentsList.FirstOrDefault((Assignment x) => x.RequestID == SelectedPublicSpeakerRequest.ID && x.UserID == currentApproval.SpeakerID && x.Date.Date == currentApproval.Date.Date);
                         if (requestAssignment == null)
                         {
                             Assignment newAssignment = new Assignment
