@@ -429,7 +429,8 @@ public sealed partial class PublicSpeakerSharingViewModel : MicroMvvm.Observable
                     appContext.CongregationSchedule.CircuitID = string.Empty;
                     RaisePropertyChanged(nameof(SharedCircuitsCounts));
                 }
-                else
+                else if (!(value == CircuitSharedTypes.Primary && SelectedCircuit.ID != appContext.CongregationSchedule.CircuitID)
+                    && !(value == CircuitSharedTypes.Shared && SelectedCircuit.ID == appContext.CongregationSchedule.CircuitID))
                 {
                     myCircuitType = value;
                 }
