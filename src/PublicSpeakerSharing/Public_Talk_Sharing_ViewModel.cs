@@ -434,7 +434,7 @@ namespace PublicSpeakerSharing
             if (confirmDialog.ShowDialog() == true)
             {
                 //Remove any assignments that are related to the request
-                foreach (var asn in appContext.AssignmentsList.Where(a => a.RequestID == SelectedPublicSpeakerRequest.ID))
+                foreach (var asn in appContext.AssignmentsList.Where(a => a.RequestID == SelectedPublicSpeakerRequest.ID).ToList())
                 {
                     appContext.DeleteAssignmentById(asn.ID);
                 }
