@@ -221,8 +221,8 @@ namespace PublicSpeakerSharing
 
             else if (SelectedReportType == ReportTypes.PublicTalkSchedule)
             {
-                SelectedStartMonth = this.MonthsList.FirstOrDefault(a => a.Date.Date.Month == DateTime.Now.AddMonths(17).Month && a.Date.Date.Year == DateTime.Now.AddMonths(17).Year);
-                SelectedEndMonth = this.MonthsList.FirstOrDefault(a => a.Date.Date.Month == DateTime.Now.Month && a.Date.Date.Year == DateTime.Now.Year);
+                SelectedStartMonth = this.MonthsList.FirstOrDefault(a => a.Date.Date.Month == DateTime.Now.Month && a.Date.Date.Year == DateTime.Now.Year);
+                SelectedEndMonth = this.MonthsList.FirstOrDefault(a => a.Date.Date.Month == DateTime.Now.AddMonths(17).Month && a.Date.Date.Year == DateTime.Now.AddMonths(17).Year);
                 return;
             }
 
