@@ -409,14 +409,14 @@ internal sealed partial class ReportViewModel : ObservableObject
 			PassContext passContext = new PassContext();
 			passContext.Request = request;
 			passContext.UseCompactNames = pass == 1;
-			string dateText = now.ToString(passContext.UseCompactNames ? "YYYY-MM-DD" : "yyyy-MM-dd");
+			string dateText = now.ToString("yyyy-MM-dd");
 			string folderName = dateText + "-" + congregationName + ".pdf";
 			if (!useGroups)
 			{
 				// More than two persons gives a count label, e.g. 5 persons gives
 				// "<congregation>_5 <Publishers>". One or two persons are joined by name with "-".
 				string personsLabel = ((personsToExport.Count > 2) ? (congregationData.Congregation.Name + "_" + personsToExport.Count + congregationData.CongregationLanguageUI.SPACECHAR + congregationData.CongregationLanguageUI.Publishers + ".pdf") : string.Join("-", personsToExport.Select(passContext.FormatName)));
-				folderName = "YYYY-" + HelperMethods.CleanFileName(personsLabel) + "_" + dateText + ".pdf";
+				folderName = periodLabel + "-" + HelperMethods.CleanFileName(personsLabel) + "_" + dateText + ".pdf";
 			}
 			try
 			{
