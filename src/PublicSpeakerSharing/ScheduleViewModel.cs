@@ -1174,10 +1174,14 @@ namespace PublicSpeakerSharing {
                         if (changed) {
                             this.congregationData.DeleteDutyById(existingDuty.ID);
                         }
+                        else {
+                            // Nothing differs, so the existing duty is kept and no new one is saved.
+                            userId = 0;
+                            freeText = string.Empty;
+                        }
                     }
-                    // When a duty was unchanged, a new duty is saved anyway when userId is
-                    // non-zero, so the cell can then hold two matching duties. The grid shows only
-                    // the first.
+                    // A new duty is saved for a non-zero userId, or otherwise for non-blank free
+                    // text.
                     if ((userId != 0)) {
                         this.congregationData.SaveDuty(new Duty() {
                                 ID = this.congregationData.GenerateUniqueDutyId(),
