@@ -339,10 +339,10 @@ namespace PublicSpeakerSharing
 
                             // The key is the file name's text before the first underscore with a
                             // fixed suffix appended, compared as text with the recipient's
-                            // PersonID; this branch never parses a number. A file name without any
+                            // CongregationID; this branch never parses a number. A file name without any
                             // underscore leaves the key empty, so the comparison is against the
                             // suffix alone.
-                            if (fileKey + StringResolver.GetString(-280705059) == email.PersonID.ToString())
+                            if (fileKey + StringResolver.GetString(-280705059) == email.CongregationID.ToString())
                             {
                                 attachments.Add(new ExportItem { Name = attachment.Name + Path.GetExtension(filePath), FilePath = filePath });
                             }
