@@ -128,6 +128,7 @@ namespace PublicSpeakerSharing
                 literatureIds.Count() > 3 ||
                 personInformationIds.Count() > 3 ||
                 personSpiritualIds.Count() > 3 ||
+                personAssignIds.Count() > 3 ||
                 publisherReportsIds.Count() > 3 ||
                 lifeAndMinistryIds.Count() > 3 ||
                 localNeedsIds.Count() > 3 ||
