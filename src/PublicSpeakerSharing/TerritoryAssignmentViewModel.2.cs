@@ -160,7 +160,7 @@ namespace PublicSpeakerSharing
                     }
 
                     // Apt became "Not Started"
-                    if (SelectedTerritoryAddress.AddressType == 1)
+                    if (value == 1)
                     {
                         SelectedTerritoryAddress.Status = 0;
                     }
@@ -186,10 +186,9 @@ namespace PublicSpeakerSharing
         }
 
         /// <summary>
-        /// Dereferences SelectedTerritoryAddress with no null check, so raising this while nothing
-        /// is selected makes the getter fail. Type 4 has no name, number or phone.
+        /// With nothing selected this is true. Type 4 has no name, number or phone.
         /// </summary>
-        public bool AddressCanHaveNumber => SelectedTerritoryAddress.AddressType != 4;
+        public bool AddressCanHaveNumber => SelectedTerritoryAddress?.AddressType != 4;
 
         public int SelectedTerritoryAddressTypeFilterIndex
         {
