@@ -144,9 +144,9 @@ namespace PublicSpeakerSharing
                 if (address.AddressType == (int)TerritoryAddressTypes.Apartment)
                 {
                     // Each apartment in a building becomes a separate address in the new
-                    // territory. Neither its status nor an empty phone number is checked here, so
-                    // every apartment is carried over.
-                    foreach(var apartment in appContext.TerritoryAddressApartments.Where(ex => ex.TerritoryAddressID == address.ID).ToList())
+                    // territory. Like a standalone address, an apartment needs a phone number that
+                    // is not blank and a matching visit status.
+                    foreach(var apartment in appContext.TerritoryAddressApartments.Where(ex => ex.TerritoryAddressID == address.ID && !string.IsNullOrWhiteSpace(ex.Phone) && IsConvertTypeMatch((AddressVisitStatuses)ex.Status)).ToList())
                     {
                         var newAddress = new TerritoryAddress
                         {
