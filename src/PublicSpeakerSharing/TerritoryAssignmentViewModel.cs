@@ -451,7 +451,7 @@ namespace PublicSpeakerSharing {
                     // Only follows the territory into its new category when a specific category is
                     // shown. With the "All" entry (ID -1) selected, the list already contains the
                     // territory and the index stays put.
-                    if (SelectedTerritoryCategory.ID != -1) { // Sync selected territory category with selected territory.
+                    if (SelectedTerritoryCategory is not null && SelectedTerritoryCategory.ID != -1) { // Sync selected territory category with selected territory.
                         // FindIndex returns -1 when the new ID is not in
                         // TerritoryCategoriesListWithAll. The category setter then leaves the
                         // current territory selected.
