@@ -23,8 +23,8 @@ public partial class TextInputFilterControl
 
 	private void PhoneTextBox_OnPreviewTextInput(object sender, TextCompositionEventArgs e)
 	{
-		// The input is handled, and so dropped, when the typed text is all digits.
-		e.Handled = NumbersOnlyRegex.IsMatch(e.Text);
+		// The input is handled, and so dropped, when the typed text is not all digits.
+		e.Handled = !NumbersOnlyRegex.IsMatch(e.Text);
 	}
 
 	private void Telephone_OnPreviewKeyUp(object sender, KeyEventArgs e)
