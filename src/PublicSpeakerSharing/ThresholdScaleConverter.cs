@@ -14,7 +14,7 @@ namespace PublicSpeakerSharing {
         public object Convert(object[] values, System.Type targetType, object parameter, System.Globalization.CultureInfo culture) {
             if ((((values == null) 
                         || ((2 > values.Length) 
-                        || ((null == values[0]) || (null == values[1])))))) {
+                        || ((null == values[0]) || (null == values[1]) || (values[0] == System.Windows.DependencyProperty.UnsetValue) || (values[1] == System.Windows.DependencyProperty.UnsetValue)))))) {
                 // Missing inputs fall back to a fixed size of 24.
                 return 24.0;
             }
