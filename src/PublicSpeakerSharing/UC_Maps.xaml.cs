@@ -53,7 +53,7 @@ internal sealed partial class TerritoryAssignmentViewModel : ObservableObject
                 return;
             }
 
-            var dlg = new Microsoft.Win32.OpenFileDialog { Filter = "*.BMP;*.JPEG;*.GIF;*.PNG;*.PDF|*.BMP;*.JPEG;*.GIF;*.PNG;*.PDF" };
+            var dlg = new Microsoft.Win32.OpenFileDialog { Filter = "*.BMP;*.JPG;*.JPEG;*.GIF;*.PNG;*.PDF|*.BMP;*.JPG;*.JPEG;*.GIF;*.PNG;*.PDF" };
 
             bool? dialogResult = dlg.ShowDialog();
 
