@@ -148,7 +148,7 @@ namespace PublicSpeakerSharing
 				{
 					CanUpdateNow = true;
 				}
-				else if (File.Exists(downloadFilePath) && new FileInfo(downloadFilePath).Length > 1000000)
+				else if (e.Error == null && File.Exists(downloadFilePath) && new FileInfo(downloadFilePath).Length > 1000000)
 				{
 					try
 					{
