@@ -1247,7 +1247,7 @@ namespace PublicSpeakerSharing
           }
           else
           {
-            new InfoDialog(_model.ProgramUI.CongregationSharingPersonEmailNotMatch1 + System.Environment.NewLine + System.Environment.NewLine + SelectedFilterPerson.DisplayName + ": " + _model.ProgramUI.Email + "=" + SelectedFilterPerson.Email + System.Environment.NewLine + _model.ProgramUI.YourEmail + ": " + _model.Settings.Email + System.Environment.NewLine + System.Environment.NewLine + _model.ProgramUI.CongregationSharingPersonEmailNotMatch2, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+            new InfoDialog(_model.ProgramUI.CongregationSharingPersonEmailNotMatch1 + System.Environment.NewLine + System.Environment.NewLine + SelectedFilterPerson?.DisplayName + ": " + _model.ProgramUI.Email + "=" + SelectedFilterPerson?.Email + System.Environment.NewLine + _model.ProgramUI.YourEmail + ": " + _model.Settings.Email + System.Environment.NewLine + System.Environment.NewLine + _model.ProgramUI.CongregationSharingPersonEmailNotMatch2, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
           }
         }
       }
@@ -1658,7 +1658,7 @@ namespace PublicSpeakerSharing
           {
             try
             {
-              string host = (_model.SharingRegions.FirstOrDefault(region => region.ID == _model.Settings.SharingServerRegion).CloudFunction + "/PullCongregation").TrimStart('s');
+              string host = new Uri(_model.SharingRegions.FirstOrDefault(region => region.ID == _model.Settings.SharingServerRegion).CloudFunction + "/PullCongregation").Host;
               _ = Dns.GetHostEntry(host);
               Test2DNS = true;
             }
