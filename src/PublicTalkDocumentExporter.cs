@@ -160,9 +160,9 @@ internal sealed class PublicTalkDocumentExporter
                 // Relies on the third table being the away talks table.
                 Table table2 = doc.Sections[sectionIndex].Tables[2] as Table;
 
-                // Away range differs from the local one: the start bound is strict and the end
-                // date one month on is included.
-                var userAwayTalkAssignments = this.congregationData.AssignmentsList.Where(a => personSpeaking.MatchesPersonIDOrID(a.UserID) && a.Date.Date > startDate.Date.AddDays(-1).Date && a.Date.Date <= endDate.Date.AddMonths(1).Date && a.Type == AssignmentTypes.AwayPublicTalk).OrderBy(a => a.Date);
+                // Away range matches the local one: from the day before the start date up to, but
+                // not including, the day one month after the end date.
+                var userAwayTalkAssignments = this.congregationData.AssignmentsList.Where(a => personSpeaking.MatchesPersonIDOrID(a.UserID) && a.Date.Date >= startDate.Date.AddDays(-1).Date && a.Date.Date < endDate.Date.AddMonths(1).Date && a.Type == AssignmentTypes.AwayPublicTalk).OrderBy(a => a.Date);
 
                 if (userAwayTalkAssignments.Count() > 0)
                 {
@@ -266,7 +266,7 @@ internal sealed class PublicTalkDocumentExporter
 
                 // Empty tables are removed after filling; the away table goes first so that
                 // removing index 2 does not shift the local table at index 1.
-                if (this.congregationData.AssignmentsList.Where(a => personSpeaking.MatchesPersonIDOrID(a.UserID) && a.Date.Date > startDate.Date.AddDays(-1).Date && a.Date.Date <= endDate.Date.AddMonths(1).Date && a.Type == AssignmentTypes.AwayPublicTalk).OrderBy(a => a.Date).Count() < 1)
+                if (this.congregationData.AssignmentsList.Where(a => personSpeaking.MatchesPersonIDOrID(a.UserID) && a.Date.Date >= startDate.Date.AddDays(-1).Date && a.Date.Date < endDate.Date.AddMonths(1).Date && a.Type == AssignmentTypes.AwayPublicTalk).OrderBy(a => a.Date).Count() < 1)
                 {
                     doc.Sections[sectionIndex].Tables.RemoveAt(2);
                 }
