@@ -458,7 +458,7 @@ public sealed class ReportChartRenderer
             dayFilter.ReportDate = dayFilter.ReportDate.AddMonths(1);
         }
 
-        // Both y axes take their maximum from this value: 20 × 1.3 = 26.
+        // The Bible studies axis takes its maximum from this value: 20 × 1.3 = 26.
         var maxValue = 20;
         var series = new SeriesCollection
         {
@@ -475,7 +475,7 @@ public sealed class ReportChartRenderer
             new LineSeries
             {
                 Values = studiesValues,
-                ScalesYAt = 0,
+                ScalesYAt = 1,
                 LineSmoothness = 0,
                 PointGeometry = null,
                 Fill = Brushes.Transparent,
@@ -514,10 +514,9 @@ public sealed class ReportChartRenderer
                 new Axis
                 {
                     Title = congregationData.CongregationLanguageUI.Hours,
-                    MaxValue = maxValue * 1.3,
                     Foreground = (Brush)new BrushConverter().ConvertFrom("#101010"),
                     FontSize = 14,
-                    MinValue = 35,
+                    MinValue = 0,
 
                     Separator = new Separator
                     {
