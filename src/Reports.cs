@@ -32,11 +32,11 @@ internal sealed class PublicWitnessingScheduleDocument
 		{
 			Doc = new Spire.Doc.Document();
 			Doc.LoadFromFile(templatePath);
-			// A new style named "Normal" at 9 pt is added to the template's styles, and day text
+			// A new style with its own name at 9 pt is added to the template's styles, and day text
 			// is styled by that name.
 			var paragraphStyle = new ParagraphStyle(Doc)
 			{
-				Name = "Normal"
+				Name = "PublicWitnessingDayText"
 			};
 			paragraphStyle.CharacterFormat.FontSize = 9f;
 			Doc.Styles.Add(paragraphStyle);
