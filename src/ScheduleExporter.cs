@@ -85,12 +85,13 @@ internal sealed class ScheduleExporter
                 foreach (var user in list)
                 {
                     var sharedPerson = congregationData.PersonsList.FirstOrDefault(person => person.MatchesPersonIDOrID(user.ID));
-                    // A user with no matching person gets no header and does not advance the
-                    // column, but the access loops below still write a column for every user in
-                    // the list, so later headers can sit one column to the left of their access
-                    // values.
+                    // A user with no matching person gets no header but still takes a column,
+                    // because the access loops below write a column for every user in the list.
                     if (sharedPerson == null)
+                    {
+                        column++;
                         continue;
+                    }
                     table.Rows[0].Cells[column].Paragraphs[0].Text = congregationData.GetPersonLabel(sharedPerson.ID, nameFormat, false);
                     table.Rows[0].Cells[column].Paragraphs[0].ApplyStyle(blankStyle.Name);
                     column++;
