@@ -570,9 +570,9 @@ internal sealed class ServiceSchedulePrinter
 		
 		internal Boolean IsWeekStart(AssignmentRecord record)
 		{
-			// Compares against Week.Date with its time kept, so a week start carrying a time of
-			// day never matches.
-			return record.Date.Date == this.Week.Date;
+			// Compares against the calendar day of Week.Date, with the time ignored on both
+			// sides.
+			return record.Date.Date == this.Week.Date.Date;
 		}
 
 		internal Boolean IsSecondDay(AssignmentRecord record)
