@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using System.Collections.Generic;
@@ -43,7 +44,7 @@ internal sealed class TerritoryAddressImporter
             }
             else
             {
-                placemarkElements = xDoc.Element(kmlNamespace + StringResolver.GetString(-280979843)).Element(kmlNamespace + StringResolver.GetString(-280979897)).Element(kmlNamespace + StringResolver.GetString(-280979884)).Elements(kmlNamespace + StringResolver.GetString(-280958415)).Where(_ => _.Elements(kmlNamespace + StringResolver.GetString(-280958193)).Any()).ToList();
+                placemarkElements = xDoc.Element(kmlNamespace + StringResolver.GetString(-280979843)).Element(kmlNamespace + StringResolver.GetString(-280979897)).Elements(kmlNamespace + StringResolver.GetString(-280979884)).Elements(kmlNamespace + StringResolver.GetString(-280958415)).Where(_ => _.Elements(kmlNamespace + StringResolver.GetString(-280958193)).Any()).ToList();
             }
 
             if (placemarkElements.Count == 0)
@@ -114,8 +115,8 @@ internal sealed class TerritoryAddressImporter
                         string[] coordinateParts = coordinates.Split(',');
                         if (coordinateParts.Length > 1)
                         {
-                            double.TryParse(coordinateParts[1], out latitude);
-                            double.TryParse(coordinateParts[0], out longitude);
+                            double.TryParse(coordinateParts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out latitude);
+                            double.TryParse(coordinateParts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out longitude);
                         }
                     }
                 }
