@@ -113,7 +113,8 @@ internal sealed class TerritoryCardBuilder
 
                 // A custom note is printed only when the congregation has a label for it. When
                 // skipped, the placeholders stay and are blanked by the final regex in
-                // UpdateHeaders. The same holds for the number, locality and category below.
+                // UpdateHeaders. The number, locality and category below are blanked right away
+                // when missing, so a later section's values never land in this one.
                 if (pAreaNotes && !string.IsNullOrWhiteSpace(_viewModel.CongregationTerritory.CustomTerritoryNotes1))
                 {
                     wordDocument.ReplaceDocumentText("@Notes1", _viewModel.CongregationTerritory.CustomTerritoryNotes1);
@@ -130,15 +131,27 @@ internal sealed class TerritoryCardBuilder
                 {
                     wordDocument.ReplaceDocumentText("@TerritoryNumber", territoryNumber);
                 }
+                else
+                {
+                    wordDocument.ReplaceDocumentText("@TerritoryNumber", string.Empty);
+                }
 
                 if (territory.AreaID != 0)
                 {
                     wordDocument.ReplaceDocumentText("@Locality", _viewModel.GetTerritoryAreaName(territory.AreaID));
                 }
+                else
+                {
+                    wordDocument.ReplaceDocumentText("@Locality", string.Empty);
+                }
 
                 if (territory.CategoryID != 0)
                 {
                     wordDocument.ReplaceDocumentText("@Category", _viewModel.GetCategoryDisplayName(territory.CategoryID, 0));
+                }
+                else
+                {
+                    wordDocument.ReplaceDocumentText("@Category", string.Empty);
                 }
 
                 // Font size for appended rows comes from the template file name: "070" gives 9,
