@@ -83,10 +83,15 @@ internal sealed class TerritoryCardExporter2(CongregationDataViewModel m)
                 //replace the territory number or name
                 var docTerritoryID = _main.GetDbTerritoryDisplayNumberById(territory.ID);
                 HelperMethods.ReplaceDocumentText(doc, "<<T_HO>>", docTerritoryID);
-                // AreaID 0 means no area, and then <<T_AREA>> is left unreplaced.
+                // AreaID 0 means no area, and then <<T_AREA>> is cleared, so in combined mode a
+                // later territory's area never lands on this card.
                 if (territory.AreaID != 0)
                 {
                     HelperMethods.ReplaceDocumentText(doc, "<<T_AREA>>", _main.GetTerritoryAreaName(territory.AreaID));
+                }
+                else
+                {
+                    HelperMethods.ReplaceDocumentText(doc, "<<T_AREA>>", string.Empty);
                 }
 
                 // fill the table with the addresses
