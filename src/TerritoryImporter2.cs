@@ -143,9 +143,9 @@ internal static class TerritoryImporter2
                 string territoryBoundary = string.Empty;
                 // The boundary limit counts territories that already have a polygon, and this
                 // file's earlier features count too. Every plan except CongregationGold is capped
-                // at the trial maximum. When the cap is hit, the territory is still added or
-                // updated, but without geometry, and the log gets the notice in place of the
-                // boundary.
+                // at the trial maximum. When the cap is hit, the territory is still added without
+                // geometry, or updated with its stored geometry kept, and the log gets the notice
+                // in place of the boundary.
                 if (view.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.FreeTrial && view.TerritoriesList.Where(_ => !string.IsNullOrWhiteSpace(_.MapPolygon)).Count() >= ProgramConstants.TRIAL_PERIOD_MAX_BOUNDARIES)
                 {
                     territoryBoundary = Environment.NewLine + view.ProgramUI.TerritoryExceedBoundaryLimitFreeTrial;
@@ -165,8 +165,8 @@ internal static class TerritoryImporter2
                         geometryType = (string)obj["geometry"]["type"];
 
                         // Only MultiPolygon geometries are read. A plain Polygon or any other type
-                        // imports without a boundary, and on update it clears the existing
-                        // territory's polygon.
+                        // imports without a boundary, and on update the existing territory keeps
+                        // its polygon.
                         if (geometryType == "MultiPolygon")
                         {
                             // Convert encoding, ThinkGeo requires UTF-8 encoding.
@@ -217,13 +217,17 @@ internal static class TerritoryImporter2
                 else
                 {
                     importResult001 += $"Updated // Category {categoryCode} - {territory.Number}{StringResolver.GetString(-280980227)}{territoryBoundary}{Environment.NewLine}";
-                    // An update replaces geometry and notes, even with empty values from the file.
+                    // An update replaces geometry only when a boundary was read, and replaces notes
+                    // even with empty values from the file.
                     // The suffix and category are not changed, and a category renamed above keeps
                     // that rename.
-                    existingTerritory.GeoJson = territory.GeoJson;
-                    existingTerritory.MapPolygon = territory.MapPolygon;
-                    existingTerritory.CenterLatitude = territory.CenterLatitude;
-                    existingTerritory.CenterLongitude = territory.CenterLongitude;
+                    if (!string.IsNullOrWhiteSpace(territory.MapPolygon))
+                    {
+                        existingTerritory.GeoJson = territory.GeoJson;
+                        existingTerritory.MapPolygon = territory.MapPolygon;
+                        existingTerritory.CenterLatitude = territory.CenterLatitude;
+                        existingTerritory.CenterLongitude = territory.CenterLongitude;
+                    }
                     existingTerritory.CustomNotes1 = territory.CustomNotes1;
                     existingTerritory.CustomNotes2 = territory.CustomNotes2;
                 }
@@ -425,7 +429,7 @@ internal static class TerritoryImporter2
                     else
                     {
                         // The category is created even when the name is empty, and the new
-                        // territory has no suffix, so "12-A" becomes 12. This creation is not
+                        // territory takes the row's suffix. This creation is not
                         // subject to the territory count limits that the JSON import applies.
                         importResult001 += StringResolver.GetString(-280995662) + categoryName + StringResolver.GetString(-281000409) + territoryNumber.ToString() + StringResolver.GetString(-281000252) + reference + Environment.NewLine;
                         TerritoryCategory newCategory = new TerritoryCategory()
@@ -438,7 +442,8 @@ internal static class TerritoryImporter2
                         {
                             ID = view.GenerateUniqueTerritoryId(),
                             CategoryID = newCategory.ID,
-                            Number = territoryNumber
+                            Number = territoryNumber,
+                            Suffix = postFix
                         };
                         view.AddUpdateTerritory(targetTerritory, false);
                     }
