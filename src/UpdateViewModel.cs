@@ -115,7 +115,7 @@ internal sealed class UpdateViewModel : ObservableObject
             {
                 CanUpdateNow = true;
             }
-            else if (System.IO.File.Exists(updateFilePath) && new FileInfo(updateFilePath).Length > 1000000L)
+            else if (args.Error == null && System.IO.File.Exists(updateFilePath) && new FileInfo(updateFilePath).Length > 1000000L)
             {
                 try
                 {
