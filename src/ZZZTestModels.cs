@@ -185,19 +185,19 @@ internal static class EmailSender
                 source.Add(new Dictionary<string, object>()
                 {
                     {
-                        "attachmentType",
-                        (object) "file"
+                        "@odata.type",
+                        (object) "#microsoft.graph.fileAttachment"
                     },
                     {
-                        "filename",
+                        "name",
                         (object) filename
                     },
                     {
-                        "mimeType",
+                        "contentType",
                         (object) "application/octet-stream"
                     },
                     {
-                        "content",
+                        "contentBytes",
                         (object) Convert.ToBase64String(File.ReadAllBytes(email.FilePath))
                     }
                 });
