@@ -189,6 +189,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // This export opens the folder containing the saved file rather than the
                         // file itself. An empty Verb uses the default shell action for that path.
                         prc.StartInfo.FileName = System.IO.Path.GetDirectoryName(dlg.FileName);
+                        prc.StartInfo.UseShellExecute = true;
                         prc.StartInfo.Verb = string.Empty;
                         // A failure to start the viewer is reported with its own message as the
                         // title. The saved file is not affected.
