@@ -115,6 +115,13 @@ namespace NWS_Desktop.Tests
             await Until(() => screen.CongregationSharingView == SharingViews.SetCongregationPasswordView, "the password step");
 
             screen.CreateSharingPassword = screen.CreateSharingReEnterPassword = password;
+            // OK in the identify dialog with no person picked: the user is told his e-mail matches no one, and nothing goes out.
+            var shown = new List<Type>();
+            System.Windows.Window.Answer = dialog => { shown.Add(dialog.GetType()); return true; };
+            screen.CreateCongregationAndSetPassword.Execute(null);
+            Assert.Equal(new[] { typeof(PublicSpeakerSharing.MessageDialog2), typeof(PublicSpeakerSharing.DialogWindow2), typeof(PublicSpeakerSharing.InfoDialog) }, shown);
+            Assert.Empty(first.SharedPersons);
+
             System.Windows.Window.Answer = dialog =>
             {
                 if (Is<PublicSpeakerSharing.DialogWindow2>(dialog)) screen.SelectedFilterPerson = first.Persons.Single(p => p.Email == first.Settings.Email);
