@@ -158,20 +158,27 @@ namespace NWS_Desktop.Tests
                 (visit.Type, visit.COName, visit.StartDate.Value.DayOfWeek, visit.EndDate.Value.DayOfWeek));
         }
 
-        [Fact]
-        public async System.Threading.Tasks.Task Territory_is_checked_out_to_a_publisher_and_returned()
+        // The main screen's constructor builds every screen (their windows don't load here); it is
+        // given the territory sections that constructor makes, the assignments section is chosen and
+        // the data's one territory selected.
+        private static TerritoryAssignmentViewModel TerritoryScreen(CongregationDataViewModel data)
         {
-            var data = Data();
-            data.Config = new AppConfigurationData { LOCAL_DATA_ENTROPY = "entropy" };
-            data.AddTerritoryFromList(new Territory { ID = 3, Number = 3 }, false);
-            // The main screen's constructor builds every screen (their windows don't load here); it is
-            // given the territory sections that constructor makes, and the assignments section is chosen.
             var main = (MainViewModel)RuntimeHelpers.GetUninitializedObject(typeof(MainViewModel));
             main.TerritoryAssignmentsViewModel = new EmptyHolder();
             main.TerritoryAddressesViewModel = new EmptyHelper();
             main.SelectTerritoryAssignmentsView.Execute(null);
             var screen = new TerritoryAssignmentViewModel(data, main);
             screen.SelectedTerritory = data.TerritoriesList.Single();
+            return screen;
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task Territory_is_checked_out_to_a_publisher_and_returned()
+        {
+            var data = Data();
+            data.Config = new AppConfigurationData { LOCAL_DATA_ENTROPY = "entropy" };
+            data.AddTerritoryFromList(new Territory { ID = 3, Number = 3 }, false);
+            var screen = TerritoryScreen(data);
 
             // The Assign button's search dialog: the publisher chosen in its list. Then the date pickers.
             System.Windows.Window.Answer = dialog =>
@@ -201,6 +208,30 @@ namespace NWS_Desktop.Tests
             Assert.False(screen.IsSelectedTerritoryAssigned);
             // Returned, it is no longer out for service (the territory reports' filter).
             Assert.False(data.TerritoryIsOutForService(screen.SelectedTerritory, 0));
+        }
+
+        // The Convert to phone witnessing button, its dialog confirmed with the not-home status it
+        // preselects: a building's apartments go over as a house does, not home and with a phone.
+        [Fact]
+        public void Territory_converted_to_phone_witnessing_takes_the_not_home_apartments_with_a_phone()
+        {
+            var data = Data();
+            data.AddTerritoryFromList(new Territory { ID = 3, Number = 3 }, false);
+            data.UpdateAddress(new TerritoryAddress { ID = 10, TerritoryID = 3, AddressType = (int)TerritoryAddressTypes.Apartment, Street = "Main" }, false, false);
+            foreach (var (id, phone, status) in new[] { (11, "555 0101", AddressVisitStatuses.NotHome), (12, "", AddressVisitStatuses.NotHome), (13, "555 0103", AddressVisitStatuses.Home) })
+                data.UpdateApartment(new TerritoryAddressApartment { ID = id, TerritoryID = 3, TerritoryAddressID = 10, Number = id.ToString(), Phone = phone, Status = (int)status }, false, false);
+            var screen = TerritoryScreen(data);
+
+            System.Windows.Window.Answer = dialog =>
+            {
+                Assert.IsType<ConfirmDialog2>(dialog);
+                return true;
+            };
+            Assert.True(screen.ConvertAddressesToPhoneWitnessing.CanExecute(null));
+            screen.ConvertAddressesToPhoneWitnessing.Execute(null);
+
+            var phoneTerritory = data.TerritoriesList.Single(t => t.Type == TerritoryTypes.Phone);
+            Assert.Equal("555 0101", Assert.Single(data.TerritoryAddressesList, a => a.TerritoryID == phoneTerritory.ID).Phone);
         }
 
         [Fact]
