@@ -161,12 +161,16 @@ internal sealed class TerritoryImporter
                 {
                     returnResult += "Importing Territory " + categoryName + " #" + territory.Number + ", already exists so updating it with new info. " +
                                     boundaryNote + Environment.NewLine;
-                    // Only the map fields and notes are copied over; the category and number
-                    // already match, and the stored ID is kept.
-                    territoryExists.GeoJson = territory.GeoJson;
-                    territoryExists.MapPolygon = territory.MapPolygon;
-                    territoryExists.CenterLatitude = territory.CenterLatitude;
-                    territoryExists.CenterLongitude = territory.CenterLongitude;
+                    // Only the map fields and notes are copied over, the map fields only when a
+                    // boundary was read; the category and number already match, and the stored
+                    // ID is kept.
+                    if (!string.IsNullOrWhiteSpace(territory.MapPolygon))
+                    {
+                        territoryExists.GeoJson = territory.GeoJson;
+                        territoryExists.MapPolygon = territory.MapPolygon;
+                        territoryExists.CenterLatitude = territory.CenterLatitude;
+                        territoryExists.CenterLongitude = territory.CenterLongitude;
+                    }
                     territoryExists.CustomNotes1 = territory.CustomNotes1;
                 }
             }
