@@ -70,11 +70,15 @@ internal sealed class TerritoryLetterBuilder
                     HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280874556), territory.CustomNotes2);
                 }
                 HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280874541), territoryName);
-                // Area placeholder is left as is when the territory has no area (ID 0) and is
-                // cleared later by the header cleanup pattern.
+                // Area placeholder is blanked right away when the territory has no area (ID 0),
+                // so in combined mode a later territory's area never lands in this section.
                 if (territory.AreaID != 0)
                 {
                     HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280873269), viewModel.GetTerritoryAreaName(territory.AreaID));
+                }
+                else
+                {
+                    HelperMethods.ReplaceDocumentText(document, StringResolver.GetString(-280873269), string.Empty);
                 }
 
                 Table table = document.Sections[sectionIndex].Tables[0] as Table;
