@@ -54,5 +54,38 @@ namespace NWS_Desktop.Tests
             Assert.Equal((int)AddressVisitStatuses.DoNotCall, apartment.Status);
             Assert.Equal(new DateTime(2024, 4, 3), apartment.Date1);
         }
+
+        // Territory Helper's territories (GeoJSON), as its import reads the downloaded file, again: a
+        // feature whose boundary is a plain Polygon (not read) updates the territory and leaves its map.
+        [Fact]
+        public void A_territory_imported_again_keeps_its_stored_boundary_when_the_files_boundary_is_not_read()
+        {
+            var data = Data("C1");
+            data.TerritoryCategories.Add(new TerritoryCategory { ID = 1, Name = "Town", Code = "T" });
+            data.Territories.Add(new Territory { ID = 7, CategoryID = 1, Number = 4, MapPolygon = "POLYGON((0 0,0 1,1 1,0 0))", CenterLatitude = 0.5, CenterLongitude = 0.5 });
+            string file = TempFile(".json");
+            File.WriteAllText(file, "{\"features\":[{\"properties\":{\"name\":\"4\",\"category_code\":\"T\",\"extra\":\"Gate\"},\"geometry\":{\"type\":\"Polygon\",\"coordinates\":[[[0,0],[0,1],[1,1],[0,0]]]}}]}");
+
+            TerritoryImporter2.ImportTerritoriesFromJson(file, data);
+
+            var territory = Assert.Single(data.Territories);
+            Assert.Equal(("Gate", "POLYGON((0 0,0 1,1 1,0 0))", 0.5, 0.5), (territory.CustomNotes1, territory.MapPolygon, territory.CenterLatitude, territory.CenterLongitude));
+        }
+
+        // Territory Helper's addresses (CSV), as its import reads the downloaded file: rows of territory
+        // "12-A" in a category the congregation doesn't have yet all go into one new territory 12 A.
+        [Fact]
+        public void Addresses_of_a_new_category_and_a_numbered_territory_with_a_suffix_go_into_one_territory()
+        {
+            var data = Data("C1");
+            string file = TempFile(".csv");
+            File.WriteAllText(file, "Category,Number,Street\nTown,12-A,Main St\nTown,12-A,High St\n");
+
+            TerritoryImporter2.ImportAddressesFromCsv(HelperMethods.GetCSVRecords(file), data, null);
+
+            var territory = Assert.Single(data.Territories);
+            Assert.Equal((12, "A"), (territory.Number, territory.Suffix));
+            Assert.Equal(new[] { "High St", "Main St" }, data.TerritoryAddresses.Where(a => a.TerritoryID == territory.ID).Select(a => a.Street).OrderBy(a => a));
+        }
     }
 }
