@@ -159,10 +159,10 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
                     }
 
                     tblAway = document.Sections[tempCounter].Tables[2] as Table;
-                    // Away talks start on startMonth itself (after the day before) and run up to
-                    // and including the first day of the month after endMonth. No congregation
-                    // filter is applied, only person and type.
-                    var lstAssignmentsAway = _nwsDataObject.AssignmentsList.Where(x => (x.UserID == person.ID && x.Date.Date > startMonth.Date.AddDays(-1).Date && x.Date.Date <= endMonth.Date.AddMonths(1) && x.Type == AssignmentTypes.AwayPublicTalk)).OrderBy(x => x.Date);
+                    // Away talks take the local range: from the day before startMonth up to, but
+                    // not including, the month after endMonth. No congregation filter is applied,
+                    // only person and type.
+                    var lstAssignmentsAway = _nwsDataObject.AssignmentsList.Where(x => (x.UserID == person.ID && x.Date.Date >= startMonth.Date.AddDays(-1).Date && x.Date.Date < endMonth.Date.AddMonths(1) && x.Type == AssignmentTypes.AwayPublicTalk)).OrderBy(x => x.Date);
 
                     //Show Away information if there is some
                     if (lstAssignmentsAway.Count() > 0)
