@@ -105,12 +105,14 @@ namespace NWS_Desktop.ReportPrinters.Persons
                     var countRow = 1;
                     foreach (var sharedPerson in sharedPersons)
                     {
-                        // A shared user with no matching person is skipped in the header only. The
-                        // access loops below still fill a column for that user, so the names slide
-                        // left against their access cells.
+                        // A shared user with no matching person gets no name but still takes a
+                        // column, because the access loops below fill a column for that user.
                         var person = _nwsDataObject.PersonsList.FirstOrDefault(x => x.ID == sharedPerson.ID);
                         if (person == null)
+                        {
+                            countRow++;
                             continue;
+                        }
 
                         // The names go into row 0, columns 1 and up. Column 0 and rows 1..7 of
                         // this table hold the titles, so the template needs 8 rows and 11 columns.
