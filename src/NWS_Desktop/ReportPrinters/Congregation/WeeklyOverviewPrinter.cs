@@ -1734,7 +1734,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                         }
                         // The seven day slots are filled from week.Date plus 0 to 6 days, so the
                         // template's Monday to Sunday tags assume week.Date is a Monday.
-                        string FieldServiceMeetingsToday = HelperMethods.BuildFieldServiceSummary(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date).ToList());
+                        string FieldServiceMeetingsToday = HelperMethods.BuildFieldServiceSummary(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date.Date).ToList());
                         string FieldServiceMeetingsDay1 = HelperMethods.BuildFieldServiceSummary(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date.AddDays(1).Date).ToList());
                         string FieldServiceMeetingsDay2 = HelperMethods.BuildFieldServiceSummary(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date.AddDays(2).Date).ToList());
                         string FieldServiceMeetingsDay3 = HelperMethods.BuildFieldServiceSummary(_nwsDataObject, fieldServiceSchedule.FieldServiceMeetings.Where(x => x.Date.Date == week.Date.AddDays(3).Date).ToList());
