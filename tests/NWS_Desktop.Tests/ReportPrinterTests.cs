@@ -196,6 +196,29 @@ namespace NWS_Desktop.Tests
             Assert.Contains("1 - How well do you know God? | 3/23 |  |  | " + given.ToString(data.Settings.DayMonthFormat) + " |  | ", text);
         }
 
+        // An away talk is kept under its weekend's Saturday: 28 February 2026 is the talk of Sunday
+        // 1 March, and 1 August the talk of 2 August.
+        [Fact]
+        public void Public_talk_assignments_list_the_away_talks_of_the_weekends_of_the_months_chosen()
+        {
+            var carl = Person(2, "Carl", "Dahl");
+            carl.UseForPublicTalksAway = true;
+            var data = Data(carl);
+            data.ProgramUI.Pending = "Pending";
+            data.CongregationLanguageOutlines = new List<Outline>();
+            data.Assignments = new ObservableCollection<Assignment>
+            {
+                new Assignment { Type = AssignmentTypes.AwayPublicTalk, UserID = 2, Date = new DateTime(2026, 2, 28), OtherCongregationName = "Hillside" },
+                new Assignment { Type = AssignmentTypes.AwayPublicTalk, UserID = 2, Date = new DateTime(2026, 8, 1), OtherCongregationName = "Lakeside" },
+            };
+
+            string text = Print(output => new PublicTalkDocumentExporter(data).BuildPublicTalkDocument(new Month { Date = new DateTime(2026, 3, 1) }, new Month { Date = new DateTime(2026, 7, 1) },
+                false, NameFormat.FirstLast, Template("PublicTalkAssignments"), output, ExportFormat.Word).success);
+
+            Assert.Contains("Hillside", text);
+            Assert.DoesNotContain("Lakeside", text);
+        }
+
         [Fact]
         public void Baptized_a_year_ago_list_gives_name_phone_baptism_date_and_years()
         {
