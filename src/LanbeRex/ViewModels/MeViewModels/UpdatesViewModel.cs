@@ -148,7 +148,7 @@ namespace LanbeRex.ViewModels.MeViewModels
             {
                 CanUpdateNow = true;
             }
-            else if (File.Exists(ProgramConstants.UPDATES_FOLDER + ProgramConstants.NEW_UPDATE_FILENAME) &&
+            else if (e.Error == null && File.Exists(ProgramConstants.UPDATES_FOLDER + ProgramConstants.NEW_UPDATE_FILENAME) &&
                 new FileInfo(ProgramConstants.UPDATES_FOLDER + ProgramConstants.NEW_UPDATE_FILENAME).Length > 1000000)
             {
                 Task.Delay(200);
