@@ -263,6 +263,29 @@ namespace NWS_Desktop.Tests
             Assert.Equal(2, Assert.Single(main.NWSDataObject.DutiesList, d => d.Type == DutyTypes.CustomSchedule).UserID);
         }
 
+        // A custom schedule's cell assigned, then reopened and confirmed unchanged, keeps one duty.
+        [Fact]
+        public async Task Custom_schedule_cell_confirmed_unchanged_keeps_one_duty()
+        {
+            var main = await StartedWithACongregation();
+            main.SelectCustomSchedulesView.Execute(null);
+            var screen = main.CustomSchedulesViewModel;
+            screen.AddSchedule.Execute(null);
+            screen.NewSelectedDate = DateTime.Today.AddDays(7);
+            screen.AddSelectedDate.Execute(null);
+            screen.AddRole.Execute(null);
+            System.Windows.Window.Answer = dialog =>
+            {
+                screen.SelectedUser = screen.SelectUserList.Single(u => u.PersonID == 2);
+                return true;
+            };
+            screen.SelectDutyUser.Execute(screen.SelectedScheduleRow.RoleDisplays.First().PositionDisplays.First());
+            System.Windows.Window.Answer = dialog => true;
+            screen.SelectDutyUser.Execute(screen.SelectedScheduleRow.RoleDisplays.First().PositionDisplays.First());
+
+            Assert.Equal(2, Assert.Single(main.NWSDataObject.DutiesList, d => d.Type == DutyTypes.CustomSchedule).UserID);
+        }
+
         [Fact]
         public async Task Midweek_chairman_talk_part_is_carried_into_the_next_week_and_kept_in_the_last()
         {
