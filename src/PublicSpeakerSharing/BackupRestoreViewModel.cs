@@ -629,10 +629,6 @@ namespace PublicSpeakerSharing
             get => new RelayCommand(SelectBackupFileClick);
         }
 
-        /// <summary>
-        /// async void: this handler catches its own exceptions while loading the backup and shows
-        /// the message.
-        /// </summary>
         private async void SelectBackupFileClick()
         {
             OpenFileDialog folderSelectDialog = new OpenFileDialog();
@@ -640,34 +636,7 @@ namespace PublicSpeakerSharing
             bool? result = folderSelectDialog.ShowDialog();
             if (result == true)
             {
-                ProcessingBackupRestore = true;
-                await Task.Delay(100).ConfigureAwait(true);
-                try
-                {
-                    // RestoreBackup unpacks the backup into the temp data folder.
-                    // ResetRestoreReportsVariables then loads every list from that folder, so these
-                    // two steps must run in this order.
-                    await Task.Run(() => LocalDataReader.RestoreBackup(folderSelectDialog.FileName, false, false)).ConfigureAwait(true);
-                    await Task.Run(() => ResetRestoreReportsVariables()).ConfigureAwait(true);
-
-                    // The attendance month list changes with each backup, so the selection resets to
-                    // "All" before the list is refreshed.
-                    SelectedRestoreMeetingAttendanceRecordsMonthIndex = 0;
-                    RaisePropertyChanged(nameof(RestoreMeetingAttendanceRecordsMonths));
-                    RaisePropertyChanged(nameof(RestorePublisherReportsCount));
-
-                    // Set last, because setting it enables the restore command and shows the data-type
-                    // choices.
-                    SelectedBackupSourceName = Path.GetFileName(folderSelectDialog.FileName);
-                }
-                catch (Exception ex)
-                {
-                    new InfoDialog(ex.Message, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
-                }
-                finally
-                {
-                    ProcessingBackupRestore = false;
-                }
+                await LoadBackupSourceAsync(folderSelectDialog.FileName, Path.GetFileName(folderSelectDialog.FileName));
             }
         }
 
@@ -691,27 +660,44 @@ namespace PublicSpeakerSharing
 
             if (automaticBackupLocation != null)
             {
-                ProcessingBackupRestore = true;
-                await Task.Delay(100).ConfigureAwait(true);
-                try
-                {
-                    await Task.Run(() => LocalDataReader.RestoreBackup(automaticBackupLocation.FilePath, false, false)).ConfigureAwait(true);
-                    await Task.Run(() => ResetRestoreReportsVariables()).ConfigureAwait(true);
+                await LoadBackupSourceAsync(automaticBackupLocation.FilePath, automaticBackupLocation.DisplayName);
+            }
+        }
 
-                    SelectedRestoreMeetingAttendanceRecordsMonthIndex = 0;
-                    RaisePropertyChanged(nameof(RestoreMeetingAttendanceRecordsMonths));
-                    RaisePropertyChanged(nameof(RestorePublisherReportsCount));
+        /// <summary>
+        /// Loads a backup file, picked or automatic, as the restore source. Both async void
+        /// handlers await it; it catches its own exceptions while loading the backup and shows
+        /// the message.
+        /// </summary>
+        private async Task LoadBackupSourceAsync(string filePath, string sourceName)
+        {
+            ProcessingBackupRestore = true;
+            await Task.Delay(100).ConfigureAwait(true);
+            try
+            {
+                // RestoreBackup unpacks the backup into the temp data folder.
+                // ResetRestoreReportsVariables then loads every list from that folder, so these
+                // two steps must run in this order.
+                await Task.Run(() => LocalDataReader.RestoreBackup(filePath, false, false)).ConfigureAwait(true);
+                await Task.Run(() => ResetRestoreReportsVariables()).ConfigureAwait(true);
 
-                    SelectedBackupSourceName = automaticBackupLocation.DisplayName;
-                }
-                catch (Exception ex)
-                {
-                    new InfoDialog(ex.Message, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
-                }
-                finally
-                {
-                    ProcessingBackupRestore = false;
-                }
+                // The attendance month list changes with each backup, so the selection resets to
+                // "All" before the list is refreshed.
+                SelectedRestoreMeetingAttendanceRecordsMonthIndex = 0;
+                RaisePropertyChanged(nameof(RestoreMeetingAttendanceRecordsMonths));
+                RaisePropertyChanged(nameof(RestorePublisherReportsCount));
+
+                // Set last, because setting it enables the restore command and shows the data-type
+                // choices.
+                SelectedBackupSourceName = sourceName;
+            }
+            catch (Exception ex)
+            {
+                new InfoDialog(ex.Message, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+            }
+            finally
+            {
+                ProcessingBackupRestore = false;
             }
         }
 
