@@ -53,40 +53,43 @@ namespace NWS_Desktop.Helpers
                     
                 };
                 
-                if (feature["features"][0]["properties"] != null && feature["features"][0]["properties"]["geocoding"] != null)
+                dynamic properties = feature["features"][0]["properties"];
+                if (properties != null && properties["geocoding"] != null)
                 {
-                    if (!string.IsNullOrWhiteSpace((string) feature["features"][0]["properties"]["geocoding"].housenumber))
+                    dynamic geocoding = properties["geocoding"];
+
+                    if (!string.IsNullOrWhiteSpace((string) geocoding.housenumber))
                     {
-                        address.Number = (string) feature["features"][0]["properties"]["geocoding"].housenumber;
+                        address.Number = (string) geocoding.housenumber;
                     }
                     
-                    if (!string.IsNullOrWhiteSpace((string) feature["features"][0]["properties"]["geocoding"].street))
+                    if (!string.IsNullOrWhiteSpace((string) geocoding.street))
                     {
-                        address.Street = (string) feature["features"][0]["properties"]["geocoding"].street;
+                        address.Street = (string) geocoding.street;
                     }
                     
                     // district is preferred for the suburb; locality is used only when district is
                     // blank.
-                    if (!string.IsNullOrWhiteSpace((string) feature["features"][0]["properties"]["geocoding"].district))
+                    if (!string.IsNullOrWhiteSpace((string) geocoding.district))
                     {
-                        address.Suburb = (string) feature["features"][0]["properties"]["geocoding"].district;
+                        address.Suburb = (string) geocoding.district;
                     }
                     else
                     {
-                        if (!string.IsNullOrWhiteSpace((string) feature["features"][0]["properties"]["geocoding"].locality))
+                        if (!string.IsNullOrWhiteSpace((string) geocoding.locality))
                         {
-                            address.Suburb = (string) feature["features"][0]["properties"]["geocoding"].locality;
+                            address.Suburb = (string) geocoding.locality;
                         }
                     }
                     
-                    if (!string.IsNullOrWhiteSpace((string) feature["features"][0]["properties"]["geocoding"].state))
+                    if (!string.IsNullOrWhiteSpace((string) geocoding.state))
                     {
-                        address.State = (string) feature["features"][0]["properties"]["geocoding"].state;
+                        address.State = (string) geocoding.state;
                     }
                     
-                    if (!string.IsNullOrWhiteSpace((string) feature["features"][0]["properties"]["geocoding"].postcode))
+                    if (!string.IsNullOrWhiteSpace((string) geocoding.postcode))
                     {
-                        address.PostalCode = (string) feature["features"][0]["properties"]["geocoding"].postcode;
+                        address.PostalCode = (string) geocoding.postcode;
                     }
                 }
 
