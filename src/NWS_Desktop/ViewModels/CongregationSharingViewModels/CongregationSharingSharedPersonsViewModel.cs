@@ -555,20 +555,7 @@ namespace NWS_Desktop.ViewModels.CongregationSharingViewModels
                     }
                     catch (Exception ex)
                     {
-                        Application.Current.Dispatcher.Invoke(delegate
-                        {
-                            new CustomErrorSmallView(_nwsDataObject.ProgramUI.FileNotValidSharedPersonsBackup, "")
-                            {
-                                Owner = Application.Current.MainWindow,
-                                DataContext = this
-                            }.ShowDialog();
-
-                            new CustomErrorCrashView("Error RestoreSharedPersonsFromAutomaticBackup() - " + ex.ToString())
-                            {
-                                Owner = Application.Current.MainWindow,
-                                DataContext = this
-                            }.ShowDialog();
-                        });
+                        ShowRestoreFailure("RestoreSharedPersonsFromAutomaticBackup", ex);
                     }
 
                     IsProcessing = false;
@@ -675,24 +662,31 @@ namespace NWS_Desktop.ViewModels.CongregationSharingViewModels
                 }
                 catch (Exception ex)
                 {
-                    Application.Current.Dispatcher.Invoke(delegate
-                    {
-                        new CustomErrorSmallView(_nwsDataObject.ProgramUI.FileNotValidSharedPersonsBackup, "")
-                        {
-                            Owner = Application.Current.MainWindow,
-                            DataContext = this
-                        }.ShowDialog();
-
-                        new CustomErrorCrashView("Error RestoreSharedPersons() - " + ex.ToString())
-                        {
-                            Owner = Application.Current.MainWindow,
-                            DataContext = this
-                        }.ShowDialog();
-                    });
+                    ShowRestoreFailure("RestoreSharedPersons", ex);
                 }
 
                 IsProcessing = false;
             }
+        }
+
+        // A backup that can't be read: the not-valid message, then the error with the restore that
+        // met it.
+        private void ShowRestoreFailure(string restoreName, Exception ex)
+        {
+            Application.Current.Dispatcher.Invoke(delegate
+            {
+                new CustomErrorSmallView(_nwsDataObject.ProgramUI.FileNotValidSharedPersonsBackup, "")
+                {
+                    Owner = Application.Current.MainWindow,
+                    DataContext = this
+                }.ShowDialog();
+
+                new CustomErrorCrashView("Error " + restoreName + "() - " + ex.ToString())
+                {
+                    Owner = Application.Current.MainWindow,
+                    DataContext = this
+                }.ShowDialog();
+            });
         }
 
         public ICommand SaveUserAccess
