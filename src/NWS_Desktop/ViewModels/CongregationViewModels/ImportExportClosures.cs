@@ -9,7 +9,7 @@ using System.Windows.Controls;
 namespace NWS_Desktop.ViewModels.CongregationViewModels
 {
     /// <summary>
-    /// The state the export commands of piece .22 share with the work they run off the UI thread
+    /// The state the export commands of ImportExportViewModel.ParticipantsAndTalksExport.cs share with the work they run off the UI thread
     /// and with their message dialogs; each hands on to the view model's own method for the job.
     /// </summary>
     public partial class ImportExportViewModel
