@@ -6,7 +6,7 @@ using ThinkGeo.UI.Wpf;
 namespace PublicSpeakerSharing
 {
     /// <summary>
-    /// Interaction logic for _NewExpenseDownload_.xaml
+    /// Interaction logic for SelectionDialog.xaml
     /// </summary>
     public sealed partial class SelectionDialog : Window
     {

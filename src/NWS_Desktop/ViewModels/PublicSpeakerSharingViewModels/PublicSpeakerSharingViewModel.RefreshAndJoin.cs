@@ -5,7 +5,7 @@ using System;
 namespace NWS_Desktop.ViewModels.PublicSpeakerSharingViewModels
 {
     /// <summary>
-    /// What the piece src/PublicSpeakerSharing/PublicSpeakerSharingViewModel.5.cs (the refresh of all approved circuits,
+    /// What the piece src/PublicSpeakerSharing/PublicSpeakerSharingViewModel.RefreshCongregationsAndJoin.cs (the refresh of all approved circuits,
     /// the join and their filters) calls and no built file holds: the fields of its filters and the circuit tests.
     /// </summary>
     public partial class PublicSpeakerSharingViewModel
