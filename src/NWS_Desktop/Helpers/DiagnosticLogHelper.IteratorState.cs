@@ -1,5 +1,5 @@
 // State fields, constructors and Dispose of the two hand-expanded iterators in
-// DiagnosticLogHelper.5.cs (DateRangeIterator) and DiagnosticLogHelper.6.cs (FrameReader), which
+// DiagnosticLogHelper.DateRangeIterator.cs (DateRangeIterator) and DiagnosticLogHelper.FrameReader.cs (FrameReader), which
 // no file declared; written from how those files use them.
 using Newtonsoft.Json.Linq;
 using System;

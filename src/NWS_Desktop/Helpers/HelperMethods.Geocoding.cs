@@ -10,9 +10,9 @@ using NWS_Desktop.Models;
 namespace NWS_Desktop.Helpers
 {
     /// <summary>
-    /// The sharing server regions that ReverseGeocodeAddress (HelperMethods.9.cs) gives their own
+    /// The sharing server regions that ReverseGeocodeAddress (HelperMethods.OpenCageReverseGeocoding.cs) gives their own
     /// geocoding key: the regions 3 and 5 that PerformForwardGeocodingQueryAsync
-    /// (HelperMethods.8.cs) sends to their own geocoding server. Settings.SharingServerRegion holds
+    /// (HelperMethods.CodesOrderingAndForwardGeocoding.cs) sends to their own geocoding server. Settings.SharingServerRegion holds
     /// the region's number.
     /// </summary>
     public enum ServerRegion
@@ -23,9 +23,9 @@ namespace NWS_Desktop.Helpers
 
     public static partial class HelperMethods
     {
-        // The reverse geocoders GeocodeLocation (HelperMethods.10.cs) picks by
+        // The reverse geocoders GeocodeLocation (HelperMethods.GeocodeLocationAndJsonSettings.cs) picks by
         // Settings.SelectedGeocodingProviderIndex, in the order of ProgramUI.GeocodingProviders
-        // ("Bing", "Nominatim", "Google"). Nominatim is GetLocation (HelperMethods.15.cs); the
+        // ("Bing", "Nominatim", "Google"). Nominatim is GetLocation (HelperMethods.NominatimLocation.cs); the
         // program holds no Bing or Google geocoder, so those two are written here as plain HTTP
         // clients. Like the program's other geocoders they return (error label, error detail,
         // address): both strings are empty on success.

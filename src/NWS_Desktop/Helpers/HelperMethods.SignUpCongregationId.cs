@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace NWS_Desktop.Helpers
 {
-    // The congregation ID check against the sign-up servers, kept apart from HelperMethods.2.cs
+    // The congregation ID check against the sign-up servers, kept apart from HelperMethods.DatesAndSerialization.cs
     // because it needs FirestoreSyncLib, DatabaseTool and App.DatabaseSyncClientFactory.
     public static partial class HelperMethods
     {
