@@ -6,7 +6,7 @@ using System.Windows.Input;
 namespace PublicSpeakerSharing
 {
     /// <summary>
-    /// Interaction logic for _NewExpenseDownload_.xaml
+    /// Interaction logic for ConfirmDialog5.xaml
     /// </summary>
     public sealed partial class ConfirmDialog5 : Window
     {

@@ -6,7 +6,7 @@ using ThinkGeo.UI.Wpf;
 namespace PublicSpeakerSharing
 {
     /// <summary>
-    /// Interaction logic for _AddExpenseReportItem_.xaml
+    /// Interaction logic for DraggableWindow5.xaml
     /// </summary>
     public sealed partial class DraggableWindow5 : Window
     {

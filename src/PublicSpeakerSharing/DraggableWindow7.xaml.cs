@@ -3,7 +3,7 @@ namespace PublicSpeakerSharing {
     using System.Windows.Input;
 
     /// <summary>
-    /// Interaction logic for AdHocMeetingParticipantsReminder.xaml
+    /// Interaction logic for DraggableWindow7.xaml
     /// </summary>
     public partial class DraggableWindow7 : Window {
         public DraggableWindow7() {

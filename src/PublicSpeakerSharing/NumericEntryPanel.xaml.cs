@@ -8,7 +8,7 @@ using ThinkGeo.UI.Wpf;
 namespace PublicSpeakerSharing
 {
     /// <summary>
-    /// Interaction logic for _NewPaymentDeductionCode_.xaml
+    /// Interaction logic for NumericEntryPanel.xaml
     /// </summary>
     public sealed partial class NumericEntryPanel : UserControl
     {

@@ -3,7 +3,7 @@ namespace PublicSpeakerSharing {
     using System.Windows.Input;
 
     /// <summary>
-    /// Interaction logic for LocalNeedWindow.xaml
+    /// Interaction logic for TextInputWindow.xaml
     /// </summary>
     public partial class TextInputWindow : Window {
         public TextInputWindow() {

@@ -14,7 +14,7 @@ using W = DocumentFormat.OpenXml.Wordprocessing;
 namespace NWS_Desktop.Tests
 {
     /// <summary>
-    /// For each report family, the printer the print screen calls (ReportWindow.ProcessReportAsync.cs,
+    /// For each report family, the printer the print screen calls (ReportViewModel.GenerateReport.cs,
     /// GenerateReport) fills the shipped template in Word format from data made here; the docx is
     /// read back through DocumentFormat.OpenXml.
     /// </summary>
