@@ -6,15 +6,15 @@ using System.Linq;
 namespace NWS_Desktop.Helpers
 {
     /// <summary>
-    /// Asks for files (or a folder) and checks the answer: bhbm picks files to read, bias a file to
-    /// write, ebp a folder; bhbr sets the extension and the rules; bhbv shows the picker and gives
+    /// Asks for files (or a folder) and checks the answer: ForOpen picks files to read, ForSave a file to
+    /// write, ForFolder a folder; WithExtension sets the extension and the rules; Show shows the picker and gives
     /// the checked result.
     /// </summary>
     public class IsPickerValid
     {
         public class PickedFile
         {
-            public string bhbt { get; set; }
+            public string FileName { get; set; }
         }
 
         enum PickerMode { Open, Save, Folder }
@@ -36,16 +36,16 @@ namespace NWS_Desktop.Helpers
             this.caption = caption;
         }
 
-        public IsPickerValid bhbm() { mode = PickerMode.Open; return this; }
+        public IsPickerValid ForOpen() { mode = PickerMode.Open; return this; }
 
-        public IsPickerValid bias() { mode = PickerMode.Save; return this; }
+        public IsPickerValid ForSave() { mode = PickerMode.Save; return this; }
 
-        public IsPickerValid ebp() { mode = PickerMode.Folder; return this; }
+        public IsPickerValid ForFolder() { mode = PickerMode.Folder; return this; }
 
         /// <summary>
         /// The directory is used only when useDirectory is set.
         /// </summary>
-        public IsPickerValid bhbr(string extension, AddFileExtension addExtension = AddFileExtension.Required, FileExistsValidate existsRule = FileExistsValidate.YesMustExist, int count = 1, bool useDirectory = false, string directory = "")
+        public IsPickerValid WithExtension(string extension, AddFileExtension addExtension = AddFileExtension.Required, FileExistsValidate existsRule = FileExistsValidate.YesMustExist, int count = 1, bool useDirectory = false, string directory = "")
         {
             this.extension = "." + (extension ?? string.Empty).TrimStart('.');
             this.addExtension = addExtension;
@@ -55,7 +55,7 @@ namespace NWS_Desktop.Helpers
             return this;
         }
 
-        public IsPickerValid bhbv()
+        public IsPickerValid Show()
         {
             string filter = $"{caption} (*{extension})|*{extension}";
             string[] names;
@@ -87,7 +87,7 @@ namespace NWS_Desktop.Helpers
                 if (mode != PickerMode.Folder && exists != (existsRule == FileExistsValidate.YesMustExist))
                     ErrorMessages.Add(name);
                 else
-                    Files.Add(new PickedFile { bhbt = name });
+                    Files.Add(new PickedFile { FileName = name });
             }
             if (mode == PickerMode.Open && Files.Count > count)
                 ErrorMessages.Add(caption);

@@ -30,7 +30,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             BackgroundWindow = await ProgramDialogs.ShowBackgroundDialog(bhde.ProgramUI.Busy);
             // Exactly one existing CSV file must be picked. Any other choice produces the
             // validation message shown in the toast.
-            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).bhbm().bhbr(bhde.ProgramUI.EXT_CSV, AddFileExtension.Required, FileExistsValidate.YesMustExist, 1).bhbv();
+            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForOpen().WithExtension(bhde.ProgramUI.EXT_CSV, AddFileExtension.Required, FileExistsValidate.YesMustExist, 1).Show();
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Maintenance} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Tasks} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
@@ -40,7 +40,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             var xMsg = $"{bhde.ProgramUI.Import} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Maintenance} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Tasks}! {ProgramConstants.MAJOR_VERSION}.{ProgramConstants.MINOR_VERSION}" + Environment.NewLine;
 
             // Only the first picked file is imported.
-            var xErrorLog = ImportMaintenanceTasks(xValidFiles.Files[0].bhbt);
+            var xErrorLog = ImportMaintenanceTasks(xValidFiles.Files[0].FileName);
             if (string.IsNullOrEmpty(xErrorLog) == true) { xErrorLog = bhde.ProgramUI.Data_MaintenanceTasks_NoDataForExport; }
             await BackgroundWindow.CloseAsync();
             await ProgramDialogs.ShowInformation(xMsg.TrimEnd(), this, new ControlInfoData() { Title = $"{bhde.ProgramUI.Import} {bhde.ProgramUI.Maintenance} {bhde.ProgramUI.Tasks} {bhde.ProgramUI.Log}", Text = xErrorLog, StartupLocation = WindowStartupLocation.CenterScreen, Width = 600, Height = 600 });
@@ -88,7 +88,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             BackgroundWindow = await ProgramDialogs.ShowBackgroundDialog(bhde.ProgramUI.Busy);
             // This picker call passes only the extension, so the file count and existence rules
             // come from that method's defaults.
-            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).bhbm().bhbr(bhde.ProgramUI.EXT_CSV).bhbv();
+            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForOpen().WithExtension(bhde.ProgramUI.EXT_CSV).Show();
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Maintenance} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Assignments} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
@@ -96,7 +96,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 return;
             }
             var xMsg = $"{bhde.ProgramUI.Import} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Maintenance} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Assignments}: {ProgramConstants.MAJOR_VERSION}.{ProgramConstants.MINOR_VERSION}" + Environment.NewLine;
-            var xErrorLog = ImportMaintenanceAssignments2(xValidFiles.Files[0].bhbt);
+            var xErrorLog = ImportMaintenanceAssignments2(xValidFiles.Files[0].FileName);
             if (string.IsNullOrEmpty(xErrorLog) == true) { xErrorLog = bhde.ProgramUI.Data_MaintenanceTasksAssignments_NoDataForExport; }
             await BackgroundWindow.CloseAsync();
             await ProgramDialogs.ShowInformation((xMsg + xErrorLog).TrimEnd(), this, new ControlInfoData() { Title = $"{bhde.ProgramUI.Import} {bhde.ProgramUI.Maintenance} {bhde.ProgramUI.Tasks} {bhde.ProgramUI.Log}", StartupLocation = WindowStartupLocation.CenterScreen, Width = 600, Height = 600 });
@@ -170,7 +170,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // The target must be a new .nwscheduler file. An existing file name is rejected rather
             // than overwritten.
-            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).bias().bhbr(ProgramConstants.CONST_DOT_NWSCHEDULER, AddFileExtension.Required, FileExistsValidate.NoFileCanExist, 1, true, xValidDirectoryCool).bhbv();
+            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForSave().WithExtension(ProgramConstants.CONST_DOT_NWSCHEDULER, AddFileExtension.Required, FileExistsValidate.NoFileCanExist, 1, true, xValidDirectoryCool).Show();
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.MeetingAssignments} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
@@ -181,7 +181,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // Month cells are rebuilt from the service-year start month before the backup is
             // written, so the encrypted data reflects the current configuration.
             LoadMonthDynamicCELLS(bhde.Persons, bhde.Congregation.ServiceYearStartMonth);
-            var xErrorLog = ExportEncryptedBackup(xValidFiles.Files[0].bhbt);
+            var xErrorLog = ExportEncryptedBackup(xValidFiles.Files[0].FileName);
             // An empty result means success, and the no-data text is shown in its place.
             if (string.IsNullOrEmpty(xErrorLog) == true) { xErrorLog = bhde.ProgramUI.Data_MeetingAssign_NoDataForExport; }
             await ProgramDialogs.ShowInformation(xErrorLog, this, new ControlInfoData() { Title = $"{bhde.ProgramUI.Export} : {bhde.ProgramUI.MeetingAssignments} {bhde.ProgramUI.Log}", StartupLocation = WindowStartupLocation.CenterScreen, Width = 600, Height = 600 });
@@ -232,7 +232,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             string xValidDirectoryCool;
             (xValidDirectoryCool, _) = FileSystemExtensions.GetBackupDirectory(bhde, true);
 
-            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).bias().bhbr(ProgramConstants.CONST_DOT_JSON, AddFileExtension.Required, FileExistsValidate.NoFileCanExist, 1, true, xValidDirectoryCool).bhbv();
+            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForSave().WithExtension(ProgramConstants.CONST_DOT_JSON, AddFileExtension.Required, FileExistsValidate.NoFileCanExist, 1, true, xValidDirectoryCool).Show();
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.MeetingAssignments} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
@@ -241,7 +241,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             await BackgroundWindow.CloseAsync();
 
-            var xErrorLog = ExportPersonsToJson(xValidFiles.Files[0].bhbt);
+            var xErrorLog = ExportPersonsToJson(xValidFiles.Files[0].FileName);
             if (string.IsNullOrEmpty(xErrorLog) == true) { xErrorLog = bhde.ProgramUI.Data_MeetingAssign_NoDataForExport; }
             await ProgramDialogs.ShowInformation(xErrorLog, this, new ControlInfoData() { Title = $"{bhde.ProgramUI.Export} : {bhde.ProgramUI.MeetingAssignments} {bhde.ProgramUI.Log}", StartupLocation = WindowStartupLocation.CenterScreen, Width = 600, Height = 600 });
         }
@@ -339,7 +339,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 (xValidDirectoryCool, xBackupLocation) = FileSystemExtensions.GetBackupDirectory(bhde, true);
             }
 
-            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).bias().bhbr(ProgramConstants.CONST_DOT_NWSBACKUP, AddFileExtension.Required, FileExistsValidate.NoFileCanExist, 1, true, xValidDirectoryCool).bhbv();
+            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForSave().WithExtension(ProgramConstants.CONST_DOT_NWSBACKUP, AddFileExtension.Required, FileExistsValidate.NoFileCanExist, 1, true, xValidDirectoryCool).Show();
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.AllData} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
@@ -349,7 +349,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // Month cells are prepared before the general export so the written data uses the
             // congregation's service-year start month.
             LoadMonthDynamicCELLS(bhde.Persons, bhde.Congregation.ServiceYearStartMonth);
-            var xErrorLog = ExportForCircuitOverseerGeneral(xValidFiles.Files[0].bhbt, exportWithPin);
+            var xErrorLog = ExportForCircuitOverseerGeneral(xValidFiles.Files[0].FileName, exportWithPin);
             // The overlay stays up during the export and is closed before either result dialog is
             // shown.
             await BackgroundWindow.CloseAsync();
@@ -392,7 +392,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             (xValidDirectoryCool, xBackupLocation) = FileSystemExtensions.GetBackupDirectory(bhde, true);
             
-            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).bias().bhbr(ProgramConstants.CONST_DOT_NWSCONGREGATION, AddFileExtension.Required, FileExistsValidate.NoFileCanExist, 1, true, xValidDirectoryCool).bhbv();
+            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForSave().WithExtension(ProgramConstants.CONST_DOT_NWSCONGREGATION, AddFileExtension.Required, FileExistsValidate.NoFileCanExist, 1, true, xValidDirectoryCool).Show();
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.KHSCommittee} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
@@ -400,7 +400,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 return;
             }
             LoadMonthDynamicCELLS(bhde.Persons, bhde.Congregation.ServiceYearStartMonth);
-            var xErrorLog = ExportCongregationToNWSConCommand(xValidFiles.Files[0].bhbt);
+            var xErrorLog = ExportCongregationToNWSConCommand(xValidFiles.Files[0].FileName);
             await BackgroundWindow.CloseAsync();
             if (string.IsNullOrEmpty(xErrorLog) == true)
             {
@@ -429,7 +429,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             (xValidDirectoryCool, xBackupLocation) = FileSystemExtensions.GetBackupDirectory(bhde, true);
 
-            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).bias().bhbr(ProgramConstants.CONST_DOT_NWSCONGREGATION, AddFileExtension.Required, FileExistsValidate.NoFileCanExist, 1, true, xValidDirectoryCool).bhbv();
+            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForSave().WithExtension(ProgramConstants.CONST_DOT_NWSCONGREGATION, AddFileExtension.Required, FileExistsValidate.NoFileCanExist, 1, true, xValidDirectoryCool).Show();
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.KHSCommittee} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
@@ -439,7 +439,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             LoadMonthDynamicCELLS(bhde.Persons, bhde.Congregation.ServiceYearStartMonth);
             // This runs the same congregation export and file type as the KHS congregation
             // command.
-            var xErrorLog = ExportCongregationToNWSConCommand(xValidFiles.Files[0].bhbt);
+            var xErrorLog = ExportCongregationToNWSConCommand(xValidFiles.Files[0].FileName);
             await BackgroundWindow.CloseAsync();
             if (string.IsNullOrEmpty(xErrorLog) == true)
             {
@@ -472,14 +472,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             BackgroundWindow = await ProgramDialogs.ShowBackgroundDialog(bhde.ProgramUI.Busy);
             // The empty string passed as the directory leaves the picker's starting folder to the
             // picker.
-            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).bias().bhbr(ProgramConstants.CONST_DOT_NWSCONGREGATION, AddFileExtension.Required, FileExistsValidate.NoFileCanExist, 1, true, string.Empty).bhbv();
+            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForSave().WithExtension(ProgramConstants.CONST_DOT_NWSCONGREGATION, AddFileExtension.Required, FileExistsValidate.NoFileCanExist, 1, true, string.Empty).Show();
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.KHSCommittee} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
                 await BackgroundWindow.CloseAsync();
                 return;
             }
-            var xErrorLog = WriteNWSchedulerFile(xValidFiles.Files[0].bhbt, persons);
+            var xErrorLog = WriteNWSchedulerFile(xValidFiles.Files[0].FileName, persons);
             await BackgroundWindow.CloseAsync();
             if (string.IsNullOrEmpty(xErrorLog) == true)
             {
@@ -572,7 +572,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // One target is requested per selected person, and the extension may be added or left
             // to the user.
             persons = PickedOrListedPersons(persons);
-            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ebp().bhbr(ProgramConstants.CONST_DOT_PDF, AddFileExtension.Optional, FileExistsValidate.NoFileCanExist, persons.Count).bhbv();
+            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForFolder().WithExtension(ProgramConstants.CONST_DOT_PDF, AddFileExtension.Optional, FileExistsValidate.NoFileCanExist, persons.Count).Show();
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.CircuitOverseer} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
@@ -585,7 +585,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // first path whose generation returns an error.
             foreach (var xItem in xValidFiles.Files)
             {
-                xErrorLog = GeneratePersonPdfs(xItem.bhbt, persons);
+                xErrorLog = GeneratePersonPdfs(xItem.FileName, persons);
                 if (string.IsNullOrEmpty(xErrorLog) == false) { break; }
             }
 
@@ -665,7 +665,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             BackgroundWindow = await ProgramDialogs.ShowBackgroundDialog(bhde.ProgramUI.Busy);
             // The extension is optional here and the target file must not already exist.
-            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).bias().bhbr(ProgramConstants.CONST_DOT_CSV, AddFileExtension.Optional, FileExistsValidate.NoFileCanExist, 1, true, string.Empty).bhbv();
+            var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForSave().WithExtension(ProgramConstants.CONST_DOT_CSV, AddFileExtension.Optional, FileExistsValidate.NoFileCanExist, 1, true, string.Empty).Show();
             if (xValidFiles.IsValid == false)
             {
                 NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Person} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
@@ -816,7 +816,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // No header row is written. Person rows come first and report rows follow, each with
             // its own column count, so rows in the one file differ in length.
-            using (StreamWriter xstreamWriter = new StreamWriter(xValidFiles.Files[0].bhbt))
+            using (StreamWriter xstreamWriter = new StreamWriter(xValidFiles.Files[0].FileName))
             using (CsvHelper.CsvWriter xcsvHelper = new CsvHelper.CsvWriter(xstreamWriter, CultureInfo.CurrentCulture))
             {
                 foreach (DataRow xrow in xDataSet.Tables[bhde.ProgramUI.Person].Rows)
