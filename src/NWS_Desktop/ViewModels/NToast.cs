@@ -24,7 +24,7 @@ namespace NToast
         }
 
         /// <summary>Shows the notice; the number is the seconds a toast would stay, which a message box does not need.</summary>
-        public void bhjm(int seconds)
+        public void Show(int seconds)
         {
             Application.Current.Dispatcher.Invoke(() => MessageBox.Show(text, title, MessageBoxButton.OK, image));
         }

@@ -33,7 +33,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForOpen().WithExtension(bhde.ProgramUI.EXT_CSV, AddFileExtension.Required, FileExistsValidate.YesMustExist, 1).Show();
             if (xValidFiles.IsValid == false)
             {
-                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Maintenance} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Tasks} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Maintenance} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Tasks} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).Show(5);
                 await BackgroundWindow.CloseAsync();
                 return;
             }
@@ -91,7 +91,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForOpen().WithExtension(bhde.ProgramUI.EXT_CSV).Show();
             if (xValidFiles.IsValid == false)
             {
-                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Maintenance} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Assignments} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Maintenance} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Assignments} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).Show(5);
                 await BackgroundWindow.CloseAsync();
                 return;
             }
@@ -173,7 +173,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForSave().WithExtension(ProgramConstants.CONST_DOT_NWSCHEDULER, AddFileExtension.Required, FileExistsValidate.NoFileCanExist, 1, true, xValidDirectoryCool).Show();
             if (xValidFiles.IsValid == false)
             {
-                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.MeetingAssignments} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.MeetingAssignments} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).Show(5);
                 await BackgroundWindow.CloseAsync();
                 return;
             }
@@ -235,7 +235,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForSave().WithExtension(ProgramConstants.CONST_DOT_JSON, AddFileExtension.Required, FileExistsValidate.NoFileCanExist, 1, true, xValidDirectoryCool).Show();
             if (xValidFiles.IsValid == false)
             {
-                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.MeetingAssignments} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.MeetingAssignments} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).Show(5);
                 await BackgroundWindow.CloseAsync();
                 return;
             }
@@ -342,7 +342,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForSave().WithExtension(ProgramConstants.CONST_DOT_NWSBACKUP, AddFileExtension.Required, FileExistsValidate.NoFileCanExist, 1, true, xValidDirectoryCool).Show();
             if (xValidFiles.IsValid == false)
             {
-                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.AllData} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.AllData} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).Show(5);
                 await BackgroundWindow.CloseAsync();
                 return;
             }
@@ -395,7 +395,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForSave().WithExtension(ProgramConstants.CONST_DOT_NWSCONGREGATION, AddFileExtension.Required, FileExistsValidate.NoFileCanExist, 1, true, xValidDirectoryCool).Show();
             if (xValidFiles.IsValid == false)
             {
-                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.KHSCommittee} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.KHSCommittee} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).Show(5);
                 await BackgroundWindow.CloseAsync();
                 return;
             }
@@ -432,7 +432,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForSave().WithExtension(ProgramConstants.CONST_DOT_NWSCONGREGATION, AddFileExtension.Required, FileExistsValidate.NoFileCanExist, 1, true, xValidDirectoryCool).Show();
             if (xValidFiles.IsValid == false)
             {
-                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.KHSCommittee} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.KHSCommittee} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).Show(5);
                 await BackgroundWindow.CloseAsync();
                 return;
             }
@@ -475,7 +475,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForSave().WithExtension(ProgramConstants.CONST_DOT_NWSCONGREGATION, AddFileExtension.Required, FileExistsValidate.NoFileCanExist, 1, true, string.Empty).Show();
             if (xValidFiles.IsValid == false)
             {
-                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.KHSCommittee} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.KHSCommittee} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).Show(5);
                 await BackgroundWindow.CloseAsync();
                 return;
             }
@@ -575,7 +575,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForFolder().WithExtension(ProgramConstants.CONST_DOT_PDF, AddFileExtension.Optional, FileExistsValidate.NoFileCanExist, persons.Count).Show();
             if (xValidFiles.IsValid == false)
             {
-                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.CircuitOverseer} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.CircuitOverseer} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).Show(5);
                 await BackgroundWindow.CloseAsync();
                 return;
             }
@@ -668,7 +668,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             var xValidFiles = new IsPickerValid(bhde.ProgramUI.File).ForSave().WithExtension(ProgramConstants.CONST_DOT_CSV, AddFileExtension.Optional, FileExistsValidate.NoFileCanExist, 1, true, string.Empty).Show();
             if (xValidFiles.IsValid == false)
             {
-                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Person} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).bhjm(5);
+                NToast.NToast.Warning($"{bhde.ProgramUI.Export} {bhde.ProgramUI.SPACECHAR} {bhde.ProgramUI.Person} - {bhde.ProgramUI.Error}", xValidFiles.ErrorMessages[0]).Show(5);
                 await BackgroundWindow.CloseAsync();
                 return;
             }
