@@ -1832,7 +1832,7 @@ namespace NWS_Desktop.DataConnection
                     if (!string.IsNullOrWhiteSpace(rawData))
                     {
                         var decryptResult = EncryptionHelper.DecryptArgon2idAES256_Auto(rawData,
-                            ProgramConstants.AppSettings.gej() + Environment.GetEnvironmentVariable(StringResolver.GetString(-280992882), EnvironmentVariableTarget.Machine),
+                            ProgramConstants.AppSettings.GetDataKeyPart() + Environment.GetEnvironmentVariable(StringResolver.GetString(-280992882), EnvironmentVariableTarget.Machine),
                          StringResolver.GetString(-280992872));
 
                         if (decryptResult.Ok)

@@ -49,7 +49,7 @@ namespace NWS_Desktop.DataConnection
 
                 // The key material combines an app setting with a machine-level environment
                 // variable.
-                string encryptedData = EncryptionHelper.EncryptV2Argon2idGcm(compressedData, ProgramConstants.AppSettings.gej() + Environment.GetEnvironmentVariable(StringResolver.GetString(-280992882), EnvironmentVariableTarget.Machine), StringResolver.GetString(-280992872));
+                string encryptedData = EncryptionHelper.EncryptV2Argon2idGcm(compressedData, ProgramConstants.AppSettings.GetDataKeyPart() + Environment.GetEnvironmentVariable(StringResolver.GetString(-280992882), EnvironmentVariableTarget.Machine), StringResolver.GetString(-280992872));
 
                 File.WriteAllText(ProgramConstants.CONFIG_FILE, encryptedData);
             }

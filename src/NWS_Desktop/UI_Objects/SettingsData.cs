@@ -10,7 +10,7 @@ namespace NWS_Desktop.UI_Objects
         /// <summary>
         /// The program's part of the key that the data files are encrypted with.
         /// </summary>
-        internal string gej()
+        internal string GetDataKeyPart()
         {
             return dataKeyPart;
         }
