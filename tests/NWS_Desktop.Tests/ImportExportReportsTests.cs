@@ -16,7 +16,7 @@ namespace NWS_Desktop.Tests
     public class ImportExportReportsTests
     {
         // The screen's publisher reports CSV export (WritePublisherReportsCsv) read back by its CSV
-        // reports import (bhok -> ImportExportCSV.ReadCSV_LocalReports) in another congregation: rows
+        // reports import (ImportPublisherReportsCsv -> ImportExportCSV.ReadCSV_LocalReports) in another congregation: rows
         // name the persons, so each lands on the report of the person of that name there. The export
         // writes the month in a hidden date format, which here is its number text, while the reader
         // asks for yyyy-MM; so the test puts the month in that form into the first column.
@@ -37,7 +37,7 @@ namespace NWS_Desktop.Tests
             var lines = File.ReadAllLines(file);
             Assert.Equal(3, lines.Length);
             File.WriteAllLines(file, lines.Select((line, i) => i == 0 ? line : month.ToString("yyyy-MM", CultureInfo.InvariantCulture) + line.Substring(line.IndexOf(','))));
-            string log = Call(new ImportExportViewModel(target, null), "bhok", file);
+            string log = Call(new ImportExportViewModel(target, null), "ImportPublisherReportsCsv", file);
 
             Assert.Equal(2, target.PublisherReports.Count);
             var anna = target.PublisherReports.Single(r => r.PersonID == 22);

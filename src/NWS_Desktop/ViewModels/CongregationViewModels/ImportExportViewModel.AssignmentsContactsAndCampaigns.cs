@@ -151,7 +151,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     ProcessingImportExport = true;
 
-                    string result = await Task.Run(() => bhok(op.FileName));
+                    string result = await Task.Run(() => ImportPublisherReportsCsv(op.FileName));
 
                     ImportLog = result;
                     ProcessingImportExport = false;

@@ -101,7 +101,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// Imports monthly field service reports from a CSV into the stored reports of the persons
         /// the rows name (by ID, else by first and last name); returns the log.
         /// </summary>
-        private string bhok(string fileName)
+        private string ImportPublisherReportsCsv(string fileName)
         {
             ImportExportCSV.ReadCSV_LocalReports(fileName, bhde, out ImportCSVResult result);
             return result.ImportStatus;
