@@ -32,7 +32,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             public void ShowErrorMessage()
             {
-                new TwoLineMessageWindow(KhsExport.ViewModel.bhde.ProgramUI.Error, Log) { Owner = Application.Current.MainWindow, DataContext = KhsExport.ViewModel }.ShowDialog();
+                new TwoLineMessageWindow(KhsExport.ViewModel.congregationData.ProgramUI.Error, Log) { Owner = Application.Current.MainWindow, DataContext = KhsExport.ViewModel }.ShowDialog();
             }
         }
 

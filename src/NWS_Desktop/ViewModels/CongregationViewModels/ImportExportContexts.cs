@@ -67,7 +67,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             public ImportAssignmentsContext Context;
             public CongregationFieldServiceReport Report;
 
-            internal Task SaveReport() => Context.ViewModel.bhde.UpdateRepository(CommonDataSetTypes.PublisherReports);
+            internal Task SaveReport() => Context.ViewModel.congregationData.UpdateRepository(CommonDataSetTypes.PublisherReports);
         }
     }
 }

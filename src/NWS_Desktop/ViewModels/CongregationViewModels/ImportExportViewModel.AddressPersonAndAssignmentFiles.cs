@@ -48,10 +48,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // GetTerritoryCodeAndName with 0 as its first argument.
                 if (SelectedTerritory != null)
                 {
-                    if (new MessageDialog4(bhde.ProgramUI.ImportTerritoryAddressesMessage1 +
-                            Environment.NewLine + bhde.ProgramUI.Territory + ": " +
-                            bhde.GetTerritoryCodeAndName(0, SelectedTerritory) + Environment.NewLine + Environment.NewLine +
-                            bhde.ProgramUI.ImportTerritoryAddressesMessage2, bhde.ProgramUI.AreYouSure, string.Empty)
+                    if (new MessageDialog4(congregationData.ProgramUI.ImportTerritoryAddressesMessage1 +
+                            Environment.NewLine + congregationData.ProgramUI.Territory + ": " +
+                            congregationData.GetTerritoryCodeAndName(0, SelectedTerritory) + Environment.NewLine + Environment.NewLine +
+                            congregationData.ProgramUI.ImportTerritoryAddressesMessage2, congregationData.ProgramUI.AreYouSure, string.Empty)
                         { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() != true)
                     {
                         return;
@@ -69,9 +69,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     if (records.Count > 5000)
                     {
                         var message = new MessageDialog7(
-                            bhde.ProgramUI.ImportTerritoryAddressesTooManyMessage1,
-                            bhde.ProgramUI.ImportTerritoryAddressesTooManyMessage2,
-                            bhde.ProgramUI.AreYouAbsolutelySure, string.Empty, string.Empty, true)
+                            congregationData.ProgramUI.ImportTerritoryAddressesTooManyMessage1,
+                            congregationData.ProgramUI.ImportTerritoryAddressesTooManyMessage2,
+                            congregationData.ProgramUI.AreYouAbsolutelySure, string.Empty, string.Empty, true)
                         {
                             Owner = Application.Current.MainWindow,
                             DataContext = this
@@ -84,14 +84,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     }
                     // The import runs on a worker thread so the UI stays responsive. The busy flag
                     // is set before and cleared after the await, on the UI thread.
-                    ImportLog = await Task.Run(() => TerritoryImporter.ImportTerritoryAddresses(records, bhde, SelectedTerritory));
+                    ImportLog = await Task.Run(() => TerritoryImporter.ImportTerritoryAddresses(records, congregationData, SelectedTerritory));
                     ProcessingImportExport = false;
                     // The notifications are raised after the import so bindings that depend on
                     // imported data, such as BackstageVisibility and DataEntry, re-read their
                     // values.
                     RaisePropertyChanged("BackstageVisibility");
                     RaisePropertyChanged("DataEntry");
-                    HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.TerritoryAddresses + ": " + bhde.ProgramUI.FromOnlineTerritoryManager);
+                    HelperMethods.SaveOpenImportLog(congregationData, ImportLog, congregationData.ProgramUI.TerritoryAddresses + ": " + congregationData.ProgramUI.FromOnlineTerritoryManager);
 
                 }
             }
@@ -102,7 +102,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // the UI thread whichever thread reaches the handler.
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
-                        TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.Error,
+                        TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(congregationData.ProgramUI.Error,
                             ex.ToString())
                         {
                             Owner = Application.Current.MainWindow,
@@ -137,7 +137,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // and offered to the user with the ImportPersons caption.
                     ImportLog = await (Task.Run(() => ImportCsvPersons(dlg.FileName)));
                     ProcessingImportExport = false;
-                    HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.ImportPersons);
+                    HelperMethods.SaveOpenImportLog(congregationData, ImportLog, congregationData.ProgramUI.ImportPersons);
                 }
             }
         }
@@ -151,7 +151,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             SaveFileDialog dlg = new SaveFileDialog()
             {
-                FileName = bhde.Congregation.Name + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Assignments
+                FileName = congregationData.Congregation.Name + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.Maintenance + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.Assignments
             };
             dlg.DefaultExt = ".csv";
             dlg.Filter = ".csv|*.csv";
@@ -166,7 +166,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                          {
-                             TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.Error,
+                             TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(congregationData.ProgramUI.Error,
                                  ImportLog)
                              {
                                  Owner = Application.Current.MainWindow,
@@ -177,8 +177,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 else
                 {
-                    MessageDialog4 successMessageBox = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully,
-                        bhde.ProgramUI.OpenNow, string.Empty)
+                    MessageDialog4 successMessageBox = new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully,
+                        congregationData.ProgramUI.OpenNow, string.Empty)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this
@@ -218,7 +218,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // Starts from a copy of the person list, so the filtering below does not change the
             // congregation's collection.
-            List<Person> PersonsList = PersonsList = bhde.PersonsList.ToList();
+            List<Person> PersonsList = PersonsList = congregationData.PersonsList.ToList();
 
 
             // With the family-heads option set, only persons whose FamilyHead is exactly true are
@@ -231,7 +231,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // The suggested name includes the person count and today's date. Slashes in the short
             // date format are replaced with dashes because '/' is not allowed in Windows file
             // names. For example, a date format giving 03/14/2024 yields 03-14-2024.
-            string filename = bhde.Congregation.Name + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.PersonLocationData + bhde.ProgramUI.SPACECHAR + PersonsList.Count.ToString() + bhde.ProgramUI.SPACECHAR + DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-');
+            string filename = congregationData.Congregation.Name + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.PersonLocationData + congregationData.ProgramUI.SPACECHAR + PersonsList.Count.ToString() + congregationData.ProgramUI.SPACECHAR + DateTime.Now.ToString(congregationData.Settings.ShortDateFormat).Replace('/', '-');
 
             SaveFileDialog dlg = new SaveFileDialog()
             {
@@ -252,7 +252,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
-                            TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.Error,
+                            TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(congregationData.ProgramUI.Error,
                                 ImportLog)
                             {
                                 Owner = Application.Current.MainWindow,
@@ -263,8 +263,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 else
                 {
-                    MessageDialog4 successMessageBox = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully,
-                        bhde.ProgramUI.OpenNow, string.Empty)
+                    MessageDialog4 successMessageBox = new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully,
+                        congregationData.ProgramUI.OpenNow, string.Empty)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this
@@ -305,7 +305,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             SaveFileDialog dlg = new SaveFileDialog()
             {
-                FileName = bhde.Congregation.Name + bhde.ProgramUI.SPACECHAR + bhde.CongregationLanguageUI.TerritoryAssignments
+                FileName = congregationData.Congregation.Name + congregationData.ProgramUI.SPACECHAR + congregationData.CongregationLanguageUI.TerritoryAssignments
             };
             dlg.DefaultExt = ".csv";
             dlg.Filter = ".csv|*.csv";
@@ -320,7 +320,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
-                            TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.Error,
+                            TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(congregationData.ProgramUI.Error,
                                 ImportLog)
                             {
                                 Owner = Application.Current.MainWindow,
@@ -331,8 +331,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 else
                 {
-                    MessageDialog4 successMessageBox = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully,
-                        bhde.ProgramUI.OpenNow, string.Empty)
+                    MessageDialog4 successMessageBox = new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully,
+                        congregationData.ProgramUI.OpenNow, string.Empty)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this
@@ -379,10 +379,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // choice and is checked before the own-congregation comparison.
                 if (publicSpeakerCongregation.ID == StringResolver.GetString(-280824177))
                 {
-                    publicSpeakerCongregations = bhde.PublicSpeakerCongregationsWithSelf;
-                    mode = bhde.ProgramUI.All + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.NeighborCongregations;
+                    publicSpeakerCongregations = congregationData.PublicSpeakerCongregationsWithSelf;
+                    mode = congregationData.ProgramUI.All + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.NeighborCongregations;
                 }
-                else if (publicSpeakerCongregation.ID != bhde.Congregation.ID)
+                else if (publicSpeakerCongregation.ID != congregationData.Congregation.ID)
                 {
                     publicSpeakerCongregations = new List<PublicSpeakerCongregation>() { publicSpeakerCongregation };
                     mode = publicSpeakerCongregation.Name;
@@ -395,8 +395,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             else
             {
-                publicSpeakerCongregations = bhde.PublicSpeakerCongregationsWithSelf;
-                mode = bhde.ProgramUI.All + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.NeighborCongregations;
+                publicSpeakerCongregations = congregationData.PublicSpeakerCongregationsWithSelf;
+                mode = congregationData.ProgramUI.All + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.NeighborCongregations;
             }
 
             // The date comes first in the suggested name, so saved speaker PDFs sort
@@ -404,7 +404,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // person export.
             SaveFileDialog dlg = new SaveFileDialog()
             {
-                FileName = DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-') + bhde.ProgramUI.SPACECHAR + mode + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.PublicSpeakers
+                FileName = DateTime.Now.ToString(congregationData.Settings.ShortDateFormat).Replace('/', '-') + congregationData.ProgramUI.SPACECHAR + mode + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.PublicSpeakers
             };
             dlg.DefaultExt = ".pdf";
             dlg.Filter = ".pdf|*.pdf";
@@ -416,7 +416,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // The export only runs when a template of the resolved type is found whose
                     // name contains the resolved fragment. Without one, the user sees a
                     // template-not-found message and no file is written.
-                    var templates = bhde.Templates.FirstOrDefault(a => a.Type == StringResolver.GetString(-280825593) && a.Name.Contains(StringResolver.GetString(-280885445)));
+                    var templates = congregationData.Templates.FirstOrDefault(a => a.Type == StringResolver.GetString(-280825593) && a.Name.Contains(StringResolver.GetString(-280885445)));
 
                     if (templates != null)
                     {
@@ -427,14 +427,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // The helper returns a bool instead of a log. False means the export
                         // failed but raised no exception, so it gets the generic Failed message
                         // rather than exception text.
-                        var result = await (Task.Run(() => HelperMethods.AttachPSOArrangements(bhde, dlg.FileName, publicSpeakerCongregations, templates)));
+                        var result = await (Task.Run(() => HelperMethods.AttachPSOArrangements(congregationData, dlg.FileName, publicSpeakerCongregations, templates)));
 
                         ProcessingImportExport = false;
 
                         if (result)
                         {
-                            MessageDialog4 successMessageBox = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully,
-                                bhde.ProgramUI.OpenNow, string.Empty)
+                            MessageDialog4 successMessageBox = new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully,
+                                congregationData.ProgramUI.OpenNow, string.Empty)
                             {
                                 Owner = Application.Current.MainWindow,
                                 DataContext = this
@@ -466,8 +466,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         {
                             Application.Current.Dispatcher.Invoke(new Action(() =>
                             {
-                                TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.Error,
-                                    bhde.ProgramUI.ExportFailed)
+                                TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(congregationData.ProgramUI.Error,
+                                    congregationData.ProgramUI.ExportFailed)
                                 {
                                     Owner = Application.Current.MainWindow,
                                     DataContext = this
@@ -480,8 +480,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
-                            TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.TemplateNotExist,
-                                bhde.ProgramUI.SpeakersTerritoryMapTemplateNotProvided)
+                            TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(congregationData.ProgramUI.TemplateNotExist,
+                                congregationData.ProgramUI.SpeakersTerritoryMapTemplateNotProvided)
                             {
                                 Owner = Application.Current.MainWindow,
                                 DataContext = this
@@ -494,7 +494,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
-                        new TwoLineMessageWindow(bhde.ProgramUI.Error, bhde.ProgramUI.FileCurrentlyOpenPleaseClose)
+                        new TwoLineMessageWindow(congregationData.ProgramUI.Error, congregationData.ProgramUI.FileCurrentlyOpenPleaseClose)
                         {
                             Owner = Application.Current.MainWindow,
                             DataContext = this
@@ -505,7 +505,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
-                            TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.Error,
+                            TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(congregationData.ProgramUI.Error,
                                 ex.ToString())
                             {
                                 Owner = Application.Current.MainWindow,

@@ -31,14 +31,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // Import runs on a worker thread so the window stays responsive; the await
                     // resumes on the UI thread, so the lines after it can set bound properties
                     // directly.
-                    string result = await Task.Run(() => HelperMethods.ImportAssignmentsFromNWS(op.FileName, bhde));
+                    string result = await Task.Run(() => HelperMethods.ImportAssignmentsFromNWS(op.FileName, congregationData));
 
                     ImportLog = result;
                     ProcessingImportExport = false;
 
                     // The log is saved and opened only after the busy flag is cleared, so the busy
                     // state ends before the log appears.
-                    HelperMethods.SaveOpenImportLog(bhde, ImportLog, "ImportLog"); //Save
+                    HelperMethods.SaveOpenImportLog(congregationData, ImportLog, "ImportLog"); //Save
 
                 }
             }
@@ -66,7 +66,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     ImportLog = result;
                     ProcessingImportExport = false;
 
-                    HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Assignments); //Save
+                    HelperMethods.SaveOpenImportLog(congregationData, ImportLog, congregationData.ProgramUI.Maintenance + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.Assignments); //Save
 
                 }
             }
@@ -79,7 +79,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         private async void btnExportEmergenciesClick()
         {
             SaveFileDialog sfd = new SaveFileDialog();
-            sfd.FileName = bhde.Congregation.Name + " " + bhde.CongregationLanguageUI.EmergencyContacts;
+            sfd.FileName = congregationData.Congregation.Name + " " + congregationData.CongregationLanguageUI.EmergencyContacts;
             sfd.DefaultExt = ".csv";
             sfd.Filter = "*.csv | *.csv";
             bool? bhmv = sfd.ShowDialog();
@@ -90,7 +90,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 ProcessingImportExport = true;
 
                 // The contacts are written to the chosen path, which is also the file opened below.
-                string result = await Task.Run(() => WriteEmergencyContactsCsv(bhde.EmergencyContactsList, sfd.FileName));
+                string result = await Task.Run(() => WriteEmergencyContactsCsv(congregationData.EmergencyContactsList, sfd.FileName));
 
                 ProcessingImportExport = false;
 
@@ -100,12 +100,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        new TwoLineMessageWindow(bhde.ProgramUI.Error, result) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                        new TwoLineMessageWindow(congregationData.ProgramUI.Error, result) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                     });
                     return;
                 }
 
-                MessageDialog4 open = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, "") { Owner = Application.Current.MainWindow, DataContext = this };
+                MessageDialog4 open = new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, "") { Owner = Application.Current.MainWindow, DataContext = this };
 
                 if (open.ShowDialog() == true)
                 {
@@ -125,7 +125,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            new MessageWindow(bhde.ProgramUI.ComputerCannotOpenFile, "", "") { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                            new MessageWindow(congregationData.ProgramUI.ComputerCannotOpenFile, "", "") { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
 
                         });
                         return;
@@ -156,7 +156,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     ImportLog = result;
                     ProcessingImportExport = false;
 
-                    HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Publishers + " > " + bhde.ProgramUI.FromTerritoryHelper); //Save
+                    HelperMethods.SaveOpenImportLog(congregationData, ImportLog, congregationData.ProgramUI.Publishers + " > " + congregationData.ProgramUI.FromTerritoryHelper); //Save
 
                 }
             }
@@ -174,7 +174,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // import goes ahead with a null territory.
                 if (SelectedTerritory != null)
                 {
-                    if (new MessageDialog4(bhde.ProgramUI.ImportTerritoryAddressesMessage1 + Environment.NewLine + bhde.ProgramUI.Territory + bhde.ProgramUI.SPACECHAR + bhde.GetTerritoryCodeAndName(0, SelectedTerritory) + Environment.NewLine + Environment.NewLine + bhde.ProgramUI.ImportTerritoryAddressesMessage2, bhde.ProgramUI.AreYouSure, "") { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() != true) return;
+                    if (new MessageDialog4(congregationData.ProgramUI.ImportTerritoryAddressesMessage1 + Environment.NewLine + congregationData.ProgramUI.Territory + congregationData.ProgramUI.SPACECHAR + congregationData.GetTerritoryCodeAndName(0, SelectedTerritory) + Environment.NewLine + Environment.NewLine + congregationData.ProgramUI.ImportTerritoryAddressesMessage2, congregationData.ProgramUI.AreYouSure, "") { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() != true) return;
                 }
 
                 try
@@ -190,13 +190,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // below, and a large file can block the window.
                         var territoryImports = HelperMethods.GetCSVRecords(op.FileName);
 
-                        string result = await Task.Run(() => TerritoryImporter2.ImportAddressesFromCsv(territoryImports, bhde, SelectedTerritory));
+                        string result = await Task.Run(() => TerritoryImporter2.ImportAddressesFromCsv(territoryImports, congregationData, SelectedTerritory));
 
                         ImportLog = result;
                         ProcessingImportExport = false;
 
                         RaisePropertyChanged("ImportLog");
-                        HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Locations + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.FromTerritoryHelper); //Save
+                        HelperMethods.SaveOpenImportLog(congregationData, ImportLog, congregationData.ProgramUI.Locations + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.FromTerritoryHelper); //Save
                     }
                 }
                 catch (Exception _err)
@@ -206,7 +206,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     ProcessingImportExport = false;
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        new TwoLineMessageWindow(bhde.ProgramUI.Error, _err.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                        new TwoLineMessageWindow(congregationData.ProgramUI.Error, _err.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                     });
                 }
 

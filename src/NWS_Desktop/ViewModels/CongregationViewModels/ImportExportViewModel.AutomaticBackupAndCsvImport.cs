@@ -24,16 +24,16 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // The overwrite warning is shown only when a congregation with a non-empty ID is
             // loaded; with none loaded the restore goes ahead without asking.
-            if (bhde.Congregation is not null && bhde?.Congregation?.ID != string.Empty)
+            if (congregationData.Congregation is not null && congregationData?.Congregation?.ID != string.Empty)
             {
-                bool? result = new MessageDialog5(bhde.ProgramUI.WarningRestoreCongregationOverwriteExisting, bhde.ProgramUI.AreYouSure) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                bool? result = new MessageDialog5(congregationData.ProgramUI.WarningRestoreCongregationOverwriteExisting, congregationData.ProgramUI.AreYouSure) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 if (result != true) return;
             }
 
             // Timestamps are reset before the restore so that the restored records are not treated
             // as older than existing sync data.
-            bhde.DataTimestamps.ResetAll();
-            bhde.DataRestoreFromBackup();
+            congregationData.DataTimestamps.ResetAll();
+            congregationData.DataRestoreFromBackup();
 
             // Cancelling here returns after DataRestoreFromBackup has already run, so the backup
             // step is not undone by declining this dialog.
@@ -41,16 +41,16 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Reset again because the restore above can write new timestamps; the import below
             // must start from a clean set.
-            bhde.DataTimestamps.ResetAll();
+            congregationData.DataTimestamps.ResetAll();
 
             // AutomaticBackups must be non-null and SelectedAutomaticBackupIndex must be a valid
             // index, or this throws inside an async void method.
-            await ImportCongregationFromPathAsync(bhde.AutomaticBackups![SelectedAutomaticBackupIndex].FilePath);
+            await ImportCongregationFromPathAsync(congregationData.AutomaticBackups![SelectedAutomaticBackupIndex].FilePath);
             // Signal to the UI to refresh the Congregation Name from the settings passed to the UI object.
             RaisePropertyChanged(nameof(Congregation.Name));
 
             // Start SyncWatcher so that only new or recently modified data will be synced.
-            bhde.RegistrationProcessor.StartWatcher(true);
+            congregationData.RegistrationProcessor.StartWatcher(true);
         }
 
         /// <summary>
@@ -62,14 +62,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // in the diagnostic log.
             using (DiagnosticLogHelper.BeginOperation("ImportTerritoriesCSV", null, null, false, false))
             {
-                bool result = new MessageDialog4(bhde.ProgramUI.AreYouSure, bhde.ProgramUI.ImportTerritoriesFromCSVMessage, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true;
+                bool result = new MessageDialog4(congregationData.ProgramUI.AreYouSure, congregationData.ProgramUI.ImportTerritoriesFromCSVMessage, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true;
                 if (!result) return;
 
                 // With a territory selected the addresses go into that one territory, so a second
                 // confirmation names it before continuing.
                 if (SelectedTerritory is not null)
                 {
-                    result = new MessageDialog4($"{bhde.ProgramUI.ImportTerritoryAddressesMessage1}{Environment.NewLine}{bhde.ProgramUI.Territory}: {bhde.GetTerritoryCodeAndName(0, SelectedTerritory)}{Environment.NewLine}{Environment.NewLine}{bhde.ProgramUI.ImportTerritoryAddressesMessage2}", bhde.ProgramUI.AreYouSure, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true;
+                    result = new MessageDialog4($"{congregationData.ProgramUI.ImportTerritoryAddressesMessage1}{Environment.NewLine}{congregationData.ProgramUI.Territory}: {congregationData.GetTerritoryCodeAndName(0, SelectedTerritory)}{Environment.NewLine}{Environment.NewLine}{congregationData.ProgramUI.ImportTerritoryAddressesMessage2}", congregationData.ProgramUI.AreYouSure, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true;
                     if (!result) return;
                 }
 
@@ -87,7 +87,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
 
                 // The lambda below captures this local rather than the properties directly, so it
-                // reads bhde and SelectedTerritory when the task starts.
+                // reads congregationData and SelectedTerritory when the task starts.
                 var me = this;
 
                 try
@@ -98,7 +98,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // background import starts.
                     if (csvData.Count > 5000)
                     {
-                        result = new MessageDialog7(bhde.ProgramUI.ImportTerritoryAddressesTooManyMessage1, bhde.ProgramUI.ImportTerritoryAddressesTooManyMessage2, bhde.ProgramUI.AreYouAbsolutelySure, string.Empty, string.Empty, true) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true;
+                        result = new MessageDialog7(congregationData.ProgramUI.ImportTerritoryAddressesTooManyMessage1, congregationData.ProgramUI.ImportTerritoryAddressesTooManyMessage2, congregationData.ProgramUI.AreYouAbsolutelySure, string.Empty, string.Empty, true) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true;
                         if (!result)
                         {
                             // The busy flag was set above and must be cleared on this early
@@ -109,10 +109,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     }
                     // The import runs off the UI thread; only its log string comes back and is
                     // assigned on the UI thread after the await.
-                    ImportLog = await Task.Run(() => DynamicCallSites2.ImportFromCSV(csvData, me.bhde, me.SelectedTerritory));
+                    ImportLog = await Task.Run(() => DynamicCallSites2.ImportFromCSV(csvData, me.congregationData, me.SelectedTerritory));
                     ProcessingImportExport = false;
                     RaisePropertyChanged("ShowImportLog");
-                    HelperMethods.SaveOpenImportLog(bhde, ImportLog, $"{bhde.ProgramUI.TerritoryAddresses}: {bhde.ProgramUI.FromCSVFile}");
+                    HelperMethods.SaveOpenImportLog(congregationData, ImportLog, $"{congregationData.ProgramUI.TerritoryAddresses}: {congregationData.ProgramUI.FromCSVFile}");
                 }
                 catch (Exception ex)
                 {
@@ -148,7 +148,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // void method and the busy flag stays set.
                 ImportLog = await Task.Run(() => ImportKhsFile(openFileDialog.FileName));
                 ProcessingImportExport = false;
-                HelperMethods.SaveOpenImportLog(bhde, ImportLog, "Import");
+                HelperMethods.SaveOpenImportLog(congregationData, ImportLog, "Import");
                 // This dialog is created but never shown.
                 new MessageDialog2("Import completed.");
             }
@@ -162,7 +162,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // A null or empty list means every person is exported; a non-empty list replaces the
             // full list.
-            List<Person> exportPersons = bhde.PersonsList.ToList();
+            List<Person> exportPersons = congregationData.PersonsList.ToList();
             if (persons != null && persons.Count > 0)
                 exportPersons = persons;
 
@@ -172,7 +172,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // The placeholder "xxx" in the localized message is replaced with the number of
             // persons to be exported.
-            bool result = new MessageDialog5(bhde.ProgramUI.ExportPersonsMessage.Replace("xxx", exportPersons.Count.ToString()), bhde.ProgramUI.AreYouSure) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true;
+            bool result = new MessageDialog5(congregationData.ProgramUI.ExportPersonsMessage.Replace("xxx", exportPersons.Count.ToString()), congregationData.ProgramUI.AreYouSure) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true;
             if (!result) return;
 
             CommonOpenFileDialog folderDialog = new() { IsFolderPicker = true };
@@ -191,12 +191,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // An error occurred, open the log window to show it.
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        new TwoLineMessageWindow(bhde.ProgramUI.Error, ImportLog) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                        new TwoLineMessageWindow(congregationData.ProgramUI.Error, ImportLog) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                     });
                 }
                 else
                 {
-                    if (new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
+                    if (new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
                     {
                         Process process = new();
                         // folderDialog.FileName is the chosen folder itself, so GetDirectoryName
@@ -214,7 +214,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         {
                             Application.Current.Dispatcher.Invoke(() =>
                             {
-                                new MessageDialog3(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                                new MessageDialog3(congregationData.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                             });
                         }
                     }
@@ -248,7 +248,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // Like ImportFromFile, this has no exception handling around the background task.
                 ImportLog = await Task.Run(() => me.ImportMaintenanceCategoriesAndTasks(openFileDialog.FileName));
                 ProcessingImportExport = false;
-                HelperMethods.SaveOpenImportLog(bhde, ImportLog, $"{bhde.ProgramUI.Maintenance}{bhde.ProgramUI.SPACECHAR}{bhde.ProgramUI.Categories}: {bhde.ProgramUI.FromCSVFile}");
+                HelperMethods.SaveOpenImportLog(congregationData, ImportLog, $"{congregationData.ProgramUI.Maintenance}{congregationData.ProgramUI.SPACECHAR}{congregationData.ProgramUI.Categories}: {congregationData.ProgramUI.FromCSVFile}");
             }
         }
 
@@ -259,7 +259,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             using (DiagnosticLogHelper.BeginOperation("ImportDataForSelectedDate", null, null, false, false))
             {
-                bool result = new MessageDialog4(bhde.ProgramUI.ImportDataWillOverwriteExisting, bhde.ProgramUI.AreYouSure, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true;
+                bool result = new MessageDialog4(congregationData.ProgramUI.ImportDataWillOverwriteExisting, congregationData.ProgramUI.AreYouSure, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true;
                 if (result)
                 {
                     OpenFileDialog openFileDialog = new()
@@ -271,7 +271,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         ProcessingImportExport = true;
                         ImportLog = await Task.Run(() => ImportCsvPersons(openFileDialog.FileName));
                         ProcessingImportExport = false;
-                        HelperMethods.SaveOpenImportLog(bhde, ImportLog, "Import");
+                        HelperMethods.SaveOpenImportLog(congregationData, ImportLog, "Import");
                     }
                 }
 

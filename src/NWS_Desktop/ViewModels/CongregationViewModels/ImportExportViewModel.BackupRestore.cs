@@ -26,11 +26,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // The overwrite confirmation is only shown when a congregation with a non-empty ID is
             // loaded. With no congregation loaded, the file dialog opens straight away.
-            if (bhde.Congregation != null)
+            if (congregationData.Congregation != null)
             {
-                if (bhde?.Congregation?.ID != string.Empty)
+                if (congregationData?.Congregation?.ID != string.Empty)
                 {
-                    var dlg = new MessageDialog5(bhde.ProgramUI.WarningRestoreCongregationOverwriteExisting, bhde.ProgramUI.AreYouSure)
+                    var dlg = new MessageDialog5(congregationData.ProgramUI.WarningRestoreCongregationOverwriteExisting, congregationData.ProgramUI.AreYouSure)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this
@@ -46,10 +46,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 // The timestamps are reset before the import and the registration jobs run after
                 // it, whether or not the import succeeded.
-                bhde.DataTimestamps.ResetAll();
+                congregationData.DataTimestamps.ResetAll();
                 await ImportCongregationFromPathAsync(zipdlg.FileName);
                 RaisePropertyChanged("Congregation");
-                bhde.RegistrationProcessor.RunRegistrationJobs(true);
+                congregationData.RegistrationProcessor.RunRegistrationJobs(true);
             }
         }
         async Task<(bool isSuccessful, string importLog)> ImportMyDataBackup(string zipFilePath)
@@ -62,7 +62,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // The archive password is the SHA-256 hex of the configured general password,
                     // not the password itself, so a backup made under a different general password
                     // cannot be read.
-                    zip.Password = EncryptionHelper.Sha256Hex(bhde.Config.GeneralPassword);
+                    zip.Password = EncryptionHelper.Sha256Hex(congregationData.Config.GeneralPassword);
                     //secondary check to ensure backup is valid, so we don't get rid of
                     // their data if we can't just replace with new
                     if (!zip.Any(a => a.FileName.Equals(ProgramConstants.CONGREGATION_FILENAME + " v" + ProgramConstants.MY_DATA_VERSION_75 + ProgramConstants.MY_DATA_FILE_EXTENSION)))
@@ -126,7 +126,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 string importLog = await Task.Run(() => ImportKhsFile(dlg.FileName));
                 ImportLog = importLog;
                 ProcessingImportExport = false;
-                HelperMethods.SaveOpenImportLog(bhde, ImportLog, StringResolver.GetString(-280644724));
+                HelperMethods.SaveOpenImportLog(congregationData, ImportLog, StringResolver.GetString(-280644724));
                 new MessageDialog2(StringResolver.GetString(-280644632));
             }
         }
@@ -134,15 +134,15 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         async void ExportPublisherReports(DateTime? date)
         {
             string fileNamePrefix = string.Empty;
-            List<PublisherReport> reports = bhde.PublisherReportsList.ToList();
+            List<PublisherReport> reports = congregationData.PublisherReportsList.ToList();
             if (date.HasValue)
             {
                 fileNamePrefix = date.Value.ToString(StringResolver.GetString(-280911684), CultureInfo.InvariantCulture) + StringResolver.GetString(-280913476);
                 // A date narrows the full list and also prefixes the file name. Without a date,
                 // every report is exported.
-                reports = bhde.PublisherReportsList.Where(a => MatchesReportDate(a, date)).ToList();
+                reports = congregationData.PublisherReportsList.Where(a => MatchesReportDate(a, date)).ToList();
             }
-            string fileName = fileNamePrefix + bhde.Congregation.Name + StringResolver.GetString(-280913476) + bhde.CongregationLanguageUI.FieldServiceReports;
+            string fileName = fileNamePrefix + congregationData.Congregation.Name + StringResolver.GetString(-280913476) + congregationData.CongregationLanguageUI.FieldServiceReports;
             // An ID of zero or less is treated as "all groups" and does not filter.
             if (SelectedFieldServiceGroup != null && SelectedFieldServiceGroup.ID > 0)
             {
@@ -170,7 +170,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             else
             {
-                var dlgOpenFile = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
+                var dlgOpenFile = new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty)
                 {
                     Owner = Application.Current.MainWindow,
                     DataContext = this
@@ -204,7 +204,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // The output path is the chosen folder followed by a resolved suffix, and it is the
             // same path that is later offered to be opened.
             string sourceName = dlg.FileName + StringResolver.GetString(-280990233);
-            string targetPath = bhde.Congregation.Name + StringResolver.GetString(-281013130) + bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Assignments + StringResolver.GetString(-280654308);
+            string targetPath = congregationData.Congregation.Name + StringResolver.GetString(-281013130) + congregationData.ProgramUI.Maintenance + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.Assignments + StringResolver.GetString(-280654308);
             ProcessingImportExport = true;
             string importLog = await Task.Run(() => WriteMaintenanceAssignmentsToCSV(sourceName, targetPath));
             ImportLog = importLog;
@@ -217,7 +217,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             else
             {
-                var dlgOpenFile = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
+                var dlgOpenFile = new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty)
                 {
                     Owner = Application.Current.MainWindow,
                     DataContext = this

@@ -24,7 +24,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // Slashes in the date are replaced because they are not allowed in file names; the
             // date, congregation name and schedule title are joined by the configured item
             // separator.
-            saveFileDialog.FileName = DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-') + Properties.Settings.Default.ItemSeparator + bhde.Congregation.Name + Properties.Settings.Default.ItemSeparator + bhde.ProgramUI.CLMSchedule;// Default file name
+            saveFileDialog.FileName = DateTime.Now.ToString(congregationData.Settings.ShortDateFormat).Replace('/', '-') + Properties.Settings.Default.ItemSeparator + congregationData.Congregation.Name + Properties.Settings.Default.ItemSeparator + congregationData.ProgramUI.CLMSchedule;// Default file name
             saveFileDialog.DefaultExt = Properties.Settings.Default.XlsxFileExtension; // Default file extension
             saveFileDialog.Filter = Properties.Settings.Default.XlsxFilesFilter; // Filter files by extension
             if (saveFileDialog.ShowDialog() == true)
@@ -38,14 +38,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        TwoLineMessageWindow alert = new TwoLineMessageWindow(bhde.ProgramUI.Error, ImportLog)
+                        TwoLineMessageWindow alert = new TwoLineMessageWindow(congregationData.ProgramUI.Error, ImportLog)
                         { Owner = Application.Current.MainWindow, DataContext = this };
                         alert.ShowDialog();
                     });
                 }
                 else
                 {
-                    MessageDialog4 alert = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
+                    MessageDialog4 alert = new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty)
                     { Owner = Application.Current.MainWindow, DataContext = this };
                     if (alert.ShowDialog() == true)
                     {
@@ -56,7 +56,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         openFile.StartInfo.Verb = string.Empty;
                         // If no program on the computer can open the file, the user gets an alert
                         // instead of an exception.
-                        try { openFile.Start(); } catch (Exception) { Application.Current.Dispatcher.Invoke(() => { OpenAlertWindow openAlert = new OpenAlertWindow(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }; openAlert.ShowDialog(); }); }
+                        try { openFile.Start(); } catch (Exception) { Application.Current.Dispatcher.Invoke(() => { OpenAlertWindow openAlert = new OpenAlertWindow(congregationData.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }; openAlert.ShowDialog(); }); }
                     }
                 }
             }
@@ -82,7 +82,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     ImportLog = await Task.Run(() => { return ExportCLMScheduleHistory(folderPicker.FileName); });
                     ProcessingImportExport = false;
 
-                    HelperMethods.SaveOpenImportLog(bhde, ImportLog, Properties.Settings.Default.ImportLogCLMScheduleHistory);
+                    HelperMethods.SaveOpenImportLog(congregationData, ImportLog, Properties.Settings.Default.ImportLogCLMScheduleHistory);
                 }
             }
         }
@@ -100,20 +100,20 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         ProcessingImportExport = true;
                         // The final argument is passed as false to the source-material import; the
                         // log is saved under the territory-assignments name.
-                        ImportLog = await Task.Run(() => { return DataConnection.DataImporterCSV.ImportTerritoryAssignmentsFromCSV(openFileDialog.FileName, bhde); });
+                        ImportLog = await Task.Run(() => { return DataConnection.DataImporterCSV.ImportTerritoryAssignmentsFromCSV(openFileDialog.FileName, congregationData); });
                         ProcessingImportExport = false;
                         // Notifies bindings that depend on whether source material has been
                         // imported.
                         RaisePropertyChanged(nameof(SourceMaterialImported));
 
-                        HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.TerritoryAssignments + Properties.Settings.Default.ItemSeparator + bhde.ProgramUI.FromTerritoryHelper);
+                        HelperMethods.SaveOpenImportLog(congregationData, ImportLog, congregationData.ProgramUI.TerritoryAssignments + Properties.Settings.Default.ItemSeparator + congregationData.ProgramUI.FromTerritoryHelper);
                     }
                 }
                 catch (Exception ex)
                 {
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        TwoLineMessageWindow alert = new TwoLineMessageWindow(bhde.ProgramUI.Error, ex.ToString())
+                        TwoLineMessageWindow alert = new TwoLineMessageWindow(congregationData.ProgramUI.Error, ex.ToString())
                         { Owner = Application.Current.MainWindow, DataContext = this };
                         alert.ShowDialog();
                     });
@@ -132,7 +132,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    OpenAlertWindow alert = new OpenAlertWindow(bhde.ProgramUI.Warning, bhde.ProgramUI.NoTerritoriesSelected)
+                    OpenAlertWindow alert = new OpenAlertWindow(congregationData.ProgramUI.Warning, congregationData.ProgramUI.NoTerritoriesSelected)
                     { Owner = Application.Current.MainWindow, DataContext = this };
                     alert.ShowDialog();
                 });
@@ -144,20 +144,20 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 ProcessingImportExport = true;
                 // The package is written off the UI thread; a non-empty result is treated as an
                 // error report.
-                ImportLog = await Task.Run(() => { return bhde.ExportTerritoryAssignmentsAsJWPUB(saveFileDialog.FileName, territories); });
+                ImportLog = await Task.Run(() => { return congregationData.ExportTerritoryAssignmentsAsJWPUB(saveFileDialog.FileName, territories); });
                 ProcessingImportExport = false;
                 if (!string.IsNullOrWhiteSpace(ImportLog))
                 {
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        TwoLineMessageWindow alert = new TwoLineMessageWindow(bhde.ProgramUI.Error, ImportLog)
+                        TwoLineMessageWindow alert = new TwoLineMessageWindow(congregationData.ProgramUI.Error, ImportLog)
                         { Owner = Application.Current.MainWindow, DataContext = this};
                         alert.ShowDialog();
                     });
                 }
                 else
                 {
-                    MessageDialog4 alert = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
+                    MessageDialog4 alert = new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty)
                     { Owner = Application.Current.MainWindow, DataContext = this };
                     if (alert.ShowDialog() == true)
                     {
@@ -191,13 +191,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     // The final argument is passed as false to the ID generator; any exception
                     // aborts the whole operation with the busy flag reset.
-                    congregationID = await HelperMethods.GenerateUniqueCongregationID(bhde, false);
+                    congregationID = await HelperMethods.GenerateUniqueCongregationID(congregationData, false);
                 }
                 catch (Exception ex)
                 {
                     ProcessingImportExport = false;
                     ImportLog = ex.ToString();
-                    MessageWindow2 alert = new MessageWindow2(bhde.ProgramUI.Error, ImportLog)
+                    MessageWindow2 alert = new MessageWindow2(congregationData.ProgramUI.Error, ImportLog)
                     { Owner = Application.Current.MainWindow, DataContext = this };
                     alert.ShowDialog();
                     return;
@@ -205,7 +205,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // From here the existing local data and congregation data are discarded before the
                 // file is read.
-                await bhde.ClearLocalDataAsync(false);
+                await congregationData.ClearLocalDataAsync(false);
                 await Task.Run(() => { return ClearAllTables(); });
 
                 Congregation congregation = new Congregation();
@@ -217,12 +217,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // The sharing change log is written before the new congregation replaces the
                 // current one.
-                await Task.Run(() => { ExpiryRecordUpdater.WriteSharingChangeLog(bhde); });
-                bhde.SetCongregation(congregation, false);
+                await Task.Run(() => { ExpiryRecordUpdater.WriteSharingChangeLog(congregationData); });
+                congregationData.SetCongregation(congregation, false);
                 UserAccess userAccess = new UserAccess();
                 // Every permission is unlocked for the freshly created congregation.
                 userAccess.UnlockAll();
-                bhde.SetUserAccess(userAccess);
+                congregationData.SetUserAccess(userAccess);
 
                 try
                 {
@@ -241,7 +241,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 ProcessingImportExport = false;
                 RaisePropertyChanged(nameof(CongregationImported));
 
-                HelperMethods.SaveOpenImportLog(bhde, ImportLog, Properties.Settings.Default.ImportLogCongregation);
+                HelperMethods.SaveOpenImportLog(congregationData, ImportLog, Properties.Settings.Default.ImportLogCongregation);
             }
         }
         #endregion

@@ -31,7 +31,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         private int selectedAutomaticBackupIndex;
 
         /// <summary>
-        /// The position of the automatic backup chosen for a restore in bhde.AutomaticBackups.
+        /// The position of the automatic backup chosen for a restore in congregationData.AutomaticBackups.
         /// </summary>
         public int SelectedAutomaticBackupIndex
         {
@@ -47,16 +47,16 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// <summary>
         /// True once territory assignments have been imported (OpenSourceMaterial).
         /// </summary>
-        public bool SourceMaterialImported => bhde.TerritoryAssignmentsList.Count > 0;
+        public bool SourceMaterialImported => congregationData.TerritoryAssignmentsList.Count > 0;
 
         /// <summary>
         /// True once the congregation created from a file has its name (CreateCongregationFromFile).
         /// </summary>
-        public bool CongregationImported => !string.IsNullOrWhiteSpace(bhde.Congregation?.Name);
+        public bool CongregationImported => !string.IsNullOrWhiteSpace(congregationData.Congregation?.Name);
 
         private void ExceptionMessage(Exception ex)
         {
-            new TwoLineMessageWindow(bhde.ProgramUI.Error, ex.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+            new TwoLineMessageWindow(congregationData.ProgramUI.Error, ex.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
         }
 
         /// <summary>
@@ -83,11 +83,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// Empties the congregation's data lists before another program's data is imported in their
         /// place; the congregation record itself stays.
         /// </summary>
-        private Task ClearAllTables() => bhde.ClearLocalDataAsync(false);
+        private Task ClearAllTables() => congregationData.ClearLocalDataAsync(false);
 
         private string ExportTerritory(Territory territory, string fileName) => ExportTerritoriesToCSVExecute(fileName, territory, -1);
 
-        private string RunTsWinImport(string folder) => DataImporterTSWin.ImportFromTSWin(bhde, folder);
+        private string RunTsWinImport(string folder) => DataImporterTSWin.ImportFromTSWin(congregationData, folder);
 
         /// <summary>
         /// Writes the persons, and with PersonsIncludePublisherReports their publisher reports, as CSV
@@ -95,9 +95,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private string ExportPersonsToPath(string folder, List<Person> persons)
         {
-            string log = WritePersonsCsvFile(Path.Combine(folder, $"{bhde.Congregation.Name} {bhde.ProgramUI.Persons}.csv"), persons);
+            string log = WritePersonsCsvFile(Path.Combine(folder, $"{congregationData.Congregation.Name} {congregationData.ProgramUI.Persons}.csv"), persons);
             if (PersonsIncludePublisherReports)
-                log += WritePublisherReportsCsv(Path.Combine(folder, $"{bhde.Congregation.Name} {bhde.ProgramUI.Reports}.csv"), bhde.PublisherReportsList.Where(r => persons.Any(p => p.ID == r.PersonID)).ToList());
+                log += WritePublisherReportsCsv(Path.Combine(folder, $"{congregationData.Congregation.Name} {congregationData.ProgramUI.Reports}.csv"), congregationData.PublisherReportsList.Where(r => persons.Any(p => p.ID == r.PersonID)).ToList());
             return log;
         }
 
@@ -107,10 +107,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private string ExportPhoneNumbersToCsv(string fileName)
         {
-            return HelperMethods.ExportToCsv(bhde.TerritoriesList.Where(t => t.Type == TerritoryTypes.Phone).SelectMany(t => bhde.TerritoryAddressesList.Where(a => a.TerritoryID == t.ID).Select(a => new
+            return HelperMethods.ExportToCsv(congregationData.TerritoriesList.Where(t => t.Type == TerritoryTypes.Phone).SelectMany(t => congregationData.TerritoryAddressesList.Where(a => a.TerritoryID == t.ID).Select(a => new
             {
                 TerritoryID = t.ID,
-                CategoryCode = bhde.GetCategoryCode(t.CategoryID),
+                CategoryCode = congregationData.GetCategoryCode(t.CategoryID),
                 TerritoryNumber = t.Number,
                 a.Name,
                 a.Phone,
@@ -124,7 +124,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private string ExportCongregationForKhs(string fileName)
         {
-            PublicSpeakerCongregation congregation = HelperMethods.CreatePublicSpeakerCongregation(bhde);
+            PublicSpeakerCongregation congregation = HelperMethods.CreatePublicSpeakerCongregation(congregationData);
             ExpandoObject data = new ExpandoObject();
             IDictionary<string, object> fields = data;
             fields["name"] = congregation.Name;
@@ -141,7 +141,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     ptc_mobile = congregation.PTCPhone,
                     ptc_email = congregation.PTCEmail,
                     CoordinatorOfBodyOfElders = $"{congregation.COBEFirstName} {congregation.COBELastName}".Trim(),
-                    speakers = bhde.PersonsListHere.Where(a => a.UseForPublicTalksAway).Select(a => new SpeakerRecord
+                    speakers = congregationData.PersonsListHere.Where(a => a.UseForPublicTalksAway).Select(a => new SpeakerRecord
                     {
                         firstname = a.FirstName,
                         lastname = a.LastName,
@@ -161,7 +161,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// <summary>
         /// Writes the CLM schedule's parts (date, part, school and person) as a workbook.
         /// </summary>
-        private string ExportCLMScheduleAndParts(string fileName) => WriteCLMAssignmentsWorkbook(fileName, bhde.CLMAssignmentsList);
+        private string ExportCLMScheduleAndParts(string fileName) => WriteCLMAssignmentsWorkbook(fileName, congregationData.CLMAssignmentsList);
 
         /// <summary>
         /// Writes the parts held before today into a workbook in the folder. The log names the file
@@ -169,8 +169,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private string ExportCLMScheduleHistory(string folder)
         {
-            string fileName = Path.Combine(folder, bhde.Congregation.Name + Properties.Settings.Default.ItemSeparator + bhde.ProgramUI.CLMSchedule + Properties.Settings.Default.XlsxFileExtension);
-            List<CLMAssignment> history = bhde.CLMAssignmentsList.Where(a => a.Date.Date < DateTime.Today).ToList();
+            string fileName = Path.Combine(folder, congregationData.Congregation.Name + Properties.Settings.Default.ItemSeparator + congregationData.ProgramUI.CLMSchedule + Properties.Settings.Default.XlsxFileExtension);
+            List<CLMAssignment> history = congregationData.CLMAssignmentsList.Where(a => a.Date.Date < DateTime.Today).ToList();
             string error = WriteCLMAssignmentsWorkbook(fileName, history);
             return string.IsNullOrEmpty(error) ? $"{fileName}: {history.Count}" : error;
         }
@@ -180,18 +180,18 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             try
             {
                 using XLWorkbook workbook = new XLWorkbook();
-                IXLWorksheet sheet = workbook.Worksheets.Add(bhde.ProgramUI.CLMSchedule.Length > 31 ? bhde.ProgramUI.CLMSchedule.Substring(0, 31) : bhde.ProgramUI.CLMSchedule);
-                string[] header = { nameof(CLMAssignment.Date), nameof(CLMAssignment.PartType), nameof(CLMAssignment.School), nameof(CLMAssignment.PersonID), bhde.ProgramUI.Persons };
+                IXLWorksheet sheet = workbook.Worksheets.Add(congregationData.ProgramUI.CLMSchedule.Length > 31 ? congregationData.ProgramUI.CLMSchedule.Substring(0, 31) : congregationData.ProgramUI.CLMSchedule);
+                string[] header = { nameof(CLMAssignment.Date), nameof(CLMAssignment.PartType), nameof(CLMAssignment.School), nameof(CLMAssignment.PersonID), congregationData.ProgramUI.Persons };
                 for (int column = 0; column < header.Length; column++)
                     sheet.Cell(1, column + 1).Value = header[column];
                 int row = 2;
                 foreach (CLMAssignment assignment in assignments.OrderBy(a => a.Date).ThenBy(a => a.PartType).ThenBy(a => a.School))
                 {
-                    sheet.Cell(row, 1).Value = assignment.Date.ToString(bhde.Settings.ShortDateFormat);
+                    sheet.Cell(row, 1).Value = assignment.Date.ToString(congregationData.Settings.ShortDateFormat);
                     sheet.Cell(row, 2).Value = assignment.PartType.ToString();
                     sheet.Cell(row, 3).Value = assignment.School;
                     sheet.Cell(row, 4).Value = assignment.PersonID;
-                    sheet.Cell(row, 5).Value = bhde.GetPersonLabel(assignment.PersonID, NameFormat.FullName, false);
+                    sheet.Cell(row, 5).Value = congregationData.GetPersonLabel(assignment.PersonID, NameFormat.FullName, false);
                     row++;
                 }
                 workbook.SaveAs(fileName);
@@ -199,7 +199,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             catch (IOException)
             {
-                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose;
+                return congregationData.ProgramUI.FileCurrentlyOpenPleaseClose;
             }
             catch (Exception ex)
             {
@@ -213,10 +213,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private string ImportCongregationFile(string fileName)
         {
-            string congregationID = bhde.Congregation.ID;
-            Newtonsoft.Json.JsonConvert.PopulateObject(File.ReadAllText(fileName), bhde.Congregation);
-            bhde.Congregation.ID = congregationID;
-            bhde.SetCongregation(bhde.Congregation, false);
+            string congregationID = congregationData.Congregation.ID;
+            Newtonsoft.Json.JsonConvert.PopulateObject(File.ReadAllText(fileName), congregationData.Congregation);
+            congregationData.Congregation.ID = congregationID;
+            congregationData.SetCongregation(congregationData.Congregation, false);
             return string.Empty;
         }
     }

@@ -24,7 +24,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             string result = string.Empty;
             // The log header names the import and the program version, so a shared log shows which
             // build produced it.
-            string output = bhde.ProgramUI.ImportOrExportFieldService + Environment.NewLine +
+            string output = congregationData.ProgramUI.ImportOrExportFieldService + Environment.NewLine +
                 "NWS version: " + ProgramConstants.MAJOR_VERSION + "." + ProgramConstants.MINOR_VERSION.ToString() + Environment.NewLine;
 
             List<MinistryReport> publishers = new List<MinistryReport>();
@@ -58,7 +58,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // The KHS person ID is tried first because it is the most exact key. Zero
                         // or negative IDs are treated as absent. When several persons share an ID
                         // or a name, the first one in the list wins.
-                        person = bhde.PersonsListHere.FirstOrDefault(x => x.ImportID == item.PersonID);
+                        person = congregationData.PersonsListHere.FirstOrDefault(x => x.ImportID == item.PersonID);
                     }
 
                     // if not found yet try to match by publisher name if available directly in khs file
@@ -69,11 +69,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // case-sensitive.
                         if (string.IsNullOrWhiteSpace(item.FirstName) == false && string.IsNullOrWhiteSpace(item.LastName) == false)
                         {
-                            person = bhde.PersonsListHere.FirstOrDefault(x => x.FirstName == item.FirstName && x.LastName == item.LastName);
+                            person = congregationData.PersonsListHere.FirstOrDefault(x => x.FirstName == item.FirstName && x.LastName == item.LastName);
                         }
                         else if (string.IsNullOrWhiteSpace(item.Name) == false)
                         {
-                            person = bhde.PersonsListHere.FirstOrDefault(x => x.FullName == item.Name);
+                            person = congregationData.PersonsListHere.FirstOrDefault(x => x.FullName == item.Name);
                         }
                     }
 
@@ -82,14 +82,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // The report month is the month before the record's date, at midnight. For
                         // example, a record dated in March updates the stored report for February
                         // of the same year.
-                        var report = bhde.PublisherReportsList.FirstOrDefault(x => x.PersonID == person.ID && x.Date == processDate.AddMonths(-1).Date);
+                        var report = congregationData.PublisherReportsList.FirstOrDefault(x => x.PersonID == person.ID && x.Date == processDate.AddMonths(-1).Date);
                         // The access check comes before any change. A person in a group the user
                         // may not edit is only logged and left unchanged. When access is allowed
                         // but no stored report matches, nothing is added and no line is written.
-                        if (AccessRules.CanEditPublisherGroup(bhde.UserAccess, person.FieldServiceGroupID) == false)
+                        if (AccessRules.CanEditPublisherGroup(congregationData.UserAccess, person.FieldServiceGroupID) == false)
                         {
                             // not allowed.
-                            output += $"{bhde.ProgramUI.UserAccessSorryNoAccess}: {person.FullName}" + Environment.NewLine;
+                            output += $"{congregationData.ProgramUI.UserAccessSorryNoAccess}: {person.FullName}" + Environment.NewLine;
                         }
                         else if (report != null)
                         {
@@ -105,9 +105,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             report.Remarks = item.Remarks;
 
                             output += $"Field record updated ({person.FullName}; {processDate.Date.ToString("dd.MM.yyyy", CultureInfo.InvariantCulture)}" +
-                             $"; {bhde.ProgramUI.SharedInMinistry}: {report.SharedInMinistry}" +
+                             $"; {congregationData.ProgramUI.SharedInMinistry}: {report.SharedInMinistry}" +
                              $"; {report.BibleStudies}" +
-                             $"; {bhde.ProgramUI.AuxiliaryPioneerAbbreviation}: {report.AP}{report.Hours}" +
+                             $"; {congregationData.ProgramUI.AuxiliaryPioneerAbbreviation}: {report.AP}{report.Hours}" +
                              $"; {report.Credit}" +
                              $")" + Environment.NewLine;
                         }
@@ -140,8 +140,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // Emergency contacts can be imported only when the program is registered and the user
             // has edit access to person information.
-            return bhde.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
-                bhde.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
+            return congregationData.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
+                congregationData.UserAccess.PersonInformationAccess == ViewAccessTypes.Edit;
         }
         private void ShowEmergencyContactsDialog()
         {
@@ -168,8 +168,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             SelectedKHSDataFileName = string.Empty;
             SelectedImportKHSDataTypes.Clear();
             // The field service type is preselected in the import dialog before it opens.
-            SelectedImportKHSDataTypes.Add(bhde.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.FieldService));
-            var emergencyContactsType = bhde.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.EmergencyContacts);
+            SelectedImportKHSDataTypes.Add(congregationData.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.FieldService));
+            var emergencyContactsType = congregationData.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.EmergencyContacts);
 
             ImportDataTypesDialog windowFrom = new()
             {
@@ -187,7 +187,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 foreach (object item in SelectedImportKHSDataTypes)
                 {
                     var selectedItem = item.ToString();
-                    var index = bhde.ProgramUI.KHSDataToImportTypes.IndexOf(selectedItem);
+                    var index = congregationData.ProgramUI.KHSDataToImportTypes.IndexOf(selectedItem);
                     result.Add((ImportDataType)index);
                 }
 
@@ -207,7 +207,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             OpenFileDialog openFileDialog = new OpenFileDialog
             {
-                Title = bhde.ProgramUI.ImportEmergencyContacts + ProgramUIConstants.DOTS,
+                Title = congregationData.ProgramUI.ImportEmergencyContacts + ProgramUIConstants.DOTS,
                 Filter = ProgramUIConstants.CSV_FILES_ALL_FILES,
                 Multiselect = false,
                 CheckFileExists = true
@@ -220,7 +220,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // The progress indicator is shown while the import runs and is hidden once the log
                 // is ready.
-                bhde.LogoProgressShown = true;
+                congregationData.LogoProgressShown = true;
 
                 // The log is built off the UI thread. Saves made by the builder therefore happen
                 // on that worker thread.
@@ -229,7 +229,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     return BuildEmergencyContactsImportLog(content);
                 });
 
-                bhde.LogoProgressShown = false;
+                congregationData.LogoProgressShown = false;
 
                 // The log is shown in a modal window sized for short contact lines.
                 var dataResultViewModel = new DataResultViewModel(output);
@@ -246,14 +246,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         private string BuildEmergencyContactsImportLog(string allData)
         {
             string result = string.Empty;
-            string output = bhde.ProgramUI.ImportEmergencyContacts + Environment.NewLine +
+            string output = congregationData.ProgramUI.ImportEmergencyContacts + Environment.NewLine +
                 "NWS version: " + ProgramConstants.MAJOR_VERSION + "." + ProgramConstants.MINOR_VERSION.ToString() + Environment.NewLine;
 
             List<EmergencyContact> contacts = new List<EmergencyContact>();
 
             try
             {
-                (result, contacts) = DynamicCallSites2.LoadEmergencyContacts(allData, bhde);
+                (result, contacts) = DynamicCallSites2.LoadEmergencyContacts(allData, congregationData);
                 output += result + Environment.NewLine;
 
                 output += $"Contacts in imported file {contacts.Count}" + Environment.NewLine;
@@ -262,7 +262,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     // An existing contact is matched on both contact name and PublisherID,
                     // compared exactly. A name spelled differently counts as a new contact.
-                    var contact = bhde.EmergencyContactsList.FirstOrDefault(x => x.Name == item.Name && x.PublisherID == item.PublisherID);
+                    var contact = congregationData.EmergencyContactsList.FirstOrDefault(x => x.Name == item.Name && x.PublisherID == item.PublisherID);
                     if (contact != null)
                     {
                         output += $"Contact in database updated for {contact.Name}, PersonID: {contact.PublisherID}" + Environment.NewLine;
@@ -317,12 +317,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             // found, the names are not tried.
                             if (item.PublisherID > 0)
                             {
-                                person = bhde.PersonsListHere.FirstOrDefault(x => x.ImportID == item.PublisherID);
+                                person = congregationData.PersonsListHere.FirstOrDefault(x => x.ImportID == item.PublisherID);
                             }
                             else if (string.IsNullOrWhiteSpace(item.PublisherFirstName) == false &&
                                 string.IsNullOrWhiteSpace(item.PublisherLastName) == false)
                             {
-                                person = bhde.PersonsListHere.FirstOrDefault(x => x.FirstName == item.PublisherFirstName && x.LastName == item.PublisherLastName);
+                                person = congregationData.PersonsListHere.FirstOrDefault(x => x.FirstName == item.PublisherFirstName && x.LastName == item.PublisherLastName);
                             }
 
                             if (person == null)
@@ -336,10 +336,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                                 // The contact gets a fresh local ID. PersonID is set to the local
                                 // person's ID, while PublisherID keeps the value from the file.
-                                item.ID = bhde.GenerateUniqueEmergencyContactId();
+                                item.ID = congregationData.GenerateUniqueEmergencyContactId();
                                 item.PersonID = person.ID;
 
-                                bhde.SaveEmergencyContact(item, false);
+                                congregationData.SaveEmergencyContact(item, false);
                             }
                         }
                     }
@@ -363,8 +363,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     // Neighbour congregations can be imported only when the program is registered
                     // and the user has edit access to public talk scheduling.
-                    return bhde.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
-                    bhde.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+                    return congregationData.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
+                    congregationData.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
                 });
             }
         }
@@ -396,7 +396,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     if (IsSelectedOwnKHSCongregation)
                     {
                         SelectedImportKHSDataTypes.Clear();
-                        SelectedImportKHSDataTypes.Add(bhde.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.Weekend));
+                        SelectedImportKHSDataTypes.Add(congregationData.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.Weekend));
 
                         ImportDataTypesDialog windowFrom = new()
                         {
@@ -411,7 +411,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             foreach (object item in SelectedImportKHSDataTypes)
                             {
                                 var selectedItem = item.ToString();
-                                var index = bhde.ProgramUI.KHSDataToImportTypes.IndexOf(selectedItem);
+                                var index = congregationData.ProgramUI.KHSDataToImportTypes.IndexOf(selectedItem);
                                 result.Add((ImportDataType)index);
                             }
 
@@ -446,7 +446,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             OpenFileDialog openFileDialog = new OpenFileDialog
             {
-                Title = bhde.ProgramUI.ImportNeighborCongregationsFromNWS + ProgramUIConstants.DOTS,
+                Title = congregationData.ProgramUI.ImportNeighborCongregationsFromNWS + ProgramUIConstants.DOTS,
                 Filter = ProgramUIConstants.CSV_FILES_ALL_FILES,
                 Multiselect = false,
                 CheckFileExists = true
@@ -456,14 +456,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 string content = File.ReadAllText(openFileDialog.FileName);
 
-                bhde.LogoProgressShown = true;
+                congregationData.LogoProgressShown = true;
 
                 var output = await Task.Run(() =>
                 {
                     return BuildPublicSpeakersImportLog(openFileDialog.FileName);
                 });
 
-                bhde.LogoProgressShown = false;
+                congregationData.LogoProgressShown = false;
 
                 // This window is larger because the speaker logs are longer.
                 var dataResultViewModel = new DataResultViewModel(output);
@@ -481,10 +481,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             string result = string.Empty;
 
-            string output = bhde.ProgramUI.ImportNeighborCongregationsAndPublicSpeakers + " from NWScheduler for NWS version " +
+            string output = congregationData.ProgramUI.ImportNeighborCongregationsAndPublicSpeakers + " from NWScheduler for NWS version " +
                 ProgramConstants.MAJOR_VERSION + "." + ProgramConstants.MINOR_VERSION.ToString() + Environment.NewLine;
 
-            (result, List<PublicSpeakerCongregation> congregations, List<Person> personsList) = congregationImporter.ReadPublicSpeakerPackage(allData, bhde);
+            (result, List<PublicSpeakerCongregation> congregations, List<Person> personsList) = congregationImporter.ReadPublicSpeakerPackage(allData, congregationData);
 
             output += result + Environment.NewLine;
 
@@ -495,8 +495,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // The own congregation is recognised by ID or by name, ignoring case and
                 // surrounding spaces. This keeps it from being replaced by the import.
-                if (item.ID == bhde.Congregation.ID ||
-                    item.Name.ToUpper().Trim() == bhde.Congregation.Name.ToUpper().Trim())
+                if (item.ID == congregationData.Congregation.ID ||
+                    item.Name.ToUpper().Trim() == congregationData.Congregation.Name.ToUpper().Trim())
                 {
                     output += $"Congregation same as own, will not be imported: {item.Name}" + Environment.NewLine;
                 }
@@ -505,7 +505,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                     output += $"Checking congregation: {item.Name}" + Environment.NewLine;
 
-                    var congregation = bhde.PublicSpeakerCongregationsList
+                    var congregation = congregationData.PublicSpeakerCongregationsList
                         .FirstOrDefault(x => x.ID == item.ID || item.Name.ToUpper().Trim() == x.Name.ToUpper().Trim());
 
                     // An existing congregation is replaced, not merged. It and all of its speakers
@@ -514,13 +514,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     if (congregation != null)
                     {
                         //remove existing congregation
-                        bhde.DeleteCongregation(congregation.ID);
+                        congregationData.DeleteCongregation(congregation.ID);
 
                         //remove congregation's public speakers
-                        var speakers = bhde.PublicSpeakersList.Where(x => x.CongregationID == congregation.ID).ToList();
+                        var speakers = congregationData.PublicSpeakersList.Where(x => x.CongregationID == congregation.ID).ToList();
                         foreach (var speaker in speakers)
                         {
-                            bhde.DeleteSpeaker(speaker.ID);
+                            congregationData.DeleteSpeaker(speaker.ID);
                         }
                     }
 
@@ -528,7 +528,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // if circuit does not exist in database add it..
                     if (item.CircuitID != ProgramConstants.PUBLIC_TALK_YOUR_CIRCUIT &&
                         item.CircuitID != ProgramConstants.PUBLIC_TALK_ADMIN_CIRCUIT &&
-                        bhde.CircuitsList.Any(x => x.ID == item.CircuitID || x.Name.ToUpper().Trim() == item.CircuitName.ToUpper().Trim()) == false)
+                        congregationData.CircuitsList.Any(x => x.ID == item.CircuitID || x.Name.ToUpper().Trim() == item.CircuitName.ToUpper().Trim()) == false)
                     {
                         output += $"Congregation's circuit not found, will be added: {item.CircuitName}" + Environment.NewLine;
 
@@ -537,11 +537,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             ID = item.CircuitID,
                             Name = item.CircuitName
                         };
-                        bhde.SaveCircuit(circuit, false);
+                        congregationData.SaveCircuit(circuit, false);
                     }
 
                     //save congregation
-                    bhde.SaveCongregation(item, false);
+                    congregationData.SaveCongregation(item, false);
 
                     //add persons
                     var people = personsList.Where(x => x.CongregationID == item.ID).ToList();
@@ -550,7 +550,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         output += $"Congregation's public speaker: {person.DisplayName}" + Environment.NewLine;
                         // Every imported speaker is flagged for public talks away.
                         person.UseForPublicTalksAway = true;
-                        bhde.SavePublicSpeaker(person, false);
+                        congregationData.SavePublicSpeaker(person, false);
                     }
                 }
             }
@@ -569,7 +569,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             OpenFileDialog openFileDialog = new OpenFileDialog
             {
-                Title = bhde.ProgramUI.ImportNeighborCongregations + ProgramUIConstants.DOTS,
+                Title = congregationData.ProgramUI.ImportNeighborCongregations + ProgramUIConstants.DOTS,
                 Filter = ProgramUIConstants.CSV_FILES_ALL_FILES,
                 Multiselect = false,
                 CheckFileExists = true
@@ -579,14 +579,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 string content = File.ReadAllText(openFileDialog.FileName);
 
-                bhde.LogoProgressShown = true;
+                congregationData.LogoProgressShown = true;
 
                 var output = await Task.Run(() =>
                 {
                     return BuildNeighborCongregationsCsvLog(openFileDialog.FileName, obj);
                 });
 
-                bhde.LogoProgressShown = false;
+                congregationData.LogoProgressShown = false;
 
                 var dataResultViewModel = new DataResultViewModel(output);
                 var window = new file_import_popup_window
@@ -621,7 +621,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // CSV congregations are matched by name only, ignoring case and spaces. An
                 // existing congregation keeps its circuit and ID. Only the listed contact and
                 // meeting fields are overwritten, even with blank values.
-                congregation = bhde.PublicSpeakerCongregationsList.FirstOrDefault(x => x.Name.ToUpper().Trim() == item.Name.ToUpper().Trim());
+                congregation = congregationData.PublicSpeakerCongregationsList.FirstOrDefault(x => x.Name.ToUpper().Trim() == item.Name.ToUpper().Trim());
 
                 if (congregation != null)
                 {
@@ -646,7 +646,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // The circuit is chosen in this order: a circuit whose name matches, then the
                     // circuit passed with the command, then the "your circuit" constant.
                     string circuitID = ProgramConstants.PUBLIC_TALK_YOUR_CIRCUIT;
-                    var circuit = bhde.CircuitsList.FirstOrDefault(x => x.Name.ToUpper().Trim() == item.CircuitName.ToUpper().Trim());
+                    var circuit = congregationData.CircuitsList.FirstOrDefault(x => x.Name.ToUpper().Trim() == item.CircuitName.ToUpper().Trim());
                     if (circuit != null)
                     {
                         circuitID = circuit.ID;
@@ -662,7 +662,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     //save congregation
                     congregation = new PublicSpeakerCongregation()
                     {
-                        ID = bhde.CreateUniqueCongregationId(),
+                        ID = congregationData.CreateUniqueCongregationId(),
                         Name = item.Name,
                         CircuitID = circuitID,
                         KingdomHallAddress = item.KingdomHallAddress,
@@ -678,7 +678,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         PTCEmail = item.PTCEmail,
                         Notes = item.Notes
                     };
-                    bhde.SaveCongregation(congregation, false);
+                    congregationData.SaveCongregation(congregation, false);
                 }
             }
 
@@ -714,8 +714,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private bool CanEditPublicSpeakers(PublicSpeakerCongregation congregation)
         {
-            return bhde.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
-                bhde.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+            return congregationData.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
+                congregationData.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
         }
     }
 }

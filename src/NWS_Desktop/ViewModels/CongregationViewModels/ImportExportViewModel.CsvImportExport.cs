@@ -41,7 +41,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // await.
                         string strResult = await Task.Run(() =>
                             {
-                                TerritoryAssignmentsCsvImportExport csvObj = new TerritoryAssignmentsCsvImportExport(bhde);
+                                TerritoryAssignmentsCsvImportExport csvObj = new TerritoryAssignmentsCsvImportExport(congregationData);
                                 return csvObj.ImportCongregationTerritoryAssignmentsFromCSV(fileDialog.FileName);
                             }
                         );
@@ -56,7 +56,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                         // The log is saved and opened only after a successful import. When an
                         // exception is thrown, the error dialog shows the exception text instead.
-                        HelperMethods.SaveOpenImportLog(bhde, ImportLog, $"{bhde.ProgramUI.TerritoryAssignments} {bhde.ProgramUI.FromCSVFile}");
+                        HelperMethods.SaveOpenImportLog(congregationData, ImportLog, $"{congregationData.ProgramUI.TerritoryAssignments} {congregationData.ProgramUI.FromCSVFile}");
                     }
                 }
                 catch (Exception ex)
@@ -66,7 +66,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     ProcessingImportExport = false;
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        _ = new TwoLineMessageWindow(bhde.ProgramUI.Error, ex.ToString())
+                        _ = new TwoLineMessageWindow(congregationData.ProgramUI.Error, ex.ToString())
                         {
                             Owner = Application.Current.MainWindow,
                             DataContext = this
@@ -96,7 +96,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             SaveFileDialog saveFileDialog = new SaveFileDialog
             {
                 InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop),
-                FileName = $"{DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-')} - {bhde.Congregation.Name}.csv",
+                FileName = $"{DateTime.Now.ToString(congregationData.Settings.ShortDateFormat).Replace('/', '-')} - {congregationData.Congregation.Name}.csv",
                 DefaultExt = ".csv",
                 Filter = "CSV Files|*.csv"
             };
@@ -125,7 +125,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 Application.Current.Dispatcher.Invoke(() =>
                 {
                     _ = new MessageWindow(
-                    $"{bhde.ProgramUI.ExportFailed}{Environment.NewLine}{bhde.ProgramUI.Error + ": " + strResult}", string.Empty, string.Empty)
+                    $"{congregationData.ProgramUI.ExportFailed}{Environment.NewLine}{congregationData.ProgramUI.Error + ": " + strResult}", string.Empty, string.Empty)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this
@@ -136,7 +136,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 // The result variable is reused here to hold whether the user chose to open the
                 // folder now.
-                result = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
+                result = new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty)
                 {
                     Owner = Application.Current.MainWindow,
                     DataContext = this
@@ -171,7 +171,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             Application.Current.Dispatcher.Invoke(() =>
                             {
                                 _ = new MessageWindow(
-                                    bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+                                    congregationData.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
                                 {
                                     Owner = Application.Current.MainWindow,
                                     DataContext = this
@@ -195,7 +195,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, string,
             bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool> BuildPersonRow(Person person)
         {
-            (double? latitude, double? longitude) = bhde.GetPersonCoordinates(person);
+            (double? latitude, double? longitude) = congregationData.GetPersonCoordinates(person);
 
             // Coordinates are written with the invariant culture, so the decimal separator is
             // always a period whatever the user's regional settings are. That keeps the
@@ -204,7 +204,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             string FormatCoordinate(double? value) => value.HasValue ? Convert.ToString(value.Value, CultureInfo.InvariantCulture) : string.Empty;
             // Dates use the user's configured short date format, not the invariant culture. A
             // missing date becomes an empty cell.
-            string FormatDate(DateTime? date) => date.HasValue ? date.Value.ToString(bhde.Settings.ShortDateFormat) : string.Empty;
+            string FormatDate(DateTime? date) => date.HasValue ? date.Value.ToString(congregationData.Settings.ShortDateFormat) : string.Empty;
 
             return new PersonRecord3<int, string, string, string, string, string, string, string, string, string, string, string, string, Gender, string, string, bool, int, int, string, GroupResponsibilities, bool, int, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, Privilege, string, bool, bool, string, PioneerStatusTypes, bool, DateTime?, bool, string, bool, string, bool, string, bool, string, bool, string, bool, string, bool, string, string,
                 bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, bool, string,
@@ -217,7 +217,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 person.PhoneHome,
                 person.PhoneMobile,
                 person.PhoneWork,
-                bhde.GetPersonAddress(person).Replace(',', ' ').Replace(';', ' '),
+                congregationData.GetPersonAddress(person).Replace(',', ' ').Replace(';', ' '),
                 FormatCoordinate(latitude),
                 FormatCoordinate(longitude),
                 person.Email,
@@ -228,8 +228,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 person.FamilyHead,
                 person.FamilyID,
                 person.FieldServiceGroupID,
-                bhde.FieldServiceGroupsListWithUnassigned.FirstOrDefault(g => g.ID == person.FieldServiceGroupID) != null
-                    ? bhde.FieldServiceGroupsListWithUnassigned.FirstOrDefault(g => g.ID == person.FieldServiceGroupID).Name
+                congregationData.FieldServiceGroupsListWithUnassigned.FirstOrDefault(g => g.ID == person.FieldServiceGroupID) != null
+                    ? congregationData.FieldServiceGroupsListWithUnassigned.FirstOrDefault(g => g.ID == person.FieldServiceGroupID).Name
                     : string.Empty,
                 person.GroupResponsibility,
                 person.CLMStudent,
@@ -315,7 +315,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         private GeoLocation<string, string, string> BuildPersonCoordinatesRow(Person person)
         {
-            (double? latitude, double? longitude) = bhde.GetPersonCoordinates(person);
+            (double? latitude, double? longitude) = congregationData.GetPersonCoordinates(person);
 
             // The invariant culture keeps a period as the decimal separator, so values such as
             // 51.5 never turn into 51,5 and get split across CSV columns. A missing value becomes
@@ -323,7 +323,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             string FormatCoordinate(double? value) => value.HasValue ? Convert.ToString(value.Value, CultureInfo.InvariantCulture) : string.Empty;
 
             return new GeoLocation<string, string, string>(
-                PersonsExportFamilyHeadsOnly ? bhde.GetFamilyName(person.FamilyID) : person.DisplayName,
+                PersonsExportFamilyHeadsOnly ? congregationData.GetFamilyName(person.FamilyID) : person.DisplayName,
                 FormatCoordinate(latitude),
                 FormatCoordinate(longitude));
         }
@@ -334,7 +334,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private bool HasPersonForReport(PublisherReport report)
         {
-            return bhde.PersonsList.Any(p => p.MatchesPersonIDOrID(report.PersonID));
+            return congregationData.PersonsList.Any(p => p.MatchesPersonIDOrID(report.PersonID));
         }
 
         /// <summary>
@@ -345,8 +345,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             return new FieldServiceReport<string, string, string, bool, int?, bool, float?, int?, string>(
                 report.Date.ToString(StringResolver.GetString(-280911684), CultureInfo.InvariantCulture),
-                bhde.PersonsList.First(p => p.MatchesPersonIDOrID(report.PersonID)).FirstName,
-                bhde.PersonsList.First(p => p.MatchesPersonIDOrID(report.PersonID)).LastName,
+                congregationData.PersonsList.First(p => p.MatchesPersonIDOrID(report.PersonID)).FirstName,
+                congregationData.PersonsList.First(p => p.MatchesPersonIDOrID(report.PersonID)).LastName,
                 report.SharedInMinistry,
                 report.BibleStudies,
                 report.AP,
@@ -361,8 +361,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // first and last names.
             return new PublisherRecord2<int, string, string, int, int, int, string, string, string, string, string, string>(
                 contact.PersonID,
-                bhde.PersonsListHere.FirstOrDefault(p => p.ID == contact.PersonID)?.FirstName ?? string.Empty,
-                bhde.PersonsListHere.FirstOrDefault(p => p.ID == contact.PersonID)?.LastName ?? string.Empty,
+                congregationData.PersonsListHere.FirstOrDefault(p => p.ID == contact.PersonID)?.FirstName ?? string.Empty,
+                congregationData.PersonsListHere.FirstOrDefault(p => p.ID == contact.PersonID)?.LastName ?? string.Empty,
                 contact.ID,
                 contact.CongregationPersonID,
                 contact.Order,
@@ -380,19 +380,19 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // other weekday is treated as a weekend date and mapped to the weekend meeting. Both
             // are formatted with the user's short date format.
             string meetingDate = duty.Date.DayOfWeek == DayOfWeek.Monday
-                ? HelperMethods.MondayDateToCongregationMidweekMeetingDateTime(duty.Date, bhde, null, 0).ToString(bhde.Settings.ShortDateFormat)
-                : HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(duty.Date, bhde, null, null, 0, true).ToString(bhde.Settings.ShortDateFormat);
+                ? HelperMethods.MondayDateToCongregationMidweekMeetingDateTime(duty.Date, congregationData, null, 0).ToString(congregationData.Settings.ShortDateFormat)
+                : HelperMethods.SaturdayDateToCongregationWeekendMeetingDateTime(duty.Date, congregationData, null, null, 0, true).ToString(congregationData.Settings.ShortDateFormat);
 
             return new ServiceRecord<string, string, DutyTypes, string>(
                 meetingDate,
-                bhde.GetPersonLabel(duty.UserID, NameFormat.Default, false),
+                congregationData.GetPersonLabel(duty.UserID, NameFormat.Default, false),
                 duty.Type,
-                bhde.GetDutyName(duty.Type));
+                congregationData.GetDutyName(duty.Type));
         }
 
         private string GetCategoryName(Territory territory)
         {
-            return bhde.GetCategoryCode(territory.CategoryID);
+            return congregationData.GetCategoryCode(territory.CategoryID);
         }
 
         private TaskRecord<string, AssignToTypes, string, string, DutyTypes, string, string, bool> BuildMaintenanceDutyRow(Duty duty)
@@ -400,12 +400,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             return new TaskRecord<string, AssignToTypes, string, string, DutyTypes, string, string, bool>(
                 duty.Date.ToString(StringResolver.GetString(-280910309), CultureInfo.InvariantCulture),
                 duty.AssignTo,
-                duty.AssignTo == AssignToTypes.NeighborCongregation ? bhde.GetCongregationNameForAssignment(duty.NeighborCongregationID, null) : bhde.Congregation.Name,
-                bhde.GetAssigneeName(duty, NameFormat.FullName),
+                duty.AssignTo == AssignToTypes.NeighborCongregation ? congregationData.GetCongregationNameForAssignment(duty.NeighborCongregationID, null) : congregationData.Congregation.Name,
+                congregationData.GetAssigneeName(duty, NameFormat.FullName),
                 duty.Type,
-                bhde.GetCategoryName(0, duty.MaintenanceTaskID),
-                bhde.GetTaskName(duty.MaintenanceTaskID),
-                bhde.IsTaskCompletedOn(duty.MaintenanceTaskID, duty.Date));
+                congregationData.GetCategoryName(0, duty.MaintenanceTaskID),
+                congregationData.GetTaskName(duty.MaintenanceTaskID),
+                congregationData.IsTaskCompletedOn(duty.MaintenanceTaskID, duty.Date));
         }
 
         #endregion Export Rows
@@ -414,7 +414,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         private void ShowCannotOpenFileWarning()
         {
-            _ = new MessageWindow(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+            _ = new MessageWindow(congregationData.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this
@@ -423,7 +423,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         private void ShowImportLogErrorFromImport()
         {
-            _ = new TwoLineMessageWindow(bhde.ProgramUI.Error, ImportLog)
+            _ = new TwoLineMessageWindow(congregationData.ProgramUI.Error, ImportLog)
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this
@@ -432,7 +432,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         private void ShowCannotOpenFileWarningForExport()
         {
-            _ = new MessageWindow(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+            _ = new MessageWindow(congregationData.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this
@@ -441,7 +441,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         private void ShowImportLogErrorFromExport()
         {
-            _ = new TwoLineMessageWindow(bhde.ProgramUI.Error, ImportLog)
+            _ = new TwoLineMessageWindow(congregationData.ProgramUI.Error, ImportLog)
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this
@@ -450,7 +450,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         private void ShowCannotOpenFileWarningForSave()
         {
-            _ = new MessageWindow(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+            _ = new MessageWindow(congregationData.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this

@@ -35,7 +35,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 					// create an open file dialog to allow user to interact with a file they wish to import
 					OpenFileDialog fileOpenDialog = new OpenFileDialog
 					{
-						Filter = bhde.ProgramUI.AllFiles + " (*.*)|*.*"
+						Filter = congregationData.ProgramUI.AllFiles + " (*.*)|*.*"
 			};
 					// Show open file dialog box
 					bool? result = fileOpenDialog.ShowDialog();
@@ -54,7 +54,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
 					// This runs whenever the confirmation was accepted, even if the file dialog
 					// was cancelled, so the log shown is the one left from the previous operation.
-					NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bhde, this.ImportLog, bhde.ProgramUI.OpeningTheProgramUsingAnExistingDataFile);
+					NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(congregationData, this.ImportLog, congregationData.ProgramUI.OpeningTheProgramUsingAnExistingDataFile);
 				}
 			} finally
 			{
@@ -69,30 +69,30 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 		{
 			// Starts with every person marked for away public talks; this list is used as is when
 			// exporting the current congregation.
-			List<Person> ABSpeakersList = bhde.PersonsListHere.Where(a => a.UseForPublicTalksAway == true).ToList();
+			List<Person> ABSpeakersList = congregationData.PersonsListHere.Where(a => a.UseForPublicTalksAway == true).ToList();
 
 			//if selected speaker's congregation isn't current congregation,
 			//remove speakers that are in away speakers
-			if (SelectedPublicSpeakerCongregation != null && SelectedPublicSpeakerCongregation.ID != bhde.Congregation.ID)
+			if (SelectedPublicSpeakerCongregation != null && SelectedPublicSpeakerCongregation.ID != congregationData.Congregation.ID)
 			{
 				// For another congregation, keeps only public speakers who are also away speakers,
 				// ordered by name; comparison is by reference, so only the same Person instances
 				// match.
-				ABSpeakersList = bhde.PublicSpeakersList.Where(a => ABSpeakersList.Any(mp => mp == a)).OrderBy(speaker => speaker.FullName).ToList();
+				ABSpeakersList = congregationData.PublicSpeakersList.Where(a => ABSpeakersList.Any(mp => mp == a)).OrderBy(speaker => speaker.FullName).ToList();
 			}
 			else
 			{
 				// No other congregation is selected, so a public speaker congregation is built for
 				// the current one; its Name is needed for the default file name below.
-				SelectedPublicSpeakerCongregation = NWS_Desktop.Helpers.HelperMethods.CreatePublicSpeakerCongregation(bhde);
+				SelectedPublicSpeakerCongregation = NWS_Desktop.Helpers.HelperMethods.CreatePublicSpeakerCongregation(congregationData);
 			}
 
 			//create save dialog box where admin can choose save folder and file name
 			SaveFileDialog fileSaveDialog = new SaveFileDialog
 			{
-				FileName = DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-') + " " + SelectedPublicSpeakerCongregation.Name + " " + bhde.ProgramUI.PublicSpeakers,
+				FileName = DateTime.Now.ToString(congregationData.Settings.ShortDateFormat).Replace('/', '-') + " " + SelectedPublicSpeakerCongregation.Name + " " + congregationData.ProgramUI.PublicSpeakers,
 				DefaultExt = "." + NdtFileExtropt,  // Default file extension
-				Filter = bhde.ProgramUI.NWSProgramDataFiles + " (" + bhde.ProgramUI.NWSProgramDataFilesSaveNdt + ")|" + EscapeOpenFileDialogFilter(bhde.ProgramUI.NWSProgramDataFilesSaveNdt) + "|" + bhde.ProgramUI.AllFiles + " (*.*)|*.*",
+				Filter = congregationData.ProgramUI.NWSProgramDataFiles + " (" + congregationData.ProgramUI.NWSProgramDataFilesSaveNdt + ")|" + EscapeOpenFileDialogFilter(congregationData.ProgramUI.NWSProgramDataFilesSaveNdt) + "|" + congregationData.ProgramUI.AllFiles + " (*.*)|*.*",
 			};
 
 			// Show save file dialog box
@@ -117,8 +117,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 					{
 						// Open export data file log window
 						new Views.ExportLogWindow(this.ImportLog,
-							bhde.ProgramUI.ExportActivityLog,
-							bhde.ProgramUI.CSVSpeakersTranslatorsReportDataWatchInExplorerLAFIFFolder
+							congregationData.ProgramUI.ExportActivityLog,
+							congregationData.ProgramUI.CSVSpeakersTranslatorsReportDataWatchInExplorerLAFIFFolder
 							)
 						{
 							// Set the data-context to current class, so bindings in Views.ExportLogWindow.xaml still work
@@ -130,7 +130,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				else
 				{
 					//open from file prompt.  Default to open
-					bool? OpenNow = new PublicSpeakerSharing.MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
+					bool? OpenNow = new PublicSpeakerSharing.MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty)
 					{
 						// Set the data-context to current class, so bindings in the dialog still work
 						Owner = Application.Current.MainWindow,
@@ -154,9 +154,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						{
 							Application.Current.Dispatcher.Invoke(() =>
 							{
-								new Views.ExportLogWindow(bhde.ProgramUI.UnableToOpenProgramDataFile + fileSaveDialog.FileName + ". "
-									, bhde.ProgramUI.ExportActivityLog,
-									bhde.ProgramUI.CSVSpeakersTranslatorsReportDataWatchInExplorerLAFIFFolder
+								new Views.ExportLogWindow(congregationData.ProgramUI.UnableToOpenProgramDataFile + fileSaveDialog.FileName + ". "
+									, congregationData.ProgramUI.ExportActivityLog,
+									congregationData.ProgramUI.CSVSpeakersTranslatorsReportDataWatchInExplorerLAFIFFolder
 									)
 								{
 									// Set the data-context to current class, so bindings in Views.ExportLogWindow.xaml still work
@@ -179,7 +179,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 		{
 			// Falls back to the current congregation's name when no public speaker congregation is
 			// selected; used only in the default file name.
-			string congregationName = bhde.Congregation.Name;
+			string congregationName = congregationData.Congregation.Name;
 			if (SelectedPublicSpeakerCongregation != null)
 			{
 				congregationName = SelectedPublicSpeakerCongregation.Name;
@@ -189,7 +189,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 			SaveFileDialog fileSaveDialog = new SaveFileDialog
 			{
 				InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop),
-				FileName = DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-') + " " + congregationName + StringResolver.GetString(-280655839),
+				FileName = DateTime.Now.ToString(congregationData.Settings.ShortDateFormat).Replace('/', '-') + " " + congregationName + StringResolver.GetString(-280655839),
 				DefaultExt = StringResolver.GetString(-280759151),
 				Filter = StringResolver.GetString(-280654263)
 			};
@@ -212,8 +212,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 					Application.Current.Dispatcher.Invoke(() =>
 					{
 						new Views.ExportLogWindow(exportLog,
-							bhde.ProgramUI.ExportActivityLog,
-							bhde.ProgramUI.CSVSpeakersTranslatorsReportDataWatchInExplorerLAFIFFolder
+							congregationData.ProgramUI.ExportActivityLog,
+							congregationData.ProgramUI.CSVSpeakersTranslatorsReportDataWatchInExplorerLAFIFFolder
 							)
 						{
 							// Set the data-context to current class, so bindings in Views.ExportLogWindow.xaml still work
@@ -225,7 +225,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				else
 				{
 					//open folder prompt
-					bool? OpenNow = new PublicSpeakerSharing.MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
+					bool? OpenNow = new PublicSpeakerSharing.MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty)
 					{
 						// Set the data-context to current class, so bindings in the dialog still work
 						Owner = Application.Current.MainWindow,
@@ -248,9 +248,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						{
 							Application.Current.Dispatcher.Invoke(() =>
 							{
-								new Views.ExportLogWindow(bhde.ProgramUI.UnableToOpenProgramDataFile + fileSaveDialog.FileName + ". "
-									, bhde.ProgramUI.ExportActivityLog,
-									bhde.ProgramUI.CSVSpeakersTranslatorsReportDataWatchInExplorerLAFIFFolder
+								new Views.ExportLogWindow(congregationData.ProgramUI.UnableToOpenProgramDataFile + fileSaveDialog.FileName + ". "
+									, congregationData.ProgramUI.ExportActivityLog,
+									congregationData.ProgramUI.CSVSpeakersTranslatorsReportDataWatchInExplorerLAFIFFolder
 									)
 								{
 									// Set the data-context to current class, so bindings in Views.ExportLogWindow.xaml still work
@@ -271,7 +271,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             try
 			{
 				//ask if admin is sure to import
-				bool? sure = new PublicSpeakerSharing.MessageDialog4(bhde.ProgramUI.AreYouSure, bhde.ProgramUI.ImportTerritoriesFromCSVMessage, string.Empty)
+				bool? sure = new PublicSpeakerSharing.MessageDialog4(congregationData.ProgramUI.AreYouSure, congregationData.ProgramUI.ImportTerritoriesFromCSVMessage, string.Empty)
 				{
 					// Set the data-context to current class, so bindings in the dialog still work
 					Owner = Application.Current.MainWindow,
@@ -284,14 +284,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						// Create OpenFileDialog
 						OpenFileDialog open_dlg = new OpenFileDialog
 						{
-							Filter = bhde.ProgramUI.CommaSeparatedValues + " (*.csv)|*.csv"
+							Filter = congregationData.ProgramUI.CommaSeparatedValues + " (*.csv)|*.csv"
 						};
 
 						//only continue if the admin selects a file
 						bool? PickedAFile = open_dlg.ShowDialog();
 						if (PickedAFile == true)
 						{
-							var mainVM = bhde;
+							var mainVM = congregationData;
 
 							this.ProcessingImportExport = true;
 							// The view model is captured in a local before the worker thread
@@ -302,8 +302,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 							RaisePropertyChanged(nameof(ImportLog));
 
 							// Save/Open Log, showing desired title
-							NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bhde, this.ImportLog,
-								bhde.ProgramUI.Territories + " " + bhde.ProgramUI.FromCSVFile
+							NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(congregationData, this.ImportLog,
+								congregationData.ProgramUI.Territories + " " + congregationData.ProgramUI.FromCSVFile
 								);
 
 							//import done
@@ -311,7 +311,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 							{
 								// Shown after the log so the admin is told to refresh the master
 								// map once the territories are imported.
-								new PublicSpeakerSharing.MessageDialog2(bhde.ProgramUI.RefreshMasterMapMessage)
+								new PublicSpeakerSharing.MessageDialog2(congregationData.ProgramUI.RefreshMasterMapMessage)
 								{
 									// Set the data-context to current class, so bindings in the dialog still work
 									Owner = Application.Current.MainWindow,
@@ -330,7 +330,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 							// The whole exception text, including stack trace, is shown so import
 							// failures can be diagnosed; ProcessingImportExport stays true if the
 							// failure happens during the import task.
-							new PublicSpeakerSharing.TwoLineMessageWindow(bhde.ProgramUI.Error, ex.ToString())
+							new PublicSpeakerSharing.TwoLineMessageWindow(congregationData.ProgramUI.Error, ex.ToString())
 							{
 								// Set the data-context to current class, so bindings in the dialog still work
 								Owner = Application.Current.MainWindow,
@@ -353,8 +353,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 			{
 				// This import overwrites the existing congregation, so an explicit confirmation is
 				// required first.
-				bool? sure = new PublicSpeakerSharing.MessageDialog5(bhde.ProgramUI.ImportingCongregationOverwriteExisting,
-					bhde.ProgramUI.AreYouSure
+				bool? sure = new PublicSpeakerSharing.MessageDialog5(congregationData.ProgramUI.ImportingCongregationOverwriteExisting,
+					congregationData.ProgramUI.AreYouSure
 					)
 				{
 					// Set the data-context to current class, so bindings in the dialog still work
@@ -374,7 +374,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						this.ProcessingImportExport = true;
 
 						//create a congregation id if there is none yet
-						string CongregationID = bhde.Congregation.ID;
+						string CongregationID = congregationData.Congregation.ID;
 						// An ID is generated before anything is deleted; if generation fails the
 						// method returns with existing data untouched.
 						if (string.IsNullOrWhiteSpace(CongregationID))
@@ -382,7 +382,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 							try
 							{
 								// The second argument is passed as false to the ID generator.
-								CongregationID = await NWS_Desktop.Helpers.HelperMethods.GenerateUniqueCongregationID(bhde, false);
+								CongregationID = await NWS_Desktop.Helpers.HelperMethods.GenerateUniqueCongregationID(congregationData, false);
 							}
 							catch (Exception idEx)
 							{
@@ -390,7 +390,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 								// exits before reaching the normal reset below.
 								this.ProcessingImportExport = false;
 								this.ImportLog = idEx.ToString();
-								new PublicSpeakerSharing.MessageWindow2(bhde.ProgramUI.Error, this.ImportLog)
+								new PublicSpeakerSharing.MessageWindow2(congregationData.ProgramUI.Error, this.ImportLog)
 								{
 									Owner = Application.Current.MainWindow,
 									DataContext = this
@@ -402,18 +402,18 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						}
 
 						//backup current congregation first
-						await bhde.BackupCurrentData(false);
+						await congregationData.BackupCurrentData(false);
 
 						//delete all congregation data
 						await Task.Run(ClearAllTables);
 
 						//assign congregation id
-						bhde.Congregation.ID = CongregationID;
+						congregationData.Congregation.ID = CongregationID;
 						// Marks the congregation as imported from Deckhand with the time of
 						// import; set before SaveCongregationFile so these values go into the
 						// saved file.
-						bhde.Congregation.ImportedFromDeckhand = true;
-						bhde.Congregation.ImportedDate = DateTime.Now;
+						congregationData.Congregation.ImportedFromDeckhand = true;
+						congregationData.Congregation.ImportedDate = DateTime.Now;
 
 						//give admin unlocked access after import
 						UserAccess LoginUser = new UserAccess();
@@ -423,10 +423,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						LoginUser.UnlockAll();
 
 						//save congregation file
-						bhde.SaveCongregationFile(LoginUser);
+						congregationData.SaveCongregationFile(LoginUser);
 
 						//import files
-						this.ImportLog = await Task.Run(() => PersonImporter.BuildImportReport(bhde, this.SelectedDeckhandPersonsDataFileName, this.SelectedDeckhandReportsDataFileName, DataImportMode.Default, this.SelectedDateFormat));
+						this.ImportLog = await Task.Run(() => PersonImporter.BuildImportReport(congregationData, this.SelectedDeckhandPersonsDataFileName, this.SelectedDeckhandReportsDataFileName, DataImportMode.Default, this.SelectedDateFormat));
 
 						this.ProcessingImportExport = false;
 
@@ -435,7 +435,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						RaisePropertyChanged("LastCheckDateString"); // Update bottom strip
 
 						//save log
-						NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bhde, this.ImportLog, bhde.ProgramUI.OpeningTheProgramUsingAnExistingDataFile);
+						NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(congregationData, this.ImportLog, congregationData.ProgramUI.OpeningTheProgramUsingAnExistingDataFile);
 					}
 				}
 			} finally
@@ -473,13 +473,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						this.ProcessingImportExport = true;
 						// The whole zip is processed in one call on a worker thread; its returned
 						// text becomes the import log.
-						ImportLog = await Task.Run(() => PersonPhotoImportHelper.OpenImportPersonPhotosZipFileAllAtOnce(open_dlg.FileName, bhde));
+						ImportLog = await Task.Run(() => PersonPhotoImportHelper.OpenImportPersonPhotosZipFileAllAtOnce(open_dlg.FileName, congregationData));
 						this.ProcessingImportExport = false;
 
 						// Save/Open Log, showing desired title
-						NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bhde, this.ImportLog,
-							bhde.ProgramUI.ImportingPersonPhotos
-							+ " " + bhde.ProgramUI.FromJPGZippedFile
+						NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(congregationData, this.ImportLog,
+							congregationData.ProgramUI.ImportingPersonPhotos
+							+ " " + congregationData.ProgramUI.FromJPGZippedFile
 							);
 					}
 				}

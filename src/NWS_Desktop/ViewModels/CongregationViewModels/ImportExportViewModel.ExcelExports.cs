@@ -25,11 +25,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // When reports are requested but the user has no access to publisher records, the
             // whole export stops here, including the person list, and only the access dialog is
             // shown.
-            if (PersonsIncludePublisherReports && bhde.UserAccess.PersonPublisherRecordsAccess == Enums.ViewAccessTypes.None)
+            if (PersonsIncludePublisherReports && congregationData.UserAccess.PersonPublisherRecordsAccess == Enums.ViewAccessTypes.None)
             {
                 Application.Current.Dispatcher.Invoke((Action)(() =>
                 {
-                    var personsPublisherRecordsAccessMessageBox = new MessageDialog(bhde.ProgramUI.PersonsPublisherRecordsAccess, bhde.ProgramUI.RequestAccess)
+                    var personsPublisherRecordsAccessMessageBox = new MessageDialog(congregationData.ProgramUI.PersonsPublisherRecordsAccess, congregationData.ProgramUI.RequestAccess)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this,
@@ -41,8 +41,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
 
             // Copy the full list so the family-head filter below builds a new list and never
-            // changes bhde.PersonsList.
-            var personsExportList = bhde.PersonsList.ToList();
+            // changes congregationData.PersonsList.
+            var personsExportList = congregationData.PersonsList.ToList();
 
             // A null or empty argument means "export everyone". Only a non-empty list narrows the
             // export.
@@ -60,7 +60,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // "(0)" in the localized message is replaced with the final count. For example, 42
             // family heads gives "... 42 ..." in the confirmation.
-            var importMessageBox = new MessageDialog5(bhde.ProgramUI.ExportPersonsMessage.Replace("(0)", personsExportList.Count.ToString()), bhde.ProgramUI.AreYouSure)
+            var importMessageBox = new MessageDialog5(congregationData.ProgramUI.ExportPersonsMessage.Replace("(0)", personsExportList.Count.ToString()), congregationData.ProgramUI.AreYouSure)
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this,
@@ -70,7 +70,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 var saveFileDialog = new SaveFileDialog()
                 {
-                    FileName = bhde.Congregation.Name + " " + bhde.ProgramUI.Persons + " " + personsExportList.Count.ToString() + " ",
+                    FileName = congregationData.Congregation.Name + " " + congregationData.ProgramUI.Persons + " " + personsExportList.Count.ToString() + " ",
                     DefaultExt = Settings.ExcelXLSXDefaultExtension,
                     Filter = Settings.ExcelXLSXFileFilter
                 };
@@ -84,7 +84,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // first one. An exception thrown inside the try skips the reset below.
                         ProcessingImportExport = true;
 
-                        ImportLog = await Task.Run(() => HelperMethods.ExportPersonsXLSX(bhde, personsExportList, saveFileDialog, bhde.ProgramUI.Persons));
+                        ImportLog = await Task.Run(() => HelperMethods.ExportPersonsXLSX(congregationData, personsExportList, saveFileDialog, congregationData.ProgramUI.Persons));
 
                         if (PersonsIncludePublisherReports)
                         {
@@ -94,14 +94,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             // path in that folder.
                             var personIds = personsExportList.Select(w => w.ID).ToList();
                             var directoryName = Path.GetDirectoryName(saveFileDialog.FileName);
-                            var filePath = directoryName + Settings.BackSlash + bhde.Congregation.Name + " " + bhde.ProgramUI.PublisherReports + Settings.ExcelXLSXDefaultExtension;
-                            var reportsList = bhde.PublisherReportsList.Where(w => personIds.Contains(w.PersonID)).ToList();
+                            var filePath = directoryName + Settings.BackSlash + congregationData.Congregation.Name + " " + congregationData.ProgramUI.PublisherReports + Settings.ExcelXLSXDefaultExtension;
+                            var reportsList = congregationData.PublisherReportsList.Where(w => personIds.Contains(w.PersonID)).ToList();
 
                             // Take a copy of the person export log before the await so the reports
                             // export adds its messages to it instead of replacing it.
                             var currentUserImportLog = ImportLog;
 
-                            var result2 = await Task.Run(() => HelperMethods.ExportPersonReportsXLSX(bhde, reportsList, filePath));
+                            var result2 = await Task.Run(() => HelperMethods.ExportPersonReportsXLSX(congregationData, reportsList, filePath));
                             
                             // A non-empty combined log later counts as "completed with errors", so
                             // messages from either file land in the same report.
@@ -111,17 +111,17 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         if (PersonsIncludeEmergencyContacts)
                         {
                             var directoryName = Path.GetDirectoryName(saveFileDialog.FileName);
-                            var filePath = directoryName + Settings.BackSlash + bhde.Congregation.Name + " " + bhde.ProgramUI.EmergencyContacts + Settings.ExcelXLSXDefaultExtension;
+                            var filePath = directoryName + Settings.BackSlash + congregationData.Congregation.Name + " " + congregationData.ProgramUI.EmergencyContacts + Settings.ExcelXLSXDefaultExtension;
                             // Only contacts whose PersonId belongs to someone in the exported list
                             // are kept. This honours both the explicit person list and the
                             // family-head filter.
-                            var emergencyContactsList = bhde.EmergencyContactsList.Where(w => personsExportList.Any(p => p.ID == w.PersonID)).ToList();
+                            var emergencyContactsList = congregationData.EmergencyContactsList.Where(w => personsExportList.Any(p => p.ID == w.PersonID)).ToList();
 
                             // The same rule as for reports applies: keep the earlier log text and
                             // append this export's messages to it.
                             var currentUserImportLog = ImportLog;
 
-                            var result2 = await Task.Run(() => HelperMethods.ExportEmergencyContactsXLSX(bhde, emergencyContactsList, filePath));
+                            var result2 = await Task.Run(() => HelperMethods.ExportEmergencyContactsXLSX(congregationData, emergencyContactsList, filePath));
 
                             ImportLog = currentUserImportLog + result2;
                         }
@@ -136,7 +136,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         {
                             Application.Current.Dispatcher.Invoke((Action)(() =>
                             {
-                                var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.ExportCompletedWithErrors, bhde.ProgramUI.ShowLog)
+                                var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(congregationData.ProgramUI.ExportCompletedWithErrors, congregationData.ProgramUI.ShowLog)
                                 {
                                     Owner = Application.Current.MainWindow,
                                     DataContext = this,
@@ -146,7 +146,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         }
                         else
                         {
-                            var importMessageBox2 = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
+                            var importMessageBox2 = new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty)
                             {
                                 Owner = Application.Current.MainWindow,
                                 DataContext = this,
@@ -173,7 +173,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                                 {
                                     Application.Current.Dispatcher.Invoke((Action)(() =>
                                     {
-                                        var cantOpenFileModalWindow = new MessageDialog3(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+                                        var cantOpenFileModalWindow = new MessageDialog3(congregationData.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
                                         {
                                             Owner = Application.Current.MainWindow,
                                             DataContext = this,
@@ -188,7 +188,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         Application.Current.Dispatcher.Invoke((Action)(() =>
                         {
-                            var exportModalWindow = new TwoLineMessageWindow(bhde.ProgramUI.Error, ex.ToString())
+                            var exportModalWindow = new TwoLineMessageWindow(congregationData.ProgramUI.Error, ex.ToString())
                             {
                                 Owner = Application.Current.MainWindow,
                                 DataContext = this,
@@ -217,13 +217,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // Choosing a file in the dialog is required. Cancelling leaves ImportLog and the
                 // busy flag untouched.
-                ImportLog = await Task.Run(() => CongregationImporter.ImportCongregationJson(bhde, openFileDialog.FileName));
+                ImportLog = await Task.Run(() => CongregationImporter.ImportCongregationJson(congregationData, openFileDialog.FileName));
 
                 ProcessingImportExport = false;
 
                 // The log is saved and opened for every import that ran, whether or not it
                 // contains messages. Its name is built from the maintenance and categories labels.
-                HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.CategoriesAndTasks);
+                HelperMethods.SaveOpenImportLog(congregationData, ImportLog, congregationData.ProgramUI.Maintenance + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.CategoriesAndTasks);
             }
         }
 
@@ -231,7 +231,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             var saveFileDialog = new SaveFileDialog()
             {
-                FileName = bhde.Congregation.Name + " " + bhde.CongregationLanguageUI.TerritoryAddresses,
+                FileName = congregationData.Congregation.Name + " " + congregationData.CongregationLanguageUI.TerritoryAddresses,
                 DefaultExt = Settings.ExcelXLSXDefaultExtension,
                 Filter = Settings.ExcelXLSXFileFilter
             };
@@ -247,7 +247,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // A non-empty returned log decides between the error dialog and the success dialog
                 // below.
-                ImportLog = await Task.Run(() => HelperMethods.ExportAddressesXLSX(bhde, saveFileDialog, bhde.CongregationLanguageUI.TerritoryAddresses, addressLanguageID));
+                ImportLog = await Task.Run(() => HelperMethods.ExportAddressesXLSX(congregationData, saveFileDialog, congregationData.CongregationLanguageUI.TerritoryAddresses, addressLanguageID));
 
                 ProcessingImportExport = false;
 
@@ -255,7 +255,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke((Action)(() =>
                     {
-                        var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.ExportCompletedWithErrors, bhde.ProgramUI.ShowLog)
+                        var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(congregationData.ProgramUI.ExportCompletedWithErrors, congregationData.ProgramUI.ShowLog)
                         {
                             Owner = Application.Current.MainWindow,
                             DataContext = this,
@@ -265,7 +265,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 else
                 {
-                    var importMessageBox = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
+                    var importMessageBox = new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this,
@@ -286,7 +286,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         {
                             Application.Current.Dispatcher.Invoke((Action)(() =>
                             {
-                                var cantOpenFileModalWindow = new MessageDialog3(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+                                var cantOpenFileModalWindow = new MessageDialog3(congregationData.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
                                 {
                                     Owner = Application.Current.MainWindow,
                                     DataContext = this,
@@ -303,7 +303,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             var saveFileDialog = new SaveFileDialog()
             {
-                FileName = bhde.Congregation.Name + " " + bhde.CongregationLanguageUI.Territories,
+                FileName = congregationData.Congregation.Name + " " + congregationData.CongregationLanguageUI.Territories,
                 DefaultExt = Settings.ExcelXLSXDefaultExtension,
                 Filter = Settings.ExcelXLSXFileFilter
             };
@@ -313,7 +313,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 ProcessingImportExport = true;
 
-                ImportLog = await Task.Run(() => HelperMethods.ExportTerritoriesXLSX(bhde, saveFileDialog));
+                ImportLog = await Task.Run(() => HelperMethods.ExportTerritoriesXLSX(congregationData, saveFileDialog));
 
                 ProcessingImportExport = false;
 
@@ -321,7 +321,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke((Action)(() =>
                     {
-                        var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.ExportCompletedWithErrors, bhde.ProgramUI.ShowLog)
+                        var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(congregationData.ProgramUI.ExportCompletedWithErrors, congregationData.ProgramUI.ShowLog)
                         {
                             Owner = Application.Current.MainWindow,
                             DataContext = this,
@@ -331,7 +331,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 else
                 {
-                    var importMessageBox = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
+                    var importMessageBox = new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this,
@@ -350,7 +350,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         {
                             Application.Current.Dispatcher.Invoke((Action)(() =>
                             {
-                                var cantOpenFileModalWindow = new MessageDialog3(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+                                var cantOpenFileModalWindow = new MessageDialog3(congregationData.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
                                 {
                                     Owner = Application.Current.MainWindow,
                                     DataContext = this,
@@ -367,7 +367,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             var saveFileDialog = new SaveFileDialog()
             {
-                FileName = DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-') + Settings.SPACECHAR + bhde.Congregation.Name + Settings.SPACECHAR + bhde.ProgramUI.NeighborCongregations,
+                FileName = DateTime.Now.ToString(congregationData.Settings.ShortDateFormat).Replace('/', '-') + Settings.SPACECHAR + congregationData.Congregation.Name + Settings.SPACECHAR + congregationData.ProgramUI.NeighborCongregations,
                 DefaultExt = Settings.ExcelXLSXDefaultExtension,
                 Filter = Settings.ExcelXLSXFileFilter
             };
@@ -378,7 +378,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 ProcessingImportExport = true;
 
-                ImportLog = await Task.Run(() => HelperMethods.ExportNeighborCongregationsXLSX(bhde, saveFileDialog));
+                ImportLog = await Task.Run(() => HelperMethods.ExportNeighborCongregationsXLSX(congregationData, saveFileDialog));
 
                 ProcessingImportExport = false;
 
@@ -386,7 +386,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke((Action)(() =>
                     {
-                        var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(bhde.ProgramUI.ExportCompletedWithErrors, bhde.ProgramUI.ShowLog)
+                        var importCompletedWIthErrorsMessageBox = new TwoLineMessageWindow(congregationData.ProgramUI.ExportCompletedWithErrors, congregationData.ProgramUI.ShowLog)
                         {
                             Owner = Application.Current.MainWindow,
                             DataContext = this,
@@ -396,7 +396,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 else
                 {
-                    var importMessageBox = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
+                    var importMessageBox = new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty)
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this,
@@ -415,7 +415,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         {
                             Application.Current.Dispatcher.Invoke((Action)(() =>
                             {
-                                var cantOpenFileModalWindow = new MessageDialog3(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+                                var cantOpenFileModalWindow = new MessageDialog3(congregationData.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
                                 {
                                     Owner = Application.Current.MainWindow,
                                     DataContext = this,
@@ -443,11 +443,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // The chosen spreadsheet is passed to HelperMethods.ExportStudents. Its log is
                 // saved under the maintenance and assignments labels.
-                ImportLog = await Task.Run(() => HelperMethods.ExportStudents(bhde, openFileDialog));
+                ImportLog = await Task.Run(() => HelperMethods.ExportStudents(congregationData, openFileDialog));
 
                 ProcessingImportExport = false;
 
-                HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Assignments);
+                HelperMethods.SaveOpenImportLog(congregationData, ImportLog, congregationData.ProgramUI.Maintenance + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.Assignments);
             }
         }
 
@@ -467,13 +467,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 ProcessingImportExport = true;
 
-                ImportLog = await Task.Run(() => HelperMethods.ImportStudentsPhotos(bhde, openFileDialog));
+                ImportLog = await Task.Run(() => HelperMethods.ImportStudentsPhotos(congregationData, openFileDialog));
 
                 ProcessingImportExport = false;
 
                 // This log is saved under the reports label, unlike the other imports, which use
                 // maintenance labels.
-                HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Reports);
+                HelperMethods.SaveOpenImportLog(congregationData, ImportLog, congregationData.ProgramUI.Reports);
             }
         }
     }

@@ -20,7 +20,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// Import and export are shown to a user who may edit the congregation's administration,
         /// so an import that unlocks all access shows them.
         /// </summary>
-        public Visibility ImportExportVisibility => bhde.UserAccess?.CongregationAdministration == ViewAccessTypes.Edit ? Visibility.Visible : Visibility.Collapsed;
+        public Visibility ImportExportVisibility => congregationData.UserAccess?.CongregationAdministration == ViewAccessTypes.Edit ? Visibility.Visible : Visibility.Collapsed;
 
         /// <summary>
         /// The territory screen's exports of the territory chosen there (its command parameter): the
@@ -31,7 +31,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         public ICommand ExportAddresses => new RelayCommand<Territory>(ExportTerritoryAddresses, CanExportTerritory);
 
-        private bool CanExportTerritory(Territory territory) => territory != null && bhde.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && bhde.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+        private bool CanExportTerritory(Territory territory) => territory != null && congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && congregationData.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
 
         private void ExportForCircuitOverseerCircuitAssistantCommandAction() => RunExportWithFlag(false);
 
@@ -47,13 +47,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// The congregation file for the Kingdom Hall committee is the persons transfer file of every
         /// person, with the reports and emergency contacts the options include.
         /// </summary>
-        private string ExportCongregationToNWSConCommand(string filePath) => WriteNWSchedulerFile(filePath, bhde.PersonsList.ToList());
+        private string ExportCongregationToNWSConCommand(string filePath) => WriteNWSchedulerFile(filePath, congregationData.PersonsList.ToList());
 
         /// <summary>
         /// The persons an export of the persons chooser writes: those picked, or with none picked
         /// the persons the screen lists.
         /// </summary>
-        private List<Person> PickedOrListedPersons(List<Person> picked) => picked?.Count > 0 ? picked : bhde.PersonsList;
+        private List<Person> PickedOrListedPersons(List<Person> picked) => picked?.Count > 0 ? picked : congregationData.PersonsList;
 
         /// <summary>
         /// Gives every person a publisher report for each month of the record-keeping range that
@@ -63,11 +63,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             foreach (var xPerson in persons.ToList())
             {
-                bhde.AddMissingPublisherReportMonths(xPerson);
+                congregationData.AddMissingPublisherReportMonths(xPerson);
             }
         }
 
-        private string ExportPersonsMiscToCsvReturnDataGender(Gender gender) => ExportPersonsMiscToCsvReturnDataOnlyTrueValue(gender == Gender.Male, bhde.ProgramUI.Miscellaneous_Male);
+        private string ExportPersonsMiscToCsvReturnDataGender(Gender gender) => ExportPersonsMiscToCsvReturnDataOnlyTrueValue(gender == Gender.Male, congregationData.ProgramUI.Miscellaneous_Male);
 
         private static string ExportPersonsMiscToCsvReturnDataOnlyTrueValue(bool value, string caption) => value ? caption : string.Empty;
 
@@ -96,7 +96,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private string ExportCSVForZoomDecksSpeakers(string fileName, PublicSpeakerCongregation congregation)
         {
-            var xSpeakers = congregation.ID == bhde.Congregation.ID ? bhde.PersonsListHere.Where(a => a.UseForPublicTalksAway) : bhde.PublicSpeakersList.Where(a => a.CongregationID == congregation.ID);
+            var xSpeakers = congregation.ID == congregationData.Congregation.ID ? congregationData.PersonsListHere.Where(a => a.UseForPublicTalksAway) : congregationData.PublicSpeakersList.Where(a => a.CongregationID == congregation.ID);
             return WritePublicSpeakersCsv(fileName, xSpeakers.OrderBy(a => a.LastName).ToList(), congregation);
         }
     }

@@ -26,7 +26,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// <summary>
         /// Reads the program's person transfer and public speaker packages.
         /// </summary>
-        private DataFileLoader congregationImporter => bhde.DataService;
+        private DataFileLoader congregationImporter => congregationData.DataService;
 
         /// <summary>
         /// True when the KHS file is the own congregation's (the data types to import are chosen);
@@ -69,7 +69,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private async void ImportPersonsFromFileAsync(string fileName)
         {
-            await RunImportAsync(() => DataImporterKHS.ImportKHSDataFromAnotherCongregation(bhde, fileName), nameof(ImportPersonsFromFileAsync));
+            await RunImportAsync(() => DataImporterKHS.ImportKHSDataFromAnotherCongregation(congregationData, fileName), nameof(ImportPersonsFromFileAsync));
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             string folder = PickFolder();
             if (folder != null)
-                await RunImportAsync(() => DataImporterTSWin.ImportFromTSWin(bhde, folder), nameof(RunTsWinImportAsync));
+                await RunImportAsync(() => DataImporterTSWin.ImportFromTSWin(congregationData, folder), nameof(RunTsWinImportAsync));
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             string folder = PickFolder();
             if (folder != null)
-                await RunImportAsync(() => DataImporterCLMExplorer.ImportFromCLMExplorer(bhde, folder, DataImportMode.Persons, bhde.Settings.ShortDateFormat), nameof(RunClmExplorerImportAsync));
+                await RunImportAsync(() => DataImporterCLMExplorer.ImportFromCLMExplorer(congregationData, folder, DataImportMode.Persons, congregationData.Settings.ShortDateFormat), nameof(RunClmExplorerImportAsync));
         }
 
         /// <summary>
@@ -99,11 +99,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             OpenFileDialog openFileDialog = new OpenFileDialog
             {
-                Title = bhde.ProgramUI.ImportCSVSelectFile,
-                Filter = $"{bhde.ProgramUI.ImportCSVExportToCSVSelectFileCSVFilter} (*.csv)|*.csv"
+                Title = congregationData.ProgramUI.ImportCSVSelectFile,
+                Filter = $"{congregationData.ProgramUI.ImportCSVExportToCSVSelectFileCSVFilter} (*.csv)|*.csv"
             };
             if (openFileDialog.ShowDialog() == true)
-                await RunImportAsync(() => PersonImporter.BuildImportReport(bhde, string.Empty, openFileDialog.FileName, DataImportMode.Individual_File, bhde.Settings.ShortDateFormat), nameof(RunDeckhandReportImportAsync));
+                await RunImportAsync(() => PersonImporter.BuildImportReport(congregationData, string.Empty, openFileDialog.FileName, DataImportMode.Individual_File, congregationData.Settings.ShortDateFormat), nameof(RunDeckhandReportImportAsync));
         }
 
         /// <summary>
@@ -119,26 +119,26 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// <summary>
         /// True when the report's person belongs to the selected field service group.
         /// </summary>
-        private bool MatchesReportPerson(PublisherReport report) => bhde.PersonsList.Any(p => p.ID == report.PersonID && p.FieldServiceGroupID == SelectedFieldServiceGroup.ID);
+        private bool MatchesReportPerson(PublisherReport report) => congregationData.PersonsList.Any(p => p.ID == report.PersonID && p.FieldServiceGroupID == SelectedFieldServiceGroup.ID);
 
         /// <summary>
         /// Tells the screens that the restored congregation's data stands in place of the old.
         /// </summary>
-        private void NotificationIDsCompiler() => bhde.NotifyCongregationMutatedAsync(MutationKind.CongregationMetadataRefreshed, bhde.Congregation.ID);
+        private void NotificationIDsCompiler() => congregationData.NotifyCongregationMutatedAsync(MutationKind.CongregationMetadataRefreshed, congregationData.Congregation.ID);
 
         private void ShowBackupMissingCongregationFileMessage()
         {
-            new TwoLineMessageWindow(bhde.ProgramUI.Error, bhde.ProgramUI.NoDataToRestore) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+            new TwoLineMessageWindow(congregationData.ProgramUI.Error, congregationData.ProgramUI.NoDataToRestore) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
         }
 
         private void ShowCannotOpenFile(string fileName)
         {
-            new MessageWindow(bhde.ProgramUI.ComputerCannotOpenFile, fileName, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+            new MessageWindow(congregationData.ProgramUI.ComputerCannotOpenFile, fileName, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
         }
 
         private void ShowErrorMessage(string message)
         {
-            new TwoLineMessageWindow(bhde.ProgramUI.Error, message) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+            new TwoLineMessageWindow(congregationData.ProgramUI.Error, message) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
         }
 
         private void ShowInformation(string text)
@@ -171,7 +171,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 ImportLog = ex.ToString();
             }
             ProcessingImportExport = false;
-            HelperMethods.SaveOpenImportLog(bhde, ImportLog, logName);
+            HelperMethods.SaveOpenImportLog(congregationData, ImportLog, logName);
         }
     }
 }

@@ -40,7 +40,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // file name below uses the count.
             if (khsExport.Persons == null || khsExport.Persons.Count == 0)
             {
-                new SingleMessageWindow(bhde.ProgramUI.NoPersonsSelected) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                new SingleMessageWindow(congregationData.ProgramUI.NoPersonsSelected) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 return;
             }
 
@@ -48,9 +48,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop),
                 FileName = string.Concat(
-                    DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-'),
+                    DateTime.Now.ToString(congregationData.Settings.ShortDateFormat).Replace('/', '-'),
                     StringResolver.GetString(-280913476),
-                    bhde.Congregation.Name,
+                    congregationData.Congregation.Name,
                     StringResolver.GetString(-280913476),
                     khsExport.Persons.Count.ToString(),
                     StringResolver.GetString(-280655686)),
@@ -74,7 +74,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     System.Windows.Application.Current.Dispatcher.Invoke(new Action(errorLog.ShowErrorMessage));
                 else
                 {
-                    if (new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
+                    if (new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
                     {
                         var processStarter = new Process();
                         // This opens the folder that contains the saved file, not the file itself.
@@ -103,12 +103,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             var archive = new CircuitArchiveClosure { ViewModel = this, IncludeAll = exportWithPin };
             // The default label names the assistant. The PIN branch replaces it with the manager
             // label, and both the failure message and the file name use whichever is set.
-            var label = bhde.CongregationLanguageUI.CircuitAssistant;
+            var label = congregationData.CongregationLanguageUI.CircuitAssistant;
 
             if (archive.IncludeAll)
             {
                 var cancelHandler = new DialogCancelHandler();
-                label = bhde.ProgramUI.CircuitManager;
+                label = congregationData.ProgramUI.CircuitManager;
 
                 byte[] key;
                 try
@@ -116,7 +116,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // A missing key becomes an empty string, which decodes to zero bytes and fails
                     // the length check below. Bad base64 and a wrong length both end in the same
                     // export-failed message, and no PIN is generated.
-                    key = Convert.FromBase64String(bhde.Config.ExportKey ?? string.Empty);
+                    key = Convert.FromBase64String(congregationData.Config.ExportKey ?? string.Empty);
                     // HMACSHA256 accepts keys of any length, so this check is what enforces
                     // exactly 32 bytes.
                     if (key.Length != 32)
@@ -124,7 +124,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 catch (FormatException)
                 {
-                    new TwoLineMessageWindow(bhde.ProgramUI.ExportFailed, label) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new TwoLineMessageWindow(congregationData.ProgramUI.ExportFailed, label) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                     return;
                 }
 
@@ -141,7 +141,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     archive.ArchiveLabel = BitConverter.ToString(hmac.ComputeHash(Encoding.ASCII.GetBytes(pin))).Replace(StringResolver.GetString(-280913405), string.Empty).ToLowerInvariant();
                 }
 
-                var ui = bhde.ProgramUI;
+                var ui = congregationData.ProgramUI;
                 cancelHandler.Dialog = new PinMessageWindow(
                     string.Concat(ui.Export, ui.SPACECHAR, ui.CongregationForCircuitOverseer),
                     string.Concat(ui.PIN, StringResolver.GetString(-280921364), ui.SPACECHAR, pin.Insert(4, ui.SPACECHAR)),
@@ -160,15 +160,15 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 // Without a PIN, the configured password is used as the label as it stands. It may
                 // be null.
-                archive.ArchiveLabel = bhde.Config.ExportPassword;
+                archive.ArchiveLabel = congregationData.Config.ExportPassword;
             }
 
             archive.SaveDialog = new Microsoft.Win32.SaveFileDialog
             {
                 FileName = string.Concat(
-                    DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-'),
+                    DateTime.Now.ToString(congregationData.Settings.ShortDateFormat).Replace('/', '-'),
                     StringResolver.GetString(-280913476),
-                    bhde.Congregation.Name,
+                    congregationData.Congregation.Name,
                     StringResolver.GetString(-280916585),
                     label,
                     StringResolver.GetString(-280914433)),
@@ -189,7 +189,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     System.Windows.Application.Current.Dispatcher.Invoke(new Action(archive.ShowErrorLog));
                 else
                 {
-                    if (new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
+                    if (new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
                     {
                         var processStarter = new Process();
                         processStarter.StartInfo.FileName = Path.GetDirectoryName(archive.SaveDialog.FileName);
@@ -229,7 +229,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     System.Windows.Application.Current.Dispatcher.Invoke(new Action(speakerImport.ShowErrorDialog));
                 else
                 {
-                    if (new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
+                    if (new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
                     {
                         var processStarter = new Process();
                         // A folder picker returns the chosen folder, so here the folder itself is
@@ -272,7 +272,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             internal void ShowError()
             {
                 // The full exception text, including the stack trace, is shown to the user.
-                new TwoLineMessageWindow(ViewModel.bhde.ProgramUI.Error, Error.ToString()) { Owner = Application.Current.MainWindow, DataContext = ViewModel }.ShowDialog();
+                new TwoLineMessageWindow(ViewModel.congregationData.ProgramUI.Error, Error.ToString()) { Owner = Application.Current.MainWindow, DataContext = ViewModel }.ShowDialog();
             }
         }
 
@@ -285,7 +285,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 // The items are passed on together with the territory selected at the moment of
                 // the call, not when the builder was created.
-                return TerritoryImporter2.ImportAddressesFromCsv(Items, ViewModel.bhde, ViewModel.SelectedTerritory);
+                return TerritoryImporter2.ImportAddressesFromCsv(Items, ViewModel.congregationData, ViewModel.SelectedTerritory);
             }
         }
 

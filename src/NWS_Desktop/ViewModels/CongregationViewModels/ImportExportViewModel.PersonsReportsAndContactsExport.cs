@@ -36,7 +36,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             catch (IOException)
             {
-                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose;
+                return congregationData.ProgramUI.FileCurrentlyOpenPleaseClose;
             }
             catch (Exception ex)
             {
@@ -270,7 +270,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             catch (IOException)
             {
-                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose;
+                return congregationData.ProgramUI.FileCurrentlyOpenPleaseClose;
             }
             catch (Exception ex)
             {
@@ -287,7 +287,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         new ExportPersonLocationDataDialog() { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                     },
-                    () => bhde.UserAccess.PersonInformationAccess != ViewAccessTypes.None);
+                    () => congregationData.UserAccess.PersonInformationAccess != ViewAccessTypes.None);
             }
         }
 
@@ -317,9 +317,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     // The resource text holds the literal token "ForCongregationName", which is
                     // replaced with the current congregation's name.
-                    string youHaveUsedTCode = bhde.ProgramUI.YouHaveUsedTCode1.Replace("ForCongregationName", fileWriter.CurrentCongregation);
+                    string youHaveUsedTCode = congregationData.ProgramUI.YouHaveUsedTCode1.Replace("ForCongregationName", fileWriter.CurrentCongregation);
 
-                    MessageBox.Show(youHaveUsedTCode, bhde.ProgramUI.ExportPersonsAddresses, MessageBoxButton.OK, MessageBoxImage.Information);
+                    MessageBox.Show(youHaveUsedTCode, congregationData.ProgramUI.ExportPersonsAddresses, MessageBoxButton.OK, MessageBoxImage.Information);
                     return;
                 }
             }
@@ -357,7 +357,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 Mouse.OverrideCursor = null;
                 // The success box is shown even after an error message was displayed above.
-                MessageBox.Show(bhde.ProgramUI.Success, bhde.ProgramUI.PersonAddressesExportedSuccess, MessageBoxButton.OK, MessageBoxImage.None);
+                MessageBox.Show(congregationData.ProgramUI.Success, congregationData.ProgramUI.PersonAddressesExportedSuccess, MessageBoxButton.OK, MessageBoxImage.None);
             }
         }
 
@@ -371,8 +371,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 persons = personsToExport.Select(p => new
                 {
-                    Name = this.PersonsExportFamilyHeadsOnly ? bhde.GetFamilyName(p.FamilyID) : p.DisplayName,
-                    Address = bhde.GetPersonAddress(p),
+                    Name = this.PersonsExportFamilyHeadsOnly ? congregationData.GetFamilyName(p.FamilyID) : p.DisplayName,
+                    Address = congregationData.GetPersonAddress(p),
                 }).ToList();
             }
             else
@@ -393,7 +393,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             catch (IOException)
             {
-                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose;
+                return congregationData.ProgramUI.FileCurrentlyOpenPleaseClose;
             }
             catch (Exception ex)
             {
@@ -409,7 +409,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 // The exportDate parameter is ignored by the predicate; enablement depends only on
                 // service-report access.
-                return new RelayCommand<DateTime?>(ExportFieldServiceReportsExecute, (exportDate) => bhde.UserAccess.CongregationFieldServiceReportAccess != ViewAccessTypes.None);
+                return new RelayCommand<DateTime?>(ExportFieldServiceReportsExecute, (exportDate) => congregationData.UserAccess.CongregationFieldServiceReportAccess != ViewAccessTypes.None);
             }
         }
 
@@ -427,7 +427,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     new CommonFileDialogFilter("Export File", "*.fsrs"),
                 },
-                    Title = bhde.ProgramUI.PleaseFindTheBestPlaceToStoreYourFSRSExport,
+                    Title = congregationData.ProgramUI.PleaseFindTheBestPlaceToStoreYourFSRSExport,
                     DefaultFileName = $"FSRS {new DateTime((exportDate ?? DateTime.Now).Year, (exportDate ?? DateTime.Now).Month, 1):yyyy-MM-dd}"
                 };
 
@@ -450,21 +450,21 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     else
                     {
                         string message;
-                        if (MessageBox.Show(bhde.ProgramUI.ThereIsAlreadyAnExportWithTheGivenNameDoYouWantToOverwriteIt, bhde.ProgramUI.OverwritePreviousSave, MessageBoxButton.YesNoCancel, MessageBoxImage.Warning) == MessageBoxResult.Yes)
+                        if (MessageBox.Show(congregationData.ProgramUI.ThereIsAlreadyAnExportWithTheGivenNameDoYouWantToOverwriteIt, congregationData.ProgramUI.OverwritePreviousSave, MessageBoxButton.YesNoCancel, MessageBoxImage.Warning) == MessageBoxResult.Yes)
                         {
-                            message = $"{bhde.ProgramUI.OverwritingOldFileSucceeded}{Environment.NewLine}{bhde.ProgramUI.UnlikeOtherApplicationsNWSSaveFilesAreSavedAsAFolder}";
+                            message = $"{congregationData.ProgramUI.OverwritingOldFileSucceeded}{Environment.NewLine}{congregationData.ProgramUI.UnlikeOtherApplicationsNWSSaveFilesAreSavedAsAFolder}";
                         }
                         else
                         {
-                            message = bhde.ProgramUI.ExportCanceled;
+                            message = congregationData.ProgramUI.ExportCanceled;
                         }
 
                         // This compares the message with the same localized resource assigned in
                         // the cancel branch, so it matches in every UI language.
-                        if (message == bhde.ProgramUI.ExportCanceled)
+                        if (message == congregationData.ProgramUI.ExportCanceled)
                         {
                             Mouse.OverrideCursor = null;
-                            MessageBox.Show(bhde.ProgramUI.ExportCanceled + Environment.NewLine + bhde.ProgramUI.IfYouExportAgainYouMayChooseHardCopyOrMonthlyFormatWhichMakesAHARDCOPYThatAFamilyMemberCanPlaceUnderTheDoorOrAMONTHLYreportWhichHasAMonthlyFormatWhereFamilyMembersAreMeantToSaveTheirData, bhde.ProgramUI.ExportCanceled, MessageBoxButton.OK, MessageBoxImage.Information);
+                            MessageBox.Show(congregationData.ProgramUI.ExportCanceled + Environment.NewLine + congregationData.ProgramUI.IfYouExportAgainYouMayChooseHardCopyOrMonthlyFormatWhichMakesAHARDCOPYThatAFamilyMemberCanPlaceUnderTheDoorOrAMONTHLYreportWhichHasAMonthlyFormatWhereFamilyMembersAreMeantToSaveTheirData, congregationData.ProgramUI.ExportCanceled, MessageBoxButton.OK, MessageBoxImage.Information);
                             return;
                         }
 
@@ -483,7 +483,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     }
 
                     Mouse.OverrideCursor = null;
-                    MessageBox.Show(bhde.ProgramUI.ExportSuccessful, bhde.ProgramUI.ExportFieldServiceReportsComplete, MessageBoxButton.OK, MessageBoxImage.None);
+                    MessageBox.Show(congregationData.ProgramUI.ExportSuccessful, congregationData.ProgramUI.ExportFieldServiceReportsComplete, MessageBoxButton.OK, MessageBoxImage.None);
                 }
             }
         }
@@ -501,11 +501,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             catch (IOException)
             {
-                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose;
+                return congregationData.ProgramUI.FileCurrentlyOpenPleaseClose;
             }
             catch (Exception ex)
             {
-                return $"{bhde.ProgramUI.ErrorWithFile} <{filename}>{System.Environment.NewLine}{ex.ToString()}";
+                return $"{congregationData.ProgramUI.ErrorWithFile} <{filename}>{System.Environment.NewLine}{ex.ToString()}";
             }
         }
 
@@ -513,7 +513,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             var reports = publisherReports
                 .Where(HasPersonForReport)
-                .OrderBy(report => bhde.GetPersonLabel(report.PersonID, NameFormat.LastNameFirstName, false))
+                .OrderBy(report => congregationData.GetPersonLabel(report.PersonID, NameFormat.LastNameFirstName, false))
                 .ThenByDescending(report => report.Date)
                 .Select(BuildPublisherReportRow)
                 .ToList();
@@ -529,7 +529,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             catch (IOException)
             {
-                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose;
+                return congregationData.ProgramUI.FileCurrentlyOpenPleaseClose;
             }
             catch (Exception ex)
             {
@@ -541,7 +541,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             get
             {
-                return new RelayCommand(ExportEmergencyContactsExecute, () => bhde.UserAccess.PersonInformationAccess != ViewAccessTypes.None);
+                return new RelayCommand(ExportEmergencyContactsExecute, () => congregationData.UserAccess.PersonInformationAccess != ViewAccessTypes.None);
             }
         }
 
@@ -561,7 +561,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     new CommonFileDialogFilter("EmergencyContacts", "*.csv"),
                 },
-                    Title = bhde.ProgramUI.ExportEmergencyContacts,
+                    Title = congregationData.ProgramUI.ExportEmergencyContacts,
                     DefaultFileName = "EmergencyContacts"
                 };
 
@@ -582,7 +582,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     }
                     else
                     {
-                        MessageBox.Show($"{bhde.ProgramUI.EmergencyContactsCSVFile}: {filepath} {bhde.ProgramUI.SHasBeenSavedSuccess}", bhde.ProgramUI.Success, MessageBoxButton.OK, MessageBoxImage.Information);
+                        MessageBox.Show($"{congregationData.ProgramUI.EmergencyContactsCSVFile}: {filepath} {congregationData.ProgramUI.SHasBeenSavedSuccess}", congregationData.ProgramUI.Success, MessageBoxButton.OK, MessageBoxImage.Information);
                     }
                 }
                 else
@@ -617,7 +617,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             catch (IOException)
             {
-                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose;
+                return congregationData.ProgramUI.FileCurrentlyOpenPleaseClose;
             }
             catch (Exception ex)
             {
@@ -629,7 +629,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             get
             {
-                return new RelayCommand(ShowNeighborCongregationsDialog2, () => bhde.UserAccess.SchedulePublicTalksAccess != ViewAccessTypes.None);
+                return new RelayCommand(ShowNeighborCongregationsDialog2, () => congregationData.UserAccess.SchedulePublicTalksAccess != ViewAccessTypes.None);
             }
         }
 
@@ -714,7 +714,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             catch (IOException)
             {
-                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose;
+                return congregationData.ProgramUI.FileCurrentlyOpenPleaseClose;
             }
             catch (Exception ex)
             {
@@ -771,7 +771,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     }
                     else
                     {
-                        MessageBox.Show(bhde.ProgramUI.PublicContactsCSVFile + ": " + filepath + bhde.ProgramUI.HasBeenSaved, bhde.ProgramUI.SuccessfulSave, MessageBoxButton.OK, MessageBoxImage.Information);
+                        MessageBox.Show(congregationData.ProgramUI.PublicContactsCSVFile + ": " + filepath + congregationData.ProgramUI.HasBeenSaved, congregationData.ProgramUI.SuccessfulSave, MessageBoxButton.OK, MessageBoxImage.Information);
                     }
                 }
             }
@@ -792,7 +792,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 try
                 {
-                    NWSchedulerFileWriter nwSchedulerFileWriter = new NWSchedulerFileWriter(bhde);
+                    NWSchedulerFileWriter nwSchedulerFileWriter = new NWSchedulerFileWriter(congregationData);
 
                     var congregation = await fileWriter.GetCongregation(LoadCongregationTypes.LoadCongregationPersons);
 
@@ -807,7 +807,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // passed below. An empty filtered list can therefore still be exported.
                     if (!publicContacts.SpeakersInCongregation.Any())
                     {
-                        var dialogResult = MessageBox.Show(bhde.ProgramUI.ThereAreNoPersonsInThisCongregationTheyCanGiveTalkAwayBeforeExportingPleaseCheckSchedulingPublicTalksForPersons, bhde.ProgramUI.ExportAllCongregationsPublicTalksToNWSchedulerFailed, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                        var dialogResult = MessageBox.Show(congregationData.ProgramUI.ThereAreNoPersonsInThisCongregationTheyCanGiveTalkAwayBeforeExportingPleaseCheckSchedulingPublicTalksForPersons, congregationData.ProgramUI.ExportAllCongregationsPublicTalksToNWSchedulerFailed, MessageBoxButton.OK, MessageBoxImage.Asterisk);
                         Mouse.OverrideCursor = null;
                         return;
                     }

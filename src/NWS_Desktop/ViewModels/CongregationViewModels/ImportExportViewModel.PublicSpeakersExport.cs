@@ -34,37 +34,37 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // covers neighbours and self together.
             if (congregation is null || congregation.ID == "-1") //export all including self
             {
-                publicSpeakerCongregations = bhde.PublicSpeakerCongregationsWithSelf;
-                persons = bhde.PublicSpeakersList.OrderBy(a => a.LastName).ToList();
+                publicSpeakerCongregations = congregationData.PublicSpeakerCongregationsWithSelf;
+                persons = congregationData.PublicSpeakersList.OrderBy(a => a.LastName).ToList();
                 // Own speakers are appended after the neighbour speakers and sorted on their own.
                 // The final order still comes from the sort applied when the rows are built.
-                persons.AddRange(bhde.PersonsListHere.Where(a => a.UseForPublicTalksAway).OrderBy(person => person.LastName));
-                selectedCong = bhde.ProgramUI.All + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.NeighborCongregations;
+                persons.AddRange(congregationData.PersonsListHere.Where(a => a.UseForPublicTalksAway).OrderBy(person => person.LastName));
+                selectedCong = congregationData.ProgramUI.All + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.NeighborCongregations;
             }
-            else if (congregation.ID != bhde.Congregation.ID)
+            else if (congregation.ID != congregationData.Congregation.ID)
             {
                 publicSpeakerCongregations = new List<PublicSpeakerCongregation>() { congregation };
-                persons = bhde.PublicSpeakersList.Where(a => a.CongregationID == congregation.ID).OrderBy(a => a.LastName).ToList();
+                persons = congregationData.PublicSpeakersList.Where(a => a.CongregationID == congregation.ID).OrderBy(a => a.LastName).ToList();
                 selectedCong = congregation.Name;
             }
             else //export all for self
             {
                 publicSpeakerCongregations = new List<PublicSpeakerCongregation>() { congregation };
-                persons = bhde.PersonsListHere.Where(add => add.UseForPublicTalksAway).OrderBy(day => day.LastName).ToList();
+                persons = congregationData.PersonsListHere.Where(add => add.UseForPublicTalksAway).OrderBy(day => day.LastName).ToList();
                 selectedCong = congregation.Name;
             }
             // The date uses the user's short date format. '/' is replaced with '-' because '/'
             // cannot appear in a file name, so "dd/MM/yyyy" yields a name part like "dd-MM-yyyy".
-            string fileName = filepath + @"-Neighbor_congregations_and_public_speakers_" + DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-') + "_" + selectedCong + @".csv";
+            string fileName = filepath + @"-Neighbor_congregations_and_public_speakers_" + DateTime.Now.ToString(congregationData.Settings.ShortDateFormat).Replace('/', '-') + "_" + selectedCong + @".csv";
             // Each call writes two files with the same stem. The speaker file differs only by the
             // extra PublicSpeakers suffix, so both sort together in a folder listing.
-            string speakersFileName = filepath + @"-Neighbor_congregations_and_public_speakers_" + DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-') + "_" + selectedCong + "_" + bhde.ProgramUI.PublicSpeakers + @".csv";
+            string speakersFileName = filepath + @"-Neighbor_congregations_and_public_speakers_" + DateTime.Now.ToString(congregationData.Settings.ShortDateFormat).Replace('/', '-') + "_" + selectedCong + "_" + congregationData.ProgramUI.PublicSpeakers + @".csv";
             try
             {
                 #region list of neighbor ongregations
                 List<CongregationInfo<string, string, string, DayOfWeek, string, string, string, string, string, string, string, string, string, string>> Neighborcongregations = publicSpeakerCongregations.OrderBy(a => a.CircuitID).ThenBy(a => a.Name).Select(by => new CongregationInfo<string, string, string, DayOfWeek, string, string, string, string, string, string, string, string, string, string>(
                       by.Name
-                    , bhde.GetCircuitName(by.CircuitID) // circuit
+                    , congregationData.GetCircuitName(by.CircuitID) // circuit
                     , by.KingdomHallAddress
                     , by.WeekendMeetingDay
                     , by.WeekendMeetingTime.ToString("H:mm:ss", CultureInfo.InvariantCulture)
@@ -91,8 +91,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // file.
                 List<PersonRecord2<string, string, string, Privilege, string, string, string, string, string, int, int>> listPublicSpeakers = persons.OrderBy(a => a.CongregationID).ThenBy(key => key.FullNameReverse).Select(add => new PersonRecord2<string, string, string, Privilege, string, string, string, string, string, int, int>(
                          add.FullNameReverseComma
-                        , bhde.GetCircuitName(add.CircuitID)
-                        , bhde.GetCongregationNameForAssignment(add.CongregationID)
+                        , congregationData.GetCircuitName(add.CircuitID)
+                        , congregationData.GetCongregationNameForAssignment(add.CongregationID)
                         , add.Privilege
                         , add.PhoneHome
                         , add.PhoneMobile
@@ -116,7 +116,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             catch (IOException)
             {
-                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose;
+                return congregationData.ProgramUI.FileCurrentlyOpenPleaseClose;
             }
             catch (Exception ex)
             {
@@ -131,10 +131,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 // The own congregation is included and ordered by circuit, then by name, matching
                 // the order used in the combined export.
-                List<PublicSpeakerCongregation> publicSpeakerCongregations = bhde.PublicSpeakerCongregationsWithSelf.OrderBy(add => add.CircuitID).ThenBy(by => by.Name).ToList();
+                List<PublicSpeakerCongregation> publicSpeakerCongregations = congregationData.PublicSpeakerCongregationsWithSelf.OrderBy(add => add.CircuitID).ThenBy(by => by.Name).ToList();
                 List<CongregationInfo<string, string, string, DayOfWeek, string, string, string, string, string, string, string, string, string, string>> PSCongregations = publicSpeakerCongregations.Select(by => new CongregationInfo<string, string, string, DayOfWeek, string, string, string, string, string, string, string, string, string, string>(
                       by.Name
-                    , bhde.GetCircuitName(by.CircuitID) // circuit
+                    , congregationData.GetCircuitName(by.CircuitID) // circuit
                     , by.KingdomHallAddress
                     , by.WeekendMeetingDay
                     , by.WeekendMeetingTime.ToString("H:mm:ss", CultureInfo.InvariantCulture)
@@ -158,7 +158,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             catch (IOException)
             {
-                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose;
+                return congregationData.ProgramUI.FileCurrentlyOpenPleaseClose;
             }
             catch (Exception ex)
             {
@@ -167,7 +167,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         }
         private void ExportToNwSchedulerAsync()
         {
-            sPublicSpeakerswithNonSpeakers(bhde.PersonsListHere);
+            sPublicSpeakerswithNonSpeakers(congregationData.PersonsListHere);
         }
         private string SavePublicSpeakersCopy(string filepath, List<Person> persons, PublicSpeakerCongregation publicSpeakerCongregation)
         {
@@ -202,7 +202,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             catch (IOException)
             {
-                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose;
+                return congregationData.ProgramUI.FileCurrentlyOpenPleaseClose;
             }
             catch (Exception ex)
             {
@@ -216,21 +216,21 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // Only the first template of the public talk type whose name contains "Public
                 // Speakers" is used. The match is case-sensitive. If no template matches, a
                 // message is returned instead of a file.
-                TemplateFile template = bhde.Templates.FirstOrDefault(y => y.Type == TemplateType.PrintUIPublicTalkWitnessing && y.Name.Contains("Public Speakers"));
+                TemplateFile template = congregationData.Templates.FirstOrDefault(y => y.Type == TemplateType.PrintUIPublicTalkWitnessing && y.Name.Contains("Public Speakers"));
                 if (template != null)
                 {
-                    PublicSpeakerDocumentExporter print = new PublicSpeakerDocumentExporter(bhde);
+                    PublicSpeakerDocumentExporter print = new PublicSpeakerDocumentExporter(congregationData);
                     // The congregation is wrapped in a one-item list. Names follow the user's
                     // selected name format setting.
-                    print.ExportSpeakerSchedule(new List<PublicSpeakerCongregation>() { congregation }, false, (NameFormat)bhde.Settings.SelectedNameFormatIndex, template.FilePath, filepath, ExportFormat.Pdf);
+                    print.ExportSpeakerSchedule(new List<PublicSpeakerCongregation>() { congregation }, false, (NameFormat)congregationData.Settings.SelectedNameFormatIndex, template.FilePath, filepath, ExportFormat.Pdf);
                     return string.Empty;
                 }
-                else return bhde.ProgramUI.ExportFailed + " Template not found";
+                else return congregationData.ProgramUI.ExportFailed + " Template not found";
 
             }
             catch (IOException)
             {
-                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose;
+                return congregationData.ProgramUI.FileCurrentlyOpenPleaseClose;
             }
             catch (Exception ex)
             {
@@ -265,7 +265,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             catch (IOException)
             {
-                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose;
+                return congregationData.ProgramUI.FileCurrentlyOpenPleaseClose;
             }
             catch (Exception ex)
             {
@@ -280,26 +280,26 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // The congregation marked as selected wins. If none is selected, the "-1" entry,
             // meaning all, is used instead.
-            SelectedPublicSpeakerCongregation = bhde.PublicSpeakerCongregationsWithSelf.FirstOrDefault(a => a.IsSelected);
+            SelectedPublicSpeakerCongregation = congregationData.PublicSpeakerCongregationsWithSelf.FirstOrDefault(a => a.IsSelected);
 
             if (SelectedPublicSpeakerCongregation is null)
             {
-                SelectedPublicSpeakerCongregation = bhde.PublicSpeakerCongregationsWithSelf.FirstOrDefault(a => a.ID == "-1");
+                SelectedPublicSpeakerCongregation = congregationData.PublicSpeakerCongregationsWithSelf.FirstOrDefault(a => a.ID == "-1");
             }
 
-            await bhde.PDFFileExists(ExportCongregationToPdfTemplate, bhde.PublicSpeakersFolderpathReport(!bhde.PublicSpeakersHaveEmails(), bhde.PublicSpeakersFilepathReport, bhde.PublicSpeakersFilenameReport), bhde.ProgramUI.TalkAway, 43, SelectedPublicSpeakerCongregation);
+            await congregationData.PDFFileExists(ExportCongregationToPdfTemplate, congregationData.PublicSpeakersFolderpathReport(!congregationData.PublicSpeakersHaveEmails(), congregationData.PublicSpeakersFilepathReport, congregationData.PublicSpeakersFilenameReport), congregationData.ProgramUI.TalkAway, 43, SelectedPublicSpeakerCongregation);
         }
         private async void ExportPublicTalkScheduleAsync()
         {
-            SelectedPublicSpeakerCongregation = bhde.PublicSpeakerCongregationsWithSelf.FirstOrDefault(a => a.IsSelected);
+            SelectedPublicSpeakerCongregation = congregationData.PublicSpeakerCongregationsWithSelf.FirstOrDefault(a => a.IsSelected);
 
             if (SelectedPublicSpeakerCongregation is null)
             {
-                SelectedPublicSpeakerCongregation = bhde.PublicSpeakerCongregationsWithSelf.FirstOrDefault(a => a.ID == "-1");
+                SelectedPublicSpeakerCongregation = congregationData.PublicSpeakerCongregationsWithSelf.FirstOrDefault(a => a.ID == "-1");
             }
             // The schedule is produced only when the current congregation has an ID. Otherwise
             // nothing happens here.
-            if (await bhde.CurrentCongregationHasId())
+            if (await congregationData.CurrentCongregationHasId())
                 this.sPublicTalkSchedule(SelectedPublicSpeakerCongregation);
         }
 
@@ -310,17 +310,17 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// The remembered publisher folder is updated only when the export reports success.
         /// </summary>
         public ICommand ExportNeighborCongregationsAndPublicSpeakersToPDF => new RelayCommand<PublicSpeakerCongregation>(async a => 
-            { if (await bhde.PDFFileExists(BuildSpeakerExportFiles, bhde.PublicSpeakerCongregationFolderpathReport(bhde.PublicSpeakerCongregationFilepathReport, bhde.PublicSpeakerCongregationFilenameReport), bhde.ProgramUI.NeighborCongregations + " & " + bhde.ProgramUI.PublicSpeakers, 67, a))
-                    bhde.PublisherFilepath = System.IO.Path.GetDirectoryName(bhde.PublicSpeakerCongregationFilepathReport); });
+            { if (await congregationData.PDFFileExists(BuildSpeakerExportFiles, congregationData.PublicSpeakerCongregationFolderpathReport(congregationData.PublicSpeakerCongregationFilepathReport, congregationData.PublicSpeakerCongregationFilenameReport), congregationData.ProgramUI.NeighborCongregations + " & " + congregationData.ProgramUI.PublicSpeakers, 67, a))
+                    congregationData.PublisherFilepath = System.IO.Path.GetDirectoryName(congregationData.PublicSpeakerCongregationFilepathReport); });
         public ICommand ExportNeighborCongregationsToCSV => new RelayCommand(async () =>
         {
-            String fileName = bhde.PublicSpeakerCongregationsFileDestination(bhde.PublicSpeakerCongregationFilepathReport, bhde.PublicSpeakerCongregationFilenameReport, "Neighbors");
-            if (await bhde.HasOverwrittenFile(ExportCongregationsToCsv, fileName, ".csv", bhde.ProgramUI.ExportCSV, 59))
+            String fileName = congregationData.PublicSpeakerCongregationsFileDestination(congregationData.PublicSpeakerCongregationFilepathReport, congregationData.PublicSpeakerCongregationFilenameReport, "Neighbors");
+            if (await congregationData.HasOverwrittenFile(ExportCongregationsToCsv, fileName, ".csv", congregationData.ProgramUI.ExportCSV, 59))
             {
                 // The folder and base name are stored so the next export offers the same place by
                 // default. The name is stored without its extension.
-                bhde.PublicSpeakerCongregationFilepathReport = System.IO.Path.GetDirectoryName(fileName);
-                bhde.PublicSpeakerCongregationFilenameReport = System.IO.Path.GetFileNameWithoutExtension(fileName);
+                congregationData.PublicSpeakerCongregationFilepathReport = System.IO.Path.GetDirectoryName(fileName);
+                congregationData.PublicSpeakerCongregationFilenameReport = System.IO.Path.GetFileNameWithoutExtension(fileName);
             }
         });
         public ICommand ExportPublicSpeakersAll => new RelayCommand(() =>
@@ -334,10 +334,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 DataContext = this
             };
             window.ShowDialog();
-        }, () => bhde.UserAccess.SchedulePublicTalksAccess != ViewAccessTypes.None);
+        }, () => congregationData.UserAccess.SchedulePublicTalksAccess != ViewAccessTypes.None);
         public ICommand ExportPublicSpeakersSelected => new RelayCommand<PublicSpeakerCongregation>(EditSelectedCongregation, a =>
         {
-            return bhde.UserAccess.SchedulePublicTalksAccess != ViewAccessTypes.None;
+            return congregationData.UserAccess.SchedulePublicTalksAccess != ViewAccessTypes.None;
         });
 
         /// <summary>
@@ -362,27 +362,27 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // This uses the same fallback as the PDF export: the selected congregation, otherwise
             // the "all" entry.
-            SelectedPublicSpeakerCongregation = bhde.PublicSpeakerCongregationsWithSelf.FirstOrDefault(a => a.IsSelected);
+            SelectedPublicSpeakerCongregation = congregationData.PublicSpeakerCongregationsWithSelf.FirstOrDefault(a => a.IsSelected);
 
             if (SelectedPublicSpeakerCongregation is null)
             {
-                SelectedPublicSpeakerCongregation = bhde.PublicSpeakerCongregationsWithSelf.FirstOrDefault(a => a.ID == "-1"); ;
+                SelectedPublicSpeakerCongregation = congregationData.PublicSpeakerCongregationsWithSelf.FirstOrDefault(a => a.ID == "-1"); ;
             }
 
             // The congregation name becomes part of the suggested file name.
-            String fileName = bhde.PublicSpeakerFileDestination(bhde.PublicSpeakersFilepathReport, bhde.PublicSpeakersFilenameReport, SelectedPublicSpeakerCongregation.Name);
-            if (await bhde.HasOverwrittenFile(WritePublicSpeakersCsv, fileName, ".csv", bhde.ProgramUI.ExportCSV, 43, SelectedPublicSpeakerCongregation))
+            String fileName = congregationData.PublicSpeakerFileDestination(congregationData.PublicSpeakersFilepathReport, congregationData.PublicSpeakersFilenameReport, SelectedPublicSpeakerCongregation.Name);
+            if (await congregationData.HasOverwrittenFile(WritePublicSpeakersCsv, fileName, ".csv", congregationData.ProgramUI.ExportCSV, 43, SelectedPublicSpeakerCongregation))
             {
                 // These values are remembered only after the file was actually written or
                 // overwritten.
-                bhde.PublicSpeakersFilepathReport = System.IO.Path.GetDirectoryName(fileName);
-                bhde.PublicSpeakersFilenameReport = System.IO.Path.GetFileNameWithoutExtension(fileName);
+                congregationData.PublicSpeakersFilepathReport = System.IO.Path.GetDirectoryName(fileName);
+                congregationData.PublicSpeakersFilenameReport = System.IO.Path.GetFileNameWithoutExtension(fileName);
             }
         });
         public ICommand ExportPublicTalkSchedule => new RelayCommand(ExportPublicTalkScheduleAsync
          , () =>
         {
-            return bhde.UserAccess.SchedulePublicTalksAccess != ViewAccessTypes.None;
+            return congregationData.UserAccess.SchedulePublicTalksAccess != ViewAccessTypes.None;
         });
         #endregion
     }

@@ -31,31 +31,31 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         public async Task StartSharePointSynchronization(string BackupToImport)
         {
             ProcessingImportExport = true;
-            if (bhde?.Congregation?.CongregationSharingEnabled == true)
+            if (congregationData?.Congregation?.CongregationSharingEnabled == true)
             {
                 // With sharing on, the sync timer and Firestore listeners are stopped before the
                 // files are replaced, so no sync runs against data that is being overwritten.
-                bhde.StopSyncTimer();
+                congregationData.StopSyncTimer();
                 // Stop listeners (if any) and reset the connection state
                 try
                 {
                     // The status is reset before stopping the listeners, so it already reads as
                     // not connected even if the stop call throws.
-                    bhde.SharingConnectedInitialSyncCompleted = false;
-                    bhde.SharingConnector1.SharingStatus = SharingStatusTypes.NotConnected;
-                    await bhde.SharingConnector1.StopFirestoreChangeListenersAsync();
+                    congregationData.SharingConnectedInitialSyncCompleted = false;
+                    congregationData.SharingConnector1.SharingStatus = SharingStatusTypes.NotConnected;
+                    await congregationData.SharingConnector1.StopFirestoreChangeListenersAsync();
                 }
                 catch (Exception ex)
                 {
                     // If the listeners cannot be stopped, the import is abandoned and the data on
                     // disk is left as it was.
-                    bhde.SharingConnector1.ErrorMessage += StringResolver.GetString(-280641890) + ex;
-                    bhde.SharingConnector1.SharingStatus = SharingStatusTypes.ConnectionError;
+                    congregationData.SharingConnector1.ErrorMessage += StringResolver.GetString(-280641890) + ex;
+                    congregationData.SharingConnector1.SharingStatus = SharingStatusTypes.ConnectionError;
                     ProcessingImportExport = false;
                     return;
                 }
             }
-            await bhde.ClearCurrentDataAsync(false);
+            await congregationData.ClearCurrentDataAsync(false);
             bool ImportSuccessful = false;
             (bool Success, string ImportResult) Results = await ImportMyDataBackup(BackupToImport);
             ImportSuccessful = Results.Success;
@@ -64,44 +64,44 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 // Each part is reloaded from the restored files before the startup checks, which
                 // then run against the imported data rather than the previous one.
-                bhde.LoadCongregationApp(true);
-                bhde.LoadCongregationSchedule(true);
-                bhde.LoadCongregationTerritory(true);
-                bhde.LoadCongregation(true);
+                congregationData.LoadCongregationApp(true);
+                congregationData.LoadCongregationSchedule(true);
+                congregationData.LoadCongregationTerritory(true);
+                congregationData.LoadCongregation(true);
 
                 System.Diagnostics.Stopwatch stopWatch = new System.Diagnostics.Stopwatch();
-                (bool Success, string Result1, string Result2) = bhde.RunStartupChecks(stopWatch, true);
+                (bool Success, string Result1, string Result2) = congregationData.RunStartupChecks(stopWatch, true);
                 // A failed startup check sets ImportSuccessful to false, but the steps below still
                 // run because they sit inside the block entered earlier.
                 ImportSuccessful = Success;
 
                 // The app send flags are reset only for a regular backup with the app enabled; a
                 // backup exported for the CO skips this.
-                if (bhde?.CongregationApp.AppEnabled == true && bhde?.Congregation?.ExportedForCO == false)
+                if (congregationData?.CongregationApp.AppEnabled == true && congregationData?.Congregation?.ExportedForCO == false)
                 {
-                    bhde.ResetSendToAppFlags(DataTypes.Congregation, true, true);
+                    congregationData.ResetSendToAppFlags(DataTypes.Congregation, true, true);
                 }
 
-                bhde.InitializeDefaults();
+                congregationData.InitializeDefaults();
 
-                new MessageDialog2(bhde.ProgramUI.ImportCompleted) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                new MessageDialog2(congregationData.ProgramUI.ImportCompleted) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
 
                 // A backup exported for the CO unlocks all access instead of loading the stored
                 // user access.
-                if (bhde?.Congregation?.ExportedForCO == true)
+                if (congregationData?.Congregation?.ExportedForCO == true)
                 {
                     UserAccess NewUserAccess = new UserAccess();
                     NewUserAccess.UnlockAll();
-                    bhde.SetUserAccess(NewUserAccess);
+                    congregationData.SetUserAccess(NewUserAccess);
                 }
                 else
                 {
-                    if (bhde?.Congregation?.CongregationSharingEnabled == true)
+                    if (congregationData?.Congregation?.CongregationSharingEnabled == true)
                     {
                         // Only a user with edit rights on congregation administration sees the
                         // server-region dialog; other users go straight to the region copy and
                         // access reload below.
-                        if (bhde.UserAccess.CongregationAdministration == ViewAccessTypes.Edit)
+                        if (congregationData.UserAccess.CongregationAdministration == ViewAccessTypes.Edit)
                         {
                             var ChangeServerRegionDialogForOrganizationId = new ChangeServerRegionDialog() { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                             if (ChangeServerRegionDialogForOrganizationId == true)
@@ -110,60 +110,60 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                                 // touched or refreshed so that the restored records are newer than
                                 // whatever the sharing store holds. A group left out of this list
                                 // would not be marked newer.
-                                bhde.TouchCongregationTimestamp();
-                                bhde.TouchCongregationAppTimestamp();
-                                bhde.TouchCongregationScheduleTimestamp();
-                                bhde.TouchCongregationTerritoryTimestamp();
-                                bhde.RefreshAnnouncementTimestamps();
-                                bhde.RefreshDocumentTimestamps();
-                                bhde.RefreshEventTimestamps();
-                                bhde.TouchFieldServiceReports();
-                                bhde.TouchFieldServiceGroups();
-                                bhde.TouchOtherGroups();
-                                bhde.UpdateFamilyTimestamps();
-                                bhde.TouchAttendanceTimestamps();
-                                bhde.UpdateTerritoryAreaTimestamps();
-                                bhde.UpdateCategoryTimestamps();
-                                bhde.TouchAssignmentTimestamps();
-                                bhde.UpdateTerritoryTimestamps();
-                                bhde.TouchAttendanceTimestamps();
-                                bhde.TouchAttendanceTimestamps();
-                                bhde.UpdateCircuitTimestamps();
-                                bhde.UpdateCongregationTimestamps();
-                                bhde.TouchSpeakerTimestamps();
-                                bhde.TouchRequestTimestamps();
-                                bhde.RefreshPersonTimestamps();
-                                bhde.StampAwayPeriods();
-                                bhde.StampEmergencyContacts();
-                                bhde.StampPublisherReports();
-                                bhde.UpdateScheduleTimestamps();
-                                bhde.UpdateAssignmentTimestamps();
-                                bhde.StampPublicTalkAssignments();
-                                bhde.StampWeekendAssignments();
-                                bhde.StampFieldServiceAssignments();
-                                bhde.UpdateDutyTimestamps();
-                                bhde.UpdateLocationTimestamps();
-                                bhde.UpdateFieldServiceMeetingTimestamps();
-                                bhde.UpdateFieldServiceTemplateTimestamps();
-                                bhde.UpdatePublicWitnessingLocationTimestamps();
-                                bhde.StampReservationTimestamps();
-                                bhde.StampTaskTimestamps();
-                                bhde.StampCategoryTimestamps();
-                                bhde.UpdateVisitActivityTimestamps();
-                                bhde.UpdateCustomTemplateTimestamps();
+                                congregationData.TouchCongregationTimestamp();
+                                congregationData.TouchCongregationAppTimestamp();
+                                congregationData.TouchCongregationScheduleTimestamp();
+                                congregationData.TouchCongregationTerritoryTimestamp();
+                                congregationData.RefreshAnnouncementTimestamps();
+                                congregationData.RefreshDocumentTimestamps();
+                                congregationData.RefreshEventTimestamps();
+                                congregationData.TouchFieldServiceReports();
+                                congregationData.TouchFieldServiceGroups();
+                                congregationData.TouchOtherGroups();
+                                congregationData.UpdateFamilyTimestamps();
+                                congregationData.TouchAttendanceTimestamps();
+                                congregationData.UpdateTerritoryAreaTimestamps();
+                                congregationData.UpdateCategoryTimestamps();
+                                congregationData.TouchAssignmentTimestamps();
+                                congregationData.UpdateTerritoryTimestamps();
+                                congregationData.TouchAttendanceTimestamps();
+                                congregationData.TouchAttendanceTimestamps();
+                                congregationData.UpdateCircuitTimestamps();
+                                congregationData.UpdateCongregationTimestamps();
+                                congregationData.TouchSpeakerTimestamps();
+                                congregationData.TouchRequestTimestamps();
+                                congregationData.RefreshPersonTimestamps();
+                                congregationData.StampAwayPeriods();
+                                congregationData.StampEmergencyContacts();
+                                congregationData.StampPublisherReports();
+                                congregationData.UpdateScheduleTimestamps();
+                                congregationData.UpdateAssignmentTimestamps();
+                                congregationData.StampPublicTalkAssignments();
+                                congregationData.StampWeekendAssignments();
+                                congregationData.StampFieldServiceAssignments();
+                                congregationData.UpdateDutyTimestamps();
+                                congregationData.UpdateLocationTimestamps();
+                                congregationData.UpdateFieldServiceMeetingTimestamps();
+                                congregationData.UpdateFieldServiceTemplateTimestamps();
+                                congregationData.UpdatePublicWitnessingLocationTimestamps();
+                                congregationData.StampReservationTimestamps();
+                                congregationData.StampTaskTimestamps();
+                                congregationData.StampCategoryTimestamps();
+                                congregationData.UpdateVisitActivityTimestamps();
+                                congregationData.UpdateCustomTemplateTimestamps();
                             }
                         }
                         // The region stored in the restored congregation overrides the local
                         // setting, whether or not the dialog was shown or confirmed.
-                        bhde.Settings.SharingServerRegion = bhde.Congregation.SharingServerRegion;
-                        bhde.LoadUserAccess(true);
+                        congregationData.Settings.SharingServerRegion = congregationData.Congregation.SharingServerRegion;
+                        congregationData.LoadUserAccess(true);
                     }
                     else //everything off
                     {
                         //Set user access
                         UserAccess NewUserAccess = new UserAccess();
                         NewUserAccess.UnlockAll();
-                        bhde.SetUserAccess(NewUserAccess);
+                        congregationData.SetUserAccess(NewUserAccess);
                     }
                 }
                 // Notification IDs are compiled off the UI thread only after user access has been
@@ -182,17 +182,17 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         public async void ExportPersonData(List<Person> PersonsToExportList)
         {
-            if (PersonsIncludePublisherReports == true && bhde.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.None)
+            if (PersonsIncludePublisherReports == true && congregationData.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.None)
             {
                 System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(() =>
                 {
-                    new TwoLineMessageWindow(bhde.ProgramUI.Error, bhde.ProgramUI.NoAccessForPublisherRecords) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new TwoLineMessageWindow(congregationData.ProgramUI.Error, congregationData.ProgramUI.NoAccessForPublisherRecords) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                 }));
                 return;
             }
 
             //apply selected persons or defined in full congregation backup person list
-            List<Person> PersonsListToExport = bhde.PersonsList.ToList();
+            List<Person> PersonsListToExport = congregationData.PersonsList.ToList();
             if (PersonsToExportList != null && PersonsToExportList.Count > 0)
             {
                 PersonsListToExport = PersonsToExportList;
@@ -208,7 +208,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
 
             // The "__" placeholder in the message is replaced with the number of people to export.
-            bool? OpenFileResult = new MessageDialog5(bhde.ProgramUI.ExportPersonsMessage.Replace(@"__", PersonsListToExport.Count.ToString()), bhde.ProgramUI.AreYouSure) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+            bool? OpenFileResult = new MessageDialog5(congregationData.ProgramUI.ExportPersonsMessage.Replace(@"__", PersonsListToExport.Count.ToString()), congregationData.ProgramUI.AreYouSure) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
 
             if (OpenFileResult == true)
             {
@@ -218,7 +218,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     ProcessingImportExport = true;
 
-                    string Result = await Task.Run(() => DataExporter.ExportPersonList(bhde, dialog.FileName, PersonsListToExport));
+                    string Result = await Task.Run(() => DataExporter.ExportPersonList(congregationData, dialog.FileName, PersonsListToExport));
 
                     ImportLog = Result;
                     ProcessingImportExport = false;
@@ -229,12 +229,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(() =>
                         {
-                            new TwoLineMessageWindow(bhde.ProgramUI.Error, ImportLog) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                            new TwoLineMessageWindow(congregationData.ProgramUI.Error, ImportLog) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                         }));
                         return;
                     }
 
-                    bool? OpenNow = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    bool? OpenNow = new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                     if (OpenNow == true)
                     {
                         // The chosen folder is opened with the shell's default action. If that
@@ -250,7 +250,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         {
                             Application.Current.Dispatcher.Invoke(new Action(() =>
                             {
-                                new MessageDialog3(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                                new MessageDialog3(congregationData.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                             }));
                             return;
                         }
@@ -274,11 +274,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                     // Any exception thrown here is not caught inside this method, which leaves
                     // ProcessingImportExport true.
-                    string Result = await Task.Run(() => DataImporterCSV.ImportTerritoriesFromCSV(openFileDialog.FileName, bhde));
+                    string Result = await Task.Run(() => DataImporterCSV.ImportTerritoriesFromCSV(openFileDialog.FileName, congregationData));
 
                     ImportLog = Result;
                     ProcessingImportExport = false;
-                    HelperMethods.SaveOpenImportLog(bhde, ImportLog, StringResolver.GetString(-280645155));
+                    HelperMethods.SaveOpenImportLog(congregationData, ImportLog, StringResolver.GetString(-280645155));
                 }
             }
         }

@@ -13,7 +13,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
     /// </summary>
     public partial class ImportExportViewModel : ObservableObject
     {
-        private readonly CongregationDataViewModel bhde;
+        private readonly CongregationDataViewModel congregationData;
         private readonly FileWriter fileWriter;
         private readonly FieldServiceReportViewModel congregationFieldServiceReportViewModel;
         private string importLog = string.Empty;
@@ -24,7 +24,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         internal ImportExportViewModel(CongregationDataViewModel nwsDataObject, FieldServiceReportViewModel congregationFieldServiceReportViewModel)
         {
-            bhde = nwsDataObject;
+            congregationData = nwsDataObject;
             fileWriter = new FileWriter(nwsDataObject);
             this.congregationFieldServiceReportViewModel = congregationFieldServiceReportViewModel;
         }

@@ -26,7 +26,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// The address language can be chosen when the congregation keeps a language on its
         /// addresses.
         /// </summary>
-        public bool ShowExportAddressLanguage => bhde.CongregationTerritory.EnableAddressLanguageNWScheduler;
+        public bool ShowExportAddressLanguage => congregationData.CongregationTerritory.EnableAddressLanguageNWScheduler;
 
         /// <summary>
         /// The language of the addresses to export; -1 exports every language.
@@ -36,7 +36,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// <summary>
         /// The data the weekend schedule export reads.
         /// </summary>
-        private CongregationDataViewModel CongregationsWrapper => bhde;
+        private CongregationDataViewModel CongregationsWrapper => congregationData;
 
         /// <summary>
         /// Weekend assignments are kept by the Saturday of their week.
@@ -54,10 +54,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private async void sPublicSpeakerswithNonSpeakers(List<Person> persons)
         {
-            PublicSpeakerCongregation congregation = bhde.PublicSpeakerCongregationsWithSelf.FirstOrDefault(a => a.ID == bhde.Congregation.ID);
-            string fileName = Path.ChangeExtension(bhde.PublicSpeakerFileDestination(bhde.PublicSpeakersFilepathReport, bhde.PublicSpeakersFilenameReport, bhde.Congregation.Name), ".nws");
-            if (await bhde.HasOverwrittenFile(a => SavePublicSpeakersCopy(a, persons, congregation), fileName, ".nws", bhde.ProgramUI.ExportPublicSpeakers, 43))
-                bhde.PublicSpeakersFilepathReport = Path.GetDirectoryName(fileName);
+            PublicSpeakerCongregation congregation = congregationData.PublicSpeakerCongregationsWithSelf.FirstOrDefault(a => a.ID == congregationData.Congregation.ID);
+            string fileName = Path.ChangeExtension(congregationData.PublicSpeakerFileDestination(congregationData.PublicSpeakersFilepathReport, congregationData.PublicSpeakersFilenameReport, congregationData.Congregation.Name), ".nws");
+            if (await congregationData.HasOverwrittenFile(a => SavePublicSpeakersCopy(a, persons, congregation), fileName, ".nws", congregationData.ProgramUI.ExportPublicSpeakers, 43))
+                congregationData.PublicSpeakersFilepathReport = Path.GetDirectoryName(fileName);
         }
 
         /// <summary>
@@ -66,8 +66,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private async void sPublicTalkSchedule(PublicSpeakerCongregation congregation)
         {
-            string fileName = bhde.PublicSpeakerFileDestination(bhde.PublicSpeakersFilepathReport, string.Empty, (congregation?.Name ?? bhde.Congregation.Name) + " " + bhde.ProgramUI.PublicTalkSchedule);
-            await bhde.HasOverwrittenFile(ExportSchedulingAndAssignmentHistory, fileName, ".csv", bhde.ProgramUI.ExportCSV, 43);
+            string fileName = congregationData.PublicSpeakerFileDestination(congregationData.PublicSpeakersFilepathReport, string.Empty, (congregation?.Name ?? congregationData.Congregation.Name) + " " + congregationData.ProgramUI.PublicTalkSchedule);
+            await congregationData.HasOverwrittenFile(ExportSchedulingAndAssignmentHistory, fileName, ".csv", congregationData.ProgramUI.ExportCSV, 43);
         }
 
         /// <summary>
@@ -82,14 +82,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 string message = ExportMaintenanceCategoriesAndTasksToCSVExecute(ProgramConstants.TEMP_FOLDER, ProgramConstants.EXPORT_MAINTENANCE_CATEGORIES_FILENAME, ProgramConstants.EXPORT_MAINTENANCE_TASKS_FILENAME);
                 if (!string.IsNullOrEmpty(message))
                     return message;
-                using ZipFile zip = new ZipFile { Password = EncryptionHelper.Sha256Hex(bhde.Config.ZIP_KEY), Encryption = EncryptionAlgorithm.WinZipAes256 };
+                using ZipFile zip = new ZipFile { Password = EncryptionHelper.Sha256Hex(congregationData.Config.ZIP_KEY), Encryption = EncryptionAlgorithm.WinZipAes256 };
                 zip.AddDirectory(ProgramConstants.TEMP_FOLDER);
                 zip.Save(filePath);
                 return string.Empty;
             }
             catch (IOException)
             {
-                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose + Environment.NewLine + Environment.NewLine;
+                return congregationData.ProgramUI.FileCurrentlyOpenPleaseClose + Environment.NewLine + Environment.NewLine;
             }
             catch (Exception ex)
             {

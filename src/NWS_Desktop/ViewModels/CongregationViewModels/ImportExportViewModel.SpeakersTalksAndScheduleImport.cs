@@ -36,7 +36,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // The element index in KHSDataToImportTypes preselects a data type; the
                         // ImportDataType cast below relies on the list order matching the enum
                         // order.
-                        SelectedImportKHSDataTypes.Add(bhde.ProgramUI.KHSDataToImportTypes.ElementAt(3));
+                        SelectedImportKHSDataTypes.Add(congregationData.ProgramUI.KHSDataToImportTypes.ElementAt(3));
 
                         var result = new ImportDataTypesDialog()
                         {
@@ -53,7 +53,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                                 string dataTypeCode = item.ToString();
                                 // A code missing from the list gives IndexOf -1, which is still
                                 // cast to ImportDataType without a check.
-                                int index = bhde.ProgramUI.KHSDataToImportTypes.IndexOf(dataTypeCode);
+                                int index = congregationData.ProgramUI.KHSDataToImportTypes.IndexOf(dataTypeCode);
                                 hsDataToImportTypes.Add((ImportDataType)index);
                             }
 
@@ -84,7 +84,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     var openFileDialog = new OpenFileDialog
                     {
-                        Filter = bhde.ProgramUI.OpenFileDialogCSVFilter
+                        Filter = congregationData.ProgramUI.OpenFileDialogCSVFilter
                     };
                     if (openFileDialog.ShowDialog() == true)
                     {
@@ -92,7 +92,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                         using (StreamReader reader = new StreamReader(openFileDialog.FileName))
                         {
-                            fileData = bhde.DataProcessor.ReadCSVFile(reader, ";", true);
+                            fileData = congregationData.DataProcessor.ReadCSVFile(reader, ";", true);
                         }
 
                         List<Person> congregationSpeakers = new();
@@ -209,7 +209,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // confirmed; cancelling discards the parsed rows.
                         if (result == true)
                         {
-                            bhde.SaveCongregation(selectedPublicSpeakerCongregation, false);
+                            congregationData.SaveCongregation(selectedPublicSpeakerCongregation, false);
                             foreach (Person person in congregationSpeakers)
                             {
                                 selectedPublicSpeakerCongregation.AddSpeaker(person);
@@ -233,7 +233,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
 
             (string ResultImportHSDataBll, List<Person> TmpPublicSpeakers) resultImportHSDataBll =
-                DynamicCallSites2.ImportPeople(bhde, publicSpeakerCongregation, filePath);
+                DynamicCallSites2.ImportPeople(congregationData, publicSpeakerCongregation, filePath);
 
             result += resultImportHSDataBll.ResultImportHSDataBll;
             tmpPublicSpeakers = resultImportHSDataBll.TmpPublicSpeakers;
@@ -245,7 +245,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // Speakers match only within the same congregation, comparing first and last names
                 // trimmed and upper-cased, so case or padding differences still update the
                 // existing speaker rather than adding a duplicate.
-                publicSpeaker = bhde.PublicSpeakersList.FirstOrDefault(dt => dt.CongregationID == tmpPS.CongregationID && dt.FirstName.ToUpper().Trim() == tmpPS.FirstName.ToUpper().Trim() && dt.LastName.ToUpper().Trim() == tmpPS.LastName.ToUpper().Trim());
+                publicSpeaker = congregationData.PublicSpeakersList.FirstOrDefault(dt => dt.CongregationID == tmpPS.CongregationID && dt.FirstName.ToUpper().Trim() == tmpPS.FirstName.ToUpper().Trim() && dt.LastName.ToUpper().Trim() == tmpPS.LastName.ToUpper().Trim());
 
                 if (publicSpeaker != null)
                 {
@@ -270,7 +270,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                     // Only speakers with no match are saved here; matched speakers are changed in
                     // place.
-                    bhde.SavePublicSpeaker(tmpPS, false);
+                    congregationData.SavePublicSpeaker(tmpPS, false);
                 }
             }
 
@@ -292,17 +292,17 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // The name is tried as "LastName FirstName" first and then as "FirstName LastName";
             // matching is exact and case-sensitive, and a double space or different casing matches
             // neither.
-            Person publicSpeaker = bhde.PersonsList.FirstOrDefault(dt => dt.LastName + " " + dt.FirstName == speakerFirstNameAndLastName);
+            Person publicSpeaker = congregationData.PersonsList.FirstOrDefault(dt => dt.LastName + " " + dt.FirstName == speakerFirstNameAndLastName);
             if (publicSpeaker is null)
             {
-                publicSpeaker = bhde.PersonsList.FirstOrDefault(dt => dt.FirstName + " " + dt.LastName == speakerFirstNameAndLastName);
+                publicSpeaker = congregationData.PersonsList.FirstOrDefault(dt => dt.FirstName + " " + dt.LastName == speakerFirstNameAndLastName);
             }
 
             // A group is looked up only when no person matched, and an other group only when
             // neither a person nor a field service group matched, so a person always wins over a
             // group with the same name.
-            FieldServiceGroup fieldServiceGroup = publicSpeaker == null ? bhde.FieldServiceGroupsList.FirstOrDefault(dt => dt.Name == speakerFirstNameAndLastName) : null;
-            OtherGroup otherGroup = publicSpeaker == null && fieldServiceGroup == null ? bhde.OtherGroupsList.FirstOrDefault(dt => dt.Name == speakerFirstNameAndLastName) : null;
+            FieldServiceGroup fieldServiceGroup = publicSpeaker == null ? congregationData.FieldServiceGroupsList.FirstOrDefault(dt => dt.Name == speakerFirstNameAndLastName) : null;
+            OtherGroup otherGroup = publicSpeaker == null && fieldServiceGroup == null ? congregationData.OtherGroupsList.FirstOrDefault(dt => dt.Name == speakerFirstNameAndLastName) : null;
             AssignToTypes assignedTo = AssignToTypes.FreeText;
             int assignedID = 0;
             // With no match the trimmed text is kept as free text; every successful match clears
@@ -331,10 +331,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // The weekDayType argument is compared against and stored in LanguageGroupID, so one
             // assignment exists per date, type and that value, and a second import for the same
             // key overwrites the assignee.
-            var foundAssignment = bhde.AssignmentsList.FirstOrDefault(dt => dt.Date == date && dt.Type == assignmentType && dt.LanguageGroupID == weekDayType);
+            var foundAssignment = congregationData.AssignmentsList.FirstOrDefault(dt => dt.Date == date && dt.Type == assignmentType && dt.LanguageGroupID == weekDayType);
             Assignment tmpAssignment = foundAssignment ?? new Assignment()
             {
-                ID = bhde.GenerateUniqueAssignmentId(),
+                ID = congregationData.GenerateUniqueAssignmentId(),
                 Date = date,
                 Type = assignmentType,
                 LanguageGroupID = weekDayType,
@@ -348,7 +348,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // cases the report says Imported or Updated accordingly.
             if (foundAssignment == null)
             {
-                bhde.SaveAssignment(tmpAssignment, false);
+                congregationData.SaveAssignment(tmpAssignment, false);
             }
 
             var typeLabel = assignmentType switch
@@ -371,8 +371,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             SelectedKHSDataFileName = string.Empty;
 
             SelectedImportKHSDataTypes.Clear();
-            SelectedImportKHSDataTypes.Add(bhde.ProgramUI.KHSDataToImportTypes.ElementAt(3));
-            SelectedImportKHSDataTypes.Add(bhde.ProgramUI.KHSDataToImportTypes.ElementAt(10));
+            SelectedImportKHSDataTypes.Add(congregationData.ProgramUI.KHSDataToImportTypes.ElementAt(3));
+            SelectedImportKHSDataTypes.Add(congregationData.ProgramUI.KHSDataToImportTypes.ElementAt(10));
 
             var result = new ImportDataTypesDialog()
             {
@@ -387,7 +387,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 foreach (object item in SelectedImportKHSDataTypes)
                 {
                     string dataTypeCode = item.ToString();
-                    int index = bhde.ProgramUI.KHSDataToImportTypes.IndexOf(dataTypeCode);
+                    int index = congregationData.ProgramUI.KHSDataToImportTypes.IndexOf(dataTypeCode);
                     hsDataToImportTypes.Add((ImportDataType)index);
                 }
 
@@ -406,7 +406,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             var openFileDialog = new OpenFileDialog
             {
-                Filter = bhde.ProgramUI.OpenFileDialogCSVFilter
+                Filter = congregationData.ProgramUI.OpenFileDialogCSVFilter
             };
 
             if (openFileDialog.ShowDialog() == true) // Do the import
@@ -416,7 +416,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // Read the file
                 using (StreamReader reader = new StreamReader(openFileDialog.FileName))
                 {
-                    fileData = bhde.DataProcessor.ReadCSVFile(reader, ";", true);
+                    fileData = congregationData.DataProcessor.ReadCSVFile(reader, ";", true);
                 }
 
                 List<Assignment> assignments = new();
@@ -481,7 +481,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         case AssignToTypes.Person:
                             // The null-forgiving operator only silences the compiler; if the
                             // chosen ID matches no person, reading person.ID throws.
-                            person = bhde.PersonsList.FirstOrDefault(dt => dt.ID == assignTo.ResultLookupAssignToID)!;
+                            person = congregationData.PersonsList.FirstOrDefault(dt => dt.ID == assignTo.ResultLookupAssignToID)!;
                             customAssignment.AssignTo = AssignToTypes.Person;
                             customAssignment.UserID = person.ID;
                             customAssignment.UserName = "";
@@ -514,7 +514,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     };
 
                     resultText += $"{customAssignment.Date:yyyy-MM-dd} - {typeLabel2} to {customAssignment.UserName}" + Environment.NewLine;
-                    bhde.SaveAssignment(customAssignment, false);
+                    congregationData.SaveAssignment(customAssignment, false);
                 }
 
                 ShowInformation(resultText);
@@ -550,7 +550,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         bool CanEditPublicTalkSchedule()
         {
-            return bhde.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && bhde.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
+            return congregationData.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && congregationData.UserAccess.SchedulePublicTalksAccess == ViewAccessTypes.Edit;
         }
 
         public ICommand ImportPublicTalkScheduleFromTa1ks
@@ -584,10 +584,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
 
             var fileDataExcel = new List<DateTime>();
-            fileDataExcel = bhde.DataProcessor.ReadCSVFileTA1KSCouncilWeekends(openFileDialogExcel.FileName);
+            fileDataExcel = congregationData.DataProcessor.ReadCSVFileTA1KSCouncilWeekends(openFileDialogExcel.FileName);
 
             var fileDataCSV = new List<PublicTalkScheduleCSVRecord>();
-            fileDataCSV = bhde.DataProcessor.ReadPublicTalkScheduleCSVFileTA1KSCouncilWeekends(openFileDialogCSV.FileName);
+            fileDataCSV = congregationData.DataProcessor.ReadPublicTalkScheduleCSVFileTA1KSCouncilWeekends(openFileDialogCSV.FileName);
 
             fileDataCSV = fileDataCSV.OrderBy(dt => dt.Date).ToList();
 
@@ -617,7 +617,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         bool CanEditCLMSchedule()
         {
-            return bhde.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && bhde.UserAccess.ScheduleLifeAndMinistryMeetingAccess == ViewAccessTypes.Edit;
+            return congregationData.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && congregationData.UserAccess.ScheduleLifeAndMinistryMeetingAccess == ViewAccessTypes.Edit;
         }
 
         public ICommand ImportCLMScheduleFromKHS
@@ -629,7 +629,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     using IDisposable diagnosticLogContext = BeginOperation(nameof(ImportCLMScheduleFromKHS));
                     SelectedKHSDataFileName = string.Empty;
                     SelectedImportKHSDataTypes.Clear();
-                    SelectedImportKHSDataTypes.Add(bhde.ProgramUI.KHSDataToImportTypes.ElementAt(9));
+                    SelectedImportKHSDataTypes.Add(congregationData.ProgramUI.KHSDataToImportTypes.ElementAt(9));
 
                     bool? result = new ImportDataTypesDialog()
                     {
@@ -644,7 +644,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         foreach (object item in SelectedImportKHSDataTypes)
                         {
                             string dataTypeCode = item.ToString();
-                            int index = bhde.ProgramUI.KHSDataToImportTypes.IndexOf(dataTypeCode);
+                            int index = congregationData.ProgramUI.KHSDataToImportTypes.IndexOf(dataTypeCode);
 
                             hsDataToImportTypes.Add((ImportDataType)index);
                         }
@@ -674,14 +674,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     }
 
                     Theocraticmonth existingCLMSchedulePath;
-                    List<Theocraticmonth> theocraticmonths = ImportStudentAssignmentScheduleClassCLMExplorer.im2018(bhde.ProgramUI.DefaultMeetingWeekDate);
+                    List<Theocraticmonth> theocraticmonths = ImportStudentAssignmentScheduleClassCLMExplorer.im2018(congregationData.ProgramUI.DefaultMeetingWeekDate);
                     foreach (Theocraticmonth theocraticmonth in theocraticmonths)
                     {
-                        if (DataExportMeetingsSchedule.ExportSchedule(theocraticmonth, bhde.AppPathRoot, out existingCLMSchedulePath))
+                        if (DataExportMeetingsSchedule.ExportSchedule(theocraticmonth, congregationData.AppPathRoot, out existingCLMSchedulePath))
                         {
-                            if (!bhde.ExportData(bhde.AppPathRoot, $"Schedule for Life and Ministry Meeting updated from CLM Explorer Export. LastModifiedTime: {DateTime.Now}.\n{existingCLMSchedulePath.LastModifiedTime:yyyy-MM-dd HH:mm:ss}."))
+                            if (!congregationData.ExportData(congregationData.AppPathRoot, $"Schedule for Life and Ministry Meeting updated from CLM Explorer Export. LastModifiedTime: {DateTime.Now}.\n{existingCLMSchedulePath.LastModifiedTime:yyyy-MM-dd HH:mm:ss}."))
                             {
-                                Skeleton.ShowError(bhde.ProgramStatus, nameof(bhde.ExportData) + "()", bhde.ErrorMessage);
+                                Skeleton.ShowError(congregationData.ProgramStatus, nameof(congregationData.ExportData) + "()", congregationData.ErrorMessage);
                             }
                         }
                     }
@@ -755,7 +755,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // People are matched only by ShortFirstName, and the first match wins when several
                 // people share it.
-                Person person = bhde.PersonsListHere.FirstOrDefault(dt => dt.DisplayName == record.PersonName);
+                Person person = congregationData.PersonsListHere.FirstOrDefault(dt => dt.DisplayName == record.PersonName);
                 if (person == null)
                 {
                     resultText += "Person: " + record.PersonName + Environment.NewLine;
@@ -764,7 +764,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // The rank value from the record is used as the language group ID, for lookup, for
                 // the schedule and for the assignment key.
-                OtherGroup languageGroup = bhde.LanguageGroupsMidweekMeeting.FirstOrDefault(dt => dt.ID == record.GetRank());
+                OtherGroup languageGroup = congregationData.LanguageGroupsMidweekMeeting.FirstOrDefault(dt => dt.ID == record.GetRank());
                 if (languageGroup == null)
                 {
                     resultText += "Languge Group: " + record.GetRank() + Environment.NewLine;
@@ -780,7 +780,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // Without a schedule for that week the assignment is not written; the reason still
                 // goes into the report.
-                if (!DataImporterCLMExplorer.EnsureCongregationSchedule(bhde, meetingDate, record.GetRank(), languageGroup.LanguageCode, midweekMeetingData[languageGroup.LanguageCode], SelectedDateFormat, out CLMSchedule _, out string scheduleResult))
+                if (!DataImporterCLMExplorer.EnsureCongregationSchedule(congregationData, meetingDate, record.GetRank(), languageGroup.LanguageCode, midweekMeetingData[languageGroup.LanguageCode], SelectedDateFormat, out CLMSchedule _, out string scheduleResult))
                 {
                     resultText += scheduleResult;
                     continue;
@@ -788,11 +788,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 resultText += scheduleResult;
 
-                string assignmentText = $"{meetingDate.ToString(bhde.Settings.ShortDateFormat)} - {partType} - School {record.School} - Language Group {record.GetRank()}" + Environment.NewLine;
+                string assignmentText = $"{meetingDate.ToString(congregationData.Settings.ShortDateFormat)} - {partType} - School {record.School} - Language Group {record.GetRank()}" + Environment.NewLine;
 
                 // An existing assignment for the same date, language group and part gets only its
                 // person replaced; its school is left as it was.
-                CLMAssignment matchingAssignment = bhde.CLMAssignmentsList.FirstOrDefault(dt => dt.Date == meetingDate && dt.LanguageGroupID == record.GetRank() && dt.PartType == partType);
+                CLMAssignment matchingAssignment = congregationData.CLMAssignmentsList.FirstOrDefault(dt => dt.Date == meetingDate && dt.LanguageGroupID == record.GetRank() && dt.PartType == partType);
                 if (matchingAssignment != null)
                 {
                     if (matchingAssignment.PersonID != person.ID)
@@ -811,7 +811,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                     var newCustomAssignment = new CLMAssignment()
                     {
-                        ID = bhde.GenerateUniqueId(),
+                        ID = congregationData.GenerateUniqueId(),
                         Date = meetingDate,
                         PartType = partType,
                         PersonID = person.ID,
@@ -819,7 +819,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         LanguageGroupID = record.GetRank()
                     };
 
-                    bhde.UpsertAssignment(newCustomAssignment, false);
+                    congregationData.UpsertAssignment(newCustomAssignment, false);
                 }
             }
 
@@ -835,7 +835,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         bool CanImportDuties()
         {
-            return bhde.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && bhde.UserAccess.ScheduleDutiesAccess == ViewAccessTypes.Edit;
+            return congregationData.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && congregationData.UserAccess.ScheduleDutiesAccess == ViewAccessTypes.Edit;
         }
         void ShowImportDutiesDialog()
         {
@@ -857,7 +857,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     using IDisposable diagnosticLogContext = BeginOperation(nameof(ImportDutiesFromKHS));
                     SelectedKHSDataFileName = string.Empty;
                     SelectedImportKHSDataTypes.Clear();
-                    SelectedImportKHSDataTypes.Add(bhde.ProgramUI.KHSDataToImportTypes.ElementAt(11));
+                    SelectedImportKHSDataTypes.Add(congregationData.ProgramUI.KHSDataToImportTypes.ElementAt(11));
 
                     bool? result = new ImportDataTypesDialog()
                     {
@@ -872,7 +872,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         foreach (object item in SelectedImportKHSDataTypes)
                         {
                             string dataTypeCode = item.ToString();
-                            int index = bhde.ProgramUI.KHSDataToImportTypes.IndexOf(dataTypeCode);
+                            int index = congregationData.ProgramUI.KHSDataToImportTypes.IndexOf(dataTypeCode);
 
                             hsDataToImportTypes.Add((ImportDataType)index);
                         }

@@ -26,17 +26,17 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private async void ImportPublicTalks()
         {
-            var persons = bhde.PersonsListHere.Where(a => a.Active && !a.Removed && !a.Moved).ToList();
-            if (SelectedPublicSpeakerCongregation != null && SelectedPublicSpeakerCongregation.ID != bhde.Congregation.ID)
-                persons = bhde.PublicSpeakersList.Where(a => a.CongregationID == SelectedPublicSpeakerCongregation.ID).OrderBy(a => a.LastName).ToList();
+            var persons = congregationData.PersonsListHere.Where(a => a.Active && !a.Removed && !a.Moved).ToList();
+            if (SelectedPublicSpeakerCongregation != null && SelectedPublicSpeakerCongregation.ID != congregationData.Congregation.ID)
+                persons = congregationData.PublicSpeakersList.Where(a => a.CongregationID == SelectedPublicSpeakerCongregation.ID).OrderBy(a => a.LastName).ToList();
             else
-                SelectedPublicSpeakerCongregation = HelperMethods.CreatePublicSpeakerCongregation(bhde);
+                SelectedPublicSpeakerCongregation = HelperMethods.CreatePublicSpeakerCongregation(congregationData);
 
             // The date format may contain '/', which is not allowed in file names, so each '/'
             // becomes '-'.
             Microsoft.Win32.SaveFileDialog sfd = new()
             {
-                FileName = DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-') + "-" + SelectedPublicSpeakerCongregation.Name + "-" + bhde.ProgramUI.PublicSpeakers,
+                FileName = DateTime.Now.ToString(congregationData.Settings.ShortDateFormat).Replace('/', '-') + "-" + SelectedPublicSpeakerCongregation.Name + "-" + congregationData.ProgramUI.PublicSpeakers,
                 DefaultExt = ".csv",
                 Filter = "Comma Separated Values (.*csv)|*.csv"
             };
@@ -53,7 +53,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     System.Windows.Application.Current.Dispatcher.Invoke((Action)delegate { new ImportLogWindow(ImportLog) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this, Width = System.Windows.Application.Current.MainWindow.ActualWidth }.Show(); });
                 else
                 {
-                    var dialogExport = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this };
+                    var dialogExport = new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this };
                     if (dialogExport.ShowDialog() == true)
                     {
                         Process p = new();
@@ -76,12 +76,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // The returned task is awaited. Being async void, exceptions from it reach the
             // dispatcher rather than a caller.
-            await ExportTerritoryAssignmentsAsJWPUB(bhde.TerritoriesList, bhde.Congregation.Name + "-" + bhde.CongregationLanguageUI.Territories);
+            await ExportTerritoryAssignmentsAsJWPUB(congregationData.TerritoriesList, congregationData.Congregation.Name + "-" + congregationData.CongregationLanguageUI.Territories);
         }
 
         private async void ImportMaintenanceAsync()
         {
-            var database = bhde.Congregation.Name + "-" + bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.CategoriesAndTasks;
+            var database = congregationData.Congregation.Name + "-" + congregationData.ProgramUI.Maintenance + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.CategoriesAndTasks;
             Microsoft.Win32.SaveFileDialog sfd = new()
             {
                 FileName = database,
@@ -94,12 +94,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 ProcessingImportExport = true;
                 // Categories and tasks are written to the same file name one after the other. The
                 // second log is appended to the first, so the window shows problems from both.
-                ImportLog = await Task.Run(() => HelperMethods.ExportToCsv(bhde.CategoriesKeepingList.OrderBy(a => a.Name).ToList(), sfd.FileName));
+                ImportLog = await Task.Run(() => HelperMethods.ExportToCsv(congregationData.CategoriesKeepingList.OrderBy(a => a.Name).ToList(), sfd.FileName));
 
                 // Saved because ImportLog is overwritten only after the tasks export finishes.
                 var log = ImportLog;
 
-                var tasksLog = await Task.Run(() => HelperMethods.ExportToCsv(bhde.TasksKeepingList.OrderBy(a => a.Name).ToList(), sfd.FileName));
+                var tasksLog = await Task.Run(() => HelperMethods.ExportToCsv(congregationData.TasksKeepingList.OrderBy(a => a.Name).ToList(), sfd.FileName));
 
                 ImportLog = log + tasksLog;
                 ProcessingImportExport = false;
@@ -108,7 +108,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     System.Windows.Application.Current.Dispatcher.Invoke((Action)delegate { new ImportLogWindow(ImportLog) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this, Width = System.Windows.Application.Current.MainWindow.ActualWidth }.Show(); });
                 else
                 {
-                    var dialogExport = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this };
+                    var dialogExport = new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this };
                     if (dialogExport.ShowDialog() == true)
                     {
                         Process p = new();
@@ -136,18 +136,18 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // Sharing and the app are checked first and each stops the import with its own
                 // explanation. Overwriting the congregation while either is enabled is refused,
                 // not merely warned about.
-                if (bhde.Congregation.CongregationSharingEnabled)
+                if (congregationData.Congregation.CongregationSharingEnabled)
                 {
-                    new InfoDialog(bhde.ProgramUI.ImportingKHSCongregationAppEnabled1 + Environment.NewLine + Environment.NewLine + bhde.ProgramUI.ImportingKHSCongregationSharingOrAppEnabled + Environment.NewLine + Environment.NewLine + bhde.ProgramUI.ImportingKHSCongregationSharingEnabled2, string.Empty, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new InfoDialog(congregationData.ProgramUI.ImportingKHSCongregationAppEnabled1 + Environment.NewLine + Environment.NewLine + congregationData.ProgramUI.ImportingKHSCongregationSharingOrAppEnabled + Environment.NewLine + Environment.NewLine + congregationData.ProgramUI.ImportingKHSCongregationSharingEnabled2, string.Empty, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog();
                     return;
                 }
-                if (bhde.CongregationApp.AppEnabled)
+                if (congregationData.CongregationApp.AppEnabled)
                 {
-                    new InfoDialog(bhde.ProgramUI.ImportingKHSCongregationAppEnabled1 + Environment.NewLine + Environment.NewLine + bhde.ProgramUI.ImportingKHSCongregationSharingOrAppEnabled + Environment.NewLine + Environment.NewLine + bhde.ProgramUI.ImportingKHSCongregationAppEnabled2, string.Empty, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    new InfoDialog(congregationData.ProgramUI.ImportingKHSCongregationAppEnabled1 + Environment.NewLine + Environment.NewLine + congregationData.ProgramUI.ImportingKHSCongregationSharingOrAppEnabled + Environment.NewLine + Environment.NewLine + congregationData.ProgramUI.ImportingKHSCongregationAppEnabled2, string.Empty, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog();
                     return;
                 }
                 // Anything but an explicit true, including closing the dialog, cancels the import.
-                if (new MessageDialog5(bhde.ProgramUI.ImportingCongregationOverwriteExisting, bhde.ProgramUI.AreYouAbsolutelySure) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog() != true)
+                if (new MessageDialog5(congregationData.ProgramUI.ImportingCongregationOverwriteExisting, congregationData.ProgramUI.AreYouAbsolutelySure) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog() != true)
                     return;
             }
 
@@ -164,7 +164,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // The current ID is captured before the save and refresh. It is written back
                     // afterwards, so the imported congregation keeps this app's ID and does not
                     // take the one brought in by the refresh.
-                    var congregationId = bhde.Congregation.ID;
+                    var congregationId = congregationData.Congregation.ID;
                     // An ID is generated only when none exists yet. If generation throws, nothing
                     // has been saved or refreshed, so returning here leaves existing data
                     // untouched.
@@ -172,24 +172,24 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         try
                         {
-                            congregationId = await HelperMethods.GenerateUniqueCongregationID(bhde, false);
+                            congregationId = await HelperMethods.GenerateUniqueCongregationID(congregationData, false);
                         }
                         catch (Exception ex)
                         {
                             ProcessingImportExport = false;
                             ImportLog = ex.ToString();
-                            new MessageWindow2(bhde.ProgramUI.Error, ImportLog) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                            new MessageWindow2(congregationData.ProgramUI.Error, ImportLog) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this }.ShowDialog();
                             return;
                         }
                     }
 
                     // Existing data is saved before RefreshProgram replaces the in-memory session.
-                    await bhde.SaveCongregationDataAsync(false);
+                    await congregationData.SaveCongregationDataAsync(false);
                     await Task.Run(() => context.RefreshProgram());
 
-                    bhde.Congregation.ID = congregationId;
-                    bhde.Congregation.ImportedFromKHS = true;
-                    bhde.Congregation.ImportedDate = DateTime.Now;
+                    congregationData.Congregation.ID = congregationId;
+                    congregationData.Congregation.ImportedFromKHS = true;
+                    congregationData.Congregation.ImportedDate = DateTime.Now;
 
                     // Walks month by month from the record-keeping start date up to, but not
                     // including, one month past now. For example, if today is in March, the last
@@ -199,15 +199,15 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     var reportDate = new ReportDateClosure { ReportDate = ProgramConstants.PUBLISHER_RECORD_KEEP_START_DATE };
                     while (reportDate.ReportDate < DateTime.Now.AddMonths(1))
                     {
-                        if (!bhde.CongregationFieldServiceReports.Any(reportDate.MatchesReportDate))
-                            bhde.SaveFieldServiceReport(new CongregationFieldServiceReport() { Date = reportDate.ReportDate, ExpiryDate = HelperMethods.GetFieldServiceReportExpiryDate(reportDate.ReportDate) }, true);
+                        if (!congregationData.CongregationFieldServiceReports.Any(reportDate.MatchesReportDate))
+                            congregationData.SaveFieldServiceReport(new CongregationFieldServiceReport() { Date = reportDate.ReportDate, ExpiryDate = HelperMethods.GetFieldServiceReportExpiryDate(reportDate.ReportDate) }, true);
                         reportDate.ReportDate = reportDate.ReportDate.AddMonths(1);
                     }
 
                     // After a congregation import every access right is unlocked for this user.
                     var userAccess = new UserAccess();
                     userAccess.UnlockAll();
-                    bhde.UpdateUserAccess(userAccess);
+                    congregationData.UpdateUserAccess(userAccess);
                 }
 
                 // BuildAssignmentsExport's text replaces ImportLog. Any earlier log content is not
@@ -217,9 +217,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // Archiving runs only when congregation or publisher records were imported and
                 // there are more than 20 publisher reports. Reports are saved one at a time, each
                 // awaited in turn.
-                if ((context.DataTypes.Contains(ImportDataType.Congregation) || context.DataTypes.Contains(ImportDataType.PublisherRecords)) && bhde.PublisherReportsList.Count > 20)
+                if ((context.DataTypes.Contains(ImportDataType.Congregation) || context.DataTypes.Contains(ImportDataType.PublisherRecords)) && congregationData.PublisherReportsList.Count > 20)
                 {
-                    foreach (var report in bhde.CongregationFieldServiceReports.Where(DelegateCache.ReportGroupingHandlers.IsArchiveCandidate))
+                    foreach (var report in congregationData.CongregationFieldServiceReports.Where(DelegateCache.ReportGroupingHandlers.IsArchiveCandidate))
                     {
                         var reportClosure = new FieldServiceReportClosure { Context = context, Report = report };
                         await Task.Run(() => reportClosure.SaveReport());
@@ -228,7 +228,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 ProcessingImportExport = false;
                 RaisePropertyChanged(StringResolver.GetString(-280654987));
-                HelperMethods.SaveOpenImportLog(bhde, ImportLog, StringResolver.GetString(-280641701));
+                HelperMethods.SaveOpenImportLog(congregationData, ImportLog, StringResolver.GetString(-280641701));
             }
             else
                 System.Windows.Application.Current.Dispatcher.Invoke(new Action(context.ShowError));

@@ -35,7 +35,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // Only active territories are exported when no single territory is given, ordered
                 // by suffix and then number, so the file groups territories the same way on every
                 // export.
-                territoriesList = bhde.TerritoriesList.Where(x => x.Deleted == false).OrderBy(x => x.Suffix).ThenBy(x => x.Number).ToList();
+                territoriesList = congregationData.TerritoriesList.Where(x => x.Deleted == false).OrderBy(x => x.Suffix).ThenBy(x => x.Number).ToList();
             }            
 
             var territoryAddressesList = new List<dynamic>();
@@ -45,7 +45,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // Addresses come out in the order HelperMethods.OrderAddressesForTerritory gives
                 // for the congregation's territory settings, so rows follow that ordering rather
                 // than the order they are stored in.
-                foreach (var territoryAddress in HelperMethods.OrderAddressesForTerritory(bhde.TerritoryAddressesList.Where(x => x.TerritoryID == congregationTerritory.ID), bhde.CongregationTerritory))
+                foreach (var territoryAddress in HelperMethods.OrderAddressesForTerritory(congregationData.TerritoryAddressesList.Where(x => x.TerritoryID == congregationTerritory.ID), congregationData.CongregationTerritory))
                 {
                     // Coordinates are formatted with the invariant culture so the decimal
                     // separator is always a dot whatever the user's locale. They are computed here
@@ -69,10 +69,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         territoryAddressesList.Add(new
                         {
                             TerritoryID = territoryAddress.TerritoryID,
-                            TerritoryNumber = bhde.GetTerritoryCodeAndName(0, congregationTerritory),
+                            TerritoryNumber = congregationData.GetTerritoryCodeAndName(0, congregationTerritory),
                             Suffix = congregationTerritory.Suffix,
-                            TerritoryCategoryCode = bhde.GetCategoryCode(congregationTerritory.CategoryID),
-                            TerritoryCategory = bhde.GetCategoryName(congregationTerritory.CategoryID),
+                            TerritoryCategoryCode = congregationData.GetCategoryCode(congregationTerritory.CategoryID),
+                            TerritoryCategory = congregationData.GetCategoryName(congregationTerritory.CategoryID),
                             TerritoryType = congregationTerritory.Type.ToString(),
                             AddressID = territoryAddress.ID.ToString(CultureInfo.InvariantCulture),
                             ApartmentID = string.Empty,
@@ -87,32 +87,32 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             Type = (TerritoryAddressTypes)territoryAddress.AddressType,
                             Status = !isNotCardType ? ((AddressVisitStatuses)territoryAddress.Status).ToString() : string.Empty,
                             NotHomeAttempt = !isNotCardType ? (territoryAddress.Status == (int)AddressVisitStatuses.NotHome ? territoryAddress.NotHomeAttempt : 0).ToString(CultureInfo.InvariantCulture) : string.Empty,
-                            Date1 = !isNotCardType ? territoryAddress.Date1.HasValue ? territoryAddress.Date1.Value.ToString(bhde.Settings.ShortDateFormat) : string.Empty : string.Empty,
-                            Date2 = !isNotCardType ? territoryAddress.Date2.HasValue ? territoryAddress.Date2.Value.ToString(bhde.Settings.ShortDateFormat) : string.Empty : string.Empty,
-                            Date3 = !isNotCardType ? territoryAddress.Date3.HasValue ? territoryAddress.Date3.Value.ToString(bhde.Settings.ShortDateFormat) : string.Empty : string.Empty,
-                            Date4 = !isNotCardType ? territoryAddress.Date4.HasValue ? territoryAddress.Date4.Value.ToString(bhde.Settings.ShortDateFormat) : string.Empty : string.Empty,
-                            Date5 = !isNotCardType ? territoryAddress.Date5.HasValue ? territoryAddress.Date5.Value.ToString(bhde.Settings.ShortDateFormat) : string.Empty : string.Empty,                            
-                            AddressLocalLanguages = bhde.CongregationTerritory.EnableAddressLanguageNWScheduler == true ? bhde.GetAddressLanguageName(territoryAddress.LanguageID) : string.Empty,
+                            Date1 = !isNotCardType ? territoryAddress.Date1.HasValue ? territoryAddress.Date1.Value.ToString(congregationData.Settings.ShortDateFormat) : string.Empty : string.Empty,
+                            Date2 = !isNotCardType ? territoryAddress.Date2.HasValue ? territoryAddress.Date2.Value.ToString(congregationData.Settings.ShortDateFormat) : string.Empty : string.Empty,
+                            Date3 = !isNotCardType ? territoryAddress.Date3.HasValue ? territoryAddress.Date3.Value.ToString(congregationData.Settings.ShortDateFormat) : string.Empty : string.Empty,
+                            Date4 = !isNotCardType ? territoryAddress.Date4.HasValue ? territoryAddress.Date4.Value.ToString(congregationData.Settings.ShortDateFormat) : string.Empty : string.Empty,
+                            Date5 = !isNotCardType ? territoryAddress.Date5.HasValue ? territoryAddress.Date5.Value.ToString(congregationData.Settings.ShortDateFormat) : string.Empty : string.Empty,                            
+                            AddressLocalLanguages = congregationData.CongregationTerritory.EnableAddressLanguageNWScheduler == true ? congregationData.GetAddressLanguageName(territoryAddress.LanguageID) : string.Empty,
                             Notes = territoryAddress.Notes,
                             NotesFromPublisher = territoryAddress.NotesFromPublisher,
                             PersonID = territoryAddress.PersonID,
-                            PersonName = bhde.GetPersonLabel(territoryAddress.PersonID, NameFormat.FullName, false),
+                            PersonName = congregationData.GetPersonLabel(territoryAddress.PersonID, NameFormat.FullName, false),
                         });
                     }
 
                     // Each address is followed directly by its own apartments, in
                     // HelperMethods.OrderApartments order. This keeps an address and its
                     // apartments next to each other in the file.
-                    var filteredApartmentsList = HelperMethods.OrderApartments(bhde.TerritoryAddressApartments.Where(x => x.TerritoryAddressID == territoryAddress.ID && (languageID == -1 || (territoryAddress.LanguageID == languageID && x.LanguageID == languageID))));
+                    var filteredApartmentsList = HelperMethods.OrderApartments(congregationData.TerritoryAddressApartments.Where(x => x.TerritoryAddressID == territoryAddress.ID && (languageID == -1 || (territoryAddress.LanguageID == languageID && x.LanguageID == languageID))));
                     foreach (var territoryAddressApartment in filteredApartmentsList)
                     {
                         territoryAddressesList.Add(new
                         {
                             TerritoryID = territoryAddressApartment.TerritoryID,
-                            TerritoryNumber = bhde.GetTerritoryCodeAndName(0, congregationTerritory),
+                            TerritoryNumber = congregationData.GetTerritoryCodeAndName(0, congregationTerritory),
                             Suffix = congregationTerritory.Suffix,
-                            TerritoryCategoryCode = bhde.GetCategoryCode(congregationTerritory.CategoryID),
-                            TerritoryCategory = bhde.GetCategoryName(congregationTerritory.CategoryID),
+                            TerritoryCategoryCode = congregationData.GetCategoryCode(congregationTerritory.CategoryID),
+                            TerritoryCategory = congregationData.GetCategoryName(congregationTerritory.CategoryID),
                             TerritoryType = congregationTerritory.Type.ToString(),
                             AddressID = string.Empty,
                             ApartmentID = territoryAddressApartment.ID.ToString(CultureInfo.InvariantCulture),
@@ -127,16 +127,16 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             Type = (TerritoryAddressTypes)territoryAddress.AddressType,
                             Status = ((AddressVisitStatuses)territoryAddressApartment.Status).ToString(),
                             NotHomeAttempt = (territoryAddressApartment.Status == (int)AddressVisitStatuses.NotHome ? territoryAddressApartment.NotHomeAttempt : 0).ToString(CultureInfo.InvariantCulture),
-                            Date1 = territoryAddressApartment.Date1.HasValue ? territoryAddressApartment.Date1.Value.ToString(bhde.Settings.ShortDateFormat) : string.Empty,
-                            Date2 = territoryAddressApartment.Date2.HasValue ? territoryAddressApartment.Date2.Value.ToString(bhde.Settings.ShortDateFormat) : string.Empty,
-                            Date3 = territoryAddressApartment.Date3.HasValue ? territoryAddressApartment.Date3.Value.ToString(bhde.Settings.ShortDateFormat) : string.Empty,
-                            Date4 = territoryAddressApartment.Date4.HasValue ? territoryAddressApartment.Date4.Value.ToString(bhde.Settings.ShortDateFormat) : string.Empty,
-                            Date5 = territoryAddressApartment.Date5.HasValue ? territoryAddressApartment.Date5.Value.ToString(bhde.Settings.ShortDateFormat) : string.Empty,                        
-                            AddressLocalLanguages = bhde.CongregationTerritory.EnableAddressLanguageNWScheduler == true ? bhde.GetAddressLanguageName(territoryAddressApartment.LanguageID) : string.Empty,
+                            Date1 = territoryAddressApartment.Date1.HasValue ? territoryAddressApartment.Date1.Value.ToString(congregationData.Settings.ShortDateFormat) : string.Empty,
+                            Date2 = territoryAddressApartment.Date2.HasValue ? territoryAddressApartment.Date2.Value.ToString(congregationData.Settings.ShortDateFormat) : string.Empty,
+                            Date3 = territoryAddressApartment.Date3.HasValue ? territoryAddressApartment.Date3.Value.ToString(congregationData.Settings.ShortDateFormat) : string.Empty,
+                            Date4 = territoryAddressApartment.Date4.HasValue ? territoryAddressApartment.Date4.Value.ToString(congregationData.Settings.ShortDateFormat) : string.Empty,
+                            Date5 = territoryAddressApartment.Date5.HasValue ? territoryAddressApartment.Date5.Value.ToString(congregationData.Settings.ShortDateFormat) : string.Empty,                        
+                            AddressLocalLanguages = congregationData.CongregationTerritory.EnableAddressLanguageNWScheduler == true ? congregationData.GetAddressLanguageName(territoryAddressApartment.LanguageID) : string.Empty,
                             Notes = territoryAddressApartment.Notes,
                             NotesFromPublisher = territoryAddressApartment.NotesFromPublisher,
                             PersonID = territoryAddressApartment.PersonID,
-                            PersonName = bhde.GetPersonLabel(territoryAddressApartment.PersonID, NameFormat.FullName, false),
+                            PersonName = congregationData.GetPersonLabel(territoryAddressApartment.PersonID, NameFormat.FullName, false),
                         });
                     }
                 }
@@ -161,7 +161,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             catch (IOException)
             {
-                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose;
+                return congregationData.ProgramUI.FileCurrentlyOpenPleaseClose;
             }
             catch (Exception ex)
             {
@@ -183,15 +183,15 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private async void ExportTerritoryAssignmentsToCSVExecute()
         {
-            string csvMessageError = ExportTerritoryAssignmentsToCSVExecute(bhde.GetFilePathToExportTo(string.Empty, "csv"));
+            string csvMessageError = ExportTerritoryAssignmentsToCSVExecute(congregationData.GetFilePathToExportTo(string.Empty, "csv"));
             if (string.IsNullOrWhiteSpace(csvMessageError))
             {
                 // The log describes this export as "Territory Address(es)", although the method
                 // called above writes assignments.
-                await Task.Run(() => bhde.AdministrationViewModel.CreateAdministrationLog(bhde.AdministrationViewModel.Administration_Log_TerritoryText, AdministrationViewModel.LogMessage_UserExportedData(bhde, bhde.User, "Territory Address(es)")));
+                await Task.Run(() => congregationData.AdministrationViewModel.CreateAdministrationLog(congregationData.AdministrationViewModel.Administration_Log_TerritoryText, AdministrationViewModel.LogMessage_UserExportedData(congregationData, congregationData.User, "Territory Address(es)")));
             }
 
-            new PublicSpeakerSharing.MessageDialog(bhde.ProgramUI.CreateReportSuccessMessage(csvMessageError), string.Empty){Owner = Application.Current.MainWindow, DataContext = this}.ShowDialog();
+            new PublicSpeakerSharing.MessageDialog(congregationData.ProgramUI.CreateReportSuccessMessage(csvMessageError), string.Empty){Owner = Application.Current.MainWindow, DataContext = this}.ShowDialog();
         }
 
         private string ExportTerritoryAssignmentsToCSVExecute(string fileName)
@@ -200,21 +200,21 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Territories are ordered by category code and then number, and inactive territories
             // are included here, unlike in the address export.
-            var territories = bhde.TerritoriesList.OrderBy(x => bhde.GetCategoryCode(x.CategoryID)).ThenBy(x => x.Number);
+            var territories = congregationData.TerritoriesList.OrderBy(x => congregationData.GetCategoryCode(x.CategoryID)).ThenBy(x => x.Number);
             foreach (var congregationTerritory in territories)
             {
                 // Assignments within each territory are ordered by start date, so each territory's
                 // history reads oldest first.
-                assignments.AddRange(bhde.TerritoryAssignmentsList.Where(x => x.TerritoryID == congregationTerritory.ID).OrderBy(x => x.DateAssigned).Select(territoryAssignment => new
+                assignments.AddRange(congregationData.TerritoryAssignmentsList.Where(x => x.TerritoryID == congregationTerritory.ID).OrderBy(x => x.DateAssigned).Select(territoryAssignment => new
                 {
                     TerritoryID = congregationTerritory.ID,
-                    TerritoryNumber = bhde.GetTerritoryCodeAndName(0, congregationTerritory),
-                    TerritoryCategory = bhde.GetCategoryCode(congregationTerritory.CategoryID),
+                    TerritoryNumber = congregationData.GetTerritoryCodeAndName(0, congregationTerritory),
+                    TerritoryCategory = congregationData.GetCategoryCode(congregationTerritory.CategoryID),
                     PersonID = territoryAssignment.PublisherID == 0 ? territoryAssignment.FieldServiceGroupID : territoryAssignment.PublisherID,
                     AssignmentType = territoryAssignment.PublisherID == 0 ?  1 : 0,
-                    PersonName = territoryAssignment.PublisherID == 0 ? bhde.GetFieldServiceGroupName(territoryAssignment.FieldServiceGroupID) : bhde.GetPersonLabel(territoryAssignment.PublisherID, NameFormat.FullNameComma, false),
-                    StartDate = territoryAssignment.DateAssigned?.ToString(bhde.Settings.ShortDateFormat),
-                    EndDate = territoryAssignment.DateCompleted == null ? string.Empty : territoryAssignment.DateCompleted.Value.ToString(bhde.Settings.ShortDateFormat),
+                    PersonName = territoryAssignment.PublisherID == 0 ? congregationData.GetFieldServiceGroupName(territoryAssignment.FieldServiceGroupID) : congregationData.GetPersonLabel(territoryAssignment.PublisherID, NameFormat.FullNameComma, false),
+                    StartDate = territoryAssignment.DateAssigned?.ToString(congregationData.Settings.ShortDateFormat),
+                    EndDate = territoryAssignment.DateCompleted == null ? string.Empty : territoryAssignment.DateCompleted.Value.ToString(congregationData.Settings.ShortDateFormat),
                     NoCoverage = territoryAssignment.NoCoverage,
                     PrintCard = territoryAssignment.PrintPhysicalCard,
                     Notes = territoryAssignment.NotesForTerritoryServant,
@@ -238,7 +238,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             catch (IOException)
             {
-                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose;
+                return congregationData.ProgramUI.FileCurrentlyOpenPleaseClose;
             }
             catch (Exception ex)
             {
@@ -256,7 +256,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // The command is disabled when the user has no schedule maintenance access, that is
             // when ScheduleMaintenanceAccess is 0.
-            get { return new MicroMvvm.RelayCommand(ExportMaintenanceExecute, () => bhde.UserAccess.ScheduleMaintenanceAccess != 0); }
+            get { return new MicroMvvm.RelayCommand(ExportMaintenanceExecute, () => congregationData.UserAccess.ScheduleMaintenanceAccess != 0); }
         }
 
         private void ExportMaintenanceExecute()
@@ -274,13 +274,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // The file name includes the congregation ID and uses the "nwp" extension, unlike the
             // CSV exports.
-            string message = ExportMaintenanceCategoriesAndTasksToNWSchedulerFile(bhde.GetFilePathToExportTo("CongregationID_" + bhde.Congregation.ID + "_MaintenanceCategoriesAndTasks", "nwp"));
+            string message = ExportMaintenanceCategoriesAndTasksToNWSchedulerFile(congregationData.GetFilePathToExportTo("CongregationID_" + congregationData.Congregation.ID + "_MaintenanceCategoriesAndTasks", "nwp"));
             if (string.IsNullOrWhiteSpace(message))
             {
-                await Task.Run(() => bhde.AdministrationViewModel.CreateAdministrationLog(bhde.AdministrationViewModel.Administration_Log_TerritoryText, AdministrationViewModel.LogMessage_UserExportedData(bhde, bhde.User, "Maintenance Categories And Tasks to NWScheduler")));
+                await Task.Run(() => congregationData.AdministrationViewModel.CreateAdministrationLog(congregationData.AdministrationViewModel.Administration_Log_TerritoryText, AdministrationViewModel.LogMessage_UserExportedData(congregationData, congregationData.User, "Maintenance Categories And Tasks to NWScheduler")));
             }
 
-            new PublicSpeakerSharing.MessageDialog(bhde.ProgramUI.CreateReportSuccessMessage(message), string.Empty){Owner = Application.Current.MainWindow, DataContext = this}.ShowDialog();
+            new PublicSpeakerSharing.MessageDialog(congregationData.ProgramUI.CreateReportSuccessMessage(message), string.Empty){Owner = Application.Current.MainWindow, DataContext = this}.ShowDialog();
         }
 
         public ICommand ExportMaintenanceAssignmentsToNWScheduler
@@ -290,13 +290,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         public async void ExportMaintenanceAssignmentsToNWSchedulerExecute()
         {
-            string message = ExportMaintenanceAssignmentsToNWSchedulerFile(bhde.GetFilePathToExportTo("CongregationID_" + bhde.Congregation.ID + "_MaintenanceAssignments", "csv"));
+            string message = ExportMaintenanceAssignmentsToNWSchedulerFile(congregationData.GetFilePathToExportTo("CongregationID_" + congregationData.Congregation.ID + "_MaintenanceAssignments", "csv"));
             if (string.IsNullOrWhiteSpace(message))
             {
-                await Task.Run(() => bhde.AdministrationViewModel.CreateAdministrationLog(bhde.AdministrationViewModel.Administration_Log_TerritoryText, AdministrationViewModel.LogMessage_UserExportedData(bhde, bhde.User, "Maintenance Assignments to NWScheduler")));
+                await Task.Run(() => congregationData.AdministrationViewModel.CreateAdministrationLog(congregationData.AdministrationViewModel.Administration_Log_TerritoryText, AdministrationViewModel.LogMessage_UserExportedData(congregationData, congregationData.User, "Maintenance Assignments to NWScheduler")));
             }
 
-            new PublicSpeakerSharing.MessageDialog(bhde.ProgramUI.CreateReportSuccessMessage(message), string.Empty){Owner = Application.Current.MainWindow, DataContext = this}.ShowDialog();
+            new PublicSpeakerSharing.MessageDialog(congregationData.ProgramUI.CreateReportSuccessMessage(message), string.Empty){Owner = Application.Current.MainWindow, DataContext = this}.ShowDialog();
         }
 
         /// <summary>
@@ -311,26 +311,26 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // The path is requested without an extension, and two files are made from it by
             // appending "-Categories.csv" and "-Tasks.csv".
-            string message = ExportMaintenanceCategoriesAndTasksToCSVExecute(bhde.GetFilePathToExportTo(string.Empty, string.Empty), "-Categories.csv", "-Tasks.csv");
+            string message = ExportMaintenanceCategoriesAndTasksToCSVExecute(congregationData.GetFilePathToExportTo(string.Empty, string.Empty), "-Categories.csv", "-Tasks.csv");
             if (string.IsNullOrWhiteSpace(message))
             {
-                await Task.Run(() => bhde.AdministrationViewModel.CreateAdministrationLog(bhde.AdministrationViewModel.Administration_Log_TerritoryText, AdministrationViewModel.LogMessage_UserExportedData(bhde, bhde.User, "Maintenance Category and Task(s)")));
+                await Task.Run(() => congregationData.AdministrationViewModel.CreateAdministrationLog(congregationData.AdministrationViewModel.Administration_Log_TerritoryText, AdministrationViewModel.LogMessage_UserExportedData(congregationData, congregationData.User, "Maintenance Category and Task(s)")));
             }
 
-            new PublicSpeakerSharing.MessageDialog(bhde.ProgramUI.CreateReportSuccessMessage(message), string.Empty){Owner = Application.Current.MainWindow, DataContext = this}.ShowDialog();
+            new PublicSpeakerSharing.MessageDialog(congregationData.ProgramUI.CreateReportSuccessMessage(message), string.Empty){Owner = Application.Current.MainWindow, DataContext = this}.ShowDialog();
         }
 
         private string ExportMaintenanceCategoriesAndTasksToCSVExecute(string filePath, string categoriesFileSuffix, string tasksFileSuffix)
         {
-            var congregationMaintenanceCategoriesList = bhde.MaintenanceTaskCategoriesList.Select(ex => new
+            var congregationMaintenanceCategoriesList = congregationData.MaintenanceTaskCategoriesList.Select(ex => new
             {
                 CategoryName = ex.Name
             }).ToList();
 
-            var congregationMaintenanceTasksList = bhde.MaintenanceTasksList.Select(id => new
+            var congregationMaintenanceTasksList = congregationData.MaintenanceTasksList.Select(id => new
             {
                 Title = id.Name,
-                Category = bhde.GetCategoryName(id.CategoryID, 0),
+                Category = congregationData.GetCategoryName(id.CategoryID, 0),
                 Notes = id.Description,
                 Link = id.Link,
                 Date_Completed = string.Join("|", id.DatesCompleted.Select(date => date.ToString("M/d/yy", CultureInfo.InvariantCulture)))
@@ -362,7 +362,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 // Error texts here end with two new lines, unlike the territory exports. Because
                 // they are not blank, the callers treat them as failures.
-                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose + Environment.NewLine + Environment.NewLine;
+                return congregationData.ProgramUI.FileCurrentlyOpenPleaseClose + Environment.NewLine + Environment.NewLine;
             }
             catch (Exception ex)
             {
@@ -377,13 +377,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         private async void ExportMaintenanceAssignmentToCSVExecute()
         {
-            string message = WriteMaintenanceAssignmentsToCSV(bhde.GetFilePathToExportTo(string.Empty, "csv"), string.Empty);
+            string message = WriteMaintenanceAssignmentsToCSV(congregationData.GetFilePathToExportTo(string.Empty, "csv"), string.Empty);
             if (string.IsNullOrWhiteSpace(message))
             {
-                await Task.Run(() => bhde.AdministrationViewModel.CreateAdministrationLog(bhde.AdministrationViewModel.Administration_Log_TerritoryText, AdministrationViewModel.LogMessage_UserExportedData(bhde, bhde.User, "Maintenance Assignment(s)")));
+                await Task.Run(() => congregationData.AdministrationViewModel.CreateAdministrationLog(congregationData.AdministrationViewModel.Administration_Log_TerritoryText, AdministrationViewModel.LogMessage_UserExportedData(congregationData, congregationData.User, "Maintenance Assignment(s)")));
             }
 
-            new PublicSpeakerSharing.MessageDialog(bhde.ProgramUI.CreateReportSuccessMessage(message), string.Empty){Owner = Application.Current.MainWindow, DataContext = this}.ShowDialog();
+            new PublicSpeakerSharing.MessageDialog(congregationData.ProgramUI.CreateReportSuccessMessage(message), string.Empty){Owner = Application.Current.MainWindow, DataContext = this}.ShowDialog();
         }
 
         private string WriteMaintenanceAssignmentsToCSV(string filePath, string fileSuffix)
@@ -391,15 +391,15 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // Only duties with an assigned date strictly after today, by calendar date, are
             // exported. Duties due today or earlier, and duties with no assigned date, are left
             // out.
-            var maintenanceAssignmentsList = bhde.DutiesList.Where(x => x.DateAssigned != null && x.DateAssigned.Value.Date > DateTime.Now.Date).Select(id => new
+            var maintenanceAssignmentsList = congregationData.DutiesList.Where(x => x.DateAssigned != null && x.DateAssigned.Value.Date > DateTime.Now.Date).Select(id => new
             {
-                TaskName = bhde.GetTaskName(id.MaintenanceTaskID),
+                TaskName = congregationData.GetTaskName(id.MaintenanceTaskID),
                 AssignToType = id.AssignToType,
-                AssignToTypePublisherEmailString = id.AssignToType == AssignToTypes.Publisher ? bhde.GetPersonDetail(id.assignToID, PersonDetailTypes.Email) : string.Empty,
-                AssignToTypeGroupsEmailsString = id.AssignToType == AssignToTypes.Group ? bhde.GetNWDMGroupEmailsString(id.assignToID, true) : string.Empty,
+                AssignToTypePublisherEmailString = id.AssignToType == AssignToTypes.Publisher ? congregationData.GetPersonDetail(id.assignToID, PersonDetailTypes.Email) : string.Empty,
+                AssignToTypeGroupsEmailsString = id.AssignToType == AssignToTypes.Group ? congregationData.GetNWDMGroupEmailsString(id.assignToID, true) : string.Empty,
                 DutyType = id.DutyType,
-                DateAssignedString = id.DateAssigned == null ? string.Empty : id.DateAssigned.Value.ToString(bhde.Settings.ShortDateFormat),
-                DateCompletedString = id.DateCompleted == null ? string.Empty : id.DateCompleted.Value.ToString(bhde.Settings.ShortDateFormat),
+                DateAssignedString = id.DateAssigned == null ? string.Empty : id.DateAssigned.Value.ToString(congregationData.Settings.ShortDateFormat),
+                DateCompletedString = id.DateCompleted == null ? string.Empty : id.DateCompleted.Value.ToString(congregationData.Settings.ShortDateFormat),
                 NotificationSent = id.NotificationSent,
             }).ToList();
 
@@ -416,7 +416,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             catch (IOException)
             {
-                return bhde.ProgramUI.FileCurrentlyOpenPleaseClose + Environment.NewLine + Environment.NewLine;
+                return congregationData.ProgramUI.FileCurrentlyOpenPleaseClose + Environment.NewLine + Environment.NewLine;
             }
             catch (Exception ex)
             {

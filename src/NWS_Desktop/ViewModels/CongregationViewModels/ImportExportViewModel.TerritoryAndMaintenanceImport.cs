@@ -58,7 +58,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     DateTime dutyDate = default(DateTime);
 
                     // Make Saturday if
-                    if (bhde.CongregationSchedule.DutiesAssignByPeriod == 1)
+                    if (congregationData.CongregationSchedule.DutiesAssignByPeriod == 1)
                     {
                         if (HelperMethods.IsWeekend(dutyRecord.Date))
                         {
@@ -96,49 +96,49 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         if (dutyType != DutyTypes.Unknown)
                         {
                             // Attempt to find existing Person
-                            person = bhde.PersonsListHere.FirstOrDefault(id => id.FullName == dutyRecord.PersonName);
+                            person = congregationData.PersonsListHere.FirstOrDefault(id => id.FullName == dutyRecord.PersonName);
                             if (person != null)
                             {
-                                string oldDutyType = bhde.GetDutyName(dutyType);
+                                string oldDutyType = congregationData.GetDutyName(dutyType);
                                 // The record's note carries the display name for this duty type,
                                 // and it renames the type for every duty of that type, not only
                                 // this one.
                                 if (oldDutyType != dutyRecord.GetNote())
                                 {
                                     updateUpdateString += "Previous Duty was '" + oldDutyType + "' on " + dutyRecord.GetNote() + Environment.NewLine;
-                                    bhde.SetDutyName(dutyType, dutyRecord.GetNote());
+                                    congregationData.SetDutyName(dutyType, dutyRecord.GetNote());
                                 }
 
                                 // An existing duty is looked up by period date alone, so a duty of
                                 // another type on the same date is the one that gets reassigned.
-                                Duty existingDuty = bhde.DutiesList.FirstOrDefault(id => id.Date == dutyDate);
+                                Duty existingDuty = congregationData.DutiesList.FirstOrDefault(id => id.Date == dutyDate);
                                 if (existingDuty != null)
                                 {
                                     if (existingDuty.UserID != person.ID)
                                     {
-                                        updateUpdateString += "Person changed on " + dutyRecord.Date.ToString(bhde.Settings.ShortDateFormat) + " for " + dutyType.ToString() + Environment.NewLine;
+                                        updateUpdateString += "Person changed on " + dutyRecord.Date.ToString(congregationData.Settings.ShortDateFormat) + " for " + dutyType.ToString() + Environment.NewLine;
                                         existingDuty.UserID = person.ID;
                                     }
                                     else
                                     {
-                                        updateUpdateString += "Person assignment unchanged on " + dutyRecord.Date.ToString(bhde.Settings.ShortDateFormat) + " for " + dutyType.ToString() + Environment.NewLine;
+                                        updateUpdateString += "Person assignment unchanged on " + dutyRecord.Date.ToString(congregationData.Settings.ShortDateFormat) + " for " + dutyType.ToString() + Environment.NewLine;
                                     }
                                 }
                                 else
                                 {
-                                    updateUpdateString += "Assigned " + dutyRecord.Date.ToString(bhde.Settings.ShortDateFormat) + " for " + dutyType.ToString() + Environment.NewLine;
+                                    updateUpdateString += "Assigned " + dutyRecord.Date.ToString(congregationData.Settings.ShortDateFormat) + " for " + dutyType.ToString() + Environment.NewLine;
 
                                     // New duties expire a fixed number of days after the
                                     // normalized period date, not after the date in the file.
                                     duty = new Duty
                                     {
-                                        ID = bhde.GenerateUniqueDutyId(),
+                                        ID = congregationData.GenerateUniqueDutyId(),
                                         Date = dutyDate,
                                         ExpiryDate = dutyDate.AddDays(ProgramConstants.DATA_EXPIRY_DAYS_DUTY),
                                         Type = dutyType,
                                         UserID = person.ID
                                     };
-                                    bhde.SaveDuty(duty, false);
+                                    congregationData.SaveDuty(duty, false);
                                 }
                             }
                             else
@@ -180,8 +180,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // The same two conditions gate every territory import: the device must not be
             // suspended and the user needs edit access to territories.
-            return bhde.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
-                bhde.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
+            return congregationData.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
+                congregationData.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit;
         }
         private void OpenTerritoryImportDialog(Territory param)
         {
@@ -216,14 +216,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // The status is refreshed first so the suspended check below uses the current value
             // rather than a stale one.
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_DIALOG");
-            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
+            if (congregationData.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
 
-            if (bhde.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
+            if (congregationData.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
             {
-                MessageBox.Show(bhde.Language.Lbl_NoPermission, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(congregationData.Language.Lbl_NoPermission, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
@@ -250,27 +250,27 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 if (importFromModel.IsPostalCode == false)
                 {
-                    MessageBox.Show(bhde.Language.Program_Error_Territory_Type, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    MessageBox.Show(congregationData.Language.Program_Error_Territory_Type, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
                 else if (importFromModel.IsPostalCode == true && importFromModel.ImportTerritoryType != TerritoryTypes.Postal)
                 {
-                    MessageBox.Show(bhde.Language.Program_Error_Not_Postal_Code, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    MessageBox.Show(congregationData.Language.Program_Error_Not_Postal_Code, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
             }
 
             //If file path was left blank by user
             if (importFromModel.ImportTerritoriesFilePath == "")
             {
-                MessageBox.Show(bhde.Language.Program_Error_Blank_File_Path);
+                MessageBox.Show(congregationData.Language.Program_Error_Blank_File_Path);
                 return;
             }
 
-            bhde.WriteToMonitor(bhde.ChosenFolders.Backup + @"\Territory Import Log.txt", DateTime.Now.ToString() + " - Importing Territories from File: " + importFromModel.ImportTerritoriesFilePath);
+            congregationData.WriteToMonitor(congregationData.ChosenFolders.Backup + @"\Territory Import Log.txt", DateTime.Now.ToString() + " - Importing Territories from File: " + importFromModel.ImportTerritoriesFilePath);
 
-            AppState.IsBusyTextContent = bhde.Language.Lbl_ImportingTerritories;
+            AppState.IsBusyTextContent = congregationData.Language.Lbl_ImportingTerritories;
             AppState.IsBusyProgress = 0;
             AppState.IsBusy = true;
-            TerritoryProcessor territoryProcessor = new TerritoryProcessor(bhde);
+            TerritoryProcessor territoryProcessor = new TerritoryProcessor(congregationData);
 
             string importString = string.Empty;
             // The spreadsheet parse runs off the UI thread so the busy overlay keeps drawing. The
@@ -280,7 +280,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 importString = territoryProcessor.ImportTerritoriesByExcelFile(
                 importFromModel.ImportTerritoriesFilePath,
                 "",
-                bhde.FolderPath + @"\",
+                congregationData.FolderPath + @"\",
                 (int)importFromModel.ImportTerritoryType,
                 importFromModel.IsPostalCode,
                 importFromModel.IsMergingOfDuplicateTerritoryNames,
@@ -290,7 +290,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             });
             // The result window shows the screen's import log.
             ImportLog = importString;
-            bhde.WriteToMonitor(bhde.ChosenFolders.Backup + @"\Territory Import Log.txt", DateTime.Now.ToString() + " - Finished Importing Territories.");
+            congregationData.WriteToMonitor(congregationData.ChosenFolders.Backup + @"\Territory Import Log.txt", DateTime.Now.ToString() + " - Finished Importing Territories.");
 
             AppState.IsBusy = false;
 
@@ -316,14 +316,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             CSharpHelpers.ForceClearPressedKeyStates();
 
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_DIALOG");
-            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
+            if (congregationData.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
 
-            if (bhde.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
+            if (congregationData.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
             {
-                MessageBox.Show(bhde.Language.Lbl_NoPermission, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(congregationData.Language.Lbl_NoPermission, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
@@ -340,16 +340,16 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             //If file path was left blank by user
             if (importFromModel.ImportTerritoryAddressesFilePath == "")
             {
-                MessageBox.Show(bhde.Language.Program_Error_Blank_File_Path);
+                MessageBox.Show(congregationData.Language.Program_Error_Blank_File_Path);
                 return;
             }
 
-            bhde.WriteToMonitor(bhde.ChosenFolders.Backup + @"\Territory Import Addresses Log.txt", DateTime.Now.ToString() + " - Importing Addresses from File: " + importFromModel.ImportTerritoryAddressesFilePath);
+            congregationData.WriteToMonitor(congregationData.ChosenFolders.Backup + @"\Territory Import Addresses Log.txt", DateTime.Now.ToString() + " - Importing Addresses from File: " + importFromModel.ImportTerritoryAddressesFilePath);
 
-            AppState.IsBusyTextContent = bhde.Language.Lbl_ImportingTerritories;
+            AppState.IsBusyTextContent = congregationData.Language.Lbl_ImportingTerritories;
             AppState.IsBusyProgress = 0;
             AppState.IsBusy = true;
-            TerritoryProcessor territoryProcessor = new TerritoryProcessor(bhde);
+            TerritoryProcessor territoryProcessor = new TerritoryProcessor(congregationData);
 
             string importString = string.Empty;
             await Task.Run(() =>
@@ -357,7 +357,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 importString = territoryProcessor.ImportTerritoryAddressesByExcelFile(importFromModel.ImportTerritoryAddressesFilePath, "");
             });
             ImportLog = importString;
-            bhde.WriteToMonitor(bhde.ChosenFolders.Backup + @"\Territory Import Log.txt", DateTime.Now.ToString() + " - Finished Importing Addresses.");
+            congregationData.WriteToMonitor(congregationData.ChosenFolders.Backup + @"\Territory Import Log.txt", DateTime.Now.ToString() + " - Finished Importing Addresses.");
 
             AppState.IsBusy = false;
 
@@ -382,14 +382,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             CSharpHelpers.ForceClearPressedKeyStates();
 
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_DIALOG");
-            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
+            if (congregationData.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
 
-            if (bhde.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
+            if (congregationData.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
             {
-                MessageBox.Show(bhde.Language.Lbl_NoPermission, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(congregationData.Language.Lbl_NoPermission, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
@@ -406,16 +406,16 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             //If file path was left blank by user
             if (importFromModel.ImportTerritoryAssignmentsFilePath == "")
             {
-                MessageBox.Show(bhde.Language.Program_Error_Blank_File_Path);
+                MessageBox.Show(congregationData.Language.Program_Error_Blank_File_Path);
                 return;
             }
 
-            bhde.WriteToMonitor(bhde.ChosenFolders.Backup + @"\Territory Assignments Info Import Log.txt", DateTime.Now.ToString() + " - Importing Territories from File: " + importFromModel.ImportTerritoryAssignmentsFilePath);
+            congregationData.WriteToMonitor(congregationData.ChosenFolders.Backup + @"\Territory Assignments Info Import Log.txt", DateTime.Now.ToString() + " - Importing Territories from File: " + importFromModel.ImportTerritoryAssignmentsFilePath);
 
-            AppState.IsBusyTextContent = bhde.Language.Lbl_ImportingTerritories;
+            AppState.IsBusyTextContent = congregationData.Language.Lbl_ImportingTerritories;
             AppState.IsBusyProgress = 0;
             AppState.IsBusy = true;
-            TerritoryProcessor territoryProcessor = new TerritoryProcessor(bhde);
+            TerritoryProcessor territoryProcessor = new TerritoryProcessor(congregationData);
 
             string importString = string.Empty;
             await Task.Run(() =>
@@ -423,7 +423,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 importString = territoryProcessor.ImportTerritoryAssignmentsByExcelFile(importFromModel.ImportTerritoryAssignmentsFilePath, "");
             });
             ImportLog = importString;
-            bhde.WriteToMonitor(bhde.ChosenFolders.Backup + @"\Territory Import Log.txt", DateTime.Now.ToString() + " - Finished Importing Territory Assignments Info.");
+            congregationData.WriteToMonitor(congregationData.ChosenFolders.Backup + @"\Territory Import Log.txt", DateTime.Now.ToString() + " - Finished Importing Territory Assignments Info.");
 
             AppState.IsBusy = false;
 
@@ -450,19 +450,19 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_TERRITORYHELPER");
-            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
+            if (congregationData.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
 
-            if (bhde.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
+            if (congregationData.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
             {
-                MessageBox.Show(bhde.Language.Lbl_NoPermission, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(congregationData.Language.Lbl_NoPermission, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
             // Start the progress spin
-            AppState.IsBusyTextContent = bhde.Language.Lbl_Loading;
+            AppState.IsBusyTextContent = congregationData.Language.Lbl_Loading;
 
             AppState.IsBusyTakingTooLong = Visibility.Hidden;
             AppState.ShowBusyTooLong = false;
@@ -470,7 +470,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             AppState.IsBusy = true;
 
             // Add Tags
-            bhde.AddPreloadedTags();
+            congregationData.AddPreloadedTags();
 
             var territoryHelperRaw = await TerritoryHelperAPIClientHelper.GetTerritoriesFromTerritoryHelper(
                 NotifyParent: (status) => AppState.IsBusyTextContent = status,
@@ -495,9 +495,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                     // Check congregation to see if it matches the current congregation
                     bool validCongregation = congregationInformation.FoundFromServer && 
-                        bhde.CongregationInformation != null && 
-                        congregationInformation.CongregationID == bhde.CongregationInformation.ID && 
-                        congregationInformation.Key == bhde.CongregationInformation.Key;
+                        congregationData.CongregationInformation != null && 
+                        congregationInformation.CongregationID == congregationData.CongregationInformation.ID && 
+                        congregationInformation.Key == congregationData.CongregationInformation.Key;
 
                     if (!validCongregation)
                     {
@@ -520,16 +520,16 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                     // Assignments are imported only when the congregation setting allows it and
                     // the export version supports it; otherwise territories alone are imported.
-                    if (bhde.CongregationInformation.IsImportingTerritoryAssignmentsFromTerritoryHelperAPI == true && IsSupportedByTerritoryAssignments)
+                    if (congregationData.CongregationInformation.IsImportingTerritoryAssignmentsFromTerritoryHelperAPI == true && IsSupportedByTerritoryAssignments)
                     {
-                        int importedTerritoryAssignments = await TerritoryHelperAPIClientHelper.ImportTerritoriesAndAssignmentsFromTerritoryHelperAsync(bhde, 
+                        int importedTerritoryAssignments = await TerritoryHelperAPIClientHelper.ImportTerritoriesAndAssignmentsFromTerritoryHelperAsync(congregationData, 
                             NotifyParent: (status) => AppState.IsBusyTextContent = status);
 
                         MessageBox.Show(LanguageProcessor.Translate("app_main_ui_imported_x_territory_assignments").Replace("[COUNT]", importedTerritoryAssignments.ToString()));
                     }
                     else
                     {
-                        await TerritoryHelperAPIClientHelper.ImportTerritoriesFromTerritoryHelperAsync(bhde,
+                        await TerritoryHelperAPIClientHelper.ImportTerritoriesFromTerritoryHelperAsync(congregationData,
                             NotifyParent: (status) => AppState.IsBusyTextContent = status);
                     }
 
@@ -548,14 +548,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORY_LOCATIONS_BY_TERRITORYHELPER");
-            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
+            if (congregationData.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
 
-            if (bhde.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
+            if (congregationData.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
             {
-                MessageBox.Show(bhde.Language.Lbl_NoPermission, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(congregationData.Language.Lbl_NoPermission, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
@@ -580,14 +580,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_TERRITORYHELPER");
-            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
+            if (congregationData.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
 
-            if (bhde.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
+            if (congregationData.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
             {
-                MessageBox.Show(bhde.Language.Lbl_NoPermission, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(congregationData.Language.Lbl_NoPermission, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
@@ -612,19 +612,19 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORY_ASSIGNMENTS_BY_TERRITORYHELPER");
-            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
+            if (congregationData.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
 
-            if (bhde.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
+            if (congregationData.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
             {
-                MessageBox.Show(bhde.Language.Lbl_NoPermission, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(congregationData.Language.Lbl_NoPermission, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
             // Start the progress spin
-            AppState.IsBusyTextContent = bhde.Language.Lbl_Loading;
+            AppState.IsBusyTextContent = congregationData.Language.Lbl_Loading;
 
             AppState.IsBusyTakingTooLong = Visibility.Hidden;
             AppState.ShowBusyTooLong = false;
@@ -632,7 +632,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             AppState.IsBusy = true;
 
             // Add Tags
-            bhde.AddPreloadedTags();
+            congregationData.AddPreloadedTags();
 
             var territoryHelperRaw = await TerritoryHelperAPIClientHelper.GetTerritoriesFromTerritoryHelper(
                 NotifyParent: (status) => AppState.IsBusyTextContent = status,
@@ -655,9 +655,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                     // Check congregation to see if it matches the current congregation
                     bool validCongregation = congregationInformation.FoundFromServer &&
-                        bhde.CongregationInformation != null &&
-                        congregationInformation.CongregationID == bhde.CongregationInformation.ID &&
-                        congregationInformation.Key == bhde.CongregationInformation.Key;
+                        congregationData.CongregationInformation != null &&
+                        congregationInformation.CongregationID == congregationData.CongregationInformation.ID &&
+                        congregationInformation.Key == congregationData.CongregationInformation.Key;
 
                     if (validCongregation == false)
                     {
@@ -674,16 +674,16 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         return;
                     }
 
-                    if (bhde.CongregationInformation.IsImportingTerritoryAssignmentsFromTerritoryHelperAPI == true && IsSupportedByTerritoryAssignments)
+                    if (congregationData.CongregationInformation.IsImportingTerritoryAssignmentsFromTerritoryHelperAPI == true && IsSupportedByTerritoryAssignments)
                     {
-                        int importedTerritoryAssignments = await TerritoryHelperAPIClientHelper.ImportTerritoriesAndAssignmentsFromTerritoryHelperAsync(bhde,
+                        int importedTerritoryAssignments = await TerritoryHelperAPIClientHelper.ImportTerritoriesAndAssignmentsFromTerritoryHelperAsync(congregationData,
                          NotifyParent: (status) => AppState.IsBusyTextContent = status);
 
                         MessageBox.Show(LanguageProcessor.Translate("app_main_ui_imported_x_territory_assignments").Replace("[COUNT]", importedTerritoryAssignments.ToString()));
                     }
                     else
                     {
-                        await TerritoryHelperAPIClientHelper.ImportTerritoriesFromTerritoryHelperAsync(bhde,
+                        await TerritoryHelperAPIClientHelper.ImportTerritoriesFromTerritoryHelperAsync(congregationData,
                             NotifyParent: (status) => AppState.IsBusyTextContent = status);
                     }
 
@@ -735,12 +735,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 Debug.WriteLine("lastAvailableDates is empty");
 
                 // Found region start date
-                if (bhde.UserSettings.CongregationSettings.StartTerrReportDate.ToLowerInvariant() != "")
+                if (congregationData.UserSettings.CongregationSettings.StartTerrReportDate.ToLowerInvariant() != "")
                 {
-                    Debug.WriteLine("user settings has a startTerrReportDate " + bhde.UserSettings.CongregationSettings.StartTerrReportDate);
+                    Debug.WriteLine("user settings has a startTerrReportDate " + congregationData.UserSettings.CongregationSettings.StartTerrReportDate);
                     // If the configured start date does not match yyyy-M-d, TryParseExact leaves
                     // dateAvailable at DateTime.MinValue, so no history is filtered out.
-                    DateTime.TryParseExact(bhde.UserSettings.CongregationSettings.StartTerrReportDate, "yyyy-M-d", CultureInfo.InvariantCulture, DateTimeStyles.None, out dateAvailable);
+                    DateTime.TryParseExact(congregationData.UserSettings.CongregationSettings.StartTerrReportDate, "yyyy-M-d", CultureInfo.InvariantCulture, DateTimeStyles.None, out dateAvailable);
                     Debug.WriteLine("lastAvailableDates is empty - 1: " + dateAvailable.ToString());
                 }
                 else
@@ -773,7 +773,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             Debug.WriteLine("history count: " + history.Count);
 
             // Start the progress spin
-            AppState.IsBusyTextContent = bhde.Language.Lbl_Loading;
+            AppState.IsBusyTextContent = congregationData.Language.Lbl_Loading;
 
             AppState.IsBusyTakingTooLong = Visibility.Hidden;
             AppState.ShowBusyTooLong = false;
@@ -781,7 +781,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             AppState.IsBusy = true;
 
             // Add Tags
-            bhde.AddPreloadedTags();
+            congregationData.AddPreloadedTags();
 
             var territoryHelperRaw = await TerritoryHelperAPIClientHelper.GetTerritoriesFromTerritoryHelper(
                 NotifyParent: (status) => AppState.IsBusyTextContent = status,
@@ -808,9 +808,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                     // Check congregation to see if it matches the current congregation
                     bool validCongregation = congregationInformation.FoundFromServer &&
-                        bhde.CongregationInformation != null &&
-                        congregationInformation.CongregationID == bhde.CongregationInformation.ID &&
-                        congregationInformation.Key == bhde.CongregationInformation.Key;
+                        congregationData.CongregationInformation != null &&
+                        congregationInformation.CongregationID == congregationData.CongregationInformation.ID &&
+                        congregationInformation.Key == congregationData.CongregationInformation.Key;
 
                     if (validCongregation == false)
                     {
@@ -827,18 +827,18 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         return;
                     }
 
-                    if (bhde.CongregationInformation.IsImportingTerritoryAssignmentsFromTerritoryHelperAPI == true && IsSupportedByTerritoryAssignments)
+                    if (congregationData.CongregationInformation.IsImportingTerritoryAssignmentsFromTerritoryHelperAPI == true && IsSupportedByTerritoryAssignments)
                     {
                         // Unlike the general import, assignments here go only into
                         // SelectedTerritory.
-                        int importedTerritoryAssignments = await TerritoryHelperAPIClientHelper.ImportTerritoryAssignmentsIntoSelectedTerritory(bhde, SelectedTerritory,
+                        int importedTerritoryAssignments = await TerritoryHelperAPIClientHelper.ImportTerritoryAssignmentsIntoSelectedTerritory(congregationData, SelectedTerritory,
                             NotifyParent: (status) => AppState.IsBusyTextContent = status);
 
                         MessageBox.Show(LanguageProcessor.Translate("app_main_ui_imported_x_territory_assignments").Replace("[COUNT]", importedTerritoryAssignments.ToString()));
                     }
                     else
                     {
-                        await TerritoryHelperAPIClientHelper.ImportTerritoriesFromTerritoryHelperAsync(bhde, 
+                        await TerritoryHelperAPIClientHelper.ImportTerritoriesFromTerritoryHelperAsync(congregationData, 
                             NotifyParent: (status) => AppState.IsBusyTextContent = status);
                     }
 
@@ -863,7 +863,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             SelectedTerritory = param;
 
-            await ImportTerritoriesFromKMLString.RunImportProcess(bhde, param);
+            await ImportTerritoriesFromKMLString.RunImportProcess(congregationData, param);
         }
         #endregion
 
@@ -883,19 +883,19 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_OTM");
-            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
+            if (congregationData.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
 
-            if (bhde.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
+            if (congregationData.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
             {
-                MessageBox.Show(bhde.Language.Lbl_NoPermission, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(congregationData.Language.Lbl_NoPermission, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
             // Start the progress spin
-            AppState.IsBusyTextContent = bhde.Language.Lbl_Loading;
+            AppState.IsBusyTextContent = congregationData.Language.Lbl_Loading;
             AppState.IsBusyTakingTooLong = Visibility.Hidden;
             AppState.ShowBusyTooLong = false;
             AppState.IsBusyProgress = 0;
@@ -921,7 +921,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         public ICommand ImportTerritoryAddresses
         {
             // Uses the same suspended-device and edit-access conditions as CanImportTerritories.
-            get { return new RelayCommand<Territory>(OpenTerritoryAddressImportDialog, (Territory a) => bhde.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && bhde.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit); }
+            get { return new RelayCommand<Territory>(OpenTerritoryAddressImportDialog, (Territory a) => congregationData.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired && congregationData.UserAccess.TerritoriesAccess == ViewAccessTypes.Edit); }
         }
         private void OpenTerritoryAddressImportDialog(Territory param)
         {
@@ -949,14 +949,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_DIALOG");
-            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
+            if (congregationData.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
 
-            if (bhde.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
+            if (congregationData.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
             {
-                MessageBox.Show(bhde.Language.Lbl_NoPermission, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(congregationData.Language.Lbl_NoPermission, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
@@ -978,14 +978,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             //If file path was left blank by user
             if (importFromModel.ImportTerritoryKMLFilePath == "")
             {
-                MessageBox.Show(bhde.Language.Program_Error_Blank_File_Path);
+                MessageBox.Show(congregationData.Language.Program_Error_Blank_File_Path);
                 return;
             }
 
-            AppState.IsBusyTextContent = bhde.Language.Lbl_ImportingTerritoryAddresses;
+            AppState.IsBusyTextContent = congregationData.Language.Lbl_ImportingTerritoryAddresses;
             AppState.IsBusyProgress = 0;
             AppState.IsBusy = true;
-            TerritoryProcessor territoryProcessor = new TerritoryProcessor(bhde);
+            TerritoryProcessor territoryProcessor = new TerritoryProcessor(congregationData);
 
             string importString = string.Empty;
             await Task.Run(() =>
@@ -1015,14 +1015,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_DIALOG");
-            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
+            if (congregationData.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
 
-            if (bhde.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
+            if (congregationData.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
             {
-                MessageBox.Show(bhde.Language.Lbl_NoPermission, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(congregationData.Language.Lbl_NoPermission, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
@@ -1040,14 +1040,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             //If file path was left blank by user
             if (importFromModel.ImportTerritoryAssistantRTFFilePath == "")
             {
-                MessageBox.Show(bhde.Language.Program_Error_Blank_File_Path);
+                MessageBox.Show(congregationData.Language.Program_Error_Blank_File_Path);
                 return;
             }
 
-            AppState.IsBusyTextContent = bhde.Language.Lbl_ImportingTerritoryAddresses;
+            AppState.IsBusyTextContent = congregationData.Language.Lbl_ImportingTerritoryAddresses;
             AppState.IsBusyProgress = 0;
             AppState.IsBusy = true;
-            TerritoryProcessor territoryProcessor = new TerritoryProcessor(bhde);
+            TerritoryProcessor territoryProcessor = new TerritoryProcessor(congregationData);
 
             string importString = string.Empty;
             await Task.Run(() =>
@@ -1075,14 +1075,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_DIALOG");
-            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
+            if (congregationData.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
 
-            if (bhde.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
+            if (congregationData.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
             {
-                MessageBox.Show(bhde.Language.Lbl_NoPermission, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(congregationData.Language.Lbl_NoPermission, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
@@ -1107,20 +1107,20 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_DIALOG");
-            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
+            if (congregationData.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
 
-            if (bhde.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
+            if (congregationData.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
             {
-                MessageBox.Show(bhde.Language.Lbl_NoPermission, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(congregationData.Language.Lbl_NoPermission, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
 
             // Start the progress spin
-            AppState.IsBusyTextContent = bhde.Language.Lbl_Loading;
+            AppState.IsBusyTextContent = congregationData.Language.Lbl_Loading;
 
             AppState.IsBusyTakingTooLong = Visibility.Hidden;
             AppState.ShowBusyTooLong = false;
@@ -1128,7 +1128,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             AppState.IsBusy = true;
 
             // Add Tags
-            bhde.AddPreloadedTags();
+            congregationData.AddPreloadedTags();
 
 
             var territoryHelperRaw = await TerritoryHelperAPIClientHelper.GetTerritoriesFromTerritoryHelper(
@@ -1144,7 +1144,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 await Task.Run(async () =>
                 {
                     AppState.IsBusyProgress = 15;
-                    await TerritoryHelperAPIClientHelper.ImportTerritoryAddressesFromTerritoryHelperAsync(bhde,
+                    await TerritoryHelperAPIClientHelper.ImportTerritoryAddressesFromTerritoryHelperAsync(congregationData,
                         NotifyParent: (status) => AppState.IsBusyTextContent = status);
                 });
             }
@@ -1170,21 +1170,21 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             // Need to check Program status first
             GetUserConsoleResults("IMPORT_TERRITORY_ADDRESSES_BY_DIALOG");
-            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
+            if (congregationData.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 return;
             }
 
-            if (bhde.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
+            if (congregationData.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
             {
-                MessageBox.Show(bhde.Language.Lbl_NoPermission, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(congregationData.Language.Lbl_NoPermission, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
 
 
             // Start the progress spin
-            AppState.IsBusyTextContent = bhde.Language.Lbl_Loading;
+            AppState.IsBusyTextContent = congregationData.Language.Lbl_Loading;
 
             AppState.IsBusyTakingTooLong = Visibility.Hidden;
             AppState.ShowBusyTooLong = false;
@@ -1192,7 +1192,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             AppState.IsBusy = true;
 
             // Add Tags
-            bhde.AddPreloadedTags();
+            congregationData.AddPreloadedTags();
 
 
             var territoryHelperRaw = await TerritoryHelperAPIClientHelper.GetTerritoriesFromTerritoryHelper(
@@ -1208,7 +1208,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 await Task.Run(async () =>
                 {
                     AppState.IsBusyProgress = 15;
-                    await TerritoryHelperAPIClientHelper.ImportTerritoryAddressesFromTerritoryHelperAsync(bhde,
+                    await TerritoryHelperAPIClientHelper.ImportTerritoryAddressesFromTerritoryHelperAsync(congregationData,
                         NotifyParent: (status) => AppState.IsBusyTextContent = status);
                 });
             }
@@ -1236,8 +1236,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private bool CanImportMaintenance()
         {
-            return bhde.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
-                bhde.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit;
+            return congregationData.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
+                congregationData.UserAccess.ScheduleMaintenanceAccess == ViewAccessTypes.Edit;
         }
         private void OpenMaintenanceImportDialog()
         {
@@ -1262,7 +1262,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             using var _ = BeginOperation(nameof(ImportMaintenanceCategoriesAndTasksFromNWSchedulerExecute));
 
-            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
+            if (congregationData.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 // Key states are cleared on the early exits too, so a key held when the command
                 // fired does not stay pressed.
@@ -1270,10 +1270,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 return;
             }
 
-            if (bhde.UserAccess.ScheduleMaintenanceAccess != ViewAccessTypes.Edit)
+            if (congregationData.UserAccess.ScheduleMaintenanceAccess != ViewAccessTypes.Edit)
             {
                 CSharpHelpers.ForceClearPressedKeyStates();
-                MessageBox.Show(bhde.Language.Lbl_NoPermission, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(congregationData.Language.Lbl_NoPermission, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
@@ -1290,11 +1290,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             //If file path was left blank by user
             if (importFromModel.ImportMaintenanceCategoriesAndTasksFilePath == "")
             {
-                MessageBox.Show(bhde.Language.Program_Error_Blank_File_Path);
+                MessageBox.Show(congregationData.Language.Program_Error_Blank_File_Path);
                 return;
             }
 
-            AppState.IsBusyTextContent = bhde.Language.Lbl_ImportingMaintenanceCategoriesAndTasks;
+            AppState.IsBusyTextContent = congregationData.Language.Lbl_ImportingMaintenanceCategoriesAndTasks;
             AppState.IsBusyProgress = 0;
             AppState.IsBusy = true;
 
@@ -1320,28 +1320,28 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private string ImportMaintenanceCategoriesAndTasks(string updateFileString)
         {
-            string updateUpdateString = bhde.ProgramUI.Import + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.CategoriesAndTasks +
+            string updateUpdateString = congregationData.ProgramUI.Import + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.Maintenance + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.CategoriesAndTasks +
                 "\r\nProgram Version: " + ProgramConstants.MAJOR_VERSION + "." + ProgramConstants.MINOR_VERSION.ToString() + Environment.NewLine;
 
             string errors = "";
 
             // After the package check, the categories and tasks are read from the fixed files in
             // UPDATES_FOLDER, not from updateFileString.
-            errors = congregationImporter.CheckMaintenanceCategoriesPackage(updateFileString, bhde);
+            errors = congregationImporter.CheckMaintenanceCategoriesPackage(updateFileString, congregationData);
             if (string.IsNullOrWhiteSpace(errors))
             {
                 MaintenanceTask maintenanceTask;
                 List<MaintenanceTaskCategory> maintenanceTaskCategories = new List<MaintenanceTaskCategory>();
                 List<MaintenanceTask> maintenanceTasks = new List<MaintenanceTask>();
 
-                (errors, maintenanceTaskCategories) = DynamicCallSites2.ReadTaskCategoriesFromCsv(ProgramConstants.UPDATES_FOLDER + ProgramConstants.EXPORT_MAINTENANCE_CATEGORIES_FILENAME, bhde);
+                (errors, maintenanceTaskCategories) = DynamicCallSites2.ReadTaskCategoriesFromCsv(ProgramConstants.UPDATES_FOLDER + ProgramConstants.EXPORT_MAINTENANCE_CATEGORIES_FILENAME, congregationData);
                 updateUpdateString += errors + Environment.NewLine;
 
                 foreach (MaintenanceTaskCategory maintenanceTaskCategory in maintenanceTaskCategories)
                 {
                     // Names match after trimming and lowercasing, so " Roof " and "roof" count as
                     // the same category. An existing category is left unchanged.
-                    MaintenanceTaskCategory existingMaintenanceTaskCategory = bhde.MaintenanceTaskCategoriesList.FirstOrDefault(id => id.Name.Trim().ToLower() == maintenanceTaskCategory.Name.Trim().ToLower());
+                    MaintenanceTaskCategory existingMaintenanceTaskCategory = congregationData.MaintenanceTaskCategoriesList.FirstOrDefault(id => id.Name.Trim().ToLower() == maintenanceTaskCategory.Name.Trim().ToLower());
                     if (existingMaintenanceTaskCategory != null)
                     {
                         updateUpdateString += "Already Imported: " + maintenanceTaskCategory.Name + "}" + Environment.NewLine;
@@ -1349,18 +1349,18 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     else
                     {
                         updateUpdateString += "Importing: " + maintenanceTaskCategory.Name + "}" + Environment.NewLine;
-                        bhde.SaveCategory(maintenanceTaskCategory, false);
+                        congregationData.SaveCategory(maintenanceTaskCategory, false);
                     }
                 }
 
-                (errors, maintenanceTasks) = DynamicCallSites2.ImportMaintenanceTasks(ProgramConstants.UPDATES_FOLDER + ProgramConstants.EXPORT_MAINTENANCE_TASKS_FILENAME, bhde);
+                (errors, maintenanceTasks) = DynamicCallSites2.ImportMaintenanceTasks(ProgramConstants.UPDATES_FOLDER + ProgramConstants.EXPORT_MAINTENANCE_TASKS_FILENAME, congregationData);
                 updateUpdateString += errors + Environment.NewLine;
 
                 foreach (MaintenanceTask maintenanceTask_raw in maintenanceTasks)
                 {
                     // An existing task is updated in place, taking the imported category, link,
                     // description and completed dates. Its name and ID are kept.
-                    maintenanceTask = bhde.MaintenanceTasksList.FirstOrDefault(id => id.Name.Trim().ToLower() == maintenanceTask_raw.Name.Trim().ToLower());
+                    maintenanceTask = congregationData.MaintenanceTasksList.FirstOrDefault(id => id.Name.Trim().ToLower() == maintenanceTask_raw.Name.Trim().ToLower());
                     if (maintenanceTask != null)
                     {
                         updateUpdateString += "Updating: " + maintenanceTask.Name + "}" + Environment.NewLine;
@@ -1372,7 +1372,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     else
                     {
                         updateUpdateString += "Importing: " + maintenanceTask_raw.Name + "}" + Environment.NewLine;
-                        bhde.SaveTask(maintenanceTask_raw, false);
+                        congregationData.SaveTask(maintenanceTask_raw, false);
                     }
                 }
             }
@@ -1392,16 +1392,16 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             using var _ = BeginOperation(nameof(ImportMaintenanceAssignmentsFromNWSchedulerExecute));
 
-            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
+            if (congregationData.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 CSharpHelpers.ForceClearPressedKeyStates();
                 return;
             }
 
-            if (bhde.UserAccess.ScheduleMaintenanceAccess != ViewAccessTypes.Edit)
+            if (congregationData.UserAccess.ScheduleMaintenanceAccess != ViewAccessTypes.Edit)
             {
                 CSharpHelpers.ForceClearPressedKeyStates();
-                MessageBox.Show(bhde.Language.Lbl_NoPermission, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(congregationData.Language.Lbl_NoPermission, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
@@ -1418,11 +1418,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             //If file path was left blank by user
             if (importFromModel.ImportMaintenanceAssignmentsFilePath == "")
             {
-                MessageBox.Show(bhde.Language.Program_Error_Blank_File_Path);
+                MessageBox.Show(congregationData.Language.Program_Error_Blank_File_Path);
                 return;
             }
 
-            AppState.IsBusyTextContent = bhde.Language.Lbl_ImportingMaintenances;
+            AppState.IsBusyTextContent = congregationData.Language.Lbl_ImportingMaintenances;
             AppState.IsBusyProgress = 0;
             AppState.IsBusy = true;
 
@@ -1448,26 +1448,26 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private string ImportMaintenanceAssignments(string updateFileString)
         {
-            string updateUpdateString = bhde.ProgramUI.Import + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Assignments +
+            string updateUpdateString = congregationData.ProgramUI.Import + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.Maintenance + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.Assignments +
                 "\r\nProgram Version: " + ProgramConstants.MAJOR_VERSION + "." + ProgramConstants.MINOR_VERSION.ToString() + Environment.NewLine;
 
             string errors = "";
             Duty duty;
 
-            errors = congregationImporter.CheckMaintenanceTaskAssignmentsPackage(updateFileString, bhde);
+            errors = congregationImporter.CheckMaintenanceTaskAssignmentsPackage(updateFileString, congregationData);
             if (string.IsNullOrWhiteSpace(errors))
             {
                 List<Duty> dutiesList = null;
-                (errors, dutiesList) = DynamicCallSites2.ImportDuties(ProgramConstants.UPDATES_FOLDER + ProgramConstants.EXPORT_MAINTENANCE_TASK_ASSIGNMENTS_FILENAME, bhde);
+                (errors, dutiesList) = DynamicCallSites2.ImportDuties(ProgramConstants.UPDATES_FOLDER + ProgramConstants.EXPORT_MAINTENANCE_TASK_ASSIGNMENTS_FILENAME, congregationData);
                 updateUpdateString += errors + Environment.NewLine;
 
                 foreach (Duty dutyFromExcel in dutiesList)
                 {
                     // Attempt to find existing duty
-                    duty = bhde.DutiesList.FirstOrDefault(id => id.ID == dutyFromExcel.ID);
+                    duty = congregationData.DutiesList.FirstOrDefault(id => id.ID == dutyFromExcel.ID);
                     if (duty != null)
                     {
-                        updateUpdateString += "Updating Maintenance: " + bhde.GetTaskName(duty.MaintenanceTaskID) + " " + duty.Date.ToString(bhde.Settings.ShortDateFormat) + Environment.NewLine;
+                        updateUpdateString += "Updating Maintenance: " + congregationData.GetTaskName(duty.MaintenanceTaskID) + " " + duty.Date.ToString(congregationData.Settings.ShortDateFormat) + Environment.NewLine;
                         // Only the assignee fields change on an existing duty; its date, task and
                         // type stay as stored.
                         duty.NeighborCongregationID = dutyFromExcel.NeighborCongregationID;
@@ -1476,9 +1476,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     }
                     else
                     {
-                        updateUpdateString += "Importing Maintenance: " + bhde.GetTaskName(dutyFromExcel.MaintenanceTaskID) + " " + dutyFromExcel.Date.ToString(bhde.Settings.ShortDateFormat) + Environment.NewLine;
-                        dutyFromExcel.ID = bhde.GenerateUniqueDutyId();
-                        bhde.SaveDuty(dutyFromExcel, false);
+                        updateUpdateString += "Importing Maintenance: " + congregationData.GetTaskName(dutyFromExcel.MaintenanceTaskID) + " " + dutyFromExcel.Date.ToString(congregationData.Settings.ShortDateFormat) + Environment.NewLine;
+                        dutyFromExcel.ID = congregationData.GenerateUniqueDutyId();
+                        congregationData.SaveDuty(dutyFromExcel, false);
                     }
                 }
             }
@@ -1500,16 +1500,16 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             using var _ = BeginOperation(nameof(ImportMaintenanceCategoriesFromCSVExecute));
 
-            if (bhde.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
+            if (congregationData.RegistrationProcessor.ProgramStatus == NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired)
             {
                 CSharpHelpers.ForceClearPressedKeyStates();
                 return;
             }
 
-            if (bhde.UserAccess.ScheduleMaintenanceAccess != ViewAccessTypes.Edit)
+            if (congregationData.UserAccess.ScheduleMaintenanceAccess != ViewAccessTypes.Edit)
             {
                 CSharpHelpers.ForceClearPressedKeyStates();
-                MessageBox.Show(bhde.Language.Lbl_NoPermission, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(congregationData.Language.Lbl_NoPermission, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
@@ -1526,13 +1526,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             //If file path was left blank by user
             if (importFromModel.ImportMaintenanceCategoriesFilePath == "")
             {
-                MessageBox.Show(bhde.Language.Program_Error_Blank_File_Path);
+                MessageBox.Show(congregationData.Language.Program_Error_Blank_File_Path);
                 return;
             }
 
-            bhde.WriteToMonitor(bhde.ChosenFolders.Backup + @"\Maintenance Categories Info Import Log.txt", DateTime.Now.ToString() + " - Importing Maintenance Categories from File: " + importFromModel.ImportMaintenanceCategoriesFilePath);
+            congregationData.WriteToMonitor(congregationData.ChosenFolders.Backup + @"\Maintenance Categories Info Import Log.txt", DateTime.Now.ToString() + " - Importing Maintenance Categories from File: " + importFromModel.ImportMaintenanceCategoriesFilePath);
 
-            AppState.IsBusyTextContent = bhde.Language.Lbl_ImportingMaintenanceCategories;
+            AppState.IsBusyTextContent = congregationData.Language.Lbl_ImportingMaintenanceCategories;
             AppState.IsBusyProgress = 0;
             AppState.IsBusy = true;
 
@@ -1543,7 +1543,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             });
             ImportLog = importString;
 
-            bhde.WriteToMonitor(bhde.ChosenFolders.Backup + @"\Maintenance Categories Info Import Log.txt", DateTime.Now.ToString() + " - Finished Importing Maintenance Categories Info.");
+            congregationData.WriteToMonitor(congregationData.ChosenFolders.Backup + @"\Maintenance Categories Info Import Log.txt", DateTime.Now.ToString() + " - Finished Importing Maintenance Categories Info.");
 
             AppState.IsBusy = false;
 
@@ -1561,7 +1561,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private string ImportMaintenanceCategories(string updateFileString)
         {
-            string updateUpdateString = bhde.ProgramUI.Import + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Categories +
+            string updateUpdateString = congregationData.ProgramUI.Import + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.Maintenance + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.Categories +
                 "\r\nProgram Version: " + ProgramConstants.MAJOR_VERSION + "." + ProgramConstants.MINOR_VERSION.ToString() + Environment.NewLine;
 
             string errors = "";
@@ -1571,12 +1571,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             try
             {
                 //Get data
-                (errors, maintenanceTaskCategories) = DynamicCallSites2.ReadTaskCategoriesFromCsv(updateFileString, bhde);
+                (errors, maintenanceTaskCategories) = DynamicCallSites2.ReadTaskCategoriesFromCsv(updateFileString, congregationData);
                 updateUpdateString += errors + Environment.NewLine;
 
                 foreach (MaintenanceTaskCategory maintenanceTaskCategory in maintenanceTaskCategories)
                 {
-                    existingMaintenanceTaskCategory = bhde.MaintenanceTaskCategoriesList.FirstOrDefault(id => id.Name.Trim().ToLower() == maintenanceTaskCategory.Name.Trim().ToLower());
+                    existingMaintenanceTaskCategory = congregationData.MaintenanceTaskCategoriesList.FirstOrDefault(id => id.Name.Trim().ToLower() == maintenanceTaskCategory.Name.Trim().ToLower());
                     if (existingMaintenanceTaskCategory != null)
                     {
                         updateUpdateString += "Already Imported: " + maintenanceTaskCategory.Name + "}" + Environment.NewLine;
@@ -1584,7 +1584,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     else
                     {
                         updateUpdateString += "Importing: " + maintenanceTaskCategory.Name + "}" + Environment.NewLine;
-                        bhde.SaveCategory(maintenanceTaskCategory, false);
+                        congregationData.SaveCategory(maintenanceTaskCategory, false);
                     }
                 }
             }

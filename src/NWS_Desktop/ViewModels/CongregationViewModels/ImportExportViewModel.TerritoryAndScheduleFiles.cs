@@ -35,7 +35,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // declining leaves no partial import and no stuck busy state.
                         if (objectList.Count > 5000)
                         {
-                            MessageDialog7 tooManyDialog = new(bhde.ProgramUI.ImportTerritoryAddressesTooManyMessage1, bhde.ProgramUI.ImportTerritoryAddressesTooManyMessage2, bhde.ProgramUI.AreYouAbsolutelySure, string.Empty, string.Empty, true)
+                            MessageDialog7 tooManyDialog = new(congregationData.ProgramUI.ImportTerritoryAddressesTooManyMessage1, congregationData.ProgramUI.ImportTerritoryAddressesTooManyMessage2, congregationData.ProgramUI.AreYouAbsolutelySure, string.Empty, string.Empty, true)
                             {
                                 Owner = Application.Current.MainWindow,
                                 DataContext = this,
@@ -54,7 +54,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // dialogs after the await rely on being back on the UI thread.
                         string newLog = await Task.Run(() =>
                         {
-                            return TerritoryImporter2.ImportAddressesFromCsv(objectList, bhde, null);
+                            return TerritoryImporter2.ImportAddressesFromCsv(objectList, congregationData, null);
                         });
 
                         ImportLog = newLog;
@@ -65,14 +65,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // refresh.
                         RaisePropertyChanged("ImportLog");
 
-                        HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Locations + " - " + bhde.ProgramUI.FromTerritoryHelper);
+                        HelperMethods.SaveOpenImportLog(congregationData, ImportLog, congregationData.ProgramUI.Locations + " - " + congregationData.ProgramUI.FromTerritoryHelper);
                     }
                 }
                 catch (Exception e)
                 {
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        new TwoLineMessageWindow(bhde.ProgramUI.Error, e.ToString())
+                        new TwoLineMessageWindow(congregationData.ProgramUI.Error, e.ToString())
                         {
                             Owner = Application.Current.MainWindow,
                             DataContext = this
@@ -88,7 +88,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // The default name starts with today's date in the user's short date format. Slashes
             // become dashes because '/' is not allowed in a file name, so "3/14/2024" turns into
             // "3-14-2024".
-            fileDialog.FileName = DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-') + "; " + bhde.Congregation.Name + "; " + bhde.ProgramUI.PublicTalkSchedule + ".csv";
+            fileDialog.FileName = DateTime.Now.ToString(congregationData.Settings.ShortDateFormat).Replace('/', '-') + "; " + congregationData.Congregation.Name + "; " + congregationData.ProgramUI.PublicTalkSchedule + ".csv";
             fileDialog.DefaultExt = ".csv";
             fileDialog.Filter = "NWS Desktop File|*.csv";
 
@@ -103,8 +103,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 ProcessingImportExport = false;
 
                 if (!String.IsNullOrWhiteSpace(ImportLog))
-                    Application.Current.Dispatcher.Invoke(() => { MessageBox.Show(bhde.ProgramUI.PleaseLetPublisherKnow, bhde.ProgramUI.PleaseLetPublisherKnow, MessageBoxButton.OK, MessageBoxImage.Error); });
-                else if (new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
+                    Application.Current.Dispatcher.Invoke(() => { MessageBox.Show(congregationData.ProgramUI.PleaseLetPublisherKnow, congregationData.ProgramUI.PleaseLetPublisherKnow, MessageBoxButton.OK, MessageBoxImage.Error); });
+                else if (new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty)
                 {
                     Owner = Application.Current.MainWindow,
                     DataContext = this
@@ -127,7 +127,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            new TwoLineMessageWindow(bhde.ProgramUI.Error, bhde.ProgramUI.CouldNotOpenFileTryImportingTheFileToNWSDesktopOrCheckOwnershipOfTheFile)
+                            new TwoLineMessageWindow(congregationData.ProgramUI.Error, congregationData.ProgramUI.CouldNotOpenFileTryImportingTheFileToNWSDesktopOrCheckOwnershipOfTheFile)
                             {
                                 Owner = Application.Current.MainWindow,
                                 DataContext = this
@@ -158,13 +158,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     string newLog = await Task.Run(() =>
                     {
                         List<object> objectList = HelperMethods.GetCSVRecords(fileDialog.FileName, true);
-                        return HelperMethods.ProcessPublicSpeakerSchedulesCSVRecord(objectList, bhde);
+                        return HelperMethods.ProcessPublicSpeakerSchedulesCSVRecord(objectList, congregationData);
                     });
 
                     ImportLog = newLog;
                     ProcessingImportExport = false;
 
-                    HelperMethods.SaveOpenImportLog(bhde, ImportLog, "Public Speaker Schedules");
+                    HelperMethods.SaveOpenImportLog(congregationData, ImportLog, "Public Speaker Schedules");
                 }
 
                 // The selection is cleared even when the user cancels the file dialog.
@@ -194,7 +194,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // the same early reset of the busy flag when declined.
                         if (objectList.Count > 5000)
                         {
-                            MessageDialog7 yesNoDialog = new(bhde.ProgramUI.ImportTerritoryAddressesTooManyMessage1, bhde.ProgramUI.ImportTerritoryAddressesTooManyMessage2, bhde.ProgramUI.AreYouAbsolutelySure, string.Empty, string.Empty, true)
+                            MessageDialog7 yesNoDialog = new(congregationData.ProgramUI.ImportTerritoryAddressesTooManyMessage1, congregationData.ProgramUI.ImportTerritoryAddressesTooManyMessage2, congregationData.ProgramUI.AreYouAbsolutelySure, string.Empty, string.Empty, true)
                             {
                                 Owner = Application.Current.MainWindow,
                                 DataContext = this,
@@ -210,7 +210,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                         string newLog = await Task.Run(() =>
                         {
-                            return TerritoryImporter.ImportTerritories(objectList, bhde);
+                            return TerritoryImporter.ImportTerritories(objectList, congregationData);
                         });
 
                         ImportLog = newLog;
@@ -218,13 +218,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                         RaisePropertyChanged("ImportLog");
 
-                        HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Territories + " - " + bhde.ProgramUI.OnlineTerritoryManager);
+                        HelperMethods.SaveOpenImportLog(congregationData, ImportLog, congregationData.ProgramUI.Territories + " - " + congregationData.ProgramUI.OnlineTerritoryManager);
 
                         // After a territory import the user is told to refresh the master map; the
                         // import itself does not do it.
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            new MessageDialog2(bhde.ProgramUI.RefreshMasterMapMessage)
+                            new MessageDialog2(congregationData.ProgramUI.RefreshMasterMapMessage)
                             {
                                 Owner = Application.Current.MainWindow,
                                 DataContext = this
@@ -236,7 +236,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        new TwoLineMessageWindow(bhde.ProgramUI.Error, e.ToString())
+                        new TwoLineMessageWindow(congregationData.ProgramUI.Error, e.ToString())
                         {
                             Owner = Application.Current.MainWindow,
                             DataContext = this
@@ -261,7 +261,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             Microsoft.Win32.SaveFileDialog fileDialog = new Microsoft.Win32.SaveFileDialog();
             // No extension is set in the name; DefaultExt adds ".csv" when the user does not type
             // one.
-            fileDialog.FileName = bhde.CongregationLanguageUI.Territory + " - " + territory.DisplayNumber + " - " + bhde.CongregationLanguageUI.TerritoryAddresses;
+            fileDialog.FileName = congregationData.CongregationLanguageUI.Territory + " - " + territory.DisplayNumber + " - " + congregationData.CongregationLanguageUI.TerritoryAddresses;
             fileDialog.DefaultExt = ".csv";
             fileDialog.Filter = "NWS Desktop File|*.csv";
 
@@ -281,7 +281,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // message.
             if (!string.IsNullOrWhiteSpace(ImportLog))
                 Application.Current.Dispatcher.Invoke(() => ShowImportLogErrorFromImport());
-            else if (new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
+            else if (new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty)
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this
@@ -336,7 +336,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 ProcessingImportExport = false;
 
                 // The log is always saved and opened, even when it is empty.
-                HelperMethods.SaveOpenImportLog(bhde, ImportLog, "TsWin");
+                HelperMethods.SaveOpenImportLog(congregationData, ImportLog, "TsWin");
             }
         }
         #endregion

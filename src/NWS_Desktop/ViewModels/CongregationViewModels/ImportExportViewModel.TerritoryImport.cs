@@ -32,7 +32,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         private void GetUserConsoleResults(string feature)
         {
             using var _ = BeginOperation(feature);
-            bhde.RegistrationProcessor.LoadStoredLicense();
+            congregationData.RegistrationProcessor.LoadStoredLicense();
         }
 
         private async Task ImportTerritoriesFromHourglassExecute()
@@ -40,14 +40,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             using var _ = BeginOperation(nameof(ImportTerritoriesFromHourglassExecute));
 
             GetUserConsoleResults("IMPORT_TERRITORIES_BY_HOURGLASS");
-            if (bhde.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.Expired)
+            if (congregationData.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.Expired)
             {
                 return;
             }
 
-            if (bhde.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
+            if (congregationData.UserAccess.TerritoriesAccess != ViewAccessTypes.Edit)
             {
-                MessageBox.Show(bhde.Language.Lbl_NoPermission, bhde.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(congregationData.Language.Lbl_NoPermission, congregationData.Language.Lbl_Warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
 
@@ -55,9 +55,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             if (openFileDialog.ShowDialog() == true)
             {
                 ProcessingImportExport = true;
-                ImportLog = await Task.Run(() => DataImporterHourglass.ImportFromHourglass(DataScopes.Territories, bhde, openFileDialog.FileName));
+                ImportLog = await Task.Run(() => DataImporterHourglass.ImportFromHourglass(DataScopes.Territories, congregationData, openFileDialog.FileName));
                 ProcessingImportExport = false;
-                HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Territories + " " + bhde.ProgramUI.FromHourglass);
+                HelperMethods.SaveOpenImportLog(congregationData, ImportLog, congregationData.ProgramUI.Territories + " " + congregationData.ProgramUI.FromHourglass);
             }
         }
 
@@ -67,11 +67,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private Task<Dictionary<string, object>> GetOneTerritoryManagerImportParameters()
         {
-            if (MessageBox.Show(bhde.ProgramUI.AreYouSure, bhde.ProgramUI.FromOnlineTerritoryManager, MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
+            if (MessageBox.Show(congregationData.ProgramUI.AreYouSure, congregationData.ProgramUI.FromOnlineTerritoryManager, MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
             {
                 return Task.FromResult<Dictionary<string, object>>(null);
             }
-            return Task.FromResult(new Dictionary<string, object> { ["congregation"] = bhde.Congregation.ID });
+            return Task.FromResult(new Dictionary<string, object> { ["congregation"] = congregationData.Congregation.ID });
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             string query = string.Join("&", importParameters.Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(Convert.ToString(p.Value))));
             string file = await TerritoryHelperAPIClientHelper.DownloadToTempFileAsync(OneTerritoryManagerAddress, "territories?" + query, ".json");
-            string log = file == null ? string.Empty : TerritoryImporter2.ImportTerritoriesFromJson(file, bhde);
+            string log = file == null ? string.Empty : TerritoryImporter2.ImportTerritoriesFromJson(file, congregationData);
 
             AppState.IsBusyProgress = 100;
             AppState.IsBusy = false;
@@ -92,7 +92,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 Application.Current.Dispatcher.Invoke(() =>
                 {
                     ImportLog = log;
-                    HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Territories + " - " + bhde.ProgramUI.OnlineTerritoryManager);
+                    HelperMethods.SaveOpenImportLog(congregationData, ImportLog, congregationData.ProgramUI.Territories + " - " + congregationData.ProgramUI.OnlineTerritoryManager);
                 });
             }
         }
@@ -103,7 +103,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         /// </summary>
         private string ImportPublisherReportsCsv(string fileName)
         {
-            ImportExportCSV.ReadCSV_LocalReports(fileName, bhde, out ImportCSVResult result);
+            ImportExportCSV.ReadCSV_LocalReports(fileName, congregationData, out ImportCSVResult result);
             return result.ImportStatus;
         }
     }

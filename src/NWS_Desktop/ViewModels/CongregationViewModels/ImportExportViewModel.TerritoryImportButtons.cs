@@ -35,7 +35,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 if (selectedTerritory != null)
                 {
-                    bool? UserSaysOpen = new MessageDialog4(bhde.ProgramUI.ImportTerritoryAddressesMessage1 + Environment.NewLine + bhde.ProgramUI.Territory + ": " + bhde.GetTerritoryCodeAndName(0, SelectedTerritory) + Environment.NewLine + Environment.NewLine + bhde.ProgramUI.ImportTerritoryAddressesMessage2, bhde.ProgramUI.AreYouSure, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    bool? UserSaysOpen = new MessageDialog4(congregationData.ProgramUI.ImportTerritoryAddressesMessage1 + Environment.NewLine + congregationData.ProgramUI.Territory + ": " + congregationData.GetTerritoryCodeAndName(0, SelectedTerritory) + Environment.NewLine + Environment.NewLine + congregationData.ProgramUI.ImportTerritoryAddressesMessage2, congregationData.ProgramUI.AreYouSure, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
 
                     if (UserSaysOpen != true)
                         return;
@@ -60,7 +60,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // return skips the reset further down.
                         if (records.Count > 5000)
                         {
-                            bool? UserWantsToContinue = new MessageDialog7(bhde.ProgramUI.ImportTerritoryAddressesTooManyMessage1, bhde.ProgramUI.ImportTerritoryAddressesTooManyMessage2, bhde.ProgramUI.AreYouAbsolutelySure, string.Empty, string.Empty, true) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                            bool? UserWantsToContinue = new MessageDialog7(congregationData.ProgramUI.ImportTerritoryAddressesTooManyMessage1, congregationData.ProgramUI.ImportTerritoryAddressesTooManyMessage2, congregationData.ProgramUI.AreYouAbsolutelySure, string.Empty, string.Empty, true) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
 
                             if (UserWantsToContinue != true)
                             {
@@ -73,7 +73,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // lambda reads SelectedTerritory when it runs rather than using the local
                         // captured above, so the territory the user confirmed is the one still
                         // selected while the dialogs are open.
-                        string result = await Task.Run( () => DataImporterMultiTerr.ImportTerritoryAddressesFromMultiTerr(records, bhde, SelectedTerritory) );
+                        string result = await Task.Run( () => DataImporterMultiTerr.ImportTerritoryAddressesFromMultiTerr(records, congregationData, SelectedTerritory) );
                         
                         ImportLog = result;
 
@@ -85,7 +85,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         RaisePropertyChanged(nameof(ImportLog));
                         RaisePropertyChanged(nameof(OpenImportLogToolTip));
 
-                        NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.TerritoryAddresses + ": " + bhde.ProgramUI.FromMultiTerr);
+                        NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(congregationData, ImportLog, congregationData.ProgramUI.TerritoryAddresses + ": " + congregationData.ProgramUI.FromMultiTerr);
                     }
                     catch (Exception ex)
                     {
@@ -94,7 +94,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // true after a failure.
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            new TwoLineMessageWindow(bhde.ProgramUI.Error, ex.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                            new TwoLineMessageWindow(congregationData.ProgramUI.Error, ex.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                         });
                     }
                 }
@@ -119,42 +119,42 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // congregation's outgoing speakers.
                 if (olc.ID == "0")
                 {
-                    selectedCongregations = bhde.PublicSpeakerCongregationsWithSelf;
-                    publicSpeakers = bhde.PublicSpeakersList.OrderBy(a => a.LastName).ToList();
+                    selectedCongregations = congregationData.PublicSpeakerCongregationsWithSelf;
+                    publicSpeakers = congregationData.PublicSpeakersList.OrderBy(a => a.LastName).ToList();
 
                     // Speakers from the neighbour list come first, sorted by last name, and the
                     // local outgoing speakers are added after them as a separately sorted block.
                     // The whole list is not re-sorted.
-                    publicSpeakers.AddRange(bhde.PersonsListHere.Where(a => a.UseForPublicTalksAway).OrderBy(a => a.LastName));
+                    publicSpeakers.AddRange(congregationData.PersonsListHere.Where(a => a.UseForPublicTalksAway).OrderBy(a => a.LastName));
 
-                    selectedCongregation = bhde.ProgramUI.All + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.NeighborCongregations;
+                    selectedCongregation = congregationData.ProgramUI.All + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.NeighborCongregations;
                 }
-                else if (olc.ID != bhde.Congregation.ID)
+                else if (olc.ID != congregationData.Congregation.ID)
                 {
                     selectedCongregations = new List<PublicSpeakerCongregation>() { olc };
-                    publicSpeakers = bhde.PublicSpeakersList.Where(a => a.CongregationID == olc.ID).OrderBy(a => a.LastName).ToList();
+                    publicSpeakers = congregationData.PublicSpeakersList.Where(a => a.CongregationID == olc.ID).OrderBy(a => a.LastName).ToList();
                     selectedCongregation = olc.Name;
                 }
                 else
                 {
                     selectedCongregations = new List<PublicSpeakerCongregation>() { olc };
-                    publicSpeakers = bhde.PersonsListHere.Where(a => a.UseForPublicTalksAway).OrderBy(a => a.LastName).ToList();
+                    publicSpeakers = congregationData.PersonsListHere.Where(a => a.UseForPublicTalksAway).OrderBy(a => a.LastName).ToList();
                     selectedCongregation = olc.Name;
                 }
             }
             else
             {
-                selectedCongregations = bhde.PublicSpeakerCongregationsWithSelf;
-                publicSpeakers = bhde.PublicSpeakersList.OrderBy(a => a.LastName).ToList();
+                selectedCongregations = congregationData.PublicSpeakerCongregationsWithSelf;
+                publicSpeakers = congregationData.PublicSpeakersList.OrderBy(a => a.LastName).ToList();
 
-                publicSpeakers.AddRange(bhde.PersonsListHere.Where(a => a.UseForPublicTalksAway).OrderBy(a => a.LastName));
+                publicSpeakers.AddRange(congregationData.PersonsListHere.Where(a => a.UseForPublicTalksAway).OrderBy(a => a.LastName));
 
-                selectedCongregation = bhde.ProgramUI.All + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.NeighborCongregations;
+                selectedCongregation = congregationData.ProgramUI.All + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.NeighborCongregations;
             }
 
             SaveFileDialog saveFileDialog = new SaveFileDialog
             {
-                FileName = DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/','-') + "_" + selectedCongregation + "_" + bhde.ProgramUI.PublicSpeakers,
+                FileName = DateTime.Now.ToString(congregationData.Settings.ShortDateFormat).Replace('/','-') + "_" + selectedCongregation + "_" + congregationData.ProgramUI.PublicSpeakers,
                 DefaultExt = ".txt",
                 Filter = "NWS Public Speaker Data Files (*.nws)|*.nws"
             };
@@ -177,12 +177,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        new TwoLineMessageWindow(bhde.ProgramUI.Error, ImportLog) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                        new TwoLineMessageWindow(congregationData.ProgramUI.Error, ImportLog) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                     });
                 }
                 else
                 {
-                    bool? UserSaysOpen = new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                    bool? UserSaysOpen = new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
 
                     if (UserSaysOpen == true)
                     {
@@ -202,7 +202,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         {
                             Application.Current.Dispatcher.Invoke(() =>
                             {
-                                new TwoLineMessageWindow(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                                new TwoLineMessageWindow(congregationData.ProgramUI.ComputerCannotOpenFile, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                             });
                         }
                     }
@@ -227,7 +227,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         ProcessingImportExport = true;
 
-                        string result = await Task.Run( () => TerritoryImporter2.ImportTerritoriesFromJson(openDialog.FileName, bhde) );
+                        string result = await Task.Run( () => TerritoryImporter2.ImportTerritoriesFromJson(openDialog.FileName, congregationData) );
 
                         ImportLog = result;
 
@@ -237,21 +237,21 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // separate change notification for ImportLog is raised in this method.
                         RaisePropertyChanged(nameof(OpenImportLogToolTip));
 
-                        NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.Territories + ": " + bhde.ProgramUI.FromTerritoryHelper);
+                        NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(congregationData, ImportLog, congregationData.ProgramUI.Territories + ": " + congregationData.ProgramUI.FromTerritoryHelper);
 
                         // Imported territories do not appear on the master map until it is
                         // refreshed, so the user is told to refresh it after every successful
                         // import.
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            new MessageDialog2(bhde.ProgramUI.RefreshMasterMapMessage) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                            new MessageDialog2(congregationData.ProgramUI.RefreshMasterMapMessage) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                         });
                     }
                     catch (Exception ex)
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            new TwoLineMessageWindow(bhde.ProgramUI.Error, ex.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                            new TwoLineMessageWindow(congregationData.ProgramUI.Error, ex.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                         });
                     }
                 }
@@ -280,7 +280,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                         // Passes the current SelectedTerritory, which may be null. This import
                         // asks for no confirmation before it runs.
-                        string result = await Task.Run( () => TerritoryAddressImporter.BuildImportReport(openDialog.FileName, bhde, SelectedTerritory) );
+                        string result = await Task.Run( () => TerritoryAddressImporter.BuildImportReport(openDialog.FileName, congregationData, SelectedTerritory) );
 
                         ImportLog = result;
 
@@ -289,13 +289,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         RaisePropertyChanged(nameof(ImportLog));
                         RaisePropertyChanged(nameof(OpenImportLogToolTip));
 
-                        NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bhde, ImportLog, bhde.ProgramUI.TerritoryAddresses + ": " + bhde.ProgramUI.FromGoogleKML);
+                        NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(congregationData, ImportLog, congregationData.ProgramUI.TerritoryAddresses + ": " + congregationData.ProgramUI.FromGoogleKML);
                     }
                     catch (Exception ex)
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            new TwoLineMessageWindow(bhde.ProgramUI.Error, ex.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+                            new TwoLineMessageWindow(congregationData.ProgramUI.Error, ex.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
                         });
                     }
                 }
@@ -327,7 +327,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 {
                     ProcessingImportExport = true;
 
-                    string result = await Task.Run( () => DataImporterCSV.ImportTerritoryAddressesFromCSV(NWS_Desktop.Helpers.HelperMethods.GetCSVRecords(openDialog.FileName), bhde, SelectedTerritory) );
+                    string result = await Task.Run( () => DataImporterCSV.ImportTerritoryAddressesFromCSV(NWS_Desktop.Helpers.HelperMethods.GetCSVRecords(openDialog.FileName), congregationData, SelectedTerritory) );
 
                     ImportLog = result;
 
@@ -342,7 +342,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                 // Runs after both success and failure, so a failed CSV import still saves a log
                 // that contains the exception.
-                NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(bhde, ImportLog, "Import");
+                NWS_Desktop.Helpers.HelperMethods.SaveOpenImportLog(congregationData, ImportLog, "Import");
             }
         }
     }

@@ -29,7 +29,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
 			SaveFileDialog saveFileDialog = new()
 			{
-				FileName = string.Concat(bhde.CongregationLanguageUI.Territory, " ", territory.DisplayNumber), // Default file name 
+				FileName = string.Concat(congregationData.CongregationLanguageUI.Territory, " ", territory.DisplayNumber), // Default file name 
 				Filter = "All Files (*.*)|*.*"
 			};
 			if (saveFileDialog.ShowDialog() == true)
@@ -47,11 +47,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				{
 					Application.Current.Dispatcher.Invoke(() =>
 					{
-						new TwoLineMessageWindow(bhde.ProgramUI.Error, ImportLog) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+						new TwoLineMessageWindow(congregationData.ProgramUI.Error, ImportLog) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
 					});
 				}
 				// Give the user an option to open the exported file now.
-				else if (new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
+				else if (new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
 				{
 					OpenImportExportFile(saveFileDialog.FileName);
 				}
@@ -66,7 +66,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 			/*
 			If data will be overwritten, gain confirmation first. 
 			*/
-			if (new MessageDialog5(bhde.ProgramUI.ImportingCongregationOverwriteExisting, bhde.ProgramUI.AreYouSure) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
+			if (new MessageDialog5(congregationData.ProgramUI.ImportingCongregationOverwriteExisting, congregationData.ProgramUI.AreYouSure) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
 			{
 				/*
 				Prepare for importing from Hourglass.
@@ -75,7 +75,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				{
 
 					// Only files with the program's own extension are offered.
-					OpenFileDialog openFileDialog = new() { Filter = $"{bhde.ProgramData.ProgramFileType} Files (.{bhde.ProgramData.ProgramExtension})|*.{bhde.ProgramData.ProgramExtension}" };
+					OpenFileDialog openFileDialog = new() { Filter = $"{congregationData.ProgramData.ProgramFileType} Files (.{congregationData.ProgramData.ProgramExtension})|*.{congregationData.ProgramData.ProgramExtension}" };
 
 					// Display OpenFileDialog by calling ShowDialog method
 					if (openFileDialog.ShowDialog() == true)
@@ -86,20 +86,20 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						Finish preparations for our local Organization ID:
 						- Ensure an Organization ID exists.
 						*/
-						string id = bhde.Congregation.ID;
+						string id = congregationData.Congregation.ID;
 						// A missing ID is generated before any table is cleared. If generation
 						// throws, the import stops with the error shown and no data touched.
 						if (String.IsNullOrWhiteSpace(id))
 						{
 							try
 							{
-								id = await HelperMethods.GenerateUniqueCongregationID(bhde, false);
+								id = await HelperMethods.GenerateUniqueCongregationID(congregationData, false);
 							}
 							catch (Exception ex)
 							{
 								ProcessingImportExport = false;
 								ImportLog = ex.ToString();
-								new MessageWindow2(bhde.ProgramUI.Error, ImportLog) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
+								new MessageWindow2(congregationData.ProgramUI.Error, ImportLog) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
 								return;
 							}
 						}
@@ -107,25 +107,25 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						/*
 						Import the Organization record from Hourglass.
 						*/
-						await bhde.LoadTokenAsync(false);
+						await congregationData.LoadTokenAsync(false);
 
 						// Move hourglass imported data to nwsdb
 						await Task.Run(ClearAllTables);
 						// These values are set after ClearAllTables, so the ID found or generated
 						// before the clear survives it, and the record is marked as imported on
 						// this date.
-						bhde.Congregation.ID = id;
-						bhde.Congregation.ImportedFromHourglass = true;
-						bhde.Congregation.ImportedDate = DateTime.Now;
+						congregationData.Congregation.ID = id;
+						congregationData.Congregation.ImportedFromHourglass = true;
+						congregationData.Congregation.ImportedDate = DateTime.Now;
 						// The new access record has every permission unlocked, so the person
 						// importing is not locked out of the freshly cleared data.
 						UserAccess userAccess = new();
 						userAccess.UnlockAll();
-						bhde.AddNewEntry(userAccess);
+						congregationData.AddNewEntry(userAccess);
 
 						// The import runs on a worker thread and returns a status text that
 						// becomes the log.
-						var importStatus = await Task.Run(() => DataImporterHourglass.ImportFromHourglass(DataScopes.Everything, bhde, openFileDialog.FileName));
+						var importStatus = await Task.Run(() => DataImporterHourglass.ImportFromHourglass(DataScopes.Everything, congregationData, openFileDialog.FileName));
 
 						// Display our results.
 						ImportLog = importStatus;
@@ -134,9 +134,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						// reports exist after the import; with 20 or fewer nothing is deleted.
 						// Reports dated before the reminder cut-off date are removed one at a
 						// time, each on a worker thread.
-						if (bhde.PublisherReportsList.Count > 20)
+						if (congregationData.PublisherReportsList.Count > 20)
 						{
-							IEnumerable<CongregationFieldServiceReport> reports = bhde.CongregationFieldServiceReports.Where(x => x.Date < bhde.ActivitiesImportRecordReminderCutOffDate);
+							IEnumerable<CongregationFieldServiceReport> reports = congregationData.CongregationFieldServiceReports.Where(x => x.Date < congregationData.ActivitiesImportRecordReminderCutOffDate);
 							foreach (CongregationFieldServiceReport report in reports)
 							{
 								await Task.Run(() =>
@@ -153,7 +153,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						/*
 						Save a log of the import.
 						*/
-						HelperMethods.SaveOpenImportLog(bhde, ImportLog, nameof(Import_Congregation));
+						HelperMethods.SaveOpenImportLog(congregationData, ImportLog, nameof(Import_Congregation));
 					}
 				}
 			}
@@ -166,14 +166,14 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 			/*
 			Prepare for exporting personal data to .CSV.
 			*/
-			if (PersonsIncludePublisherReports && bhde.UserAccess.PersonPublisherRecordsAccess == default)
+			if (PersonsIncludePublisherReports && congregationData.UserAccess.PersonPublisherRecordsAccess == default)
 			{
-				Application.Current.Dispatcher.Invoke(new Action(() => new MessageWindow2(bhde.ProgramUI.Error, bhde.ProgramUI.RoleNeedsAccessPermission) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog()));
+				Application.Current.Dispatcher.Invoke(new Action(() => new MessageWindow2(congregationData.ProgramUI.Error, congregationData.ProgramUI.RoleNeedsAccessPermission) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog()));
 				return;
 			}
 
 			// An empty or null selection means the whole people list is exported.
-			List<Person> selectedPersons = bhde.PersonsList.ToList();
+			List<Person> selectedPersons = congregationData.PersonsList.ToList();
 			if (persons != null && persons.Count > 0)
 			{
 				selectedPersons = persons;
@@ -188,8 +188,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 			}
 
 			bool? messageBoxResult = new MessageDialog5(
-				bhde.ProgramUI.ExportPersonsMessage.Replace("{value}", selectedPersons.Count.ToString()),
-				bhde.ProgramUI.AreYouSure)
+				congregationData.ProgramUI.ExportPersonsMessage.Replace("{value}", selectedPersons.Count.ToString()),
+				congregationData.ProgramUI.AreYouSure)
 			{ Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
 			if (messageBoxResult != true)
 			{
@@ -198,7 +198,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
 			// The default name carries the count, e.g. 12 people gives "<Name> <Persons>
 			// (12).csv".
-			string csvFileName = $"{bhde.Congregation.Name} {bhde.ProgramUI.Persons} ({selectedPersons.Count}).csv";
+			string csvFileName = $"{congregationData.Congregation.Name} {congregationData.ProgramUI.Persons} ({selectedPersons.Count}).csv";
 			Microsoft.Win32.SaveFileDialog saveFileDialog;
 			saveFileDialog = new()
 			{
@@ -216,10 +216,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
 				if (!string.IsNullOrWhiteSpace(ImportLog))
 				{
-					Application.Current.Dispatcher.Invoke(new Action(() => new TwoLineMessageWindow(bhde.ProgramUI.Error, ImportLog) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog()));
+					Application.Current.Dispatcher.Invoke(new Action(() => new TwoLineMessageWindow(congregationData.ProgramUI.Error, ImportLog) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog()));
 				}
 				// Give the user an option to open the exported file now.
-				else if (new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
+				else if (new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
 				{
 					// This opens the folder that holds the saved file, not the file itself.
 					Process process = new()
@@ -239,7 +239,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 					}
 					catch (Exception)
 					{
-						Application.Current.Dispatcher.Invoke(new Action(() => new NoticeDialog(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog()));
+						Application.Current.Dispatcher.Invoke(new Action(() => new NoticeDialog(congregationData.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog()));
 					}
 				}
 			}
@@ -266,7 +266,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				// Display our results.
 				ImportLog = result;
 				ProcessingImportExport = false;
-				HelperMethods.SaveOpenImportLog(bhde, ImportLog, string.Concat(bhde.ProgramUI.Maintenance, bhde.ProgramUI.SPACECHAR, bhde.ProgramUI.Tasks, " Import"));
+				HelperMethods.SaveOpenImportLog(congregationData, ImportLog, string.Concat(congregationData.ProgramUI.Maintenance, congregationData.ProgramUI.SPACECHAR, congregationData.ProgramUI.Tasks, " Import"));
 			}
 		}
 
@@ -288,7 +288,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				// Display our results.
 				ImportLog = result;
 				ProcessingImportExport = false;
-				HelperMethods.SaveOpenImportLog(bhde, ImportLog, nameof(Import_Duties));
+				HelperMethods.SaveOpenImportLog(congregationData, ImportLog, nameof(Import_Duties));
 			}
 		}
 		#endregion

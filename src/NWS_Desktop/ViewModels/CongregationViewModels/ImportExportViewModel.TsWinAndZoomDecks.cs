@@ -28,7 +28,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				// Overwriting needs two confirmations, first this dialog and then
 				// ConfirmationDialog5; cancelling either one, or the folder picker, leaves the
 				// data unchanged.
-				var result = new MessageDialog5(bhde.ProgramUI.ImportingCongregationOverwriteExisting, bhde.ProgramUI.AreYouSure)
+				var result = new MessageDialog5(congregationData.ProgramUI.ImportingCongregationOverwriteExisting, congregationData.ProgramUI.AreYouSure)
 				{
 					Owner = Application.Current.MainWindow,
 					DataContext = this
@@ -56,20 +56,20 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						// The existing congregation ID is read before the database is cleared and
 						// written back after, so the imported data keeps the same ID. A new ID is
 						// generated only when it is null or whitespace.
-						string uniqueID = bhde.Congregation.ID;
+						string uniqueID = congregationData.Congregation.ID;
 						if (string.IsNullOrWhiteSpace(uniqueID))
 						{
 							// If ID generation fails, the method returns before any save or clear,
 							// so the existing data is left untouched and the busy flag is reset.
 							try
 							{
-								uniqueID = await HelperMethods.GenerateUniqueCongregationID(bhde);
+								uniqueID = await HelperMethods.GenerateUniqueCongregationID(congregationData);
 							}
 							catch (Exception ex)
 							{
 								ProcessingImportExport = false;
 								ImportLog = ex.ToString();
-								new MessageWindow2(bhde.ProgramUI.Error, ImportLog)
+								new MessageWindow2(congregationData.ProgramUI.Error, ImportLog)
 								{
 									Owner = Application.Current.MainWindow,
 									DataContext = this
@@ -80,29 +80,29 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
 						// Open range data is saved before the database is cleared; after the
 						// clear, anything unsaved is gone.
-						await bhde.SaveOpenRangeDataTablesAsync(false);
-						await Task.Run(bhde.ClearDatabase);
+						await congregationData.SaveOpenRangeDataTablesAsync(false);
+						await Task.Run(congregationData.ClearDatabase);
 
-						bhde.Congregation.ID = uniqueID;
-						bhde.Congregation.ImportedFromTSWin = true;
-						bhde.Congregation.ImportedDate = DateTime.Now;
+						congregationData.Congregation.ID = uniqueID;
+						congregationData.Congregation.ImportedFromTSWin = true;
+						congregationData.Congregation.ImportedDate = DateTime.Now;
 
 						// New congregations have all fields unlocked when imported.
 						UserAccess v = new UserAccess();
 						// Access is unlocked and loaded before the importer runs, so the import
 						// starts with every field unlocked.
 						v.UnlockAll();
-						bhde.SetUserAccess(v);
+						congregationData.SetUserAccess(v);
 
-						ImportLog = await Task.Run(() => DataImporterTSWin.ImportFromTSWin(bhde, openFilesDlg.FileName));
+						ImportLog = await Task.Run(() => DataImporterTSWin.ImportFromTSWin(congregationData, openFilesDlg.FileName));
 
-						if (bhde.PublisherReportsList.Count > 20)
+						if (congregationData.PublisherReportsList.Count > 20)
 						{
 							// With more than 20 publisher reports, each congregation report dated
 							// over two months before now is filled by KeysImporter; recent months
 							// are left as imported, and smaller imports are never filled.
-							foreach (CongregationFieldServiceReport t in bhde.CongregationFieldServiceReports.Where(a => a.Date < DateTime.Now.AddMonths(-2)))
-								await Task.Run(() => KeysImporter.FillMonth(bhde, t));
+							foreach (CongregationFieldServiceReport t in congregationData.CongregationFieldServiceReports.Where(a => a.Date < DateTime.Now.AddMonths(-2)))
+								await Task.Run(() => KeysImporter.FillMonth(congregationData, t));
 						}
 
 						ProcessingImportExport = false;
@@ -110,7 +110,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						// imported state.
 						RaisePropertyChanged(nameof(ImportExportVisibility));
 
-						HelperMethods.SaveOpenImportLog(bhde, ImportLog, "ImportTSWin");
+						HelperMethods.SaveOpenImportLog(congregationData, ImportLog, "ImportTSWin");
 					}
 				}
 			}
@@ -132,9 +132,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 					ProcessingImportExport = true;
 					// The XML import runs off the UI thread. ProcessingImportExport is only reset
 					// on success, so an exception here leaves it set.
-					ImportLog = await Task.Run(() => HelperMethods.ImportXML(openFileDlg.FileName, bhde));
+					ImportLog = await Task.Run(() => HelperMethods.ImportXML(openFileDlg.FileName, congregationData));
 					ProcessingImportExport = false;
-					HelperMethods.SaveOpenImportLog(bhde, ImportLog, "ImportFile");
+					HelperMethods.SaveOpenImportLog(congregationData, ImportLog, "ImportFile");
 				}
 			}
 			finally { lo?.Dispose(); }
@@ -152,7 +152,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 		{
 			SaveFileDialog saveFileDialog1 = new SaveFileDialog()
 			{
-				FileName = $"{DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-')} - {bhde.Congregation.Name} - {bhde.ProgramUI.Duties}",
+				FileName = $"{DateTime.Now.ToString(congregationData.Settings.ShortDateFormat).Replace('/', '-')} - {congregationData.Congregation.Name} - {congregationData.ProgramUI.Duties}",
 				DefaultExt = ".nws",
 				Filter = "NWS Files|*.nws"
 			};
@@ -161,7 +161,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 			if (res == true)
 			{
 				ProcessingImportExport = true;
-				string log = await Task.Run(() => HelperMethods.ExportFile(saveFileDialog1.FileName, bhde));
+				string log = await Task.Run(() => HelperMethods.ExportFile(saveFileDialog1.FileName, congregationData));
 				ImportLog = log;
 				ProcessingImportExport = false;
 
@@ -170,13 +170,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				if (!string.IsNullOrWhiteSpace(ImportLog))
 					Application.Current.Dispatcher.Invoke(() =>
 					{
-						var toOpenNow = new TwoLineMessageWindow(bhde.ProgramUI.Error, ImportLog)
+						var toOpenNow = new TwoLineMessageWindow(congregationData.ProgramUI.Error, ImportLog)
 						{
 							Owner = Application.Current.MainWindow,
 							DataContext = this
 						}.ShowDialog();
 					});
-				else if (new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
+				else if (new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty)
 				{
 					Owner = Application.Current.MainWindow,
 					DataContext = this
@@ -197,7 +197,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 					{
 						Application.Current.Dispatcher.Invoke(() =>
 						{
-							new ThreeLineMessageWindow(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+							new ThreeLineMessageWindow(congregationData.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
 							{
 								Owner = Application.Current.MainWindow,
 								DataContext = this
@@ -227,8 +227,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				string zoomDecks_CongregationFolder = folderDialog.FileName + @"\Congregation";
 				// The file names start with the congregation name and use localized text, so the
 				// same data gives different names in each UI language.
-				string csvTaskFile = bhde.Congregation.Name + " - " + bhde.ProgramUI.Maintenance + bhde.ProgramUI.SPACECHAR + bhde.ProgramUI.Categories + ".csv";
-				string csvCategoryFile = bhde.Congregation.Name + " - " + bhde.ProgramUI.MaintenanceTasks + ".csv";
+				string csvTaskFile = congregationData.Congregation.Name + " - " + congregationData.ProgramUI.Maintenance + congregationData.ProgramUI.SPACECHAR + congregationData.ProgramUI.Categories + ".csv";
+				string csvCategoryFile = congregationData.Congregation.Name + " - " + congregationData.ProgramUI.MaintenanceTasks + ".csv";
 
 				ProcessingImportExport = true;
 				ImportLog = await Task.Run(() => ExportForZoomDecksMaintenance(zoomDecks_CongregationFolder, csvTaskFile, csvCategoryFile));
@@ -238,7 +238,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				if (!string.IsNullOrWhiteSpace(ImportLog))
 					Application.Current.Dispatcher.Invoke(() =>
 					{
-						var toOpenNow = new TwoLineMessageWindow(bhde.ProgramUI.Error, ImportLog)
+						var toOpenNow = new TwoLineMessageWindow(congregationData.ProgramUI.Error, ImportLog)
 						{
 							Owner = Application.Current.MainWindow,
 							DataContext = this
@@ -246,7 +246,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 					});
 				else
 				{
-					if (new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
+					if (new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty)
 					{
 						Owner = Application.Current.MainWindow,
 						DataContext = this
@@ -264,7 +264,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 						{
 							Application.Current.Dispatcher.Invoke(() =>
 							{
-								new ThreeLineMessageWindow(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+								new ThreeLineMessageWindow(congregationData.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
 								{
 									Owner = Application.Current.MainWindow,
 									DataContext = this
@@ -282,12 +282,12 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 			// this export only.
 			if (SelectedPublicSpeakerCongregation == null)
 			{
-				SelectedPublicSpeakerCongregation = HelperMethods.CreatePublicSpeakerCongregation(bhde);
+				SelectedPublicSpeakerCongregation = HelperMethods.CreatePublicSpeakerCongregation(congregationData);
 			}
 			
 			Microsoft.Win32.SaveFileDialog saveFileDialog1 = new()
 			{
-				FileName = $"{DateTime.Now.ToString(bhde.Settings.ShortDateFormat).Replace('/', '-')} - {SelectedPublicSpeakerCongregation.Name} - {bhde.ProgramUI.PublicSpeakers}",
+				FileName = $"{DateTime.Now.ToString(congregationData.Settings.ShortDateFormat).Replace('/', '-')} - {SelectedPublicSpeakerCongregation.Name} - {congregationData.ProgramUI.PublicSpeakers}",
 				DefaultExt = ".csv",
 				Filter = "CSV Files|*.csv"
 			};
@@ -302,13 +302,13 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 				if (!string.IsNullOrWhiteSpace(ImportLog))
 					Application.Current.Dispatcher.Invoke(() =>
 					{
-						var toOpenNow = new TwoLineMessageWindow(bhde.ProgramUI.Error, ImportLog)
+						var toOpenNow = new TwoLineMessageWindow(congregationData.ProgramUI.Error, ImportLog)
 						{
 							Owner = Application.Current.MainWindow,
 							DataContext = this
 						}.ShowDialog();
 					});
-				else if (new MessageDialog4(bhde.ProgramUI.SavedSuccessfully, bhde.ProgramUI.OpenNow, string.Empty)
+				else if (new MessageDialog4(congregationData.ProgramUI.SavedSuccessfully, congregationData.ProgramUI.OpenNow, string.Empty)
 				{
 					Owner = Application.Current.MainWindow,
 					DataContext = this
@@ -326,7 +326,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 					{
 						Application.Current.Dispatcher.Invoke(() =>
 						{
-							new ThreeLineMessageWindow(bhde.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
+							new ThreeLineMessageWindow(congregationData.ProgramUI.ComputerCannotOpenFile, string.Empty, string.Empty)
 							{
 								Owner = Application.Current.MainWindow,
 								DataContext = this

@@ -20,7 +20,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             // The log opens with the program version, so a saved import log shows which build
             // produced it.
-            string result = $"{bhde.ProgramUI.ImportPersons} {ProgramConstants.MAJOR_VERSION}.{ProgramConstants.MINOR_VERSION}" + Environment.NewLine;
+            string result = $"{congregationData.ProgramUI.ImportPersons} {ProgramConstants.MAJOR_VERSION}.{ProgramConstants.MINOR_VERSION}" + Environment.NewLine;
             string info = string.Empty;
 
             List<Person> listOfPersons = null;
@@ -29,7 +29,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // returns.
             List<EmergencyContact> listOfEC = new List<EmergencyContact>();
 
-            (info, listOfPersons, listOfReports, listOfEC) = congregationImporter.ReadPersonTransferPackage(filename, bhde);
+            (info, listOfPersons, listOfReports, listOfEC) = congregationImporter.ReadPersonTransferPackage(filename, congregationData);
 
             result += info + Environment.NewLine;
 
@@ -57,21 +57,21 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // PersonsCount is read again for every person, so once the limit is reached each
                 // remaining person is skipped and logged, and the loop keeps going instead of
                 // stopping.
-                if (bhde.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.Individual ||
-                    bhde.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.CongregationSilver)
+                if (congregationData.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.Individual ||
+                    congregationData.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.CongregationSilver)
                 {
-                    if (bhde.PersonsCount >= ProgramConstants.MAX_PERSONS_INDIVIDUAL_CONGREGATION_SILVER)
+                    if (congregationData.PersonsCount >= ProgramConstants.MAX_PERSONS_INDIVIDUAL_CONGREGATION_SILVER)
                     {
-                        result += $"{person.DisplayName}" + $": {bhde.ProgramUI.FeatureExceeded250Persons}" + Environment.NewLine;
+                        result += $"{person.DisplayName}" + $": {congregationData.ProgramUI.FeatureExceeded250Persons}" + Environment.NewLine;
                         continue;
                     }
                 }
 
                 // The higher limit is checked for every licence status, including the ones already
                 // checked against the lower limit.
-                if (bhde.PersonsCount >= ProgramConstants.MAX_PERSONS_CONGREGATION_GOLD)
+                if (congregationData.PersonsCount >= ProgramConstants.MAX_PERSONS_CONGREGATION_GOLD)
                 {
-                    result += $"{person.DisplayName}" + $": {bhde.ProgramUI.FeatureExceeded350Persons}" + Environment.NewLine;
+                    result += $"{person.DisplayName}" + $": {congregationData.ProgramUI.FeatureExceeded350Persons}" + Environment.NewLine;
                     continue;
                 }
 
@@ -98,9 +98,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // A zero or negative ID, or one already used by a local person, gets a fresh id.
                 // This must run after the legacy remap and before SavePerson, so the person, its
                 // reports and its contacts are all stored under the same final id.
-                if (personID <= 0 || bhde.Persons.Any(p => p.ID == personID))
+                if (personID <= 0 || congregationData.Persons.Any(p => p.ID == personID))
                 {
-                    int newPersonID = bhde.GenerateUniquePersonId();
+                    int newPersonID = congregationData.GenerateUniquePersonId();
 
                     // Reports and contacts are matched by the old ID and given the new one, so
                     // they stay attached to this person after the id changes.
@@ -121,19 +121,19 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // congregation, and the moved flag and expiry date are cleared.
                 person.FieldServiceGroupID = 0;
                 person.AppPIN = HelperMethods.GenerateRandomNumber();
-                person.CongregationID = bhde.Congregation.ID;
+                person.CongregationID = congregationData.Congregation.ID;
                 person.Moved = false;
                 person.ExpiryDate = null;
-                bhde.SavePerson(person, false, false);
+                congregationData.SavePerson(person, false, false);
 
                 // App sync flags are set only when the congregation app is on and the person is an
                 // app person. Contact information is sent only if one of the contact-display
                 // settings is enabled.
-                if (bhde.CongregationApp.AppEnabled && person.IsAppPerson)
+                if (congregationData.CongregationApp.AppEnabled && person.IsAppPerson)
                 {
                     person.SendToAppAuthentication = true;
                     person.SendToAppBasicInformation = true;
-                    if (bhde.CongregationApp.AppShowMyContactInformation || bhde.CongregationApp.AppShowPublisherInformationContactInformation)
+                    if (congregationData.CongregationApp.AppShowMyContactInformation || congregationData.CongregationApp.AppShowPublisherInformationContactInformation)
                         person.SendToAppContactInformation = true;
                 }
 
@@ -141,15 +141,15 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // wins, and later duplicates for the same date are dropped without a log line.
                 foreach (PublisherReport report in listOfReports.Where(a => a.PersonID == person.ID).GroupBy(a => a.Date).Select(g => g.First()))
                 {
-                    bhde.SavePublisherReport(report, false);
-                    result += $"–– Report with date from import: {report.Date.ToString(bhde.Settings.ShortDateFormat)} ID: {report.PersonID}" + Environment.NewLine;
+                    congregationData.SavePublisherReport(report, false);
+                    result += $"–– Report with date from import: {report.Date.ToString(congregationData.Settings.ShortDateFormat)} ID: {report.PersonID}" + Environment.NewLine;
                 }
 
                 // Contacts are matched on person.ID after remapping, so only contacts linked to a
                 // person who was imported in this run get saved.
                 foreach (EmergencyContact contact in listOfEC.Where(a => a.PersonID == person.ID))
                 {
-                    bhde.SaveEmergencyContact(contact, false);
+                    congregationData.SaveEmergencyContact(contact, false);
                     result += $"–– Emergency Contact: {contact.Name} ID: {contact.PersonID}" + Environment.NewLine;
                 }
             }
@@ -169,32 +169,32 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             List<Person> listOfPersons = new List<Person>();
 
-            (info, listOfPersons) = DynamicCallSites2.ReadPersonsFromKHS(filename, bhde, SelectedDateFormat);
+            (info, listOfPersons) = DynamicCallSites2.ReadPersonsFromKHS(filename, congregationData, SelectedDateFormat);
 
             info += Environment.NewLine;
             info += $"Number of Persons: {listOfPersons.Count}" + Environment.NewLine;
             foreach (Person person in listOfPersons)
             {
-                if (bhde.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.Individual ||
-                    bhde.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.CongregationSilver)
+                if (congregationData.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.Individual ||
+                    congregationData.RegistrationProcessor.ProgramStatus == ProgramStatusTypes.CongregationSilver)
                 {
-                    if (bhde.PersonsCount >= ProgramConstants.MAX_PERSONS_INDIVIDUAL_CONGREGATION_SILVER)
+                    if (congregationData.PersonsCount >= ProgramConstants.MAX_PERSONS_INDIVIDUAL_CONGREGATION_SILVER)
                     {
-                        info += $"{person.DisplayName}" + $": {bhde.ProgramUI.FeatureExceeded250Persons}" + Environment.NewLine;
+                        info += $"{person.DisplayName}" + $": {congregationData.ProgramUI.FeatureExceeded250Persons}" + Environment.NewLine;
                         continue;
                     }
                 }
 
-                if (bhde.PersonsCount >= ProgramConstants.MAX_PERSONS_CONGREGATION_GOLD)
+                if (congregationData.PersonsCount >= ProgramConstants.MAX_PERSONS_CONGREGATION_GOLD)
                 {
-                    info += $"{person.DisplayName}" + $": {bhde.ProgramUI.FeatureExceeded350Persons}" + Environment.NewLine;
+                    info += $"{person.DisplayName}" + $": {congregationData.ProgramUI.FeatureExceeded350Persons}" + Environment.NewLine;
                     continue;
                 }
 
                 // Persons are matched on first and last name, ignoring case and surrounding
                 // spaces, and the first match wins. Middle name and ID play no part, so two local
                 // persons with the same name will always resolve to the first one.
-                var match = bhde.PersonsList.FirstOrDefault(p => p.FirstName.ToUpper().Trim() == person.FirstName.ToUpper().Trim() && p.LastName.ToUpper().Trim() == person.LastName.ToUpper().Trim());
+                var match = congregationData.PersonsList.FirstOrDefault(p => p.FirstName.ToUpper().Trim() == person.FirstName.ToUpper().Trim() && p.LastName.ToUpper().Trim() == person.LastName.ToUpper().Trim());
 
                 if (match != null)
                 {
@@ -314,10 +314,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 else
                 {
-                    person.CongregationID = bhde.Congregation.ID;
-                    person.ID = bhde.GenerateUniquePersonId();
+                    person.CongregationID = congregationData.Congregation.ID;
+                    person.ID = congregationData.GenerateUniquePersonId();
                     person.AppPIN = HelperMethods.GenerateRandomNumber();
-                    bhde.SavePerson(person, false, false);
+                    congregationData.SavePerson(person, false, false);
 
                     info += $"– Import: {person.DisplayName}" + $" ID: {person.ID}" + Environment.NewLine;
                 }
@@ -337,10 +337,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             SelectedKHSDataFileName = string.Empty;
             SelectedImportKHSDataTypes.Clear();
             // The dialog opens with persons, students, aides and reports preselected.
-            SelectedImportKHSDataTypes.Add(bhde.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.Persons));
-            SelectedImportKHSDataTypes.Add(bhde.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.Students));
-            SelectedImportKHSDataTypes.Add(bhde.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.Aides));
-            SelectedImportKHSDataTypes.Add(bhde.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.Reports));
+            SelectedImportKHSDataTypes.Add(congregationData.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.Persons));
+            SelectedImportKHSDataTypes.Add(congregationData.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.Students));
+            SelectedImportKHSDataTypes.Add(congregationData.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.Aides));
+            SelectedImportKHSDataTypes.Add(congregationData.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.Reports));
 
             ImportDataTypesDialog importPersonsFromKHSDialog = new ImportDataTypesDialog()
             {
@@ -358,7 +358,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // Display strings are mapped back to ImportDataType by their position in
                     // KHSDataToImportTypes. This only works while that list is in the same order
                     // as the enum.
-                    int index = bhde.ProgramUI.KHSDataToImportTypes.IndexOf(selecteddDataType);
+                    int index = congregationData.ProgramUI.KHSDataToImportTypes.IndexOf(selecteddDataType);
                     selectedKHSData.Add((ImportDataType)index);
                 }
                 ImportKhsDataAsync(SelectedKHSDataFileName, selectedKHSData);
@@ -378,32 +378,32 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // The import runs only after a file is picked and a backup succeeds.
                 return new RelayCommand(async () =>
                 {
-                    using var activityScope = bhde.DeckhandActivityLogger.BeginFeatureOperation("EditMenu.ImportPersonsFromExcel",
+                    using var activityScope = congregationData.DeckhandActivityLogger.BeginFeatureOperation("EditMenu.ImportPersonsFromExcel",
                         new
                         {
-                            bhde.Congregation.ID
+                            congregationData.Congregation.ID
                         });
-                    await bhde.WriteActivityTimingAsync("ImportExport.ExportPersons.Start");
+                    await congregationData.WriteActivityTimingAsync("ImportExport.ExportPersons.Start");
 
                     string info = string.Empty;
                     // Metadata is refreshed before the counts are logged, so the "Loaded" line
                     // reflects current data.
-                    await bhde.NotifyCongregationMutatedAsync(MutationKind.CongregationMetadataRefreshed, bhde.Congregation.ID);
-                    bhde.LogActivityTiming("ImportExport.ImportPersonsFromExcel.Loaded", stopWatch =>
+                    await congregationData.NotifyCongregationMutatedAsync(MutationKind.CongregationMetadataRefreshed, congregationData.Congregation.ID);
+                    congregationData.LogActivityTiming("ImportExport.ImportPersonsFromExcel.Loaded", stopWatch =>
                     [
-                        bhde.Congregation.ID,
-                        bhde.Congregation.Name,
-                        bhde.PersonsList.Count,
-                        bhde.PublisherReportsList.Count,
-                        bhde.ArchivedPublisherReportsList.Count,
-                        bhde.EmergencyContactsList.Count,
+                        congregationData.Congregation.ID,
+                        congregationData.Congregation.Name,
+                        congregationData.PersonsList.Count,
+                        congregationData.PublisherReportsList.Count,
+                        congregationData.ArchivedPublisherReportsList.Count,
+                        congregationData.EmergencyContactsList.Count,
                         stopWatch.Text
                     ]);
 
                     Microsoft.Win32.OpenFileDialog openFileDialog = new Microsoft.Win32.OpenFileDialog
                     {
-                        Title = bhde.ProgramUI.ImportSelectFile,
-                        Filter = $"{bhde.ProgramUI.ImportExcelFilterXLSX} (*.xlsx)|*.xlsx",
+                        Title = congregationData.ProgramUI.ImportSelectFile,
+                        Filter = $"{congregationData.ProgramUI.ImportExcelFilterXLSX} (*.xlsx)|*.xlsx",
                         Multiselect = false
                     };
 
@@ -414,15 +414,15 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // A local backup is taken before anything is written. The import is
                         // cancelled unless the result starts with "Success:", compared ignoring
                         // case.
-                        string backupResult = await bhde.BackupCongregationData(LocalBackupReason.Import, false);
+                        string backupResult = await congregationData.BackupCongregationData(LocalBackupReason.Import, false);
                         if (!backupResult.StartsWith("Success:", StringComparison.OrdinalIgnoreCase))
                         {
                             MessageBox.Show(
-                                $"{bhde.ProgramUI.BackupFailedImportCancelled}\n\n{backupResult}");
-                            bhde.LogActivityTiming("ImportExport.ImportPersonsFromExcel.BackupFailed", stopWatch =>
+                                $"{congregationData.ProgramUI.BackupFailedImportCancelled}\n\n{backupResult}");
+                            congregationData.LogActivityTiming("ImportExport.ImportPersonsFromExcel.BackupFailed", stopWatch =>
                             [
-                                bhde.Congregation.ID,
-                                bhde.Congregation.Name,
+                                congregationData.Congregation.ID,
+                                congregationData.Congregation.Name,
                                 "Excel",
                                 openFileDialog.FileName,
                                 backupResult,
@@ -431,37 +431,37 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             return;
                         }
 
-                        info = ImportExportExecution.ImportPersonsFromExcelHourglass(openFileDialog.FileName, bhde.Congregation, bhde);
+                        info = ImportExportExecution.ImportPersonsFromExcelHourglass(openFileDialog.FileName, congregationData.Congregation, congregationData);
 
                         MessageBox.Show(info);
 
                         // Listeners are told that persons may have been updated or moved, so open
                         // views can reload.
-                        await bhde.NotifyCongregationMutatedAsync(MutationKind.PersonUpdated | MutationKind.PersonMoved, bhde.Congregation.ID);
-                        bhde.LogActivityTiming("ImportExport.ImportPersonsFromExcel.OperationCompleted", stopWatch =>
+                        await congregationData.NotifyCongregationMutatedAsync(MutationKind.PersonUpdated | MutationKind.PersonMoved, congregationData.Congregation.ID);
+                        congregationData.LogActivityTiming("ImportExport.ImportPersonsFromExcel.OperationCompleted", stopWatch =>
                         [
-                            bhde.Congregation.ID,
-                            bhde.Congregation.Name,
+                            congregationData.Congregation.ID,
+                            congregationData.Congregation.Name,
                             "Excel",
                             openFileDialog.FileName,
                             false,
                             "Before",
-                            bhde.PersonsList.Count,
-                            bhde.PublisherReportsList.Count,
-                            bhde.ArchivedPublisherReportsList.Count,
-                            bhde.EmergencyContactsList.Count,
+                            congregationData.PersonsList.Count,
+                            congregationData.PublisherReportsList.Count,
+                            congregationData.ArchivedPublisherReportsList.Count,
+                            congregationData.EmergencyContactsList.Count,
                             "After",
-                            bhde.PersonsList.Count,
-                            bhde.PublisherReportsList.Count,
-                            bhde.ArchivedPublisherReportsList.Count,
-                            bhde.EmergencyContactsList.Count,
+                            congregationData.PersonsList.Count,
+                            congregationData.PublisherReportsList.Count,
+                            congregationData.ArchivedPublisherReportsList.Count,
+                            congregationData.EmergencyContactsList.Count,
                             stopWatch.Text
                         ]);
 
                         activityScope.Complete(new
                         {
-                            bhde.Congregation.ID,
-                            bhde.Congregation.Name,
+                            congregationData.Congregation.ID,
+                            congregationData.Congregation.Name,
                             ImportFormat = "Excel",
                             FileName = openFileDialog.FileName
                         });
@@ -478,32 +478,32 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 return new RelayCommand(async () =>
                 {
-                    using var activityScope = bhde.DeckhandActivityLogger.BeginFeatureOperation("EditMenu.ImportPersonsFromDeckhand",
+                    using var activityScope = congregationData.DeckhandActivityLogger.BeginFeatureOperation("EditMenu.ImportPersonsFromDeckhand",
                         new
                         {
-                            bhde.Congregation.ID
+                            congregationData.Congregation.ID
                         });
-                    await bhde.WriteActivityTimingAsync("ImportExport.ExportPersons.Start");
+                    await congregationData.WriteActivityTimingAsync("ImportExport.ExportPersons.Start");
 
                     string info = string.Empty;
-                    await bhde.NotifyCongregationMutatedAsync(MutationKind.CongregationMetadataRefreshed, bhde.Congregation.ID);
-                    bhde.LogActivityTiming("ImportExport.ImportPersonsFromDeckhand.Loaded", stopWatch =>
+                    await congregationData.NotifyCongregationMutatedAsync(MutationKind.CongregationMetadataRefreshed, congregationData.Congregation.ID);
+                    congregationData.LogActivityTiming("ImportExport.ImportPersonsFromDeckhand.Loaded", stopWatch =>
                     [
-                        bhde.Congregation.ID,
-                        bhde.Congregation.Name,
-                        bhde.PersonsList.Count,
-                        bhde.StudiesList.Count,
-                        bhde.NoteList.Count,
-                        bhde.ResourcesList.Count,
-                        bhde.PublisherReportsList.Count,
-                        bhde.ArchivedPublisherReportsList.Count,
-                        bhde.EmergencyContactsList.Count,
+                        congregationData.Congregation.ID,
+                        congregationData.Congregation.Name,
+                        congregationData.PersonsList.Count,
+                        congregationData.StudiesList.Count,
+                        congregationData.NoteList.Count,
+                        congregationData.ResourcesList.Count,
+                        congregationData.PublisherReportsList.Count,
+                        congregationData.ArchivedPublisherReportsList.Count,
+                        congregationData.EmergencyContactsList.Count,
                         stopWatch.Text
                     ]);
 
                     var openDialog = new Microsoft.Win32.OpenFileDialog
                     {
-                        Title = bhde.ProgramUI.ImportSelectFile
+                        Title = congregationData.ProgramUI.ImportSelectFile
                     };
 
                     bool proceed = openDialog.ShowDialog().GetValueOrDefault();
@@ -512,15 +512,15 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     // backup is taken.
                     if (proceed && System.IO.File.Exists(openDialog.FileName))
                     {
-                        string backupResult = await bhde.BackupCongregationData(LocalBackupReason.Import, false);
+                        string backupResult = await congregationData.BackupCongregationData(LocalBackupReason.Import, false);
                         if (!backupResult.StartsWith("Success:", StringComparison.OrdinalIgnoreCase))
                         {
                             MessageBox.Show(
-                                $"{bhde.ProgramUI.BackupFailedImportCancelled}\n\n{backupResult}");
-                            bhde.LogActivityTiming("ImportExport.ImportPersonsFromDeckhand.BackupFailed", stopWatch =>
+                                $"{congregationData.ProgramUI.BackupFailedImportCancelled}\n\n{backupResult}");
+                            congregationData.LogActivityTiming("ImportExport.ImportPersonsFromDeckhand.BackupFailed", stopWatch =>
                             [
-                                bhde.Congregation.ID,
-                                bhde.Congregation.Name,
+                                congregationData.Congregation.ID,
+                                congregationData.Congregation.Name,
                                 "Deckhand",
                                 openDialog.FileName,
                                 backupResult,
@@ -529,46 +529,46 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             return;
                         }
 
-                        info = ImportExportExecution.ImportPersonsFromDeckhand(bhde.Congregation, openDialog.FileName, bhde);
+                        info = ImportExportExecution.ImportPersonsFromDeckhand(congregationData.Congregation, openDialog.FileName, congregationData);
 
                         MessageBox.Show(info);
 
                         // Students, notes and resources are written back to local storage because
                         // this import can change them as well as persons.
-                        await bhde.LocalPersistenceSvc.UpdateRepository(CommonDataSetTypes.Students);
-                        await bhde.LocalPersistenceSvc.UpdateRepository(CommonDataSetTypes.Notes);
-                        await bhde.LocalPersistenceSvc.UpdateRepository(CommonDataSetTypes.Resources);
-                        await bhde.NotifyCongregationMutatedAsync(MutationKind.PersonUpdated | MutationKind.PersonMoved, bhde.Congregation.ID);
-                        bhde.LogActivityTiming("ImportExport.ImportPersonsFromDeckhand.OperationCompleted", stopWatch =>
+                        await congregationData.LocalPersistenceSvc.UpdateRepository(CommonDataSetTypes.Students);
+                        await congregationData.LocalPersistenceSvc.UpdateRepository(CommonDataSetTypes.Notes);
+                        await congregationData.LocalPersistenceSvc.UpdateRepository(CommonDataSetTypes.Resources);
+                        await congregationData.NotifyCongregationMutatedAsync(MutationKind.PersonUpdated | MutationKind.PersonMoved, congregationData.Congregation.ID);
+                        congregationData.LogActivityTiming("ImportExport.ImportPersonsFromDeckhand.OperationCompleted", stopWatch =>
                         [
-                            bhde.Congregation.ID,
-                            bhde.Congregation.Name,
+                            congregationData.Congregation.ID,
+                            congregationData.Congregation.Name,
                             "Deckhand",
                             openDialog.FileName,
                             false,
                             "Before",
-                            bhde.PersonsList.Count,
-                            bhde.StudiesList.Count,
-                            bhde.NoteList.Count,
-                            bhde.ResourcesList.Count,
-                            bhde.PublisherReportsList.Count,
-                            bhde.ArchivedPublisherReportsList.Count,
-                            bhde.EmergencyContactsList.Count,
+                            congregationData.PersonsList.Count,
+                            congregationData.StudiesList.Count,
+                            congregationData.NoteList.Count,
+                            congregationData.ResourcesList.Count,
+                            congregationData.PublisherReportsList.Count,
+                            congregationData.ArchivedPublisherReportsList.Count,
+                            congregationData.EmergencyContactsList.Count,
                             "After",
-                            bhde.PersonsList.Count,
-                            bhde.StudiesList.Count,
-                            bhde.NoteList.Count,
-                            bhde.ResourcesList.Count,
-                            bhde.PublisherReportsList.Count,
-                            bhde.ArchivedPublisherReportsList.Count,
-                            bhde.EmergencyContactsList.Count,
+                            congregationData.PersonsList.Count,
+                            congregationData.StudiesList.Count,
+                            congregationData.NoteList.Count,
+                            congregationData.ResourcesList.Count,
+                            congregationData.PublisherReportsList.Count,
+                            congregationData.ArchivedPublisherReportsList.Count,
+                            congregationData.EmergencyContactsList.Count,
                             stopWatch.Text
                         ]);
 
                         activityScope.Complete(new
                         {
-                            bhde.Congregation.ID,
-                            bhde.Congregation.Name,
+                            congregationData.Congregation.ID,
+                            congregationData.Congregation.Name,
                             ImportFormat = "Deckhand",
                             FileName = openDialog.FileName
                         });
@@ -594,7 +594,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 // publisher records.
                 return new RelayCommand<DateTime?>(
                     ShowFieldServiceReportsDialog,
-                    a => bhde.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && bhde.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.Edit);
+                    a => congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && congregationData.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.Edit);
             }
         }
 
@@ -618,7 +618,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         public ICommand ImportFieldServiceReportsFromDeckhand
         {
             // This uses the same enable rule as the other report imports.
-            get { return new RelayCommand(RunDeckhandReportImportAsync, () => bhde.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && bhde.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.Edit); }
+            get { return new RelayCommand(RunDeckhandReportImportAsync, () => congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && congregationData.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.Edit); }
         }
 
         public ICommand ImportFieldServiceReportsFromCSV
@@ -627,23 +627,23 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             {
                 return new RelayCommand(async () =>
                 {
-                    using var activityScope = bhde.DeckhandActivityLogger.BeginFeatureOperation("EditMenu.ImportFieldServiceReportFromCSV",
+                    using var activityScope = congregationData.DeckhandActivityLogger.BeginFeatureOperation("EditMenu.ImportFieldServiceReportFromCSV",
                         new
                         {
-                            bhde.Congregation.ID,
-                            bhde.Congregation.Name,
+                            congregationData.Congregation.ID,
+                            congregationData.Congregation.Name,
                             Date = SelectedDateTime
                         });
 
                     // View-only access returns before any dialog opens, even if the command is
                     // invoked directly.
-                    if (bhde.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.View)
+                    if (congregationData.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.View)
                         return;
 
                     Microsoft.Win32.OpenFileDialog openFileDialog = new Microsoft.Win32.OpenFileDialog
                     {
-                        Title = bhde.ProgramUI.ImportCSVSelectFile,
-                        Filter = $"{bhde.ProgramUI.ImportCSVExportToCSVSelectFileCSVFilter} (*.csv)|*.csv"
+                        Title = congregationData.ProgramUI.ImportCSVSelectFile,
+                        Filter = $"{congregationData.ProgramUI.ImportCSVExportToCSVSelectFileCSVFilter} (*.csv)|*.csv"
                     };
                     bool result = openFileDialog.ShowDialog().GetValueOrDefault();
 
@@ -651,15 +651,15 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     {
                         // A backup is required before reading the report file. On failure, nothing
                         // is imported and the failure is logged.
-                        string backupResult = await bhde.BackupCongregationData(LocalBackupReason.Import, false);
+                        string backupResult = await congregationData.BackupCongregationData(LocalBackupReason.Import, false);
                         if (!backupResult.StartsWith("Success:", StringComparison.OrdinalIgnoreCase))
                         {
                             MessageBox.Show(
-                                $"{bhde.ProgramUI.BackupFailedImportCancelled}\n\n{backupResult}");
-                            bhde.LogActivityTiming("ImportExport.ImportFieldServiceReportsFromCSV.BackupFailed", stopWatch =>
+                                $"{congregationData.ProgramUI.BackupFailedImportCancelled}\n\n{backupResult}");
+                            congregationData.LogActivityTiming("ImportExport.ImportFieldServiceReportsFromCSV.BackupFailed", stopWatch =>
                             [
-                                bhde.Congregation.ID,
-                                bhde.Congregation.Name,
+                                congregationData.Congregation.ID,
+                                congregationData.Congregation.Name,
                                 SelectedDateTime,
                                 openFileDialog.FileName,
                                 backupResult,
@@ -668,16 +668,16 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                             return;
                         }
 
-                        await bhde.NotifyCongregationMutatedAsync(MutationKind.CongregationMetadataRefreshed, bhde.Congregation.ID);
-                        bhde.LogActivityTiming("ImportExport.ImportFieldServiceReportsFromCSV.Start", stopWatch =>
+                        await congregationData.NotifyCongregationMutatedAsync(MutationKind.CongregationMetadataRefreshed, congregationData.Congregation.ID);
+                        congregationData.LogActivityTiming("ImportExport.ImportFieldServiceReportsFromCSV.Start", stopWatch =>
                         [
-                            bhde.Congregation.ID,
-                            bhde.Congregation.Name,
+                            congregationData.Congregation.ID,
+                            congregationData.Congregation.Name,
                             SelectedDateTime,
-                            bhde.PersonsList.Count,
-                            bhde.PublisherReportsList.Count,
-                            bhde.ArchivedPublisherReportsList.Count,
-                            bhde.EmergencyContactsList.Count,
+                            congregationData.PersonsList.Count,
+                            congregationData.PublisherReportsList.Count,
+                            congregationData.ArchivedPublisherReportsList.Count,
+                            congregationData.EmergencyContactsList.Count,
                             stopWatch.Text
                         ]);
 
@@ -685,51 +685,51 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                         // succeeds. A failed read shows nothing further.
                         if (ImportExportCSV.ReadCSV_LocalReports(
                                 openFileDialog.FileName,
-                                bhde,
+                                congregationData,
                                 out ImportCSVResult importResult))
                         {
-                            string info = ImportCSVResultFormatter.FormatForUi(importResult, bhde);
+                            string info = ImportCSVResultFormatter.FormatForUi(importResult, congregationData);
 
                             MessageBox.Show(info);
 
                             // Students, persons and reports are saved because reading reports can
                             // change all three.
-                            await bhde.LocalPersistenceSvc.UpdateRepository(CommonDataSetTypes.Students);
-                            await bhde.LocalPersistenceSvc.UpdateRepository(CommonDataSetTypes.Persons);
-                            await bhde.LocalPersistenceSvc.UpdateRepository(CommonDataSetTypes.PublisherReports);
+                            await congregationData.LocalPersistenceSvc.UpdateRepository(CommonDataSetTypes.Students);
+                            await congregationData.LocalPersistenceSvc.UpdateRepository(CommonDataSetTypes.Persons);
+                            await congregationData.LocalPersistenceSvc.UpdateRepository(CommonDataSetTypes.PublisherReports);
 
-                            await bhde.NotifyCongregationMutatedAsync(MutationKind.PersonUpdated | MutationKind.PersonMoved, bhde.Congregation.ID);
-                            bhde.LogActivityTiming("ImportExport.ImportFieldServiceReportsFromCSV.OperationCompleted", stopWatch =>
+                            await congregationData.NotifyCongregationMutatedAsync(MutationKind.PersonUpdated | MutationKind.PersonMoved, congregationData.Congregation.ID);
+                            congregationData.LogActivityTiming("ImportExport.ImportFieldServiceReportsFromCSV.OperationCompleted", stopWatch =>
                             [
-                                bhde.Congregation.ID,
-                                bhde.Congregation.Name,
+                                congregationData.Congregation.ID,
+                                congregationData.Congregation.Name,
                                 SelectedDateTime,
                                 openFileDialog.FileName,
                                 false,
                                 "Before",
-                                bhde.PersonsList.Count,
-                                bhde.PublisherReportsList.Count,
-                                bhde.ArchivedPublisherReportsList.Count,
-                                bhde.EmergencyContactsList.Count,
+                                congregationData.PersonsList.Count,
+                                congregationData.PublisherReportsList.Count,
+                                congregationData.ArchivedPublisherReportsList.Count,
+                                congregationData.EmergencyContactsList.Count,
                                 "After",
-                                bhde.PersonsList.Count,
-                                bhde.PublisherReportsList.Count,
-                                bhde.ArchivedPublisherReportsList.Count,
-                                bhde.EmergencyContactsList.Count,
+                                congregationData.PersonsList.Count,
+                                congregationData.PublisherReportsList.Count,
+                                congregationData.ArchivedPublisherReportsList.Count,
+                                congregationData.EmergencyContactsList.Count,
                                 stopWatch.Text
                             ]);
 
                             activityScope.Complete(new
                             {
-                                bhde.Congregation.ID,
-                                bhde.Congregation.Name,
+                                congregationData.Congregation.ID,
+                                congregationData.Congregation.Name,
                                 ImportFormat = "CSV",
                                 FileName = openFileDialog.FileName,
                                 CongregationOverwritten = false
                             });
                         }
                     }
-                }, () => bhde.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && bhde.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.Edit);
+                }, () => congregationData.RegistrationProcessor.ProgramStatus != ProgramStatusTypes.Expired && congregationData.UserAccess.PersonPublisherRecordsAccess == ViewAccessTypes.Edit);
             }
         }
         #endregion
