@@ -82,10 +82,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             sfd.FileName = congregationData.Congregation.Name + " " + congregationData.CongregationLanguageUI.EmergencyContacts;
             sfd.DefaultExt = ".csv";
             sfd.Filter = "*.csv | *.csv";
-            bool? bhmv = sfd.ShowDialog();
+            bool? fileChosen = sfd.ShowDialog();
 
 
-            if (bhmv == true)
+            if (fileChosen == true)
             {
                 ProcessingImportExport = true;
 
