@@ -593,38 +593,38 @@ namespace PublicSpeakerSharing
 
         public string ConnectCloudMessage
         {
-            get { return alyv; }
-            set { alyv = value; }
+            get { return connectCloudMessage; }
+            set { connectCloudMessage = value; }
         }
 
         public string DisplayMessageText
         {
-            get { return alyw; }
-            set { alyw = value; }
+            get { return displayMessageText; }
+            set { displayMessageText = value; }
         }
 
         public UpdateChecker UpdateConnector
         {
-            get { return alyx; }
-            set { alyx = value; }
+            get { return updateConnector; }
+            set { updateConnector = value; }
         }
 
         public bool AlsoDeleteFromSharing
         {
-            get { return alyy; }
-            set { alyy = value; }
+            get { return alsoDeleteFromSharing; }
+            set { alsoDeleteFromSharing = value; }
         }
 
         public bool AlsoDisableNWPApp
         {
-            get { return alyz; }
-            set { alyz = value; }
+            get { return alsoDisableNWPApp; }
+            set { alsoDisableNWPApp = value; }
         }
 
         public System.Windows.Forms.DialogResult ProgramInactivityWarningViewDialogResult
         {
-            get { return alza; }
-            set { alza = value; }
+            get { return programInactivityWarningViewDialogResult; }
+            set { programInactivityWarningViewDialogResult = value; }
         }
 
         public int CloseWarningSeconds
@@ -781,12 +781,12 @@ namespace PublicSpeakerSharing
 
         public string BetaCommentsText
         {
-            get { return alzo; }
+            get { return betaCommentsText; }
             set
             {
-                if (alzo != value)
+                if (betaCommentsText != value)
                 {
-                    alzo = value;
+                    betaCommentsText = value;
                     base.RaisePropertyChanged(ResourceStrings.GetString(-280671201));
                 }
             }
@@ -872,18 +872,18 @@ namespace PublicSpeakerSharing
 
         public int QuickStepSelectedPublicTalkEmailType
         {
-            get { return alzx; }
-            set { alzx = value; }
+            get { return quickStepSelectedPublicTalkEmailType; }
+            set { quickStepSelectedPublicTalkEmailType = value; }
         }
 
         public ReportMonth QuickStepSelectedStartMonth
         {
-            get { return alzy; }
+            get { return quickStepSelectedStartMonth; }
             set
             {
-                if (alzy != value)
+                if (quickStepSelectedStartMonth != value)
                 {
-                    alzy = value;
+                    quickStepSelectedStartMonth = value;
                     // Changing the start month also raises a second notification, which lets the
                     // list of valid end months be recalculated.
                     base.RaisePropertyChanged(ResourceStrings.GetString(-280670301));
@@ -904,18 +904,18 @@ namespace PublicSpeakerSharing
 
         public ReportMonth QuickStepSelectedEndMonth
         {
-            get { return alzz; }
-            set { alzz = value; }
+            get { return quickStepSelectedEndMonth; }
+            set { quickStepSelectedEndMonth = value; }
         }
 
         public ReportMonth QuickStepSelectedMonth
         {
-            get { return amaa; }
+            get { return quickStepSelectedMonth; }
             set
             {
-                if (amaa != value)
+                if (quickStepSelectedMonth != value)
                 {
-                    amaa = value;
+                    quickStepSelectedMonth = value;
                     base.RaisePropertyChanged(ResourceStrings.GetString(-280670240));
                     // The weeks list is rebuilt each time the selected month actually changes.
                     RebuildQuickStepWeeks();

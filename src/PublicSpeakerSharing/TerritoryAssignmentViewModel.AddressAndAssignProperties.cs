@@ -12,7 +12,7 @@ namespace PublicSpeakerSharing
 {
     internal sealed partial class TerritoryAssignmentViewModel : ObservableObject
     {
-        private TerritoryCategory aqle;
+        private TerritoryCategory newConvertTerritoryCategory;
 
         #region Territory Address Selected
 
@@ -365,8 +365,8 @@ namespace PublicSpeakerSharing
         }
         public TerritoryCategory NewConvertTerritoryCategory
         {
-            get => aqle;
-            set => aqle = value;
+            get => newConvertTerritoryCategory;
+            set => newConvertTerritoryCategory = value;
         }
         public TerritoryArea NewConvertTerritoryArea
         {
