@@ -363,7 +363,7 @@ namespace PublicSpeakerSharing {
             ImportExportViewModel = new NWS_Desktop.ViewModels.CongregationViewModels.ImportExportViewModel(NWSDataObject, CongregationFieldServiceReportViewModel);
             
             // Handle the DataTypeConversion event from the ImportExportViewModel.
-            ImportExportViewModel.PropertyChanged += alya;
+            ImportExportViewModel.PropertyChanged += importExportChangedHandler;
 
             LoadingErrorOperation = StringResolver.GetString(-280660686);
             
@@ -443,7 +443,7 @@ namespace PublicSpeakerSharing {
             PublicTalksLocalViewModel.PropertyChanged += OnViewModelPropertyChanged;
             
             // Add event listener to Public talks local observable collection changes.
-            PublicTalksLocalViewModel.PropertyChanged += alyb;
+            PublicTalksLocalViewModel.PropertyChanged += publicTalksLocalChangedHandler;
 
             LoadingErrorOperation = StringResolver.GetString(-280660911);
             
@@ -451,7 +451,7 @@ namespace PublicSpeakerSharing {
             PublicTalksAwayViewModel = new AwayPublicSpeakersViewModel(NWSDataObject);
 
             // Add event listener to Public talks observable collection changes.
-            PublicTalksAwayViewModel.PropertyChanged += alyc;
+            PublicTalksAwayViewModel.PropertyChanged += publicTalksAwayChangedHandler;
 
             LoadingErrorOperation = StringResolver.GetString(-280660042);
             
@@ -590,7 +590,7 @@ namespace PublicSpeakerSharing {
             SaveAndPrintViewModel = new ReportViewModel(NWSDataObject);
 
             // Add event listener to save and print observable property (IsSaveAndPrintEligible).
-            SaveAndPrintViewModel.PropertyChanged += alxy;
+            SaveAndPrintViewModel.PropertyChanged += saveAndPrintChangedHandler;
 
             LoadingErrorOperation = StringResolver.GetString(-280660375);
             

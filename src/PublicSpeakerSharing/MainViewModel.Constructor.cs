@@ -68,14 +68,14 @@ namespace PublicSpeakerSharing
 
             #region Events used for connecting to other viewmodels.
             fileWriterChangedHandler = OnSharingStatusChanged;
-            alxy = OnCreateNewEmailChanged;
+            saveAndPrintChangedHandler = OnCreateNewEmailChanged;
             progressChangedHandler = OnProgramUpdateAvailableChanged;
-            alya = OnTerritoryPropertyChanged;
-            alyb = OnPublicTalkSelectionChanged;
+            importExportChangedHandler = OnTerritoryPropertyChanged;
+            publicTalksLocalChangedHandler = OnPublicTalkSelectionChanged;
 
             // Does nothing unless the program loaded successfully. The view models it calls are
             // only created after loading succeeds.
-            alyc = (object sender, PropertyChangedEventArgs e) =>
+            publicTalksAwayChangedHandler = (object sender, PropertyChangedEventArgs e) =>
             {
                 if (!LoadedSuccesfully) { return; }
 
@@ -315,8 +315,8 @@ namespace PublicSpeakerSharing
         {
             // The flag makes this method run at most once. After the first failure, later calls
             // are ignored, so the first operation and message are kept.
-            if (alyo) return;
-            alyo = true;
+            if (loadErrorShown) return;
+            loadErrorShown = true;
 
             LoadingErrorOperation = operation;
 
@@ -357,7 +357,7 @@ namespace PublicSpeakerSharing
         /// <returns></returns>
         private bool IsWindowAlive()
         {
-            return (!alyk && Application.Current?.MainWindow != null && !Application.Current.Dispatcher.HasShutdownStarted && !Application.Current.Dispatcher.HasShutdownFinished);
+            return (!mainWindowClosed && Application.Current?.MainWindow != null && !Application.Current.Dispatcher.HasShutdownStarted && !Application.Current.Dispatcher.HasShutdownFinished);
         }
 
         /// <summary>
@@ -365,7 +365,7 @@ namespace PublicSpeakerSharing
         /// </summary>
         private void ResetInactivity(object sender, EventArgs e)
         {
-            alyg = 0;
+            inactiveMinutes = 0;
         }
 
         /// <summary>
@@ -376,8 +376,8 @@ namespace PublicSpeakerSharing
             // This is called once per tick of a timer that these comments assume fires every
             // minute. Once the count reaches INACTIVITY_CLOSE_MINUTES, every later tick reopens
             // the warning until the count is reset.
-            alyg++;
-            if (alyg >= ProgramConstants.INACTIVITY_CLOSE_MINUTES)
+            inactiveMinutes++;
+            if (inactiveMinutes >= ProgramConstants.INACTIVITY_CLOSE_MINUTES)
             {
                 try
                 {
@@ -399,14 +399,14 @@ namespace PublicSpeakerSharing
                         if (!programInactivityWarningView.ShowDialog().GetValueOrDefault())
                         {
                             closeWarningTimer.Stop();
-                            alyg = 0;
-                            alyi = 0;
+                            inactiveMinutes = 0;
+                            closeWarningElapsedSeconds = 0;
                             return;
                         }
 
                         // Any other result sets the countdown to its limit, so the next
                         // close-warning tick closes the window.
-                        alyi = ProgramConstants.CLOSE_WARNING_SECONDS;
+                        closeWarningElapsedSeconds = ProgramConstants.CLOSE_WARNING_SECONDS;
                     }));
                 }
                 catch
@@ -430,8 +430,8 @@ namespace PublicSpeakerSharing
             // The tick counter goes up on every tick. Data is downloaded only on every Nth tick,
             // where N is AUTOMATICALLY_REFRESH_RECEIVE_APP_DATA_MINUTES. For example, with a value
             // of 5, downloads happen on ticks 5, 10, 15 and so on.
-            alyh++;
-            if (alyh % ProgramConstants.AUTOMATICALLY_REFRESH_RECEIVE_APP_DATA_MINUTES == 0)
+            refreshTicks++;
+            if (refreshTicks % ProgramConstants.AUTOMATICALLY_REFRESH_RECEIVE_APP_DATA_MINUTES == 0)
             {
                 if (NWSDataObject.AppConnector?.AppStatus == AppStatus.Connected)
                 {
@@ -463,18 +463,18 @@ namespace PublicSpeakerSharing
         {
             // The timer stops itself once the window has been closed or shutdown has begun, so
             // that it never touches a window that is gone.
-            if (alyk || Application.Current.Dispatcher.HasShutdownStarted || Application.Current.Dispatcher.HasShutdownFinished || Application.Current.MainWindow == null)
+            if (mainWindowClosed || Application.Current.Dispatcher.HasShutdownStarted || Application.Current.Dispatcher.HasShutdownFinished || Application.Current.MainWindow == null)
             {
                 closeWarningTimer?.Stop();
                 return;
             }
 
-            alyi += 1;
+            closeWarningElapsedSeconds += 1;
             // This shows the seconds remaining. For example, with a limit of 30 seconds, after 10
             // ticks the display shows 20.
-            CloseWarningSeconds = ProgramConstants.CLOSE_WARNING_SECONDS - alyi;
+            CloseWarningSeconds = ProgramConstants.CLOSE_WARNING_SECONDS - closeWarningElapsedSeconds;
 
-            if (alyi >= ProgramConstants.CLOSE_WARNING_SECONDS)
+            if (closeWarningElapsedSeconds >= ProgramConstants.CLOSE_WARNING_SECONDS)
             {
                 // Prevents crashing at close
                 try
@@ -504,7 +504,7 @@ namespace PublicSpeakerSharing
         {
             // The two values are stored before Close so that the window closing handler can read
             // them.
-            if (alyk) return;
+            if (mainWindowClosed) return;
 
             restartOperation = operation;
             restartMessage = message;

@@ -278,7 +278,7 @@ namespace PublicSpeakerSharing
                     isClosing = false;
                     Application.Current.MainWindow.IsEnabled = true;
                     closeWarningExpired = false;
-                    alyi = 0;
+                    closeWarningElapsedSeconds = 0;
                     watcherTimer4?.Start();
                     watcherTimer5?.Start();
                 }
