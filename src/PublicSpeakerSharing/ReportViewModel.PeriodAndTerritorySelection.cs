@@ -21,7 +21,7 @@ namespace PublicSpeakerSharing
 		private ObservableCollection<ServiceWeek> akut;
 		private List<Person> akuy = new List<Person>();
 
-		private int akve;
+		private int selectedTerritoryAreaIndex;
 
 		public bool ReportNeedsTerritories
 		{
@@ -298,8 +298,8 @@ namespace PublicSpeakerSharing
 
 		public int SelectedTerritoryAreaIndex
 		{
-			get { return akve; }
-			set { akve = value; }
+			get { return selectedTerritoryAreaIndex; }
+			set { selectedTerritoryAreaIndex = value; }
 		}
 
 		public int SelectedTerritoryNotesType

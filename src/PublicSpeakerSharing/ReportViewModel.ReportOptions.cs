@@ -8,40 +8,40 @@ namespace PublicSpeakerSharing
 {
 	internal sealed partial class ReportViewModel : ObservableObject
 	{
-		private int aksg;
-		private ReportTypes aksh;
-		private bool aksi;
-		private bool aksk;
-		private bool aksl;
-		private bool aksm;
-		private bool aksn;
-		private bool akso;
-		private bool aksp;
-		private bool akss;
-		private bool akst;
-		private bool aksu;
-		private bool aksw;
-		private bool aksy;
-		private bool akta;
-		private bool akte;
-		private bool akth;
-		private bool akti;
-		private bool akto;
-		private bool aktr;
-		private bool akts;
-		private bool aktt;
-		private bool akty;
-		private bool akua;
-		private bool akub;
-		private bool akuc;
-		private bool akud;
-		private bool akue;
-		private bool akuf;
-		private bool akug;
-		private string akul = string.Empty;
-		private int akum;
-		private bool akun;
-		private int akup;
+		private int selectedReportCategoryIndex;
+		private ReportTypes selectedReportType;
+		private bool includeGraphs;
+		private bool includeFieldServiceMeetings;
+		private bool groupByFamily;
+		private bool groupByFieldServiceGroup;
+		private bool useShortDateFormat;
+		private bool includeTotals;
+		private bool includeInactive;
+		private bool includeChildren;
+		private bool includeCLMStudents;
+		private bool includeCleaningDescription;
+		private bool includeTerritories;
+		private bool hideGroupArrangements;
+		private bool includeAwaySpeakers;
+		private bool showFirstEmergencyContactOnly;
+		private bool includeAssign;
+		private bool showAwayPeriodConflicts;
+		private bool includeLocalSpeakers;
+		private bool includeOtherSpeakers;
+		private bool showDayNames;
+		private bool showAddressStatus;
+		private bool showName;
+		private bool useActualLastCompletedDate;
+		private bool includeTerritoryCardsQRCode;
+		private bool includeTerritoryCardsNotes1;
+		private bool includeTerritoryCardsNotes2;
+		private bool includeNotHomeAndHomeColumns;
+		private bool combinedMeetingAttendance;
+		private bool includeCustomMeetingAttendance;
+		private string selectedPublicSpeakerCongregationID = string.Empty;
+		private int selectedMeetingAttendanceTypeIndex;
+		private bool sendIndividually;
+		private int selectedFieldServiceGroupIndex;
 
 		public bool IsPersonListSelected => SelectedReportType == ReportTypes.PersonList;
 
@@ -128,66 +128,66 @@ namespace PublicSpeakerSharing
 		/// dependent flag, including the template list and the years, months and weeks flags. Index
 		/// 9 loads the next visit, which ShowNoNextCOVisit relies on.
 		/// </summary>
-		public int SelectedReportCategoryIndex { get => aksg; set { if (aksg != value) { aksg = value; appContext.Settings.LastReportCategory = value; SelectedReportType = ReportTypes.NotSelected; RaisePropertyChanged(ResourceStrings.GetString(-280706938)); RaisePropertyChanged(ResourceStrings.GetString(-280706848)); RaiseAllPropertiesChanged(); if (value == 9) LoadNextVisit(); } } }
+		public int SelectedReportCategoryIndex { get => selectedReportCategoryIndex; set { if (selectedReportCategoryIndex != value) { selectedReportCategoryIndex = value; appContext.Settings.LastReportCategory = value; SelectedReportType = ReportTypes.NotSelected; RaisePropertyChanged(ResourceStrings.GetString(-280706938)); RaisePropertyChanged(ResourceStrings.GetString(-280706848)); RaiseAllPropertiesChanged(); if (value == 9) LoadNextVisit(); } } }
 		public ReportCategories SelectedReportCategory => (ReportCategories)SelectedReportCategoryIndex;
 		/// <summary>
 		/// Setting the report type offers its templates and preselects the one GetDefaultTemplate
 		/// picks, then refreshes the dependent flags.
 		/// </summary>
-		public ReportTypes SelectedReportType { get => aksh; set { if (aksh != value) { aksh = value; RaisePropertyChanged(nameof(SelectedReportType)); RaisePropertyChanged(nameof(TemplatesAvailable)); SelectedTemplate = GetDefaultTemplate(); RaiseAllPropertiesChanged(); } } }
+		public ReportTypes SelectedReportType { get => selectedReportType; set { if (selectedReportType != value) { selectedReportType = value; RaisePropertyChanged(nameof(SelectedReportType)); RaisePropertyChanged(nameof(TemplatesAvailable)); SelectedTemplate = GetDefaultTemplate(); RaiseAllPropertiesChanged(); } } }
 
 		//General
-		public bool IncludeGraphs { get => aksi; set { if (aksi != value) { aksi = value; RaisePropertyChanged(ResourceStrings.GetString(-280707041)); RaisePropertyChanged(ResourceStrings.GetString(-280707017)); } } }
+		public bool IncludeGraphs { get => includeGraphs; set { if (includeGraphs != value) { includeGraphs = value; RaisePropertyChanged(ResourceStrings.GetString(-280707041)); RaisePropertyChanged(ResourceStrings.GetString(-280707017)); } } }
 		public bool IncludeFieldService { get => canExportPdf; set { if (canExportPdf != value) { canExportPdf = value; RaisePropertyChanged(ResourceStrings.GetString(-280706965)); RaisePropertyChanged(ResourceStrings.GetString(-280706995)); } } }
-		public bool IncludeFieldServiceMeetings { get => aksk; set { if (aksk != value) { aksk = value; RaisePropertyChanged(ResourceStrings.GetString(-280706116)); RaisePropertyChanged(ResourceStrings.GetString(-280706146)); } } }
-		public bool GroupByFamily { get => aksl; set { if (aksl != value) { aksl = value; RaisePropertyChanged(ResourceStrings.GetString(-280706099)); } } }
-		public bool GroupByFieldServiceGroup { get => aksm; set => aksm = value; }
-		public bool UseShortDateFormat { get => aksn; set => aksn = value; }
-		public bool IncludeTotals { get => akso; set => akso = value; }
-		public bool IncludeInactive { get => aksp; set => aksp = value; }
+		public bool IncludeFieldServiceMeetings { get => includeFieldServiceMeetings; set { if (includeFieldServiceMeetings != value) { includeFieldServiceMeetings = value; RaisePropertyChanged(ResourceStrings.GetString(-280706116)); RaisePropertyChanged(ResourceStrings.GetString(-280706146)); } } }
+		public bool GroupByFamily { get => groupByFamily; set { if (groupByFamily != value) { groupByFamily = value; RaisePropertyChanged(ResourceStrings.GetString(-280706099)); } } }
+		public bool GroupByFieldServiceGroup { get => groupByFieldServiceGroup; set => groupByFieldServiceGroup = value; }
+		public bool UseShortDateFormat { get => useShortDateFormat; set => useShortDateFormat = value; }
+		public bool IncludeTotals { get => includeTotals; set => includeTotals = value; }
+		public bool IncludeInactive { get => includeInactive; set => includeInactive = value; }
 		public bool ShowUnassigned { get => showLanguageOption; set => showLanguageOption = value; }
 		public bool ShowFamilyHeadsOnly { get => showFamilyHeadsOnly; set => showFamilyHeadsOnly = value; }
-		public bool IncludeChildren { get => akss; set => akss = value; }
-		public bool IncludeCLMStudents { get => akst; set => akst = value; }
-		public bool IncludeCleaningDescription { get => aksu; set => aksu = value; }
+		public bool IncludeChildren { get => includeChildren; set => includeChildren = value; }
+		public bool IncludeCLMStudents { get => includeCLMStudents; set => includeCLMStudents = value; }
+		public bool IncludeCleaningDescription { get => includeCleaningDescription; set => includeCleaningDescription = value; }
 		public bool IncludeCoordinates { get => includeCoordinates; set => includeCoordinates = value; }
-		public bool IncludeTerritories { get => aksw; set => aksw = value; }
+		public bool IncludeTerritories { get => includeTerritories; set => includeTerritories = value; }
 		public bool SimplifyGroupArrangements { get => showPublicTalkOption; set => showPublicTalkOption = value; }
-		public bool HideGroupArrangements { get => aksy; set => aksy = value; }
+		public bool HideGroupArrangements { get => hideGroupArrangements; set => hideGroupArrangements = value; }
 		public bool IncludeHospitality { get => canShowHeader; set => canShowHeader = value; }
-		public bool IncludeAwaySpeakers { get => akta; set => akta = value; }
+		public bool IncludeAwaySpeakers { get => includeAwaySpeakers; set => includeAwaySpeakers = value; }
 		public bool IncludeOnlineMeetingDetails { get => canShowTotals; set => canShowTotals = value; }
 		public bool FutureDatesOnly { get => futureDatesOnly; set => futureDatesOnly = value; }
 		public bool ShowEmergencyNotes { get => showAssignmentOption; set => showAssignmentOption = value; }
-		public bool ShowFirstEmergencyContactOnly { get => akte; set => akte = value; }
+		public bool ShowFirstEmergencyContactOnly { get => showFirstEmergencyContactOnly; set => showFirstEmergencyContactOnly = value; }
 		public bool IncludePrivilegeTags { get => canSelectTerritory; set => canSelectTerritory = value; }
 		public bool IncludeSpiritual { get => canSelectMeeting; set => canSelectMeeting = value; }
-		public bool IncludeAssign { get => akth; set => akth = value; }
-		public bool ShowAwayPeriodConflicts { get => akti; set => akti = value; }
+		public bool IncludeAssign { get => includeAssign; set => includeAssign = value; }
+		public bool ShowAwayPeriodConflicts { get => showAwayPeriodConflicts; set => showAwayPeriodConflicts = value; }
 		public bool CombineInto1File { get => combineInto1File; set => combineInto1File = value; }
 		public bool ShowDetails { get => showDetails; set => showDetails = value; }
 		public bool ShowReservedShiftsOnly { get => showLiteratureOption; set => showLiteratureOption = value; }
 		public bool ShowContactDetails { get => showCongregationOption; set => showCongregationOption = value; }
 		public bool ShowOutlineNumbers { get => canSelectLiterature; set => canSelectLiterature = value; }
-		public bool IncludeLocalSpeakers { get => akto; set => akto = value; }
+		public bool IncludeLocalSpeakers { get => includeLocalSpeakers; set => includeLocalSpeakers = value; }
 		public bool VisitingSpeakersOnly { get => showMaintenanceOption; set => showMaintenanceOption = value; }
 		public bool IncludeGroupResponsibilities { get => canSelectCard; set => canSelectCard = value; }
-		public bool IncludeOtherSpeakers { get => aktr; set => aktr = value; }
-		public bool ShowDayNames { get => akts; set => akts = value; }
-		public bool ShowAddressStatus { get => aktt; set => aktt = value; }
+		public bool IncludeOtherSpeakers { get => includeOtherSpeakers; set => includeOtherSpeakers = value; }
+		public bool ShowDayNames { get => showDayNames; set => showDayNames = value; }
+		public bool ShowAddressStatus { get => showAddressStatus; set => showAddressStatus = value; }
 		public bool ShowAddressNotes { get => canSelectCleaning; set => canSelectCleaning = value; }
 		public bool ShowCitySuburb { get => showCitySuburb; set => showCitySuburb = value; }
 		public bool ShowPostalCode { get => showPioneerOption; set => showPioneerOption = value; }
 		public bool ShowStateProvince { get => showBaptismOption; set => showBaptismOption = value; }
-		public bool ShowName { get => akty; set => akty = value; }
+		public bool ShowName { get => showName; set => showName = value; }
 		public bool ShowPhone { get => showAwayOption; set => showAwayOption = value; }
-		public bool UseActualLastCompletedDate { get => akua; set => akua = value; }
-		public bool IncludeTerritoryCardsQRCode { get => akub; set => akub = value; }
-		public bool IncludeTerritoryCardsNotes1 { get => akuc; set => akuc = value; }
-		public bool IncludeTerritoryCardsNotes2 { get => akud; set => akud = value; }
-		public bool IncludeNotHomeAndHomeColumns { get => akue; set => akue = value; }
-		public bool CombinedMeetingAttendance { get => akuf; set => akuf = value; }
-		public bool IncludeCustomMeetingAttendance { get => akug; set => akug = value; }
+		public bool UseActualLastCompletedDate { get => useActualLastCompletedDate; set => useActualLastCompletedDate = value; }
+		public bool IncludeTerritoryCardsQRCode { get => includeTerritoryCardsQRCode; set => includeTerritoryCardsQRCode = value; }
+		public bool IncludeTerritoryCardsNotes1 { get => includeTerritoryCardsNotes1; set => includeTerritoryCardsNotes1 = value; }
+		public bool IncludeTerritoryCardsNotes2 { get => includeTerritoryCardsNotes2; set => includeTerritoryCardsNotes2 = value; }
+		public bool IncludeNotHomeAndHomeColumns { get => includeNotHomeAndHomeColumns; set => includeNotHomeAndHomeColumns = value; }
+		public bool CombinedMeetingAttendance { get => combinedMeetingAttendance; set => combinedMeetingAttendance = value; }
+		public bool IncludeCustomMeetingAttendance { get => includeCustomMeetingAttendance; set => includeCustomMeetingAttendance = value; }
 		public bool IncludeAddresses { get => includeAddresses; set { if (includeAddresses != value) { includeAddresses = value; RaisePropertyChanged(ResourceStrings.GetString(-280706087)); } } }
 		/// <summary>
 		/// Turning grouping off clears SendIndividually, because EmergencyContactList,
@@ -220,15 +220,15 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public string SelectedPublicSpeakerCongregationID { get => akul; set { if (akul != value) { akul = value; RaisePropertyChanged(ResourceStrings.GetString(-280706230)); } } }
-		public int SelectedMeetingAttendanceTypeIndex { get => akum; set { if (akum != value) { akum = value; RaisePropertyChanged(ResourceStrings.GetString(-280706372)); RaisePropertyChanged(ResourceStrings.GetString(-280706329)); } } }
+		public string SelectedPublicSpeakerCongregationID { get => selectedPublicSpeakerCongregationID; set { if (selectedPublicSpeakerCongregationID != value) { selectedPublicSpeakerCongregationID = value; RaisePropertyChanged(ResourceStrings.GetString(-280706230)); } } }
+		public int SelectedMeetingAttendanceTypeIndex { get => selectedMeetingAttendanceTypeIndex; set { if (selectedMeetingAttendanceTypeIndex != value) { selectedMeetingAttendanceTypeIndex = value; RaisePropertyChanged(ResourceStrings.GetString(-280706372)); RaisePropertyChanged(ResourceStrings.GetString(-280706329)); } } }
 		/// <summary>
 		/// This casts the index straight to the enum, so the combo box order must match the enum's
 		/// order.
 		/// </summary>
 		public MeetingAttendanceType SelectedMeetingAttendanceType => (MeetingAttendanceType)SelectedMeetingAttendanceTypeIndex;
 
-		public bool SendIndividually { get => akun; set { if (akun != value) { akun = value; RaisePropertyChanged(ResourceStrings.GetString(-280705931)); } } }
+		public bool SendIndividually { get => sendIndividually; set { if (sendIndividually != value) { sendIndividually = value; RaisePropertyChanged(ResourceStrings.GetString(-280705931)); } } }
 
 		public List<ReportTemplate> TemplatesAvailable
 		{
@@ -264,7 +264,7 @@ namespace PublicSpeakerSharing
 			}
 		}
 
-		public int SelectedFieldServiceGroupIndex { get => akup; set { if (akup != value) { akup = value; RaisePropertyChanged(ResourceStrings.GetString(-280626249)); } } }
+		public int SelectedFieldServiceGroupIndex { get => selectedFieldServiceGroupIndex; set { if (selectedFieldServiceGroupIndex != value) { selectedFieldServiceGroupIndex = value; RaisePropertyChanged(ResourceStrings.GetString(-280626249)); } } }
 
 		/// <summary>
 		/// Only these report types ask for a year range.
