@@ -2,39 +2,39 @@ using MicroMvvm;
 using System;
 namespace PublicSpeakerSharing {
     internal sealed partial class AssignmentViewModel : ObservableObject {
-        private string afsp = string.Empty;
-        private string afss = string.Empty;
-        private string afst = string.Empty;
-        private int afsy;
-        private string afta = string.Empty;
-        private string aftd = string.Empty;
-        private string afte = string.Empty;
-        private string afth = string.Empty;
-        private int afti;
-        private MissingReportPerson aftl;
-        private MissingReportPerson afto;
-        private string aftr = string.Empty;
-        private string afts = string.Empty;
-        private string aftt = string.Empty;
-        private NWS_Desktop.Models.Person afty;
-        private NWS_Desktop.Models.Person afua;
-        private NWS_Desktop.Models.Person afub;
-        private NWS_Desktop.Models.Person afuc;
-        private NWS_Desktop.Models.Person afud;
-        private string afue = string.Empty;
-        private string afuf = string.Empty;
-        private string afug = string.Empty;
-        private string afui = string.Empty;
-        private string afuk = string.Empty;
-        private NWS_Desktop.Models.Person aful;
-        private NWS_Desktop.Models.Person afum;
-        private NWS_Desktop.Models.Person afun;
-        private NWS_Desktop.Models.Person afup;
-        private string afur = string.Empty;
-        private string afus = string.Empty;
-        private string afut = string.Empty;
-        private string afuy = string.Empty;
-        private DateTime afve;
+        private string territoryHasPublisherNotes4Display = string.Empty;
+        private string noTerritoryHasAddressNotesDisplay = string.Empty;
+        private string territoryHasAddressNotesDisplay = string.Empty;
+        private int territoryHasAddressNotes5ID;
+        private string territoryHasAddressNotes1Display = string.Empty;
+        private string territoryHasAddressNotes4Display = string.Empty;
+        private string territoryHasAddressNotes5Display = string.Empty;
+        private string literatureWaitingToDeliverDisplay = string.Empty;
+        private int literatureRequestedCount;
+        private MissingReportPerson fieldServiceGroupMissingReportPerson1;
+        private MissingReportPerson fieldServiceGroupMissingReportPerson4;
+        private string fieldServiceGroupMissingReportPerson1Display = string.Empty;
+        private string fieldServiceGroupMissingReportPerson2Display = string.Empty;
+        private string fieldServiceGroupMissingReportPerson3Display = string.Empty;
+        private NWS_Desktop.Models.Person fieldServiceGroupMissingContactInfoPerson1;
+        private NWS_Desktop.Models.Person fieldServiceGroupMissingContactInfoPerson3;
+        private NWS_Desktop.Models.Person fieldServiceGroupMissingContactInfoPerson4;
+        private NWS_Desktop.Models.Person fieldServiceGroupMissingContactInfoPerson5;
+        private NWS_Desktop.Models.Person fieldServiceGroupMissingContactInfoPerson6;
+        private string fieldServiceGroupMissingContactInfoPerson1Display = string.Empty;
+        private string fieldServiceGroupMissingContactInfoPerson2Display = string.Empty;
+        private string fieldServiceGroupMissingContactInfoPerson3Display = string.Empty;
+        private string fieldServiceGroupMissingContactInfoPerson5Display = string.Empty;
+        private string fieldServiceGroupMissingEmergencyContactsDisplay = string.Empty;
+        private NWS_Desktop.Models.Person fieldServiceGroupMissingEmergencyContactsPerson1;
+        private NWS_Desktop.Models.Person fieldServiceGroupMissingEmergencyContactsPerson2;
+        private NWS_Desktop.Models.Person fieldServiceGroupMissingEmergencyContactsPerson3;
+        private NWS_Desktop.Models.Person fieldServiceGroupMissingEmergencyContactsPerson5;
+        private string fieldServiceGroupMissingEmergencyContactsPerson1Display = string.Empty;
+        private string fieldServiceGroupMissingEmergencyContactsPerson2Display = string.Empty;
+        private string fieldServiceGroupMissingEmergencyContactsPerson3Display = string.Empty;
+        private string publicTalksNotScheduledDisplay = string.Empty;
+        private DateTime publicTalksNotScheduled6Date;
 
         #region Territory Has Publisher Notes
         /// <summary>
@@ -61,7 +61,7 @@ namespace PublicSpeakerSharing {
         /// Like the other setters here, this stores the field directly and raises no change
         /// notification. A bound view refreshes only if notification is raised by other code.
         /// </summary>
-        public string TerritoryHasPublisherNotes4Display { get => afsp; set => afsp = value; }
+        public string TerritoryHasPublisherNotes4Display { get => territoryHasPublisherNotes4Display; set => territoryHasPublisherNotes4Display = value; }
 
         public string TerritoryHasPublisherNotes5Display { get => pendingText060; set => pendingText060 = value; }
 
@@ -73,9 +73,9 @@ namespace PublicSpeakerSharing {
         /// This is the text shown when no address-note slot is filled. It sits beside the heading
         /// text so the view can choose between them.
         /// </summary>
-        public string NoTerritoryHasAddressNotesDisplay { get => afss; set => afss = value; }
+        public string NoTerritoryHasAddressNotesDisplay { get => noTerritoryHasAddressNotesDisplay; set => noTerritoryHasAddressNotesDisplay = value; }
 
-        public string TerritoryHasAddressNotesDisplay { get => afst; set => afst = value; }
+        public string TerritoryHasAddressNotesDisplay { get => territoryHasAddressNotesDisplay; set => territoryHasAddressNotesDisplay = value; }
 
         /// <summary>
         /// Six fixed slots hold up to six address-note IDs. A seventh entry has no slot, so it
@@ -85,7 +85,7 @@ namespace PublicSpeakerSharing {
         public int TerritoryHasAddressNotes2ID { get => addressNotes2Id; set => addressNotes2Id = value; }
         public int TerritoryHasAddressNotes3ID { get => addressNotes3Id; set => addressNotes3Id = value; }
         public int TerritoryHasAddressNotes4ID { get => addressNotes4Id; set => addressNotes4Id = value; }
-        public int TerritoryHasAddressNotes5ID { get => afsy; set => afsy = value; }
+        public int TerritoryHasAddressNotes5ID { get => territoryHasAddressNotes5ID; set => territoryHasAddressNotes5ID = value; }
         public int TerritoryHasAddressNotes6ID { get => addressNotes6Id; set => addressNotes6Id = value; }
 
         /// <summary>
@@ -99,15 +99,15 @@ namespace PublicSpeakerSharing {
         public bool TerritoryHasAddressNotes5 => TerritoryHasAddressNotes5ID > 0;
         public bool TerritoryHasAddressNotes6 => TerritoryHasAddressNotes6ID > 0;
 
-        public string TerritoryHasAddressNotes1Display { get => afta; set => afta = value; }
+        public string TerritoryHasAddressNotes1Display { get => territoryHasAddressNotes1Display; set => territoryHasAddressNotes1Display = value; }
 
         public string TerritoryHasAddressNotes2Display { get => addressNotes2Text; set => addressNotes2Text = value; }
 
         public string TerritoryHasAddressNotes3Display { get => addressNotes3Text; set => addressNotes3Text = value; }
 
-        public string TerritoryHasAddressNotes4Display { get => aftd; set => aftd = value; }
+        public string TerritoryHasAddressNotes4Display { get => territoryHasAddressNotes4Display; set => territoryHasAddressNotes4Display = value; }
 
-        public string TerritoryHasAddressNotes5Display { get => afte; set => afte = value; }
+        public string TerritoryHasAddressNotes5Display { get => territoryHasAddressNotes5Display; set => territoryHasAddressNotes5Display = value; }
 
         public string TerritoryHasAddressNotes6Display { get => addressNotes6Text; set => addressNotes6Text = value; }
         #endregion
@@ -115,13 +115,13 @@ namespace PublicSpeakerSharing {
         #region Literature Summary
         public string LiteratureRequestedDisplay { get => literatureRequestedText; set => literatureRequestedText = value; }
 
-        public string LiteratureWaitingToDeliverDisplay { get => afth; set => afth = value; }
+        public string LiteratureWaitingToDeliverDisplay { get => literatureWaitingToDeliverDisplay; set => literatureWaitingToDeliverDisplay = value; }
 
         /// <summary>
         /// The counts drive the flags below and the display strings do not. A count of 3 with empty
         /// text still raises the warning.
         /// </summary>
-        public int LiteratureRequestedCount { get => afti; set => afti = value; }
+        public int LiteratureRequestedCount { get => literatureRequestedCount; set => literatureRequestedCount = value; }
 
         public int LiteratureWaitingToDeliverCount { get => counter20; set => counter20 = value; }
 
@@ -151,13 +151,13 @@ namespace PublicSpeakerSharing {
         /// Up to six people missing reports are held in fixed slots. A null slot is empty, and more
         /// than six cannot be shown.
         /// </summary>
-        public MissingReportPerson FieldServiceGroupMissingReportPerson1 { get => aftl; set => aftl = value; }
+        public MissingReportPerson FieldServiceGroupMissingReportPerson1 { get => fieldServiceGroupMissingReportPerson1; set => fieldServiceGroupMissingReportPerson1 = value; }
 
         public MissingReportPerson FieldServiceGroupMissingReportPerson2 { get => missingReportPerson2; set => missingReportPerson2 = value; }
 
         public MissingReportPerson FieldServiceGroupMissingReportPerson3 { get => missingReportPerson3; set => missingReportPerson3 = value; }
 
-        public MissingReportPerson FieldServiceGroupMissingReportPerson4 { get => afto; set => afto = value; }
+        public MissingReportPerson FieldServiceGroupMissingReportPerson4 { get => fieldServiceGroupMissingReportPerson4; set => fieldServiceGroupMissingReportPerson4 = value; }
 
         public MissingReportPerson FieldServiceGroupMissingReportPerson5 { get => missingReportPerson5; set => missingReportPerson5 = value; }
 
@@ -174,11 +174,11 @@ namespace PublicSpeakerSharing {
         public bool HasFieldServiceGroupMissingReportPerson5 => FieldServiceGroupMissingReportPerson5 != null;
         public bool HasFieldServiceGroupMissingReportPerson6 => FieldServiceGroupMissingReportPerson6 != null;
 
-        public string FieldServiceGroupMissingReportPerson1Display { get => aftr; set => aftr = value; }
+        public string FieldServiceGroupMissingReportPerson1Display { get => fieldServiceGroupMissingReportPerson1Display; set => fieldServiceGroupMissingReportPerson1Display = value; }
 
-        public string FieldServiceGroupMissingReportPerson2Display { get => afts; set => afts = value; }
+        public string FieldServiceGroupMissingReportPerson2Display { get => fieldServiceGroupMissingReportPerson2Display; set => fieldServiceGroupMissingReportPerson2Display = value; }
 
-        public string FieldServiceGroupMissingReportPerson3Display { get => aftt; set => aftt = value; }
+        public string FieldServiceGroupMissingReportPerson3Display { get => fieldServiceGroupMissingReportPerson3Display; set => fieldServiceGroupMissingReportPerson3Display = value; }
 
         public string FieldServiceGroupMissingReportPerson4Display { get => missingReportPerson4Text; set => missingReportPerson4Text = value; }
 
@@ -200,17 +200,17 @@ namespace PublicSpeakerSharing {
         /// <summary>
         /// These six slots list people missing contact information. A null slot is empty.
         /// </summary>
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingContactInfoPerson1 { get => afty; set => afty = value; }
+        public NWS_Desktop.Models.Person FieldServiceGroupMissingContactInfoPerson1 { get => fieldServiceGroupMissingContactInfoPerson1; set => fieldServiceGroupMissingContactInfoPerson1 = value; }
 
         public NWS_Desktop.Models.Person FieldServiceGroupMissingContactInfoPerson2 { get => cachedPerson20; set => cachedPerson20 = value; }
 
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingContactInfoPerson3 { get => afua; set => afua = value; }
+        public NWS_Desktop.Models.Person FieldServiceGroupMissingContactInfoPerson3 { get => fieldServiceGroupMissingContactInfoPerson3; set => fieldServiceGroupMissingContactInfoPerson3 = value; }
 
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingContactInfoPerson4 { get => afub; set => afub = value; }
+        public NWS_Desktop.Models.Person FieldServiceGroupMissingContactInfoPerson4 { get => fieldServiceGroupMissingContactInfoPerson4; set => fieldServiceGroupMissingContactInfoPerson4 = value; }
 
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingContactInfoPerson5 { get => afuc; set => afuc = value; }
+        public NWS_Desktop.Models.Person FieldServiceGroupMissingContactInfoPerson5 { get => fieldServiceGroupMissingContactInfoPerson5; set => fieldServiceGroupMissingContactInfoPerson5 = value; }
 
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingContactInfoPerson6 { get => afud; set => afud = value; }
+        public NWS_Desktop.Models.Person FieldServiceGroupMissingContactInfoPerson6 { get => fieldServiceGroupMissingContactInfoPerson6; set => fieldServiceGroupMissingContactInfoPerson6 = value; }
 
         /// <summary>
         /// A slot is shown exactly when its person is not null.
@@ -222,33 +222,33 @@ namespace PublicSpeakerSharing {
         public bool HasFieldServiceGroupMissingContactInfoPerson5 => FieldServiceGroupMissingContactInfoPerson5 != null;
         public bool HasFieldServiceGroupMissingContactInfoPerson6 => FieldServiceGroupMissingContactInfoPerson6 != null;
 
-        public string FieldServiceGroupMissingContactInfoPerson1Display { get => afue; set => afue = value; }
+        public string FieldServiceGroupMissingContactInfoPerson1Display { get => fieldServiceGroupMissingContactInfoPerson1Display; set => fieldServiceGroupMissingContactInfoPerson1Display = value; }
 
-        public string FieldServiceGroupMissingContactInfoPerson2Display { get => afuf; set => afuf = value; }
+        public string FieldServiceGroupMissingContactInfoPerson2Display { get => fieldServiceGroupMissingContactInfoPerson2Display; set => fieldServiceGroupMissingContactInfoPerson2Display = value; }
 
-        public string FieldServiceGroupMissingContactInfoPerson3Display { get => afug; set => afug = value; }
+        public string FieldServiceGroupMissingContactInfoPerson3Display { get => fieldServiceGroupMissingContactInfoPerson3Display; set => fieldServiceGroupMissingContactInfoPerson3Display = value; }
 
         public string FieldServiceGroupMissingContactInfoPerson4Display { get => missingContactPerson4Text; set => missingContactPerson4Text = value; }
 
-        public string FieldServiceGroupMissingContactInfoPerson5Display { get => afui; set => afui = value; }
+        public string FieldServiceGroupMissingContactInfoPerson5Display { get => fieldServiceGroupMissingContactInfoPerson5Display; set => fieldServiceGroupMissingContactInfoPerson5Display = value; }
 
         public string FieldServiceGroupMissingContactInfoPerson6Display { get => missingContactPerson6Text; set => missingContactPerson6Text = value; }
 
-        public string FieldServiceGroupMissingEmergencyContactsDisplay { get => afuk; set => afuk = value; }
+        public string FieldServiceGroupMissingEmergencyContactsDisplay { get => fieldServiceGroupMissingEmergencyContactsDisplay; set => fieldServiceGroupMissingEmergencyContactsDisplay = value; }
 
         /// <summary>
         /// These six slots list people missing emergency contacts. Slot 1 also feeds
         /// IsFieldServiceGroupContactInformationUpToDate.
         /// </summary>
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingEmergencyContactsPerson1 { get => aful; set => aful = value; }
+        public NWS_Desktop.Models.Person FieldServiceGroupMissingEmergencyContactsPerson1 { get => fieldServiceGroupMissingEmergencyContactsPerson1; set => fieldServiceGroupMissingEmergencyContactsPerson1 = value; }
 
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingEmergencyContactsPerson2 { get => afum; set => afum = value; }
+        public NWS_Desktop.Models.Person FieldServiceGroupMissingEmergencyContactsPerson2 { get => fieldServiceGroupMissingEmergencyContactsPerson2; set => fieldServiceGroupMissingEmergencyContactsPerson2 = value; }
 
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingEmergencyContactsPerson3 { get => afun; set => afun = value; }
+        public NWS_Desktop.Models.Person FieldServiceGroupMissingEmergencyContactsPerson3 { get => fieldServiceGroupMissingEmergencyContactsPerson3; set => fieldServiceGroupMissingEmergencyContactsPerson3 = value; }
 
         public NWS_Desktop.Models.Person FieldServiceGroupMissingEmergencyContactsPerson4 { get => cachedPerson28; set => cachedPerson28 = value; }
 
-        public NWS_Desktop.Models.Person FieldServiceGroupMissingEmergencyContactsPerson5 { get => afup; set => afup = value; }
+        public NWS_Desktop.Models.Person FieldServiceGroupMissingEmergencyContactsPerson5 { get => fieldServiceGroupMissingEmergencyContactsPerson5; set => fieldServiceGroupMissingEmergencyContactsPerson5 = value; }
 
         public NWS_Desktop.Models.Person FieldServiceGroupMissingEmergencyContactsPerson6 { get => cachedPerson30; set => cachedPerson30 = value; }
 
@@ -262,11 +262,11 @@ namespace PublicSpeakerSharing {
         public bool HasFieldServiceGroupMissingEmergencyContactsPerson5 => FieldServiceGroupMissingEmergencyContactsPerson5 != null;
         public bool HasFieldServiceGroupMissingEmergencyContactsPerson6 => FieldServiceGroupMissingEmergencyContactsPerson6 != null;
 
-        public string FieldServiceGroupMissingEmergencyContactsPerson1Display { get => afur; set => afur = value; }
+        public string FieldServiceGroupMissingEmergencyContactsPerson1Display { get => fieldServiceGroupMissingEmergencyContactsPerson1Display; set => fieldServiceGroupMissingEmergencyContactsPerson1Display = value; }
 
-        public string FieldServiceGroupMissingEmergencyContactsPerson2Display { get => afus; set => afus = value; }
+        public string FieldServiceGroupMissingEmergencyContactsPerson2Display { get => fieldServiceGroupMissingEmergencyContactsPerson2Display; set => fieldServiceGroupMissingEmergencyContactsPerson2Display = value; }
 
-        public string FieldServiceGroupMissingEmergencyContactsPerson3Display { get => afut; set => afut = value; }
+        public string FieldServiceGroupMissingEmergencyContactsPerson3Display { get => fieldServiceGroupMissingEmergencyContactsPerson3Display; set => fieldServiceGroupMissingEmergencyContactsPerson3Display = value; }
 
         public string FieldServiceGroupMissingEmergencyContactsPerson4Display { get => missingEmergencyPerson4Text; set => missingEmergencyPerson4Text = value; }
 
@@ -284,7 +284,7 @@ namespace PublicSpeakerSharing {
         /// </summary>
         public bool PublicTalksScheduled => !IsPublicTalksNotScheduled1 && !IsPublicTalksAwayConflicts1;
 
-        public string PublicTalksNotScheduledDisplay { get => afuy; set => afuy = value; }
+        public string PublicTalksNotScheduledDisplay { get => publicTalksNotScheduledDisplay; set => publicTalksNotScheduledDisplay = value; }
 
         /// <summary>
         /// An unset slot keeps default(DateTime), which is 0001-01-01 00:00. That exact value is
@@ -300,7 +300,7 @@ namespace PublicSpeakerSharing {
 
         public DateTime PublicTalksNotScheduled5Date { get => pendingDate05; set => pendingDate05 = value; }
 
-        public DateTime PublicTalksNotScheduled6Date { get => afve; set => afve = value; }
+        public DateTime PublicTalksNotScheduled6Date { get => publicTalksNotScheduled6Date; set => publicTalksNotScheduled6Date = value; }
 
         /// <summary>
         /// A slot counts as filled whenever its date differs from default(DateTime). Any other

@@ -8,16 +8,16 @@ namespace PublicSpeakerSharing
     /// </summary>
     internal sealed partial class AssignmentViewModel : ObservableObject
     {
-        private DateTime afwe;
-        private DateTime afws;
-        private DateTime afxe;
-        private DateTime afxp;
-        private DateTime afxs;
-        private DateTime afxt;
-        private DateTime afye;
-        private string afyn = string.Empty;
-        private DateTime afyp;
-        private DateTime afys;
+        private DateTime weekendAssignmentsNotScheduled5Date;
+        private DateTime weekendAwayConflicts6Date;
+        private DateTime fieldServiceNotScheduled4Date;
+        private DateTime fieldServiceAwayConflicts2Date;
+        private DateTime fieldServiceAwayConflicts5Date;
+        private DateTime fieldServiceAwayConflicts6Date;
+        private DateTime dutiesNotScheduled3Date;
+        private string dutiesNotScheduled6Display = string.Empty;
+        private DateTime dutiesAwayConflicts1Date;
+        private DateTime dutiesAwayConflicts4Date;
 
         #region Weekend Assignments Not Scheduled
         /// <summary>
@@ -29,7 +29,7 @@ namespace PublicSpeakerSharing
         public DateTime WeekendAssignmentsNotScheduled2Date { get => pendingDate14; set => pendingDate14 = value; }
         public DateTime WeekendAssignmentsNotScheduled3Date { get => pendingDate15; set => pendingDate15 = value; }
         public DateTime WeekendAssignmentsNotScheduled4Date { get => pendingDate16; set => pendingDate16 = value; }
-        public DateTime WeekendAssignmentsNotScheduled5Date { get => afwe; set => afwe = value; }
+        public DateTime WeekendAssignmentsNotScheduled5Date { get => weekendAssignmentsNotScheduled5Date; set => weekendAssignmentsNotScheduled5Date = value; }
         public DateTime WeekendAssignmentsNotScheduled6Date { get => pendingDate18; set => pendingDate18 = value; }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace PublicSpeakerSharing
         public DateTime WeekendAwayConflicts3Date { get => pendingDate21; set => pendingDate21 = value; }
         public DateTime WeekendAwayConflicts4Date { get => pendingDate22; set => pendingDate22 = value; }
         public DateTime WeekendAwayConflicts5Date { get => pendingDate23; set => pendingDate23 = value; }
-        public DateTime WeekendAwayConflicts6Date { get => afws; set => afws = value; }
+        public DateTime WeekendAwayConflicts6Date { get => weekendAwayConflicts6Date; set => weekendAwayConflicts6Date = value; }
 
         public bool IsWeekendAwayConflicts1 => WeekendAwayConflicts1Date != default(DateTime);
         public bool IsWeekendAwayConflicts2 => WeekendAwayConflicts2Date != default(DateTime);
@@ -101,7 +101,7 @@ namespace PublicSpeakerSharing
         public DateTime FieldServiceNotScheduled1Date { get => pendingDate25; set => pendingDate25 = value; }
         public DateTime FieldServiceNotScheduled2Date { get => pendingDate26; set => pendingDate26 = value; }
         public DateTime FieldServiceNotScheduled3Date { get => pendingDate27; set => pendingDate27 = value; }
-        public DateTime FieldServiceNotScheduled4Date { get => afxe; set => afxe = value; }
+        public DateTime FieldServiceNotScheduled4Date { get => fieldServiceNotScheduled4Date; set => fieldServiceNotScheduled4Date = value; }
         public DateTime FieldServiceNotScheduled5Date { get => pendingDate29; set => pendingDate29 = value; }
         public DateTime FieldServiceNotScheduled6Date { get => pendingDate30; set => pendingDate30 = value; }
 
@@ -130,11 +130,11 @@ namespace PublicSpeakerSharing
         /// on its own date.
         /// </summary>
         public DateTime FieldServiceAwayConflicts1Date { get => pendingDate31; set => pendingDate31 = value; }
-        public DateTime FieldServiceAwayConflicts2Date { get => afxp; set => afxp = value; }
+        public DateTime FieldServiceAwayConflicts2Date { get => fieldServiceAwayConflicts2Date; set => fieldServiceAwayConflicts2Date = value; }
         public DateTime FieldServiceAwayConflicts3Date { get => pendingDate33; set => pendingDate33 = value; }
         public DateTime FieldServiceAwayConflicts4Date { get => pendingDate34; set => pendingDate34 = value; }
-        public DateTime FieldServiceAwayConflicts5Date { get => afxs; set => afxs = value; }
-        public DateTime FieldServiceAwayConflicts6Date { get => afxt; set => afxt = value; }
+        public DateTime FieldServiceAwayConflicts5Date { get => fieldServiceAwayConflicts5Date; set => fieldServiceAwayConflicts5Date = value; }
+        public DateTime FieldServiceAwayConflicts6Date { get => fieldServiceAwayConflicts6Date; set => fieldServiceAwayConflicts6Date = value; }
 
         public bool IsFieldServiceAwayConflicts1 => FieldServiceAwayConflicts1Date != default(DateTime);
         public bool IsFieldServiceAwayConflicts2 => FieldServiceAwayConflicts2Date != default(DateTime);
@@ -163,7 +163,7 @@ namespace PublicSpeakerSharing
         /// </summary>
         public DateTime DutiesNotScheduled1Date { get => pendingDate37; set => pendingDate37 = value; }
         public DateTime DutiesNotScheduled2Date { get => pendingDate38; set => pendingDate38 = value; }
-        public DateTime DutiesNotScheduled3Date { get => afye; set => afye = value; }
+        public DateTime DutiesNotScheduled3Date { get => dutiesNotScheduled3Date; set => dutiesNotScheduled3Date = value; }
         public DateTime DutiesNotScheduled4Date { get => pendingDate40; set => pendingDate40 = value; }
         public DateTime DutiesNotScheduled5Date { get => pendingDate41; set => pendingDate41 = value; }
         public DateTime DutiesNotScheduled6Date { get => pendingDate42; set => pendingDate42 = value; }
@@ -179,7 +179,7 @@ namespace PublicSpeakerSharing
         public string DutiesNotScheduled3Display { get => pendingText140; set => pendingText140 = value; }
         public string DutiesNotScheduled4Display { get => pendingText141; set => pendingText141 = value; }
         public string DutiesNotScheduled5Display { get => pendingText142; set => pendingText142 = value; }
-        public string DutiesNotScheduled6Display { get => afyn; set => afyn = value; }
+        public string DutiesNotScheduled6Display { get => dutiesNotScheduled6Display; set => dutiesNotScheduled6Display = value; }
         /// <summary>
         /// Heading for the duties away-conflicts list in the next region.
         /// </summary>
@@ -191,10 +191,10 @@ namespace PublicSpeakerSharing
         /// <summary>
         /// Away-conflict dates for duties, following the same six-slot, default-means-empty rule.
         /// </summary>
-        public DateTime DutiesAwayConflicts1Date { get => afyp; set => afyp = value; }
+        public DateTime DutiesAwayConflicts1Date { get => dutiesAwayConflicts1Date; set => dutiesAwayConflicts1Date = value; }
         public DateTime DutiesAwayConflicts2Date { get => pendingDate44; set => pendingDate44 = value; }
         public DateTime DutiesAwayConflicts3Date { get => pendingDate45; set => pendingDate45 = value; }
-        public DateTime DutiesAwayConflicts4Date { get => afys; set => afys = value; }
+        public DateTime DutiesAwayConflicts4Date { get => dutiesAwayConflicts4Date; set => dutiesAwayConflicts4Date = value; }
         public DateTime DutiesAwayConflicts5Date { get => pendingDate47; set => pendingDate47 = value; }
         public DateTime DutiesAwayConflicts6Date { get => pendingDate48; set => pendingDate48 = value; }
 

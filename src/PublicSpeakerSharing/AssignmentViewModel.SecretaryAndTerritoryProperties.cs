@@ -8,29 +8,29 @@ namespace PublicSpeakerSharing
 {
     internal sealed partial class AssignmentViewModel : ObservableObject
     {
-        private string afox = string.Empty;
-        private string afoy = string.Empty;
-        private DateTime afpe;
-        private string afpl = string.Empty;
-        private Person afpr;
-        private Person afps;
-        private string afra = string.Empty;
-        private string afrc = string.Empty;
-        private string afrd = string.Empty;
-        private FieldServiceGroup afre;
-        private FieldServiceGroup afrg;
-        private FieldServiceGroup afri;
-        private string afrk = string.Empty;
-        private string afrl = string.Empty;
-        private string afrm = string.Empty;
-        private string afrn = string.Empty;
-        private string afro = string.Empty;
-        private string afrr = string.Empty;
-        private int afrs;
-        private int afrt;
-        private string afry = string.Empty;
-        private string afse = string.Empty;
-        private int afsh;
+        private string secretaryMissingReportPerson1Display = string.Empty;
+        private string secretaryMissingReportPerson2Display = string.Empty;
+        private DateTime congregationFieldServiceReportNotSubmitted1Date;
+        private string congregationFieldServiceReportNotSubmitted2Display = string.Empty;
+        private Person secretaryMissingContactInfoPerson1;
+        private Person secretaryMissingContactInfoPerson2;
+        private string notAssignedGroupPerson4Display = string.Empty;
+        private string notAssignedGroupPerson6Display = string.Empty;
+        private string fieldServiceGroupsMissingOverseerAssistantDisplay = string.Empty;
+        private FieldServiceGroup fieldServiceGroupMissingOverseerAssistant1;
+        private FieldServiceGroup fieldServiceGroupMissingOverseerAssistant3;
+        private FieldServiceGroup fieldServiceGroupMissingOverseerAssistant5;
+        private string fieldServiceGroupMissingOverseerAssistant1Display = string.Empty;
+        private string fieldServiceGroupMissingOverseerAssistant2Display = string.Empty;
+        private string fieldServiceGroupMissingOverseerAssistant3Display = string.Empty;
+        private string fieldServiceGroupMissingOverseerAssistant4Display = string.Empty;
+        private string fieldServiceGroupMissingOverseerAssistant5Display = string.Empty;
+        private string territoriesOverdueDisplay = string.Empty;
+        private int territoriesOverdue1ID;
+        private int territoriesOverdue2ID;
+        private string territoriesOverdue1Display = string.Empty;
+        private string noTerritoryHasPublisherNotesDisplay = string.Empty;
+        private int territoryHasPublisherNotes2ID;
 
         /// <summary>
         /// Slots 4 to 6 count as filled when their date differs from default(DateTime), which is
@@ -48,14 +48,14 @@ namespace PublicSpeakerSharing
         /// </summary>
         public string SecretaryMissingReportPerson1Display
         {
-            get => afox;
-            set => afox = value;
+            get => secretaryMissingReportPerson1Display;
+            set => secretaryMissingReportPerson1Display = value;
         }
 
         public string SecretaryMissingReportPerson2Display
         {
-            get => afoy;
-            set => afoy = value;
+            get => secretaryMissingReportPerson2Display;
+            set => secretaryMissingReportPerson2Display = value;
         }
 
         public string SecretaryMissingReportPerson3Display
@@ -99,8 +99,8 @@ namespace PublicSpeakerSharing
         /// </summary>
         public DateTime CongregationFieldServiceReportNotSubmitted1Date
         {
-            get => afpe;
-            set => afpe = value;
+            get => congregationFieldServiceReportNotSubmitted1Date;
+            set => congregationFieldServiceReportNotSubmitted1Date = value;
         }
 
         public DateTime CongregationFieldServiceReportNotSubmitted2Date
@@ -157,8 +157,8 @@ namespace PublicSpeakerSharing
 
         public string CongregationFieldServiceReportNotSubmitted2Display
         {
-            get => afpl;
-            set => afpl = value;
+            get => congregationFieldServiceReportNotSubmitted2Display;
+            set => congregationFieldServiceReportNotSubmitted2Display = value;
         }
 
         public string CongregationFieldServiceReportNotSubmitted3Display
@@ -208,14 +208,14 @@ namespace PublicSpeakerSharing
         /// </summary>
         public Person SecretaryMissingContactInfoPerson1
         {
-            get => afpr;
-            set => afpr = value;
+            get => secretaryMissingContactInfoPerson1;
+            set => secretaryMissingContactInfoPerson1 = value;
         }
 
         public Person SecretaryMissingContactInfoPerson2
         {
-            get => afps;
-            set => afps = value;
+            get => secretaryMissingContactInfoPerson2;
+            set => secretaryMissingContactInfoPerson2 = value;
         }
 
         public Person SecretaryMissingContactInfoPerson3
@@ -469,8 +469,8 @@ namespace PublicSpeakerSharing
 
         public string NotAssignedGroupPerson4Display
         {
-            get => afra;
-            set => afra = value;
+            get => notAssignedGroupPerson4Display;
+            set => notAssignedGroupPerson4Display = value;
         }
 
         public string NotAssignedGroupPerson5Display
@@ -481,8 +481,8 @@ namespace PublicSpeakerSharing
 
         public string NotAssignedGroupPerson6Display
         {
-            get => afrc;
-            set => afrc = value;
+            get => notAssignedGroupPerson6Display;
+            set => notAssignedGroupPerson6Display = value;
         }
 
         /// <summary>
@@ -490,8 +490,8 @@ namespace PublicSpeakerSharing
         /// </summary>
         public string FieldServiceGroupsMissingOverseerAssistantDisplay
         {
-            get => afrd;
-            set => afrd = value;
+            get => fieldServiceGroupsMissingOverseerAssistantDisplay;
+            set => fieldServiceGroupsMissingOverseerAssistantDisplay = value;
         }
 
         /// <summary>
@@ -500,8 +500,8 @@ namespace PublicSpeakerSharing
         /// </summary>
         public FieldServiceGroup FieldServiceGroupMissingOverseerAssistant1
         {
-            get => afre;
-            set => afre = value;
+            get => fieldServiceGroupMissingOverseerAssistant1;
+            set => fieldServiceGroupMissingOverseerAssistant1 = value;
         }
 
         public FieldServiceGroup FieldServiceGroupMissingOverseerAssistant2
@@ -512,8 +512,8 @@ namespace PublicSpeakerSharing
 
         public FieldServiceGroup FieldServiceGroupMissingOverseerAssistant3
         {
-            get => afrg;
-            set => afrg = value;
+            get => fieldServiceGroupMissingOverseerAssistant3;
+            set => fieldServiceGroupMissingOverseerAssistant3 = value;
         }
 
         public FieldServiceGroup FieldServiceGroupMissingOverseerAssistant4
@@ -524,8 +524,8 @@ namespace PublicSpeakerSharing
 
         public FieldServiceGroup FieldServiceGroupMissingOverseerAssistant5
         {
-            get => afri;
-            set => afri = value;
+            get => fieldServiceGroupMissingOverseerAssistant5;
+            set => fieldServiceGroupMissingOverseerAssistant5 = value;
         }
 
         public FieldServiceGroup FieldServiceGroupMissingOverseerAssistant6
@@ -554,32 +554,32 @@ namespace PublicSpeakerSharing
         /// </summary>
         public string FieldServiceGroupMissingOverseerAssistant1Display
         {
-            get => afrk;
-            set => afrk = value;
+            get => fieldServiceGroupMissingOverseerAssistant1Display;
+            set => fieldServiceGroupMissingOverseerAssistant1Display = value;
         }
 
         public string FieldServiceGroupMissingOverseerAssistant2Display
         {
-            get => afrl;
-            set => afrl = value;
+            get => fieldServiceGroupMissingOverseerAssistant2Display;
+            set => fieldServiceGroupMissingOverseerAssistant2Display = value;
         }
 
         public string FieldServiceGroupMissingOverseerAssistant3Display
         {
-            get => afrm;
-            set => afrm = value;
+            get => fieldServiceGroupMissingOverseerAssistant3Display;
+            set => fieldServiceGroupMissingOverseerAssistant3Display = value;
         }
 
         public string FieldServiceGroupMissingOverseerAssistant4Display
         {
-            get => afrn;
-            set => afrn = value;
+            get => fieldServiceGroupMissingOverseerAssistant4Display;
+            set => fieldServiceGroupMissingOverseerAssistant4Display = value;
         }
 
         public string FieldServiceGroupMissingOverseerAssistant5Display
         {
-            get => afro;
-            set => afro = value;
+            get => fieldServiceGroupMissingOverseerAssistant5Display;
+            set => fieldServiceGroupMissingOverseerAssistant5Display = value;
         }
 
         public string FieldServiceGroupMissingOverseerAssistant6Display
@@ -600,8 +600,8 @@ namespace PublicSpeakerSharing
 
         public string TerritoriesOverdueDisplay
         {
-            get => afrr;
-            set => afrr = value;
+            get => territoriesOverdueDisplay;
+            set => territoriesOverdueDisplay = value;
         }
 
         /// <summary>
@@ -610,14 +610,14 @@ namespace PublicSpeakerSharing
         /// </summary>
         public int TerritoriesOverdue1ID
         {
-            get => afrs;
-            set => afrs = value;
+            get => territoriesOverdue1ID;
+            set => territoriesOverdue1ID = value;
         }
 
         public int TerritoriesOverdue2ID
         {
-            get => afrt;
-            set => afrt = value;
+            get => territoriesOverdue2ID;
+            set => territoriesOverdue2ID = value;
         }
 
         /// <summary>
@@ -664,8 +664,8 @@ namespace PublicSpeakerSharing
         /// </summary>
         public string TerritoriesOverdue1Display
         {
-            get => afry;
-            set => afry = value;
+            get => territoriesOverdue1Display;
+            set => territoriesOverdue1Display = value;
         }
 
         public string TerritoriesOverdue2Display
@@ -704,8 +704,8 @@ namespace PublicSpeakerSharing
         /// </summary>
         public string NoTerritoryHasPublisherNotesDisplay
         {
-            get => afse;
-            set => afse = value;
+            get => noTerritoryHasPublisherNotesDisplay;
+            set => noTerritoryHasPublisherNotesDisplay = value;
         }
 
         public string TerritoryHasPublisherNotesDisplay
@@ -726,8 +726,8 @@ namespace PublicSpeakerSharing
 
         public int TerritoryHasPublisherNotes2ID
         {
-            get => afsh;
-            set => afsh = value;
+            get => territoryHasPublisherNotes2ID;
+            set => territoryHasPublisherNotes2ID = value;
         }
 
         public int TerritoryHasPublisherNotes3ID
