@@ -20,7 +20,7 @@ namespace NWS_Desktop.UI_Objects
         public string Areas { get => areasValue; set => areasValue = value; }
         public string As { get => asValue; set => asValue = value; }
         public string Assign { get => assignValue; set => assignValue = value; }
-        public string AssignByMeeting { get => bdce; set => bdce = value; }
+        public string AssignByMeeting { get => assignByMeeting; set => assignByMeeting = value; }
         public string AssignByMonth { get => assignByMonthValue; set => assignByMonthValue = value; }
         public string AssignByWeek { get => assignByWeekValue; set => assignByWeekValue = value; }
         public string AssignDelegate { get => assignDelegateValue; set => assignDelegateValue = value; }
@@ -46,7 +46,7 @@ namespace NWS_Desktop.UI_Objects
         public string AttendantsServant { get => attendantsServantValue; set => attendantsServantValue = value; }
         public string Audience { get => audienceValue; set => audienceValue = value; }
         public string AudioVideo { get => audioVideoValue; set => audioVideoValue = value; }
-        public string AudioVideoSupportCoordinator { get => bdde; set => bdde = value; }
+        public string AudioVideoSupportCoordinator { get => audioVideoSupportCoordinator; set => audioVideoSupportCoordinator = value; }
         public string Authentication { get => authenticationValue; set => authenticationValue = value; }
         public string AutoAssign { get => autoAssignValue; set => autoAssignValue = value; }
         public string Automatic { get => automaticValue; set => automaticValue = value; }
@@ -68,37 +68,37 @@ namespace NWS_Desktop.UI_Objects
         public string AuxiliaryClassroom { get => auxiliaryClassroomValue; set => auxiliaryClassroomValue = value; }
         public string AuxiliaryClassroom1 { get => auxiliaryClassroom1Value; set => auxiliaryClassroom1Value = value; }
         public string AuxiliaryClassroom2 { get => auxiliaryClassroom2Value; set => auxiliaryClassroom2Value = value; }
-        public string AuxiliaryClassroomCounselor { get => bdea; set => bdea = value; }
+        public string AuxiliaryClassroomCounselor { get => auxiliaryClassroomCounselor; set => auxiliaryClassroomCounselor = value; }
         public string AuxiliaryClassroomCounselorShort { get => auxiliaryClassroomCounselorShortValue; set => auxiliaryClassroomCounselorShortValue = value; }
-        public string AuxiliaryCounselor { get => bdec; set => bdec = value; }
-        public string AuxiliaryPioneer { get => bded; set => bded = value; }
-        public string AuxiliaryPioneerApplication { get => bdee; set => bdee = value; }
-        public string AuxiliaryPioneerServiceCommitteeMessage1 { get => bdef; set => bdef = value; }
-        public string AuxiliaryPioneerServiceCommitteeMessage2 { get => bdeg; set => bdeg = value; }
+        public string AuxiliaryCounselor { get => auxiliaryCounselor; set => auxiliaryCounselor = value; }
+        public string AuxiliaryPioneer { get => auxiliaryPioneer; set => auxiliaryPioneer = value; }
+        public string AuxiliaryPioneerApplication { get => auxiliaryPioneerApplication; set => auxiliaryPioneerApplication = value; }
+        public string AuxiliaryPioneerServiceCommitteeMessage1 { get => auxiliaryPioneerServiceCommitteeMessage1; set => auxiliaryPioneerServiceCommitteeMessage1 = value; }
+        public string AuxiliaryPioneerServiceCommitteeMessage2 { get => auxiliaryPioneerServiceCommitteeMessage2; set => auxiliaryPioneerServiceCommitteeMessage2 = value; }
         public string AuxiliaryPioneerServiceCommitteeMessage3 { get => auxiliaryPioneerServiceCommitteeMessage3Value; set => auxiliaryPioneerServiceCommitteeMessage3Value = value; }
         public string AuxiliaryPioneerServiceCommitteeMessage4 { get => auxiliaryPioneerServiceCommitteeMessage4Value; set => auxiliaryPioneerServiceCommitteeMessage4Value = value; }
         public string AuxiliaryPioneers { get => auxiliaryPioneersValue; set => auxiliaryPioneersValue = value; }
         public string Availability { get => availabilityValue; set => availabilityValue = value; }
-        public string Available { get => bdel; set => bdel = value; }
-        public string AvailableFrom { get => bdem; set => bdem = value; }
-        public string AvailableTerritories { get => bden; set => bden = value; }
+        public string Available { get => available; set => available = value; }
+        public string AvailableFrom { get => availableFrom; set => availableFrom = value; }
+        public string AvailableTerritories { get => availableTerritories; set => availableTerritories = value; }
         public string AvailableTo { get => availableToValue; set => availableToValue = value; }
-        public string AvailableToSelfAssign { get => bdep; set => bdep = value; }
+        public string AvailableToSelfAssign { get => availableToSelfAssign; set => availableToSelfAssign = value; }
         public string Average { get => averageValue; set => averageValue = value; }
-        public string AverageAttendanceEachMonth { get => bder; set => bder = value; }
-        public string AverageAttendanceEachWeek { get => bdes; set => bdes = value; }
-        public string AverageMeetingAttendance { get => bdet; set => bdet = value; }
+        public string AverageAttendanceEachMonth { get => averageAttendanceEachMonth; set => averageAttendanceEachMonth = value; }
+        public string AverageAttendanceEachWeek { get => averageAttendanceEachWeek; set => averageAttendanceEachWeek = value; }
+        public string AverageMeetingAttendance { get => averageMeetingAttendance; set => averageMeetingAttendance = value; }
         public string AveragePerPerson { get => averagePerPersonValue; set => averagePerPersonValue = value; }
-        public string AverageTimeToCompleteATerritory { get => bdev; set => bdev = value; }
-        public string AverageWeekendMeetingAttendance { get => bdew; set => bdew = value; }
-        public string AverageWeeksBetweenPart { get => bdex; set => bdex = value; }
-        public string AwaitingConfirmation { get => bdey; set => bdey = value; }
+        public string AverageTimeToCompleteATerritory { get => averageTimeToCompleteATerritory; set => averageTimeToCompleteATerritory = value; }
+        public string AverageWeekendMeetingAttendance { get => averageWeekendMeetingAttendance; set => averageWeekendMeetingAttendance = value; }
+        public string AverageWeeksBetweenPart { get => averageWeeksBetweenPart; set => averageWeeksBetweenPart = value; }
+        public string AwaitingConfirmation { get => awaitingConfirmation; set => awaitingConfirmation = value; }
         public string AwaitingReply { get => awaitingReplyValue; set => awaitingReplyValue = value; }
         public string AwaitingYourAcknowledgement { get => awaitingYourAcknowledgementValue; set => awaitingYourAcknowledgementValue = value; }
         public string AwaitingYourConfirmation { get => awaitingYourConfirmationValue; set => awaitingYourConfirmationValue = value; }
         public string AwaitingYourResponse { get => awaitingYourResponseValue; set => awaitingYourResponseValue = value; }
         public string Away { get => awayValue; set => awayValue = value; }
-        public string AwayFrequency { get => bdfe; set => bdfe = value; }
+        public string AwayFrequency { get => awayFrequency; set => awayFrequency = value; }
         public string AwayPeriodConflicts { get => awayPeriodConflictsValue; set => awayPeriodConflictsValue = value; }
         public string AwayPeriods { get => awayPeriodsValue; set => awayPeriodsValue = value; }
         public string AwayPublicSpeaker { get => awayPublicSpeakerValue; set => awayPublicSpeakerValue = value; }
@@ -124,7 +124,7 @@ namespace NWS_Desktop.UI_Objects
         public string BasicMarkdownHelp { get => basicMarkdownHelpValue; set => basicMarkdownHelpValue = value; }
         public string Bcc { get => bccValue; set => bccValue = value; }
         public string BelievingFamilyMembers { get => believingFamilyMembersValue; set => believingFamilyMembersValue = value; }
-        public string BelievingFamilyMembersLivingWithYou { get => bdge; set => bdge = value; }
+        public string BelievingFamilyMembersLivingWithYou { get => believingFamilyMembersLivingWithYou; set => believingFamilyMembersLivingWithYou = value; }
         public string BibleReading { get => bibleReadingValue; set => bibleReadingValue = value; }
         public string BibleReadingShort { get => bibleReadingShortValue; set => bibleReadingShortValue = value; }
         public string Bibles { get => biblesValue; set => biblesValue = value; }

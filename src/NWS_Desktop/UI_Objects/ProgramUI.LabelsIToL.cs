@@ -3,130 +3,130 @@ namespace NWS_Desktop.UI_Objects
     public partial class ProgramUI
     {
         public string ImportAddresses { get => importAddresses; set => importAddresses = value; }
-        public string Important { get => bebl; set => bebl = value; }
-        public string ImportantInformation { get => bebm; set => bebm = value; }
+        public string Important { get => important; set => important = value; }
+        public string ImportantInformation { get => importantInformation; set => importantInformation = value; }
         public string ImportBoundaryFromKML { get => importBoundaryFromKml; set => importBoundaryFromKml = value; }
-        public string ImportCompleted { get => bebo; set => bebo = value; }
+        public string ImportCompleted { get => importCompleted; set => importCompleted = value; }
         public string ImportCongregation { get => importCongregation; set => importCongregation = value; }
         public string Imported { get => imported; set => imported = value; }
-        public string ImportedAppData { get => bebr; set => bebr = value; }
-        public string ImportedBy { get => bebs; set => bebs = value; }
-        public string ImportedSuccessfully { get => bebt; set => bebt = value; }
-        public string ImportFailed { get => bebu; set => bebu = value; }
+        public string ImportedAppData { get => importedAppData; set => importedAppData = value; }
+        public string ImportedBy { get => importedBy; set => importedBy = value; }
+        public string ImportedSuccessfully { get => importedSuccessfully; set => importedSuccessfully = value; }
+        public string ImportFailed { get => importFailed; set => importFailed = value; }
         public string ImportFromKHS { get => importFromKhs; set => importFromKhs = value; }
         public string Importing { get => importing; set => importing = value; }
         public string ImportIntoNWScheduler { get => importIntoNwScheduler; set => importIntoNwScheduler = value; }
-        public string ImportOrExport { get => beby; set => beby = value; }
+        public string ImportOrExport { get => importOrExport; set => importOrExport = value; }
         public string ImportPersons { get => importPersons; set => importPersons = value; }
-        public string ImportProblems { get => beca; set => beca = value; }
-        public string ImportPublicSpeakers { get => becb; set => becb = value; }
-        public string ImproveAppTranslation { get => becc; set => becc = value; }
-        public string ImproveTranslation { get => becd; set => becd = value; }
-        public string Inactive { get => bece; set => bece = value; }
-        public string InactivePublishers { get => becf; set => becf = value; }
-        public string Incarcerated { get => becg; set => becg = value; }
-        public string IncarceratedPublishers { get => bech; set => bech = value; }
-        public string Include { get => beci; set => beci = value; }
+        public string ImportProblems { get => importProblems; set => importProblems = value; }
+        public string ImportPublicSpeakers { get => importPublicSpeakers; set => importPublicSpeakers = value; }
+        public string ImproveAppTranslation { get => improveAppTranslation; set => improveAppTranslation = value; }
+        public string ImproveTranslation { get => improveTranslation; set => improveTranslation = value; }
+        public string Inactive { get => inactive; set => inactive = value; }
+        public string InactivePublishers { get => inactivePublishers; set => inactivePublishers = value; }
+        public string Incarcerated { get => incarcerated; set => incarcerated = value; }
+        public string IncarceratedPublishers { get => incarceratedPublishers; set => incarceratedPublishers = value; }
+        public string Include { get => include; set => include = value; }
         public string IncludeAddresses { get => includeAddresses; set => includeAddresses = value; }
-        public string IncludeAssign { get => beck; set => beck = value; }
-        public string IncludeAverages { get => becl; set => becl = value; }
-        public string IncludeAwaySpeakers { get => becm; set => becm = value; }
-        public string IncludeChildren { get => becn; set => becn = value; }
-        public string IncludeCleaningDescription { get => beco; set => beco = value; }
-        public string IncludeCLMStudents { get => becp; set => becp = value; }
+        public string IncludeAssign { get => includeAssign; set => includeAssign = value; }
+        public string IncludeAverages { get => includeAverages; set => includeAverages = value; }
+        public string IncludeAwaySpeakers { get => includeAwaySpeakers; set => includeAwaySpeakers = value; }
+        public string IncludeChildren { get => includeChildren; set => includeChildren = value; }
+        public string IncludeCleaningDescription { get => includeCleaningDescription; set => includeCleaningDescription = value; }
+        public string IncludeCLMStudents { get => includeCLMStudents; set => includeCLMStudents = value; }
         public string IncludeCoordinates { get => includeCoordinates; set => includeCoordinates = value; }
-        public string IncludeCustomMeetingAttendance { get => becr; set => becr = value; }
-        public string IncludeFieldServiceMeetings { get => becs; set => becs = value; }
-        public string IncludeGardenCare { get => bect; set => bect = value; }
-        public string IncludeGraphs { get => becu; set => becu = value; }
+        public string IncludeCustomMeetingAttendance { get => includeCustomMeetingAttendance; set => includeCustomMeetingAttendance = value; }
+        public string IncludeFieldServiceMeetings { get => includeFieldServiceMeetings; set => includeFieldServiceMeetings = value; }
+        public string IncludeGardenCare { get => includeGardenCare; set => includeGardenCare = value; }
+        public string IncludeGraphs { get => includeGraphs; set => includeGraphs = value; }
         public string IncludeGroupArrangements { get => includeGroupArrangements; set => includeGroupArrangements = value; }
         public string IncludeGroupResponsibilities { get => includeGroupResponsibilities; set => includeGroupResponsibilities = value; }
         public string IncludeHospitality { get => includeHospitality; set => includeHospitality = value; }
-        public string IncludeInactive { get => becy; set => becy = value; }
+        public string IncludeInactive { get => includeInactive; set => includeInactive = value; }
         public string IncludeLocalOnlySpeakers { get => includeLocalOnlySpeakers; set => includeLocalOnlySpeakers = value; }
-        public string IncludeOnlineMeetingDetails { get => beda; set => beda = value; }
-        public string IncludeOtherSpeakers { get => bedb; set => bedb = value; }
-        public string IncludePrivilegeTags { get => bedc; set => bedc = value; }
-        public string IncludeQRCode { get => bedd; set => bedd = value; }
-        public string IncludeSpiritual { get => bede; set => bede = value; }
-        public string IncludeTerritories { get => bedf; set => bedf = value; }
-        public string IncludeTotals { get => bedg; set => bedg = value; }
-        public string IncludingAssistant { get => bedh; set => bedh = value; }
-        public string IncludingAuxiliaryPioneers { get => bedi; set => bedi = value; }
-        public string Incoming { get => bedj; set => bedj = value; }
-        public string IncomingRequest { get => bedk; set => bedk = value; }
-        public string IncomingRequests { get => bedl; set => bedl = value; }
-        public string IncomingSpeakers { get => bedm; set => bedm = value; }
-        public string Individual { get => bedn; set => bedn = value; }
-        public string Infirm { get => bedo; set => bedo = value; }
-        public string Information { get => bedp; set => bedp = value; }
-        public string InformationBoard { get => bedq; set => bedq = value; }
-        public string InformationBoardUpdated { get => bedr; set => bedr = value; }
-        public string InitialCall { get => beds; set => beds = value; }
-        public string InitialView { get => bedt; set => bedt = value; }
-        public string InOrderOfPreference { get => bedu; set => bedu = value; }
-        public string InPerson { get => bedv; set => bedv = value; }
-        public string Installing { get => bedw; set => bedw = value; }
-        public string InstallOnAppleMac { get => bedx; set => bedx = value; }
-        public string Invitation { get => bedy; set => bedy = value; }
-        public string Irregular { get => bedz; set => bedz = value; }
-        public string IrregularPublishers { get => beea; set => beea = value; }
-        public string ItemNumber { get => beeb; set => beeb = value; }
-        public string Join { get => beec; set => beec = value; }
-        public string JoinCircuit { get => beed; set => beed = value; }
-        public string JoinCircuits { get => beee; set => beee = value; }
-        public string JoinOrCreate { get => beef; set => beef = value; }
-        public string JWorgRequested { get => beeg; set => beeg = value; }
+        public string IncludeOnlineMeetingDetails { get => includeOnlineMeetingDetails; set => includeOnlineMeetingDetails = value; }
+        public string IncludeOtherSpeakers { get => includeOtherSpeakers; set => includeOtherSpeakers = value; }
+        public string IncludePrivilegeTags { get => includePrivilegeTags; set => includePrivilegeTags = value; }
+        public string IncludeQRCode { get => includeQRCode; set => includeQRCode = value; }
+        public string IncludeSpiritual { get => includeSpiritual; set => includeSpiritual = value; }
+        public string IncludeTerritories { get => includeTerritories; set => includeTerritories = value; }
+        public string IncludeTotals { get => includeTotals; set => includeTotals = value; }
+        public string IncludingAssistant { get => includingAssistant; set => includingAssistant = value; }
+        public string IncludingAuxiliaryPioneers { get => includingAuxiliaryPioneers; set => includingAuxiliaryPioneers = value; }
+        public string Incoming { get => incoming; set => incoming = value; }
+        public string IncomingRequest { get => incomingRequest; set => incomingRequest = value; }
+        public string IncomingRequests { get => incomingRequests; set => incomingRequests = value; }
+        public string IncomingSpeakers { get => incomingSpeakers; set => incomingSpeakers = value; }
+        public string Individual { get => individual; set => individual = value; }
+        public string Infirm { get => infirm; set => infirm = value; }
+        public string Information { get => information; set => information = value; }
+        public string InformationBoard { get => informationBoard; set => informationBoard = value; }
+        public string InformationBoardUpdated { get => informationBoardUpdated; set => informationBoardUpdated = value; }
+        public string InitialCall { get => initialCall; set => initialCall = value; }
+        public string InitialView { get => initialView; set => initialView = value; }
+        public string InOrderOfPreference { get => inOrderOfPreference; set => inOrderOfPreference = value; }
+        public string InPerson { get => inPerson; set => inPerson = value; }
+        public string Installing { get => installing; set => installing = value; }
+        public string InstallOnAppleMac { get => installOnAppleMac; set => installOnAppleMac = value; }
+        public string Invitation { get => invitation; set => invitation = value; }
+        public string Irregular { get => irregular; set => irregular = value; }
+        public string IrregularPublishers { get => irregularPublishers; set => irregularPublishers = value; }
+        public string ItemNumber { get => itemNumber; set => itemNumber = value; }
+        public string Join { get => join; set => join = value; }
+        public string JoinCircuit { get => joinCircuit; set => joinCircuit = value; }
+        public string JoinCircuits { get => joinCircuits; set => joinCircuits = value; }
+        public string JoinOrCreate { get => joinOrCreate; set => joinOrCreate = value; }
+        public string JWorgRequested { get => jWorgRequested; set => jWorgRequested = value; }
         public string Keep { get => keep; set => keep = value; }
         public string KeepOpen { get => keepOpen; set => keepOpen = value; }
         public string Key { get => key; set => key = value; }
         public string KeyPerson { get => beek; set => beek = value; }
-        public string KingdomHall { get => beel; set => beel = value; }
-        public string KingdomHallAddress { get => beem; set => beem = value; }
+        public string KingdomHall { get => kingdomHall; set => kingdomHall = value; }
+        public string KingdomHallAddress { get => kingdomHallAddress; set => kingdomHallAddress = value; }
         public string KingdomHallKey { get => been; set => been = value; }
         public string KingdomHallOperatingCommittee { get => kingdomHallOperatingCommittee; set => kingdomHallOperatingCommittee = value; }
-        public string KingdomHallServant { get => beep; set => beep = value; }
-        public string Label { get => beeq; set => beeq = value; }
-        public string Labels { get => beer; set => beer = value; }
-        public string Landscape { get => bees; set => bees = value; }
-        public string Language { get => beet; set => beet = value; }
+        public string KingdomHallServant { get => kingdomHallServant; set => kingdomHallServant = value; }
+        public string Label { get => label; set => label = value; }
+        public string Labels { get => labels; set => labels = value; }
+        public string Landscape { get => landscape; set => landscape = value; }
+        public string Language { get => language; set => language = value; }
         public string LanguageCode { get => languageCode; set => languageCode = value; }
-        public string LanguageGroup { get => beev; set => beev = value; }
-        public string LanguageGroupInformation { get => beew; set => beew = value; }
-        public string LanguageGroupOnly { get => beex; set => beex = value; }
-        public string LanguageGroups { get => beey; set => beey = value; }
+        public string LanguageGroup { get => languageGroup; set => languageGroup = value; }
+        public string LanguageGroupInformation { get => languageGroupInformation; set => languageGroupInformation = value; }
+        public string LanguageGroupOnly { get => languageGroupOnly; set => languageGroupOnly = value; }
+        public string LanguageGroups { get => languageGroups; set => languageGroups = value; }
         public string Languages { get => languages; set => languages = value; }
-        public string LargePrint { get => befa; set => befa = value; }
+        public string LargePrint { get => largePrint; set => largePrint = value; }
         public string Last12Months { get => last12Months; set => last12Months = value; }
-        public string Last3Months { get => befc; set => befc = value; }
-        public string Last6Months { get => befd; set => befd = value; }
-        public string LastChanged { get => befe; set => befe = value; }
-        public string LastCheckedUpdated { get => beff; set => beff = value; }
-        public string LastConnected { get => befg; set => befg = value; }
+        public string Last3Months { get => last3Months; set => last3Months = value; }
+        public string Last6Months { get => last6Months; set => last6Months = value; }
+        public string LastChanged { get => lastChanged; set => lastChanged = value; }
+        public string LastCheckedUpdated { get => lastCheckedUpdated; set => lastCheckedUpdated = value; }
+        public string LastConnected { get => lastConnected; set => lastConnected = value; }
         public string LastDateCompleted { get => lastDateCompleted; set => lastDateCompleted = value; }
-        public string LastGiven1Years { get => befi; set => befi = value; }
+        public string LastGiven1Years { get => lastGiven1Years; set => lastGiven1Years = value; }
         public string LastGiven2Years { get => lastGiven2Years; set => lastGiven2Years = value; }
-        public string LastGiven3Years { get => befk; set => befk = value; }
-        public string LastGiven4Years { get => befl; set => befl = value; }
-        public string LastAtHome { get => befm; set => befm = value; }
-        public string LastName { get => befn; set => befn = value; }
-        public string LastPioneerSchool { get => befo; set => befo = value; }
-        public string LastPublisherRecord { get => befp; set => befp = value; }
+        public string LastGiven3Years { get => lastGiven3Years; set => lastGiven3Years = value; }
+        public string LastGiven4Years { get => lastGiven4Years; set => lastGiven4Years = value; }
+        public string LastAtHome { get => lastAtHome; set => lastAtHome = value; }
+        public string LastName { get => lastName; set => lastName = value; }
+        public string LastPioneerSchool { get => lastPioneerSchool; set => lastPioneerSchool = value; }
+        public string LastPublisherRecord { get => lastPublisherRecord; set => lastPublisherRecord = value; }
         public string LastUpdated { get => lastUpdated; set => lastUpdated = value; }
-        public string LastVisited { get => befr; set => befr = value; }
-        public string Late { get => befs; set => befs = value; }
-        public string Later { get => beft; set => beft = value; }
-        public string LatestAppVersion { get => befu; set => befu = value; }
+        public string LastVisited { get => lastVisited; set => lastVisited = value; }
+        public string Late { get => late; set => late = value; }
+        public string Later { get => later; set => later = value; }
+        public string LatestAppVersion { get => latestAppVersion; set => latestAppVersion = value; }
         public string LatestVersion { get => latestVersion; set => latestVersion = value; }
-        public string Latitude { get => befw; set => befw = value; }
-        public string Lawn { get => befx; set => befx = value; }
-        public string LearnMore { get => befy; set => befy = value; }
+        public string Latitude { get => latitude; set => latitude = value; }
+        public string Lawn { get => lawn; set => lawn = value; }
+        public string LearnMore { get => learnMore; set => learnMore = value; }
         public string LeaveCircuit { get => leaveCircuit; set => leaveCircuit = value; }
-        public string LessThan1MinuteLeft { get => bega; set => bega = value; }
+        public string LessThan1MinuteLeft { get => lessThan1MinuteLeft; set => lessThan1MinuteLeft = value; }
         public string Letter { get => letter; set => letter = value; }
         public string Letters { get => letters; set => letters = value; }
-        public string LetterWriting { get => begd; set => begd = value; }
-        public string LetterWritingMaps { get => bege; set => bege = value; }
+        public string LetterWriting { get => letterWriting; set => letterWriting = value; }
+        public string LetterWritingMaps { get => letterWritingMaps; set => letterWritingMaps = value; }
         public string License { get => license; set => license = value; }
         public string LicenseAgreement { get => begg; set => begg = value; }
         public string LicensedTo { get => begh; set => begh = value; }
@@ -135,11 +135,11 @@ namespace NWS_Desktop.UI_Objects
         public string UseAlternativePaymentProvider { get => useAlternativePaymentProvider; set => useAlternativePaymentProvider = value; }
         public string LicenseType { get => begl; set => begl = value; }
         public string LicenseTypes { get => begm; set => begm = value; }
-        public string LifeAndMinistryMeeting { get => begn; set => begn = value; }
-        public string LifeAndMinistryMeetingAssignments { get => bego; set => bego = value; }
+        public string LifeAndMinistryMeeting { get => lifeAndMinistryMeeting; set => lifeAndMinistryMeeting = value; }
+        public string LifeAndMinistryMeetingAssignments { get => lifeAndMinistryMeetingAssignments; set => lifeAndMinistryMeetingAssignments = value; }
         public string LifeAndMinistryMeetingNotScheduled { get => lifeAndMinistryMeetingNotScheduled; set => lifeAndMinistryMeetingNotScheduled = value; }
         public string LifeAndMinistryMeetingOverseer { get => lifeAndMinistryMeetingOverseer; set => lifeAndMinistryMeetingOverseer = value; }
-        public string LifeAndMinistryMeetingSchedule { get => begr; set => begr = value; }
-        public string LifeAndMinistryMeetingStudent { get => begs; set => begs = value; }
+        public string LifeAndMinistryMeetingSchedule { get => lifeAndMinistryMeetingSchedule; set => lifeAndMinistryMeetingSchedule = value; }
+        public string LifeAndMinistryMeetingStudent { get => lifeAndMinistryMeetingStudent; set => lifeAndMinistryMeetingStudent = value; }
     }
 }

@@ -7,8 +7,8 @@ namespace NWS_Desktop.UI_Objects {
 		/// language can phrase them its own way.
 		/// </summary>
 		public string Link {
-			get => begt;
-			set => begt = value;
+			get => link;
+			set => link = value;
 		}
 
 		/// <summary>
@@ -17,8 +17,8 @@ namespace NWS_Desktop.UI_Objects {
 		/// or the two will drift apart.
 		/// </summary>
 		public string LinkedToCongregationRecord {
-			get => begu;
-			set => begu = value;
+			get => linkedToCongregationRecord;
+			set => linkedToCongregationRecord = value;
 		}
 
 		/// <summary>
@@ -45,8 +45,8 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string Literature {
-			get => begy;
-			set => begy = value;
+			get => literature;
+			set => literature = value;
 		}
 
 		public string LiteratureItem {
@@ -55,8 +55,8 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string LiteratureItems {
-			get => beha;
-			set => beha = value;
+			get => literatureItems;
+			set => literatureItems = value;
 		}
 
 		public string LiteratureRequest {
@@ -70,13 +70,13 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string LiteratureServant {
-			get => behd;
-			set => behd = value;
+			get => literatureServant;
+			set => literatureServant = value;
 		}
 
 		public string LivingAsChristians {
-			get => behe;
-			set => behe = value;
+			get => livingAsChristians;
+			set => livingAsChristians = value;
 		}
 
 		/// <summary>
@@ -100,8 +100,8 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string Load {
-			get => behi;
-			set => behi = value;
+			get => load;
+			set => load = value;
 		}
 
 		public string LoadSuggestedRole {
@@ -130,8 +130,8 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string LocalNeeds {
-			get => beho;
-			set => beho = value;
+			get => localNeeds;
+			set => localNeeds = value;
 		}
 
 		public string LocalNeedsParts {
@@ -145,18 +145,18 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string LocalOnly {
-			get => behr;
-			set => behr = value;
+			get => localOnly;
+			set => localOnly = value;
 		}
 
 		public string LocalPublicSpeaker {
-			get => behs;
-			set => behs = value;
+			get => localPublicSpeaker;
+			set => localPublicSpeaker = value;
 		}
 
 		public string LocalPublicTalk {
-			get => beht;
-			set => beht = value;
+			get => localPublicTalk;
+			set => localPublicTalk = value;
 		}
 
 		public string Locate {
@@ -180,8 +180,8 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string Locations {
-			get => behy;
-			set => behy = value;
+			get => locations;
+			set => locations = value;
 		}
 
 		/// <summary>
@@ -194,38 +194,38 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string Login {
-			get => beia;
-			set => beia = value;
+			get => login;
+			set => login = value;
 		}
 
 		public string LoginTo {
-			get => beib;
-			set => beib = value;
+			get => loginTo;
+			set => loginTo = value;
 		}
 
 		public string Logout {
-			get => beic;
-			set => beic = value;
+			get => logout;
+			set => logout = value;
 		}
 
 		public string Logs {
-			get => beid;
-			set => beid = value;
+			get => logs;
+			set => logs = value;
 		}
 
 		public string Longitude {
-			get => beie;
-			set => beie = value;
+			get => longitude;
+			set => longitude = value;
 		}
 
 		public string Lunch {
-			get => beif;
-			set => beif = value;
+			get => lunch;
+			set => lunch = value;
 		}
 
 		public string Main {
-			get => beig;
-			set => beig = value;
+			get => main;
+			set => main = value;
 		}
 
 		public string MainHall {
@@ -244,33 +244,33 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string MaintenanceCalendar {
-			get => beik;
-			set => beik = value;
+			get => maintenanceCalendar;
+			set => maintenanceCalendar = value;
 		}
 
 		public string MaintenanceCoordinator {
-			get => beil;
-			set => beil = value;
+			get => maintenanceCoordinator;
+			set => maintenanceCoordinator = value;
 		}
 
 		public string MaintenanceDutiesByPerson {
-			get => beim;
-			set => beim = value;
+			get => maintenanceDutiesByPerson;
+			set => maintenanceDutiesByPerson = value;
 		}
 
 		public string MaintenanceScheduleMonthly {
-			get => bein;
-			set => bein = value;
+			get => maintenanceScheduleMonthly;
+			set => maintenanceScheduleMonthly = value;
 		}
 
 		public string MaintenanceScheduleYearly {
-			get => beio;
-			set => beio = value;
+			get => maintenanceScheduleYearly;
+			set => maintenanceScheduleYearly = value;
 		}
 
 		public string MaintenanceTask {
-			get => beip;
-			set => beip = value;
+			get => maintenanceTask;
+			set => maintenanceTask = value;
 		}
 
 		public string MaintenanceTasks {
@@ -279,18 +279,18 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string MakingDisciples {
-			get => beir;
-			set => beir = value;
+			get => makingDisciples;
+			set => makingDisciples = value;
 		}
 
 		public string Male {
-			get => beis;
-			set => beis = value;
+			get => male;
+			set => male = value;
 		}
 
 		public string Manual {
-			get => beit;
-			set => beit = value;
+			get => manual;
+			set => manual = value;
 		}
 
 		public string Map {
@@ -299,8 +299,8 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string MapCache {
-			get => beiv;
-			set => beiv = value;
+			get => mapCache;
+			set => mapCache = value;
 		}
 
 		public string MapNotFound {
@@ -309,8 +309,8 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string MapOverlay {
-			get => beix;
-			set => beix = value;
+			get => mapOverlay;
+			set => mapOverlay = value;
 		}
 
 		public string MapScale {
@@ -319,16 +319,16 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string MasterTerritoryMap {
-			get => beiz;
-			set => beiz = value;
+			get => masterTerritoryMap;
+			set => masterTerritoryMap = value;
 		}
 		/// <summary>
 		/// This text is only the caption for the setting. The limit itself, and any range it must
 		/// fall within, are not held or checked here.
 		/// </summary>
 		public string MaximumAwaySpeakersPerWeek {
-			get => beja;
-			set => beja = value;
+			get => maximumAwaySpeakersPerWeek;
+			set => maximumAwaySpeakersPerWeek = value;
 		}
 
 		public string Me {
@@ -342,13 +342,13 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string MealArrangements {
-			get => bejd;
-			set => bejd = value;
+			get => mealArrangements;
+			set => mealArrangements = value;
 		}
 
 		public string Meeting {
-			get => beje;
-			set => beje = value;
+			get => meeting;
+			set => meeting = value;
 		}
 
 		public string MeetingAttendance {
@@ -357,8 +357,8 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string MeetingAttendanceOnly {
-			get => bejg;
-			set => bejg = value;
+			get => meetingAttendanceOnly;
+			set => meetingAttendanceOnly = value;
 		}
 
 		public string MeetingAttendanceRecord {
@@ -377,8 +377,8 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string MeetingID {
-			get => bejk;
-			set => bejk = value;
+			get => meetingID;
+			set => meetingID = value;
 		}
 
 		public string Meetings {
@@ -397,8 +397,8 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string MemorialSchedule {
-			get => bejo;
-			set => bejo = value;
+			get => memorialSchedule;
+			set => memorialSchedule = value;
 		}
 
 		public string Message {
@@ -417,8 +417,8 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string MeViewAlerts {
-			get => bejs;
-			set => bejs = value;
+			get => meViewAlerts;
+			set => meViewAlerts = value;
 		}
 
 		public string Microphone {
@@ -476,13 +476,13 @@ namespace NWS_Desktop.UI_Objects {
 		/// change the other.
 		/// </summary>
 		public string MinimumTimeBetweenCLMNonSchoolParts {
-			get => bekd;
-			set => bekd = value;
+			get => minimumTimeBetweenCLMNonSchoolParts;
+			set => minimumTimeBetweenCLMNonSchoolParts = value;
 		}
 
 		public string MinimumTimeBetweenCLMSchoolParts {
-			get => beke;
-			set => beke = value;
+			get => minimumTimeBetweenCLMSchoolParts;
+			set => minimumTimeBetweenCLMSchoolParts = value;
 		}
 
 		public string MinimumTimeBetweenDuties {
@@ -567,8 +567,8 @@ namespace NWS_Desktop.UI_Objects {
 		/// translated independently.
 		/// </summary>
 		public string FirstNameMissing {
-			get => beks;
-			set => beks = value;
+			get => firstNameMissing;
+			set => firstNameMissing = value;
 		}
 
 		public string NotPublisherOrCLMStudent {
@@ -597,8 +597,8 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string MissingReports {
-			get => beky;
-			set => beky = value;
+			get => missingReports;
+			set => missingReports = value;
 		}
 
 		public string Mobile {
@@ -607,48 +607,48 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string Month {
-			get => bela;
-			set => bela = value;
+			get => month;
+			set => month = value;
 		}
 
 		public string Months {
-			get => belb;
-			set => belb = value;
+			get => months;
+			set => months = value;
 		}
 
 		public string MonthTemplate {
-			get => belc;
-			set => belc = value;
+			get => monthTemplate;
+			set => monthTemplate = value;
 		}
 
 		public string MonthView {
-			get => beld;
-			set => beld = value;
+			get => monthView;
+			set => monthView = value;
 		}
 
 		public string MoreInformation {
-			get => bele;
-			set => bele = value;
+			get => moreInformation;
+			set => moreInformation = value;
 		}
 
 		public string Morning {
-			get => belf;
-			set => belf = value;
+			get => morning;
+			set => morning = value;
 		}
 
 		public string Move {
-			get => belg;
-			set => belg = value;
+			get => move;
+			set => move = value;
 		}
 
 		public string MoveAddress {
-			get => belh;
-			set => belh = value;
+			get => moveAddress;
+			set => moveAddress = value;
 		}
 
 		public string MoveAddresses {
-			get => beli;
-			set => beli = value;
+			get => moveAddresses;
+			set => moveAddresses = value;
 		}
 
 		public string MoveChangeDeleteCongregation {
@@ -657,33 +657,33 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string Moved {
-			get => belk;
-			set => belk = value;
+			get => moved;
+			set => moved = value;
 		}
 
 		public string MoveKingdomHall {
-			get => bell;
-			set => bell = value;
+			get => moveKingdomHall;
+			set => moveKingdomHall = value;
 		}
 
 		public string MoveLabels {
-			get => belm;
-			set => belm = value;
+			get => moveLabels;
+			set => moveLabels = value;
 		}
 
 		public string Multiple {
-			get => beln;
-			set => beln = value;
+			get => multiple;
+			set => multiple = value;
 		}
 
 		public string MultipleDataSelected {
-			get => belo;
-			set => belo = value;
+			get => multipleDataSelected;
+			set => multipleDataSelected = value;
 		}
 
 		public string MultiplePersons {
-			get => belp;
-			set => belp = value;
+			get => multiplePersons;
+			set => multiplePersons = value;
 		}
 
 		public string MyCircuit {
@@ -692,28 +692,28 @@ namespace NWS_Desktop.UI_Objects {
 		}
 
 		public string MyCircuits {
-			get => belr;
-			set => belr = value;
+			get => myCircuits;
+			set => myCircuits = value;
 		}
 
 		public string MyCongregation {
-			get => bels;
-			set => bels = value;
+			get => myCongregation;
+			set => myCongregation = value;
 		}
 
 		public string MyCongregationResponsibilities {
-			get => belt;
-			set => belt = value;
+			get => myCongregationResponsibilities;
+			set => myCongregationResponsibilities = value;
 		}
 
 		public string MyTasks {
-			get => belu;
-			set => belu = value;
+			get => myTasks;
+			set => myTasks = value;
 		}
 
 		public string MyUserAccess {
-			get => belv;
-			set => belv = value;
+			get => myUserAccess;
+			set => myUserAccess = value;
 		}
 
 		/// <summary>
@@ -721,8 +721,8 @@ namespace NWS_Desktop.UI_Objects {
 		/// from anything in this code.
 		/// </summary>
 		public string NA {
-			get => belw;
-			set => belw = value;
+			get => na;
+			set => na = value;
 		}
 
 		public string Name {
@@ -735,28 +735,28 @@ namespace NWS_Desktop.UI_Objects {
 		/// names; each only holds text.
 		/// </summary>
 		public string NameDisplay {
-			get => bely;
-			set => bely = value;
+			get => nameDisplay;
+			set => nameDisplay = value;
 		}
 
 		public string NameFormat {
-			get => belz;
-			set => belz = value;
+			get => nameFormat;
+			set => nameFormat = value;
 		}
 
 		public string Navigate {
-			get => bema;
-			set => bema = value;
+			get => navigate;
+			set => navigate = value;
 		}
 
 		public string NavigateByCoordinates {
-			get => bemb;
-			set => bemb = value;
+			get => navigateByCoordinates;
+			set => navigateByCoordinates = value;
 		}
 
 		public string NeighborCongregation {
-			get => bemc;
-			set => bemc = value;
+			get => neighborCongregation;
+			set => neighborCongregation = value;
 		}
 	}
 }

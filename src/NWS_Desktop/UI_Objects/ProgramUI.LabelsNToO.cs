@@ -2,106 +2,106 @@ namespace NWS_Desktop.UI_Objects
 {
     public partial class ProgramUI
     {
-        public string NeighborCongregations { get => bemd; set => bemd = value; }
-        public string NeighborCongregationsOnly { get => beme; set => beme = value; }
-        public string NeighborPerson { get => bemf; set => bemf = value; }
-        public string NeighborPersons { get => bemg; set => bemg = value; }
+        public string NeighborCongregations { get => neighborCongregations; set => neighborCongregations = value; }
+        public string NeighborCongregationsOnly { get => neighborCongregationsOnly; set => neighborCongregationsOnly = value; }
+        public string NeighborPerson { get => neighborPerson; set => neighborPerson = value; }
+        public string NeighborPersons { get => neighborPersons; set => neighborPersons = value; }
         public string NeighborPublicSpeaker { get => neighborPublicSpeaker; set => neighborPublicSpeaker = value; }
-        public string Never { get => bemi; set => bemi = value; }
+        public string Never { get => never; set => never = value; }
         public string NewText { get => newText; set => newText = value; }
-        public string NewAddress { get => bemk; set => bemk = value; }
-        public string NewAddresses { get => beml; set => beml = value; }
-        public string NewAnnouncement { get => bemm; set => bemm = value; }
-        public string NewCircuit { get => bemn; set => bemn = value; }
-        public string NewCongregation { get => bemo; set => bemo = value; }
-        public string NewEvent { get => bemp; set => bemp = value; }
+        public string NewAddress { get => newAddress; set => newAddress = value; }
+        public string NewAddresses { get => newAddresses; set => newAddresses = value; }
+        public string NewAnnouncement { get => newAnnouncement; set => newAnnouncement = value; }
+        public string NewCircuit { get => newCircuit; set => newCircuit = value; }
+        public string NewCongregation { get => newCongregation; set => newCongregation = value; }
+        public string NewEvent { get => newEvent; set => newEvent = value; }
         public string NewFromCongregation { get => newFromCongregation; set => newFromCongregation = value; }
-        public string NewFromOther { get => bemr; set => bemr = value; }
-        public string NewFromPublisher { get => bems; set => bems = value; }
-        public string DidNotVisit { get => bemt; set => bemt = value; }
-        public string NewInactivePublishers { get => bemu; set => bemu = value; }
+        public string NewFromOther { get => newFromOther; set => newFromOther = value; }
+        public string NewFromPublisher { get => newFromPublisher; set => newFromPublisher = value; }
+        public string DidNotVisit { get => didNotVisit; set => didNotVisit = value; }
+        public string NewInactivePublishers { get => newInactivePublishers; set => newInactivePublishers = value; }
         public string NewIrregularPublishers { get => newIrregularPublishers; set => newIrregularPublishers = value; }
         public string NewLanguage { get => newLanguage; set => newLanguage = value; }
         public string NewLetterWritingTerritory { get => newLetterWritingTerritory; set => newLetterWritingTerritory = value; }
-        public string NewOrUpdated { get => bemy; set => bemy = value; }
+        public string NewOrUpdated { get => newOrUpdated; set => newOrUpdated = value; }
         public string NewPassword { get => newPassword; set => newPassword = value; }
-        public string NewPerson { get => bena; set => bena = value; }
-        public string NewPhoneWitnessingTerritory { get => benb; set => benb = value; }
-        public string NewRegularPublishers { get => benc; set => benc = value; }
-        public string NewRequest { get => bend; set => bend = value; }
-        public string NextToAssign { get => bene; set => bene = value; }
-        public string NextWeek { get => benf; set => benf = value; }
-        public string NilReport { get => beng; set => beng = value; }
-        public string No { get => benh; set => benh = value; }
-        public string NoActivePublicWitnessingLocations { get => beni; set => beni = value; }
-        public string NoAnswer { get => benj; set => benj = value; }
-        public string NoApprovedSpeakers { get => benk; set => benk = value; }
-        public string NoArrangements { get => benl; set => benl = value; }
-        public string NoCampaign { get => benm; set => benm = value; }
-        public string NoCategory { get => benn; set => benn = value; }
-        public string NoCircuits { get => beno; set => beno = value; }
-        public string NoChairmanAssigned { get => benp; set => benp = value; }
-        public string NoCongregations { get => benq; set => benq = value; }
-        public string NoFieldServiceArrangements { get => benr; set => benr = value; }
-        public string NoGuestCongregations { get => bens; set => bens = value; }
-        public string NoMeeting { get => bent; set => bent = value; }
-        public string NoMemorialFound { get => benu; set => benu = value; }
-        public string NonAppointedActiveBrothers { get => benv; set => benv = value; }
-        public string None { get => benw; set => benw = value; }
-        public string NonPublishers { get => benx; set => benx = value; }
-        public string NonSchool { get => beny; set => beny = value; }
-        public string NonSchoolParts { get => benz; set => benz = value; }
+        public string NewPerson { get => newPerson; set => newPerson = value; }
+        public string NewPhoneWitnessingTerritory { get => newPhoneWitnessingTerritory; set => newPhoneWitnessingTerritory = value; }
+        public string NewRegularPublishers { get => newRegularPublishers; set => newRegularPublishers = value; }
+        public string NewRequest { get => newRequest; set => newRequest = value; }
+        public string NextToAssign { get => nextToAssign; set => nextToAssign = value; }
+        public string NextWeek { get => nextWeek; set => nextWeek = value; }
+        public string NilReport { get => nilReport; set => nilReport = value; }
+        public string No { get => no; set => no = value; }
+        public string NoActivePublicWitnessingLocations { get => noActivePublicWitnessingLocations; set => noActivePublicWitnessingLocations = value; }
+        public string NoAnswer { get => noAnswer; set => noAnswer = value; }
+        public string NoApprovedSpeakers { get => noApprovedSpeakers; set => noApprovedSpeakers = value; }
+        public string NoArrangements { get => noArrangements; set => noArrangements = value; }
+        public string NoCampaign { get => noCampaign; set => noCampaign = value; }
+        public string NoCategory { get => noCategory; set => noCategory = value; }
+        public string NoCircuits { get => noCircuits; set => noCircuits = value; }
+        public string NoChairmanAssigned { get => noChairmanAssigned; set => noChairmanAssigned = value; }
+        public string NoCongregations { get => noCongregations; set => noCongregations = value; }
+        public string NoFieldServiceArrangements { get => noFieldServiceArrangements; set => noFieldServiceArrangements = value; }
+        public string NoGuestCongregations { get => noGuestCongregations; set => noGuestCongregations = value; }
+        public string NoMeeting { get => noMeeting; set => noMeeting = value; }
+        public string NoMemorialFound { get => noMemorialFound; set => noMemorialFound = value; }
+        public string NonAppointedActiveBrothers { get => nonAppointedActiveBrothers; set => nonAppointedActiveBrothers = value; }
+        public string None { get => none; set => none = value; }
+        public string NonPublishers { get => nonPublishers; set => nonPublishers = value; }
+        public string NonSchool { get => nonSchool; set => nonSchool = value; }
+        public string NonSchoolParts { get => nonSchoolParts; set => nonSchoolParts = value; }
         public string NonSchoolUsageHistory { get => nonSchoolUsageHistory; set => nonSchoolUsageHistory = value; }
         public string NonStudentSlips { get => nonStudentSlips; set => nonStudentSlips = value; }
-        public string NoReport { get => beoc; set => beoc = value; }
-        public string NoReportsToImport { get => beod; set => beod = value; }
+        public string NoReport { get => noReport; set => noReport = value; }
+        public string NoReportsToImport { get => noReportsToImport; set => noReportsToImport = value; }
         public string NotApproved { get => notApproved; set => notApproved = value; }
-        public string NotAvailable { get => beof; set => beof = value; }
-        public string NotCompleted { get => beog; set => beog = value; }
+        public string NotAvailable { get => notAvailable; set => notAvailable = value; }
+        public string NotCompleted { get => notCompleted; set => notCompleted = value; }
         public string NotCompletedLast12Months { get => notCompletedLast12Months; set => notCompletedLast12Months = value; }
         public string NotCompletedLast6Months { get => notCompletedLast6Months; set => notCompletedLast6Months = value; }
         public string NotConnected { get => notConnected; set => notConnected = value; }
-        public string NotEnabled { get => beok; set => beok = value; }
-        public string NoTerritoriesOverdue { get => beol; set => beol = value; }
-        public string NoTerritoryAddressNotesFromPublishers { get => beom; set => beom = value; }
-        public string NoTerritoryNotesFromPublishers { get => beon; set => beon = value; }
-        public string Notes { get => beoo; set => beoo = value; }
-        public string NotesForCO { get => beop; set => beop = value; }
+        public string NotEnabled { get => notEnabled; set => notEnabled = value; }
+        public string NoTerritoriesOverdue { get => noTerritoriesOverdue; set => noTerritoriesOverdue = value; }
+        public string NoTerritoryAddressNotesFromPublishers { get => noTerritoryAddressNotesFromPublishers; set => noTerritoryAddressNotesFromPublishers = value; }
+        public string NoTerritoryNotesFromPublishers { get => noTerritoryNotesFromPublishers; set => noTerritoryNotesFromPublishers = value; }
+        public string Notes { get => notes; set => notes = value; }
+        public string NotesForCO { get => notesForCO; set => notesForCO = value; }
         public string NotesFromPublisher { get => notesFromPublisher; set => notesFromPublisher = value; }
-        public string NotesSpecialNeeds { get => beor; set => beor = value; }
-        public string NoThanks { get => beos; set => beos = value; }
-        public string NotHome { get => beot; set => beot = value; }
-        public string NotHomeAttempts { get => beou; set => beou = value; }
-        public string NotHomeDisplay { get => beov; set => beov = value; }
-        public string Notification { get => beow; set => beow = value; }
-        public string NotificationEmails { get => beox; set => beox = value; }
-        public string Notifications { get => beoy; set => beoy = value; }
+        public string NotesSpecialNeeds { get => notesSpecialNeeds; set => notesSpecialNeeds = value; }
+        public string NoThanks { get => noThanks; set => noThanks = value; }
+        public string NotHome { get => notHome; set => notHome = value; }
+        public string NotHomeAttempts { get => notHomeAttempts; set => notHomeAttempts = value; }
+        public string NotHomeDisplay { get => notHomeDisplay; set => notHomeDisplay = value; }
+        public string Notification { get => notification; set => notification = value; }
+        public string NotificationEmails { get => notificationEmails; set => notificationEmails = value; }
+        public string Notifications { get => notifications; set => notifications = value; }
         public string NotificationsLog { get => notificationsLog; set => notificationsLog = value; }
-        public string NotificationsToSend { get => bepa; set => bepa = value; }
-        public string NotInActiveCampaign { get => bepb; set => bepb = value; }
-        public string NotIncludingAssistant { get => bepc; set => bepc = value; }
-        public string NotLinked { get => bepd; set => bepd = value; }
-        public string NotRequested { get => bepe; set => bepe = value; }
+        public string NotificationsToSend { get => notificationsToSend; set => notificationsToSend = value; }
+        public string NotInActiveCampaign { get => notInActiveCampaign; set => notInActiveCampaign = value; }
+        public string NotIncludingAssistant { get => notIncludingAssistant; set => notIncludingAssistant = value; }
+        public string NotLinked { get => notLinked; set => notLinked = value; }
+        public string NotRequested { get => notRequested; set => notRequested = value; }
         public string NotSaved { get => notSaved; set => notSaved = value; }
-        public string NotScheduled { get => bepg; set => bepg = value; }
-        public string NotShared { get => beph; set => beph = value; }
-        public string NotSignedIn { get => bepi; set => bepi = value; }
+        public string NotScheduled { get => notScheduled; set => notScheduled = value; }
+        public string NotShared { get => notShared; set => notShared = value; }
+        public string NotSignedIn { get => notSignedIn; set => notSignedIn = value; }
         public string NotSubmitted { get => notSubmitted; set => notSubmitted = value; }
-        public string NotWorked { get => bepk; set => bepk = value; }
-        public string NotWorkedLast12Months { get => bepl; set => bepl = value; }
-        public string NotWorkedLast6Months { get => bepm; set => bepm = value; }
-        public string NotYetConnected { get => bepn; set => bepn = value; }
-        public string NoUpdates { get => bepo; set => bepo = value; }
-        public string NoVolunteersFound { get => bepp; set => bepp = value; }
+        public string NotWorked { get => notWorked; set => notWorked = value; }
+        public string NotWorkedLast12Months { get => notWorkedLast12Months; set => notWorkedLast12Months = value; }
+        public string NotWorkedLast6Months { get => notWorkedLast6Months; set => notWorkedLast6Months = value; }
+        public string NotYetConnected { get => notYetConnected; set => notYetConnected = value; }
+        public string NoUpdates { get => noUpdates; set => noUpdates = value; }
+        public string NoVolunteersFound { get => noVolunteersFound; set => noVolunteersFound = value; }
         public string Number { get => number; set => number = value; }
-        public string NumberOfMeetings { get => bepr; set => bepr = value; }
-        public string NumberOfReports { get => beps; set => beps = value; }
-        public string NWPAppDevices { get => bept; set => bept = value; }
-        public string NWPAppLogs { get => bepu; set => bepu = value; }
+        public string NumberOfMeetings { get => numberOfMeetings; set => numberOfMeetings = value; }
+        public string NumberOfReports { get => numberOfReports; set => numberOfReports = value; }
+        public string NWPAppDevices { get => nwpAppDevices; set => nwpAppDevices = value; }
+        public string NWPAppLogs { get => nwpAppLogs; set => nwpAppLogs = value; }
         public string NWPAppPersons { get => nwpAppPersons; set => nwpAppPersons = value; }
-        public string NWPAppPersonsNotConnected { get => bepw; set => bepw = value; }
-        public string NWPAppPersonsWithOldVersion { get => bepx; set => bepx = value; }
-        public string NWPAppRegion { get => bepy; set => bepy = value; }
+        public string NWPAppPersonsNotConnected { get => nwpAppPersonsNotConnected; set => nwpAppPersonsNotConnected = value; }
+        public string NWPAppPersonsWithOldVersion { get => nwpAppPersonsWithOldVersion; set => nwpAppPersonsWithOldVersion = value; }
+        public string NWPAppRegion { get => nwpAppRegion; set => nwpAppRegion = value; }
         public string NWPAppSettings { get => nwpAppSettings; set => nwpAppSettings = value; }
         public string NWPAppShowTo { get => nwpAppShowTo; set => nwpAppShowTo = value; }
         public string NWPAppVersion { get => nwpAppVersion; set => nwpAppVersion = value; }
@@ -114,31 +114,31 @@ namespace NWS_Desktop.UI_Objects
         public string Offline { get => offline; set => offline = value; }
         public string Old { get => old; set => old = value; }
         public string OldAppVersion { get => oldAppVersion; set => oldAppVersion = value; }
-        public string OldDevice { get => beql; set => beql = value; }
+        public string OldDevice { get => oldDevice; set => oldDevice = value; }
         public string OldVersion { get => oldVersion; set => oldVersion = value; }
-        public string On { get => beqn; set => beqn = value; }
+        public string On { get => on; set => on = value; }
         public string OnceEvery { get => onceEvery; set => onceEvery = value; }
         public string OneDayOnly { get => oneDayOnly; set => oneDayOnly = value; }
         public string OneOrTwoYears { get => oneOrTwoYears; set => oneOrTwoYears = value; }
-        public string OnePagePerGroup { get => beqr; set => beqr = value; }
+        public string OnePagePerGroup { get => onePagePerGroup; set => onePagePerGroup = value; }
         public string OneUser { get => oneUser; set => oneUser = value; }
-        public string OneYear { get => beqt; set => beqt = value; }
-        public string OneYearFree { get => bequ; set => bequ = value; }
+        public string OneYear { get => oneYear; set => oneYear = value; }
+        public string OneYearFree { get => oneYearFree; set => oneYearFree = value; }
         public string Online { get => online; set => online = value; }
         public string OnlineMeetings { get => onlineMeetings; set => onlineMeetings = value; }
         public string Open { get => open; set => open = value; }
-        public string OpenCongregation { get => beqy; set => beqy = value; }
+        public string OpenCongregation { get => openCongregation; set => openCongregation = value; }
         public string OpenFullLogs { get => openFullLogs; set => openFullLogs = value; }
-        public string OpeningComments { get => bera; set => bera = value; }
-        public string OpeningCommentsCLM { get => berb; set => berb = value; }
-        public string OpeningPrayer { get => berc; set => berc = value; }
-        public string OpeningSong { get => berd; set => berd = value; }
-        public string OpenLog { get => bere; set => bere = value; }
-        public string OpenMapCacheFolder { get => berf; set => berf = value; }
-        public string Optional { get => berg; set => berg = value; }
-        public string Or { get => berh; set => berh = value; }
-        public string Order { get => beri; set => beri = value; }
-        public string OrderBy { get => berj; set => berj = value; }
-        public string OrDownloadFrom { get => berk; set => berk = value; }
+        public string OpeningComments { get => openingComments; set => openingComments = value; }
+        public string OpeningCommentsCLM { get => openingCommentsCLM; set => openingCommentsCLM = value; }
+        public string OpeningPrayer { get => openingPrayer; set => openingPrayer = value; }
+        public string OpeningSong { get => openingSong; set => openingSong = value; }
+        public string OpenLog { get => openLog; set => openLog = value; }
+        public string OpenMapCacheFolder { get => openMapCacheFolder; set => openMapCacheFolder = value; }
+        public string Optional { get => optional; set => optional = value; }
+        public string Or { get => or; set => or = value; }
+        public string Order { get => order; set => order = value; }
+        public string OrderBy { get => orderBy; set => orderBy = value; }
+        public string OrDownloadFrom { get => orDownloadFrom; set => orDownloadFrom = value; }
     }
 }

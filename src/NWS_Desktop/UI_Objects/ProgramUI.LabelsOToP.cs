@@ -2,144 +2,144 @@ namespace NWS_Desktop.UI_Objects
 {
     public partial class ProgramUI
     {
-        public string Orientation { get => berl; set => berl = value; }
-        public string OriginalSize { get => berm; set => berm = value; }
-        public string OrMore { get => bern; set => bern = value; }
-        public string OrVisit { get => bero; set => bero = value; }
-        public string Other { get => berp; set => berp = value; }
-        public string OtherComments { get => berq; set => berq = value; }
-        public string OtherCongregation { get => berr; set => berr = value; }
-        public string OtherGroup { get => bers; set => bers = value; }
-        public string OtherGroupCaptains { get => bert; set => bert = value; }
-        public string OtherGroups { get => beru; set => beru = value; }
-        public string OtherPublishersWithoutCoordinatesMessage { get => berv; set => berv = value; }
-        public string OtherPublicSpeaker { get => berw; set => berw = value; }
-        public string OtherSheep { get => berx; set => berx = value; }
-        public string OtherSpeaker { get => bery; set => bery = value; }
-        public string Outgoing { get => berz; set => berz = value; }
-        public string OutgoingRequest { get => besa; set => besa = value; }
-        public string OutgoingRequestReply { get => besb; set => besb = value; }
-        public string OutgoingRequests { get => besc; set => besc = value; }
-        public string OutgoingSpeakers { get => besd; set => besd = value; }
-        public string Outline { get => bese; set => bese = value; }
-        public string OutlineRequested { get => besf; set => besf = value; }
-        public string Outlines { get => besg; set => besg = value; }
-        public string OverallBoundaryThickness { get => besh; set => besh = value; }
-        public string Overdue { get => besi; set => besi = value; }
+        public string Orientation { get => orientation; set => orientation = value; }
+        public string OriginalSize { get => originalSize; set => originalSize = value; }
+        public string OrMore { get => orMore; set => orMore = value; }
+        public string OrVisit { get => orVisit; set => orVisit = value; }
+        public string Other { get => other; set => other = value; }
+        public string OtherComments { get => otherComments; set => otherComments = value; }
+        public string OtherCongregation { get => otherCongregation; set => otherCongregation = value; }
+        public string OtherGroup { get => otherGroup; set => otherGroup = value; }
+        public string OtherGroupCaptains { get => otherGroupCaptains; set => otherGroupCaptains = value; }
+        public string OtherGroups { get => otherGroups; set => otherGroups = value; }
+        public string OtherPublishersWithoutCoordinatesMessage { get => otherPublishersWithoutCoordinatesMessage; set => otherPublishersWithoutCoordinatesMessage = value; }
+        public string OtherPublicSpeaker { get => otherPublicSpeaker; set => otherPublicSpeaker = value; }
+        public string OtherSheep { get => otherSheep; set => otherSheep = value; }
+        public string OtherSpeaker { get => otherSpeaker; set => otherSpeaker = value; }
+        public string Outgoing { get => outgoing; set => outgoing = value; }
+        public string OutgoingRequest { get => outgoingRequest; set => outgoingRequest = value; }
+        public string OutgoingRequestReply { get => outgoingRequestReply; set => outgoingRequestReply = value; }
+        public string OutgoingRequests { get => outgoingRequests; set => outgoingRequests = value; }
+        public string OutgoingSpeakers { get => outgoingSpeakers; set => outgoingSpeakers = value; }
+        public string Outline { get => outline; set => outline = value; }
+        public string OutlineRequested { get => outlineRequested; set => outlineRequested = value; }
+        public string Outlines { get => outlines; set => outlines = value; }
+        public string OverallBoundaryThickness { get => overallBoundaryThickness; set => overallBoundaryThickness = value; }
+        public string Overdue { get => overdue; set => overdue = value; }
         public string Overseer { get => overseer; set => overseer = value; }
-        public string Overseers { get => besk; set => besk = value; }
-        public string Overview { get => besl; set => besl = value; }
-        public string PanAndZoomControls { get => besm; set => besm = value; }
-        public string PaperSize { get => besn; set => besn = value; }
-        public string Part { get => beso; set => beso = value; }
-        public string PartHistory { get => besp; set => besp = value; }
-        public string PartNo { get => besq; set => besq = value; }
-        public string Parts { get => besr; set => besr = value; }
-        public string PartsNotScheduled { get => bess; set => bess = value; }
+        public string Overseers { get => overseers; set => overseers = value; }
+        public string Overview { get => overview; set => overview = value; }
+        public string PanAndZoomControls { get => panAndZoomControls; set => panAndZoomControls = value; }
+        public string PaperSize { get => paperSize; set => paperSize = value; }
+        public string Part { get => part; set => part = value; }
+        public string PartHistory { get => partHistory; set => partHistory = value; }
+        public string PartNo { get => partNo; set => partNo = value; }
+        public string Parts { get => parts; set => parts = value; }
+        public string PartsNotScheduled { get => partsNotScheduled; set => partsNotScheduled = value; }
         public string PartsToAutoAssign { get => best; set => best = value; }
-        public string PartType { get => besu; set => besu = value; }
-        public string Password { get => besv; set => besv = value; }
-        public string PasswordHint { get => besw; set => besw = value; }
+        public string PartType { get => partType; set => partType = value; }
+        public string Password { get => password; set => password = value; }
+        public string PasswordHint { get => passwordHint; set => passwordHint = value; }
         public string PasswordIncorrect { get => passwordIncorrect; set => passwordIncorrect = value; }
-        public string PasswordProtect { get => besy; set => besy = value; }
+        public string PasswordProtect { get => passwordProtect; set => passwordProtect = value; }
         public string Paste { get => paste; set => paste = value; }
-        public string PastHistory { get => beta; set => beta = value; }
+        public string PastHistory { get => pastHistory; set => pastHistory = value; }
         public string PaymentMethod { get => betb; set => betb = value; }
-        public string Pending { get => betc; set => betc = value; }
-        public string PercentageCompleted { get => betd; set => betd = value; }
-        public string Period { get => bete; set => bete = value; }
-        public string Person { get => betf; set => betf = value; }
-        public string PersonAlreadyShared { get => betg; set => betg = value; }
-        public string PersonalTerritory { get => beth; set => beth = value; }
-        public string DefaultShowTo { get => beti; set => beti = value; }
+        public string Pending { get => pending; set => pending = value; }
+        public string PercentageCompleted { get => percentageCompleted; set => percentageCompleted = value; }
+        public string Period { get => period; set => period = value; }
+        public string Person { get => person; set => person = value; }
+        public string PersonAlreadyShared { get => personAlreadyShared; set => personAlreadyShared = value; }
+        public string PersonalTerritory { get => personalTerritory; set => personalTerritory = value; }
+        public string DefaultShowTo { get => defaultShowTo; set => defaultShowTo = value; }
         public string PersonAssignments { get => personAssignments; set => personAssignments = value; }
-        public string PersonAuthentication { get => betk; set => betk = value; }
-        public string PersonData { get => betl; set => betl = value; }
-        public string PersonDetailedInformation { get => betm; set => betm = value; }
-        public string PersonIdentity { get => betn; set => betn = value; }
-        public string PersonInformation { get => beto; set => beto = value; }
-        public string PersonInformationCheck { get => betp; set => betp = value; }
+        public string PersonAuthentication { get => personAuthentication; set => personAuthentication = value; }
+        public string PersonData { get => personData; set => personData = value; }
+        public string PersonDetailedInformation { get => personDetailedInformation; set => personDetailedInformation = value; }
+        public string PersonIdentity { get => personIdentity; set => personIdentity = value; }
+        public string PersonInformation { get => personInformation; set => personInformation = value; }
+        public string PersonInformationCheck { get => personInformationCheck; set => personInformationCheck = value; }
         public string PersonList { get => personList; set => personList = value; }
-        public string PersonLocationData { get => betr; set => betr = value; }
-        public string Persons { get => bets; set => bets = value; }
-        public string PersonsSpiritualSummary { get => bett; set => bett = value; }
-        public string PersonsToBcc { get => betu; set => betu = value; }
-        public string PersonsToCc { get => betv; set => betv = value; }
-        public string PersonsToEmail { get => betw; set => betw = value; }
+        public string PersonLocationData { get => personLocationData; set => personLocationData = value; }
+        public string Persons { get => persons; set => persons = value; }
+        public string PersonsSpiritualSummary { get => personsSpiritualSummary; set => personsSpiritualSummary = value; }
+        public string PersonsToBcc { get => personsToBcc; set => personsToBcc = value; }
+        public string PersonsToCc { get => personsToCc; set => personsToCc = value; }
+        public string PersonsToEmail { get => personsToEmail; set => personsToEmail = value; }
         public string PersonsWithKingdomHallKey { get => betx; set => betx = value; }
-        public string PersonsWithPrintedPublications { get => bety; set => bety = value; }
+        public string PersonsWithPrintedPublications { get => personsWithPrintedPublications; set => personsWithPrintedPublications = value; }
         public string PerYear { get => perYear; set => perYear = value; }
-        public string Phone { get => beua; set => beua = value; }
-        public string PhoneNumber { get => beub; set => beub = value; }
-        public string PhoneNumbers { get => beuc; set => beuc = value; }
-        public string PhoneWitnessing { get => beud; set => beud = value; }
-        public string PhoneWitnessingMaps { get => beue; set => beue = value; }
-        public string PIN { get => beuf; set => beuf = value; }
-        public string Pioneer { get => beug; set => beug = value; }
+        public string Phone { get => phone; set => phone = value; }
+        public string PhoneNumber { get => phoneNumber; set => phoneNumber = value; }
+        public string PhoneNumbers { get => phoneNumbers; set => phoneNumbers = value; }
+        public string PhoneWitnessing { get => phoneWitnessing; set => phoneWitnessing = value; }
+        public string PhoneWitnessingMaps { get => phoneWitnessingMaps; set => phoneWitnessingMaps = value; }
+        public string PIN { get => pin; set => pin = value; }
+        public string Pioneer { get => pioneer; set => pioneer = value; }
         public string PioneerMeeting { get => pioneerMeeting; set => pioneerMeeting = value; }
         public string Pioneers { get => pioneers; set => pioneers = value; }
         public string PioneerSchool { get => pioneerSchool; set => pioneerSchool = value; }
         public string Platform { get => platform; set => platform = value; }
-        public string Please { get => beul; set => beul = value; }
-        public string PleaseEnterPassword { get => beum; set => beum = value; }
-        public string PleaseSeeHelpPersonalHelp { get => beun; set => beun = value; }
+        public string Please { get => please; set => please = value; }
+        public string PleaseEnterPassword { get => pleaseEnterPassword; set => pleaseEnterPassword = value; }
+        public string PleaseSeeHelpPersonalHelp { get => pleaseSeeHelpPersonalHelp; set => pleaseSeeHelpPersonalHelp = value; }
         public string PleaseVisit { get => pleaseVisit; set => pleaseVisit = value; }
-        public string PleaseWait { get => beup; set => beup = value; }
+        public string PleaseWait { get => pleaseWait; set => pleaseWait = value; }
         public string Portrait { get => portrait; set => portrait = value; }
-        public string PositionDown { get => beur; set => beur = value; }
-        public string Positions { get => beus; set => beus = value; }
-        public string PositionUp { get => beut; set => beut = value; }
+        public string PositionDown { get => positionDown; set => positionDown = value; }
+        public string Positions { get => positions; set => positions = value; }
+        public string PositionUp { get => positionUp; set => positionUp = value; }
         public string PostalCode { get => postalCode; set => postalCode = value; }
         public string Prayer { get => prayer; set => prayer = value; }
         public string PrayerForBread { get => prayerForBread; set => prayerForBread = value; }
         public string PrayerForWine { get => prayerForWine; set => prayerForWine = value; }
-        public string Prayers { get => beuy; set => beuy = value; }
+        public string Prayers { get => prayers; set => prayers = value; }
         public string Prepare { get => prepare; set => prepare = value; }
-        public string PrepareBread { get => beva; set => beva = value; }
+        public string PrepareBread { get => prepareBread; set => prepareBread = value; }
         public string PrepareFlowers { get => prepareFlowers; set => prepareFlowers = value; }
-        public string PrepareWine { get => bevc; set => bevc = value; }
-        public string Preview { get => bevd; set => bevd = value; }
-        public string Price { get => beve; set => beve = value; }
+        public string PrepareWine { get => prepareWine; set => prepareWine = value; }
+        public string Preview { get => preview; set => preview = value; }
+        public string Price { get => price; set => price = value; }
         public string Primary { get => primary; set => primary = value; }
-        public string PrimaryCircuit { get => bevg; set => bevg = value; }
+        public string PrimaryCircuit { get => primaryCircuit; set => primaryCircuit = value; }
         public string Print { get => print; set => print = value; }
-        public string Printed { get => bevi; set => bevi = value; }
+        public string Printed { get => printed; set => printed = value; }
         public string PrintedBy { get => printedBy; set => printedBy = value; }
-        public string PrintedMeetingWorkbook { get => bevk; set => bevk = value; }
-        public string PrintedStudyWatchtower { get => bevl; set => bevl = value; }
-        public string Printing { get => bevm; set => bevm = value; }
+        public string PrintedMeetingWorkbook { get => printedMeetingWorkbook; set => printedMeetingWorkbook = value; }
+        public string PrintedStudyWatchtower { get => printedStudyWatchtower; set => printedStudyWatchtower = value; }
+        public string Printing { get => printing; set => printing = value; }
         public string PrintS21PublisherRecordCards { get => printS21PublisherRecordCards; set => printS21PublisherRecordCards = value; }
-        public string PrivacyPolicy { get => bevo; set => bevo = value; }
-        public string Privilege { get => bevp; set => bevp = value; }
+        public string PrivacyPolicy { get => privacyPolicy; set => privacyPolicy = value; }
+        public string Privilege { get => privilege; set => privilege = value; }
         public string Problem { get => problem; set => problem = value; }
-        public string Problems { get => bevr; set => bevr = value; }
-        public string Processing { get => bevs; set => bevs = value; }
+        public string Problems { get => problems; set => problems = value; }
+        public string Processing { get => processing; set => processing = value; }
         public string ProcessingPayment { get => bevt; set => bevt = value; }
         public string ProcessReceivedAppData { get => processReceivedAppData; set => processReceivedAppData = value; }
         public string Program { get => program; set => program = value; }
-        public string ProgramLanguage { get => bevw; set => bevw = value; }
+        public string ProgramLanguage { get => programLanguage; set => programLanguage = value; }
         public string ProgramLanguageChangeAfterRestart { get => programLanguageChangeAfterRestart; set => programLanguageChangeAfterRestart = value; }
-        public string ProgramStatus { get => bevy; set => bevy = value; }
+        public string ProgramStatus { get => programStatus; set => programStatus = value; }
         public string PublicNotes { get => publicNotes; set => publicNotes = value; }
-        public string PublicSpeaker { get => bewa; set => bewa = value; }
+        public string PublicSpeaker { get => publicSpeaker; set => publicSpeaker = value; }
         public string PublicSpeakerCongregations { get => publicSpeakerCongregations; set => publicSpeakerCongregations = value; }
         public string PublicSpeakerLocalNotes { get => publicSpeakerLocalNotes; set => publicSpeakerLocalNotes = value; }
-        public string PublicSpeakerRequest { get => bewd; set => bewd = value; }
-        public string PublicSpeakerRequests { get => bewe; set => bewe = value; }
+        public string PublicSpeakerRequest { get => publicSpeakerRequest; set => publicSpeakerRequest = value; }
+        public string PublicSpeakerRequests { get => publicSpeakerRequests; set => publicSpeakerRequests = value; }
         public string PublicSpeakers { get => publicSpeakers; set => publicSpeakers = value; }
-        public string PublicSpeakersAvailability { get => bewg; set => bewg = value; }
-        public string PublicSpeakersExchangeHistory { get => bewh; set => bewh = value; }
-        public string PublicSpeakersExchangeSummary { get => bewi; set => bewi = value; }
+        public string PublicSpeakersAvailability { get => publicSpeakersAvailability; set => publicSpeakersAvailability = value; }
+        public string PublicSpeakersExchangeHistory { get => publicSpeakersExchangeHistory; set => publicSpeakersExchangeHistory = value; }
+        public string PublicSpeakersExchangeSummary { get => publicSpeakersExchangeSummary; set => publicSpeakersExchangeSummary = value; }
         public string PublicSpeakersFuture { get => publicSpeakersFuture; set => publicSpeakersFuture = value; }
-        public string PublicSpeakerSharing { get => bewk; set => bewk = value; }
-        public string PublicSpeakersList { get => bewl; set => bewl = value; }
-        public string PublicTalk { get => bewm; set => bewm = value; }
-        public string PublicTalkAssignments { get => bewn; set => bewn = value; }
-        public string PublicTalkCoordinator { get => bewo; set => bewo = value; }
-        public string PublicTalkCoordinatorsInReport { get => bewp; set => bewp = value; }
+        public string PublicSpeakerSharing { get => publicSpeakerSharing; set => publicSpeakerSharing = value; }
+        public string PublicSpeakersList { get => publicSpeakersList; set => publicSpeakersList = value; }
+        public string PublicTalk { get => publicTalk; set => publicTalk = value; }
+        public string PublicTalkAssignments { get => publicTalkAssignments; set => publicTalkAssignments = value; }
+        public string PublicTalkCoordinator { get => publicTalkCoordinator; set => publicTalkCoordinator = value; }
+        public string PublicTalkCoordinatorsInReport { get => publicTalkCoordinatorsInReport; set => publicTalkCoordinatorsInReport = value; }
         public string PublicTalkHistory { get => publicTalkHistory; set => publicTalkHistory = value; }
-        public string PublicTalkHistoryByPerson { get => bewr; set => bewr = value; }
-        public string PublicTalkOutlineAvailability { get => bews; set => bews = value; }
-        public string PublicTalks { get => bewt; set => bewt = value; }
+        public string PublicTalkHistoryByPerson { get => publicTalkHistoryByPerson; set => publicTalkHistoryByPerson = value; }
+        public string PublicTalkOutlineAvailability { get => publicTalkOutlineAvailability; set => publicTalkOutlineAvailability = value; }
+        public string PublicTalks { get => publicTalks; set => publicTalks = value; }
     }
 }

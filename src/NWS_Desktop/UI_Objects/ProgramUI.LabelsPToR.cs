@@ -57,12 +57,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bewx;
+                return publicTalksLocal;
             }
 
             set
             {
-                bewx = value;
+                publicTalksLocal = value;
             }
         }
 
@@ -75,12 +75,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bewy;
+                return publicTalksNotScheduled;
             }
 
             set
             {
-                bewy = value;
+                publicTalksNotScheduled = value;
             }
         }
 
@@ -105,12 +105,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexa;
+                return publicWitnessing;
             }
 
             set
             {
-                bexa = value;
+                publicWitnessing = value;
             }
         }
 
@@ -118,12 +118,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexb;
+                return publicWitnessingLocation;
             }
 
             set
             {
-                bexb = value;
+                publicWitnessingLocation = value;
             }
         }
 
@@ -131,12 +131,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexc;
+                return publicWitnessingLocations;
             }
 
             set
             {
-                bexc = value;
+                publicWitnessingLocations = value;
             }
         }
 
@@ -144,12 +144,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexd;
+                return publicWitnessingLocationsUtilization;
             }
 
             set
             {
-                bexd = value;
+                publicWitnessingLocationsUtilization = value;
             }
         }
 
@@ -157,12 +157,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexe;
+                return publicWitnessingPublishersReservations;
             }
 
             set
             {
-                bexe = value;
+                publicWitnessingPublishersReservations = value;
             }
         }
 
@@ -170,12 +170,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexf;
+                return publicWitnessingReservation;
             }
 
             set
             {
-                bexf = value;
+                publicWitnessingReservation = value;
             }
         }
 
@@ -183,12 +183,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexg;
+                return publicWitnessingReservations;
             }
 
             set
             {
-                bexg = value;
+                publicWitnessingReservations = value;
             }
         }
 
@@ -196,12 +196,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexh;
+                return publicWitnessingReservationsUpdated;
             }
 
             set
             {
-                bexh = value;
+                publicWitnessingReservationsUpdated = value;
             }
         }
 
@@ -209,12 +209,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexi;
+                return publicWitnessingSchedule;
             }
 
             set
             {
-                bexi = value;
+                publicWitnessingSchedule = value;
             }
         }
 
@@ -239,12 +239,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexk;
+                return publisherRecord;
             }
 
             set
             {
-                bexk = value;
+                publisherRecord = value;
             }
         }
 
@@ -252,12 +252,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexl;
+                return publisherRecords;
             }
 
             set
             {
-                bexl = value;
+                publisherRecords = value;
             }
         }
 
@@ -265,12 +265,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexm;
+                return publisherReport;
             }
 
             set
             {
-                bexm = value;
+                publisherReport = value;
             }
         }
 
@@ -278,12 +278,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexn;
+                return publisherReports;
             }
 
             set
             {
-                bexn = value;
+                publisherReports = value;
             }
         }
 
@@ -295,12 +295,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexo;
+                return publisherReportsEditAllGroupsMessage1;
             }
 
             set
             {
-                bexo = value;
+                publisherReportsEditAllGroupsMessage1 = value;
             }
         }
 
@@ -308,12 +308,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexp;
+                return publisherReportsSharingDisabled;
             }
 
             set
             {
-                bexp = value;
+                publisherReportsSharingDisabled = value;
             }
         }
 
@@ -321,12 +321,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexq;
+                return publisherRequested;
             }
 
             set
             {
-                bexq = value;
+                publisherRequested = value;
             }
         }
 
@@ -334,12 +334,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexr;
+                return publishers;
             }
 
             set
             {
-                bexr = value;
+                publishers = value;
             }
         }
 
@@ -347,12 +347,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexs;
+                return publishersFieldServiceSummary;
             }
 
             set
             {
-                bexs = value;
+                publishersFieldServiceSummary = value;
             }
         }
 
@@ -360,12 +360,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bext;
+                return publishersInformation;
             }
 
             set
             {
-                bext = value;
+                publishersInformation = value;
             }
         }
 
@@ -391,12 +391,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexv;
+                return pullDataPublisherReportsSharingDisabled;
             }
 
             set
             {
-                bexv = value;
+                pullDataPublisherReportsSharingDisabled = value;
             }
         }
 
@@ -417,12 +417,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexx;
+                return pushData;
             }
 
             set
             {
-                bexx = value;
+                pushData = value;
             }
         }
 
@@ -430,12 +430,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexy;
+                return pushDataPublisherReportsSharingDisabled;
             }
 
             set
             {
-                bexy = value;
+                pushDataPublisherReportsSharingDisabled = value;
             }
         }
 
@@ -473,12 +473,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return beyb;
+                return quantity;
             }
 
             set
             {
-                beyb = value;
+                quantity = value;
             }
         }
 
@@ -486,12 +486,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return beyc;
+                return question;
             }
 
             set
             {
-                beyc = value;
+                question = value;
             }
         }
 
@@ -499,12 +499,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return beyd;
+                return questions;
             }
 
             set
             {
-                beyd = value;
+                questions = value;
             }
         }
 
@@ -512,12 +512,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return beye;
+                return quickStepOptions;
             }
 
             set
             {
-                beye = value;
+                quickStepOptions = value;
             }
         }
 
@@ -538,12 +538,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return beyg;
+                return reactivatedPublishers;
             }
 
             set
             {
-                beyg = value;
+                reactivatedPublishers = value;
             }
         }
 
@@ -594,12 +594,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return beyk;
+                return receive;
             }
 
             set
             {
-                beyk = value;
+                receive = value;
             }
         }
 
@@ -607,12 +607,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return beyl;
+                return received;
             }
 
             set
             {
-                beyl = value;
+                received = value;
             }
         }
 
@@ -620,12 +620,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return beym;
+                return receivedBy;
             }
 
             set
             {
-                beym = value;
+                receivedBy = value;
             }
         }
 
@@ -633,12 +633,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return beyn;
+                return receiveFromApp;
             }
 
             set
             {
-                beyn = value;
+                receiveFromApp = value;
             }
         }
 
@@ -646,12 +646,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return beyo;
+                return receiveImportAppData;
             }
 
             set
             {
-                beyo = value;
+                receiveImportAppData = value;
             }
         }
 
@@ -663,12 +663,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return beyp;
+                return receiveNWPAppData;
             }
 
             set
             {
-                beyp = value;
+                receiveNWPAppData = value;
             }
         }
 
@@ -689,12 +689,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return beyr;
+                return receiveUpdatedDevices;
             }
 
             set
             {
-                beyr = value;
+                receiveUpdatedDevices = value;
             }
         }
 
@@ -702,12 +702,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return beys;
+                return receiving;
             }
 
             set
             {
-                beys = value;
+                receiving = value;
             }
         }
 
@@ -715,12 +715,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return beyt;
+                return receivingNWPAppData;
             }
 
             set
             {
-                beyt = value;
+                receivingNWPAppData = value;
             }
         }
 
@@ -784,12 +784,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return beyy;
+                return recentlyCompleted;
             }
 
             set
             {
-                beyy = value;
+                recentlyCompleted = value;
             }
         }
 
@@ -810,12 +810,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return beza;
+                return recentPublicTalk;
             }
 
             set
             {
-                beza = value;
+                recentPublicTalk = value;
             }
         }
 
@@ -862,12 +862,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return beze;
+                return recurringRequest;
             }
 
             set
             {
-                beze = value;
+                recurringRequest = value;
             }
         }
 
@@ -1004,12 +1004,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bezo;
+                return refreshInformation;
             }
 
             set
             {
-                bezo = value;
+                refreshInformation = value;
             }
         }
 
@@ -1138,12 +1138,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bezy;
+                return regular;
             }
 
             set
             {
-                bezy = value;
+                regular = value;
             }
         }
 
@@ -1151,12 +1151,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bezz;
+                return regularPioneer;
             }
 
             set
             {
-                bezz = value;
+                regularPioneer = value;
             }
         }
 
@@ -1181,12 +1181,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bfab;
+                return regularPioneers;
             }
 
             set
             {
-                bfab = value;
+                regularPioneers = value;
             }
         }
 
@@ -1194,12 +1194,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bfac;
+                return regularPublishers;
             }
 
             set
             {
-                bfac = value;
+                regularPublishers = value;
             }
         }
 
@@ -1207,12 +1207,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bfad;
+                return reinstated;
             }
 
             set
             {
-                bfad = value;
+                reinstated = value;
             }
         }
 
@@ -1246,12 +1246,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bfag;
+                return reloadEmailTemplates;
             }
 
             set
             {
-                bfag = value;
+                reloadEmailTemplates = value;
             }
         }
 
@@ -1302,12 +1302,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bfak;
+                return reminder;
             }
 
             set
             {
-                bfak = value;
+                reminder = value;
             }
         }
 
@@ -1315,12 +1315,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bfal;
+                return remindMeLater;
             }
 
             set
             {
-                bfal = value;
+                remindMeLater = value;
             }
         }
 
@@ -1332,12 +1332,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bfam;
+                return remove;
             }
 
             set
             {
-                bfam = value;
+                remove = value;
             }
         }
 
@@ -1345,12 +1345,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bfan;
+                return removeAll;
             }
 
             set
             {
-                bfan = value;
+                removeAll = value;
             }
         }
 
@@ -1371,12 +1371,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bfap;
+                return removeAttachment;
             }
 
             set
             {
-                bfap = value;
+                removeAttachment = value;
             }
         }
 
@@ -1401,12 +1401,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bfar;
+                return removeDelegate;
             }
 
             set
             {
-                bfar = value;
+                removeDelegate = value;
             }
         }
 
@@ -1414,12 +1414,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bfas;
+                return removeDevice;
             }
 
             set
             {
-                bfas = value;
+                removeDevice = value;
             }
         }
 
@@ -1427,12 +1427,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bfat;
+                return removePerson;
             }
 
             set
             {
-                bfat = value;
+                removePerson = value;
             }
         }
 
@@ -1479,12 +1479,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bfax;
+                return renameCircuit;
             }
 
             set
             {
-                bfax = value;
+                renameCircuit = value;
             }
         }
 
@@ -1492,12 +1492,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bfay;
+                return renew;
             }
 
             set
             {
-                bfay = value;
+                renew = value;
             }
         }
 

@@ -152,51 +152,51 @@ namespace NWS_Desktop.UI_Objects
         /// </summary>
         public string SharedInMinistryShort
         {
-            get => bfia;
+            get => sharedInMinistryShort;
 
-            set => bfia = value;
+            set => sharedInMinistryShort = value;
         }
 
         public string SharedPerson
         {
-            get => bfib;
+            get => sharedPerson;
 
-            set => bfib = value;
+            set => sharedPerson = value;
         }
 
         public string SharedPersonAdded
         {
-            get => bfic;
+            get => sharedPersonAdded;
 
-            set => bfic = value;
+            set => sharedPersonAdded = value;
         }
 
         public string SharedPersonRemoved
         {
-            get => bfid;
+            get => sharedPersonRemoved;
 
-            set => bfid = value;
+            set => sharedPersonRemoved = value;
         }
 
         public string SharedPersons
         {
-            get => bfie;
+            get => sharedPersons;
 
-            set => bfie = value;
+            set => sharedPersons = value;
         }
 
         public string SharedPersonsNotConnected
         {
-            get => bfif;
+            get => sharedPersonsNotConnected;
 
-            set => bfif = value;
+            set => sharedPersonsNotConnected = value;
         }
 
         public string SharedPersonsReVerifyPeriod
         {
-            get => bfig;
+            get => sharedPersonsReVerifyPeriod;
 
-            set => bfig = value;
+            set => sharedPersonsReVerifyPeriod = value;
         }
 
         public string Sharing
@@ -222,30 +222,30 @@ namespace NWS_Desktop.UI_Objects
 
         public string SharingDeletedByNWSSupport
         {
-            get => bfik;
+            get => sharingDeletedByNWSSupport;
 
-            set => bfik = value;
+            set => sharingDeletedByNWSSupport = value;
         }
 
         public string SharingErrors
         {
-            get => bfil;
+            get => sharingErrors;
 
-            set => bfil = value;
+            set => sharingErrors = value;
         }
 
         public string SharingLogs
         {
-            get => bfim;
+            get => sharingLogs;
 
-            set => bfim = value;
+            set => sharingLogs = value;
         }
 
         public string Source
         {
-            get => bfin;
+            get => source;
 
-            set => bfin = value;
+            set => source = value;
         }
 
         /// <summary>
@@ -254,16 +254,16 @@ namespace NWS_Desktop.UI_Objects
         /// </summary>
         public string SharingDataChangeSourceManualUserEdit
         {
-            get => bfio;
+            get => sharingDataChangeSourceManualUserEdit;
 
-            set => bfio = value;
+            set => sharingDataChangeSourceManualUserEdit = value;
         }
 
         public string SharingDataChangeSourceExternalDataImport
         {
-            get => bfip;
+            get => sharingDataChangeSourceExternalDataImport;
 
-            set => bfip = value;
+            set => sharingDataChangeSourceExternalDataImport = value;
         }
 
         public string SharingDataChangeSourceRestoreFromBackup
@@ -275,23 +275,23 @@ namespace NWS_Desktop.UI_Objects
 
         public string SharingPassword
         {
-            get => bfir;
+            get => sharingPassword;
 
-            set => bfir = value;
+            set => sharingPassword = value;
         }
 
         public string SharingProblems
         {
-            get => bfis;
+            get => sharingProblems;
 
-            set => bfis = value;
+            set => sharingProblems = value;
         }
 
         public string SharingRegion
         {
-            get => bfit;
+            get => sharingRegion;
 
-            set => bfit = value;
+            set => sharingRegion = value;
         }
 
         public string SharingRegionChangedNotification
@@ -303,9 +303,9 @@ namespace NWS_Desktop.UI_Objects
 
         public string SharingSecurityLog
         {
-            get => bfiv;
+            get => sharingSecurityLog;
 
-            set => bfiv = value;
+            set => sharingSecurityLog = value;
         }
 
         public string SharingSettings
@@ -317,9 +317,9 @@ namespace NWS_Desktop.UI_Objects
 
         public string SharingStatus
         {
-            get => bfix;
+            get => sharingStatus;
 
-            set => bfix = value;
+            set => sharingStatus = value;
         }
 
         public string Shepherding
@@ -331,9 +331,9 @@ namespace NWS_Desktop.UI_Objects
 
         public string ShepherdingVisits
         {
-            get => bfiz;
+            get => shepherdingVisits;
 
-            set => bfiz = value;
+            set => shepherdingVisits = value;
         }
 
         public string ShiftFull
@@ -714,9 +714,9 @@ namespace NWS_Desktop.UI_Objects
         /// </summary>
         public string SpeakerConfirmed
         {
-            get => bfla;
+            get => speakerConfirmed;
 
-            set => bfla = value;
+            set => speakerConfirmed = value;
         }
 
         public string Speakers
@@ -742,9 +742,9 @@ namespace NWS_Desktop.UI_Objects
 
         public string SpeakersRequested
         {
-            get => bfle;
+            get => speakersRequested;
 
-            set => bfle = value;
+            set => speakersRequested = value;
         }
 
         public string Special
@@ -770,9 +770,9 @@ namespace NWS_Desktop.UI_Objects
 
         public string SpecialTalk
         {
-            get => bfli;
+            get => specialTalk;
 
-            set => bfli = value;
+            set => specialTalk = value;
         }
 
         public string SpecialWeek
@@ -812,9 +812,9 @@ namespace NWS_Desktop.UI_Objects
 
         public string Standard
         {
-            get => bflo;
+            get => standard;
 
-            set => bflo = value;
+            set => standard = value;
         }
 
         public string StandardQuality
@@ -882,9 +882,9 @@ namespace NWS_Desktop.UI_Objects
 
         public string Street
         {
-            get => bfly;
+            get => street;
 
-            set => bfly = value;
+            set => street = value;
         }
 
         public string StreetBeforeHouseNumber
@@ -924,9 +924,9 @@ namespace NWS_Desktop.UI_Objects
 
         public string StudentTalk
         {
-            get => bfme;
+            get => studentTalk;
 
-            set => bfme = value;
+            set => studentTalk = value;
         }
 
         public string Study

@@ -112,12 +112,7 @@ namespace NWS_Desktop.UI_Objects
 		public string ActivePublishers { get { return activePublishers; } set { activePublishers = value; } }
 		public string Activities { get { return activities; } set { activities = value; } }
 		public string Activity { get { return activity; } set { activity = value; } }
-		/// <summary>
-		/// The property and field names differ here: Add reads and writes bcye. A translation
-		/// loader that matches on field names needs bcye, not add. One that matches on property
-		/// names needs Add.
-		/// </summary>
-		public string Add { get { return bcye; } set { bcye = value; } }
+		public string Add { get { return add; } set { add = value; } }
 		public string AddAll { get { return addAll; } set { addAll = value; } }
 		public string AddApartmentNumber { get { return addApartmentNumber; } set { addApartmentNumber = value; } }
 		public string AddAttachment { get { return addAttachment; } set { addAttachment = value; } }
@@ -131,11 +126,7 @@ namespace NWS_Desktop.UI_Objects
 		public string Additional { get { return additional; } set { additional = value; } }
 		public string AdditionalHelp { get { return additionalHelp; } set { additionalHelp = value; } }
 		public string AdditionalPeopleAndReports { get { return additionalPeopleAndReports; } set { additionalPeopleAndReports = value; } }
-		/// <summary>
-		/// AddMultipleApartmentNumbers stores its text in bcys. Changing this label changes only
-		/// that field.
-		/// </summary>
-		public string AddMultipleApartmentNumbers { get { return bcys; } set { bcys = value; } }
+		public string AddMultipleApartmentNumbers { get { return addMultipleApartmentNumbers; } set { addMultipleApartmentNumbers = value; } }
 		public string AddPerson { get { return addPerson; } set { addPerson = value; } }
 		public string AddPersons { get { return addPersons; } set { addPersons = value; } }
 		public string Address { get { return address; } set { address = value; } }
@@ -151,11 +142,7 @@ namespace NWS_Desktop.UI_Objects
 		public string ThenBy { get { return thenBy; } set { thenBy = value; } }
 		public string Addresses { get { return addresses; } set { addresses = value; } }
 		public string AddressLanguage { get { return addressLanguage; } set { addressLanguage = value; } }
-		/// <summary>
-		/// AddressNotesFromPublishers is kept in bcze, so searching for a field named after the
-		/// property finds nothing.
-		/// </summary>
-		public string AddressNotesFromPublishers { get { return bcze; } set { bcze = value; } }
+		public string AddressNotesFromPublishers { get { return addressNotesFromPublishers; } set { addressNotesFromPublishers = value; } }
 		public string AddressTypesToInclude { get { return addressTypesToInclude; } set { addressTypesToInclude = value; } }
 		public string AddressTypesToReset { get { return addressTypesToReset; } set { addressTypesToReset = value; } }
 		public string AddSharedPerson { get { return addSharedPerson; } set { addSharedPerson = value; } }
@@ -178,58 +165,36 @@ namespace NWS_Desktop.UI_Objects
 		public string AllowHospitalityRequests { get { return allowHospitalityRequests; } set { allowHospitalityRequests = value; } }
 		public string AllowReservations { get { return allowReservations; } set { allowReservations = value; } }
 		public string AllowSelfAssign { get { return allowSelfAssign; } set { allowSelfAssign = value; } }
-		/// <summary>
-		/// The next three properties map to bdab, bdac and bdad in that order. TerritoryManagement
-		/// uses bdad even though it sits between self-service options, so keep each property tied
-		/// to its field when reordering.
-		/// </summary>
-		public string AllowSelfAssignTerritories { get { return bdab; } set { bdab = value; } }
-		public string AllowSelfCompleteTerritories { get { return bdac; } set { bdac = value; } }
-		public string TerritoryManagement { get { return bdad; } set { bdad = value; } }
+		public string AllowSelfAssignTerritories { get { return allowSelfAssignTerritories; } set { allowSelfAssignTerritories = value; } }
+		public string AllowSelfCompleteTerritories { get { return allowSelfCompleteTerritories; } set { allowSelfCompleteTerritories = value; } }
+		public string TerritoryManagement { get { return territoryManagement; } set { territoryManagement = value; } }
 		public string SelfCompleteOnly { get { return selfCompleteOnly; } set { selfCompleteOnly = value; } }
 		public string ChangeShowToOnly { get { return changeShowToOnly; } set { changeShowToOnly = value; } }
-		/// <summary>
-		/// AllowSubmitAuxiliaryPioneerApplications maps to bdag. Its neighbours keep fields named
-		/// after their properties.
-		/// </summary>
-		public string AllowSubmitAuxiliaryPioneerApplications { get { return bdag; } set { bdag = value; } }
+		public string AllowSubmitAuxiliaryPioneerApplications { get { return allowSubmitAuxiliaryPioneerApplications; } set { allowSubmitAuxiliaryPioneerApplications = value; } }
 		public string AllowSubmitAwayPeriods { get { return allowSubmitAwayPeriods; } set { allowSubmitAwayPeriods = value; } }
 		public string AllowSubmitLiteratureRequests { get { return allowSubmitLiteratureRequests; } set { allowSubmitLiteratureRequests = value; } }
 		public string AllowSubmitMeetingAttendance { get { return allowSubmitMeetingAttendance; } set { allowSubmitMeetingAttendance = value; } }
-		/// <summary>
-		/// From AllowSubmitReports through AllTerritoriesToKML, most properties use bdak to bdat
-		/// rather than fields named after the property. AllPublishers and AllSchools are the
-		/// exceptions and keep named fields. Check each pairing when adding a property in this
-		/// range.
-		/// </summary>
-		public string AllowSubmitReports { get { return bdak; } set { bdak = value; } }
-		public string AllPersons { get { return bdal; } set { bdal = value; } }
-		public string AllPioneers { get { return bdam; } set { bdam = value; } }
-		public string AllPublicTalkCoordinators { get { return bdan; } set { bdan = value; } }
+		public string AllowSubmitReports { get { return allowSubmitReports; } set { allowSubmitReports = value; } }
+		public string AllPersons { get { return allPersons; } set { allPersons = value; } }
+		public string AllPioneers { get { return allPioneers; } set { allPioneers = value; } }
+		public string AllPublicTalkCoordinators { get { return allPublicTalkCoordinators; } set { allPublicTalkCoordinators = value; } }
 		public string AllPublishers { get { return allPublishers; } set { allPublishers = value; } }
-		public string AllSchoolParts { get { return bdap; } set { bdap = value; } }
+		public string AllSchoolParts { get { return allSchoolParts; } set { allSchoolParts = value; } }
 		public string AllSchools { get { return allSchools; } set { allSchools = value; } }
-		public string AllSlips { get { return bdar; } set { bdar = value; } }
-		public string AllTerritories { get { return bdas; } set { bdas = value; } }
-		public string AllTerritoriesToKML { get { return bdat; } set { bdat = value; } }
+		public string AllSlips { get { return allSlips; } set { allSlips = value; } }
+		public string AllTerritories { get { return allTerritories; } set { allTerritories = value; } }
+		public string AllTerritoriesToKML { get { return allTerritoriesToKML; } set { allTerritoriesToKML = value; } }
 		public string Alternatively { get { return alternatively; } set { alternatively = value; } }
 		public string Amount { get { return amount; } set { amount = value; } }
 		public string And { get { return and; } set { and = value; } }
 		public string Announcement { get { return announcement; } set { announcement = value; } }
-		/// <summary>
-		/// Announcements uses bday, while the singular Announcement uses a field named after it.
-		/// The two labels are stored separately and can be translated independently.
-		/// </summary>
-		public string Announcements { get { return bday; } set { bday = value; } }
+		public string Announcements { get { return announcements; } set { announcements = value; } }
 		public string AnnouncementsLettersNotes { get { return announcementsLettersNotes; } set { announcementsLettersNotes = value; } }
 		public string AnnualItems { get { return annualItems; } set { annualItems = value; } }
 		public string Anointed { get { return anointed; } set { anointed = value; } }
 		public string Answered { get { return answered; } set { answered = value; } }
 		public string Any { get { return any; } set { any = value; } }
-		/// <summary>
-		/// AnyCampaign maps to bdbe, while AnyDuty and AnyPart use fields named after them.
-		/// </summary>
-		public string AnyCampaign { get { return bdbe; } set { bdbe = value; } }
+		public string AnyCampaign { get { return anyCampaign; } set { anyCampaign = value; } }
 		public string AnyDuty { get { return anyDuty; } set { anyDuty = value; } }
 		public string AnyPart { get { return anyPart; } set { anyPart = value; } }
 		public string AnySchoolPart { get { return anySchoolPart; } set { anySchoolPart = value; } }
