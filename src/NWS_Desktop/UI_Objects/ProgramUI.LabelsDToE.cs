@@ -24,11 +24,11 @@ namespace NWS_Desktop.UI_Objects
 		{
 			get
 			{
-				return this.bdra;
+				return this.deleteBoundary;
 			}
 			set
 			{
-				this.bdra = value;
+				this.deleteBoundary = value;
 			}
 		}
 
@@ -81,11 +81,11 @@ namespace NWS_Desktop.UI_Objects
 		{
 			get
 			{
-				return this.bdre;
+				return this.deletedFromApp;
 			}
 			set
 			{
-				this.bdre = value;
+				this.deletedFromApp = value;
 			}
 		}
 
@@ -228,11 +228,11 @@ namespace NWS_Desktop.UI_Objects
 		{
 			get
 			{
-				return this.bdro;
+				return this.description;
 			}
 			set
 			{
-				this.bdro = value;
+				this.description = value;
 			}
 		}
 
@@ -369,11 +369,11 @@ namespace NWS_Desktop.UI_Objects
 		{
 			get
 			{
-				return this.bdry;
+				return this.differentAPs;
 			}
 			set
 			{
-				this.bdry = value;
+				this.differentAPs = value;
 			}
 		}
 
@@ -450,11 +450,11 @@ namespace NWS_Desktop.UI_Objects
 		{
 			get
 			{
-				return this.bdse;
+				return this.disableSharing;
 			}
 			set
 			{
-				this.bdse = value;
+				this.disableSharing = value;
 			}
 		}
 
@@ -810,11 +810,11 @@ namespace NWS_Desktop.UI_Objects
 		{
 			get
 			{
-				return this.bdte;
+				return this.dutiesUpdated;
 			}
 			set
 			{
-				this.bdte = value;
+				this.dutiesUpdated = value;
 			}
 		}
 
@@ -1170,11 +1170,11 @@ namespace NWS_Desktop.UI_Objects
 		{
 			get
 			{
-				return this.bdud;
+				return this.emailing;
 			}
 			set
 			{
-				this.bdud = value;
+				this.emailing = value;
 			}
 		}
 
@@ -1185,11 +1185,11 @@ namespace NWS_Desktop.UI_Objects
 		{
 			get
 			{
-				return this.bdue;
+				return this.emailInvalid;
 			}
 			set
 			{
-				this.bdue = value;
+				this.emailInvalid = value;
 			}
 		}
 
@@ -1215,11 +1215,11 @@ namespace NWS_Desktop.UI_Objects
 		{
 			get
 			{
-				return this.bdug;
+				return this.emailInvitationEnableAppMessage;
 			}
 			set
 			{
-				this.bdug = value;
+				this.emailInvitationEnableAppMessage = value;
 			}
 		}
 
@@ -1290,11 +1290,11 @@ namespace NWS_Desktop.UI_Objects
 		{
 			get
 			{
-				return this.bdul;
+				return this.emailSchedulesSlipsAndReports;
 			}
 			set
 			{
-				this.bdul = value;
+				this.emailSchedulesSlipsAndReports = value;
 			}
 		}
 
@@ -1320,11 +1320,11 @@ namespace NWS_Desktop.UI_Objects
 		{
 			get
 			{
-				return this.bdun;
+				return this.emailSpecialFeatures;
 			}
 			set
 			{
-				this.bdun = value;
+				this.emailSpecialFeatures = value;
 			}
 		}
 
@@ -1347,11 +1347,11 @@ namespace NWS_Desktop.UI_Objects
 		{
 			get
 			{
-				return this.bdup;
+				return this.emailTemplates;
 			}
 			set
 			{
-				this.bdup = value;
+				this.emailTemplates = value;
 			}
 		}
 
@@ -1374,11 +1374,11 @@ namespace NWS_Desktop.UI_Objects
 		{
 			get
 			{
-				return this.bdur;
+				return this.emergency;
 			}
 			set
 			{
-				this.bdur = value;
+				this.emergency = value;
 			}
 		}
 
@@ -1389,11 +1389,11 @@ namespace NWS_Desktop.UI_Objects
 		{
 			get
 			{
-				return this.bdus;
+				return this.emergencyContact;
 			}
 			set
 			{
-				this.bdus = value;
+				this.emergencyContact = value;
 			}
 		}
 
@@ -1404,11 +1404,11 @@ namespace NWS_Desktop.UI_Objects
 		{
 			get
 			{
-				return this.bdut;
+				return this.emergencyContactInformation;
 			}
 			set
 			{
-				this.bdut = value;
+				this.emergencyContactInformation = value;
 			}
 		}
 
@@ -1569,11 +1569,11 @@ namespace NWS_Desktop.UI_Objects
 		{
 			get
 			{
-				return this.bdve;
+				return this.enableUserAccess;
 			}
 			set
 			{
-				this.bdve = value;
+				this.enableUserAccess = value;
 			}
 		}
 

@@ -36,7 +36,7 @@ namespace NWS_Desktop.UI_Objects
         public string PartNo { get => partNo; set => partNo = value; }
         public string Parts { get => parts; set => parts = value; }
         public string PartsNotScheduled { get => partsNotScheduled; set => partsNotScheduled = value; }
-        public string PartsToAutoAssign { get => best; set => best = value; }
+        public string PartsToAutoAssign { get => partsToAutoAssign; set => partsToAutoAssign = value; }
         public string PartType { get => partType; set => partType = value; }
         public string Password { get => password; set => password = value; }
         public string PasswordHint { get => passwordHint; set => passwordHint = value; }

@@ -42,11 +42,11 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return this.bgli;
+                return this.invalidEmail;
             }
             set
             {
-                this.bgli = value;
+                this.invalidEmail = value;
             }
         }
 
@@ -128,11 +128,11 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return this.bglo;
+                return this.nwPublisherAppExplanation3;
             }
             set
             {
-                this.bglo = value;
+                this.nwPublisherAppExplanation3 = value;
             }
         }
 
@@ -256,11 +256,11 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return this.bgly;
+                return this.limitedFinancialMeansExplanation11;
             }
             set
             {
-                this.bgly = value;
+                this.limitedFinancialMeansExplanation11 = value;
             }
         }
 
@@ -333,11 +333,11 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return this.bgme;
+                return this.literatureRequestsWaitingToBeDelivered;
             }
             set
             {
-                this.bgme = value;
+                this.literatureRequestsWaitingToBeDelivered = value;
             }
         }
 
@@ -660,11 +660,11 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return this.bgne;
+                return this.noDateSelected;
             }
             set
             {
-                this.bgne = value;
+                this.noDateSelected = value;
             }
         }
 
@@ -968,11 +968,11 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return this.bgod;
+                return this.onlyDelete50Territories;
             }
             set
             {
-                this.bgod = value;
+                this.onlyDelete50Territories = value;
             }
         }
 
@@ -1008,11 +1008,11 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return this.bgog;
+                return this.onlyEldersCanEnableCongregationSharing;
             }
             set
             {
-                this.bgog = value;
+                this.onlyEldersCanEnableCongregationSharing = value;
             }
         }
 
@@ -1073,11 +1073,11 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return this.bgol;
+                return this.outOfMemoryError;
             }
             set
             {
-                this.bgol = value;
+                this.outOfMemoryError = value;
             }
         }
 
@@ -1085,11 +1085,11 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return this.bgom;
+                return this.outOfMemoryErrorMessage1;
             }
             set
             {
-                this.bgom = value;
+                this.outOfMemoryErrorMessage1 = value;
             }
         }
 
@@ -1101,11 +1101,11 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return this.bgon;
+                return this.outOfMemoryErrorMessageOptions;
             }
             set
             {
-                this.bgon = value;
+                this.outOfMemoryErrorMessageOptions = value;
             }
         }
 
@@ -1152,11 +1152,11 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return this.bgor;
+                return this.overwriteAllSelectedDuties;
             }
             set
             {
-                this.bgor = value;
+                this.overwriteAllSelectedDuties = value;
             }
         }
 
@@ -1168,11 +1168,11 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return this.bgos;
+                return this.overwriteAllSelectedParts;
             }
             set
             {
-                this.bgos = value;
+                this.overwriteAllSelectedParts = value;
             }
         }
 
@@ -1184,11 +1184,11 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return this.bgot;
+                return this.passwordNotValid2;
             }
             set
             {
-                this.bgot = value;
+                this.passwordNotValid2 = value;
             }
         }
 
@@ -1220,11 +1220,11 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return this.bgow;
+                return this.passwordRecoveryEmailMessage;
             }
             set
             {
-                this.bgow = value;
+                this.passwordRecoveryEmailMessage = value;
             }
         }
 

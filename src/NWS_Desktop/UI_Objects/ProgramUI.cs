@@ -1759,8 +1759,8 @@ namespace NWS_Desktop.UI_Objects
         private string allTerritoriesToKML, announcements, anyCampaign, assignByMeeting, audioVideoSupportCoordinator, auxiliaryClassroomCounselor, auxiliaryCounselor, auxiliaryPioneer;
         private string auxiliaryPioneerApplication, auxiliaryPioneerServiceCommitteeMessage1, auxiliaryPioneerServiceCommitteeMessage2, available, availableFrom, availableTerritories, availableToSelfAssign, averageAttendanceEachMonth;
         private string averageAttendanceEachWeek, averageMeetingAttendance, averageTimeToCompleteATerritory, averageWeekendMeetingAttendance, averageWeeksBetweenPart, awaitingConfirmation, awayFrequency, believingFamilyMembersLivingWithYou;
-        private string bdra, bdre, bdro, bdry, bdse, bdte, bdud, bdue;
-        private string bdug, bdul, bdun, bdup, bdur, bdus, bdut, bdve;
+        private string deleteBoundary, deletedFromApp, description, differentAPs, disableSharing, dutiesUpdated, emailing, emailInvalid;
+        private string emailInvitationEnableAppMessage, emailSchedulesSlipsAndReports, emailSpecialFeatures, emailTemplates, emergency, emergencyContact, emergencyContactInformation, enableUserAccess;
         private string important, importantInformation, importCompleted, importedAppData, importedBy, importedSuccessfully, importFailed, importOrExport;
         private string importProblems, importPublicSpeakers, improveAppTranslation, improveTranslation, inactive, inactivePublishers, incarcerated, incarceratedPublishers;
         private string include, includeAssign, includeAverages, includeAwaySpeakers, includeChildren, includeCleaningDescription, includeCLMStudents, includeCustomMeetingAttendance;
@@ -1799,7 +1799,7 @@ namespace NWS_Desktop.UI_Objects
         private string otherGroupCaptains, otherGroups, otherPublishersWithoutCoordinatesMessage, otherPublicSpeaker, otherSheep, otherSpeaker, outgoing, outgoingRequest;
         private string outgoingRequestReply, outgoingRequests, outgoingSpeakers, outline, outlineRequested, outlines, overallBoundaryThickness, overdue;
         private string overseers, overview, panAndZoomControls, paperSize, part, partHistory, partNo, parts;
-        private string partsNotScheduled, best, partType, password, passwordHint, passwordProtect, pastHistory, betb;
+        private string partsNotScheduled, partsToAutoAssign, partType, password, passwordHint, passwordProtect, pastHistory, betb;
         private string pending, percentageCompleted, period, person, personAlreadyShared, personalTerritory, defaultShowTo, personAuthentication;
         private string personData, personDetailedInformation, personIdentity, personInformation, personInformationCheck, personLocationData, persons, personsSpiritualSummary;
         private string personsToBcc, personsToCc, personsToEmail, betx, personsWithPrintedPublications, phone, phoneNumber, phoneNumbers;
@@ -1818,9 +1818,9 @@ namespace NWS_Desktop.UI_Objects
         private string removeAttachment, removeDelegate, removeDevice, removePerson, renameCircuit, renew, sharedInMinistryShort, sharedPerson;
         private string sharedPersonAdded, sharedPersonRemoved, sharedPersons, sharedPersonsNotConnected, sharedPersonsReVerifyPeriod, sharingDeletedByNWSSupport, sharingErrors, sharingLogs;
         private string source, sharingDataChangeSourceManualUserEdit, sharingDataChangeSourceExternalDataImport, sharingPassword, sharingProblems, sharingRegion, sharingSecurityLog, sharingStatus;
-        private string shepherdingVisits, speakerConfirmed, speakersRequested, specialTalk, standard, street, studentTalk, bgli;
-        private string bglo, bgly, bgme, bgne, bgod, bgog, bgol, bgom;
-        private string bgon, bgor, bgos, bgot, bgow, errorUpdatingRestartNWSDesktopTryAgainOrClickHelpUpdating, quickStepSendGroupFieldServiceSummaryToGroupOverseers, quickStepSendCongregationFieldServiceSummaryToAllElders;
+        private string shepherdingVisits, speakerConfirmed, speakersRequested, specialTalk, standard, street, studentTalk, invalidEmail;
+        private string nwPublisherAppExplanation3, limitedFinancialMeansExplanation11, literatureRequestsWaitingToBeDelivered, noDateSelected, onlyDelete50Territories, onlyEldersCanEnableCongregationSharing, outOfMemoryError, outOfMemoryErrorMessage1;
+        private string outOfMemoryErrorMessageOptions, overwriteAllSelectedDuties, overwriteAllSelectedParts, passwordNotValid2, passwordRecoveryEmailMessage, errorUpdatingRestartNWSDesktopTryAgainOrClickHelpUpdating, quickStepSendGroupFieldServiceSummaryToGroupOverseers, quickStepSendCongregationFieldServiceSummaryToAllElders;
         private string quickStepSendGroupEmergencyContactListToGroupOverseers, quickStepSendCongregationEmergencyContactListToAllElders, quickStepSendMissingInformationOrEmergencyContactsToGroupOverseers, quickStepSendMissingReportsListToGroupOverseers, quickStepSendPublishersFieldServiceGroup, quickStepSendPublicWitnessingSchedule, quickStepSendTerritoryCoverageToAllElders, quickStepSendAssignedTerritoriesToGroupOverseers;
         private string quickStepSendOverdueTerritoriesReminder, quickStepSendAssignmentSlipsToStudents, quickStepSendSchoolWorksheetsToChairmenAndAuxiliaryCounselors, quickStepSendUpcomingPublicTalkAssignmentsToAppointedBrothers, quickStepSendVisitingSpeakerInvitationsToPublicTalkCoordinators, quickStepSendConfirmationRequestsToPublicTalkCoordinators, quickStepSendWeekendMeetingAssignmentReminders, quickStepSendPublicSpeakerHospitalityReminder;
         private string quickStepSendFieldServiceAssignmentReminders, quickStepSendCongregationDutiesReminders, quickStepSendFieldServiceGroupReportNotReceivedReminders, quickStepSendInvitationEmailToAllNotConnectedSharedPersons, quickStepSendCongregationDutiesScheduleToThoseWithDuties, taskServiceCommitteeReviewDisasterPreparationsPlanDescription, coWifePartner, coWifePartners;
