@@ -16,10 +16,10 @@ namespace PublicSpeakerSharing
 {
 	internal sealed partial class ReportViewModel : ObservableObject
 	{
-		private ServiceYear akur;
-		private ObservableCollection<ReportMonth> akus;
-		private ObservableCollection<ServiceWeek> akut;
-		private List<Person> akuy = new List<Person>();
+		private ServiceYear selectedYear;
+		private ObservableCollection<ReportMonth> monthsList;
+		private ObservableCollection<ServiceWeek> weeksList;
+		private List<Person> selectedPersonsToPrint = new List<Person>();
 
 		private int selectedTerritoryAreaIndex;
 
@@ -52,12 +52,12 @@ namespace PublicSpeakerSharing
 
 		public ServiceYear SelectedYear
 		{
-			get { return this.akur; }
+			get { return this.selectedYear; }
 			set
 			{
-				if (this.akur != value)
+				if (this.selectedYear != value)
 				{
-					this.akur = value;
+					this.selectedYear = value;
 					this.RaisePropertyChanged(ResourceStrings.GetString(-280626536));
 				}
 			}
@@ -65,12 +65,12 @@ namespace PublicSpeakerSharing
 
 		public ObservableCollection<ReportMonth> MonthsList
 		{
-			get { return this.akus; }
+			get { return this.monthsList; }
 			set
 			{
-				if (this.akus != value)
+				if (this.monthsList != value)
 				{
-					this.akus = value;
+					this.monthsList = value;
 					this.RaisePropertyChanged(ResourceStrings.GetString(-280706344));
 				}
 			}
@@ -78,12 +78,12 @@ namespace PublicSpeakerSharing
 
 		public ObservableCollection<ServiceWeek> Weeks
 		{
-			get { return this.akut; }
+			get { return this.weeksList; }
 			set
 			{
-				if (this.akut != value)
+				if (this.weeksList != value)
 				{
-					this.akut = value;
+					this.weeksList = value;
 					this.RaisePropertyChanged(ResourceStrings.GetString(-280706517));
 				}
 			}
@@ -148,10 +148,10 @@ namespace PublicSpeakerSharing
 		/// </summary>
 		public List<Person> SelectedPersonsToPrint
 		{
-			get { return this.akuy; }
+			get { return this.selectedPersonsToPrint; }
 			set
 			{
-				this.akuy = value;
+				this.selectedPersonsToPrint = value;
 			}
 		}
 
