@@ -7,39 +7,39 @@ using System.Collections.Generic;
 internal sealed class PersonDecisionRecord<T0, T1, T2, T3, T4, T5>
 {
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly T0 ikl;
+    private readonly T0 _id;
 
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly T1 ikm;
+    private readonly T1 _personID;
 
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly T2 ikn;
+    private readonly T2 _date;
 
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly T3 iko;
+    private readonly T3 _retained;
 
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly T4 ikp;
+    private readonly T4 _completed;
 
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly T5 ikq;
+    private readonly T5 _decision;
 
     [System.Diagnostics.DebuggerHidden]
     public PersonDecisionRecord(T0 id, T1 personID, T2 date, T3 retained, T4 completed, T5 decision)
     {
-        ikl = id;
-        ikm = personID;
-        ikn = date;
-        iko = retained;
-        ikp = completed;
-        ikq = decision;
+        _id = id;
+        _personID = personID;
+        _date = date;
+        _retained = retained;
+        _completed = completed;
+        _decision = decision;
     }
 
     public T0 id
     {
         get
         {
-            return ikl;
+            return _id;
         }
     }
 
@@ -47,7 +47,7 @@ internal sealed class PersonDecisionRecord<T0, T1, T2, T3, T4, T5>
     {
         get
         {
-            return ikm;
+            return _personID;
         }
     }
 
@@ -55,7 +55,7 @@ internal sealed class PersonDecisionRecord<T0, T1, T2, T3, T4, T5>
     {
         get
         {
-            return ikn;
+            return _date;
         }
     }
 
@@ -63,7 +63,7 @@ internal sealed class PersonDecisionRecord<T0, T1, T2, T3, T4, T5>
     {
         get
         {
-            return iko;
+            return _retained;
         }
     }
 
@@ -71,7 +71,7 @@ internal sealed class PersonDecisionRecord<T0, T1, T2, T3, T4, T5>
     {
         get
         {
-            return ikp;
+            return _completed;
         }
     }
 
@@ -79,7 +79,7 @@ internal sealed class PersonDecisionRecord<T0, T1, T2, T3, T4, T5>
     {
         get
         {
-            return ikq;
+            return _decision;
         }
     }
 
@@ -88,7 +88,7 @@ internal sealed class PersonDecisionRecord<T0, T1, T2, T3, T4, T5>
     {
         // Same reference short-circuits; an object of another generic instantiation is never
         // equal, even with equal values.
-        return (object)this == obj || obj is PersonDecisionRecord<T0, T1, T2, T3, T4, T5> other && global::System.Collections.Generic.EqualityComparer<T0>.Default.Equals(ikl, other.ikl) && global::System.Collections.Generic.EqualityComparer<T1>.Default.Equals(ikm, other.ikm) && global::System.Collections.Generic.EqualityComparer<T2>.Default.Equals(ikn, other.ikn) && global::System.Collections.Generic.EqualityComparer<T3>.Default.Equals(iko, other.iko) && global::System.Collections.Generic.EqualityComparer<T4>.Default.Equals(ikp, other.ikp) && global::System.Collections.Generic.EqualityComparer<T5>.Default.Equals(ikq, other.ikq);
+        return (object)this == obj || obj is PersonDecisionRecord<T0, T1, T2, T3, T4, T5> other && global::System.Collections.Generic.EqualityComparer<T0>.Default.Equals(_id, other._id) && global::System.Collections.Generic.EqualityComparer<T1>.Default.Equals(_personID, other._personID) && global::System.Collections.Generic.EqualityComparer<T2>.Default.Equals(_date, other._date) && global::System.Collections.Generic.EqualityComparer<T3>.Default.Equals(_retained, other._retained) && global::System.Collections.Generic.EqualityComparer<T4>.Default.Equals(_completed, other._completed) && global::System.Collections.Generic.EqualityComparer<T5>.Default.Equals(_decision, other._decision);
     }
 
     [System.Diagnostics.DebuggerHidden]
@@ -96,7 +96,7 @@ internal sealed class PersonDecisionRecord<T0, T1, T2, T3, T4, T5>
     {
         // Combines the six member hashes in declaration order, so it stays consistent with Equals;
         // unchecked overflow is expected and wraps.
-        return (((((-802285994 + global::System.Collections.Generic.EqualityComparer<T0>.Default.GetHashCode(ikl)) * -1521134295 + global::System.Collections.Generic.EqualityComparer<T1>.Default.GetHashCode(ikm)) * -1521134295 + global::System.Collections.Generic.EqualityComparer<T2>.Default.GetHashCode(ikn)) * -1521134295 + global::System.Collections.Generic.EqualityComparer<T3>.Default.GetHashCode(iko)) * -1521134295 + global::System.Collections.Generic.EqualityComparer<T4>.Default.GetHashCode(ikp)) * -1521134295 + global::System.Collections.Generic.EqualityComparer<T5>.Default.GetHashCode(ikq);
+        return (((((-802285994 + global::System.Collections.Generic.EqualityComparer<T0>.Default.GetHashCode(_id)) * -1521134295 + global::System.Collections.Generic.EqualityComparer<T1>.Default.GetHashCode(_personID)) * -1521134295 + global::System.Collections.Generic.EqualityComparer<T2>.Default.GetHashCode(_date)) * -1521134295 + global::System.Collections.Generic.EqualityComparer<T3>.Default.GetHashCode(_retained)) * -1521134295 + global::System.Collections.Generic.EqualityComparer<T4>.Default.GetHashCode(_completed)) * -1521134295 + global::System.Collections.Generic.EqualityComparer<T5>.Default.GetHashCode(_decision);
     }
 
     [System.Diagnostics.DebuggerHidden]
@@ -107,12 +107,12 @@ internal sealed class PersonDecisionRecord<T0, T1, T2, T3, T4, T5>
         // throwing.
         object[] obj = new object[6]
         {
-                        ikl?.ToString(),
-                        ikm?.ToString(),
-                        ikn?.ToString(),
-                        iko?.ToString(),
-                        ikp?.ToString(),
-                        ikq?.ToString()
+                        _id?.ToString(),
+                        _personID?.ToString(),
+                        _date?.ToString(),
+                        _retained?.ToString(),
+                        _completed?.ToString(),
+                        _decision?.ToString()
         };
         // A null provider formats the members with the current culture, so dates and numbers
         // follow the machine settings.
