@@ -6,27 +6,27 @@ using System.Collections.Generic;
 internal sealed class VersionInfo<T0, T1, T2>
 {
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly T0 ikr;
+    private readonly T0 _version;
 
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly T1 iks;
+    private readonly T1 _build;
 
     [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private readonly T2 ikt;
+    private readonly T2 _diagnosticSchema;
 
     [System.Diagnostics.DebuggerHidden]
     public VersionInfo(T0 version, T1 build, T2 diagnosticSchema)
     {
-        ikr = version;
-        iks = build;
-        ikt = diagnosticSchema;
+        _version = version;
+        _build = build;
+        _diagnosticSchema = diagnosticSchema;
     }
 
     public T0 version
     {
         get
         {
-            return ikr;
+            return _version;
         }
     }
 
@@ -34,7 +34,7 @@ internal sealed class VersionInfo<T0, T1, T2>
     {
         get
         {
-            return iks;
+            return _build;
         }
     }
 
@@ -42,7 +42,7 @@ internal sealed class VersionInfo<T0, T1, T2>
     {
         get
         {
-            return ikt;
+            return _diagnosticSchema;
         }
     }
 
@@ -51,7 +51,7 @@ internal sealed class VersionInfo<T0, T1, T2>
     {
         // Equality uses each type's default comparer, so strings compare case-sensitively and
         // ordinally.
-        return (object)this == obj || obj is VersionInfo<T0, T1, T2> other && global::System.Collections.Generic.EqualityComparer<T0>.Default.Equals(ikr, other.ikr) && global::System.Collections.Generic.EqualityComparer<T1>.Default.Equals(iks, other.iks) && global::System.Collections.Generic.EqualityComparer<T2>.Default.Equals(ikt, other.ikt);
+        return (object)this == obj || obj is VersionInfo<T0, T1, T2> other && global::System.Collections.Generic.EqualityComparer<T0>.Default.Equals(_version, other._version) && global::System.Collections.Generic.EqualityComparer<T1>.Default.Equals(_build, other._build) && global::System.Collections.Generic.EqualityComparer<T2>.Default.Equals(_diagnosticSchema, other._diagnosticSchema);
     }
 
     [System.Diagnostics.DebuggerHidden]
@@ -59,7 +59,7 @@ internal sealed class VersionInfo<T0, T1, T2>
     {
         // Hash follows the same member order as Equals; overflow during the multiply wraps instead
         // of throwing.
-        return ((1868992604 + global::System.Collections.Generic.EqualityComparer<T0>.Default.GetHashCode(ikr)) * -1521134295 + global::System.Collections.Generic.EqualityComparer<T1>.Default.GetHashCode(iks)) * -1521134295 + global::System.Collections.Generic.EqualityComparer<T2>.Default.GetHashCode(ikt);
+        return ((1868992604 + global::System.Collections.Generic.EqualityComparer<T0>.Default.GetHashCode(_version)) * -1521134295 + global::System.Collections.Generic.EqualityComparer<T1>.Default.GetHashCode(_build)) * -1521134295 + global::System.Collections.Generic.EqualityComparer<T2>.Default.GetHashCode(_diagnosticSchema);
     }
 
     [System.Diagnostics.DebuggerHidden]
@@ -68,9 +68,9 @@ internal sealed class VersionInfo<T0, T1, T2>
         string format = "version = {0}, build = {1}, diagnosticSchema = {2}";
         object[] obj = new object[3]
         {
-                        ikr?.ToString(),
-                        iks?.ToString(),
-                        ikt?.ToString()
+                        _version?.ToString(),
+                        _build?.ToString(),
+                        _diagnosticSchema?.ToString()
         };
         // Nulls print as empty, for example "version = , build = 7, diagnosticSchema = 2".
         return string.Format(null, format, obj);
