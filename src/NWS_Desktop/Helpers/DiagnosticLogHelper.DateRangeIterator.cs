@@ -22,25 +22,25 @@ namespace NWS_Desktop.Helpers
                 try
                 {
                     bool resuming = false;
-                    switch (ayca)
+                    switch (stateCode)
                     {
                         case 0:
-                            ayca = -1;
-                            aycl = new DiagnosticLogSource();
-                            aycl.Pending = null;
+                            stateCode = -1;
+                            logSource = new DiagnosticLogSource();
+                            logSource.Pending = null;
                             // The total of all byte spans is worked out up front, so progress can
                             // be reported as a share of the whole.
-                            ayco = aycd.Sum(DelegateCache.SpanLength ?? (DelegateCache.SpanLength = DelegateCache.Instance.GetSpanLength));
+                            totalSpanBytes = spans.Sum(DelegateCache.SpanLength ?? (DelegateCache.SpanLength = DelegateCache.Instance.GetSpanLength));
                             processedBytes = 0L;
                             lastPercent = -1;
-                            aycr = aycd.GetEnumerator();
-                            ayca = -3;
+                            spanEnumerator = spans.GetEnumerator();
+                            stateCode = -3;
                             break;
                         // Resuming after a direct return. The index moves past the entry that was
                         // already handed out, because a for loop increment does not run again
                         // after leaving through a return.
                         case 1:
-                            ayca = -4;
+                            stateCode = -4;
                             idIndex++;
                             resuming = true;
                             break;
@@ -48,27 +48,27 @@ namespace NWS_Desktop.Helpers
                         // next, or, if it is itself a merge candidate, replaces Pending without
                         // being returned.
                         case 2:
-                            ayca = -4;
-                            aycl.Pending = null;
+                            stateCode = -4;
+                            logSource.Pending = null;
                             if (!done)
                             {
                                 current = entry;
-                                ayca = 3;
+                                stateCode = 3;
                                 return true;
                             }
-                            aycl.Pending = entry;
+                            logSource.Pending = entry;
                             entry = null;
                             idIndex++;
                             resuming = true;
                             break;
                         case 3:
-                            ayca = -4;
+                            stateCode = -4;
                             entry = null;
                             idIndex++;
                             resuming = true;
                             break;
                         case 4:
-                            ayca = -1;
+                            stateCode = -1;
                             progress?.Report(100);
                             return false;
                         default:
@@ -78,32 +78,32 @@ namespace NWS_Desktop.Helpers
                     {
                         if (!resuming)
                         {
-                            if (!aycr.MoveNext())
+                            if (!spanEnumerator.MoveNext())
                             {
                                 break;
                             }
-                            aycs = aycr.Current;
+                            currentSpan = spanEnumerator.Current;
                             cancelToken.ThrowIfCancellationRequested();
-                            ayct = DiagnosticLogHelper.ReadFrames(aycs.Item1, aycs.Item3, aych, aycs.Item2, null).GetEnumerator();
-                            ayca = -4;
+                            frameEnumerator = DiagnosticLogHelper.ReadFrames(currentSpan.Item1, currentSpan.Item3, errors, currentSpan.Item2, null).GetEnumerator();
+                            stateCode = -4;
                         }
-                        while (resuming || ayct.MoveNext())
+                        while (resuming || frameEnumerator.MoveNext())
                         {
                             if (!resuming)
                             {
-                                JObject frame = ayct.Current;
+                                JObject frame = frameEnumerator.Current;
                                 // A frame holds many entries separated by newlines. Empty lines
                                 // are removed here so they never reach the JSON parser.
-                                aycu = frame[StringResolver.GetString(-280766072)].Value<string>().Split(new char[1]
+                                entryLines = frame[StringResolver.GetString(-280766072)].Value<string>().Split(new char[1]
                                 {
                                     '\n'
                                 }, StringSplitOptions.RemoveEmptyEntries);
                                 idIndex = 0;
                             }
                             resuming = false;
-                            for (; idIndex < aycu.Length; idIndex++)
+                            for (; idIndex < entryLines.Length; idIndex++)
                             {
-                                string text = aycu[idIndex];
+                                string text = entryLines[idIndex];
                                 cancelToken.ThrowIfCancellationRequested();
                                 try
                                 {
@@ -112,8 +112,8 @@ namespace NWS_Desktop.Helpers
                                 catch (JsonException)
                                 {
                                     // A line that is not valid JSON is not fatal. The file name is
-                                    // recorded in aych and reading continues with the next line.
-                                    aych.Add(Path.GetFileName(aycs.Item1) + StringResolver.GetString(-280757467));
+                                    // recorded in errors and reading continues with the next line.
+                                    errors.Add(Path.GetFileName(currentSpan.Item1) + StringResolver.GetString(-280757467));
                                     continue;
                                 }
                                 if (SinceDate.HasValue)
@@ -135,23 +135,23 @@ namespace NWS_Desktop.Helpers
                                     // -280758174 value is skipped when it only points back at the
                                     // entry already pending. This keeps a redundant companion
                                     // event out of the result.
-                                    if (kind == StringResolver.GetString(-280757385) && aycl.Pending != null
+                                    if (kind == StringResolver.GetString(-280757385) && logSource.Pending != null
                                         && entry[StringResolver.GetString(-280757413)]?.Type == JTokenType.String
-                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280757413)], aycl.Pending[StringResolver.GetString(-280757413)])
-                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280758174)], aycl.Pending[StringResolver.GetString(-280758174)]))
+                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280757413)], logSource.Pending[StringResolver.GetString(-280757413)])
+                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280758174)], logSource.Pending[StringResolver.GetString(-280758174)]))
                                     {
                                         // The target's id and value must both match the pending
                                         // entry. When the -280908659 key is missing, the
                                         // -280756735 key is compared instead.
                                         if (details?[StringResolver.GetString(-280757869)] is JObject target
-                                            && target[StringResolver.GetString(-280756675)]?.ToString() == aycl.Pending[StringResolver.GetString(-280757589)]?.ToString()
-                                            && (target[StringResolver.GetString(-280908659)] ?? target[StringResolver.GetString(-280756735)])?.ToString() == aycl.Pending[StringResolver.GetString(-280758217)]?[StringResolver.GetString(-280967211)]?.ToString())
+                                            && target[StringResolver.GetString(-280756675)]?.ToString() == logSource.Pending[StringResolver.GetString(-280757589)]?.ToString()
+                                            && (target[StringResolver.GetString(-280908659)] ?? target[StringResolver.GetString(-280756735)])?.ToString() == logSource.Pending[StringResolver.GetString(-280758217)]?[StringResolver.GetString(-280967211)]?.ToString())
                                         {
                                             continue;
                                         }
                                     }
                                     current = entry;
-                                    ayca = 1;
+                                    stateCode = 1;
                                     return true;
                                 }
                                 JObject values = details?[StringResolver.GetString(-280758267)] as JObject;
@@ -221,12 +221,12 @@ namespace NWS_Desktop.Helpers
                                 // held back in Pending instead of being returned at once.
                                 done = kind == StringResolver.GetString(-280757573) && values != null && values.HasValues
                                     && entry[StringResolver.GetString(-280758217)]?[StringResolver.GetString(-280757792)]?.ToString() == StringResolver.GetString(-280757518);
-                                if (done && aycl.Pending != null
+                                if (done && logSource.Pending != null
                                     && entry[StringResolver.GetString(-280758227)]?.Type == JTokenType.Date
-                                    && aycl.Pending[StringResolver.GetString(-280758227)]?.Type == JTokenType.Date)
+                                    && logSource.Pending[StringResolver.GetString(-280758227)]?.Type == JTokenType.Date)
                                 {
                                     DateTime entryTime = entry[StringResolver.GetString(-280758227)].Value<DateTime>();
-                                    DateTime pendingTime = aycl.Pending[StringResolver.GetString(-280758227)].Value<DateTime>();
+                                    DateTime pendingTime = logSource.Pending[StringResolver.GetString(-280758227)].Value<DateTime>();
                                     // Merging needs the same local day, time that does not go
                                     // backwards, a gap of at most WRITE_TO_FILE_DELAY_SECONDS, and
                                     // equal identifying fields. Every property must also continue
@@ -236,13 +236,13 @@ namespace NWS_Desktop.Helpers
                                     if (entryTime.ToLocalTime().Date == pendingTime.ToLocalTime().Date
                                         && entryTime >= pendingTime
                                         && (entryTime - pendingTime).TotalSeconds <= ProgramConstants.WRITE_TO_FILE_DELAY_SECONDS
-                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280758174)], aycl.Pending[StringResolver.GetString(-280758174)])
-                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280757413)], aycl.Pending[StringResolver.GetString(-280757413)])
-                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280757560)], aycl.Pending[StringResolver.GetString(-280757560)])
-                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280757589)], aycl.Pending[StringResolver.GetString(-280757589)])
+                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280758174)], logSource.Pending[StringResolver.GetString(-280758174)])
+                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280757413)], logSource.Pending[StringResolver.GetString(-280757413)])
+                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280757560)], logSource.Pending[StringResolver.GetString(-280757560)])
+                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280757589)], logSource.Pending[StringResolver.GetString(-280757589)])
                                         && entry[StringResolver.GetString(-280758217)]?[StringResolver.GetString(-280967211)] != null
-                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280758217)][StringResolver.GetString(-280967211)], aycl.Pending[StringResolver.GetString(-280758217)]?[StringResolver.GetString(-280967211)])
-                                        && values.Properties().All(aycl.PropertyFilter ?? (aycl.PropertyFilter = aycl.MatchesPrevious)))
+                                        && JToken.DeepEquals(entry[StringResolver.GetString(-280758217)][StringResolver.GetString(-280967211)], logSource.Pending[StringResolver.GetString(-280758217)]?[StringResolver.GetString(-280967211)])
+                                        && values.Properties().All(logSource.PropertyFilter ?? (logSource.PropertyFilter = logSource.MatchesPrevious)))
                                     {
                                         foreach (JProperty property in values.Properties())
                                         {
@@ -251,9 +251,9 @@ namespace NWS_Desktop.Helpers
                                             // -280758261 key is replaced, so the pending entry
                                             // keeps its earliest prior value and takes the latest
                                             // new one.
-                                            if (!(aycl.Pending[StringResolver.GetString(-280758217)][StringResolver.GetString(-280758267)][property.Name] is JObject existing))
+                                            if (!(logSource.Pending[StringResolver.GetString(-280758217)][StringResolver.GetString(-280758267)][property.Name] is JObject existing))
                                             {
-                                                aycl.Pending[StringResolver.GetString(-280758217)][StringResolver.GetString(-280758267)][property.Name] = property.Value.DeepClone();
+                                                logSource.Pending[StringResolver.GetString(-280758217)][StringResolver.GetString(-280758267)][property.Name] = property.Value.DeepClone();
                                             }
                                             else
                                             {
@@ -263,54 +263,54 @@ namespace NWS_Desktop.Helpers
                                         // Moving the pending time forward lets a chain of edits
                                         // keep merging, as long as each one falls within the delay
                                         // of the one before it.
-                                        aycl.Pending[StringResolver.GetString(-280758227)] = entry[StringResolver.GetString(-280758227)].DeepClone();
+                                        logSource.Pending[StringResolver.GetString(-280758227)] = entry[StringResolver.GetString(-280758227)].DeepClone();
                                         continue;
                                     }
                                 }
                                 // A held-back entry must be returned before anything that follows
                                 // it, so order stays the same. State 2 resumes here and then
                                 // decides whether the current entry is returned or held next.
-                                if (aycl.Pending != null)
+                                if (logSource.Pending != null)
                                 {
-                                    current = aycl.Pending;
-                                    ayca = 2;
+                                    current = logSource.Pending;
+                                    stateCode = 2;
                                     return true;
                                 }
                                 if (done)
                                 {
-                                    aycl.Pending = entry;
+                                    logSource.Pending = entry;
                                     entry = null;
                                     continue;
                                 }
                                 current = entry;
-                                ayca = 3;
+                                stateCode = 3;
                                 return true;
                             }
-                            aycu = null;
+                            entryLines = null;
                         }
                         DisposeFrameEnumerator();
-                        ayct = null;
-                        processedBytes += aycs.Item3 - aycs.Item2;
+                        frameEnumerator = null;
+                        processedBytes += currentSpan.Item3 - currentSpan.Item2;
                         // Reading progress fills the upper half of the scale, 50 to 100, so an
                         // earlier phase can report 0 to 50. Example: 300 of 1200 bytes processed
-                        // gives 50 + 300*50/1200 = 62. When ayco is zero, 100 is reported at once
+                        // gives 50 + 300*50/1200 = 62. When totalSpanBytes is zero, 100 is reported at once
                         // so nothing divides by zero.
-                        int percent = ((ayco == 0L) ? 100 : (50 + (int)(processedBytes * 50L / ayco)));
+                        int percent = ((totalSpanBytes == 0L) ? 100 : (50 + (int)(processedBytes * 50L / totalSpanBytes)));
                         if (percent != lastPercent)
                         {
                             progress?.Report(percent);
                             lastPercent = percent;
                         }
-                        aycs = default(ValueTuple<string, long, long, HashSet<DateTime>>);
+                        currentSpan = default(ValueTuple<string, long, long, HashSet<DateTime>>);
                     }
                     DisposeFileEnumerator();
-                    aycr = default(List<(string, long, long, HashSet<DateTime>)>.Enumerator);
+                    spanEnumerator = default(List<(string, long, long, HashSet<DateTime>)>.Enumerator);
                     // The last held-back entry must still be returned once every file is done.
                     // State 4 then reports completion.
-                    if (aycl.Pending != null)
+                    if (logSource.Pending != null)
                     {
-                        current = aycl.Pending;
-                        ayca = 4;
+                        current = logSource.Pending;
+                        stateCode = 4;
                         return true;
                     }
                     progress?.Report(100);
@@ -325,14 +325,14 @@ namespace NWS_Desktop.Helpers
 
             private void DisposeFileEnumerator()
             {
-                ayca = -1;
-                aycr.Dispose();
+                stateCode = -1;
+                spanEnumerator.Dispose();
             }
 
             private void DisposeFrameEnumerator()
             {
-                ayca = -3;
-                ayct?.Dispose();
+                stateCode = -3;
+                frameEnumerator?.Dispose();
             }
 
             JObject IEnumerator<JObject>.Current
@@ -366,18 +366,18 @@ namespace NWS_Desktop.Helpers
                 // The same object is reused only by its creating thread and only before it has
                 // started. Any other caller gets a new instance, so enumerations never share
                 // state.
-                if (ayca == -2 && aycc == Environment.CurrentManagedThreadId)
+                if (stateCode == -2 && initialThreadId == Environment.CurrentManagedThreadId)
                 {
-                    ayca = 0;
+                    stateCode = 0;
                     iterator = this;
                 }
                 else
                 {
                     iterator = new DateRangeIterator(0);
                 }
-                iterator.aych = ayci;
-                iterator.aycd = ayce;
-                iterator.SinceDate = ayck;
+                iterator.errors = ErrorList;
+                iterator.spans = Spans;
+                iterator.SinceDate = Since;
                 iterator.progress = Progress;
                 iterator.cancelToken = CancelToken;
                 return iterator;

@@ -14,36 +14,36 @@ namespace NWS_Desktop.Helpers
         private sealed partial class DateRangeIterator
         {
             // Parameters, copied into each enumerator by GetEnumerator.
-            public List<string> ayci;
-            public List<(string, long, long, HashSet<DateTime>)> ayce;
-            public DateTime? ayck;
+            public List<string> ErrorList;
+            public List<(string, long, long, HashSet<DateTime>)> Spans;
+            public DateTime? Since;
             public IProgress<int> Progress;
             public CancellationToken CancelToken;
 
-            private int ayca;
-            private readonly int aycc;
+            private int stateCode;
+            private readonly int initialThreadId;
             private JObject current;
-            private List<string> aych;
-            private List<(string, long, long, HashSet<DateTime>)> aycd;
+            private List<string> errors;
+            private List<(string, long, long, HashSet<DateTime>)> spans;
             private DateTime? SinceDate;
             private IProgress<int> progress;
             private CancellationToken cancelToken;
-            private DiagnosticLogSource aycl;
-            private long ayco;
+            private DiagnosticLogSource logSource;
+            private long totalSpanBytes;
             private long processedBytes;
             private int lastPercent;
-            private List<(string, long, long, HashSet<DateTime>)>.Enumerator aycr;
-            private (string, long, long, HashSet<DateTime>) aycs;
-            private IEnumerator<JObject> ayct;
-            private string[] aycu;
+            private List<(string, long, long, HashSet<DateTime>)>.Enumerator spanEnumerator;
+            private (string, long, long, HashSet<DateTime>) currentSpan;
+            private IEnumerator<JObject> frameEnumerator;
+            private string[] entryLines;
             private int idIndex;
             private JObject entry;
             private bool done;
 
             public DateRangeIterator(int state)
             {
-                ayca = state;
-                aycc = Environment.CurrentManagedThreadId;
+                stateCode = state;
+                initialThreadId = Environment.CurrentManagedThreadId;
             }
 
             /// <summary>
@@ -52,7 +52,7 @@ namespace NWS_Desktop.Helpers
             /// </summary>
             void IDisposable.Dispose()
             {
-                int state = ayca;
+                int state = stateCode;
                 if (state == -3 || state == -4 || (state >= 1 && state <= 3))
                 {
                     try
@@ -65,12 +65,12 @@ namespace NWS_Desktop.Helpers
                         DisposeFileEnumerator();
                     }
                 }
-                aycr = default;
-                ayct = null;
-                aycu = null;
+                spanEnumerator = default;
+                frameEnumerator = null;
+                entryLines = null;
                 entry = null;
                 current = null;
-                ayca = -2;
+                stateCode = -2;
             }
         }
 
