@@ -32,7 +32,7 @@ namespace NWS_Desktop.Helpers
             /// </summary>
             void IDisposable.Dispose()
             {
-                int state = aykj;
+                int state = stateCode;
                 if (state == -4 || state == -3 || state == 1)
                 {
                     try
@@ -46,56 +46,56 @@ namespace NWS_Desktop.Helpers
                     }
                 }
 
-                aykw = null;
-                aykx = null;
-                aykj = -2;
+                logStream = null;
+                binaryReader = null;
+                stateCode = -2;
             }
 
             bool IEnumerator.MoveNext()
             {
                 try
                 {
-                    switch (aykj)
+                    switch (stateCode)
                     {
                         case 0:
-                            aykj = -1;
+                            stateCode = -1;
                             // Sharing write and delete lets the log be read while another handle
                             // still appends to it or removes it.
-                            aykw = new FileStream(aykm, FileMode.Open, FileAccess.Read, FileShare.Read | FileShare.Write | FileShare.Delete);
+                            logStream = new FileStream(logPath, FileMode.Open, FileAccess.Read, FileShare.Read | FileShare.Write | FileShare.Delete);
                             // State is raised after each open so Dispose closes exactly what
                             // exists if the next step throws.
-                            aykj = -3;
-                            aykx = new BinaryReader(aykw, Encoding.UTF8);
-                            aykj = -4;
-                            aykw.Position = ayko;
+                            stateCode = -3;
+                            binaryReader = new BinaryReader(logStream, Encoding.UTF8);
+                            stateCode = -4;
+                            logStream.Position = startOffset;
                             break;
                         case 1:
-                            aykj = -4;
+                            stateCode = -4;
                             break;
                         default:
                             return false;
                     }
 
-                    if (aykw.Position < aykq)
+                    if (logStream.Position < stopPosition)
                     {
-                        long start = aykw.Position;
+                        long start = logStream.Position;
                         JObject record;
                         try
                         {
                             // A frame is an 8-byte header (an Int32 version that must be 1 and an
                             // Int32 payload length) followed by that many bytes of protected text.
-                            if (aykq - aykw.Position < 8L)
+                            if (stopPosition - logStream.Position < 8L)
                                 throw new InvalidDataException(StringResolver.GetString(-280757538));
 
-                            int version = aykx.ReadInt32();
-                            int length = aykx.ReadInt32();
+                            int version = binaryReader.ReadInt32();
+                            int length = binaryReader.ReadInt32();
                             // The payload must end by the bound. For a frame at 92 with the end at
                             // 200, the header leaves position at 100, so lengths 1 to 100 pass.
-                            if (version != 1 || length <= 0 || length > MaximumFrameBytes || length > aykq - aykw.Position)
+                            if (version != 1 || length <= 0 || length > MaximumFrameBytes || length > stopPosition - logStream.Position)
                                 throw new InvalidDataException(StringResolver.GetString(-280757700));
 
                             string payload = EncryptionHelper.UnprotectForCurrentUser(
-                                Encoding.UTF8.GetString(aykx.ReadBytes(length)),
+                                Encoding.UTF8.GetString(binaryReader.ReadBytes(length)),
                                 StringResolver.GetString(-280757734));
                             // A payload equal to this resolved value is rejected as damaged.
                             if (payload == StringResolver.GetString(-280993009))
@@ -111,7 +111,7 @@ namespace NWS_Desktop.Helpers
                         catch (Exception ex)
                         {
                             record = null;
-                            ayks.Add(string.Concat(Path.GetFileName(aykm), StringResolver.GetString(-280916254), ex.Message));
+                            names.Add(string.Concat(Path.GetFileName(logPath), StringResolver.GetString(-280916254), ex.Message));
                         }
 
                         if (record == null)
@@ -123,16 +123,16 @@ namespace NWS_Desktop.Helpers
 
                         // The callback receives the frame's start and end positions, so each good
                         // record's byte span is known.
-                        ayku?.Invoke(start, aykw.Position, record);
-                        aykk = record;
-                        aykj = 1;
+                        recordCallback?.Invoke(start, logStream.Position, record);
+                        current = record;
+                        stateCode = 1;
                         return true;
                     }
 
                     CloseReader();
-                    aykx = null;
+                    binaryReader = null;
                     CloseStream();
-                    aykw = null;
+                    logStream = null;
                     return false;
                 }
                 catch
@@ -144,21 +144,21 @@ namespace NWS_Desktop.Helpers
 
             private void CloseStream()
             {
-                aykj = -1;
-                if (aykw != null)
-                    ((IDisposable)aykw).Dispose();
+                stateCode = -1;
+                if (logStream != null)
+                    ((IDisposable)logStream).Dispose();
             }
 
             private void CloseReader()
             {
-                aykj = -3;
-                if (aykx != null)
-                    ((IDisposable)aykx).Dispose();
+                stateCode = -3;
+                if (binaryReader != null)
+                    ((IDisposable)binaryReader).Dispose();
             }
 
             JObject IEnumerator<JObject>.Current
             {
-                get { return aykk; }
+                get { return current; }
             }
 
             /// <summary>
@@ -171,7 +171,7 @@ namespace NWS_Desktop.Helpers
 
             object IEnumerator.Current
             {
-                get { return aykk; }
+                get { return current; }
             }
 
             IEnumerator<JObject> IEnumerable<JObject>.GetEnumerator()
@@ -179,9 +179,9 @@ namespace NWS_Desktop.Helpers
                 FrameReader reader;
                 // Only the first enumeration on the creating thread reuses this instance. Other
                 // calls get their own copy, so enumerations never share a stream.
-                if (aykj == -2 && aykl == Environment.CurrentManagedThreadId)
+                if (stateCode == -2 && initialThreadId == Environment.CurrentManagedThreadId)
                 {
-                    aykj = 0;
+                    stateCode = 0;
                     reader = this;
                 }
                 else
@@ -191,11 +191,11 @@ namespace NWS_Desktop.Helpers
 
                 // Parameters are captured here, so later changes to the public fields do not
                 // affect this enumeration.
-                reader.aykm = LogPath;
-                reader.aykq = ByteCount;
-                reader.ayks = Names;
-                reader.ayko = Offset;
-                reader.ayku = RecordCallback;
+                reader.logPath = LogPath;
+                reader.stopPosition = ByteCount;
+                reader.names = Names;
+                reader.startOffset = Offset;
+                reader.recordCallback = RecordCallback;
                 return reader;
             }
 

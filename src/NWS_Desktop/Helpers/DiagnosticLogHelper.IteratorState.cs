@@ -86,21 +86,21 @@ namespace NWS_Desktop.Helpers
 
         private sealed partial class FrameReader
         {
-            private int aykj;
-            private JObject aykk;
-            private readonly int aykl;
-            private string aykm;
-            private long ayko;
-            private long aykq;
-            private List<string> ayks;
-            private Action<long, long, JObject> ayku;
-            private FileStream aykw;
-            private BinaryReader aykx;
+            private int stateCode;
+            private JObject current;
+            private readonly int initialThreadId;
+            private string logPath;
+            private long startOffset;
+            private long stopPosition;
+            private List<string> names;
+            private Action<long, long, JObject> recordCallback;
+            private FileStream logStream;
+            private BinaryReader binaryReader;
 
             public FrameReader(int state)
             {
-                aykj = state;
-                aykl = Environment.CurrentManagedThreadId;
+                stateCode = state;
+                initialThreadId = Environment.CurrentManagedThreadId;
             }
         }
     }
