@@ -617,10 +617,10 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
                 // other type uses the theme stored on the schedule.
                 if (clmSchedule.Living1Type == 1)
                 {
-                    var tqw = LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living1LocalNeedsID);
-                    if (tqw != null)
+                    var localNeed = LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living1LocalNeedsID);
+                    if (localNeed != null)
                     {
-                        assignment = tqw.Title;
+                        assignment = localNeed.Title;
                     }
                     else
                     {
@@ -636,10 +636,10 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
             {
                 if (clmSchedule.Living2Type == 1)
                 {
-                    var tqw = LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living2LocalNeedsID);
-                    if (tqw != null)
+                    var localNeed = LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living2LocalNeedsID);
+                    if (localNeed != null)
                     {
-                        assignment = tqw.Title;
+                        assignment = localNeed.Title;
                     }
                     else
                     {
@@ -655,10 +655,10 @@ public sealed partial class CongregationDataViewModel : MicroMvvm.ObservableObje
             {
                 if (clmSchedule.Living3Type == 1)
                 {
-                    var tqw = LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living3LocalNeedsID);
-                    if (tqw != null)
+                    var localNeed = LocalNeedsList.FirstOrDefault(a => a.ID == clmSchedule.Living3LocalNeedsID);
+                    if (localNeed != null)
                     {
-                        assignment = tqw.Title;
+                        assignment = localNeed.Title;
                     }
                     else
                     {

@@ -44,12 +44,12 @@ internal sealed class LiteratureExporter
                 // dialogs must be created on it.
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
-                    var nowaw = new PublicSpeakerSharing.MessageDialog(DocumentCreationMethodsRepetitive.NoLitRequests, "")
+                    var noRequestsMessage = new PublicSpeakerSharing.MessageDialog(DocumentCreationMethodsRepetitive.NoLitRequests, "")
                     {
                         Owner = Application.Current.MainWindow,
                         DataContext = this
                     };
-                    nowaw.ShowDialog();
+                    noRequestsMessage.ShowDialog();
                 }));
 
                 return false;

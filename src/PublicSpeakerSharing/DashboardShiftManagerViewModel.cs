@@ -480,8 +480,8 @@ namespace PublicSpeakerSharing
                 // The first recent-type entry here is a general label, not a name for one specific
                 // duty.
                 RecentTypes = new List<string> { NWSSettings.ProgramUI.RecentDuty, NWSSettings.ProgramUI.Recent + NWSSettings.ProgramUI.SPACECHAR + NWSSettings.ProgramUI.AnyDuty };
-                var aaw = new SimpleDialog3 { Owner = Application.Current.MainWindow, DataContext = this };
-                if (aaw.ShowDialog() == true)
+                var autoAssignDialog = new SimpleDialog3 { Owner = Application.Current.MainWindow, DataContext = this };
+                if (autoAssignDialog.ShowDialog() == true)
                 {
                     RangeStart = SelectedDisplayDuties.Date;
 
@@ -522,12 +522,12 @@ namespace PublicSpeakerSharing
         bool ClearDutiesCanExecute() { return SelectedDisplayDuties != null; }
         void ClearDutiesAction()
         {
-            var ewfs = new NoticeDialog(NWSSettings.ProgramUI.AreYouSure, string.Empty, string.Empty)
+            var confirmDialog = new NoticeDialog(NWSSettings.ProgramUI.AreYouSure, string.Empty, string.Empty)
             {
                 Owner = Application.Current.MainWindow,
                 DataContext = this,
             };
-            if (ewfs.ShowDialog() == true)
+            if (confirmDialog.ShowDialog() == true)
             {
                 RangeStart = SelectedDisplayDuties.Date;
                 ClearWeeklyDuties(RangeStart.Value);

@@ -1459,8 +1459,8 @@ namespace PublicSpeakerSharing
         /// </summary>
         private void AutoAssign_Execute()
         {
-            var aai = new AutoAssignDialog() { Owner = Application.Current.MainWindow, DataContext = this };
-            if (aai.ShowDialog().GetValueOrDefault())
+            var autoAssignDialog = new AutoAssignDialog() { Owner = Application.Current.MainWindow, DataContext = this };
+            if (autoAssignDialog.ShowDialog().GetValueOrDefault())
             {
                 if (SelectedAssignToType == AssignToTypes.Person || SelectedAssignToType == AssignToTypes.FieldServiceGroup || SelectedAssignToType == AssignToTypes.OtherGroup)
                 {
@@ -1505,8 +1505,8 @@ namespace PublicSpeakerSharing
                     // the request still refers to its original date.
                     if ((localAssignment != null && localAssignment.RequestID != 0) || (outgoingAssignment != null && outgoingAssignment.RequestID != 0))
                     {
-                        var pii = new WinAcceptWarning(mainViewModel.ProgramUI.PublicSpeakerSharingCannotSwap) { Owner = Application.Current.MainWindow, DataContext = this };
-                        pii.ShowDialog();
+                        var cannotSwapWarning = new WinAcceptWarning(mainViewModel.ProgramUI.PublicSpeakerSharingCannotSwap) { Owner = Application.Current.MainWindow, DataContext = this };
+                        cannotSwapWarning.ShowDialog();
                         return;
                     }
 
@@ -1560,8 +1560,8 @@ namespace PublicSpeakerSharing
 
         private void EditPastHistory_Execute()
         {
-            var als = new DraggableWindow5() { Owner = Application.Current.MainWindow, DataContext = this };
-            als.ShowDialog();
+            var pastHistoryWindow = new DraggableWindow5() { Owner = Application.Current.MainWindow, DataContext = this };
+            pastHistoryWindow.ShowDialog();
             SelectedPastHistory = null;
         }
 
@@ -1601,14 +1601,14 @@ namespace PublicSpeakerSharing
                 visitingSpeakerName = mainViewModel.CongregationLanguageUI.Unknown;
             }
 
-            var aq = mainViewModel.AssignmentsList.FirstOrDefault(a => a.Date.Date == SelectedPastHistory.Date.Date && a.Type == AssignmentTypes.LocalPublicTalk && a.LanguageGroupID == SelectedLanguageGroup?.ID);
+            var localPublicTalk = mainViewModel.AssignmentsList.FirstOrDefault(a => a.Date.Date == SelectedPastHistory.Date.Date && a.Type == AssignmentTypes.LocalPublicTalk && a.LanguageGroupID == SelectedLanguageGroup?.ID);
 
-            if (aq != null)
+            if (localPublicTalk != null)
             {
-                aq.PublicSpeakerCongregationID = publicSpeakerCongregationID;
-                aq.UserID = userID;
-                aq.OutlineNumber = outlineNumber;
-                aq.VisitingSpeakerName = visitingSpeakerName;
+                localPublicTalk.PublicSpeakerCongregationID = publicSpeakerCongregationID;
+                localPublicTalk.UserID = userID;
+                localPublicTalk.OutlineNumber = outlineNumber;
+                localPublicTalk.VisitingSpeakerName = visitingSpeakerName;
             }
             else
             {

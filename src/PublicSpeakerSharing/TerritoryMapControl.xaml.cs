@@ -1345,10 +1345,10 @@ namespace PublicSpeakerSharing
             // where the screen uses vector maps.
             if (this.ndo.Settings.SelectedMapOverlayIndex == 3) // osm
             {
-                OpenStreetMapAsyncLayer ebl = new OpenStreetMapAsyncLayer(ResourceStrings.GetString(-280748085));
-                await ebl.OpenAsync();
-                await ebl.DrawAsync(geoCanvas, new Collection<SimpleCandidate>());
-                ebl = null;
+                OpenStreetMapAsyncLayer openStreetMapLayer = new OpenStreetMapAsyncLayer(ResourceStrings.GetString(-280748085));
+                await openStreetMapLayer.OpenAsync();
+                await openStreetMapLayer.DrawAsync(geoCanvas, new Collection<SimpleCandidate>());
+                openStreetMapLayer = null;
             }
             else if (this.ndo.Settings.SelectedMapOverlayIndex == 6 || this.ndo.Settings.SelectedMapOverlayIndex == 7)
             {
