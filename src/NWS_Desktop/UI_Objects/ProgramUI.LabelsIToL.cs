@@ -80,10 +80,10 @@ namespace NWS_Desktop.UI_Objects
         public string Keep { get => keep; set => keep = value; }
         public string KeepOpen { get => keepOpen; set => keepOpen = value; }
         public string Key { get => key; set => key = value; }
-        public string KeyPerson { get => beek; set => beek = value; }
+        public string KeyPerson { get => keyPerson; set => keyPerson = value; }
         public string KingdomHall { get => kingdomHall; set => kingdomHall = value; }
         public string KingdomHallAddress { get => kingdomHallAddress; set => kingdomHallAddress = value; }
-        public string KingdomHallKey { get => been; set => been = value; }
+        public string KingdomHallKey { get => kingdomHallKey; set => kingdomHallKey = value; }
         public string KingdomHallOperatingCommittee { get => kingdomHallOperatingCommittee; set => kingdomHallOperatingCommittee = value; }
         public string KingdomHallServant { get => kingdomHallServant; set => kingdomHallServant = value; }
         public string Label { get => label; set => label = value; }
@@ -128,13 +128,13 @@ namespace NWS_Desktop.UI_Objects
         public string LetterWriting { get => letterWriting; set => letterWriting = value; }
         public string LetterWritingMaps { get => letterWritingMaps; set => letterWritingMaps = value; }
         public string License { get => license; set => license = value; }
-        public string LicenseAgreement { get => begg; set => begg = value; }
-        public string LicensedTo { get => begh; set => begh = value; }
-        public string LicenseFor { get => begi; set => begi = value; }
+        public string LicenseAgreement { get => licenseAgreement; set => licenseAgreement = value; }
+        public string LicensedTo { get => licensedTo; set => licensedTo = value; }
+        public string LicenseFor { get => licenseFor; set => licenseFor = value; }
         public string LicenseHelp { get => licenseHelp; set => licenseHelp = value; }
         public string UseAlternativePaymentProvider { get => useAlternativePaymentProvider; set => useAlternativePaymentProvider = value; }
-        public string LicenseType { get => begl; set => begl = value; }
-        public string LicenseTypes { get => begm; set => begm = value; }
+        public string LicenseType { get => licenseType; set => licenseType = value; }
+        public string LicenseTypes { get => licenseTypes; set => licenseTypes = value; }
         public string LifeAndMinistryMeeting { get => lifeAndMinistryMeeting; set => lifeAndMinistryMeeting = value; }
         public string LifeAndMinistryMeetingAssignments { get => lifeAndMinistryMeetingAssignments; set => lifeAndMinistryMeetingAssignments = value; }
         public string LifeAndMinistryMeetingNotScheduled { get => lifeAndMinistryMeetingNotScheduled; set => lifeAndMinistryMeetingNotScheduled = value; }

@@ -44,7 +44,7 @@ namespace NWS_Desktop.UI_Objects
         public string PasswordProtect { get => passwordProtect; set => passwordProtect = value; }
         public string Paste { get => paste; set => paste = value; }
         public string PastHistory { get => pastHistory; set => pastHistory = value; }
-        public string PaymentMethod { get => betb; set => betb = value; }
+        public string PaymentMethod { get => paymentMethod; set => paymentMethod = value; }
         public string Pending { get => pending; set => pending = value; }
         public string PercentageCompleted { get => percentageCompleted; set => percentageCompleted = value; }
         public string Period { get => period; set => period = value; }
@@ -66,7 +66,7 @@ namespace NWS_Desktop.UI_Objects
         public string PersonsToBcc { get => personsToBcc; set => personsToBcc = value; }
         public string PersonsToCc { get => personsToCc; set => personsToCc = value; }
         public string PersonsToEmail { get => personsToEmail; set => personsToEmail = value; }
-        public string PersonsWithKingdomHallKey { get => betx; set => betx = value; }
+        public string PersonsWithKingdomHallKey { get => personsWithKingdomHallKey; set => personsWithKingdomHallKey = value; }
         public string PersonsWithPrintedPublications { get => personsWithPrintedPublications; set => personsWithPrintedPublications = value; }
         public string PerYear { get => perYear; set => perYear = value; }
         public string Phone { get => phone; set => phone = value; }
@@ -114,7 +114,7 @@ namespace NWS_Desktop.UI_Objects
         public string Problem { get => problem; set => problem = value; }
         public string Problems { get => problems; set => problems = value; }
         public string Processing { get => processing; set => processing = value; }
-        public string ProcessingPayment { get => bevt; set => bevt = value; }
+        public string ProcessingPayment { get => processingPayment; set => processingPayment = value; }
         public string ProcessReceivedAppData { get => processReceivedAppData; set => processReceivedAppData = value; }
         public string Program { get => program; set => program = value; }
         public string ProgramLanguage { get => programLanguage; set => programLanguage = value; }

@@ -404,12 +404,12 @@ namespace NWS_Desktop.UI_Objects
         {
             get
             {
-                return bexw;
+                return purchase;
             }
 
             set
             {
-                bexw = value;
+                purchase = value;
             }
         }
 
