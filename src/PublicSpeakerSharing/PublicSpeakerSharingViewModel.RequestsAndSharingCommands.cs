@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Input;
 using Google.Cloud.Firestore;
 using MicroMvvm;
-using MicroMvvm.Mvvm4net;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects.Enums;
@@ -776,7 +775,7 @@ namespace PublicSpeakerSharing
                 // Past requests with an unset date (MinValue) are left out. Min and Max are used
                 // because the requests are not sorted.
                 var allPastOpenOutgoingRequestsScheduleTickets = allOpenOutgoingRequests
-                    .Where(x => x.ScheduleDate < Calendar.Today && x.ScheduleDate != DateTime.MinValue).ToList();
+                    .Where(x => x.ScheduleDate < DateTime.Today && x.ScheduleDate != DateTime.MinValue).ToList();
 
                 var allPastOpenOutgoingRequestsScheduleTicketsCount = allPastOpenOutgoingRequestsScheduleTickets.Count;
 
@@ -798,7 +797,7 @@ namespace PublicSpeakerSharing
                 // Future open requests are paired with assignments on the same date. A date
                 // holding several assignments yields one pair for each.
                 var allFutureOpenOutgoingRequestsScheduleTicketsWithSchedule = allOpenOutgoingRequests
-                    .Where(x => x.ScheduleDate >= Calendar.Today && x.ScheduleDate != DateTime.MinValue)
+                    .Where(x => x.ScheduleDate >= DateTime.Today && x.ScheduleDate != DateTime.MinValue)
                     .Join(allScheduleTickets, x => x.ScheduleDate, x => x.ScheduleDate,
                         ((x, y) => new { x, y })).ToList();
 
@@ -806,7 +805,7 @@ namespace PublicSpeakerSharing
                     allFutureOpenOutgoingRequestsScheduleTicketsWithSchedule.Count;
 
                 var allPastScheduleTickets =
-                    allScheduleTickets.Where(x => x.ScheduleDate < Calendar.Today).ToList();
+                    allScheduleTickets.Where(x => x.ScheduleDate < DateTime.Today).ToList();
 
                 var allPastScheduleTicketsCount = allPastScheduleTickets.Count;
 
@@ -888,7 +887,7 @@ namespace PublicSpeakerSharing
                             else
                             {
                                 var allMatchingOUTGOINGRequests = allOpenOutgoingRequests
-                                    .Where(x => x.ScheduleDate >= Calendar.Today &&
+                                    .Where(x => x.ScheduleDate >= DateTime.Today &&
                                                 x.ScheduleDate != DateTime.MinValue)
                                     .Join(allScheduleTickets, x => x.ScheduleDate, x => x.ScheduleDate,
                                         ((x, y) => new { x, y })).ToList();
@@ -920,13 +919,13 @@ namespace PublicSpeakerSharing
 
                             ticketRemovalInstructions.PublicSpeakerRequestScheduleDateCleanup = removeSchedulesOption.RemoveTicketsOnceDesired;
                             // This sets a five-year cutoff before today.
-                            ticketRemovalInstructions.RemoveAllSpeakersOutside201301251MonthRange = Calendar.Today.AddYears(-5);
+                            ticketRemovalInstructions.RemoveAllSpeakersOutside201301251MonthRange = DateTime.Today.AddYears(-5);
                             pastScheduleCheck = true;
                         }
                         else
                         {
                             var allMatchingOUTGOINGRequests = allOpenOutgoingRequests
-                                .Where(x => x.ScheduleDate >= Calendar.Today && x.ScheduleDate != DateTime.MinValue)
+                                .Where(x => x.ScheduleDate >= DateTime.Today && x.ScheduleDate != DateTime.MinValue)
                                 .Join(allScheduleTickets, x => x.ScheduleDate, x => x.ScheduleDate,
                                     ((x, y) => new { x, y })).ToList();
 
@@ -1005,7 +1004,7 @@ namespace PublicSpeakerSharing
                         }
 
                         ticketRemovalInstructions.PublicSpeakerRequestScheduleDateCleanup = removeSchedulesOption.RemoveTicketsOnceDesired;
-                        ticketRemovalInstructions.RemoveAllSpeakersOutside201301251MonthRange = Calendar.Today.AddYears(-5);
+                        ticketRemovalInstructions.RemoveAllSpeakersOutside201301251MonthRange = DateTime.Today.AddYears(-5);
                         pastScheduleCheck = true;
                     }
                 }
@@ -1016,8 +1015,8 @@ namespace PublicSpeakerSharing
                     pastScheduleCheck && ticketRemovalInstructions.PublicSpeakerRequestScheduleDateCleanup == RemoveTicketsOnceOptions.AutomaticPastElementsRemovedAfterXDate)
                 {
                     ticketRemovalInstructions.PublicSpeakerRequestScheduleDateCleanup = RemoveTicketsOnceOptions.AutomaticPastElementsRemovedAfterXDate;
-                    ticketRemovalInstructions.RemoveAllSpeakersOutside201301251MonthRange = Calendar.Today.AddYears(-5);
-                    ticketRemovalInstructions.DateRemovalCutoff ??= Calendar.Today.AddYears(-5);
+                    ticketRemovalInstructions.RemoveAllSpeakersOutside201301251MonthRange = DateTime.Today.AddYears(-5);
+                    ticketRemovalInstructions.DateRemovalCutoff ??= DateTime.Today.AddYears(-5);
                 }
 
                 #endregion
