@@ -1,6 +1,7 @@
 using MicroMvvm;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
@@ -1282,7 +1283,7 @@ namespace PublicSpeakerSharing
                             {
                                 ID = congregationData.GenerateFieldServiceMeetingId(),
                                 DateAndTime = activity.DateAndTime,
-                                ConductorPersonID = -2,
+                                ConductorPersonID = ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER,
                                 LocationID = activity.LocationID,
                                 Notes = activity.Notes
                             };

@@ -12,6 +12,7 @@ using NWS_Desktop;
 using NWS_Desktop.DataConnection;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
 
 namespace PublicSpeakerSharing
@@ -544,7 +545,7 @@ namespace PublicSpeakerSharing
 					person.AppAuthenticationExists = new bool?(status.AuthenticationExists);
 					// Only app persons, plus the person with ID -2, get an AuthenticationStatus
 					// text. Other matched persons get only the two exists flags.
-					if (person.IsAppPerson || person.ID == -2)
+					if (person.IsAppPerson || person.ID == ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER)
 					{
 						string nameHash = EncryptionHelper.NormalizedSha256Hex(person.FirstName);
 						string pinHash = EncryptionHelper.Sha256Hex(person.AppPIN.ToString());

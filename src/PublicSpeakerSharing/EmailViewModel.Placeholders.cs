@@ -172,7 +172,7 @@ internal sealed partial class EmailViewModel : ObservableObject  {
       string appPin = string.Empty;
 
       // A personId of -2 means the congregation-level PIN is used instead of looking up a person.
-      if (personId == -2)
+      if (personId == ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER)
       {
         appPin = appContext.CongregationApp.AppCOPIN.ToString();
       }

@@ -6,6 +6,7 @@ using System.Windows;
 using MicroMvvm;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
 
 namespace PublicSpeakerSharing
@@ -147,7 +148,7 @@ namespace PublicSpeakerSharing
             {
                 // The overseer is shown as a single entry with the fixed id -2 so that it cannot
                 // collide with a real person id.
-                EmailToPersonsFilteredList = new List<Person> { new Person { CongregationID = appContext.Congregation.ID, ID = -2, FirstName = appContext.Congregation.CircuitOverseerName, Gender = Gender.Male, Email = appContext.Congregation.CircuitOverseerEmail } }.Where(a => CanAddDelegate(a)).ToList();
+                EmailToPersonsFilteredList = new List<Person> { new Person { CongregationID = appContext.Congregation.ID, ID = ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER, FirstName = appContext.Congregation.CircuitOverseerName, Gender = Gender.Male, Email = appContext.Congregation.CircuitOverseerEmail } }.Where(a => CanAddDelegate(a)).ToList();
             }
             else if (SelectedSpecialEmailFilter == 22)
             {

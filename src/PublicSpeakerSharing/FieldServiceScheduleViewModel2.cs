@@ -2280,7 +2280,7 @@ namespace PublicSpeakerSharing
 
             // Entries with person ID -2 sort last; the rest by their most recent date in this
             // assignment type, earliest or none first.
-            this.SelectUserList = users.Select(this.CreateSelectUserAssignment).OrderBy(a => a.PersonID == -2).ThenBy(a => a.RecentThisAssignment).ToList();
+            this.SelectUserList = users.Select(this.CreateSelectUserAssignment).OrderBy(a => a.PersonID == ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER).ThenBy(a => a.RecentThisAssignment).ToList();
 
             // The default view of the new list is taken each time, so the filter is set again on
             // every reload.

@@ -148,7 +148,7 @@ namespace PublicSpeakerSharing
         public List<PersonVerificationState> UnusedAppAccessRecords => AppApprovePersons?.AppPersonsStatusResults?.Where(a =>
         {
             return (a.AuthenticationExists || a.SummaryExists || a.AccountExists || a.DeviceDocumentIDs.Count > 0)
-                && a.PersonID != -2 && !AppDataModel.Persons.Any(a1 => a1.IsAppPerson && a1.MatchesPersonIDOrID(a.PersonID));
+                && a.PersonID != ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER && !AppDataModel.Persons.Any(a1 => a1.IsAppPerson && a1.MatchesPersonIDOrID(a.PersonID));
         }).ToList() ?? new List<PersonVerificationState>();
         /// <summary>
         /// The IDs of non-app persons that still have app credentials or devices are combined with
@@ -401,7 +401,7 @@ namespace PublicSpeakerSharing
                 {
                     // ID -2 has no person authentication of its own. It is refreshed by updating
                     // the congregation record instead.
-                    if (SelectedPerson.ID == -2)
+                    if (SelectedPerson.ID == ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER)
                     {
                         await AppDataModel.AppConnector.CreateUpdateCongregation();
                         if (AppDataModel.AppConnector.AppStatus == AppStatus.Connected)
@@ -419,7 +419,7 @@ namespace PublicSpeakerSharing
                 new MessageWindow2($"{AppDataModel.ProgramUI.Error}", $"{ex}")
                 { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
             }
-        }, () => SelectedPerson != null && SelectedPerson.IsAppPerson && (SelectedPerson.ID > 0 || SelectedPerson.ID == -2) 
+        }, () => SelectedPerson != null && SelectedPerson.IsAppPerson && (SelectedPerson.ID > 0 || SelectedPerson.ID == ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER) 
             && AppDataModel.RegistrationProcessor.ProgramStatus != NWS_Desktop.UI_Objects.Enums.ProgramStatusTypes.Expired &&
             AppDataModel.UserAccess.CongregationAdministration == ViewAccessTypes.Edit);
 
@@ -441,7 +441,7 @@ namespace PublicSpeakerSharing
                 Person resetPerson = SelectedPerson;
                 // For ID -2 the new PIN is also copied to AppCOPIN, and it reaches the server
                 // through the congregation update rather than through CreateUpdateAppCodes.
-                if (SelectedPerson.ID == -2)
+                if (SelectedPerson.ID == ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER)
                 {
                     SelectedPerson.AppPIN = HelperMethods.GenerateRandomNumber();
                     AppDataModel.CongregationApp.AppCOPIN = SelectedPerson.AppPIN;

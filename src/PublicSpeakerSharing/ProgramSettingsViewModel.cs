@@ -9,6 +9,7 @@ using System.Windows.Input;
 using MicroMvvm;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
 
 namespace PublicSpeakerSharing
@@ -69,7 +70,7 @@ namespace PublicSpeakerSharing
                     }
                     // The -2 check has to come before the > 0 test; a negative ID would otherwise
                     // fall through to the group and congregation checks.
-                    if (assignment.AssignedPublisherID == -2)
+                    if (assignment.AssignedPublisherID == ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER)
                     {
                         return data.ProgramUI.CircuitOverseer;
                     }
