@@ -733,7 +733,7 @@ namespace PublicSpeakerSharing
 
             // Duplicate
 
-            var duplicates = MainWindow.AssignmentsList.Where(x => !IsEmptyAssignment(x) && HelperMethods.IsPublicOrWeekendAssignment(x.Type) && (x.Type != AssignmentTypes.AwayPublicTalk || (x.UserID != -5)))
+            var duplicates = MainWindow.AssignmentsList.Where(x => !IsEmptyAssignment(x) && HelperMethods.IsPublicOrWeekendAssignment(x.Type) && (x.Type != AssignmentTypes.AwayPublicTalk || (x.UserID != ProgramConstants.PERSON_ID_PENDING)))
                 .GroupBy(a => new { a.Date.Date, a.Type, LanguageGroupID = a.Type != AssignmentTypes.AwayPublicTalk ? (int?)a.LanguageGroupID : null, UserID = a.Type == AssignmentTypes.AwayPublicTalk ? (int?)a.UserID : null })
                 .Where(a => a.Count() > 1)
                 .ToList();

@@ -911,7 +911,7 @@ namespace PublicSpeakerSharing
             // for every group.
             IEnumerable<Assignment> awaySpeakerAssignments = mw.AssignmentsList.Where(a => a.Date.Date == weekendDate.Date && a.Type == AssignmentTypes.AwayPublicTalk);
             // Assignments with UserID -5 are left out of the list.
-            foreach (Assignment a in awaySpeakerAssignments.Where(a => a.UserID != -5))
+            foreach (Assignment a in awaySpeakerAssignments.Where(a => a.UserID != ProgramConstants.PERSON_ID_PENDING))
             {
                 // Each speaker takes two lines: the name, then the receiving congregation in
                 // parentheses. Entries are also separated by new lines.

@@ -116,12 +116,12 @@ public sealed partial class MidweekScheduleViewModel:ObservableObject
 
 					// PersonID -1 marks a part deliberately left empty and -3 marks a JW stream
 					// part. Neither matches a real person, so xperson stays null for both.
-					if (clmassignment.PersonID == -1)
+					if (clmassignment.PersonID == ProgramConstants.PERSON_ID_NONE)
 					{
 						AssignNone = true;
 						assignnone = true;
 					}
-					else if (clmassignment.PersonID == -3)
+					else if (clmassignment.PersonID == ProgramConstants.PERSON_ID_JW_STREAM)
 					{
 						AssignJWStream = true;
 						assignjwstream = true;
@@ -244,7 +244,7 @@ public sealed partial class MidweekScheduleViewModel:ObservableObject
 						ID = appContext.GenerateUniqueId (),
 						Date = clmdate,
 						LanguageGroupID = SelectedLanguageGroup?.ID ?? -2,
-						PersonID = -3,
+						PersonID = ProgramConstants.PERSON_ID_JW_STREAM,
 						PartType = parttype,
 						School = school,
 						Draft = SelectedCLMSchedule.Draft,
@@ -260,7 +260,7 @@ public sealed partial class MidweekScheduleViewModel:ObservableObject
 						ID = appContext.GenerateUniqueId (),
 						Date = clmdate,
 						LanguageGroupID = SelectedLanguageGroup?.ID ?? -2,
-						PersonID = -1,
+						PersonID = ProgramConstants.PERSON_ID_NONE,
 						PartType = parttype,
 						School = school,
 						Draft = SelectedCLMSchedule.Draft,

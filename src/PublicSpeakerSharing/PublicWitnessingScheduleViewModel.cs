@@ -1959,7 +1959,7 @@ namespace PublicSpeakerSharing
             // Order: IDs other than -2 come first, then other than -6, then the least recently
             // assigned first. Because null dates sort first, people who have never been assigned
             // appear at the top.
-            SelectUserList = source.Select(CreateSelectUserAssignment).OrderBy(a => a.PersonID == ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER).ThenBy(a => a.PersonID == -6).ThenBy(a => a.RecentThisAssignment).ToList();
+            SelectUserList = source.Select(CreateSelectUserAssignment).OrderBy(a => a.PersonID == ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER).ThenBy(a => a.PersonID == ProgramConstants.PERSON_ID_NOT_AVAILABLE).ThenBy(a => a.RecentThisAssignment).ToList();
             // A new default view is taken each time the list is replaced, and the filter has to be
             // applied to it again.
             SelectUserListView = CollectionViewSource.GetDefaultView(SelectUserList);
