@@ -30,14 +30,14 @@ namespace PublicSpeakerSharing
             this._contentLoaded = true;
             global::System.Uri resourceLocater;
             resourceLocater = new global::System.Uri(StringResolver.GetString(-280730170), global::System.UriKind.Relative);
-            global::System.Windows.Application.LoadComponent((object)this, resourceLocater);
+            global::System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 
         [global::System.Diagnostics.DebuggerNonUserCode]
         [global::System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
         internal global::System.Delegate CreateHandlerDelegate(global::System.Type delegateType, string handler)
         {
-            return global::System.Delegate.CreateDelegate(delegateType, (object)this, handler);
+            return global::System.Delegate.CreateDelegate(delegateType, this, handler);
         }
 
         [global::System.Diagnostics.DebuggerNonUserCode]

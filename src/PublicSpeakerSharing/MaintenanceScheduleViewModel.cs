@@ -870,7 +870,7 @@ namespace PublicSpeakerSharing
         {
             if (
                 new MessageDialog5(context.ProgramUI.WarningPermanentlyDeleteData, context.ProgramUI.AreYouAbsolutelySure)
-                { Owner = Application.Current.MainWindow, DataContext = (object)this }
+                { Owner = Application.Current.MainWindow, DataContext = this }
                 .ShowDialog().GetValueOrDefault()
             )
             {
@@ -943,7 +943,7 @@ namespace PublicSpeakerSharing
         {
             if (
                 new MessageDialog5(context.ProgramUI.WarningPermanentlyDeleteData, context.ProgramUI.AreYouAbsolutelySure)
-                { Owner = Application.Current.MainWindow, DataContext = (object)this }
+                { Owner = Application.Current.MainWindow, DataContext = this }
                 .ShowDialog().GetValueOrDefault()
             )
             {

@@ -35,7 +35,7 @@ namespace PublicSpeakerSharing
         [global::System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
         internal global::System.Delegate CreateHandlerDelegate(global::System.Type delegateType, string handler)
         {
-            return global::System.Delegate.CreateDelegate(delegateType, (object)this, handler);
+            return global::System.Delegate.CreateDelegate(delegateType, this, handler);
         }
 
     }

@@ -23,7 +23,7 @@ namespace PublicSpeakerSharing
 
             internal object BuildDateValue()
             {
-                return (object)new
+                return new
                 {
                     // Week is null when there is no schedule. The error key then tells apart no
                     // schedule, nothing missing and parts missing.
@@ -124,7 +124,7 @@ namespace PublicSpeakerSharing
 
             internal object BuildFailureResult()
             {
-                return (object)new
+                return new
                 {
                     // Wraps the captured diagnostic record for the logging call.
                     CapturedFailure = DiagnosticLogHelper.CaptureFailure(this.Error)
@@ -488,7 +488,7 @@ namespace PublicSpeakerSharing
 
             internal object BuildScheduleDate()
             {
-                return (object)new
+                return new
                 {
                     Week = ((this.Schedule != null) ? new DateTime?(this.Schedule.Date) : null)
                 };
