@@ -50,7 +50,7 @@ public sealed class CircuitNameConverter : IMultiValueConverter
             {
                 // Searches the list that includes the "none" entry, so its id can resolve to a
                 // name too.
-                Circuit circuit = ((IEnumerable<Circuit>)congregationData.CircuitsListWithNone).FirstOrDefault(new Func<Circuit, bool>(filter.MatchesFallbackCircuit));
+                Circuit circuit = congregationData.CircuitsListWithNone.FirstOrDefault(new Func<Circuit, bool>(filter.MatchesFallbackCircuit));
                 if ((object)circuit == null)
                 {
                     return string.Empty;

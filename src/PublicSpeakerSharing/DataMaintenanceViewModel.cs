@@ -1209,7 +1209,7 @@ namespace PublicSpeakerSharing
                     return;
                 }
 
-                var fieldUpdates = keysToRemove.Distinct().ToDictionary(k => new FieldPath(k), k => (object)FieldValue.Delete);
+                var fieldUpdates = keysToRemove.Distinct().ToDictionary(k => new FieldPath(k), k => FieldValue.Delete);
 
                 if (fieldUpdates.Count == 0)
                 {

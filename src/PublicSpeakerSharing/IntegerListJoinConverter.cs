@@ -34,7 +34,7 @@ namespace PublicSpeakerSharing
                 ObservableCollection<int> numbers = (ObservableCollection<int>)values[0];
                 // The selector delegate is created once and kept in a static field, so later calls
                 // reuse it. An empty list gives an empty string.
-                return string.Join(StringResolver.GetString(-280918485), ((IEnumerable<string>)((IEnumerable<int>)numbers).Select<int, string>(IntToStringCache.CachedSelector ?? (IntToStringCache.CachedSelector = new Func<int, string>(IntToStringCache.Instance.Format))))
+                return string.Join(StringResolver.GetString(-280918485), numbers.Select<int, string>(IntToStringCache.CachedSelector ?? (IntToStringCache.CachedSelector = new Func<int, string>(IntToStringCache.Instance.Format)))
                     .ToArray<string>());
             }
 

@@ -102,9 +102,8 @@ namespace PublicSpeakerSharing {
 
             for (DateTime dt = startDate; dt <= endDate; dt = dt.AddMonths(1)) {
                 // Each month contributes the Mondays whose date falls inside it, so every week
-                // appears once, under the month its Monday belongs to. The cast assumes
-                // GetNextWeekday never returns null for these dates.
-                for (DateTime day = (DateTime)HelperMethods.GetNextWeekday(dt, System.DayOfWeek.Monday); day.Month == dt.Month && day.Year == dt.Year; day = day.AddDays(7)) {
+                // appears once, under the month its Monday belongs to.
+                for (DateTime day = HelperMethods.GetNextWeekday(dt, System.DayOfWeek.Monday); day.Month == dt.Month && day.Year == dt.Year; day = day.AddDays(7)) {
                     this.MidweekMeetingWeeks.Add(day);
                 }
             }

@@ -27,7 +27,7 @@ namespace PublicSpeakerSharing
 		private void LoadNextVisit()
 		{
 			// Takes the first matching event in list order, or null when none matches.
-			NextCOVisit = System.Linq.Enumerable.FirstOrDefault<NWS_Desktop.Models.CongregationEvent>((System.Collections.Generic.IEnumerable<NWS_Desktop.Models.CongregationEvent>)appContext.CongregationEventsList, (System.Func<NWS_Desktop.Models.CongregationEvent, bool>)(a => a.Type == EventTypes.CircuitOverseer && a.StartDate is not null && a.StartDate.Value.Date >= DateTime.Now.AddDays(-5).Date));
+			NextCOVisit = System.Linq.Enumerable.FirstOrDefault<NWS_Desktop.Models.CongregationEvent>(appContext.CongregationEventsList, (System.Func<NWS_Desktop.Models.CongregationEvent, bool>)(a => a.Type == EventTypes.CircuitOverseer && a.StartDate is not null && a.StartDate.Value.Date >= DateTime.Now.AddDays(-5).Date));
 		}
 	}
 }

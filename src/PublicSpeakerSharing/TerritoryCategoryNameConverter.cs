@@ -24,7 +24,7 @@ namespace PublicSpeakerSharing
                 TerritoryCategoryNameConverter.CategoryIdFilter filter = new TerritoryCategoryNameConverter.CategoryIdFilter();
                 filter.CategoryId = (int)values[0];
                 CongregationDataViewModel congregationData = (CongregationDataViewModel)values[1];
-                TerritoryCategory category = ((IEnumerable<TerritoryCategory>)congregationData.TerritoryCategories).FirstOrDefault(new Func<TerritoryCategory, bool>(filter.MatchesCategory));
+                TerritoryCategory category = congregationData.TerritoryCategories.FirstOrDefault(new Func<TerritoryCategory, bool>(filter.MatchesCategory));
                 // No match, including any id of zero or below, shows the localized "none" text
                 // instead of a name.
                 if ((object)category != null)
