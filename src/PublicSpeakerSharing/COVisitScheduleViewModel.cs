@@ -1648,8 +1648,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(1.0), COVisitTimeCategories.Morning);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(1.0), COVisitTimeCategories.Morning);
             }
         }
 
@@ -1661,8 +1660,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(1.0), COVisitTimeCategories.Lunch);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(1.0), COVisitTimeCategories.Lunch);
             }
         }
 
@@ -1674,8 +1672,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(1.0), COVisitTimeCategories.Afternoon);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(1.0), COVisitTimeCategories.Afternoon);
             }
         }
 
@@ -1687,8 +1684,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(1.0), COVisitTimeCategories.EveningMeal);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(1.0), COVisitTimeCategories.EveningMeal);
             }
         }
 
@@ -1700,8 +1696,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(1.0), COVisitTimeCategories.Evening);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(1.0), COVisitTimeCategories.Evening);
             }
         }
 
@@ -1773,8 +1768,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(2.0), COVisitTimeCategories.Morning);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(2.0), COVisitTimeCategories.Morning);
             }
         }
 
@@ -1786,8 +1780,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(2.0), COVisitTimeCategories.Lunch);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(2.0), COVisitTimeCategories.Lunch);
             }
         }
 
@@ -1799,8 +1792,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(2.0), COVisitTimeCategories.Afternoon);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(2.0), COVisitTimeCategories.Afternoon);
             }
         }
 
@@ -1812,8 +1804,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(2.0), COVisitTimeCategories.EveningMeal);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(2.0), COVisitTimeCategories.EveningMeal);
             }
         }
 
@@ -1825,8 +1816,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(2.0), COVisitTimeCategories.Evening);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(2.0), COVisitTimeCategories.Evening);
             }
         }
 
@@ -1898,8 +1888,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(3.0), COVisitTimeCategories.Morning);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(3.0), COVisitTimeCategories.Morning);
             }
         }
 
@@ -1911,8 +1900,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(3.0), COVisitTimeCategories.Lunch);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(3.0), COVisitTimeCategories.Lunch);
             }
         }
 
@@ -1924,8 +1912,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(3.0), COVisitTimeCategories.Afternoon);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(3.0), COVisitTimeCategories.Afternoon);
             }
         }
 
@@ -1937,8 +1924,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(3.0), COVisitTimeCategories.EveningMeal);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(3.0), COVisitTimeCategories.EveningMeal);
             }
         }
 
@@ -1950,8 +1936,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(3.0), COVisitTimeCategories.Evening);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(3.0), COVisitTimeCategories.Evening);
             }
         }
 
@@ -2023,8 +2008,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(4.0), COVisitTimeCategories.Morning);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(4.0), COVisitTimeCategories.Morning);
             }
         }
 
@@ -2036,8 +2020,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(4.0), COVisitTimeCategories.Lunch);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(4.0), COVisitTimeCategories.Lunch);
             }
         }
 
@@ -2049,8 +2032,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(4.0), COVisitTimeCategories.Afternoon);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(4.0), COVisitTimeCategories.Afternoon);
             }
         }
 
@@ -2062,8 +2044,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(4.0), COVisitTimeCategories.EveningMeal);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(4.0), COVisitTimeCategories.EveningMeal);
             }
         }
 
@@ -2075,8 +2056,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(4.0), COVisitTimeCategories.Evening);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(4.0), COVisitTimeCategories.Evening);
             }
         }
 
@@ -2148,8 +2128,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(5.0), COVisitTimeCategories.Morning);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(5.0), COVisitTimeCategories.Morning);
             }
         }
 
@@ -2161,8 +2140,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(5.0), COVisitTimeCategories.Lunch);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(5.0), COVisitTimeCategories.Lunch);
             }
         }
 
@@ -2174,8 +2152,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(5.0), COVisitTimeCategories.Afternoon);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(5.0), COVisitTimeCategories.Afternoon);
             }
         }
 
@@ -2187,8 +2164,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(5.0), COVisitTimeCategories.EveningMeal);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(5.0), COVisitTimeCategories.EveningMeal);
             }
         }
 
@@ -2200,8 +2176,7 @@ namespace PublicSpeakerSharing
                 {
                     return string.Empty;
                 }
-                DateTime? startDate = SelectedCOEvent.StartDate;
-                return GetPeriodText(startDate.Value.Date.AddDays(5.0), COVisitTimeCategories.Evening);
+                return GetPeriodText(SelectedCOEvent.StartDate.Value.Date.AddDays(5.0), COVisitTimeCategories.Evening);
             }
         }
 
