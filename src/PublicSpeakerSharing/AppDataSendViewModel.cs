@@ -532,8 +532,7 @@ namespace PublicSpeakerSharing
                     serverLogs.Add(SharingLogBuilder.CreateAppLog(congregationData, DataType, LogMessage, true, false, null));
                 }
 
-                var SendAppDataSuccess = await congregationData.AppConnector.SendStandardAppData(appData, serverLogs);
-                return SendAppDataSuccess;
+                return await congregationData.AppConnector.SendStandardAppData(appData, serverLogs);
             }
             else return true;
         }
@@ -595,8 +594,7 @@ namespace PublicSpeakerSharing
                 // The non-short-circuit | evaluates both counts; the result is the same as ||.
                 if (PersonAuthenticationList.Count > 0 | DeletedPersons.Count > 0)
                 {
-                    var SendPersonAuthenticationSuccess = await congregationData.AppConnector.UpdatePersonAuthentication(PersonAuthenticationList, DeletedPersons, authenticationLogs, null);
-                    return SendPersonAuthenticationSuccess;
+                    return await congregationData.AppConnector.UpdatePersonAuthentication(PersonAuthenticationList, DeletedPersons, authenticationLogs, null);
                 }
             }
 
@@ -735,8 +733,7 @@ namespace PublicSpeakerSharing
                         obj[StringResolver.GetString(-280917699)] = congregationData.DataTimestamps.PublicWitnessingReservationsTimestamp;
                     }
 
-                    var RequestSuccess = await congregationData.AppConnector.SendPublicWitnessingReservations(WeeklyReservationObjects);
-                    return RequestSuccess;
+                    return await congregationData.AppConnector.SendPublicWitnessingReservations(WeeklyReservationObjects);
                 }
             }
 

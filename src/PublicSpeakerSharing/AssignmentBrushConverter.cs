@@ -27,8 +27,7 @@ namespace PublicSpeakerSharing
                         // Away assignments use a brush parsed from a colour string. A new brush is
                         // built on every call.
                         var brushConverter = new BrushConverter();
-                        var brush = (Brush)brushConverter.ConvertFrom(ResourceStrings.GetString(-280759310));
-                        return brush;
+                        return (Brush)brushConverter.ConvertFrom(ResourceStrings.GetString(-280759310));
                     }
 
                     return program.Settings.BRUSH_LIGHT;

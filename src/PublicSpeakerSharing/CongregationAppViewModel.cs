@@ -448,8 +448,7 @@ namespace PublicSpeakerSharing
 				else
 				{
 					this.congregationData.AppConnector.AppStatus = AppStatus.Error;
-					AppConnector appConnector = this.congregationData.AppConnector;
-					appConnector.ErrorMessage += StringResolver.GetString(-280640242);
+					this.congregationData.AppConnector.ErrorMessage += StringResolver.GetString(-280640242);
 				}
 			}
 			else

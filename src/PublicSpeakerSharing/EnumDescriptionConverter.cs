@@ -49,9 +49,7 @@ namespace PublicSpeakerSharing
             global::System.Enum enumValue;
             // Values that are not enums become null here and so display as empty.
             enumValue = (value as global::System.Enum);
-            string result;
-            result = this.GetEnumDescription(enumValue);
-            return result;
+            return this.GetEnumDescription(enumValue);
         }
 
         object global::System.Windows.Data.IValueConverter.ConvertBack(object value, global::System.Type targetType, object parameter, global::System.Globalization.CultureInfo culture)

@@ -17,8 +17,7 @@ namespace PublicSpeakerSharing
             if (values[0] is Person person && values[1] is OtherGroup group)
             {
                 // Check if this person is the captain of the current group
-                bool isCaptain = person.MatchesPersonIDOrID(group.CaptainID);
-                return isCaptain;
+                return person.MatchesPersonIDOrID(group.CaptainID);
             }
             // Falls back to false when either binding is missing or of another type.
             return false;

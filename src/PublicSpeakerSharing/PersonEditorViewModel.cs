@@ -1758,9 +1758,7 @@ namespace PublicSpeakerSharing
         {
             // People whose address is linked to their family have no address of their own and are
             // skipped.
-            var result = Model.PersonsListActive.Where(a => a.ID != PersonToIgnore.ID && !a.LinkAddressToFamily && !a.HasAddressCoordinates && !string.IsNullOrWhiteSpace(a.Address)).ToList();
-
-            return result;
+            return Model.PersonsListActive.Where(a => a.ID != PersonToIgnore.ID && !a.LinkAddressToFamily && !a.HasAddressCoordinates && !string.IsNullOrWhiteSpace(a.Address)).ToList();
         }
         /// <summary>
         /// Returns the complete address.

@@ -139,8 +139,7 @@ namespace PublicSpeakerSharing
             {
                 if (a.StartDate.HasValue)
                 {
-                    DateTime? startDate = a.StartDate;
-                    DateTime date1 = startDate.Value;
+                    DateTime date1 = a.StartDate.Value;
                     DateTime date2 = date1.Date;
                     date1 = DateTime.Now;
                     // Both sides are cut to whole days, so any event dated from the seventh day

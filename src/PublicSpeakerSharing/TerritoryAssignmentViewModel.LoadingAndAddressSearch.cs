@@ -91,9 +91,8 @@ namespace PublicSpeakerSharing
                     var conver = new ConvertToPDF(appContext);
                     // Provider 6 selects offline tiles: the online flag is false and the offline
                     // tile options are passed; any other provider passes true and null options.
-                    string filePath = conver.ConvertToPdf(types, addresses, SelectedTerritory, saveFileDialog.FileName, NWS_Desktop.Properties.Settings.Default.TerritoryMapProvider != 6, NWS_Desktop.Properties.Settings.Default.TerritoryMapProvider == 6
+                    return conver.ConvertToPdf(types, addresses, SelectedTerritory, saveFileDialog.FileName, NWS_Desktop.Properties.Settings.Default.TerritoryMapProvider != 6, NWS_Desktop.Properties.Settings.Default.TerritoryMapProvider == 6
                         ? NWS_Desktop.Properties.Settings.Default.OfflineTerritoryMapTileOptions : null, new byte[0], ShowAddressLanguage, appContext.TerritoryAddressLanguages, SelectedLanguageIndex);
-                    return filePath;
                 }
                 catch (Exception ex)
                 {

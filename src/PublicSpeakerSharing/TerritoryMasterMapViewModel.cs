@@ -209,8 +209,7 @@ internal sealed class TerritoryMasterMapViewModel : ObservableObject
 			// Paper sizes are matched on both the size index and the quality setting, so a size
 			// with no entry for the chosen quality gives null; saving is then disabled and the
 			// pixel values below are 0.
-			PaperSize paperSize = LookupViewModel.BuildPaperSizes().FirstOrDefault(MatchesSelectedPaperSize);
-			return paperSize;
+			return LookupViewModel.BuildPaperSizes().FirstOrDefault(MatchesSelectedPaperSize);
 		}
 	}
 

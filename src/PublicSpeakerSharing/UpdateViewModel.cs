@@ -240,8 +240,7 @@ namespace PublicSpeakerSharing
 				UpdateProgressText = context.ProgramUI.DownloadFailedPleaseTryAgain;
 				DownloadFailed = true;
 				CanUpdateNow = true;
-				Exception exc = ex;
-				HelperMethods.ReportException(exc, context.ProgramUI);
+				HelperMethods.ReportException(ex, context.ProgramUI);
 				return;
 			}
 			if (context.BetaUpdateAvailable)
