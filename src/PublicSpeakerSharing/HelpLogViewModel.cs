@@ -390,8 +390,7 @@ namespace PublicSpeakerSharing
           return (source, list2);
         };
 
-        var value2 = await Task.Run(func);
-        var tuple = value2;
+        var tuple = await Task.Run(func);
         if (generation == loadGeneration)
         {
           SelectedLogText = tuple.stringBuilder;
