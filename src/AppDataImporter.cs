@@ -987,7 +987,7 @@ internal sealed class AppDataImporter
             // The person must exist locally, except for the special ID -2, which is accepted
             // without a matching person. An ID of 0 means the person field was missing or
             // unreadable.
-            if (personId == 0 || (!appVM.Persons.Any(x => x.MatchesPersonIDOrID(personId)) && personId != -2))
+            if (personId == 0 || (!appVM.Persons.Any(x => x.MatchesPersonIDOrID(personId)) && personId != ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER))
             {
                 log += string.Format(StringResolver.GetString(-280909835), documentId, personId);
             }

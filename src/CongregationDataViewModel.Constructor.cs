@@ -85,8 +85,8 @@ public sealed partial class CongregationDataViewModel : ObservableObject
 
     readonly Person appCircuitOverseer = new Person
     {
-        ID = -2,
-        LegacyPersonID = -2,
+        ID = ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER,
+        LegacyPersonID = ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER,
         FirstName = StringResolver.GetString(-280833806),
     };
 

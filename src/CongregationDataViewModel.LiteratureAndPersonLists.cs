@@ -356,17 +356,17 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             // circuit overseer at the end. Code reading these IDs must not treat them as real
             // persons.
             var list = PersonsListActive.Prepend(new Person { ID = -1, LegacyPersonID = -1, FirstName = ProgramUI.None });
-            return list.Append(new Person { ID = -2, LegacyPersonID = -2, FirstName = ProgramUI.CircuitOverseer }).ToList();
+            return list.Append(new Person { ID = ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER, LegacyPersonID = ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER, FirstName = ProgramUI.CircuitOverseer }).ToList();
         }
     }
-    public List<Person> PersonListFieldServiceConductors => PersonsListHere.Where(person => person.UseForConductFSGroups == true).Append(new Person { ID = -2, LegacyPersonID = -2, FirstName = ProgramUI.CircuitOverseer }).ToList();
+    public List<Person> PersonListFieldServiceConductors => PersonsListHere.Where(person => person.UseForConductFSGroups == true).Append(new Person { ID = ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER, LegacyPersonID = ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER, FirstName = ProgramUI.CircuitOverseer }).ToList();
     public List<Person> PersonListFieldServiceCustomAssignment => PersonsListHere.Where(person => person.UseForCustomFS).ToList();
     /// <summary>
     /// Placeholders -6 (not available) and -2 (circuit overseer) are appended and flagged as key
     /// persons.
     /// </summary>
     public List<Person> PersonsListPublicWitnessing =>
-        PersonsListHere.Where(person => person.Privilege != Privilege.No && person.UseForPublicWitnessing == true).Append(new Person { ID = -6, LegacyPersonID = -6, FirstName = ProgramUI.NotAvailable, UseForPublicWitnessingKeyPerson = true }).Append(new Person { ID = -2, LegacyPersonID = -2, FirstName = ProgramUI.CircuitOverseer, UseForPublicWitnessingKeyPerson = true }).ToList();
+        PersonsListHere.Where(person => person.Privilege != Privilege.No && person.UseForPublicWitnessing == true).Append(new Person { ID = -6, LegacyPersonID = -6, FirstName = ProgramUI.NotAvailable, UseForPublicWitnessingKeyPerson = true }).Append(new Person { ID = ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER, LegacyPersonID = ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER, FirstName = ProgramUI.CircuitOverseer, UseForPublicWitnessingKeyPerson = true }).ToList();
     public List<Person> PersonsListMaintenance => PersonsListHere.Where(person => person.UseForMaintenance == true).ToList();
     public List<Person> PersonsListApp => PersonsListHere.Where(person => person.IsAppPerson).ToList();
 

@@ -346,7 +346,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         {
             return CongregationLanguageUI.None;
         }
-        if (selectedPersonID == -2)
+        if (selectedPersonID == ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER)
         {
             return CongregationLanguageUI.CircuitOverseer;
         }

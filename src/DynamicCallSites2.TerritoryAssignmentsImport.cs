@@ -178,7 +178,7 @@ internal static partial class DynamicCallSites2
                                     // case-insensitive) to either configured circuit overseer name
                                     // is stored with the sentinel publisher ID -2.
                                     if (personName.Trim().Equals(dbData.ProgramUI.CircuitOverseer?.Trim(), StringComparison.OrdinalIgnoreCase) || personName.Trim().Equals(dbData.CongregationLanguageUI.CircuitOverseer?.Trim(), StringComparison.OrdinalIgnoreCase))
-                                        assignedToID = -2;
+                                        assignedToID = ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER;
                                     else
                                         resultsText += "No person was found with the name: " + personName + Environment.NewLine;
                                 }

@@ -2,6 +2,7 @@ using MicroMvvm;
 using Newtonsoft.Json;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
@@ -96,7 +97,7 @@ public sealed class FieldServiceMeetingSchedule : ObservableObject
                     string conductorName = main.GetPersonLabel(meeting.ConductorPersonID, NameFormat.FirstnameSurname, false);
                     // A conductor ID of -2 stands for the circuit overseer. It has no person
                     // record, so the localized title replaces whatever label the lookup gave.
-                    if (meeting.ConductorPersonID == -2)
+                    if (meeting.ConductorPersonID == ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER)
                         conductorName = main.CongregationLanguageUI.CircuitOverseer;
 
                     // Zero and negative person IDs go out as empty strings, not numbers. Territory

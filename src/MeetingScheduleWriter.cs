@@ -1,4 +1,5 @@
 using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
 using PublicSpeakerSharing;
 using Spire.Doc;
@@ -233,11 +234,11 @@ internal sealed class MeetingScheduleWriter
 
             // An ID of -2 is not looked up in the person list. It is replaced by a made-up person
             // whose name is the circuit overseer label.
-            if (meeting.ConductorPersonID == -2)
+            if (meeting.ConductorPersonID == ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER)
             {
                 condPerson = new Person()
                 {
-                    ID = -2,
+                    ID = ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER,
                     FirstName = driver.ProgramUI.CircuitOverseer
                 };
             }
