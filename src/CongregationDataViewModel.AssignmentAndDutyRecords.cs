@@ -85,7 +85,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                 // A change counts for the companion app only when dated no earlier than a week ago
                 // and not assigned to user -5; the same test appears in the property handler and
                 // in delete, so keep all three in step.
-                if (a.Date >= DateTime.Now.AddDays(-7) && a.UserID != -5)
+                if (a.Date >= DateTime.Now.AddDays(-7) && a.UserID != ProgramConstants.PERSON_ID_PENDING)
                 {
                     a.SendToApp = true;
 
@@ -152,7 +152,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         //after the timestamp is set, check if is to send to app 
         if (CongregationApp.AppEnabled)
         {
-            if (a0.Date >= DateTime.Now.AddDays(-7) && a0.UserID != -5)
+            if (a0.Date >= DateTime.Now.AddDays(-7) && a0.UserID != ProgramConstants.PERSON_ID_PENDING)
             {
                 a0.SendToApp = true;
 
@@ -200,7 +200,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             //after the timestamp is set, check if is to send to app 
             if (CongregationApp.AppEnabled)
             {
-                if (assignment.Date >= DateTime.Now.AddDays(-7) && assignment.UserID != -5)
+                if (assignment.Date >= DateTime.Now.AddDays(-7) && assignment.UserID != ProgramConstants.PERSON_ID_PENDING)
                 {
                     assignment.SendToApp = true;
 

@@ -355,7 +355,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             // Adds placeholder entries with negative IDs: -1 for none at the front and -2 for the
             // circuit overseer at the end. Code reading these IDs must not treat them as real
             // persons.
-            var list = PersonsListActive.Prepend(new Person { ID = -1, LegacyPersonID = -1, FirstName = ProgramUI.None });
+            var list = PersonsListActive.Prepend(new Person { ID = ProgramConstants.PERSON_ID_NONE, LegacyPersonID = ProgramConstants.PERSON_ID_NONE, FirstName = ProgramUI.None });
             return list.Append(new Person { ID = ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER, LegacyPersonID = ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER, FirstName = ProgramUI.CircuitOverseer }).ToList();
         }
     }
@@ -366,7 +366,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     /// persons.
     /// </summary>
     public List<Person> PersonsListPublicWitnessing =>
-        PersonsListHere.Where(person => person.Privilege != Privilege.No && person.UseForPublicWitnessing == true).Append(new Person { ID = -6, LegacyPersonID = -6, FirstName = ProgramUI.NotAvailable, UseForPublicWitnessingKeyPerson = true }).Append(new Person { ID = ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER, LegacyPersonID = ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER, FirstName = ProgramUI.CircuitOverseer, UseForPublicWitnessingKeyPerson = true }).ToList();
+        PersonsListHere.Where(person => person.Privilege != Privilege.No && person.UseForPublicWitnessing == true).Append(new Person { ID = ProgramConstants.PERSON_ID_NOT_AVAILABLE, LegacyPersonID = ProgramConstants.PERSON_ID_NOT_AVAILABLE, FirstName = ProgramUI.NotAvailable, UseForPublicWitnessingKeyPerson = true }).Append(new Person { ID = ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER, LegacyPersonID = ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER, FirstName = ProgramUI.CircuitOverseer, UseForPublicWitnessingKeyPerson = true }).ToList();
     public List<Person> PersonsListMaintenance => PersonsListHere.Where(person => person.UseForMaintenance == true).ToList();
     public List<Person> PersonsListApp => PersonsListHere.Where(person => person.IsAppPerson).ToList();
 
@@ -388,7 +388,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
     /// <summary>
     /// -5 is the pending placeholder, tied to this congregation's ID and shown in upper case.
     /// </summary>
-    public List<Person> AwayPublicSpeakersListWithPending => AwayPublicSpeakersList.Prepend(new Person { CongregationID = Congregation.ID, ID = -5, LegacyPersonID = -5, FirstName = ProgramUI.Pending.ToUpper() }).ToList();
+    public List<Person> AwayPublicSpeakersListWithPending => AwayPublicSpeakersList.Prepend(new Person { CongregationID = Congregation.ID, ID = ProgramConstants.PERSON_ID_PENDING, LegacyPersonID = ProgramConstants.PERSON_ID_PENDING, FirstName = ProgramUI.Pending.ToUpper() }).ToList();
 
     public List<Person> PersonsEveryoneFilteredBySearch
     {

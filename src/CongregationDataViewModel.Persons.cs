@@ -342,7 +342,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         int selectedPersonID = id;
         string personInformation = string.Empty;
         Person p = null;
-        if (selectedPersonID == -1)
+        if (selectedPersonID == ProgramConstants.PERSON_ID_NONE)
         {
             return CongregationLanguageUI.None;
         }
@@ -350,19 +350,19 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         {
             return CongregationLanguageUI.CircuitOverseer;
         }
-        if (selectedPersonID == -3)
+        if (selectedPersonID == ProgramConstants.PERSON_ID_JW_STREAM)
         {
             return CongregationLanguageUI.JWStream;
         }
-        if (selectedPersonID == -4)
+        if (selectedPersonID == ProgramConstants.PERSON_ID_AUTOMATIC_TASK)
         {
             return CongregationLanguageUI.Automatic;
         }
-        if (selectedPersonID == -5)
+        if (selectedPersonID == ProgramConstants.PERSON_ID_PENDING)
         {
             return CongregationLanguageUI.Pending.ToUpper();
         }
-        if (selectedPersonID == -6)
+        if (selectedPersonID == ProgramConstants.PERSON_ID_NOT_AVAILABLE)
         {
             return CongregationLanguageUI.NotAvailable;
         }

@@ -41,7 +41,7 @@ internal sealed class PublicTalkDocumentExporter
 
             // A placeholder person with ID -5 is put first so unassigned talks get their own sheet
             // ahead of the real speakers.
-            List<Person> allSpeakers = this.congregationData.PersonsListActive.Where(a => a.UseForPublicTalksAway || a.UseForPublicTalksLocal).ToList().Prepend(new Person { ID = -5, FirstName = congregationData.ProgramUI.Pending.ToUpper() }).ToList();
+            List<Person> allSpeakers = this.congregationData.PersonsListActive.Where(a => a.UseForPublicTalksAway || a.UseForPublicTalksLocal).ToList().Prepend(new Person { ID = ProgramConstants.PERSON_ID_PENDING, FirstName = congregationData.ProgramUI.Pending.ToUpper() }).ToList();
 
             int sectionIndex = 0;
 
