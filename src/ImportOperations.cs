@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
 
 internal static class ImportOperations
@@ -314,7 +315,7 @@ internal static class ImportOperations
 				},
 				Name = taskName,
 				Description = taskDescription,
-				AssignedByPersonID = -4,
+				AssignedByPersonID = ProgramConstants.PERSON_ID_AUTOMATIC_TASK,
 				UserCreated = true,
 				DueDate = DateTime.Now.AddDays(7)
 			};
@@ -372,7 +373,7 @@ internal static class ImportOperations
 			PersonIDs = personIds,
 			Name = viewModel.ProgramUI.AuxiliaryPioneerApplication + " - " + person.DisplayName + " " + HelperMethods.DateToServiceYear(DateTime.Now),
 			Description = taskDescription,
-			AssignedByPersonID = -4,
+			AssignedByPersonID = ProgramConstants.PERSON_ID_AUTOMATIC_TASK,
 			UserCreated = true,
 			DueDate = DateTime.Now.AddDays(14),
 			TargetPersonID = person.ID,
@@ -456,7 +457,7 @@ internal static class ImportOperations
 					},
 					Name = taskName,
 					Description = taskDescription,
-					AssignedByPersonID = -4,
+					AssignedByPersonID = ProgramConstants.PERSON_ID_AUTOMATIC_TASK,
 					UserCreated = true,
 					DueDate = DateTime.Now.AddDays(7)
 				};
