@@ -116,7 +116,7 @@ internal static partial class AccessRules {
                 // Any data type without a case lands here and throws instead of returning a
                 // default. A new enum member must get a case in this switch and in SetShardCount,
                 // or every lookup for it fails at run time.
-                throw new System.InvalidOperationException(string.Format(StringResolver.GetString(-280939849), (object)dataType));
+                throw new System.InvalidOperationException(string.Format(StringResolver.GetString(-280939849), dataType));
         }
     }
     /// <summary>
@@ -291,7 +291,7 @@ internal static partial class AccessRules {
             default:
                 // An unknown type throws before anything is written, so a failed call leaves every
                 // stored count as it was.
-                throw new System.InvalidOperationException(string.Format(StringResolver.GetString(-280939806), (object)dataType));
+                throw new System.InvalidOperationException(string.Format(StringResolver.GetString(-280939806), dataType));
         }
     }
     /// <summary>

@@ -14,10 +14,10 @@ public static class CommonExtensions
         string str = global::StringResolver.GetString(-280816140);
         // The outermost exception contributes its full ToString output, while the inner causes
         // below contribute only their Message.
-        string text = string.Format(str, (object) ++num, (object) exception.ToString());
+        string text = string.Format(str, ++num, exception.ToString());
         for (Exception innerException = exception.InnerException; innerException != null; innerException = innerException.InnerException)
         {
-            text = text + global::StringResolver.GetString(-280816183) + string.Format(str, (object) ++num, (object) innerException.Message);
+            text = text + global::StringResolver.GetString(-280816183) + string.Format(str, ++num, innerException.Message);
         }
         return text;
     }
@@ -80,8 +80,8 @@ public sealed class ProgramUIValueConverter : global::System.Windows.Data.IValue
         if (value is int)
             personID = (int) value;
         else
-            return (object) this.context.ProgramUI.None;
-        return (object) this.context.GetFamilyName(personID);
+            return this.context.ProgramUI.None;
+        return this.context.GetFamilyName(personID);
     }
 
     public object ConvertBack(object value, global::System.Type targetType, object parameter, global::System.Globalization.CultureInfo culture)

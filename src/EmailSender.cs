@@ -161,7 +161,7 @@ internal static class EmailSender
         foreach (string recipientEmail in addresses)
         {
             if (!string.IsNullOrWhiteSpace(recipientEmail))
-                source.Add((object)new
+                source.Add(new
                 {
                     emailAddress = new
                     {
@@ -186,19 +186,19 @@ internal static class EmailSender
                 {
                     {
                         "@odata.type",
-                        (object) "#microsoft.graph.fileAttachment"
+                        "#microsoft.graph.fileAttachment"
                     },
                     {
                         "name",
-                        (object) filename
+                        filename
                     },
                     {
                         "contentType",
-                        (object) "application/octet-stream"
+                        "application/octet-stream"
                     },
                     {
                         "contentBytes",
-                        (object) Convert.ToBase64String(File.ReadAllBytes(email.FilePath))
+                        Convert.ToBase64String(File.ReadAllBytes(email.FilePath))
                     }
                 });
             }
