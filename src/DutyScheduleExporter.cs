@@ -214,102 +214,102 @@ internal sealed class DutyScheduleExporter
                 // repeat an id across weeks and duties.
                 if (duty1p1 != null)
                 {
-                    listUsersId.Add((int)duty1p1.UserID);
+                    listUsersId.Add(duty1p1.UserID);
                 }
 
                 if (duty1p2 != null)
                 {
-                    listUsersId.Add((int)duty1p2.UserID);
+                    listUsersId.Add(duty1p2.UserID);
                 }
 
                 if (duty2p1 != null)
                 {
-                    listUsersId.Add((int)duty2p1.UserID);
+                    listUsersId.Add(duty2p1.UserID);
                 }
 
                 if (duty2p2 != null)
                 {
-                    listUsersId.Add((int)duty2p2.UserID);
+                    listUsersId.Add(duty2p2.UserID);
                 }
 
                 if (duty3p1 != null)
                 {
-                    listUsersId.Add((int)duty3p1.UserID);
+                    listUsersId.Add(duty3p1.UserID);
                 }
 
                 if (duty3p2 != null)
                 {
-                    listUsersId.Add((int)duty3p2.UserID);
+                    listUsersId.Add(duty3p2.UserID);
                 }
 
                 if (duty4p1 != null)
                 {
-                    listUsersId.Add((int)duty4p1.UserID);
+                    listUsersId.Add(duty4p1.UserID);
                 }
 
                 if (duty4p2 != null)
                 {
-                    listUsersId.Add((int)duty4p2.UserID);
+                    listUsersId.Add(duty4p2.UserID);
                 }
 
                 if (duty4p3 != null)
                 {
-                    listUsersId.Add((int)duty4p3.UserID);
+                    listUsersId.Add(duty4p3.UserID);
                 }
 
                 if (duty4p4 != null)
                 {
-                    listUsersId.Add((int)duty4p4.UserID);
+                    listUsersId.Add(duty4p4.UserID);
                 }
 
                 if (duty5p1 != null)
                 {
-                    listUsersId.Add((int)duty5p1.UserID);
+                    listUsersId.Add(duty5p1.UserID);
                 }
 
                 if (duty5p2 != null)
                 {
-                    listUsersId.Add((int)duty5p2.UserID);
+                    listUsersId.Add(duty5p2.UserID);
                 }
 
                 if (duty6p1 != null)
                 {
-                    listUsersId.Add((int)duty6p1.UserID);
+                    listUsersId.Add(duty6p1.UserID);
                 }
 
                 if (duty6p2 != null)
                 {
-                    listUsersId.Add((int)duty6p2.UserID);
+                    listUsersId.Add(duty6p2.UserID);
                 }
 
                 if (duty7p1 != null)
                 {
-                    listUsersId.Add((int)duty7p1.UserID);
+                    listUsersId.Add(duty7p1.UserID);
                 }
 
                 if (duty7p2 != null)
                 {
-                    listUsersId.Add((int)duty7p2.UserID);
+                    listUsersId.Add(duty7p2.UserID);
                 }
 
                 if (duty8p1 != null)
                 {
-                    listUsersId.Add((int)duty8p1.UserID);
+                    listUsersId.Add(duty8p1.UserID);
                 }
 
                 if (duty8p2 != null)
                 {
-                    listUsersId.Add((int)duty8p2.UserID);
+                    listUsersId.Add(duty8p2.UserID);
                 }
 
                 if (duty9p1 != null)
                 {
-                    listUsersId.Add((int)duty9p1.UserID);
+                    listUsersId.Add(duty9p1.UserID);
                 }
 
                 if (duty9p2 != null)
                 {
-                    listUsersId.Add((int)duty9p2.UserID);
+                    listUsersId.Add(duty9p2.UserID);
                 }
 
 

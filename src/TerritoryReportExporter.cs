@@ -174,7 +174,7 @@ internal sealed class TerritoryReportExporter(CongregationDataViewModel nwsManag
             {
                 // Uses whole days only. Assigned Monday morning and completed Tuesday evening
                 // counts as 1 day.
-                territoriesAssignedAndCompleted.Add((int)(territory.DateCompleted.Value - territory.DateAssigned.Value).Days);
+                territoriesAssignedAndCompleted.Add((territory.DateCompleted.Value - territory.DateAssigned.Value).Days);
             }
 
             // If no assignment has both dates, the average is left blank instead of showing 0.
