@@ -191,8 +191,7 @@ internal static class AuthService
                 request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
                 //Get response
                 var response = await httpClient.SendAsync(request, cancellationToken).ConfigureAwait(false);
-                var responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                return responseString;
+                return await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
             }
         }

@@ -210,8 +210,7 @@ internal sealed class CircuitVisitExporter
 		catch (Exception ex)
 		{
 			NWS_Desktop.Helpers.HelperMethods.ReportException(ex, viewModel.ProgramUI);
-			bool result = false;
-			return result;
+			return false;
 		}
 	}
 

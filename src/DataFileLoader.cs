@@ -273,8 +273,7 @@ public sealed partial class DataFileLoader
             }
 
             string json = File.ReadAllText(filePath);
-            List<NWS_Desktop.Models.MidweekMeetingData> midweekMeetingData = Newtonsoft.Json.JsonConvert.DeserializeObject<List<NWS_Desktop.Models.MidweekMeetingData>>(json) ?? new List<NWS_Desktop.Models.MidweekMeetingData>();
-            return midweekMeetingData;
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<List<NWS_Desktop.Models.MidweekMeetingData>>(json) ?? new List<NWS_Desktop.Models.MidweekMeetingData>();
         }
         catch (Exception exc)
         {

@@ -76,7 +76,6 @@ internal static partial class DynamicCallSites2
             ErrorMsg += "There was a problem loading your data. " + Environment.NewLine + ex.ToString();
         }
 
-        var results = (ErrorMsg, NeedsList);
-        return results;
+        return (ErrorMsg, NeedsList);
     }
 }

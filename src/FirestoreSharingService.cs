@@ -1170,9 +1170,7 @@ new();
 
         result += requesterCongregationName + ProgramConstants.TOKEN_DELIMITER;
 
-        string encrypted = EncryptionHelper.EncryptV2Argon2idGcm(result, _app.Config.bjkm, StringResolver.GetString(-281004728));
-
-        return encrypted;
+        return EncryptionHelper.EncryptV2Argon2idGcm(result, _app.Config.bjkm, StringResolver.GetString(-281004728));
     }
 
     /// <summary>

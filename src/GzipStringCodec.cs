@@ -24,8 +24,7 @@ internal static class GzipStringCodec {
                 using (System.IO.MemoryStream output = new System.IO.MemoryStream()) {
                     gzip.CopyTo(output);
                     byte[] bytes = output.ToArray();
-                    string text = System.Text.Encoding.UTF8.GetString(bytes);
-                    return text;
+                    return System.Text.Encoding.UTF8.GetString(bytes);
                 }
             }
         }

@@ -53,8 +53,7 @@ public sealed class EnumNameConverter : IValueConverter
             // Enum.GetName returns null when the value matches no named member, such as a combined
             // flags value, so the binding then shows nothing; a null value throws here and falls
             // to the catch.
-            string Name = Enum.GetName(value.GetType(), value);
-            return Name;
+            return Enum.GetName(value.GetType(), value);
         }
         catch
         {

@@ -106,8 +106,7 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
         // The local congregation is matched by its hash first, then by the plain shared list, then
         // by the encrypted-ID list, and finally by the assignment lookup.
         if (congregationID == CongregationIDHash) return appContext.Congregation.Name;
-        string toCongregation = appContext.PublicSpeakerCongregations.FirstOrDefault(filter.MatchesSpeakerId)?.Name ?? appContext.PublicSpeakerCongregationsList.FirstOrDefault(filter.MatchesHashedSharedCongregation)?.Name ?? appContext.GetCongregationNameForAssignment(congregationID, checkIfItem);
-        return toCongregation;
+        return appContext.PublicSpeakerCongregations.FirstOrDefault(filter.MatchesSpeakerId)?.Name ?? appContext.PublicSpeakerCongregationsList.FirstOrDefault(filter.MatchesHashedSharedCongregation)?.Name ?? appContext.GetCongregationNameForAssignment(congregationID, checkIfItem);
     }
 
     public string GetSpeakerName(int speakerID, string congregationID, NameFormat type, Assignment checkIfItem)

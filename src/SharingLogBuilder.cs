@@ -1311,8 +1311,7 @@ public static class SharingLogBuilder
     {
         System.Globalization.CultureInfo l_CultureInfo = System.Globalization.CultureInfo.CurrentCulture;
         var l_Info = viewModel.GetPersonLabel(request.PersonID, NameFormat.Person, false);
-        string l_Result = l_Info + ", " + request.DateReqested.ToString("MMM dd, yyyy", l_CultureInfo);
-        return l_Result;
+        return l_Info + ", " + request.DateReqested.ToString("MMM dd, yyyy", l_CultureInfo);
     }
 
     private static string DescribeAssignment(CongregationDataViewModel viewModel, Assignment assignment)
@@ -1324,8 +1323,7 @@ public static class SharingLogBuilder
         System.Globalization.CultureInfo l_CultureInfo = System.Globalization.CultureInfo.CurrentCulture;
         var l_DateInfo = assignment.Date.ToString("MMMM dd, yyyy", l_CultureInfo);
         var l_Info = viewModel.GetPersonLabel(assignment.UserID, NameFormat.Person, false);
-        string l_Result = string.Format("{0}, {1}, {2}", l_DateInfo, assignment.Type, l_Info);
-        return l_Result;
+        return string.Format("{0}, {1}, {2}", l_DateInfo, assignment.Type, l_Info);
     }
 
     private static string DescribePublicSpeakerRequest(PublicSpeakerRequest request)

@@ -103,9 +103,7 @@ public sealed class SpeakerOutlines : ObservableObject
         {
             // Numbers are joined in stored order with no spaces, e.g. outlines 12, 3 and 45 give
             // "12,3,45"; an empty list gives an empty string.
-            var tmpString = string.Join(",", Outlines.Select(a => a.ToString()).ToArray());
-
-            return tmpString;
+            return string.Join(",", Outlines.Select(a => a.ToString()).ToArray());
         }
     }
 }

@@ -168,8 +168,7 @@ internal sealed class UpdateChecker : ObservableObject
             string actualSha256 = BitConverter.ToString(sha256.ComputeHash(fileStream)).Replace("-", string.Empty);
             // The expected hash is trimmed and has its dashes removed, and case is ignored, so
             // "ab-cd..." and "ABCD..." from the server both match.
-            bool valid = actualSha256.Equals(expectedSha256.Trim().Replace("-", string.Empty), StringComparison.OrdinalIgnoreCase);
-            return valid;
+            return actualSha256.Equals(expectedSha256.Trim().Replace("-", string.Empty), StringComparison.OrdinalIgnoreCase);
         }
         catch (Exception exception)
         {
