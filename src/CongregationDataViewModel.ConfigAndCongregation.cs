@@ -464,7 +464,7 @@ public sealed partial class CongregationDataViewModel : ObservableObject
             {
                 // Compares against local DateTime.Now. A date changed exactly three years ago
                 // still counts as current.
-                if (Congregation.SharingPasswordLastChangedDate.HasValue && Congregation.SharingPasswordLastChangedDate.Value.AddYears(3) >= DateTime.Now)
+                if (Congregation.SharingPasswordLastChangedDate.HasValue && Congregation.SharingPasswordLastChangedDate.Value.AddYears(ProgramConstants.CONGREGATION_SHARING_PASSWORD_CHANGE_YEARS) >= DateTime.Now)
                 {
                     return string.IsNullOrWhiteSpace(Settings.TransferKey);
                 }
