@@ -108,7 +108,7 @@ namespace NWS_Desktop.Helpers
                         // time is past the cutoff.
                         foreach (FileInfo file in oldFiles.Where(a => a.FullName != _file))
                         {
-                            if (file.LastWriteTimeUtc < DateTime.UtcNow.AddDays(-30))
+                            if (file.LastWriteTimeUtc < DateTime.UtcNow.AddDays(-ProgramConstants.LOCAL_LOG_FILES_MAX_DAYS))
                             {
                                 file.Delete();
                             }
