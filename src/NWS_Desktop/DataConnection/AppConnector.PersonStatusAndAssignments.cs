@@ -33,7 +33,7 @@ namespace NWS_Desktop.DataConnection
                 
                 // We need to look up the records in the shared app database for the approval status of the various individuals.
                 var appPeopleIDs = congregationData.Persons.SelectMany(a => new int[] { a.ID, a.LegacyPersonID })
-                    .Where(x => x > 0).Append(-2).Distinct().ToList();
+                    .Where(x => x > 0).Append(ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER).Distinct().ToList();
                 // The check below rejects the reply unless every requested ID, including the -2
                 // sentinel, comes back exactly once with a defined account status, so a partial
                 // list is never returned.

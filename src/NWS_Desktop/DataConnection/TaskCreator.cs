@@ -1,4 +1,5 @@
 using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -56,7 +57,7 @@ namespace NWS_Desktop.DataConnection
                             DueDate = DateTime.Now.AddMonths(1),
                             Name = automaticTask.Name,
                             Description = automaticTask.Description,
-                            AssignedByPersonID = -4
+                            AssignedByPersonID = ProgramConstants.PERSON_ID_AUTOMATIC_TASK
                         };
                         _nwsDataObject.SaveUserTask(newUserTask, false);
                     }
@@ -82,7 +83,7 @@ namespace NWS_Desktop.DataConnection
                                     DueDate = DateTime.Now.AddMonths(1),
                                     Name = automaticTask.Name,
                                     Description = automaticTask.Description,
-                                    AssignedByPersonID = -4
+                                    AssignedByPersonID = ProgramConstants.PERSON_ID_AUTOMATIC_TASK
                                 };
                                 _nwsDataObject.SaveUserTask(newUserTask, false);
                             }
@@ -112,7 +113,7 @@ namespace NWS_Desktop.DataConnection
                                             DueDate = DateTime.Now.AddMonths(1),
                                             Name = person.DisplayName + ": " + automaticTask.Name,
                                             Description = automaticTask.Description + Environment.NewLine + person.DisplayName + " " + _nwsDataObject.ProgramUI.Baptized + ": " + person.DateOfBaptism.GetValueOrDefault().ToString(_nwsDataObject.Settings.ShortDateFormat),
-                                            AssignedByPersonID = -4
+                                            AssignedByPersonID = ProgramConstants.PERSON_ID_AUTOMATIC_TASK
                                         };
                                         _nwsDataObject.SaveUserTask(newUserTask, false);
                                     }
@@ -137,7 +138,7 @@ namespace NWS_Desktop.DataConnection
                                             DueDate = DateTime.Now.AddMonths(1),
                                             Name = person.DisplayName + ": " + automaticTask.Name,
                                             Description = automaticTask.Description + Environment.NewLine + person.DisplayName + " " + _nwsDataObject.ProgramUI.Baptized + ": " + person.DateOfBaptism.GetValueOrDefault().ToString(_nwsDataObject.Settings.ShortDateFormat),
-                                            AssignedByPersonID = -4
+                                            AssignedByPersonID = ProgramConstants.PERSON_ID_AUTOMATIC_TASK
                                         };
                                         _nwsDataObject.SaveUserTask(newUserTask, false);
                                     }

@@ -1,6 +1,7 @@
 using MicroMvvm;
 using Newtonsoft.Json;
 using NWS_Desktop.Helpers;
+using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
 using System;
 using System.Collections.Generic;
@@ -117,7 +118,7 @@ namespace NWS_Desktop.Models
                         conductorName = _nwsDataObject.GetPersonName(fieldServiceMeeting.ConductorID, NameFormats.DisplayName, "", false);
                         // A conductor ID of -2 shows the circuit overseer label in place of a
                         // person name.
-                        if (fieldServiceMeeting.ConductorID == -2)
+                        if (fieldServiceMeeting.ConductorID == ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER)
                         {
                             conductorName = _nwsDataObject.CongregationLanguageUI.CircuitOverseer; ;
                         }

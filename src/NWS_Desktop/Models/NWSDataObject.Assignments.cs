@@ -59,7 +59,7 @@ using System.Windows;
             {
                 // For example, with today being the 15th, an assignment on the 8th still qualifies
                 // and one on the 7th does not, because the cutoff keeps the current time of day.
-                if (assignment.Date >= DateTime.Now.AddDays(-7) && assignment.UserID != -5)
+                if (assignment.Date >= DateTime.Now.AddDays(-7) && assignment.UserID != ProgramConstants.PERSON_ID_PENDING)
                 {
                     //mark as send to app and update
                     if (!(assignment.Type == AssignmentTypes.LocalPublicTalk && assignment.PublicSpeakerCongregationID != Congregation.ID) &&
@@ -168,7 +168,7 @@ using System.Windows;
                 {
                     // The same app rules as AssignmentChanged apply so the app learns of the
                     // removal, except that field service schedules are not queued here.
-                    if (assignment.Date >= DateTime.Now.AddDays(-7) && assignment.UserID != -5)
+                    if (assignment.Date >= DateTime.Now.AddDays(-7) && assignment.UserID != ProgramConstants.PERSON_ID_PENDING)
                     {
                         //mark as send to app and update
                         if (!(assignment.Type == AssignmentTypes.LocalPublicTalk && assignment.PublicSpeakerCongregationID != Congregation.ID) &&

@@ -557,27 +557,27 @@ using DataConnection = NWS_Desktop.DataConnection;
             string name = "";
             Person person = null;
 
-            if (personID == -1)
+            if (personID == UI_Objects.ProgramConstants.PERSON_ID_NONE)
             {
                 return CongregationLanguageUI.None;
             }
-            else if (personID == -2)
+            else if (personID == UI_Objects.ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER)
             {
                 return CongregationLanguageUI.CircuitOverseer;
             }
-            else if (personID == -3)
+            else if (personID == UI_Objects.ProgramConstants.PERSON_ID_JW_STREAM)
             {
                 return CongregationLanguageUI.JWStream;
             }
-            else if (personID == -4)
+            else if (personID == UI_Objects.ProgramConstants.PERSON_ID_AUTOMATIC_TASK)
             {
                 return CongregationLanguageUI.AutomaticTask;
             }
-            else if (personID == -5)
+            else if (personID == UI_Objects.ProgramConstants.PERSON_ID_PENDING)
             {
                 return CongregationLanguageUI.Pending.ToUpper();
             }
-            else if (personID == -6)
+            else if (personID == UI_Objects.ProgramConstants.PERSON_ID_NOT_AVAILABLE)
             {
                 return CongregationLanguageUI.NotAvailable;
             }

@@ -486,7 +486,7 @@ namespace NWS_Desktop.Models
             WeekendAwayPublicSpeakersPersonIDList.Clear();
             // Away talks are matched on date only, not on language group, so every group's object
             // lists the same outgoing speakers; entries with UserID -5 are left out.
-            foreach(Assignment? assignment in _nwsDataObject.AssignmentsList.Where(x => x.Date.Date == date.Date && x.Type == Enums.AssignmentTypes.AwayPublicTalk).Where(x => x.UserID != -5))
+            foreach(Assignment? assignment in _nwsDataObject.AssignmentsList.Where(x => x.Date.Date == date.Date && x.Type == Enums.AssignmentTypes.AwayPublicTalk).Where(x => x.UserID != ProgramConstants.PERSON_ID_PENDING))
             {
                 // Each entry holds two lines, the name and then the congregation in brackets, and
                 // WeekendAwaySpeakersNames joins entries with a further newline, e.g. "A B\n(X)\nC

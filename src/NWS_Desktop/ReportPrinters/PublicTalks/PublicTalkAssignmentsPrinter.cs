@@ -49,7 +49,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
                 Table tblAway;
 
                 //Add the UI as a person to the front of the list so we can do a pending round
-                var personsList = _nwsDataObject.PersonsListActive.Where(x => x.UseForPublicTalksAway || x.UseForPublicTalksLocal).Prepend(new Person() { ID = -5, FirstName = _nwsDataObject.ProgramUI.Pending.ToUpper() }).ToList();
+                var personsList = _nwsDataObject.PersonsListActive.Where(x => x.UseForPublicTalksAway || x.UseForPublicTalksLocal).Prepend(new Person() { ID = ProgramConstants.PERSON_ID_PENDING, FirstName = _nwsDataObject.ProgramUI.Pending.ToUpper() }).ToList();
 
                 int tempCounter = 0;
                 _nwsDataObject.WaitingProgressPercent = 0;

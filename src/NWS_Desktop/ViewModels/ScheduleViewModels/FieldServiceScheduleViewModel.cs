@@ -8,6 +8,7 @@ using MicroMvvm;
 using NWS_Desktop.DataConnection;
 using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
+using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
 using NWS_Desktop.Views.OtherViews;
 using NWS_Desktop.Views.ScheduleViews;
@@ -2121,7 +2122,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
                 }
             }
             //Sort people by date of the most recent assignment, people without assignments first.
-            PersonDisplayList = PersonDisplayList.OrderBy(x => x.PersonID == -2).ThenBy(x => x.RecentThisAssignment).ToList();
+            PersonDisplayList = PersonDisplayList.OrderBy(x => x.PersonID == ProgramConstants.PERSON_ID_CIRCUIT_OVERSEER).ThenBy(x => x.RecentThisAssignment).ToList();
         }
     }
 }

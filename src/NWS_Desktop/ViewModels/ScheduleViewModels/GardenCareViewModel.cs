@@ -9,6 +9,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
 
 namespace NWS_Desktop.ViewModels.ScheduleViewModels
@@ -690,7 +691,7 @@ namespace NWS_Desktop.ViewModels.ScheduleViewModels
             {
                 // UserID is set to -1 and NeighborCongregationID to this congregation's ID, so the
                 // duty passes the assigned-duty filters.
-                _nwsDataObject.AddUpdateDuty(new Duty() { ID = _nwsDataObject.DutyNextID(), Date = SelectedDisplayGardenCareSchedule.Date, Type = dutyType, UserID = -1, NeighborCongregationID = _nwsDataObject.Congregation.ID, AssignTo = SelectedAssignToType }, false);
+                _nwsDataObject.AddUpdateDuty(new Duty() { ID = _nwsDataObject.DutyNextID(), Date = SelectedDisplayGardenCareSchedule.Date, Type = dutyType, UserID = ProgramConstants.PERSON_ID_NONE, NeighborCongregationID = _nwsDataObject.Congregation.ID, AssignTo = SelectedAssignToType }, false);
             }
         }
 
