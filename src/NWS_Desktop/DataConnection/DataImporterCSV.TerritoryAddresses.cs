@@ -523,7 +523,7 @@ namespace NWS_Desktop.DataConnection
 
                 if (territory != null)
                 {
-                    newTerritoryAddress.TerritoryID = (int)territory.ID;
+                    newTerritoryAddress.TerritoryID = territory.ID;
 
                     // The limit checks come after the territory is created, so a rejected row can
                     // still leave a new, empty territory behind. Free trial and the other non-Gold
@@ -600,8 +600,8 @@ namespace NWS_Desktop.DataConnection
                                     TerritoryAddressApartment newApartment = new TerritoryAddressApartment()
                                     {
                                         ID = _nwsDataObject.GenerateUniqueAddressId(),
-                                        TerritoryID = (int)territory.ID,
-                                        TerritoryAddressID = (int)existingAddress.ID,
+                                        TerritoryID = territory.ID,
+                                        TerritoryAddressID = existingAddress.ID,
 
                                         Number = apartmentNumber,
                                         Status = (int)addressStatus,
@@ -686,8 +686,8 @@ namespace NWS_Desktop.DataConnection
                                 TerritoryAddressApartment newApartment = new TerritoryAddressApartment()
                                 {
                                     ID = _nwsDataObject.GenerateUniqueAddressId(),
-                                    TerritoryID = (int)territory.ID,
-                                    TerritoryAddressID = (int)newTerritoryAddress.ID,
+                                    TerritoryID = territory.ID,
+                                    TerritoryAddressID = newTerritoryAddress.ID,
 
                                     Number = apartmentNumber,
 

@@ -56,7 +56,7 @@ namespace NWS_Desktop.DataConnection
                         var temp = JsonConvert.SerializeObject(item);
                         // Round-tripping through JSON turns the loosely typed downloaded item into
                         // a FieldServiceTemplate without needing to know its runtime shape.
-                        FieldServiceTemplate t = (FieldServiceTemplate)JsonConvert.DeserializeObject<FieldServiceTemplate>(temp);
+                        FieldServiceTemplate t = JsonConvert.DeserializeObject<FieldServiceTemplate>(temp);
                         _nwsDataObject.AddUpdateFieldServiceTemplate(t, true);
                     }
 
@@ -141,7 +141,7 @@ namespace NWS_Desktop.DataConnection
                     foreach (var item in list)
                     {
                         var temp = JsonConvert.SerializeObject(item);
-                        PublicWitnessingLocation t = (PublicWitnessingLocation)JsonConvert.DeserializeObject<PublicWitnessingLocation>(temp);
+                        PublicWitnessingLocation t = JsonConvert.DeserializeObject<PublicWitnessingLocation>(temp);
                         _nwsDataObject.AddUpdatePublicWitnessingLocation(t, true);
                     }
 
@@ -215,7 +215,7 @@ namespace NWS_Desktop.DataConnection
                     foreach (var item in list)
                     {
                         var temp = JsonConvert.SerializeObject(item);
-                        PublicWitnessingReservation t = (PublicWitnessingReservation)JsonConvert.DeserializeObject<PublicWitnessingReservation>(temp);
+                        PublicWitnessingReservation t = JsonConvert.DeserializeObject<PublicWitnessingReservation>(temp);
                         // Unlike the other two lists, this add/update call takes a third argument,
                         // passed here as false.
                         _nwsDataObject.AddUpdatePublicWitnessingReservation(t, true, false);

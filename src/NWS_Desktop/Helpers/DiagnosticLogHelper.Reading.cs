@@ -336,7 +336,7 @@ namespace NWS_Desktop.Helpers
                     readFrames++;
                     // Progress here is scaled to 10 points over all frames, including skipped
                     // ones. For example, 3 of 12 frames gives 2.
-                    int percentage = totalFrames == 0 ? maximumExportProgress : (int)((readFrames * maximumExportProgress) / totalFrames);
+                    int percentage = totalFrames == 0 ? maximumExportProgress : (readFrames * maximumExportProgress) / totalFrames;
                     if (percentage != previousPercentage)
                     {
                         progress?.Report(percentage);
@@ -363,7 +363,7 @@ namespace NWS_Desktop.Helpers
                 // whether a seek is needed.
                 previousOffset = offset + length;
                 readFrames++;
-                int currentPercentage = totalFrames == 0 ? maximumExportProgress : (int)((readFrames * maximumExportProgress) / totalFrames);
+                int currentPercentage = totalFrames == 0 ? maximumExportProgress : (readFrames * maximumExportProgress) / totalFrames;
                 if (currentPercentage != previousPercentage)
                 {
                     progress?.Report(currentPercentage);

@@ -79,7 +79,7 @@ namespace NWS_Desktop.Models
                 // keeps the .Value reads below from throwing.
                 foreach (WitnessingSlot publicWitnessingShift in publicWitnessingLocation.PublicWitnessingShifts.Where(x => x.StartTime.HasValue && x.EndTime.HasValue && x.MaxPersons > 0).OrderBy(x => x.StartTimeTimeOfDay))
                 {
-                    int dayOfWeek = ((int)publicWitnessingShift.DayOfWeek);
+                    int dayOfWeek = publicWitnessingShift.DayOfWeek;
                     // Sunday, 0 in DayOfWeek, becomes 7, so days run Monday 1 through Sunday 7.
                     if (publicWitnessingShift.DayOfWeek == 0)
                     {

@@ -80,7 +80,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                                     {
                                         // A meeting day change without a start date keeps the
                                         // computed regular meeting date.
-                                        scheduleDate = (DateTime)eventThisWeekend.StartDate.Value;
+                                        scheduleDate = eventThisWeekend.StartDate.Value;
                                     }
                                 }
                             }
