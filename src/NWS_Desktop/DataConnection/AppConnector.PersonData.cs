@@ -210,7 +210,7 @@ namespace NWS_Desktop.DataConnection
                 {
                     // MergeAll updates only the timestamps of sections sent now and keeps
                     // timestamps of other sections already stored.
-                    batch.Set(cacheDocRef, (object)cachedAt, SetOptions.MergeAll);
+                    batch.Set(cacheDocRef, cachedAt, SetOptions.MergeAll);
 
                     SetFieldsForLastModifiedStampInBatch(batch, cacheDocRef);
 

@@ -188,7 +188,7 @@ namespace NWS_Desktop.Helpers
                             {
                                 // Inserted counts excluded keys in neither the added nor the
                                 // removed set, so a key in two sets is not counted twice.
-                                Write(LogEventKind.BatchSummary, BatchName, (object)new
+                                Write(LogEventKind.BatchSummary, BatchName, new
                                 {
                                     Added = AddedKeys.Count,
                                     Inserted = ExcludedKeys.Except(AddedKeys).Except(RemovedKeys).Count(),

@@ -146,7 +146,7 @@ namespace NWS_Desktop.Helpers
                     && currentValue is IEnumerable<int> currentIds
                     ? currentIds.ToArray()
                     : currentValue != null && !currentValue.GetType().IsValueType && !(currentValue is string)
-                        ? (object)UnavailableScalar : currentValue;
+                        ? UnavailableScalar : currentValue;
             }
             // Every index is set on each call, so the array never holds leftover defaults for
             // known properties.
