@@ -97,7 +97,7 @@ namespace NWS_Desktop.ReportPrinters.PublicTalks
                 }
 
                 //Get the publictalk for the congregation selected
-                var assignments = _nwsDataObject.AssignmentsList.Where(x => (int)x.Type == 0 && x.LanguageGroupID == LanguageGroup.ID && !(x.Date.Year < years.First()));
+                var assignments = _nwsDataObject.AssignmentsList.Where(x => x.Type == AssignmentTypes.LocalPublicTalk && x.LanguageGroupID == LanguageGroup.ID && !(x.Date.Year < years.First()));
 
                 _nwsDataObject.WaitingProgressPercent = 0;
                 // With no assignments this divides by zero and gives Infinity rather than
