@@ -20,8 +20,7 @@ namespace NWS_Desktop.DataConnection
             // reversing the order would lose the size saving. Reading the data back must decrypt
             // first, then decompress.
             string compressedString = GzipStringCodec.Compress(serializedString);
-            string encryptedString = EncryptionHelper.EncryptV2Argon2idGcm(compressedString, passwordString, "nWPAppData");
-            return encryptedString;
+            return EncryptionHelper.EncryptV2Argon2idGcm(compressedString, passwordString, "nWPAppData");
         }
         /// <summary>
         /// Properties holding their default values are left out of the JSON, so readers must fall

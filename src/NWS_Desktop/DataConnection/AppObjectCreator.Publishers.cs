@@ -164,8 +164,7 @@ namespace NWS_Desktop.DataConnection
             // gID, are what the app reads.
             string publisherAppJson = JsonConvert.SerializeObject(appDataObject, jsonSettings);
 
-            string publisherAppData = CompressEncryptAppData(publisherAppJson, _nwsDataObject.AppCongregationDataKey);
-            return publisherAppData;
+            return CompressEncryptAppData(publisherAppJson, _nwsDataObject.AppCongregationDataKey);
         }
     }
 }

@@ -227,8 +227,7 @@ namespace NWS_Desktop.DataConnection
             catch (Exception ex)
             {
                 // An exception stops all remaining files, not just the current one.
-                string str = str4 + System.Environment.NewLine + ex.ToString();
-                return str;
+                return str4 + System.Environment.NewLine + ex.ToString();
             }
         }
 

@@ -17,7 +17,7 @@ namespace NWS_Desktop.DataConnection
         {
             // The timestamp is taken now in UTC. ServerDataNotExist switches the display wording
             // to the "shared data not found" variant.
-            var sharingLog = new SharingLog1()
+            return new SharingLog1()
             {
                 Date = DateTime.UtcNow,
                 SharedDataType = sharedDataType,
@@ -25,12 +25,11 @@ namespace NWS_Desktop.DataConnection
                 PersonAndVersion = GetPersonAndVersion(_nwsDataObject),
                 ServerDataNotExist = serverDataNotExist
             };
-            return sharingLog;
         }
 
         public static AppDataLog CreateAppDataLog(NWSDataObject _nwsDataObject, string logText, AppDataSentLogCategories? sentLogCategory = null, AppDataReceivedLogCategories? receivedLogCategory = null, bool imported = false)
         {
-            var sharingLog = new AppDataLog()
+            return new AppDataLog()
             {
                 Date = DateTime.UtcNow,
                 SentLogCategory = sentLogCategory,
@@ -39,7 +38,6 @@ namespace NWS_Desktop.DataConnection
                 AppLogText = logText == null ? "" : logText,
                 PersonAndVersion = GetPersonAndVersion(_nwsDataObject)
             };
-            return sharingLog;
         }
 
         public static string CreateTextFromSharingLog(NWSDataObject _nwsDataObject, SharingLog1 sharingLog)

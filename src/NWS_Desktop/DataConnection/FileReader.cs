@@ -146,8 +146,7 @@ namespace NWS_Desktop.DataConnection
                 {
                     // Newest first by creation time. The names are returned without ".txt" because
                     // LoadEmailLogs appends it again.
-                    var infoList = Directory.GetFiles(folder, "*.txt").OrderByDescending(o => new FileInfo(o).CreationTime).Select(Path.GetFileNameWithoutExtension).ToList();
-                    return infoList;
+                    return Directory.GetFiles(folder, "*.txt").OrderByDescending(o => new FileInfo(o).CreationTime).Select(Path.GetFileNameWithoutExtension).ToList();
                 }
                 catch (Exception ex)
                 {

@@ -127,8 +127,7 @@ public static class EncryptionHelper
 	public static string CompressEncryptAppData(string serializedString, string passwordString)
 	{
 		var gzipData = GzipStringCodec.Compress(serializedString);
-		var result = EncryptV2Argon2idGcm(gzipData, passwordString, AadNwpAppData);
-		return result;
+		return EncryptV2Argon2idGcm(gzipData, passwordString, AadNwpAppData);
 	}
 
 	/// <summary>

@@ -300,8 +300,7 @@ using NWS_Desktop.Models;
         {
             // Two 7-digit parts joined by a dash, e.g. "1234567-7654321". No check is made against
             // existing IDs, unlike the integer ID generators.
-            var randomID = Random.Next(1000000, 9999999).ToString() + "-" + Random.Next(1000000, 9999999).ToString();
-            return randomID;
+            return Random.Next(1000000, 9999999).ToString() + "-" + Random.Next(1000000, 9999999).ToString();
         }
         #endregion Circuits
         #region Public Speakers

@@ -240,14 +240,12 @@ namespace NWS_Desktop.Models
 
       if (value is long)
       {
-        long captainID = (long)value;
-        return (int)captainID;
+        return (int)(long)value;
       }
 
       if (value is int)
       {
-        int captainID = (int)value;
-        return captainID;
+        return (int)value;
       }
 
       WasLegacyConverted = true;
