@@ -328,9 +328,7 @@ namespace NWS_Desktop.DataConnection
             var jsonData = JsonConvert.SerializeObject(appCongregationObject, jsonSettings);
             // The JSON is compressed and encrypted with this congregation's app data key. The
             // returned string is the encrypted form, not readable JSON.
-            var jsonDataString = CompressEncryptAppData(jsonData, _nwsDataObject.AppCongregationDataKey);
-
-            return jsonDataString;
+            return CompressEncryptAppData(jsonData, _nwsDataObject.AppCongregationDataKey);
         }
     }
 }

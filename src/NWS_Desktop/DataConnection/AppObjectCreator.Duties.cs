@@ -357,9 +357,7 @@ namespace NWS_Desktop.DataConnection
                     cipher = _nwsDataObject.AppPersonDataKey(personIDAssigned);
                 }
 
-                var combData = CompressEncryptAppData(JsonConvert.SerializeObject(dutyObjectList, jsonSettings), cipher);
-
-                return combData;
+                return CompressEncryptAppData(JsonConvert.SerializeObject(dutyObjectList, jsonSettings), cipher);
             }
             catch (Exception ex)
             {

@@ -373,9 +373,7 @@ namespace NWS_Desktop.DataConnection
         private static string CreateDataLogWeekendMeetingSchedule(WeekendMeetingSchedule weekendMeetingSchedule)
         {
             var culture = CultureInfo.CurrentCulture;
-            var date = weekendMeetingSchedule.Date.ToString("d", culture);
-
-            return date;
+            return weekendMeetingSchedule.Date.ToString("d", culture);
         }
 
         private static string CreateDataLogAssignment(NWSDataObject nwsDataObject, Assignment assignment)
@@ -388,9 +386,7 @@ namespace NWS_Desktop.DataConnection
             var personName = nwsDataObject.GetPersonName(assignment.UserID, NameFormats.DisplayName);
 
             // Assignments name the person through UserID, while CLM assignments use PersonID.
-            string result = string.Format("{0} - {1} - {2}", date, assignment.Type, personName);
-
-            return result;
+            return string.Format("{0} - {1} - {2}", date, assignment.Type, personName);
         }
 
         private static string CreateDataLogPublicSpeakerRequest(PublicSpeakerRequest publicSpeakerRequest)

@@ -536,9 +536,7 @@ namespace NWS_Desktop.DataConnection
             if (response.IsSuccessStatusCode)
             {
                 string jsonString = await response.Content.ReadAsStringAsync();
-                var jObject = JObject.Parse(jsonString);
-
-                return jObject;
+                return JObject.Parse(jsonString);
             }
 
             return null;

@@ -751,9 +751,7 @@ public static class EncryptionHelper
 	{
 		var entropy = Encoding.Unicode.GetBytes(string2);
 		var stringToEncrypt = Encoding.Unicode.GetBytes(string1);
-		var encryptedString = Convert.ToBase64String(ProtectedData.Protect(stringToEncrypt, entropy, DataProtectionScope.CurrentUser));
-
-		return encryptedString;
+		return Convert.ToBase64String(ProtectedData.Protect(stringToEncrypt, entropy, DataProtectionScope.CurrentUser));
 	}
 
 	/// <summary>
@@ -776,9 +774,7 @@ public static class EncryptionHelper
 		{
 			var entropy = Encoding.Unicode.GetBytes(string2);
 			var stringToDecrypt = Convert.FromBase64String(string1);
-			var decryptedString = Encoding.Unicode.GetString(ProtectedData.Unprotect(stringToDecrypt, entropy, DataProtectionScope.CurrentUser));
-
-			return decryptedString;
+			return Encoding.Unicode.GetString(ProtectedData.Unprotect(stringToDecrypt, entropy, DataProtectionScope.CurrentUser));
 		}
 		catch (Exception ex)
 		{

@@ -241,7 +241,7 @@ namespace NWS_Desktop.Helpers
 
             // Callers read this list by position, so the order of the 17 entries must not change.
             // eventPartStart is last, after meetingEnd.
-            List<DateTime> listItem = new List<DateTime>
+            return new List<DateTime>
                       {
                           start,
                           openingComments,
@@ -261,8 +261,6 @@ namespace NWS_Desktop.Helpers
                           meetingEnd,
                           eventPartStart
                       };
-
-            return listItem;
         }
 
         internal static bool IsPublicTalkAssignment(AssignmentTypes assignmentType)
