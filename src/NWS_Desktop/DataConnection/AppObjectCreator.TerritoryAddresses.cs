@@ -29,7 +29,7 @@ namespace NWS_Desktop.DataConnection
                 {
                     // Entries with status 4 are left out. ToList takes a snapshot, so the source
                     // list can't change under the loop.
-                    foreach (TerritoryAddress t in _nwsDataObject.TerritoryAddressesList.Where(x => x.TerritoryID == territory.ID && x.Status != 4).ToList())
+                    foreach (TerritoryAddress t in _nwsDataObject.TerritoryAddressesList.Where(x => x.TerritoryID == territory.ID && x.Status != (int)AddressVisitStatuses.NewFromPublisher).ToList())
                     {
                         dynamic tAddress = new System.Dynamic.ExpandoObject();
 
@@ -38,7 +38,7 @@ namespace NWS_Desktop.DataConnection
                         tAddress.lID = t.LanguageID;
                         // The not-home attempt count is sent only for status 2; for any other
                         // status the field is absent.
-                        if (t.Status == 2)
+                        if (t.Status == (int)AddressVisitStatuses.NotHome)
                         {
                             tAddress.nH = t.NotHomeAttempt;
                         }
@@ -139,7 +139,7 @@ namespace NWS_Desktop.DataConnection
                         tApartment.tAID = t.TerritoryAddressID.ToString();
                         tApartment.s = t.Status;
                         tApartment.lID = t.LanguageID;
-                        if (t.Status == 2)
+                        if (t.Status == (int)AddressVisitStatuses.NotHome)
                         {
                             tApartment.nH = t.NotHomeAttempt;
                         }

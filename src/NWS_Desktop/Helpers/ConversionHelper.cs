@@ -28,7 +28,7 @@ namespace NWS_Desktop.Helpers
                 NWSDataObject nwsdo = (NWSDataObject)values[1];
 
                 // If address is marked as NewFromPublisher, display translated text
-                if (address.Status == 4)
+                if (address.Status == (int)TerritoryAddressStatusTypes.NewFromPublisher)
                 {
                     // Status 4 is tested before any apartment logic, so an address in this state
                     // shows this label even when it has apartments.

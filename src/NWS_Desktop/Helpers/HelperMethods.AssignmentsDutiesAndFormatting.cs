@@ -711,7 +711,7 @@ namespace NWS_Desktop.Helpers
             foreach (TerritoryAddress address in Report.TerritoryAddressesList)
             {
                 // Addresses with AddressType 1 are left out of both the total and the counts.
-                if (address.TerritoryID == territoryId && address.AddressType != 1)
+                if (address.TerritoryID == territoryId && address.AddressType != (int)TerritoryAddressTypes.Apartment)
                 {
                     total++;
 
@@ -719,16 +719,16 @@ namespace NWS_Desktop.Helpers
                     // missing. Status 2 counts as missing only the attempts not yet made. Any
                     // other status adds to total but to no missing count, so it counts as fully
                     // covered.
-                    if (address.Status == 0)
+                    if (address.Status == (int)AddressVisitStatuses.Available)
                     {
                         missingAttempts += attempts;
                         counted++;
                     }
-                    else if (address.Status == 1)
+                    else if (address.Status == (int)AddressVisitStatuses.Home)
                     {
                         counted++;
                     }
-                    else if (address.Status == 2)
+                    else if (address.Status == (int)AddressVisitStatuses.NotHome)
                     {
                         counted++;
                         if (address.NotHomeAttempt != attempts)
@@ -750,16 +750,16 @@ namespace NWS_Desktop.Helpers
                 {
                     total++;
 
-                    if (apartment.Status == 0)
+                    if (apartment.Status == (int)AddressVisitStatuses.Available)
                     {
                         missingAttempts += attempts;
                         counted++;
                     }
-                    else if (apartment.Status == 1)
+                    else if (apartment.Status == (int)AddressVisitStatuses.Home)
                     {
                         counted++;
                     }
-                    else if (apartment.Status == 2)
+                    else if (apartment.Status == (int)AddressVisitStatuses.NotHome)
                     {
                         counted++;
                         if (apartment.NotHomeAttempt != attempts)

@@ -56,7 +56,7 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                         // Type 1 addresses carry their notes on their apartments, so they never
                         // print the address note itself, only one row per apartment that has a
                         // note.
-                        if (territoryAddress1.AddressType != 1 && territoryAddress1.HasNotesFromPublisher)
+                        if (territoryAddress1.AddressType != (int)TerritoryAddressTypes.Apartment && territoryAddress1.HasNotesFromPublisher)
                         {
                             territoryAddress = HelperMethods.FormatAddress(_brilevioDataObject, territoryAddress1, "", true, true, false, false, false, "");
                             notesFromPublisher = territoryAddress1.NotesFromPublisher;
@@ -64,7 +64,7 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                             AddRow(table, row, territoryName, territoryAddress, notesFromPublisher);
                             row++;
                         }
-                        else if (territoryAddress1.AddressType == 1)
+                        else if (territoryAddress1.AddressType == (int)TerritoryAddressTypes.Apartment)
                         {
                             // An apartment building with no noted apartments adds no rows.
                             foreach (TerritoryAddressApartment territoryAddressApartment in _brilevioDataObject.TerritoryAddressApartments.Where(x => x.TerritoryAddressID == territoryAddress1.ID && x.HasNotesFromPublisher).OrderBy(x => x.Number))

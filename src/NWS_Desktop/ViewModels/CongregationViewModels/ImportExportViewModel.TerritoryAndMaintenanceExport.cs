@@ -54,7 +54,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     var longitudeString = Convert.ToString(territoryAddress.Longitude, CultureInfo.InvariantCulture);
                     // AddressType 1 is the one kind whose row leaves the visit columns (status,
                     // not-home attempt and the five dates) empty; every other type fills them in.
-                    bool isNotCardType = territoryAddress.AddressType == 1;
+                    bool isNotCardType = territoryAddress.AddressType == (int)TerritoryAddressTypes.Apartment;
 
                     // The language filter applies to the address row and to its apartments. A
                     // languageID of -1 means every language. Apartments are written only when

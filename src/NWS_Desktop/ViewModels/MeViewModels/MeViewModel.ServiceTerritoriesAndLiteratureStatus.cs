@@ -289,7 +289,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
             // Addresses with Status 4 are the ones listed under New Addresses. Each hit stores its
             // territory's ID, so several new addresses in one territory fill several slots with
             // the same territory.
-            foreach (TerritoryAddress dd in _nwsDataObject.TerritoryAddressesList.Where(x => x.Status == 4))
+            foreach (TerritoryAddress dd in _nwsDataObject.TerritoryAddressesList.Where(x => x.Status == (int)AddressVisitStatuses.NewFromPublisher))
             {
                 e++;
                 if (e == 1)
