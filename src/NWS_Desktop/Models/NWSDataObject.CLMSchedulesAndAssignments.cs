@@ -328,7 +328,7 @@ using NameFormats = NWS_Desktop.UI_Objects.Enums.NameFormats;
 				{
 					// Type 1 is a local need. If no local need with that ID exists, the generic
 					// LocalNeeds label is used instead.
-					if (cLMSchedule.Living1Type == 1)
+					if (cLMSchedule.Living1Type == (int)Enums.CLMLivingType.LocalNeeds)
 					{
 						var localNeed = LocalNeedsList.FirstOrDefault(x => x.ID == cLMSchedule.Living1LocalNeedsID);
 						titleText = localNeed != null ? localNeed.Title : programUI.LocalNeeds;
@@ -337,7 +337,7 @@ using NameFormats = NWS_Desktop.UI_Objects.Enums.NameFormats;
 				}
 				else if (partType == PartTypes.Living2)
 				{
-					if (cLMSchedule.Living2Type == 1)
+					if (cLMSchedule.Living2Type == (int)Enums.CLMLivingType.LocalNeeds)
 					{
 						var localNeed = LocalNeedsList.FirstOrDefault(x => x.ID == cLMSchedule.Living2LocalNeedsID);
 						titleText = localNeed != null ? localNeed.Title : programUI.LocalNeeds;
@@ -346,7 +346,7 @@ using NameFormats = NWS_Desktop.UI_Objects.Enums.NameFormats;
 				}
 				else if (partType == PartTypes.Living3)
 				{
-					if (cLMSchedule.Living3Type == 1)
+					if (cLMSchedule.Living3Type == (int)Enums.CLMLivingType.LocalNeeds)
 					{
 						var localNeed = LocalNeedsList.FirstOrDefault(x => x.ID == cLMSchedule.Living3LocalNeedsID);
 						titleText = localNeed != null ? localNeed.Title : programUI.LocalNeeds;
@@ -388,7 +388,7 @@ using NameFormats = NWS_Desktop.UI_Objects.Enums.NameFormats;
 				{
 					// Unlike the title, a missing local need has no fallback, and the method ends
 					// up returning an empty string.
-					if (cLMSchedule.Living1Type == 1)
+					if (cLMSchedule.Living1Type == (int)Enums.CLMLivingType.LocalNeeds)
 					{
 						var localNeed = LocalNeedsList.FirstOrDefault(x => x.ID == cLMSchedule.Living1LocalNeedsID);
 						if (localNeed != null) return localNeed.Description;
@@ -397,7 +397,7 @@ using NameFormats = NWS_Desktop.UI_Objects.Enums.NameFormats;
 				}
 				else if (partType == PartTypes.Living2)
 				{
-					if (cLMSchedule.Living2Type == 1)
+					if (cLMSchedule.Living2Type == (int)Enums.CLMLivingType.LocalNeeds)
 					{
 						var localNeed = LocalNeedsList.FirstOrDefault(x => x.ID == cLMSchedule.Living2LocalNeedsID);
 						if (localNeed != null) return localNeed.Description;
@@ -406,7 +406,7 @@ using NameFormats = NWS_Desktop.UI_Objects.Enums.NameFormats;
 				}
 				else if (partType == PartTypes.Living3)
 				{
-					if (cLMSchedule.Living3Type == 1)
+					if (cLMSchedule.Living3Type == (int)Enums.CLMLivingType.LocalNeeds)
 					{
 						var localNeed = LocalNeedsList.FirstOrDefault(x => x.ID == cLMSchedule.Living3LocalNeedsID);
 						if (localNeed != null) return localNeed.Description;

@@ -243,17 +243,17 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                         string living1Title = scheduleMidweekRaw.Living1Theme;
                         // A type of 1 takes the title from local needs instead of the stored
                         // theme.
-                        if (scheduleMidweekRaw.Living1Type == 1)
+                        if (scheduleMidweekRaw.Living1Type == (int)CLMLivingType.LocalNeeds)
                         {
                             living1Title = _nwsDataObject.GetLocalNeedsTitle(scheduleMidweekRaw, PartTypes.Living1);
                         }
                         string living2Title = scheduleMidweekRaw.Living2Theme;
-                        if (scheduleMidweekRaw.Living2Type == 1)
+                        if (scheduleMidweekRaw.Living2Type == (int)CLMLivingType.LocalNeeds)
                         {
                             living2Title = _nwsDataObject.GetLocalNeedsTitle(scheduleMidweekRaw, PartTypes.Living2);
                         }
                         string living3Title = scheduleMidweekRaw.Living3Theme;
-                        if (scheduleMidweekRaw.Living3Type == 1)
+                        if (scheduleMidweekRaw.Living3Type == (int)CLMLivingType.LocalNeeds)
                         {
                             living3Title = _nwsDataObject.GetLocalNeedsTitle(scheduleMidweekRaw, PartTypes.Living3);
                         }

@@ -193,12 +193,12 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                         string living1Theme = clmSchedule.Living1Theme;
                         // A type of 1 takes its title from the local needs lookup instead of the
                         // stored theme.
-                        if (clmSchedule.Living1Type == 1)
+                        if (clmSchedule.Living1Type == (int)CLMLivingType.LocalNeeds)
                             living1Theme = _nwsDataObject.GetLocalNeedsTitle(clmSchedule, PartTypes.Living1);
 
                         HelperMethods.ReplaceDocumentText(templateDocument, "<LP1_THEME>", living1Theme + " (" + clmSchedule.Living1Length + " " + programUi.MinutesAbbreviation + ")");
                         string living3Theme = clmSchedule.Living3Theme;
-                        if (clmSchedule.Living3Type == 1)
+                        if (clmSchedule.Living3Type == (int)CLMLivingType.LocalNeeds)
                             living3Theme = _nwsDataObject.GetLocalNeedsTitle(clmSchedule, PartTypes.Living3);
                         if (!string.IsNullOrWhiteSpace(living3Theme))
                             HelperMethods.ReplaceDocumentText(templateDocument, "<LP3_THEME>", living3Theme + " (" + clmSchedule.Living3Length + " " + programUi.MinutesAbbreviation + ")");
@@ -215,7 +215,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                         }
 
                         string living2Theme = clmSchedule.Living2Theme;
-                        if (clmSchedule.Living2Type == 1)
+                        if (clmSchedule.Living2Type == (int)CLMLivingType.LocalNeeds)
                             living2Theme = _nwsDataObject.GetLocalNeedsTitle(clmSchedule, PartTypes.Living2);
                         if (!string.IsNullOrWhiteSpace(living2Theme))
                             HelperMethods.ReplaceDocumentText(templateDocument, "<LP2_THEME>", living2Theme + " (" + clmSchedule.Living2Length + " " + programUi.MinutesAbbreviation + ")");

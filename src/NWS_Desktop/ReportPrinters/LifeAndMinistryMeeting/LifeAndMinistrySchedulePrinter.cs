@@ -397,19 +397,19 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                         string living1PartTitle = schedule.Living1Theme;
                         // A type of 1 takes the title from the local-needs lookup instead of the
                         // stored theme.
-                        if (schedule.Living1Type == 1)
+                        if (schedule.Living1Type == (int)CLMLivingType.LocalNeeds)
                         {
                             living1PartTitle = _brilevioDataObject.GetLocalNeedsTitle(schedule, PartTypes.Living1);
                         }
 
                         string living2PartTitle = schedule.Living2Theme;
-                        if (schedule.Living2Type == 1)
+                        if (schedule.Living2Type == (int)CLMLivingType.LocalNeeds)
                         {
                             living2PartTitle = _brilevioDataObject.GetLocalNeedsTitle(schedule, PartTypes.Living2);
                         }
 
                         string living3PartTitle = schedule.Living3Theme;
-                        if (schedule.Living3Type == 1)
+                        if (schedule.Living3Type == (int)CLMLivingType.LocalNeeds)
                         {
                             living3PartTitle = _brilevioDataObject.GetLocalNeedsTitle(schedule, PartTypes.Living3);
                         }

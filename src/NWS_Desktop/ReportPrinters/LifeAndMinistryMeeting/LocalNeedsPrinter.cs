@@ -68,7 +68,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
 
                     // A type of 1 marks this living part as a local-needs part; parts of any other
                     // type are left out of the report.
-                    if (clmSchedule.Living1Type == 1)
+                    if (clmSchedule.Living1Type == (int)CLMLivingType.LocalNeeds)
                     {
                         var personID = _nwsDataObject.GetLocalNeedsPersonIDFromCLMSchedule(clmSchedule, PartTypes.Living1);
                         var title = _nwsDataObject.GetLocalNeedsTitle(clmSchedule, PartTypes.Living1);
@@ -100,7 +100,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
 
                     // Living2 and Living3 follow the same steps as Living1. One week can add up to
                     // three rows, written in part order within that week.
-                    if (clmSchedule.Living2Type == 1)
+                    if (clmSchedule.Living2Type == (int)CLMLivingType.LocalNeeds)
                     {
                         var personID = _nwsDataObject.GetLocalNeedsPersonIDFromCLMSchedule(clmSchedule, PartTypes.Living2);
                         var title = _nwsDataObject.GetLocalNeedsTitle(clmSchedule, PartTypes.Living2);
@@ -125,7 +125,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                         cnt++;
                     }
 
-                    if (clmSchedule.Living3Type == 1)
+                    if (clmSchedule.Living3Type == (int)CLMLivingType.LocalNeeds)
                     {
                         var personID = _nwsDataObject.GetLocalNeedsPersonIDFromCLMSchedule(clmSchedule, PartTypes.Living3);
                         var title = _nwsDataObject.GetLocalNeedsTitle(clmSchedule, PartTypes.Living3);
