@@ -108,7 +108,7 @@ namespace NWS_Desktop.Helpers
                     // On the midweek meeting date, or when DutiesAssignByPeriod is 0, the duty
                     // window starts on that week's Monday. Otherwise the search for its Saturday
                     // start begins six days before startDate.
-                    if (startDate.Date == meetingDate.Date || _nwsDataObject.CongregationSchedule.DutiesAssignByPeriod == 0)
+                    if (startDate.Date == meetingDate.Date || _nwsDataObject.CongregationSchedule.DutiesAssignByPeriod == (int)ScheduleGroupings.Week)
                     {
                         weekStart = monday;
                     }

@@ -580,7 +580,7 @@ using System.Windows;
                                 // care queue the Saturday weekend schedule whatever their weekday,
                                 // so a Sunday stand duty appears on Saturday.
                                 if (duty.Date.DayOfWeek == DayOfWeek.Saturday ||
-                                    ((HelperMethods.IsStandardDuty(duty.Type) && CongregationSchedule.DutiesAssignBy == 0) ||
+                                    ((HelperMethods.IsStandardDuty(duty.Type) && CongregationSchedule.DutiesAssignBy == (int)ScheduleGroupings.Week) ||
                                     ((HelperMethods.IsCleaningDuty(duty.Type) && CongregationSchedule.CleaningAssignBy == 0) || HelperMethods.IsGardenCareDuty(duty.Type))))
                                 {
                                     var dutyDT = (HelperMethods.GetSaturdayOfWeek(duty.Date), -2);
@@ -689,7 +689,7 @@ using System.Windows;
                             }
 
                             if (duty.Date.DayOfWeek == DayOfWeek.Saturday ||
-                                ((HelperMethods.IsStandardDuty(duty.Type) && CongregationSchedule.DutiesAssignBy == 0) ||
+                                ((HelperMethods.IsStandardDuty(duty.Type) && CongregationSchedule.DutiesAssignBy == (int)ScheduleGroupings.Week) ||
                                 ((HelperMethods.IsCleaningDuty(duty.Type) && CongregationSchedule.CleaningAssignBy == 0) || HelperMethods.IsGardenCareDuty(duty.Type))))
                             {
                                 var dutyDT = (HelperMethods.GetSaturdayOfWeek(duty.Date), -2);

@@ -74,7 +74,7 @@ using NWS_Desktop.Models;
                                 // The weekend schedule follows the same rule keyed on Saturday.
                                 // Standard duties assigned per week (DutiesAssignBy == 0) are also
                                 // included here, because they also appear on the weekend schedule.
-                                if (duty.Date.DayOfWeek == DayOfWeek.Saturday || (HelperMethods.IsStandardDuty(duty.Type) && CongregationSchedule.DutiesAssignBy == 0) ||
+                                if (duty.Date.DayOfWeek == DayOfWeek.Saturday || (HelperMethods.IsStandardDuty(duty.Type) && CongregationSchedule.DutiesAssignBy == (int)ScheduleGroupings.Week) ||
                                     (HelperMethods.IsCleaningDuty(duty.Type) && CongregationSchedule.CleaningAssignBy == 0) || HelperMethods.IsGardenCareDuty(duty.Type))
                                 {
                                     var saturday = HelperMethods.GetSaturdayOfWeek(duty.Date);

@@ -708,7 +708,7 @@ namespace NWS_Desktop.Models
 
             #region Duties
             var dutyDate = date;
-            if (_nwsDataObject.CongregationSchedule.DutiesAssignBy == 0)
+            if (_nwsDataObject.CongregationSchedule.DutiesAssignBy == (int)ScheduleGroupings.Week)
             {
                 // When duties are assigned per week (DutiesAssignBy == 0), the records are looked
                 // up under the Monday of the week that contains the date, not under the meeting

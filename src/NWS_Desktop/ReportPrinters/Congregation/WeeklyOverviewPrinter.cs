@@ -522,7 +522,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
                     // DutiesAssignBy == 0 means one shared duties table, filled later from the
                     // midweek schedule under the weekend tags. Any other value fills separate
                     // midweek and weekend tables.
-                    if (_nwsDataObject.CongregationSchedule.DutiesAssignBy == 0)
+                    if (_nwsDataObject.CongregationSchedule.DutiesAssignBy == (int)ScheduleGroupings.Week)
                     {
                         HelperMethods.ReplaceDocumentText(templateDocument, "<WEEKEND_DUTIES>", UI.Duties);
                     }
@@ -563,7 +563,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
 
                     // In shared mode the midweek duties table is dropped here, and its names go
                     // into the weekend table further down.
-                    if (_nwsDataObject.CongregationSchedule.DutiesAssignBy == 0)
+                    if (_nwsDataObject.CongregationSchedule.DutiesAssignBy == (int)ScheduleGroupings.Week)
                     {
                         templateDocument.Sections[sectionPosition].Tables.RemoveAt(tableposition);
                     }
@@ -1006,7 +1006,7 @@ namespace NWS_Desktop.ReportPrinters.Congregation
 
                     // In shared mode the weekend duties table takes its names from the midweek
                     // schedule, not the weekend one.
-                    if (_nwsDataObject.CongregationSchedule.DutiesAssignBy == 0)
+                    if (_nwsDataObject.CongregationSchedule.DutiesAssignBy == (int)ScheduleGroupings.Week)
                     {
                         if (!String.IsNullOrWhiteSpace(cLMMeetingSchedule.Duty1P1ID))
                         {

@@ -75,7 +75,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
 
                 // DutiesAssignBy 1 lists one entry per meeting. Any other value lists one entry
                 // per Monday-started week.
-                if (_nwsDataObject.CongregationSchedule.DutiesAssignBy == 1)
+                if (_nwsDataObject.CongregationSchedule.DutiesAssignBy == (int)ScheduleGroupings.Meeting)
                 {
                     // Walks every day from the start month to the end of the end month. Each
                     // meeting day is keyed by a Monday (midweek) or a Saturday (weekend) found by
@@ -121,7 +121,7 @@ namespace NWS_Desktop.ReportPrinters.Duties
                 {
                     _nwsDataObject.WaitingProgressPercent += singlePercent;
 
-                    if (_nwsDataObject.CongregationSchedule.DutiesAssignBy == 0)
+                    if (_nwsDataObject.CongregationSchedule.DutiesAssignBy == (int)ScheduleGroupings.Week)
                     {
                         // A week within one month shows the month once: Jan 01 gives "Jan 01-07".
                         // A week crossing months shows both: Jan 29 gives "Jan 29-Feb 04".

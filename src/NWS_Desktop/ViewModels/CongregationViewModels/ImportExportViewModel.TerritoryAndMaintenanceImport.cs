@@ -58,7 +58,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     DateTime dutyDate = default(DateTime);
 
                     // Make Saturday if
-                    if (congregationData.CongregationSchedule.DutiesAssignByPeriod == 1)
+                    if (congregationData.CongregationSchedule.DutiesAssignByPeriod == (int)ScheduleGroupings.Meeting)
                     {
                         if (HelperMethods.IsWeekend(dutyRecord.Date))
                         {

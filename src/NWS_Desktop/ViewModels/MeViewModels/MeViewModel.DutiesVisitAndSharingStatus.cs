@@ -152,7 +152,7 @@ namespace NWS_Desktop.ViewModels.MeViewModels
 
                     // Weekend duties are checked only when DutiesAssignBy is 1 and no weekend
                     // event is found. They add to the same counters as the midweek checks.
-                    if (_nwsDataObject.CongregationSchedule.DutiesAssignBy == 1 && HelperMethods.GetCongregationEventThisWeekend(_nwsDataObject, saturdayDate, -2) is null)
+                    if (_nwsDataObject.CongregationSchedule.DutiesAssignBy == (int)ScheduleGroupings.Meeting && HelperMethods.GetCongregationEventThisWeekend(_nwsDataObject, saturdayDate, -2) is null)
                     {
                         Duty saturdayDuty = _nwsDataObject.DutiesList.FirstOrDefault(x => x.Date.Date == saturdayDate.Date && x.Type == dutyType && x.UserID > 0);
 
