@@ -115,8 +115,8 @@ internal sealed class ServiceReportExporter2
                 HelperMethods.ReplaceDocumentText(doc, "[MainHall]", _CLMAssignments.CongregationLanguageUI.MainHall);
                 HelperMethods.ReplaceDocumentText(doc, "[AuxiliaryClassroom]", _CLMAssignments.CongregationLanguageUI.AuxiliaryClassroom);
                 HelperMethods.ReplaceDocumentText(doc, "[LivingAsChristian]", _CLMAssignments.CongregationLanguageUI.LivingParts);
-                HelperMethods.ReplaceDocumentText(doc, "[BibleStudyAbbreviation]", _CLMAssignments.CongregationLanguageUI.CongregationBibleStudyAbbreviation);
                 HelperMethods.ReplaceDocumentText(doc, "<[BibleStudyAbbreviation]>", _CLMAssignments.CongregationLanguageUI.CongregationBibleStudyAbbreviation + " " + _CLMAssignments.CongregationLanguageUI.Reader);
+                HelperMethods.ReplaceDocumentText(doc, "[BibleStudyAbbreviation]", _CLMAssignments.CongregationLanguageUI.CongregationBibleStudyAbbreviation);
                 HelperMethods.ReplaceDocumentText(doc, "[Totals]", _CLMAssignments.CongregationLanguageUI.Totals);
                 // The printed stamp uses the user's configured date format and is taken at the
                 // time each section is filled.

@@ -329,5 +329,20 @@ namespace NWS_Desktop.Tests
             // Removed in April, in February to April, in November to April, in May to April.
             Assert.Contains(" | 0 | 1* | 2* | 2*", text);
         }
+
+        [Fact]
+        public void Approved_clm_assignments_by_person_heads_the_reader_column_with_the_study_and_reader_words()
+        {
+            var ann = Person(1, "Ann", "Berg");
+            ann.UseForChairman = true;
+            var data = Data(ann);
+            data.ProgramUI.CongregationBibleStudyAbbreviation = "CBS";
+            data.ProgramUI.Reader = "Reader";
+
+            string text = Print(output => new ServiceReportExporter2(data).ExportAssignmentsDocument(new List<Person> { ann }, "All", false, NameFormat.FirstLast, Template("ApprovedCLMAssignmentsByPerson"), output, ExportFormat.Word));
+
+            Assert.Contains("CBS Reader", text);
+            Assert.DoesNotContain("<CBS>", text);
+        }
     }
 }
