@@ -664,9 +664,9 @@ namespace NWS_Desktop.Views.TerritoriesViews
                         ZoomLevelSet zoomLevelSet = new ZoomLevelSet();
                         _ = mapView.ZoomToScaleAsync(zoomLevelSet.ZoomLevel16.Scale);
                         QueueMapRefresh();
-                        _territoriesMasterMapViewModel.IsMapLoading = false;
                     }
                 }
+                _territoriesMasterMapViewModel.IsMapLoading = false;
             }
         }
 
