@@ -406,6 +406,10 @@ internal sealed class ServiceReportExporter2
             {
                 doc.SaveToFile(outputPath, FileFormat.Docx);
             }
+            else if (exportFormat == ExportFormat.PDF)
+            {
+                doc.SaveToFile(outputPath, FileFormat.PDF);
+            }
             else if (exportFormat == ExportFormat.Doc)
             {
                 doc.SaveToFile(outputPath, FileFormat.WordML);

@@ -344,5 +344,19 @@ namespace NWS_Desktop.Tests
             Assert.Contains("CBS Reader", text);
             Assert.DoesNotContain("<CBS>", text);
         }
+
+        [Fact]
+        public void Approved_clm_assignments_by_person_chosen_as_pdf_are_saved_as_pdf()
+        {
+            var ann = Person(1, "Ann", "Berg");
+            var data = Data(ann);
+            string output = Path.Combine(Path.GetTempPath(), "nws-tests", Guid.NewGuid().ToString("N"), "report.pdf");
+            Directory.CreateDirectory(Path.GetDirectoryName(output));
+
+            Assert.True(new ServiceReportExporter2(data).ExportAssignmentsDocument(new List<Person> { ann }, "All", false, NameFormat.FirstLast, Template("ApprovedCLMAssignmentsByPerson"), output, ExportFormat.PDF));
+
+            Assert.True(File.Exists(output));
+            Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(output).Take(4).ToArray()));
+        }
     }
 }
