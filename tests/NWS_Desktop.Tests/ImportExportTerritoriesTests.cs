@@ -87,5 +87,22 @@ namespace NWS_Desktop.Tests
             Assert.Equal((12, "A"), (territory.Number, territory.Suffix));
             Assert.Equal(new[] { "High St", "Main St" }, data.TerritoryAddresses.Where(a => a.TerritoryID == territory.ID).Select(a => a.Street).OrderBy(a => a));
         }
+
+        // Territory Assistant's territories (CSV), as the import screen hands the chosen file to TerritoryProcessor:
+        // rows of territory 12 without a category but with suffixes A and B make two territories, 12 A and 12 B,
+        // each with its own assignment.
+        [Fact]
+        public void Territory_assistant_rows_of_one_number_with_different_suffixes_make_separate_territories()
+        {
+            var data = Data("C1");
+            string file = TempFile(".csv");
+            File.WriteAllText(file, "TerritoryNumber,Suffix,AssignedTo,LastAssigned,LastReturned\n12,A,Ann Lee,2024-01-05,2024-02-01\n12,B,Ann Lee,2024-03-05,2024-04-01\n");
+
+            new TerritoryProcessor(data).ImportTerritoryAddressesFromTerritoryAssistantFile(file);
+
+            Assert.Equal(new[] { (12, "A"), (12, "B") }, data.Territories.Select(t => (t.Number, t.Suffix)).OrderBy(t => t.Suffix));
+            Assert.Equal(new (string, DateTime?)[] { ("A", new DateTime(2024, 1, 5)), ("B", new DateTime(2024, 3, 5)) },
+                data.TerritoryAssignments.Select(a => (data.Territories.Single(t => t.ID == a.TerritoryID).Suffix, a.DateAssigned)).OrderBy(a => a.Item1));
+        }
     }
 }

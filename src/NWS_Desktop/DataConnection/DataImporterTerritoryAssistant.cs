@@ -111,9 +111,8 @@ namespace NWS_Desktop.DataConnection
                     }
                     else
                     {
-                        // With no category, the match uses number alone with CategoryID 0. The
-                        // suffix is ignored here and never set on the new record.
-                        territoryDTO = _nwsDataObject.TerritoriesList.FirstOrDefault(a => a.Number == recTerritoryNo && a.CategoryID == 0);
+                        // With no category, the match uses number and suffix with CategoryID 0.
+                        territoryDTO = _nwsDataObject.TerritoriesList.FirstOrDefault(a => a.Number == recTerritoryNo && a.Suffix == recTerritorySuffix && a.CategoryID == 0);
 
                         if (territoryDTO == null)
                         {
@@ -123,6 +122,7 @@ namespace NWS_Desktop.DataConnection
                             {
                                 ID = _nwsDataObject.GenerateUniqueTerritoryId(),
                                 Number = recTerritoryNo,
+                                Suffix = recTerritorySuffix,
                             };
                             _nwsDataObject.AddUpdateTerritory(territoryDTO, false);
                         }
