@@ -113,19 +113,18 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
         DataTimestamps.PersonsTimestamp = HelperMethods.GetTimestampUtcNow;
         p.Timestamp = DataTimestamps.PersonsTimestamp;
-        // Clearing a talk flag deletes every Talk assignment in AssignmentsList, with no filter on
-        // this person. ToList copies the matches first so the deletes do not change the sequence
-        // being enumerated.
+        // Clearing a talk flag deletes this person's Talk assignments of that kind. ToList copies
+        // the matches first so the deletes do not change the sequence being enumerated.
         if (e.PropertyName == nameof(Person.UseForPublicTalksLocal) && !p.UseForPublicTalksLocal)
         {
-            foreach (Assignment assignment in AssignmentsList.Where(a => a.Type == AssignmentTypes.LocalPublicTalk).ToList())
+            foreach (Assignment assignment in AssignmentsList.Where(a => a.UserID == p.PersonID && a.Type == AssignmentTypes.LocalPublicTalk).ToList())
             {
                 DeleteAssignmentById(assignment.ID);
             }
         }
         else if (e.PropertyName == nameof(Person.UseForPublicTalksAway) && !p.UseForPublicTalksAway)
         {
-            foreach (Assignment assignment in AssignmentsList.Where(a => a.Type is AssignmentTypes.AwayPublicTalk).ToList())
+            foreach (Assignment assignment in AssignmentsList.Where(a => a.UserID == p.PersonID && a.Type is AssignmentTypes.AwayPublicTalk).ToList())
             {
                 DeleteAssignmentById(assignment.ID);
             }

@@ -106,6 +106,25 @@ namespace NWS_Desktop.Tests
         }
 
         [Fact]
+        public void Unticking_one_brothers_public_talks_keeps_the_other_brothers_talks()
+        {
+            var data = Data();
+            data.SavePerson(new Person { ID = 2, FirstName = "Carl", LastName = "Dahl", Privilege = Privilege.E, Gender = Gender.Male, UseForPublicTalksLocal = true, UseForPublicTalksAway = true }, false, false);
+            data.SavePerson(new Person { ID = 3, FirstName = "Erik", LastName = "Falk", Privilege = Privilege.E, Gender = Gender.Male, UseForPublicTalksLocal = true, UseForPublicTalksAway = true }, false, false);
+            // Talks given two weeks ago: the persons screen lets a box be unticked once no talk lies ahead.
+            DateTime given = DateTime.Today.AddDays(-14);
+            data.SaveAssignment(new Assignment { ID = 31, Type = AssignmentTypes.LocalPublicTalk, UserID = 3, PublicSpeakerCongregationID = "C1", Date = given }, false);
+            data.SaveAssignment(new Assignment { ID = 32, Type = AssignmentTypes.AwayPublicTalk, UserID = 3, Date = given }, false);
+
+            // Carl's two talk boxes unticked on the persons screen.
+            var screen = new PersonEditorViewModel(data) { SelectedPerson = data.Persons.Single(p => p.ID == 2) };
+            screen.SelectedPersonUseForPublicTalksLocal = false;
+            screen.SelectedPersonUseForPublicTalksAway = false;
+
+            Assert.Equal(new[] { 31, 32 }, data.AssignmentsList.Where(a => a.UserID == 3).Select(a => a.ID).OrderBy(id => id));
+        }
+
+        [Fact]
         public async Task A_group_made_and_named_on_the_groups_screen_shows_a_person_moved_into_it()
         {
             // The program started and registered, then the main screen's groups button and its field service groups tab.
