@@ -476,13 +476,13 @@ public sealed partial class CongregationDataViewModel : ObservableObject
                     && meeting.DateAndTime <= DateTime.Now.AddMonths(ProgramConstants.MONTHS_TO_SEND_FIELD_SERVICE_SCHEDULE))
                     meeting.SendToApp = true;
 
-                // Every field-service assignment on this meeting's date that belongs to this
-                // meeting is removed, then rebuilt below from the meeting's current fields. Any
-                // edit therefore replaces the old conductor and custom assignments. ToList takes a
-                // snapshot first, so deleting does not change the sequence being enumerated.
+                // Every field-service assignment that belongs to this meeting, whatever its date,
+                // is removed, then rebuilt below from the meeting's current fields. Any edit,
+                // a move to another day included, therefore replaces the old conductor and custom
+                // assignments. ToList takes a snapshot first, so deleting does not change the
+                // sequence being enumerated.
                 foreach (Assignment assignment in AssignmentsList
                     .Where(y => HelperMethods.IsFieldServiceAssignment(y.Type)
-                        && y.Date.Date == meeting.DateAndTime.Date
                         && y.FieldServiceMeetingID == meeting.ID)
                     .ToList())
                     DeleteAssignmentById(assignment.ID);

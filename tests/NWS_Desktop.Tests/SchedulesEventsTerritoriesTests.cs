@@ -140,6 +140,19 @@ namespace NWS_Desktop.Tests
         }
 
         [Fact]
+        public void Field_service_meeting_moved_to_another_day_keeps_one_conductor_assignment_on_the_new_day()
+        {
+            var data = Data();
+            var meeting = new FieldServiceMeeting { ID = 7, DateAndTime = new DateTime(2026, 12, 8, 9, 30, 0), ConductorPersonID = 2 };
+            data.SaveFieldServiceMeeting(meeting, false);
+
+            meeting.DateAndTime = new DateTime(2026, 12, 9, 9, 30, 0);
+
+            var conductor = Assert.Single(data.AssignmentsList, a => a.FieldServiceMeetingID == 7);
+            Assert.Equal((AssignmentTypes.FieldServiceConductor, 2, new DateTime(2026, 12, 9)), (conductor.Type, conductor.UserID, conductor.Date.Date));
+        }
+
+        [Fact]
         public void Circuit_overseer_event_takes_the_overseers_names_and_a_tuesday_to_sunday_week()
         {
             var data = Data();
