@@ -153,6 +153,18 @@ namespace NWS_Desktop.Tests
         }
 
         [Fact]
+        public void Field_service_meeting_saved_again_on_another_day_replaces_its_conductor_assignment()
+        {
+            var data = Data();
+            data.AddUpdateFieldServiceMeeting(new FieldServiceMeeting { ID = 8, DateAndTime = new DateTime(2026, 12, 8, 9, 30, 0), ConductorPersonID = 2 }, false);
+
+            data.AddUpdateFieldServiceMeeting(new FieldServiceMeeting { ID = 8, DateAndTime = new DateTime(2026, 12, 10, 9, 30, 0), ConductorPersonID = 2 }, false);
+
+            var conductor = Assert.Single(data.AssignmentsList, a => a.FieldServiceMeetingID == 8);
+            Assert.Equal((AssignmentTypes.FieldServiceConductor, 2, new DateTime(2026, 12, 10)), (conductor.Type, conductor.UserID, conductor.Date.Date));
+        }
+
+        [Fact]
         public void Circuit_overseer_event_takes_the_overseers_names_and_a_tuesday_to_sunday_week()
         {
             var data = Data();

@@ -130,20 +130,14 @@ using NWS_Desktop.Models;
                 }
 
                 // The meeting's assignments are rebuilt rather than edited. Every field service
-                // assignment on the same calendar day with this meeting's ID is removed, then new
-                // ones are added from the current conductor and custom person. A changed conductor
-                // therefore replaces the old assignment instead of adding a second one.
+                // assignment with this meeting's ID is removed, whatever its date, then new ones
+                // are added from the current conductor and custom person. A changed conductor or
+                // day therefore replaces the old assignment instead of adding a second one.
                 foreach (Assignment assignmentToDelete in AssignmentsList.Where(x =>
                 {
                     if (HelperMethods.IsAssignmentFieldService(x.Type))
                     {
-                        // Matching uses the date part only. An assignment whose date differs from
-                        // the meeting's day is left in place, even if it carries this meeting's
-                        // ID.
-                        if (x.Date.Date == fieldServiceMeeting.DateAndTime.Date)
-                        {
-                            return x.FieldServiceMeetingID == fieldServiceMeeting.ID;
-                        }
+                        return x.FieldServiceMeetingID == fieldServiceMeeting.ID;
                     }
 
                     return false;
@@ -237,10 +231,7 @@ using NWS_Desktop.Models;
             {
                 if (HelperMethods.IsAssignmentFieldService(x.Type))
                 {
-                    if (x.Date.Date == fieldServiceMeeting.DateAndTime.Date)
-                    {
-                        return x.FieldServiceMeetingID == fieldServiceMeeting.ID;
-                    }
+                    return x.FieldServiceMeetingID == fieldServiceMeeting.ID;
                 }
 
                 return false;
