@@ -125,6 +125,34 @@ namespace NWS_Desktop.Tests
         }
 
         [Fact]
+        public void Parts_while_away_name_each_assignment_and_duty_once_on_its_day()
+        {
+            var data = Data();
+            data.ProgramUI = new ProgramUI { Weekend = "Weekend", Chairman = "Chairman", FieldServiceConductor = "Conductor" };
+            data.CongregationSchedule.Duty1Name = "Attendant";
+            data.SavePerson(new Person { ID = 2, FirstName = "Carl", LastName = "Dahl", Privilege = Privilege.E, Gender = Gender.Male }, false, false);
+            data.SaveAwayPeriod(new AwayPeriod { ID = 41, PersonID = 2, FromDate = new DateTime(2026, 12, 20), ToDate = new DateTime(2026, 12, 31) }, false);
+            var tuesday = new DateTime(2026, 12, 22, 9, 30, 0);
+            data.SaveAssignment(new Assignment { ID = 42, Type = AssignmentTypes.Chairman, UserID = 2, Date = new DateTime(2026, 12, 26) }, false);
+            data.SaveAssignment(new Assignment { ID = 43, Type = AssignmentTypes.FieldServiceConductor, UserID = 2, Date = tuesday }, false);
+            data.SaveDuty(new Duty { ID = 44, Type = DutyTypes.Duty1P1, AssignTo = AssignToTypes.Person, UserID = 2, Date = new DateTime(2026, 12, 21) }, false);
+
+            // The persons screen's away button: its dialog closed, the warning lists what falls in the period.
+            string shown = null;
+            System.Windows.Window.Answer = dialog =>
+            {
+                if (dialog.GetType() == typeof(InfoDialog))
+                    shown = ((System.Windows.Controls.TextBlock)typeof(InfoDialog).GetField("HeaderBlock", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).Text;
+                return true;
+            };
+            new PersonEditorViewModel(data) { SelectedPerson = data.Persons.Single(p => p.ID == 2) }.OpenAway.Execute(null);
+
+            string[] lines = shown.Split(Environment.NewLine).Where(l => l.Contains(" - ")).ToArray();
+            Assert.Equal(new[] { 1, 1, 1 }, new[] { data.ProgramUI.WeekendChairman, "Attendant", "Conductor" }.Select(name => lines.Count(l => l.EndsWith(" - " + name))));
+            Assert.Contains(tuesday.ToString(data.Settings.ShortDateFormat) + " - Conductor", lines);
+        }
+
+        [Fact]
         public async Task A_group_made_and_named_on_the_groups_screen_shows_a_person_moved_into_it()
         {
             // The program started and registered, then the main screen's groups button and its field service groups tab.

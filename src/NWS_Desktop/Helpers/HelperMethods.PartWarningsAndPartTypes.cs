@@ -158,7 +158,7 @@ namespace NWS_Desktop.Helpers
                 }
             }
 
-            foreach (var assignment in _nwsDataObject.AssignmentsList.Where(x => x.UserID == person.PersonID))
+            foreach (var assignment in _nwsDataObject.AssignmentsList.Where(x => x.UserID == person.PersonID && IsAssignmentPublicTalkOrWeekend(x.Type)))
             {
                 // Weekend assignments are printed with their weekend meeting date.
                 var meetingTime = SaturdayDateToCongregationWeekendMeetingDateTime(assignment.Date, _nwsDataObject);
@@ -168,7 +168,8 @@ namespace NWS_Desktop.Helpers
                 }
             }
 
-            foreach (var assignment in _nwsDataObject.AssignmentsList.Where(x => x.UserID == person.PersonID))
+            // Other assignments (field service, public witnessing) are printed with their own date.
+            foreach (var assignment in _nwsDataObject.AssignmentsList.Where(x => x.UserID == person.PersonID && !IsAssignmentPublicTalkOrWeekend(x.Type)))
             {
                 if (_nwsDataObject.IsAssignmentAway(null, assignment, null))
                 {
@@ -196,14 +197,6 @@ namespace NWS_Desktop.Helpers
                 if (_nwsDataObject.IsAssignmentAway(null, null, duty))
                 {
                     result += dutyDateTime.Date.ToString(_nwsDataObject.Settings.ShortDateFormat) + " - " + _nwsDataObject.GetDutyName(duty.Type) + Environment.NewLine;
-                }
-            }
-
-            foreach (var assignment in _nwsDataObject.DutiesList.Where(x => x.UserID == person.PersonID))
-            {
-                if (_nwsDataObject.IsAssignmentAway(null, null, assignment))
-                {
-                    result += assignment.Date.ToString(_nwsDataObject.Settings.ShortDateFormat) + " - " + _nwsDataObject.GetDutyName(assignment.Type) + Environment.NewLine;
                 }
             }
 
