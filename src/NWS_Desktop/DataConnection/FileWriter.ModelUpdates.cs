@@ -86,7 +86,9 @@ namespace NWS_Desktop.DataConnection
         /// <summary>
         /// The grouped savers below share one layout: records are grouped by GroupId, and each
         /// group is serialized as its first record (headers) plus the rest (content). The group key
-        /// goes out as categoryId and the embedded fileName constant names the category.
+        /// goes out as categoryId and the embedded fileName constant names the category. Each group
+        /// is written under its own name, fileName with "_" and the group key before the
+        /// extension, so one group does not overwrite another.
         /// </summary>
         private async Task SaveCongregationModelUpdatesAsync(List<Assignment> data, string fileName, bool inZip = false, ZipFile zip = null)
         {
@@ -109,13 +111,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
@@ -147,13 +150,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
@@ -184,13 +188,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
@@ -222,13 +227,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
@@ -259,13 +265,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
@@ -300,13 +307,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
@@ -342,13 +350,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
@@ -380,13 +389,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
@@ -419,13 +429,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
@@ -456,13 +467,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
@@ -493,13 +505,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
@@ -530,13 +543,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
@@ -567,13 +581,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
@@ -604,13 +619,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
@@ -641,13 +657,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
@@ -678,13 +695,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
@@ -715,13 +733,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
@@ -752,13 +771,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
 
@@ -792,13 +812,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
@@ -831,13 +852,14 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
+                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
                         if (!inZip)
                         {
-                            File.WriteAllText(UPDATES_FOLDER + fileName, serializedData);
+                            File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
                         }
                         else
                         {
-                            zip.AddEntry(fileName, Encoding.UTF8.GetBytes(serializedData));
+                            zip.AddEntry(groupFileName, Encoding.UTF8.GetBytes(serializedData));
                         }
                     }
                 }
