@@ -173,5 +173,20 @@ namespace NWS_Desktop.Tests
             Assert.Contains("first failure", logs.SelectedLogText);
             Assert.Contains("second failure", logs.SelectedLogText);
         }
+
+        // A speaker-sharing requests log file that can't be read (here: left half written) doesn't stop
+        // the next entry being saved; the file starts again, as the congregations and speakers log does.
+        [Fact]
+        public void A_request_log_entry_is_saved_after_an_unreadable_requests_log_file()
+        {
+            var data = Data();
+            string file = ProgramConstants.PUBLIC_SPEAKER_SHARING_LOGS_FOLDER + '\\' + ProgramConstants.PUBLIC_SPEAKER_SHARING_REQUESTS_LOGS_FILENAME;
+            Directory.CreateDirectory(ProgramConstants.PUBLIC_SPEAKER_SHARING_LOGS_FOLDER);
+            File.WriteAllText(file, "half written");
+
+            data.FileWriter.WritePublicSpeakerSharingRequestsLog(new LogEntry2 { Date = DateTime.Now, LogText = "request sent" });
+
+            Assert.Equal("request sent", data.DataService.LoadSpeakerSharingRequestLogs().Single().LogText);
+        }
     }
 }

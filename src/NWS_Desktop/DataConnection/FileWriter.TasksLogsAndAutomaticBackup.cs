@@ -195,10 +195,18 @@ namespace NWS_Desktop.DataConnection
                 List<LogEntry2> publicSpeakerSharingLogsList = new List<LogEntry2>();
                 if (File.Exists(filePath))
                 {
-                    // A missing or empty decrypted file yields an empty list, but a read or
-                    // decrypt failure propagates to the outer catch, so unlike the congregations
-                    // log this call then writes nothing and the new entry is lost.
-                    publicSpeakerSharingLogsList = JsonConvert.DeserializeObject<List<LogEntry2>>(EncryptionHelper.UnprotectForCurrentUser(File.ReadAllText(filePath), DataObject.Config.LOCAL_DATA_ENTROPY)) ?? new List<LogEntry2>();
+                    // A missing or empty decrypted file yields an empty list. As in the
+                    // congregations log, a file that cannot be read, decrypted or parsed is logged
+                    // and left as an empty list, so the new entry is still saved but every earlier
+                    // entry in the file is dropped on this write.
+                    try
+                    {
+                        publicSpeakerSharingLogsList = JsonConvert.DeserializeObject<List<LogEntry2>>(EncryptionHelper.UnprotectForCurrentUser(File.ReadAllText(filePath), DataObject.Config.LOCAL_DATA_ENTROPY)) ?? new List<LogEntry2>();
+                    }
+                    catch (Exception exc)
+                    {
+                        DiagnosticLogger.WriteErrorLog("Failed to Read: " + Environment.NewLine + exc.ToString(), null, ProgramConstants.ERROR_LOGS_FOLDER, false);
+                    }
                 }
 
                 publicSpeakerSharingLogsList.Add(publicSpeakerSharingLogs);
