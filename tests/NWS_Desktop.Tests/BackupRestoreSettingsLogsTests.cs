@@ -104,6 +104,20 @@ namespace NWS_Desktop.Tests
             }
         }
 
+        // A manual backup taken as after the program's ordinary start (LoadMyData reads no speaker
+        // requests file, so its pending flag stays unset) holds the requests that sharing brought in.
+        [Fact]
+        public void A_manual_backup_holds_the_speaker_requests_that_sharing_brought_in()
+        {
+            var data = Data();
+            data.PublicSpeakerRequests1.Add(new PublicSpeakerRequestItem { ID = 5, DocumentID = "R5" });
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "nws-tests", Guid.NewGuid().ToString("N"))).FullName;
+
+            data.FileWriter.EncryptWriteAllBackupData(true, folder);
+
+            Assert.Equal("R5", data.DataService.LoadPublicSpeakerRequests(folder + Path.DirectorySeparatorChar, true).Single().DocumentID);
+        }
+
         [Fact]
         public async Task A_meeting_day_changed_on_the_congregation_screen_is_saved()
         {

@@ -46,10 +46,11 @@ namespace NWS_Desktop.DataConnection
             WriteEncryptedData(ProgramConstants.PUBLIC_SPEAKER_CONGREGATIONS_FILENAME, DataObject.PublicSpeakerCongregations.ToList(), throwOnError, backupFolder);
             WriteEncryptedData(ProgramConstants.PUBLIC_SPEAKERS_FILENAME, DataObject.PublicSpeakers.ToList(), throwOnError, backupFolder);
             WriteEncryptedData(ProgramConstants.PUBLIC_SPEAKER_REQUESTS_FILENAME, DataObject.PublicSpeakerRequests.ToList(), throwOnError, backupFolder);
-            // The second speaker-requests file is written only while the pending flag is set.
-            // Without the flag no new file is written, so a default backup holds no copy of that
-            // set.
-            if (DataObject.GetPendingFlag())
+            // The pending flag is set only once the second speaker-requests file has been read
+            // (or the data reset); an ordinary start does not read it, and sharing fills the set
+            // in memory. So the set is written while the flag is set or while it holds requests;
+            // an empty set left out reads back as empty, since a missing file loads as none.
+            if (DataObject.GetPendingFlag() || DataObject.PublicSpeakerRequests1.Count > 0)
             {
                 WriteEncryptedData(ProgramConstants.PUBLIC_SPEAKER_REQUESTS_FILENAME1, DataObject.PublicSpeakerRequests1.ToList(), throwOnError, backupFolder);
             }
