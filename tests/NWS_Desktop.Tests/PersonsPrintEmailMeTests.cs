@@ -126,6 +126,20 @@ namespace NWS_Desktop.Tests
             Assert.Contains("anna@example.org", message);
         }
 
+        // A send log the program writes is the one the e-mail screen shows when it is picked in its log window.
+        [Fact]
+        public void A_written_email_send_log_is_shown_when_picked_on_the_email_screen()
+        {
+            var data = Data();
+            string day = Guid.NewGuid().ToString("N");
+            data.FileWriter.WriteEmailLog(day, "Sent to anna@example.org");
+            var screen = new EmailViewModel(data);
+
+            screen.SelectedEmailLogDisplay = day;
+
+            Assert.Contains("Sent to anna@example.org", screen.SelectedEmailLogDetails);
+        }
+
         [Fact]
         public async Task The_person_identified_on_the_me_screen_keeps_his_name_and_ticks_his_task_at_the_next_start()
         {

@@ -237,8 +237,8 @@ namespace NWS_Desktop.DataConnection
         public void WriteEmailLog(string dataID, string emailLog)
         {
             // EMAIL_LOGS_FOLDER is joined to the file name with no separator, so it must already
-            // end with one.
-            string filePath = ProgramConstants.EMAIL_LOGS_FOLDER + dataID + ".log";
+            // end with one. The ".txt" extension is the one the e-mail log readers list and open.
+            string filePath = ProgramConstants.EMAIL_LOGS_FOLDER + dataID + ".txt";
             try
             {
                 //   builds the directory if it doesn't exist
