@@ -499,5 +499,33 @@ namespace NWS_Desktop.Tests
             Assert.False((await AppDocument(device, first).GetSnapshotAsync()).Exists);
             Assert.Equal(metaCode, (await AppDocument(device, second).GetSnapshotAsync()).GetValue<string>("Meta_Code"));
         }
+
+        [Fact]
+        public async Task Phone_app_removed_from_a_server_other_than_the_settings_one_deletes_the_app_users_on_that_server()
+        {
+            var device = Device(OldId("Lakeside"), "Lakeside");
+            var connector = device.AppConnector;
+            var target = device.AppServers[2];
+            device.Settings.AppServerID = target.ID;
+            await connector.Connect(StringResolver.GetString(-281011513));
+            device.Settings.CongregationPIN = "482913";
+            await connector.CreateUpdateCongregation();
+            await connector.Connect(device.Settings.CongregationPIN);
+            Assert.Equal(AppStatus.Connected, connector.AppStatus);
+            // The persons' app users, as the phone app's sign-ins make them.
+            var accounts = FirestoreDb.Create(CloudFunctionsService.OwnProject).Collection("accounts");
+            var users = device.PersonsListAppWithCO.Select(p => device.Congregation.ID + "_" + p.ID).ToList();
+            foreach (string user in users) await accounts.Document(user).SetAsync(new Dictionary<string, object> { { "LocalId", user } });
+            // The settings name another server, which doesn't answer.
+            var other = device.AppServers[0];
+            other.CloudFunctions = "http://127.0.0.1:1/" + other.ServerName + "/";
+            device.Settings.AppServerID = other.ID;
+
+            await connector.DeleteApp(target.ID, false);
+            Assert.False((await AppDocument(device, target).GetSnapshotAsync()).Exists, connector.ErrorMessage);
+            await Until(() => connector.AppStatus is AppStatus.Connected or AppStatus.Error);
+            foreach (string user in users) Assert.False((await accounts.Document(user).GetSnapshotAsync()).Exists, connector.ErrorMessage);
+        }
+
     }
 }

@@ -222,7 +222,7 @@ namespace NWS_Desktop.DataConnection
                         }
 
                         if (userIDs.Count > 0)
-                            congregationData.AppConnector.DeleteUsersAsync(congregationData.Settings.AppServerID, userIDs);
+                            congregationData.AppConnector.DeleteUsersAsync(appServerID, userIDs);
                     }
                 }
 
