@@ -527,5 +527,15 @@ namespace NWS_Desktop.Tests
             foreach (string user in users) Assert.False((await accounts.Document(user).GetSnapshotAsync()).Exists, connector.ErrorMessage);
         }
 
+        [Fact]
+        public void Every_app_data_type_refreshed_gives_its_items_maintenance_tasks_too()
+        {
+            var device = Device(OldId("Hillside"), "Hillside");
+            device.MaintenanceTasks.Add(new MaintenanceTask { ID = 1, Name = "Roof" });
+
+            Assert.All(AppHelpers.AppDataTypes, type => Assert.NotNull(AppHelpers.GetRefreshAppDataItems(device, type)));
+            Assert.Equal("Roof", Assert.Single((IEnumerable<MaintenanceTask>)AppHelpers.GetRefreshAppDataItems(device, DataTypes.MaintenanceTask)).Name);
+        }
+
     }
 }

@@ -262,8 +262,8 @@ namespace NWS_Desktop.DataConnection
         };
 
         /// <summary>
-        /// Every entry is expected to have a case in GetRefreshAppDataItems. A type without one,
-        /// such as MaintenanceTask here, makes that method return null.
+        /// Every entry is expected to have a case in GetRefreshAppDataItems. A type without one
+        /// makes that method return null.
         /// </summary>
         public static readonly List<DataTypes> AppDataTypes = new List<DataTypes>
         {
@@ -629,6 +629,8 @@ namespace NWS_Desktop.DataConnection
                     return _nwsDataObject.PublicWitnessingReservationsList;
                 case DataTypes.Duty:
                     return _nwsDataObject.DutiesList;
+                case DataTypes.MaintenanceTask:
+                    return _nwsDataObject.MaintenanceTasksList;
                 case DataTypes.COVisitActivity:
                     return _nwsDataObject.COVisitActivitiesList;
                 case DataTypes.Territory:
