@@ -537,5 +537,23 @@ namespace NWS_Desktop.Tests
             Assert.Equal("Roof", Assert.Single((IEnumerable<MaintenanceTask>)AppHelpers.GetRefreshAppDataItems(device, DataTypes.MaintenanceTask)).Name);
         }
 
+        [Fact]
+        public void Midweek_schedules_built_for_the_phone_app_hold_each_language_groups_week()
+        {
+            var device = Device(OldId("Hillside"), "Hillside");
+            device.Settings.CongregationPIN = "482913";
+            device.OtherGroups.Add(new OtherGroup { ID = 7, Name = "Spanish", IsLanguageGroup = true, HasMidweekMeeting = true });
+            var monday = HelperMethods.GetNextWeekday(DateTime.Now.AddDays(-6), DayOfWeek.Monday).Date;
+            device.CLMSchedules.Add(new CLMSchedule { Date = monday, LanguageGroupID = -2 });
+            device.CLMSchedules.Add(new CLMSchedule { Date = monday, LanguageGroupID = 7 });
+
+            foreach (var (error, exported) in new[] { AppObjectCreator.CreateMidweekScheduleAssignmentsObjects(device, new()), AppObjectCreator.CreateMidweekScheduleDutiesObjects(device, new()) })
+            {
+                Assert.Equal("", error);
+                var sent = EncryptionHelper.DecryptDecompressAppData(device, exported, device.AppCongregationDataKey);
+                Assert.True(sent.IsSuccess());
+                Assert.Equal(new[] { "-2", "7" }, Newtonsoft.Json.Linq.JArray.Parse(sent.Value).Select(week => (string)week["lGID"]).OrderBy(id => id));
+            }
+        }
     }
 }

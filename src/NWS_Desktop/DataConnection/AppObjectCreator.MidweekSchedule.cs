@@ -87,7 +87,7 @@ namespace NWS_Desktop.DataConnection
                 {
                     // DateTime.Now carries a time of day, so only the date part is compared.
                     // Date must therefore be at midnight to match.
-                    var cLMSchedule = _nwsDataObject.CLMSchedulesList.FirstOrDefault(x => x.Date == date.Date);
+                    var cLMSchedule = _nwsDataObject.CLMSchedulesList.FirstOrDefault(x => x.Date == date.Date && x.LanguageGroupID == languageGroup.ID);
                     if (cLMSchedule != null)
                     {
                         // A week counts as updated only when both its start date and its schedule
@@ -166,7 +166,7 @@ namespace NWS_Desktop.DataConnection
                 DateTime date = HelperMethods.GetNextWeekday(DateTime.Now.AddDays(-6), DayOfWeek.Monday);
                 while (date < DateTime.Now.AddMonths(monthsToSend))
                 {
-                    var cLMSchedule = _nwsDataObject.CLMSchedulesList.FirstOrDefault(x => x.Date == date.Date);
+                    var cLMSchedule = _nwsDataObject.CLMSchedulesList.FirstOrDefault(x => x.Date == date.Date && x.LanguageGroupID == languageGroup.ID);
                     if (cLMSchedule != null)
                     {
                         bool updated = updatedMidweekMeetingSchedulesDuties.Any(x => x.startDate == cLMSchedule.Date && x.languageGroupID == cLMSchedule.LanguageGroupID);
