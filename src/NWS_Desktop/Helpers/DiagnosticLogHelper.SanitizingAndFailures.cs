@@ -60,9 +60,9 @@ namespace NWS_Desktop.Helpers
                     if (value is JObject settingsObject) return settingsObject.DeepClone();
                 }
             }
-            // Changed settings values are re-run as the Settings model with changedValues off, so
-            // the Settings branches above apply to them.
-            if (changedValues && field == "Changes") return SanitizeDetails(value, field, "Settings");
+            // Changed settings values are re-run with changedValues off, so the Settings branches
+            // above apply to them; other models' changes reach CaptureChanges below.
+            if (changedValues && field == "Changes" && model == "Settings") return SanitizeDetails(value, field, "Settings");
             // Both a missing token and an explicit JSON null become a JSON null.
             if (value == null || value.Type == JTokenType.Null) return JValue.CreateNull();
             if (value is JObject o)
