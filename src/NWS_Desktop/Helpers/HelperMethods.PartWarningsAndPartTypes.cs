@@ -176,11 +176,11 @@ namespace NWS_Desktop.Helpers
                     result += assignment.Date.ToString(_nwsDataObject.Settings.ShortDateFormat) + " - " + _nwsDataObject.GetAssignmentTypeName(assignment.Type) + Environment.NewLine;
                 }
             }
-            foreach (var duty in _nwsDataObject.DutiesList.Where(x => x.UserID == person.PersonID))
+            foreach (var duty in _nwsDataObject.DutiesList.Where(x => x.UserID == person.PersonID && (x.Date.DayOfWeek == DayOfWeek.Monday || x.Date.DayOfWeek == DayOfWeek.Saturday)))
             {
                 DateTime dutyDateTime;
                 // Duties stored on a Monday or Saturday are shown on the matching midweek or
-                // weekend meeting day. Other dates are shown unchanged.
+                // weekend meeting day; the loop below shows duties on other days.
                 if (duty.Date.DayOfWeek == DayOfWeek.Monday)
                 {
                     dutyDateTime = MondayDateToCongregationMidweekMeetingDateTime(duty.Date, _nwsDataObject);
@@ -197,6 +197,15 @@ namespace NWS_Desktop.Helpers
                 if (_nwsDataObject.IsAssignmentAway(null, null, duty))
                 {
                     result += dutyDateTime.Date.ToString(_nwsDataObject.Settings.ShortDateFormat) + " - " + _nwsDataObject.GetDutyName(duty.Type) + Environment.NewLine;
+                }
+            }
+
+            // Duties on other days are printed with their own date.
+            foreach (var assignment in _nwsDataObject.DutiesList.Where(x => x.UserID == person.PersonID && x.Date.DayOfWeek != DayOfWeek.Monday && x.Date.DayOfWeek != DayOfWeek.Saturday))
+            {
+                if (_nwsDataObject.IsAssignmentAway(null, null, assignment))
+                {
+                    result += assignment.Date.ToString(_nwsDataObject.Settings.ShortDateFormat) + " - " + _nwsDataObject.GetDutyName(assignment.Type) + Environment.NewLine;
                 }
             }
 
