@@ -707,7 +707,15 @@ namespace NWS_Desktop.Views.TerritoriesViews
         {
             _territoriesMasterMapViewModel.IsMapLoading = true;
             string error = "";
-            (bool result, error) = await ProcessSaveMasterMap(fileName);
+            bool result = false;
+            try
+            {
+                (result, error) = await ProcessSaveMasterMap(fileName);
+            }
+            catch (Exception ex)
+            {
+                error = ex.Message;
+            }
             _territoriesMasterMapViewModel.IsMapLoading = false;
 
             if (!result)
