@@ -167,9 +167,7 @@ using DataConnection = NWS_Desktop.DataConnection;
 
                 if (person.FamilyHead)
                 {
-                    // This test compares FamilyHeadID with person.FamilyID, while DeletePerson
-                    // compares the family ID itself.
-                    if (FamiliesList.Any(x => x.ID > 0 && x.FamilyHeadID == person.FamilyID))
+                    if (FamiliesList.Any(x => x.ID > 0 && x.ID == person.FamilyID))
                     {
                         DeleteFamily(person.FamilyID);
                     }
