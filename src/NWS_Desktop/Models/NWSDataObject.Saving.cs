@@ -159,28 +159,28 @@ using NWS_Desktop.Models;
             if (IsSearchVisible) { IsSearchVisible = false; await Task.Run(() => FileWriter.WriteCongregationApp(CongregationApp)); }
             if (FlagState01) { FlagState01 = false; await Task.Run(() => FileWriter.WriteCongregationSchedule(CongregationSchedule)); }
             if (FlagState02) { FlagState02 = false; await Task.Run(() => FileWriter.WriteCongregationTerritory(CongregationTerritory)); }
-            if (FlagState03) { FlagState03 = false; await Task.Run(() => FileWriter.WriteCongregationEvents(CongregationEvents.ToList())); }
-            if (FlagState04) { FlagState04 = false; await Task.Run(() => FileWriter.WriteCongregationAnnouncements(CongregationAnnouncements.ToList())); }
-            if (FlagState05) { FlagState05 = false; await Task.Run(() => FileWriter.WriteCongregationDocuments(CongregationDocuments.ToList())); }
-            if (FlagState06) { FlagState06 = false; await Task.Run(() => FileWriter.WriteCongregationFieldServiceReports(CongregationFieldServiceReports.ToList())); }
+            if (FlagState03) { FlagState03 = false; var items = CongregationEvents.ToList(); await Task.Run(() => FileWriter.WriteCongregationEvents(items)); }
+            if (FlagState04) { FlagState04 = false; var items = CongregationAnnouncements.ToList(); await Task.Run(() => FileWriter.WriteCongregationAnnouncements(items)); }
+            if (FlagState05) { FlagState05 = false; var items = CongregationDocuments.ToList(); await Task.Run(() => FileWriter.WriteCongregationDocuments(items)); }
+            if (FlagState06) { FlagState06 = false; var items = CongregationFieldServiceReports.ToList(); await Task.Run(() => FileWriter.WriteCongregationFieldServiceReports(items)); }
 
             // Circuit, Speaker and Speaker Congregation
-            if (FlagState07) { FlagState07 = false; await Task.Run(() => FileWriter.WriteFieldServiceGroups(FieldServiceGroups.ToList())); }
-            if (FlagState08) { FlagState08 = false; await Task.Run(() => FileWriter.WriteOtherGroups(OtherGroups.ToList())); }
-            if (FlagState13) { FlagState13 = false; await Task.Run(() => FileWriter.WriteCircuits(Circuits.ToList())); }
-            if (FlagState14) { FlagState14 = false; await Task.Run(() => FileWriter.WritePublicSpeakerCongregations(PublicSpeakerCongregations.ToList())); }
-            if (FlagState15) { FlagState15 = false; await Task.Run(() => FileWriter.WritePublicSpeakers(PublicSpeakers.ToList())); }
-            if (FlagState16) { FlagState16 = false; await Task.Run(() => FileWriter.WritePublicSpeakerRequests(PublicSpeakerRequests.ToList())); }
+            if (FlagState07) { FlagState07 = false; var items = FieldServiceGroups.ToList(); await Task.Run(() => FileWriter.WriteFieldServiceGroups(items)); }
+            if (FlagState08) { FlagState08 = false; var items = OtherGroups.ToList(); await Task.Run(() => FileWriter.WriteOtherGroups(items)); }
+            if (FlagState13) { FlagState13 = false; var items = Circuits.ToList(); await Task.Run(() => FileWriter.WriteCircuits(items)); }
+            if (FlagState14) { FlagState14 = false; var items = PublicSpeakerCongregations.ToList(); await Task.Run(() => FileWriter.WritePublicSpeakerCongregations(items)); }
+            if (FlagState15) { FlagState15 = false; var items = PublicSpeakers.ToList(); await Task.Run(() => FileWriter.WritePublicSpeakers(items)); }
+            if (FlagState16) { FlagState16 = false; var items = PublicSpeakerRequests.ToList(); await Task.Run(() => FileWriter.WritePublicSpeakerRequests(items)); }
 
             // Person Data
-            if (FlagState10) { FlagState10 = false; await Task.Run(() => FileWriter.WriteMeetingAttendanceRecords(MeetingAttendanceRecords.ToList())); }
-            if (FlagState11) { FlagState11 = false; await Task.Run(() => FileWriter.WriteLiteratureRequests(LiteratureRequests.ToList())); }
+            if (FlagState10) { FlagState10 = false; var items = MeetingAttendanceRecords.ToList(); await Task.Run(() => FileWriter.WriteMeetingAttendanceRecords(items)); }
+            if (FlagState11) { FlagState11 = false; var items = LiteratureRequests.ToList(); await Task.Run(() => FileWriter.WriteLiteratureRequests(items)); }
             // Only items with Inbuilt == false are written.
-            if (FlagState12) { FlagState12 = false; await Task.Run(() => FileWriter.WriteLiteratureItems(LiteratureItems.Where(x => x.Inbuilt == false).ToList())); }
-            if (FlagState17) { FlagState17 = false; await Task.Run(() => FileWriter.WritePersons(Persons.ToList())); }
-            if (FlagState18) { FlagState18 = false; await Task.Run(() => FileWriter.WriteAwayPeriods(AwayPeriods.ToList())); }
-            if (FlagState19) { FlagState19 = false; await Task.Run(() => FileWriter.WriteEmergencyContacts(EmergencyContacts.ToList())); }
-            if (FlagState09) { FlagState09 = false; await Task.Run(() => FileWriter.WriteFamilies(Families.ToList())); }
+            if (FlagState12) { FlagState12 = false; var items = LiteratureItems.Where(x => x.Inbuilt == false).ToList(); await Task.Run(() => FileWriter.WriteLiteratureItems(items)); }
+            if (FlagState17) { FlagState17 = false; var items = Persons.ToList(); await Task.Run(() => FileWriter.WritePersons(items)); }
+            if (FlagState18) { FlagState18 = false; var items = AwayPeriods.ToList(); await Task.Run(() => FileWriter.WriteAwayPeriods(items)); }
+            if (FlagState19) { FlagState19 = false; var items = EmergencyContacts.ToList(); await Task.Run(() => FileWriter.WriteEmergencyContacts(items)); }
+            if (FlagState09) { FlagState09 = false; var items = Families.ToList(); await Task.Run(() => FileWriter.WriteFamilies(items)); }
 
             // Workbook/Reports Data
             if (FlagState20)
@@ -191,51 +191,51 @@ using NWS_Desktop.Models;
                 var publisherReportsToWrite = PublisherReports.ToList();
                 await Task.Run(() => FileWriter.WritePublisherReports(publisherReportsToWrite));
             }
-            if (FlagState21) { FlagState21 = false; await Task.Run(() => FileWriter.WriteCLMSchedules(CLMSchedules.ToList())); }
-            if (FlagState22) { FlagState22 = false; await Task.Run(() => FileWriter.WriteCLMAssignments(CLMAssignments.ToList())); }
-            if (FlagState23) { FlagState23 = false; await Task.Run(() => FileWriter.WriteLocalNeeds(LocalNeeds.ToList())); }
-            if (FlagState24) { FlagState24 = false; await Task.Run(() => FileWriter.WriteWeekendMeetingSchedules(WeekendMeetingSchedules.ToList())); }
-            if (FlagState25) { FlagState25 = false; await Task.Run(() => FileWriter.WriteAssignments(Assignments.ToList())); }
-            if (FlagState26) { FlagState26 = false; await Task.Run(() => FileWriter.WriteDuties(Duties.ToList())); }
+            if (FlagState21) { FlagState21 = false; var items = CLMSchedules.ToList(); await Task.Run(() => FileWriter.WriteCLMSchedules(items)); }
+            if (FlagState22) { FlagState22 = false; var items = CLMAssignments.ToList(); await Task.Run(() => FileWriter.WriteCLMAssignments(items)); }
+            if (FlagState23) { FlagState23 = false; var items = LocalNeeds.ToList(); await Task.Run(() => FileWriter.WriteLocalNeeds(items)); }
+            if (FlagState24) { FlagState24 = false; var items = WeekendMeetingSchedules.ToList(); await Task.Run(() => FileWriter.WriteWeekendMeetingSchedules(items)); }
+            if (FlagState25) { FlagState25 = false; var items = Assignments.ToList(); await Task.Run(() => FileWriter.WriteAssignments(items)); }
+            if (FlagState26) { FlagState26 = false; var items = Duties.ToList(); await Task.Run(() => FileWriter.WriteDuties(items)); }
 
             // Field Service Location data
-            if (FlagState27) { FlagState27 = false; await Task.Run(() => FileWriter.WriteFieldServiceLocations(FieldServiceLocations.ToList())); }
-            if (meetingsDirty) { meetingsDirty = false; await Task.Run(() => FileWriter.WriteFieldServiceMeetings(FieldServiceMeetings.ToList())); }
-            if (FlagState29) { FlagState29 = false; await Task.Run(() => FileWriter.WriteFieldServiceTemplates(FieldServiceTemplates.ToList())); }
-            if (FlagState30) { FlagState30 = false; await Task.Run(() => FileWriter.WritePublicWitnessingLocations(PublicWitnessingLocations.ToList())); }
-            if (reservationsDirty) { reservationsDirty = false; await Task.Run(() => FileWriter.WritePublicWitnessingReservations(PublicWitnessingReservations.ToList())); }
-            if (FlagState32) { FlagState32 = false; await Task.Run(() => FileWriter.WritePublicWitnessingTemplates(PublicWitnessingTemplates.ToList())); }
+            if (FlagState27) { FlagState27 = false; var items = FieldServiceLocations.ToList(); await Task.Run(() => FileWriter.WriteFieldServiceLocations(items)); }
+            if (meetingsDirty) { meetingsDirty = false; var items = FieldServiceMeetings.ToList(); await Task.Run(() => FileWriter.WriteFieldServiceMeetings(items)); }
+            if (FlagState29) { FlagState29 = false; var items = FieldServiceTemplates.ToList(); await Task.Run(() => FileWriter.WriteFieldServiceTemplates(items)); }
+            if (FlagState30) { FlagState30 = false; var items = PublicWitnessingLocations.ToList(); await Task.Run(() => FileWriter.WritePublicWitnessingLocations(items)); }
+            if (reservationsDirty) { reservationsDirty = false; var items = PublicWitnessingReservations.ToList(); await Task.Run(() => FileWriter.WritePublicWitnessingReservations(items)); }
+            if (FlagState32) { FlagState32 = false; var items = PublicWitnessingTemplates.ToList(); await Task.Run(() => FileWriter.WritePublicWitnessingTemplates(items)); }
 
             // Maintenance Tasks
-            if (FlagState33) { FlagState33 = false; await Task.Run(() => FileWriter.WriteMaintenanceTasks(MaintenanceTasks.ToList())); }
-            if (FlagState34) { FlagState34 = false; await Task.Run(() => FileWriter.WriteMaintenanceTaskCategories(MaintenanceTaskCategories.ToList())); }
+            if (FlagState33) { FlagState33 = false; var items = MaintenanceTasks.ToList(); await Task.Run(() => FileWriter.WriteMaintenanceTasks(items)); }
+            if (FlagState34) { FlagState34 = false; var items = MaintenanceTaskCategories.ToList(); await Task.Run(() => FileWriter.WriteMaintenanceTaskCategories(items)); }
 
             // CO Visit Activity
-            if (FlagState35) { FlagState35 = false; await Task.Run(() => FileWriter.WriteCOVisitActivities(COVisitActivities.ToList())); }
+            if (FlagState35) { FlagState35 = false; var items = COVisitActivities.ToList(); await Task.Run(() => FileWriter.WriteCOVisitActivities(items)); }
 
             // Role and Schedule Data
-            if (FlagState36) { FlagState36 = false; await Task.Run(() => FileWriter.WriteSchedules(Schedules.ToList())); }
-            if (FlagState37) { FlagState37 = false; await Task.Run(() => FileWriter.WriteRoles(Roles.ToList())); }
+            if (FlagState36) { FlagState36 = false; var items = Schedules.ToList(); await Task.Run(() => FileWriter.WriteSchedules(items)); }
+            if (FlagState37) { FlagState37 = false; var items = Roles.ToList(); await Task.Run(() => FileWriter.WriteRoles(items)); }
 
             // Territory Data
-            if (territoriesDirty) { territoriesDirty = false; await Task.Run(() => FileWriter.WriteTerritories(Territories.ToList())); }
-            if (addressesDirty) { addressesDirty = false; await Task.Run(() => FileWriter.WriteTerritoryAddresses(TerritoryAddresses.ToList())); }
-            if (FlagState41) { FlagState41 = false; await Task.Run(() => FileWriter.WriteTerritoryAddressApartments(TerritoryAddressApartments.ToList())); }
-            if (FlagState42) { FlagState42 = false; await Task.Run(() => FileWriter.WriteTerritoryAssignments(TerritoryAssignments.ToList())); }
-            if (FlagState43) { FlagState43 = false; await Task.Run(() => FileWriter.WriteTerritoryCampaigns(TerritoryCampaigns.ToList())); }
-            if (FlagState40) { FlagState40 = false; await Task.Run(() => FileWriter.WriteTerritoryLabels(TerritoryLabels.ToList())); }
-            if (areasDirty) { areasDirty = false; await Task.Run(() => FileWriter.WriteTerritoryAreas(TerritoryAreas.ToList())); }
-            if (FlagState45) { FlagState45 = false; await Task.Run(() => FileWriter.WriteTerritoryCategories(TerritoryCategories.ToList())); }
+            if (territoriesDirty) { territoriesDirty = false; var items = Territories.ToList(); await Task.Run(() => FileWriter.WriteTerritories(items)); }
+            if (addressesDirty) { addressesDirty = false; var items = TerritoryAddresses.ToList(); await Task.Run(() => FileWriter.WriteTerritoryAddresses(items)); }
+            if (FlagState41) { FlagState41 = false; var items = TerritoryAddressApartments.ToList(); await Task.Run(() => FileWriter.WriteTerritoryAddressApartments(items)); }
+            if (FlagState42) { FlagState42 = false; var items = TerritoryAssignments.ToList(); await Task.Run(() => FileWriter.WriteTerritoryAssignments(items)); }
+            if (FlagState43) { FlagState43 = false; var items = TerritoryCampaigns.ToList(); await Task.Run(() => FileWriter.WriteTerritoryCampaigns(items)); }
+            if (FlagState40) { FlagState40 = false; var items = TerritoryLabels.ToList(); await Task.Run(() => FileWriter.WriteTerritoryLabels(items)); }
+            if (areasDirty) { areasDirty = false; var items = TerritoryAreas.ToList(); await Task.Run(() => FileWriter.WriteTerritoryAreas(items)); }
+            if (FlagState45) { FlagState45 = false; var items = TerritoryCategories.ToList(); await Task.Run(() => FileWriter.WriteTerritoryCategories(items)); }
 
             // Device Data
-            if (FlagState46) { FlagState46 = false; await Task.Run(() => FileWriter.WriteDevices(Devices.ToList())); }
+            if (FlagState46) { FlagState46 = false; var items = Devices.ToList(); await Task.Run(() => FileWriter.WriteDevices(items)); }
 
             // Email Templates
-            if (FlagState47) { FlagState47 = false; await Task.Run(() => FileWriter.WriteCustomEmailTemplates(CustomEmailTemplates.ToList())); }
+            if (FlagState47) { FlagState47 = false; var items = CustomEmailTemplates.ToList(); await Task.Run(() => FileWriter.WriteCustomEmailTemplates(items)); }
 
             // Tasks
-            if (FlagState48) { FlagState48 = false; await Task.Run(() => FileWriter.WriteTasksUser(TasksUser.ToList())); }
-            if (FlagState49) { FlagState49 = false; await Task.Run(() => FileWriter.WriteTasksAutomatic(TasksAutomatic.ToList())); }
+            if (FlagState48) { FlagState48 = false; var items = TasksUser.ToList(); await Task.Run(() => FileWriter.WriteTasksUser(items)); }
+            if (FlagState49) { FlagState49 = false; var items = TasksAutomatic.ToList(); await Task.Run(() => FileWriter.WriteTasksAutomatic(items)); }
 
             // Data Timestamps
             if (FlagState50) { FlagState50 = false; await Task.Run(() => FileWriter.WriteDataTimestamps(DataTimestamps)); }
@@ -250,7 +250,7 @@ using NWS_Desktop.Models;
             if (FlagState52) { FlagState52 = false; await Task.Run(() => FileWriter.WriteUserAccess(UserAccess)); }
 
             // User's Maps to delete list
-            if (_savingMapsToDelete) { _savingMapsToDelete = false; await Task.Run(() => FileWriter.WriteMapsToDelete(MapsToDelete.ToList())); }
+            if (_savingMapsToDelete) { _savingMapsToDelete = false; var items = MapsToDelete.ToList(); await Task.Run(() => FileWriter.WriteMapsToDelete(items)); }
 
             return true;
         }
