@@ -330,6 +330,34 @@ namespace NWS_Desktop.Tests
             Assert.Contains(" | 0 | 1* | 2* | 2*", text);
         }
 
+        // The main congregation's chairman holds the same date; the language group's worksheet is
+        // counselled by, and printed for, the group's own chairman.
+        [Fact]
+        public void School_worksheets_of_a_language_group_are_for_the_groups_own_chairman()
+        {
+            var data = Data(Person(1, "Ann", "Berg"), Person(2, "Carl", "Dahl"));
+            var monday = new DateTime(2026, 3, 9);
+            var spanish = new OtherGroup { ID = 7, Name = "Spanish", IsLanguageGroup = true, HasMidweekMeeting = true, LanguageUI = data.ProgramUI, LanguageCultureInfo = data.CongregationLanguageCultureInfo };
+            data.OtherGroups.Add(spanish);
+            data.CLMSchedules.Add(new CLMSchedule { Date = monday, LanguageGroupID = 7, Apply3Type = (int)ApplyPartTypes.Talk, Apply4Type = (int)ApplyPartTypes.Talk });
+            data.CLMAssignments = new ObservableCollection<CLMAssignment>
+            {
+                new CLMAssignment { PersonID = 1, Date = monday, PartType = PartTypes.Chairman, School = 1, LanguageGroupID = -2 },
+                new CLMAssignment { PersonID = 2, Date = monday, PartType = PartTypes.Chairman, School = 1, LanguageGroupID = 7 },
+            };
+            List<int> persons = null;
+
+            string text = Print(output =>
+            {
+                (bool success, persons) = new GroupSchoolResolver(data).ExportSchoolWorksheets(spanish, new List<Week> { new Week { Date = monday, IsSelected = true } },
+                    false, NameFormat.FirstLast, Template("SchoolWorksheets"), output, ExportFormat.Word);
+                return success;
+            });
+
+            Assert.Contains("Carl Dahl", text);
+            Assert.Equal(new[] { 2 }, persons);
+        }
+
         [Fact]
         public void Approved_clm_assignments_by_person_heads_the_reader_column_with_the_study_and_reader_words()
         {

@@ -208,10 +208,10 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                                 {
                                     HelperMethods.ReplaceDocumentText(templateDocument, "<SCHOOL>", languageUI.Main);
                                     templateDocument.Replace("<COUNSELOR_PERSON>", _nwsDataObject.GetCLMAssignmentPersonName(clmSchedule.Date, PartTypes.Chairman, i, LanguageGroup.ID, nameFormat), true, true);
-                                    // The file-name lookup does not filter by language group,
-                                    // unlike the counselor name above, so it may pick an
-                                    // assignment from another group on the same date.
-                                    var clmAssignmentFilename = _nwsDataObject.CLMAssignmentsList.FirstOrDefault(x => x.Date.Date == clmSchedule.Date.Date && x.PartType == PartTypes.Chairman && x.School == 1);
+                                    // The file-name lookup filters by language group, as the
+                                    // counselor name above does, so the chairman of another
+                                    // group's meeting on the same date is not picked.
+                                    var clmAssignmentFilename = _nwsDataObject.CLMAssignmentsList.FirstOrDefault(x => x.Date.Date == clmSchedule.Date.Date && x.PartType == PartTypes.Chairman && x.School == 1 && x.LanguageGroupID == LanguageGroup.ID);
                                     if (clmAssignmentFilename != null)
                                     {
                                         personForFilename = _nwsDataObject.PersonsListHere.FirstOrDefault(x => x.ID == clmAssignmentFilename.PersonID);
