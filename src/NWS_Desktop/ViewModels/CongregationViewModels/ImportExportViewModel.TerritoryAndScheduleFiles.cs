@@ -70,6 +70,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 catch (Exception e)
                 {
+                    ProcessingImportExport = false;
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         new TwoLineMessageWindow(congregationData.ProgramUI.Error, e.ToString())
@@ -144,27 +145,42 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
         {
             using (DiagnosticLogHelper.BeginOperation(nameof(ImportPublicSpeakerSchedules), null, null, false, false))
             {
-                Microsoft.Win32.OpenFileDialog fileDialog = new()
+                try
                 {
-                    Filter = "NWS Desktop File|*.csv",
-                };
-
-                if (fileDialog.ShowDialog() == true)
-                {
-                    ProcessingImportExport = true;
-                    // Unlike the territory imports, here both reading and processing the CSV run
-                    // off the UI thread, and no row count limit is applied. The argument true
-                    // passed to GetCSVRecords differs from the territory imports.
-                    string newLog = await Task.Run(() =>
+                    Microsoft.Win32.OpenFileDialog fileDialog = new()
                     {
-                        List<object> objectList = HelperMethods.GetCSVRecords(fileDialog.FileName, true);
-                        return HelperMethods.ProcessPublicSpeakerSchedulesCSVRecord(objectList, congregationData);
-                    });
+                        Filter = "NWS Desktop File|*.csv",
+                    };
 
-                    ImportLog = newLog;
+                    if (fileDialog.ShowDialog() == true)
+                    {
+                        ProcessingImportExport = true;
+                        // Unlike the territory imports, here both reading and processing the CSV run
+                        // off the UI thread, and no row count limit is applied. The argument true
+                        // passed to GetCSVRecords differs from the territory imports.
+                        string newLog = await Task.Run(() =>
+                        {
+                            List<object> objectList = HelperMethods.GetCSVRecords(fileDialog.FileName, true);
+                            return HelperMethods.ProcessPublicSpeakerSchedulesCSVRecord(objectList, congregationData);
+                        });
+
+                        ImportLog = newLog;
+                        ProcessingImportExport = false;
+
+                        HelperMethods.SaveOpenImportLog(congregationData, ImportLog, "Public Speaker Schedules");
+                    }
+                }
+                catch (Exception e)
+                {
                     ProcessingImportExport = false;
-
-                    HelperMethods.SaveOpenImportLog(congregationData, ImportLog, "Public Speaker Schedules");
+                    Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        new TwoLineMessageWindow(congregationData.ProgramUI.Error, e.ToString())
+                        {
+                            Owner = Application.Current.MainWindow,
+                            DataContext = this
+                        }.ShowDialog();
+                    });
                 }
 
                 // The selection is cleared even when the user cancels the file dialog.
@@ -234,6 +250,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 catch (Exception e)
                 {
+                    ProcessingImportExport = false;
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         new TwoLineMessageWindow(congregationData.ProgramUI.Error, e.ToString())
