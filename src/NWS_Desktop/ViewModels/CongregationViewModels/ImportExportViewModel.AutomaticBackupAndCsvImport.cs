@@ -222,6 +222,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             }
             catch (Exception ex)
             {
+                ProcessingImportExport = false;
                 Application.Current.Dispatcher.Invoke(() =>
                 {
                     ExceptionMessage(ex);

@@ -81,7 +81,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     try
                     {
                         // This flag is cleared after both optional exports finish, not after the
-                        // first one. An exception thrown inside the try skips the reset below.
+                        // first one. An exception thrown inside the try skips the reset below, so
+                        // the catch clears it.
                         ProcessingImportExport = true;
 
                         ImportLog = await Task.Run(() => HelperMethods.ExportPersonsXLSX(congregationData, personsExportList, saveFileDialog, congregationData.ProgramUI.Persons));
@@ -186,6 +187,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     }
                     catch (Exception ex)
                     {
+                        ProcessingImportExport = false;
                         Application.Current.Dispatcher.Invoke((Action)(() =>
                         {
                             var exportModalWindow = new TwoLineMessageWindow(congregationData.ProgramUI.Error, ex.ToString())
