@@ -120,25 +120,43 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         /// <summary>
         /// Imports persons from a CSV chosen after the ApplyDialog is accepted. Cancelling either
-        /// dialog leaves everything unchanged. This method has no try/catch of its own.
+        /// dialog leaves everything unchanged. Any exception ends in a dialog showing the full
+        /// exception text.
         /// </summary>
         private async void btnImportPersons_Click(object sender, RoutedEventArgs e)
         {
             using var personImportTrace = DiagnosticLogHelper.BeginOperation("person-import");
 
-            if (new ApplyDialog()
-            { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
+            try
             {
-                OpenFileDialog dlg = new OpenFileDialog() { Filter = ".csv|*.csv" };
-                if (dlg.ShowDialog() == true)
+                if (new ApplyDialog()
+                { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog() == true)
                 {
-                    ProcessingImportExport = true;
-                    // The import reads the file on a worker thread. The returned log is then saved
-                    // and offered to the user with the ImportPersons caption.
-                    ImportLog = await (Task.Run(() => ImportCsvPersons(dlg.FileName)));
-                    ProcessingImportExport = false;
-                    HelperMethods.SaveOpenImportLog(congregationData, ImportLog, congregationData.ProgramUI.ImportPersons);
+                    OpenFileDialog dlg = new OpenFileDialog() { Filter = ".csv|*.csv" };
+                    if (dlg.ShowDialog() == true)
+                    {
+                        ProcessingImportExport = true;
+                        // The import reads the file on a worker thread. The returned log is then saved
+                        // and offered to the user with the ImportPersons caption.
+                        ImportLog = await (Task.Run(() => ImportCsvPersons(dlg.FileName)));
+                        ProcessingImportExport = false;
+                        HelperMethods.SaveOpenImportLog(congregationData, ImportLog, congregationData.ProgramUI.ImportPersons);
+                    }
                 }
+            }
+            catch (Exception ex)
+            {
+                ProcessingImportExport = false;
+                Application.Current.Dispatcher.Invoke(new Action(() =>
+                    {
+                        TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(congregationData.ProgramUI.Error,
+                            ex.ToString())
+                        {
+                            Owner = Application.Current.MainWindow,
+                            DataContext = this
+                        };
+                        errorMessageBox.ShowDialog();
+                    }));
             }
         }
 

@@ -116,8 +116,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 catch (Exception ex)
                 {
-                    // An exception here leaves ProcessingImportExport set to true, since the reset
-                    // above is skipped.
+                    // The reset above is skipped by an exception, so it is done here.
+                    ProcessingImportExport = false;
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         ExceptionMessage(ex);
@@ -269,10 +269,21 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     };
                     if (openFileDialog.ShowDialog() == true)
                     {
-                        ProcessingImportExport = true;
-                        ImportLog = await Task.Run(() => ImportCsvPersons(openFileDialog.FileName));
-                        ProcessingImportExport = false;
-                        HelperMethods.SaveOpenImportLog(congregationData, ImportLog, "Import");
+                        try
+                        {
+                            ProcessingImportExport = true;
+                            ImportLog = await Task.Run(() => ImportCsvPersons(openFileDialog.FileName));
+                            ProcessingImportExport = false;
+                            HelperMethods.SaveOpenImportLog(congregationData, ImportLog, "Import");
+                        }
+                        catch (Exception ex)
+                        {
+                            ProcessingImportExport = false;
+                            Application.Current.Dispatcher.Invoke(() =>
+                            {
+                                ExceptionMessage(ex);
+                            });
+                        }
                     }
                 }
 
