@@ -72,6 +72,43 @@ namespace NWS_Desktop.Tests
             Assert.Equal("kari@example.org", target.EmergencyContacts.Single(c => c.Name == "Kari Berg").Email);
         }
 
+        // The screen's "import emergency contacts from KHS" (ImportEmergencyContactFromKHS): the user
+        // names the file in the data types dialog and confirms the type it preselects, and the contacts
+        // are imported; the log's save dialog is cancelled.
+        [Fact]
+        public async System.Threading.Tasks.Task Emergency_contacts_imported_from_khs_with_the_preselected_type_are_imported()
+        {
+            var source = Data("C1", new Person { ID = 5, FirstName = "Anna", LastName = "Berg" });
+            var target = Data("C2", new Person { ID = 21, ImportID = 5, FirstName = "Anna", LastName = "Berg" });
+            // A language file gives each label a text; the dialog's data types are matched by label.
+            foreach (var label in typeof(ProgramUI).GetProperties().Where(a => a.PropertyType == typeof(string) && a.CanWrite))
+                label.SetValue(target.ProgramUI, label.Name);
+            string file = TempFile(".csv");
+            Assert.Equal(string.Empty, Call(new ImportExportViewModel(source, null), "WriteEmergencyContactsCsv", new List<EmergencyContact> { new EmergencyContact { ID = 1, PersonID = 5, Order = 1, Name = "Ola Berg", Phone = "555 0101" } }, file));
+            var screen = new ImportExportViewModel(target, null);
+            bool logOffered = false;
+            System.Windows.Window.Answer = dialog =>
+            {
+                if (dialog.GetType() == typeof(PublicSpeakerSharing.ImportDataTypesDialog))
+                    screen.SelectedKHSDataFileName = file;
+                return true;
+            };
+            try
+            {
+                Microsoft.Win32.CommonDialog.Answer = dialog => { logOffered = true; return false; };
+                screen.ImportEmergencyContactFromKHS.Execute(null);
+                await CloudFunctionsTests.Until(() => logOffered, "the import's log");
+            }
+            finally
+            {
+                System.Windows.Window.Answer = null;
+                Microsoft.Win32.CommonDialog.Answer = null;
+            }
+
+            var ola = Assert.Single(target.EmergencyContacts);
+            Assert.Equal(("Ola Berg", 21, "555 0101"), (ola.Name, ola.PersonID, ola.Phone));
+        }
+
         // One congregation's "export neighbour congregations to CSV" (ExportCongregationsToCsv) read by
         // another's "import neighbour congregations from CSV" (BuildNeighborCongregationsCsvLog): the
         // export writes the columns the reader names, so each congregation arrives with its fields and

@@ -167,9 +167,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             // The file name and selection are reset so a previous import's choices are not reused.
             SelectedKHSDataFileName = string.Empty;
             SelectedImportKHSDataTypes.Clear();
-            // The field service type is preselected in the import dialog before it opens.
-            SelectedImportKHSDataTypes.Add(congregationData.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.FieldService));
+            // The emergency contacts type is preselected in the import dialog before it opens.
             var emergencyContactsType = congregationData.ProgramUI.KHSDataToImportTypes.ElementAt((int)ImportDataType.EmergencyContacts);
+            SelectedImportKHSDataTypes.Add(emergencyContactsType);
 
             ImportDataTypesDialog windowFrom = new()
             {
