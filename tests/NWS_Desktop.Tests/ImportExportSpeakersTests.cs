@@ -46,5 +46,20 @@ namespace NWS_Desktop.Tests
             Assert.Equal((Privilege.E, "555-0101", "tom@example.org", "12, 45"), (speakers[0].Privilege, speakers[0].PhoneMobile, speakers[0].Email, speakers[0].PublicTalksCanGive));
             Assert.Equal("7", speakers[1].PublicTalksCanGive);
         }
+
+        // A file that is no NW Scheduler speaker package, such as the CSV the import's file dialog
+        // offers first, ends in the import's log with the reader's message; nothing is imported.
+        [Fact]
+        public void A_file_that_is_no_speaker_package_is_reported_in_the_import_log()
+        {
+            var target = Data("C2");
+            string file = TempFile(".csv");
+            File.WriteAllText(file, "Congregation_Name,Circuit_Name\nNorth,CA-1\n");
+
+            string log = Call(new ImportExportViewModel(target, null), "BuildPublicSpeakersImportLog", file);
+
+            Assert.Contains("Exception", log);
+            Assert.Empty(target.PublicSpeakerCongregationsList);
+        }
     }
 }

@@ -488,6 +488,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             output += result + Environment.NewLine;
 
+            // A file the reader cannot read as a speaker package gives its message and no lists.
+            if (congregations == null)
+                return output;
+
             foreach (var item in congregations)
             {
                 // Imported congregations are always stored as not shared, whatever the file says.
