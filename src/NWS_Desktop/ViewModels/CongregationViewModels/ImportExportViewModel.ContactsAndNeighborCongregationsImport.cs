@@ -454,27 +454,42 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             if (openFileDialog.ShowDialog() == true)
             {
-                string content = File.ReadAllText(openFileDialog.FileName);
-
-                congregationData.LogoProgressShown = true;
-
-                var output = await Task.Run(() =>
+                try
                 {
-                    return BuildPublicSpeakersImportLog(openFileDialog.FileName);
-                });
+                    string content = File.ReadAllText(openFileDialog.FileName);
 
-                congregationData.LogoProgressShown = false;
+                    congregationData.LogoProgressShown = true;
 
-                // This window is larger because the speaker logs are longer.
-                var dataResultViewModel = new DataResultViewModel(output);
-                var window = new file_import_popup_window
+                    var output = await Task.Run(() =>
+                    {
+                        return BuildPublicSpeakersImportLog(openFileDialog.FileName);
+                    });
+
+                    congregationData.LogoProgressShown = false;
+
+                    // This window is larger because the speaker logs are longer.
+                    var dataResultViewModel = new DataResultViewModel(output);
+                    var window = new file_import_popup_window
+                    {
+                        DataContext = dataResultViewModel,
+                        Owner = Application.Current.MainWindow,
+                        Width = 600,
+                        Height = 650
+                    };
+                    window.ShowDialog();
+                }
+                catch (Exception ex)
                 {
-                    DataContext = dataResultViewModel,
-                    Owner = Application.Current.MainWindow,
-                    Width = 600,
-                    Height = 650
-                };
-                window.ShowDialog();
+                    congregationData.LogoProgressShown = false;
+                    Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        new TwoLineMessageWindow(congregationData.ProgramUI.Error, ex.ToString())
+                        {
+                            Owner = Application.Current.MainWindow,
+                            DataContext = this
+                        }.ShowDialog();
+                    });
+                }
             }
         }
         private string BuildPublicSpeakersImportLog(string allData)
@@ -581,26 +596,41 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
             if (openFileDialog.ShowDialog() == true)
             {
-                string content = File.ReadAllText(openFileDialog.FileName);
-
-                congregationData.LogoProgressShown = true;
-
-                var output = await Task.Run(() =>
+                try
                 {
-                    return BuildNeighborCongregationsCsvLog(openFileDialog.FileName, obj);
-                });
+                    string content = File.ReadAllText(openFileDialog.FileName);
 
-                congregationData.LogoProgressShown = false;
+                    congregationData.LogoProgressShown = true;
 
-                var dataResultViewModel = new DataResultViewModel(output);
-                var window = new file_import_popup_window
+                    var output = await Task.Run(() =>
+                    {
+                        return BuildNeighborCongregationsCsvLog(openFileDialog.FileName, obj);
+                    });
+
+                    congregationData.LogoProgressShown = false;
+
+                    var dataResultViewModel = new DataResultViewModel(output);
+                    var window = new file_import_popup_window
+                    {
+                        DataContext = dataResultViewModel,
+                        Owner = Application.Current.MainWindow,
+                        Width = 600,
+                        Height = 650
+                    };
+                    window.ShowDialog();
+                }
+                catch (Exception ex)
                 {
-                    DataContext = dataResultViewModel,
-                    Owner = Application.Current.MainWindow,
-                    Width = 600,
-                    Height = 650
-                };
-                window.ShowDialog();
+                    congregationData.LogoProgressShown = false;
+                    Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        new TwoLineMessageWindow(congregationData.ProgramUI.Error, ex.ToString())
+                        {
+                            Owner = Application.Current.MainWindow,
+                            DataContext = this
+                        }.ShowDialog();
+                    });
+                }
             }
         }
         private string BuildNeighborCongregationsCsvLog(string allData, Circuit defaultCircuit)
