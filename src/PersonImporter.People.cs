@@ -113,11 +113,11 @@ internal sealed partial class PersonImporter
 
                         if (publishers == "inactive")
                             i.Active = false;
-                        else if (s.CP == "auxiliary")
+                        else if (publishers == "auxiliary")
                             i.PioneerStatus = PioneerStatusTypes.AuxiliaryPioneer;
-                        else if (s.CP == "regular")
+                        else if (publishers == "regular")
                             i.PioneerStatus = PioneerStatusTypes.RegularPioneer;
-                        else if (s.CP == "special")
+                        else if (publishers == "special")
                             i.PioneerStatus = PioneerStatusTypes.SpecialPioneer;
                     }
 
