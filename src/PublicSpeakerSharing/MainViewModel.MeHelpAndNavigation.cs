@@ -546,7 +546,11 @@ namespace PublicSpeakerSharing
             // kind.
             SelectedGroupsAndFamiliesView = GroupKinds.FieldServiceGroups;
             ShowGroupsAndFamilies(false);
-            NWSDataObject.FieldServiceGroupsListWithUnassigned.FindIndex(i => i.ID == a);
+            int index = NWSDataObject.FieldServiceGroupsListWithUnassigned.FindIndex(i => i.ID == a);
+            // The group given is selected on the screen; with none given (or none found) the
+            // selection is kept.
+            if (index >= 0)
+                GroupsAndFamiliesFieldServiceGroupsViewModel.SelectedFieldServiceGroup = NWSDataObject.FieldServiceGroupsListWithUnassigned[index];
         }
 
         public ICommand NavigateFamiliesView => new RelayCommand<int?>(ShowFamilies);

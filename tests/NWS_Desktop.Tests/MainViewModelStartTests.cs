@@ -165,5 +165,25 @@ namespace NWS_Desktop.Tests
             Assert.Equal(DateTime.Today, logs.LogDates.First());
             Assert.Contains("PersonListDisplayIndex", logs.SelectedLogText);
         }
+
+        // The Me screen's jump to the field service groups, given a group's ID, opens the groups screen
+        // with that group selected; given none, the selection is kept.
+        [Fact]
+        public void The_field_service_groups_screen_opened_with_a_groups_id_selects_that_group()
+        {
+            StartTests.EmptyDataFolder();
+            var main = Start(true);
+            main.NWSDataObject.SetCongregation(new Congregation { ID = "ABCDEFGHIJ1234567" }, false);
+            main.NWSDataObject.SaveFieldServiceGroup(new FieldServiceGroup { ID = 10002, Name = "North" }, false);
+            main.NWSDataObject.SaveFieldServiceGroup(new FieldServiceGroup { ID = 10003, Name = "South" }, false);
+            main.SelectMeView.Execute(null);
+
+            main.NavigateFieldServiceGroupsView.Execute(10003);
+            Assert.Same(main.GroupsAndFamiliesFieldServiceGroupsViewModel, main.SelectedGroupsAndFamiliesViewModel);
+            Assert.Equal("South", main.GroupsAndFamiliesFieldServiceGroupsViewModel.SelectedFieldServiceGroup?.Name);
+
+            main.NavigateFieldServiceGroupsView.Execute(null);
+            Assert.Equal("South", main.GroupsAndFamiliesFieldServiceGroupsViewModel.SelectedFieldServiceGroup?.Name);
+        }
     }
 }
