@@ -13,7 +13,7 @@ namespace PublicSpeakerSharing {
         private List<Person> GetDutyPersonsForWeek(DateTime dateTime) {
             DateTime endWeek = dateTime.Date.AddDays(6);
             List<Person> result = new List<Person>();
-            foreach (Duty duty in appContext.DutiesList.Where(u => u.Duty_Specific == DutiesSpecific.PrisonerPhoneContact)) {
+            foreach (Duty duty in appContext.DutiesList.Where(u => u.Duty_Specific == DutiesSpecific.PrisonerPhoneContact && u.Date >= dateTime && u.Date <= endWeek)) {
                 // A duty is skipped once any collected person already lists that duty name among
                 // their addresses, so one person is added once however many duties they hold.
                 if (!result.Any(x => x.EmailAddresses.Contains(duty.Duty_PersonName))) {
