@@ -130,7 +130,7 @@ namespace PublicSpeakerSharing
             if (type is EmailAssignmentDutiesTypes.LocalPublicTalk or EmailAssignmentDutiesTypes.All)
             {
                 List<Assignment> assWeekendMeetingAssignments = appContext.AssignmentsList;
-                var assWeekendMeetingAssignmentQuery = assWeekendMeetingAssignments.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate);
+                var assWeekendMeetingAssignmentQuery = assWeekendMeetingAssignments.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate && a.Type == AssignmentTypes.LocalPublicTalk);
 
                 foreach (Assignment assignment in assWeekendMeetingAssignmentQuery.OrderBy(p => p.Date))
                 {
@@ -141,7 +141,7 @@ namespace PublicSpeakerSharing
             if (type is EmailAssignmentDutiesTypes.AwayPublicTalk or EmailAssignmentDutiesTypes.All)
             {
                 List<Assignment> assWeekendMeetingAssignments = appContext.AssignmentsList;
-                var assWeekendMeetingAssignmentQuery = assWeekendMeetingAssignments.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate);
+                var assWeekendMeetingAssignmentQuery = assWeekendMeetingAssignments.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate && a.Type == AssignmentTypes.AwayPublicTalk);
 
                 foreach (Assignment assignment in assWeekendMeetingAssignmentQuery.OrderBy(p => p.Date))
                 {
@@ -226,7 +226,7 @@ namespace PublicSpeakerSharing
             if (type is EmailAssignmentDutiesTypes.FieldService or EmailAssignmentDutiesTypes.All)
             {
                 List<Assignment> assWeekendMeetingAssignments = appContext.AssignmentsList;
-                var assWeekendMeetingAssignmentQuery = assWeekendMeetingAssignments.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate);
+                var assWeekendMeetingAssignmentQuery = assWeekendMeetingAssignments.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate && HelperMethods.IsFieldServiceAssignment(a.Type));
 
                 foreach (Assignment assignment in assWeekendMeetingAssignmentQuery.OrderBy(p => p.Date))
                 {

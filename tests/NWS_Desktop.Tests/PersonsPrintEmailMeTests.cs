@@ -126,6 +126,31 @@ namespace NWS_Desktop.Tests
             Assert.Contains("anna@example.org", message);
         }
 
+        // The away talks placeholder, previewed for a speaker in a week that also holds a local talk, lists his away talk only.
+        [Fact]
+        public void The_away_talks_placeholder_previewed_for_a_speaker_lists_his_away_talk_only()
+        {
+            var data = Data();
+            data.Persons.Add(new Person { ID = 1, FirstName = "Anna", LastName = "Berg", Email = "anna@example.org", Privilege = Privilege.E, Active = true });
+            data.Persons.Add(new Person { ID = 2, FirstName = "Carl", LastName = "Dahl", Email = "carl@example.org", Privilege = Privilege.E, Active = true });
+            // The week of Monday 5 January 2015, the e-mail screen's first period.
+            var saturday = new DateTime(2015, 1, 10);
+            data.SaveAssignment(new Assignment { ID = 31, Type = AssignmentTypes.LocalPublicTalk, UserID = 2, PublicSpeakerCongregationID = "C1", Date = saturday }, false);
+            data.SaveAssignment(new Assignment { ID = 32, Type = AssignmentTypes.AwayPublicTalk, UserID = 1, Date = saturday, OtherCongregationName = "Hillside" }, false);
+            var screen = new EmailViewModel(data);
+
+            screen.EmailToFiltersChanged.Execute(null);
+            screen.SelectedEmailToPerson = screen.EmailToPersonsFilteredList.Single(p => p.ID == 1);
+            screen.AddPersonToEmail.Execute(null);
+            screen.AddRecipientEmails(screen.PersonsToEmail.ToList(), EmailSendMode.To);
+            screen.MessageText = "#EARecordsCLMSpeakers#";
+            screen.PreviewEmail.Execute(null);
+
+            string message = screen.EmailPreviews.Single().Message;
+            // The local talk's block would start with its meeting date.
+            Assert.Equal("Hillside", message.Trim());
+        }
+
         // A send log the program writes is the one the e-mail screen shows when it is picked in its log window.
         [Fact]
         public void A_written_email_send_log_is_shown_when_picked_on_the_email_screen()
