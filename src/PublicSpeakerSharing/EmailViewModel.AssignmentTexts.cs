@@ -35,8 +35,8 @@ namespace PublicSpeakerSharing
             if (person == null)
             {
                 // When no local person matches, the id is tried among public
-                // speakers. A speaker found this way is still used later for the per-person
-                // weekend duties.
+                // speakers. A speaker found this way is still used later to pick the person's own
+                // assignments and duties.
                 person = appContext.PublicSpeakersList.FirstOrDefault(p => p.MatchesPersonIDOrID(personId));
                 if (person == null)
                 {
@@ -48,7 +48,7 @@ namespace PublicSpeakerSharing
             {
                 // Both bounds compare dates only, so any time of day in the stored dates is
                 // ignored.
-                IEnumerable<CLMAssignment> clmAssignments = appContext.CLMAssignmentsList.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate);
+                IEnumerable<CLMAssignment> clmAssignments = appContext.CLMAssignmentsList.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate && person.MatchesPersonIDOrID(a.PersonID));
 
                 switch (type)
                 {
@@ -130,7 +130,7 @@ namespace PublicSpeakerSharing
             if (type is EmailAssignmentDutiesTypes.LocalPublicTalk or EmailAssignmentDutiesTypes.All)
             {
                 List<Assignment> assWeekendMeetingAssignments = appContext.AssignmentsList;
-                var assWeekendMeetingAssignmentQuery = assWeekendMeetingAssignments.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate && a.Type == AssignmentTypes.LocalPublicTalk);
+                var assWeekendMeetingAssignmentQuery = assWeekendMeetingAssignments.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate && a.Type == AssignmentTypes.LocalPublicTalk && person.MatchesPersonIDOrID(a.UserID));
 
                 foreach (Assignment assignment in assWeekendMeetingAssignmentQuery.OrderBy(p => p.Date))
                 {
@@ -141,7 +141,7 @@ namespace PublicSpeakerSharing
             if (type is EmailAssignmentDutiesTypes.AwayPublicTalk or EmailAssignmentDutiesTypes.All)
             {
                 List<Assignment> assWeekendMeetingAssignments = appContext.AssignmentsList;
-                var assWeekendMeetingAssignmentQuery = assWeekendMeetingAssignments.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate && a.Type == AssignmentTypes.AwayPublicTalk);
+                var assWeekendMeetingAssignmentQuery = assWeekendMeetingAssignments.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate && a.Type == AssignmentTypes.AwayPublicTalk && person.MatchesPersonIDOrID(a.UserID));
 
                 foreach (Assignment assignment in assWeekendMeetingAssignmentQuery.OrderBy(p => p.Date))
                 {
@@ -155,7 +155,7 @@ namespace PublicSpeakerSharing
                 // Weekend meeting items are taken only from the last two days of the week. For a
                 // Monday start that is Saturday and Sunday: startDate plus 5 is Saturday and
                 // endDate is startDate plus 6.
-                var assWeekendMeetingAssignmentQuery = assWeekendMeetingAssignments.Where(a => a.Date.Date >= startDate.AddDays(5).Date && a.Date.Date <= endDate);
+                var assWeekendMeetingAssignmentQuery = assWeekendMeetingAssignments.Where(a => a.Date.Date >= startDate.AddDays(5).Date && a.Date.Date <= endDate && person.MatchesPersonIDOrID(a.UserID));
 
                 foreach (Assignment assignment in assWeekendMeetingAssignmentQuery.OrderBy(p => p.Date))
                 {
@@ -226,7 +226,7 @@ namespace PublicSpeakerSharing
             if (type is EmailAssignmentDutiesTypes.FieldService or EmailAssignmentDutiesTypes.All)
             {
                 List<Assignment> assWeekendMeetingAssignments = appContext.AssignmentsList;
-                var assWeekendMeetingAssignmentQuery = assWeekendMeetingAssignments.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate && HelperMethods.IsFieldServiceAssignment(a.Type));
+                var assWeekendMeetingAssignmentQuery = assWeekendMeetingAssignments.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate && HelperMethods.IsFieldServiceAssignment(a.Type) && person.MatchesPersonIDOrID(a.UserID));
 
                 foreach (Assignment assignment in assWeekendMeetingAssignmentQuery.OrderBy(p => p.Date))
                 {
@@ -252,7 +252,7 @@ namespace PublicSpeakerSharing
             if (type is EmailAssignmentDutiesTypes.Duties or EmailAssignmentDutiesTypes.All)
             {
                 List<Duty> dutiesList = appContext.DutiesList;
-                var dutiesQuery = dutiesList.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate);
+                var dutiesQuery = dutiesList.Where(a => a.Date.Date >= startDate.Date && a.Date.Date <= endDate && person.MatchesPersonIDOrID(a.UserID));
 
                 foreach (Duty dt in dutiesQuery.OrderBy(a => a.Date))
                 {

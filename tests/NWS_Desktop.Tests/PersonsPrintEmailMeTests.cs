@@ -126,7 +126,7 @@ namespace NWS_Desktop.Tests
             Assert.Contains("anna@example.org", message);
         }
 
-        // The away talks placeholder, previewed for a speaker in a week that also holds a local talk, lists his away talk only.
+        // The away talks placeholder, previewed for a speaker in a week that also holds a local talk and another speaker's away talk, lists his away talk only.
         [Fact]
         public void The_away_talks_placeholder_previewed_for_a_speaker_lists_his_away_talk_only()
         {
@@ -137,6 +137,7 @@ namespace NWS_Desktop.Tests
             var saturday = new DateTime(2015, 1, 10);
             data.SaveAssignment(new Assignment { ID = 31, Type = AssignmentTypes.LocalPublicTalk, UserID = 2, PublicSpeakerCongregationID = "C1", Date = saturday }, false);
             data.SaveAssignment(new Assignment { ID = 32, Type = AssignmentTypes.AwayPublicTalk, UserID = 1, Date = saturday, OtherCongregationName = "Hillside" }, false);
+            data.SaveAssignment(new Assignment { ID = 33, Type = AssignmentTypes.AwayPublicTalk, UserID = 2, Date = saturday, OtherCongregationName = "Lakeside" }, false);
             var screen = new EmailViewModel(data);
 
             screen.EmailToFiltersChanged.Execute(null);
@@ -147,7 +148,7 @@ namespace NWS_Desktop.Tests
             screen.PreviewEmail.Execute(null);
 
             string message = screen.EmailPreviews.Single().Message;
-            // The local talk's block would start with its meeting date.
+            // The local talk's block would start with its meeting date; the other speaker's names Lakeside.
             Assert.Equal("Hillside", message.Trim());
         }
 
