@@ -151,10 +151,10 @@ public sealed partial class PublicSpeakerSharingViewModel2 : ObservableObject
                             return;
                     }
 
-                    // The summary warning is appended only when onlyAvailable is true.
-                    var onlyAvailable = NewEditOutgoingPublicSpeakerRequest.RequestedSpeakersAndOutlines.All(CanRequestSpeakerOnDates);
+                    // The summary warning is appended only when noneAvailable is true.
+                    var noneAvailable = !NewEditOutgoingPublicSpeakerRequest.RequestedSpeakersAndOutlines.Any(CanRequestSpeakerOnDates);
 
-                    if (new MessageDialog4($"{appContext.ProgramUI.Summary}{Environment.NewLine}{appContext.ProgramUI.RequestedDates}: {NewEditOutgoingPublicSpeakerRequest.RequestedDates.Count}{Environment.NewLine}{appContext.ProgramUI.RequestedSpeakers}: {NewEditOutgoingPublicSpeakerRequest.RequestedSpeakersAndOutlines.Count}{(onlyAvailable ? $"{Environment.NewLine}{Environment.NewLine}{appContext.ProgramUI.WarningAllRequestedSpeakersUnavailableAllRequestedDates}" : string.Empty)}", appContext.ProgramUI.AreYouSure, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
+                    if (new MessageDialog4($"{appContext.ProgramUI.Summary}{Environment.NewLine}{appContext.ProgramUI.RequestedDates}: {NewEditOutgoingPublicSpeakerRequest.RequestedDates.Count}{Environment.NewLine}{appContext.ProgramUI.RequestedSpeakers}: {NewEditOutgoingPublicSpeakerRequest.RequestedSpeakersAndOutlines.Count}{(noneAvailable ? $"{Environment.NewLine}{Environment.NewLine}{appContext.ProgramUI.WarningAllRequestedSpeakersUnavailableAllRequestedDates}" : string.Empty)}", appContext.ProgramUI.AreYouSure, string.Empty) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog().GetValueOrDefault())
                         SaveOutgoingRequestAsync(oldStatus);
                 }
                 else if (NewEditOutgoingPublicSpeakerRequest.RequestStatus is PublicSpeakerRequestStatuses.RepliedApprovals or PublicSpeakerRequestStatuses.Confirmed or PublicSpeakerRequestStatuses.ConfirmedUpdated)

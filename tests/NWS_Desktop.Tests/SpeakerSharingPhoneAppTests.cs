@@ -331,14 +331,19 @@ namespace NWS_Desktop.Tests
             };
             local.SelectPublicSpeakerTalk.Execute(null);
             // The request window's Send, then its confirmations, then OK.
+            var confirmations = new List<string>();
             System.Windows.Window.Answer = window =>
             {
                 if (window.GetType().Name == nameof(OutgoingPublicSpeakerRequestWindow)) Assert.True(Click(window, nameof(ProgramUI.SendRequest)));
+                if (window.GetType() == typeof(MessageDialog4)) confirmations.Add(((System.Windows.Controls.TextBlock)typeof(MessageDialog7).GetField("txtMessage", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window)).Text);
                 return true;
             };
             Assert.True(local.NewPublicSpeakerSharingRequest.CanExecute(null));
             local.NewPublicSpeakerSharingRequest.Execute(null);
             Assert.True(await Until(() => riversideData.PublicSpeakerRequests1.Any(r => r.Sent)), riverside.ErrorMessage);
+            // The speaker has no talk on the date, so the summary does not warn that every speaker is unavailable.
+            Assert.Contains(confirmations, text => text.StartsWith(riversideData.ProgramUI.Summary));
+            Assert.DoesNotContain(confirmations, text => text.Contains(riversideData.ProgramUI.WarningAllRequestedSpeakersUnavailableAllRequestedDates));
 
             // Hillside approves its speaker for the date on its incoming request and replies; Riverside reads the reply.
             hillside.OutgoingRequestsSelected = false;
