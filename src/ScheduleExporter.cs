@@ -260,18 +260,7 @@ internal sealed class ScheduleExporter
                 case ExportFormat.Image:
                     // Every page is rendered and the pages are stacked in the one image, so the
                     // pages after the first ten users are in the PNG too.
-                    var pages = document.SaveToImages();
-                    var image = new Bitmap(pages.Max(x => x.Width), pages.Sum(x => x.Height));
-                    using (var graphics = Graphics.FromImage(image))
-                    {
-                        var top = 0;
-                        foreach (var page in pages)
-                        {
-                            graphics.DrawImage(page, 0, top, page.Width, page.Height);
-                            top += page.Height;
-                        }
-                    }
-                    image.Save(outputPath, System.Drawing.Imaging.ImageFormat.Png);
+                    HelperMethods.SaveAllPagesAsPng(document, outputPath);
                     break;
             }
 

@@ -562,6 +562,26 @@ namespace NWS_Desktop.Helpers
             _ = templateDocument.Replace(tag, replacementText, true, true);
         }
 
+        /// <summary>
+        /// Renders every page of the document and stacks the pages in one PNG, so a report of
+        /// several pages saved as an image keeps them all.
+        /// </summary>
+        public static void SaveAllPagesAsPng(Document document, string outputFile)
+        {
+            var pages = document.SaveToImages();
+            using var image = new System.Drawing.Bitmap(pages.Max(x => x.Width), pages.Sum(x => x.Height));
+            using (var graphics = System.Drawing.Graphics.FromImage(image))
+            {
+                var top = 0;
+                foreach (var page in pages)
+                {
+                    graphics.DrawImage(page, 0, top, page.Width, page.Height);
+                    top += page.Height;
+                }
+            }
+            image.Save(outputFile, System.Drawing.Imaging.ImageFormat.Png);
+        }
+
         private static string NormalizeTextForDocument(string text)
         {
             if (string.IsNullOrEmpty(text))

@@ -422,18 +422,7 @@ namespace NWS_Desktop.ReportPrinters.LifeAndMinistryMeeting
                     {
                         // Every page is rendered and the pages are stacked in the one image, so
                         // each week's and classroom's sheet is in the file.
-                        var pages = templateDocument.SaveToImages();
-                        var images = new Bitmap(pages.Max(x => x.Width), pages.Sum(x => x.Height));
-                        using (var graphics = Graphics.FromImage(images))
-                        {
-                            var top = 0;
-                            foreach (var page in pages)
-                            {
-                                graphics.DrawImage(page, 0, top, page.Width, page.Height);
-                                top += page.Height;
-                            }
-                        }
-                        images.Save(outputFile, System.Drawing.Imaging.ImageFormat.Png);
+                        HelperMethods.SaveAllPagesAsPng(templateDocument, outputFile);
                     }
                     templateDocument.Close();
                 }

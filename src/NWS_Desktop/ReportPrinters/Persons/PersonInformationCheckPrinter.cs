@@ -293,18 +293,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
 					{
 						// Every page is rendered and the pages are stacked in the one image, so
 						// each member's page is in the file.
-						var pages = document.SaveToImages();
-						var images = new System.Drawing.Bitmap(pages.Max(x => x.Width), pages.Sum(x => x.Height));
-						using (var graphics = System.Drawing.Graphics.FromImage(images))
-						{
-							var top = 0;
-							foreach (var page in pages)
-							{
-								graphics.DrawImage(page, 0, top, page.Width, page.Height);
-								top += page.Height;
-							}
-						}
-						images.Save(outputFile, System.Drawing.Imaging.ImageFormat.Png);
+						HelperMethods.SaveAllPagesAsPng(document, outputFile);
 					}
 					document.Close();
 				}

@@ -292,18 +292,7 @@ namespace NWS_Desktop.ReportPrinters.Persons
                 {
                     // Every page is rendered and the pages are stacked in the one image, so the
                     // pages after the first ten users are in the PNG too.
-                    var pages = document.SaveToImages();
-                    var image = new System.Drawing.Bitmap(pages.Max(x => x.Width), pages.Sum(x => x.Height));
-                    using (var graphics = System.Drawing.Graphics.FromImage(image))
-                    {
-                        var top = 0;
-                        foreach (var page in pages)
-                        {
-                            graphics.DrawImage(page, 0, top, page.Width, page.Height);
-                            top += page.Height;
-                        }
-                    }
-                    image.Save(outputFile, ImageFormat.Png);
+                    HelperMethods.SaveAllPagesAsPng(document, outputFile);
                 }
 
                 document.Close();
