@@ -147,16 +147,10 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             catch (Exception ex)
             {
                 ProcessingImportExport = false;
-                Application.Current.Dispatcher.Invoke(new Action(() =>
-                    {
-                        TwoLineMessageWindow errorMessageBox = new TwoLineMessageWindow(congregationData.ProgramUI.Error,
-                            ex.ToString())
-                        {
-                            Owner = Application.Current.MainWindow,
-                            DataContext = this
-                        };
-                        errorMessageBox.ShowDialog();
-                    }));
+                Application.Current.Dispatcher.Invoke(() =>
+                {
+                    ExceptionMessage(ex);
+                });
             }
         }
 

@@ -483,11 +483,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     congregationData.LogoProgressShown = false;
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        new TwoLineMessageWindow(congregationData.ProgramUI.Error, ex.ToString())
-                        {
-                            Owner = Application.Current.MainWindow,
-                            DataContext = this
-                        }.ShowDialog();
+                        ExceptionMessage(ex);
                     });
                 }
             }
@@ -624,11 +620,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     congregationData.LogoProgressShown = false;
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        new TwoLineMessageWindow(congregationData.ProgramUI.Error, ex.ToString())
-                        {
-                            Owner = Application.Current.MainWindow,
-                            DataContext = this
-                        }.ShowDialog();
+                        ExceptionMessage(ex);
                     });
                 }
             }

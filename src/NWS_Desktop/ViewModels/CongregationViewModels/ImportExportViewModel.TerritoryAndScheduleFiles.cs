@@ -175,11 +175,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     ProcessingImportExport = false;
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        new TwoLineMessageWindow(congregationData.ProgramUI.Error, e.ToString())
-                        {
-                            Owner = Application.Current.MainWindow,
-                            DataContext = this
-                        }.ShowDialog();
+                        ExceptionMessage(e);
                     });
                 }
 
