@@ -84,11 +84,19 @@ namespace NWS_Desktop.DataConnection
             });
         }
         /// <summary>
+        /// A group's file and zip entry name: fileName with "_" and the group key before the
+        /// extension.
+        /// </summary>
+        private static string GroupFileName(string fileName, object groupKey)
+        {
+            return Path.GetFileNameWithoutExtension(fileName) + "_" + groupKey + Path.GetExtension(fileName);
+        }
+
+        /// <summary>
         /// The grouped savers below share one layout: records are grouped by GroupId, and each
         /// group is serialized as its first record (headers) plus the rest (content). The group key
         /// goes out as categoryId and the embedded fileName constant names the category. Each group
-        /// is written under its own name, fileName with "_" and the group key before the
-        /// extension, so one group does not overwrite another.
+        /// is written under its own name (GroupFileName), so one group does not overwrite another.
         /// </summary>
         private async Task SaveCongregationModelUpdatesAsync(List<Assignment> data, string fileName, bool inZip = false, ZipFile zip = null)
         {
@@ -111,7 +119,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -150,7 +158,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -188,7 +196,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -227,7 +235,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -265,7 +273,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -307,7 +315,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -350,7 +358,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -389,7 +397,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -429,7 +437,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -467,7 +475,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -505,7 +513,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -543,7 +551,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -581,7 +589,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -619,7 +627,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -657,7 +665,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -695,7 +703,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -733,7 +741,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -771,7 +779,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -812,7 +820,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
@@ -852,7 +860,7 @@ namespace NWS_Desktop.DataConnection
                             content = DiagnosticLogHelper.Capture(group.Skip(1))
                         });
 
-                        string groupFileName = Path.GetFileNameWithoutExtension(fileName) + "_" + group.Key + Path.GetExtension(fileName);
+                        string groupFileName = GroupFileName(fileName, group.Key);
                         if (!inZip)
                         {
                             File.WriteAllText(UPDATES_FOLDER + groupFileName, serializedData);
