@@ -90,8 +90,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     catch (Exception ex)
                     {
                         // Exceptions from the background import come back here through the await.
-                        // The busy flag is not reset on this path, so ProcessingImportExport stays
-                        // true after a failure.
+                        ProcessingImportExport = false;
                         Application.Current.Dispatcher.Invoke(() =>
                         {
                             new TwoLineMessageWindow(congregationData.ProgramUI.Error, ex.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
