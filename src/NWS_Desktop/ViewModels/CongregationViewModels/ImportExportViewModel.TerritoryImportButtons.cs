@@ -293,6 +293,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                     }
                     catch (Exception ex)
                     {
+                        ProcessingImportExport = false;
                         Application.Current.Dispatcher.Invoke(() =>
                         {
                             new TwoLineMessageWindow(congregationData.ProgramUI.Error, ex.ToString()) { Owner = Application.Current.MainWindow, DataContext = this }.ShowDialog();
