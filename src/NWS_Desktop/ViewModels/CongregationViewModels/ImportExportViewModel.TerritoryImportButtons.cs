@@ -336,8 +336,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 }
                 catch (Exception ex)
                 {
+                    ProcessingImportExport = false;
                     // The exception text is appended to the existing log rather than replacing it.
-                    // The busy flag also stays set on this path.
                     ImportLog = ImportLog + ex.ToString();
                 }
 
