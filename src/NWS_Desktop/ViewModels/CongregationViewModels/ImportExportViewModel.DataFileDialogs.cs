@@ -325,11 +325,11 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 					catch (Exception ex)
 					{
 						//error
+						this.ProcessingImportExport = false;
 						Application.Current.Dispatcher.Invoke(() =>
 						{
 							// The whole exception text, including stack trace, is shown so import
-							// failures can be diagnosed; ProcessingImportExport stays true if the
-							// failure happens during the import task.
+							// failures can be diagnosed.
 							new PublicSpeakerSharing.TwoLineMessageWindow(congregationData.ProgramUI.Error, ex.ToString())
 							{
 								// Set the data-context to current class, so bindings in the dialog still work
