@@ -27,7 +27,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
         /// <summary>
         /// Builds a readable summary of a duty import: reads dated person records, moves each date
-        /// to the start of its duty period, and creates or reassigns one duty per period. Records
+        /// to the start of its duty period, and creates or reassigns one duty per period and type. Records
         /// with a bad date, an unknown duty type or an unmatched person are only reported, never
         /// saved.
         /// </summary>
@@ -109,9 +109,9 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                                     congregationData.SetDutyName(dutyType, dutyRecord.GetNote());
                                 }
 
-                                // An existing duty is looked up by period date alone, so a duty of
-                                // another type on the same date is the one that gets reassigned.
-                                Duty existingDuty = congregationData.DutiesList.FirstOrDefault(id => id.Date == dutyDate);
+                                // An existing duty is looked up by period date and duty type, so a
+                                // duty of another type on the same date is left alone.
+                                Duty existingDuty = congregationData.DutiesList.FirstOrDefault(id => id.Date == dutyDate && id.Type == dutyType);
                                 if (existingDuty != null)
                                 {
                                     if (existingDuty.UserID != person.ID)
