@@ -665,15 +665,19 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                     if (validCongregation == false)
                     {
-                        // The congregation settings don't match so we should inform the user
-                        SimpleMessageBox messageBox = new SimpleMessageBox(
-                            LanguageProcessor.Translate("err_import_territories_access_control_congregation_not_matched_title"),
-                            LanguageProcessor.Translate("err_import_territories_access_control_congregation_not_matched_text"),
-                            LanguageProcessor.Translate("local_lbl_ok"))
+                        // The congregation settings don't match so we should inform the user; the
+                        // window is made and shown on the UI thread, not this worker thread.
+                        Application.Current.Dispatcher.Invoke(() =>
                         {
-                            Owner = Application.Current.MainWindow
-                        };
-                        messageBox.ShowDialog();
+                            SimpleMessageBox messageBox = new SimpleMessageBox(
+                                LanguageProcessor.Translate("err_import_territories_access_control_congregation_not_matched_title"),
+                                LanguageProcessor.Translate("err_import_territories_access_control_congregation_not_matched_text"),
+                                LanguageProcessor.Translate("local_lbl_ok"))
+                            {
+                                Owner = Application.Current.MainWindow
+                            };
+                            messageBox.ShowDialog();
+                        });
 
                         return;
                     }
@@ -818,15 +822,19 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                     if (validCongregation == false)
                     {
-                        // The congregation settings don't match so we should inform the user
-                        SimpleMessageBox messageBox = new SimpleMessageBox(
-                            LanguageProcessor.Translate("err_import_territories_access_control_congregation_not_matched_title"),
-                            LanguageProcessor.Translate("err_import_territories_access_control_congregation_not_matched_text"),
-                            LanguageProcessor.Translate("local_lbl_ok"))
+                        // The congregation settings don't match so we should inform the user; the
+                        // window is made and shown on the UI thread, not this worker thread.
+                        Application.Current.Dispatcher.Invoke(() =>
                         {
-                            Owner = Application.Current.MainWindow
-                        };
-                        messageBox.ShowDialog();
+                            SimpleMessageBox messageBox = new SimpleMessageBox(
+                                LanguageProcessor.Translate("err_import_territories_access_control_congregation_not_matched_title"),
+                                LanguageProcessor.Translate("err_import_territories_access_control_congregation_not_matched_text"),
+                                LanguageProcessor.Translate("local_lbl_ok"))
+                            {
+                                Owner = Application.Current.MainWindow
+                            };
+                            messageBox.ShowDialog();
+                        });
 
                         return;
                     }
