@@ -55,7 +55,8 @@ internal sealed partial class PersonImporter
                     else
                         i.Gender = Gender.Female;
 
-                    if (HelperMethods.HasProperty(s, "CFN"))
+                    // A blank group cell leaves the person in no group, as a missing column does.
+                    if (HelperMethods.HasProperty(s, "CFN") && !string.IsNullOrWhiteSpace((string)s.CFN))
                     {
                         string fieldServiceGroup = s.CFN;
 

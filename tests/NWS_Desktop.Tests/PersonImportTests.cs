@@ -58,19 +58,23 @@ namespace NWS_Desktop.Tests
         }
 
         // A Deckhand persons file, as the import screen hands it on once its open dialog is answered:
-        // the status column (CA) gives the pioneer status, with no privilege column (CP) in the file.
+        // the status column (CA) gives the pioneer status, with no privilege column (CP) in the file;
+        // a blank group cell (CFN) leaves the person in no group and makes no group.
         [Fact]
         public void A_deckhand_persons_files_status_column_gives_the_pioneer_status()
         {
             var data = TestSetup.Registered(new CongregationDataViewModel { Congregation = new Congregation { ID = "500" } });
             string file = Path.Combine(Path.GetTempPath(), "nws-tests", Guid.NewGuid().ToString("N") + ".csv");
             Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, "C_FNForName,C_LNForName,CA\nAnna,Berg,regular\nCarl,Dahl,auxiliary\n");
+            File.WriteAllText(file, "C_FNForName,C_LNForName,CA,CFN\nAnna,Berg,regular,\nCarl,Dahl,auxiliary,North\n");
 
             NWS_Desktop.Helpers.ImportExportExecution.ImportPersonsFromDeckhand(data.Congregation, file, data);
 
             Assert.Equal(new[] { ("Anna", PioneerStatusTypes.RegularPioneer), ("Carl", PioneerStatusTypes.AuxiliaryPioneer) },
                 data.PersonsList.OrderBy(p => p.FirstName).Select(p => (p.FirstName, p.PioneerStatus)));
+            var north = Assert.Single(data.FieldServiceGroupsList);
+            Assert.Equal("North", north.Name);
+            Assert.Equal(new[] { ("Anna", 0), ("Carl", north.ID) }, data.PersonsList.OrderBy(p => p.FirstName).Select(p => (p.FirstName, p.FieldServiceGroupID)));
         }
     }
 }
