@@ -99,13 +99,11 @@ public sealed partial class CongregationDataViewModel : ObservableObject
         }
         DiagnosticLogHelper.RecordFieldChange(sender, e.PropertyName);
         Person p = (Person)sender;
-        // A first-name change only refreshes PersonsViewFilters and returns here. It is not
-        // stamped, synced or pushed to the app, and unlike LastName or DOB it never reaches the
-        // refresh further down.
+        // A first-name change also refreshes PersonsViewFilters, then is stamped, synced, flagged
+        // for the app and refreshed like LastName or DOB.
         if (e.PropertyName == nameof(Person.FirstName))
         {
             RaisePropertyChanged(nameof(PersonsViewFilters));
-            return;
         }
         else if (e.PropertyName == nameof(Person.Deleted))
         {
