@@ -957,6 +957,9 @@ namespace NWS_Desktop.Views.TerritoriesViews
             {
                 labelsLayer.Clear();
             }
+            labelsLayer.ZoomLevelSet.ZoomLevel01.CustomStyles.Clear();
+            labelsLayer.ZoomLevelSet.ZoomLevel14.CustomStyles.Clear();
+            labelsLayer.ZoomLevelSet.ZoomLevel17.CustomStyles.Clear();
 
             foreach (TerritoryLabel territoryLabel in _nwsDataObject.CongregationTerritory.MasterMapLabels)
             {
