@@ -38,19 +38,22 @@ namespace NWS_Desktop.Tests
         }
 
         // The screen's TSWin import (RunTsWinImport, handed the folder its dialog picks) updates a publisher
-        // already there from Publishers.xml, which holds no pioneer status, anointed flag or first month.
+        // already there from Publishers.xml, which holds no pioneer status, anointed flag or first month;
+        // its city, postal code and address info belong to the address.
         [Fact]
         public void A_publisher_imported_again_from_tswin_keeps_his_pioneer_status_anointed_and_first_month()
         {
             var first = new DateTime(2020, 9, 1);
             var target = Data("C1", new Person { ID = 1, CongregationID = "C1", FirstName = "Anna", LastName = "Berg", PioneerStatus = PioneerStatusTypes.RegularPioneer, Anointed = true, DateOfFirstMonth = first });
             string folder = Directory.CreateDirectory(TempFile("")).FullName;
-            File.WriteAllText(Path.Combine(folder, "Publishers.xml"), "<TSWIN><PUBLISHERLIST><PUBLISHER><FIRSTNAME>Anna</FIRSTNAME><LASTNAME>Berg</LASTNAME></PUBLISHER></PUBLISHERLIST></TSWIN>");
+            File.WriteAllText(Path.Combine(folder, "Publishers.xml"), "<TSWIN><PUBLISHERLIST><PUBLISHER><FIRSTNAME>Anna</FIRSTNAME><LASTNAME>Berg</LASTNAME>" +
+                "<ADDRESS>1 Main St</ADDRESS><CITY>Town</CITY><ZIP>12345</ZIP><ADDRESSINFO>Flat 2</ADDRESSINFO><NICKNAME>Annie</NICKNAME></PUBLISHER></PUBLISHERLIST></TSWIN>");
 
             Call(new ImportExportViewModel(target, null), "RunTsWinImport", folder);
 
             var anna = Assert.Single(target.Persons);
             Assert.Equal((PioneerStatusTypes.RegularPioneer, true, (DateTime?)first), (anna.PioneerStatus, anna.Anointed, anna.DateOfFirstMonth));
+            Assert.Equal("1 Main St, Town, 12345, Flat 2", anna.Address);
         }
 
         // The import/export screen's export of territory assignments (ExportTerritoryAssignmentsToCSV

@@ -287,17 +287,17 @@ namespace NWS_Desktop.DataConnection
                     {
                         person.Address = (string)item.Element("ADDRESS");
                     }
-                    if ((string)item.Element("CITY") != string.Empty)
+                    if (!string.IsNullOrEmpty((string)item.Element("CITY")))
                     {
-                        person.PhoneHome = (string)item.Element("CITY");
+                        person.Address += ", " + (string)item.Element("CITY");
                     }
-                    if ((string)item.Element("ZIP") != string.Empty)
+                    if (!string.IsNullOrEmpty((string)item.Element("ZIP")))
                     {
-                        person.PhoneMobile = (string)item.Element("ZIP");
+                        person.Address += ", " + (string)item.Element("ZIP");
                     }
-                    if ((string)item.Element("ADDRESSINFO") != string.Empty)
+                    if (!string.IsNullOrEmpty((string)item.Element("ADDRESSINFO")))
                     {
-                        person.PhoneWork = (string)item.Element("ADDRESSINFO");
+                        person.Address += ", " + (string)item.Element("ADDRESSINFO");
                     }
                 } //end try
                 catch (Exception e)
@@ -308,7 +308,7 @@ namespace NWS_Desktop.DataConnection
                 {
                     if ((string)item.Element("NICKNAME") != string.Empty)
                     {
-                        person.Email = (string)item.Element("NICKNAME");
+                        person.DisplayName = (string)item.Element("NICKNAME");
                     }
                 } //end try
                 catch (Exception e)
@@ -513,21 +513,21 @@ namespace NWS_Desktop.DataConnection
                     {
                         person.Address = (string)item.Element("ADDRESS");
                     }
-                    if ((string)item.Element("CITY") != string.Empty)
+                    if (!string.IsNullOrEmpty((string)item.Element("CITY")))
                     {
-                        person.PhoneHome = (string)item.Element("CITY");
+                        person.Address += ", " + (string)item.Element("CITY");
                     }
-                    if ((string)item.Element("ZIP") != string.Empty)
+                    if (!string.IsNullOrEmpty((string)item.Element("ZIP")))
                     {
-                        person.PhoneMobile = (string)item.Element("ZIP");
+                        person.Address += ", " + (string)item.Element("ZIP");
                     }
-                    if ((string)item.Element("ADDRESSINFO") != string.Empty)
+                    if (!string.IsNullOrEmpty((string)item.Element("ADDRESSINFO")))
                     {
-                        person.PhoneWork = (string)item.Element("ADDRESSINFO");
+                        person.Address += ", " + (string)item.Element("ADDRESSINFO");
                     }
                     if ((string)item.Element("NICKNAME") != string.Empty)
                     {
-                        person.Email = (string)item.Element("NICKNAME");
+                        person.DisplayName = (string)item.Element("NICKNAME");
                     }
                     if ((string)item.Element("BIRTHDATE") != string.Empty)
                     {
@@ -595,17 +595,17 @@ namespace NWS_Desktop.DataConnection
                     {
                         person.Address = (string)item.Element("ADDRESS");
                     }
-                    if ((string)item.Element("CITY") != string.Empty)
+                    if (!string.IsNullOrEmpty((string)item.Element("CITY")))
                     {
-                        person.PhoneHome = (string)item.Element("CITY");
+                        person.Address += ", " + (string)item.Element("CITY");
                     }
-                    if ((string)item.Element("ZIP") != string.Empty)
+                    if (!string.IsNullOrEmpty((string)item.Element("ZIP")))
                     {
-                        person.PhoneMobile = (string)item.Element("ZIP");
+                        person.Address += ", " + (string)item.Element("ZIP");
                     }
-                    if ((string)item.Element("ADDRESSINFO") != string.Empty)
+                    if (!string.IsNullOrEmpty((string)item.Element("ADDRESSINFO")))
                     {
-                        person.PhoneWork = (string)item.Element("ADDRESSINFO");
+                        person.Address += ", " + (string)item.Element("ADDRESSINFO");
                     }
                     if ((string)item.Element("MALE") == "true")
                     {
