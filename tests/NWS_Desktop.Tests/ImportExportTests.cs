@@ -38,13 +38,14 @@ namespace NWS_Desktop.Tests
         }
 
         // The screen's TSWin import (RunTsWinImport, handed the folder its dialog picks) updates a publisher
-        // already there from Publishers.xml, which holds no pioneer status, anointed flag or first month;
-        // its city, postal code and address info belong to the address.
+        // already there from Publishers.xml, which holds no pioneer status, anointed flag, first month,
+        // middle name, phones or email; its city, postal code and address info belong to the address.
         [Fact]
         public void A_publisher_imported_again_from_tswin_keeps_his_pioneer_status_anointed_and_first_month()
         {
             var first = new DateTime(2020, 9, 1);
-            var target = Data("C1", new Person { ID = 1, CongregationID = "C1", FirstName = "Anna", LastName = "Berg", PioneerStatus = PioneerStatusTypes.RegularPioneer, Anointed = true, DateOfFirstMonth = first });
+            var target = Data("C1", new Person { ID = 1, CongregationID = "C1", FirstName = "Anna", LastName = "Berg", PioneerStatus = PioneerStatusTypes.RegularPioneer, Anointed = true, DateOfFirstMonth = first,
+                MiddleName = "Maria", PhoneHome = "555-0101", PhoneMobile = "555-0102", PhoneWork = "555-0103", Email = "anna@example.org" });
             string folder = Directory.CreateDirectory(TempFile("")).FullName;
             File.WriteAllText(Path.Combine(folder, "Publishers.xml"), "<TSWIN><PUBLISHERLIST><PUBLISHER><FIRSTNAME>Anna</FIRSTNAME><LASTNAME>Berg</LASTNAME>" +
                 "<ADDRESS>1 Main St</ADDRESS><CITY>Town</CITY><ZIP>12345</ZIP><ADDRESSINFO>Flat 2</ADDRESSINFO><NICKNAME>Annie</NICKNAME></PUBLISHER></PUBLISHERLIST></TSWIN>");
@@ -54,6 +55,7 @@ namespace NWS_Desktop.Tests
             var anna = Assert.Single(target.Persons);
             Assert.Equal((PioneerStatusTypes.RegularPioneer, true, (DateTime?)first), (anna.PioneerStatus, anna.Anointed, anna.DateOfFirstMonth));
             Assert.Equal("1 Main St, Town, 12345, Flat 2", anna.Address);
+            Assert.Equal(("Maria", "555-0101", "555-0102", "555-0103", "anna@example.org"), (anna.MiddleName, anna.PhoneHome, anna.PhoneMobile, anna.PhoneWork, anna.Email));
         }
 
         // The import/export screen's export of territory assignments (ExportTerritoryAssignmentsToCSV

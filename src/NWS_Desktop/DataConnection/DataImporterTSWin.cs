@@ -125,13 +125,14 @@ namespace NWS_Desktop.DataConnection
                         {
                             str4 = str4 + "\t\t\tupdate existing person: " + item.DisplayName + System.Environment.NewLine;
                             // Every listed field is copied, so a value the file left unset
-                            // replaces the stored one with the parser's default.
-                            existingPerson.MiddleName = item.MiddleName;
+                            // replaces the stored one with the parser's default; the middle name,
+                            // phones and email, which are not read from the file, keep the stored ones.
+                            existingPerson.MiddleName = string.IsNullOrEmpty(item.MiddleName) ? existingPerson.MiddleName : item.MiddleName;
                             existingPerson.Address = item.Address;
-                            existingPerson.PhoneMobile = item.PhoneMobile;
-                            existingPerson.PhoneHome = item.PhoneHome;
-                            existingPerson.PhoneWork = item.PhoneWork;
-                            existingPerson.Email = item.Email;
+                            existingPerson.PhoneMobile = string.IsNullOrEmpty(item.PhoneMobile) ? existingPerson.PhoneMobile : item.PhoneMobile;
+                            existingPerson.PhoneHome = string.IsNullOrEmpty(item.PhoneHome) ? existingPerson.PhoneHome : item.PhoneHome;
+                            existingPerson.PhoneWork = string.IsNullOrEmpty(item.PhoneWork) ? existingPerson.PhoneWork : item.PhoneWork;
+                            existingPerson.Email = string.IsNullOrEmpty(item.Email) ? existingPerson.Email : item.Email;
                             existingPerson.DOB = item.DOB;
                             existingPerson.DateOfBaptism = item.DateOfBaptism;
                             existingPerson.Gender = item.Gender;
