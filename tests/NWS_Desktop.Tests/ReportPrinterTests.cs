@@ -386,5 +386,48 @@ namespace NWS_Desktop.Tests
             Assert.True(File.Exists(output));
             Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(output).Take(4).ToArray()));
         }
+
+        // Combined, every territory's copy of the template is a section of its own with its own
+        // header: each header's column row loses the hidden columns as its addresses table does.
+        [Fact]
+        public void Territory_addresses_of_several_territories_give_each_one_its_own_header()
+        {
+            var data = Data();
+            data.ProgramUI.Available = "Available";
+            data.CongregationTerritory = new CongregationTerritory { TerritoriesNotAtHomeAttempts = 3, CustomTerritoryNotes1 = "Access" };
+            data.TerritoryCategories = new ObservableCollection<TerritoryCategory> { new TerritoryCategory { ID = 5, Code = "B", Name = "Business" } };
+            var first = new Territory { ID = 1, Number = 12 };
+            var second = new Territory { ID = 2, Number = 13, CategoryID = 5, CustomNotes1 = "Gate code 40" };
+            data.Territories = new ObservableCollection<Territory> { first, second };
+            data.TerritoryAddresses = new ObservableCollection<TerritoryAddress>
+            {
+                new TerritoryAddress { ID = 1, TerritoryID = 1, Number = "2", Street = "Elm St", Name = "", Phone = "555-0102", Notes = "" },
+                new TerritoryAddress { ID = 2, TerritoryID = 2, Number = "9", Street = "Oak St", Name = "", Phone = "555-0109", Notes = "" },
+            };
+            string template = Path.Combine(Path.GetTempPath(), "nws-tests", Guid.NewGuid().ToString("N") + ".docx");
+            Directory.CreateDirectory(Path.GetDirectoryName(template));
+            var document = new Spire.Doc.Document();
+            var section = document.AddSection();
+            foreach (string line in new[] { "<MAP_NUMBER>", "<CATEGORY>", "<CUSTOM1_HEADING>: <CUSTOM1_TEXT>", "<PRINTED_DATE>" })
+                section.HeadersFooters.Header.AddParagraph().AppendText(line);
+            string[] tags = { "<ADDRESS>", "<STATUS>", "<DATE>", "<NAME>", "<PHONE>", "<NOTES>", "<NOT_HOME>", "<HOME>", "<NH>", "<H>" };
+            foreach (var table in new[] { section.HeadersFooters.Header.AddTable(), section.Body.AddTable() })
+            {
+                table.ResetCells(1, tags.Length);
+                for (int i = 0; i < tags.Length; i++)
+                    table.Rows[0].Cells[i].Paragraphs[0].Text = tags[i];
+            }
+            document.SaveToFile(template, Spire.Doc.FileFormat.Docx);
+            string output = Path.ChangeExtension(template, ".out.docx");
+
+            Assert.True(new NWS_Desktop.ReportPrinters.TerritoryPrinters.TerritoryAddressesPrinter(data).Save(new List<Territory> { first, second }, 0, true, false, true, false, false, false, false,
+                false, true, false, false, template, output, ReportFileFormats.Word).success);
+
+            var sections = new Spire.Doc.Document(output).Sections.Cast<Spire.Doc.Section>().ToList();
+            Assert.Equal(2, sections.Count);
+            // Address, status, date and phone stay; name, notes and the four visit columns go.
+            Assert.All(sections, s => Assert.Equal(4, ((Spire.Doc.Table)s.HeadersFooters.Header.ChildObjects[4]).Rows[0].Cells.Count));
+            Assert.All(sections, s => Assert.Equal(4, s.Body.Tables[0].Rows[0].Cells.Count));
+        }
     }
 }

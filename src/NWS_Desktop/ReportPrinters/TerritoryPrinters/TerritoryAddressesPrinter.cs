@@ -403,56 +403,61 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
         private void RemoveHeadingsAndClean(Document templateDocument, bool includeTerritoryCardsNotes1, bool includeTerritoryCardsNotes2, bool showAddressStatus, bool includeAddressNotes, bool showName, bool showPhone, bool includeNotHomeAtHomeColumns)
         {
             //Remove header row
-            Table AddressesTable = templateDocument.Sections[0].HeadersFooters.Header.ChildObjects[4] as Table;
-            if (!includeNotHomeAtHomeColumns)
+            // In combined mode every territory's copy of the template is a section with its own
+            // header, so each section's header row loses the same columns as its addresses table.
+            foreach (Section section in templateDocument.Sections)
             {
-                AddressesTable.Rows[0].Cells.RemoveAt(9);
-                AddressesTable.Rows[0].Cells.RemoveAt(8);
-                AddressesTable.Rows[0].Cells.RemoveAt(7);
-                AddressesTable.Rows[0].Cells.RemoveAt(6);
-            }
-            else if (_nwsDataObject.CongregationTerritory.TerritoriesNotAtHomeAttempts < 3)
-            {
-                if (_nwsDataObject.CongregationTerritory.TerritoriesNotAtHomeAttempts <= 2)
+                Table AddressesTable = section.HeadersFooters.Header.ChildObjects[4] as Table;
+                if (!includeNotHomeAtHomeColumns)
                 {
                     AddressesTable.Rows[0].Cells.RemoveAt(9);
-                }
-                if (_nwsDataObject.CongregationTerritory.TerritoriesNotAtHomeAttempts <= 1)
-                {
                     AddressesTable.Rows[0].Cells.RemoveAt(8);
-                }
-                if (_nwsDataObject.CongregationTerritory.TerritoriesNotAtHomeAttempts <= 0)
-                {
                     AddressesTable.Rows[0].Cells.RemoveAt(7);
+                    AddressesTable.Rows[0].Cells.RemoveAt(6);
                 }
-            }
+                else if (_nwsDataObject.CongregationTerritory.TerritoriesNotAtHomeAttempts < 3)
+                {
+                    if (_nwsDataObject.CongregationTerritory.TerritoriesNotAtHomeAttempts <= 2)
+                    {
+                        AddressesTable.Rows[0].Cells.RemoveAt(9);
+                    }
+                    if (_nwsDataObject.CongregationTerritory.TerritoriesNotAtHomeAttempts <= 1)
+                    {
+                        AddressesTable.Rows[0].Cells.RemoveAt(8);
+                    }
+                    if (_nwsDataObject.CongregationTerritory.TerritoriesNotAtHomeAttempts <= 0)
+                    {
+                        AddressesTable.Rows[0].Cells.RemoveAt(7);
+                    }
+                }
 
-            if (!includeAddressNotes)
-            {
-                AddressesTable.Rows[0].Cells.RemoveAt(5);
-            }
-            if (!showPhone)
-            {
-                AddressesTable.Rows[0].Cells.RemoveAt(4);
-            }
-            if (!showName)
-            {
-                AddressesTable.Rows[0].Cells.RemoveAt(3);
-            }
+                if (!includeAddressNotes)
+                {
+                    AddressesTable.Rows[0].Cells.RemoveAt(5);
+                }
+                if (!showPhone)
+                {
+                    AddressesTable.Rows[0].Cells.RemoveAt(4);
+                }
+                if (!showName)
+                {
+                    AddressesTable.Rows[0].Cells.RemoveAt(3);
+                }
 
-            //If we don't want the address status and the date we need
-            if (!showAddressStatus)
-            {
-                AddressesTable.Rows[0].Cells.RemoveAt(2);
-                AddressesTable.Rows[0].Cells.RemoveAt(1);
-            }
+                //If we don't want the address status and the date we need
+                if (!showAddressStatus)
+                {
+                    AddressesTable.Rows[0].Cells.RemoveAt(2);
+                    AddressesTable.Rows[0].Cells.RemoveAt(1);
+                }
 
-            //If we don't want the notes and not doing any notes
-            if (!includeTerritoryCardsNotes1 && !includeTerritoryCardsNotes2)
-            {
-                // Both notes options off means the whole notes block in the header goes, not just
-                // its text.
-                templateDocument.Sections[0].HeadersFooters.Header.ChildObjects.RemoveAt(2);
+                //If we don't want the notes and not doing any notes
+                if (!includeTerritoryCardsNotes1 && !includeTerritoryCardsNotes2)
+                {
+                    // Both notes options off means the whole notes block in the header goes, not just
+                    // its text.
+                    section.HeadersFooters.Header.ChildObjects.RemoveAt(2);
+                }
             }
 
             //Remove extra fields
