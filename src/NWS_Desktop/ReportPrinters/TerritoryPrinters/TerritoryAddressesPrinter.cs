@@ -383,8 +383,9 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                     }
                     else if (fileFormat == ReportFileFormats.Image)
                     {
-                        var bitmaps = document.SaveToImages(0, ImageType.Metafile);
-                        bitmaps.Save(outputFile, ImageFormat.Png);
+                        // Every page is rendered and the pages are stacked in the one image, so
+                        // each territory's addresses are in the file.
+                        HelperMethods.SaveAllPagesAsPng(document, outputFile);
                     }
                     document.Close();
                 }
