@@ -350,10 +350,9 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                                 }
                                 else if (fileFormat == ReportFileFormats.Image)
                                 {
-                                    // Only page 0 is rendered, so in image format a longer list
-                                    // loses every page after the first.
-                                    var bitmaps = document.SaveToImages(0, ImageType.Metafile);
-                                    bitmaps.Save(outputFile, ImageFormat.Png);
+                                    // Every page is rendered and the pages are stacked in the one
+                                    // image, so a longer list keeps its pages after the first.
+                                    HelperMethods.SaveAllPagesAsPng(document, outputFile);
                                 }
                             }
                         }
