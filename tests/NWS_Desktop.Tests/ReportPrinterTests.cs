@@ -388,7 +388,8 @@ namespace NWS_Desktop.Tests
         }
 
         // Combined, every territory's copy of the template is a section of its own with its own
-        // header: each header's column row loses the hidden columns as its addresses table does.
+        // header: each header's column row loses the hidden columns as its addresses table does,
+        // and a territory without category or notes shows none of the next one's.
         [Fact]
         public void Territory_addresses_of_several_territories_give_each_one_its_own_header()
         {
@@ -428,6 +429,11 @@ namespace NWS_Desktop.Tests
             // Address, status, date and phone stay; name, notes and the four visit columns go.
             Assert.All(sections, s => Assert.Equal(4, ((Spire.Doc.Table)s.HeadersFooters.Header.ChildObjects[4]).Rows[0].Cells.Count));
             Assert.All(sections, s => Assert.Equal(4, s.Body.Tables[0].Rows[0].Cells.Count));
+            string firstHeader = string.Join("\n", sections[0].HeadersFooters.Header.Paragraphs.Cast<Spire.Doc.Documents.Paragraph>().Select(p => p.Text));
+            Assert.Contains("12", firstHeader);
+            Assert.DoesNotContain("Business", firstHeader);
+            Assert.DoesNotContain("Gate code 40", firstHeader);
+            Assert.Contains("B: Business\nAccess: Gate code 40", string.Join("\n", sections[1].HeadersFooters.Header.Paragraphs.Cast<Spire.Doc.Documents.Paragraph>().Select(p => p.Text)));
         }
     }
 }

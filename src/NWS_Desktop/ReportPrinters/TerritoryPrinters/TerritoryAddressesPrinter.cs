@@ -75,8 +75,9 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                     document.ReplaceDocumentText("<PRINTED_DATE>", _nwsDataObject.CongregationLanguageUI.Printed + " " + System.DateTime.Now.ToString(_nwsDataObject.Settings.DateFormat));
 
                     // The heading is only filled when the congregation has defined one. A
-                    // territory's own text is only filled under a heading. Any tag left unfilled
-                    // is removed later by the regex cleanup.
+                    // territory's own text is only filled under a heading; a blank one clears its
+                    // tag, so a later territory's text does not fill it. Any tag left unfilled is
+                    // removed later by the regex cleanup.
                     if (includeTerritoryCardsNotes1 && !string.IsNullOrWhiteSpace(_nwsDataObject.CongregationTerritory.CustomTerritoryNotes1))
                     {
                         document.ReplaceDocumentText("<CUSTOM1_HEADING>", _nwsDataObject.CongregationTerritory.CustomTerritoryNotes1);
@@ -84,6 +85,10 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                         if (!string.IsNullOrWhiteSpace(territory.CustomNotes1))
                         {
                             document.ReplaceDocumentText("<CUSTOM1_TEXT>", territory.CustomNotes1);
+                        }
+                        else
+                        {
+                            document.ReplaceDocumentText("<CUSTOM1_TEXT>", "");
                         }
                     }
 
@@ -95,6 +100,10 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                         {
                             document.ReplaceDocumentText("<CUSTOM2_TEXT>", territory.CustomNotes2);
                         }
+                        else
+                        {
+                            document.ReplaceDocumentText("<CUSTOM2_TEXT>", "");
+                        }
                     }
 
                     if (!string.IsNullOrWhiteSpace(territoryCodeAndName))
@@ -102,9 +111,8 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                         document.ReplaceDocumentText("<MAP_NUMBER>", territoryCodeAndName);
                     }
 
-                    // 0 means no area or category is set. An unset area clears its tag, so a
-                    // later territory's area does not fill it; an unset category's tag is left
-                    // in place and later removed by the cleanup.
+                    // 0 means no area or category is set. An unset one clears its tag, so a
+                    // later territory's area or category does not fill it.
                     if (territory.AreaID != 0)
                     {
                         document.ReplaceDocumentText("<AREA>", _nwsDataObject.GetTerritoryAreaName(territory.AreaID));
@@ -117,6 +125,10 @@ namespace NWS_Desktop.ReportPrinters.TerritoryPrinters
                     if (territory.CategoryID != 0)
                     {
                         document.ReplaceDocumentText("<CATEGORY>", _nwsDataObject.GetCategoryDisplayName(territory.CategoryID, 0));
+                    }
+                    else
+                    {
+                        document.ReplaceDocumentText("<CATEGORY>", "");
                     }
 
                     int fontSize = 11;
