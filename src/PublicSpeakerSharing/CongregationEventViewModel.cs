@@ -197,6 +197,7 @@ namespace PublicSpeakerSharing
 
                         RaisePropertyChanged("SelectedCongregationEvent");
                         RaisePropertyChanged("SelectedCongregationEventGroupID");
+                        RaisePropertyChanged(nameof(CanSelectOneDayOnly));
                         // Meeting day change events are single dates, so any end date is dropped.
                         if (HelperMethods.IndexToEventType(CongregationEventTypeIndex) == EventTypes.MeetingDayChange)
                         {

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using NWS_Desktop.Helpers;
 using NWS_Desktop.Models;
 using NWS_Desktop.UI_Objects;
 using NWS_Desktop.UI_Objects.Enums;
@@ -171,6 +172,9 @@ namespace NWS_Desktop.Tests
             data.Congregation.CircuitOverseerName = "Gus Holm";
             var screen = new CongregationEventViewModel(data);
             screen.NewCongregationEvent.Execute(null);
+            // The one-day box's enabled state as the view binds it, read again on the screen's notices.
+            bool oneDayEnabled = screen.CanSelectOneDayOnly;
+            screen.PropertyChanged += (_, e) => { if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == nameof(screen.CanSelectOneDayOnly)) oneDayEnabled = screen.CanSelectOneDayOnly; };
 
             // What choosing the type runs up to the date checks: the end date's check names a
             // dialog window; the start date's check fills the visit.
@@ -181,6 +185,12 @@ namespace NWS_Desktop.Tests
             var visit = Assert.Single(data.CongregationEventsList);
             Assert.Equal((EventTypes.CircuitOverseer, "Gus Holm", DayOfWeek.Tuesday, DayOfWeek.Sunday),
                 (visit.Type, visit.COName, visit.StartDate.Value.DayOfWeek, visit.EndDate.Value.DayOfWeek));
+
+            // The type box set to the visit turns the one-day box off, and set back to an assembly on again.
+            screen.CongregationEventTypeIndex = HelperMethods.EventTypeToIndex(EventTypes.CircuitOverseer);
+            Assert.False(oneDayEnabled);
+            screen.CongregationEventTypeIndex = HelperMethods.EventTypeToIndex(EventTypes.Assembly);
+            Assert.True(oneDayEnabled);
         }
 
         // The main screen's constructor builds every screen (their windows don't load here); it is
