@@ -392,14 +392,16 @@ return f.TerritoryID == d.ID && e.Contains((AddressVisitStatuses)f.Status);
         // single row for the address itself.
         if (address.AddressType != 1) {
           if (!ShowAddressLanguage || address.LanguageID == language.ID) {
-            // Address rows and apartment rows are anonymous types with different columns:
-            // Territory and AddressId here, CategoryCode and ApartmentId below. WriteRecords
-            // builds the header from the first record.
+            // Address rows and apartment rows keep the same columns in the same order, because
+            // WriteRecords builds the header from the first record: an address row leaves
+            // ApartmentId empty and an apartment row leaves AddressId empty.
             rows.Add(new {
 TerritoryId = address.TerritoryID,
 Territory = appContext.GetTerritoryName(0, d),
+CategoryCode = appContext.GetCategoryCode(d.CategoryID),
 Category = appContext.GetCategoryName(d.CategoryID),
 AddressId = address.ID,
+ApartmentId = string.Empty,
 Apartment = string.Empty,
 Number = address.Number,
 Street = address.Street,
@@ -427,8 +429,10 @@ MarkerName = appContext.GetPersonLabel(address.PersonID, NameFormat.FirstNameLas
             if (!ShowAddressLanguage || address.LanguageID == language.ID) {
               rows.Add(new {
 TerritoryId = apartment.TerritoryID,
+Territory = appContext.GetTerritoryName(0, d),
 CategoryCode = appContext.GetCategoryCode(d.CategoryID),
 Category = appContext.GetCategoryName(d.CategoryID),
+AddressId = string.Empty,
 ApartmentId = apartment.ID,
 Apartment = apartment.Number,
 Number = address.Number,

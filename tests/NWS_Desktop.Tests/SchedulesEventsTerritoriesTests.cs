@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -267,6 +268,44 @@ namespace NWS_Desktop.Tests
 
             var phoneTerritory = data.TerritoriesList.Single(t => t.Type == TerritoryTypes.Phone);
             Assert.Equal("555 0101", Assert.Single(data.TerritoryAddressesList, a => a.TerritoryID == phoneTerritory.ID).Phone);
+        }
+
+        // The Export selected address types button: the address types dialog with Not at home ticked,
+        // then the file named in the save dialog. A house and a building's apartment, both not home,
+        // are written under the same columns.
+        [Fact]
+        public void Selected_address_types_are_exported_to_csv_with_houses_and_apartments_under_the_same_columns()
+        {
+            var data = Data();
+            data.AddTerritoryFromList(new Territory { ID = 3, Number = 3 }, false);
+            data.UpdateAddress(new TerritoryAddress { ID = 10, TerritoryID = 3, Number = "1", Street = "Elm", Status = (int)AddressVisitStatuses.NotHome }, false, false);
+            data.UpdateAddress(new TerritoryAddress { ID = 20, TerritoryID = 3, AddressType = (int)TerritoryAddressTypes.Apartment, Number = "2", Street = "Main", Status = (int)AddressVisitStatuses.NotHome }, false, false);
+            data.UpdateApartment(new TerritoryAddressApartment { ID = 21, TerritoryID = 3, TerritoryAddressID = 20, Number = "4B", Status = (int)AddressVisitStatuses.NotHome }, false, false);
+            var screen = TerritoryScreen(data);
+            System.Windows.Window.Answer = dialog =>
+            {
+                Assert.IsType<NoticeDialog2>(dialog);
+                screen.ConvertTypeNotHome = true;
+                return true;
+            };
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv");
+            Microsoft.Win32.CommonDialog.Answer = dialog => { ((Microsoft.Win32.FileDialog)dialog).FileName = file; return true; };
+            try
+            {
+                Assert.True(screen.ExportSelectedAddressTypes.CanExecute(null));
+                screen.ExportSelectedAddressTypes.Execute(null);
+
+                var rows = File.ReadAllLines(file).Select(line => line.Split(',')).ToArray();
+                string Field(string[] row, string column) => row[Array.IndexOf(rows[0], column)];
+                Assert.Equal(new[] { ("10", "", "", "Elm"), ("", "21", "4B", "Main") },
+                    rows.Skip(1).Select(row => (Field(row, "AddressId"), Field(row, "ApartmentId"), Field(row, "Apartment"), Field(row, "Street"))));
+                Assert.Equal(Field(rows[1], "Territory"), Field(rows[2], "Territory"));
+            }
+            finally
+            {
+                Microsoft.Win32.CommonDialog.Answer = null;
+                File.Delete(file);
+            }
         }
 
         [Fact]
