@@ -384,12 +384,13 @@ SelectedTerritoryAddressApartment.NotesFromPublisher = string.Empty;
       var rows = new List<object>();
       var addresses = HelperMethods.OrderAddressesForTerritory(appContext.TerritoryAddressesList.Where(
 (f) => {
-return f.TerritoryID == d.ID && e.Contains((AddressVisitStatuses)f.Status);
+return f.TerritoryID == d.ID && (f.AddressType == 1 || e.Contains((AddressVisitStatuses)f.Status));
 }
 ), appContext.CongregationTerritory);
       foreach (var address in addresses) {
-        // AddressType 1 is exported as one row per apartment. Any other type is exported as a
-        // single row for the address itself.
+        // AddressType 1 is exported as one row per apartment whose own status is listed; the
+        // building's status is not tested. Any other type is exported as a single row for the
+        // address itself.
         if (address.AddressType != 1) {
           if (!ShowAddressLanguage || address.LanguageID == language.ID) {
             // Address rows and apartment rows keep the same columns in the same order, because
@@ -423,7 +424,7 @@ MarkerName = appContext.GetPersonLabel(address.PersonID, NameFormat.FirstNameLas
 });
           }
         } else {
-          foreach (var apartment in HelperMethods.OrderApartments(appContext.TerritoryAddressApartments.Where(g => g.TerritoryAddressID == address.ID))) {
+          foreach (var apartment in HelperMethods.OrderApartments(appContext.TerritoryAddressApartments.Where(g => g.TerritoryAddressID == address.ID && e.Contains((AddressVisitStatuses)g.Status)))) {
             // The language filter uses the parent address's LanguageID, because apartments carry
             // no language of their own.
             if (!ShowAddressLanguage || address.LanguageID == language.ID) {

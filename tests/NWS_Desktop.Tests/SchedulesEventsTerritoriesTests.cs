@@ -281,6 +281,10 @@ namespace NWS_Desktop.Tests
             data.UpdateAddress(new TerritoryAddress { ID = 10, TerritoryID = 3, Number = "1", Street = "Elm", Status = (int)AddressVisitStatuses.NotHome }, false, false);
             data.UpdateAddress(new TerritoryAddress { ID = 20, TerritoryID = 3, AddressType = (int)TerritoryAddressTypes.Apartment, Number = "2", Street = "Main", Status = (int)AddressVisitStatuses.NotHome }, false, false);
             data.UpdateApartment(new TerritoryAddressApartment { ID = 21, TerritoryID = 3, TerritoryAddressID = 20, Number = "4B", Status = (int)AddressVisitStatuses.NotHome }, false, false);
+            // A building's own status is not its apartments': each apartment is written by its own status.
+            data.UpdateApartment(new TerritoryAddressApartment { ID = 22, TerritoryID = 3, TerritoryAddressID = 20, Number = "4C", Status = (int)AddressVisitStatuses.Home }, false, false);
+            data.UpdateAddress(new TerritoryAddress { ID = 30, TerritoryID = 3, AddressType = (int)TerritoryAddressTypes.Apartment, Number = "3", Street = "Oak" }, false, false);
+            data.UpdateApartment(new TerritoryAddressApartment { ID = 31, TerritoryID = 3, TerritoryAddressID = 30, Number = "7A", Status = (int)AddressVisitStatuses.NotHome }, false, false);
             var screen = TerritoryScreen(data);
             System.Windows.Window.Answer = dialog =>
             {
@@ -297,7 +301,7 @@ namespace NWS_Desktop.Tests
 
                 var rows = File.ReadAllLines(file).Select(line => line.Split(',')).ToArray();
                 string Field(string[] row, string column) => row[Array.IndexOf(rows[0], column)];
-                Assert.Equal(new[] { ("10", "", "", "Elm"), ("", "21", "4B", "Main") },
+                Assert.Equal(new[] { ("10", "", "", "Elm"), ("", "21", "4B", "Main"), ("", "31", "7A", "Oak") },
                     rows.Skip(1).Select(row => (Field(row, "AddressId"), Field(row, "ApartmentId"), Field(row, "Apartment"), Field(row, "Street"))));
                 Assert.Equal(Field(rows[1], "Territory"), Field(rows[2], "Territory"));
             }
