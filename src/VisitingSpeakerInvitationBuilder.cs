@@ -138,11 +138,7 @@ internal sealed class VisitingSpeakerInvitationBuilder {
 
 						newTable.Replace("Outline", viewModel.CongregationLanguageUI.Outline, true, true);
 						newTable.Replace("Weekend Meeting Time", viewModel.CongregationLanguageUI.WeekendMeetingTime, true, true);
-						newTable.Replace("Kingdom Hall Address", viewModel.CongregationLanguageUI.KingdomHallAddress, true, true);
-						newTable.Replace("Online Meetings", viewModel.CongregationLanguageUI.OnlineMeetings, true, true);
 						newTable.Replace("Public Talk Coordinator", viewModel.CongregationLanguageUI.PublicTalkCoordinator, true, true);
-						newTable.Replace("Assistant", viewModel.CongregationLanguageUI.Assistant, true, true);
-						newTable.Replace("Hospitality", viewModel.CongregationLanguageUI.Hospitality, true, true);
 
 						// SPEAKER
 						var speaker = string.Empty;
@@ -191,14 +187,18 @@ internal sealed class VisitingSpeakerInvitationBuilder {
 						newTable.Replace("Speaker Name", speaker, true, true);
 						newTable.Replace("Outline", outline, true, true);
 						newTable.Replace("Day and Time", $"{viewModel.CongregationLanguageCultureInfo.DateTimeFormat.GetDayName(date.DayOfWeek)} {date.ToString(viewModel.Settings.TimeFormat)}", true, true);
-						// Runs after the label "Kingdom Hall Address" was already replaced with
-						// its translation. The longer "Value" placeholder still holds the English
-						// text, so a translated label must not equal this placeholder.
 						newTable.Replace("Kingdom Hall Address Value", viewModel.Congregation.KingdomHallAddress, true, true);
 						newTable.Replace("Online Meetings QR Code", qrString, true, true);
 						newTable.Replace("PTC Phone", ptcContactInfo, true, true);
 						newTable.Replace("PTC Assistant Phone", ptcAssistantContactInfo, true, true);
 						newTable.Replace("Hospitality Name", hospitality, true, true);
+
+						// These labels are translated after the values are filled in, as each one is
+						// also part of a longer value placeholder that a translated label would break.
+						newTable.Replace("Kingdom Hall Address", viewModel.CongregationLanguageUI.KingdomHallAddress, true, true);
+						newTable.Replace("Online Meetings", viewModel.CongregationLanguageUI.OnlineMeetings, true, true);
+						newTable.Replace("Assistant", viewModel.CongregationLanguageUI.Assistant, true, true);
+						newTable.Replace("Hospitality", viewModel.CongregationLanguageUI.Hospitality, true, true);
 
 						if (string.IsNullOrWhiteSpace(hospitality)) {
 							// Rows are removed from the highest index down, so an earlier removal

@@ -435,5 +435,39 @@ namespace NWS_Desktop.Tests
             Assert.DoesNotContain("Gate code 40", firstHeader);
             Assert.Contains("B: Business\nAccess: Gate code 40", string.Join("\n", sections[1].HeadersFooters.Header.Paragraphs.Cast<Spire.Doc.Documents.Paragraph>().Select(p => p.Text)));
         }
+
+        // Each talk's block fills the hall address, online meeting, assistant and hospitality values
+        // before their labels are put in the interface language, so a translated label leaves the
+        // longer value placeholder that holds it whole.
+        [Fact]
+        public void Visiting_speaker_invitation_with_translated_labels_fills_the_kingdom_hall_address()
+        {
+            var data = Data();
+            data.Congregation.KingdomHallAddress = "12 Elm Road";
+            data.ProgramUI.KingdomHallAddress = "Adresse de la Salle";
+            data.PublicSpeakerCongregations = new ObservableCollection<PublicSpeakerCongregation> { new PublicSpeakerCongregation { ID = "7", Name = "Hillside" } };
+            data.Assignments = new ObservableCollection<Assignment>
+            {
+                new Assignment { Type = AssignmentTypes.LocalPublicTalk, PublicSpeakerCongregationID = "7", Date = new DateTime(2026, 3, 7), VisitingSpeakerName = "Carl Dahl", OutlineName = "Hope" },
+            };
+            string template = Path.Combine(Path.GetTempPath(), "nws-tests", Guid.NewGuid().ToString("N") + ".docx");
+            Directory.CreateDirectory(Path.GetDirectoryName(template));
+            var document = new Spire.Doc.Document();
+            var section = document.AddSection();
+            section.Body.AddTable().ResetCells(1, 1);
+            var block = section.Body.AddTable();
+            string[] rows = { "Date|Day and Time", "|", "|", "Kingdom Hall Address|Kingdom Hall Address Value", "Online Meetings|Online Meetings QR Code",
+                "Public Talk Coordinator|PTC Phone", "Assistant|PTC Assistant Phone", "Hospitality|Hospitality Name" };
+            block.ResetCells(rows.Length, 2);
+            for (int i = 0; i < rows.Length; i++)
+                for (int j = 0; j < 2; j++)
+                    block.Rows[i].Cells[j].Paragraphs[0].Text = rows[i].Split('|')[j];
+            document.SaveToFile(template, Spire.Doc.FileFormat.Docx);
+            var month = new Month { Date = new DateTime(2026, 3, 1) };
+
+            string text = Print(output => new VisitingSpeakerInvitationBuilder(data).CreateInvitations(month, month, false, false, false, NameFormat.FirstLast, template, output, ExportFormat.Word).Item1);
+
+            Assert.Contains("Adresse de la Salle | 12 Elm Road", text);
+        }
     }
 }
