@@ -409,7 +409,7 @@ internal sealed class PersonDocumentExporter
 
                     if (person.UseForApplyRV)
                     {
-                        dk = dk + _mainWindow.CongregationLanguageUI.InitialCall + Environment.NewLine;
+                        dk = dk + _mainWindow.CongregationLanguageUI.ReturnVisit + Environment.NewLine;
                     }
 
                     if (person.UseForApplyBS)

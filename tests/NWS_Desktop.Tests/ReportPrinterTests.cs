@@ -181,6 +181,21 @@ namespace NWS_Desktop.Tests
         }
 
         [Fact]
+        public void Person_details_with_tasks_show_a_return_visit_assignment_as_return_visit()
+        {
+            var ann = Person(1, "Ann", "Berg");
+            ann.UseForApplyRV = true;
+            var data = Data(ann);
+            data.ProgramUI.InitialCall = "Initial call";
+            data.ProgramUI.ReturnVisit = "Return visit";
+
+            string text = Print(output => new PersonDocumentExporter(data).ExportPersons(new List<Person> { ann }, false, true, NameFormat.FirstLast, Template("PersonDetailedInformation"), output, ExportFormat.Word));
+
+            Assert.Contains("Return visit", text);
+            Assert.DoesNotContain("Initial call", text);
+        }
+
+        [Fact]
         public void Public_talk_history_dates_each_outline_under_the_year_it_was_given()
         {
             var data = Data();
