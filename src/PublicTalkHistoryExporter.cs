@@ -163,8 +163,7 @@ internal sealed class PublicTalkHistoryExporter
                             document.SaveToFile(saveDirectory, FileFormat.Html);
                             break;
                         case ExportFormat.Image:
-                            var images = document.SaveToImages(0, Spire.Doc.Documents.ImageType.Bitmap);
-                            images.Save(saveDirectory, ImageFormat.Png);
+                            HelperMethods.SaveAllPagesAsPng(document, saveDirectory);
                             break;
                     }
 
