@@ -607,8 +607,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             get { return new RelayCommand(async () => await ImportTerritoryAssignmentsFromTerritoryHelperExecute()); }
         }
         /// <summary>
-        /// Same flow as ImportTerritoriesFromTerritoryHelperExecute. The one difference is that the
-        /// busy overlay stays on when the congregation check fails.
+        /// Same flow as ImportTerritoriesFromTerritoryHelperExecute.
         /// </summary>
         private async Task ImportTerritoryAssignmentsFromTerritoryHelperExecute()
         {
@@ -665,6 +664,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                     if (validCongregation == false)
                     {
+                        AppState.IsBusy = false;
+
                         // The congregation settings don't match so we should inform the user; the
                         // window is made and shown on the UI thread, not this worker thread.
                         Application.Current.Dispatcher.Invoke(() =>
