@@ -823,6 +823,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
 
                     if (validCongregation == false)
                     {
+                        AppState.IsBusy = false;
+
                         // The congregation settings don't match so we should inform the user; the
                         // window is made and shown on the UI thread, not this worker thread.
                         Application.Current.Dispatcher.Invoke(() =>
