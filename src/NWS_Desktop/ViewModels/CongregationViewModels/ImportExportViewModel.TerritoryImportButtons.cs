@@ -337,8 +337,8 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
                 catch (Exception ex)
                 {
                     ProcessingImportExport = false;
-                    // The exception text is appended to the existing log rather than replacing it.
-                    ImportLog = ImportLog + ex.ToString();
+                    // The exception text replaces the previous import's log.
+                    ImportLog = ex.ToString();
                 }
 
                 // Runs after both success and failure, so a failed CSV import still saves a log
