@@ -154,7 +154,7 @@ namespace NWS_Desktop.ViewModels.CongregationViewModels
             SaveFileDialog saveFileDialog = new SaveFileDialog
             {
                 FileName = DateTime.Now.ToString(congregationData.Settings.ShortDateFormat).Replace('/','-') + "_" + selectedCongregation + "_" + congregationData.ProgramUI.PublicSpeakers,
-                DefaultExt = ".txt",
+                DefaultExt = ".nws",
                 Filter = "NWS Public Speaker Data Files (*.nws)|*.nws"
             };
 
