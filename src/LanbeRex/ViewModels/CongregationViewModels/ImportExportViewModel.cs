@@ -151,11 +151,11 @@ namespace LanbeRex.ViewModels.CongregationViewModels
 
                         if (boundary != null)
                         {
-                            // Removing the "POLYGON ((" prefix and "))" suffix leaves only the
-                            // comma-separated coordinate pairs of the first ring. Any other area
-                            // shape keeps its own prefix, so Boundary would then hold text in
-                            // another form.
-                            string coordinates = boundary.GetGeometry().GetWellKnownText().Replace("POLYGON ((", string.Empty).Replace("))", string.Empty);
+                            // The text between the first ring's opening "(" and its ")" holds only the
+                            // comma-separated coordinate pairs of the first polygon's outer ring, so
+                            // holes and further polygons of a multipolygon are left out.
+                            string wellKnownText = boundary.GetGeometry().GetWellKnownText();
+                            string coordinates = wellKnownText.Substring(wellKnownText.LastIndexOf('(', wellKnownText.IndexOf(')')) + 1).Split(')')[0];
                             territory.Boundary = coordinates;
 
                             MessageDialog4 errorDialog = new(mainViewModel.ProgramUI.BoundarySuccessfullyAdded, string.Empty, string.Empty) { Owner = System.Windows.Application.Current.MainWindow, DataContext = this };
