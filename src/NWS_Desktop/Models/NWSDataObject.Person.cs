@@ -304,9 +304,9 @@ using DataConnection = NWS_Desktop.DataConnection;
                     }
                 }
 
-                // People who asked for their personal data to be removed never trigger a refresh
-                // of the publisher list.
-                if (!person.RemovePersonalInformationFromApp)
+                // People who asked for their personal data to be removed trigger a refresh of the
+                // publisher list only through that request itself.
+                if (!person.RemovePersonalInformationFromApp || e.PropertyName == "RemovePersonalInformationFromApp")
                 {
                     if (CongregationApp.AppShowPublisherInformation)
                     {
