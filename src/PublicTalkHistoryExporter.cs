@@ -7,7 +7,6 @@ using Spire.Doc.Documents;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.Linq;
 
 internal sealed class PublicTalkHistoryExporter

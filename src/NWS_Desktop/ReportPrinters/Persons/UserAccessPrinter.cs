@@ -3,7 +3,6 @@ using NWS_Desktop.Models;
 using Spire.Doc;
 using Spire.Doc.Documents;
 using System;
-using System.Drawing.Imaging;
 using System.Linq;
 using NWS_Desktop.UI_Objects.Enums;
 

@@ -8,7 +8,6 @@ using Spire.Doc.Documents;
 using Spire.Doc.Fields;
 using System;
 using System.Collections.Generic;
-using System.Drawing.Imaging;
 using System.Linq;
 using System.Text.RegularExpressions;
 
